@@ -1,0 +1,20 @@
+using System.Windows;
+using System.Windows.Controls;
+using obviro.mm.avt.CodecPlugin.Tuning;
+
+namespace obviro.mm.avt.CodecPlugin.RealtimeTuning
+{
+    public partial class RealtimeTuningView : UserControl
+    {
+
+
+
+        /// <summary>
+        /// Only loads the XAML layout. The constructor sets no DataContext.
+        /// </summary>
+        public RealtimeTuningView()
+        {
+            InitializeComponent();
+        }
+    }
+}

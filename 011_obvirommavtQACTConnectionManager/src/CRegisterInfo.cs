@@ -1,0 +1,3 @@
+namespace obviro.mm.avt.QACT.ConnectionManager
+{
+}

@@ -1,0 +1,26 @@
+using System.ComponentModel.Composition;
+using System.Windows;
+using FP_Framework.Framework.BaseObjects.DeviceModel;
+using FP_Framework.Framework.BaseObjects.FeaturePluginInterfaces;
+using FP_Framework.Framework.BaseObjects.Log;
+using FP_Framework.Framework.BaseObjects.DataAccess;
+using FP_Framework.Framework.BaseObjects.TestExecution;
+using obviro.mm.avt.SMECNSFeaturePlugin.CalibrationView;
+using obviro.mm.avt.SMECNSFeaturePlugin.TuningTool;
+
+
+namespace obviro.mm.avt.SMECNSFeaturePlugin
+{
+    /// <summary>
+    /// Module versions the plugin can tell apart. Values are set explicitly, so renumbering or
+    /// inserting members changes what stored or compared numbers mean.
+    /// </summary>
+    internal enum ECNS_MODULE
+    {
+        /// <summary>
+        /// Zero is the default of the enum, so an unset field reads as UNKNOWN.
+        /// </summary>
+        UNKNOWN = 0,
+        SMECNS_V2 = 5,
+    }
+}

@@ -1,0 +1,41 @@
+using System;
+using System.ComponentModel.Composition;
+using System.Collections.Generic;
+using System.Windows;
+using System.Windows.Controls;
+using FP_Framework.Framework.BaseObjects.DeviceModel;
+using FP_Framework.Framework.BaseObjects.FeaturePluginInterfaces;
+using obviro.mm.avt.SMECNSFeaturePlugin.CalibrationView;
+using FluenceCustomControls;
+using FP_Framework.Framework.BaseObjects.Log;
+using FP_Framework.Framework.BaseObjects.TestExecution;
+using GenericControls;
+
+namespace obviro.mm.avt.SMECNSFeaturePlugin.TuningTool
+{
+    /// <summary>
+    /// Delivers parameter data as payload bytes keyed by a 32-bit parameter id.
+    /// </summary>
+    public delegate void GetDataDelegate(Dictionary<UInt32, Byte[]> pid_payload_dic);
+
+    /// <summary>
+    /// Outcome of editing a display; NONE is the default value.
+    /// </summary>
+    public enum RENDER_RESULT
+    {
+        NONE,
+        ADD,
+        EDIT,
+        REMOVE
+    }
+
+    /// <summary>
+    /// Tabs of the tuning tool, with UNKNOWN as the default.
+    /// </summary>
+    public enum TAB_NAME
+    {
+        UNKNOWN,
+        AF_COEFFS,
+        ANALYZE
+    }
+}

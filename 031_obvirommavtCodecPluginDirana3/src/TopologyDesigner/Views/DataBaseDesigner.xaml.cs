@@ -1,0 +1,35 @@
+using System.Windows;
+using obviro.mm.avt.CodecPlugin.Dirana3.TopologyDesigner.ViewModels;
+using System.Windows.Controls;
+using System.ComponentModel;
+
+namespace obviro.mm.avt.CodecPlugin.Dirana3.TopologyDesigner.Views
+{
+    /// <summary>
+    /// Interaction logic for DataBaseDesigner.xaml
+    /// </summary>
+    public partial class DataBaseDesigner : UserControl, INotifyPropertyChanged
+    {
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        /// <summary>
+        /// The name passed must match the property name exactly, or bindings ignore the
+        /// notification.
+        /// </summary>
+        protected virtual void RaisePropertyChanged(string propertyName)
+        {
+            if (PropertyChanged != null)
+            {
+                PropertyChanged(this, new PropertyChangedEventArgs(propertyName));
+            }
+        }
+
+        /// <summary>
+        /// InitializeComponent loads the XAML that defines this view.
+        /// </summary>
+        public DataBaseDesigner()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,81 @@
+using System;
+using System.Linq;
+
+using obviro.mm.avt.UtilityLib.ParamDefinitionNS;
+using System.Xml.Linq;
+
+namespace obviro.mm.avt.GenericControls.GenericTreeViewEx.Utility
+{
+    static class Utils
+    {
+        /// <summary>
+        /// Refines the declared display type using the first child node only; any later children
+        /// are ignored. A RANGE_LIST child upgrades DETAIL to a drop-down, and a BITFIELD child
+        /// forces BITFIELD whatever the declared type. With no children, a non-empty Q-format value
+        /// turns DETAIL into QFORMAT.
+        /// </summary>
+        public static DISPLAY_TYPE GetDisplayTypeBasedOnChildNodes(IConfigElement configElement)
+        {
+            if (configElement.Children != null && configElement.Children.Count() > 0)
+            {
+                XElement child = configElement.Children.First<XElement>();
+
+                // The RANGE_LIST check comes before BITFIELD, but both look at the same first
+                // child, so at most one of them can match.
+                if (configElement.DisplayType == DISPLAY_TYPE.DETAIL && child.Name.LocalName.Equals("RANGE_LIST"))
+                {
+                    return DISPLAY_TYPE.DETAIL_WITH_DROP_DOWN;
+                }
+                else if (child.Name.LocalName.Equals("BITFIELD"))
+                {
+                    return DISPLAY_TYPE.BITFIELD;
+                }
+                else
+                {
+                    return configElement.DisplayType;
+                }
+            }
+            else if (!string.IsNullOrEmpty(configElement.QFormatValue) && configElement.DisplayType == DISPLAY_TYPE.DETAIL)
+            {
+                return DISPLAY_TYPE.QFORMAT;
+            }
+            else
+            {
+                return configElement.DisplayType;
+            }
+        }
+
+        /// <summary>
+        /// Same rules as the single-element overload, applied to an array element. Keep the two in
+        /// step.
+        /// </summary>
+        public static DISPLAY_TYPE GetDisplayTypeBasedOnChildNodes(IConfigElementArray configElementArray)
+        {
+            if (configElementArray.Children != null && configElementArray.Children.Count() > 0)
+            {
+                XElement child = configElementArray.Children.First<XElement>();
+
+                if (configElementArray.DisplayType == DISPLAY_TYPE.DETAIL && child.Name.LocalName.Equals("RANGE_LIST"))
+                {
+                    return DISPLAY_TYPE.DETAIL_WITH_DROP_DOWN;
+                }
+                else if (child.Name.LocalName.Equals("BITFIELD"))
+                {
+                    return DISPLAY_TYPE.BITFIELD;
+                }
+                else
+                {
+                    return configElementArray.DisplayType;
+                }
+            }
+            else if (!string.IsNullOrEmpty(configElementArray.QFormatValue) && configElementArray.DisplayType == DISPLAY_TYPE.DETAIL)
+            {
+                return DISPLAY_TYPE.QFORMAT;
+            }
+            else
+            {
+                return configElementArray.DisplayType;
+            }
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace OBPM.OBPMView.StatisticsViewControls
+{
+    /// <summary>
+    /// Terminal direction types.
+    /// </summary>
+    enum TerminalType
+    {
+        Sink,
+        Source
+    };
+}

@@ -1,0 +1,24 @@
+using System.CodeDom.Compiler;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Markup;
+using obviro.mm.avt.SessionManager;
+using obviro.mm.avt.SessionManager.CameraControl;
+using System.Windows.Threading;
+
+namespace obviro.mm.avt.ObteRa.DnDDesigners.Version2
+{
+    public partial class ModuleInfoCtrl : UserControl
+    {
+        /// <summary>
+        /// Partial class; its other half is generated from ModuleInfoCtrl.xaml, whose layout
+        /// currently has no content.
+        /// </summary>
+        public ModuleInfoCtrl()
+        {
+            // Loads the XAML layout; must run before any named element is touched.
+            InitializeComponent();
+        }
+    }
+
+}
