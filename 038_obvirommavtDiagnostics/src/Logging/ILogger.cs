@@ -29,6 +29,8 @@ namespace obviro.mm.avt.Diagnostics.Logging
         string LogFilePath { get; }
         string MainLogControlId { get; }
 
+        bool InitializeLogger(string logsFolder, string logFilePrefix, LogLevels logLevel, System.Diagnostics.SourceLevels sourceLevels = System.Diagnostics.SourceLevels.All);
+
         /// <summary>
         /// logControlIds is params, so passing none is allowed; MainLogControlId is exposed for
         /// callers to name the main view.
