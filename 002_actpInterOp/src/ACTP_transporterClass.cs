@@ -67,5 +67,7 @@ namespace actpInterOp
         [MethodImpl(MethodImplOptions.InternalCall)]
         [DispId(12)]
         public virtual extern void SetLogger([MarshalAs(UnmanagedType.IDispatch)] object loggerHandle);
+
+        public virtual extern event _IACTPLogEvents_ReceiveLogPacketDataEventHandler ReceiveLogPacketData;
     }
 }

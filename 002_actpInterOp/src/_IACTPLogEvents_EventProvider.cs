@@ -86,14 +86,48 @@ namespace actpInterOp
             }
         }
 
+        event _IACTPLogEvents_ReceiveLogPacketDataEventHandler _IACTPLogEvents_Event.ReceiveLogPacketData
+        {
+            add { this.add_ReceiveLogPacketData(value); }
+            remove { this.remove_ReceiveLogPacketData(value); }
+        }
+
         public _IACTPLogEvents_EventProvider(object pUnkOwn)
         {
             m_wkConnectionPointContainer = new WeakReference((IConnectionPointContainer)pUnkOwn, false);
         }
 
+        ~_IACTPLogEvents_EventProvider()
+        {
+            this.UnadviseAll();
+        }
+
+        /// <summary>
+        /// Detaches every sink still advised and releases the connection point.
+        /// </summary>
+        private void UnadviseAll()
+        {
+            lock (this)
+            {
+                if (m_ConnectionPoint == null)
+                    return;
+                try
+                {
+                    foreach (_IACTPLogEvents_SinkHelper sinkHelper in m_aEventSinkHelpers)
+                        m_ConnectionPoint.Unadvise(sinkHelper.m_dwCookie);
+                    Marshal.ReleaseComObject(m_ConnectionPoint);
+                }
+                catch (Exception)
+                {
+                }
+                m_ConnectionPoint = null;
+                m_aEventSinkHelpers = null;
+            }
+        }
+
         public void Dispose()
         {
-            this.Finalize();
+            this.UnadviseAll();
             GC.SuppressFinalize(this);
         }
     }

@@ -78,7 +78,7 @@ namespace DragNDropGraphControlWrapper
         /// </summary>
         public GraphInfo()
         {
-            m_flowDirection = FlowDirection.TopToBottom;
+            m_flowDirection = FlowDirection.TOP_TO_BOTTOM;
             m_nodesList = new List<INode>();
             m_connectionsList = new List<IConnection>();
         }
@@ -89,7 +89,7 @@ namespace DragNDropGraphControlWrapper
         /// </summary>
         public GraphInfo(IList<INode> nodesList, IList<IConnection> connectionsList)
         {
-            m_flowDirection = FlowDirection.TopToBottom;
+            m_flowDirection = FlowDirection.TOP_TO_BOTTOM;
 
             m_nodesList = new List<INode>(nodesList);
             m_connectionsList = new List<IConnection>(connectionsList);

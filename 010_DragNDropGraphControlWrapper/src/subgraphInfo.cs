@@ -73,7 +73,7 @@ namespace DragNDropGraphControlWrapper
             m_subgraphId = id;
             // Direction defaults to top to bottom, as in GraphInfo, while DrawMode keeps the
             // enum's default value.
-            m_flowDirection = FlowDirection.TopToBottom;
+            m_flowDirection = FlowDirection.TOP_TO_BOTTOM;
 
             m_nodesList = new List<INode>(nodesList);
             m_connectionsList = new List<IConnection>(connectionsList);

@@ -1,6 +1,5 @@
 using System;
 using obviro.mm.avt.QACT.ConnectionManager;
-using obviro.mm.avt.UtilityLib.ConverterUtility;
 
 namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
 {

@@ -1,8 +1,6 @@
 using System;
 
-using obviro.mm.avt.QACT.UtilityLib;
 
-using ConnectionPluginInterfaces;
 
 namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
 {

@@ -219,7 +219,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
                 // The built command is always logged through the debug channel, tagged as an error
                 // message type.
                 string strBuffer = cmdObj.PrintCommandBuffer();
-                Logger.Instance.LogToDebug(LogMsgTypes.msgERROR, TCLogTag, strBuffer);
+                Logger.Instance.LogToDebug(LogMsgTypes.Error, TCLogTag, strBuffer);
 
                 return true;
             }
@@ -229,11 +229,11 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
                 string strErrMsg = string.Format("[{0}:0x{1:X}]Failed to construct command payload",
                                                  strTarget, cmdObj.CommandID);
 
-                Logger.Instance.Log(LogMsgTypes.msgERROR, TCLogTag, strErrMsg);
+                Logger.Instance.Log(LogMsgTypes.Error, TCLogTag, strErrMsg);
                 
                 strErrMsg = cmdObj.PrintCommandBuffer();
 
-                Logger.Instance.Log(LogMsgTypes.msgERROR, TCLogTag, strErrMsg);
+                Logger.Instance.Log(LogMsgTypes.Error, TCLogTag, strErrMsg);
             }
 
             return false;
@@ -275,11 +275,11 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
                         string strTarget = GetCMDIDString(cmdObj.CommandID);
                         string strErrMsg = string.Format("[{0}:0x{1:X}]Failed to parse response payload", strTarget, cmdObj.CommandID);
 
-                        Logger.Instance.Log(LogMsgTypes.msgERROR, TCLogTag, strErrMsg);
+                        Logger.Instance.Log(LogMsgTypes.Error, TCLogTag, strErrMsg);
 
                         strErrMsg = cmdObj.PrintResponseBuffer();
 
-                        Logger.Instance.Log(LogMsgTypes.msgERROR, TCLogTag, strErrMsg);
+                        Logger.Instance.Log(LogMsgTypes.Error, TCLogTag, strErrMsg);
 
                         return false;
                     }
@@ -290,11 +290,11 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
                     string strErrMsg = string.Format("[{0}:0x{1:X}]Error while parsing response payload.\r\n Exception: {2}",
                                                     strTarget, cmdObj.CommandID, e.Message);
 
-                    Logger.Instance.Log(LogMsgTypes.msgERROR, TCLogTag, strErrMsg);
+                    Logger.Instance.Log(LogMsgTypes.Error, TCLogTag, strErrMsg);
 
                     strErrMsg = cmdObj.PrintResponseBuffer();
 
-                    Logger.Instance.Log(LogMsgTypes.msgERROR, TCLogTag, strErrMsg);
+                    Logger.Instance.Log(LogMsgTypes.Error, TCLogTag, strErrMsg);
                     return false;
                 }
             }
@@ -397,7 +397,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
             {
                 string msg = string.Format("Unexpected response buffer size received. Received: 0x{0:X} .",
                                             m_respPayload.Length);
-                Logger.Instance.Log(LogLevels.lINFO2, LogMsgTypes.msgERROR, "ADIERTC", "QACTLOGCONTROL");
+                Logger.Instance.Log(LogLevels.Verbose, LogMsgTypes.Error, "ADIERTC", "QACTLOGCONTROL");
                 status = false;
             }
             return status;

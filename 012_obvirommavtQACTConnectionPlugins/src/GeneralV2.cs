@@ -81,7 +81,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
             {
                 string msg = string.Format("Unexpected response buffer size received. Received: 0x{0:X} .",
                                             m_respPayload.Length);
-                Logger.Instance.Log(LogLevels.lINFO2, LogMsgTypes.msgERROR, "ADIERTC", "QACTLOGCONTROL");
+                Logger.Instance.Log(LogLevels.Verbose, LogMsgTypes.Error, "ADIERTC", "QACTLOGCONTROL");
                 status = false;
             }
 

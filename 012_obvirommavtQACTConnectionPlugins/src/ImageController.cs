@@ -51,7 +51,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
             {
                 string msg = string.Format("Error: Unexpected response buffer size received. Expected: 0x8. Received: 0x{0:X} .",
                                            m_respPayload.Length);
-                Logger.Instance.Log(LogMsgTypes.msgERROR, BaseACPHCommand.TCLogTag, msg);
+                Logger.Instance.Log(LogMsgTypes.Error, BaseACPHCommand.TCLogTag, msg);
             }
             return false;
         }

@@ -206,7 +206,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
                 if (devCount < 1)
                 {
                     log = "No connected device is detected.";
-                    dRes = new CPResult(CPResult.CP_RESULT_TYPE.TYPE_ERROR, CPResult.CP_RESULT.ERR_UNKNOWN, log);
+                    dRes = new CPResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_UNKNOWN, log);
                 }
                 else
                 {
@@ -217,14 +217,14 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
                         devIndex_NameMap.Add(i, name);
                     }
                     log = string.Format("Getting connected deivces successfully. [Devices: {0}]", devCount);
-                    dRes = new CPResult(CPResult.CP_RESULT_TYPE.TYPE_ERROR, CPResult.CP_RESULT.SUCCESS, log);
+                    dRes = new CPResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_SUCCESS, log);
                 }
-                Logger.Instance.Log(LogMsgTypes.Info, TTLogTag, log);
+                Logger.Instance.Log(LogMsgTypes.Information, TTLogTag, log);
             }
             else
             {
                 log = string.Format("Failed to get connected deivces. [Error code: {0}]", errCode);
-                dRes = new CPResult(CPResult.CP_RESULT_TYPE.TYPE_ERROR, CPResult.CP_RESULT.ERR_CONNECTION_FAILURE, log);
+                dRes = new CPResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_NO_CONNECTION, log);
                 Logger.Instance.Log(LogMsgTypes.Error, TTLogTag, log);
             }
             return dRes;
@@ -238,13 +238,13 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
             if (ConnectDeviceByIndex(m_thesyconComObj, index, out errCode))
             {
                 log = "Connected " + strPhoneName + " successfully.";
-                dRes = new CPResult(CPResult.CP_RESULT_TYPE.TYPE_ERROR, CPResult.CP_RESULT.SUCCESS, log);
-                Logger.Instance.Log(LogMsgTypes.Info, TTLogTag, log);
+                dRes = new CPResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_SUCCESS, log);
+                Logger.Instance.Log(LogMsgTypes.Information, TTLogTag, log);
             }
             else
             {
                 log = string.Format("Failed to connect deivce: {0}. [Error code: {1}]", strPhoneName, errCode);
-                dRes = new CPResult(CPResult.CP_RESULT_TYPE.TYPE_FAILED, CPResult.CP_RESULT.ERR_CONNECTION_FAILURE, log);
+                dRes = new CPResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_NO_CONNECTION, log);
                 Logger.Instance.Log(LogMsgTypes.Error, TTLogTag, log);
             }
             return dRes;
@@ -263,13 +263,13 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
                 if (DisconnectDevice(m_thesyconComObj, out errCode))
                 {
                     log = "Disconnected device successfully.";
-                    dRes = new CPResult(CPResult.CP_RESULT_TYPE.TYPE_ERROR, CPResult.CP_RESULT.SUCCESS, log);
-                    Logger.Instance.Log(LogMsgTypes.Info, TTLogTag, log);
+                    dRes = new CPResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_SUCCESS, log);
+                    Logger.Instance.Log(LogMsgTypes.Information, TTLogTag, log);
                 }
                 else
                 {
                     log = string.Format("Failed to disconnect deivce. [Error code: {0}]", errCode);
-                    dRes = new CPResult(CPResult.CP_RESULT_TYPE.TYPE_FAILED, CPResult.CP_RESULT.ERR_CONNECTION_FAILURE, log);
+                    dRes = new CPResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_NO_CONNECTION, log);
                     Logger.Instance.Log(LogMsgTypes.Error, TTLogTag, log);
                 }
             }
@@ -295,13 +295,13 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
                 //Check if Timedout trying to acquire ATPOccupied event because a CHECK_CONNECTION command is being executed
                 if (cmdObject.CommandID == Convert.ToInt16(TargetCommands.CMD_CHECK_CONNECTION))
                 {
-                    Logger.Instance.Log(LogMsgTypes.Info, TTLogTag, "Ignoring check connection command as other priorty task is going on");
-                    return (new CPResult(CPResult.CP_RESULT_TYPE.TYPE_ERROR, CPResult.CP_RESULT.SUCCESS, "Ignoring check connection as other priorty task is going on"));
+                    Logger.Instance.Log(LogMsgTypes.Information, TTLogTag, "Ignoring check connection command as other priorty task is going on");
+                    return (new CPResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_SUCCESS, "Ignoring check connection as other priorty task is going on"));
                 }
                 else
                 {
-                    Logger.Instance.LogToDebug(LogMsgTypes.Info, TTLogTag, "[GetData]Timedout to acquire ATPOccupied_event");
-                    return (new CPResult(CPResult.CP_RESULT_TYPE.TYPE_FAILED, CPResult.CP_RESULT.ERR_UNKNOWN, "Timedout to acquire ATPOccupied_event"));
+                    Logger.Instance.LogToDebug(LogMsgTypes.Information, TTLogTag, "[GetData]Timedout to acquire ATPOccupied_event");
+                    return (new CPResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_UNKNOWN, "Timedout to acquire ATPOccupied_event"));
                 }
             }
             try
@@ -313,8 +313,8 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
                 if (cmdObject == null)
                 {
                     string error = string.Format("[GetData] Error while executing command. Received null Command Object");
-                    Logger.Instance.Log(LogLevels.General, LogMsgTypes.Error, TTLogTag, error);
-                    dRes = new CPResult(CPResult.CP_RESULT_TYPE.TYPE_FAILED, CPResult.CP_RESULT.ERR_INSUFFICIENT_PARAM, error);
+                    Logger.Instance.Log(LogLevels.Default, LogMsgTypes.Error, TTLogTag, error);
+                    dRes = new CPResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_INVALID_INPUT, error);
                     m_TransporterOccupiedEvent.Set();
                     return dRes;
                 }
@@ -325,8 +325,8 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
                 if (!BaseACPHCommand.GenerateCmdBuffer(cmdObject, out cmdBuffer))
                 {
                     string error = string.Format("[{0}]Error while executing command. Failed to construt command buffer.", cmdIDString);
-                    Logger.Instance.Log(LogLevels.General, LogMsgTypes.Error, TTLogTag, error);
-                    dRes = new CPResult(CPResult.CP_RESULT_TYPE.TYPE_FAILED, CPResult.CP_RESULT.ERR_INSUFFICIENT_PARAM, error);
+                    Logger.Instance.Log(LogLevels.Default, LogMsgTypes.Error, TTLogTag, error);
+                    dRes = new CPResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_INVALID_INPUT, error);
                     m_TransporterOccupiedEvent.Set();
                     return dRes;
                 }
@@ -394,21 +394,21 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
                         //Call function to record command communication
                         LogCommandObjectToFile(reqBuffer, respBuffer);
                         #endregion
-                        dRes = new CPResult(CPResult.CP_RESULT_TYPE.TYPE_ERROR, CPResult.CP_RESULT.SUCCESS, log);
+                        dRes = new CPResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_SUCCESS, log);
                         break;
                     }
                     else
                     {
                         Marshal.FreeHGlobal(unmanagedPointer);
                         string log = string.Format("[{0}] Failed GetData. Result: Failed. Error code: {1}", cmdIDString, errorCode);
-                        dRes = new CPResult(CPResult.CP_RESULT_TYPE.TYPE_FAILED, CPResult.CP_RESULT.ERR_CONNECTION_FAILURE, log);
-                        Logger.Instance.Log(LogLevels.ErrorMin, LogMsgTypes.Error, TTLogTag, log);
+                        dRes = new CPResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_NO_CONNECTION, log);
+                        Logger.Instance.Log(LogLevels.Default, LogMsgTypes.Error, TTLogTag, log);
                     }
                     nRetry--;
                 }
                 if (cmdObject.PrintBufferAlways)
                 {
-                    Logger.Instance.Log(LogLevels.ErrorMin, LogMsgTypes.Info, TTLogTag, strPrintBuffer);
+                    Logger.Instance.Log(LogLevels.Default, LogMsgTypes.Information, TTLogTag, strPrintBuffer);
                 }
                 // The event is released on the normal path after the retry loop, whether the
                 // command succeeded or failed.
@@ -422,7 +422,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
                 // The event is also released on exceptions, so a failed command never leaves the
                 // transporter locked.
                 m_TransporterOccupiedEvent.Set();
-                return (new CPResult(CPResult.CP_RESULT_TYPE.TYPE_FAILED, CPResult.CP_RESULT.ERR_GENERIC, strError));
+                return (new CPResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_GENERAL_FAILURE, strError));
             }
         }
 
@@ -445,8 +445,8 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
                 }
                 else
                 {
-                    Logger.Instance.LogToDebug(LogMsgTypes.Info, TTLogTag, "[SetData]Timedout to acquire ATPOccupied_event");
-                    return (new CPResult(CPResult.CP_RESULT_TYPE.TYPE_FAILED, CPResult.CP_RESULT.ERR_UNKNOWN, "Timedout to acquire ATPOccupied_event"));
+                    Logger.Instance.LogToDebug(LogMsgTypes.Information, TTLogTag, "[SetData]Timedout to acquire ATPOccupied_event");
+                    return (new CPResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_UNKNOWN, "Timedout to acquire ATPOccupied_event"));
                 }
                 
             }
@@ -456,8 +456,8 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
                 if (cmdObject == null)
                 {
                     string error = string.Format("[SetData] Error while executing command. Received null Command Object");
-                    Logger.Instance.Log(LogLevels.General, LogMsgTypes.Error, TTLogTag, error);
-                    dRes = new CPResult(CPResult.CP_RESULT_TYPE.TYPE_FAILED, CPResult.CP_RESULT.ERR_INSUFFICIENT_PARAM, error);
+                    Logger.Instance.Log(LogLevels.Default, LogMsgTypes.Error, TTLogTag, error);
+                    dRes = new CPResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_INVALID_INPUT, error);
                     m_TransporterOccupiedEvent.Set();
                     return dRes;
                 }
@@ -468,8 +468,8 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
                 if (!BaseACPHCommand.GenerateCmdBuffer(cmdObject, out cmdBuffer))
                 {
                     string error = string.Format("[{0}]Error while executing command. Failed to construt command buffer.", cmdIDString);
-                    Logger.Instance.Log(LogLevels.General, LogMsgTypes.Error, TTLogTag, error);
-                    dRes = new CPResult(CPResult.CP_RESULT_TYPE.TYPE_FAILED, CPResult.CP_RESULT.ERR_INSUFFICIENT_PARAM, error);
+                    Logger.Instance.Log(LogLevels.Default, LogMsgTypes.Error, TTLogTag, error);
+                    dRes = new CPResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_INVALID_INPUT, error);
                     m_TransporterOccupiedEvent.Set();
                     return dRes;
                 }
@@ -497,20 +497,20 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
                             strPrintBuffer += "Data sent: " + BitConverter.ToString(cmdBuffer);
                         }
                         string log = string.Format("[{0}] Successfully SetData. Result: Success", cmdIDString);
-                        dRes = new CPResult(CPResult.CP_RESULT_TYPE.TYPE_ERROR, CPResult.CP_RESULT.SUCCESS, log);
+                        dRes = new CPResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_SUCCESS, log);
                         break;
                     }
                     else
                     {
                         string log = string.Format("[{0}] Failed SetData. Result: Failed. Error code: {1}", cmdIDString, errorCode);
-                        dRes = new CPResult(CPResult.CP_RESULT_TYPE.TYPE_FAILED, CPResult.CP_RESULT.ERR_CONNECTION_FAILURE, log);
-                        Logger.Instance.Log(LogLevels.ErrorMin, LogMsgTypes.Error, TTLogTag, log);
+                        dRes = new CPResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_NO_CONNECTION, log);
+                        Logger.Instance.Log(LogLevels.Default, LogMsgTypes.Error, TTLogTag, log);
                     }
                     nRetry--;
                 }
                 if (cmdObject.PrintBufferAlways)
                 {
-                    Logger.Instance.Log(LogLevels.ErrorMin, LogMsgTypes.Info, TTLogTag, strPrintBuffer);
+                    Logger.Instance.Log(LogLevels.Default, LogMsgTypes.Information, TTLogTag, strPrintBuffer);
                 }
                 m_TransporterOccupiedEvent.Set();
                 return dRes;
@@ -520,7 +520,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
                 string strError = "[SetData]Unknown exception:" + ex.Message + "\r\n" + ex.StackTrace;
                 Logger.Instance.Log(LogMsgTypes.Error, TTLogTag, strError);
                 m_TransporterOccupiedEvent.Set();
-                return (new CPResult(CPResult.CP_RESULT_TYPE.TYPE_FAILED, CPResult.CP_RESULT.ERR_GENERIC, strError));
+                return (new CPResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_GENERAL_FAILURE, strError));
             }
         }
 

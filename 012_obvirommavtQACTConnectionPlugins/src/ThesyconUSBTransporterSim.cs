@@ -85,8 +85,8 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
             {
                 devIndex_NameMap.Add(simulationDLLPath.Key, simulationDLLPath.Value.SimDLLDisplayName);
             }
-            return new CPResult(CPResult.CP_RESULT_TYPE.CPRESULT_SUCCESS,
-                                CPResult.CP_RESULT.CPRESULT_SUCCESS, "");
+            return new CPResult(CPResult.CP_RESULT_TYPE.INFO,
+                                CPResult.CP_RESULT.TC_SUCCESS, "");
         }
 
         public override CPResult ConnectToDevice(int index, ref string strPhoneName)
@@ -112,9 +112,9 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
                 m_RTCSimFileMgr.InitRTCSimulation();
                 strPhoneName = simDLLPath.SimDLLDisplayName;
                 strResult = "Connected " + strPhoneName + " successfully.";
-                retResult = new CPResult(CPResult.CP_RESULT_TYPE.CPRESULT_SUCCESS,
-                                        CPResult.CP_RESULT.CPRESULT_SUCCESS, strResult);
-                Logger.Instance.Log(LogMsgTypes.MSG_HIGH,
+                retResult = new CPResult(CPResult.CP_RESULT_TYPE.INFO,
+                                        CPResult.CP_RESULT.TC_SUCCESS, strResult);
+                Logger.Instance.Log(LogMsgTypes.Information,
                                      TTLogTag, strResult);
             }
             else
@@ -122,9 +122,9 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
                 // strPhoneName still holds what the caller passed in, because it is only
                 // overwritten on success.
                 strResult = string.Format("Failed to connect deivce: {0}. [Error code: {1}]", strPhoneName, errorCode);
-                retResult = new CPResult(CPResult.CP_RESULT_TYPE.CPRESULT_FAIL,
-                    CPResult.CP_RESULT.CPRESULT_OPEN_PORT_FAILED, strResult);
-                Logger.Instance.Log(LogMsgTypes.MSG_ERROR,
+                retResult = new CPResult(CPResult.CP_RESULT_TYPE.ERROR,
+                    CPResult.CP_RESULT.TC_NO_CONNECTION, strResult);
+                Logger.Instance.Log(LogMsgTypes.Error,
                                      TTLogTag, strResult);
             }
             #endregion SimConnect
@@ -148,17 +148,17 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
                 // busy link is not taken for a lost one.
                 if (cmdObject.CommandID == Convert.ToInt16(TargetCommands.CMD_CHECK_CONNECTION))
                 {
-                    Logger.Instance.Log(LogMsgTypes.MSG_HIGH,
+                    Logger.Instance.Log(LogMsgTypes.Information,
                         TTLogTag, "Ignoring check connection command as other priorty task is going on");
-                    return new CPResult(CPResult.CP_RESULT_TYPE.CPRESULT_SUCCESS,
-                                              CPResult.CP_RESULT.CPRESULT_SUCCESS, "Ignoring check connection as other priorty task is going on");
+                    return new CPResult(CPResult.CP_RESULT_TYPE.INFO,
+                                              CPResult.CP_RESULT.TC_SUCCESS, "Ignoring check connection as other priorty task is going on");
                 }
                 else
                 {
-                    Logger.Instance.LogToDebug(LogMsgTypes.MSG_HIGH,
+                    Logger.Instance.LogToDebug(LogMsgTypes.Information,
                         TTLogTag, "[GetData]Timedout to acquire ATPOccupied_event");
-                    return new CPResult(CPResult.CP_RESULT_TYPE.CPRESULT_FAIL,
-                        CPResult.CP_RESULT.CPRESULT_ATP_OCCUPIED_EVENT_TIMEDOUT, "Timedout to acquire ATPOccupied_event");
+                    return new CPResult(CPResult.CP_RESULT_TYPE.ERROR,
+                        CPResult.CP_RESULT.TC_GENERAL_FAILURE, "Timedout to acquire ATPOccupied_event");
                 }
             }
 
@@ -168,11 +168,11 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
                 if (cmdObject == null)
                 {
                     string strreqMsg = string.Format("[GetData] Error while executing command. Received null Command Object");
-                    Logger.Instance.Log(LogLevels.LOG_RELEASE, LogMsgTypes.MSG_ERROR,
+                    Logger.Instance.Log(LogLevels.Default, LogMsgTypes.Error,
                         TTLogTag, strreqMsg);
 
-                    retResult = new CPResult(CPResult.CP_RESULT_TYPE.CPRESULT_FAIL,
-                        CPResult.CP_RESULT.CPRESULT_COMMAND_BUFFER_CONSTRUCT_FAIL, strreqMsg);
+                    retResult = new CPResult(CPResult.CP_RESULT_TYPE.ERROR,
+                        CPResult.CP_RESULT.TC_CMD_FAILURE, strreqMsg);
 
                     m_TransporterOccupiedEvent.Set();
                     return retResult;
@@ -183,10 +183,10 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
                 if (!BaseACPHCommand.GenerateCmdBuffer(cmdObject, out dataBuffer))
                 {
                     string strreqMsg = string.Format("[{0}]Error while executing command. Failed to construt command buffer.", CmdIDName);
-                    Logger.Instance.Log(LogLevels.LOG_RELEASE, LogMsgTypes.MSG_ERROR, TTLogTag, strreqMsg);
+                    Logger.Instance.Log(LogLevels.Default, LogMsgTypes.Error, TTLogTag, strreqMsg);
 
-                    retResult = new CPResult(CPResult.CP_RESULT_TYPE.CPRESULT_FAIL, 
-                        CPResult.CP_RESULT.CPRESULT_COMMAND_BUFFER_CONSTRUCT_FAIL, strreqMsg);
+                    retResult = new CPResult(CPResult.CP_RESULT_TYPE.ERROR, 
+                        CPResult.CP_RESULT.TC_CMD_FAILURE, strreqMsg);
 
                     m_TransporterOccupiedEvent.Set();
                     return retResult;
@@ -262,13 +262,13 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
 
                     string strMsg = string.Format("[{0}] Successfully GetData. Result: Success", CmdIDName);
                     BaseACPHCommand.ParseResponseBuffer(readBuffer, ref cmdObject);
-                    retResult = new CPResult(CPResult.CP_RESULT_TYPE.CPRESULT_SUCCESS,
-                        CPResult.CP_RESULT.CPRESULT_SUCCESS, strMsg);
+                    retResult = new CPResult(CPResult.CP_RESULT_TYPE.INFO,
+                        CPResult.CP_RESULT.TC_SUCCESS, strMsg);
 
                     if (cmdObject.PrintBufferAlways == true)
                     {
-                        Logger.Instance.Log(LogLevels.LOG_DEBUG,
-                            LogMsgTypes.MSG_HIGH, TTLogTag, logMsg);
+                        Logger.Instance.Log(LogLevels.Debug,
+                            LogMsgTypes.Information, TTLogTag, logMsg);
                     }
                 }
                 #endregion RTCBinFile
@@ -281,11 +281,11 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
             catch (Exception ex)
             {
                 string logmsg = "[GetData]Unknown exception:" + ex.Message + "\r\n" + ex.StackTrace;
-                Logger.Instance.Log(LogMsgTypes.MSG_ERROR,
+                Logger.Instance.Log(LogMsgTypes.Error,
                                      TTLogTag, logmsg);
                 m_TransporterOccupiedEvent.Set();
-                return new CPResult(CPResult.CP_RESULT_TYPE.CPRESULT_FAIL,
-                    CPResult.CP_RESULT.CPRESULT_UNKNOWN_EXCEPTION, logmsg);
+                return new CPResult(CPResult.CP_RESULT_TYPE.ERROR,
+                    CPResult.CP_RESULT.TC_UNKNOWN, logmsg);
             }
 
             
@@ -299,8 +299,8 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
         {
             string CmdIDName = BaseACPHCommand.GetCMDIDString(cmdObject.CommandID);
             string strreqMsg = string.Format("[{0}] Successfully SetData. Result: Success", CmdIDName);
-            CPResult retResult = new CPResult(CPResult.CP_RESULT_TYPE.CPRESULT_SUCCESS,
-                       CPResult.CP_RESULT.CPRESULT_SUCCESS, strreqMsg);
+            CPResult retResult = new CPResult(CPResult.CP_RESULT_TYPE.INFO,
+                       CPResult.CP_RESULT.TC_SUCCESS, strreqMsg);
             return retResult;
         }
     }

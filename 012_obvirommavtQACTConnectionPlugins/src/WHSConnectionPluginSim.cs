@@ -54,7 +54,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
             }
         }
         /// <summary>
-        /// Lists simulated devices. Returns SUCCESS with NO_DEVICE_FOUND when nothing is found.
+        /// Lists simulated devices. Returns an INFO type with TC_NO_CONNECTION when nothing is found.
         /// Null entries are removed from the caller's list in place.
         /// </summary>
         public override CPResult GetConnectedDeviceList(List<IPluginConfiguration> lstConPluginConfigs, out List<IConnectedDeviceInfo> deviceInfoList)
@@ -74,7 +74,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
 
             if (null == m_transporter)
             {
-                return new CPResult(CPResult.CP_RESULT_TYPE.FAILURE, CPResult.CP_RESULT.INIT_FAILED,
+                return new CPResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_GENERAL_FAILURE,
                     "Cannot initialize Thesycon dll!");
             }
             ThesyconUSBTransporterSim thesyconTransporter = (ThesyconUSBTransporterSim)m_transporter;
@@ -89,7 +89,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
 
                 CPResult queryResult = thesyconTransporter.GetConnectedDeviceList(out devIndex_NameMap);
 
-                if (queryResult.Code == CPResult.CP_RESULT.SUCCESS)
+                if (queryResult.Code == CPResult.CP_RESULT.TC_SUCCESS)
                 {
                     if (devIndex_NameMap != null && devIndex_NameMap.Count > 0)
                     {
@@ -101,7 +101,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
                         {
                             foreach (KeyValuePair<int, string> deviceNameEntry in devIndex_NameMap)
                             {
-                                connectedDeviceInfo = new WHSConnectedDeviceInfo(deviceNameEntry.Key, deviceNameEntry.Value, CONNECTION_TYPE.USB);
+                                connectedDeviceInfo = new WHSConnectedDeviceInfo(deviceNameEntry.Key, deviceNameEntry.Value, CONNECTION_TYPE.CT_THESYCON_WHS);
                                 connectedDeviceInfo.ConnectionPluginRef = this;
                                 connectedDeviceInfo.PluginConfiguration = pluginConfig;
                                 deviceInfoList.Add(connectedDeviceInfo);
@@ -123,7 +123,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
                 {
                     sbBuilder.Append("WHS: no connected device is found.");
                     //no device on UsbBusInterface
-                    queryResult = new CPResult(CPResult.CP_RESULT_TYPE.SUCCESS, CPResult.CP_RESULT.NO_DEVICE_FOUND,
+                    queryResult = new CPResult(CPResult.CP_RESULT_TYPE.INFO, CPResult.CP_RESULT.TC_NO_CONNECTION,
                         sbBuilder.ToString());
                 }
                 else
@@ -136,21 +136,21 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
                             "Phone Name: {1}.", kvp.Key, kvp.Value);
                         sbBuilder.AppendLine();
                     }
-                    queryResult = new CPResult(CPResult.CP_RESULT_TYPE.SUCCESS, CPResult.CP_RESULT.SUCCESS,
+                    queryResult = new CPResult(CPResult.CP_RESULT_TYPE.INFO, CPResult.CP_RESULT.TC_SUCCESS,
                         sbBuilder.ToString());
                 }
-                Logger.Instance.LogToVerbose(LogMsgTypes.Info, CPLogTag, sbBuilder.ToString());
+                Logger.Instance.LogToVerbose(LogMsgTypes.Information, CPLogTag, sbBuilder.ToString());
                 return queryResult;
             }
             catch (Exception ex)
             {
                 string logString = string.Format("Unknown Exception \r\n Error: {0}", ex.Message);
                 Logger.Instance.Log(LogMsgTypes.Error, CPLogTag, logString);
-                return new CPResult(CPResult.CP_RESULT_TYPE.FAILURE, CPResult.CP_RESULT.UNKNOWN, logString);
+                return new CPResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_UNKNOWN, logString);
             }
         }
         /// <summary>
-        /// Works only for WHSConnectedDeviceInfo. Any other type fails with UNKNOWN, and a null
+        /// Works only for WHSConnectedDeviceInfo. Any other type fails with TC_UNKNOWN, and a null
         /// deviceInfo throws when its type name is read.
         /// </summary>
         public override CPResult ConnectToDevice(ref IConnectedDeviceInfo deviceInfo)
@@ -159,12 +159,12 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
             {
                 if (m_transporter == null)
                 {
-                    return new CPResult(CPResult.CP_RESULT_TYPE.FAILURE, CPResult.CP_RESULT.INVALID_PARAM, "Transporter is not initialized!");
+                    return new CPResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_INVALID_INPUT, "Transporter is not initialized!");
                 }
                 WHSConnectedDeviceInfo connDevInfo = deviceInfo as WHSConnectedDeviceInfo;
                 string deviceName = connDevInfo.DeviceName;
                 CPResult connResult = m_transporter.ConnectToDevice(connDevInfo.DeviceIndex, ref deviceName);
-                if (connResult.Code == CPResult.CP_RESULT.SUCCESS)
+                if (connResult.Code == CPResult.CP_RESULT.TC_SUCCESS)
                 {
                     m_ConnectedDeviceInfo = connDevInfo;
                     // Subscribes again on every successful connect, so the handler runs once for
@@ -173,7 +173,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
                 }
                 return connResult;
             }
-            return new CPResult(CPResult.CP_RESULT_TYPE.FAILURE, CPResult.CP_RESULT.UNKNOWN,
+            return new CPResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_UNKNOWN,
                         "Unexpected deviceinfo of type: " + deviceInfo.GetType().Name);
         }
 

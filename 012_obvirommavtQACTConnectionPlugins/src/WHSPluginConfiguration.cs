@@ -14,6 +14,10 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
     /// </summary>
     public class WHSPluginConfiguration : IPluginConfiguration
     {
+        /// <summary>
+        /// Name of this plugin's PluginConfig node in the connection configuration.
+        /// </summary>
+        public const string FRIENDLY_NAME = "WHSSimPlugin";
         private const string CONFIG_SECTION = "ConfigSection";
         private const string PLUGIN_CONFIG = "PluginConfig";
         private const string PLUGIN_CONFIG_ELEMENT = "PluginConfigElement";
@@ -40,7 +44,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
 
         public WHSPluginConfiguration()
         {
-            PluginName = "WHSSimPlugin";
+            PluginName = FRIENDLY_NAME;
         }
         /// <summary>
         /// This method Serialize the configuration of this Plugin in

@@ -12,7 +12,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
 {
     /// <summary>
     /// Plugin that finds devices through a single ThesyconUSBTransporter and sends it commands.
-    /// Nearly every command returns CP_RESULT_FAILURE_NOT_INITIALIZED until GetConnectedDeviceList
+    /// Nearly every command returns TC_ERR_NO_TRANSPORTER until GetConnectedDeviceList
     /// has set m_transporter.
     /// </summary>
     public class WHS_ConnectionPlugin : IWHS_ConnectionPlugin
@@ -49,7 +49,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
 
         /// <summary>
         /// Lists the devices found by the transporters and keeps the first transporter that reports
-        /// any devices in m_transporter. Returns CP_RESULT_SUCCESS_NO_DEVICE when nothing is found,
+        /// any devices in m_transporter. Returns TC_SUCCESS with an empty list when nothing is found,
         /// not a failure.
         /// </summary>
         public virtual CPResult GetConnectedDeviceList(List<IPluginConfiguration> lstConPluginConfigs, out List<IConnectedDeviceInfo> deviceInfoList)
@@ -75,7 +75,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
             // handled further down as a success.
             if (thesyconUSBTransporter == null)
             {
-                return new CPResult(CPResult.CP_RESULT_TYPE.CP_RESULT_TYPE_FAILURE, CPResult.CP_RESULT.CP_RESULT_FAILURE_INTERNAL_ERROR, "Cannot initialize Thesycon dll!");
+                return new CPResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_GENERAL_FAILURE, "Cannot initialize Thesycon dll!");
             }
 
             transportersList.Add(thesyconUSBTransporter);
@@ -89,14 +89,14 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
                 {
                     //get all connected device list with the current transporter
                     CPResult resDevList = transp.GetConnectedDeviceList(out phoneList);
-                    if (resDevList.Code == CPResult.CP_RESULT.CP_RESULT_SUCCESS)
+                    if (resDevList.Code == CPResult.CP_RESULT.TC_SUCCESS)
                     {
                         if (phoneList != null && phoneList.Count > 0)
                         {
                             m_transporter = transp;
                             // A non-USB transporter is kept but adds no entries, so deviceInfoList
                             // can come back empty even though the result reports devices found.
-                            if (transp.Transporter_Type != TRANSPORTER_TYPE.TRANSPORTER_TYPE_USB)
+                            if (transp.Transporter_Type != TRANSPORTER_TYPE.THESYCON)
                             {
                                 break;
                             }
@@ -104,7 +104,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
                             //create phone info
                             foreach (KeyValuePair<int, string> entry in phoneList)
                             {
-                                WHSConnectedDeviceInfo devInfo = new WHSConnectedDeviceInfo(entry.Key, entry.Value, CONNECTION_TYPE.CONNECTION_TYPE_USB);
+                                WHSConnectedDeviceInfo devInfo = new WHSConnectedDeviceInfo(entry.Key, entry.Value, CONNECTION_TYPE.CT_THESYCON_WHS);
                                 devInfo.ConnectionPluginRef = this;
                                 devInfo.PluginConfiguration = myPluginConfig;
                                 deviceInfoList.Add(devInfo);
@@ -130,7 +130,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
                 {
                     resMsg.Append("WHS: no connected device is found.");
 
-                    result = new CPResult(CPResult.CP_RESULT_TYPE.CP_RESULT_TYPE_SUCCESS, CPResult.CP_RESULT.CP_RESULT_SUCCESS_NO_DEVICE, resMsg.ToString());
+                    result = new CPResult(CPResult.CP_RESULT_TYPE.INFO, CPResult.CP_RESULT.TC_SUCCESS, resMsg.ToString());
                 }
                 else
                 {
@@ -141,17 +141,17 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
                         resMsg.AppendLine();
                     }
 
-                    result = new CPResult(CPResult.CP_RESULT_TYPE.CP_RESULT_TYPE_SUCCESS, CPResult.CP_RESULT.CP_RESULT_SUCCESS, resMsg.ToString());
+                    result = new CPResult(CPResult.CP_RESULT_TYPE.INFO, CPResult.CP_RESULT.TC_SUCCESS, resMsg.ToString());
                 }
 
-                Logger.Instance.LogToVerbose(LogMsgTypes.Comms, CPLogTag, resMsg.ToString());
+                Logger.Instance.LogToVerbose(LogMsgTypes.Information, CPLogTag, resMsg.ToString());
                 return result;
             }
             catch (Exception e)
             {
                 string errorMessage = string.Format("Unknown Exception \r\n Error: {0}", e.Message);
-                Logger.Instance.Log(LogMsgTypes.Exception, CPLogTag, errorMessage);
-                return new CPResult(CPResult.CP_RESULT_TYPE.CP_RESULT_TYPE_FAILURE, CPResult.CP_RESULT.CP_RESULT_FAILURE_EXCEPTION_OCCURED, errorMessage);
+                Logger.Instance.Log(LogMsgTypes.Error, CPLogTag, errorMessage);
+                return new CPResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_GENERAL_FAILURE, errorMessage);
             }
         }
 
@@ -168,12 +168,12 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
             {
                 if (m_transporter == null)
                 {
-                    return new CPResult(CPResult.CP_RESULT_TYPE.CP_RESULT_TYPE_FAILURE, CPResult.CP_RESULT.CP_RESULT_FAILURE_NOT_INITIALIZED, "Transporter is not initialized!");
+                    return new CPResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_ERR_NO_TRANSPORTER, "Transporter is not initialized!");
                 }
                 WHSConnectedDeviceInfo whsDevInfo = deviceInfo as WHSConnectedDeviceInfo;
                 string deviceNameInOut = whsDevInfo.DeviceName;
                 CPResult res = m_transporter.ConnectToDevice(whsDevInfo.DeviceIndex, ref deviceNameInOut);
-                if (res.Code == CPResult.CP_RESULT.CP_RESULT_SUCCESS)
+                if (res.Code == CPResult.CP_RESULT.TC_SUCCESS)
                 {
                     m_ConnectedDeviceInfo = whsDevInfo;
                     // This cast assumes m_transporter is the Thesycon transporter, which is the
@@ -195,7 +195,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
                 return res;
             }
 
-            return new CPResult(CPResult.CP_RESULT_TYPE.CP_RESULT_TYPE_FAILURE, CPResult.CP_RESULT.CP_RESULT_FAILURE_EXCEPTION_OCCURED, "Unexpected deviceinfo of type: " + deviceInfo.GetType().Name);
+            return new CPResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_GENERAL_FAILURE, "Unexpected deviceinfo of type: " + deviceInfo.GetType().Name);
         }
 
 
@@ -227,7 +227,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
         {
             if (m_transporter == null)
             {
-                return new CPResult(CPResult.CP_RESULT_TYPE.CP_RESULT_TYPE_FAILURE, CPResult.CP_RESULT.CP_RESULT_FAILURE_NOT_INITIALIZED, "Transporter is not initialized!");
+                return new CPResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_ERR_NO_TRANSPORTER, "Transporter is not initialized!");
             }
 
 
@@ -250,13 +250,13 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
             if (m_transporter == null)
             {
                 isConnected = false;
-                return new CPResult(CPResult.CP_RESULT_TYPE.CP_RESULT_TYPE_FAILURE, CPResult.CP_RESULT.CP_RESULT_FAILURE_NOT_INITIALIZED, "Transporter is not initialized!");
+                return new CPResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_ERR_NO_TRANSPORTER, "Transporter is not initialized!");
             }
 
             CMDCheckConnection pCmd = new CMDCheckConnection();
             BaseACPHCommand baseCmd = pCmd;
             CPResult cpRes = m_transporter.GetData(ref baseCmd);
-            if (cpRes.Code == CPResult.CP_RESULT.CP_RESULT_SUCCESS)
+            if (cpRes.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 isConnected = pCmd.isConnected;
             }
@@ -276,13 +276,13 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
         {
             if (m_transporter == null)
             {
-                return new CPResult(CPResult.CP_RESULT_TYPE.CP_RESULT_TYPE_FAILURE, CPResult.CP_RESULT.CP_RESULT_FAILURE_NOT_INITIALIZED, "Transporter is not initialized!");
+                return new CPResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_ERR_NO_TRANSPORTER, "Transporter is not initialized!");
             }
 
             CMDGetTGTV pCmd = new CMDGetTGTV();
             BaseACPHCommand baseCmd = pCmd;
             CPResult cpRes = m_transporter.GetData(ref baseCmd);
-            if (cpRes.Code == CPResult.CP_RESULT.CP_RESULT_SUCCESS)
+            if (cpRes.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 TargetVersion = default(TGTV);
                 try
@@ -292,19 +292,19 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
                     // itself failing.
                     TargetVersion = (TGTV)Enum.ToObject(typeof(TGTV), pCmd.TGTV);
                     string strResMsg = string.Format("Get TGTV successfully.");
-                    Logger.Instance.Log(LogLevels.LOG_LEVEL_NONE, LogMsgTypes.Comms, CPLogTag, strResMsg);
+                    Logger.Instance.Log(LogLevels.Default, LogMsgTypes.Information, CPLogTag, strResMsg);
                     cpRes.SetResult(cpRes.Type, cpRes.Code, strResMsg);
                 }
                 catch (Exception)
                 {
                     string strResMsg = string.Format("Unknown Target Version 0x{0:X8} received.", pCmd.TGTV);
-                    cpRes.SetResult(CPResult.CP_RESULT_TYPE.CP_RESULT_TYPE_FAILURE, CPResult.CP_RESULT.CP_RESULT_FAILURE_INVALID_ARGUMENT, strResMsg);
+                    cpRes.SetResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_INVALID_INPUT, strResMsg);
                 }
             }
             else
             {
                 string strResMsg = string.Format("Failed to Get TGTV.");
-                Logger.Instance.Log(LogLevels.LOG_LEVEL_NONE, LogMsgTypes.Error, CPLogTag, strResMsg);
+                Logger.Instance.Log(LogLevels.Default, LogMsgTypes.Error, CPLogTag, strResMsg);
                 cpRes.SetResult(cpRes.Type, cpRes.Code, strResMsg);
             }
 
@@ -322,7 +322,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
 
             if (m_transporter == null)
             {
-                return new CPResult(CPResult.CP_RESULT_TYPE.CP_RESULT_TYPE_FAILURE, CPResult.CP_RESULT.CP_RESULT_FAILURE_NOT_INITIALIZED, "Transporter is not initialized!");
+                return new CPResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_ERR_NO_TRANSPORTER, "Transporter is not initialized!");
             }
 
             if (OnFileDownloadStarted != null)
@@ -340,20 +340,20 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
             CMDGetImageFileInfo pCmd = new CMDGetImageFileInfo();
             BaseACPHCommand baseCmd = pCmd;
             CPResult cpRes = m_transporter.GetData(ref baseCmd);
-            if (cpRes.Code == CPResult.CP_RESULT.CP_RESULT_SUCCESS)
+            if (cpRes.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 addr = pCmd.ImgFileAddress;
                 m_imgFileAddress = pCmd.ImgFileAddress;
                 size = pCmd.ImgFileSize;
                 m_imgFileSize = pCmd.ImgFileSize;
                 string strResMsg = string.Format("Get image file information successfully.");
-                Logger.Instance.Log(LogLevels.LOG_LEVEL_NONE, LogMsgTypes.Comms, CPLogTag, strResMsg);
+                Logger.Instance.Log(LogLevels.Default, LogMsgTypes.Information, CPLogTag, strResMsg);
                 byte[] payload = null;
                 // If the download fails, the failure result is returned as it is and no file is
                 // created.
                 cpRes = GetData(addr, size, out payload);
 
-                if (cpRes.Code == CPResult.CP_RESULT.CP_RESULT_SUCCESS)
+                if (cpRes.Code == CPResult.CP_RESULT.TC_SUCCESS)
                 {
                     fileInfo = new ImgFileInfo(addr, size);
 
@@ -370,7 +370,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
             else
             {
                 string strResMsg = string.Format("Failed to Get image file information.");
-                Logger.Instance.Log(LogLevels.LOG_LEVEL_NONE, LogMsgTypes.Error, CPLogTag, strResMsg);
+                Logger.Instance.Log(LogLevels.Default, LogMsgTypes.Error, CPLogTag, strResMsg);
                 cpRes.SetResult(cpRes.Type, cpRes.Code, strResMsg);
             }
             return cpRes;
@@ -387,7 +387,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
             payload = null;
             if (m_transporter == null)
             {
-                return new CPResult(CPResult.CP_RESULT_TYPE.CP_RESULT_TYPE_FAILURE, CPResult.CP_RESULT.CP_RESULT_FAILURE_NOT_INITIALIZED, "Transporter is not initialized!");
+                return new CPResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_ERR_NO_TRANSPORTER, "Transporter is not initialized!");
             }
 
             List<byte> temp_payload = new List<byte>();
@@ -417,12 +417,12 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
                 // GetData reads the bytes back. GetData is only called if the request was
                 // accepted.
                 CPResult cpRes = m_transporter.SetData(ref baseCmd);
-                if (cpRes.Code == CPResult.CP_RESULT.CP_RESULT_SUCCESS)
+                if (cpRes.Code == CPResult.CP_RESULT.TC_SUCCESS)
                 {
                     cpRes = m_transporter.GetData(ref baseCmd);
                 }
 
-                if (cpRes.Code == CPResult.CP_RESULT.CP_RESULT_SUCCESS)
+                if (cpRes.Code == CPResult.CP_RESULT.TC_SUCCESS)
                 {
                     // Whatever Data the device returns is appended as it comes, so the result
                     // length depends on the replies and is not checked against size.
@@ -434,7 +434,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
                     // request, not the chunk that failed. Bytes already read are discarded and
                     // payload stays null.
                     resMsg.AppendFormat("GetData failed for Address: 0x{0:X}, Size: {1}", address, total_size);
-                    Logger.Instance.Log(LogLevels.LOG_LEVEL_NONE, LogMsgTypes.Comms, CPLogTag, resMsg.ToString());
+                    Logger.Instance.Log(LogLevels.Default, LogMsgTypes.Information, CPLogTag, resMsg.ToString());
                     cpRes.SetResult(cpRes.Type, cpRes.Code, resMsg.ToString());
                     return cpRes;
                 }
@@ -445,8 +445,8 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
 
             payload = temp_payload.ToArray();
             resMsg.AppendFormat("GetData successfully for Address: 0x{0:X}, Size: {1}", address, total_size);
-            Logger.Instance.Log(LogLevels.LOG_LEVEL_NONE, LogMsgTypes.Comms, CPLogTag, resMsg.ToString());
-            return new CPResult(CPResult.CP_RESULT_TYPE.CP_RESULT_TYPE_SUCCESS, CPResult.CP_RESULT.CP_RESULT_SUCCESS, resMsg.ToString());
+            Logger.Instance.Log(LogLevels.Default, LogMsgTypes.Information, CPLogTag, resMsg.ToString());
+            return new CPResult(CPResult.CP_RESULT_TYPE.INFO, CPResult.CP_RESULT.TC_SUCCESS, resMsg.ToString());
         }
 
         /// <summary>
@@ -458,7 +458,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
         {
             if (m_transporter == null)
             {
-                return new CPResult(CPResult.CP_RESULT_TYPE.CP_RESULT_TYPE_FAILURE, CPResult.CP_RESULT.CP_RESULT_FAILURE_NOT_INITIALIZED, "Transporter is not initialized!");
+                return new CPResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_ERR_NO_TRANSPORTER, "Transporter is not initialized!");
             }
 
             StringBuilder resMsg = new StringBuilder();
@@ -477,7 +477,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
             // with nothing written. Reordering these steps would write into memory that has not
             // been cleared.
             res = EraseData(address, size, BLOCK_SIZE);
-            if (res.Code != CPResult.CP_RESULT.CP_RESULT_SUCCESS)
+            if (res.Code != CPResult.CP_RESULT.TC_SUCCESS)
             {
                 return res;
             }
@@ -528,10 +528,10 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
                 pCmd.Data = package_payload;
 
                 CPResult cpRes = m_transporter.SetData(ref baseCmd);
-                if (cpRes.Code != CPResult.CP_RESULT.CP_RESULT_SUCCESS)
+                if (cpRes.Code != CPResult.CP_RESULT.TC_SUCCESS)
                 {
                     resMsg.AppendFormat("PushImageData failed for Address: 0x{0:X}, Size: {1}", address, total_size);
-                    Logger.Instance.Log(LogLevels.LOG_LEVEL_NONE, LogMsgTypes.Error, CPLogTag, resMsg.ToString());
+                    Logger.Instance.Log(LogLevels.Default, LogMsgTypes.Error, CPLogTag, resMsg.ToString());
                     cpRes.SetResult(cpRes.Type, cpRes.Code, resMsg.ToString());
                     return cpRes;
                 }
@@ -543,8 +543,8 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
             }
 
             resMsg.AppendFormat("PushImageData successfully for Address: 0x{0:X}, Size: {1}", address, total_size);
-            Logger.Instance.Log(LogLevels.LOG_LEVEL_NONE, LogMsgTypes.Comms, CPLogTag, resMsg.ToString());
-            return new CPResult(CPResult.CP_RESULT_TYPE.CP_RESULT_TYPE_SUCCESS, CPResult.CP_RESULT.CP_RESULT_SUCCESS, resMsg.ToString());
+            Logger.Instance.Log(LogLevels.Default, LogMsgTypes.Information, CPLogTag, resMsg.ToString());
+            return new CPResult(CPResult.CP_RESULT_TYPE.INFO, CPResult.CP_RESULT.TC_SUCCESS, resMsg.ToString());
         }
 
         /// <summary>
@@ -555,24 +555,24 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
         {
             if (m_transporter == null)
             {
-                return new CPResult(CPResult.CP_RESULT_TYPE.CP_RESULT_TYPE_FAILURE, CPResult.CP_RESULT.CP_RESULT_FAILURE_NOT_INITIALIZED, "Transporter is not initialized!");
+                return new CPResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_ERR_NO_TRANSPORTER, "Transporter is not initialized!");
             }
 
             CMDEraseImageData pCmd = new CMDEraseImageData(address, size, blockSize);
             BaseACPHCommand baseCmd = pCmd;
             CPResult cpRes = m_transporter.SetData(ref baseCmd);
-            if (cpRes.Code == CPResult.CP_RESULT.CP_RESULT_SUCCESS)
+            if (cpRes.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 string strResMsg = string.Format("Erase data successfully for Address: 0x{0:X}, Size: {1}, BlockSize: {2}",
                     address, size, blockSize);
-                Logger.Instance.Log(LogLevels.LOG_LEVEL_NONE, LogMsgTypes.Comms, CPLogTag, strResMsg);
+                Logger.Instance.Log(LogLevels.Default, LogMsgTypes.Information, CPLogTag, strResMsg);
                 cpRes.SetResult(cpRes.Type, cpRes.Code, strResMsg);
             }
             else
             {
                 string strResMsg = string.Format("Failed to erase data for Address: 0x{0:X}, Size: {1}, BlockSize: {2}",
                     address, size, blockSize);
-                Logger.Instance.Log(LogLevels.LOG_LEVEL_NONE, LogMsgTypes.Error, CPLogTag, strResMsg);
+                Logger.Instance.Log(LogLevels.Default, LogMsgTypes.Error, CPLogTag, strResMsg);
                 cpRes.SetResult(cpRes.Type, cpRes.Code, strResMsg);
             }
 
@@ -583,22 +583,22 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
         {
             if (m_transporter == null)
             {
-                return new CPResult(CPResult.CP_RESULT_TYPE.CP_RESULT_TYPE_FAILURE, CPResult.CP_RESULT.CP_RESULT_FAILURE_NOT_INITIALIZED, "Transporter is not initialized!");
+                return new CPResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_ERR_NO_TRANSPORTER, "Transporter is not initialized!");
             }
 
             CMDEnableANC pCmd = new CMDEnableANC(flag,devID);
             BaseACPHCommand baseCmd = pCmd;
             CPResult cpRes = m_transporter.SetData(ref baseCmd);
-            if (cpRes.Code == CPResult.CP_RESULT.CP_RESULT_SUCCESS)
+            if (cpRes.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 string strResMsg = string.Format("Enable ANC successfully for Flag: {0}.",flag);
-                Logger.Instance.Log(LogLevels.LOG_LEVEL_NONE, LogMsgTypes.Comms, CPLogTag, strResMsg);
+                Logger.Instance.Log(LogLevels.Default, LogMsgTypes.Information, CPLogTag, strResMsg);
                 cpRes.SetResult(cpRes.Type, cpRes.Code, strResMsg);
             }
             else
             {
                 string strResMsg = string.Format("Failed to enable ANC for Flag: {0}.",flag);
-                Logger.Instance.Log(LogLevels.LOG_LEVEL_NONE, LogMsgTypes.Error, CPLogTag, strResMsg);
+                Logger.Instance.Log(LogLevels.Default, LogMsgTypes.Error, CPLogTag, strResMsg);
                 cpRes.SetResult(cpRes.Type, cpRes.Code, strResMsg);
             }
 
@@ -614,20 +614,20 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
             prevAudioTerminalID = 0;
             if (m_transporter == null)
             {
-                return new CPResult(CPResult.CP_RESULT_TYPE.CP_RESULT_TYPE_FAILURE, CPResult.CP_RESULT.CP_RESULT_FAILURE_NOT_INITIALIZED, "Transporter is not initialized!");
+                return new CPResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_ERR_NO_TRANSPORTER, "Transporter is not initialized!");
             }
 
 
             CMDUpdateEndpointIDs pCmd = new CMDUpdateEndpointIDs(refEndpoint, srcID, sinkID);
             BaseACPHCommand baseCmd = pCmd;
             CPResult cpRes = m_transporter.SetData(ref baseCmd);
-            if (cpRes.Code == CPResult.CP_RESULT.CP_RESULT_SUCCESS)
+            if (cpRes.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 cpRes = m_transporter.GetData(ref baseCmd);
-                if (cpRes.Code == CPResult.CP_RESULT.CP_RESULT_SUCCESS)
+                if (cpRes.Code == CPResult.CP_RESULT.TC_SUCCESS)
                 {
                     string strResMsg = string.Format("Updated Endpoint IDs successfully using {0} as a reference. Previous audio terminal ID: {1}", refEndpoint, pCmd.PreviousAudioTerminalID);
-                    Logger.Instance.Log(LogLevels.LOG_LEVEL_NONE, LogMsgTypes.Comms, CPLogTag, strResMsg);
+                    Logger.Instance.Log(LogLevels.Default, LogMsgTypes.Information, CPLogTag, strResMsg);
                     cpRes.SetResult(cpRes.Type, cpRes.Code, strResMsg);
 
                     prevAudioTerminalID = pCmd.PreviousAudioTerminalID;
@@ -636,7 +636,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
             else
             {
                 string strResMsg = string.Format("Failed to Updated Endpoint IDs using {0} as a reference", refEndpoint);
-                Logger.Instance.Log(LogLevels.LOG_LEVEL_NONE, LogMsgTypes.Error, CPLogTag, strResMsg);
+                Logger.Instance.Log(LogLevels.Default, LogMsgTypes.Error, CPLogTag, strResMsg);
                 cpRes.SetResult(cpRes.Type, cpRes.Code, strResMsg);
             }
 
@@ -653,13 +653,13 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
 
             if (m_transporter == null)
             {
-                return new CPResult(CPResult.CP_RESULT_TYPE.CP_RESULT_TYPE_FAILURE, CPResult.CP_RESULT.CP_RESULT_FAILURE_NOT_INITIALIZED, "Transporter is not initialized!");
+                return new CPResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_ERR_NO_TRANSPORTER, "Transporter is not initialized!");
             }
 
             CMDGetCodecInfo pCmd = new CMDGetCodecInfo();
             BaseACPHCommand baseCmd = pCmd;
             CPResult cpRes = m_transporter.GetData(ref baseCmd);
-            if (cpRes.Code == CPResult.CP_RESULT.CP_RESULT_SUCCESS)
+            if (cpRes.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 // The caller reads these values by their position in the list, so the order must
                 // not change.
@@ -667,12 +667,12 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
                 codecList.Add(pCmd.MajorVers);
                 codecList.Add(pCmd.MinorVers);
                 string strResMsg = string.Format("Get codec info successfully.");
-                Logger.Instance.Log(LogLevels.LOG_LEVEL_NONE, LogMsgTypes.Comms, CPLogTag, strResMsg);
+                Logger.Instance.Log(LogLevels.Default, LogMsgTypes.Information, CPLogTag, strResMsg);
             }
             else
             {
                 string strResMsg = string.Format("Failed to get codec info.");
-                Logger.Instance.Log(LogLevels.LOG_LEVEL_NONE, LogMsgTypes.Error, CPLogTag, strResMsg);
+                Logger.Instance.Log(LogLevels.Default, LogMsgTypes.Error, CPLogTag, strResMsg);
             }
             return cpRes;
         }
@@ -686,25 +686,25 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
 
             if (m_transporter == null)
             {
-                return new CPResult(CPResult.CP_RESULT_TYPE.CP_RESULT_TYPE_FAILURE, CPResult.CP_RESULT.CP_RESULT_FAILURE_NOT_INITIALIZED, "Transporter is not initialized!");
+                return new CPResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_ERR_NO_TRANSPORTER, "Transporter is not initialized!");
             }
 
             CMDGetRegisterData pCmd = new CMDGetRegisterData(regInfo);
             BaseACPHCommand baseCmd = pCmd;
             CPResult cpRes = m_transporter.SetData(ref baseCmd);
-            if (cpRes.Code == CPResult.CP_RESULT.CP_RESULT_SUCCESS)
+            if (cpRes.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 cpRes = m_transporter.GetData(ref baseCmd);
-                if (cpRes.Code == CPResult.CP_RESULT.CP_RESULT_SUCCESS)
+                if (cpRes.Code == CPResult.CP_RESULT.TC_SUCCESS)
                 {
                     string strResMsg = string.Format("Get register value successfully for: Address ({0})", regInfo.ID);
-                    Logger.Instance.Log(LogLevels.LOG_LEVEL_NONE, LogMsgTypes.Comms, CPLogTag, strResMsg);
+                    Logger.Instance.Log(LogLevels.Default, LogMsgTypes.Information, CPLogTag, strResMsg);
                 }
             }
             else
             {
                 string strResMsg = string.Format("Failed to get register value for: Address ({0})", regInfo.ID);
-                Logger.Instance.Log(LogLevels.LOG_LEVEL_NONE, LogMsgTypes.Error, CPLogTag, strResMsg);
+                Logger.Instance.Log(LogLevels.Default, LogMsgTypes.Error, CPLogTag, strResMsg);
             }
 
             return cpRes;
@@ -716,22 +716,22 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
 
             if (m_transporter == null)
             {
-                return new CPResult(CPResult.CP_RESULT_TYPE.CP_RESULT_TYPE_FAILURE, CPResult.CP_RESULT.CP_RESULT_FAILURE_NOT_INITIALIZED, "Transporter is not initialized!");
+                return new CPResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_ERR_NO_TRANSPORTER, "Transporter is not initialized!");
             }
 
             CMDSetRegisterData pCmd = new CMDSetRegisterData(regInfo);
             BaseACPHCommand baseCmd = pCmd;
             CPResult cpRes = m_transporter.SetData(ref baseCmd);
 
-            if (cpRes.Code == CPResult.CP_RESULT.CP_RESULT_SUCCESS)
+            if (cpRes.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 string strResMsg = string.Format("Set register value successfully for: Address ({0})", regInfo.ID);
-                Logger.Instance.Log(LogLevels.LOG_LEVEL_NONE, LogMsgTypes.Comms, CPLogTag, strResMsg);
+                Logger.Instance.Log(LogLevels.Default, LogMsgTypes.Information, CPLogTag, strResMsg);
             }
             else
             {
                 string strResMsg = string.Format("Failed to set register value for: Address ({0})", regInfo.ID);
-                Logger.Instance.Log(LogLevels.LOG_LEVEL_NONE, LogMsgTypes.Error, CPLogTag, strResMsg);
+                Logger.Instance.Log(LogLevels.Default, LogMsgTypes.Error, CPLogTag, strResMsg);
             }
             return cpRes;
 
@@ -748,13 +748,13 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
 
             if (m_transporter == null)
             {
-                return new CPResult(CPResult.CP_RESULT_TYPE.CP_RESULT_TYPE_FAILURE, CPResult.CP_RESULT.CP_RESULT_FAILURE_NOT_INITIALIZED, "Transporter is not initialized!");
+                return new CPResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_ERR_NO_TRANSPORTER, "Transporter is not initialized!");
             }
 
             CMDGetCodecInfoV2 pCmd = new CMDGetCodecInfoV2();
             BaseACPHCommand baseCmd = pCmd;
             CPResult cpRes = m_transporter.GetData(ref baseCmd);
-            if (cpRes.Code == CPResult.CP_RESULT.CP_RESULT_SUCCESS)
+            if (cpRes.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 for (int codecCount = 0; codecCount < pCmd.Codecs.Count; codecCount++)
                 {
@@ -764,12 +764,12 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
                     codecList.Add(pCmd.Codecs[codecCount].MinorRev);
                 }
                 string strResMsg = string.Format("Get codec info successfully.");
-                Logger.Instance.Log(LogLevels.LOG_LEVEL_NONE, LogMsgTypes.Comms, CPLogTag, strResMsg);
+                Logger.Instance.Log(LogLevels.Default, LogMsgTypes.Information, CPLogTag, strResMsg);
             }
             else
             {
                 string strResMsg = string.Format("Failed to get codec info.");
-                Logger.Instance.Log(LogLevels.LOG_LEVEL_NONE, LogMsgTypes.Error, CPLogTag, strResMsg);
+                Logger.Instance.Log(LogLevels.Default, LogMsgTypes.Error, CPLogTag, strResMsg);
             }
             return cpRes;
         }
@@ -779,25 +779,25 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
 
             if (m_transporter == null)
             {
-                return new CPResult(CPResult.CP_RESULT_TYPE.CP_RESULT_TYPE_FAILURE, CPResult.CP_RESULT.CP_RESULT_FAILURE_NOT_INITIALIZED, "Transporter is not initialized!");
+                return new CPResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_ERR_NO_TRANSPORTER, "Transporter is not initialized!");
             }
 
             CMDGetRegisterDataV2 pCmd = new CMDGetRegisterDataV2(codecHandle, regInfo);
             BaseACPHCommand baseCmd = pCmd;
             CPResult cpRes = m_transporter.SetData(ref baseCmd);
-            if (cpRes.Code == CPResult.CP_RESULT.CP_RESULT_SUCCESS)
+            if (cpRes.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 cpRes = m_transporter.GetData(ref baseCmd);
-                if (cpRes.Code == CPResult.CP_RESULT.CP_RESULT_SUCCESS)
+                if (cpRes.Code == CPResult.CP_RESULT.TC_SUCCESS)
                 {
                     string strResMsg = string.Format("Get register value successfully for: Address ({0})", regInfo.ID);
-                    Logger.Instance.Log(LogLevels.LOG_LEVEL_NONE, LogMsgTypes.Comms, CPLogTag, strResMsg);
+                    Logger.Instance.Log(LogLevels.Default, LogMsgTypes.Information, CPLogTag, strResMsg);
                 }
             }
             else
             {
                 string strResMsg = string.Format("Failed to get register value for: Address ({0})", regInfo.ID);
-                Logger.Instance.Log(LogLevels.LOG_LEVEL_NONE, LogMsgTypes.Error, CPLogTag, strResMsg);
+                Logger.Instance.Log(LogLevels.Default, LogMsgTypes.Error, CPLogTag, strResMsg);
             }
 
             return cpRes;
@@ -809,22 +809,22 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
 
             if (m_transporter == null)
             {
-                return new CPResult(CPResult.CP_RESULT_TYPE.CP_RESULT_TYPE_FAILURE, CPResult.CP_RESULT.CP_RESULT_FAILURE_NOT_INITIALIZED, "Transporter is not initialized!");
+                return new CPResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_ERR_NO_TRANSPORTER, "Transporter is not initialized!");
             }
 
             CMDSetRegisterDataV2 pCmd = new CMDSetRegisterDataV2(codecHandle, regInfo);
             BaseACPHCommand baseCmd = pCmd;
             CPResult cpRes = m_transporter.SetData(ref baseCmd);
 
-            if (cpRes.Code == CPResult.CP_RESULT.CP_RESULT_SUCCESS)
+            if (cpRes.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 string strResMsg = string.Format("Set register value successfully for: Address ({0})", regInfo.ID);
-                Logger.Instance.Log(LogLevels.LOG_LEVEL_NONE, LogMsgTypes.Comms, CPLogTag, strResMsg);
+                Logger.Instance.Log(LogLevels.Default, LogMsgTypes.Information, CPLogTag, strResMsg);
             }
             else
             {
                 string strResMsg = string.Format("Failed to set register value for: Address ({0})", regInfo.ID);
-                Logger.Instance.Log(LogLevels.LOG_LEVEL_NONE, LogMsgTypes.Error, CPLogTag, strResMsg);
+                Logger.Instance.Log(LogLevels.Default, LogMsgTypes.Error, CPLogTag, strResMsg);
             }
             return cpRes;
 
@@ -841,7 +841,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
 
             if (m_transporter == null)
             {
-                return new CPResult(CPResult.CP_RESULT_TYPE.CP_RESULT_TYPE_FAILURE, CPResult.CP_RESULT.CP_RESULT_FAILURE_NOT_INITIALIZED, "Transporter is not initialized!");
+                return new CPResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_ERR_NO_TRANSPORTER, "Transporter is not initialized!");
             }
 
             CPResult cpRes = null;
@@ -854,19 +854,19 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
                 BaseACPHCommand baseCmd = pCmd;
                 cpRes = m_transporter.SetData(ref baseCmd);
 
-                if (cpRes.Code == CPResult.CP_RESULT.CP_RESULT_SUCCESS)
+                if (cpRes.Code == CPResult.CP_RESULT.TC_SUCCESS)
                 {
                     cpRes = m_transporter.GetData(ref baseCmd);
-                    if (cpRes.Code == CPResult.CP_RESULT.CP_RESULT_SUCCESS)
+                    if (cpRes.Code == CPResult.CP_RESULT.TC_SUCCESS)
                     {
                         string strResMsg = string.Format("Get register value successfully for: Address ({0})", regInfo.ID);
-                        Logger.Instance.Log(LogLevels.LOG_LEVEL_NONE, LogMsgTypes.Comms, CPLogTag, strResMsg);
+                        Logger.Instance.Log(LogLevels.Default, LogMsgTypes.Information, CPLogTag, strResMsg);
                     }
                 }
                 else
                 {
                     string strResMsg = string.Format("Failed to get register value for: Address ({0})", regInfo.ID);
-                    Logger.Instance.Log(LogLevels.LOG_LEVEL_NONE, LogMsgTypes.Error, CPLogTag, strResMsg);
+                    Logger.Instance.Log(LogLevels.Default, LogMsgTypes.Error, CPLogTag, strResMsg);
                     resMsg.Append(strResMsg);
                 }
             }
@@ -874,14 +874,14 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
             if (resMsg.Length > 0)
             {
                 string strResMsg = "Failed to get data for all registers!\r\n";
-                Logger.Instance.Log(LogLevels.LOG_LEVEL_NONE, LogMsgTypes.Error, CPLogTag, strResMsg + resMsg.ToString());
-                cpRes = new CPResult(CPResult.CP_RESULT_TYPE.CP_RESULT_TYPE_FAILURE, CPResult.CP_RESULT.CP_RESULT_FAILURE_INTERNAL_ERROR, strResMsg);
+                Logger.Instance.Log(LogLevels.Default, LogMsgTypes.Error, CPLogTag, strResMsg + resMsg.ToString());
+                cpRes = new CPResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_GENERAL_FAILURE, strResMsg);
             }
             else
             {
                 string strResMsg = string.Format("Get multiple register values successfully.)");
-                Logger.Instance.Log(LogLevels.LOG_LEVEL_NONE, LogMsgTypes.Error, CPLogTag, strResMsg);
-                cpRes = new CPResult(CPResult.CP_RESULT_TYPE.CP_RESULT_TYPE_SUCCESS, CPResult.CP_RESULT.CP_RESULT_SUCCESS, strResMsg);
+                Logger.Instance.Log(LogLevels.Default, LogMsgTypes.Error, CPLogTag, strResMsg);
+                cpRes = new CPResult(CPResult.CP_RESULT_TYPE.INFO, CPResult.CP_RESULT.TC_SUCCESS, strResMsg);
             }
 
             return cpRes;
@@ -897,7 +897,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
 
             if (m_transporter == null)
             {
-                return new CPResult(CPResult.CP_RESULT_TYPE.CP_RESULT_TYPE_FAILURE, CPResult.CP_RESULT.CP_RESULT_FAILURE_NOT_INITIALIZED, "Transporter is not initialized!");
+                return new CPResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_ERR_NO_TRANSPORTER, "Transporter is not initialized!");
             }
 
             CPResult cpRes = null;
@@ -910,15 +910,15 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
                 BaseACPHCommand baseCmd = pCmd;
                 cpRes = m_transporter.SetData(ref baseCmd);
 
-                if (cpRes.Code == CPResult.CP_RESULT.CP_RESULT_SUCCESS)
+                if (cpRes.Code == CPResult.CP_RESULT.TC_SUCCESS)
                 {
                     string strResMsg = string.Format("Set register value successfully for: Address ({0})", regInfo.ID);
-                    Logger.Instance.Log(LogLevels.LOG_LEVEL_NONE, LogMsgTypes.Comms, CPLogTag, strResMsg);
+                    Logger.Instance.Log(LogLevels.Default, LogMsgTypes.Information, CPLogTag, strResMsg);
                 }
                 else
                 {
                     string strResMsg = string.Format("Failed to set register value for: Address ({0})", regInfo.ID);
-                    Logger.Instance.Log(LogLevels.LOG_LEVEL_NONE, LogMsgTypes.Error, CPLogTag, strResMsg);
+                    Logger.Instance.Log(LogLevels.Default, LogMsgTypes.Error, CPLogTag, strResMsg);
                     resMsg.Append(strResMsg);
                 }
 
@@ -927,14 +927,14 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
             if (resMsg.Length > 0)
             {
                 string strResMsg = "Failed to set data for all registers.";
-                Logger.Instance.Log(LogLevels.LOG_LEVEL_NONE, LogMsgTypes.Error, CPLogTag, strResMsg + resMsg.ToString());
-                cpRes = new CPResult(CPResult.CP_RESULT_TYPE.CP_RESULT_TYPE_FAILURE, CPResult.CP_RESULT.CP_RESULT_FAILURE_INTERNAL_ERROR, strResMsg);
+                Logger.Instance.Log(LogLevels.Default, LogMsgTypes.Error, CPLogTag, strResMsg + resMsg.ToString());
+                cpRes = new CPResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_GENERAL_FAILURE, strResMsg);
             }
             else
             {
                 string strResMsg = string.Format("Set multiple register values successfully.)");
-                Logger.Instance.Log(LogLevels.LOG_LEVEL_NONE, LogMsgTypes.Error, CPLogTag, strResMsg);
-                cpRes = new CPResult(CPResult.CP_RESULT_TYPE.CP_RESULT_TYPE_SUCCESS, CPResult.CP_RESULT.CP_RESULT_SUCCESS, strResMsg);
+                Logger.Instance.Log(LogLevels.Default, LogMsgTypes.Error, CPLogTag, strResMsg);
+                cpRes = new CPResult(CPResult.CP_RESULT_TYPE.INFO, CPResult.CP_RESULT.TC_SUCCESS, strResMsg);
             }
 
             return cpRes;
@@ -950,7 +950,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
 
             if (m_transporter == null)
             {
-                return new CPResult(CPResult.CP_RESULT_TYPE.CP_RESULT_TYPE_FAILURE, CPResult.CP_RESULT.CP_RESULT_FAILURE_NOT_INITIALIZED, "Transporter is not initialized!");
+                return new CPResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_ERR_NO_TRANSPORTER, "Transporter is not initialized!");
             }
 
             CPResult cpRes = null;
@@ -963,19 +963,19 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
                 BaseACPHCommand baseCmd = pCmd;
                 cpRes = m_transporter.SetData(ref baseCmd);
 
-                if (cpRes.Code == CPResult.CP_RESULT.CP_RESULT_SUCCESS)
+                if (cpRes.Code == CPResult.CP_RESULT.TC_SUCCESS)
                 {
                     cpRes = m_transporter.GetData(ref baseCmd);
-                    if (cpRes.Code == CPResult.CP_RESULT.CP_RESULT_SUCCESS)
+                    if (cpRes.Code == CPResult.CP_RESULT.TC_SUCCESS)
                     {
                         string strResMsg = string.Format("Get register value successfully for: Address ({0})", regInfo.ID);
-                        Logger.Instance.Log(LogLevels.LOG_LEVEL_NONE, LogMsgTypes.Comms, CPLogTag, strResMsg);
+                        Logger.Instance.Log(LogLevels.Default, LogMsgTypes.Information, CPLogTag, strResMsg);
                     }
                 }
                 else
                 {
                     string strResMsg = string.Format("Failed to get register value for: Address ({0})", regInfo.ID);
-                    Logger.Instance.Log(LogLevels.LOG_LEVEL_NONE, LogMsgTypes.Error, CPLogTag, strResMsg);
+                    Logger.Instance.Log(LogLevels.Default, LogMsgTypes.Error, CPLogTag, strResMsg);
                     resMsg.Append(strResMsg);
                 }
             }
@@ -983,14 +983,14 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
             if (resMsg.Length > 0)
             {
                 string strResMsg = "Failed to get data for all registers!\r\n";
-                Logger.Instance.Log(LogLevels.LOG_LEVEL_NONE, LogMsgTypes.Error, CPLogTag, strResMsg + resMsg.ToString());
-                cpRes = new CPResult(CPResult.CP_RESULT_TYPE.CP_RESULT_TYPE_FAILURE, CPResult.CP_RESULT.CP_RESULT_FAILURE_INTERNAL_ERROR, strResMsg);
+                Logger.Instance.Log(LogLevels.Default, LogMsgTypes.Error, CPLogTag, strResMsg + resMsg.ToString());
+                cpRes = new CPResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_GENERAL_FAILURE, strResMsg);
             }
             else
             {
                 string strResMsg = string.Format("Get multiple register values successfully.)");
-                Logger.Instance.Log(LogLevels.LOG_LEVEL_NONE, LogMsgTypes.Error, CPLogTag, strResMsg);
-                cpRes = new CPResult(CPResult.CP_RESULT_TYPE.CP_RESULT_TYPE_SUCCESS, CPResult.CP_RESULT.CP_RESULT_SUCCESS, strResMsg);
+                Logger.Instance.Log(LogLevels.Default, LogMsgTypes.Error, CPLogTag, strResMsg);
+                cpRes = new CPResult(CPResult.CP_RESULT_TYPE.INFO, CPResult.CP_RESULT.TC_SUCCESS, strResMsg);
             }
 
             return cpRes;
@@ -1005,7 +1005,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
 
             if (m_transporter == null)
             {
-                return new CPResult(CPResult.CP_RESULT_TYPE.CP_RESULT_TYPE_FAILURE, CPResult.CP_RESULT.CP_RESULT_FAILURE_NOT_INITIALIZED, "Transporter is not initialized!");
+                return new CPResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_ERR_NO_TRANSPORTER, "Transporter is not initialized!");
             }
 
             CPResult cpRes = null;
@@ -1018,15 +1018,15 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
                 BaseACPHCommand baseCmd = pCmd;
                 cpRes = m_transporter.SetData(ref baseCmd);
 
-                if (cpRes.Code == CPResult.CP_RESULT.CP_RESULT_SUCCESS)
+                if (cpRes.Code == CPResult.CP_RESULT.TC_SUCCESS)
                 {
                     string strResMsg = string.Format("Set register value successfully for: Address ({0})", regInfo.ID);
-                    Logger.Instance.Log(LogLevels.LOG_LEVEL_NONE, LogMsgTypes.Comms, CPLogTag, strResMsg);
+                    Logger.Instance.Log(LogLevels.Default, LogMsgTypes.Information, CPLogTag, strResMsg);
                 }
                 else
                 {
                     string strResMsg = string.Format("Failed to set register value for: Address ({0})", regInfo.ID);
-                    Logger.Instance.Log(LogLevels.LOG_LEVEL_NONE, LogMsgTypes.Error, CPLogTag, strResMsg);
+                    Logger.Instance.Log(LogLevels.Default, LogMsgTypes.Error, CPLogTag, strResMsg);
                     resMsg.Append(strResMsg);
                 }
 
@@ -1035,14 +1035,14 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
             if (resMsg.Length > 0)
             {
                 string strResMsg = "Failed to set data for all registers.";
-                Logger.Instance.Log(LogLevels.LOG_LEVEL_NONE, LogMsgTypes.Error, CPLogTag, strResMsg + resMsg.ToString());
-                cpRes = new CPResult(CPResult.CP_RESULT_TYPE.CP_RESULT_TYPE_FAILURE, CPResult.CP_RESULT.CP_RESULT_FAILURE_INTERNAL_ERROR, strResMsg);
+                Logger.Instance.Log(LogLevels.Default, LogMsgTypes.Error, CPLogTag, strResMsg + resMsg.ToString());
+                cpRes = new CPResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_GENERAL_FAILURE, strResMsg);
             }
             else
             {
                 string strResMsg = string.Format("Set multiple register values successfully.)");
-                Logger.Instance.Log(LogLevels.LOG_LEVEL_NONE, LogMsgTypes.Error, CPLogTag, strResMsg);
-                cpRes = new CPResult(CPResult.CP_RESULT_TYPE.CP_RESULT_TYPE_SUCCESS, CPResult.CP_RESULT.CP_RESULT_SUCCESS, strResMsg);
+                Logger.Instance.Log(LogLevels.Default, LogMsgTypes.Error, CPLogTag, strResMsg);
+                cpRes = new CPResult(CPResult.CP_RESULT_TYPE.INFO, CPResult.CP_RESULT.TC_SUCCESS, strResMsg);
             }
 
             return cpRes;
@@ -1059,25 +1059,25 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
 
             if (m_transporter == null)
             {
-                return new CPResult(CPResult.CP_RESULT_TYPE.CP_RESULT_TYPE_FAILURE, CPResult.CP_RESULT.CP_RESULT_FAILURE_NOT_INITIALIZED, "Transporter is not initialized!");
+                return new CPResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_ERR_NO_TRANSPORTER, "Transporter is not initialized!");
             }
 
             CMDDriverServiceVersion pCmd = new CMDDriverServiceVersion();
             BaseACPHCommand baseCmd = pCmd;
             CPResult cpRes = m_transporter.GetData(ref baseCmd);
 
-            if (cpRes.Code == CPResult.CP_RESULT.CP_RESULT_SUCCESS)
+            if (cpRes.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 majorRevision = pCmd.Major;
                 minorRevision = pCmd.Minor;
 
                 string strResMsg = string.Format("Successfuly retrieved Driver Service Version");
-                Logger.Instance.Log(LogLevels.LOG_LEVEL_NONE, LogMsgTypes.Comms, CPLogTag, strResMsg);
+                Logger.Instance.Log(LogLevels.Default, LogMsgTypes.Information, CPLogTag, strResMsg);
             }
             else
             {
                 string strResMsg = string.Format("Failed to retrieve Driver Service Version.");
-                Logger.Instance.Log(LogLevels.LOG_LEVEL_NONE, LogMsgTypes.Error, CPLogTag, strResMsg);
+                Logger.Instance.Log(LogLevels.Default, LogMsgTypes.Error, CPLogTag, strResMsg);
             }
             return cpRes;
         }
@@ -1207,7 +1207,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
         /// </summary>
         private void CheckConnectionThread()
         {
-            Logger.Instance.Log(LogMsgTypes.Comms, CPLogTag, "[CheckConnectionThread] Started thread.");
+            Logger.Instance.Log(LogMsgTypes.Information, CPLogTag, "[CheckConnectionThread] Started thread.");
 
             //Totally unnecessary to allocate memory for this every time, but not a big deal 
             //and this is the only thread in which we're touching this object so no need to put locks.
@@ -1218,19 +1218,19 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
 
             while (true)
             {
-                Logger.Instance.LogToDebug(LogMsgTypes.Comms, CPLogTag, "[CheckConnectionThread] Waiting for next check.");
+                Logger.Instance.LogToDebug(LogMsgTypes.Information, CPLogTag, "[CheckConnectionThread] Waiting for next check.");
                 //Check for connection once per CONNECTION_CHECK_INTERVAL
                 if (m_ConnectionCheckThreadStopEvent.WaitOne(CONNECTION_CHECK_INTERVAL))
                 {
                     //stop checking for connection - exit thread
-                    Logger.Instance.Log(LogMsgTypes.Comms, CPLogTag, "[CheckConnectionThread] Received stop thread event.");
+                    Logger.Instance.Log(LogMsgTypes.Information, CPLogTag, "[CheckConnectionThread] Received stop thread event.");
 
                     //When the user disconnected manually
                     arg = new CPWHSBaseEventArg(CPWHS_Events.TCE_PHONE_DISCONNECTED);
                     break;
                 }
 
-                Logger.Instance.LogToDebug(LogMsgTypes.Comms, CPLogTag, "[CheckConnectionThread]Sending CheckConnection command....");
+                Logger.Instance.LogToDebug(LogMsgTypes.Information, CPLogTag, "[CheckConnectionThread]Sending CheckConnection command....");
 
                 // The flag is raised only around this one call, so the transporter can handle
                 // link-check traffic differently.
@@ -1240,9 +1240,9 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
                 m_transporter.CheckingConnection = false;
 
                 //if we failed to get connection cmd - maybe we got disconnected
-                if (cpRes.Code != CPResult.CP_RESULT.CP_RESULT_SUCCESS)
+                if (cpRes.Code != CPResult.CP_RESULT.TC_SUCCESS)
                 {
-                    Logger.Instance.Log(LogMsgTypes.Comms, CPLogTag, "[CheckConnectionThread] Reporting broken connection");
+                    Logger.Instance.Log(LogMsgTypes.Information, CPLogTag, "[CheckConnectionThread] Reporting broken connection");
                     //report to whoever is listening that the phone was disconnected
                     arg = new CPWHSBaseEventArg(CPWHS_Events.TCE_BROKEN_PHONE_CONNECTION);
 
@@ -1251,7 +1251,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
                 }
                 else
                 {
-                    Logger.Instance.LogToDebug(LogMsgTypes.Comms, CPLogTag, "[CheckConnectionThread] Connected checked successfully");
+                    Logger.Instance.LogToDebug(LogMsgTypes.Information, CPLogTag, "[CheckConnectionThread] Connected checked successfully");
                 }
 
             }
@@ -1259,11 +1259,11 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
             // Subscribers are called on this worker thread, not on the thread that connected.
             if (OnDeviceDisconnected != null)
             {
-                Logger.Instance.LogToDebug(LogMsgTypes.Comms, CPLogTag, "[CheckConnectionThread]Notifying phone is disconnected...");
+                Logger.Instance.LogToDebug(LogMsgTypes.Information, CPLogTag, "[CheckConnectionThread]Notifying phone is disconnected...");
                 OnDeviceDisconnected.Invoke(this, arg);
             }
 
-            Logger.Instance.Log(LogMsgTypes.Comms, CPLogTag, "[CheckConnectionThread]Closing thread");
+            Logger.Instance.Log(LogMsgTypes.Information, CPLogTag, "[CheckConnectionThread]Closing thread");
         }
 
         #endregion Thread: m_ConnectionCheckThread

@@ -47,7 +47,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
 				if (Constants.INVALID_COMMAND == ResultCode)
 				{
 					string message = string.Format("INVALID COMMAND: COMMAND NOT SUPPORTED");
-						Logger.Instance.Log(LogLevels.debug, LogMsgTypes.warning, message,
+						Logger.Instance.Log(LogLevels.Debug, LogMsgTypes.Warning, message,
 						Constants.ADIERTC_LOG_TAG, Constants.LOGCONTROLID);
 
 					
@@ -57,7 +57,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
 				{
 					string message = string.Format("Error: Unexpected response buffer size received. Expected: 0x8. Received: 0x{0:X} .", m_respPayload.Length);
 				
-					Logger.Instance.Log(LogLevels.debug, LogMsgTypes.warning, message, Constants.ADIERTC_LOG_TAG,
+					Logger.Instance.Log(LogLevels.Debug, LogMsgTypes.Warning, message, Constants.ADIERTC_LOG_TAG,
 						Constants.LOGCONTROLID);
 					return false;
 				}

@@ -54,7 +54,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
 			{
 				string message = string.Format("Unexpected response buffer size received. Received: 0x{0:X}. Expected: 0x{1:X}",
 					m_respPayload.Length, RegisterInfoList.Count * 4);
-                Logger.Instance.Log(LogLevels.debug, LogMsgTypes.error, message,
+                Logger.Instance.Log(LogLevels.Debug, LogMsgTypes.Error, message,
 					Constants.ADIERTC_LOG_TAG);
 				return false;
 			}

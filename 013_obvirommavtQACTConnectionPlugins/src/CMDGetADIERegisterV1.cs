@@ -59,7 +59,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
 				result = false;
 				
 				string message = string.Format("Error: Unexpected response buffer size received. Expected: 0x4. Received: 0x{0:X} .", m_respPayload.Length);
-                Logger.Instance.Log(LogLevels.debug, LogMsgTypes.error, message, Constants.ADIERTC_LOG_TAG,
+                Logger.Instance.Log(LogLevels.Debug, LogMsgTypes.Error, message, Constants.ADIERTC_LOG_TAG,
 					Constants.LOGCONTROLID);
 			}
 			return result;

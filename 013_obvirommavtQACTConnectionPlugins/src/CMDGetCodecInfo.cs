@@ -50,7 +50,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
 			else
 			{
 				string message = string.Format("Unexpected response buffer size received. Received: 0x{0:X} .", m_respPayload.Length);
-			    Logger.Instance.Log(LogLevels.debug, LogMsgTypes.warning, message, Constants.ADIERTC_LOG_TAG,
+			    Logger.Instance.Log(LogLevels.Debug, LogMsgTypes.Warning, message, Constants.ADIERTC_LOG_TAG,
 				    Constants.LOGCONTROLID);
 				result = false;
 			}

@@ -161,7 +161,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
             }
 
             string errMsg = string.Format("Error: Unexpected response buffer size received. Expected: 0x8. Received: 0x{0:X} .", m_respPayload.Length);
-            Logger.Instance.Log(LogMsgTypes.MSG_TYPE_ERROR_MSG, TCLogTag, errMsg);
+            Logger.Instance.Log(LogMsgTypes.Error, TCLogTag, errMsg);
             return false;
         }
 

@@ -57,13 +57,13 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
             // An empty list is rejected before TargetIndicesList[0] is touched below.
             if ((TargetIndicesList == null) || (TargetIndicesList.Length == 0))
             {
-                Logger.Instance.Log(LogMsgTypes.MSG_TYPE_ERROR_MSG, TCLogTag, "[BatchSetCommand]Received NULL or zero size indices list");
+                Logger.Instance.Log(LogMsgTypes.Error, TCLogTag, "[BatchSetCommand]Received NULL or zero size indices list");
                 return false;
             }
 
             if ((SourcePayload == null) || (SourcePayload.Length == 0))
             {
-                Logger.Instance.Log(LogMsgTypes.MSG_TYPE_ERROR_MSG, TCLogTag, "[BatchSetCommand]Received NULL or zero size source payload");
+                Logger.Instance.Log(LogMsgTypes.Error, TCLogTag, "[BatchSetCommand]Received NULL or zero size source payload");
                 return false;
             }
 
@@ -143,7 +143,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
                                     {
                                         retVal = false;
                                         string errMsg = string.Format("Unexpected end of response buffer in BatchSet Command.");
-                                        Logger.Instance.Log(LogMsgTypes.MSG_TYPE_ERROR_MSG, TCLogTag, errMsg);
+                                        Logger.Instance.Log(LogMsgTypes.Error, TCLogTag, errMsg);
                                         // Returns without closing the reader. The streams are
                                         // memory-only and are left for collection.
                                         return retVal;
@@ -155,7 +155,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
                         {
                             // Failure codes with a zero count are treated as a malformed reply.
                             retVal = false;
-                            Logger.Instance.Log(LogMsgTypes.MSG_TYPE_ERROR_MSG, TCLogTag, "Unexpected response received in BatchSet Command. Failed indices length received as 0.");
+                            Logger.Instance.Log(LogMsgTypes.Error, TCLogTag, "Unexpected response received in BatchSet Command. Failed indices length received as 0.");
                         }
 
                         RespBuffer.Close();
@@ -165,7 +165,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
                     {
                         retVal = false;
                         string errMsg = string.Format("No response buffer received in BatchSet Command. Expecting response buffer with list of failed indices");
-                        Logger.Instance.Log(LogMsgTypes.MSG_TYPE_ERROR_MSG, TCLogTag, errMsg);
+                        Logger.Instance.Log(LogMsgTypes.Error, TCLogTag, errMsg);
                     }
                 }
             }
@@ -376,7 +376,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
                 {
                     // Unknown extensions are kept, not dropped. PhoneFilePath holds the result of
                     // the UTF-16 decode in that case.
-                    Logger.Instance.Log(LogMsgTypes.MSG_TYPE_WARN_MSG, "TC_Online", "Unrecognized file extention found!!");
+                    Logger.Instance.Log(LogMsgTypes.Warning, "TC_Online", "Unrecognized file extention found!!");
                 }
 
             }
@@ -744,7 +744,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
                 catch (EndOfStreamException)
                 {
                     string errMsg = string.Format("[CMD: 0x{0:X}] Unexpected end of response buffer", this.CommandID);
-                    Logger.Instance.Log(LogMsgTypes.MSG_TYPE_ERROR_MSG, TCLogTag, errMsg);
+                    Logger.Instance.Log(LogMsgTypes.Error, TCLogTag, errMsg);
                 }
             }
 
@@ -853,7 +853,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
             }
 
             string errMsg = string.Format("Error: Unexpected response buffer size received. Expected: 0x8. Received: 0x{0:X} .", m_respPayload.Length);
-            Logger.Instance.Log(LogLevels.LEVEL_1, LogMsgTypes.MSG_TYPE_ERROR_MSG, "ADIERTC", errMsg);
+            Logger.Instance.Log(LogLevels.Default, LogMsgTypes.Error, "ADIERTC", errMsg);
             return false;
         }
 

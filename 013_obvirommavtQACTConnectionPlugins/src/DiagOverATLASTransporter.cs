@@ -5,10 +5,8 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
     using System.Runtime.InteropServices;
     using actpInterOp;
     using System.Collections.Generic;
-    using UtilityLib.Timers;
     using obviro.mm.avt.Diagnostics.Logging;
     using System.Threading;
-    using obviro.mm.avt.Diagnostics.Commanding;
     using System.Text;
 
     #region class DiagOverATLASTransporter
@@ -116,7 +114,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
                         break;
                 }
 
-                Logger.Instance.Log(LogMsgTypes.MSG_TYPE_EXCEPTION, this.CPLogTag, strMessage);
+                Logger.Instance.Log(LogMsgTypes.Error, this.CPLogTag, strMessage);
             }
             // Created outside the try so it exists even when the COM object does not.
             this.m_ATPOccupiedEvent = new AutoResetEvent(true);
@@ -153,7 +151,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
 
                 m_PhoneIndex_NameMap = new Dictionary<int, string>(phoneIndex_NameMap);
 
-                cpResult = new CPResult(CPResult.CP_RESULT_TYPE.RESULT_TYPE_SUCCESS, CPResult.CP_RESULT.RESULT_SUCCESS, "");
+                cpResult = new CPResult(CPResult.CP_RESULT_TYPE.INFO, CPResult.CP_RESULT.TC_SUCCESS, "");
 
                 StringBuilder sbLog = new StringBuilder();
                 sbLog.AppendLine("Connected phone list...");
@@ -162,7 +160,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
                     sbLog.AppendFormat("Phone index: {0} Phone Name: {1}.", PhoneInfo.Key, PhoneInfo.Value);
                     sbLog.AppendLine();
                 }
-                Logger.Instance.LogToVerbose(LogMsgTypes.MSG_TYPE_DEBUG, this.CPLogTag, sbLog.ToString());
+                Logger.Instance.LogToVerbose(LogMsgTypes.Information, this.CPLogTag, sbLog.ToString());
             }
             catch (COMException ex)
             {
@@ -183,17 +181,56 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
                         break;
                 }
 
-                Logger.Instance.Log(LogMsgTypes.MSG_TYPE_EXCEPTION, this.CPLogTag, strMessage);
-                cpResult = new CPResult(CPResult.CP_RESULT_TYPE.RESULT_TYPE_FAILURE, CPResult.CP_RESULT.RESULT_UNKNOWN_ERROR, strMessage);
+                Logger.Instance.Log(LogMsgTypes.Error, this.CPLogTag, strMessage);
+                cpResult = new CPResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_UNKNOWN, strMessage);
             }
             catch (Exception ex)
             {
                 string strMessage = string.Format("Unknown Exception \r\n Error: {0}", ex.Message);
 
-                Logger.Instance.Log(LogMsgTypes.MSG_TYPE_EXCEPTION, this.CPLogTag, strMessage);
-                cpResult = new CPResult(CPResult.CP_RESULT_TYPE.RESULT_TYPE_FAILURE, CPResult.CP_RESULT.RESULT_UNEXPECTED_ERROR, strMessage);
+                Logger.Instance.Log(LogMsgTypes.Error, this.CPLogTag, strMessage);
+                cpResult = new CPResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_GENERAL_FAILURE, strMessage);
             }
 
+            return cpResult;
+        }
+
+        /// <summary>
+        /// Connects to the phone of the given index in the last phone list and starts receiving its
+        /// log packets. The name comes back from that list.
+        /// </summary>
+        internal virtual CPResult ConnectToPhone(int index, ref string strPhoneName)
+        {
+            CPResult cpResult = null;
+            try
+            {
+                this.m_ACTPCOMObj.ConnectSelectedPhone(index);
+
+                string phoneName;
+                if (m_PhoneIndex_NameMap != null && m_PhoneIndex_NameMap.TryGetValue(index, out phoneName))
+                {
+                    strPhoneName = phoneName;
+                }
+
+                // Removed first so that a reconnect does not attach the handler twice.
+                this.m_ACTPCOMObj.ReceiveLogPacketData -= m_ACTPCOMObj_ReceiveLogPacketData;
+                this.m_ACTPCOMObj.ReceiveLogPacketData += m_ACTPCOMObj_ReceiveLogPacketData;
+
+                cpResult = new CPResult(CPResult.CP_RESULT_TYPE.INFO, CPResult.CP_RESULT.TC_SUCCESS, "Connected to phone: " + strPhoneName);
+                Logger.Instance.Log(LogMsgTypes.Information, this.CPLogTag, cpResult.Description);
+            }
+            catch (COMException ex)
+            {
+                string strMessage = string.Format("COM Exception while connecting Phone: {0}.\r\nError Code: 0x{1:X} Error: {2}", strPhoneName, ex.ErrorCode, ex.Message);
+                Logger.Instance.Log(LogMsgTypes.Error, this.CPLogTag, strMessage);
+                cpResult = new CPResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_NO_CONNECTION, strMessage);
+            }
+            catch (Exception ex)
+            {
+                string strMessage = string.Format("Unknown Exception \r\n Error: {0}", ex.Message);
+                Logger.Instance.Log(LogMsgTypes.Error, this.CPLogTag, strMessage);
+                cpResult = new CPResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_GENERAL_FAILURE, strMessage);
+            }
             return cpResult;
         }
 
@@ -223,25 +260,25 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
             {
                 this.m_ACTPCOMObj.Disconnect();
 
-                cpResult = new CPResult(CPResult.CP_RESULT_TYPE.RESULT_TYPE_SUCCESS, CPResult.CP_RESULT.RESULT_SUCCESS, "");
+                cpResult = new CPResult(CPResult.CP_RESULT_TYPE.INFO, CPResult.CP_RESULT.TC_SUCCESS, "");
 
-                Logger.Instance.Log(LogMsgTypes.MSG_TYPE_DEBUG, this.CPLogTag, "Disconnected from phone.");
+                Logger.Instance.Log(LogMsgTypes.Information, this.CPLogTag, "Disconnected from phone.");
             }
             catch (COMException ex)
             {
                 string strMessage = string.Format("COM Exception while disconnecting Phone.\r\nError Code: 0x{0:X} Error: {1}", ex.ErrorCode, ex.Message);
 
-                Logger.Instance.Log(LogMsgTypes.MSG_TYPE_EXCEPTION, this.CPLogTag, strMessage);
+                Logger.Instance.Log(LogMsgTypes.Error, this.CPLogTag, strMessage);
 
-                cpResult = new CPResult(CPResult.CP_RESULT_TYPE.RESULT_TYPE_FAILURE, CPResult.CP_RESULT.RESULT_DISCONNECT_ERROR, strMessage);
+                cpResult = new CPResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_NO_CONNECTION, strMessage);
             }
             catch (Exception ex)
             {
                 string strMessage = string.Format("Unknown Exception \r\n Error: {0}", ex.Message);
 
-                Logger.Instance.Log(LogMsgTypes.MSG_TYPE_EXCEPTION, this.CPLogTag, strMessage);
+                Logger.Instance.Log(LogMsgTypes.Error, this.CPLogTag, strMessage);
 
-                cpResult = new CPResult(CPResult.CP_RESULT_TYPE.RESULT_TYPE_FAILURE, CPResult.CP_RESULT.RESULT_UNEXPECTED_ERROR, strMessage);
+                cpResult = new CPResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_GENERAL_FAILURE, strMessage);
             }
             return cpResult;
         }
@@ -268,14 +305,14 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
                 // check does not mark the phone as lost while a longer command is running.
                 if (cmdObject.CommandID == Convert.ToInt16(TargetCommands.CMD_CHECK_CONNECTION))
                 {
-                    Logger.Instance.Log(LogMsgTypes.MSG_TYPE_DEBUG, this.CPLogTag, @"Ignoring check connection command as other priorty task is going on");
-                    cpResult = new CPResult(CPResult.CP_RESULT_TYPE.RESULT_TYPE_SUCCESS, CPResult.CP_RESULT.RESULT_SUCCESS, @"Ignoring check connection as other priorty task is going on");
+                    Logger.Instance.Log(LogMsgTypes.Information, this.CPLogTag, @"Ignoring check connection command as other priorty task is going on");
+                    cpResult = new CPResult(CPResult.CP_RESULT_TYPE.INFO, CPResult.CP_RESULT.TC_SUCCESS, @"Ignoring check connection as other priorty task is going on");
                     return cpResult;
                 }
                 else
                 {
-                    Logger.Instance.LogToDebug(LogMsgTypes.MSG_TYPE_DEBUG, this.CPLogTag, "[SendCommand]Timedout to acquire ATPOccupied_event");
-                    return new CPResult(CPResult.CP_RESULT_TYPE.RESULT_TYPE_FAILURE, CPResult.CP_RESULT.RESULT_UNKNOWN_ERROR, @"Timedout to acquire ATPOccupied_event");
+                    Logger.Instance.LogToDebug(LogMsgTypes.Information, this.CPLogTag, "[SendCommand]Timedout to acquire ATPOccupied_event");
+                    return new CPResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_UNKNOWN, @"Timedout to acquire ATPOccupied_event");
                 }
             }
             
@@ -285,9 +322,9 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
                 if (cmdObject == null)
                 {
                     strMessageLog = string.Format("[SendCommand] Error while executing command. Received null Command Object");
-                    Logger.Instance.Log(LogLevels.LOG_LEVEL_VERBOSE, LogMsgTypes.MSG_TYPE_ERROR, this.CPLogTag, strMessageLog);
+                    Logger.Instance.Log(LogLevels.Verbose, LogMsgTypes.Error, this.CPLogTag, strMessageLog);
 
-                    cpResult = new CPResult(CPResult.CP_RESULT_TYPE.RESULT_TYPE_FAILURE, CPResult.CP_RESULT.RESULT_PARAMETER_ERROR, strMessageLog);
+                    cpResult = new CPResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_INVALID_INPUT, strMessageLog);
 
                     this.m_ATPOccupiedEvent.Set();
                     return cpResult;
@@ -299,9 +336,9 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
                 if (!BaseACPHCommand.GenerateCmdBuffer(cmdObject, out cmdBuffer))
                 {
                     strMessageLog = string.Format("[{0}]Error while executing command. Failed to construt command buffer.", strADIOCommand);
-                    Logger.Instance.Log(LogLevels.LOG_LEVEL_VERBOSE, LogMsgTypes.MSG_TYPE_ERROR, this.CPLogTag, strMessageLog);
+                    Logger.Instance.Log(LogLevels.Verbose, LogMsgTypes.Error, this.CPLogTag, strMessageLog);
 
-                    cpResult = new CPResult(CPResult.CP_RESULT_TYPE.RESULT_TYPE_FAILURE, CPResult.CP_RESULT.RESULT_PARAMETER_ERROR, strMessageLog);
+                    cpResult = new CPResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_INVALID_INPUT, strMessageLog);
 
                     this.m_ATPOccupiedEvent.Set();
                     return cpResult;
@@ -341,7 +378,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
                         }
                     }
                     else
-                        Logger.Instance.Log(LogLevels.LOG_LEVEL_NORMAL, LogMsgTypes.MSG_TYPE_DEBUG, this.CPLogTag, "m_ACTPCOMObj is NULL");
+                        Logger.Instance.Log(LogLevels.Default, LogMsgTypes.Information, this.CPLogTag, "m_ACTPCOMObj is NULL");
 
                     retryCount--;
                 }
@@ -354,9 +391,9 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
 
                     strMessageLog = string.Format("[{0}] Error while executing command. No response received from phone\r\n", strADIOCommand);
                     strMessageLog += cmdObject.PrintCommandBuffer();
-                    Logger.Instance.Log(LogLevels.LOG_LEVEL_NORMAL, LogMsgTypes.MSG_TYPE_ERROR, this.CPLogTag, strMessageLog);
+                    Logger.Instance.Log(LogLevels.Default, LogMsgTypes.Error, this.CPLogTag, strMessageLog);
 
-                    cpResult = new CPResult(CPResult.CP_RESULT_TYPE.RESULT_TYPE_FAILURE, CPResult.CP_RESULT.RESULT_UNKNOWN_ERROR, strMessageLog);
+                    cpResult = new CPResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_UNKNOWN, strMessageLog);
 
                     this.m_ATPOccupiedEvent.Set();
                     return cpResult;
@@ -371,7 +408,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
                 if (cmdObject.PrintBufferAlways == true)
                 {
                     sbLog.AppendLine(cmdObject.PrintResponseBuffer());
-                    Logger.Instance.Log(LogLevels.LOG_LEVEL_NORMAL, LogMsgTypes.MSG_TYPE_DEBUG, this.CPLogTag, sbLog.ToString());
+                    Logger.Instance.Log(LogLevels.Default, LogMsgTypes.Information, this.CPLogTag, sbLog.ToString());
                 }
 
                 if (false == bParseResult)
@@ -380,9 +417,9 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
                     strMessageLog = string.Format("[{0}] Error while executing command. Invalid response received\r\n", strADIOCommand);
                     strMessageLog += cmdObject.PrintCommandBuffer();
                     strMessageLog += cmdObject.PrintResponseBuffer();
-                    Logger.Instance.Log(LogLevels.LOG_LEVEL_VERBOSE, LogMsgTypes.MSG_TYPE_ERROR, this.CPLogTag, strMessageLog);
+                    Logger.Instance.Log(LogLevels.Verbose, LogMsgTypes.Error, this.CPLogTag, strMessageLog);
 
-                    cpResult = new CPResult(CPResult.CP_RESULT_TYPE.RESULT_TYPE_FAILURE, CPResult.CP_RESULT.RESULT_INVALID_RESPONSE, strMessageLog);
+                    cpResult = new CPResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_INVALID_RESPONSE, strMessageLog);
 
                     this.m_ATPOccupiedEvent.Set();
                     return cpResult;
@@ -393,25 +430,25 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
                 if (true == cmdObject.CommandResult )
                 {
                     strMessageLog = string.Format("[{0}] Successfully executed Command. Result: Success", strADIOCommand);
-                    cpResult = new CPResult(CPResult.CP_RESULT_TYPE.RESULT_TYPE_SUCCESS, CPResult.CP_RESULT.RESULT_SUCCESS, strMessageLog);
+                    cpResult = new CPResult(CPResult.CP_RESULT_TYPE.INFO, CPResult.CP_RESULT.TC_SUCCESS, strMessageLog);
                 }
                 else
                 {
                     //Get corresponding error code string
                     TranslateResultCode(cmdObject, out cpResult, out strMessageLog);
-                    if (cpResult.Type == CPResult.CP_RESULT_TYPE.RESULT_TYPE_FAILURE)
+                    if (cpResult.Type == CPResult.CP_RESULT_TYPE.ERROR)
                     {
                         strMessageLog += cmdObject.PrintCommandBuffer();
                         strMessageLog += cmdObject.PrintResponseBuffer();
-                        Logger.Instance.Log(LogLevels.LOG_LEVEL_NORMAL, LogMsgTypes.MSG_TYPE_ERROR, this.CPLogTag, strMessageLog);
+                        Logger.Instance.Log(LogLevels.Default, LogMsgTypes.Error, this.CPLogTag, strMessageLog);
                     }
-                    else if (cpResult.Type == CPResult.CP_RESULT_TYPE.RESULT_TYPE_SUCCESS)
+                    else if (cpResult.Type == CPResult.CP_RESULT_TYPE.INFO)
                     {
-                        Logger.Instance.Log(LogLevels.LOG_LEVEL_VERBOSE, LogMsgTypes.MSG_TYPE_DEBUG, this.CPLogTag, strMessageLog);
+                        Logger.Instance.Log(LogLevels.Verbose, LogMsgTypes.Information, this.CPLogTag, strMessageLog);
                     }
                     else//Warning
                     {
-                        Logger.Instance.Log(LogLevels.LOG_LEVEL_VERBOSE, LogMsgTypes.MSG_TYPE_WARNING, this.CPLogTag, strMessageLog);
+                        Logger.Instance.Log(LogLevels.Verbose, LogMsgTypes.Warning, this.CPLogTag, strMessageLog);
                     }
                 }
                 this.m_ATPOccupiedEvent.Set();
@@ -420,10 +457,10 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
             catch (Exception ex)
             {
                 strMessageLog = "[SendCommand]Unknown exception:" + ex.Message + "\r\n" + ex.StackTrace;
-                Logger.Instance.Log(LogMsgTypes.MSG_TYPE_ERROR, this.CPLogTag, strMessageLog);
+                Logger.Instance.Log(LogMsgTypes.Error, this.CPLogTag, strMessageLog);
 
                 this.m_ATPOccupiedEvent.Set();
-                return new CPResult(CPResult.CP_RESULT_TYPE.RESULT_TYPE_FAILURE, CPResult.CP_RESULT.RESULT_UNEXPECTED_ERROR, strMessageLog);
+                return new CPResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_GENERAL_FAILURE, strMessageLog);
             }
         }
 
@@ -442,17 +479,17 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
 
                 if (iRes == 0)
                 {
-                    cpResult = new CPResult(CPResult.CP_RESULT_TYPE.RESULT_TYPE_FAILURE, CPResult.CP_RESULT.RESULT_MODEM_ERROR, @"Failed to register logcode");
+                    cpResult = new CPResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_CMD_FAILURE, @"Failed to register logcode");
                 }
                 else
                 {
-                    cpResult = new CPResult(CPResult.CP_RESULT_TYPE.RESULT_TYPE_SUCCESS, CPResult.CP_RESULT.RESULT_SUCCESS, @"Registerd logcode");
+                    cpResult = new CPResult(CPResult.CP_RESULT_TYPE.INFO, CPResult.CP_RESULT.TC_SUCCESS, @"Registerd logcode");
                 }
                 return cpResult;
             }
             catch (Exception)
             {
-                cpResult = new CPResult(CPResult.CP_RESULT_TYPE.RESULT_TYPE_FAILURE, CPResult.CP_RESULT.RESULT_DISCONNECT_ERROR, @"Error while registering log code");
+                cpResult = new CPResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_NO_CONNECTION, @"Error while registering log code");
                 return cpResult;
             }
         }
@@ -467,14 +504,69 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
             try
             {
                 this.m_ACTPCOMObj.DeRegisterLogEvent(logCode);
-                cpResult = new CPResult(CPResult.CP_RESULT_TYPE.RESULT_TYPE_SUCCESS, CPResult.CP_RESULT.RESULT_SUCCESS, @"Deregisterd logcode");
+                cpResult = new CPResult(CPResult.CP_RESULT_TYPE.INFO, CPResult.CP_RESULT.TC_SUCCESS, @"Deregisterd logcode");
                 return cpResult;
             }
             catch (Exception)
             {
-                cpResult = new CPResult(CPResult.CP_RESULT_TYPE.RESULT_TYPE_FAILURE, CPResult.CP_RESULT.RESULT_DISCONNECT_ERROR, @"Error while deregistering log code");
+                cpResult = new CPResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_NO_CONNECTION, @"Error while deregistering log code");
                 return cpResult;
             }
+        }
+
+        /// <summary>
+        /// Registers the log code and waits in the background, up to RTM_VERIFY_WAIT_INTERVAL, for
+        /// a packet of that code; OnRTMSupportVerified then tells whether one came. The log code is
+        /// deregistered again after the wait. The returned result is that of the registration.
+        /// </summary>
+        public virtual CPResult VerifyRTMSupport(short logcode)
+        {
+            this.m_VerifyRTMLogCode = logcode;
+            this.m_VerifyRTMSupportEvent = new AutoResetEvent(false);
+            AutoResetEvent verifyEvent = this.m_VerifyRTMSupportEvent;
+
+            try
+            {
+                // While verifying, packets go through the verifying handler, which forwards them
+                // too.
+                this.m_ACTPCOMObj.ReceiveLogPacketData -= m_ACTPCOMObj_ReceiveLogPacketData;
+                this.m_ACTPCOMObj.ReceiveLogPacketData += m_ACTPCOMObj_ReceiveLogPacketDataVerifyRTM;
+            }
+            catch (Exception ex)
+            {
+                string strMessage = string.Format("Error while verifying RTM support for logCode: 0x{0:X}. {1}", logcode, ex.Message);
+                Logger.Instance.Log(LogMsgTypes.Error, this.CPLogTag, strMessage);
+                return new CPResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_NO_CONNECTION, strMessage);
+            }
+
+            CPResult cpResult = RegisterLogCodeEx(logcode);
+            bool registered = cpResult.Code == CPResult.CP_RESULT.TC_SUCCESS;
+
+            ThreadPool.QueueUserWorkItem(state =>
+            {
+                bool isSupported = registered && verifyEvent.WaitOne(RTM_VERIFY_WAIT_INTERVAL);
+                try
+                {
+                    if (registered)
+                    {
+                        DeregisterLogCode(logcode);
+                    }
+                    this.m_ACTPCOMObj.ReceiveLogPacketData -= m_ACTPCOMObj_ReceiveLogPacketDataVerifyRTM;
+                    this.m_ACTPCOMObj.ReceiveLogPacketData += m_ACTPCOMObj_ReceiveLogPacketData;
+                }
+                catch (Exception ex)
+                {
+                    Logger.Instance.Log(LogMsgTypes.Error, this.CPLogTag, "Error after RTM support verification: " + ex.Message);
+                }
+
+                EventHandler<CPRTMSupportVerifiedEventArg> handler = OnRTMSupportVerified;
+                if (handler != null)
+                {
+                    handler(this, new CPRTMSupportVerifiedEventArg(logcode, isSupported));
+                }
+            });
+
+            return cpResult;
         }
 
         /// <summary>
@@ -484,7 +576,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
         private void m_ACTPCOMObj_ReceiveLogPacketDataVerifyRTM(short logCode, int length, byte[] data)
         {
             string dummyForTimebeing = string.Format("Received logpacket for logCode: 0x{0:X}", logCode);
-            Logger.Instance.LogToVerbose(LogMsgTypes.MSG_TYPE_DEBUG, this.CPLogTag, dummyForTimebeing);
+            Logger.Instance.LogToVerbose(LogMsgTypes.Information, this.CPLogTag, dummyForTimebeing);
 
             if (this.m_VerifyRTMLogCode == logCode)
             {                
@@ -518,34 +610,34 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
             {
                 case (int)ACPHSubSysCommandResult.SUBSYS_RESULT_ERR_DISABLED:
                     strLogMsg = string.Format("[{0}] Successfully executed Command. Result:Module disabled.Error Code: 0x{1:X}\r\n", strADIOCommand, cmdObject.ResultCode);
-                    result = new CPResult(CPResult.CP_RESULT_TYPE.RESULT_TYPE_FAILURE, CPResult.CP_RESULT.RESULT_SUBSYS_MODULE_DISABLED, strLogMsg);
+                    result = new CPResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_MODULE_DISABLED, strLogMsg);
                     break;
                 case (int)ACPHSubSysCommandResult.SUBSYS_RESULT_ERR_PATH:
                     strLogMsg = string.Format("[{0}] Successfully executed Command. Result:Invalid file path. Error Code: 0x{1:X}\r\n", strADIOCommand, cmdObject.ResultCode);
-                    result = new CPResult(CPResult.CP_RESULT_TYPE.RESULT_TYPE_FAILURE, CPResult.CP_RESULT.RESULT_SUBSYS_INVALID_INPUT, strLogMsg);
+                    result = new CPResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_INVALID_INPUT, strLogMsg);
                     break;
                 case (int)ACPHSubSysCommandResult.SUBSYS_RESULT_ERR_LENGTH:
                     strLogMsg = string.Format("[{0}] Successfully executed Command. Result:Invalid record duration.Error Code: 0x{1:X}\r\n", strADIOCommand, cmdObject.ResultCode);
-                    result = new CPResult(CPResult.CP_RESULT_TYPE.RESULT_TYPE_FAILURE, CPResult.CP_RESULT.RESULT_SUBSYS_INVALID_LENGTH, strLogMsg);
+                    result = new CPResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_INVALID_INPUT, strLogMsg);
                     break;
                 case (int)ACPHSubSysCommandResult.SUBSYS_RESULT_ERR_NO_ACTIVE_SESS:
                     strLogMsg = string.Format("[{0}] Successfully executed Command. Result:No active session found.Error Code: 0x{1:X}\r\n", strADIOCommand, cmdObject.ResultCode);
-                    result = new CPResult(CPResult.CP_RESULT_TYPE.RESULT_TYPE_FAILURE, CPResult.CP_RESULT.RESULT_SUBSYS_NO_ACTIVE_SESSION, strLogMsg);
+                    result = new CPResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.MCS_ERR_NO_ACTIVE_SESSION_FOUND, strLogMsg);
                     break;
                 case (int)ACPHSubSysCommandResult.SUBSYS_RESULT_ERR_ACTIVE_SESS:
                     strLogMsg = string.Format("[{0}] Successfully executed Command. Result:Active session found.Error Code: 0x{1:X}\r\n", strADIOCommand, cmdObject.ResultCode);
-                    result = new CPResult(CPResult.CP_RESULT_TYPE.RESULT_TYPE_FAILURE, CPResult.CP_RESULT.RESULT_SUBSYS_ACTIVE_SESSION, strLogMsg);
+                    result = new CPResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.MCS_ERR_ACTIVE_SESSION_FOUND, strLogMsg);
                     break;
                 case (int)ACPHSubSysCommandResult.SUBSYS_RESULT_ERR_INVALID_CMD:
                     strLogMsg = string.Format("[{0}] Command not supported. Result:Invalid Command.Error Code: 0x{1:X}\r\n", strADIOCommand, cmdObject.ResultCode);
-                    result = new CPResult(CPResult.CP_RESULT_TYPE.RESULT_TYPE_FAILURE, CPResult.CP_RESULT.RESULT_INVALID_COMMAND, strLogMsg);
+                    result = new CPResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_INVALID_COMMAND, strLogMsg);
                     break;
                 default:
                     // Unknown codes fall back to a generic modem error and are logged here, on top
                     // of the caller's own log.
                     strLogMsg = string.Format("[{0}] Successfully executed Command. Result: Failure. Error Code: 0x{1:X}\r\n", strADIOCommand, cmdObject.ResultCode);
-                    Logger.Instance.Log(LogLevels.LOG_LEVEL_VERBOSE, LogMsgTypes.MSG_TYPE_ERROR, this.CPLogTag, strLogMsg);
-                    result = new CPResult(CPResult.CP_RESULT_TYPE.RESULT_TYPE_FAILURE, CPResult.CP_RESULT.RESULT_MODEM_ERROR, strLogMsg);
+                    Logger.Instance.Log(LogLevels.Verbose, LogMsgTypes.Error, this.CPLogTag, strLogMsg);
+                    result = new CPResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_CMD_FAILURE, strLogMsg);
                     break;
             }
             result.ACPHErrorCode = cmdObject.ResultCode;

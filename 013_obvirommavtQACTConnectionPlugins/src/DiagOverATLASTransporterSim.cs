@@ -5,6 +5,8 @@ using obviro.mm.avt.QACT.ConnectionManager;
 using System.IO;
 using obviro.mm.avt.Diagnostics.Logging;
 using obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin;
+using obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin;
+using obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin.Simulation;
 
 namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
 {
@@ -66,8 +68,8 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
             {
                 phoneIndex_NameMap.Add(kvp.Key, kvp.Value.SimDLLDisplayName);
             }
-            return new CPResult(CPResult.CP_RESULT_TYPE.CP_RESULT_SUCCESS,
-                                CPResult.CP_RESULT.RESULT_SUCCESS,
+            return new CPResult(CPResult.CP_RESULT_TYPE.INFO,
+                                CPResult.CP_RESULT.TC_SUCCESS,
                                  "");          
         }
 
@@ -105,14 +107,15 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
                 m_RTCSimFileMgr.InitRTCSimulation();
                 // Replayed log packets are forwarded through the same receive path as live
                 // packets, so subscribers cannot tell them apart.
-                m_RTCSimFileMgr.OnLogpacketReceived += new EventHandler<CPLogPacketReceivedEventArg>(m_RTCSimFileMgr_OnLogpacketReceived);
-                return new CPResult(CPResult.CP_RESULT_TYPE.CP_RESULT_SUCCESS, CPResult.CP_RESULT.RESULT_SUCCESS, "Connected to simulation dll: " + simDLLInfo.SimDLLDisplayName);
+                m_RTCSimFileMgr.OnLogpacketReceived += (sender, logPkt) => m_RTCSimFileMgr_OnLogpacketReceived(sender,
+                    new CPLogPacketReceivedEventArg(logPkt.LogCode, logPkt.LogPktBuf == null ? 0 : logPkt.LogPktBuf.Length, logPkt.LogPktBuf ?? new byte[0]));
+                return new CPResult(CPResult.CP_RESULT_TYPE.INFO, CPResult.CP_RESULT.TC_SUCCESS, "Connected to simulation dll: " + simDLLInfo.SimDLLDisplayName);
             }
             else
             {
                 string strError = string.Format("Failed to connect to simulation dll: {0} Error code: {1} ", simDLLInfo.SimDLLDisplayName, simInitStatus);
-                Logger.Instance.Log(LogMsgTypes.MSG_TYPE_INFO, CPLogTag, strError);
-                return new CPResult(CPResult.CP_RESULT_TYPE.CP_RESULT_FAILURE, CPResult.CP_RESULT.RESULT_DEVICE_OFFLINE, strError);
+                Logger.Instance.Log(LogMsgTypes.Information, CPLogTag, strError);
+                return new CPResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_NO_CONNECTION, strError);
             }
         }
 
@@ -134,19 +137,19 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
             if(cmdObject.CommandID >= 250 || cmdObject.CommandID == 6 || cmdObject.CommandID == 7)
             {
 
-                Logger.Instance.LogToDebug(LogMsgTypes.MSG_TYPE_DEFAULT, CPLogTag, "[SendCommand]Waiting to acquire ATPOccupied_event");
+                Logger.Instance.LogToDebug(LogMsgTypes.Information, CPLogTag, "[SendCommand]Waiting to acquire ATPOccupied_event");
                 // The occupied event serializes command handling; every return path after this
                 // point must Set it again, or later commands time out.
                 if (m_ATPOccupiedEvent.WaitOne(CONNECTION_CHECK_INTERVAL))
                 {
-                    Logger.Instance.LogToDebug(LogMsgTypes.MSG_TYPE_DEFAULT, CPLogTag, "[SendCommand]Acquiring ATPOccupied_event");
+                    Logger.Instance.LogToDebug(LogMsgTypes.Information, CPLogTag, "[SendCommand]Acquiring ATPOccupied_event");
                     m_ATPOccupiedEvent.Reset();
-                    Logger.Instance.LogToDebug(LogMsgTypes.MSG_TYPE_DEFAULT, CPLogTag, "[SendCommand]Acquired ATPOccupied_event");
+                    Logger.Instance.LogToDebug(LogMsgTypes.Information, CPLogTag, "[SendCommand]Acquired ATPOccupied_event");
                 }
                 else
                 {
-                    Logger.Instance.LogToDebug(LogMsgTypes.MSG_TYPE_DEFAULT, CPLogTag, "[SendCommand]Timedout to acquire ATPOccupied_event");
-                    CPResult timeoutResult = new CPResult(CPResult.CP_RESULT_TYPE.CP_RESULT_FAILURE, CPResult.CP_RESULT.RESULT_DEVICE_OFFLINE, "Timedout to acquire ATPOccupied_event");
+                    Logger.Instance.LogToDebug(LogMsgTypes.Information, CPLogTag, "[SendCommand]Timedout to acquire ATPOccupied_event");
+                    CPResult timeoutResult = new CPResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_NO_CONNECTION, "Timedout to acquire ATPOccupied_event");
                     return timeoutResult;
                 }
 
@@ -166,8 +169,8 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
                     if (cmdObject == null)
                     {                        
                         strErrMsg = string.Format("[SendCommand] Error while executing command. Received null Command Object");
-                        Logger.Instance.Log(LogLevels.LEVEL_DETAILED, LogMsgTypes.MSG_TYPE_ERROR, CPLogTag, strErrMsg);
-                        retResult = new CPResult(CPResult.CP_RESULT_TYPE.CP_RESULT_FAILURE, CPResult.CP_RESULT.RESULT_INVALID_PARAMETERS, strErrMsg);
+                        Logger.Instance.Log(LogLevels.Verbose, LogMsgTypes.Error, CPLogTag, strErrMsg);
+                        retResult = new CPResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_INVALID_INPUT, strErrMsg);
                         return retResult;
                     }
 
@@ -176,8 +179,8 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
                     if (!BaseACPHCommand.GenerateCmdBuffer(cmdObject, out pReqBuf))
                     {                        
                         strErrMsg = string.Format("[{0}]Error while executing command. Failed to construt command buffer.", strCmdID);
-                        Logger.Instance.Log(LogLevels.LEVEL_DETAILED, LogMsgTypes.MSG_TYPE_ERROR, CPLogTag, strErrMsg);
-                        retResult = new CPResult(CPResult.CP_RESULT_TYPE.CP_RESULT_FAILURE, CPResult.CP_RESULT.RESULT_INVALID_PARAMETERS, strErrMsg);
+                        Logger.Instance.Log(LogLevels.Verbose, LogMsgTypes.Error, CPLogTag, strErrMsg);
+                        retResult = new CPResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_INVALID_INPUT, strErrMsg);
                         m_ATPOccupiedEvent.Set();
                         return retResult;
                     }
@@ -206,8 +209,8 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
                         strErrMsg = string.Format("[{0}] Error while executing command. No response received from phone\r\n", strCmdID);
                         strErrMsg += cmdObject.PrintCommandBuffer();
 
-                        Logger.Instance.Log(LogLevels.LEVEL_BASIC, LogMsgTypes.MSG_TYPE_ERROR, CPLogTag, strErrMsg);
-                        retResult = new CPResult(CPResult.CP_RESULT_TYPE.CP_RESULT_FAILURE, CPResult.CP_RESULT.RESULT_DEVICE_OFFLINE, strErrMsg);
+                        Logger.Instance.Log(LogLevels.Default, LogMsgTypes.Error, CPLogTag, strErrMsg);
+                        retResult = new CPResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_NO_CONNECTION, strErrMsg);
                         m_ATPOccupiedEvent.Set();
                         return retResult;
                     }
@@ -220,9 +223,9 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
                         strErrMsg = string.Format("[{0}] Error while executing command. Invalid response received\r\n", strCmdID);
                         strErrMsg += cmdObject.PrintCommandBuffer();
                         strErrMsg += cmdObject.PrintResponseBuffer();
-                        Logger.Instance.Log(LogLevels.LEVEL_DETAILED, LogMsgTypes.MSG_TYPE_ERROR, CPLogTag, strErrMsg);
+                        Logger.Instance.Log(LogLevels.Verbose, LogMsgTypes.Error, CPLogTag, strErrMsg);
 
-                        retResult = new CPResult(CPResult.CP_RESULT_TYPE.CP_RESULT_FAILURE, CPResult.CP_RESULT.RESULT_INVALID_DATA_RECEIVED, strErrMsg);
+                        retResult = new CPResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_INVALID_RESPONSE, strErrMsg);
                         m_ATPOccupiedEvent.Set();
                         return retResult;
                     }
@@ -231,9 +234,9 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
                     if (cmdObject.CommandResult)
                     {
                         returnBufferMsg = string.Format("[{0}] Successfully executed Command. Result: Success", strCmdID);
-                        Logger.Instance.Log(LogLevels.LEVEL_DETAILED, LogMsgTypes.MSG_TYPE_DEFAULT, CPLogTag, returnBufferMsg);
+                        Logger.Instance.Log(LogLevels.Verbose, LogMsgTypes.Information, CPLogTag, returnBufferMsg);
 
-                        retResult = new CPResult(CPResult.CP_RESULT_TYPE.CP_RESULT_SUCCESS, CPResult.CP_RESULT.RESULT_SUCCESS, returnBufferMsg);
+                        retResult = new CPResult(CPResult.CP_RESULT_TYPE.INFO, CPResult.CP_RESULT.TC_SUCCESS, returnBufferMsg);
                     }
                     else
                     {
@@ -241,34 +244,34 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
                         // failure, success and warning; each one is logged at a different level.
                         TranslateResultCode(cmdObject, out retResult, out returnBufferMsg);
 
-                        if (retResult.Type == CPResult.CP_RESULT_TYPE.CP_RESULT_FAILURE)
+                        if (retResult.Type == CPResult.CP_RESULT_TYPE.ERROR)
                         {                       
                             returnBufferMsg += cmdObject.PrintCommandBuffer();
                             returnBufferMsg += cmdObject.PrintResponseBuffer();
-                            Logger.Instance.Log(LogLevels.LEVEL_BASIC, LogMsgTypes.MSG_TYPE_ERROR, CPLogTag, returnBufferMsg);
+                            Logger.Instance.Log(LogLevels.Default, LogMsgTypes.Error, CPLogTag, returnBufferMsg);
                         }
-                        else if (retResult.Type == CPResult.CP_RESULT_TYPE.CP_RESULT_SUCCESS)
+                        else if (retResult.Type == CPResult.CP_RESULT_TYPE.INFO)
                         {                        
-                            Logger.Instance.Log(LogLevels.LEVEL_DETAILED, LogMsgTypes.MSG_TYPE_DEFAULT, CPLogTag, returnBufferMsg);
+                            Logger.Instance.Log(LogLevels.Verbose, LogMsgTypes.Information, CPLogTag, returnBufferMsg);
                         }
                         else
                         {
-                            Logger.Instance.Log(LogLevels.LEVEL_DETAILED, LogMsgTypes.MSG_TYPE_WARNING, CPLogTag, returnBufferMsg);
+                            Logger.Instance.Log(LogLevels.Verbose, LogMsgTypes.Warning, CPLogTag, returnBufferMsg);
                         }
                     }
 
                     m_ATPOccupiedEvent.Set();
-                    Logger.Instance.LogToDebug(LogMsgTypes.MSG_TYPE_DEFAULT, CPLogTag, "[SendCommand]Released ATPOccupied_event");
+                    Logger.Instance.LogToDebug(LogMsgTypes.Information, CPLogTag, "[SendCommand]Released ATPOccupied_event");
                     return retResult;
                 }
                 catch (Exception e)
                 {
                     string strError = "[SendCommand]Unknown exception:" + e.Message + "\r\n" + e.StackTrace;
-                    Logger.Instance.Log(LogMsgTypes.MSG_TYPE_ERROR, CPLogTag, strError);
+                    Logger.Instance.Log(LogMsgTypes.Error, CPLogTag, strError);
                     // The event is released here too, so an exception does not leave later
                     // commands blocked.
                     m_ATPOccupiedEvent.Set();
-                    return new CPResult(CPResult.CP_RESULT_TYPE.CP_RESULT_FAILURE, CPResult.CP_RESULT.RESULT_UNKNOWN_FAILURE, strError);
+                    return new CPResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_UNKNOWN, strError);
                 }
             }
             else
@@ -278,16 +281,16 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
         }
 
         /// <summary>
-        /// Starts replaying the recorded log packets for the code. A start failure still returns a
-        /// SUCCESS type with an OPERATION_FAIL code.
+        /// Starts replaying the recorded log packets for the code. A start failure still returns an
+        /// INFO type with a TC_GENERAL_FAILURE code.
         /// </summary>
         public override CPResult RegisterLogCodeEx(short logCode)
         {
             if (m_RTCSimFileMgr.StartRTMSimulation(logCode))
             {
-                return new CPResult(CPResult.CP_RESULT_TYPE.CP_RESULT_SUCCESS, CPResult.CP_RESULT.RESULT_SUCCESS, "Started RTM Simulation for LogCode: 0x" + logCode.ToString("X"));
+                return new CPResult(CPResult.CP_RESULT_TYPE.INFO, CPResult.CP_RESULT.TC_SUCCESS, "Started RTM Simulation for LogCode: 0x" + logCode.ToString("X"));
             }
-            return new CPResult(CPResult.CP_RESULT_TYPE.CP_RESULT_SUCCESS, CPResult.CP_RESULT.RESULT_OPERATION_FAIL, "Failed to start RTM Simulation for LogCode: 0x" + logCode.ToString("X"));
+            return new CPResult(CPResult.CP_RESULT_TYPE.INFO, CPResult.CP_RESULT.TC_GENERAL_FAILURE, "Failed to start RTM Simulation for LogCode: 0x" + logCode.ToString("X"));
         }
 
         /// <summary>

@@ -19,7 +19,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
         {
             PhoneIndex = phoneIndex;
             DeviceName = strPhoneName;
-            ConnectionType = CONNECTION_TYPE.PORT;
+            ConnectionType = CONNECTION_TYPE.CT_DIAG_MSM;
         }
 
         public string DeviceName

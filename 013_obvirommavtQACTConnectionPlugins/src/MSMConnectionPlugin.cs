@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Threading;
-using obviro.mm.avt.Diagnostics.Exceptions;
 using obviro.mm.avt.Diagnostics.Logging;
 using System.IO;
 
@@ -126,7 +125,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
             // Goes through the singleton's transporter rather than this object's own, so a
             // subclass instance still lists devices through the shared one.
             CPResult result = GetInstance().m_Transporter.GetConnectedPhoneList(MSMSimPluginConfig, out connectedDevices);
-            if (result.Code == CPResult.CP_RESULT.SUCCESS && connectedDevices != null)
+            if (result.Code == CPResult.CP_RESULT.TC_SUCCESS && connectedDevices != null)
             {
                 MSMConnectedDeviceInfo aDeviceInfo;
                 foreach (KeyValuePair<int, string> pair in connectedDevices)
@@ -163,7 +162,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
                 // The transporter may rename the device, so the name goes in by ref and is written
                 // back only on success.
                 CPResult result = this.m_Transporter.ConnectToPhone(aDeviceInfo.PhoneIndex, ref name);
-                if (result.Code == CPResult.CP_RESULT.SUCCESS)
+                if (result.Code == CPResult.CP_RESULT.TC_SUCCESS)
                 {
                     aDeviceInfo.DeviceName = name;
                     //update the known device list
@@ -180,7 +179,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
             }
             else
             {
-                return new CPResult(CPResult.CP_RESULT_TYPE.FAILURE, CPResult.CP_RESULT.CP_ERROR_CODE__INTERNAL, "Unexpected deviceinfo of type: " + deviceInfo.GetType().Name);
+                return new CPResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_GENERAL_FAILURE, "Unexpected deviceinfo of type: " + deviceInfo.GetType().Name);
             }
 
         }
@@ -205,7 +204,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
             // Reuses the device info saved by the last successful connect. If no connect has
             // succeeded, m_ConnectedDeviceInfo is null and this throws.
             CPResult result = ConnectToDevice(ref m_ConnectedDeviceInfo);
-            if (result.Code == CPResult.CP_RESULT.SUCCESS)
+            if (result.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 if (startDSPRTC)
                 {
@@ -239,7 +238,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
             BaseACPHCommand commandObj = cmdObject;
             CPResult result = m_Transporter.SendCommand(ref commandObj);
 
-            if (result.Code == CPResult.CP_RESULT.SUCCESS)
+            if (result.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 isConnected = cmdObject.isConnected;
             }
@@ -256,11 +255,11 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
             CMDGetTGTV cmdObject = new CMDGetTGTV();
             BaseACPHCommand commandObj = cmdObject;
             CPResult result = m_Transporter.SendCommand(ref commandObj);
-            if (result.Code == CPResult.CP_RESULT.SUCCESS)
+            if (result.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
-                // Starts from CHIPSET_UNSUPPORTED so the caller gets a defined value even if the
+                // Starts from UNKNOWN so the caller gets a defined value even if the
                 // conversion below throws.
-                TargetVersion = TGTV.CHIPSET_UNSUPPORTED;
+                TargetVersion = TGTV.UNKNOWN;
 
                 try
                 {
@@ -271,7 +270,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
                 catch (Exception)
                 {
                     string message = string.Format("Unknown Target Version 0x{0:X8} received.", cmdObject.TGTV);
-                    result.SetResult(CPResult.CP_RESULT_TYPE.FAILURE, CPResult.CP_RESULT.CP_ERROR_OUT_OF_RANGE, message);
+                    result.SetResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_INVALID_INPUT, message);
                 }
             }
 
@@ -283,7 +282,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
             CMDACPHVersion cmdObject = new CMDACPHVersion();
             BaseACPHCommand commandObj = cmdObject;
             CPResult result = m_Transporter.SendCommand(ref commandObj);
-            if (result.Code == CPResult.CP_RESULT.SUCCESS)
+            if (result.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 ACPHVersion = new TCVersionInfo(cmdObject.Major, cmdObject.Minor);
             }
@@ -309,7 +308,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
             CPResult result = m_Transporter.SendCommand(ref commandObj);
 
             bool AllFilesDownloadedSuccessfully = true;
-            if (result.Code == CPResult.CP_RESULT.SUCCESS)
+            if (result.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 if (OnAllFilesDownloadStarted != null)
                 {
@@ -330,14 +329,14 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
                 bool fileDownloadedSuccessfully;
                 foreach (FileInfo aFileInfo in cmdObject.FileInfoList)
                 {
-                    Logger.Instance.Log(LogMsgTypes.MSG_MED, CPLogTag, "Downloading file: " + aFileInfo.PhoneFilePath);
+                    Logger.Instance.Log(LogMsgTypes.Information, CPLogTag, "Downloading file: " + aFileInfo.PhoneFilePath);
                     uint bytesDownloaded = 0;
                     string tempFilePath = System.IO.Path.Combine(m_tempDownloadDirectory, aFileInfo.ReadableFileName);
                     // Phone-supplied names such as "..\\x" could resolve outside the temp folder;
                     // those files are skipped and reported as failed.
                     if (!IsInsideTempDownloadDirectory(tempFilePath))
                     {
-                        Logger.Instance.Log(LogMsgTypes.MSG_ERROR, CPLogTag, "Skipping file with invalid name: " + aFileInfo.ReadableFileName);
+                        Logger.Instance.Log(LogMsgTypes.Error, CPLogTag, "Skipping file with invalid name: " + aFileInfo.ReadableFileName);
                         AllFilesDownloadedSuccessfully = false;
                         if (OnFileDownloadComplete != null)
                         {
@@ -358,7 +357,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
                         BaseACPHCommand commandObjGetFilePart = cmdGetFilePart;
                         result = m_Transporter.SendCommand(ref commandObjGetFilePart);
 
-                        if (result.Code == CPResult.CP_RESULT.SUCCESS)
+                        if (result.Code == CPResult.CP_RESULT.TC_SUCCESS)
                         {
                             writer.Write(cmdGetFilePart.FilePart);
                             bytesDownloaded += (uint)cmdGetFilePart.FilePart.Length;
@@ -395,7 +394,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
 
                 if (!AllFilesDownloadedSuccessfully)
                 {
-                    result.SetResult(CPResult.CP_RESULT_TYPE.FAILURE, CPResult.CP_RESULT.CP_ERROR_CODE__INTERNAL, "Failed to download all files");
+                    result.SetResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_GENERAL_FAILURE, "Failed to download all files");
                 }
             }
             else
@@ -423,7 +422,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
             CMDGetTableHeapEntriesCount cmdObject = new CMDGetTableHeapEntriesCount(tableID);
             BaseACPHCommand commandObj = cmdObject;
             CPResult result = m_Transporter.SendCommand(ref commandObj);
-            if (result.Code == CPResult.CP_RESULT.SUCCESS)
+            if (result.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 CMDGetTableHeapEntries cmdObjectGetHeapEntries;
                 BaseACPHCommand commandObjGetHeapEntries;
@@ -435,7 +434,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
                     cmdObjectGetHeapEntries = new CMDGetTableHeapEntries(tableID, numEntriesRead);
                     commandObjGetHeapEntries = cmdObjectGetHeapEntries;
                     result = m_Transporter.SendCommand(ref commandObjGetHeapEntries);
-                    if (result.Code == CPResult.CP_RESULT.SUCCESS)
+                    if (result.Code == CPResult.CP_RESULT.TC_SUCCESS)
                     {
                         // A successful reply with zero entries would never advance the offset, and
                         // the loop would not end.
@@ -464,7 +463,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
             CMDPersistenceSupport cmdObject = new CMDPersistenceSupport();
             BaseACPHCommand commandObj = cmdObject;
             CPResult result = m_Transporter.SendCommand(ref commandObj);
-            if (result.Code == CPResult.CP_RESULT.SUCCESS)
+            if (result.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 isSupported = cmdObject.IsSupported;
                 result.Description = "Queried successfully";
@@ -485,7 +484,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
 
             // resultCode is written only on success; otherwise the caller's value is left
             // unchanged.
-            if (result.Code == CPResult.CP_RESULT.SUCCESS)
+            if (result.Code == CPResult.CP_RESULT.TC_SUCCESS)
                 resultCode = cmdObject.ResultCode;
 
             return result;
@@ -505,7 +504,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
 
             CPResult result = m_Transporter.SendCommand(ref commandObj);
 
-            if (result.Code == CPResult.CP_RESULT.SUCCESS)
+            if (result.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 MaxACPHBuffer = cmdObject.MaxACPHBuffer;
             }
@@ -526,7 +525,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
             BaseACPHCommand commandObj = cmdObject;
             CPResult result = m_Transporter.SendCommand(ref commandObj);
 
-            if (result.Code == CPResult.CP_RESULT.SUCCESS)
+            if (result.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 PIDData = cmdObject.PIDData;
                 result.Description = "Get ACDB Data success";
@@ -545,7 +544,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
             BaseACPHCommand commandObj = cmdObject;
             CPResult result = m_Transporter.SendCommand(ref commandObj);
 
-            if (result.Code == CPResult.CP_RESULT.SUCCESS)
+            if (result.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 result.Description = "Get ACDB Data success";
             }
@@ -566,7 +565,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
             CMDBatchSet cmdObject = new CMDBatchSet(tblID, srcPayload, targetIndicesList);
             BaseACPHCommand commandObj = cmdObject;
             CPResult result = m_Transporter.SendCommand(ref commandObj);
-            if (result.Code != CPResult.CP_RESULT.SUCCESS && cmdObject.FailedIndicesList.Length > 0)
+            if (result.Code != CPResult.CP_RESULT.TC_SUCCESS && cmdObject.FailedIndicesList.Length > 0)
             {
                 uint[][] failedIndices = cmdObject.FailedIndicesList.Select(a => a.ToArray()).ToArray();
             }
@@ -627,45 +626,45 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
         /// </summary>
         private void CheckConnectionThread()
         {
-            Logger.Instance.Log(LogMsgTypes.MSG_MED, CPLogTag, "[CheckConnectionThread] Started thread.");
+            Logger.Instance.Log(LogMsgTypes.Information, CPLogTag, "[CheckConnectionThread] Started thread.");
             CMDCheckConnection cmdObject = new CMDCheckConnection();
             BaseACPHCommand commandObj = cmdObject;
             CPBaseEventArg eventArgs;
             while (true)
             {
-                Logger.Instance.LogToDebug(LogMsgTypes.MSG_MED, CPLogTag, "[CheckConnectionThread] Waiting for next check.");
+                Logger.Instance.LogToDebug(LogMsgTypes.Information, CPLogTag, "[CheckConnectionThread] Waiting for next check.");
                 if (m_ConnectionCheckThreadStopEvent.WaitOne(CONNECTION_CHECK_INTERVAL))
                 {
-                    Logger.Instance.Log(LogMsgTypes.MSG_MED, CPLogTag, "[CheckConnectionThread] Received stop thread event.");
+                    Logger.Instance.Log(LogMsgTypes.Information, CPLogTag, "[CheckConnectionThread] Received stop thread event.");
                     eventArgs = new CPBaseEventArg(CP_Events.TCE_PHONE_DISCONNECTED);
                     break;
                 }
 
-                Logger.Instance.LogToDebug(LogMsgTypes.MSG_MED, CPLogTag, "[CheckConnectionThread]Sending CheckConnection command....");
+                Logger.Instance.LogToDebug(LogMsgTypes.Information, CPLogTag, "[CheckConnectionThread]Sending CheckConnection command....");
                 CPResult result = m_Transporter.SendCommand(ref commandObj);
-                if (result.Code == CPResult.CP_RESULT.CP_ERROR_CORRUPT_PACKET_COMMUNICATION)
+                if (result.Code == CPResult.CP_RESULT.TC_INVALID_RESPONSE)
                 {
                     //broken connection. Close the thread and notify users
-                    Logger.Instance.Log(LogMsgTypes.MSG_MED, CPLogTag, "[CheckConnectionThread] Reporting broken connection");
+                    Logger.Instance.Log(LogMsgTypes.Information, CPLogTag, "[CheckConnectionThread] Reporting broken connection");
                     eventArgs = new CPBaseEventArg(CP_Events.TCE_BROKEN_PHONE_CONNECTION);
                     break;
                 }
                 else
                 {
-                    Logger.Instance.LogToDebug(LogMsgTypes.MSG_MED, CPLogTag, "[CheckConnectionThread] Connected checked successfully");
+                    Logger.Instance.LogToDebug(LogMsgTypes.Information, CPLogTag, "[CheckConnectionThread] Connected checked successfully");
                 }
                 continue;
             }
 
             if (OnPhoneDisconnected != null)
             {
-                Logger.Instance.LogToDebug(LogMsgTypes.MSG_MED, CPLogTag, "[CheckConnectionThread]Notifying phone is disconnected...");
+                Logger.Instance.LogToDebug(LogMsgTypes.Information, CPLogTag, "[CheckConnectionThread]Notifying phone is disconnected...");
                 // Raised on this worker thread, so handlers must not assume they run on the
                 // caller's thread.
                 OnPhoneDisconnected(this, eventArgs);
             }
 
-            Logger.Instance.Log(LogMsgTypes.MSG_MED, CPLogTag, "[CheckConnectionThread]Closing thread");
+            Logger.Instance.Log(LogMsgTypes.Information, CPLogTag, "[CheckConnectionThread]Closing thread");
         }
 
         private bool IsInsideTempDownloadDirectory(string path)
@@ -695,7 +694,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
             {
                 string message = "Failed to cleanup temp download directory: " + m_tempDownloadDirectory;
                 message += "\r\n" + ex.Message;
-                Logger.Instance.Log(LogMsgTypes.MSG_ERROR, CPLogTag, message);
+                Logger.Instance.Log(LogMsgTypes.Error, CPLogTag, message);
             }
         }
         #endregion

@@ -21,7 +21,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
             BaseACPHCommand commandObj = cmdObject;
 
             CPResult result = m_Transporter.SendCommand(ref commandObj);
-            if (result.Code == CPResult.CP_RESULT.SUCCESS)
+            if (result.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 ADIERTCVersion = new TCVersionInfo(cmdObject.Major, cmdObject.Minor);
             }
@@ -44,7 +44,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
             BaseACPHCommand commandObj = cmdObject;
             CPResult result = m_Transporter.SendCommand(ref commandObj);
 
-            if (result.Code == CPResult.CP_RESULT.SUCCESS)
+            if (result.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 CodecType = regLow.Value.ToString("X2");
                 // The same command object is sent again with the high register.
@@ -52,10 +52,10 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
                 commandObj = cmdObject;
                 result = m_Transporter.SendCommand(ref commandObj);
 
-                if (result.Code == CPResult.CP_RESULT.SUCCESS)
+                if (result.Code == CPResult.CP_RESULT.TC_SUCCESS)
                 {
                     CodecType = regHi.Value.ToString("X2") + CodecType; ;
-                    Logger.Instance.Log(LogLevels.MSG_MED_LEVEL, LogMsgTypes.MSG_MED, CPLogTag, "Successfully queried CodecVersion: " + CodecType);
+                    Logger.Instance.Log(LogLevels.Default, LogMsgTypes.Information, CPLogTag, "Successfully queried CodecVersion: " + CodecType);
                     return result;
                 }
                 else
@@ -64,7 +64,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
                 }
             }
 
-            Logger.Instance.Log(LogLevels.MSG_LOW_LEVEL, LogMsgTypes.MSG_ERROR, CPLogTag, "Failed to query CodecTypes");
+            Logger.Instance.Log(LogLevels.Verbose, LogMsgTypes.Error, CPLogTag, "Failed to query CodecTypes");
             return result;
         }
 
@@ -74,7 +74,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
             CMDGetCodecInfo cmdObject = new CMDGetCodecInfo();
             BaseACPHCommand commandObj = cmdObject;
             CPResult result = m_Transporter.SendCommand(ref commandObj);
-            if (result.Code == CPResult.CP_RESULT.SUCCESS)
+            if (result.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 codecList = new List<uint>(cmdObject.CodecIDs);
                 result.Description = "GetCodecInfo success";
@@ -99,17 +99,17 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
             BaseACPHCommand commandObj = cmdObject;
             CPResult result = m_Transporter.SendCommand(ref commandObj);
 
-            if (result.Code == CPResult.CP_RESULT.SUCCESS)
+            if (result.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 CodecVers = regLow.Value.ToString("X2");
                 cmdObject.RegisterInfo = regHi;
                 commandObj = cmdObject;
                 result = m_Transporter.SendCommand(ref commandObj);
 
-                if (result.Code == CPResult.CP_RESULT.SUCCESS)
+                if (result.Code == CPResult.CP_RESULT.TC_SUCCESS)
                 {
                     CodecVers = regHi.Value.ToString("X2") + CodecVers; //swapped to give XXYYZZ instead of YYXXZZ
-                    Logger.Instance.Log(LogLevels.MSG_MED_LEVEL, LogMsgTypes.MSG_MED, CPLogTag, "Successfully queried CodecVersion: " + CodecVers);
+                    Logger.Instance.Log(LogLevels.Default, LogMsgTypes.Information, CPLogTag, "Successfully queried CodecVersion: " + CodecVers);
                     return result;
                 }
                 else
@@ -118,7 +118,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
                 }
             }
 
-            Logger.Instance.Log(LogLevels.MSG_LOW_LEVEL, LogMsgTypes.MSG_ERROR, CPLogTag, "Failed to query CodecVersion");
+            Logger.Instance.Log(LogLevels.Verbose, LogMsgTypes.Error, CPLogTag, "Failed to query CodecVersion");
             return result;
         }
 
@@ -133,7 +133,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
             BaseACPHCommand commandObj = cmdObject;
             CPResult result = m_Transporter.SendCommand(ref commandObj);
 
-            if (result.Code == CPResult.CP_RESULT.SUCCESS)
+            if (result.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 result.Description = "GetADIERegister success";
                 return result;
@@ -153,7 +153,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
             BaseACPHCommand commandObj = cmdObject;
             CPResult result = m_Transporter.SendCommand(ref commandObj);
 
-            if (result.Code == CPResult.CP_RESULT.SUCCESS)
+            if (result.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 result.Description = "SetADIERegister success";
                 return result;
@@ -173,7 +173,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
             BaseACPHCommand commandObj = cmdObject;
             CPResult result = m_Transporter.SendCommand(ref commandObj);
 
-            if (result.Code == CPResult.CP_RESULT.SUCCESS)
+            if (result.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 result.Description = "GetADIERegisterMultiple success";
                 return result;
@@ -193,7 +193,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
             BaseACPHCommand commandObj = cmdObject;
             CPResult result = m_Transporter.SendCommand(ref commandObj);
 
-            if (result.Code == CPResult.CP_RESULT.SUCCESS)
+            if (result.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 result.Description = "SetADIERegisterMultiple success";
                 return result;
@@ -214,7 +214,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
             BaseACPHCommand commandObj = cmdObject;
             CPResult result = m_Transporter.SendCommand(ref commandObj);
 
-            if (result.Code == CPResult.CP_RESULT.SUCCESS)
+            if (result.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 result.Description = "GetADIERegister success";
                 return result;
@@ -235,7 +235,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
             BaseACPHCommand commandObj = cmdObject;
             CPResult result = m_Transporter.SendCommand(ref commandObj);
 
-            if (result.Code == CPResult.CP_RESULT.SUCCESS)
+            if (result.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 result.Description = "SetADIERegister success";
                 return result;
@@ -256,7 +256,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
             BaseACPHCommand commandObj = cmdObject;
             CPResult result = m_Transporter.SendCommand(ref commandObj);
 
-            if (result.Code == CPResult.CP_RESULT.SUCCESS)
+            if (result.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 result.Description = "GetADIERegisterMultiple success";
                 return result;
@@ -277,7 +277,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
             BaseACPHCommand commandObj = cmdObject;
             CPResult result = m_Transporter.SendCommand(ref commandObj);
 
-            if (result.Code == CPResult.CP_RESULT.SUCCESS)
+            if (result.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 result.Description = "SetADIERegisterMultiple success";
                 return result;

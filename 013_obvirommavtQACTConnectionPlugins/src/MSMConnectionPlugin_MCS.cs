@@ -121,7 +121,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
             uint maxACPHBufferSize;
             CPResult result = GetMaxACPHBufferSize(out maxACPHBufferSize);
             int availableMtuSize = (int)maxACPHBufferSize - 16;
-            if (result.Code != CPResult.CP_RESULT.SUCCESS)
+            if (result.Code != CPResult.CP_RESULT.TC_SUCCESS)
             {
                 return result;
             }
@@ -132,7 +132,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
             TranslateMCSFTSResultCode(commandObj, ref result);
             // Open, write and close must run in this order on the phone's file handle. A failed
             // write returns without sending close, so that handle stays open on the phone.
-            if (result.Code != CPResult.CP_RESULT.SUCCESS)
+            if (result.Code != CPResult.CP_RESULT.TC_SUCCESS)
             {
                 return result;
             }
@@ -155,7 +155,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
                 commandObj = filedataCommand;
                 result = m_Transporter.SendCommand(ref commandObj);
                 TranslateMCSFTSResultCode(commandObj, ref result);
-                if (result.Code != CPResult.CP_RESULT.SUCCESS)
+                if (result.Code != CPResult.CP_RESULT.TC_SUCCESS)
                 {
                     return result;
                 }
@@ -165,7 +165,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
             commandObj = fileCloseCommand;
             result = m_Transporter.SendCommand(ref commandObj);
             TranslateMCSFTSResultCode(commandObj, ref result);
-            if (result.Code != CPResult.CP_RESULT.SUCCESS)
+            if (result.Code != CPResult.CP_RESULT.TC_SUCCESS)
             {
                 return result;
             }
@@ -187,22 +187,22 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
             switch (cmdObject.ResultCode)
             {
                 case PUSH_TARGET_FAILED:
-                    result.Code = CPResult.CP_RESULT.CP_ERROR_CODE__FAILED_FILE_TRANSFER_CHECKSUM_MISMATCH;
+                    result.Code = CPResult.CP_RESULT.FTS_ERR_PUSH_FILE_TO_TARGET_FAILED;
                     result.Description = "Failed to push file to phone";
                     break;
 
                 case UNSUPPORTED_TARGET:
-                    result.Code = CPResult.CP_RESULT.CP_ERROR_CODE__UNKOWN_CHIPSET_EXTENSION;
+                    result.Code = CPResult.CP_RESULT.MCS_FTS_UNSUPPORTED_TARGET;
                     result.Description = "Media Control Service and File Transfer Service not supported";
                     break;
 
                 case STOP_RECORDING_FAILED:
-                    result.Code = CPResult.CP_RESULT.CP_ERROR_CODE__STOP_RECORDING_FAILED;
+                    result.Code = CPResult.CP_RESULT.MCS_STOP_RECORDING_FAILED;
                     result.Description = "Failed to stop recording";
                     break;
 
                 case START_PLAYRECORDING_FAILED:
-                    result.Code = CPResult.CP_RESULT.CP_ERROR_CODE__START_PLAYRECORDING_FAILED;
+                    result.Code = CPResult.CP_RESULT.MCS_START_PLAYRECORDING_FAILED;
                     result.Description = "Failed to stop playback recording";
                     break;
             }

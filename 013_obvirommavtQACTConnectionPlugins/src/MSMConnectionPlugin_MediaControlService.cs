@@ -18,7 +18,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
             CMDGetDataFromDSP cmdObject = new CMDGetDataFromDSP(new List<uint>(IDs));
             BaseACPHCommand commandObj = cmdObject;
             CPResult result = m_Transporter.SendCommand(ref commandObj);
-            if (result.Code == CPResult.CP_RESULT.SUCCESS)
+            if (result.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 payload = new byte[cmdObject.Payload.Length];
                 cmdObject.Payload.CopyTo(payload, 0);
@@ -47,7 +47,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
             {
                 uint afeSidetone;
                 result = GetAFESidetone(IDs[0], out afeSidetone);
-                if (result.Code == CPResult.CP_RESULT.SUCCESS)
+                if (result.Code == CPResult.CP_RESULT.TC_SUCCESS)
                 {
                     payload = BitConverter.GetBytes(afeSidetone);
                 }
@@ -57,7 +57,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
                 CMDGetDataFromAFE cmdObject = new CMDGetDataFromAFE(new List<uint>(IDs));
                 BaseACPHCommand commandObj = cmdObject;
                 result = m_Transporter.SendCommand(ref commandObj);
-                if (result.Code == CPResult.CP_RESULT.SUCCESS)
+                if (result.Code == CPResult.CP_RESULT.TC_SUCCESS)
                 {
                     payload = new byte[cmdObject.Payload.Length];
                     cmdObject.Payload.CopyTo(payload, 0);
@@ -94,7 +94,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
             CMDGetAFESidetone cmdObject = new CMDGetAFESidetone(PortID);
             BaseACPHCommand commandObj = cmdObject;
             CPResult result = m_Transporter.SendCommand(ref commandObj);
-            if (result.Code == CPResult.CP_RESULT.SUCCESS)
+            if (result.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 AFESidetone = cmdObject.AFESideTone;
             }
@@ -124,7 +124,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
                 BaseACPHCommand commandObj = cmdObject;
                 result = m_Transporter.SendCommand(ref commandObj);
 
-                if (result.Code == CPResult.CP_RESULT.SUCCESS)
+                if (result.Code == CPResult.CP_RESULT.TC_SUCCESS)
                 {
                     payload = new byte[cmdObject.Payload.Length];
                     Array.Copy(cmdObject.Payload, payload, payload.Length);
@@ -133,7 +133,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
             else
             {
                 string message = string.Format("[GetADIESidetone]Unsupported Module ID:0x{0:X8}", mIID);
-                result = new CPResult(CPResult.CP_RESULT_TYPE.FAILURE, CPResult.CP_RESULT.CP_ERROR_INVALID_PARAMETER, message);
+                result = new CPResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_INVALID_INPUT, message);
             }
             return result;
         }
@@ -158,7 +158,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
             else
             {
                 string message = string.Format("[SetADIESidetone]Unsupported Module ID:0x{0:X8}", mIID);
-                result = new CPResult(CPResult.CP_RESULT_TYPE.FAILURE, CPResult.CP_RESULT.CP_ERROR_INVALID_PARAMETER, message);
+                result = new CPResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_INVALID_INPUT, message);
             }
             return result;
         }
@@ -170,7 +170,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
             CMDGetInstanceDataFromDSP cmdObject = new CMDGetInstanceDataFromDSP(new List<uint>(IDs));
             BaseACPHCommand commandObj = cmdObject;
             CPResult result = m_Transporter.SendCommand(ref commandObj);
-            if (result.Code == CPResult.CP_RESULT.SUCCESS)
+            if (result.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 payload = new byte[cmdObject.Payload.Length];
                 cmdObject.Payload.CopyTo(payload, 0);
@@ -194,7 +194,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
             {
                 uint afeSidetone;
                 result = GetAFESidetone(IDs[0], out afeSidetone);
-                if (result.Code == CPResult.CP_RESULT.SUCCESS)
+                if (result.Code == CPResult.CP_RESULT.TC_SUCCESS)
                 {
                     payload = BitConverter.GetBytes(afeSidetone);
                 }
@@ -204,7 +204,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
                 CMDGetInstanceDataFromAFE cmdObject = new CMDGetInstanceDataFromAFE(new List<uint>(IDs));
                 BaseACPHCommand commandObj = cmdObject;
                 result = m_Transporter.SendCommand(ref commandObj);
-                if (result.Code == CPResult.CP_RESULT.SUCCESS)
+                if (result.Code == CPResult.CP_RESULT.TC_SUCCESS)
                 {
                     payload = new byte[cmdObject.Payload.Length];
                     cmdObject.Payload.CopyTo(payload, 0);

@@ -22,7 +22,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
             CMDDSPRTCVersion cmdObject = new CMDDSPRTCVersion();
             BaseACPHCommand commandObj = cmdObject;
             QACT.ConnectionManager.CPResult result = m_Transporter.SendCommand(ref commandObj);
-            if (result.Code == QACT.ConnectionManager.CPResult.CP_RESULT.SUCCESS)
+            if (result.Code == QACT.ConnectionManager.CPResult.CP_RESULT.TC_SUCCESS)
             {
                 RTCVersion = new TCVersionInfo(cmdObject.Major, cmdObject.Minor);
             }
@@ -66,7 +66,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
         /// </summary>
         private void CheckDSPRTCSessionInfoThread()
         {
-            Logger.Instance.Log(LogMsgTypes.MSG_MED, CPLogTag, "[RTC Connection Thread] Started thread.");
+            Logger.Instance.Log(LogMsgTypes.Information, CPLogTag, "[RTC Connection Thread] Started thread.");
             string previousValue = "";
             while (true)
             {
@@ -74,7 +74,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
                 {
                     if (m_DSPCalibrationThreadStopEvent.WaitOne(DSP_RTC_REFRESH_INTERVAL))
                     {
-                        Logger.Instance.Log(LogMsgTypes.MSG_MED, CPLogTag, "[RTC Connection Thread] Received stop thread event");
+                        Logger.Instance.Log(LogMsgTypes.Information, CPLogTag, "[RTC Connection Thread] Received stop thread event");
                         break;
                     }
                     continue;
@@ -86,7 +86,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
                 {
                     if (m_DSPCalibrationThreadStopEvent.WaitOne(DSP_RTC_REFRESH_INTERVAL))
                     {
-                        Logger.Instance.Log(LogMsgTypes.MSG_MED, CPLogTag, "[RTC Connection Thread] Received stop thread event");
+                        Logger.Instance.Log(LogMsgTypes.Information, CPLogTag, "[RTC Connection Thread] Received stop thread event");
                         break;
                     }
                 }
@@ -96,7 +96,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
 
                 CPResult result = GetRTHandlesAnyVersion(out DSPRTCVersion, out Info);
 
-                if (result.Code == CPResult.CP_RESULT.SUCCESS)
+                if (result.Code == CPResult.CP_RESULT.TC_SUCCESS)
                 {
                     string curValue = Info.GetXMLFormat();
                     // previousValue is updated only when a handler is attached, so a change seen
@@ -105,26 +105,26 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
                     {
                         if (OnRTCSessionInfoChanged != null)
                         {
-                            Logger.Instance.Log(LogMsgTypes.MSG_MED, CPLogTag, "[RTC Connection Thread] RTC info changed. Notifying...");
+                            Logger.Instance.Log(LogMsgTypes.Information, CPLogTag, "[RTC Connection Thread] RTC info changed. Notifying...");
                             previousValue = curValue;
                             CPRTCSessionInfoEventArg eventArgs = new CPRTCSessionInfoEventArg(DSPRTCVersion, Info);
                             OnRTCSessionInfoChanged(this, eventArgs);
                         }
                     }
                 }
-                else if (result.Code == CPResult.CP_RESULT.CP_ERROR_CORRUPT_PACKET_COMMUNICATION)
+                else if (result.Code == CPResult.CP_RESULT.TC_INVALID_RESPONSE)
                 {
                     break;
                 }
             }
 
-            Logger.Instance.Log(LogMsgTypes.MSG_MED, CPLogTag, "[RTC Connection Thread] Closing thread");
+            Logger.Instance.Log(LogMsgTypes.Information, CPLogTag, "[RTC Connection Thread] Closing thread");
         }
 
         public virtual QACT.ConnectionManager.CPResult StopDSPCalibration()
         {
             StopDSPRTCThread();
-            return new CPResult(CPResult.CP_RESULT_TYPE.SUCCESS, CPResult.CP_RESULT.SUCCESS, "DSPCalibration stopped");
+            return new CPResult(CPResult.CP_RESULT_TYPE.INFO, CPResult.CP_RESULT.TC_SUCCESS, "DSPCalibration stopped");
         }
 
         private void StopDSPRTCThread()
@@ -143,13 +143,13 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
         public virtual QACT.ConnectionManager.CPResult PauseDSPCalibration()
         {
             m_pauseDspThread = true;
-            return new CPResult(CPResult.CP_RESULT_TYPE.SUCCESS, CPResult.CP_RESULT.SUCCESS, "DSPCalibration suspended");
+            return new CPResult(CPResult.CP_RESULT_TYPE.INFO, CPResult.CP_RESULT.TC_SUCCESS, "DSPCalibration suspended");
         }
 
         public virtual QACT.ConnectionManager.CPResult ResumeDSPCalibration()
         {
             m_pauseDspThread = false;
-            return new CPResult(CPResult.CP_RESULT_TYPE.SUCCESS, CPResult.CP_RESULT.SUCCESS, "DSPCalibration resumed");
+            return new CPResult(CPResult.CP_RESULT_TYPE.INFO, CPResult.CP_RESULT.TC_SUCCESS, "DSPCalibration resumed");
         }
 
         /// <summary>
@@ -163,7 +163,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
             rtcHandles = null;
 
             CPResult ret = GetDSPRTCVersionInfo(out DSPRTCVersion);
-            if (ret.Code != CPResult.CP_RESULT.SUCCESS)
+            if (ret.Code != CPResult.CP_RESULT.TC_SUCCESS)
             {
                 DSPRTCVersion = null;
                 ret.Description = "Failed to query DSP RTC Version";
@@ -210,10 +210,10 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
             {
                 string message = string.Format("Unknown DSP version Major:{0}, Minor{1}",
                     DSPRTCVersion.Major, DSPRTCVersion.Minor);
-                ret = new QACT.ConnectionManager.CPResult(QACT.ConnectionManager.CPResult.CP_RESULT_TYPE.FAILURE, QACT.ConnectionManager.CPResult.CP_RESULT.CP_ERROR_UNSUPPORTED_PHONE, message);
+                ret = new QACT.ConnectionManager.CPResult(QACT.ConnectionManager.CPResult.CP_RESULT_TYPE.ERROR, QACT.ConnectionManager.CPResult.CP_RESULT.TC_UNSUPPORTED_VERSION, message);
                 return ret;
             }
-            if (ret.Code != CPResult.CP_RESULT.SUCCESS)
+            if (ret.Code != CPResult.CP_RESULT.TC_SUCCESS)
             {
                 rtcHandles = null;
                 ret.Description = "Failed to query RTC session info";
@@ -233,22 +233,22 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
 
             List<AudioRTCCOPPHandles> audioRTCCOPPInfoList;
             CPResult ret = GetAudioRTCSessionHandlesV1(out audioRTCCOPPInfoList);
-            if (ret.Code == CPResult.CP_RESULT.SUCCESS)
+            if (ret.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 rtcHandles.AudioRTCCOPPInfoList = audioRTCCOPPInfoList;
             }
-            else if (ret.Code == CPResult.CP_RESULT.CP_ERROR_CORRUPT_PACKET_COMMUNICATION)
+            else if (ret.Code == CPResult.CP_RESULT.TC_INVALID_RESPONSE)
             {
                 return ret;
             }
 
             List<VoiceRTCPOPPInfo> voiceRTCPOPPInfoList;
             ret = GetVoiceRTCSessionHandlesV1(out voiceRTCPOPPInfoList);
-            if (ret.Code == CPResult.CP_RESULT.SUCCESS)
+            if (ret.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 rtcHandles.VoiceRTCPOPPInfoList = voiceRTCPOPPInfoList;
             }
-            else if (ret.Code == CPResult.CP_RESULT.CP_ERROR_CORRUPT_PACKET_COMMUNICATION)
+            else if (ret.Code == CPResult.CP_RESULT.TC_INVALID_RESPONSE)
             {
                 return ret;
             }
@@ -262,22 +262,22 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
 
             List<AudioRTCCOPPHandles> audioRTCCOPPInfoList;
             CPResult ret = GetAudioRTCSessionHandlesV2(out audioRTCCOPPInfoList);
-            if (ret.Code == CPResult.CP_RESULT.SUCCESS)
+            if (ret.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 rtcHandles.AudioRTCCOPPInfoList = audioRTCCOPPInfoList;
             }
-            else if (ret.Code == CPResult.CP_RESULT.CP_ERROR_CORRUPT_PACKET_COMMUNICATION)
+            else if (ret.Code == CPResult.CP_RESULT.TC_INVALID_RESPONSE)
             {
                 return ret;
             }
 
             List<VoiceRTCPOPPInfo> voiceRTCPOPPInfoList;
             ret = GetVoiceRTCSessionHandlesV1(out voiceRTCPOPPInfoList);
-            if (ret.Code == CPResult.CP_RESULT.SUCCESS)
+            if (ret.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 rtcHandles.VoiceRTCPOPPInfoList = voiceRTCPOPPInfoList;
             }
-            else if (ret.Code == CPResult.CP_RESULT.CP_ERROR_CORRUPT_PACKET_COMMUNICATION)
+            else if (ret.Code == CPResult.CP_RESULT.TC_INVALID_RESPONSE)
             {
                 return ret;
             }
@@ -299,22 +299,22 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
 
             List<AudioRTCCOPPHandles> audioRTCCOPPInfoList;
             CPResult ret = GetAudioRTCSessionHandlesV2(out audioRTCCOPPInfoList);
-            if (ret.Code == CPResult.CP_RESULT.SUCCESS)
+            if (ret.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 rtcHandles.AudioRTCCOPPInfoList = audioRTCCOPPInfoList;
             }
-            else if (ret.Code == CPResult.CP_RESULT.CP_ERROR_CORRUPT_PACKET_COMMUNICATION)
+            else if (ret.Code == CPResult.CP_RESULT.TC_INVALID_RESPONSE)
             {
                 return ret;
             }
 
             List<VoiceRTCPOPPInfoV2> voiceRTCPOPPInfoList;
             ret = GetVoiceRTCSessionHandlesV2(out voiceRTCPOPPInfoList);
-            if (ret.Code == CPResult.CP_RESULT.SUCCESS)
+            if (ret.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 rtcHandles.VoiceRTCPOPPInfoList = voiceRTCPOPPInfoList;
             }
-            else if (ret.Code == CPResult.CP_RESULT.CP_ERROR_CORRUPT_PACKET_COMMUNICATION)
+            else if (ret.Code == CPResult.CP_RESULT.TC_INVALID_RESPONSE)
             {
                 return ret;
             }
@@ -328,22 +328,22 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
 
             List<AudioRTCCOPPTopologyHandlesInfoV2> audioRTCCOPPInfoList;
             CPResult ret = GetAudioRTCSessionHandlesV3(out audioRTCCOPPInfoList);
-            if (ret.Code == CPResult.CP_RESULT.SUCCESS)
+            if (ret.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 rtcHandles.AudioRTCCOPPInfoV2List = audioRTCCOPPInfoList;
             }
-            else if (ret.Code == CPResult.CP_RESULT.CP_ERROR_CORRUPT_PACKET_COMMUNICATION)
+            else if (ret.Code == CPResult.CP_RESULT.TC_INVALID_RESPONSE)
             {
                 return ret;
             }
 
             List<VoiceRTCPOPPInfoV2> voiceRTCPOPPInfoList;
             ret = GetVoiceRTCSessionHandlesV2(out voiceRTCPOPPInfoList);
-            if (ret.Code == CPResult.CP_RESULT.SUCCESS)
+            if (ret.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 rtcHandles.VoiceRTCPOPPInfoList = voiceRTCPOPPInfoList;
             }
-            else if (ret.Code == CPResult.CP_RESULT.CP_ERROR_CORRUPT_PACKET_COMMUNICATION)
+            else if (ret.Code == CPResult.CP_RESULT.TC_INVALID_RESPONSE)
             {
                 return ret;
             }
@@ -361,12 +361,12 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
 
             List<VoiceRTCPOPPInfoV2> voiceRTCPOPPInfoList;
             CPResult ret = GetVoiceRTCSessionHandlesV2(out voiceRTCPOPPInfoList);
-            if (ret.Code == CPResult.CP_RESULT.SUCCESS)
+            if (ret.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 ancRTCSessionHandlesV3.VoiceRTCPOPPInfoList = voiceRTCPOPPInfoList;
                 rtcHandles = ancRTCSessionHandlesV3;
             }
-            else if (ret.Code == CPResult.CP_RESULT.CP_ERROR_CORRUPT_PACKET_COMMUNICATION)
+            else if (ret.Code == CPResult.CP_RESULT.TC_INVALID_RESPONSE)
             {
                 return ret;
             }
@@ -388,22 +388,22 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
 
             List<AudioRTCCOPPTopologyHandlesInfoV2> audioRTCCOPPInfoList;
             CPResult ret = GetAudioRTCSessionHandlesV3(out audioRTCCOPPInfoList);
-            if (ret.Code == CPResult.CP_RESULT.SUCCESS)
+            if (ret.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 rtcHandles.AudioRTCCOPPInfoV2List = audioRTCCOPPInfoList;
             }
-            else if (ret.Code == CPResult.CP_RESULT.CP_ERROR_CORRUPT_PACKET_COMMUNICATION)
+            else if (ret.Code == CPResult.CP_RESULT.TC_INVALID_RESPONSE)
             {
                 return ret;
             }
 
             List<VoiceRTCPOPPInfoV2> voiceRTCPOPPInfoList;
             ret = GetVoiceRTCSessionHandlesV3(out voiceRTCPOPPInfoList);
-            if (ret.Code == CPResult.CP_RESULT.SUCCESS)
+            if (ret.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 rtcHandles.VoiceRTCPOPPInfoList = voiceRTCPOPPInfoList;
             }
-            else if (ret.Code == CPResult.CP_RESULT.CP_ERROR_CORRUPT_PACKET_COMMUNICATION)
+            else if (ret.Code == CPResult.CP_RESULT.TC_INVALID_RESPONSE)
             {
                 return ret;
             }
@@ -425,25 +425,25 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
             CMDGetAudioRTCCOPPDeviceHandles cmdDeviceHandles = new CMDGetAudioRTCCOPPDeviceHandles();
             BaseACPHCommand commandObj = cmdDeviceHandles;
             CPResult result = m_Transporter.SendCommand(ref commandObj);
-            if (result.Code == CPResult.CP_RESULT.SUCCESS)
+            if (result.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 audioRTCCOPPInfoList = cmdDeviceHandles.AudioRTCCOPPInfoList;
             }
-            else if (result.Code == CPResult.CP_RESULT.CP_ERROR_CORRUPT_PACKET_COMMUNICATION)
+            else if (result.Code == CPResult.CP_RESULT.TC_INVALID_RESPONSE)
             {
                 return result;
             }
-            else if (result.Code == CPResult.CP_RESULT.CP_ERROR_UNSUPPORTED_COMMAND)
+            else if (result.Code == CPResult.CP_RESULT.TC_INVALID_COMMAND)
             {
                 //older targets only report topology handles
                 CMDGetAudioRTCCOPPTopologyHandles cmdTopologyHandles = new CMDGetAudioRTCCOPPTopologyHandles();
                 commandObj = cmdTopologyHandles;
                 result = m_Transporter.SendCommand(ref commandObj);
-                if (result.Code == CPResult.CP_RESULT.SUCCESS)
+                if (result.Code == CPResult.CP_RESULT.TC_SUCCESS)
                 {
                     audioRTCCOPPInfoList = cmdTopologyHandles.AudioRTCCOPPInfoList;
                 }
-                else if (result.Code == CPResult.CP_RESULT.CP_ERROR_CORRUPT_PACKET_COMMUNICATION)
+                else if (result.Code == CPResult.CP_RESULT.TC_INVALID_RESPONSE)
                 {
                     return result;
                 }
@@ -465,7 +465,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
                 CMDGetAudioRTCPOPPHandles cmdPOPPHandles = new CMDGetAudioRTCPOPPHandles(ref coppHandles);
                 commandObj = cmdPOPPHandles;
                 result = m_Transporter.SendCommand(ref commandObj);
-                if (result.Code != CPResult.CP_RESULT.SUCCESS)
+                if (result.Code != CPResult.CP_RESULT.TC_SUCCESS)
                 {
                     result.Description = "[GetAudioRTCSessionHandles]Error while querying Audio POPP handles";
                     return result;
@@ -487,24 +487,24 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
             CMDGetAudioRTCCOPPDeviceHandles cmdDeviceHandles = new CMDGetAudioRTCCOPPDeviceHandles();
             BaseACPHCommand commandObj = cmdDeviceHandles;
             CPResult result = m_Transporter.SendCommand(ref commandObj);
-            if (result.Code == CPResult.CP_RESULT.SUCCESS)
+            if (result.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 audioRTCCOPPInfoList = cmdDeviceHandles.AudioRTCCOPPInfoList;
             }
-            else if (result.Code == CPResult.CP_RESULT.CP_ERROR_CORRUPT_PACKET_COMMUNICATION)
+            else if (result.Code == CPResult.CP_RESULT.TC_INVALID_RESPONSE)
             {
                 return result;
             }
-            else if (result.Code == CPResult.CP_RESULT.CP_ERROR_UNSUPPORTED_COMMAND || result.Code == CPResult.CP_RESULT.CP_ERROR_OUT_OF_RANGE)
+            else if (result.Code == CPResult.CP_RESULT.TC_INVALID_COMMAND || result.Code == CPResult.CP_RESULT.TC_INVALID_INPUT)
             {
                 CMDGetAudioRTCCOPPTopologyHandles cmdTopologyHandles = new CMDGetAudioRTCCOPPTopologyHandles();
                 commandObj = cmdTopologyHandles;
                 result = m_Transporter.SendCommand(ref commandObj);
-                if (result.Code == CPResult.CP_RESULT.SUCCESS)
+                if (result.Code == CPResult.CP_RESULT.TC_SUCCESS)
                 {
                     audioRTCCOPPInfoList = cmdTopologyHandles.AudioRTCCOPPInfoList;
                 }
-                else if (result.Code == CPResult.CP_RESULT.CP_ERROR_CORRUPT_PACKET_COMMUNICATION)
+                else if (result.Code == CPResult.CP_RESULT.TC_INVALID_RESPONSE)
                 {
                     return result;
                 }
@@ -526,17 +526,17 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
                 CMDGetAudioRTCPOPPHandlesV2 cmdPOPPHandlesV2 = new CMDGetAudioRTCPOPPHandlesV2(ref coppHandles);
                 commandObj = cmdPOPPHandlesV2;
                 result = m_Transporter.SendCommand(ref commandObj);
-                if (result.Code == CPResult.CP_RESULT.SUCCESS)
+                if (result.Code == CPResult.CP_RESULT.TC_SUCCESS)
                     continue;
 
                 // The older command goes through the same coppHandles entry, so the POPP handles
                 // end up in that entry whichever command succeeds.
-                if (result.Code == CPResult.CP_RESULT.CP_ERROR_UNSUPPORTED_COMMAND)
+                if (result.Code == CPResult.CP_RESULT.TC_INVALID_COMMAND)
                 {
                     CMDGetAudioRTCPOPPHandles cmdPOPPHandles = new CMDGetAudioRTCPOPPHandles(ref coppHandles);
                     commandObj = cmdPOPPHandles;
                     result = m_Transporter.SendCommand(ref commandObj);
-                    if (result.Code != CPResult.CP_RESULT.SUCCESS)
+                    if (result.Code != CPResult.CP_RESULT.TC_SUCCESS)
                     {
                         result.Description = "[GetAudioRTCSessionHandlesV2]Error while querying Audio POPP handles";
                         return result;
@@ -564,14 +564,14 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
             CMDGetAudioRTCCOPPDeviceHandlesV2 cmdDeviceHandles = new CMDGetAudioRTCCOPPDeviceHandlesV2();
             BaseACPHCommand commandObj = cmdDeviceHandles;
             CPResult result = m_Transporter.SendCommand(ref commandObj);
-            if (result.Code != CPResult.CP_RESULT.SUCCESS)
+            if (result.Code != CPResult.CP_RESULT.TC_SUCCESS)
             {
-                if (result.Code == CPResult.CP_RESULT.CP_ERROR_CORRUPT_PACKET_COMMUNICATION)
+                if (result.Code == CPResult.CP_RESULT.TC_INVALID_RESPONSE)
                 {
                     return result;
                 }
 
-                if (result.Code == CPResult.CP_RESULT.CP_ERROR_UNSUPPORTED_COMMAND || result.Code == CPResult.CP_RESULT.CP_ERROR_OUT_OF_RANGE
+                if (result.Code == CPResult.CP_RESULT.TC_INVALID_COMMAND || result.Code == CPResult.CP_RESULT.TC_INVALID_INPUT
                     || cmdDeviceHandles.AudioRTCCOPPInfoV2List.Count == 0)
                 {
                     CMDGetAudioRTCCOPPTopologyHandlesV2 cmdTopologyHandles = new CMDGetAudioRTCCOPPTopologyHandlesV2();
@@ -580,9 +580,9 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
                 }
             }
 
-            if (result.Code != CPResult.CP_RESULT.SUCCESS)
+            if (result.Code != CPResult.CP_RESULT.TC_SUCCESS)
             {
-                if (result.Code == CPResult.CP_RESULT.CP_ERROR_CORRUPT_PACKET_COMMUNICATION)
+                if (result.Code == CPResult.CP_RESULT.TC_INVALID_RESPONSE)
                 {
                     return result;
                 }
@@ -596,7 +596,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
                 CMDGetAudioRTCPOPPHandlesV3 cmdPOPPHandles = new CMDGetAudioRTCPOPPHandlesV3(ref coppInfo);
                 commandObj = cmdPOPPHandles;
                 result = m_Transporter.SendCommand(ref commandObj);
-                if (result.Code != CPResult.CP_RESULT.SUCCESS)
+                if (result.Code != CPResult.CP_RESULT.TC_SUCCESS)
                 {
                     result.Description = "[GetAudioRTCSessionHandlesV3]Error while querying Audio POPP handles";
                     return result;
@@ -607,21 +607,21 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
                 CMDGetAudioRTCAFEPortsInfoV2 cmdAFEPortsInfoV2 = new CMDGetAudioRTCAFEPortsInfoV2(ref coppInfo);
                 commandObj = cmdAFEPortsInfoV2;
                 result = m_Transporter.SendCommand(ref commandObj);
-                if (result.Code == CPResult.CP_RESULT.SUCCESS)
+                if (result.Code == CPResult.CP_RESULT.TC_SUCCESS)
                     continue;
 
-                if (result.Code == CPResult.CP_RESULT.CP_ERROR_CORRUPT_PACKET_COMMUNICATION)
+                if (result.Code == CPResult.CP_RESULT.TC_INVALID_RESPONSE)
                 {
                     result.Description = "[GetAudioRTCSessionHandlesV3]Error while querying Active AFE Port info";
                     return result;
                 }
 
-                if (result.Code == CPResult.CP_RESULT.CP_ERROR_UNSUPPORTED_COMMAND)
+                if (result.Code == CPResult.CP_RESULT.TC_INVALID_COMMAND)
                 {
                     CMDGetAudioRTCAFEPortsInfo cmdAFEPortsInfo = new CMDGetAudioRTCAFEPortsInfo(ref coppInfo);
                     commandObj = cmdAFEPortsInfo;
                     result = m_Transporter.SendCommand(ref commandObj);
-                    if (result.Code == CPResult.CP_RESULT.CP_ERROR_CORRUPT_PACKET_COMMUNICATION)
+                    if (result.Code == CPResult.CP_RESULT.TC_INVALID_RESPONSE)
                     {
                         result.Description = "[GetAudioRTCSessionHandlesV3]Error while querying Active AFE Port info";
                         return result;
@@ -631,7 +631,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
                 // Also reached after a successful fallback AFE query, so that success is logged as
                 // an error as well.
                 string message = string.Format("[GetAudioRTCSessionHandlesV3]Error while querying Active AFE Port info. ErrorCode: 0x{0:X}", commandObj.ResultCode);
-                Logger.Instance.Log(LogMsgTypes.MSG_HIGH, CPLogTag, message);
+                Logger.Instance.Log(LogMsgTypes.Information, CPLogTag, message);
             }
 
             // The returned result may hold a non-corrupt AFE failure even though the list is
@@ -651,7 +651,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
             CMDGetVoiceRTCPOPPHandles cmdPOPPHandles = new CMDGetVoiceRTCPOPPHandles();
             BaseACPHCommand commandObj = cmdPOPPHandles;
             CPResult result = m_Transporter.SendCommand(ref commandObj);
-            if (result.Code == CPResult.CP_RESULT.SUCCESS)
+            if (result.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 for (int poppIndex = 0; poppIndex < cmdPOPPHandles.VoicePOPPList.Count; poppIndex++)
                 {
@@ -659,7 +659,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
                     CMDGetVoiceRTCCOPPHandles cmdCOPPHandles = new CMDGetVoiceRTCCOPPHandles(ref poppInfo);
                     commandObj = cmdCOPPHandles;
                     result = m_Transporter.SendCommand(ref commandObj);
-                    if (result.Code == CPResult.CP_RESULT.SUCCESS)
+                    if (result.Code == CPResult.CP_RESULT.TC_SUCCESS)
                     {
                         for (int coppIndex = 0; coppIndex < poppInfo.VoiceCOPPInfoList.Count; coppIndex++)
                         {
@@ -667,15 +667,15 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
                             CMDGetVoiceRTCCOPPDevicePairInfo cmdDevicePair = new CMDGetVoiceRTCCOPPDevicePairInfo(ref coppInfo);
                             commandObj = cmdDevicePair;
                             result = m_Transporter.SendCommand(ref commandObj);
-                            if (result.Code == CPResult.CP_RESULT.SUCCESS)
+                            if (result.Code == CPResult.CP_RESULT.TC_SUCCESS)
                                 continue;
 
-                            if (result.Code == CPResult.CP_RESULT.CP_ERROR_UNSUPPORTED_COMMAND)
+                            if (result.Code == CPResult.CP_RESULT.TC_INVALID_COMMAND)
                             {
                                 CMDGetVoiceRTCCOPPTopologyInfo cmdTopology = new CMDGetVoiceRTCCOPPTopologyInfo(ref coppInfo);
                                 commandObj = cmdTopology;
                                 result = m_Transporter.SendCommand(ref commandObj);
-                                if (result.Code != CPResult.CP_RESULT.SUCCESS)
+                                if (result.Code != CPResult.CP_RESULT.TC_SUCCESS)
                                 {
                                     result.Description = "[GetVoiceRTCSessionHandlesV2]Failed to get VoiceRTC device topology info";
                                     return result;
@@ -715,14 +715,14 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
             CMDGetADIERTCVersion cmdADIEVersion = new CMDGetADIERTCVersion();
             BaseACPHCommand commandObj = cmdADIEVersion;
             CPResult result = m_Transporter.SendCommand(ref commandObj);
-            if (result.Code == CPResult.CP_RESULT.CP_ERROR_CORRUPT_PACKET_COMMUNICATION)
+            if (result.Code == CPResult.CP_RESULT.TC_INVALID_RESPONSE)
             {
                 result.Description = "[GetVoiceRTCSessionHandlesV2] Failed to get ADIERTC version";
                 return result;
             }
             // A failed version query other than a corrupt packet is not fatal; it only turns off
             // the codec handle query.
-            if (result.Code == CPResult.CP_RESULT.SUCCESS && cmdADIEVersion.Major >= 1 && cmdADIEVersion.Minor >= 1)
+            if (result.Code == CPResult.CP_RESULT.TC_SUCCESS && cmdADIEVersion.Major >= 1 && cmdADIEVersion.Minor >= 1)
             {
                 codecHandlesSupported = true;
             }
@@ -730,7 +730,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
             CMDGetVoiceRTCPOPPHandlesV2 cmdPOPPHandles = new CMDGetVoiceRTCPOPPHandlesV2();
             commandObj = cmdPOPPHandles;
             result = m_Transporter.SendCommand(ref commandObj);
-            if (result.Code == CPResult.CP_RESULT.SUCCESS)
+            if (result.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 for (int poppIndex = 0; poppIndex < cmdPOPPHandles.VoicePOPPList.Count; poppIndex++)
                 {
@@ -738,7 +738,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
                     CMDGetVoiceRTCCOPPHandlesV2 cmdCOPPHandles = new CMDGetVoiceRTCCOPPHandlesV2(ref poppInfo);
                     commandObj = cmdCOPPHandles;
                     result = m_Transporter.SendCommand(ref commandObj);
-                    if (result.Code == CPResult.CP_RESULT.SUCCESS)
+                    if (result.Code == CPResult.CP_RESULT.TC_SUCCESS)
                     {
                         for (int coppIndex = 0; coppIndex < poppInfo.VoiceCOPPInfoList.Count; coppIndex++)
                         {
@@ -749,15 +749,15 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
                             CMDGetVoiceRTCCOPPDevicePairInfo cmdDevicePair = new CMDGetVoiceRTCCOPPDevicePairInfo(ref coppBaseInfo);
                             commandObj = cmdDevicePair;
                             result = m_Transporter.SendCommand(ref commandObj);
-                            if (result.Code != CPResult.CP_RESULT.SUCCESS)
+                            if (result.Code != CPResult.CP_RESULT.TC_SUCCESS)
                             {
-                                if (result.Code == CPResult.CP_RESULT.CP_ERROR_UNSUPPORTED_COMMAND || result.Code == CPResult.CP_RESULT.CP_ERROR_OUT_OF_RANGE
-                                    || result.Code == CPResult.CP_RESULT.CP_ERROR_COMMAND_FAILED)
+                                if (result.Code == CPResult.CP_RESULT.TC_INVALID_COMMAND || result.Code == CPResult.CP_RESULT.TC_INVALID_INPUT
+                                    || result.Code == CPResult.CP_RESULT.TC_CMD_FAILURE)
                                 {
                                     CMDGetVoiceRTCCOPPTopologyInfo cmdTopology = new CMDGetVoiceRTCCOPPTopologyInfo(ref coppBaseInfo);
                                     commandObj = cmdTopology;
                                     result = m_Transporter.SendCommand(ref commandObj);
-                                    if (result.Code != CPResult.CP_RESULT.SUCCESS)
+                                    if (result.Code != CPResult.CP_RESULT.TC_SUCCESS)
                                     {
                                         result.Description = "[GetVoiceRTCSessionHandlesV2]Failed to get VoiceRTC device topology info";
                                         return result;
@@ -775,13 +775,13 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
                             CMDGetVoiceRTCAFEPortInfo cmdAFEPortInfo = new CMDGetVoiceRTCAFEPortInfo(ref coppInfo);
                             commandObj = cmdAFEPortInfo;
                             result = m_Transporter.SendCommand(ref commandObj);
-                            if (result.Code == CPResult.CP_RESULT.CP_ERROR_CORRUPT_PACKET_COMMUNICATION)
+                            if (result.Code == CPResult.CP_RESULT.TC_INVALID_RESPONSE)
                             {
                                 result.Description = "[GetVoiceRTCSessionHandlesV2]Failed to get VoiceRTC AFE Port info";
                             }
-                            else if (result.Code != CPResult.CP_RESULT.SUCCESS)
+                            else if (result.Code != CPResult.CP_RESULT.TC_SUCCESS)
                             {
-                                Logger.Instance.Log(LogMsgTypes.MSG_HIGH, CPLogTag, "[GetVoiceRTCSessionHandlesV2]Failed to get VoiceRTC AFE Port info");
+                                Logger.Instance.Log(LogMsgTypes.Information, CPLogTag, "[GetVoiceRTCSessionHandlesV2]Failed to get VoiceRTC AFE Port info");
                             }
 
                             // Uses its own result variable, so a codec failure that is not a
@@ -791,14 +791,14 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
                                 CMDGetVoiceRTCCodecHandles cmdCodecHandles = new CMDGetVoiceRTCCodecHandles(ref coppInfo);
                                 commandObj = cmdCodecHandles;
                                 CPResult codecResult = m_Transporter.SendCommand(ref commandObj);
-                                if (codecResult.Code != CPResult.CP_RESULT.SUCCESS)
+                                if (codecResult.Code != CPResult.CP_RESULT.TC_SUCCESS)
                                 {
-                                    if (codecResult.Code == CPResult.CP_RESULT.CP_ERROR_CORRUPT_PACKET_COMMUNICATION)
+                                    if (codecResult.Code == CPResult.CP_RESULT.TC_INVALID_RESPONSE)
                                     {
                                         codecResult.Description = "[GetVoiceRTCSessionHandlesV2]Failed to get VoiceRTC ADIE Codec Handles";
                                         return codecResult;
                                     }
-                                    Logger.Instance.Log(LogMsgTypes.MSG_HIGH, CPLogTag, "[GetVoiceRTCSessionHandlesV2]Failed to get VoiceRTC ADIE Codec Handles.");
+                                    Logger.Instance.Log(LogMsgTypes.Information, CPLogTag, "[GetVoiceRTCSessionHandlesV2]Failed to get VoiceRTC ADIE Codec Handles.");
                                 }
                             }
                         }
@@ -830,12 +830,12 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
             CMDGetADIERTCVersion cmdADIEVersion = new CMDGetADIERTCVersion();
             BaseACPHCommand commandObj = cmdADIEVersion;
             CPResult result = m_Transporter.SendCommand(ref commandObj);
-            if (result.Code == CPResult.CP_RESULT.CP_ERROR_CORRUPT_PACKET_COMMUNICATION)
+            if (result.Code == CPResult.CP_RESULT.TC_INVALID_RESPONSE)
             {
                 result.Description = "[GetVoiceRTCSessionHandlesV3] Failed to get ADIERTC version";
                 return result;
             }
-            if (result.Code == CPResult.CP_RESULT.SUCCESS && cmdADIEVersion.Major >= 1 && cmdADIEVersion.Minor >= 1)
+            if (result.Code == CPResult.CP_RESULT.TC_SUCCESS && cmdADIEVersion.Major >= 1 && cmdADIEVersion.Minor >= 1)
             {
                 codecHandlesSupported = true;
             }
@@ -843,7 +843,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
             CMDGetVoiceRTCPOPPHandlesV2 cmdPOPPHandles = new CMDGetVoiceRTCPOPPHandlesV2();
             commandObj = cmdPOPPHandles;
             result = m_Transporter.SendCommand(ref commandObj);
-            if (result.Code == CPResult.CP_RESULT.SUCCESS)
+            if (result.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 for (int poppIndex = 0; poppIndex < cmdPOPPHandles.VoicePOPPList.Count; poppIndex++)
                 {
@@ -851,7 +851,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
                     CMDGetVoiceRTCCOPPHandlesV2 cmdCOPPHandles = new CMDGetVoiceRTCCOPPHandlesV2(ref poppInfo);
                     commandObj = cmdCOPPHandles;
                     result = m_Transporter.SendCommand(ref commandObj);
-                    if (result.Code == CPResult.CP_RESULT.SUCCESS)
+                    if (result.Code == CPResult.CP_RESULT.TC_SUCCESS)
                     {
                         for (int coppIndex = 0; coppIndex < poppInfo.VoiceCOPPInfoList.Count; coppIndex++)
                         {
@@ -860,15 +860,15 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
                             CMDGetVoiceRTCCOPPDevicePairInfo cmdDevicePair = new CMDGetVoiceRTCCOPPDevicePairInfo(ref coppBaseInfo);
                             commandObj = cmdDevicePair;
                             result = m_Transporter.SendCommand(ref commandObj);
-                            if (result.Code != CPResult.CP_RESULT.SUCCESS)
+                            if (result.Code != CPResult.CP_RESULT.TC_SUCCESS)
                             {
-                                if (result.Code == CPResult.CP_RESULT.CP_ERROR_UNSUPPORTED_COMMAND || result.Code == CPResult.CP_RESULT.CP_ERROR_COMMAND_FAILED
-                                    || result.Code == CPResult.CP_RESULT.CP_ERROR_OUT_OF_RANGE)
+                                if (result.Code == CPResult.CP_RESULT.TC_INVALID_COMMAND || result.Code == CPResult.CP_RESULT.TC_CMD_FAILURE
+                                    || result.Code == CPResult.CP_RESULT.TC_INVALID_INPUT)
                                 {
                                     CMDGetVoiceRTCCOPPTopologyInfo cmdTopology = new CMDGetVoiceRTCCOPPTopologyInfo(ref coppBaseInfo);
                                     commandObj = cmdTopology;
                                     result = m_Transporter.SendCommand(ref commandObj);
-                                    if (result.Code != CPResult.CP_RESULT.SUCCESS)
+                                    if (result.Code != CPResult.CP_RESULT.TC_SUCCESS)
                                     {
                                         result.Description = "[GetVoiceRTCSessionHandlesV3]Failed to get VoiceRTC device topology info";
                                         return result;
@@ -884,29 +884,29 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
                             CMDGetVoiceRTCAFEPortInfoV2 cmdAFEPortInfoV2 = new CMDGetVoiceRTCAFEPortInfoV2(ref coppInfo);
                             commandObj = cmdAFEPortInfoV2;
                             result = m_Transporter.SendCommand(ref commandObj);
-                            if (result.Code != CPResult.CP_RESULT.SUCCESS)
+                            if (result.Code != CPResult.CP_RESULT.TC_SUCCESS)
                             {
-                                if (result.Code == CPResult.CP_RESULT.CP_ERROR_UNSUPPORTED_COMMAND)
+                                if (result.Code == CPResult.CP_RESULT.TC_INVALID_COMMAND)
                                 {
                                     CMDGetVoiceRTCAFEPortInfo cmdAFEPortInfo = new CMDGetVoiceRTCAFEPortInfo(ref coppInfo);
                                     commandObj = cmdAFEPortInfo;
                                     result = m_Transporter.SendCommand(ref commandObj);
-                                    if (result.Code == CPResult.CP_RESULT.CP_ERROR_CORRUPT_PACKET_COMMUNICATION)
+                                    if (result.Code == CPResult.CP_RESULT.TC_INVALID_RESPONSE)
                                     {
                                         result.Description = "[GetVoiceRTCSessionHandlesV3]Failed to get VoiceRTC AFE Port info";
                                     }
-                                    else if (result.Code != CPResult.CP_RESULT.SUCCESS)
+                                    else if (result.Code != CPResult.CP_RESULT.TC_SUCCESS)
                                     {
-                                        Logger.Instance.Log(LogMsgTypes.MSG_HIGH, CPLogTag, "[GetVoiceRTCSessionHandlesV3]Failed to get VoiceRTC AFE Port info");
+                                        Logger.Instance.Log(LogMsgTypes.Information, CPLogTag, "[GetVoiceRTCSessionHandlesV3]Failed to get VoiceRTC AFE Port info");
                                     }
                                 }
-                                else if (result.Code == CPResult.CP_RESULT.CP_ERROR_CORRUPT_PACKET_COMMUNICATION)
+                                else if (result.Code == CPResult.CP_RESULT.TC_INVALID_RESPONSE)
                                 {
                                     result.Description = "[GetVoiceRTCSessionHandlesV3]Failed to get VoiceRTC devicepair IDs";
                                 }
                                 else
                                 {
-                                    Logger.Instance.Log(LogMsgTypes.MSG_HIGH, CPLogTag, "[GetVoiceRTCSessionHandlesV3]Failed to get VoiceRTC devicepair IDs");
+                                    Logger.Instance.Log(LogMsgTypes.Information, CPLogTag, "[GetVoiceRTCSessionHandlesV3]Failed to get VoiceRTC devicepair IDs");
                                 }
                             }
 
@@ -915,14 +915,14 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
                                 CMDGetVoiceRTCCodecHandles cmdCodecHandles = new CMDGetVoiceRTCCodecHandles(ref coppInfo);
                                 commandObj = cmdCodecHandles;
                                 CPResult codecResult = m_Transporter.SendCommand(ref commandObj);
-                                if (codecResult.Code != CPResult.CP_RESULT.SUCCESS)
+                                if (codecResult.Code != CPResult.CP_RESULT.TC_SUCCESS)
                                 {
-                                    if (codecResult.Code == CPResult.CP_RESULT.CP_ERROR_CORRUPT_PACKET_COMMUNICATION)
+                                    if (codecResult.Code == CPResult.CP_RESULT.TC_INVALID_RESPONSE)
                                     {
                                         codecResult.Description = "[GetVoiceRTCSessionHandlesV3]Failed to get VoiceRTC ADIE Codec Handles";
                                         return codecResult;
                                     }
-                                    Logger.Instance.Log(LogMsgTypes.MSG_HIGH, CPLogTag, "[GetVoiceRTCSessionHandlesV3]Failed to get VoiceRTC ADIE Codec Handles.");
+                                    Logger.Instance.Log(LogMsgTypes.Information, CPLogTag, "[GetVoiceRTCSessionHandlesV3]Failed to get VoiceRTC ADIE Codec Handles.");
                                 }
                             }
                         }

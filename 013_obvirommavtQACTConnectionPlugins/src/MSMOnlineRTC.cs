@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using obviro.mm.avt.QACT.ConnectionManager;
 using System.Runtime.CompilerServices;
 using obviro.mm.avt.QACT.ConnectionPlugins;
-using UtilityLib;
 namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
 {
     /// <summary>

@@ -12,6 +12,10 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
     /// </summary>
     public class MSMSimPluginConfiguration : IPluginConfiguration
     {
+        /// <summary>
+        /// Name of this plugin's PluginConfig node in the connection configuration.
+        /// </summary>
+        public const string FRIENDLY_NAME = "MSMSimPlugin";
         public virtual string PluginName { get; private set; }
         #region Serialization strings
         const string CONFIG_SECTION = "ConfigSection";
@@ -48,7 +52,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
         }
         public MSMSimPluginConfiguration()
         {
-            PluginName = "MSMSimPlugin";
+            PluginName = FRIENDLY_NAME;
         }
 
         #region IPluginConfiguration Members
@@ -81,7 +85,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
             {
                 //There should not be more than one Root node
                 connectionPluginConfigNode = (XmlElement)nodeListMain[0];
-                Logger.Instance.Log(LogMsgTypes.MSG_TYPE_WARNING, "MSMSimPluginConfig", "More than one configuration nodes found");
+                Logger.Instance.Log(LogMsgTypes.Warning, "MSMSimPluginConfig", "More than one configuration nodes found");
             }
             else
             {

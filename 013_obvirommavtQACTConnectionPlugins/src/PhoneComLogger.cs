@@ -129,7 +129,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
             catch (IOException fEx)
             {
                 Logger.Instance.LogEx(
-                    LogMsgTypes.MSG_TYPE_ERROR,
+                    LogMsgTypes.Error,
                     "PHCOM",
                     "Failed to Create file.",
                     fEx.Message,

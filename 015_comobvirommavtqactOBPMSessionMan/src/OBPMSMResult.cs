@@ -169,7 +169,7 @@ namespace com.obviro.mm.avt.qact.OBPMSessionManager
             // and ERROR items are logged only when they carry text.
             if (sr.m_Type == OBPMSM_RESULT_TYPE.INFO)
             {
-                Logger.Instance.LogToVerbose(LogMsgTypes.QSM_Info, QSMLogTag, sr.m_Logmessage, sr.m_Code.ToString());
+                Logger.Instance.LogToVerbose(LogMsgTypes.Information, QSMLogTag, sr.m_Logmessage, sr.m_Code.ToString());
                 return;
             }
 
@@ -177,10 +177,10 @@ namespace com.obviro.mm.avt.qact.OBPMSessionManager
             {
                 if (sr.m_Type == OBPMSM_RESULT_TYPE.ERROR)
                 {
-                    Logger.Instance.LogEx(LogMsgTypes.QSM_Error, QSMLogTag, sr.m_Logmessage, sr.m_Code.ToString());
+                    Logger.Instance.LogEx(LogMsgTypes.Error, QSMLogTag, sr.m_Logmessage, sr.m_Code.ToString());
                     return;
                 }
-                Logger.Instance.LogEx(LogMsgTypes.QSM_Verbose, QSMLogTag, sr.m_Logmessage, sr.m_Code.ToString());
+                Logger.Instance.LogEx(LogMsgTypes.Information, QSMLogTag, sr.m_Logmessage, sr.m_Code.ToString());
             }
         }
 
@@ -192,7 +192,7 @@ namespace com.obviro.mm.avt.qact.OBPMSessionManager
         /// </summary>
         internal static void LogError(string strLog, OBPM_QSM_RESULT resultCode = OBPM_QSM_RESULT.ERROR_UNKNOWN)
         {
-            Logger.Instance.LogEx(LogMsgTypes.QSM_Error, QSMLogTag, strLog, resultCode.ToString());
+            Logger.Instance.LogEx(LogMsgTypes.Error, QSMLogTag, strLog, resultCode.ToString());
         }
 
         /// <summary>
@@ -201,12 +201,12 @@ namespace com.obviro.mm.avt.qact.OBPMSessionManager
         /// </summary>
         internal static void LogException(string strLogMessage, string strStackTrace, OBPM_QSM_RESULT resultCode = OBPM_QSM_RESULT.ERROR_UNKNOWN)
         {
-            Logger.Instance.LogEx(LogMsgTypes.QSM_Error, QSMLogTag, strLogMessage, strStackTrace);
+            Logger.Instance.LogEx(LogMsgTypes.Error, QSMLogTag, strLogMessage, strStackTrace);
         }
 
         internal static void LogInfo(string strLog)
         {
-            Logger.Instance.Log(LogMsgTypes.QSM_Info, QSMLogTag, strLog);
+            Logger.Instance.Log(LogMsgTypes.Information, QSMLogTag, strLog);
         }
 
         /// <summary>
@@ -214,11 +214,11 @@ namespace com.obviro.mm.avt.qact.OBPMSessionManager
         /// </summary>
         internal static void LogWarning(string strLog)
         {
-            Logger.Instance.Log(LogMsgTypes.QSM_Verbose, QSMLogTag, strLog);
+            Logger.Instance.Log(LogMsgTypes.Information, QSMLogTag, strLog);
         }
         internal static void LogWarningToUI(string strLog)
         {
-            Logger.Instance.Log(LogMsgTypes.QSM_Verbose, QSMLogTag, strLog, Logger.Instance.MainLogControlId);
+            Logger.Instance.Log(LogMsgTypes.Information, QSMLogTag, strLog, Logger.Instance.MainLogControlId);
         }
     }
 }

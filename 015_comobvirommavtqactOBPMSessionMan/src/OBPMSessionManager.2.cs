@@ -5,7 +5,6 @@ using System.IO;
 
 using obviro.mm.avt.UtilityLib;
 using obviro.mm.avt.Diagnostics.Logging;
-using obviro.mm.avt.UtilityLib.FileStorageUtil;
 
 namespace com.obviro.mm.avt.qact.OBPMSessionManager
 {

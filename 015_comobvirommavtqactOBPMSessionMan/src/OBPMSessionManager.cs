@@ -6,14 +6,10 @@ using System.Xml;
 using System.Xml.Linq;
 using System.Collections.Generic;
 using com.obviro.mm.avt.qact.OBPMSessionManager.DefinitionManager;
-using com.obviro.mm.avt.qact.OBPMSessionManager.DeviceManager;
 using com.obviro.mm.avt.qact.OBPMSessionManager.WorkSpaceFileManager;
-using com.obviro.mm.avt.UtilityLib;
-using com.obviro.mm.avt.UtilityLib.ACDB_Param_Description;
-using com.obviro.mm.avt.UtilityLib.ConverterUtility;
+using obviro.mm.avt.UtilityLib.ConverterUtility;
 using obviro.mm.avt.Diagnostics.Logging;
 using obviro.mm.avt.UtilityLib;
-using obviro.mm.avt.UtilityLib.AcdbContentDefinitionNS;
 using obviro.mm.avt.UtilityLib.DefaultDataNS;
 using obviro.mm.avt.UtilityLib.ModuleDefinitionNS;
 using obviro.mm.avt.UtilityLib.ParamDefinitionNS;
@@ -376,7 +372,7 @@ namespace com.obviro.mm.avt.qact.OBPMSessionManager
             OpenFileResult objOpenFileResult = null;
             if (!File.Exists(filePath))
             {
-                OPEN_FILE_RESULT status = OPEN_FILE_RESULT.INVALID_FILE_PATH;
+                OPEN_FILE_RESULT status = OPEN_FILE_RESULT.INVALID_FILE_PATH_WSP;
                 List<string> missingFiles = new List<string> { filePath };
                 objOpenFileResult = new OpenFileResult(status, missingFiles);
                 result.LogError(OBPM_QSM_RESULT.ERROR_INVALID_FILE_PATH, "Invalid File path: " + filePath);
@@ -465,7 +461,7 @@ namespace com.obviro.mm.avt.qact.OBPMSessionManager
                     {
                         // If loading fails with an exception the method returns null and the
                         // result keeps its initial code.
-                        Logger.Instance.LogEx(LogMsgTypes.E_FATAL, this.GetType().Name, "Encountered Exception while Opening the file :" + filePath, ex.Message + "\r\n" + ex.StackTrace);
+                        Logger.Instance.LogEx(LogMsgTypes.Critical, this.GetType().Name, "Encountered Exception while Opening the file :" + filePath, ex.Message + "\r\n" + ex.StackTrace);
                     }
                 }
                 else
@@ -477,7 +473,7 @@ namespace com.obviro.mm.avt.qact.OBPMSessionManager
             catch (Exception ex)
             {
                 string strError = "Invalid input file - " + filePath;
-                Logger.Instance.LogEx(LogMsgTypes.E_FATAL, this.GetType().Name, "Encountered Exception while Opening the file :" + filePath, ex.Message + "\r\n" + ex.StackTrace);
+                Logger.Instance.LogEx(LogMsgTypes.Critical, this.GetType().Name, "Encountered Exception while Opening the file :" + filePath, ex.Message + "\r\n" + ex.StackTrace);
                 objOpenFileResult = new OpenFileResult(OPEN_FILE_RESULT.UNKNOWN, "Unknown Exception encountered while opening the files. Please refer to QACT Log file for more information");
             }
             return objOpenFileResult;
@@ -511,7 +507,7 @@ namespace com.obviro.mm.avt.qact.OBPMSessionManager
                     return result;
                 }
 
-                m_objwspFileManager = WorkSpaceFileManager.CreateInstance(strFilePath, ref result, out openFileResult);
+                m_objwspFileManager = WorkSpaceFileManager.WorkSpaceFileManager.CreateInstance(strFilePath, ref result, out openFileResult);
                 // The workspace is parsed only if a definitions manager still exists, so after
                 // CloseFile this step is skipped.
                 if (result.Code == OBPM_QSM_RESULT.SUCCESS && m_objwspFileManager != null && m_definitionsManager != null)

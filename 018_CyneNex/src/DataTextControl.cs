@@ -6,8 +6,6 @@ using System.Windows.Forms;
 
 namespace CyneNex
 {
-    public delegate void DataChanged(Object sender, DataTextEventArgs e);
-
     public partial class DataTextControl : UserControl
     {
         public enum DataPos

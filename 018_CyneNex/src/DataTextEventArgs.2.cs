@@ -6,7 +6,7 @@ namespace CyneNex
     /// Sequential layout and AutoDispatch let COM clients read this type late-bound.
     /// </summary>
     [StructLayout(LayoutKind.Sequential), ComVisible(true), ClassInterface(ClassInterfaceType.AutoDispatch)]
-    public class DataTextEventArgs
+    public partial class DataTextEventArgs
     {
     }
 }

@@ -5,7 +5,7 @@ namespace CyneNex
     /// <summary>
     /// Carries the value the control has just stored after rounding.
     /// </summary>
-    public class DataTextEventArgs : EventArgs
+    public partial class DataTextEventArgs : EventArgs
     {
         private double m_dblVal;
 

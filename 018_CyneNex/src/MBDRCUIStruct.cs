@@ -367,7 +367,7 @@ namespace CyneNex
 
       /// <summary>
       /// This property writes the same array as MBDRCDownSampleLevel. Unlike that setter, it checks
-      /// for null, rejects inputs longer than 4, and stores 0 without complaint.
+      /// for null and stores 0 without complaint.
       /// </summary>
       public ushort[] DownSampleLevel
       {
@@ -382,7 +382,7 @@ namespace CyneNex
                return;
             }
 
-            if (value.GetLength(0) > 4)
+            if (value.GetLength(0) > 5)
             {
                return;
             }

@@ -62,11 +62,11 @@ namespace obviro.mm.avt.GraphEditorPlugin
 			out Dictionary<UInt32, IUseCaseGraphData> usecaseGraphData)
 		{
 			// The output stays null unless the host returns the use-case list with
-			// ERROR_CODE_SUCESS.
+			// SUCCESS.
 			usecaseGraphData = null;
 			IList<IUsecaseInfo> availableUsecases;
 			GEResult result = _graphEditorHost.GetUseCaseList(deviceId, out availableUsecases);
-			if (result.Code == GEResult.ERROR_CODE.ERROR_CODE_SUCESS)
+			if (result.Code == GEResult.ERROR_CODE.SUCCESS)
 			{
 				usecaseGraphData = new Dictionary<uint, IUseCaseGraphData>();
 			}

@@ -22,8 +22,6 @@ namespace obviro.mm.avt.QACT.ConnectionManager
     {
         #region Constants
         private const string LOGTAG = "ConnectionManagerDlg";
-        private const string PLUGIN_CONFIG = "PluginConfig";
-        private const string CONFIG_ELEMENT_ATTRIB_NAME = "name";
         #endregion Constants
 
         #region Public types
@@ -63,7 +61,7 @@ namespace obviro.mm.avt.QACT.ConnectionManager
             List<IPluginConfiguration> lstPluginConfigurations = null;
             // A failed or empty parse yields an empty list, so every view model below starts from
             // a null configuration.
-            bool bSuccess = DeserializeConfigurationFromXML(connectionConfiguration, out lstPluginConfigurations);
+            bool bSuccess = ConnectionManager.DeserializeConfigurationFromXML(connectionConfiguration, out lstPluginConfigurations);
             if (!bSuccess || lstPluginConfigurations == null)
                 lstPluginConfigurations = new List<IPluginConfiguration>();
 
@@ -111,59 +109,6 @@ namespace obviro.mm.avt.QACT.ConnectionManager
         }
         #endregion Overridden methods
 
-        #region Public methods
-        /// <summary>
-        /// Parses a connection configuration string into plugin configuration objects. Returns
-        /// false for a null, blank or unparsable string. pluginConfigurations is never null on
-        /// return, but it may be empty.
-        /// </summary>
-        public static bool DeserializeConfigurationFromXML(string strConfiguration, out List<IPluginConfiguration> pluginConfigurations)
-        {
-            pluginConfigurations = new List<IPluginConfiguration>();
-
-            //Copy configuration to requied places if there is a configuration otherwise create a new one.
-            if (strConfiguration != null && strConfiguration.Trim().Length != 0)
-            {
-                try
-                {
-                    //Load configuration XML string to XMLDocument doc
-                    XmlDocument doc = new XmlDocument();
-                    // Resolution of external entities and DTDs is turned off, so LoadXml reads
-                    // only the given string and fetches nothing it references.
-                    doc.XmlResolver = null;
-                    doc.LoadXml(strConfiguration);
-
-                    //Query ConnectionPlugin configuration nodes using XPath
-                    string strXPath = string.Format("//{0}", PLUGIN_CONFIG);
-                    XmlNodeList nodeList = doc.SelectNodes(strXPath);
-
-                    //Iterate each node and create IPluginConfiguration objects
-                    foreach (XmlNode node in nodeList)
-                    {
-                        IPluginConfiguration plugincfg = null;
-                        if (CreatePluginConfigObject(node, out plugincfg))
-                        {
-                            pluginConfigurations.Add(plugincfg);
-                        }
-                    }
-                }
-                catch (Exception ex)
-                {
-                    Logger.Instance.LogEx(LogMsgTypes.Error, LOGTAG, "Error while creating Plugin configuration objects.\r\n" 
-                                                                    + ex.Message, ex.StackTrace);
-                    return false;
-                }
-                // True means the XML loaded. It can still hold zero configurations if no node was
-                // recognised.
-                return true;
-            }
-            else
-            {
-                Logger.Instance.Log(LogMsgTypes.Debug, LOGTAG, "Received NULL or zero length configuration string.");
-                return false;
-            }
-        }
-        #endregion Public methods
 
         #region Private methods
         private void InitializeViewModel(List<IConnectedDeviceInfo> connectedDeviceInfoList, List<IPluginConfiguration> lstPluginConfigs)
@@ -186,71 +131,6 @@ namespace obviro.mm.avt.QACT.ConnectionManager
 
             //Set data context for UI
             this.DataContext = this;
-        }
-        /// <summary>
-        /// Builds the configuration object that matches the node's "name" attribute. Returns false
-        /// for a null node, an unknown name, or a failed or throwing deserialisation.
-        /// </summary>
-        private static bool CreatePluginConfigObject(XmlNode pluginConfigNode, out IPluginConfiguration pluginConfig)
-        {
-            pluginConfig = null;
-            if (pluginConfigNode != null)
-            {
-                // A PluginConfig element with no "name" attribute throws here.
-                // DeserializeConfigurationFromXML catches that, so the whole configuration is
-                // dropped and it returns false, not just this node.
-                string name = pluginConfigNode.Attributes[CONFIG_ELEMENT_ATTRIB_NAME].Value;
-
-                //If configuration is for MSM plugin create MSM simulation configuration object
-                if (name == MSMSimPluginConfiguration.FRIENDLY_NAME)
-                {
-                    try
-                    {
-                        pluginConfig = new MSMSimPluginConfiguration();
-                        // The result of DeserializeConfiguration decides whether the caller adds
-                        // the object. After an exception, pluginConfig may be non-null, but false
-                        // is returned, so the caller ignores it.
-                        return pluginConfig.DeserializeConfiguration(pluginConfigNode);
-                    }
-                    catch (Exception ex)
-                    {
-                        Logger.Instance.LogEx(LogMsgTypes.Error, LOGTAG, "Error while creating 'MSMPlugin' configuration object.\r\n" + ex.Message, pluginConfigNode.OuterXml);
-                    }
-                }
-                //If it's for WHS plugin create WHS configuration object
-                else if (name == WHSPluginConfiguration.FRIENDLY_NAME)
-                {
-                    try
-                    {
-                        pluginConfig = new WHSPluginConfiguration();
-                        return pluginConfig.DeserializeConfiguration(pluginConfigNode);
-                    }
-                    catch (Exception ex)
-                    {
-                        Logger.Instance.LogEx(LogMsgTypes.Error, LOGTAG, "Error while creating 'WHSPlugin' configuration object.\r\n" + ex.Message, pluginConfigNode.OuterXml);
-                    }
-                }
-                else if (name == obviro.mm.avt.QACT.ConnectionPlugins.Kymera_ConnectionPlugin.KymeraPluginConfiguration.FRIENDLY_NAME)
-                {
-                    //if config for Kymera plugin create Kymera Configuration Object
-                    try
-                    {
-                        pluginConfig = new obviro.mm.avt.QACT.ConnectionPlugins.Kymera_ConnectionPlugin.KymeraPluginConfiguration();
-                        return pluginConfig.DeserializeConfiguration(pluginConfigNode);
-                    }
-                    catch (Exception ex)
-                    {
-                        Logger.Instance.LogEx(LogMsgTypes.Error, LOGTAG, "Error while creating 'KymeraPlugin' configuration object.\r\n" + ex.Message, pluginConfigNode.OuterXml);
-                    }
-                }
-                else
-                {
-                    // Unknown plugin names are logged and skipped, so other nodes are still
-                    // processed.
-                    Logger.Instance.LogEx(LogMsgTypes.Debug, LOGTAG, "Unknown ConnectionPlugin configuration received to create configuration object.\r\n", pluginConfigNode.OuterXml);
-                }
-            }
-            return false;
         }
         #endregion
 
@@ -514,7 +394,7 @@ namespace obviro.mm.avt.QACT.ConnectionManager
             //Query connected devices
             List<IConnectedDeviceInfo> lstConnectedDevices = null;
             CPResult res = whsPlugin.GetConnectedDeviceList(lstPluginConfigs, out lstConnectedDevices);
-            if (res.Code != CPResult.CP_RESULT.SUCCESS)
+            if (res.Code != CPResult.CP_RESULT.TC_SUCCESS)
             {
                 MessageBox.Show("Cannot detect connected WHS devices!\r\n" + res.Description, "Information", MessageBoxButton.OK);
                 // The plugin is disposed on every exit after GetInstance, and the cursor is reset.
@@ -527,7 +407,7 @@ namespace obviro.mm.avt.QACT.ConnectionManager
             // Connected Devices tab is not consulted here.
             IConnectedDeviceInfo deviceInfo = lstConnectedDevices[0];
             res = whsPlugin.ConnectToDevice(ref deviceInfo);
-            if (res.Code != CPResult.CP_RESULT.SUCCESS)
+            if (res.Code != CPResult.CP_RESULT.TC_SUCCESS)
             {
                 MessageBox.Show("Cannot connect a WHS device!\r\n" + res.Description, "Information", MessageBoxButton.OK);
                 whsPlugin.Dispose();
@@ -538,7 +418,7 @@ namespace obviro.mm.avt.QACT.ConnectionManager
             //Open image file
             obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin.ImgFileInfo imgFileInfo = null;
             res = whsPlugin.GetImageFileFromDevice(out imgFileInfo);
-            if (res.Code != CPResult.CP_RESULT.SUCCESS)
+            if (res.Code != CPResult.CP_RESULT.TC_SUCCESS)
             {
                 MessageBox.Show("Failed to get image file address from device!\r\n" + res.Description, "Information", MessageBoxButton.OK);
                 whsPlugin.Dispose();
@@ -549,7 +429,7 @@ namespace obviro.mm.avt.QACT.ConnectionManager
             }
 
             res = whsPlugin.PushImageData(imgFileAddress, bytesImgFile);
-            if (res.Code != CPResult.CP_RESULT.SUCCESS)
+            if (res.Code != CPResult.CP_RESULT.TC_SUCCESS)
             {
                 MessageBox.Show("Failed to push image file to device!\r\n" + res.Description, "Information", MessageBoxButton.OK);
                 whsPlugin.Dispose();

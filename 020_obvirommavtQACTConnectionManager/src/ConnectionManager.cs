@@ -17,6 +17,8 @@ namespace obviro.mm.avt.QACT.ConnectionManager
     {
 
         private const string LOGTAG = "ConnectionManager";
+        private const string PLUGIN_CONFIG = "PluginConfig";
+        private const string CONFIG_ELEMENT_ATTRIB_NAME = "name";
         /// <summary>
         /// Plugins are queried in this order, so devices in the combined list are grouped per
         /// plugin in the same order.
@@ -76,7 +78,7 @@ namespace obviro.mm.avt.QACT.ConnectionManager
         {
             List<IPluginConfiguration> lstPluginConfigs = null;
 
-            bool bConfigParseSucceeded = ConfigureConMgrDlg.DeserializeConfigurationFromXML(ConnectionConfiguration, out lstPluginConfigs);
+            bool bConfigParseSucceeded = DeserializeConfigurationFromXML(ConnectionConfiguration, out lstPluginConfigs);
 
             if (bConfigParseSucceeded == false)
             {
@@ -105,10 +107,10 @@ namespace obviro.mm.avt.QACT.ConnectionManager
             foreach (IBaseConnectionPlugin plugin in m_registartedConPlugs)
             {
                 retVal = plugin.GetConnectedDeviceList(lstPluginConfigs, out devList);
-                if (retVal.Code == CPResult.CP_RESULT.CPR_SUCCESS)
+                if (retVal.Code == CPResult.CP_RESULT.TC_SUCCESS)
                 {
                     deviceInfoList.AddRange(devList);
-                    Logger.Instance.Log(LogMsgTypes.QACTDebug, LOGTAG, plugin.GetType().Name + ": Found device count  " + devList.Count);
+                    Logger.Instance.Log(LogMsgTypes.Information, LOGTAG, plugin.GetType().Name + ": Found device count  " + devList.Count);
                 }
                 else // Failure
                 {
@@ -124,15 +126,15 @@ namespace obviro.mm.avt.QACT.ConnectionManager
             // devices with one failed plugin is reported as partial success.
             if (deviceInfoList.Count <= 0)
             {
-                result.SetResult(CMResult.CM_RESULT_TYPE.CMR_FAILURE, CMResult.CM_RESULT.CMR_NO_CONNECTED_DEVICE, FailureMsg.ToString());
+                result.SetResult(CMResult.CM_RESULT_TYPE.ERROR, CMResult.CM_RESULT.CM_NO_CONNECTION, FailureMsg.ToString());
             }
             else if (bFailue == true)
             {
-                result.SetResult(CMResult.CM_RESULT_TYPE.CMR_PARTIAL_SUCCESS, CMResult.CM_RESULT.CMR_NO_CONNECTED_DEVICE, FailureMsg.ToString());
+                result.SetResult(CMResult.CM_RESULT_TYPE.WARNING, CMResult.CM_RESULT.CM_NO_CONNECTION, FailureMsg.ToString());
             }
             else
             {
-                result.SetResult(CMResult.CM_RESULT_TYPE.CMR_SUCCESS, CMResult.CM_RESULT.CMR_SUCCESS, "Successfully received connected devicelist");
+                result.SetResult(CMResult.CM_RESULT_TYPE.INFO, CMResult.CM_RESULT.CM_SUCCESS, "Successfully received connected devicelist");
             }
 
             // return the result
@@ -164,6 +166,126 @@ namespace obviro.mm.avt.QACT.ConnectionManager
                 }
             }
         }
+        #region Connection configuration parsing
+        /// <summary>
+        /// Parses a connection configuration string into plugin configuration objects. Returns
+        /// false for a null, blank or unparsable string. pluginConfigurations is never null on
+        /// return, but it may be empty.
+        /// </summary>
+        internal static bool DeserializeConfigurationFromXML(string strConfiguration, out List<IPluginConfiguration> pluginConfigurations)
+        {
+            pluginConfigurations = new List<IPluginConfiguration>();
+
+            //Copy configuration to requied places if there is a configuration otherwise create a new one.
+            if (strConfiguration != null && strConfiguration.Trim().Length != 0)
+            {
+                try
+                {
+                    //Load configuration XML string to XMLDocument doc
+                    XmlDocument doc = new XmlDocument();
+                    // Resolution of external entities and DTDs is turned off, so LoadXml reads
+                    // only the given string and fetches nothing it references.
+                    doc.XmlResolver = null;
+                    doc.LoadXml(strConfiguration);
+
+                    //Query ConnectionPlugin configuration nodes using XPath
+                    string strXPath = string.Format("//{0}", PLUGIN_CONFIG);
+                    XmlNodeList nodeList = doc.SelectNodes(strXPath);
+
+                    //Iterate each node and create IPluginConfiguration objects
+                    foreach (XmlNode node in nodeList)
+                    {
+                        IPluginConfiguration plugincfg = null;
+                        if (CreatePluginConfigObject(node, out plugincfg))
+                        {
+                            pluginConfigurations.Add(plugincfg);
+                        }
+                    }
+                }
+                catch (Exception ex)
+                {
+                    Logger.Instance.LogEx(LogMsgTypes.Error, LOGTAG, "Error while creating Plugin configuration objects.\r\n" 
+                                                                    + ex.Message, ex.StackTrace);
+                    return false;
+                }
+                // True means the XML loaded. It can still hold zero configurations if no node was
+                // recognised.
+                return true;
+            }
+            else
+            {
+                Logger.Instance.Log(LogMsgTypes.Information, LOGTAG, "Received NULL or zero length configuration string.");
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// Builds the configuration object that matches the node's "name" attribute. Returns false
+        /// for a null node, an unknown name, or a failed or throwing deserialisation.
+        /// </summary>
+        private static bool CreatePluginConfigObject(XmlNode pluginConfigNode, out IPluginConfiguration pluginConfig)
+        {
+            pluginConfig = null;
+            if (pluginConfigNode != null)
+            {
+                // A PluginConfig element with no "name" attribute throws here.
+                // DeserializeConfigurationFromXML catches that, so the whole configuration is
+                // dropped and it returns false, not just this node.
+                string name = pluginConfigNode.Attributes[CONFIG_ELEMENT_ATTRIB_NAME].Value;
+
+                //If configuration is for MSM plugin create MSM simulation configuration object
+                if (name == MSMSimPluginConfiguration.FRIENDLY_NAME)
+                {
+                    try
+                    {
+                        pluginConfig = new MSMSimPluginConfiguration();
+                        // The result of DeserializeConfiguration decides whether the caller adds
+                        // the object. After an exception, pluginConfig may be non-null, but false
+                        // is returned, so the caller ignores it.
+                        return pluginConfig.DeserializeConfiguration(pluginConfigNode);
+                    }
+                    catch (Exception ex)
+                    {
+                        Logger.Instance.LogEx(LogMsgTypes.Error, LOGTAG, "Error while creating 'MSMPlugin' configuration object.\r\n" + ex.Message, pluginConfigNode.OuterXml);
+                    }
+                }
+                //If it's for WHS plugin create WHS configuration object
+                else if (name == WHSPluginConfiguration.FRIENDLY_NAME)
+                {
+                    try
+                    {
+                        pluginConfig = new WHSPluginConfiguration();
+                        return pluginConfig.DeserializeConfiguration(pluginConfigNode);
+                    }
+                    catch (Exception ex)
+                    {
+                        Logger.Instance.LogEx(LogMsgTypes.Error, LOGTAG, "Error while creating 'WHSPlugin' configuration object.\r\n" + ex.Message, pluginConfigNode.OuterXml);
+                    }
+                }
+                else if (name == obviro.mm.avt.QACT.ConnectionPlugins.Kymera_ConnectionPlugin.KymeraPluginConfiguration.FRIENDLY_NAME)
+                {
+                    //if config for Kymera plugin create Kymera Configuration Object
+                    try
+                    {
+                        pluginConfig = new obviro.mm.avt.QACT.ConnectionPlugins.Kymera_ConnectionPlugin.KymeraPluginConfiguration();
+                        return pluginConfig.DeserializeConfiguration(pluginConfigNode);
+                    }
+                    catch (Exception ex)
+                    {
+                        Logger.Instance.LogEx(LogMsgTypes.Error, LOGTAG, "Error while creating 'KymeraPlugin' configuration object.\r\n" + ex.Message, pluginConfigNode.OuterXml);
+                    }
+                }
+                else
+                {
+                    // Unknown plugin names are logged and skipped, so other nodes are still
+                    // processed.
+                    Logger.Instance.LogEx(LogMsgTypes.Information, LOGTAG, "Unknown ConnectionPlugin configuration received to create configuration object.\r\n", pluginConfigNode.OuterXml);
+                }
+            }
+            return false;
+        }
+        #endregion Connection configuration parsing
+
         #region connection configuration dialog
         /// <summary>
         /// Connects through the plugin that reported the device, and that plugin may replace
@@ -173,14 +295,14 @@ namespace obviro.mm.avt.QACT.ConnectionManager
         public CMResult ConnectToDevice(ref IConnectedDeviceInfo deviceInfo)
         {
             CPResult result = deviceInfo.ConnectionPluginRef.ConnectToDevice(ref deviceInfo);
-            if (result.Code == CPResult.CP_RESULT.CPR_SUCCESS)
+            if (result.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 m_ConnectedDevice = deviceInfo;
-                return new CMResult(CMResult.CM_RESULT_TYPE.CMR_SUCCESS, CMResult.CM_RESULT.CMR_SUCCESS, "Successfully connected to device: " + deviceInfo.DeviceName);
+                return new CMResult(CMResult.CM_RESULT_TYPE.INFO, CMResult.CM_RESULT.CM_SUCCESS, "Successfully connected to device: " + deviceInfo.DeviceName);
             }
 
             // failed to connect
-            return new CMResult(CMResult.CM_RESULT_TYPE.CMR_FAILURE, CMResult.CM_RESULT.CMR_DEVICE_CONNECTION_FAILED, "Failed to connect to device: " + deviceInfo.DeviceName);
+            return new CMResult(CMResult.CM_RESULT_TYPE.ERROR, CMResult.CM_RESULT.CM_GENERAL_FAILURE, "Failed to connect to device: " + deviceInfo.DeviceName);
 
         }
 
@@ -194,16 +316,16 @@ namespace obviro.mm.avt.QACT.ConnectionManager
             {
                 // disconnect & dispose
                 CPResult result = m_ConnectedDevice.ConnectionPluginRef.DisconnectFromDevice();
-                if (result.Code == CPResult.CP_RESULT.CPR_SUCCESS)
+                if (result.Code == CPResult.CP_RESULT.TC_SUCCESS)
                 {
                     return new CMResult("Successfully disconnected the device");
                 }
 
-                return new CMResult(CMResult.CM_RESULT_TYPE.CMR_FAILURE, CMResult.CM_RESULT.CMR_DEVICE_CONNECTION_FAILED, "Error while disconnecting the device. Error: " + result.Code);
+                return new CMResult(CMResult.CM_RESULT_TYPE.ERROR, CMResult.CM_RESULT.CM_GENERAL_FAILURE, "Error while disconnecting the device. Error: " + result.Code);
             }
 
             // No device connected
-            return new CMResult(CMResult.CM_RESULT_TYPE.CMR_FAILURE, CMResult.CM_RESULT.CMR_NO_CONNECTED_DEVICE, "No connected device found to disconnect");
+            return new CMResult(CMResult.CM_RESULT_TYPE.ERROR, CMResult.CM_RESULT.CM_NO_CONNECTION, "No connected device found to disconnect");
         }
 
         /// <summary>
@@ -251,18 +373,18 @@ namespace obviro.mm.avt.QACT.ConnectionManager
                 // In device-list mode, exactly one device is returned at once without showing a
                 // dialog. A failure, which includes finding zero devices, is returned as is, also
                 // without a dialog.
-                if (retVal.Code == CMResult.CM_RESULT.CMR_SUCCESS || retVal.Type == CMResult.CM_RESULT_TYPE.CMR_PARTIAL_SUCCESS)
+                if (retVal.Code == CMResult.CM_RESULT.CM_SUCCESS || retVal.Type == CMResult.CM_RESULT_TYPE.WARNING)
                 {
                     if (lstConnectedDevices.Count == 1)
                     {
                         SelectedDeviceToConnect = lstConnectedDevices[0];
                         selectedDeviceInfo = SelectedDeviceToConnect;
-                        return (new CMResult(CMResult.CM_RESULT_TYPE.CMR_SUCCESS, CMResult.CM_RESULT.CMR_SUCCESS_SINGLE_DEVICE, "Returning connected deviceinfo"));
+                        return (new CMResult(CMResult.CM_RESULT_TYPE.INFO, CMResult.CM_RESULT.CM_CONNECT_TO_DEVICE, "Returning connected deviceinfo"));
                     }
                 }
                 else
                 {
-                    Logger.Instance.Log(LogMsgTypes.QACTError, LOGTAG, "Failed to get Connected Device list. Error:" + retVal.Code);
+                    Logger.Instance.Log(LogMsgTypes.Error, LOGTAG, "Failed to get Connected Device list. Error:" + retVal.Code);
                     return (retVal);
                 }
 
@@ -286,7 +408,7 @@ namespace obviro.mm.avt.QACT.ConnectionManager
                 string strInfoMessage = null;
                 // In configuration mode the dialog still opens after a failed query, and shows
                 // this message.
-                if (retVal.Type == CMResult.CM_RESULT_TYPE.CMR_FAILURE)
+                if (retVal.Type == CMResult.CM_RESULT_TYPE.ERROR)
                 {
                     strInfoMessage = "No connected devices found. Please check connection and try again.\r\nPlease check logs for more detials";
                 }
@@ -342,7 +464,7 @@ namespace obviro.mm.avt.QACT.ConnectionManager
                     catch (Exception ex)
                     {
                         retMessage = "Failure while serailizing configuration!!!\r\n" + ex.Message;
-                        return (new CMResult(CMResult.CM_RESULT_TYPE.CMR_FAILURE, CMResult.CM_RESULT.CMR_DEVICE_CONNECTION_FAILED,
+                        return (new CMResult(CMResult.CM_RESULT_TYPE.ERROR, CMResult.CM_RESULT.CM_GENERAL_FAILURE,
                                             retMessage));
                     }
 
@@ -351,17 +473,17 @@ namespace obviro.mm.avt.QACT.ConnectionManager
                     if (selectedDeviceInfo != null)
                     {
                         retMessage = "A Device selected to Connect. Returning connected deviceinfo for: " + selectedDeviceInfo.DeviceName;
-                        return (new CMResult(CMResult.CM_RESULT_TYPE.CMR_SUCCESS, CMResult.CM_RESULT.CMR_SUCCESS_SINGLE_DEVICE,
+                        return (new CMResult(CMResult.CM_RESULT_TYPE.INFO, CMResult.CM_RESULT.CM_CONNECT_TO_DEVICE,
                                         retMessage));
                     }
 
                     retMessage = "No Device selected to connect. Just configuration may be updated!!";
-                    return (new CMResult(CMResult.CM_RESULT_TYPE.CMR_SUCCESS, CMResult.CM_RESULT.CMR_SUCCESS,
+                    return (new CMResult(CMResult.CM_RESULT_TYPE.INFO, CMResult.CM_RESULT.CM_SUCCESS,
                        retMessage));
                 }
 
                 // Dialog cancelled
-                return (new CMResult(CMResult.CM_RESULT_TYPE.CMR_SUCCESS, CMResult.CM_RESULT.CMR_SUCCESS_DIALOG_CANCELLED,
+                return (new CMResult(CMResult.CM_RESULT_TYPE.INFO, CMResult.CM_RESULT.CM_NO_DEVICE_SELECTED,
                     "Configuration dialog cancelled!!"));
             }
             catch (Exception ex)
@@ -371,7 +493,7 @@ namespace obviro.mm.avt.QACT.ConnectionManager
                 retMessage = "Failure while showing Configuration dialog!!!\r\n" + ex.Message;
             }
 
-            return (new CMResult(CMResult.CM_RESULT_TYPE.CMR_FAILURE, CMResult.CM_RESULT.CMR_DEVICE_CONNECTION_FAILED,
+            return (new CMResult(CMResult.CM_RESULT_TYPE.ERROR, CMResult.CM_RESULT.CM_GENERAL_FAILURE,
                 retMessage));
         }
 
@@ -403,7 +525,7 @@ namespace obviro.mm.avt.QACT.ConnectionManager
         {
             CMResult retval = GetConnectedDeviceList(strConfiguration, out lstConnectedDevices);
             strInfo = null;
-            if (retval.Type == CMResult.CM_RESULT_TYPE.CMR_FAILURE)
+            if (retval.Type == CMResult.CM_RESULT_TYPE.ERROR)
             {
                 strInfo = "No connected devices found. Please check connection and try again.\r\nPlease check logs for more detials";
             }

@@ -1,13 +1,5 @@
 using System;
-using ATH = com.talvavan.qact.PathFileFolders.AppToolHelper;
-using com.talvavan.qact.io.resources;
-using com.talvavan.qct.io.xml.resources;
 using System.Collections.Generic;
-using com.talvavan.qct.Resources;
-using com.talvavan.qact.ConversionWizard;
-using com.talvavan.qact.io.logger;
-using com.talvavan.qact.io.resources.internalresource;
-using com.talvavan.qact.PathFileFolders;
 using System.Collections;
 
 namespace ConversionWizardController

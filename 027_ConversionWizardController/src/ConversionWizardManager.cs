@@ -12,6 +12,7 @@ using ResourcesLibrary;
 using System.Diagnostics;
 using obviro.mm.avt.Diagnostics.Logging;
 using System.Runtime.InteropServices;
+using obviro.mm.avt.UtilityLib.ConverterUtility;
 
 namespace ConversionWizardController
 {
@@ -173,7 +174,7 @@ namespace ConversionWizardController
                         fileTypeVersionInfo.Add(fileInfo);
                     }
                 }
-                if (fileType == FileType_CW.WORKSPACE)
+                if (fileType == FileType_CW.QWSP)
                 {
                     FileInfo_CW item = null;
                     IACDBFileInfo info = m_acdbFileInfoList[0];
@@ -728,7 +729,7 @@ namespace ConversionWizardController
                         fileTypeVersionInfo.Add(fileInfo);
                     }
                 }
-                if (fileType == FileType_CW.WORKSPACE)
+                if (fileType == FileType_CW.QWSP)
                 {
                     FileInfo_CW item = null;
                     IACDBFileInfo info = m_acdbFileInfoList[0];

@@ -7,7 +7,6 @@ using System.IO;
 using obviro.mm.avt.UtilityLib.AreaDefinitionNS;
 using obviro.mm.avt.UtilityLib.TopologyDefinitionNS;
 using obviro.mm.avt.UtilityLib.ModuleDefinitionNS;
-using obviro.mm.avt.UtilityLib.ParameterDefinitionNS;
 using obviro.mm.avt.Diagnostics.Logging;
 
 namespace obviro.mm.avt.UtilityLib
@@ -710,7 +709,7 @@ namespace obviro.mm.avt.UtilityLib
                     if ( m_areaSynonyms.ContainsKey(m_strAreaName))
                     {
                         sAreaTypeSynonym = m_areaSynonyms[m_strAreaName];
-                        obviro.mm.avt.Diagnostics.Logging.Logger.Instance.Log(obviro.mm.avt.Diagnostics.Logging.LogMsgTypes.Trace,
+                        obviro.mm.avt.Diagnostics.Logging.Logger.Instance.Log(obviro.mm.avt.Diagnostics.Logging.LogMsgTypes.Information,
                             _TAG, "Using Synonym " + sAreaTypeSynonym + " for Area Type: " + m_strAreaName);
                     }
                     // Enum.Parse is case-sensitive here; an unknown name is logged, and m_areaType
@@ -719,7 +718,7 @@ namespace obviro.mm.avt.UtilityLib
                 }
                 catch (ArgumentException )
                 {
-                    obviro.mm.avt.Diagnostics.Logging.Logger.Instance.Log(obviro.mm.avt.Diagnostics.Logging.LogMsgTypes.Trace,
+                    obviro.mm.avt.Diagnostics.Logging.Logger.Instance.Log(obviro.mm.avt.Diagnostics.Logging.LogMsgTypes.Information,
                         _TAG, "Undefined Area Type: " + m_strAreaName + " found in XML Definitions");                    
                 }
                 

@@ -342,7 +342,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.Kymera_ConnectionPlugin
 
             if (data.Count() > 0)
             {
-                if (error != EOPMSGResultStates.OPMSG_RESULT_STATES_NO_ERROR)
+                if (error != EOPMSGResultStates.OPMSG_RESULT_STATES_NORMAL_STATE)
                 {
                     isError = true;
 

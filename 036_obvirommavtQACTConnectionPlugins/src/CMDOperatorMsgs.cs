@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using OPMSGLib;
 using obviro.mm.avt.Diagnostics.Logging;
 
 /// This file contains all the OPERATOR Command class respresentations that derive form base Command Class.
@@ -18,7 +17,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.Kymera_ConnectionPlugin
 
         public CMDGetUseCaseID(uint opID)
         {
-            m_ulCommandID = (uint)EOPMSGCommonIDCmds.OPMSG_COMMON_ID_GET_STREAM_USE_CASE;
+            m_ulCommandID = (uint)EOPMSGCommonIDCmds.OPMSG_COMMON_ID_GET_LOGICAL_PS_ID;
             m_ulUCID = 0;
             m_ulPSID = 0;
             m_OperatorID = opID;
@@ -54,7 +53,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.Kymera_ConnectionPlugin
 
         public CMDSetUseCaseID(uint opID, uint UCID)
         {
-            m_ulCommandID = (uint)EOPMSGCommonIDCmds.OPMSG_COMMON_ID_SET_STREAM_USE_CASE;
+            m_ulCommandID = (uint)EOPMSGCommonIDCmds.OPMSG_COMMON_ID_SET_UCID;
             m_ulUCID = UCID;
             m_OperatorID = opID;
             m_expectRespPayloadSize = 3;
@@ -89,8 +88,8 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.Kymera_ConnectionPlugin
 
         public CMDGetLicensing(List<UInt32> listLicense)
         {
-            m_ulRequestID = (uint)EOBPMSignalReqResIDs.OPCMD_SYSTEM_GET_LICENSING_REQ;
-            m_ulResponseID = (uint)EOBPMSignalReqResIDs.OPCMD_SYSTEM_GET_LICENSING_RES;
+            m_ulRequestID = (uint)EOBPMSignalReqResIDs.OBPM_SIGNAL_ID_LICENCE_STATUS_REQ;
+            m_ulResponseID = (uint)EOBPMSignalReqResIDs.OBPM_SIGNAL_ID_LICENCE_STATUS_RES;
             m_listLicense = new List<UInt32>();
             m_listLicense = listLicense;
             m_strLicensed = "";

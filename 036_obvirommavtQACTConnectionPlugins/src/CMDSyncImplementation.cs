@@ -18,8 +18,8 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.Kymera_ConnectionPlugin
 
         public CMDGetSystemEvent()
         {
-            m_ulRequestID = (uint)EOBPMSignalReqResIDs.OPCMD_SYSTEM_EVENT_GET_REQ;
-            m_ulResponseID = (uint)EOBPMSignalReqResIDs.OPCMD_SYSTEM_EVENT_GET_RES;
+            m_ulRequestID = (uint)EOBPMSignalReqResIDs.OBPM_SIGNAL_ID_SYSTEM_EVENT_REQ;
+            m_ulResponseID = (uint)EOBPMSignalReqResIDs.OBPM_SIGNAL_ID_SYSTEM_EVENT_RES;
             m_expectRespPayloadSize = 1;
             CommandMsgType = ECmdType.CMD_MSG_KYMERA;
            
@@ -49,8 +49,8 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.Kymera_ConnectionPlugin
         public List<uint> listCapIds;
         public CMDGetAvailCapIDList()
         {
-            m_ulRequestID = (uint)EOBPMSignalReqResIDs.OPCMD_SYSTEM_GET_AVAIL_CAP_IDS_REQ;
-            m_ulResponseID = (uint)EOBPMSignalReqResIDs.OPCMD_SYSTEM_GET_AVAIL_CAP_IDS_RES;
+            m_ulRequestID = (uint)EOBPMSignalReqResIDs.OBPM_SIGNAL_ID_GET_INSTALLED_CAPID_LIST_REQ;
+            m_ulResponseID = (uint)EOBPMSignalReqResIDs.OBPM_SIGNAL_ID_GET_INSTALLED_CAPID_LIST_RES;
             CommandMsgType = ECmdType.CMD_MSG_KYMERA_PACKETIZED;
             listCapIds = new List<uint>();
         }
@@ -73,8 +73,8 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.Kymera_ConnectionPlugin
         /// </summary>
         public CMDGetOperatorList()
         {
-            m_ulRequestID = (uint)EOBPMSignalReqResIDs.OPCMD_SYSTEM_GET_OPERATOR_LIST_REQ;
-            m_ulResponseID = (uint)EOBPMSignalReqResIDs.OPCMD_SYSTEM_GET_OPERATOR_LIST_RES;
+            m_ulRequestID = (uint)EOBPMSignalReqResIDs.OBPM_SIGNAL_ID_GET_OPID_LIST_REQ;
+            m_ulResponseID = (uint)EOBPMSignalReqResIDs.OBPM_SIGNAL_ID_GET_OPID_LIST_RES;
             CommandMsgType = ECmdType.CMD_MSG_KYMERA_PACKETIZED;
             OpIDCapIDMap = new Dictionary<uint, uint>();
         }
@@ -118,8 +118,8 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.Kymera_ConnectionPlugin
         /// </summary>
         public CMDGetConnectionList(ushort usOpId)
         {
-            m_ulRequestID = (uint)EOBPMSignalReqResIDs.OPCMD_SYSTEM_GET_CONNECTION_LIST_REQ;
-            m_ulResponseID = (uint)EOBPMSignalReqResIDs.OPCMD_SYSTEM_GET_CONNECTION_LIST_RES;
+            m_ulRequestID = (uint)EOBPMSignalReqResIDs.OBPM_SIGNAL_ID_GET_CONN_LIST_REQ;
+            m_ulResponseID = (uint)EOBPMSignalReqResIDs.OBPM_SIGNAL_ID_GET_CONN_LIST_RES;
             OpID = usOpId;
             m_mapConnections = new Dictionary<uint,structConnection>();
             CommandMsgType = ECmdType.CMD_MSG_KYMERA;
@@ -156,8 +156,8 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.Kymera_ConnectionPlugin
 
         public CMDGetEndPointInfo(uint endID)
         {
-            m_ulRequestID = (uint)EOBPMSignalReqResIDs.OPCMD_SYSTEM_GET_ENDPOINT_INFO_REQ;
-            m_ulResponseID = (uint)EOBPMSignalReqResIDs.OPCMD_SYSTEM_GET_ENDPOINT_INFO_RES;
+            m_ulRequestID = (uint)EOBPMSignalReqResIDs.OBPM_SIGNAL_ID_GET_ENDPOINT_TYPE_REQ;
+            m_ulResponseID = (uint)EOBPMSignalReqResIDs.OBPM_SIGNAL_ID_GET_ENDPOINT_TYPE_RES;
             EPID = endID;
             CommandMsgType = ECmdType.CMD_MSG_KYMERA;
         }
@@ -187,8 +187,8 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.Kymera_ConnectionPlugin
 
         public CMDGetKymeraVersion()
         {
-            m_ulRequestID = (uint)EOBPMSignalReqResIDs.OPCMD_SYSTEM_GET_KYMERA_VERSION_REQ;
-            m_ulResponseID = (uint)EOBPMSignalReqResIDs.OPCMD_SYSTEM_GET_KYMERA_VERSION_RES;
+            m_ulRequestID = (uint)EOBPMSignalReqResIDs.OBPM_SIGNAL_ID_GET_BUILD_INFO_REQ;
+            m_ulResponseID = (uint)EOBPMSignalReqResIDs.OBPM_SIGNAL_ID_GET_BUILD_INFO_RES;
             CommandMsgType = ECmdType.CMD_MSG_KYMERA;
         }
 
@@ -224,8 +224,8 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.Kymera_ConnectionPlugin
     {
         public CMDClearMemWaterMarks()
         {
-            m_ulRequestID = (uint)EOBPMSignalReqResIDs.OPCMD_SYSTEM_CLEAR_MEMORY_WATERMARKS_REQ;
-            m_ulResponseID = (uint)EOBPMSignalReqResIDs.OPCMD_SYSTEM_CLEAR_MEMORY_WATERMARKS_RES;
+            m_ulRequestID = (uint)EOBPMSignalReqResIDs.OBPM_SIGNAL_ID_CLEAR_MEM_WATERMARKS_REQ;
+            m_ulResponseID = (uint)EOBPMSignalReqResIDs.OBPM_SIGNAL_ID_CLEAR_MEM_WATERMARKS_RES;
             CommandMsgType = ECmdType.CMD_MSG_KYMERA;
         }
 
@@ -248,8 +248,8 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.Kymera_ConnectionPlugin
 
         public CMDGetMemoryUsage()
         {
-            m_ulRequestID = (uint)EOBPMSignalReqResIDs.OPCMD_SYSTEM_GET_MEMORY_REQ;
-            m_ulResponseID = (uint)EOBPMSignalReqResIDs.OPCMD_SYSTEM_GET_MEMORY_RES;
+            m_ulRequestID = (uint)EOBPMSignalReqResIDs.OBPM_SIGNAL_ID_GET_MEM_USAGE_REQ;
+            m_ulResponseID = (uint)EOBPMSignalReqResIDs.OBPM_SIGNAL_ID_GET_MEM_USAGE_RES;
             m_expectRespPayloadSize = 6;
             CommandMsgType = ECmdType.CMD_MSG_KYMERA;
             m_strMemUsage = "";
@@ -295,8 +295,8 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.Kymera_ConnectionPlugin
 
         public CMDGetMIPS(uint opId)
         {
-            m_ulRequestID = (uint)EOBPMSignalReqResIDs.OPCMD_SYSTEM_GET_MCPS_REQ;
-            m_ulResponseID = (uint)EOBPMSignalReqResIDs.OPCMD_SYSTEM_GET_MCPS_RES;
+            m_ulRequestID = (uint)EOBPMSignalReqResIDs.OBPM_SIGNAL_ID_GET_MIPS_USAGE_REQ;
+            m_ulResponseID = (uint)EOBPMSignalReqResIDs.OBPM_SIGNAL_ID_GET_MIPS_USAGE_RES;
             m_strMIPS = "";
             m_OpID = opId;
             m_expectRespPayloadSize = 3;
@@ -363,8 +363,8 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.Kymera_ConnectionPlugin
         bool profilerstate;
         public CMDSetProfilerState(bool enable)
         {
-            m_ulRequestID = (uint)EOBPMSignalReqResIDs.OPCMD_SYSTEM_SET_PROFILER_STATE_REQ;
-            m_ulResponseID = (uint)EOBPMSignalReqResIDs.OPCMD_SYSTEM_SET_PROFILER_STATE_RES;
+            m_ulRequestID = (uint)EOBPMSignalReqResIDs.OBPM_SIGNAL_ID_ENABLE_PROFILER_REQ;
+            m_ulResponseID = (uint)EOBPMSignalReqResIDs.OBPM_SIGNAL_ID_ENABLE_PROFILER_RES;
             profilerstate = enable;
             CommandMsgType = ECmdType.CMD_MSG_KYMERA;
         }

@@ -1,8 +1,5 @@
 using System.Collections.Generic;
-using OPMSGLib;
 using System.IO;
-using obviro.mm.avt.ConnectionPlugins;
-using obviro.mm.Tools.DataStructs;
 using obviro.mm.avt.Diagnostics.Logging;
 using System.Windows.Forms;
 namespace obviro.mm.avt.QACT.ConnectionPlugins.Kymera_ConnectionPlugin

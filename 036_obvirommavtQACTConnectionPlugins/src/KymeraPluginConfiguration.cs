@@ -14,6 +14,10 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.Kymera_ConnectionPlugin
     public class KymeraPluginConfiguration : IPluginConfiguration
     {
 
+        /// <summary>
+        /// Name of this plugin's PluginConfig node in the connection configuration.
+        /// </summary>
+        public const string FRIENDLY_NAME = "KymeraPlugin";
         protected static string KALACCESS_DLL_PATH = "KalAccessDLLPath";
         protected static string WORKSPACE_FILEPATH = "WorkspaceFilePath";
         private const string CONFIG_SECTION = "ConfigSection";
@@ -30,7 +34,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.Kymera_ConnectionPlugin
 
         public KymeraPluginConfiguration()
         {
-            PluginName = "KymeraPlugin";
+            PluginName = FRIENDLY_NAME;
             ThekalaccessDLLPath = "";
             TheWorkspaceFile = "";
         }

@@ -5,7 +5,6 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.Kymera_ConnectionPlugin
     using System.Collections.Generic;
     using obviro.mm.avt.QACT.ConnectionManager;
     using obviro.mm.avt.QACT;
-    using AVTDiagnostics;
 
     /// <summary>
     /// Describes one endpoint terminal. usTermID follows the terminal ID format in

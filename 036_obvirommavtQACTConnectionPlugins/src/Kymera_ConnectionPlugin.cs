@@ -76,7 +76,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.Kymera_ConnectionPlugin
             // anyway.
             if (m_singletonInstance == null)
             {
-                Logger.Instance.Log(LogMsgTypes.CommStatus,
+                Logger.Instance.Log(LogMsgTypes.Information,
                                               CPLogTag,
                                               $"Kymera_ConnPlugin instance failed");
             }
@@ -106,7 +106,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.Kymera_ConnectionPlugin
                     {
                         string strMsg = $"Please set the KalAccess DLL path";
                         Logger.Instance.Log(LogMsgTypes.Error, CPLogTag, strMsg);
-                        return new CPResult(CPResult.CP_RESULT_TYPE.FAIL, CPResult.CP_RESULT.DLL_NOT_FOUND_ERROR, strMsg);
+                        return new CPResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_ERR_NO_TRANSPORTER, strMsg);
                     }
                     if (plugincfg.TheWorkspaceFile != string.Empty)
                     {
@@ -120,7 +120,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.Kymera_ConnectionPlugin
                     {
                         string strMsg = $"kymera Workspace file is empty" ;
                         Logger.Instance.Log(LogMsgTypes.Error, CPLogTag, strMsg);
-                        return new CPResult(CPResult.CP_RESULT_TYPE.FAIL, CPResult.CP_RESULT.DLL_NOT_FOUND_ERROR, strMsg);
+                        return new CPResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_ERR_NO_TRANSPORTER, strMsg);
                     }
                     
                 }
@@ -141,11 +141,11 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.Kymera_ConnectionPlugin
 
                 // Devices are wrapped only on success with a non-empty map. Every wrapped device
                 // is tagged with SPI and points back to this plugin and the chosen config.
-                if (result.Code == CPResult.CP_RESULT.SUCCESS && deviceList != null && deviceList.Count > 0)
+                if (result.Code == CPResult.CP_RESULT.TC_SUCCESS && deviceList != null && deviceList.Count > 0)
                 {
                     foreach (var device in deviceList)
                     {
-                        KymeraConnectedDeviceInfo CSR_Device = new KymeraConnectedDeviceInfo(device.Key, device.Value, CONNECTION_TYPE.SPI);
+                        KymeraConnectedDeviceInfo CSR_Device = new KymeraConnectedDeviceInfo(device.Key, device.Value, CONNECTION_TYPE.CT_SPI_KYMERA);
                         CSR_Device.ConnectionPluginRef = this;
                         CSR_Device.PluginConfiguration = tmpPluginConfiguration;
                         deviceInfoList.Add((IConnectedDeviceInfo)CSR_Device);
@@ -154,12 +154,12 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.Kymera_ConnectionPlugin
                 
                 StringBuilder result_strb = new StringBuilder();
                 CPResult cpResu;
-                // Finding no device is still reported as a SUCCESS type, with code DEVICE_INVALID,
+                // Finding no device is still reported as an INFO type, with code TC_NO_CONNECTION,
                 // so callers must check the code as well as the type.
                 if (deviceList == null || deviceList.Count == 0)
                 {
                     result_strb.Append("Kymera: no connected device is found.");
-                    cpResu = new CPResult(CPResult.CP_RESULT_TYPE.SUCCESS, CPResult.CP_RESULT.DEVICE_INVALID, result_strb.ToString());
+                    cpResu = new CPResult(CPResult.CP_RESULT_TYPE.INFO, CPResult.CP_RESULT.TC_NO_CONNECTION, result_strb.ToString());
                 }
                 else
                 {
@@ -169,11 +169,11 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.Kymera_ConnectionPlugin
                         result_strb.AppendFormat("Device index: {0} Device Name: {1}.", device.Key, device.Value);
                         result_strb.AppendLine();
                     }
-                    cpResu = new CPResult(CPResult.CP_RESULT_TYPE.SUCCESS, CPResult.CP_RESULT.SUCCESS, result_strb.ToString());
+                    cpResu = new CPResult(CPResult.CP_RESULT_TYPE.INFO, CPResult.CP_RESULT.TC_SUCCESS, result_strb.ToString());
                     
                 }
 
-                Logger.Instance.LogToVerbose(LogMsgTypes.CommStatus, CPLogTag, result_strb.ToString());
+                Logger.Instance.LogToVerbose(LogMsgTypes.Information, CPLogTag, result_strb.ToString());
 
 
                 return cpResu;
@@ -184,7 +184,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.Kymera_ConnectionPlugin
             {
                 string strMsg = string.Format("Unknown Exception \r\n Error: {0}", e.Message);
                 Logger.Instance.Log(LogMsgTypes.Error, CPLogTag, strMsg);
-                return new CPResult(CPResult.CP_RESULT_TYPE.FAIL, CPResult.CP_RESULT.UNKNOWN, strMsg);
+                return new CPResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_UNKNOWN, strMsg);
             }
         }
 
@@ -201,7 +201,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.Kymera_ConnectionPlugin
 
             if (m_transporter == null)
             {
-                cpResult = new CPResult(CPResult.CP_RESULT_TYPE.FAIL, CPResult.CP_RESULT.PARAM_NULL, strTransportError);
+                cpResult = new CPResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_ERR_NO_TRANSPORTER, strTransportError);
             }
             else
             {
@@ -211,7 +211,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.Kymera_ConnectionPlugin
                 KymeraConnectedDeviceInfo cSRdevice = (KymeraConnectedDeviceInfo)deviceInfo;
                 string strDeviceName = cSRdevice.DeviceName;
                 cpResult = m_transporter.ConnectToDevice(cSRdevice.DeviceIndex, ref strDeviceName);
-                if (cpResult.Code == CPResult.CP_RESULT.SUCCESS)
+                if (cpResult.Code == CPResult.CP_RESULT.TC_SUCCESS)
                 {
                     m_ConnectedDeviceInfo = deviceInfo;
                 }
@@ -242,7 +242,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.Kymera_ConnectionPlugin
 
             if (m_transporter == null)
             {
-                cpResult = new CPResult(CPResult.CP_RESULT_TYPE.FAIL, CPResult.CP_RESULT.PARAM_NULL, strTransportError);
+                cpResult = new CPResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_ERR_NO_TRANSPORTER, strTransportError);
             }
             else
             {
@@ -292,6 +292,24 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.Kymera_ConnectionPlugin
 
 
         /// <summary>
+        /// Reports through the flag whether the connected chip answers; the result only says
+        /// whether the check could be made.
+        /// </summary>
+        public CPResult IsPhoneConnected(ref bool connected)
+        {
+            if (m_transporter == null)
+            {
+                connected = false;
+                return new CPResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_ERR_NO_TRANSPORTER, strTransportError);
+            }
+
+            string strError = "";
+            connected = IsDeviceReady(ref strError);
+            return new CPResult(CPResult.CP_RESULT_TYPE.INFO, CPResult.CP_RESULT.TC_SUCCESS, connected ? "" : strError);
+        }
+
+
+        /// <summary>
         /// This method returns the System change event (if any) since last poll event.
         /// </summary>
         /// <param name="systemevent"></param>
@@ -303,7 +321,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.Kymera_ConnectionPlugin
             BaseKymeraCommand baseCMDSet = cmdGetSysCfgEvent;
             cpResut = m_transporter.GetData(ref baseCMDSet);
 
-            if (cpResut.Code == CPResult.CP_RESULT.SUCCESS)
+            if (cpResut.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 systemevent = cmdGetSysCfgEvent.syschangeevent;
             }
@@ -311,8 +329,8 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.Kymera_ConnectionPlugin
             {
                 string strResut = string.Format("Failed to read System Change event.");
                 // The transporter's result object is reused with its code replaced by
-                // NO_DATA_RESUTL, so its original failure code is not passed back.
-                cpResut.SetResult(CPResult.CP_RESULT_TYPE.FAIL, CPResult.CP_RESULT.NO_DATA_RESUTL, strResut);
+                // TC_CMD_FAILURE, so its original failure code is not passed back.
+                cpResut.SetResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_CMD_FAILURE, strResut);
             }
 
             return cpResut;
@@ -334,14 +352,14 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.Kymera_ConnectionPlugin
             BaseKymeraCommand baseCMDSet = cmdGetAvailCapID;
             cpResult = m_transporter.GetData(ref baseCMDSet);
 
-            if (cpResult.Code == CPResult.CP_RESULT.SUCCESS)
+            if (cpResult.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 capList = cmdGetAvailCapID.listCapIds;
             }
             else
             {
                 string strResut = string.Format("Failed to read Available capabilities.");
-                cpResult.SetResult(CPResult.CP_RESULT_TYPE.FAIL, CPResult.CP_RESULT.NO_DATA_RESUTL, strResut);
+                cpResult.SetResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_CMD_FAILURE, strResut);
             }
 
             return cpResult;
@@ -362,14 +380,14 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.Kymera_ConnectionPlugin
             BaseKymeraCommand baseCMDSet = cmdReadOperatorList;
             cpResut=m_transporter.GetData(ref baseCMDSet);
 
-            if (cpResut.Code == CPResult.CP_RESULT.SUCCESS)
+            if (cpResut.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 opMap = cmdReadOperatorList.OpIDCapIDMap;
             }
             else
             {
                 string strResut = string.Format("Failed to read the operator list.");
-                cpResut.SetResult(CPResult.CP_RESULT_TYPE.FAIL, CPResult.CP_RESULT.NO_DATA_RESUTL, strResut);
+                cpResut.SetResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_CMD_FAILURE, strResut);
             }
 
             return cpResut;
@@ -391,14 +409,14 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.Kymera_ConnectionPlugin
             BaseKymeraCommand baseCMDSet = cmdConnectionList;
             cpResut = m_transporter.GetData(ref baseCMDSet);
 
-            if (cpResut.Code == CPResult.CP_RESULT.SUCCESS)
+            if (cpResut.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 mapConnections = cmdConnectionList.m_mapConnections;
             }
             else
             {
                 string strResut = string.Format("Failed to read the connection list.");
-                cpResut.SetResult(CPResult.CP_RESULT_TYPE.FAIL, CPResult.CP_RESULT.NO_DATA_RESUTL, strResut);
+                cpResut.SetResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_CMD_FAILURE, strResut);
             }
 
             return cpResut;
@@ -420,7 +438,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.Kymera_ConnectionPlugin
             BaseKymeraCommand baseCMDSet = cmdGetEndPointInfo;
             cpResut = m_transporter.GetData(ref baseCMDSet);
 
-            if (cpResut.Code == CPResult.CP_RESULT.SUCCESS)
+            if (cpResut.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 listEndPointInfo = cmdGetEndPointInfo.listEndInfo;
                 
@@ -428,7 +446,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.Kymera_ConnectionPlugin
             else
             {
                 string strResut = string.Format("Failed to get Endpoint information for ID =0x{0}.", endpointID.ToString("X"));
-                cpResut.SetResult(CPResult.CP_RESULT_TYPE.FAIL, CPResult.CP_RESULT.NO_DATA_RESUTL, strResut);
+                cpResut.SetResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_CMD_FAILURE, strResut);
             }
 
 
@@ -452,7 +470,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.Kymera_ConnectionPlugin
             BaseKymeraCommand baseCMDSet = cmdGetKymeraVersuib;
             cpResut = m_transporter.GetData(ref baseCMDSet);
 
-            if (cpResut.Code == CPResult.CP_RESULT.SUCCESS)
+            if (cpResut.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 strKymeraBuild = cmdGetKymeraVersuib.m_strKymeraBuild;
                 strKymeraVersion = cmdGetKymeraVersuib.m_strKymeraVersion;
@@ -460,7 +478,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.Kymera_ConnectionPlugin
             else
             {
                 string strResut = string.Format("Failed to read the kymera version.");
-                cpResut.SetResult(CPResult.CP_RESULT_TYPE.FAIL, CPResult.CP_RESULT.NO_DATA_RESUTL, strResut);
+                cpResut.SetResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_CMD_FAILURE, strResut);
             }
 
 
@@ -497,14 +515,14 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.Kymera_ConnectionPlugin
             BaseKymeraCommand baseCMDSet = cmdClearMemWM;
             cpResut = m_transporter.GetData(ref baseCMDSet);
 
-            if (cpResut.Code == CPResult.CP_RESULT.SUCCESS)
+            if (cpResut.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 CMDGetMemoryUsage cmdGetMemoryUsage = new CMDGetMemoryUsage();
                 baseCMDSet = cmdGetMemoryUsage;
                 cpResut = m_transporter.GetData(ref baseCMDSet);
                 // If the usage read fails after a successful clear, its result is returned as is,
                 // without the "Failed to read the memory usage" message.
-                if (cpResut.Code == CPResult.CP_RESULT.SUCCESS)
+                if (cpResut.Code == CPResult.CP_RESULT.TC_SUCCESS)
                 {
                     hCur = cmdGetMemoryUsage.m_heapCur;
                     hSize = cmdGetMemoryUsage.m_heapSize;
@@ -520,7 +538,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.Kymera_ConnectionPlugin
             else
             {
                 string strResut = string.Format("Failed to read the memory usage.");
-                cpResut.SetResult(CPResult.CP_RESULT_TYPE.FAIL, CPResult.CP_RESULT.NO_DATA_RESUTL, strResut);
+                cpResut.SetResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_CMD_FAILURE, strResut);
             }
 
 
@@ -547,7 +565,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.Kymera_ConnectionPlugin
             BaseKymeraCommand baseCMDSet = cmdGetMIPS;
             cpResut = m_transporter.GetData(ref baseCMDSet);
 
-            if (cpResut.Code == CPResult.CP_RESULT.SUCCESS)
+            if (cpResut.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 strMIPS = cmdGetMIPS.m_strMIPS;
                 mcps = cmdGetMIPS.m_mcps;
@@ -556,7 +574,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.Kymera_ConnectionPlugin
             else
             {
                 string strResut = string.Format("Failed to read the MIPS for OpID=0x{0}.", opID.ToString("X"));
-                cpResut.SetResult(CPResult.CP_RESULT_TYPE.FAIL, CPResult.CP_RESULT.NO_DATA_RESUTL, strResut);
+                cpResut.SetResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_CMD_FAILURE, strResut);
             }
 
 
@@ -597,7 +615,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.Kymera_ConnectionPlugin
             BaseKymeraCommand baseCMDSet = cmdUCID;
             cpResut = m_transporter.GetData(ref baseCMDSet);
 
-            if (cpResut.Code == CPResult.CP_RESULT.SUCCESS)
+            if (cpResut.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 ulUCID = cmdUCID.m_ulUCID;
                 ulPSID = cmdUCID.m_ulPSID;
@@ -605,7 +623,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.Kymera_ConnectionPlugin
             else
             {
                 string strResut = string.Format("Failed to read UCID for OpID=0x{0}.", opID.ToString("X"));
-                cpResut.SetResult(CPResult.CP_RESULT_TYPE.FAIL, CPResult.CP_RESULT.NO_DATA_RESUTL, strResut);
+                cpResut.SetResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_CMD_FAILURE, strResut);
             }
 
 
@@ -629,10 +647,10 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.Kymera_ConnectionPlugin
             // call would change how the transporter handles it.
             cpResut = m_transporter.GetData(ref baseCMDSet);
 
-            if (cpResut.Code != CPResult.CP_RESULT.SUCCESS)
+            if (cpResut.Code != CPResult.CP_RESULT.TC_SUCCESS)
             {
                 string strResut = string.Format("Failed to set UCID for OpID=0x{0}.", opID.ToString("X"));
-                cpResut.SetResult(CPResult.CP_RESULT_TYPE.FAIL, CPResult.CP_RESULT.NO_DATA_RESUTL, strResut);
+                cpResut.SetResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_CMD_FAILURE, strResut);
             }
 
             return cpResut;
@@ -653,7 +671,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.Kymera_ConnectionPlugin
             BaseKymeraCommand baseCMDSet = cmdGetLicensing;
             cpResult = m_transporter.GetData(ref baseCMDSet);
             
-            if (cpResult.Code == CPResult.CP_RESULT.SUCCESS)
+            if (cpResult.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 licenstatus = cmdGetLicensing.m_strLicensed;
                 
@@ -662,7 +680,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.Kymera_ConnectionPlugin
             {
                 // A failed licensing read replaces the transporter's result entirely, so its
                 // original code and message are lost. licenstatus is left as the caller passed it.
-                cpResult = new CPResult(CPResult.CP_RESULT_TYPE.FAIL, CPResult.CP_RESULT.DEVICE_INVALID, "No Licensing available");
+                cpResult = new CPResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_NO_CONNECTION, "No Licensing available");
             }
             
             return cpResult;
@@ -688,7 +706,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.Kymera_ConnectionPlugin
             BaseKymeraCommand baseCMDSet = cmdReadVersion;
             cpResut = m_transporter.GetData(ref baseCMDSet);
 
-            if (cpResut.Code == CPResult.CP_RESULT.SUCCESS)
+            if (cpResut.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 major = cmdReadVersion.m_strMajor;
                 minor = cmdReadVersion.m_strMinor;
@@ -696,7 +714,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.Kymera_ConnectionPlugin
             else
             {
                 string strResut = string.Format("Failed to read the version for OpID=0x{0}.", opID.ToString("X"));
-                cpResut.SetResult(CPResult.CP_RESULT_TYPE.FAIL, CPResult.CP_RESULT.NO_DATA_RESUTL, strResut);
+                cpResut.SetResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_CMD_FAILURE, strResut);
             }
 
 
@@ -720,14 +738,14 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.Kymera_ConnectionPlugin
             BaseKymeraCommand baseCMDSet = cmdReadStatus;
             cpResut = m_transporter.GetData(ref baseCMDSet);
 
-            if (cpResut.Code == CPResult.CP_RESULT.SUCCESS)
+            if (cpResut.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 listStatistics = cmdReadStatus.m_listStatistics;
             }
             else
             {
                 string strResut = string.Format("Failed to read the statistics for OpID=0x{0}.", opID.ToString("X"));
-                cpResut.SetResult(CPResult.CP_RESULT_TYPE.FAIL, CPResult.CP_RESULT.NO_DATA_RESUTL, strResut);
+                cpResut.SetResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_CMD_FAILURE, strResut);
             }
 
 
@@ -752,14 +770,14 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.Kymera_ConnectionPlugin
             BaseKymeraCommand baseCMDSet = cmdReadParam;
             cpResut = m_transporter.GetData(ref baseCMDSet);
 
-            if (cpResut.Code == CPResult.CP_RESULT.SUCCESS)
+            if (cpResut.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 listParameters = cmdReadParam.m_listParameters;
             }
             else
             {
                 string strResut = string.Format("Failed to read the current parameters for OpID=0x{0}.", opID.ToString("X"));
-                cpResut.SetResult(CPResult.CP_RESULT_TYPE.FAIL, CPResult.CP_RESULT.NO_DATA_RESUTL, strResut);
+                cpResut.SetResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_CMD_FAILURE, strResut);
             }
 
 
@@ -784,14 +802,14 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.Kymera_ConnectionPlugin
             BaseKymeraCommand baseCMDSet = cmdReadDefaults;
             cpResut = m_transporter.GetData(ref baseCMDSet);
 
-            if (cpResut.Code == CPResult.CP_RESULT.SUCCESS)
+            if (cpResut.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 listDefParameters = cmdReadDefaults.m_listDefParameters;
             }
             else
             {
                 string strResut = string.Format("Failed to read the default parameters for OpID=0x{0}.", opID.ToString("X"));
-                cpResut.SetResult(CPResult.CP_RESULT_TYPE.FAIL, CPResult.CP_RESULT.NO_DATA_RESUTL, strResut);
+                cpResut.SetResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_CMD_FAILURE, strResut);
             }
 
 
@@ -815,10 +833,10 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.Kymera_ConnectionPlugin
             BaseKymeraCommand baseCMDSet = cmdWriteParam;
             cpResult = m_transporter.SetData(ref baseCMDSet);
 
-            if (cpResult.Code != CPResult.CP_RESULT.SUCCESS)
+            if (cpResult.Code != CPResult.CP_RESULT.TC_SUCCESS)
             {
                 string strResut = string.Format("Failed to write the parameters for Op ID=0x{0:X}.", opID);
-                cpResult.SetResult(CPResult.CP_RESULT_TYPE.FAIL, CPResult.CP_RESULT.NO_DATA_RESUTL, strResut);
+                cpResult.SetResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_CMD_FAILURE, strResut);
             }
 
             return cpResult;
@@ -841,14 +859,14 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.Kymera_ConnectionPlugin
             BaseKymeraCommand baseCMDSet = cmdReadPersistence;
             cpResgetPersistenceut = m_transporter.GetData(ref baseCMDSet);
 
-            if (cpResgetPersistenceut.Code == CPResult.CP_RESULT.SUCCESS)
+            if (cpResgetPersistenceut.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 listPersistentInfo = cmdReadPersistence.m_listPersistence;
             }
             else
             {
                 string strResut = string.Format("Failed to read persistent for Cap ID=0x{0}.", capID.ToString("X"));
-                cpResgetPersistenceut.SetResult(CPResult.CP_RESULT_TYPE.FAIL, CPResult.CP_RESULT.NO_DATA_RESUTL, strResut);
+                cpResgetPersistenceut.SetResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_CMD_FAILURE, strResut);
             }
 
 
@@ -873,10 +891,10 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.Kymera_ConnectionPlugin
 
             cpResutlt = m_transporter.SetData(ref baseCMDSet);
 
-            if (cpResutlt.Code != CPResult.CP_RESULT.SUCCESS)
+            if (cpResutlt.Code != CPResult.CP_RESULT.TC_SUCCESS)
             {
                 string strResut = string.Format("Failed to write the persistent for Cap ID=0x{0:X}.", capID);
-                cpResutlt.SetResult(CPResult.CP_RESULT_TYPE.FAIL, CPResult.CP_RESULT.NO_DATA_RESUTL, strResut);
+                cpResutlt.SetResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_CMD_FAILURE, strResut);
             }
 
             return cpResutlt;
@@ -899,10 +917,10 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.Kymera_ConnectionPlugin
             BaseKymeraCommand baseCMDSet = cmdSetControlCmd;
             cpResult = m_transporter.SetData(ref baseCMDSet);
 
-            if (cpResult.Code != CPResult.CP_RESULT.SUCCESS)
+            if (cpResult.Code != CPResult.CP_RESULT.TC_SUCCESS)
             {
                 string strResut = string.Format("Failed to set the control command for OpID=0x{0:X}.", OpID);
-                cpResult.SetResult(CPResult.CP_RESULT_TYPE.FAIL, CPResult.CP_RESULT.NO_DATA_RESUTL, strResut);
+                cpResult.SetResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_CMD_FAILURE, strResut);
             }
 
 
@@ -925,10 +943,10 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.Kymera_ConnectionPlugin
             BaseKymeraCommand baseCMDSet = cmdSetControlListCmd;
             cpResult = m_transporter.SetData(ref baseCMDSet);
 
-            if (cpResult.Code != CPResult.CP_RESULT.SUCCESS)
+            if (cpResult.Code != CPResult.CP_RESULT.TC_SUCCESS)
             {
                 string strResut = string.Format("Failed to set the control command for OpID=0x{0:X}.", OpID);
-                cpResult.SetResult(CPResult.CP_RESULT_TYPE.FAIL, CPResult.CP_RESULT.NO_DATA_RESUTL, strResut);
+                cpResult.SetResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_CMD_FAILURE, strResut);
             }
 
 
@@ -952,14 +970,14 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.Kymera_ConnectionPlugin
             BaseKymeraCommand baseCMDSet = cmdReadMemory;
             cpResult = m_transporter.GetData(ref baseCMDSet);
 
-            if (cpResult.Code == CPResult.CP_RESULT.SUCCESS)
+            if (cpResult.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 listMemoryData = cmdReadMemory.m_listMemoryData;
             }
             else
             {
                 string strResut = string.Format("Failed to read the memory at address=0x{0:X}.", Address);
-                cpResult.SetResult(CPResult.CP_RESULT_TYPE.FAIL, CPResult.CP_RESULT.NO_DATA_RESUTL, strResut);
+                cpResult.SetResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_CMD_FAILURE, strResut);
             }
 
 
@@ -981,10 +999,10 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.Kymera_ConnectionPlugin
             BaseKymeraCommand baseCMDSet = cmdWriteMemory;
             cpResutlt = m_transporter.SetData(ref baseCMDSet);
 
-            if (cpResutlt.Code != CPResult.CP_RESULT.SUCCESS)
+            if (cpResutlt.Code != CPResult.CP_RESULT.TC_SUCCESS)
             {
                 string strResut = string.Format("Faied to write data at memory address=0x{0:X}.", Address);
-                cpResutlt.SetResult(CPResult.CP_RESULT_TYPE.FAIL, CPResult.CP_RESULT.NO_DATA_RESUTL, strResut);
+                cpResutlt.SetResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_CMD_FAILURE, strResut);
             }
 
             return cpResutlt;
@@ -1006,7 +1024,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.Kymera_ConnectionPlugin
             BaseKymeraCommand baseCMDSet = cmdGetChipInfo;
             cpResutlt = m_transporter.GetData(ref baseCMDSet);
 
-            if (cpResutlt.Code == CPResult.CP_RESULT.SUCCESS)
+            if (cpResutlt.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 // ushort.Parse throws on a non-numeric or out-of-range response. Nothing in this
                 // method catches that exception, so it reaches the caller.
@@ -1015,7 +1033,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.Kymera_ConnectionPlugin
             else
             {
                 string strResut = string.Format("Failed to read the chip version.");
-                cpResutlt.SetResult(CPResult.CP_RESULT_TYPE.FAIL, CPResult.CP_RESULT.NO_DATA_RESUTL, strResut);
+                cpResutlt.SetResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_CMD_FAILURE, strResut);
             }
 
             return cpResutlt;
@@ -1036,7 +1054,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.Kymera_ConnectionPlugin
             BaseKymeraCommand baseCMDSet = cmdGetChipInfo;
             cpResutlt = m_transporter.GetData(ref baseCMDSet);
 
-            if (cpResutlt.Code == CPResult.CP_RESULT.SUCCESS)
+            if (cpResutlt.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 chipname = cmdGetChipInfo.ChipResponseInfo;
                 // The licensing product ID is updated only on a successful name read.
@@ -1047,7 +1065,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.Kymera_ConnectionPlugin
             else
             {
                 string strResut = string.Format("Failed to read the Chip name.");
-                cpResutlt.SetResult(CPResult.CP_RESULT_TYPE.FAIL, CPResult.CP_RESULT.NO_DATA_RESUTL, strResut);
+                cpResutlt.SetResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_CMD_FAILURE, strResut);
             }
 
             return cpResutlt;
@@ -1116,14 +1134,14 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.Kymera_ConnectionPlugin
             BaseKymeraCommand baseCMDSet = cmdGetChipInfo;
             cpResutlt = m_transporter.GetData(ref baseCMDSet);
 
-            if (cpResutlt.Code == CPResult.CP_RESULT.SUCCESS)
+            if (cpResutlt.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 firmwareversion = cmdGetChipInfo.ChipResponseInfo;
             }
             else
             {
                 string strResut = string.Format("Failed to read the Firmware version.");
-                cpResutlt.SetResult(CPResult.CP_RESULT_TYPE.FAIL, CPResult.CP_RESULT.NO_DATA_RESUTL, strResut);
+                cpResutlt.SetResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_CMD_FAILURE, strResut);
             }
 
             return cpResutlt;

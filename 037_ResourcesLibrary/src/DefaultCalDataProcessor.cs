@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Reflection;
-using UtilityLib;
 using obviro.mm.avt.UtilityLib;
 using obviro.mm.avt.UtilityLib.ConverterUtility;
 

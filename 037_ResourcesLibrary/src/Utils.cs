@@ -5,7 +5,6 @@ using System.Xml;
 using System.IO;
 using System.Reflection;
 using System.Text.RegularExpressions;
-using UtilityLib;
 using obviro.mm.avt.UtilityLib;
 
 namespace ResourcesLibrary

@@ -1,7 +1,6 @@
 using System;
 using System.Xml;
 using System.Xml.Linq;
-using UtilityLib;
 using System.Linq;
 using obviro.mm.avt.Diagnostics.Logging;
 

@@ -1,10 +1,7 @@
 using System;
 using System.Collections.Generic;
-using obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileAdapterNS;
-using obviro.mm.avt.qact.QACTSessionManagerNS;
+using com.obviro.mm.avt.qact.QACTSessionManagerNS;
 using System.Security.Cryptography;
-using obviro.mm.avt.QACTDiagnostics;
-using obviro.mm.avt.qact.ACDBGlobals;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
 
 namespace com.obviro.mm.avt.qact.QACTSessionManagerNS

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileAdapterNS;
 using obviro.mm.avt.UtilityLib.ModuleDefinitionNS;
 using obviro.mm.avt.UtilityLib.ParamDefinitionNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;

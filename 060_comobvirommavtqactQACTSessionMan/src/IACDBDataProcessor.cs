@@ -3,12 +3,8 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.XMLDataProcessorNS;
-using com.obviro.mm.avt.qact.QACTCommonUtilNS.ManagerNS;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.CommonUtilNS;
 using obviro.mm.avt.UtilityLib.Enums;
 using obviro.mm.avt.UtilityLib;
-using obviro.mm.avt.qact.QACTCommonUtilNS.ManagerNS.ModuleInformationManagerNS;
 
 namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
 {

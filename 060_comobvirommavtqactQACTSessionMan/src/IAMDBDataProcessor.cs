@@ -1,14 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Xml;
-using UtilityLib;
 using System.Linq.Expressions;
 using System.Linq;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.XMLDataProcessorNS;
-using com.obviro.mm.avt.qact.QACTCommonUtilNS.ManagerNS;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.CommonUtilNS;
-using com.obviro.mm.avt.qact.QACTCommonUtilNS.ManagerNS.ModuleInformationManagerNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.CodecDataProcessor;
 

@@ -5,7 +5,6 @@ using obviro.mm.avt.UtilityLib;
 using obviro.mm.avt.UtilityLib.Enums;
 using obviro.mm.avt.UtilityLib.TopologyDefinitionNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.DiffMerge;
 using obviro.mm.avt.UtilityLib.ModuleDefinitionNS;
 using obviro.mm.avt.DiffMergeEngineNS;
 

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using obviro.mm.avt.UtilityLib;
 using obviro.mm.avt.UtilityLib.TopologyDefinitionNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
-using AcdbQact;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.MetaInfoDataProcessor;
 
 namespace com.obviro.mm.avt.qact.QACTSessionManagerNS

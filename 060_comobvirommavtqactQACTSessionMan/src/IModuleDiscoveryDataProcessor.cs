@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using obviro.mm.avt.UtilityLib;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ModuleDiscoveryDataProcessor;
 using obviro.mm.avt.UtilityLib.Enums;
 using obviro.mm.avt.UtilityLib.TopologyDefinitionNS;
 using obviro.mm.avt.UtilityLib.ModuleDefinitionNS;
@@ -46,7 +45,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                                       Dictionary<uint, uint> replaceModuleIdMap, List<uint> overWriteModuleList,
                                       Dictionary<uint, Dictionary<IParamDescription, DIFF_TYPE>> diffModuleParamMap,
                                       out Dictionary<ACTION_TYPE, Dictionary<IModuleDefinition, bool>> resultSummary,
-                                      DSP_TYPE dspType = DSP_TYPE.gDsp);                                
+                                      DSP_TYPE dspType = DSP_TYPE.ADSP);                                
 
         /// <summary>
         /// Moves calibration data from the module being deleted to the module being added, across

@@ -1,5 +1,5 @@
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.OpenDSPDataProcessor;
-using com.obviro.mm.avt.UtilityLib;
+using obviro.mm.avt.UtilityLib;
 using obviro.mm.avt.UtilityLib;
 using obviro.mm.avt.UtilityLib.Enums;
 using obviro.mm.avt.UtilityLib.TopologyDefinitionNS;

@@ -2,10 +2,6 @@ using System.Collections.Generic;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.DeviceDesignerDataProcessor;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataProcessor;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.WHSDataProcessor;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.WHSDeviceDesignerDataProcessor;
-using qact_bCpyMgrString.QACTStdLib;
-using QACTbCpyMgrStdLib;
 using obviro.mm.avt.UtilityLib;
 
 namespace com.obviro.mm.avt.qact.QACTSessionManagerNS

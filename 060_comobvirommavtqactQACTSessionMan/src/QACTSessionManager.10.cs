@@ -13,7 +13,6 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
     using global::obviro.mm.avt.UtilityLib.ModuleDefinitionNS;
     using global::obviro.mm.avt.UtilityLib.ParamDefinitionNS;
     using global::obviro.mm.avt.UtilityLib.DefaultDataNS;
-    using global::obviro.mm.avt.UtilityLib.FileParser;
 
     internal partial class QACTSessionManager : IQACTSessionManager
     {
@@ -86,7 +85,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
 
             foreach (IParamDescription param in diffModuleParam.Keys)
             {
-                if (diffModuleParam[param] == DIFF_TYPE.UPDATE)
+                if (diffModuleParam[param] == DIFF_TYPE.DIFFERENT)
                 {
                     IParamDefinition modifyParamDef = toBeUpdatedModule.ParamDefinitions.FirstOrDefault(x => x.ParamId == param.ParamId);
                     IParamDefinition paramNewDef = newModuleDef.ParamDefinitions.FirstOrDefault(x => x.ParamId == param.ParamId);
@@ -108,7 +107,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                             // the enumeration throws.
                             var paramKey = diffModuleParam.Keys.FirstOrDefault(x => x.ParamId == param.ParamId);
                             if (paramKey != null)
-                                updateParamType.Add(paramKey, DIFF_TYPE.REMOVE);
+                                updateParamType.Add(paramKey, DIFF_TYPE.NOT_FOUND);
                             continue;
                         }
                     }
@@ -231,13 +230,13 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                         if (newParamDef != null)
                             curModule.ParamDefinitions.Add(newParamDef.Clone());
                         break;
-                    case DIFF_TYPE.REMOVE:
+                    case DIFF_TYPE.NOT_FOUND:
                         //Remove param definition
                         IParamDefinition toRemParamDef = curModule.ParamDefinitions.FirstOrDefault(x => x.ParamId == param.ParamId);
                         if (toRemParamDef != null)
                             curModule.ParamDefinitions.Remove(toRemParamDef);
                         break;
-                    case DIFF_TYPE.UPDATE:
+                    case DIFF_TYPE.DIFFERENT:
                         //Copy values of the param definition
                         IParamDefinition upParamDef = newModuleDef.ParamDefinitions.FirstOrDefault(x => x.ParamId == param.ParamId);
                         IParamDefinition curParamDef = curModule.ParamDefinitions.FirstOrDefault(x => x.ParamId == param.ParamId);

@@ -4,34 +4,18 @@ using System.Linq;
 using System.Media;
 using System.Xml;
 using ResourcesLibrary;
-using com.obviro.mm.avt.qact.AVTDb;
 using obviro.mm.avt.FeaturePluginHost;
-using com.obviro.mm.avt.qact.QACTBackEndEngine;
 using obviro.mm.avt.UtilityLib;
 using obviro.mm.avt.UtilityLib.Enums;
 using obviro.mm.avt.UtilityLib.ModuleDefinitionNS;
-using obviro.mm.avt.UtilityLib.ProcessorDefinitionNS;
-using obviro.mm.avt.UtilityLib.WdspParamWrapNS;
-using MiscUtils.ControlNodes;
-using MiscUtils.LoggerUtilities;
 using System.Reflection;
-using com.obviro.mm.avt.qact.HelpProvider;
-using com.obviro.mm.avt.qact.DeviceColDisplayService;
 using System.ComponentModel.Composition;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.ClockInfoFileManagerNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataProcessor;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.TopologyFileManagerNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.WorkspaceFileManagerNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.IMCFileManagerNS;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.MetaInfoNS;
-using AVTFoundation.Interfaces.FileIO;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.SWP_ConversionNS;
 using obviro.mm.avt.UtilityLib.ConverterUtility;
-using AVTDiagnostics.Core;
-using AVTFoundation.Interfaces.SessionManager;
 namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
 {
     /// <summary>
@@ -69,28 +53,28 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
             VoiceTopology voiceTopology;
             switch (areaType)
             {
-                case AREA.SYS_RX:
-                case AREA.SYS_TX:
-                case AREA.DEVICE_RX:
-                case AREA.DEVICE_TX:
-                case AREA.ASM:
+                case AREA.AUDIO_COPP_RX:
+                case AREA.AUDIO_COPP_TX:
+                case AREA.AUDIO_POPP_RX:
+                case AREA.AUDIO_POPP_TX:
+                case AREA.LSM:
                     //There are multiple topologies for each area type and the same list of many topology is being used for both area, say System RX
                     //and Device Rx. Hence the length of a particular topology list would be = number of System Rx topology present * number of devices
                     //present. 
                     #region Device / system Rx-Tx Topology
                     foreach (DeviceProperties device in listDevice)
                     {
-                        if (areaType == AREA.ASM)
+                        if (areaType == AREA.LSM)
                         {
                             // ASM areas look only at each device's LSM topology list. SYS areas
                             // look at each device's own audio topology list.
                             audioTopologyList = device.GetLSMTopology_V2();
                         }
-                        else if (areaType == AREA.SYS_RX || areaType == AREA.SYS_TX)
+                        else if (areaType == AREA.AUDIO_COPP_RX || areaType == AREA.AUDIO_COPP_TX)
                         {
                             audioTopologyList = device.GetAudioTopology();
                         }
-                        else if (areaType == AREA.DEVICE_RX || areaType == AREA.DEVICE_TX)
+                        else if (areaType == AREA.AUDIO_POPP_RX || areaType == AREA.AUDIO_POPP_TX)
                         {
                             // Device RX/TX areas use the one global POPP list, so every pass of
                             // the device loop checks the same list. An empty device list therefore
@@ -121,8 +105,8 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                     }
                     #endregion
                     break;
-                case AREA.VOICE_RX:
-                case AREA.VOICE_TX:
+                case AREA.VOICE_COPP_RX:
+                case AREA.VOICE_COPP_TX:
                 case AREA.AFE_TX:
                 case AREA.AFE_RX:
                     #region Device / system Rx-Tx Topology
@@ -135,7 +119,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                             // one id comparison per device is enough.
                             voiceTopology = device.GetAfeTopologyV2();
                         }
-                        else if (areaType == AREA.VOICE_RX || areaType == AREA.VOICE_TX)
+                        else if (areaType == AREA.VOICE_COPP_RX || areaType == AREA.VOICE_COPP_TX)
                         {
                             voiceTopology = device.GetVoiceTopology();
                         }
@@ -312,7 +296,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                     break;
                 case DSP_TYPE.LPASS_0:
                 case DSP_TYPE.LPASS_1:
-                case DSP_TYPE.MDSP_0:
+                case DSP_TYPE.MDSP:
                     // Workspaces older than version 8 keep LPASS and MDSP modules in the ADSP
                     // definitions. From version 8 on, each processor type has its own definitions,
                     // looked up by dspType.
@@ -391,7 +375,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                     break;
                 case DSP_TYPE.LPASS_0:
                 case DSP_TYPE.LPASS_1:
-                case DSP_TYPE.MDSP_0:
+                case DSP_TYPE.MDSP:
                     // Same version-8 split as in GetModuleDefinition, so names and definitions
                     // come from the same source.
                     if (m_definitionsManager.WorkspaceFileVers < 8)

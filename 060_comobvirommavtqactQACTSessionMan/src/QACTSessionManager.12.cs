@@ -2,17 +2,13 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.Constants;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.AMDBFileManagerNS;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.CodecFileManagerNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataProcessor;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.WorkspaceFileManagerNS;
 using System.ComponentModel.Composition;
 using ResourcesLibrary;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.DataLink;
 using Microsoft.Win32;
 using System.Xml;
 using System.IO;
@@ -205,7 +201,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                                     if (voiceTx != null)
                                     {
                                         ITopologyDefinition txTopoDefn;
-                                        if (GetTopologyDefinition(AREA.AREA_VOICE_CONTROL_TX, voiceTx.TopologyId, out txTopoDefn).Code == QSM_RESULT.SUCCESS)
+                                        if (GetTopologyDefinition(AREA.VOICE_COPP_TX, voiceTx.TopologyId, out txTopoDefn).Code == QSM_RESULT.SUCCESS)
                                         {
                                             var modSeqList = txTopoDefn.ModuleSequenceList;
                                             if (null != modSeqList.FirstOrDefault(mod => mod.ModuleSequenceData.ModuleInfo.ModuleID == moduleId && mod.ModuleSequenceData.ModuleInfo.ModuleInstanceId == instanceID))
@@ -231,7 +227,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                                     if (voiceRx != null)
                                     {
                                         ITopologyDefinition rxTopoDefn;
-                                        if (GetTopologyDefinition(AREA.AREA_VOICE_CONTROL_RX, voiceRx.TopologyId, out rxTopoDefn).Code == QSM_RESULT.SUCCESS)
+                                        if (GetTopologyDefinition(AREA.VOICE_COPP_RX, voiceRx.TopologyId, out rxTopoDefn).Code == QSM_RESULT.SUCCESS)
                                         {
                                             var modSeqList = rxTopoDefn.ModuleSequenceList;
                                             if (null != modSeqList.FirstOrDefault(mod => mod.ModuleSequenceData.ModuleInfo.ModuleID == moduleId && mod.ModuleSequenceData.ModuleInfo.ModuleInstanceId == instanceID))
@@ -496,13 +492,13 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
             // only these leaves the calibration tables unchanged, so only the stored device
             // properties are rewritten.
             var propertiesToSkipList = new List<uint>();
-            propertiesToSkipList.Add((uint)DeviceProperty.PROP_NAME);
-            propertiesToSkipList.Add((uint)DeviceProperty.PROP_VOCPROC_TOPOLOGY_ID);
-            propertiesToSkipList.Add((uint)DeviceProperty.PROP_AUDPROC_TOPOLOGY_ID);
+            propertiesToSkipList.Add((uint)ACDBV3DevicePropertyPIDS.DEVICE_NAME);
+            propertiesToSkipList.Add((uint)ACDBV3DevicePropertyPIDS.VOCPROC_CMN_TOPID);
+            propertiesToSkipList.Add((uint)ACDBV3DevicePropertyPIDS.AUDPROC_CMN_TOPID);
             propertiesToSkipList.Add((uint)DeviceProperty.PROP_STREAM_TOPOLOGY_ID);
-            propertiesToSkipList.Add((uint)DeviceProperty.PROP_PREPROC_TOPOLOGY_ID);
-            propertiesToSkipList.Add((uint)DeviceProperty.PROP_LSM_V2_TOPOLOGY_ID);
-            propertiesToSkipList.Add((uint)DeviceProperty.PROP_VOICE_TOPOLOGY_ID);
+            propertiesToSkipList.Add((uint)ACDBV3DevicePropertyPIDS.AFE_CMN_TOPID);
+            propertiesToSkipList.Add((uint)ACDBV3DevicePropertyPIDS.LSM_TOPID_V2);
+            propertiesToSkipList.Add((uint)ACDBV3DevicePropertyPIDS.GATEWAY_TOPID);
             propertiesToSkipList.Add((uint)DeviceProperty.PROP_VOCODER_ID);
 
             // A name change is flagged as an edited property before the edit list is checked. A
@@ -510,7 +506,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
             // name DB is updated immediately, even if later steps fail.
             if (!oldDeviceInfo.GetDeviceName().Equals(newDeviceInfo.GetDeviceName()))
             {
-                newDeviceInfo.AddEditedProperty((uint)DeviceProperty.PROP_NAME);
+                newDeviceInfo.AddEditedProperty((uint)ACDBV3DevicePropertyPIDS.DEVICE_NAME);
                 m_qwspFileManager.UpdateDeviceNameInNameDb(new KeyValuePair<uint, string>(devID, newDeviceInfo.GetDeviceName()));
             }
             // A null edit list means the device kind has no tracked edits. Execution falls through

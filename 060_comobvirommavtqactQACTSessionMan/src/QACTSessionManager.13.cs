@@ -3,38 +3,12 @@ using System.Collections.Generic;
 using System.Linq;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataProcessor;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.AMDBDataProcessor;
 using System.Xml.Linq;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
-using com.obviro.mm.avt.qact.ACDBFileManagerNS.ACDBFileManagerInterops;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS;
 using ResourcesLibrary;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.BatchCopy;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.Codec;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.WHS;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.DeviceDesigner;
-using com.obviro.qact.AVTDiagnostics;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ConversionWizard;
-using AVT.Trace;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.SystemDefaultDataManagerNS.SystemDefaultDataManagerInterops;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.AMDBFileManagerNS;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.AFESharedData;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ModuleDiscoveryData;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.UDM_Interfaces.Structures;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.UDM_Interfaces.Structures.Attributes;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.UDM_Interfaces.UDM;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.UDM_Interfaces.UDMManagerIntegration;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.UDM_Interfaces.UDM.Handlers;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.OpenDSPData;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.SystemDefaultData;
-using RDATestFramework.AutomationCallBackFunctionsNS;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.DiffMerge;
-using com.obviro.mm.avt.qact.DiffMerge;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.MetaInfo;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.WHSDeviceDesigner;
-using SrvccManagerBinding;
 
 namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
 {
@@ -64,59 +38,59 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
 			{
 				switch (propertyID)
 				{
-					case (uint)PROPERTY_ID.VOICE_TOPOLOGY:
+					case (uint)ACDBV3DevicePropertyPIDS.VOCPROC_CMN_TOPID:
 						result = ChangeVoiceTopology(devID, propertyID, newDeviceInfo);
-						if (result.Code != QSM_RESULT.OK)
+						if (result.Code != QSM_RESULT.SUCCESS)
 							return result;
 
 						// The stored device info is re-read after its calibration data is changed,
 						// then given the new topology, so later edits in the loop see the updated
 						// device.
 						result = GetDeviceInfo(devID, out currDeviceInfo);
-						if (result.Code != QSM_RESULT.OK)
+						if (result.Code != QSM_RESULT.SUCCESS)
 							return result;
 
 						currDeviceInfo.SetPropertyData(propertyID, newDeviceInfo.GetVoiceTopology());
 						break;
 
-					case (uint)PROPERTY_ID.AFE_TOPOLOGY:
-					case (uint)PROPERTY_ID.LSM_TOPOLOGY:
-					case (uint)PROPERTY_ID.AFE_TOPOLOGY_V2:
+					case (uint)ACDBV3DevicePropertyPIDS.AFE_CMN_TOPID:
+					case (uint)ACDBV3DevicePropertyPIDS.LSM_TOPID:
+					case (uint)ACDBV3DevicePropertyPIDS.AFE_CMN_TOPID_V2:
 						result = ChangeLSMAfeTopology(devID, propertyID, newDeviceInfo);
-						if (result.Code != QSM_RESULT.OK)
+						if (result.Code != QSM_RESULT.SUCCESS)
 							return result;
 
 						result = GetDeviceInfo(devID, out currDeviceInfo);
-						if (result.Code != QSM_RESULT.OK)
+						if (result.Code != QSM_RESULT.SUCCESS)
 							return result;
 
-						if (propertyID == (uint)PROPERTY_ID.LSM_TOPOLOGY)
+						if (propertyID == (uint)ACDBV3DevicePropertyPIDS.LSM_TOPID)
 						{
 							currDeviceInfo.SetPropertyData(propertyID, newDeviceInfo.GetLSMTopology());
 						}
-						else if (propertyID == (uint)PROPERTY_ID.AFE_TOPOLOGY)
+						else if (propertyID == (uint)ACDBV3DevicePropertyPIDS.AFE_CMN_TOPID)
 						{
 							currDeviceInfo.SetPropertyData(propertyID, newDeviceInfo.GetAfeTopology());
 						}
-						else if (propertyID == (uint)PROPERTY_ID.AFE_TOPOLOGY_V2)
+						else if (propertyID == (uint)ACDBV3DevicePropertyPIDS.AFE_CMN_TOPID_V2)
 						{
 							currDeviceInfo.SetPropertyData(propertyID, newDeviceInfo.GetAfeTopologyV2());
 						}
 
 						break;
 
-					case (uint)PROPERTY_ID.AUDIO_TOPOLOGY:
-					case (uint)PROPERTY_ID.LSM_TOPOLOGY_V2:
+					case (uint)ACDBV3DevicePropertyPIDS.AUDPROC_CMN_TOPID:
+					case (uint)ACDBV3DevicePropertyPIDS.LSM_TOPID_V2:
 						{
 							AudioTopologyList oldTopoList = null;
 							result = this.GetDeviceInfo(devID, out currDeviceInfo);
-							if (result.Code != QSM_RESULT.OK)
+							if (result.Code != QSM_RESULT.SUCCESS)
 								return result;
 
 							oldTopoList = null;
 
 							AudioTopologyList newTopoList = null;
-							if (propertyID == (uint)PROPERTY_ID.LSM_TOPOLOGY_V2)
+							if (propertyID == (uint)ACDBV3DevicePropertyPIDS.LSM_TOPID_V2)
 							{
 								oldTopoList = currDeviceInfo.GetLSMTopology_V2();
 								newTopoList = newDeviceInfo.GetLSMTopology_V2();
@@ -141,18 +115,18 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
 									if (newTopo != null && newTopo.TopologyId != oldTopoList.AudioTopologies[i].TopologyId)
 									{
 										result = this.ChangeAppTypeBasedTopology(devID, propertyID, newTopo, newDeviceInfo);
-										if (result.Code != QSM_RESULT.OK)
+										if (result.Code != QSM_RESULT.SUCCESS)
 											return result;
 										oldTopoList.AudioTopologies[i] = newTopo;
 									}
 								}
 							}
-							else if (propertyID == (uint)PROPERTY_ID.LSM_TOPOLOGY_V2 && newTopoList != null)
+							else if (propertyID == (uint)ACDBV3DevicePropertyPIDS.LSM_TOPID_V2 && newTopoList != null)
 							{
 								foreach (var item in newTopoList)
 								{
 									result = this.ChangeAppTypeBasedTopology(devID, propertyID, item, newDeviceInfo);
-									if (result.Code != QSM_RESULT.OK)
+									if (result.Code != QSM_RESULT.SUCCESS)
 										return result;
 								}
 								currDeviceInfo.SetPropertyData(propertyID, newDeviceInfo.GetPropertyData(propertyID));
@@ -172,12 +146,12 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
 
 			List<TableDefinition> tableDefinitions = null;
 			result = this.GetTableDefinitions(out tableDefinitions);
-			if (result.Code != QSM_RESULT.OK)
+			if (result.Code != QSM_RESULT.SUCCESS)
 				return result;
 
 			List<uint> tablesToBeUpdated = null;
 			result.Code = GetListOfTablesToBeUpdated(propertyID, out tablesToBeUpdated);
-			if (result.Code != QSM_RESULT.OK)
+			if (result.Code != QSM_RESULT.SUCCESS)
 				return result;
 
 			bool isModuleIndexParsed = false;
@@ -191,12 +165,12 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
 				if (table != null)
 				{
 					result.Code = table.GetIndexSequence(TABLE_INDEX.MODULE, out isModuleIndexParsed, out moduleIndex);
-					if (result.Code != QSM_RESULT.OK)
+					if (result.Code != QSM_RESULT.SUCCESS)
 						return result;
 
 					IACDBFileManager acdbFileMngr = null;
 					result.Code = this.GetACDBFileManger(newDeviceInfo, out acdbFileMngr);
-					if (result.Code != QSM_RESULT.OK)
+					if (result.Code != QSM_RESULT.SUCCESS)
 						return result;
 
 					List<PrimaryIndices> listOfPrimeIndices = null;
@@ -209,13 +183,13 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
 					if (listOfPrimeIndices.Contains(currentPrimeIdx))
 					{
 						result.Code = (QSM_RESULT)acdbFileMngr.RemoveCalData(tblId, currentPrimeIdx);
-						if (result.Code != QSM_RESULT.OK)
+						if (result.Code != QSM_RESULT.SUCCESS)
 							return result;
 					}
 
 					GlobalPropertyInfo globalPropInfo = null;
 					result = this.GetAllGlbalProperties(out globalPropInfo);
-					if (result.Code != QSM_RESULT.OK)
+					if (result.Code != QSM_RESULT.SUCCESS)
 						return result;
 
 					DeviceProperties currDeviceInfo = null;
@@ -224,20 +198,20 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
 					// Passing a null current device with RX_TX asks for every secondary index the
 					// new device needs, not just those that differ from the old one.
 					result.Code = m_definitionsManager.GenerateSecondaryIndicesToAdd(acdbFileMngr, newDeviceInfo, currDeviceInfo, globalPropInfo, table,
-						ref additionSecIndicesList, null, null, null, DIRECTION.RX_TX);
+						ref additionSecIndicesList, null, null, null, DIRECTION.BOTH);
 
-					if (result.Code != QSM_RESULT.OK)
+					if (result.Code != QSM_RESULT.SUCCESS)
 						return result;
 
 					foreach (SecondaryIndices additionSecIdx in additionSecIndicesList)
 					{
 						Indices emptyACDBIndices = null;
 						result.Code = table.MergePrimaryAndSecondaryToIndices(currentPrimeIdx, additionSecIdx, out emptyACDBIndices);
-						if (result.Code != QSM_RESULT.OK)
+						if (result.Code != QSM_RESULT.SUCCESS)
 							return result;
 
 						result = this.GetDefaultDataAndSetDataV2(acdbFileMngr, newDeviceInfo, null, null, table.TableID, emptyACDBIndices);
-						if (result.Code != QSM_RESULT.OK)
+						if (result.Code != QSM_RESULT.SUCCESS)
 							return result;
 					}
 				}
@@ -256,23 +230,23 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
 
 			switch (propertyID)
 			{
-				case (uint)PROPERTY_ID.AUDIO_TOPOLOGY:
+				case (uint)ACDBV3DevicePropertyPIDS.AUDPROC_CMN_TOPID:
 					tableIndex = TABLE_INDEX.APPTYPE;
 					break;
 
-				case (uint)PROPERTY_ID.LSM_TOPOLOGY_V2:
+				case (uint)ACDBV3DevicePropertyPIDS.LSM_TOPID_V2:
 					tableIndex = TABLE_INDEX.LSM_APPTYPE;
 					break;
 			}
 
 			List<TableDefinition> tableDefinitions = null;
 			result = this.GetTableDefinitions(out tableDefinitions);
-			if (result.Code != QSM_RESULT.OK)
+			if (result.Code != QSM_RESULT.SUCCESS)
 				return result;
 
 			List<uint> tablesToBeUpdated = null;
 			result.Code = GetListOfTablesToBeUpdated(propertyID, out tablesToBeUpdated);
-			if (result.Code != QSM_RESULT.OK)
+			if (result.Code != QSM_RESULT.SUCCESS)
 				return result;
 
 			bool isAppTypeIndexParsed = false;
@@ -286,16 +260,16 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
 				if (table != null)
 				{
 					result.Code = table.GetIndexSequence(tableIndex, out isAppTypeIndexParsed, out appTypeIndexSequence);
-					if (result.Code != QSM_RESULT.OK)
+					if (result.Code != QSM_RESULT.SUCCESS)
 						return result;
 
 					result.Code = table.GetIndexSequence(TABLE_INDEX.MODULE, out isModuleIndexParsed, out moduleIndexSequence);
-					if (result.Code != QSM_RESULT.OK)
+					if (result.Code != QSM_RESULT.SUCCESS)
 						return result;
 
 					IACDBFileManager acdbFileMngr = null;
 					result.Code = this.GetACDBFileManger(newDeviceInfo, out acdbFileMngr);
-					if (result.Code != QSM_RESULT.OK)
+					if (result.Code != QSM_RESULT.SUCCESS)
 						return result;
 
 					List<PrimaryIndices> listOfPrimeIndices = null;
@@ -319,7 +293,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
 								if (secIdx.IdxValueList[appTypeIndexSequence] == newTopo.AppTypeId)
 								{
 									result.Code = (QSM_RESULT)acdbFileMngr.RemoveCalData(tblId, currentPrimeIdx, secIdx);
-									if (result.Code != QSM_RESULT.OK)
+									if (result.Code != QSM_RESULT.SUCCESS)
 										return result;
 								}
 							}
@@ -328,16 +302,16 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
 
 					GlobalPropertyInfo globalPropInfo = null;
 					result = this.GetAllGlbalProperties(out globalPropInfo);
-					if (result.Code != QSM_RESULT.OK)
+					if (result.Code != QSM_RESULT.SUCCESS)
 						return result;
 
 					DeviceProperties currDeviceInfo = null;
 
 					List<SecondaryIndices> additionSecIndicesList = new List<SecondaryIndices>();
 					result.Code = m_definitionsManager.GenerateSecondaryIndicesToAdd(acdbFileMngr, newDeviceInfo, currDeviceInfo, globalPropInfo, table,
-						ref additionSecIndicesList, null, null, null, DIRECTION.RX_TX);
+						ref additionSecIndicesList, null, null, null, DIRECTION.BOTH);
 
-					if (result.Code != QSM_RESULT.OK)
+					if (result.Code != QSM_RESULT.SUCCESS)
 						return result;
 
 					foreach (SecondaryIndices additionSecIdx in additionSecIndicesList)
@@ -348,11 +322,11 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
 						{
 							Indices emptyACDBIndices = null;
 							result.Code = table.MergePrimaryAndSecondaryToIndices(currentPrimeIdx, additionSecIdx, out emptyACDBIndices);
-							if (result.Code != QSM_RESULT.OK)
+							if (result.Code != QSM_RESULT.SUCCESS)
 								return result;
 
 							result = this.GetDefaultDataAndSetDataV2(acdbFileMngr, newDeviceInfo, null, globalPropInfo, table.TableID, emptyACDBIndices);
-							if (result.Code != QSM_RESULT.OK)
+							if (result.Code != QSM_RESULT.SUCCESS)
 								return result;
 						}
 					}
@@ -369,17 +343,17 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
 			// The module ids tied to the old voice topology are fetched before any change, since
 			// only data for those modules is removed below.
 			result.Code = this.GetModuleListForPID(devID, propertyID, out moduleIDsToRemove);
-			if (result.Code != QSM_RESULT.OK)
+			if (result.Code != QSM_RESULT.SUCCESS)
 				return result;
 
 			List<TableDefinition> tableDefinitions = null;
 			result = this.GetTableDefinitions(out tableDefinitions);
-			if (result.Code != QSM_RESULT.OK)
+			if (result.Code != QSM_RESULT.SUCCESS)
 				return result;
 
 			List<uint> tablesToBeUpdated = null;
 			result.Code = GetListOfTablesToBeUpdated(propertyID, out tablesToBeUpdated);
-			if (result.Code != QSM_RESULT.OK)
+			if (result.Code != QSM_RESULT.SUCCESS)
 				return result;
 
 			DIRECTION newDeviceDirection = newDeviceInfo.GetDirection();
@@ -393,7 +367,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
 			{
 				IACDBFileManager acdbFileMngr = null;
 				result.Code = this.GetACDBFileManger(newDeviceInfo, out acdbFileMngr);
-				if (result.Code != QSM_RESULT.OK)
+				if (result.Code != QSM_RESULT.SUCCESS)
 					return result;
 
 				List<uint> pairedRxDeviceIds = newDeviceInfo.GetPairedRxDeviceIds();
@@ -418,7 +392,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
 						acdbFileMngr.GetPrimeIndicesList(tblId, out listOfPrimeIndices);
 
 						result.Code = table.GetIndexSequence(TABLE_INDEX.MODULE, out isModuleIndexParsed, out moduleIndexSequence);
-						if (result.Code != QSM_RESULT.OK)
+						if (result.Code != QSM_RESULT.SUCCESS)
 							return result;
 
 						// if no corresponding prime index is there no need to update. ideally this condition should never be true
@@ -437,7 +411,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
 									if (moduleIDsToRemove.Contains(existingModuleID))
 									{
 										result.Code = (QSM_RESULT)acdbFileMngr.RemoveCalData(tblId, primeIdx, existingSecIdx);
-										if (result.Code != QSM_RESULT.OK)
+										if (result.Code != QSM_RESULT.SUCCESS)
 											return result;
 									}
 								}
@@ -446,12 +420,12 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
 
 						GlobalPropertyInfo globalPropInfo = null;
 						result = this.GetAllGlbalProperties(out globalPropInfo);
-						if (result.Code != QSM_RESULT.OK)
+						if (result.Code != QSM_RESULT.SUCCESS)
 							return result;
 
 						// get the rx device paired with the tx device
 						result = GetDeviceInfo(pairedRxDevId, out existingdeviceInfo);
-						if (result.Code != QSM_RESULT.OK)
+						if (result.Code != QSM_RESULT.SUCCESS)
 							return result;
 
 						// get the new SecondaryIndices list that are to be added
@@ -462,19 +436,19 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
 						// INFO_NO_DATA_NEED_TO_BE_ADDED is accepted as success; any other code
 						// leaves result unchanged and moves on to the next table without
 						// returning.
-						if (result.Code == QSM_RESULT.INFO_NO_DATA_NEED_TO_BE_ADDED || result.Code == QSM_RESULT.OK)
+						if (result.Code == QSM_RESULT.INFO_NO_DATA_NEED_TO_BE_ADDED || result.Code == QSM_RESULT.SUCCESS)
 						{
 							foreach (SecondaryIndices addSecIndex in existingSecIdxList)
 							{
 								Indices emptyACDBIndices = null;
 								result.Code = table.MergePrimaryAndSecondaryToIndices(primeIdx, addSecIndex, out emptyACDBIndices);
-								if (result.Code != QSM_RESULT.OK)
+								if (result.Code != QSM_RESULT.SUCCESS)
 									return result;
 
 								// Defaults are looked up with the TX device first and the paired
 								// RX device second, matching the prime index order.
 								result = this.GetDefaultDataAndSetDataV2(acdbFileMngr, newDeviceInfo, existingdeviceInfo, null, table.TableID, emptyACDBIndices);
-								if (result.Code != QSM_RESULT.OK)
+								if (result.Code != QSM_RESULT.SUCCESS)
 									return result;
 							}
 						}
@@ -492,7 +466,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
 						// only when a voice header table is among those updated.
 						Dictionary<uint, VOCODER_MODULE_TYPE_DIRECTION> VocoderMapping = new Dictionary<uint, VOCODER_MODULE_TYPE_DIRECTION>();
 						result.Code = getVocoderMapping(newDeviceInfo, existingdeviceInfo, out VocoderMapping);
-						if (result.Code != QSM_RESULT.OK)
+						if (result.Code != QSM_RESULT.SUCCESS)
 							return result;
 						acdbFileMngr.SetVocoderModuleMap(primeIdx, VocoderMapping);
 					}
@@ -505,11 +479,11 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
 				List<uint> pairedTxDeviceIds = null;
 				List<DeviceProperties> allDevProps = null;
 				result = this.GetAllDeviceInfo(out allDevProps);
-				if (result.Code != QSM_RESULT.OK)
+				if (result.Code != QSM_RESULT.SUCCESS)
 					return result;
 
 				result.Code = GetAllPairedTXDevices(allDevProps, newDeviceInfo.DeviceId, out pairedTxDeviceIds);
-				if (result.Code != QSM_RESULT.OK)
+				if (result.Code != QSM_RESULT.SUCCESS)
 					return result;
 
 				IACDBFileManager acdbFileMngr = null;
@@ -517,13 +491,13 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
 				{
 					DeviceProperties devProps = null;
 					result = this.GetDeviceInfo(txDevID, out devProps);
-					if (result.Code != QSM_RESULT.OK)
+					if (result.Code != QSM_RESULT.SUCCESS)
 						return result;
 
 					// The file manager is chosen per TX device because the data lives under the TX
 					// device's prime index.
 					result.Code = this.GetACDBFileManger(devProps, out acdbFileMngr);
-					if (result.Code != QSM_RESULT.OK)
+					if (result.Code != QSM_RESULT.SUCCESS)
 						return result;
 
 					PrimaryIndices primeIdx = new PrimaryIndices(txDevID, devID);
@@ -536,7 +510,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
 						List<PrimaryIndices> listOfPrimeIndices = null;
 						acdbFileMngr.GetPrimeIndicesList(tblId, out listOfPrimeIndices);
 						result.Code = table.GetIndexSequence(TABLE_INDEX.MODULE, out isModuleIndexParsed, out moduleIndexSequence);
-						if (result.Code != QSM_RESULT.OK)
+						if (result.Code != QSM_RESULT.SUCCESS)
 							return result;
 
 						// if no corresponding prime index is there no need to remove any data. ideally this condition should never be true
@@ -552,7 +526,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
 									if (moduleIDsToRemove.Contains(existingModuleID))
 									{
 										result.Code = (QSM_RESULT)acdbFileMngr.RemoveCalData(tblId, primeIdx, existingSecIdx);
-										if (result.Code != QSM_RESULT.OK)
+										if (result.Code != QSM_RESULT.SUCCESS)
 											return result;
 									}
 								}
@@ -561,7 +535,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
 
 						GlobalPropertyInfo globalPropInfo = null;
 						result = this.GetAllGlbalProperties(out globalPropInfo);
-						if (result.Code != QSM_RESULT.OK)
+						if (result.Code != QSM_RESULT.SUCCESS)
 							return result;
 
 						existingSecIdxList = new List<SecondaryIndices>();
@@ -570,17 +544,17 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
 						result.Code = m_definitionsManager.GenerateSecondaryIndicesToAdd(acdbFileMngr, devProps, newDeviceInfo, globalPropInfo, table,
 							ref existingSecIdxList, null, null, null, DIRECTION.RX);
 
-						if (result.Code == QSM_RESULT.INFO_NO_DATA_NEED_TO_BE_ADDED || result.Code == QSM_RESULT.OK)
+						if (result.Code == QSM_RESULT.INFO_NO_DATA_NEED_TO_BE_ADDED || result.Code == QSM_RESULT.SUCCESS)
 						{
 							foreach (SecondaryIndices addSecIndex in existingSecIdxList)
 							{
 								Indices emptyACDBIndices = null;
 								result.Code = table.MergePrimaryAndSecondaryToIndices(primeIdx, addSecIndex, out emptyACDBIndices);
-								if (result.Code != QSM_RESULT.OK)
+								if (result.Code != QSM_RESULT.SUCCESS)
 									return result;
 
 								result = this.GetDefaultDataAndSetDataV2(acdbFileMngr, devProps, newDeviceInfo, null, table.TableID, emptyACDBIndices);
-								if (result.Code != QSM_RESULT.OK)
+								if (result.Code != QSM_RESULT.SUCCESS)
 									return result;
 							}
 						}
@@ -596,7 +570,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
 					{
 						Dictionary<uint, VOCODER_MODULE_TYPE_DIRECTION> VocoderMapping = new Dictionary<uint, VOCODER_MODULE_TYPE_DIRECTION>();
 						result.Code = getVocoderMapping(devProps, newDeviceInfo, out VocoderMapping);
-						if (result.Code != QSM_RESULT.OK)
+						if (result.Code != QSM_RESULT.SUCCESS)
 							return result;
 						acdbFileMngr.SetVocoderModuleMap(primeIdx, VocoderMapping);
 					}

@@ -12,7 +12,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.Linq;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.AMDBDataProcessor;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.SystemDefaultDataManagerNS;
 using ResourcesLibrary;
@@ -349,9 +348,9 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                                             // for an RX device. BOTH, or a device with any other
                                             // direction, always matches. The same test is used for
                                             // removal, so adding and removing stay symmetric.
-                                            if (appType.Direction == APPTYPEDIRECTION.BOTH ||
-                                                (appType.Direction != APPTYPEDIRECTION.RX || dev.GetDirection() != DIRECTION.TX) &&
-                                                (appType.Direction != APPTYPEDIRECTION.TX || dev.GetDirection() != DIRECTION.RX))
+                                            if (appType.Direction == APPTYPEDIRECTION.Both ||
+                                                (appType.Direction != APPTYPEDIRECTION.Rx || dev.GetDirection() != DIRECTION.TX) &&
+                                                (appType.Direction != APPTYPEDIRECTION.Tx || dev.GetDirection() != DIRECTION.RX))
                                             {
                                                 // Generic topology id
                                                 uint genericTopology = ConverterUtils.ConvertIDStrToUInt32("0x00010312");
@@ -375,9 +374,9 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
 
                                         foreach (AppTypeInfo appType in oldAppTypesList)
                                         {
-                                            if (appType.Direction == APPTYPEDIRECTION.BOTH ||
-                                                (appType.Direction != APPTYPEDIRECTION.RX || dev.GetDirection() != DIRECTION.TX) &&
-                                                (appType.Direction != APPTYPEDIRECTION.TX || dev.GetDirection() != DIRECTION.RX))
+                                            if (appType.Direction == APPTYPEDIRECTION.Both ||
+                                                (appType.Direction != APPTYPEDIRECTION.Rx || dev.GetDirection() != DIRECTION.TX) &&
+                                                (appType.Direction != APPTYPEDIRECTION.Tx || dev.GetDirection() != DIRECTION.RX))
                                             {
                                                 AudioTopology topoToBeRemoved = audioTopoList.GetAudioTopology(appType.ID);
                                                 // Removal looks the entry up by app type ID in the

@@ -13,25 +13,13 @@ using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.WorkspaceFileManagerNS;
 
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.ModuleDesignerNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.BatchCopyLib;
 
 
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataProcessor;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.BatchcopyDataProcessor;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.CodecDataProcessor;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ConversionWizardDataProcessor;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.DeviceDesignerDataProcessor;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.DiffMergeDataProcessor;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.IACDBDataValidator;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.IAMDBDataProcessor;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.IMetaInfoDataProcessor;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ModuleDiscoveryDataProcessor;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.OpenDSPDataProcessor;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.SystemDefaultDataProcessor;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.WHSDataProcessor;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.WHSDeviceDesignerDataProcessor;
 
 
 
@@ -115,7 +103,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                             result = instanceIdResult;
                             break;
                         }
-                        paramResult = m_definitionsManager.GetParamList(DSP_TYPE.AUDIO, module, out paramList, DefinitionsManager.ABDefinitionInputType.MODULE, false);
+                        paramResult = m_definitionsManager.GetParamList(DSP_TYPE.ADSP, module, out paramList, DefinitionsManager.ABDefinitionInputType.MODULE, false);
                         if (paramResult.Code == QSM_RESULT.SUCCESS && paramList != null)
                         {
                             // This produces one entry per instance and param pair. For example, 2
@@ -146,7 +134,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                     }
                 }
 
-                paramResult = m_definitionsManager.GetParamList(DSP_TYPE.AUDIO, module, out paramList, DefinitionsManager.ABDefinitionInputType.MODULE, false);
+                paramResult = m_definitionsManager.GetParamList(DSP_TYPE.ADSP, module, out paramList, DefinitionsManager.ABDefinitionInputType.MODULE, false);
                 if (paramResult.Code == QSM_RESULT.SUCCESS && paramList != null)
                 {
                     foreach (uint param in paramList)
@@ -318,7 +306,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                         foreach (uint module in moduleVocTypeDictCur.Keys)
                         {
                             List<uint> paramList = null;
-                            result = m_definitionsManager.GetParamList(DSP_TYPE.AUDIO, module, out paramList, DefinitionsManager.ABDefinitionInputType.MODULE, false);
+                            result = m_definitionsManager.GetParamList(DSP_TYPE.ADSP, module, out paramList, DefinitionsManager.ABDefinitionInputType.MODULE, false);
 
                             List<uint> voiceVolumeLevelList = new List<uint>(); 
 
@@ -356,7 +344,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                                         // the input combination, and all others take them from the
                                         // output combination. Network, class and BWE always come
                                         // from the input combination.
-                                        if (moduleVocTypeDictCur[module].Direction == DIRECTION.INPUT)
+                                        if (moduleVocTypeDictCur[module].Direction == DIRECTION.TX)
                                         {
                                             indices.Add(inputCombination.VoiceBandwidth_ID);
                                             indices.Add(inputCombination.Vocoder_ID);
@@ -537,7 +525,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                         foreach (uint module in moduleVocTypeDictCur.Keys)
                         {
                             List<uint> paramList = null;
-                            result = m_definitionsManager.GetParamList(DSP_TYPE.AUDIO, module, out paramList, DefinitionsManager.ABDefinitionInputType.MODULE, false);
+                            result = m_definitionsManager.GetParamList(DSP_TYPE.ADSP, module, out paramList, DefinitionsManager.ABDefinitionInputType.MODULE, false);
 
                             List<uint> voiceVolumeLevelList = new List<uint>();
 
@@ -562,7 +550,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                                         indices.Add(vfsid);
                                         indices.Add(inputCombination.NWID);
                                         indices.Add(inputCombination.VOC_CLASS_ID);
-                                        if (moduleVocTypeDictCur[module].Direction == DIRECTION.INPUT)
+                                        if (moduleVocTypeDictCur[module].Direction == DIRECTION.TX)
                                         {
                                             indices.Add(inputCombination.VoiceBandwidth_ID);
                                             indices.Add(inputCombination.Vocoder_ID);

@@ -6,17 +6,12 @@ using System.ComponentModel.Composition;
 
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataProcessor;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.Utilities;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.WorkspaceFileManagerNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBCalDataManagerNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.SystemDefaultDataManagerNS;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.MetaInfoManagerNS;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.DiffMergeManagerNS;
 
 using obviro.mm.avt.UtilityLib.ModuleDefinitionNS;
 using obviro.mm.avt.UtilityLib;
-using obviro.mm.avt.ResourcesLibrary;
 using obviro.mm.avt.UtilityLib.Enums;
 
 namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
@@ -276,11 +271,11 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
             TableDefinition table13TableDef = null;
 
             qsmRes = m_qwspFileManager.GetACDBFilesInfo(out acdbInfoList);
-            if ((qsmRes.Code == QSM_RESULT.QSM_SUCCESS) && (acdbInfoList.Count > 0))
+            if ((qsmRes.Code == QSM_RESULT.SUCCESS) && (acdbInfoList.Count > 0))
             {
                 qsmRes.Code = m_definitionsManager.GetTableDefinitions(out tableDefns);
 
-                if (qsmRes.Code == QSM_RESULT.QSM_SUCCESS)
+                if (qsmRes.Code == QSM_RESULT.SUCCESS)
                 {
                     tableDefns.GetTableDefinition(13, out table13TableDef);
                     foreach (IACDBFileManager acdbFileManager in m_qwspFileManager.ACDBFileManagerList)
@@ -322,7 +317,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                                             // Remove Calibration
                                             qsmRes.Code = acdbFileManager.RemoveCalData(13, primeIdx, secIndex);
 
-                                            if (qsmRes.Code != QSM_RESULT.QSM_SUCCESS)
+                                            if (qsmRes.Code != QSM_RESULT.SUCCESS)
                                             {
                                                 qsmRes.LogError(QSM_RESULT.ERROR_DATA_NOT_FOUND, "Failed to delete BBWE config module data");
                                                 return qsmRes;
@@ -381,11 +376,11 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
             TableDefinition table13TableDef = null;
 
             qsmRes = m_qwspFileManager.GetACDBFilesInfo(out acdbInfoList);
-            if ((qsmRes.Code == QSM_RESULT.QSM_SUCCESS) && (acdbInfoList.Count > 0))
+            if ((qsmRes.Code == QSM_RESULT.SUCCESS) && (acdbInfoList.Count > 0))
             {
                 qsmRes.Code = m_definitionsManager.GetTableDefinitions(out tableDefns);
 
-                if (qsmRes.Code == QSM_RESULT.QSM_SUCCESS)
+                if (qsmRes.Code == QSM_RESULT.SUCCESS)
                 {
                     tableDefns.GetTableDefinition(13, out table13TableDef);
                     foreach (IACDBFileManager acdbFileManager in m_qwspFileManager.ACDBFileManagerList)
@@ -425,7 +420,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                                             // Remove Calibration
                                             qsmRes.Code = acdbFileManager.RemoveCalData(13, primeIdx, secIndex);
 
-                                            if (qsmRes.Code != QSM_RESULT.QSM_SUCCESS)
+                                            if (qsmRes.Code != QSM_RESULT.SUCCESS)
                                             {
                                                 // The message repeats the one used for the other
                                                 // direction, so the log text alone does not show
@@ -474,11 +469,11 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
             List<IACDBFileInfo> acdbInfoList = null;
 
             qsmRes = m_qwspFileManager.GetACDBFilesInfo(out acdbInfoList);
-            if ((qsmRes.Code == QSM_RESULT.QSM_SUCCESS) && (acdbInfoList.Count > 0))
+            if ((qsmRes.Code == QSM_RESULT.SUCCESS) && (acdbInfoList.Count > 0))
             {
                 qsmRes.Code = m_definitionsManager.GetTableDefinitions(out tableDefns);
 
-                if (qsmRes.Code == QSM_RESULT.QSM_SUCCESS)
+                if (qsmRes.Code == QSM_RESULT.SUCCESS)
                 {
                     bool isFound = false;
                     int BWEIdx = 0;
@@ -490,11 +485,11 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                     {
                         qsmRes.Code = tableDefn.GetIndexSequence(TABLE_INDEX.BWE, out isFound, out BWEIdx);
 
-                        if (qsmRes.Code == QSM_RESULT.QSM_SUCCESS)
+                        if (qsmRes.Code == QSM_RESULT.SUCCESS)
                         {
                             qsmRes.Code = tableDefn.GetIndexSequence(TABLE_INDEX.VOICE_BANDWIDTH, out isFound, out voiceBwIdx);
 
-                            if (qsmRes.Code == QSM_RESULT.QSM_SUCCESS)
+                            if (qsmRes.Code == QSM_RESULT.SUCCESS)
                             {
                                 foreach (IACDBFileManager acdbFileManager in m_qwspFileManager.ACDBFileManagerList)
                                 {
@@ -551,11 +546,11 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
             List<IACDBFileInfo> acdbInfoList = null;
 
             qsmRes = m_qwspFileManager.GetACDBFilesInfo(out acdbInfoList);
-            if ((qsmRes.Code == QSM_RESULT.QSM_SUCCESS) && (acdbInfoList.Count > 0))
+            if ((qsmRes.Code == QSM_RESULT.SUCCESS) && (acdbInfoList.Count > 0))
             {
                 qsmRes.Code = m_definitionsManager.GetTableDefinitions(out tableDefns);
 
-                if (qsmRes.Code == QSM_RESULT.QSM_SUCCESS)
+                if (qsmRes.Code == QSM_RESULT.SUCCESS)
                 {
                     bool isFound = false;
                     int BWEIdx = 0;
@@ -568,7 +563,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                         // table-definition fetch.
                         QSM_RESULT indexResult = tableDefn.GetIndexSequence(TABLE_INDEX.BWE, out isFound, out BWEIdx);
 
-                        if (indexResult == QSM_RESULT.QSM_SUCCESS)
+                        if (indexResult == QSM_RESULT.SUCCESS)
                         {
                             foreach (IACDBFileManager acdbFileManager in m_qwspFileManager.ACDBFileManagerList)
                             {
@@ -613,7 +608,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
             isCustomCVDEnabled = false;
             GlobalPropertyInfo globalPropertyInfo = null;
             qsmRes = m_qwspFileManager.GetGlobalInfo(out globalPropertyInfo);
-            if (qsmRes.Code == QSM_RESULT.QSM_SUCCESS)
+            if (qsmRes.Code == QSM_RESULT.SUCCESS)
             {
                 CustomCVDCombinationsList customCombinationsList = globalPropertyInfo.GetCustomCVDConfigData();
 

@@ -32,7 +32,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
         /// pID selects the property; any other pID leaves the table list empty, so the call changes
         /// nothing and still reports success.
         /// </summary>
-        private QSMResult UpdateDataForVolumeLevels(uint pID, ACDBDataProcessor.VolumeLevels newVolumeLevel, ACDBDataProcessor.VolumeLevels oldVolumeLevel)
+        private QSMResult UpdateDataForVolumeLevels(uint pID, QSM_Interfaces.ACDBDataProcessor.VolumeLevels newVolumeLevel, QSM_Interfaces.ACDBDataProcessor.VolumeLevels oldVolumeLevel)
         {
             QSMResult res = new QSMResult();
             uint volumeLevel = newVolumeLevel.VolumeLevel;
@@ -125,13 +125,13 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                                 foreach (ACDBFileManagerNS.PrimaryIndices primaryIndices in primeIndicesList)
                                 {
                                     uint deviceId = primaryIndices.IdxValueList[0];
-                                    ACDBDataProcessor.DeviceProperties deviceProperties = null;
+                                    QSM_Interfaces.ACDBDataProcessor.DeviceProperties deviceProperties = null;
                                     res = this.GetDeviceInfo(deviceId, out deviceProperties);
                                     if (res.Code != QSM_RESULT.SUCCESS)
                                     {
                                         return res;
                                     }
-                                    ACDBDataProcessor.DeviceProperties pairedDeviceProperties = null;
+                                    QSM_Interfaces.ACDBDataProcessor.DeviceProperties pairedDeviceProperties = null;
                                     // Device-pair tables carry the paired device in the second
                                     // primary index, and it is needed for default data.
                                     if (tabDef.Type == ACDBFileManagerNS.TABLE_TYPE.DEVICE_PAIR_BASED)
@@ -204,7 +204,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
         /// open database. Entries for removed types are deleted, and entries for added types are
         /// created with default data.
         /// </summary>
-        internal QSM_RESULT UpdateOneTableAudioCoppCaliberationDataForAppType(ACDBDataProcessor.AppTypeInfoList oldApptypeList, ACDBDataProcessor.AppTypeInfoList newApptypeList, Dictionary<ACDBDataProcessor.AppTypeInfo, ACDBDataProcessor.AppTypeInfo> referenceAppTypeMapping, uint tableID)
+        internal QSM_RESULT UpdateOneTableAudioCoppCaliberationDataForAppType(QSM_Interfaces.ACDBDataProcessor.AppTypeInfoList oldApptypeList, QSM_Interfaces.ACDBDataProcessor.AppTypeInfoList newApptypeList, Dictionary<QSM_Interfaces.ACDBDataProcessor.AppTypeInfo, QSM_Interfaces.ACDBDataProcessor.AppTypeInfo> referenceAppTypeMapping, uint tableID)
         {
             ACDBFileManagerNS.TableDefinition tabDef = null;
             QSM_RESULT tableDefinition = this.m_definitionsManager.GetTableDefinition(tableID, out tabDef);
@@ -221,14 +221,14 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
             }
             // Start with every old type marked as removed. Types found again in the new list are
             // taken out below.
-            List<ACDBDataProcessor.AppTypeInfo> removedAppTypes = new List<ACDBDataProcessor.AppTypeInfo>();
-            foreach (ACDBDataProcessor.AppTypeInfo item in oldApptypeList.AppTypeList)
+            List<QSM_Interfaces.ACDBDataProcessor.AppTypeInfo> removedAppTypes = new List<QSM_Interfaces.ACDBDataProcessor.AppTypeInfo>();
+            foreach (QSM_Interfaces.ACDBDataProcessor.AppTypeInfo item in oldApptypeList.AppTypeList)
             {
                 removedAppTypes.Add(item);
             }
 
-            List<ACDBDataProcessor.AppTypeInfo> addedAppTypes = new List<ACDBDataProcessor.AppTypeInfo>();
-            foreach (ACDBDataProcessor.AppTypeInfo appType in newApptypeList.AppTypeList)
+            List<QSM_Interfaces.ACDBDataProcessor.AppTypeInfo> addedAppTypes = new List<QSM_Interfaces.ACDBDataProcessor.AppTypeInfo>();
+            foreach (QSM_Interfaces.ACDBDataProcessor.AppTypeInfo appType in newApptypeList.AppTypeList)
             {
                 if (oldApptypeList.AppTypeList.Find(x => x.ID == appType.ID) == null)
                 {
@@ -248,7 +248,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                 keyValuePair.Value.GetPrimeIndicesList(tableID, out primeIndicesList);
                 foreach (ACDBFileManagerNS.PrimaryIndices primaryIndices in primeIndicesList)
                 {
-                    ACDBDataProcessor.DeviceProperties deviceProperties = null;
+                    QSM_Interfaces.ACDBDataProcessor.DeviceProperties deviceProperties = null;
                     this.m_qwspFileManager.GetDeviceInfo(primaryIndices.IdxValueList[0], out deviceProperties);
                     if (deviceProperties == null)
                     {
@@ -256,7 +256,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                     }
                     // A copy of the device properties is edited so that the original still yields
                     // the old combinations for comparison.
-                    ACDBDataProcessor.DeviceProperties updatedDeviceProperties = new ACDBDataProcessor.DeviceProperties(primaryIndices.IdxValueList[0], deviceProperties.CategoryId);
+                    QSM_Interfaces.ACDBDataProcessor.DeviceProperties updatedDeviceProperties = new QSM_Interfaces.ACDBDataProcessor.DeviceProperties(primaryIndices.IdxValueList[0], deviceProperties.CategoryId);
                     foreach (uint propertyId in deviceProperties.PropertiesMap.Keys)
                     {
                         updatedDeviceProperties.AddPropertyData(propertyId, deviceProperties.GetPropertyData(propertyId));
@@ -272,13 +272,13 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                     // The old combinations must be generated before the topology is changed, so
                     // that FindChanges can tell which indices are new.
                     this.GenerateCombinationsToAddDevice(deviceProperties, tabDef, out oldCombinations);
-                    ACDBDataProcessor.AudioTopologyList audioTopology = deviceProperties.GetAudioTopology();
-                    ACDBDataProcessor.AudioTopologyList audioTopologyList = new ACDBDataProcessor.AudioTopologyList(audioTopology);
-                    foreach (ACDBDataProcessor.AppTypeInfo appTypeInfo in addedAppTypes)
+                    QSM_Interfaces.ACDBDataProcessor.AudioTopologyList audioTopology = deviceProperties.GetAudioTopology();
+                    QSM_Interfaces.ACDBDataProcessor.AudioTopologyList audioTopologyList = new QSM_Interfaces.ACDBDataProcessor.AudioTopologyList(audioTopology);
+                    foreach (QSM_Interfaces.ACDBDataProcessor.AppTypeInfo appTypeInfo in addedAppTypes)
                     {
                         // A type is handled unless its direction is RX on an RX device or TX on a
                         // TX device. AUDIO types are always handled.
-                        if (appTypeInfo.Direction == ResourcesLibrary.APPTYPEDIRECTION.AUDIO || ((appTypeInfo.Direction != ResourcesLibrary.APPTYPEDIRECTION.RX || updatedDeviceProperties.GetDirection() != ResourcesLibrary.DIRECTION.RX) && (appTypeInfo.Direction != ResourcesLibrary.APPTYPEDIRECTION.TX || updatedDeviceProperties.GetDirection() != ResourcesLibrary.DIRECTION.TX)))
+                        if (appTypeInfo.Direction == ResourcesLibrary.APPTYPEDIRECTION.AUDIO || ((appTypeInfo.Direction != ResourcesLibrary.APPTYPEDIRECTION.Rx || updatedDeviceProperties.GetDirection() != ResourcesLibrary.DIRECTION.RX) && (appTypeInfo.Direction != ResourcesLibrary.APPTYPEDIRECTION.Tx || updatedDeviceProperties.GetDirection() != ResourcesLibrary.DIRECTION.TX)))
                         {
                             // A new type takes the topology of its reference type when one is
                             // mapped; otherwise it uses this fixed topology.
@@ -287,14 +287,14 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                             {
                                 topologyId = audioTopology.GetAudioTopology(referenceAppTypeMapping[appTypeInfo].ID).TopologyId;
                             }
-                            ACDBDataProcessor.AudioTopology newAudioTopology = new ACDBDataProcessor.AudioTopology(appTypeInfo.ID, topologyId);
+                            QSM_Interfaces.ACDBDataProcessor.AudioTopology newAudioTopology = new QSM_Interfaces.ACDBDataProcessor.AudioTopology(appTypeInfo.ID, topologyId);
                             audioTopologyList.AudioTopologies.Add(newAudioTopology);
                         }
                     }
                     List<ACDBFileManagerNS.SecondaryIndices> secondaryIndices;
-                    foreach (ACDBDataProcessor.AppTypeInfo appTypeInfo in removedAppTypes)
+                    foreach (QSM_Interfaces.ACDBDataProcessor.AppTypeInfo appTypeInfo in removedAppTypes)
                     {
-                        if (appTypeInfo.Direction == ResourcesLibrary.APPTYPEDIRECTION.AUDIO || ((appTypeInfo.Direction != ResourcesLibrary.APPTYPEDIRECTION.RX || updatedDeviceProperties.GetDirection() != ResourcesLibrary.DIRECTION.RX) && (appTypeInfo.Direction != ResourcesLibrary.APPTYPEDIRECTION.TX || updatedDeviceProperties.GetDirection() != ResourcesLibrary.DIRECTION.TX)))
+                        if (appTypeInfo.Direction == ResourcesLibrary.APPTYPEDIRECTION.AUDIO || ((appTypeInfo.Direction != ResourcesLibrary.APPTYPEDIRECTION.Rx || updatedDeviceProperties.GetDirection() != ResourcesLibrary.DIRECTION.RX) && (appTypeInfo.Direction != ResourcesLibrary.APPTYPEDIRECTION.Tx || updatedDeviceProperties.GetDirection() != ResourcesLibrary.DIRECTION.TX)))
                         {
                             secondaryIndices = null;
                             acdbFileManager.GetSecondaryIndicesList(tableID, primaryIndices, out secondaryIndices);

@@ -6,29 +6,15 @@ using System.Text;
 using System.Linq;
 
 using obviro.mm.avt.Diagnostics.Logging;
-using com.obviro.mm.avt.qact.SessionManager;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.BatchcopyNS;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.ConvWizNS;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.UIXmlNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.WorkspaceFileManagerNS;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.DeviceManagerNS;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.CodecNS;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.OpenDSPNS;
 using obviro.mm.avt.UtilityLib;
 using obviro.mm.avt.FeaturePluginHost;
-using com.obviro.mm.avt.qact.ModuleDiscoveryNTPluginNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS;
 
-using AVTResourcesLib;
 using System.Resources;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.ModelNS;
-using QSM_RESULT = com.obviro.mm.avt.qact.QACTSession.QSM_RESULT;
-using OPEN_FILE_RESULT = com.obviro.mm.avt.qact.QACTSession.OPEN_FILE_RESULT;
 using obviro.mm.avt.UtilityLib.DefaultDataNS;
 using obviro.mm.avt.UtilityLib.ModuleDefinitionNS;
-using QSM_SYS_PARAM_ID = com.obviro.mm.avt.qact.SessionManager.QSM_SYS_PARAM_ID;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.DefaultDataNS;
 using obviro.mm.avt.UtilityLib.ParamDefinitionNS;
 
 

@@ -4,43 +4,16 @@ using System.ComponentModel.Composition;
 using System.IO;
 using System.Linq;
 using System.Security.Principal;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileChecksumNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.AMDBFileManagerNS;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.CodecFileManagerNS;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.CodecFileManagerNS.Codecs;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.CommonDataConversionHelperNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.FileValidityVerifier;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.LinuxFileChecksumNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataProcessor;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.AMDBDataProcessor;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.CodecDataProcessor;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.DiffMergeDataProcessor;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.MetaInfoDataProcessor;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.SystemDefaultDataUtilityNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.WorkspaceFileManagerNS;
-using com.obviro.mm.avt.UtilityLib;
-using com.obviro.mm.avt.UtilityLib.FileNS;
-using com.obviro.mm.avt.UtilityLib.MetaInfoNS;
-using com.obviro.mm.avt.UtilityLib.UtilityDllFacadeNS;
-using com.obviro.mm.avt.qact.SystemDefaultData.DataObjects;
-using com.obviro.mm.avt.UtilityLib.SystemDefaultDataUtilityNS;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.DFSCacheFileManagerNS;
-using obviro.mm.avt.QACTEventHandler;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.BatchCopyNS;
-using obviro.mm.avt.UtilityLib.RoutingTableDefinitionNS.Helper;
+using obviro.mm.avt.UtilityLib;
 using obviro.mm.avt.UtilityLib.ModuleDefinitionNS;
-using com.obviro.mm.avt.UtilityLib.ACDBTableEntryNS;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.BatchcopyDataProcessor;
-using com.obviro.mm.avt.UtilityLib.SystemDefaultData.DataObjects;
-using com.obviro.mm.avt.UtilityLib.AMDBFileReaderNS.AMDBFileReaderExpressionHelperNS;
-using obviro.mm.avt.UtilityLib.SystemDefaultDataUtilityNS;
 using System.Collections;
-using com.obviro.mm.avt.UtilityLib.DataSpecificationNS;
-using AVTDiagnostics;
-using com.obviro.mm.avt.UtilityLib.ResourcesLibraryNS;
 
 namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
 {
@@ -308,6 +281,27 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
             }
 
             return new QSMResult(QSMResult.QSM_RESULT_TYPE.ERROR, QSM_RESULT.ERROR_UNKNOWN, "Unable to Deleted Device from Meta File");
+        }
+
+        /// <summary>
+        /// Changes the device id in the WHS database file, where the WHS devices are kept.
+        /// </summary>
+        QSMResult IWHSDeviceDesignerDataProcessor.EditDeviceId(uint oldDeviceId, uint newDeviceId)
+        {
+            IACDBFileManager acdbFileManager = GetWHDBFileManager();
+
+            if (acdbFileManager == null)
+            {
+                return new QSMResult(QSMResult.QSM_RESULT_TYPE.ERROR, QSM_RESULT.ERROR_UNKNOWN, "Unable to find a ACDB File with File Category = " + FILE_CATEGORY.WHDB);
+            }
+
+            QSM_RESULT result = acdbFileManager.EditDeviceID(oldDeviceId, newDeviceId);
+            if (result == QSM_RESULT.SUCCESS)
+            {
+                return new QSMResult(QSMResult.QSM_RESULT_TYPE.INFO, QSM_RESULT.SUCCESS, "Device Id Edited Successfully");
+            }
+
+            return new QSMResult(QSMResult.QSM_RESULT_TYPE.ERROR, result, "Unable to edit the Device Id in Meta File");
         }
 
         /// <summary>

@@ -6,19 +6,11 @@ using System.Text;
 using System.Xml;
 using ResourcesLibrary;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.AMDBFileManager;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.WorkspaceFileManagerNS;
 using obviro.mm.avt.UtilityLib;
 using obviro.mm.avt.UtilityLib.ConverterUtility;
-using obviro.mm.avt.UtilityLib.Diagnostics;
 using System.IO;
 using System.Xml.Linq;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.BatchcopyFileManager;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.SystemDefaultFileManager;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.WHSDataFileManagerNS;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.DiffMergeFileManager;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.MetaInfoFileManagerNS;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.OpenDSPFileManager;
 
 namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
 {

@@ -8,7 +8,6 @@ using System.Security.Cryptography;
 using System.IO;
 using obviro.mm.avt;
 using obviro.mm.avt.DiffMergeEngineNS;
-using obviro.mm.avt.SyncEngineNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.WorkspaceFileManagerNS;
@@ -43,7 +42,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
         {
             TableDefinitions tableDefinitions = null;           
 
-            if (m_definitionsManager.GetTableDefinitions(out tableDefinitions) != QSMResult.ErrorCode.SUCCESS)
+            if (m_definitionsManager.GetTableDefinitions(out tableDefinitions) != QSM_RESULT.SUCCESS)
             {
                 associatedModuleIdsList = null;
                 return new QSMResult(QSMResult.QSM_RESULT_TYPE.ERROR, QSM_RESULT.ERROR_TABLE_DEFINITION_NOT_FOUND,
@@ -72,7 +71,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
 
                     // A table whose primary indices cannot be read is skipped silently, and the
                     // method still reports success.
-                    if (result.Code == QSMResult.ErrorCode.SUCCESS)
+                    if (result.Code == QSM_RESULT.SUCCESS)
                     {
                         foreach (PrimaryIndices primaryIndices in primaryIndicesList)
                         {
@@ -92,7 +91,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                                 m_qwspFileManager.GetSecondaryIndicesList(tableDefinition.TableID, primaryIndices,
                                                                           ref secondaryResult);
 
-                            if (secondaryResult.Code == QSMResult.ErrorCode.SUCCESS)
+                            if (secondaryResult.Code == QSM_RESULT.SUCCESS)
                             {
                                 foreach (SecondaryIndices secondaryIndices in SecondaryIndicesList)
                                 {
@@ -103,7 +102,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                                     if (tableDefinition.MergePrimaryAndSecondaryToIndices(primaryIndices,
                                                                                            secondaryIndices,
                                                                                            out indices) !=
-                                        QSMResult.ErrorCode.SUCCESS)
+                                        QSM_RESULT.SUCCESS)
                                     {
                                         continue;
                                     }
@@ -145,7 +144,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
         {
             TableDefinitions tableDefinitions;
 
-            if (m_definitionsManager.GetTableDefinitions(out tableDefinitions) != QSMResult.ErrorCode.SUCCESS)
+            if (m_definitionsManager.GetTableDefinitions(out tableDefinitions) != QSM_RESULT.SUCCESS)
             {
                 moduleIdsList = null;
                 return new QSMResult(QSMResult.QSM_RESULT_TYPE.ERROR, QSM_RESULT.ERROR_TABLE_DEFINITION_NOT_FOUND,
@@ -164,7 +163,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
 
                     List<PrimaryIndices> primaryIndicesList = m_qwspFileManager.GetPrimaryIndicesList(tableDefinition.TableID, ref primaryResult);
 
-                    if (primaryResult.Code == QSMResult.ErrorCode.SUCCESS)
+                    if (primaryResult.Code == QSM_RESULT.SUCCESS)
                     {
                         foreach (PrimaryIndices primaryIndices in primaryIndicesList)
                         {
@@ -174,7 +173,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                                 m_qwspFileManager.GetSecondaryIndicesList(tableDefinition.TableID, primaryIndices,
                                                                           ref secondaryResult);
 
-                            if (secondaryResult.Code == QSMResult.ErrorCode.SUCCESS)
+                            if (secondaryResult.Code == QSM_RESULT.SUCCESS)
                             {
                                 foreach (SecondaryIndices secondaryIndices in SecondaryIndicesList)
                                 {
@@ -183,7 +182,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                                     if (tableDefinition.MergePrimaryAndSecondaryToIndices(primaryIndices,
                                                                                            secondaryIndices,
                                                                                            out indices) !=
-                                        QSMResult.ErrorCode.SUCCESS)
+                                        QSM_RESULT.SUCCESS)
                                     {
                                         continue;
                                     }
@@ -296,7 +295,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                             // same way for this table. If the lookup fails, the entry keeps its
                             // SAME or DIFF code and is not flagged.
                             QSMResult getIndexValueResult = GetIndexValue(tblID, rightDataSet, sii, TABLE_INDEX.MODULE, out rightModuleIdValue);
-                            if (getIndexValueResult.Code == QSMResult.ErrorCode.SUCCESS
+                            if (getIndexValueResult.Code == QSM_RESULT.SUCCESS
                                 && !m_licenseManager.IsModuleWhiteListed(rightModuleIdValue))
                             {
                                 // BLACKLIST overrides SAME and DIFF, so an unlicensed module is
@@ -390,7 +389,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                         // non-whitelisted module.
                         uint rightModuleIdValue;
                         QSMResult getIndexValueResult = GetIndexValue(tblID, rightDataSet, sii, TABLE_INDEX.MODULE, out rightModuleIdValue);
-                        if (getIndexValueResult.Code == QSMResult.ErrorCode.SUCCESS
+                        if (getIndexValueResult.Code == QSM_RESULT.SUCCESS
                             && !m_licenseManager.IsModuleWhiteListed(rightModuleIdValue))
                         {
                             pc.DiffCode = DiffCodes.BLACKLIST;
@@ -439,7 +438,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                 
                 // Without both a module and a parameter ID no plugin can be chosen, so the source
                 // data overwrites the destination as it is.
-                if (moduleIdResult.Code != QSMResult.ErrorCode.SUCCESS || parameterIdResult.Code != QSMResult.ErrorCode.SUCCESS)
+                if (moduleIdResult.Code != QSM_RESULT.SUCCESS || parameterIdResult.Code != QSM_RESULT.SUCCESS)
                 {
                     // We can not get specific (module & parameter) data merger
                     // Directly inject new data
@@ -452,7 +451,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                 result = m_definitionsManager.PluginManager.MergeIndicesData(moduleId, parameterId, fromData, ref toData);
                 // On success the plugin has merged fromData into toData in place, and that merged
                 // buffer is what gets stored.
-                if (result.Code == QSMResult.ErrorCode.SUCCESS)
+                if (result.Code == QSM_RESULT.SUCCESS)
                 {
                     // Inject the updated data
                     result = toSessionManager.SetData(toTblID, toPrimaryIds, toSecIds, toData);
@@ -482,7 +481,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
 
             // Instance-ID capability is reported only when ADSP MDW is supported. Otherwise
             // neither instance-ID flag appears in the list.
-            if (m_qwspFileManager.IsADSP_MDW_Supported().Code == QSMResult.ErrorCode.SUCCESS)
+            if (m_qwspFileManager.IsADSP_MDW_Supported().Code == QSM_RESULT.SUCCESS)
             {
                 bool isInstanceIdsSupported;
                 IsInstanceIdsSupported(out isInstanceIdsSupported);
@@ -540,12 +539,12 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                     ITopologyDefinition modifiedTopologyDefn = null;
                     switch (action)
                     {
-                        case ACTION_TYPE.ADD_INTO:
+                        case ACTION_TYPE.ADD:
                             topologyResult = AddTopology(otherSessionManager, topologyDefn);
                             modifiedTopologyDefn = topologyDefn;
                             break;
 
-                        case ACTION_TYPE.DELETE_FROM:
+                        case ACTION_TYPE.DELETE:
                             topologyResult = DeleteTopology(topologyDefn);
                             modifiedTopologyDefn = topologyDefn;
                             break;
@@ -565,7 +564,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                     // A null result means the action matched no case, and modifiedTopologyDefn is
                     // then also null, so this branch is skipped. For UPDATE, the definition pushed
                     // is the one UpdateTopology returns, not the input.
-                    if ((topologyResult == null || topologyResult.Code == QSMResult.ErrorCode.SUCCESS) &&
+                    if ((topologyResult == null || topologyResult.Code == QSM_RESULT.SUCCESS) &&
                         modifiedTopologyDefn != null)
                     {
                         // if able to handle the device diff - then go ahead and update to the QDefn of topology
@@ -573,7 +572,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                     }
 
                     // Keep track of the results for view in Result Summary Window
-                    if (topologyResult.Code != QSMResult.ErrorCode.SUCCESS)
+                    if (topologyResult.Code != QSM_RESULT.SUCCESS)
                     {
                         // Add throws if the same topology appears twice under one action, because
                         // it is the dictionary key.
@@ -604,7 +603,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
             QSMResult qsmResult = m_definitionsManager.UpdateTopologyDefinition(action, topologyDef);
             // The workspace is marked modified only when the definition manager accepts the
             // change, so failed updates do not leave the file marked dirty.
-            if (qsmResult.Code == QSMResult.ErrorCode.SUCCESS)
+            if (qsmResult.Code == QSM_RESULT.SUCCESS)
             {
                 // set the modified flag
                 m_qwspFileManager.SetModifiedFlag(true);

@@ -3,17 +3,10 @@ using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.IO;
 using System.Linq;
-using com.obviro.mm.avt.AVTDiagnostics;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataProcessor;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.BatchcopyManagerNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.AMDBFileManagerNS;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.DataProcessorHelper;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionsParserNS;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.WallClockHibernatorNS;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.WHSFileManagerNS;
 
 namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
 {
@@ -289,12 +282,12 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                 {
                     switch (moduleDiffList[module])
                     {
-                        case global::obviro.mm.avt.UtilityLib.ModuleDefinitionNS.DIFF_TYPE.ONLY_CURRENT:
+                        case global::obviro.mm.avt.UtilityLib.ModuleDefinitionNS.DIFF_TYPE.NEW:
                             {
                                 AddNewCombinationForAModule(table, area, curTopologyDef, otherTopologyToUse, otherPrimaryIndices, module);
                                 break;
                             }
-                        case global::obviro.mm.avt.UtilityLib.ModuleDefinitionNS.DIFF_TYPE.ONLY_OTHER:
+                        case global::obviro.mm.avt.UtilityLib.ModuleDefinitionNS.DIFF_TYPE.NOT_FOUND:
                             {
                                 DeleteCombinationsForAModule(table, otherPrimaryIndices, module);
                                 break;

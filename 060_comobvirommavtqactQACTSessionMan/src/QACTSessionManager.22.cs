@@ -3,52 +3,25 @@ using System.Collections.Generic;
 using System.Linq;
 
 using obviro.mm.avt.UtilityLib.AreaDefinitionNS;
-using obviro.mm.avt.UtilityLib.ComponentDefinitionNS;
-using obviro.mm.avt.UtilityLib.DataNS;
-using obviro.mm.avt.UtilityLib.DeviceDefinitionNS;
-using obviro.mm.avt.UtilityLib.DevicePairDefinitionNS;
 using obviro.mm.avt.UtilityLib.Enums;
-using obviro.mm.avt.UtilityLib.ImportConverterObjectsNS;
 using obviro.mm.avt.UtilityLib.ModuleDefinitionNS;
-using obviro.mm.avt.UtilityLib.ModuleExport;
-using obviro.mm.avt.UtilityLib.ModuleExport.OpenDSP;
-using obviro.mm.avt.UtilityLib.ModuleExport.WHS;
-using obviro.mm.avt.UtilityLib.ParameterDefinitionNS;
-using obviro.mm.avt.UtilityLib.SvaDefinitionNS;
 using obviro.mm.avt.UtilityLib.TopologyDefinitionNS;
-using obviro.mm.avt.UtilityLib.UsecaseDefinitionNS;
-using obviro.mm.avt.UtilityLib.UsecaseGroupDefinitionNS;
-using obviro.mm.avt.UtilityLib.UsecaseGroupInstanceNS;
-using obviro.mm.avt.UtilityLib.WHSUsecaseGroupDefinitionNS;
 
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACFileManagersDataHandlerNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionParserNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataProcessor;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBFileManager;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.DefinitionParser;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.MetaInfo;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.QWSPDataHandlerNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.WorkspaceFileManagerNS;
 
-using obviro.mm.avt.Diagnostics.Data;
 
 
-using QSMDiffAnalyzerNS;
 
 using obviro.mm.avt.Diagnostics.Logging;
 using obviro.mm.avt.UtilityLib;
 
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.Utility;
 using System.ComponentModel.Composition.Hosting;
 using System.ComponentModel.Composition;
 using System.Reflection;
-using com.obviro.mm.avt.TestDataFilterInterfaces;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS;
-using com.obviro.mm.avt.ACDWSession;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.FTMFileManagerNS;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.SolutionRegistriesManagerNS;
 using ResourcesLibrary;
 
 namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
@@ -131,7 +104,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
 
                             m_definitionsManager.GenerateSecondaryIndicesToAdd(file, device, default(DeviceProperties), globalPropInfo, tableDef,
                                 ref secondaryIndicesList, perIids, default(Dictionary<VOCODER_MODULE_TYPE, List<UInt32>>),
-                                default(Dictionary<VOCODER_MODULE_TYPE, List<UInt32>>), DIRECTION.BIDIRECTIONAL);
+                                default(Dictionary<VOCODER_MODULE_TYPE, List<UInt32>>), DIRECTION.BOTH);
 
                             // The application types of the device that belong to the current
                             // topology are gathered so that only secondary combinations whose app
@@ -160,8 +133,8 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                             }
                             break;
 
-                        case AREA.AREA_COPP:
-                        case AREA.AREA_COPP_RX:
+                        case AREA.AUDIO_COPP_TX:
+                        case AREA.AUDIO_COPP_RX:
                             IModuleDescription coppDescription = otherTopDef.ModuleList.FirstOrDefault(x => x.ModuleId == module.ModuleId);
 
                             // All three vocoder types are seeded with empty lists so the indexer
@@ -188,7 +161,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                             // AREA_COPP is the TX side: the module map goes into the TX argument
                             // slot. The RX area passes it in the RX slot instead, so the two
                             // branches differ in argument position as well as direction.
-                            if (area == AREA.AREA_COPP)
+                            if (area == AREA.AUDIO_COPP_TX)
                             {
                                 direction = DIRECTION.TX;
                                 m_definitionsManager.GenerateSecondaryIndicesToAdd(file, vtx, vrx, globalPropInfo, tableDef,
@@ -219,7 +192,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                             // indices in place.
                             QSM_RESULT getResult = getVocoderMapping(vtx, vrx, out coppVocoderMapInFile);
                             
-                            if (getResult != QSM_RESULT.RESULT_OK)
+                            if (getResult != QSM_RESULT.SUCCESS)
                             {
                                 result.LogError(getResult);
                                 return result;
@@ -242,8 +215,8 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                             file.SetVocoderModuleMap(primaryIndices, coppVocoderMapInFile);
                             break;
 
-                        case AREA.AREA_AFE:
-                        case AREA.AREA_AFE_RX:
+                        case AREA.AFE_TX:
+                        case AREA.AFE_RX:
                             IModuleDescription afeDescription = otherTopDef.ModuleList.FirstOrDefault(x => x.ModuleId == module.ModuleId);
 
                             List<uint> ptIids = new List<uint>();
@@ -258,7 +231,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
 
                             m_definitionsManager.GenerateSecondaryIndicesToAdd(file, deviceAFE, default(DeviceProperties), globalPropInfo, tableDef,
                                 ref ptSecondaryIndicesList, ptIids, default(Dictionary<VOCODER_MODULE_TYPE, List<UInt32>>),
-                                default(Dictionary<VOCODER_MODULE_TYPE, List<UInt32>>), DIRECTION.BIDIRECTIONAL);
+                                default(Dictionary<VOCODER_MODULE_TYPE, List<UInt32>>), DIRECTION.BOTH);
 
                             foreach (SecondaryIndices sIndicesToAdd in ptSecondaryIndicesList)
                             {
@@ -282,7 +255,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
 
                             m_definitionsManager.GenerateSecondaryIndicesToAdd(file, lsmDevice, default(DeviceProperties), globalPropInfo, tableDef,
                                 ref lsm_SecondaryIndicesList, lsm_Iids, default(Dictionary<VOCODER_MODULE_TYPE, List<UInt32>>),
-                                default(Dictionary<VOCODER_MODULE_TYPE, List<UInt32>>), DIRECTION.BIDIRECTIONAL);
+                                default(Dictionary<VOCODER_MODULE_TYPE, List<UInt32>>), DIRECTION.BOTH);
 
                             // The voice processing area takes app types from the LSM topology list
                             // of the device rather than the audio topology list, and filters on
@@ -310,8 +283,8 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                             }
                             break;
 
-                        case AREA.AREA_POPP:
-                        case AREA.AREA_POPP_RX:
+                        case AREA.AUDIO_POPP_TX:
+                        case AREA.AUDIO_POPP_RX:
                             IModuleDescription pluginModule = otherTopDef.ModuleList.FirstOrDefault(x => x.ModuleId == module.ModuleId);
 
                             List<uint> pluginIids = new List<uint>();
@@ -411,7 +384,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                             // being walked. The first failure returns at once, so entries removed
                             // before it stay removed.
                             QSM_RESULT res = file.RemoveCalData(tableID, tableIndices);
-                            if (res != QSM_RESULT.RESULT_OK)
+                            if (res != QSM_RESULT.SUCCESS)
                             {
                                 result.LogError(res, "Error deleting cal data!");
                                 return result;
@@ -534,7 +507,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                     {
                         //The pp tx area uses copp_tx topologies list, however, it should 
                         //be checked for deletion with copp topology
-                        IAreaDefinition copp = areaDefinitions.AreaDefs.FirstOrDefault(x => x.AreaType == AREA.AREA_COPP);
+                        IAreaDefinition copp = areaDefinitions.AreaDefs.FirstOrDefault(x => x.AreaType == AREA.AUDIO_COPP_TX);
                         if (copp != null)
                         {
                             foreach (ITopologyDefinition topo in copp.TopologyDefList)
@@ -553,7 +526,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                         // earlier areas stays deleted, and the global records below are left
                         // unchanged.
                         result = DeleteCalibrationData(area.AreaType, topology);
-                        if (result.Code != QSM_RESULT.RESULT_OK)
+                        if (result.Code != QSM_RESULT.SUCCESS)
                         {
                             return result;
                         }

@@ -6,31 +6,14 @@ using System.Linq;
 using System.Xml;
 using obviro.mm.avt.Diagnostics.Logging;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.FileManagerNS;
-using DefinitionManagement.ModuleDefinition;
-using DefinitionManagement.BlockDefinition;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.WorkspaceFileManagerNS;
 using ResourcesLibrary;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataProcessor;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
 using obviro.mm.avt.UtilityLib.Enums;
-using obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.IQACTSessionManager;
 using System.ComponentModel.Composition;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataProcessor.IAMDBDataProcessor;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataProcessor.IBatchcopyDataProcessor;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataProcessor.ICodecDataProcessor;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataProcessor.IConversionWizardDataProcessor;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataProcessor.IDefinitionsProvider;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataProcessor.IDeviceDesignerDataProcessor;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataProcessor.ISystemDefaultDataProcessor;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataProcessor.IModuleDiscoveryDataProcessor;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataProcessor.IWHSDataProcessor;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataProcessor.IWHSDeviceDesignerDataProcessor;
 using obviro.mm.avt.UtilityLib.ModuleDefinitionNS;
 using obviro.mm.avt.UtilityLib.TopologyDefinitionNS;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataProcessor.IDiffMergeDataProcessor;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataProcessor.IMetaInfoDataProcessor;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataProcessor.IOpenDSPDataProcessor;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.MetaInfoDataProcessor;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.OpenDSPDataProcessor;
 using UINT32 = System.UInt32;
@@ -57,31 +40,31 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
             QSMResult qsmResult = new QSMResult();
             switch (area)
             {
-                case global::obviro.mm.avt.UtilityLib.Enums.AREA.VOICE_RX:
-                case global::obviro.mm.avt.UtilityLib.Enums.AREA.VOICE_TX:
+                case global::obviro.mm.avt.UtilityLib.Enums.AREA.VOICE_COPP_RX:
+                case global::obviro.mm.avt.UtilityLib.Enums.AREA.VOICE_COPP_TX:
                     {
                         qsmResult = this.DeleteTopologyDataFromVoiceTables(area, topology);
                         break;
                     }
-                case global::obviro.mm.avt.UtilityLib.Enums.AREA.AUDIO_RX:
-                case global::obviro.mm.avt.UtilityLib.Enums.AREA.AUDIO_TX:
+                case global::obviro.mm.avt.UtilityLib.Enums.AREA.AUDIO_COPP_RX:
+                case global::obviro.mm.avt.UtilityLib.Enums.AREA.AUDIO_COPP_TX:
                     {
                         qsmResult = this.DeleteTopologyDataFromAudioTables(area, topology);
                         break;
                     }
-                case global::obviro.mm.avt.UtilityLib.Enums.AREA.ADSP_AFE_RX:
-                case global::obviro.mm.avt.UtilityLib.Enums.AREA.ADSP_AFE_TX:
+                case global::obviro.mm.avt.UtilityLib.Enums.AREA.AFE_RX:
+                case global::obviro.mm.avt.UtilityLib.Enums.AREA.AFE_TX:
                     {
                         qsmResult = this.DeleteTopologyDataFromAfeTables(area, topology);
                         break;
                     }
-                case global::obviro.mm.avt.UtilityLib.Enums.AREA.ADSP_AUDIO_STREAM_RX:
-                case global::obviro.mm.avt.UtilityLib.Enums.AREA.ADSP_AUDIO_STREAM_TX:
+                case global::obviro.mm.avt.UtilityLib.Enums.AREA.AUDIO_POPP_RX:
+                case global::obviro.mm.avt.UtilityLib.Enums.AREA.AUDIO_POPP_TX:
                     {
                         qsmResult = this.DeleteTopologyDataFromAudStrmTables(area, topology);
                         break;
                     }
-                case global::obviro.mm.avt.UtilityLib.Enums.AREA.ADSP_LSM:
+                case global::obviro.mm.avt.UtilityLib.Enums.AREA.LSM:
                     {
                         qsmResult = this.DeleteTopologyDataFromLsmTables(area, topology);
                         break;
@@ -130,8 +113,8 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                     // The clone is edited and marked as changed, while devInfo keeps the original.
                     // EditDeviceTopology receives both the device ID and the edited copy.
                     DeviceProperties devProps = devInfo.Clone();
-                    devProps.SetPropertyData((uint)PROPERTY_ID.VOICE_TOPOLOGY, new_topology);
-                    devProps.AddEditedProperty((uint)PROPERTY_ID.VOICE_TOPOLOGY);
+                    devProps.SetPropertyData((uint)ACDBV3DevicePropertyPIDS.VOCPROC_CMN_TOPID, new_topology);
+                    devProps.AddEditedProperty((uint)ACDBV3DevicePropertyPIDS.VOCPROC_CMN_TOPID);
 
 
                     qSMResult = EditDeviceTopology(devInfo.DeviceId, devProps);
@@ -189,8 +172,8 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                     if (isModified)
                     {
                         DeviceProperties devProps = devInfo.Clone();
-                        devProps.SetPropertyData((uint)PROPERTY_ID.LSM_TOPOLOGY, new_audtopologyList);
-                        devProps.AddEditedProperty((uint)PROPERTY_ID.LSM_TOPOLOGY);
+                        devProps.SetPropertyData((uint)ACDBV3DevicePropertyPIDS.LSM_TOPID, new_audtopologyList);
+                        devProps.AddEditedProperty((uint)ACDBV3DevicePropertyPIDS.LSM_TOPID);
                         qSMResult = EditDeviceTopology(devInfo.DeviceId, devProps);
                         if (QSM_RESULT.SUCCESS != qSMResult.Code)
                         {
@@ -235,8 +218,8 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
 
                     VoiceTopology new_topology = new VoiceTopology(topologyId);
                     DeviceProperties devProps = devInfo.Clone();
-                    devProps.SetPropertyData((uint)PROPERTY_ID.AFE_TOPOLOGY, new_topology);
-                    devProps.AddEditedProperty((uint)PROPERTY_ID.AFE_TOPOLOGY);
+                    devProps.SetPropertyData((uint)ACDBV3DevicePropertyPIDS.AFE_CMN_TOPID, new_topology);
+                    devProps.AddEditedProperty((uint)ACDBV3DevicePropertyPIDS.AFE_CMN_TOPID);
 
                     qSMResult = EditDeviceTopology(devInfo.DeviceId, devProps);
                     if (QSM_RESULT.SUCCESS != qSMResult.Code)
@@ -298,7 +281,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
 
                     // A false return after the table update has already succeeded still reports
                     // failure. The tables have been changed by then, so the two can disagree.
-                    bool succ = globalPropInfo.SetPropertyData((uint)PROPERTY_ID.AUDIO_POPPRESS_TOPOLOGY, audTopologyList);
+                    bool succ = globalPropInfo.SetPropertyData((uint)ACDBV3GlobalPropertyPIDS.AUDPROC_STRM_TOPID, audTopologyList);
                     if (!succ)
                     {
                         qSMResult.Code = QSM_RESULT.FAILED_SET_DEVDESIGNER_INFO;
@@ -351,8 +334,8 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                     if (isModified)
                     {
                         DeviceProperties devProps = devInfo.Clone();
-                        devProps.SetPropertyData((uint)PROPERTY_ID.AUDIO_TOPOLOGY, new_audtopologyList);
-                        devProps.AddEditedProperty((uint)PROPERTY_ID.AUDIO_TOPOLOGY);
+                        devProps.SetPropertyData((uint)ACDBV3DevicePropertyPIDS.AUDPROC_CMN_TOPID, new_audtopologyList);
+                        devProps.AddEditedProperty((uint)ACDBV3DevicePropertyPIDS.AUDPROC_CMN_TOPID);
                         qSMResult = EditDeviceTopology(devInfo.DeviceId, devProps);
                         if (QSM_RESULT.SUCCESS != qSMResult.Code)
                         {

@@ -2,32 +2,16 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml;
-using com.obviro.mm.avt.diagnostics.logger;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS.ACDBFilesModuleNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS.DefinitionHeaderNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataProcessor;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.AMDBDataProcessor;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.BatchcopyDataProcessor;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.CodecDataProcessor;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ConversionWizardDataProcessor;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.DefinitionsProvider;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.DeviceDesignerDataProcessor;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.DiffMergeDataProcessor;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.MetaInfoDataProcessor;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ModuleDiscoveryDataProcessor;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.OpenDSPDataProcessor;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.SystemDefaultDataProcessor;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.WHSDataProcessor;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.WHSDeviceDesignerDataProcessor;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.WorkspaceFileManagerNS;
-using obviro.mm.avt.QACT.CoreQACTMetaInfoManagerNS.CoreQACTMetaInfoManagerGenerics.Messages;
 using obviro.mm.avt.UtilityLib.ConverterUtility;
 using obviro.mm.avt.UtilityLib.TopologyDefinitionNS;
-using QACTBackendError = com.obviro.mm.avt.qact.QACTSessionManagerNS.QACTSessionManagerInterOp.Error;
-using QACTBackendResult = com.obviro.mm.avt.qact.QACTSessionManagerNS.QACTSessionManagerInterOp.Result;
-using QACTBackendVectors = com.obviro.mm.avt.qact.QACTSessionManagerNS.QACTSessionManagerInterOp.Vectors;
 
 namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
 {

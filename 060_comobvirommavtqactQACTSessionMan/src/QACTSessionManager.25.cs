@@ -8,21 +8,12 @@ using System.Xml;
 using System.Collections;
 using System.Data.OleDb;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataValidator;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.QSM_ErrorHandler;
     using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.MetaManager.DALEnums;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.TopologyManagerNS;
     using com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.BlockManagerNS;
 using global::obviro.mm.avt.UtilityLib.ConverterUtility;
-using global::obviro.mm.avt.UtilityLib.BlockDefinitionNS;
 using global::obviro.mm.avt.UtilityLib.TopologyDefinitionNS;
 using global::obviro.mm.avt.UtilityLib.AreaDefinitionNS;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.FileManagment;
 using global::obviro.mm.avt.UtilityLib;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.DependencyValidatorNS;
-using global::obviro.mm.avt.UtilityLib.Interfaces;
 using System.ComponentModel.Composition;
 using global::obviro.mm.avt.Diagnostics.Logging;
 using global::obviro.mm.avt.UtilityLib.Enums;
@@ -128,7 +119,7 @@ using Microsoft.Win32;
            List<TableDefinition> tableDefinitions;
             QSM_RESULT res = m_definitionsManager.GetAllTableDefinitions(out tableDefinitions);
 
-            if (res == QSM_RESULT.QSM_OK)
+            if (res == QSM_RESULT.SUCCESS)
             {
                 foreach (TableDefinition tableDef in tableDefinitions)
                 {
@@ -171,8 +162,8 @@ using Microsoft.Win32;
                 case global::obviro.mm.avt.UtilityLib.Enums.AREA.TALK:
                 case global::obviro.mm.avt.UtilityLib.Enums.AREA.VOCPROC:
                     return 0;
-                case global::obviro.mm.avt.UtilityLib.Enums.AREA.VOCPROC_TX:
-                case global::obviro.mm.avt.UtilityLib.Enums.AREA.VOCPROC_RX:
+                case global::obviro.mm.avt.UtilityLib.Enums.AREA.VOICE_COPP_TX:
+                case global::obviro.mm.avt.UtilityLib.Enums.AREA.VOICE_COPP_RX:
                     return 1;
                 case global::obviro.mm.avt.UtilityLib.Enums.AREA.AVS:
                     return 2;
@@ -191,7 +182,7 @@ using Microsoft.Win32;
             resultSummary = new Dictionary<ACTION_TYPE, Dictionary<ITopologyDefinition, bool>>();
 
             //Adding topology which is currently not used in any area
-            ACTION_TYPE actionType = ACTION_TYPE.TOPOLOGY_ADD;
+            ACTION_TYPE actionType = ACTION_TYPE.ADD;
 
             if (actionTypeToTopologiesListMap.ContainsKey(actionType))
             {
@@ -207,7 +198,7 @@ using Microsoft.Win32;
                     // 1. delete if exist.
                     res = DeleteTopology(topToAdd);
 
-                    if (res.Code != QSM_RESULT.QSM_OK)
+                    if (res.Code != QSM_RESULT.SUCCESS)
                     {
                         Logger.Instance.Log(LogMsgTypes.Error, _OPENDSP_LOG, "Error deleting topology: " + topToAdd.TopologyName);
                         return res;
@@ -216,7 +207,7 @@ using Microsoft.Win32;
                     // 2. add topology to data base.
                     res = UpdateTopologyDefinition(actionType, topToAdd);
 
-                    if (res.Code != QSM_RESULT.QSM_OK)
+                    if (res.Code != QSM_RESULT.SUCCESS)
                     {
                         Logger.Instance.Log(LogMsgTypes.Error, _OPENDSP_LOG, "Error delete topology " + topToAdd.TopologyName + " Error: " + res.Code);
                         resultSummary[actionType].Add(topToAdd, false);
@@ -228,7 +219,7 @@ using Microsoft.Win32;
             }
 
             //Updating topologies which can be in use
-            actionType = ACTION_TYPE.TOPOLOGY_UPDATE;
+            actionType = ACTION_TYPE.UPDATE;
 
             if (actionTypeToTopologiesListMap.ContainsKey(actionType))
             {
@@ -279,7 +270,7 @@ using Microsoft.Win32;
                     // 1. update topology sequence.
                     res = this.UpdateTopologySequence(topToUpdate);
 
-                    if (res.Code != QSM_RESULT.QSM_OK)
+                    if (res.Code != QSM_RESULT.SUCCESS)
                     {
                         Logger.Instance.Log(LogMsgTypes.Error, _OPENDSP_LOG, "Error updating topology sequence: " + topToUpdate.TopologyName);
                         return res;
@@ -288,7 +279,7 @@ using Microsoft.Win32;
                     // 2. update topology.
                     res = UpdateTopologyDefinition(actionType, topToUpdate);
 
-                    if (res.Code != QSM_RESULT.QSM_OK)
+                    if (res.Code != QSM_RESULT.SUCCESS)
                     {
                         Logger.Instance.Log(LogMsgTypes.Error, _OPENDSP_LOG, "Error updating topology " + topToUpdate.TopologyName + " Error: " + res.Code);
                         resultSummary[actionType].Add(topToUpdate, false);
@@ -300,7 +291,7 @@ using Microsoft.Win32;
             }
 
             //Deleting topology which is currently not used in any area
-            actionType = ACTION_TYPE.TOPOLOGY_DELETE;
+            actionType = ACTION_TYPE.DELETE;
 
             if (actionTypeToTopologiesListMap.ContainsKey(actionType))
             {
@@ -315,7 +306,7 @@ using Microsoft.Win32;
                 {
                     res = UpdateTopologyDefinition(actionType, topToDelete);
 
-                    if (res.Code != QSM_RESULT.QSM_OK)
+                    if (res.Code != QSM_RESULT.SUCCESS)
                     {
                         Logger.Instance.Log(LogMsgTypes.Error, _OPENDSP_LOG, "Error adding topology " + topToDelete.TopologyName + " Error: " + res.Code);
                         resultSummary[actionType].Add(topToDelete, false);
@@ -347,7 +338,7 @@ using Microsoft.Win32;
             resultSummary = new Dictionary<ACTION_TYPE, Dictionary<ITopologyDefinition, bool>>();
 
             //Adding topology which is currently not used in the area
-            ACTION_TYPE actionType = ACTION_TYPE.AREA_TOPOLOGY_ADD;
+            ACTION_TYPE actionType = ACTION_TYPE.ADD;
 
             foreach (global::obviro.mm.avt.UtilityLib.Enums.AREA areaType in actionTypeToAreaListMap.Keys)
             {
@@ -367,7 +358,7 @@ using Microsoft.Win32;
                         // 1. Delete calibration data for the topology that should be added to the area.
                         res = this.DeleteCalibrationData(areaType, topToAdd);
 
-                        if (res.Code != QSM_RESULT.QSM_OK)
+                        if (res.Code != QSM_RESULT.SUCCESS)
                         {
                             Logger.Instance.Log(LogMsgTypes.Error, _OPENDSP_LOG, "Error deleting topology: " + topToAdd.TopologyName + " for area: " + areaType + " Error: " + res.Code);
                             return res;
@@ -376,7 +367,7 @@ using Microsoft.Win32;
                         // 2. add topology to data base.
                         res = this.UpdateAreaInTopologySequence(areaType, actionType, topToAdd);
 
-                        if (res.Code != QSM_RESULT.QSM_OK)
+                        if (res.Code != QSM_RESULT.SUCCESS)
                         {
                             Logger.Instance.Log(LogMsgTypes.Error, _OPENDSP_LOG, "Error updating topology sequence: " + topToAdd.TopologyName);
                             return res;
@@ -384,7 +375,7 @@ using Microsoft.Win32;
 
                         res = this.UpdateAreaDefinition(areaType, actionType, topToAdd);
 
-                        if (res.Code != QSM_RESULT.QSM_OK)
+                        if (res.Code != QSM_RESULT.SUCCESS)
                         {
                             Logger.Instance.Log(LogMsgTypes.Error, _OPENDSP_LOG, "Error deleting topology " + topToAdd.TopologyName + " in area: " + areaType + " Error: " + res.Code);
                             resultSummary[actionType].Add(topToAdd, false);
@@ -397,7 +388,7 @@ using Microsoft.Win32;
             }
 
             //Deleting topology which is currently not used in the area
-            actionType = ACTION_TYPE.AREA_TOPOLOGY_DELETE;
+            actionType = ACTION_TYPE.DELETE;
 
             foreach (global::obviro.mm.avt.UtilityLib.Enums.AREA areaType in actionTypeToAreaListMap.Keys)
             {
@@ -416,7 +407,7 @@ using Microsoft.Win32;
                     {
                        res = this.UpdateAreaInTopologySequence(areaType, actionType, topToDelete);
 
-                        if (res.Code != QSM_RESULT.QSM_OK)
+                        if (res.Code != QSM_RESULT.SUCCESS)
                         {
                             Logger.Instance.Log(LogMsgTypes.Error, _OPENDSP_LOG, "Error updating topology sequence: " + topToDelete.TopologyName);
                             return res;
@@ -424,7 +415,7 @@ using Microsoft.Win32;
 
                        res = this.UpdateAreaDefinition(areaType, actionType, topToDelete);
 
-                        if (res.Code != QSM_RESULT.QSM_OK)
+                        if (res.Code != QSM_RESULT.SUCCESS)
                         {
                             Logger.Instance.Log(LogMsgTypes.Error, _OPENDSP_LOG, "Error deleting topology " + topToDelete.TopologyName + " in area: " + areaType + " Error: " + res.Code);
                             resultSummary[actionType].Add(topToDelete, false);
@@ -437,7 +428,7 @@ using Microsoft.Win32;
             }
 
             //Updating topology which can be in use
-            actionType = ACTION_TYPE.AREA_TOPOLOGY_UPDATE;
+            actionType = ACTION_TYPE.UPDATE;
 
             AreaDefinitions areasDefinitions;
 
@@ -488,7 +479,7 @@ using Microsoft.Win32;
                             // we need update topology data.
                             res = this.UpdateTopologyDataAndDefinition(topToUpdate);
 
-                            if (res.Code != QSM_RESULT.QSM_OK)
+                            if (res.Code != QSM_RESULT.SUCCESS)
                             {
                                 Logger.Instance.Log(LogMsgTypes.Error, _OPENDSP_LOG, "Error updating topology " + topToUpdate.TopologyName + " in area: " + areaType + " Error: " + res.Code);
                                 resultSummary[actionType].Add(topToUpdate, false);
@@ -501,7 +492,7 @@ using Microsoft.Win32;
                         {
                             res = this.UpdateAreaDefinition(areaType, actionType, topToUpdate);
 
-                            if (res.Code != QSM_RESULT.QSM_OK)
+                            if (res.Code != QSM_RESULT.SUCCESS)
                             {
                                 Logger.Instance.Log(LogMsgTypes.Error, _OPENDSP_LOG, "Error updating topology " + topToUpdate.TopologyName + " in area: " + areaType + " Error: " + res.Code);
                                 resultSummary[actionType].Add(topToUpdate, false);

@@ -71,8 +71,8 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                 // The area's current copy is the baseline for the diff. If it is missing, nothing
                 // further is done for any remaining area.
                 UtilityLib.TopologyDefinitionNS.ITopologyDefinition oldDefinition = areaDefinition.TopologyDefList.Find(x => x.TopologyID == newDefinition.TopologyID);
-                UtilityLib.ModuleDefinitionNS.DIFF_CODE newTopologyDifference = UtilityLib.ModuleDefinitionNS.DIFF_CODE.DLG_ID_NONE;
-                UtilityLib.ModuleDefinitionNS.DIFF_CODE moduleTypeDifference = UtilityLib.ModuleDefinitionNS.DIFF_CODE.DLG_ID_NONE;
+                UtilityLib.ModuleDefinitionNS.DIFF_CODE newTopologyDifference = UtilityLib.ModuleDefinitionNS.DIFF_CODE.SAME;
+                UtilityLib.ModuleDefinitionNS.DIFF_CODE moduleTypeDifference = UtilityLib.ModuleDefinitionNS.DIFF_CODE.SAME;
 
                 if (oldDefinition != null)
                 {
@@ -88,17 +88,17 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                 }
 
                 //Remove old topology first
-                result = UpdateAreaDefinition(area, UtilityLib.Enums.ACTION_TYPE.REMOVE, newDefinition);
-                result = UpdateTopologyDefinition(UtilityLib.Enums.ACTION_TYPE.REMOVE, newDefinition);
+                result = UpdateAreaDefinition(area, UtilityLib.Enums.ACTION_TYPE.DELETE, newDefinition);
+                result = UpdateTopologyDefinition(UtilityLib.Enums.ACTION_TYPE.DELETE, newDefinition);
 
-                if (newTopologyDifference != UtilityLib.ModuleDefinitionNS.DIFF_CODE.DLG_ID_NONE)
+                if (newTopologyDifference != UtilityLib.ModuleDefinitionNS.DIFF_CODE.SAME)
                 {
                     // Each update may hand back a rewritten definition through the out argument.
                     // The module-type step then works on that result, so the two steps run in this
                     // order.
                     result = UpdateTopologyData(this, area, diffResult, oldDefinition, newDefinition, out newDefinition);
                 }
-                if (moduleTypeDifference != UtilityLib.ModuleDefinitionNS.DIFF_CODE.DLG_ID_NONE)
+                if (moduleTypeDifference != UtilityLib.ModuleDefinitionNS.DIFF_CODE.SAME)
                 {
                     result = UpdateTopologyModuleType(this, area, diffResultModule, oldDefinition, newDefinition, out newDefinition);
                 }
@@ -107,15 +107,15 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                 // definitions before returning.
                 if (result.Code != QSM_RESULT.SUCCESS)
                 {            
-                    result = UpdateAreaDefinition(area, UtilityLib.Enums.ACTION_TYPE.REMOVE, oldDefinition);
-                    result = UpdateTopologyDefinition(UtilityLib.Enums.ACTION_TYPE.REMOVE, oldDefinition);
+                    result = UpdateAreaDefinition(area, UtilityLib.Enums.ACTION_TYPE.DELETE, oldDefinition);
+                    result = UpdateTopologyDefinition(UtilityLib.Enums.ACTION_TYPE.DELETE, oldDefinition);
 
                     Diagnostics.Logging.Logger.Instance.Log(Diagnostics.Logging.LogMsgTypes.Error, _OPENDSP_LOG, "Error updating topology " + oldDefinition.TopologyName + " in area: " + area.ToString() + " Error: " + result.Code);
                     return result;
                 }
 
                 //Lastly update the Areas Section
-                result = UpdateAreaInTopologySequence(area, UtilityLib.Enums.ACTION_TYPE.MODIFY, newDefinition);
+                result = UpdateAreaInTopologySequence(area, UtilityLib.Enums.ACTION_TYPE.UPDATE, newDefinition);
                 // The topology sequence is updated for an area only after its data migration
                 // succeeded.
                 if (result.Code != QSM_RESULT.SUCCESS)

@@ -2,27 +2,17 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using com.obviro.mm.avt.qact.FileIO_Interfaces;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.CodecSpecificDefinitionManagerNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.OpenDSPSpecificDefinitionManagerNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataProcessor;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.SystemDefaultDataManagerNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.WorkspaceFileManagerNS;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.UseCaseJournalManagerNS;
-using AVTDiagnostics;
 using ResourcesLibrary;
-using ResourcesLibrary.iDataStructure;
-using ResourcesLibrary.CalDataStructure;
 using obviro.mm.avt.UtilityLib;
 using obviro.mm.avt.UtilityLib.Enums;
 using obviro.mm.avt.UtilityLib.ModuleDefinitionNS;
-using obviro.mm.avt.UtilityLib.ProfileDefinitionNS;
-using obviro.mm.avt.UtilityLib.QWSPFileNS;
 using obviro.mm.avt.UtilityLib.TopologyDefinitionNS;
-using obviro.mm.avt.UtilityLib.UsecaseDefinitionNS;
 
 namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
 {
@@ -340,7 +330,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
 
         #region IWHSDataProcessor
 
-        public QSM_Interfaces.IWHSDataProcessor WHSDataProcessorHandle
+        public IWHSDataProcessor WHSDataProcessorHandle
         {
             get { return this; }
         }

@@ -1,35 +1,32 @@
 using System;
 using System.Collections.Generic;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces;
-using com.obviro.mm.avt.sf.CalLib;
 using obviro.mm.avt.UtilityLib.Enums;
 using obviro.mm.avt.UtilityLib;
 using obviro.mm.avt.UtilityLib.ParamDefinitionNS;
 using obviro.mm.avt.UtilityLib.TopologyDefinitionNS;
 using obviro.mm.avt.UtilityLib.ModuleDefinitionNS;
-using obviro.mm.avt.UtilityLib.UseCaseDefinitionNS;
 using obviro.mm.avt.UtilityLib.AreaDefinitionNS;
-using com.obviro.mm.avt.AVTDiagnostics;
 
 namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
 {
-    internal partial class QACTSessionManager : QSM_Interfaces.IACDBDataValidator,
-                                        QSM_Interfaces.IModuleDiscoveryDataProcessor,
-                                        QSM_Interfaces.IQACTSessionManager,
-                                        QSM_Interfaces.IACDBDataProcessor,
-                                        QSM_Interfaces.IAMDBDataProcessor,
-                                        QSM_Interfaces.IBatchcopyDataProcessor,
-                                        QSM_Interfaces.ICodecDataProcessor,
-                                        QSM_Interfaces.IConversionWizardDataProcessor,
-                                        QSM_Interfaces.IDefinitionsProvider,
-                                        QSM_Interfaces.IDeviceDesignerDataProcessor,
+    internal partial class QACTSessionManager : IACDBDataValidator,
+                                        IModuleDiscoveryDataProcessor,
+                                        IQACTSessionManager,
+                                        IACDBDataProcessor,
+                                        IAMDBDataProcessor,
+                                        IBatchcopyDataProcessor,
+                                        ICodecDataProcessor,
+                                        IConversionWizardDataProcessor,
+                                        IDefinitionsProvider,
+                                        IDeviceDesignerDataProcessor,
                                         System.IDisposable,
-                                        QSM_Interfaces.IWHSDeviceDesignerDataProcessor,
-                                        QSM_Interfaces.IDiffMergeDataProcessor,
-                                        QSM_Interfaces.IMetaInfoDataProcessor,
-                                        QSM_Interfaces.IOpenDSPDataProcessor,
-                                        QSM_Interfaces.ISystemDefaultDataProcessor,
-                                        QSM_Interfaces.IWHSDataProcessor
+                                        IWHSDeviceDesignerDataProcessor,
+                                        IDiffMergeDataProcessor,
+                                        IMetaInfoDataProcessor,
+                                        IOpenDSPDataProcessor,
+                                        ISystemDefaultDataProcessor,
+                                        IWHSDataProcessor
     {
 
         #region Private Declaration
@@ -274,11 +271,6 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
 
         }
 
-        private enum DEFAULT_DATA_SOURCE
-        {
-            SYSTEM_DEFAULT_DATA_MANAGER = 0x0,
-            DEFINITIONS_MANAGER = 0x1
-        }
         #endregion
 
     }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using obviro.mm.avt.UtilityLib.ConverterUtility;
 using System.Xml;
-using obviro.mm.avt.UtilityLib.CSVHelpers;
 using obviro.mm.avt.UtilityLib.AreaDefinitionNS;
 using obviro.mm.avt.UtilityLib;
 using obviro.mm.avt.UtilityLib.Enums;
@@ -707,6 +706,9 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
         }
 
         #region events
+
+        private QSMDelegateBatchCopyIndicesGenerationProgress lq;
+        private QSMDelegateBatchCopyProgress lr;
 
         public event QSMDelegateBatchCopyIndicesGenerationProgress BatchCopyIndicesGenerationProgressEvent
         {

@@ -8,13 +8,8 @@ using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataProcess
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.WorkspaceFileManagerNS;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.BuildLogManagerNS;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.DATSManagerNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.SystemDefaultDataManagerNS;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.DeviceDesignerNS;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.WHS_DeviceDesignerNS;
 
-using com.obviro.mm.avt.AVTDiagnosticsNS;
 
 using obviro.mm.avt.UtilityLib.ModuleDefinitionNS;
 using obviro.mm.avt.UtilityLib.ParamDefinitionNS;
@@ -83,7 +78,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                 }
 
                 //initialize the dsp_type as ADSP
-                DSP_TYPE sourcedspType = DSP_TYPE.DSP_ADSP;
+                DSP_TYPE sourcedspType = DSP_TYPE.ADSP;
                 ushort? procIDtype;
 
                 //get the processor specific to the source Module ID and Instance ID
@@ -94,7 +89,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                     result = GetProcIDFromTopologyModuleInstanceIDs(sourceTopologyId, sourceIndicesList[0][TABLE_INDEX.MODULE], sourceIndicesList[0][TABLE_INDEX.INSTANCE], out procIDtype);
 
                     // Based on the procesor type get the correct module ID
-                    if (result.Code == QSM_RESULT.QSM_RESULT_SUCCESS)
+                    if (result.Code == QSM_RESULT.SUCCESS)
                     {
                         if (procIDtype != null)
                         {
@@ -119,7 +114,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                 // Failing to list the processor definitions aborts the whole batch before anything
                 // is written.
                 result = GetProcIDDefinitions(out dspTypeList1);
-                if (result.Code != QSM_RESULT.QSM_RESULT_SUCCESS)
+                if (result.Code != QSM_RESULT.SUCCESS)
                 {
                     return result;
                 }
@@ -135,13 +130,13 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                     bool dspAvailable;
                     // Processor types that fail the support check, or that are reported as
                     // unavailable, add nothing to the map.
-                    if (IsDSPTypeSupported(dspEnum, out dspAvailable).Code == QSM_RESULT.QSM_RESULT_SUCCESS)
+                    if (IsDSPTypeSupported(dspEnum, out dspAvailable).Code == QSM_RESULT.SUCCESS)
                     {
                         //if not supported, we can skip checking
                         if (dspAvailable)
                         {
                             IList<IModuleDefinition> moduleDefinitionList;
-                            if (GetDefinitionsFromSession(dspEnum, out moduleDefinitionList).Code == QSM_RESULT.QSM_RESULT_SUCCESS)
+                            if (GetDefinitionsFromSession(dspEnum, out moduleDefinitionList).Code == QSM_RESULT.SUCCESS)
                             {
                                 foreach (IModuleDefinition modDefinition in moduleDefinitionList)
                                 {
@@ -222,7 +217,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                     tableSwitchResult = m_definitionsManager.GetTableDefinition(tgtIndices.TableID, out srcTableDefinition);
                     // A table that cannot be resolved is logged and its targets are skipped. The
                     // remaining targets are still processed, and the error is kept in result.
-                    if (tableSwitchResult != QSM_RESULT.QSM_RESULT_SUCCESS)
+                    if (tableSwitchResult != QSM_RESULT.SUCCESS)
                     {
                         result.LogError(tableSwitchResult, String.Format("Failed to get table definition for table ID: 0x{0:X}", tgtIndices.TableID));
                         continue;
@@ -241,7 +236,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
 
                     //Get Instance ID index position
                     tableSwitchResult = srcTableDefinition.GetIndexSequence(TABLE_INDEX.INSTANCE, out iidIndexExists, out iidIndex);
-                    if (tableSwitchResult == QSM_RESULT.QSM_RESULT_SUCCESS)
+                    if (tableSwitchResult == QSM_RESULT.SUCCESS)
                     {
                         iidIndexPresent = true;
                     }
@@ -457,7 +452,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
             // The existing destination payload is read first so that its version bytes survive the
             // copy. If the read fails, nothing is written.
             result = GetData(dstTableDefinition.TableID, destinationIndices, out dstParamWithHeader);
-            if (result.Code != QSM_RESULT.QSM_RESULT_SUCCESS)
+            if (result.Code != QSM_RESULT.SUCCESS)
             {
                 return result;
             }
@@ -553,7 +548,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                     uint tableID = uint.MaxValue;
 
                     //Get the name of the current codec
-                    if (this.GetCodecName(out sourceCodecName).Code == QSM_RESULT.QSM_RESULT_SUCCESS)
+                    if (this.GetCodecName(out sourceCodecName).Code == QSM_RESULT.SUCCESS)
                     {
                         // Any codec that is not in family A is treated as family B.
                         if (FamilyACodecsList.Contains(sourceCodecName))
@@ -583,7 +578,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
             //We will go through all the files, the first one that is  a codec encountered 
             //is returned as source
             List<IACDBFileInfo> filesInforMation;
-            if (this.m_qwspFileManager.GetACDBFilesInfo(out filesInforMation).Code == QSM_RESULT.QSM_RESULT_SUCCESS)
+            if (this.m_qwspFileManager.GetACDBFilesInfo(out filesInforMation).Code == QSM_RESULT.SUCCESS)
             {
                 // Files are scanned in order, and the first non-empty codec name wins. If no file
                 // has one, the result is an error and the name stays empty.
@@ -630,7 +625,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
             QSMResult result = new QSMResult();
 
             QSM_RESULT retCode = m_definitionsManager.GetCodecIndexName(indexType, IndexValue, out indexName);
-            if (retCode == QSM_RESULT.QSM_RESULT_SUCCESS)
+            if (retCode == QSM_RESULT.SUCCESS)
             {
                 result.LogSuccess();
             }
@@ -706,7 +701,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
 
             List<WDSPDeviceProperties> wdspDevices;
             QSMResult result = m_qwspFileManager.GetAllWdspDeviceInfo(out wdspDevices);
-            if (result.Code != QSM_RESULT.QSM_RESULT_SUCCESS)
+            if (result.Code != QSM_RESULT.SUCCESS)
                 return result;
 
             //prepare device ID-Name mapping

@@ -16,7 +16,6 @@ using obviro.mm.avt.UtilityLib.Enums;
 using obviro.mm.avt.UtilityLib.ConverterUtility;
 using obviro.mm.avt.UtilityLib.ModuleDefinitionNS;
 using obviro.mm.avt.UtilityLib.ParamDefinitionNS;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.AVTDataStructs;
 
 namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
 {

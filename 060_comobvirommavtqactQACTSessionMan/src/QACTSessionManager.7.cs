@@ -32,7 +32,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
             topNameMap = new Dictionary<uint, string>();
 
             Dictionary<AREA, List<TopologyDefinition>> topologyMap;
-            GetTopologiesContainingModule(DSP_TYPE.ADSP_DSPTYPE, moduleId, out topologyMap);
+            GetTopologiesContainingModule(DSP_TYPE.ADSP, moduleId, out topologyMap);
 
             // CUST and PUB_COMMON topologies are left out, so only the other areas' ADSP
             // topologies are listed. A topology ID found in more than one area appears once, under
@@ -72,7 +72,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
             return result;
         }
 
-        public QSMResult SetModuleList(Dictionary<ACTION_TYPE, IList<IModuleDefinition>> actionTypeToModuleListMap, Dictionary<UInt32, UInt32> replaceModuleIdMap, List<UInt32> overWriteModuleList, Dictionary<uint, Dictionary<IParamDescription, DIFF_TYPE>> diffModuleParamMap, out Dictionary<ACTION_TYPE, Dictionary<IModuleDefinition, Boolean>> resultSummary, DSP_TYPE dspType = DSP_TYPE.ADSP_DSPTYPE)
+        public QSMResult SetModuleList(Dictionary<ACTION_TYPE, IList<IModuleDefinition>> actionTypeToModuleListMap, Dictionary<UInt32, UInt32> replaceModuleIdMap, List<UInt32> overWriteModuleList, Dictionary<uint, Dictionary<IParamDescription, DIFF_TYPE>> diffModuleParamMap, out Dictionary<ACTION_TYPE, Dictionary<IModuleDefinition, Boolean>> resultSummary, DSP_TYPE dspType = DSP_TYPE.ADSP)
         {
             QSMResult result = new QSMResult();
             resultSummary = new Dictionary<ACTION_TYPE, System.Collections.Generic.Dictionary<IModuleDefinition, bool>>();

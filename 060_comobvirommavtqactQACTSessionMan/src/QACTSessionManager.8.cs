@@ -37,9 +37,9 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
 
             switch (area)
             {
-                case AREA.RX_full:
-                case AREA.TX_full:
-                case AREA.LSM_RX:
+                case AREA.AUDIO_COPP_RX:
+                case AREA.AUDIO_COPP_TX:
+                case AREA.LSM:
                     {
                         foreach (DeviceProperties deviceInfo in deviceInfoList)
                         {
@@ -51,17 +51,17 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                             // skipped.
                             switch (area)
                             {
-                                case AREA.RX_full:
-                                case AREA.TX_full:
+                                case AREA.AUDIO_COPP_RX:
+                                case AREA.AUDIO_COPP_TX:
                                     topologyList = deviceInfo.GetAudioTopology();
                                     break;
 
-                                case AREA.LSM_RX:
+                                case AREA.LSM:
                                     topologyList = deviceInfo.GetLSMTopology_V2();
                                     break;
 
                                 default:
-                                    Logger.Instance.Log(global::obviro.mm.avt.Diagnostics.Logging.LogMsgTypes.eError, _MDTAG, "Unknown area to handle: " + area);
+                                    Logger.Instance.Log(global::obviro.mm.avt.Diagnostics.Logging.LogMsgTypes.Error, _MDTAG, "Unknown area to handle: " + area);
                                     result.LogError(QSM_RESULT.ERROR_UNKNOWN);
                                     return result;
                             }
@@ -101,8 +101,8 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                         break;
                     }
 
-                case AREA.RX_VOICE:
-                case AREA.TX_VOICE:
+                case AREA.VOICE_COPP_RX:
+                case AREA.VOICE_COPP_TX:
                     {
                         // Only TX devices drive the voice case. An RX device is reached only
                         // through a TX device's paired list, so an RX device with no TX partner
@@ -214,7 +214,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                     }
 
                 default:
-                    Logger.Instance.Log(global::obviro.mm.avt.Diagnostics.Logging.LogMsgTypes.eError, _MDTAG, "Unknown area to handle: " + area);
+                    Logger.Instance.Log(global::obviro.mm.avt.Diagnostics.Logging.LogMsgTypes.Error, _MDTAG, "Unknown area to handle: " + area);
                     result.LogError(QSM_RESULT.ERROR_UNKNOWN);
                     return result;
             }
@@ -233,8 +233,8 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
 
             switch (area)
             {
-                case AREA.RX_POPP:
-                case AREA.TX_POPP:
+                case AREA.AUDIO_POPP_RX:
+                case AREA.AUDIO_POPP_TX:
                     {
                         GlobalPropertyInfo globInfo = null;
                         // The POPP topology list comes from the workspace's global info, not from
@@ -286,7 +286,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                     }
 
                 default:
-                    Logger.Instance.Log(global::obviro.mm.avt.Diagnostics.Logging.LogMsgTypes.eError, _MDTAG, "Unknown area to handle: " + area);
+                    Logger.Instance.Log(global::obviro.mm.avt.Diagnostics.Logging.LogMsgTypes.Error, _MDTAG, "Unknown area to handle: " + area);
                     result.LogError(QSM_RESULT.ERROR_UNKNOWN);
                     return result;
             }
@@ -306,8 +306,8 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
 
             switch (area)
             {
-                case AREA.RX_full:
-                case AREA.TX_full:
+                case AREA.AUDIO_COPP_RX:
+                case AREA.AUDIO_COPP_TX:
                     tableToBeQueried.Add(0x1);  // ACDB_TABLE_GAIN_DEP_CAL
                     tableToBeQueried.Add(0x2);  // ACDB_TABLE_DEVICE_CAL
 
@@ -315,21 +315,21 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                     tableToBeQueried.Add(0x29); // ACDB_TABLE_VOCPROC_DYNAMIC_CAL
                     break;
 
-                case AREA.RX_POPP:
-                case AREA.TX_POPP:
+                case AREA.AUDIO_POPP_RX:
+                case AREA.AUDIO_POPP_TX:
                     tableToBeQueried.Add(0x4);  // ACDB_TABLE_POP_CAL
                     tableToBeQueried.Add(0x2B); // ACDB_TABLE_POPP_SWITCH_CAL
                     break;
 
-                case AREA.RX_VOICE:
-                case AREA.TX_VOICE:
+                case AREA.VOICE_COPP_RX:
+                case AREA.VOICE_COPP_TX:
                     tableToBeQueried.Add(0x18); // ACDB_TABLE_VOCPROC_COMMON_TX_CAL
                     tableToBeQueried.Add(0x17); // ACDB_TABLE_VOCPROC_COMMON_RX_CAL
                     tableToBeQueried.Add(0x2F); // ACDB_TABLE_VOCPROC_DYNAMIC_TX_CAL
                     tableToBeQueried.Add(0x2E); // ACDB_TABLE_VOCPROC_DYNAMIC_RX_CAL
                     break;
 
-                case AREA.VP3:
+                case AREA.VP3_TOP_LIST:
                     tableToBeQueried.Add(0x19); // ACDB_TABLE_VOCPROC_STREAM_CAL
                     tableToBeQueried.Add(0x2D); // ACDB_TABLE_VOCPROC_DYNAMIC_CAL_VP3
                     break;
@@ -340,12 +340,12 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                     tableToBeQueried.Add(0x2A); // DYNAMIC_AFE_SP_REF
                     break;
 
-                case AREA.LSM_RX:
+                case AREA.LSM:
                     tableToBeQueried.Add(0xE);  // LSM
                     tableToBeQueried.Add(0x2C); // DYNAMIC_LSM_CAL
                     break;
 
-                case AREA.HAPTICS:
+                case AREA.GLOBAL:
                     tableToBeQueried.Add(0xC);
                     break;
             }

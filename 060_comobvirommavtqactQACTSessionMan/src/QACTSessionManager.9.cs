@@ -4,38 +4,19 @@ using System.Collections.Generic;
 
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataProcessor;
-using com.obviro.mm.avt.AVTDiagnostics.utils;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
 using obviro.mm.avt.UtilityLib;
 using obviro.mm.avt.UtilityLib.Enums;
 using obviro.mm.avt.UtilityLib.ConverterUtility;
 using obviro.mm.avt.UtilityLib.ModuleDefinitionNS;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.BatchcopyDataHandlerNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.SystemDefaultDataHandlerNS;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.DifferenceInformationHandlerNS;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.CodecNS;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.MetaInfoHandlerNS;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.FeaturePluginHostNS;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.AMDBFileManagerNS;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.ModuleDiscoveryNS;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.ModuleDiscoveryNS.ModuleDiscoveryManagerNS;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.DiffMergeNS;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.ConversionWizardNS;
 
-using FCDBFileManagerNS;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.UPDFileManagerNS;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.WHSDataHandlerNS;
-using com.obviro.mm.avt.qact.FPDataHandlerNS;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.WHSNS;
 using obviro.mm.avt.UtilityLib.DefaultDataNS;
 
 using ParamDescriptionType = obviro.mm.avt.UtilityLib.ParamDefinitionNS.IParamDescription;
 using ParamDefinitionType = obviro.mm.avt.UtilityLib.ParamDefinitionNS.IParamDefinition;
 using ModuleDescriptionType = obviro.mm.avt.UtilityLib.ModuleDefinitionNS.IModuleDescription;
 using ModuleDefinitionType = obviro.mm.avt.UtilityLib.ModuleDefinitionNS.IModuleDefinition;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.DeviceDesignerNS;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.OpenDSPNS;
 using obviro.mm.avt.FeaturePluginHost;
 
 namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
@@ -181,14 +162,14 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
             List<ParamDescriptionType> changedParams = new List<ParamDescriptionType>();
             // Any diff kind missing from the map is left as an empty list, so that kind of change
             // is skipped instead of throwing on lookup.
-            if (paramDiffMap.ContainsKey(DIFF_TYPE.ADDED))
-                addedParams = paramDiffMap[DIFF_TYPE.ADDED];
+            if (paramDiffMap.ContainsKey(DIFF_TYPE.NEW))
+                addedParams = paramDiffMap[DIFF_TYPE.NEW];
 
-            if (paramDiffMap.ContainsKey(DIFF_TYPE.CHANGED))
-                changedParams = paramDiffMap[DIFF_TYPE.CHANGED];
+            if (paramDiffMap.ContainsKey(DIFF_TYPE.DIFFERENT))
+                changedParams = paramDiffMap[DIFF_TYPE.DIFFERENT];
 
-            if (paramDiffMap.ContainsKey(DIFF_TYPE.DELETED))
-                deletedParams = paramDiffMap[DIFF_TYPE.DELETED];
+            if (paramDiffMap.ContainsKey(DIFF_TYPE.NOT_FOUND))
+                deletedParams = paramDiffMap[DIFF_TYPE.NOT_FOUND];
 
             foreach (var mgr in primaryIndicesMap.Keys)
             {

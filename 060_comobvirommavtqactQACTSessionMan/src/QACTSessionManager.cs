@@ -7,16 +7,10 @@ using System.IO;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
 
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.DataUnitNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.LogManagerNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.WorkspaceFileManagerNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.SystemDefaultDataManagerNS;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataValidator;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataProcessor;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.AMDBDataProcessor;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.WHSDataProcessor;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.DeviceDefinitionsNS;
 using obviro.mm.avt.UtilityLib;
 
 namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
@@ -52,7 +46,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
 
         #endregion
         #region DS Macros
-        private const global::obviro.mm.avt.UtilityLib.Enums.DSP_TYPE _dspType = global::obviro.mm.avt.UtilityLib.Enums.DSP_TYPE.MULTIMEDIA;
+        private const global::obviro.mm.avt.UtilityLib.Enums.DSP_TYPE _dspType = global::obviro.mm.avt.UtilityLib.Enums.DSP_TYPE.ADSP;
         #endregion
 
         #region MetaInfo Macros
@@ -454,7 +448,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
             }
             else
             {
-                if (qSMResult.Type == QSMResult.QSM_RESULT_TYPE.SUCCESS)
+                if (qSMResult.Type == QSMResult.QSM_RESULT_TYPE.INFO)
                 {
                     qSMResult.LogSuccess("Saved the file successfully");
                 }
@@ -471,7 +465,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
             }
             else
             {
-                if (qSMResult.Type == QSMResult.QSM_RESULT_TYPE.SUCCESS)
+                if (qSMResult.Type == QSMResult.QSM_RESULT_TYPE.INFO)
                 {
                     qSMResult.LogSuccess("Saved the file successfully");
                 }
@@ -595,7 +589,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                 string text = current.fileInfo.DeviceCategory.ToString();
                 // An INVALID device category is written as an empty category attribute rather than
                 // as the enum name.
-                if (current.fileInfo.DeviceCategory == ResourcesLibrary.DeviceCategoryInfo.INVALID)
+                if (current.fileInfo.DeviceCategory == ResourcesLibrary.DeviceCategoryInfo.Unknown)
                 {
                     text = "";
                 }

@@ -2,13 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml;
-using com.obviro.mm.avt.qact.PlatformDefinitionManagerNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataProcessor;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.SystemDefaultDataManagerNS;
 using obviro.mm.avt.FeaturePluginHost;
 using ResourcesLibrary;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.QSMUIDataTypeDefinitions;
 using UtilityLib = obviro.mm.avt.UtilityLib;
 using AREA = obviro.mm.avt.UtilityLib.Enums.AREA;
 
@@ -65,12 +63,12 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                 case 0x113AF:
                     {
                         VTopology = deviceInfo.GetVoiceTopology();
-                        area = AREA.VOICE_TX;
+                        area = AREA.VOICE_COPP_TX;
                         // Voice topologies are looked up in the area that matches the device's
                         // direction.
                         if (deviceInfo.GetDirection() == ResourcesLibrary.DIRECTION.RX)
                         {
-                            area = AREA.VOICE_RX;
+                            area = AREA.VOICE_COPP_RX;
                         }
                         break;
                     }
@@ -83,10 +81,10 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                 case 0x113B0:
                     {
                         VTopology = deviceInfo.GetAfeTopology();
-                        area = AREA.AFE_TOY_RCV;
+                        area = AREA.AFE_RX;
                         if (deviceInfo.GetDirection() == ResourcesLibrary.DIRECTION.RX)
                         {
-                            area = AREA.AFE_TOY_SND;
+                            area = AREA.AFE_TX;
                         }
                         break;
                     }
@@ -94,10 +92,10 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                 case 0x13150:
                     {
                         VTopology = deviceInfo.GetAfeTopologyV2();
-                        area = AREA.AFE_TOY_RCV;
+                        area = AREA.AFE_RX;
                         if (deviceInfo.GetDirection() == ResourcesLibrary.DIRECTION.RX)
                         {
-                            area = AREA.AFE_TOY_SND;
+                            area = AREA.AFE_TX;
                         }
                         break;
                     }
@@ -168,11 +166,11 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
             AREA area = AREA.VOICE_SYSTEM;
             if (dir == ResourcesLibrary.DIRECTION.TX)
             {
-                area = AREA.VOICE_TX;
+                area = AREA.VOICE_COPP_TX;
             }
             else
             {
-                area = AREA.VOICE_RX;
+                area = AREA.VOICE_COPP_RX;
             }
 
             System.Collections.Generic.Dictionary<UtilityLib.ModuleDefinitionNS.VOCODER_MODULE_TYPE, System.Collections.Generic.List<uint>> vocModulesList = null;
@@ -204,11 +202,11 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
             area = AREA.VOICE_SYSTEM;
             if (dir == ResourcesLibrary.DIRECTION.TX)
             {
-                area = AREA.VOICE_TX;
+                area = AREA.VOICE_COPP_TX;
             }
             else
             {
-                area = AREA.VOICE_RX;
+                area = AREA.VOICE_COPP_RX;
             }
 
             vocModulesList = null;
@@ -716,12 +714,12 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                     QSMResult getDirectionResult = m_definitionsManager.GetModuleDirectionfromTableandIndices(tableID, indexCombination, device1Info, device2Info, out moduleDir);
                     if (getDirectionResult.Code != QSM_RESULT.SUCCESS)
                     {
-                        moduleDir = ResourcesLibrary.DIRECTION.NONE;
+                        moduleDir = ResourcesLibrary.DIRECTION.UNKNOWN;
                     }
                 }
                 else
                 {
-                    moduleDir = ResourcesLibrary.DIRECTION.NONE;
+                    moduleDir = ResourcesLibrary.DIRECTION.UNKNOWN;
                 }
 
                 UtilityLib.ModuleDefinitionNS.IModuleDefinition moduleDef;

@@ -6,36 +6,19 @@ using System.Linq;
 using System.Xml.Linq;
 using obviro.mm.avt.Diagnostics.Logging;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.BatchcopyManagerNS;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.CodecManagerNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.DiffMergeManagerNS;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.OpenDSPManagerNS;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Factories;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataProcessor;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.AMDBDataProcessor;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.BatchcopyDataProcessor;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.CodecDataProcessor;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ConversionWizardDataProcessor;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.DefinitionProvider;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.DeviceDesignerDataProcessor;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.DiffMergeDataProcessor;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.MetaInfoDataProcess;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.OpenDSPDataProcessor;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.SystemDefaultDataProcessor;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.WHSDataProcessor;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.WorkspaceFileManagerNS;
 using ResourcesLibrary;
 using obviro.mm.avt.UtilityLib;
 using obviro.mm.avt.UtilityLib.DefaultDataNS;
 using obviro.mm.avt.UtilityLib.Enums;
-using obviro.mm.avt.UtilityLib.Exceptions;
 using obviro.mm.avt.UtilityLib.ModuleDefinitionNS;
-using obviro.mm.avt.UtilityLib.ModuleDefinitionNS.PDD;
-using obviro.mm.avt.UtilityLib.ModuleDefinitionNS.UICDefinitionNS.HorizontalDefinitionNS;
 using obviro.mm.avt.UtilityLib.ParamDefinitionNS;
-using obviro.mm.avt.UtilityLib.ParamDefinitionNS.CalFileParamTypes;
 using obviro.mm.avt.UtilityLib.TopologyDefinitionNS;
 
 
@@ -203,8 +186,8 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                     }
 
                     //For HAC, check if module was sending blocks to Tx..
-                    if (((area == AREA.VOCPROC_HAC_RX) || 
-                        (area == AREA.VOCPROC_HAC_TX)))
+                    if (((area == AREA.VOICE_COPP_RX) || 
+                        (area == AREA.VOICE_COPP_TX)))
                     {
                         Dictionary<uint, VOCODER_MODULE_TYPE_DIRECTION> mtdMap = new Dictionary<uint, VOCODER_MODULE_TYPE_DIRECTION>();
                         iafm.GetVocoderModuleMap(curPI, ref mtdMap);
@@ -397,7 +380,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
 
                     if (result.Code != QSM_RESULT.SUCCESS)
                     {
-                        Logger.Instance.Log(LogMsgTypes.Exception, _MDTAG,
+                        Logger.Instance.Log(LogMsgTypes.Error, _MDTAG,
                             "Error initializing primary indices!");
                         return result;
 
@@ -408,7 +391,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
 
                     if (result.Code != QSM_RESULT.SUCCESS)
                     {
-                        Logger.Instance.Log(LogMsgTypes.Exception, _MDTAG,
+                        Logger.Instance.Log(LogMsgTypes.Error, _MDTAG,
                             "Error updating data from primary indices!");
                         return result;
 
@@ -481,7 +464,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
 
                     if (result.Code != QSM_RESULT.SUCCESS)
                     {
-                        Logger.Instance.Log(LogMsgTypes.Exception, _MDTAG,
+                        Logger.Instance.Log(LogMsgTypes.Error, _MDTAG,
                             "Error initializing primary indices!");
                         return result;
 
@@ -493,7 +476,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
 
                     if (result.Code != QSM_RESULT.SUCCESS)
                     {
-                        Logger.Instance.Log(LogMsgTypes.Exception, _MDTAG,
+                        Logger.Instance.Log(LogMsgTypes.Error, _MDTAG,
                             "Error updating data from primary indices!");
                         return result;
 
@@ -579,7 +562,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
 
                         if (result.Code != QSM_RESULT.SUCCESS)
                         {
-                            Logger.Instance.Log(LogMsgTypes.Exception, _MDTAG,
+                            Logger.Instance.Log(LogMsgTypes.Error, _MDTAG,
                                 "Error initializing primary indices!");
                             return result;
 
@@ -590,7 +573,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
 
                         if (result.Code != QSM_RESULT.SUCCESS)
                         {
-                            Logger.Instance.Log(LogMsgTypes.Exception, _MDTAG,
+                            Logger.Instance.Log(LogMsgTypes.Error, _MDTAG,
                                 "Error deleting data from primary indices!");
                             return result;
 
@@ -759,7 +742,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
 
                     if (result.Code != QSM_RESULT.SUCCESS)
                     {
-                        Logger.Instance.Log(LogMsgTypes.Exception, _MDTAG,
+                        Logger.Instance.Log(LogMsgTypes.Error, _MDTAG,
                             "Error initializing primary indices!");
                         return result;
 
@@ -770,7 +753,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
 
                     if (result.Code != QSM_RESULT.SUCCESS)
                     {
-                        Logger.Instance.Log(LogMsgTypes.Exception, _MDTAG,
+                        Logger.Instance.Log(LogMsgTypes.Error, _MDTAG,
                             "Error updating data from primary indices!");
                         return result;
 

@@ -7,14 +7,12 @@ using System.Security.Cryptography;
 using obviro.mm.avt.UtilityLib.ConverterUtility;
 
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.WorkspaceFileManagerNS;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.DataModelTransfer;
 
 using obviro.mm.avt.UtilityLib.TopologyDefinitionNS;
 using obviro.mm.avt.UtilityLib.ModuleDefinitionNS;
 using obviro.mm.avt.UtilityLib.AreaDefinitionNS;
 using System.Diagnostics;
 
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.ExceptionNS;
 
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
 

@@ -9,7 +9,6 @@ using System.Xml.Linq;
 using obviro.mm.avt.UtilityLib;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS;
 using System.Resources;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.SessionManager;
 using obviro.mm.avt.UtilityLib.Enums;
 using obviro.mm.avt.UtilityLib.TopologyDefinitionNS;
 using obviro.mm.avt.UtilityLib.ModuleDefinitionNS;

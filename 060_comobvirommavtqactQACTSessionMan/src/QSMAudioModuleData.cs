@@ -6,7 +6,6 @@ using obviro.mm.avt.UtilityLib;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataProcessor;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.CodecDataProcessor;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
-using obviro.mm.avt.AVTDiagnostic.ErrorInfo;
 
 
 /// <summary>

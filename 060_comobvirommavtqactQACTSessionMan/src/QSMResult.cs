@@ -190,7 +190,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
             // returns before the message check below.
             if( sr.m_Type == QSM_RESULT_TYPE.INFO)
             {
-                Logger.Instance.LogToVerbose(LogMsgTypes.Qact,QSMLogTag, sr.m_Logmessage, sr.m_Code.ToString());
+                Logger.Instance.LogToVerbose(LogMsgTypes.Information,QSMLogTag, sr.m_Logmessage, sr.m_Code.ToString());
                 return;
             }
 
@@ -204,7 +204,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                 }
                 else
                 {
-                    Logger.Instance.LogEx(LogMsgTypes.Verbose, QSMLogTag, sr.m_Logmessage, sr.m_Code.ToString());
+                    Logger.Instance.LogEx(LogMsgTypes.Information, QSMLogTag, sr.m_Logmessage, sr.m_Code.ToString());
                 }
             }
         }
@@ -265,18 +265,18 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
         }
         internal static void LogInfo(string strLog)
         {
-            Logger.Instance.Log(LogMsgTypes.Qact, QSMLogTag, strLog);
+            Logger.Instance.Log(LogMsgTypes.Information, QSMLogTag, strLog);
         }
         internal static void LogWarning(string strLog)
         {
-            Logger.Instance.Log(LogMsgTypes.Verbose, QSMLogTag, strLog);
+            Logger.Instance.Log(LogMsgTypes.Information, QSMLogTag, strLog);
         }     
         /// <summary>
         /// Same as LogWarning, but also routes the line to the main log control through its id.
         /// </summary>
         internal static void LogWarningToUI(string strLog)
         {
-            Logger.Instance.Log(LogMsgTypes.Verbose, QSMLogTag, strLog,Logger.Instance.MainLogControlId);
+            Logger.Instance.Log(LogMsgTypes.Information, QSMLogTag, strLog,Logger.Instance.MainLogControlId);
         }
     }
 }

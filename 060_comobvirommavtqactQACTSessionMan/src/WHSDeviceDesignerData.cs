@@ -1,8 +1,7 @@
 using System;
 using System.Collections.Generic;
-using obviro.mm.avt.qact.QACTSessionManagerNS;
-using obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS;
-using obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileAdapterNS;
+using com.obviro.mm.avt.qact.QACTSessionManagerNS;
+using com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS;
 using obviro.mm.avt.UtilityLib.ModuleDefinitionNS;
 using System.Xml;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;

@@ -4,12 +4,11 @@ using System.Linq;
 using System.Text;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS.DatHandlerNS;
 using obviro.mm.avt.UtilityLib;
 using System.Xml;
 using System.Reflection;
 using obviro.mm.avt.UtilityLib.Enums;
-using com.obviro.mm.avt.qact.QACTUtilityLib;
+using obviro.mm.avt.UtilityLib.ConverterUtility;
 
 namespace ACDBFileConversionUtility3.ACDB_Conversions
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
 using obviro.mm.avt.UtilityLib.Enums;
-using com.obviro.mm.avt.qact.QACTUtilityLib;
 
 namespace ACDBFileConversionUtility3.ACDB_Conversions
 {

@@ -6,6 +6,7 @@ using obviro.mm.avt.UtilityLib.Enums;
 using ResourcesLibrary;
 using System.IO;
 using SystemDefaultDataUtilityInterOp;
+using obviro.mm.avt.UtilityLib.ConverterUtility;
 
 namespace ACDBFileConversionUtility3.ACDB_Conversions
 {
@@ -59,11 +60,11 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
             {
                 string summary = "";
                 // Only static-category files carry the ANC data that this step moves.
-                if (acdbFilePro.FileInfo.DeviceCategory == DeviceCategoryInfo.Static)
+                if (acdbFilePro.FileInfo.DeviceCategory == DeviceCategoryInfo.General)
                 {
                     QSMResult updateResult = Convert_10_0_0_to_10_0_1.UpdateANCData(acdbFilePro, sessionManager, ref summary);
 
-                    if (updateResult.Code != QSM_RESULT.QSM_SUCCESS)
+                    if (updateResult.Code != QSM_RESULT.SUCCESS)
                     {
                         ConversionSummary += "Unable to update ANC structure.";
                     }
@@ -122,7 +123,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                                 // later failure leaves that entry without either module's data.
                                 QSM_RESULT removeResult = acdbFilePro.RemoveCalData((uint)ModuleIndex.LSM_v2_7_Module_Index, primaryIndex, secondaryIndex);
                                 // if Cal data is not removed properly 
-                                if (removeResult != QSM_RESULT.QSM_SUCCESS)
+                                if (removeResult != QSM_RESULT.SUCCESS)
                                 {
                                     summary += "Unknown error ";
                                     // result still holds its default code here, because no
@@ -151,7 +152,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                                     SecondaryIndices id2 = new SecondaryIndices(modIDArray);
                                     result.Code = acdbFilePro.SetCalData((uint)ModuleIndex.LSM_v2_7_Module_Index, primaryIndex, id2, byteArray, true);
 
-                                    if (result.Code != QSM_RESULT.QSM_SUCCESS)
+                                    if (result.Code != QSM_RESULT.SUCCESS)
                                     {
                                         summary += ("Unable to update data for ANC_CONFIG");
                                         return result;

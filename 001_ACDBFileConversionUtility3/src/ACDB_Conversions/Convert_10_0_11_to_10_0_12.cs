@@ -3,6 +3,7 @@ using System.Xml;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
 using obviro.mm.avt.UtilityLib.Enums;
+using obviro.mm.avt.UtilityLib.ConverterUtility;
 
 namespace ACDBFileConversionUtility3.ACDB_Conversions
 {
@@ -66,7 +67,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
             uint? moduleVeriosn = 0;
             var status = sessionManager.GetModuleVersion(DS1AP_MODULE, out moduleVeriosn);
 
-            if (status.Code != QSM_RESULT.QSM_SUCCESS)
+            if (status.Code != QSM_RESULT.SUCCESS)
             {
                 ConversionSummary += "--> Unable to get version for DS1AP module!";
                 return false;
@@ -75,7 +76,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
             uint? audiosphereModuleVersion = null;
             status = sessionManager.GetModuleVersion(AUDIOSPHERE_MODULE_ID, out audiosphereModuleVersion);
 
-            if (status.Code != QSM_RESULT.QSM_SUCCESS)
+            if (status.Code != QSM_RESULT.SUCCESS)
             {
                 ConversionSummary += "--> Unable to get version for AudioSphere module!";
                 return false;
@@ -89,7 +90,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
             status = sessionManager.GetModuleVersion(VOICE_WAKEUP_V3_MODULE_ID, out WakeUpv3ModVer);
             // The topology is added only when the DSP list lacks the module and the platform is
             // not MSM8998.LA.1.0. Any other error code from the lookup skips this step silently.
-            if (QSM_RESULT.QSM_TOPOLOGY_FAILED_TO_FIND_MODULE == status.Code
+            if (QSM_RESULT.ERROR_DATA_NOT_FOUND == status.Code
                 && !input_swp.Contains("MSM8998.LA.1.0"))
             {
                 doc.LoadXml("<TOPOLOGY name=\"LSM_TOPOLOGY_VOICE_WAKEUP_V3\" ID=\"0x00012C1D\" type=\"TX\" version=\"1\"><Block name=\"LSM_VOICE_WAKEUP_V3\" ID=\"0x00012C1C\" /></TOPOLOGY>");
@@ -104,11 +105,11 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                 foreach (XmlNode block in doc.FirstChild)
                 {
                     _status = sessionManager.UpdateModuleVersion
-                        (DSP_TYPE.DSP_ADSP, ConverterUtils.ConvertIDStrToUInt32(block.Attributes["ID"].Value), block, false);
+                        (DSP_TYPE.ADSP, ConverterUtils.ConvertIDStrToUInt32(block.Attributes["ID"].Value), block, false);
                 }
 
 
-                if (_status.Code == QSM_RESULT.QSM_SUCCESS)
+                if (_status.Code == QSM_RESULT.SUCCESS)
                 {
                     var log_message = "--> Added wakeupV3 module. \\par ";
                     ConversionSummary += "Input: Workspace file \\par ";
@@ -128,7 +129,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
             // version stamp.
             foreach (IACDBFileManager fileManager in fileManagers)
             {
-                if (fileManager.FileInfo.FileType == FILE_CATEGORY.ACDB_FILE_GLBAL_DEFAULT)
+                if (fileManager.FileInfo.FileType == FILE_CATEGORY.GLOBAL)
                 {
                     // A null version compares unequal to 0, so an unknown version skips the
                     // update.
@@ -156,11 +157,11 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                 foreach (XmlNode block in doc.FirstChild)
                 {
                     status = sessionManager.UpdateModuleVersion
-                        (DSP_TYPE.DSP_ADSP, ConverterUtils.ConvertIDStrToUInt32(block.Attributes["ID"].Value), block, false);
+                        (DSP_TYPE.ADSP, ConverterUtils.ConvertIDStrToUInt32(block.Attributes["ID"].Value), block, false);
                 }
 
 
-                if (status.Code == QSM_RESULT.QSM_SUCCESS)
+                if (status.Code == QSM_RESULT.SUCCESS)
                 {
                     var log_message = "--> Updated DS1AP module version. \\par ";
                     ConversionSummary += "Input: Workspace file \\par ";
@@ -178,11 +179,11 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                 foreach (XmlNode block in doc.FirstChild)
                 {
                     status = sessionManager.UpdateModuleVersion
-                        (DSP_TYPE.DSP_ADSP, ConverterUtils.ConvertIDStrToUInt32(block.Attributes["ID"].Value), block, false);
+                        (DSP_TYPE.ADSP, ConverterUtils.ConvertIDStrToUInt32(block.Attributes["ID"].Value), block, false);
                 }
 
 
-                if (status.Code == QSM_RESULT.QSM_SUCCESS)
+                if (status.Code == QSM_RESULT.SUCCESS)
                 {
                     var log_message = "--> Updated AudioSphere module version. \\par ";
                     ConversionSummary += "Input: Workspace file \\par ";

@@ -4,6 +4,7 @@ using System.Xml;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
 using obviro.mm.avt.UtilityLib.Enums;
+using obviro.mm.avt.UtilityLib.ConverterUtility;
 
 namespace ACDBFileConversionUtility3.ACDB_Conversions
 {
@@ -60,7 +61,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                 // The platform name must match exactly and is case-sensitive, unlike the Contains
                 // checks in other converters.
                 if (input_swp.Equals(SWP_SDM660_LA)
-                    && fileManager.FileInfo.FileType == FILE_CATEGORY.ACDB_FILE_DEVICE_DEFAULT)
+                    && fileManager.FileInfo.FileType == FILE_CATEGORY.AUDIOVOICE)
                 {
                     // An empty list that is marked disabled, so adding the property changes no
                     // behaviour.
@@ -84,11 +85,11 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                 foreach (XmlNode block in doc.FirstChild)
                 {
                     status = sessionManager.UpdateModuleVersion
-                        (DSP_TYPE.DSP_ADSP, ConverterUtils.ConvertIDStrToUInt32(block.Attributes["ID"].Value), block, false);
+                        (DSP_TYPE.ADSP, ConverterUtils.ConvertIDStrToUInt32(block.Attributes["ID"].Value), block, false);
                 }
 
 
-                if (status.Code == QSM_RESULT.QSM_SUCCESS)
+                if (status.Code == QSM_RESULT.SUCCESS)
                 {
                     var log_message = "--> Added CUSTOM_BWE config module. \\par ";
                     ConversionSummary += "Input: Workspace file \\par ";

@@ -3,6 +3,7 @@ using System.Xml;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
 using obviro.mm.avt.UtilityLib.Enums;
+using obviro.mm.avt.UtilityLib.ConverterUtility;
 
 namespace ACDBFileConversionUtility3.ACDB_Conversions
 {
@@ -63,14 +64,14 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
             
             // The version is rewritten only when the lookup succeeds with a value. Its result is
             // ignored and nothing is added to the summary.
-            if (status.Code == QSM_RESULT.QSM_SUCCESS &&  null != moduleVeriosn)
+            if (status.Code == QSM_RESULT.SUCCESS &&  null != moduleVeriosn)
             {
                 var tDoc = new XmlDocument();
                 tDoc.LoadXml("<BLOCK_LIST><Block name=\"AUDIO_TX_AIG\" ID=\"0x00010716\" version=\"0\" type=\"BOTH\" /></BLOCK_LIST>");
                 foreach (XmlNode block in tDoc.FirstChild)
                 {
                     sessionManager.UpdateModuleVersion
-                        (DSP_TYPE.DSP_ADSP, ConverterUtils.ConvertIDStrToUInt32(block.Attributes["ID"].Value), block, false);
+                        (DSP_TYPE.ADSP, ConverterUtils.ConvertIDStrToUInt32(block.Attributes["ID"].Value), block, false);
                 }
             }
 

@@ -61,7 +61,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                 // The stamp is set before the removal on each file, so a file whose removal fails
                 // still carries the new version.
                 if (input_swp.Equals(SWP_SDM660_LA)
-                    && (fileManager.FileInfo.FileType == FILE_CATEGORY.ACDB_FILE_GLBAL_DEFAULT))
+                    && (fileManager.FileInfo.FileType == FILE_CATEGORY.GLOBAL))
                 {
                     //Remove Dolby DS1 data from ACDB
                     List<uint> topologies = new List<uint> { 1, 4 };
@@ -82,9 +82,9 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                 List<uint> dolbyModules = new List<uint>() { 0x010775 };
                 // Removing the module from the workspace is the only step whose failure makes this
                 // converter return false.
-                var status = sessionManager.RemoveUnsupportedModules(DSP_TYPE.DSP_ADSP, dolbyModules);
+                var status = sessionManager.RemoveUnsupportedModules(DSP_TYPE.ADSP, dolbyModules);
 
-                if (status.Code == QSM_RESULT.QSM_SUCCESS)
+                if (status.Code == QSM_RESULT.SUCCESS)
                 {
                     ConversionSummary += "Input: Removed DOLBY module from Workspace file \\par ";
                     ConversionSummary += "\\par ";

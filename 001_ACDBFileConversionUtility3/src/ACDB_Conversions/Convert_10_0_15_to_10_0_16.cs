@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS.DatHandlerNS;
 using obviro.mm.avt.UtilityLib.Enums;
 
 namespace ACDBFileConversionUtility3.ACDB_Conversions

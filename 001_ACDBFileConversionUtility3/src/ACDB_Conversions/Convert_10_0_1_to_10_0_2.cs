@@ -4,6 +4,7 @@ using System.Xml;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS;
 using obviro.mm.avt.UtilityLib.Enums;
+using obviro.mm.avt.UtilityLib.ConverterUtility;
 
 namespace ACDBFileConversionUtility3.ACDB_Conversions
 {
@@ -64,7 +65,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                 {
                     processResult = sessionManager.UpdateModuleVersion(DSP_TYPE.ADSP, ConverterUtils.ConvertIDStrToUInt32(item.Attributes["ID"].Value), item, false);
                 }
-                if (processResult.Code == QSM_RESULT.QSM_SUCCESS)
+                if (processResult.Code == QSM_RESULT.SUCCESS)
                 {
                     string info = "--> " + "Corrected FV6 block version definitions " + ConverterUtils.BREAKLINE;
 
@@ -84,7 +85,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
             {
                 // AVC/RVE and FNS_V2 data are updated only in workspace files; every file is still
                 // stamped with the new version.
-                if (acdbFilePro.FileInfo.FileType == FILE_CATEGORY.WORKSPACE_FILE)
+                if (acdbFilePro.FileInfo.FileType == FILE_CATEGORY.AUDIOVOICE)
                 {
                     ConversionSummary += Convert_9_0_2_to_9_0_3.UpdateAVC_RVEData(sessionManager, acdbFilePro);
                     ConversionSummary += Convert_9_0_2_to_9_0_3.UpdateFNS_V2Data(acdbFilePro, sessionManager);

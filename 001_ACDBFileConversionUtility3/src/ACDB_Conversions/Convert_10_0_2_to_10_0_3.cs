@@ -6,7 +6,7 @@ using ResourcesLibrary;
 using System.IO;
 using SystemDefaultDataUtilityInterOp;
 using System.Xml.Serialization;
-using obviro.mm.avt.UtilityLib.CustomObjects;
+using obviro.mm.avt.UtilityLib.ConverterUtility;
 
 namespace ACDBFileConversionUtility3.ACDB_Conversions
 {
@@ -57,11 +57,11 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                 string summary = "";
                 // Unlike 10.0.0 to 10.0.1, which handles static files, this step applies the ANC
                 // move only to broadcast-category files.
-                if (acdbFilePro.FileInfo.DeviceCategory == DeviceCategoryInfo.Broadcast)
+                if (acdbFilePro.FileInfo.DeviceCategory == DeviceCategoryInfo.Speaker)
                 {
 				    QSMResult updateResult = Convert_10_0_0_to_10_0_1.UpdateANCData(acdbFilePro, sessionManager, ref summary);
 
-                    if (updateResult.Code != QSM_RESULT.QSM_SUCCESS)
+                    if (updateResult.Code != QSM_RESULT.SUCCESS)
                     {
                         ConversionSummary += "Unable to update ANC structure.";
                     }

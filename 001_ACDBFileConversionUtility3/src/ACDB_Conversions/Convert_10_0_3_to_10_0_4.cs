@@ -3,8 +3,8 @@ using System.Xml;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS;
 using obviro.mm.avt.UtilityLib.Enums;
-using ResourcesLibrary.UI;
 using System;
+using obviro.mm.avt.UtilityLib.ConverterUtility;
 
 namespace ACDBFileConversionUtility3.ACDB_Conversions
 {
@@ -63,7 +63,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                 {
                     processResult = sessionManager.UpdateModuleVersion(DSP_TYPE.ADSP, ConverterUtils.ConvertIDStrToUInt32(item.Attributes["ID"].Value), item, false);
                 }
-                if(processResult.Code == QSM_RESULT.QSM_SUCCESS)
+                if(processResult.Code == QSM_RESULT.SUCCESS)
                 {
                     string info = "--> " + "Corrected FV6 block version definitions " + ConverterUtils.BREAKLINE;
 
@@ -84,7 +84,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
             {
                 // Mute detection updates apply only to workspace files, while every file is still
                 // stamped with the new version.
-                if (acdbFilePro.FileInfo.FileType == FILE_CATEGORY.WORKSPACE_FILE && acdbFilePro.FileInfo.FileType == FILE_CATEGORY.WORKSPACE_FILE)
+                if (acdbFilePro.FileInfo.FileType == FILE_CATEGORY.AUDIOVOICE && acdbFilePro.FileInfo.FileType == FILE_CATEGORY.AUDIOVOICE)
                 {
                     ConversionSummary += Convert_9_0_3_to_9_0_4.MuteDetectionUpdates(acdbFilePro);
                 }

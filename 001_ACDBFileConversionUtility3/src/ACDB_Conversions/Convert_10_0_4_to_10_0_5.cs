@@ -6,10 +6,10 @@ using System.Xml;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSMInterfaces;
 using obviro.mm.avt.UtilityLib.Enums;
 
 using ACDBFileConversionUtility3.SWP_Conversions;
+using obviro.mm.avt.UtilityLib.ConverterUtility;
 
 namespace ACDBFileConversionUtility3.ACDB_Conversions
 {
@@ -82,7 +82,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
             {
                 // Device files get the AudioSphere data changes whatever the platform. The helper
                 // returns an empty string when the device table has no entries.
-                if (acdbFilePro.FileInfo.FileType == FILE_CATEGORY.DEVICE)
+                if (acdbFilePro.FileInfo.FileType == FILE_CATEGORY.AUDIOVOICE)
                 {
                     ConversionSummary += Convert_9_0_4_to_9_0_5.AudioSphereInterfaceUpdates(acdbFilePro);
                 }

@@ -3,6 +3,7 @@ using System.Xml;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
 using obviro.mm.avt.UtilityLib.Enums;
+using obviro.mm.avt.UtilityLib.ConverterUtility;
 
 namespace ACDBFileConversionUtility3.ACDB_Conversions
 {
@@ -87,10 +88,10 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                 foreach (XmlNode block in doc.FirstChild.ChildNodes)
                 {
                     status = sessionManager.UpdateModuleVersion
-                        (DSP_TYPE.DSP_ADSP, ConverterUtils.ConvertIDStrToUInt32(block.Attributes["ID"].Value), block, true);
+                        (DSP_TYPE.ADSP, ConverterUtils.ConvertIDStrToUInt32(block.Attributes["ID"].Value), block, true);
                 }
 
-                if (status.Code == QSM_RESULT.QSM_SUCCESS)
+                if (status.Code == QSM_RESULT.SUCCESS)
                 {
                     string log_message = "-->\\b Updated Fluence/Fluence Pro and SMECNS Modules \\b0 \\par ";
                     ConversionSummary += log_message;

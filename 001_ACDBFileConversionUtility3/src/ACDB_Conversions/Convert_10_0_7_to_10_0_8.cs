@@ -3,6 +3,7 @@ using com.obviro.mm.avt.qact.QACTSessionManagerNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
 using System.Collections.Generic;
 using System.Xml;
+using obviro.mm.avt.UtilityLib.ConverterUtility;
 
 namespace ACDBFileConversionUtility3.ACDB_Conversions
 {
@@ -54,7 +55,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
             uint? ds1apModuleVersion;
             result = (sessionManager as IDefinitionsProvider).GetModuleVersion(DS1AP_MODULE, out ds1apModuleVersion);
             // A failed version query stops the step before any file is stamped.
-            if (result.Code != QSM_RESULT.OPERATION_SUCESS)
+            if (result.Code != QSM_RESULT.SUCCESS)
             {
                 this.ConversionSummary += "--> Unable to get version for DS1AP module!";
                 return false;
@@ -78,7 +79,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
             {
                 // Data updates apply only to workspace files and only while the module is still at
                 // version 0. Every file is stamped regardless.
-                if (fileManager.FileInfo.FileType == FILE_CATEGORY.WORKSPACE_FILE && ds1apModuleVersion.Value == 0x00000000)
+                if (fileManager.FileInfo.FileType == FILE_CATEGORY.AUDIOVOICE && ds1apModuleVersion.Value == 0x00000000)
                 {
                     ConversionSummary += Convert_9_0_6_to_9_0_7.DS1AP_Updates(fileManager, topologyList);
                 }
@@ -95,7 +96,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                 {
                     result = (sessionManager as IConversionWizardDataProcessor).UpdateModuleVersion(Enums.DSP_TYPE.ADSP, ConverterUtils.ConvertIDStrToUInt32(node.Attributes["ID"].Value), node, false);
                 }
-                if (result.Code == QSM_RESULT.OPERATION_SUCESS)
+                if (result.Code == QSM_RESULT.SUCCESS)
                 {
                     string summaryMessage = "--> Updated DS1AP module version. \\par ";
                     ConversionSummary += "Input: Workspace file \\par ";

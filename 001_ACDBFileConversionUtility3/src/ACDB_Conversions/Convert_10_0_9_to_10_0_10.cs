@@ -70,7 +70,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                 {
                     // The platform is checked per file rather than from the first file. The name
                     // must match exactly, so other MSM8998 variants are skipped.
-                    if (fileManager.FileInfo.FileType == FILE_CATEGORY.WORKSPACE_FILE
+                    if (fileManager.FileInfo.FileType == FILE_CATEGORY.AUDIOVOICE
                       && fileManager.FileInfo.VersionInfo.SWPName.Equals(SWP_MSM8998_WP))
                     {
                         // The data correction runs before the stamp, so each file's SWPName is

@@ -4,15 +4,12 @@ using System.Linq;
 using System.Reflection;
 using System.Text;
 using System.Xml;
-using com.obviro.mm.avt.qact.ConversionWizardNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
 
 using obviro.mm.avt.UtilityLib;
 using obviro.mm.avt.UtilityLib.Parsers;
 using obviro.mm.avt.UtilityLib.Enums;
-using obviro.mm.avt.UtilityLib.FileParsers;
 
 using obviro.mm.avt.UtilityLib.ModuleDefinitionNS;
 using obviro.mm.avt.UtilityLib.ParamDefinitionNS;
@@ -21,6 +18,7 @@ using System.Xml.Linq;
 
 using System.IO;
 using System.Xml.XPath;
+using obviro.mm.avt.UtilityLib.ConverterUtility;
 
 // supply appropriate data in Convert versions for a sequential flow 
 //11_0_0 --> 11_0_1
@@ -283,7 +281,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                             if (!paramDefinitions.ContainsKey(uiId))
                             {
                                 pObj = null;
-                                sessionManager.GetParamDefinitionObject(DSP_TYPE.ADSPType, uiId, out pObj);
+                                sessionManager.GetParamDefinitionObject(DSP_TYPE.ADSP, uiId, out pObj);
                                 if (pObj != null)
                                 {
                                     paramDefinitions.Add(uiId, pObj);
@@ -297,9 +295,9 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                     {
                         // New modules are given TOOL_DEFAULT, so their params are checked against
                         // the calibration view.
-                        pDefObj.ToolPolicy = TOOL_POLICY.TOOL_DEFAULT;
+                        pDefObj.ToolPolicy = TOOL_POLICY.CALIBRATION;
                     }
-                    sessionManager.AddModule(DSP_TYPE.ADSPType, pDefObj);
+                    sessionManager.AddModule(DSP_TYPE.ADSP, pDefObj);
 
                     // Validation runs after the module is added. A module ID that the session
                     // snapshot lacks is reported as not found in session.
@@ -383,7 +381,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                     }
                 }
             }
-            return QSM_RESULT.QSM_SUCCESS;
+            return QSM_RESULT.SUCCESS;
         }        
 
 
@@ -443,7 +441,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                 try
                 {
                     moduleFile = System.Xml.Linq.XDocument.Load(reader);
-                    DSP_TYPE dspType = DSP_TYPE.ADSPType;
+                    DSP_TYPE dspType = DSP_TYPE.ADSP;
                     List<IModuleDefinition> newModules = null;
                     ParseResult parseResult = AvsFileParser.ParseFile(moduleFile, out dspType, out newModules);
                     // A parse failure is logged, but any modules the parser returned are still
@@ -462,19 +460,19 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                         QSMResult qsmResult = null;
                         qsmResult = sessionManager.AddModule(dspType, module);
                         // A duplicate is reported and not followed by a name update.
-                        if (qsmResult.Code == QSM_RESULT.QSM_DUPLICATE_MODULE)
+                        if (qsmResult.Code == QSM_RESULT.ERROR_MODULE_ALREADY_PRESENT)
                         {
                             ConversionSummary += @"ERROR: Duplicate module found in AVS files: " + module.ModuleName + " \\par ";
                         }
-                        else if (qsmResult.Code != QSM_RESULT.QSM_SUCCESS)
+                        else if (qsmResult.Code != QSM_RESULT.SUCCESS)
                         {
                             ConversionSummary += @"ERROR: Parsing module: " + module.ModuleName + " \\par ";
                         }
-                        else if (qsmResult.Code == QSM_RESULT.QSM_SUCCESS)
+                        else if (qsmResult.Code == QSM_RESULT.SUCCESS)
                         {
                             //update module name changes in the topology list and area list.
                             qsmResult = sessionManager.UpdateModuleName(dspType, module.ModuleId, module.ModuleDisplayName);
-                            if (qsmResult.Code != QSM_RESULT.QSM_SUCCESS)
+                            if (qsmResult.Code != QSM_RESULT.SUCCESS)
                             {
                                 ConversionSummary += " WARNING: Failed in updating the module name in topology list and area list for " + module.ModuleName + " \\par";
                             }
@@ -515,7 +513,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                 // Set only for modules that reach the report, so the error header appears only
                 // when there is something to list.
                 bModuleNotFound = true;
-                sessionManager.GetIndexName(TABLE_INDEX.TI_MODULES, mid, out moduleName);
+                sessionManager.GetIndexName(TABLE_INDEX.MODULE, mid, out moduleName);
                 summaryParamNotFound += moduleName + " (0x" + mid.ToString("X8") + ") \\par ";
 
                 foreach (PID_TYPE pidType in m_sessionMidPidMap[mid].Keys)
@@ -537,7 +535,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                     {
                         // The param name is looked up by the numeric I_id, while the raw attribute
                         // text is printed next to it.
-                        sessionManager.GetIndexName(TABLE_INDEX.TI_PARAMS, ConverterUtils.ConvertIDStrToUInt32(param.Attributes["I_id"].Value), out paramName);
+                        sessionManager.GetIndexName(TABLE_INDEX.PARAM, ConverterUtils.ConvertIDStrToUInt32(param.Attributes["I_id"].Value), out paramName);
                         summaryParamNotFound += "\t" + paramName + " (" + param.Attributes["I_id"].Value + ")";
                         if (param.Attributes["version"] != null)
                         {
@@ -641,9 +639,9 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                         // Indirect, direct and default params are matched against the calibration
                         // view. Read-only, write-only and read-write params are matched against
                         // the RTC-only list.
-                        if (pid.ToolPolicy == TOOL_POLICY.TOOL_INDIRECT ||
-                                    pid.ToolPolicy == TOOL_POLICY.TOOL_DIRECT ||
-                                    pid.ToolPolicy == TOOL_POLICY.TOOL_DEFAULT)
+                        if (pid.ToolPolicy == TOOL_POLICY.CALIBRATION_AND_RTC_READONLY ||
+                                    pid.ToolPolicy == TOOL_POLICY.CALIBRATION_AND_RTC ||
+                                    pid.ToolPolicy == TOOL_POLICY.CALIBRATION)
                         {
                             XmlNode calDataPid = calDataPidList.Find(x => ConverterUtils.ConvertIDStrToUInt32(x.Attributes["I_id"].Value) == pid.ParamId);
                             if (calDataPid != null)
@@ -700,9 +698,9 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                                 summary += "\t " + pid.ParamName + " not found in session! \\par ";
                             }
                         }
-                        else if (pid.ToolPolicy == TOOL_POLICY.TOOL_READ_ONLY ||
-                                    pid.ToolPolicy == TOOL_POLICY.TOOL_WRITE_ONLY ||
-                                    pid.ToolPolicy == TOOL_POLICY.TOOL_READ_WRITE)
+                        else if (pid.ToolPolicy == TOOL_POLICY.RTC_READONLY ||
+                                    pid.ToolPolicy == TOOL_POLICY.RTM ||
+                                    pid.ToolPolicy == TOOL_POLICY.RTC)
                         {
                             //check for this param in rtc list
                             if (rtcPidList == null)

@@ -1,19 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using com.talvavan.qcril.uilitylib.Logger;
-using com.talvavan.raldalin.common.xmlutil;
-using com.talvavan.raldalin.converterutilitylibrary.Config;
-using com.talvavan.qact.uiltitylib.identifierutility;
-using com.talvavan.qcril.uilitylib;
 
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBAudioCalDataProviderNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataProcessor;
-using ACDBFileConversionUtility3.Utilities;
-using ACDBFileConversionUtility3.ConversionResults;
 
 
 namespace ACDBFileConversionUtility3.ACDB_Conversions
@@ -70,7 +62,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
 
             foreach (IACDBFileManager item in fileMans)
             {
-                if (item.FileInfo.FileType == FILE_CATEGORY.AUDIO)
+                if (item.FileInfo.FileType == FILE_CATEGORY.AUDIOVOICE)
                 {
                     // Overwritten by each audio file in turn, so the result reflects the last
                     // audio file; UpdateChannelTypes always returns true here.

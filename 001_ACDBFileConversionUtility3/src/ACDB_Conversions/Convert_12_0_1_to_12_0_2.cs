@@ -290,11 +290,11 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
         /// </summary>
         private Dictionary<uint, AREA> m_voiceTxTopologyInfo = new Dictionary<uint, AREA>
         {
-            {0x10F89, AREA.VOICE_TX},
-            {0x10F73, AREA.VOICE_TX},
-            {0x10F74, AREA.VOICE_TX},
-            {0x10F87, AREA.VOICE_TX},
-            {0x10F88, AREA.VOICE_TX},
+            {0x10F89, AREA.VOICE_COPP_TX},
+            {0x10F73, AREA.VOICE_COPP_TX},
+            {0x10F74, AREA.VOICE_COPP_TX},
+            {0x10F87, AREA.VOICE_COPP_TX},
+            {0x10F88, AREA.VOICE_COPP_TX},
         };
 
         /// <summary>
@@ -303,21 +303,21 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
         /// </summary>
         private Dictionary<uint, AREA> m_voiceAudioTxTopologyInfo = new Dictionary<uint, AREA>
         {
-            {0x10F89, AREA.VOICE_TX},
-            {0x10F73, AREA.VOICE_TX},
-            {0x10F74, AREA.VOICE_TX},
-            {0x10F88, AREA.VOICE_TX}
+            {0x10F89, AREA.VOICE_COPP_TX},
+            {0x10F73, AREA.VOICE_COPP_TX},
+            {0x10F74, AREA.VOICE_COPP_TX},
+            {0x10F88, AREA.VOICE_COPP_TX}
         };
         /// <summary>
         /// Topologies whose rebuilt entry gets the value 8, including the Tx topology 0x10F87.
         /// </summary>
         private Dictionary<uint, AREA> m_voiceTxTopologyInfo2 = new Dictionary<uint, AREA>
         {
-            {0x10F8B, AREA.VOICE_RX},
-            {0x10F8A, AREA.VOICE_RX},
-            {0x10F87, AREA.VOICE_RX}
+            {0x10F8B, AREA.VOICE_COPP_RX},
+            {0x10F8A, AREA.VOICE_COPP_RX},
+            {0x10F87, AREA.VOICE_COPP_RX}
         };
-        public List<AREA> m_areasList = new List<AREA> { AREA.VOICE_TX, AREA.AUDIO_TX };
+        public List<AREA> m_areasList = new List<AREA> { AREA.VOICE_COPP_TX, AREA.AUDIO_COPP_TX };
         private Dictionary<uint, List<AREA>> m_topologyAreaInfo = new Dictionary<uint, List<AREA>>();
         /// <summary>
         /// Only element 0 is passed to AppendModuleToAreaTopoBlockList. The cal data loop walks the
@@ -518,10 +518,10 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
             }
 
             moduleDefinitionList.Add(ACTION_TYPE.ADD, toAddModDefnList);
-            moduleDefinitionList.Add(ACTION_TYPE.REMOVE, toDeleteMIDList);
+            moduleDefinitionList.Add(ACTION_TYPE.DELETE, toDeleteMIDList);
             // The id map is passed so that each removed module is replaced by its target in the
             // affected data.
-            QSMResult replaceResp = sessionManager.ModuleDiscoveryDataProcessorHandle.SetModuleList(moduleDefinitionList, this.m_replaceModuleIdMap, null, null, out commonModulesInfo, DSP_TYPE.SYSTEM_DEFAULT);
+            QSMResult replaceResp = sessionManager.ModuleDiscoveryDataProcessorHandle.SetModuleList(moduleDefinitionList, this.m_replaceModuleIdMap, null, null, out commonModulesInfo, DSP_TYPE.ADSP);
             if (replaceResp.Code != QSM_RESULT.SUCCESS)
             {
                 this.ConversionSummary += "--> Modules Replacement are Failed";
@@ -530,14 +530,14 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
 
             moduleDefinitionList.Clear();
             moduleDefinitionList.Add(ACTION_TYPE.ADD, toReplaceModDefnList);
-            replaceResp = sessionManager.ModuleDiscoveryDataProcessorHandle.SetModuleList(moduleDefinitionList, null, null, null, out commonModulesInfo, DSP_TYPE.SYSTEM_DEFAULT);
+            replaceResp = sessionManager.ModuleDiscoveryDataProcessorHandle.SetModuleList(moduleDefinitionList, null, null, null, out commonModulesInfo, DSP_TYPE.ADSP);
             if (replaceResp.Code != QSM_RESULT.SUCCESS)
             {
                 this.ConversionSummary += "--> Adding module definition to block list is Failed";
                 return false;
             }
            moduleDefinitionList.Clear();
-            moduleDefinitionList.Add(ACTION_TYPE.REMOVE, toRemoveModDefnList);
+            moduleDefinitionList.Add(ACTION_TYPE.DELETE, toRemoveModDefnList);
             // toRemoveModDefnList was already placed in the dictionary by reference, so adding to
             // it here is still seen by the following SetModuleList call.
             IModuleDefinition modDef = replaceModuleDefinitions.Find(x => x.ModuleId == VOICE_MODULE_MBDRC);
@@ -545,7 +545,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
             {
                 toRemoveModDefnList.Add(modDef);
             }
-            replaceResp = sessionManager.ModuleDiscoveryDataProcessorHandle.SetModuleList(moduleDefinitionList, null, null, null, out commonModulesInfo, DSP_TYPE.SYSTEM_DEFAULT);
+            replaceResp = sessionManager.ModuleDiscoveryDataProcessorHandle.SetModuleList(moduleDefinitionList, null, null, null, out commonModulesInfo, DSP_TYPE.ADSP);
             if (replaceResp.Code != QSM_RESULT.SUCCESS)
             {
                 this.ConversionSummary += "--> Removing module definitions is failed";
@@ -880,10 +880,10 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
             if (toOverWriteModDefinitions != null)
             {
                 moduleDefinitionList.Clear();
-                moduleDefinitionList.Add(ACTION_TYPE.REPLACE, toOverWriteModDefinitions);
+                moduleDefinitionList.Add(ACTION_TYPE.UPDATE, toOverWriteModDefinitions);
                  // overWriteModIdList tells SetModuleList which module ids to overwrite with the
                  // REPLACE definitions.
-                 replaceResp = sessionManager.ModuleDiscoveryDataProcessorHandle.SetModuleList(moduleDefinitionList, null, overWriteModIdList, null, out commonModulesInfo, DSP_TYPE.SYSTEM_DEFAULT);
+                 replaceResp = sessionManager.ModuleDiscoveryDataProcessorHandle.SetModuleList(moduleDefinitionList, null, overWriteModIdList, null, out commonModulesInfo, DSP_TYPE.ADSP);
                 if (replaceResp.Code != QSM_RESULT.SUCCESS)
                 {
                     this.ConversionSummary += "--> Overwriting module definitions are failed";
@@ -1030,7 +1030,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                     QSM_RESULT res = sessionManager.SetGlobalPropertyData(78508, glbPropertyParser.GeneratePayload());
                     if (res != QSM_RESULT.SUCCESS)
                     {
-                        result.LogError(QSM_RESULT.FAILURE, "Adding Topology Sequence is failed");
+                        result.LogError(QSM_RESULT.ERROR_UNKNOWN, "Adding Topology Sequence is failed");
                         return result;
                     }
                 }
@@ -1071,7 +1071,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
 
             foreach (IACDBFileManager acdbFm in acdbFileManagerList)
             {
-                if (acdbFm.FileInfo.FileType == FILE_CATEGORY.AUDIO)
+                if (acdbFm.FileInfo.FileType == FILE_CATEGORY.AUDIOVOICE)
                 {
                     List<DeviceProperties> devPropList = null;
                     acdbFm.GetAllDeviceInfo(out devPropList);
@@ -1106,7 +1106,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                             result = acdbFm.SetDevicePropertyData(devProp.DeviceId, 70573, modList.GeneratePayload());
                             if (result.Code != QSM_RESULT.SUCCESS)
                             {
-                                result.LogError(QSM_RESULT.FAILURE, "Set data to device properties for AudProc Common TopologyId list is failed");
+                                result.LogError(QSM_RESULT.ERROR_UNKNOWN, "Set data to device properties for AudProc Common TopologyId list is failed");
                                 return result;
                             }
                             else
@@ -1135,7 +1135,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
             QSMResult result = new QSMResult();
             foreach (IACDBFileManager acdbFM in acdbFileManagerList)
             {
-                if (acdbFM.FileInfo.FileType == FILE_CATEGORY.AUDIO)
+                if (acdbFM.FileInfo.FileType == FILE_CATEGORY.AUDIOVOICE)
                 {
                     List<DeviceProperties> devPropList = null;
                     acdbFM.GetAllDeviceInfo(out devPropList);
@@ -1167,7 +1167,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                             result = acdbFM.SetDevicePropertyData(devProp.DeviceId, 70573, modList.GeneratePayload());
                             if (result.Code != QSM_RESULT.SUCCESS)
                             {
-                                result.LogError(QSM_RESULT.FAILURE, "Set data to device properties for AudProc Common TopologyId list is failed");
+                                result.LogError(QSM_RESULT.ERROR_UNKNOWN, "Set data to device properties for AudProc Common TopologyId list is failed");
                                 return result;
                             }
                         }
@@ -1193,7 +1193,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                                 result = acdbFM.SetDevicePropertyData(devProp.DeviceId, 70575, modifiedVoiceTop.GeneratePayload());
                                 if (result.Code != QSM_RESULT.SUCCESS)
                                 {
-                                    result.LogError(QSM_RESULT.FAILURE, "Set data to device properties for VocProc Common TopologyId list is failed");
+                                    result.LogError(QSM_RESULT.ERROR_UNKNOWN, "Set data to device properties for VocProc Common TopologyId list is failed");
                                     return result;
                                 }
                             }
@@ -1256,14 +1256,14 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
 
                     if (respObj != QSM_RESULT.SUCCESS)
                     {
-                        result.LogError(QSM_RESULT.FAILURE, "Setting Global Property Data for Audio Popp Topologies are failed");
+                        result.LogError(QSM_RESULT.ERROR_UNKNOWN, "Setting Global Property Data for Audio Popp Topologies are failed");
                         return (result);
                     }
                 }
             }
             else
             {
-                result.LogError(QSM_RESULT.FAILURE, "Global Property Data is Null");
+                result.LogError(QSM_RESULT.ERROR_UNKNOWN, "Global Property Data is Null");
                 return (result);
             }
 
@@ -1299,7 +1299,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                     respObj = sessionManager.AppendModuleToTopologyDefinition(kvp.Key, modDefinn, tag);
                     if (respObj.Code != QSM_RESULT.SUCCESS)
                     {
-                        respObj.LogError(QSM_RESULT.FAILURE, "Unable to add the new module to topology definitions");
+                        respObj.LogError(QSM_RESULT.ERROR_UNKNOWN, "Unable to add the new module to topology definitions");
                         return (respObj);
                     }
                 }
@@ -1307,11 +1307,11 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
             IModuleDefinition modDefn = newModuleTopInfo.Find(x => (x.ModuleId == appendModuleId));
             if (modDefn != null)
             {
-                respObj = sessionManager.AppendModuleToBlockList(DSP_TYPE.SYSTEM_DEFAULT, ACTION_TYPE.ADD, modDefn);
+                respObj = sessionManager.AppendModuleToBlockList(DSP_TYPE.ADSP, ACTION_TYPE.ADD, modDefn);
             }
             if (respObj.Code != QSM_RESULT.SUCCESS)
             {
-                respObj.LogError(QSM_RESULT.FAILURE, "Adding new module definitions to Block List is failed");
+                respObj.LogError(QSM_RESULT.ERROR_UNKNOWN, "Adding new module definitions to Block List is failed");
                 return (respObj);
             }
 
@@ -1361,9 +1361,9 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                     try
                     {
                         xd = System.Xml.Linq.XDocument.Load(xr);
-                        var dspType = DSP_TYPE.SYSTEM_DEFAULT;
+                        var dspType = DSP_TYPE.ADSP;
                         List<IModuleDefinition> moduleDefinitions = null;
-                        ParseResult res = AvsFileParser.ParseFile(xd, ref dspType, ref moduleDefinitions);
+                        ParseResult res = AvsFileParser.ParseFile(xd, out dspType, out moduleDefinitions);
                         if (res.Code != ParseResult.ERROR_CODE.SUCCESS)
                         {
                             this.ConversionSummary = this.ConversionSummary + "ERROR: Parsing AVS file: " + sourceFId + " \\par ";
@@ -1387,7 +1387,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                             {
                                 foreach (IModuleDefinition md in moduleDefinitions)
                                 {
-                                    QSMResult resultMod = sessionManager.GetModuleDefinition(DSP_TYPE.SYSTEM_DEFAULT, md.ModuleId,out IModuleDefinition modDefNo);
+                                    QSMResult resultMod = sessionManager.GetModuleDefinition(DSP_TYPE.ADSP, md.ModuleId,out IModuleDefinition modDefNo);
 
                                         if (resultMod.Code == QSM_RESULT.SUCCESS && modDefNo!=null)
                                         {
@@ -1416,7 +1416,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                             {
                                 foreach (IModuleDefinition md in moduleDefinitions)
                                 {
-                                    QSMResult resObj = sessionManager.GetModuleDefinition(DSP_TYPE.SYSTEM_DEFAULT, md.ModuleId, out IModuleDefinition modDefVal);
+                                    QSMResult resObj = sessionManager.GetModuleDefinition(DSP_TYPE.ADSP, md.ModuleId, out IModuleDefinition modDefVal);
 
                                     if (resObj.Code == QSM_RESULT.SUCCESS && modDefVal != null)
                                     {
@@ -1433,7 +1433,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                             {
                                 foreach (IModuleDefinition md in moduleDefinitions)
                                 {
-                                    QSMResult resultObj = sessionManager.GetModuleDefinition(DSP_TYPE.SYSTEM_DEFAULT, md.ModuleId, out IModuleDefinition modDef);
+                                    QSMResult resultObj = sessionManager.GetModuleDefinition(DSP_TYPE.ADSP, md.ModuleId, out IModuleDefinition modDef);
 
                                     if (resultObj.Code == QSM_RESULT.SUCCESS && modDef != null)
                                     {
@@ -1449,7 +1449,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                             }
                             foreach (IModuleDefinition md in moduleDefinitions)
                             {
-                                QSMResult resultIrObj = sessionManager.GetModuleDefinition(DSP_TYPE.SYSTEM_DEFAULT, md.ModuleId, out IModuleDefinition moduleDef);
+                                QSMResult resultIrObj = sessionManager.GetModuleDefinition(DSP_TYPE.ADSP, md.ModuleId, out IModuleDefinition moduleDef);
 
                                 if (resultIrObj.Code == QSM_RESULT.SUCCESS && moduleDef != null)
                                 {
@@ -1545,33 +1545,33 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                         {
                             Indices indices = null;
                             tableDef.MergePrimaryAndSecondaryToIndices(pi, si, out indices);
-                            if (indices.IndicesList.ContainsKey(TABLE_INDEX.TABLE_COL2_IDX_SEC) 
-                                && indices.IndicesList[TABLE_INDEX.TABLE_COL2_IDX_SEC] == midToDelete)
+                            if (indices.IndicesList.ContainsKey(TABLE_INDEX.MODULE) 
+                                && indices.IndicesList[TABLE_INDEX.MODULE] == midToDelete)
                             {
                                 // The first parameter id seen for the old module fixes which rows
                                 // trigger writing the new module's defaults. This keeps the new
                                 // parameters from being written once per old parameter.
                                 if (modIdVal == null)
                                 {
-                                    modIdVal = indices.IndicesList[TABLE_INDEX.TABLE_COL3_IDX_UNQ];
+                                    modIdVal = indices.IndicesList[TABLE_INDEX.PARAM];
                                 }
 
-                                if (modIdVal != null && indices.IndicesList[TABLE_INDEX.TABLE_COL3_IDX_UNQ] == modIdVal.Value)
+                                if (modIdVal != null && indices.IndicesList[TABLE_INDEX.PARAM] == modIdVal.Value)
                                 {
                                     foreach (IParamDefinition pd in tobeAddedModule.ParamDefinitions)
                                     {
-                                        if (pd.ToolPolicy == TOOL_POLICY.VISIBLE_ALTERABLE || pd.ToolPolicy == TOOL_POLICY.VISIBLE_READONLY)
+                                        if (pd.ToolPolicy == TOOL_POLICY.CALIBRATION || pd.ToolPolicy == TOOL_POLICY.CALIBRATION_AND_RTC_READONLY)
                                         {
                                             byte[] payload = null;
                                             // The new row keeps all indices of the old row except
                                             // the module and parameter columns.
                                             Dictionary<TABLE_INDEX, uint> mergedIndices = new Dictionary<TABLE_INDEX, uint>(indices.IndicesList);
-                                            mergedIndices[TABLE_INDEX.TABLE_COL2_IDX_SEC] = tobeAddedModule.ModuleId;
-                                            mergedIndices[TABLE_INDEX.TABLE_COL3_IDX_UNQ] = pd.ParamId;
+                                            mergedIndices[TABLE_INDEX.MODULE] = tobeAddedModule.ModuleId;
+                                            mergedIndices[TABLE_INDEX.PARAM] = pd.ParamId;
                                             Indices tmpIndices = new Indices(mergedIndices);
                                             DefaultDataDependencies ddd;
                                             GetDefaultDependencies(tableDef, afm, tmpIndices, out ddd);
-                                            pd.GetDefaultPayload(ddd, ref payload);
+                                            pd.GetDefaultPayload(ddd, out payload);
                                             // Written before the old row is removed, so a write
                                             // failure leaves the old data in place.
                                             QSM_RESULT resultObj = afm.SetCalData(tableID, tmpIndices, payload, true);
@@ -1607,11 +1607,11 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
         {
             DependenciesList dependencyList = new DependenciesList();
             uint rateVal = 0;
-            if (tdef.Type == TABLE_TYPE.GENERIC_AUDIO)
+            if (tdef.Type == TABLE_TYPE.DEVICE_BASED)
             {
                 rateVal = GetSamplingRateFromIndices(indices);
             }
-            if (tdef.Type == TABLE_TYPE.GENERIC_VOICE)
+            if (tdef.Type == TABLE_TYPE.DEVICE_PAIR_BASED)
             {
                 rateVal = GetVocSampleRateFromIndices(indices);
             }
@@ -1628,25 +1628,25 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
         internal static uint GetSamplingRateFromIndices(Indices indices)
         {
             uint sampleRate = 0;
-            if (indices.IndicesList.ContainsKey(TABLE_INDEX.PP_COL8_IDX_SEC))
+            if (indices.IndicesList.ContainsKey(TABLE_INDEX.SAMPLERATE))
             {
-                sampleRate = indices.IndicesList[TABLE_INDEX.PP_COL8_IDX_SEC];
+                sampleRate = indices.IndicesList[TABLE_INDEX.SAMPLERATE];
             }
-            else if (indices.IndicesList.ContainsKey(TABLE_INDEX.PP_COL10_IDX_SAMPLE_RATE))
+            else if (indices.IndicesList.ContainsKey(TABLE_INDEX.SAMPLERATE))
             {
-                sampleRate = indices.IndicesList[TABLE_INDEX.PP_COL10_IDX_SAMPLE_RATE];
+                sampleRate = indices.IndicesList[TABLE_INDEX.SAMPLERATE];
             }
-            else if (indices.IndicesList.ContainsKey(TABLE_INDEX.PP_COL9_IDX_SEC))
+            else if (indices.IndicesList.ContainsKey(TABLE_INDEX.SAMPLERATE))
             {
-                sampleRate = indices.IndicesList[TABLE_INDEX.PP_COL9_IDX_SEC];
+                sampleRate = indices.IndicesList[TABLE_INDEX.SAMPLERATE];
             }
-            else if (indices.IndicesList.ContainsKey(TABLE_INDEX.PP_COL13_IDX_MID))
+            else if (indices.IndicesList.ContainsKey(TABLE_INDEX.SAMPLERATE))
             {
-                sampleRate = indices.IndicesList[TABLE_INDEX.PP_COL13_IDX_MID];
+                sampleRate = indices.IndicesList[TABLE_INDEX.SAMPLERATE];
             }
-            else if (indices.IndicesList.ContainsKey(TABLE_INDEX.PP_COL12_SAMPLERATE))
+            else if (indices.IndicesList.ContainsKey(TABLE_INDEX.SAMPLERATE))
             {
-                sampleRate = indices.IndicesList[TABLE_INDEX.PP_COL12_SAMPLERATE];
+                sampleRate = indices.IndicesList[TABLE_INDEX.SAMPLERATE];
             }
 
             return sampleRate;
@@ -1662,9 +1662,9 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
             // Maps the voice sample dependency code to a rate in Hz. Example: code 7 gives 16000.
             // Unlisted codes and a missing column give 0.
             uint dependency = 0;
-            if (indices.IndicesList.ContainsKey(TABLE_INDEX.GEN_VOICE_COL22_VOC_SAMPLE))
+            if (indices.IndicesList.ContainsKey(TABLE_INDEX.VOICE_SAMPLERATE_TX))
             {
-                dependency = indices.IndicesList[TABLE_INDEX.GEN_VOICE_COL22_VOC_SAMPLE];
+                dependency = indices.IndicesList[TABLE_INDEX.VOICE_SAMPLERATE_TX];
             }
             uint rateVal = 0;
             switch (dependency)

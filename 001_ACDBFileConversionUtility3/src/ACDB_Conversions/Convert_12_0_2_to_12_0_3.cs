@@ -82,7 +82,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
             {
                 // Only for ACDB_DATA files, need to add the new module.
                 // need to update the EXT_POPP_CFG to the EXT_POPP_DTS_CFG.
-                if (currFile.FileInfo.FileType == FILE_CATEGORY.ACDB_DATA_FILE) 
+                if (currFile.FileInfo.FileType == FILE_CATEGORY.AUDIOVOICE) 
                 {
                     List<DeviceProperties> DevlevelPropertyList;
                     currFile.GetAllDeviceInfo(out DevlevelPropertyList);
@@ -146,11 +146,11 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                     {
                         ResourceFileDocument = XDocument.Load(reader);
 
-                        DSP_TYPE processorId = DSP_TYPE.DSP_ADSP;
+                        DSP_TYPE processorId = DSP_TYPE.ADSP;
                         List<IModuleDefinition> ModuleDefinitions = null;
 
-                        ParseResult parseResult = AvsFileParser.ParseFile(ResourceFileDocument, ref processorId, ref ModuleDefinitions);
-                        if (parseResult.Code != ParseResult.ERROR_CODE.PARSER_SUCCESS)
+                        ParseResult parseResult = AvsFileParser.ParseFile(ResourceFileDocument, out processorId, out ModuleDefinitions);
+                        if (parseResult.Code != ParseResult.ERROR_CODE.SUCCESS)
                         {
                             ConversionSummary += "ERROR: Parsing AVS file: " + name + " \\par ";
                         }
@@ -161,7 +161,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                             AddModuleToBlockList(sessionManager, ModuleDefinitions);
 
                             //This will remove the dummy Multichan Module.
-                            sessionManager.RemoveUnsupportedModules(DSP_TYPE.DSP_ADSP, new List<uint>() { 0x13250 });
+                            sessionManager.RemoveUnsupportedModules(DSP_TYPE.ADSP, new List<uint>() { 0x13250 });
                         }
                     }
                     catch (Exception)
@@ -186,14 +186,14 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
             if (newModuleDefList != null)
             {
                 IModuleDefinition newDef = newModuleDefList.Find(x => x.ModuleId == m_appendModuleIds[0]);
-                ReturnValue = sessionManager.AppendModuleToBlockList(DSP_TYPE.DSP_ADSP, ACTION_TYPE.ACTION_INSERT_MODULE, newDef);
+                ReturnValue = sessionManager.AppendModuleToBlockList(DSP_TYPE.ADSP, ACTION_TYPE.ADD, newDef);
             }
 
             // A null list leaves the default QSMResult; whether that counts as success depends on
             // QSMResult's default Code.
             if (ReturnValue.Code != QSM_RESULT.SUCCESS)
             {
-                ReturnValue.LogError(QSM_RESULT.FAILED, "Adding new module definitions to Block List is failed");
+                ReturnValue.LogError(QSM_RESULT.ERROR_UNKNOWN, "Adding new module definitions to Block List is failed");
 
                 return ReturnValue;
             }
@@ -224,7 +224,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
 
                 // Only tables where GetIndexSequence reports the module-ID index as not found are
                 // processed.
-                currTable.GetIndexSequence(TABLE_INDEX.IID_MODULE_ID, out found, out sequence);
+                currTable.GetIndexSequence(TABLE_INDEX.MODULE, out found, out sequence);
 
                 if (found == false)
                 {
@@ -246,7 +246,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                                 // both to test the module ID and to delete the old entry.
                                 currTable.MergePrimaryAndSecondaryToIndices(currPrimary, currSecondary, out CalKeyIndices);
 
-                                if (CalKeyIndices.IndicesList.ContainsKey(TABLE_INDEX.IID_MODULE_ID) && CalKeyIndices.IndicesList[TABLE_INDEX.IID_MODULE_ID] == 0x00013250)
+                                if (CalKeyIndices.IndicesList.ContainsKey(TABLE_INDEX.MODULE) && CalKeyIndices.IndicesList[TABLE_INDEX.MODULE] == 0x00013250)
                                 {
                                     byte[] CalData;
 
@@ -256,8 +256,8 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                                     // CalKeyIndices still names the old entry for the removal
                                     // below.
                                     Dictionary<TABLE_INDEX, uint> CalKeyIndices_Dictionary = new Dictionary<TABLE_INDEX, uint>(CalKeyIndices.IndicesList);
-                                    CalKeyIndices_Dictionary[TABLE_INDEX.IID_MODULE_ID] = 0x00013333;
-                                    CalKeyIndices_Dictionary[TABLE_INDEX.MOD_INSTANCE_ID] = 0x00013334;
+                                    CalKeyIndices_Dictionary[TABLE_INDEX.MODULE] = 0x00013333;
+                                    CalKeyIndices_Dictionary[TABLE_INDEX.INSTANCE] = 0x00013334;
 
                                     Indices newCalKeyIndices = new Indices(CalKeyIndices_Dictionary);
 
@@ -277,7 +277,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                                     currFile.RemoveCalData(currTable.TableID, CalKeyIndices);
 
                                 }
-                                else if (CalKeyIndices.IndicesList.ContainsKey(TABLE_INDEX.IID_MODULE_ID) && CalKeyIndices.IndicesList[TABLE_INDEX.IID_MODULE_ID] == 0x000111D3)
+                                else if (CalKeyIndices.IndicesList.ContainsKey(TABLE_INDEX.MODULE) && CalKeyIndices.IndicesList[TABLE_INDEX.MODULE] == 0x000111D3)
                                 {
                                     currFile.RemoveCalData(currTable.TableID, CalKeyIndices);
                                 }

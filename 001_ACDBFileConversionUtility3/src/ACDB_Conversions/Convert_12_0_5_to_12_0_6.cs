@@ -7,6 +7,7 @@ using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataProcess
 
 using obviro.mm.avt.UtilityLib.Enums;
 using obviro.mm.avt.UtilityLib.ModuleDefinitionNS;
+using obviro.mm.avt.UtilityLib.ConverterUtility;
 
 namespace ACDBFileConversionUtility3.ACDB_Conversions
 {
@@ -67,7 +68,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
             // empty definitions, which the module copy below relies on.
             foreach (uint sProcID in dict.Keys)
             {
-                if (sProcID == (uint)DSP_TYPE.DSP_ADSP)
+                if (sProcID == (uint)DSP_TYPE.ADSP)
                     continue;
                 eDSPType = (DSP_TYPE)sProcID;
                 //Initialize the Empty Definitions
@@ -93,7 +94,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
 
                 //AVCS Common Data is merged to AVCS Global, 
                 //So check for AVCS Global Property in ACDB_CMN_FILE and add the missing DSP module info and definitions
-                if (currFile.FileInfo.FileType == FILE_CATEGORY.ACDB_CMN_FILE)
+                if (currFile.FileInfo.FileType == FILE_CATEGORY.GLOBAL)
                 {
                     byte[] payload;
                     //GET VALUE CORRESPONDING TO PROPERTY ID AND DEVICE ID AND GLOBAL PROPERTY
@@ -125,10 +126,10 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                                     if (modDef == null)
                                     {
                                         //Get the Module Definition from Adsp, as this module was added to MDSP during QACT 4.x to QACT 5.x Conversion.
-                                        Result = sessionManager.GetModuleDefinition(DSP_TYPE.DSP_ADSP, modProcInfo.ModID, out modDef);
+                                        Result = sessionManager.GetModuleDefinition(DSP_TYPE.ADSP, modProcInfo.ModID, out modDef);
                                         if (modDef != null)
                                         {
-                                            Result = sessionManager.ModuleDiscoveryDataProcessorHandle.UpdateModuleDefinition(dspType, ACTION_TYPE.ACTION_INSERT_MODULE, modDef);
+                                            Result = sessionManager.ModuleDiscoveryDataProcessorHandle.UpdateModuleDefinition(dspType, ACTION_TYPE.ADD, modDef);
                                             if (Result.Code != QSM_RESULT.SUCCESS)
                                             {
                                                 ConversionSummary = ConversionSummary + "Unable to Add Module Definition for Module Id = " + ConverterUtils.ConvertIDUInt32ToStr(modProcInfo.ModID) + " to DSP Type = " + dspType;
@@ -204,13 +205,13 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
             switch (modProcInfo.ProcID)
             {
                 case 0x00000002:
-                    dspType = DSP_TYPE.DSP_MDSP;
+                    dspType = DSP_TYPE.MDSP;
                     break;
                 case 0x00000003:
-                    dspType = DSP_TYPE.DSP_SDSP;
+                    dspType = DSP_TYPE.SDSP;
                     break;
                 case 0x00000004:
-                    dspType = DSP_TYPE.DSP_CDSP;
+                    dspType = DSP_TYPE.CDSP;
                     break;
             }
             return dspType;

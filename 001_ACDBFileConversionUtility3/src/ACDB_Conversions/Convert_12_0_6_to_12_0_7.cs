@@ -5,6 +5,7 @@ using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces;
 using System.Collections.Generic;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataProcessor;
+using obviro.mm.avt.UtilityLib.ConverterUtility;
 
 
 namespace ACDBFileConversionUtility3.ACDB_Conversions
@@ -96,7 +97,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
 
             foreach (IACDBFileManager ifm in acdbFileManagers)
             {
-                if (ifm.FileInfo.FileType == FILE_CATEGORY.AUDIO)
+                if (ifm.FileInfo.FileType == FILE_CATEGORY.AUDIOVOICE)
                 {
                     // A null payload means this audio file has no TDM group property. In that case
                     // the file is only re-versioned.
@@ -216,7 +217,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
 
                 // A failed write marks the run as failed but does not stop it. The port lists
                 // below are still processed.
-                if (writeStatus.Code != QSM_RESULT.QSM_OK)
+                if (writeStatus.Code != QSM_RESULT.SUCCESS)
                 {
                     status = false;
                 }
@@ -345,7 +346,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
 
                 // As with the first list, a failed write here is recorded but processing
                 // continues.
-                if (writeStatus.Code != QSM_RESULT.QSM_OK)
+                if (writeStatus.Code != QSM_RESULT.SUCCESS)
                 {
                     status = false;
                 }
@@ -452,7 +453,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                 // Finally update the contents of the definition node
                 writeStatus = sessionManager.SetDefinitionsNodeListXml(id, AFEPortListNode);
 
-                if (writeStatus.Code != QSM_RESULT.QSM_OK)
+                if (writeStatus.Code != QSM_RESULT.SUCCESS)
                 {
                     status = false;
                 }

@@ -87,7 +87,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                 // The buffer is rebuilt for each file so that one file's lane data never carries
                 // into the next.
                 totalPayload = new List<byte>();
-                if (ifm.FileInfo.FileType == FILE_CATEGORY.AUDIO)
+                if (ifm.FileInfo.FileType == FILE_CATEGORY.AUDIOVOICE)
                 {
                     ifm.GetGlobalPropertyData(globalIDInConfigFile, out payload);
                     if (payload != null)
@@ -127,7 +127,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                         // The two values must match.
                         QSMResult QSMResult = ifm.SetGlobalPropertyData(78692, TDMLanePropertyData);
                         // Returning here skips the version stamp for this file and all later ones.
-                        if (QSMResult.Code != QSM_RESULT.QSM_OK)
+                        if (QSMResult.Code != QSM_RESULT.SUCCESS)
                             return false;
                     }
                     else
@@ -183,7 +183,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                 // Finally update the contents of the definition node
                 QSMResult  writeStatus = sessionManager.SetDefinitionsNodeListXml(id1, definitionGlobalPropertiesNode);
 
-                if (writeStatus.Code != QSM_RESULT.QSM_OK)
+                if (writeStatus.Code != QSM_RESULT.SUCCESS)
                 {
                     status = false;
                 }

@@ -4,9 +4,7 @@ using System.Linq;
 using System.Xml;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataProcessor;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.SysDefMgr;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.DataProcessor;
 using System.Diagnostics;
 using ResourcesLibrary;
 
@@ -73,8 +71,8 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                 // per-file RemoveCalData pass below both see all five IDs. The per-file pass
                 // reuses this same list object.
                 unsupportedModuleList.Add(0x00010F08);
-                result = sessionManager.RemoveUnsupportedModules(obviro.mm.avt.UtilityLib.Enums.DSP_TYPE.Q6, unsupportedModuleList);
-                if (result.Code == QSM_RESULT.QSMR_OK)
+                result = sessionManager.RemoveUnsupportedModules(obviro.mm.avt.UtilityLib.Enums.DSP_TYPE.ADSP, unsupportedModuleList);
+                if (result.Code == QSM_RESULT.SUCCESS)
                 {
                     displayMessage = "Removed support for TX_VOICE_FPECNS_QM.";
                     this.ConversionSummary += @"Input: Workspace file \par ";
@@ -103,12 +101,12 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                 foreach (XmlNode n in doc.FirstChild)
                 {
                     doc.RemoveAll();
-                    result = sessionManager.AddModuleDefinition(obviro.mm.avt.UtilityLib.Enums.DSP_TYPE.Q6, n);
+                    result = sessionManager.AddModuleDefinition(obviro.mm.avt.UtilityLib.Enums.DSP_TYPE.ADSP, n);
                 }
 
                 // This reflects only the last AddModuleDefinition call made in the loop above. If
                 // the loop never ran, it still holds the result of RemoveUnsupportedModules.
-                if (result.Code == QSM_RESULT.QSMR_OK)
+                if (result.Code == QSM_RESULT.SUCCESS)
                 {
                     displayMessage = "Added support for AUDIO_EANS_V2 and RX_VOICE_FNS_V2.";
                     this.ConversionSummary += @"Input: Workspace file \par ";
@@ -142,9 +140,9 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
 
                 // This adds the V3 receive topology to the workspace. Per-file devices are moved
                 // onto 0x00010F8B later, so the ID here must match newVoiceCoppTopologyIdV3.
-                result = sessionManager.AddNewTopology(doc.FirstChild, obviro.mm.avt.UtilityLib.Enums.AREA.RX_PROCESSING_GROUP);
+                result = sessionManager.AddNewTopology(doc.FirstChild, obviro.mm.avt.UtilityLib.Enums.AREA.VOICE_COPP_RX);
 
-                if (result.Code == QSM_RESULT.QSMR_OK)
+                if (result.Code == QSM_RESULT.SUCCESS)
                 {
                     displayMessage = "Added support for VOICE_RX_Default_V3.";
                     this.ConversionSummary += @"Input: Workspace file \par ";
@@ -167,7 +165,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                 topologyVersionIdList.Add(0x00010F75, 2);
                 // The removal is keyed by topology ID, mapped to the version to remove.
                 result = sessionManager.RemoveTopology(topologyVersionIdList);
-                if (result.Code == QSM_RESULT.QSMR_OK)
+                if (result.Code == QSM_RESULT.SUCCESS)
                 {
                     displayMessage = "Removed support for VOICE_TX_QuadMicFluence.";
                     this.ConversionSummary += @"Input: Workspace file \par ";
@@ -201,7 +199,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                 // below.
                 switch (iFileManagerLoop.FileInfo.FileType)
                 {
-                    case FILE_CATEGORY.AUDIO_FILE:
+                    case FILE_CATEGORY.AUDIOVOICE:
                         // The topology move runs before module removal and the calibration reload.
                         // The session needs the V3 topology added above, so the workspace steps
                         // must come first.
@@ -268,7 +266,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                                 {
                                     QSM_RESULT result1 = acdbFilePro.RemoveCalData(apCorrIDLoop, primaryIndicesLoop, secondaryIndicesLoop);
 
-                                    if (result1 != QSM_RESULT.QSMR_OK)
+                                    if (result1 != QSM_RESULT.SUCCESS)
                                     {
                                         // logMessage is never assigned, so every error line in
                                         // this method reads "Error: " with no detail.
@@ -330,12 +328,12 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                             // rewritten. Both calls get the same modified clone, and a failure in
                             // one does not stop the other.
                             QSMResult result = sessionManager.EditDeviceTopology(deviceId, deviceLoopModified);
-                            if (result.Code != QSM_RESULT.QSMR_OK)
+                            if (result.Code != QSM_RESULT.SUCCESS)
                             {
                                 outPut = outPut + "Failed to update topology. " + result.LogMessage;
                             }
                             result = sessionManager.SetDeviceInfo(deviceId, deviceLoopModified);
-                            if (result.Code != QSM_RESULT.QSMR_OK)
+                            if (result.Code != QSM_RESULT.SUCCESS)
                             {
                                 outPut = outPut + "Failed to update topology. " + result.LogMessage;
                             }
@@ -373,19 +371,13 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
             SystemDefaultDataUtilityInterOp.SYSDEF_DEVICE_CATEGORY deviceCategory = SystemDefaultDataUtilityInterOp.SYSDEF_DEVICE_CATEGORY.SYSDEF_DEVICE_CATEGORY_NONE;
             switch (acdbFilePro.FileInfo.DeviceCategory)
             {
-                case DeviceCategoryInfo.PHONEMIC:
-                    deviceCategory = SystemDefaultDataUtilityInterOp.SYSDEF_DEVICE_CATEGORY.SYSDEF_DEVICE_CATEGORY_LINEIN;
-                    break;
-                case DeviceCategoryInfo.HANDSET:
+                case DeviceCategoryInfo.Handset:
                     deviceCategory = SystemDefaultDataUtilityInterOp.SYSDEF_DEVICE_CATEGORY.SYSDEF_DEVICE_CATEGORY_HANDSET;
                     break;
-                case DeviceCategoryInfo.SPEAKER:
+                case DeviceCategoryInfo.Speaker:
                     deviceCategory = SystemDefaultDataUtilityInterOp.SYSDEF_DEVICE_CATEGORY.SYSDEF_DEVICE_CATEGORY_SPEAKER;
                     break;
-                case DeviceCategoryInfo.LINEOUT:
-                    deviceCategory = SystemDefaultDataUtilityInterOp.SYSDEF_DEVICE_CATEGORY.SYSDEF_DEVICE_CATEGORY_HEADPHONE;
-                    break;
-                case DeviceCategoryInfo.HEADSET:
+                case DeviceCategoryInfo.Headset:
                     deviceCategory = SystemDefaultDataUtilityInterOp.SYSDEF_DEVICE_CATEGORY.SYSDEF_DEVICE_CATEGORY_HEADSET;
                     break;
                 default:
@@ -411,7 +403,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
             if (opSuccess)
             {
                 QSM_RESULT retVal = new QSM_RESULT();
-                retVal = QSM_RESULT.QSMR_OK;
+                retVal = QSM_RESULT.SUCCESS;
                 foreach (PrimaryIndices primaryIndicesLoop in primaryIndicesList)
                 {
                     secondaryIndicesList = new List<SecondaryIndices>();
@@ -676,7 +668,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                                     if (errorMessage == null)
                                     {
                                         retVal = acdbFilePro.SetCalData(24, primaryIndicesLoop, secondaryIndicesLoop, sysCalData, false);
-                                        if (retVal != QSM_RESULT.QSMR_OK || errorMessage != null)
+                                        if (retVal != QSM_RESULT.SUCCESS || errorMessage != null)
                                         {
                                             retStr = retStr + "Unknown error " + errorMessage;
                                             return retStr;
@@ -708,7 +700,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                     QSM_RESULT retVal = new QSM_RESULT();
 
 
-                    retVal = QSM_RESULT.QSMR_OK;
+                    retVal = QSM_RESULT.SUCCESS;
 
                     foreach (PrimaryIndices primaryIndicesLoop in primaryIndicesList)
                     {
@@ -965,7 +957,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                                         if (errorMessage == null)
                                         {
                                             retVal = acdbFilePro.SetCalData(5, primaryIndicesLoop, secondaryIndicesLoop, sysCalData, false);
-                                            if (retVal != QSM_RESULT.QSMR_OK || errorMessage != null)
+                                            if (retVal != QSM_RESULT.SUCCESS || errorMessage != null)
                                             {
                                                 retStr = retStr + "Unknown error " + errorMessage;
                                                 return retStr;
@@ -1003,7 +995,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
             {
                 QSM_RESULT retVal = new QSM_RESULT();
 
-                retVal = QSM_RESULT.QSMR_OK;
+                retVal = QSM_RESULT.SUCCESS;
                 foreach (PrimaryIndices primaryIndicesLoop in primaryIndicesList)
                 {
 
@@ -1202,7 +1194,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                                     if (errorMessage == null)
                                     {
                                         retVal = acdbFilePro.SetCalData(1, primaryIndicesLoop, secondaryIndicesLoop, sysCalData, false);
-                                        if (retVal != QSM_RESULT.QSMR_OK || errorMessage != null)
+                                        if (retVal != QSM_RESULT.SUCCESS || errorMessage != null)
                                         {
                                             retStr = retStr + "Unknown error " + errorMessage;
                                             return retStr;

@@ -4,11 +4,11 @@ using System.Linq;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
 using obviro.mm.avt.UtilityLib.Enums;
-using obviro.mm.avt.qact.PCMDProcNS;
 using System.Xml;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataProcessor;
-using ACDB_BO_V7;
 using ACDBFileConversionUtility3.ACDB_Conversions;
+using ResourcesLibrary;
+using obviro.mm.avt.UtilityLib.ConverterUtility;
 
 namespace ACDBFileConversionUtility3.ACDB_Conversions
 {
@@ -68,7 +68,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
 
             // A missing DS1AP version stops the whole step, because DS1AP_Ver.Value is read later
             // without a null check.
-            if (result.Code != QSM_RESULT.QSM_OK)
+            if (result.Code != QSM_RESULT.SUCCESS)
             {
                ConversionSummary += "--> Unable to get version for DS1AP module!";
                 return false;
@@ -80,7 +80,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
 
             // Unlike DS1AP, a failed AudioSphere lookup is not fatal; forcing 0 makes the
             // AudioSphere updates below run.
-            if (result.Code != QSM_RESULT.QSM_OK)
+            if (result.Code != QSM_RESULT.SUCCESS)
             {
                 ConversionSummary += "--> Unable to get version for AudioSphere module!";
                 AS_Ver = 0;
@@ -96,10 +96,10 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
 
             // The wakeup V3 topology and module are added only when the workspace does not know
             // the module yet, and never for MSM8916.WP.1.0 or MSM8998.LA.1.0 inputs.
-            if ((result.Code == QSM_RESULT.QSM_ERR_ID_NOT_FOUND) && !(inputSWPName.Contains("MSM8916.WP.1.0") | (inputSWPName.Contains("MSM8998.LA.1.0"))))
+            if ((result.Code == QSM_RESULT.ERROR_DATA_NOT_FOUND) && !(inputSWPName.Contains("MSM8916.WP.1.0") | (inputSWPName.Contains("MSM8998.LA.1.0"))))
             {
                 doc.LoadXml("<TOPOLOGY name=\"LSM_TOPOLOGY_VOICE_WAKEUP_V3\" ID=\"0x00012C1D\" type=\"TX\" version=\"1\"><Block name=\"LSM_VOICE_WAKEUP_V3\" ID=\"0x00012C1C\" /></TOPOLOGY>" );
-                sessionManager.AddNewTopology(doc.FirstChild, AREA.AREA_VOICE);
+                sessionManager.AddNewTopology(doc.FirstChild, AREA.LSM);
 
                 doc.LoadXml("<BLOCK_LIST><Block name=\"LSM_VOICE_WAKEUP_V3\" ID=\"0x00012C1C\" version=\"0\" type=\"TX\" /></BLOCK_LIST>");
 
@@ -107,10 +107,10 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                 // reflects that single update.
                 foreach (XmlNode blockInfo in doc.FirstChild)
                 {
-                    result = sessionManager.UpdateModuleVersion(DSP_TYPE.DSP_SAP, ConverterUtils.ConvertIDStrToUInt32(blockInfo.Attributes["ID"].Value), blockInfo, false);
+                    result = sessionManager.UpdateModuleVersion(DSP_TYPE.ADSP, ConverterUtils.ConvertIDStrToUInt32(blockInfo.Attributes["ID"].Value), blockInfo, false);
                 }
 
-                if (result.Code == QSM_RESULT.QSM_OK)
+                if (result.Code == QSM_RESULT.SUCCESS)
                 {
                     Summary = "--> Added wakeupV3 module. \\par ";
                     ConversionSummary += "Input: Workspace file \\par ";
@@ -127,10 +127,10 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
 
                 foreach (XmlNode blockInfo in doc.FirstChild)
                 {
-                    opstatus = sessionManager.AddModuleDefinition(DSP_TYPE.DSP_SAP, blockInfo);
+                    opstatus = sessionManager.AddModuleDefinition(DSP_TYPE.ADSP, blockInfo);
                 }
 
-                if (opstatus.Code == QSM_RESULT.QSM_OK)
+                if (opstatus.Code == QSM_RESULT.SUCCESS)
                 {
                     Summary = "--> Added support for AUDIO_POPLESS_EQUALIZER \\par ";
                     ConversionSummary += "Input: Workspace file \\par ";
@@ -147,8 +147,8 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                 // successful add gets its own summary entry.
                 foreach (XmlNode blockInfo in doc.FirstChild.ChildNodes)
                 {
-                    result = sessionManager.AddModule(DSP_TYPE.DSP_SAP, blockInfo);
-                    if (result.Code == QSM_RESULT.QSM_OK)
+                    result = sessionManager.AddModule(DSP_TYPE.ADSP, blockInfo);
+                    if (result.Code == QSM_RESULT.SUCCESS)
                     {
                         Summary = "-->\\b Added AFE_SW_DUTY_CYCLE block. \\b0 \\par ";
                         ConversionSummary += "Input: Workspace file \\par ";
@@ -163,9 +163,9 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                     "type=\"TX\" version=\"1\"><Block name=\"AFE_SOUND_CLASSIFICATION\" ID=\"0x0001022D\" " +
                     "/><Block name=\"AFE_SW_DUTY_CYCLE\" ID=\"0x00010258\" /></TOPOLOGY>");
 
-                QSMResult status = sessionManager.AddNewTopology(doc.FirstChild, AREA.AREA_ADSP);
+                QSMResult status = sessionManager.AddNewTopology(doc.FirstChild, AREA.AFE_TX);
 
-                if (status.Code == QSM_RESULT.QSM_OK)
+                if (status.Code == QSM_RESULT.SUCCESS)
                 {
                     Summary = "--> Added support for AFE_TX_MAD_HIGH_POWER_SW_DUTY_TOPOLOGY \\par ";
                     ConversionSummary += "Input: Workspace file \\par ";
@@ -190,7 +190,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
             {
                 // Calibration data fixes apply only to generic files; every file still gets the
                 // new version stamp.
-                if (acdbMgr.FileInfo.FileType == FILE_CATEGORY.ACDB_FILE_GENERIC)
+                if (acdbMgr.FileInfo.FileType == FILE_CATEGORY.AUDIOVOICE)
                 {
                     #region DS1 code
                     if (DS1AP_Ver.Value == 0)
@@ -219,10 +219,10 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
 
                 foreach (XmlNode blockInfo in doc.FirstChild)
                 {
-                    result = sessionManager.UpdateModuleVersion(DSP_TYPE.DSP_SAP, ConverterUtils.ConvertIDStrToUInt32(blockInfo.Attributes["ID"].Value), blockInfo, false);
+                    result = sessionManager.UpdateModuleVersion(DSP_TYPE.ADSP, ConverterUtils.ConvertIDStrToUInt32(blockInfo.Attributes["ID"].Value), blockInfo, false);
                 }
 
-                if (result.Code == QSM_RESULT.QSM_OK)
+                if (result.Code == QSM_RESULT.SUCCESS)
                 {
                     Summary = "--> Updated DS1AP module version. \\par ";
                     ConversionSummary += "Input: Workspace file \\par ";
@@ -237,10 +237,10 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
 
                 foreach (XmlNode blockInfo in doc.FirstChild)
                 {
-                    result = sessionManager.UpdateModuleVersion(DSP_TYPE.DSP_SAP, ConverterUtils.ConvertIDStrToUInt32(blockInfo.Attributes["ID"].Value), blockInfo, false);
+                    result = sessionManager.UpdateModuleVersion(DSP_TYPE.ADSP, ConverterUtils.ConvertIDStrToUInt32(blockInfo.Attributes["ID"].Value), blockInfo, false);
                 }
 
-                if (result.Code == QSM_RESULT.QSM_OK)
+                if (result.Code == QSM_RESULT.SUCCESS)
                 {
                     Summary = "--> Updated AudioSphere module version. \\par ";
                     ConversionSummary += "Input: Workspace file \\par ";
@@ -265,7 +265,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
             bool isProcTbl = true;
 
             List<PrimaryIndices> PrimaryIndicesList;
-            acdbFilePro.GetPrimeIndicesList((uint)TABLE_ID.TABLE_AUDPROC, out PrimaryIndicesList);
+            acdbFilePro.GetPrimeIndicesList((uint)ACDBCalTableIds.AUDPROC_TBL_ID, out PrimaryIndicesList);
             // A null list is treated as a table with data and is then enumerated in the loop
             // below.
             if (PrimaryIndicesList != null && PrimaryIndicesList.Count == 0)
@@ -278,11 +278,11 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
 
             if (isProcTbl)
             {
-                opStatus = QSM_RESULT.QSM_OK;
+                opStatus = QSM_RESULT.SUCCESS;
                 foreach (PrimaryIndices primIdx in PrimaryIndicesList)
                 {
                     secIdxList = new List<SecondaryIndices>();
-                    acdbFilePro.GetSecondaryIndicesList((uint)TABLE_ID.TABLE_AUDPROC, primIdx, out secIdxList);
+                    acdbFilePro.GetSecondaryIndicesList((uint)ACDBCalTableIds.AUDPROC_TBL_ID, primIdx, out secIdxList);
 
                     if (secIdxList != null)
                     {
@@ -309,7 +309,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                                 {
                                     byteData = (Byte[])payload;
 
-                                    opStatus = acdbFilePro.SetCalData((uint)TABLE_ID.TABLE_AUDPROC, primIdx,
+                                    opStatus = acdbFilePro.SetCalData((uint)ACDBCalTableIds.AUDPROC_TBL_ID, primIdx,
                                     secIdx, byteData, false);
 
                                     if (opStatus != 0)

@@ -3,11 +3,11 @@ using System.Collections.Generic;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
 using obviro.mm.avt.UtilityLib.Enums;
-using obviro.mm.avt.qact.PCMDProcNS;
 using System.Xml;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataProcessor;
-using ACDB_BO_V7;
 using ACDBFileConversionUtility3.ACDB_Conversions;
+using ResourcesLibrary;
+using obviro.mm.avt.UtilityLib.ConverterUtility;
 
 namespace ACDBFileConversionUtility3.ACDB_Conversions
 {
@@ -65,12 +65,12 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
             {
                 // Partial files on SDM660 get a custom CVD combinations property that is empty
                 // (count 0) and disabled.
-                if ((inputSWPName.Equals(SWP_SDM660_LA)) && (acdbMgr.FileInfo.FileType == FILE_CATEGORY.ACDB_FILE_PARTIAL))
+                if ((inputSWPName.Equals(SWP_SDM660_LA)) && (acdbMgr.FileInfo.FileType == FILE_CATEGORY.AUDIOVOICE))
                 {
                     CustomCVDCombinationsList cvdCombinationList = new CustomCVDCombinationsList(0);
                     cvdCombinationList.IsEnabled = false;
 
-                    acdbMgr.AddGlobalProperty((uint)ACDB_PROPERTIES.ACDB_PROP_CUSTOM_CVD_COMBINATIONS, cvdCombinationList);
+                    acdbMgr.AddGlobalProperty((uint)ACDBV3GlobalPropertyPIDS.CUSTOM_CVD_COMBINATIONS_GLOBAL_PROPERTY, cvdCombinationList);
                 }
 
                 acdbMgr.SetSoftwareVersionInfo(versionInfo);
@@ -87,10 +87,10 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
 
                 foreach (XmlNode blockInfo in doc.FirstChild)
                 {
-                    opStatus = sessionManager.UpdateModuleVersion(DSP_TYPE.DSP_SAP, ConverterUtils.ConvertIDStrToUInt32(blockInfo.Attributes["ID"].Value), blockInfo, false);
+                    opStatus = sessionManager.UpdateModuleVersion(DSP_TYPE.ADSP, ConverterUtils.ConvertIDStrToUInt32(blockInfo.Attributes["ID"].Value), blockInfo, false);
                 }
 
-                if (opStatus.Code == QSM_RESULT.QSM_OK)
+                if (opStatus.Code == QSM_RESULT.SUCCESS)
                 {
                     string Summary = "--> Added CUSTOM_BWE config module. \\par ";
                     ConversionSummary += "Input: Workspace file \\par ";

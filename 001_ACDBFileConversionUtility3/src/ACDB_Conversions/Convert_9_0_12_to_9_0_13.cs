@@ -4,10 +4,8 @@ using System.Linq;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
 using obviro.mm.avt.UtilityLib.Enums;
-using obviro.mm.avt.qact.PCMDProcNS;
 using System.Xml;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataProcessor;
-using ACDB_BO_V7;
 using ACDBFileConversionUtility3.ACDB_Conversions;
 
 namespace ACDBFileConversionUtility3.ACDB_Conversions
@@ -76,10 +74,10 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                 foreach (XmlNode blockInfo in doc.FirstChild)
                 {
                     doc.RemoveAll();
-                    opStatus = sessionManager.AddModuleDefinition(DSP_TYPE.DSP_SAP, blockInfo);
+                    opStatus = sessionManager.AddModuleDefinition(DSP_TYPE.ADSP, blockInfo);
                 }
 
-                if (opStatus.Code == QSM_RESULT.QSM_OK)
+                if (opStatus.Code == QSM_RESULT.SUCCESS)
                 {
                     string Summary = "--> Added Audio DTMF module. \\par ";
                     ConversionSummary += "Input: Workspace file \\par ";

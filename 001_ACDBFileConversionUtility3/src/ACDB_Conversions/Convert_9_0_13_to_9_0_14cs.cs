@@ -2,11 +2,10 @@ using System.Collections.Generic;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
 using obviro.mm.avt.UtilityLib.Enums;
-using obviro.mm.avt.qact.PCMDProcNS;
 using System.Xml;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataProcessor;
-using ACDB_BO_V7;
 using ACDBFileConversionUtility3.ACDB_Conversions;
+using obviro.mm.avt.UtilityLib.ConverterUtility;
 
 namespace ACDBFileConversionUtility3.ACDB_Conversions
 {
@@ -61,7 +60,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
 
             // The update runs only when the module exists and reports a version, so it is never
             // added to workspaces that lack it.
-            if (result.Code == QSM_RESULT.QSM_OK && (AUDIO_AIR_VER.HasValue))
+            if (result.Code == QSM_RESULT.SUCCESS && (AUDIO_AIR_VER.HasValue))
             {
                 XmlDocument doc = new XmlDocument();
                 QSMResult opStatus = new QSMResult();
@@ -73,7 +72,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                 // step always returns true.
                 foreach (XmlNode blockInfo in doc.FirstChild)
                 {
-                    sessionManager.UpdateModuleVersion(DSP_TYPE.DSP_SAP, ConverterUtils.ConvertIDStrToUInt32(
+                    sessionManager.UpdateModuleVersion(DSP_TYPE.ADSP, ConverterUtils.ConvertIDStrToUInt32(
                             blockInfo.Attributes["ID"].Value), blockInfo, false);
                 }
             }

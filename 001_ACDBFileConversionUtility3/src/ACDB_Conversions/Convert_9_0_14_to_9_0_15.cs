@@ -4,10 +4,9 @@ using System.Linq;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
 using obviro.mm.avt.UtilityLib.Enums;
-using obviro.mm.avt.qact.PCMDProcNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataProcessor;
-using ACDB_BO_V7;
 using ACDBFileConversionUtility3.ACDB_Conversions;
+using ResourcesLibrary;
 
 namespace ACDBFileConversionUtility3.ACDB_Conversions
 {
@@ -59,11 +58,11 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
 
                 // Calibration data is cleared from both AUDPROC and VOCPROC in generic files
                 // before the module definition is removed from the workspace below.
-                if ((inputSWPName.Equals(SWP_SDM660_LA)) && (acdbMgr.FileInfo.FileType == FILE_CATEGORY.ACDB_FILE_GENERIC))
+                if ((inputSWPName.Equals(SWP_SDM660_LA)) && (acdbMgr.FileInfo.FileType == FILE_CATEGORY.AUDIOVOICE))
                 {
                     List<uint> listOFTables = new List<uint>();
-                    listOFTables.Add((uint)TABLE_ID.TABLE_AUDPROC);
-                    listOFTables.Add((uint)TABLE_ID.TABLE_VOCPROC);
+                    listOFTables.Add((uint)ACDBCalTableIds.AUDPROC_TBL_ID);
+                    listOFTables.Add((uint)ACDBCalTableIds.VOCPROC_TBL_ID);
 
                     foreach (uint tblID in listOFTables)
                     {
@@ -76,9 +75,9 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
             {
                 // The same DS1AP module ID, 0x00010775, that the earlier converters update.
                 List<uint> legacyModuleList = new List<uint>() { 0x00010775 };
-                QSMResult result = sessionManager.RemoveUnsupportedModules(DSP_TYPE.DSP_SAP, legacyModuleList);
+                QSMResult result = sessionManager.RemoveUnsupportedModules(DSP_TYPE.ADSP, legacyModuleList);
 
-                if (result.Code == QSM_RESULT.QSM_OK)
+                if (result.Code == QSM_RESULT.SUCCESS)
                 {
                     ConversionSummary += "Input: Removed DOLBY module from Workspace file \\par ";
                     ConversionSummary += "\\par ";
@@ -139,7 +138,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                                 if (secIdx.IdxValueList.Count > 2 && secIdx.IdxValueList[secIdx.IdxValueList.Count - 2] == 0x00010775)
                                 {
                                     if (acdbFilePro.RemoveCalData(tblID, primIdx, secIdx)
-                                            != QSM_RESULT.QSM_OK)
+                                            != QSM_RESULT.SUCCESS)
                                     {
                                       retVal = retVal + "Error: " + erroString + "\\par ";
                                         bIsBlockFound = false;

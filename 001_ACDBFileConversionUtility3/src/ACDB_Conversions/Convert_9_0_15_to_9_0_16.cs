@@ -55,7 +55,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
             // Runs after the version stamp, so a failed removal leaves the files already at 9.0.16
             // while the step returns false.
             QSMResult result = sessionManager.RemoveUnsupportedModules(DSP_TYPE.ADSP, modifiedModuleIDLst);
-            if (result.Code != QSM_RESULT.QSM_OK)
+            if (result.Code != QSM_RESULT.SUCCESS)
             {
                 statusSuccess = false;
             }

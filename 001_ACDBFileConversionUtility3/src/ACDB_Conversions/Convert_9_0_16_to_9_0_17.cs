@@ -61,7 +61,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
             // Update the VOICE_RX_Default version
             String VoiceRxPreTopologyDefinition;
             // Get voice rx pre topology definition
-            sessionManager.GetTopologyDefinition(AREA.ADSP_VOICE, VOICE_RX_Default_TOP_ID, out VoiceRxPreTopologyDefinition);
+            sessionManager.GetTopologyDefinition(AREA.VOICE_COPP_RX, VOICE_RX_Default_TOP_ID, out VoiceRxPreTopologyDefinition);
 
             // A null definition means there is no default voice rx topology to change, so the
             // stamped files count as converted.
@@ -121,7 +121,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
             QSMResult updateRes = sessionManager.UpdateTopologyVersion(modifiedTopologyVersions);
             string updateSummary;
 
-            if (updateRes.Code == QSM_RESULT.QSM_OK)
+            if (updateRes.Code == QSM_RESULT.SUCCESS)
             {
                 updateSummary = "Updated the topology version VOICE_RX_Default";
 

@@ -123,7 +123,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                 }
 
                 // delta file
-                if (acdbFilePro.FileInfo.FileType == FILE_CATEGORY.DELTA)
+                if (acdbFilePro.FileInfo.FileType == FILE_CATEGORY.GLOBAL)
                 {
                     ConversionSummary += removeTimewrapModule(acdbFilePro);
 
@@ -153,7 +153,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
             sessionManager.RemoveTable(FILE_CATEGORY.GLOBAL, 5);
             sessionManager.RemoveTable(FILE_CATEGORY.GLOBAL, 6);
             sessionManager.RemoveTable(FILE_CATEGORY.GLOBAL, 18);
-            sessionManager.RemoveTable(FILE_CATEGORY.DELTA, 7);
+            sessionManager.RemoveTable(FILE_CATEGORY.GLOBAL, 7);
 
             // This line is appended regardless of what the per-file steps reported.
             ConversionSummary += "\r\n--> Updated SWP info successfully.";
@@ -190,7 +190,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                             // Removal goes entry by entry through the secondary indices, while the
                             // list fetched beforehand is being iterated.
                             QSM_RESULT resCode = acdbFilePro.RemoveCalData(tableID, prim, sec);
-                            if (resCode != QSM_RESULT.QSM_OK)
+                            if (resCode != QSM_RESULT.SUCCESS)
                             {
                                 retval = false;
                                 break;
@@ -220,7 +220,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
             qsmResult = sessionMgr.GetCustomAMDBData(ref customData);
             // A failed read only records a message; parsing and the write still go ahead. The
             // message is then overwritten by the result of the set call.
-            if (qsmResult.Code != QSM_RESULT.QSM_OK)
+            if (qsmResult.Code != QSM_RESULT.SUCCESS)
             {
                 retVal = "Failed to Get AMDB data";
             }
@@ -244,13 +244,13 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
             // concatenated form is the format that SetCustomAMDBData receives.
             foreach (AMDBModule module in moduleToKeep)
             {
-                byte[] byteRep = module.GetBytes();
+                byte[] byteRep = module.GetBytes(false);
                 mergedData.AddRange(byteRep);
             }
 
             // If every module is APPI or CAPI, an empty array is written.
             qsmResult = sessionMgr.SetCustomAMDBData(mergedData.ToArray());
-            if (qsmResult.Code != QSM_RESULT.QSM_OK)
+            if (qsmResult.Code != QSM_RESULT.SUCCESS)
             {
                 retVal = "Failed to Set AMDB data";
             }
@@ -293,22 +293,12 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                         devCat = SystemDefaultDataUtilityInterOp.SYSDEF_DEVICE_CATEGORY.SYSDEF_DEVICE_CATEGORY_SMBLUETOOTH;
                     }
                     break;
-                case ResourcesLibrary.DeviceCategoryInfo.Near_End:
+                case ResourcesLibrary.DeviceCategoryInfo.Handset:
                     {
                         devCat = SystemDefaultDataUtilityInterOp.SYSDEF_DEVICE_CATEGORY.SYSDEF_DEVICE_CATEGORY_GENERALNEARMIC;
                     }
                     break;
-                case ResourcesLibrary.DeviceCategoryInfo.Hands_Free:
-                    {
-                        devCat = SystemDefaultDataUtilityInterOp.SYSDEF_DEVICE_CATEGORY.SYSDEF_DEVICE_CATEGORY_FFMIC;
-                    }
-                    break;
-                case ResourcesLibrary.DeviceCategoryInfo.Compass_Speaker:
-                    {
-                        devCat = SystemDefaultDataUtilityInterOp.SYSDEF_DEVICE_CATEGORY.SYSDEF_DEVICE_CATEGORY_COMSPK;
-                    }
-                    break;
-                case ResourcesLibrary.DeviceCategoryInfo.Speaker_Phone:
+                case ResourcesLibrary.DeviceCategoryInfo.Speaker:
                     {
                         devCat = SystemDefaultDataUtilityInterOp.SYSDEF_DEVICE_CATEGORY.SYSDEF_DEVICE_CATEGORY_SPEAKERPHONE;
                     }
@@ -337,7 +327,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
             List<SecondaryIndices> cvpSecIndList = null;
             if (cvpAvail)
             {
-                QSM_RESULT resCode = QSM_RESULT.QSM_OK;
+                QSM_RESULT resCode = QSM_RESULT.SUCCESS;
 
                 foreach (PrimaryIndices prim in cvpPrimIndList)
                 {
@@ -496,7 +486,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                                         // reached.
                                         resCode = acdbFilePro.SetCalData(24, prim, sec, byteRep, true);
 
-                                        if (resCode != QSM_RESULT.QSM_OK)
+                                        if (resCode != QSM_RESULT.SUCCESS)
                                         {
                                             retVal += "Unknown error " + errMsg;
                                             return retVal;
@@ -528,7 +518,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
             List<SecondaryIndices> cvdSecIndList = null;
             if (cvdAvail)
             {
-                QSM_RESULT resCode = QSM_RESULT.QSM_OK;
+                QSM_RESULT resCode = QSM_RESULT.SUCCESS;
 
                 foreach (PrimaryIndices prim in cvdPrimIndList)
                 {
@@ -686,7 +676,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
 
                                         resCode = acdbFilePro.SetCalData(5, prim, sec, byteRep, true);
 
-                                        if (resCode != QSM_RESULT.QSM_OK)
+                                        if (resCode != QSM_RESULT.SUCCESS)
                                         {
                                             retVal += "Unknown error " + errMsg;
                                             return retVal;
@@ -720,7 +710,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
             List<SecondaryIndices> admSecIndList = null;
             if (admAvail)
             {
-                QSM_RESULT resCode = QSM_RESULT.QSM_OK;
+                QSM_RESULT resCode = QSM_RESULT.SUCCESS;
 
                 foreach (PrimaryIndices prim in admPrimIndList)
                 {
@@ -852,7 +842,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
 
                                         resCode = acdbFilePro.SetCalData(1, prim, sec, byteRep, true);
 
-                                        if (resCode != QSM_RESULT.QSM_OK)
+                                        if (resCode != QSM_RESULT.SUCCESS)
                                         {
                                             retVal += "Unknown error " + errMsg;
                                             return retVal;
@@ -897,7 +887,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
             List<SecondaryIndices> cvsSecIndList = null;
             if (retres)
             {
-                QSM_RESULT resCode = QSM_RESULT.QSM_OK;
+                QSM_RESULT resCode = QSM_RESULT.SUCCESS;
 
                 foreach (PrimaryIndices prim in cvsPrimIndList)
                 {
@@ -920,7 +910,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                             {
                                 resCode = acdbFilePro.RemoveCalData(25, prim, sec);
 
-                                if (resCode != QSM_RESULT.QSM_OK)
+                                if (resCode != QSM_RESULT.SUCCESS)
                                 {
                                     retVal = retVal + "Error: " + resVal + "\\par ";
                                     removed = false;
@@ -959,7 +949,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
             cvsSecIndList = null;
             if (retres)
             {
-                QSM_RESULT resCode = QSM_RESULT.QSM_OK;
+                QSM_RESULT resCode = QSM_RESULT.SUCCESS;
 
                 foreach (PrimaryIndices prim in cvsPrimIndList)
                 {
@@ -978,7 +968,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                             {
                                 resCode = acdbFilePro.RemoveCalData(7, prim, sec);
 
-                                if (resCode != QSM_RESULT.QSM_OK)
+                                if (resCode != QSM_RESULT.SUCCESS)
                                 {
                                     retVal = retVal + "Error: " + resVal + "\\par ";
                                     removed = false;

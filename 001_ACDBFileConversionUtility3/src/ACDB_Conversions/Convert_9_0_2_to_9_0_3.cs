@@ -8,6 +8,7 @@ using System.Xml;
 using SystemDefaultDataUtilityInterOp;
 using obviro.mm.avt.UtilityLib.Enums;
 using ResourcesLibrary;
+using obviro.mm.avt.UtilityLib.ConverterUtility;
 
 namespace ACDBFileConversionUtility3.ACDB_Conversions
 {
@@ -67,11 +68,11 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                 foreach (XmlNode moduleObj in moduleDoc.FirstChild)
                 {
                     
-                    retResult = ((IConversionWizardDataProcessor)sessionManager).UpdateModuleVersion(DSP_TYPE.DSP_TYPE_AUDIO, ConverterUtils.ConvertIDStrToUInt32(moduleObj.Attributes["ID"].Value), moduleObj,false);
+                    retResult = ((IConversionWizardDataProcessor)sessionManager).UpdateModuleVersion(DSP_TYPE.ADSP, ConverterUtils.ConvertIDStrToUInt32(moduleObj.Attributes["ID"].Value), moduleObj,false);
                     
                 } 
                 // The summary line depends only on the result of the last block in the list.
-                if (retResult.Code == QSM_RESULT.QSM_S_OK)
+                if (retResult.Code == QSM_RESULT.SUCCESS)
                 {
                     string result1 = "--> Corrected FV6 block version definitions \\par ";
                     ConversionSummary += ("Input: Workspace file \\par ");
@@ -95,7 +96,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                 foreach (IACDBFileManager file in acdbFileManagers)
                 {
 
-                    if ((file.FileInfo.FileType == FILE_CATEGORY.FILE_CATEGORY_CROSS_PAL_RUNTIME) || (file.FileInfo.FileType == FILE_CATEGORY.FILE_CATEGORY_ANC_PAL_RUNTIME))
+                    if ((file.FileInfo.FileType == FILE_CATEGORY.GLOBAL) || (file.FileInfo.FileType == FILE_CATEGORY.AUDIOVOICE))
                     {
                         // The platform name is re-read for each file, so the APQ8076 check applies
                         // per file rather than to the first file.
@@ -110,7 +111,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                             ConversionSummary += UpdateBASSBoost(sessionManager, file);
                             // The topology update runs once, through the cross PAL file, because
                             // it changes the workspace rather than a single file.
-                            if (file.FileInfo.FileType == FILE_CATEGORY.FILE_CATEGORY_CROSS_PAL_RUNTIME)
+                            if (file.FileInfo.FileType == FILE_CATEGORY.GLOBAL)
                             {
                                 ConversionSummary += UpdateWorkspaceforTimeWarpModule(sessionManager, file);
                             }
@@ -118,7 +119,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                     
                         // AVC RVE and VOICE_FNS_V2 defaults are applied only to ANC PAL runtime
                         // files, on every platform.
-                        if (file.FileInfo.FileType == FILE_CATEGORY.FILE_CATEGORY_ANC_PAL_RUNTIME)
+                        if (file.FileInfo.FileType == FILE_CATEGORY.AUDIOVOICE)
                         {
                             //UpdateAVCRVEData
                             ConversionSummary +=(UpdateAVC_RVEData(sessionManager, file));
@@ -150,7 +151,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
             Dictionary<uint, uint> multipleModulesAudioMap = new Dictionary<uint, uint>();
             multipleModulesAudioMap.Add(3, 4);
             result = ((IConversionWizardDataProcessor)sessionManager).UpdateTopologyVersion(multipleModulesAudioMap);
-            if( result.Code == QSM_RESULT.QSM_S_OK)
+            if( result.Code == QSM_RESULT.SUCCESS)
             {
                 WaveInputSummaryString += "--> removed TimeWarp module definitions from voice stream voc\\par ";
             }
@@ -199,7 +200,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                 }
                 if (ModuleExists)
                 {
-                    QSM_RESULT res = QSM_RESULT.QSM_S_OK;
+                    QSM_RESULT res = QSM_RESULT.SUCCESS;
                     foreach (PrimaryIndices Primeidx in PrimeIdxList)
                     {
                         List<SecondaryIndices> SecondIdxList = new List<SecondaryIndices>();
@@ -246,7 +247,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
 
                                         // paramContent is always empty here, so the error line
                                         // carries no detail.
-                                        if (res != QSM_RESULT.QSM_S_OK)
+                                        if (res != QSM_RESULT.SUCCESS)
                                         {
                                             WaveInputSummaryString += ("Error: " + paramContent + "\\par ");
                                             success = false;
@@ -316,7 +317,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                 }
                 if (ModuleExists)
                 {
-                    QSM_RESULT result = QSM_RESULT.QSM_S_OK;
+                    QSM_RESULT result = QSM_RESULT.SUCCESS;
                     foreach (PrimaryIndices Primeidx in PrimeIdxList)
                     {
                         List<SecondaryIndices> SecondIdxList = new List<SecondaryIndices>();
@@ -361,7 +362,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
 
                                                 result = acdbFilePro.SetCalData(isolatedIndex, Primeidx, tmpIndex, sysDefData, true);
 
-                                                if (result != QSM_RESULT.QSM_S_OK)
+                                                if (result != QSM_RESULT.SUCCESS)
                                                 {
                                                     WaveInputSummaryString += ("Unknown error " + paramContent);
                                                     // An early return skips the AUDIO_BASS_BOOST module
@@ -396,10 +397,10 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                 foreach (XmlNode moduleObj in moduleDoc.FirstChild)
                 {
                     moduleDoc.RemoveAll();
-                    retResult = ((IConversionWizardDataProcessor)sessionManager).UpdateModuleVersion(DSP_TYPE.DSP_TYPE_AUDIO, 0x000108A1, moduleObj, true);
+                    retResult = ((IConversionWizardDataProcessor)sessionManager).UpdateModuleVersion(DSP_TYPE.ADSP, 0x000108A1, moduleObj, true);
                     
                 }
-                if (retResult.Code == QSM_RESULT.QSM_S_OK)
+                if (retResult.Code == QSM_RESULT.SUCCESS)
                 {
                     WaveInputSummaryString += result + "\\par ";
                 }
@@ -431,9 +432,9 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
             {
                 moduleDoc.RemoveAll();
                 // Only the result of the last node is checked below; the list holds one block.
-                retResult = ((IConversionWizardDataProcessor)sessionManager).AddModule(DSP_TYPE.DSP_TYPE_AUDIO, moduleObj);
+                retResult = ((IConversionWizardDataProcessor)sessionManager).AddModule(DSP_TYPE.ADSP, moduleObj);
             }
-            if (retResult.Code == QSM_RESULT.QSM_S_OK)
+            if (retResult.Code == QSM_RESULT.SUCCESS)
             {
                 message = "Added support for MEC module";
                 ConSummary += ("Input: Workspace file \\par ");
@@ -473,20 +474,17 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
             // Unknown values fall back to NONE.
             switch (acdbFilePro.FileInfo.DeviceCategory)
             {
-                case DeviceCategoryInfo.DEVICE_CATEGORY_INFO_DEFAULT:
+                case DeviceCategoryInfo.General:
                     sysDevCategory = SYSDEF_DEVICE_CATEGORY._SYSDEF_DEVICE_CATEGORY_SMARTSPEAKER;
                     break;
-                case DeviceCategoryInfo.DEVICE_CATEGORY_INFO_HANDSET:
+                case DeviceCategoryInfo.Handset:
                     sysDevCategory = SYSDEF_DEVICE_CATEGORY._SYSDEF_DEVICE_CATEGORY_APE;
                     break;
-                case DeviceCategoryInfo.DEVICE_CATEGORY_INFO_HEADSET:
+                case DeviceCategoryInfo.Headset:
                     sysDevCategory = SYSDEF_DEVICE_CATEGORY._SYSDEF_DEVICE_CATEGORY_BLUETOOTH;
                     break;
-                case DeviceCategoryInfo.DEVICE_CATEGORY_INFO_SPEAKERPHONE:
+                case DeviceCategoryInfo.Speaker:
                     sysDevCategory = SYSDEF_DEVICE_CATEGORY._SYSDEF_DEVICE_CATEGORY_CQD;
-                    break;
-                case DeviceCategoryInfo.DEVICE_CATEGORY_INFO_TABLET:
-                    sysDevCategory = SYSDEF_DEVICE_CATEGORY._SYSDEF_DEVICE_CATEGORY_TABLET;
                     break;
                 default:
                     sysDevCategory = SYSDEF_DEVICE_CATEGORY._SYSDEF_DEVICE_CATEGORY_NONE;
@@ -514,7 +512,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
 
             if (ModuleExists)
             {
-                QSM_RESULT Result = QSM_RESULT.QSM_S_OK;
+                QSM_RESULT Result = QSM_RESULT.SUCCESS;
                 foreach (PrimaryIndices Primeidx in tempPrimeIdxList)
                 {
                     SecondIdxList = new List<SecondaryIndices>();
@@ -582,7 +580,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
 
                                     Result = acdbFilePro.SetCalData(isolatedIndex, Primeidx, currentBlock, sysDefData, false);
 
-                                    if (Result != QSM_RESULT.QSM_S_OK)
+                                    if (Result != QSM_RESULT.SUCCESS)
                                     {
                                         // The error text is followed by an early return, so table
                                         // 23 is not processed after a failure in table 24.
@@ -629,7 +627,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
 
             if (ModuleExist3)
             {
-                QSM_RESULT Result = QSM_RESULT.QSM_S_OK;
+                QSM_RESULT Result = QSM_RESULT.SUCCESS;
                 foreach (PrimaryIndices Primeidx in tempPrimeIdxList3)
                 {
                     SecondIdxList3 = new List<SecondaryIndices>();
@@ -689,7 +687,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
 
                                     Result = acdbFilePro.SetCalData(isolatedIndex3, Primeidx, currentBlock, sysDefData, false);
 
-                                    if (Result != QSM_RESULT.QSM_S_OK)
+                                    if (Result != QSM_RESULT.SUCCESS)
                                     {
                                         WaveInputSummaryString += ("Unknown error ");
                                     

@@ -9,6 +9,7 @@ using SystemDefaultDataUtilityInterOp;
 using obviro.mm.avt.UtilityLib;
 using obviro.mm.avt.UtilityLib.Enums;
 using ResourcesLibrary;
+using obviro.mm.avt.UtilityLib.ConverterUtility;
 
 namespace ACDBFileConversionUtility3.ACDB_Conversions
 {
@@ -76,10 +77,10 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                 // list decides whether the summary lines are added.
                 foreach (XmlNode dataBlock in blockUpdateList.FirstChild)
                 {
-                    res = ((IConversionWizardDataProcessor)sessionManager).UpdateModuleVersion(DSP_TYPE.DSP_AUDIO, ConverterUtils.ConvertIDStrToUInt32(dataBlock.Attributes["ID"].Value), dataBlock, false);
+                    res = ((IConversionWizardDataProcessor)sessionManager).UpdateModuleVersion(DSP_TYPE.ADSP, ConverterUtils.ConvertIDStrToUInt32(dataBlock.Attributes["ID"].Value), dataBlock, false);
                 }
 
-                if (res.Code == QSM_RESULT.QSM_OK)
+                if (res.Code == QSM_RESULT.SUCCESS)
                 {
                     // Summary text uses RTF \par control words as line breaks, so the backslash is
                     // doubled in the C# string.
@@ -105,7 +106,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
             {
                 // Mute detection defaults are only written into files of the GLBFILE category;
                 // every other file just gets the new version.
-                if (mgr.FileInfo.FileType == FILE_CATEGORY.GLBFILE)
+                if (mgr.FileInfo.FileType == FILE_CATEGORY.GLOBAL)
                 {
                     ConversionSummary += MuteDetectionUpdates(mgr);
                 }
@@ -127,10 +128,10 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
             foreach (XmlNode dataBlock in blockUpdateList.FirstChild)
             {
                 blockUpdateList.RemoveAll();
-                res = ((IConversionWizardDataProcessor)sessionManager).AddModule(DSP_TYPE.DSP_AUDIO, dataBlock);
+                res = ((IConversionWizardDataProcessor)sessionManager).AddModule(DSP_TYPE.ADSP, dataBlock);
             }
             // The outcome is judged only from the last AddModule result.
-            if (res.Code == QSM_RESULT.QSM_OK)
+            if (res.Code == QSM_RESULT.SUCCESS)
             {
                 newTxt = "Added support for LEC module";
                 ConSummary += "Input: Workspace file \\par ";
@@ -174,25 +175,22 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
             // enum member spelled HEANDSET, and any category not listed here becomes ANY.
             switch (acdbFilePro.FileInfo.DeviceCategory)
             {
-                case DeviceCategoryInfo.SPEAKER_PHONE:
+                case DeviceCategoryInfo.Speaker:
                     devCat = SYSDEF_DEVICE_CATEGORY.SPEAKER_PHONE;
                     break;
 
-                case DeviceCategoryInfo.HEADSET:
+                case DeviceCategoryInfo.Headset:
                     devCat = SYSDEF_DEVICE_CATEGORY.HEANDSET;
                     break;
 
-                case DeviceCategoryInfo.HANDSET:
+                case DeviceCategoryInfo.Handset:
                     devCat = SYSDEF_DEVICE_CATEGORY.HANDSET;
                     break;
 
-                case DeviceCategoryInfo.HANDS_FREE_CAR:
+                case DeviceCategoryInfo.Bluetooth:
                     devCat = SYSDEF_DEVICE_CATEGORY.AUTO_HFK;
                     break;
 
-                case DeviceCategoryInfo.EAR_PIECE:
-                    devCat = SYSDEF_DEVICE_CATEGORY.EAR_PIECE;
-                    break;
 
                 default:
                     devCat = SYSDEF_DEVICE_CATEGORY.ANY;
@@ -214,7 +212,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
             List<SecondaryIndices> tempSIVoiceProc = null;
             if (vpTxPathFileExists == true)
             {
-                QSM_RESULT qsmres = QSM_RESULT.QSM_OK;
+                QSM_RESULT qsmres = QSM_RESULT.SUCCESS;
                 foreach (PrimaryIndices pi in txPrimeVPIndices)
                 {
                     tempSIVoiceProc = new List<SecondaryIndices>();
@@ -421,7 +419,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                                         // visited, and the success line is not added. errMsg is
                                         // never set, so the text ends right after "Unknown error
                                         // ".
-                                        if (qsmres != QSM_RESULT.QSM_OK)
+                                        if (qsmres != QSM_RESULT.SUCCESS)
                                             return strStatus += "Unknown error " + errMsg;
                                         // This flag only controls the summary line at the end; the
                                         // writes above have already been made.
@@ -449,7 +447,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
 
             if (cvpTxPathFileExists == true)
             {
-                QSM_RESULT qsmres = QSM_RESULT.QSM_OK;
+                QSM_RESULT qsmres = QSM_RESULT.SUCCESS;
                 foreach (PrimaryIndices pi in cvpTxPrimeVOCIndices)
                 {
                     tempSICVPProc = new List<SecondaryIndices>();
@@ -640,7 +638,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                                         // Written back into table 5 under the same primary index,
                                         // using the same early return on failure.
                                         qsmres = acdbFilePro.SetCalData(5, pi, saveIdx, my_bloby, true);
-                                        if (qsmres != QSM_RESULT.QSM_OK)
+                                        if (qsmres != QSM_RESULT.SUCCESS)
                                             return strStatus += "Unknown error " + errMsg;
                                         saveChanges = true;
                                     }
@@ -670,7 +668,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
             List<SecondaryIndices> secondaryIdxListVP = null;
             if (voiceProcFileExists == true)
             {
-                QSM_RESULT qsmres = QSM_RESULT.QSM_OK;
+                QSM_RESULT qsmres = QSM_RESULT.SUCCESS;
                 foreach (PrimaryIndices pi in primeIndxListVP)
                 {
                     secondaryIdxListVP = new List<SecondaryIndices>();
@@ -823,7 +821,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                                         // Written back into table 1 with the same early return on
                                         // failure as the other passes.
                                         qsmres = acdbFilePro.SetCalData(1, pi, saveIdx, my_bloby, true);
-                                        if (qsmres != QSM_RESULT.QSM_OK)
+                                        if (qsmres != QSM_RESULT.SUCCESS)
                                             return strStatus += "Unknown error " + errMsg;
                                         saveChanges = true;
                                     }

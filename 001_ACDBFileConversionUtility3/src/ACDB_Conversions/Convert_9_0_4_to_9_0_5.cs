@@ -6,11 +6,11 @@ using System.Xml;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSMInterfaces;
 using obviro.mm.avt.UtilityLib.Enums;
 using AVCSTopologySeqInfo = com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataProcessor.AVCSTopologySeqInfo;
 
 using ACDBFileConversionUtility3.SWP_Conversions;
+using obviro.mm.avt.UtilityLib.ConverterUtility;
 
 namespace ACDBFileConversionUtility3.ACDB_Conversions
 {
@@ -107,7 +107,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
             foreach (IACDBFileManager acdbFilePro in acdbFiles)
             {
                 //audio device acdb specific
-                if ((acdbFilePro.FileInfo.FileType == FILE_CATEGORY.DEVICE) && workingSWP.Contains("MSM8998"))
+                if ((acdbFilePro.FileInfo.FileType == FILE_CATEGORY.AUDIOVOICE) && workingSWP.Contains("MSM8998"))
                 {
                     // For MSM8998 device files, obsolete AudioSphere media-info data is removed
                     // and default enable and strength data is added.
@@ -149,7 +149,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                     //APQ8076 specific
                     if (workingSWP.Contains("APQ8076"))
                     {
-                        if (acdbFilePro.FileInfo.FileType == FILE_CATEGORY.DEVICE)
+                        if (acdbFilePro.FileInfo.FileType == FILE_CATEGORY.AUDIOVOICE)
                         {
                             // The second argument differs by file type: 1 for device files and 4
                             // for global files.

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Xml;
 using QACTSessionManagerNS = com.obviro.mm.avt.qact.QACTSessionManagerNS;
+using obviro.mm.avt.UtilityLib.ConverterUtility;
 
 namespace ACDBFileConversionUtility3.ACDB_Conversions
 {
@@ -102,7 +103,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                     {
                         // Payloads are regenerated only in global files. Other files only receive
                         // the new version stamp.
-                        if (acdbFilePro.FileInfo.FileType == QACTSessionManagerNS.ACDBFileManagerNS.FILE_CATEGORY.GLOBAL_FILE)
+                        if (acdbFilePro.FileInfo.FileType == QACTSessionManagerNS.ACDBFileManagerNS.FILE_CATEGORY.GLOBAL)
                         {
                             ret = updateFluence_v6_to_v7(sessionManager, acdbFilePro, tableID);
                         }
@@ -116,14 +117,14 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                     }
                     // Audiosphere is registered and its interface updated only for APQ8009 global
                     // files. This happens after that file's Fluence payload updates.
-                    if (SWPName.Contains("APQ8009") && acdbFilePro.FileInfo.FileType == QACTSessionManagerNS.ACDBFileManagerNS.FILE_CATEGORY.GLOBAL_FILE)
+                    if (SWPName.Contains("APQ8009") && acdbFilePro.FileInfo.FileType == QACTSessionManagerNS.ACDBFileManagerNS.FILE_CATEGORY.GLOBAL)
                     {
                         QACTSessionManagerNS.QSMResult res = new QACTSessionManagerNS.QSMResult();
                         XmlDocument Audiosphere = new XmlDocument();
                         Audiosphere.LoadXml("<BLOCK_LIST><Block name=\"AUDIOSPHERE\" ID=\"0x00010916\" version=\"1\" type=\"RX\" /></BLOCK_LIST>");
                         foreach (XmlNode Modules in Audiosphere.FirstChild)
                         {
-                             sessionManager.UpdateModuleVersion(obviro.mm.avt.UtilityLib.Enums.DSP_TYPE.DSP_ADSP2, ConverterUtils.ConvertIDStrToUInt32(Modules.Attributes["ID"].Value), Modules, false);
+                             sessionManager.UpdateModuleVersion(obviro.mm.avt.UtilityLib.Enums.DSP_TYPE.ADSP, ConverterUtils.ConvertIDStrToUInt32(Modules.Attributes["ID"].Value), Modules, false);
                         }
                         // Reuses the Audiosphere interface update from the 9.0.4 to 9.0.5
                         // conversion and appends its report to the summary.
@@ -146,7 +147,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                 // The true flag differs from the Audiosphere update above, which passes false.
                 foreach (XmlNode updateModule in Fluencev2moduleList.FirstChild.ChildNodes)
                 {
-                    res = sessionManager.UpdateModuleVersion(obviro.mm.avt.UtilityLib.Enums.DSP_TYPE.DSP_ADSP2, ConverterUtils.ConvertIDStrToUInt32(updateModule.Attributes["ID"].Value), updateModule, true);
+                    res = sessionManager.UpdateModuleVersion(obviro.mm.avt.UtilityLib.Enums.DSP_TYPE.ADSP, ConverterUtils.ConvertIDStrToUInt32(updateModule.Attributes["ID"].Value), updateModule, true);
                 }
                 // Only the result of the last module in the list decides whether this line is
                 // added to the summary.
@@ -292,21 +293,21 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
             // channels. Any other category queries the defaults with BEGIN and UNKNOWN.
             switch (acdbFilePro.FileInfo.DeviceCategory)
             {
-                case ResourcesLibrary.DeviceCategoryInfo.SINGLEMIC_HANDSET:
+                case ResourcesLibrary.DeviceCategoryInfo.Handset:
                     {
                         txDevice = SystemDefaultDataUtilityInterOp.SYSDEF_DEVICE_CATEGORY.SYSDEF_DEVICE_CATEGORY_HANDSET;
                         rxChannel = CHANNEL.SINGLE;
                         txChannel = CHANNEL.SINGLE;
                         break;
                     }
-                case ResourcesLibrary.DeviceCategoryInfo.DUALMIC_HANDSET:
+                case ResourcesLibrary.DeviceCategoryInfo.Handset:
                     {
                         txDevice = SystemDefaultDataUtilityInterOp.SYSDEF_DEVICE_CATEGORY.SYSDEF_DEVICE_CATEGORY_HANDSET_DUAL_MIC;
                         rxChannel = CHANNEL.SINGLE;
                         txChannel = CHANNEL.SINGLE;
                         break;
                     }
-                case ResourcesLibrary.DeviceCategoryInfo.SINGLEMIC_HEADSET:
+                case ResourcesLibrary.DeviceCategoryInfo.Headset:
                     {
                         txDevice = SystemDefaultDataUtilityInterOp.SYSDEF_DEVICE_CATEGORY.SYSDEF_DEVICE_CATEGORY_HEADSET;
                         rxChannel = CHANNEL.SINGLE;
@@ -529,19 +530,19 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
             // Tx channel stays UNKNOWN for every category.
             switch (acdbFilePro.FileInfo.DeviceCategory)
             {
-                case ResourcesLibrary.DeviceCategoryInfo.DUALMIC_HANDSET:
+                case ResourcesLibrary.DeviceCategoryInfo.Handset:
                     {
                         txDevice = SystemDefaultDataUtilityInterOp.SYSDEF_DEVICE_CATEGORY.SYSDEF_DEVICE_CATEGORY_HANDSET_DUAL_MIC;
                         rxChannel = CHANNEL.DUAL;
                         break;
                     }
-                case ResourcesLibrary.DeviceCategoryInfo.SINGLEMIC_HEADSET:
+                case ResourcesLibrary.DeviceCategoryInfo.Headset:
                     {
                         txDevice = SystemDefaultDataUtilityInterOp.SYSDEF_DEVICE_CATEGORY.SYSDEF_DEVICE_CATEGORY_HEADSET;
                         rxChannel = CHANNEL.SINGLE;
                         break;
                     }
-                case ResourcesLibrary.DeviceCategoryInfo.DUALMIC_HEADSET:
+                case ResourcesLibrary.DeviceCategoryInfo.Headset:
                     {
                         txDevice = SystemDefaultDataUtilityInterOp.SYSDEF_DEVICE_CATEGORY.SYSDEF_DEVICE_CATEGORY_HEADSET_QUAD_MIC;
                         rxChannel = CHANNEL.QUAD;
@@ -892,17 +893,17 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
             SystemDefaultDataUtilityInterOp.SYSDEF_DEVICE_CATEGORY txDevice = SystemDefaultDataUtilityInterOp.SYSDEF_DEVICE_CATEGORY.SYSDEF_DEVICE_CATEGORY_BEGIN;
             switch (acdbFilePro.FileInfo.DeviceCategory)
             {
-                case ResourcesLibrary.DeviceCategoryInfo.SINGLEMIC_HANDSET:
+                case ResourcesLibrary.DeviceCategoryInfo.Handset:
                     {
                         txDevice = SystemDefaultDataUtilityInterOp.SYSDEF_DEVICE_CATEGORY.SYSDEF_DEVICE_CATEGORY_HANDSET;
                         break;
                     }
-                case ResourcesLibrary.DeviceCategoryInfo.SINGLEMIC_HEADSET:
+                case ResourcesLibrary.DeviceCategoryInfo.Headset:
                     {
                         txDevice = SystemDefaultDataUtilityInterOp.SYSDEF_DEVICE_CATEGORY.SYSDEF_DEVICE_CATEGORY_HEADSET;
                         break;
                     }
-                case ResourcesLibrary.DeviceCategoryInfo.DUALMIC_HANDSET:
+                case ResourcesLibrary.DeviceCategoryInfo.Handset:
                     {
                         txDevice = SystemDefaultDataUtilityInterOp.SYSDEF_DEVICE_CATEGORY.SYSDEF_DEVICE_CATEGORY_HANDSET_DUAL_MIC;
                         break;
@@ -1248,7 +1249,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
             // category keeps BEGIN and UNKNOWN.
             switch (acdbFilePro.FileInfo.DeviceCategory)
             {
-                case ResourcesLibrary.DeviceCategoryInfo.DUALMIC_HANDSET:
+                case ResourcesLibrary.DeviceCategoryInfo.Handset:
                     {
                         txDevice = SystemDefaultDataUtilityInterOp.SYSDEF_DEVICE_CATEGORY.SYSDEF_DEVICE_CATEGORY_HANDSET_DUAL_MIC;
                         rxDevice = SystemDefaultDataUtilityInterOp.SYSDEF_DEVICE_CATEGORY.SYSDEF_DEVICE_CATEGORY_HANDSET_DUAL_MIC;
@@ -1256,7 +1257,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                         rxChannel = CHANNEL.QUAD;
                         break;
                     }
-                case ResourcesLibrary.DeviceCategoryInfo.DUALMIC_HEADSET:
+                case ResourcesLibrary.DeviceCategoryInfo.Headset:
                     {
                         txDevice = SystemDefaultDataUtilityInterOp.SYSDEF_DEVICE_CATEGORY.SYSDEF_DEVICE_CATEGORY_HEADSET_QUAD_MIC;
                         rxDevice = SystemDefaultDataUtilityInterOp.SYSDEF_DEVICE_CATEGORY.SYSDEF_DEVICE_CATEGORY_HEADSET_QUAD_MIC;
@@ -1448,7 +1449,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
             // A single-mic headset sets only the Tx device, so the Rx device stays BEGIN.
             switch (acdbFilePro.FileInfo.DeviceCategory)
             {
-                case ResourcesLibrary.DeviceCategoryInfo.SINGLEMIC_HANDSET:
+                case ResourcesLibrary.DeviceCategoryInfo.Handset:
                     {
                         txDevice = SystemDefaultDataUtilityInterOp.SYSDEF_DEVICE_CATEGORY.SYSDEF_DEVICE_CATEGORY_HANDSET;
                         rxDevice = SystemDefaultDataUtilityInterOp.SYSDEF_DEVICE_CATEGORY.SYSDEF_DEVICE_CATEGORY_HANDSET;
@@ -1456,7 +1457,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                         rxChannel = CHANNEL.SINGLE;
                         break;
                     }
-                case ResourcesLibrary.DeviceCategoryInfo.DUALMIC_HANDSET:
+                case ResourcesLibrary.DeviceCategoryInfo.Handset:
                     {
                         txDevice = SystemDefaultDataUtilityInterOp.SYSDEF_DEVICE_CATEGORY.SYSDEF_DEVICE_CATEGORY_HANDSET_DUAL_MIC;
                         rxDevice = SystemDefaultDataUtilityInterOp.SYSDEF_DEVICE_CATEGORY.SYSDEF_DEVICE_CATEGORY_HANDSET_DUAL_MIC;
@@ -1464,7 +1465,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                         rxChannel = CHANNEL.SINGLE;
                         break;
                     }
-                case ResourcesLibrary.DeviceCategoryInfo.SINGLEMIC_HEADSET:
+                case ResourcesLibrary.DeviceCategoryInfo.Headset:
                     {
                         txDevice = SystemDefaultDataUtilityInterOp.SYSDEF_DEVICE_CATEGORY.SYSDEF_DEVICE_CATEGORY_HEADSET;
                         txChannel = CHANNEL.SINGLE;

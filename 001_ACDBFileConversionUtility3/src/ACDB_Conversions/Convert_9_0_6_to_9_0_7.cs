@@ -7,6 +7,7 @@ using com.obviro.mm.avt.qact.QACTSessionManagerNS;
 using QACTSessionManagerNS = com.obviro.mm.avt.qact.QACTSessionManagerNS;
 using ACDBFileManagerNS = com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
 using QSM_Interfaces = com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces;
+using obviro.mm.avt.UtilityLib.ConverterUtility;
 
 namespace ACDBFileConversionUtility3.ACDB_Conversions
 {
@@ -125,7 +126,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
             // A failed lookup aborts the whole conversion before any file is touched; a null
             // version (module absent) is handled separately below.
             dataRes = sessionManager.GetModuleVersion(DS1AP_MODULE, out version);
-            if(dataRes.Code != QSM_RESULT.QSM_OK)
+            if(dataRes.Code != QSM_RESULT.SUCCESS)
             {
                 ConversionSummary += "--> Unable to get version for DS1AP module!";
                 return false;
@@ -156,7 +157,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
             List<uint> DS1APTopologyList = GetTopologyListContainingModule(sessionManager, DS1AP_MODULE);
             foreach (ACDBFileManagerNS.IACDBFileManager fileIt in aCDBFilesObj)
             {
-                if(fileIt.FileInfo.FileType == ACDBFileManagerNS.FILE_CATEGORY.LE_DATA)
+                if(fileIt.FileInfo.FileType == ACDBFileManagerNS.FILE_CATEGORY.AUDIOVOICE)
                 {
                     // Defaults are written only when the module is still at version 0; the
                     // workspace entry is raised to version 2 afterwards.
@@ -193,12 +194,12 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                 // update.
                 foreach (XmlNode block in newModule.FirstChild)
                 {
-                    dataRes = sessionManager.UpdateModuleVersion(obviro.mm.avt.UtilityLib.Enums.DSP_TYPE.MSM, ConverterUtils.ConvertIDStrToUInt32(block.Attributes["ID"].Value), block, false);
+                    dataRes = sessionManager.UpdateModuleVersion(obviro.mm.avt.UtilityLib.Enums.DSP_TYPE.ADSP, ConverterUtils.ConvertIDStrToUInt32(block.Attributes["ID"].Value), block, false);
                 }
 
                 // A failed workspace update adds nothing to the summary and does not change the
                 // returned status.
-                if (dataRes.Code == QSM_RESULT.QSM_OK)
+                if (dataRes.Code == QSM_RESULT.SUCCESS)
                 {
                     string tData = "";
                     tData = "--> Updated DS1AP module version. \\par ";
@@ -274,7 +275,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
 
             if (chkPrIdx)
             {
-                QACTSessionManagerNS.QSM_RESULT retStatus = QACTSessionManagerNS.QSM_RESULT.QSM_OK;
+                QACTSessionManagerNS.QSM_RESULT retStatus = QACTSessionManagerNS.QSM_RESULT.SUCCESS;
                 foreach (ACDBFileManagerNS.PrimaryIndices pIdxObj in PrIndicesList)
                 {
                     QSM_Interfaces.ACDBDataProcessor.DeviceProperties devPropertiesInfo = null;
@@ -369,7 +370,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                                     ACDBFileManagerNS.SecondaryIndices SecondaryIndicesInstance = new ACDBFileManagerNS.SecondaryIndices(extSecindicesList.ToArray());
 
                                     retStatus = acdbFilePro.SetCalData(ACDBFileManagerNS.ACDB_DATA_OBJECT.PBE_A_ID, pIdxObj, SecondaryIndicesInstance, sysParamData, true);
-                                    if (retStatus != QACTSessionManagerNS.QSM_RESULT.QSM_OK)
+                                    if (retStatus != QACTSessionManagerNS.QSM_RESULT.SUCCESS)
                                     {
                                         // msg is never filled, so the error text carries no
                                         // detail.
@@ -435,7 +436,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                             if (sIndices.IdxValueList[sIndices.IdxValueList.Count - 1] == 0x1312C) //Check for ANC PID
                             {
                                 byte[] curCalData;
-                                if (acdbFilePro.GetCalData(ACDBFileManagerNS.ACDB_DATA_OBJECT.CVD_A_ID, pIdxObj, sIndices, out curCalData) == QACTSessionManagerNS.QSM_RESULT.QSM_OK)
+                                if (acdbFilePro.GetCalData(ACDBFileManagerNS.ACDB_DATA_OBJECT.CVD_A_ID, pIdxObj, sIndices, out curCalData) == QACTSessionManagerNS.QSM_RESULT.SUCCESS)
                                 {
                                     object sysDataObj = new object();
 
@@ -453,7 +454,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                                         {
                                             byte[] sysParamData = (byte[])sysDataObj;
                                             retVal.Code = acdbFilePro.SetCalData(ACDBFileManagerNS.ACDB_DATA_OBJECT.CVD_A_ID, pIdxObj, sIndices, sysParamData, true);
-                                            if (retVal.Code != QACTSessionManagerNS.QSM_RESULT.QSM_OK)
+                                            if (retVal.Code != QACTSessionManagerNS.QSM_RESULT.SUCCESS)
                                             {
                                                 summary += "Unable to update data for ANC_CONFIG";
                                                 return retVal;

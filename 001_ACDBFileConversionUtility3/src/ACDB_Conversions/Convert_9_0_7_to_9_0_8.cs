@@ -4,7 +4,6 @@ using System.Linq;
 using System.Xml;
 
 using com.obviro.mm.avt.qact.QACTSessionManagerNS;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.QSMErrMgr;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.WorkspaceFileManagerNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataProcessor;
 using QACTSessionManagerNS = com.obviro.mm.avt.qact.QACTSessionManagerNS;
@@ -101,9 +100,9 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                 // block list holds a single block and the loop uses the block already taken.
                 newModuleShoebox.RemoveAll();
 
-                retStatus = sessionManager.AddModule(obviro.mm.avt.UtilityLib.Enums.DSP_TYPE.MSM, block);//add Shobox module info to area vector file
+                retStatus = sessionManager.AddModule(obviro.mm.avt.UtilityLib.Enums.DSP_TYPE.ADSP, block);//add Shobox module info to area vector file
             }
-            if(retStatus.Code == QACTSessionManagerNS.QSM_RESULT.QSM_OK)
+            if(retStatus.Code == QACTSessionManagerNS.QSM_RESULT.SUCCESS)
             {
                 tmpSummary = "Added support for Shoebox reverb module";
                 ConSummary += "Input: Workspace file \\par ";

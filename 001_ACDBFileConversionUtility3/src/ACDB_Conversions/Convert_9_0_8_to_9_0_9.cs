@@ -123,26 +123,26 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                 // Replaces the stereo volume module definition with the multichannel one. This is
                 // done before the data move, so the new module ID is defined when its calibration
                 // is written.
-                retValue = sessionManager.ReplaceModule(DSP_TYPE.ADCM, AUDIO_VOLUME_STEREO_MID, xmlNode);                
+                retValue = sessionManager.ReplaceModule(DSP_TYPE.ADSP, AUDIO_VOLUME_STEREO_MID, xmlNode);                
             }
 
             List<IACDBFileManager> AcdbFileManagerList;
             // get table definition for the volume table
             TableDefinition audprocVolTabDefinition;
-            if (retValue.Code == QSM_RESULT.QSM_OK)
+            if (retValue.Code == QSM_RESULT.SUCCESS)
 			{
 			    retValue = sessionManager.GetTableDefinition(AUDPROCVOLTBL_TABLE_ID, out audprocVolTabDefinition);
 
-			    if (retValue.Code == QSM_RESULT.QSM_OK)
+			    if (retValue.Code == QSM_RESULT.SUCCESS)
 			    {
 				    retValue = sessionManager.GetACDBFileManagers(out AcdbFileManagerList);
-				    if (retValue.Code == QSM_RESULT.QSM_OK)
+				    if (retValue.Code == QSM_RESULT.SUCCESS)
 				    {
 					    foreach (IACDBFileManager Acdb in AcdbFileManagerList)
 					    {
 						    // Only delta files are rewritten; other file categories keep their
 						    // volume table entries unchanged.
-						    if (Acdb.FileInfo.FileType == FILE_CATEGORY.ACDB_DELTA_FILE)
+						    if (Acdb.FileInfo.FileType == FILE_CATEGORY.AUDIOVOICE)
 						    {
 							    List<PrimaryIndices> primaryIndices;
 							    Acdb.GetPrimeIndicesList((uint)AUDPROCVOLTBL_TABLE_ID, out primaryIndices);
@@ -164,14 +164,14 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
 									    {
 										    byte[] tableBytes;
 										    Indices searchIndices;
-										    if (audprocVolTabDefinition.MergePrimaryAndSecondaryToIndices(primInd, secondaryIndex, out searchIndices) == QSM_RESULT.QSM_OK)
+										    if (audprocVolTabDefinition.MergePrimaryAndSecondaryToIndices(primInd, secondaryIndex, out searchIndices) == QSM_RESULT.SUCCESS)
 										    {
 											    // Stereo entries carry two 4-byte gains, left then
 											    // right, so only an 8-byte payload is converted; any
 											    // other length is left in place.
-											    if (searchIndices.IndicesList[TABLE_INDEX.MODULE_ID] == AUDIO_VOLUME_STEREO_MID)
+											    if (searchIndices.IndicesList[TABLE_INDEX.MODULE] == AUDIO_VOLUME_STEREO_MID)
 											    {
-												    if (Acdb.GetCalData(AUDPROCVOLTBL_TABLE_ID, searchIndices, out tableBytes) == QSM_RESULT.QSM_OK)
+												    if (Acdb.GetCalData(AUDPROCVOLTBL_TABLE_ID, searchIndices, out tableBytes) == QSM_RESULT.SUCCESS)
 												    {
 													    if (tableBytes.Length == 8)
 													    {
@@ -244,13 +244,13 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
 														    // the same device and other keys.
 														    foreach (TABLE_INDEX key in searchIndices.IndicesList.Keys)
 														    {
-															    if (key == TABLE_INDEX.MODULE_ID) //modID index
+															    if (key == TABLE_INDEX.MODULE) //modID index
 																{
-                                                                    indices.Add(TABLE_INDEX.MODULE_ID, AUDIO_VOLUME_MULTICHAN_MID);
+                                                                    indices.Add(TABLE_INDEX.MODULE, AUDIO_VOLUME_MULTICHAN_MID);
                                                                 }
-				                                                else if (key == TABLE_INDEX.PARAM_ID) //PID index
+				                                                else if (key == TABLE_INDEX.PARAM) //PID index
 				                                                {
-                                                                    indices.Add(TABLE_INDEX.PARAM_ID, AUDIO_VOLUME_MULTICHAN_PID);
+                                                                    indices.Add(TABLE_INDEX.PARAM, AUDIO_VOLUME_MULTICHAN_PID);
                                                                 }
 				                                                else
 				                                                {
@@ -263,9 +263,9 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                                                         }
                                                     }
                                                     ///find mono module id, datalength == 4 case
-                                                    else if ( searchIndices.IndicesList[TABLE_INDEX.MODULE_ID] == AUDIO_VOLUME_MONO_MID)
+                                                    else if ( searchIndices.IndicesList[TABLE_INDEX.MODULE] == AUDIO_VOLUME_MONO_MID)
                                                     {
-													    if (Acdb.GetCalData(AUDPROCVOLTBL_TABLE_ID, searchIndices, out tableBytes) == QSM_RESULT.QSM_OK)
+													    if (Acdb.GetCalData(AUDPROCVOLTBL_TABLE_ID, searchIndices, out tableBytes) == QSM_RESULT.SUCCESS)
 													    {
 														    // Mono entries carry a single 4-byte gain, so only a
 														    // 4-byte payload is converted.
@@ -312,14 +312,14 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
 														        Dictionary<TABLE_INDEX, uint> indices = new Dictionary<TABLE_INDEX, uint>();
 														        foreach (TABLE_INDEX key in searchIndices.IndicesList.Keys)
 														        {
-															        if (key == TABLE_INDEX.MODULE_ID)
+															        if (key == TABLE_INDEX.MODULE)
 															        {
 
-                                                                        indices.Add(TABLE_INDEX.MODULE_ID, AUDIO_VOLUME_MULTICHAN_MID);
+                                                                        indices.Add(TABLE_INDEX.MODULE, AUDIO_VOLUME_MULTICHAN_MID);
                                                                     }
-                                                                    else if (key == TABLE_INDEX.PARAM_ID)
+                                                                    else if (key == TABLE_INDEX.PARAM)
                                                                     {
-                                                                        indices.Add(TABLE_INDEX.PARAM_ID, AUDIO_VOLUME_MULTICHAN_PID);
+                                                                        indices.Add(TABLE_INDEX.PARAM, AUDIO_VOLUME_MULTICHAN_PID);
                                                                     }
                                                                     else
                                                                     {
@@ -346,7 +346,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
 
             // This only reflects the ReplaceModule and lookup results. Failures inside the
             // per-entry loop do not change retValue.
-            if (retValue.Code == QSM_RESULT.QSM_OK)
+            if (retValue.Code == QSM_RESULT.SUCCESS)
             {
 				Summary = "Replaced AUDIO_VOLUME_STEREO with AUDIO_VOLUME_MULTICHAN";
                 ConSummary += "Input: Workspace file \\par ";

@@ -5,7 +5,6 @@ using System.Text;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
 using System.IO;
-using obviro.mm.avt.UtilityLib.ServiceConsumer;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataProcessor;
 
 
@@ -68,7 +67,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
             {
                 // The wake-up repair applies only to delta files whose SWP name exactly matches
                 // this string. Every file still gets the new version stamp.
-                if (acdbManager.FileInfo.FileType == FILE_CATEGORY.ACDB_DELTA_FILE)
+                if (acdbManager.FileInfo.FileType == FILE_CATEGORY.AUDIOVOICE)
                 {
                     if (acdbManager.FileInfo.VersionInfo.SWPName.Equals(SWP_MSM8998_WP))
                         {                            
@@ -170,7 +169,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
             List<SecondaryIndices> sIndicesList = null;
             if (CalGetSuccess)
             {
-                QSM_RESULT res = QSM_RESULT.QSM_OK;
+                QSM_RESULT res = QSM_RESULT.SUCCESS;
                 foreach (PrimaryIndices primeIndices_TableId in pIndicesList_TableId)
                 {
                     sIndicesList = new List<SecondaryIndices>();
@@ -202,7 +201,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                                 SecondaryIndices modulePIdx = new SecondaryIndices(tempModuleIndexList);
 
                                 res = acdbFilePro.SetCalData(14, primeIndices_TableId, modulePIdx, calData, true);
-                                if (res == QSM_RESULT.QSM_OK)
+                                if (res == QSM_RESULT.SUCCESS)
                                     isUpdated = true;
                             }
                         }

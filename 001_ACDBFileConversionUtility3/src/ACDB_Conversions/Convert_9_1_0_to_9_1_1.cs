@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Xml;
 using obviro.mm.avt.UtilityLib;
 using QACTSessionManagerNS = com.obviro.mm.avt.qact.QACTSessionManagerNS;
+using Enums = obviro.mm.avt.UtilityLib.Enums;
 
 namespace ACDBFileConversionUtility3.ACDB_Conversions
 {
@@ -73,7 +74,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
             {
                 // Only GLBCAL files have their Timewarp calibration data removed, but every file
                 // gets the new version stamp.
-                if (fileMgr.FileInfo.FileType == QACTSessionManagerNS.ACDBFileManagerNS.FILE_CATEGORY.GLBCAL)
+                if (fileMgr.FileInfo.FileType == QACTSessionManagerNS.ACDBFileManagerNS.FILE_CATEGORY.GLOBAL)
                 {
                     this.ConversionSummary += removeTimewrapModule(fileMgr);
                 }
@@ -95,7 +96,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                 xmlDoc.LoadXml(
                     @"<TOPOLOGY name=""VOICE_RX_Default_V2"" ID=""0x00010F8A"" type=""RX"" version=""2""><Block name=""RX_GAIN"" ID=""0x00010F20"" /><Block name=""RX_VOICE_FNS"" ID=""0x00010EEB"" dynamicModule=""true"" /><Block name=""RX_VOICE_WV_V2"" ID=""0x00010F1A"" /><Block name=""RX_VOICE_WV"" ID=""0x00010EE2"" /><Block name=""RX_VOICE_AIG"" ID=""0x00010EFF"" gain_dependant=""Yes"" inBasicView=""true"" /><Block name=""RX_VOICE_DRC"" ID=""0x00010EF2"" gain_dependant=""Yes"" inBasicView=""true"" /><Block name=""RX_VOICE_FIR"" ID=""0x00010EEA"" gain_dependant=""Yes"" /><Block name=""RX_VOICE_IIR"" ID=""0x00010EE8"" gain_dependant=""Yes"" inBasicView=""true"" /><Block name=""RX_VOICE_VOL"" ID=""0x00010EF5"" gain_dependant=""Yes"" inBasicView=""true"" />         <Block name=""RX_VOICE_AVC_RVE"" ID=""0x00010EE4"" />         <Block name=""RX_VOICE_DEC_GAIN"" ID=""0x00010EFA"" inBasicView=""true"" /><Block name=""RX_VOICE_PBE"" ID=""0x00010EE5"" /><Block name=""RX_VOICE_HPF"" ID=""0x00010F12"" /><Block name=""RX_VOICE_MBDRC_V2"" ID=""0x00010F23"" dynamicModule=""true"" /><Block name=""RX_VOICE_SPKR_GAIN"" ID=""0x00010EF9"" inBasicView=""true"" /></TOPOLOGY>");
                 // The RX default V2 topology is registered only for the VOIP_RX area.
-                QSMResult = dataProcessor.AddNewTopology(xmlDoc.FirstChild, Enums.AREA.VOIP_RX);
+                QSMResult = dataProcessor.AddNewTopology(xmlDoc.FirstChild, Enums.AREA.VOICE_COPP_RX);
                 if (QSMResult.Code == QACTSessionManagerNS.QSM_RESULT.SUCCESS)
                 {
                     summary = "Added support for VOICE_RX_Default_V2.";
@@ -107,8 +108,8 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                     @"<TOPOLOGY name=""VOICE_TX_SM_ECNS_V2"" ID=""0x00010F89"" type=""TX"" version=""2""><Block name=""TX_VOICE_IIR"" ID=""0x00010EE7"" dynamicModule=""true"" /><Block name=""TX_VOICE_FIR"" ID=""0x00010EE9"" dynamicModule=""true"" /><Block name=""TX_VOICE_AIG"" ID=""0x00010F00"" /><Block name=""TX_VOICE_DRC"" ID=""0x00010EF3"" dynamicModule=""true"" inBasicView=""true"" /><Block name=""TX_VOICE_VOL"" ID=""0x00010EF4"" inBasicView=""true"" /><Block name=""TX_VOICE_SMECNS_V2"" ID=""0x00010F1F"" version=""3"" type=""TX"" /><Block name=""TX_VOICE_IIR_MIC1"" ID=""0x00010EF0"" inBasicView=""true"" /><Block name=""TX_VOICE_MIC_GAIN"" ID=""0x00010EF7"" inBasicView=""true"" /><Block name=""TX_VOICE_HPF"" ID=""0x00010F11"" /></TOPOLOGY>");
                 // The same TX topology is added to both VOICE_TX and VOIP_TX. Only the VOIP_TX
                 // result decides whether the summary line is written.
-                QSMResult = dataProcessor.AddNewTopology(xmlDoc.FirstChild, Enums.AREA.VOICE_TX);
-                QSMResult = dataProcessor.AddNewTopology(xmlDoc.FirstChild, Enums.AREA.VOIP_TX);
+                QSMResult = dataProcessor.AddNewTopology(xmlDoc.FirstChild, Enums.AREA.VOICE_COPP_TX);
+                QSMResult = dataProcessor.AddNewTopology(xmlDoc.FirstChild, Enums.AREA.VOICE_COPP_TX);
                 if (QSMResult.Code == QACTSessionManagerNS.QSM_RESULT.SUCCESS)
                 {
                     summary = "Added support for VOICE_TX_SM_ECNS_V2.";
@@ -119,8 +120,8 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                 xmlDoc.LoadXml(
                     @"<TOPOLOGY name=""VOICE_TX_QuadMicFluence"" ID=""0x00010F75"" type=""TX"" version=""3""><Block name=""TX_VOICE_IIR"" ID=""0x00010EE7"" dynamicModule=""true"" /><Block name=""TX_VOICE_FIR"" ID=""0x00010EE9"" dynamicModule=""true"" /><Block name=""TX_VOICE_AIG"" ID=""0x00010F00"" /><Block name=""TX_VOICE_DRC"" ID=""0x00010EF3"" dynamicModule=""true"" inBasicView=""true"" /><Block name=""TX_VOICE_VOL"" ID=""0x00010EF4"" inBasicView=""true"" /><Block name=""TX_VOICE_IIR_MIC1"" ID=""0x00010EF0"" inBasicView=""true"" /><Block name=""TX_VOICE_IIR_MIC2"" ID=""0x00010EF1"" inBasicView=""true"" /><Block name=""TX_VOICE_MIC_GAIN"" ID=""0x00010EF7"" inBasicView=""true"" /><Block name=""TX_VOICE_HPF"" ID=""0x00010F11"" /><Block name=""TX_VOICE_FLUENCE_PROV2"" ID=""0x00010F17"" version=""6"" type=""TX"" /><Block name=""TX_VOICE_IIR_MIC3"" ID=""0x00010F03"" /><Block name=""TX_VOICE_IIR_MIC4"" ID=""0x00010F04"" /></TOPOLOGY>");
                 // As above, only the second AddNewTopology result is checked.
-                QSMResult = dataProcessor.AddNewTopology(xmlDoc.FirstChild, Enums.AREA.VOICE_TX);
-                QSMResult = dataProcessor.AddNewTopology(xmlDoc.FirstChild, Enums.AREA.VOIP_TX);
+                QSMResult = dataProcessor.AddNewTopology(xmlDoc.FirstChild, Enums.AREA.VOICE_COPP_TX);
+                QSMResult = dataProcessor.AddNewTopology(xmlDoc.FirstChild, Enums.AREA.VOICE_COPP_TX);
 
                 if (QSMResult.Code == QACTSessionManagerNS.QSM_RESULT.SUCCESS)
                 {

@@ -8,6 +8,7 @@ using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
 using Microsoft.Win32;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataProcessor;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.CodecDataProcessor;
+using obviro.mm.avt.UtilityLib.ConverterUtility;
 
 namespace ACDBFileConversionUtility3.Codec_Conversions
 {
@@ -307,7 +308,7 @@ namespace ACDBFileConversionUtility3.Codec_Conversions
         {
             List<IACDBFileInfo> acdbFileInfoList;
             QSMResult qsmResult = sessionManager.GetACDBFilesInfo(out acdbFileInfoList);
-            if (qsmResult.Code != QSM_RESULT.QSM_SUCCESS || acdbFileInfoList.Count == 0)
+            if (qsmResult.Code != QSM_RESULT.SUCCESS || acdbFileInfoList.Count == 0)
                 return false;
 
             // Keeps everything up to and including the last backslash. With no backslash,
@@ -325,7 +326,7 @@ namespace ACDBFileConversionUtility3.Codec_Conversions
 
             sessionManager.setWorkspaceFilePath(outputFile);
             qsmResult = sessionManager.SaveAllFiles();
-            if (qsmResult.Code != QSM_RESULT.QSM_SUCCESS)
+            if (qsmResult.Code != QSM_RESULT.SUCCESS)
             {
                 return false;
             }
@@ -343,7 +344,7 @@ namespace ACDBFileConversionUtility3.Codec_Conversions
             sessionManager.CloseFile(false);
             sessionManager = QACTSessionManagerUtility.CreateInstance();
             QSMResult qsmResult = sessionManager.OpenFile(outputFile, true);
-            if (qsmResult.Code != QSM_RESULT.QSM_SUCCESS)
+            if (qsmResult.Code != QSM_RESULT.SUCCESS)
                 return false;
             return true;
         }

@@ -19,11 +19,11 @@ namespace ACDBFileConversionUtility3.Codec_Conversions
         {
             IEnumerator<CodecProfile> codec_Iter = null;
             QSM_RESULT qsm_Ret = sessionManager.GetAllCodecInfo(out codec_Iter);
-            if (qsm_Ret == QSM_RESULT.QSM_SUCCESS)
+            if (qsm_Ret == QSM_RESULT.SUCCESS)
             {
                 while (codec_Iter.MoveNext())
                 {
-                    if (sessionManager.DeleteCodecData(codec_Iter.Current) != QSM_RESULT.QSM_SUCCESS)
+                    if (sessionManager.DeleteCodecData(codec_Iter.Current) != QSM_RESULT.SUCCESS)
                     {
                         summary += "--> Failed to reset all codec profiles \\par ";
                         return false;
@@ -119,13 +119,13 @@ namespace ACDBFileConversionUtility3.Codec_Conversions
                         // The sink endpoint property is rewritten only when the table-9 removal
                         // succeeds. A TX device gets the headset endpoint, TX_HANDSET gets the
                         // handset endpoint, and any other direction gets 0.
-                        if (acdbFilePro.RemoveCalData(9, pi) == QSM_RESULT.QSM_SUCCESS)
+                        if (acdbFilePro.RemoveCalData(9, pi) == QSM_RESULT.SUCCESS)
                         {
-                            if (dir == DIRECTION.DIRECTION_TX)
+                            if (dir == DIRECTION.TX)
                             {
                                 epValue = (int)HEADSET_LISTEN_EP;
                             }
-                            else if (dir == DIRECTION.DIRECTION_TX_HANDSET)
+                            else if (dir == DIRECTION.TX)
                             {
                                 epValue = (int)HANDSET_LISTEN_EP;
                             }
@@ -142,7 +142,7 @@ namespace ACDBFileConversionUtility3.Codec_Conversions
                         acdbFilePro.RemoveCalData(15, pi);
                         // The WSA GPIO map property is dropped only if table-14 data existed and
                         // was removed.
-                        if (acdbFilePro.RemoveCalData(14, pi) == QSM_RESULT.QSM_SUCCESS)
+                        if (acdbFilePro.RemoveCalData(14, pi) == QSM_RESULT.SUCCESS)
                         {
                             acdbFilePro.RemoveDeviceProperty(devPro.DeviceId, GPIO_MAP_WSA);
                         }
@@ -185,7 +185,7 @@ namespace ACDBFileConversionUtility3.Codec_Conversions
                         PrimaryIndices pi = new PrimaryIndices(new uint[] { devPro.DeviceId });
                         // The notch property is removed only if table-10 data for the device was
                         // removed.
-                        if (acdbFilePro.RemoveCalData(10, pi) == QSM_RESULT.QSM_SUCCESS)
+                        if (acdbFilePro.RemoveCalData(10, pi) == QSM_RESULT.SUCCESS)
                         {
                             acdbFilePro.RemoveDeviceProperty(devPro.DeviceId, PARAM_ID_NOTCH);
                         }
@@ -234,14 +234,14 @@ namespace ACDBFileConversionUtility3.Codec_Conversions
                         PrimaryIndices pi = new PrimaryIndices(new uint[] { devPro.DeviceId });
                         if (devPro.IsAANCDevice())
                         {
-                            if (acdbFilePro.RemoveCalData(17, pi) == QSM_RESULT.QSM_SUCCESS)
+                            if (acdbFilePro.RemoveCalData(17, pi) == QSM_RESULT.SUCCESS)
                             {
                                 acdbFilePro.RemoveDeviceProperty(devPro.DeviceId, ID_RX_AANC_SETTINGS);
                             }
                         }
                         else
                         {
-                            if (acdbFilePro.RemoveCalData(10, pi) == QSM_RESULT.QSM_SUCCESS)
+                            if (acdbFilePro.RemoveCalData(10, pi) == QSM_RESULT.SUCCESS)
                                 acdbFilePro.RemoveDeviceProperty(devPro.DeviceId, ID_AANC_BLOCK);
                         }
                         PropertyData propData = devPro.GetPropertyData(ID_TX_AANC_SETTINGS);

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS;
-using UtilityLib;
 
 namespace ACDBFileConversionUtility3.Codec_Conversions
 {
@@ -34,7 +33,7 @@ namespace ACDBFileConversionUtility3.Codec_Conversions
             IACDBFileManager currAcdbFileManager = null;
             foreach(IACDBFileManager aCDBFileManager in aCDBFileManagers)
             {
-                if (aCDBFileManager.FileInfo.FileType == FILE_CATEGORY.ACDB_FILE)
+                if (aCDBFileManager.FileInfo.FileType == FILE_CATEGORY.CODEC)
                 {
                     currAcdbFileManager = aCDBFileManager;
                     break;

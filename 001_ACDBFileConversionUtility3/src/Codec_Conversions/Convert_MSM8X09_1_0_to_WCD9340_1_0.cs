@@ -26,7 +26,7 @@ namespace ACDBFileConversionUtility3.Codec_Conversions
             // Find VdsP Codec ACDB file
             foreach (IACDBFileManager acdbFilePro in acdbFileManagers)
             {
-                if (acdbFilePro.FileInfo.FileType == FILE_CATEGORY.FILE_CATEGORY_VDSP_CODEC_SPECIFIC)
+                if (acdbFilePro.FileInfo.FileType == FILE_CATEGORY.CODEC)
                 {
                     vdspAcdbFilePro = acdbFilePro;
                     break;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.IO;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS;
-using UtilityLib;
 
 namespace ACDBFileConversionUtility3.Codec_Conversions
 {
@@ -40,7 +39,7 @@ namespace ACDBFileConversionUtility3.Codec_Conversions
             sessionManager.GetACDBFileManagers(out aCDBFileManagers);
             foreach (IACDBFileManager aCDBFileManager in aCDBFileManagers)
             {
-                if (aCDBFileManager.FileInfo.FileType == FILE_CATEGORY.ACDB_FILE)
+                if (aCDBFileManager.FileInfo.FileType == FILE_CATEGORY.CODEC)
                 {
                     break;
                 }

@@ -6,9 +6,8 @@ using System.IO;
 using obviro.mm.avt.UtilityLib.Enums;
 using com.obviro.mm.avt.qact;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSMExceptionNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSMConfigurationManagerNS;
+using obviro.mm.avt.UtilityLib.ConverterUtility;
 
 namespace ACDBFileConversionUtility3.Codec_Conversions
 {
@@ -41,7 +40,7 @@ namespace ACDBFileConversionUtility3.Codec_Conversions
             // neither reset nor handed to the table and chunk steps directly.
             foreach (IACDBFileManager fileManager in acdbFileManagers)
             {
-                if (fileManager.FileInfo.FileType == FILE_CATEGORY.FILE_CATEGORY_CODEC)
+                if (fileManager.FileInfo.FileType == FILE_CATEGORY.CODEC)
                 {
                     codecFileManager = fileManager;
                     break;
@@ -163,7 +162,7 @@ namespace ACDBFileConversionUtility3.Codec_Conversions
         {
             //Create new workspace file
             QSMResult result = ((IConversionWizardDataProcessor)sessionManager).CreateCodecAcdbFileInstance();
-            if (result.Code != QSM_RESULT.QSM_Result_OK)
+            if (result.Code != QSM_RESULT.SUCCESS)
             {
                 msg = result.LogMessage;
                 return false;
@@ -179,8 +178,8 @@ namespace ACDBFileConversionUtility3.Codec_Conversions
         public static bool AddNewWCD9340Tables(IQACTSessionManager sessionManager, IACDBVersionInfo toVersion, ref string msg)
         {
             //for WDSP_Module_Calibration
-            QSMResult result = ((IConversionWizardDataProcessor)sessionManager).AddTable(FILE_CATEGORY.FILE_CATEGORY_CODEC, 33u);
-            if (result.Code == QSM_RESULT.QSM_Result_OK)
+            QSMResult result = ((IConversionWizardDataProcessor)sessionManager).AddTable(FILE_CATEGORY.CODEC, 33u);
+            if (result.Code == QSM_RESULT.SUCCESS)
             {
                 msg += "Added a new table: " + "WDSP_Module_Calibration" + " in Codec.acdb file. \\par ";
             }
@@ -192,8 +191,8 @@ namespace ACDBFileConversionUtility3.Codec_Conversions
             }
 
             //for WDSP_Module_Connection
-            result = ((IConversionWizardDataProcessor)sessionManager).AddTable(FILE_CATEGORY.FILE_CATEGORY_CODEC, 34u);
-            if (result.Code == QSM_RESULT.QSM_Result_OK)
+            result = ((IConversionWizardDataProcessor)sessionManager).AddTable(FILE_CATEGORY.CODEC, 34u);
+            if (result.Code == QSM_RESULT.SUCCESS)
             {
                 msg += "Added a new table: " + "WDSP_Module_Connectionn" + " in Codec.acdb file. \\par ";
             }
@@ -205,8 +204,8 @@ namespace ACDBFileConversionUtility3.Codec_Conversions
             }
 
             //for WDSP_SubGraph_Connection
-            result = ((IConversionWizardDataProcessor)sessionManager).AddTable(FILE_CATEGORY.FILE_CATEGORY_CODEC, 35u);
-            if (result.Code == QSM_RESULT.QSM_Result_OK)
+            result = ((IConversionWizardDataProcessor)sessionManager).AddTable(FILE_CATEGORY.CODEC, 35u);
+            if (result.Code == QSM_RESULT.SUCCESS)
             {
                 msg += "Added a new table: " + "WDSP_SubGraph_Connection" + " in Codec.acdb file. \\par ";
             }
@@ -218,8 +217,8 @@ namespace ACDBFileConversionUtility3.Codec_Conversions
             }
 
             //for WDSP_Dynamic_Module_Info
-            result = ((IConversionWizardDataProcessor)sessionManager).AddTable(FILE_CATEGORY.FILE_CATEGORY_CODEC, 36u);
-            if (result.Code == QSM_RESULT.QSM_Result_OK)
+            result = ((IConversionWizardDataProcessor)sessionManager).AddTable(FILE_CATEGORY.CODEC, 36u);
+            if (result.Code == QSM_RESULT.SUCCESS)
             {
                 msg += "Added a new table: " + "WDSP_Dynamic_Module_Info" + " in Codec.acdb file. \\par ";
             }
@@ -231,8 +230,8 @@ namespace ACDBFileConversionUtility3.Codec_Conversions
             }
 
             //for WDSP_Module_Info_Data
-            result = ((IConversionWizardDataProcessor)sessionManager).AddTable(FILE_CATEGORY.FILE_CATEGORY_CODEC, 37u);
-            if (result.Code == QSM_RESULT.QSM_Result_OK)
+            result = ((IConversionWizardDataProcessor)sessionManager).AddTable(FILE_CATEGORY.CODEC, 37u);
+            if (result.Code == QSM_RESULT.SUCCESS)
             {
                 msg += "Added a new table: " + "WDSP_Module_Info_Data" + " in Codec.acdb file. \\par ";
             }
@@ -308,8 +307,8 @@ namespace ACDBFileConversionUtility3.Codec_Conversions
             // AddModuleDefinition.
             foreach (XmlNode curNode in tempDoc.FirstChild)
             {
-                currentRes = ((IConversionWizardDataProcessor)sessionManager).AddModuleDefinition(DSP_TYPE.DSP_TYPE_CODEC, curNode);
-                if (currentRes.Code != QSM_RESULT.QSM_Result_OK)
+                currentRes = ((IConversionWizardDataProcessor)sessionManager).AddModuleDefinition(DSP_TYPE.CDSP, curNode);
+                if (currentRes.Code != QSM_RESULT.SUCCESS)
                 {
                     msg += "Failed to add module definitions in Workspace file. \\par";
                     msg += currentRes.LogMessage + "\\par";
@@ -337,8 +336,8 @@ namespace ACDBFileConversionUtility3.Codec_Conversions
             // in the workspace.
             foreach (XmlNode curNode in tempDoc.FirstChild)
             {
-                currentRes = ((IConversionWizardDataProcessor)sessionManager).AddParamDefinition(DSP_TYPE.DSP_TYPE_CODEC, curNode);
-                if (currentRes.Code != QSM_RESULT.QSM_Result_OK)
+                currentRes = ((IConversionWizardDataProcessor)sessionManager).AddParamDefinition(DSP_TYPE.CDSP, curNode);
+                if (currentRes.Code != QSM_RESULT.SUCCESS)
                 {
                     msg += "Failed to add parameter definitions in Workspace file. \\par";
                     msg += currentRes.LogMessage + "\\par";
@@ -357,8 +356,8 @@ namespace ACDBFileConversionUtility3.Codec_Conversions
             // exactly 8 characters, or ToUInt64 reads too few bytes and throws. On a little-endian
             // machine, the first character ends up in the lowest byte.
             UInt64 chunkID = BitConverter.ToUInt64(Encoding.ASCII.GetBytes("WDPRPLUT"), 0);
-            currentRes = ((IConversionWizardDataProcessor)sessionManager).AddChunk(FILE_CATEGORY.FILE_CATEGORY_CODEC, chunkID);
-            if (currentRes.Code != QSM_RESULT.QSM_Result_OK)
+            currentRes = ((IConversionWizardDataProcessor)sessionManager).AddChunk(FILE_CATEGORY.CODEC, chunkID);
+            if (currentRes.Code != QSM_RESULT.SUCCESS)
             {
                 msg += "Failed to add device properties chunk in codec.acdb. \\par";
                 msg += currentRes.LogMessage + "\\par";
@@ -375,8 +374,8 @@ namespace ACDBFileConversionUtility3.Codec_Conversions
             // The global properties chunk is built the same way from its own 8-character tag. It
             // must be added before the global property values below, which are written into it.
             UInt64 chunkID = BitConverter.ToUInt64(Encoding.ASCII.GetBytes("WGPRPLUT"), 0);
-            currentRes = ((IConversionWizardDataProcessor)sessionManager).AddChunk(FILE_CATEGORY.FILE_CATEGORY_CODEC, chunkID);
-            if (currentRes.Code != QSM_RESULT.QSM_Result_OK)
+            currentRes = ((IConversionWizardDataProcessor)sessionManager).AddChunk(FILE_CATEGORY.CODEC, chunkID);
+            if (currentRes.Code != QSM_RESULT.SUCCESS)
             {
                 msg += "Failed to add global properties chunk in codec.acdb. \\par";
                 msg += currentRes.LogMessage + "\\par";

@@ -14,6 +14,7 @@ using com.obviro.mm.avt.qact.QACTSessionManagerNS;
 using obviro.mm.avt.UtilityLib.Parsers;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataProcessor;
+using obviro.mm.avt.UtilityLib.ConverterUtility;
 
 namespace ACDBFileConversionUtility3.SWP_Conversions
 {
@@ -281,17 +282,17 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                 qsmRes.Code = acdbFilePro.AddTable((uint)tblListMap[oldTbl]);
                 if (qsmRes.Code != QSM_RESULT.SUCCESS)
                 {
-                    qsmRes.LogError(QSM_RESULT.FAILED, "Cannot add " + Enum.GetName(typeof(TABLE_NEW), tblListMap[oldTbl]));
+                    qsmRes.LogError(QSM_RESULT.ERROR_UNKNOWN, "Cannot add " + Enum.GetName(typeof(TABLE_NEW), tblListMap[oldTbl]));
                 }
             }
 
             TableDefinitions tblDef;
             ((IConversionWizardDataProcessor)sessionMgr).GetAnyTableDefinition(acdbVerInfo, out tblDef);
 
-            acdbFilePro.ParseCalTables(ref qsmRes, tblDef, PARSE_MODE.QWSP);
+            acdbFilePro.ParseCalTables(ref qsmRes, tblDef, PARSE_MODE.JIT);
             if (qsmRes.Code != QSM_RESULT.SUCCESS)
             {
-                qsmRes.LogError(QSM_RESULT.FAILED, "Cannot parse new tables.");
+                qsmRes.LogError(QSM_RESULT.ERROR_UNKNOWN, "Cannot parse new tables.");
             }
             return qsmRes;
         }
@@ -314,7 +315,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                 }
                 else
                 {
-                    qsmRes.LogError(QSM_RESULT.FAILED, "Cannot remove " + Enum.GetName(typeof(TABLE_OLD), oldTbl));
+                    qsmRes.LogError(QSM_RESULT.ERROR_UNKNOWN, "Cannot remove " + Enum.GetName(typeof(TABLE_OLD), oldTbl));
                 }
             }
             return qsmRes;
@@ -429,7 +430,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                 }
                 catch (Exception)
                 {
-                    qsmRes.LogError(QSM_RESULT.FAILED, "Unable to add data for " + Enum.GetName(typeof(TABLE_NEW), tblListMap[oldTbl]));
+                    qsmRes.LogError(QSM_RESULT.ERROR_UNKNOWN, "Unable to add data for " + Enum.GetName(typeof(TABLE_NEW), tblListMap[oldTbl]));
                 }
             }
 
@@ -485,7 +486,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
 
             foreach (IACDBFileManager acdbFilePro in acdbFilePros)
             {
-                if (acdbFilePro.FileInfo.FileType == FILE_CATEGORY.AUDIO)
+                if (acdbFilePro.FileInfo.FileType == FILE_CATEGORY.AUDIOVOICE)
                 {
                     this.ConversionSummary += ACDB_Conversions.Convert_9_0_0_to_9_0_1.RemoveUnsupportedModules(acdbFilePro,
                                                                                                 deprecatedModules);
@@ -519,7 +520,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                     24u});
                     foreach (uint tableId in TablesToBeUpdated)
                     {
-                        if (acdbFilePro.FileInfo.FileType == FILE_CATEGORY.AUDIO)
+                        if (acdbFilePro.FileInfo.FileType == FILE_CATEGORY.AUDIOVOICE)
                         {
                             retVal = ACDB_Conversions.Convert_9_0_5_to_9_0_6.updateFluence_v6_to_v7(sessionManager, acdbFilePro, tableId);
                         }
@@ -535,7 +536,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                     }
                     this.ConversionSummary += ACDB_Conversions.Convert_9_0_10_to_9_0_11.CorrectMadVersion(acdbFilePro);
                 }
-                else if (acdbFilePro.FileInfo.FileType == FILE_CATEGORY.VOICE)
+                else if (acdbFilePro.FileInfo.FileType == FILE_CATEGORY.AUDIOVOICE)
                 {                    
                     this.ConversionSummary += ACDB_Conversions.Convert_9_0_1_to_9_0_2.removeTimewrapModule(acdbFilePro);
                     List<uint> voiceTablesToBeDeleted = new List<uint>(new uint[] {
@@ -567,7 +568,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             {
                 #region Remove unsupported modules from Workspace file.
                 string modulesSummary = "";
-                qsmRes = ((IConversionWizardDataProcessor)sessionManager).RemoveUnsupportedModules(DSP_TYPE.PRIMARY, removedModules);
+                qsmRes = ((IConversionWizardDataProcessor)sessionManager).RemoveUnsupportedModules(DSP_TYPE.ADSP, removedModules);
 
                 if (qsmRes.Code == QSM_RESULT.SUCCESS)
                 {
@@ -582,7 +583,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                 }
 
                 modulesSummary = "";
-                qsmRes = ((IConversionWizardDataProcessor)sessionManager).RemoveUnsupportedModules(DSP_TYPE.PRIMARY, deprecatedModules);
+                qsmRes = ((IConversionWizardDataProcessor)sessionManager).RemoveUnsupportedModules(DSP_TYPE.ADSP, deprecatedModules);
 
                 if (qsmRes.Code == QSM_RESULT.SUCCESS)
                 {
@@ -605,8 +606,8 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                 doc.LoadXml("<Block name=\"TX_VOICE_FLUENCE_PROV2\" ID=\"0x00010F17\" type=\"TX\" version=\"4\"/>");
 
                 // update 2 existing modules 
-                qsmRes = ((IConversionWizardDataProcessor)sessionManager).ReplaceModule(DSP_TYPE.PRIMARY, TX_VOICE_FPECNS_QM, doc.FirstChild);
-                qsmRes = ((IConversionWizardDataProcessor)sessionManager).ReplaceModule(DSP_TYPE.PRIMARY, TX_VOICE_FLUENCE_PROV2, doc.FirstChild);
+                qsmRes = ((IConversionWizardDataProcessor)sessionManager).ReplaceModule(DSP_TYPE.ADSP, TX_VOICE_FPECNS_QM, doc.FirstChild);
+                qsmRes = ((IConversionWizardDataProcessor)sessionManager).ReplaceModule(DSP_TYPE.ADSP, TX_VOICE_FLUENCE_PROV2, doc.FirstChild);
 
                 if (qsmRes.Code == QSM_RESULT.SUCCESS)
                 {
@@ -625,7 +626,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                 foreach (XmlNode moduleNode in doc.FirstChild)
                 {
                     doc.RemoveAll();
-                    qsmRes = ((IConversionWizardDataProcessor)sessionManager).AddModuleDefinition(DSP_TYPE.PRIMARY, moduleNode);
+                    qsmRes = ((IConversionWizardDataProcessor)sessionManager).AddModuleDefinition(DSP_TYPE.ADSP, moduleNode);
                 }
 
                 if (qsmRes.Code == QSM_RESULT.SUCCESS)
@@ -648,7 +649,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                 doc.RemoveAll();
                 doc.LoadXml("<TOPOLOGY name=\"VOICE_RX_Default_V3\" ID=\"0x00010F8B\" type=\"RX\"><Block name =\"RX_GAIN\" ID=\"0x00010F20\"/><Block name =\"RX_VOICE_FNS_V2\" ID=\"0x00010F24\" dynamicModule=\"true\"/><Block name =\"RX_VOICE_WV_V2\" ID=\"0x00010F1A\"/><Block name =\"RX_VOICE_WV\" ID=\"0x00010EE2\"/><Block name =\"RX_VOICE_AIG\" ID=\"0x00010EFF\" gain_dependant=\"Yes\" inBasicView=\"true\"/><Block name =\"RX_VOICE_DRC\" ID=\"0x00010EF2\" gain_dependant=\"Yes\" inBasicView=\"true\"/><Block name =\"RX_VOICE_FIR\" ID=\"0x00010EEA\" gain_dependant=\"Yes\"/><Block name =\"RX_VOICE_IIR\" ID=\"0x00010EE8\" gain_dependant=\"Yes\" inBasicView=\"true\"/><Block name =\"RX_VOICE_VOL\" ID=\"0x00010EF5\" gain_dependant=\"Yes\" inBasicView=\"true\"/><Block name =\"RX_VOICE_AVC_RVE\" ID=\"0x00010EE4\"/><Block name =\"RX_VOICE_DEC_GAIN\" ID=\"0x00010EFA\" inBasicView=\"true\"/><Block name =\"RX_VOICE_PBE\" ID=\"0x00010EE5\"/><Block name =\"RX_VOICE_HPF\" ID=\"0x00010F12\" /><Block name =\"RX_VOICE_MBDRC_V2\" ID=\"0x00010F23\" dynamicModule = \"true\"/><Block name =\"RX_VOICE_SPKR_GAIN\" ID=\"0x00010EF9\" inBasicView=\"true\"/></TOPOLOGY>");
 
-                qsmRes = ((IConversionWizardDataProcessor)sessionManager).AddNewTopology(doc.FirstChild, AREA.ALL);
+                qsmRes = ((IConversionWizardDataProcessor)sessionManager).AddNewTopology(doc.FirstChild, AREA.VOICE_COPP_RX);
                 if (qsmRes.Code == QSM_RESULT.SUCCESS)
                 {
                     modulesSummary = "Added support for VOICE_RX_Default_V3.";
@@ -697,7 +698,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
 
                 foreach (XmlNode module in xmlDoc.FirstChild)
                 {
-                    qsmRes1 = ((IConversionWizardDataProcessor)sessionManager).UpdateModuleVersion(DSP_TYPE.PRIMARY, ConverterUtils.ConvertIDStrToUInt32(module.Attributes["ID"].Value), module, false);
+                    qsmRes1 = ((IConversionWizardDataProcessor)sessionManager).UpdateModuleVersion(DSP_TYPE.ADSP, ConverterUtils.ConvertIDStrToUInt32(module.Attributes["ID"].Value), module, false);
                 }
 
                 if (qsmRes1.Code == QSM_RESULT.SUCCESS)
@@ -713,7 +714,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                 xmlDoc.LoadXml("<BLOCK_LIST><Block name=\"TX_VOICE_FV5ECNS_SM\" ID=\"0x00010F09\" version=\"8\" type=\"TX\" /><Block name=\"TX_VOICE_FV5ECNS_DM\" ID=\"0x00010F0A\" version=\"9\" type=\"TX\" /><Block name=\"TX_VOICE_FLUENCE_PROV2\" ID=\"0x00010F17\" version=\"6\" type=\"TX\" /><Block name=\"TX_VOICE_DM_FV5_BROADSIDE\" ID=\"0x00010F18\" version=\"5\" type=\"TX\" /><Block name=\"TX_VOICE_SMECNS_V2\" ID=\"0x00010F1F\" version=\"3\" type=\"TX\" /></BLOCK_LIST>");
                 foreach (XmlNode module in xmlDoc.FirstChild.ChildNodes)
                 {
-                    qsmRes2 = ((IConversionWizardDataProcessor)sessionManager).UpdateModuleVersion(DSP_TYPE.PRIMARY, ConverterUtils.ConvertIDStrToUInt32(module.Attributes["ID"].Value), module, false);
+                    qsmRes2 = ((IConversionWizardDataProcessor)sessionManager).UpdateModuleVersion(DSP_TYPE.ADSP, ConverterUtils.ConvertIDStrToUInt32(module.Attributes["ID"].Value), module, false);
                     if (qsmRes2.Code == QSM_RESULT.SUCCESS)
                     {
                         modulesSummary = "-->" + "\\b Updated Fluence/Fluence Pro and SMECNS Modules \\b0" + " \\par ";
@@ -737,7 +738,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                     xmlDoc.LoadXml("<BLOCK_LIST><Block name=\"AUDIO_DS1AP\" ID=\"0x00010775\" version=\"2\" type=\"RX\" /></BLOCK_LIST>");
                     foreach (XmlNode module in xmlDoc.FirstChild)
                     {
-                        qsmRes3 = ((IConversionWizardDataProcessor)sessionManager).UpdateModuleVersion(DSP_TYPE.PRIMARY, ConverterUtils.ConvertIDStrToUInt32(module.Attributes["ID"].Value), module, false);
+                        qsmRes3 = ((IConversionWizardDataProcessor)sessionManager).UpdateModuleVersion(DSP_TYPE.ADSP, ConverterUtils.ConvertIDStrToUInt32(module.Attributes["ID"].Value), module, false);
                     }
                     if (qsmRes3.Code == QSM_RESULT.SUCCESS)
                     {
@@ -767,7 +768,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                     xmlDoc.LoadXml("<BLOCK_LIST><Block name=\"AUDIO_TX_AIG\" ID=\"0x00010716\" version=\"0\" type=\"BOTH\" /></BLOCK_LIST>");
                     foreach (XmlNode module in xmlDoc.FirstChild)
                     {
-                        ((IConversionWizardDataProcessor)sessionManager).UpdateModuleVersion(DSP_TYPE.PRIMARY, ConverterUtils.ConvertIDStrToUInt32(module.Attributes["ID"].Value), module, false);
+                        ((IConversionWizardDataProcessor)sessionManager).UpdateModuleVersion(DSP_TYPE.ADSP, ConverterUtils.ConvertIDStrToUInt32(module.Attributes["ID"].Value), module, false);
                     }
                 }
                 #endregion
@@ -820,10 +821,10 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             #region ACDB Conversions - 1. add new tables, 2. update data to new tables, 3. remove old tables
             foreach (IACDBFileManager acdbFilePro in acdbFilePros)
             {
-                if ((acdbFilePro.FileInfo.FileType == FILE_CATEGORY.AUDIO) ||
-                    (acdbFilePro.FileInfo.FileType == FILE_CATEGORY.VOICE))
+                if ((acdbFilePro.FileInfo.FileType == FILE_CATEGORY.AUDIOVOICE) ||
+                    (acdbFilePro.FileInfo.FileType == FILE_CATEGORY.AUDIOVOICE))
                 {
-                    if (acdbFilePro.FileInfo.FileType == FILE_CATEGORY.VOICE)
+                    if (acdbFilePro.FileInfo.FileType == FILE_CATEGORY.AUDIOVOICE)
                     {
                         this.ConversionSummary += "Input: Global ACDB file.\\par ";
                         uint globalInfo = 1;
@@ -917,12 +918,12 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             // update AVCS structure and software version of the ACDB files
             foreach (IACDBFileManager acdbFilePro in acdbFilePros)
             {
-                if ((acdbFilePro.FileInfo.FileType == FILE_CATEGORY.AUDIO) ||
-                        (acdbFilePro.FileInfo.FileType == FILE_CATEGORY.VOICE))
+                if ((acdbFilePro.FileInfo.FileType == FILE_CATEGORY.AUDIOVOICE) ||
+                        (acdbFilePro.FileInfo.FileType == FILE_CATEGORY.AUDIOVOICE))
                 {
                     // Only the global voice file carries the AVCS topology sequence that is
                     // rewritten here.
-                    if (acdbFilePro.FileInfo.FileType == FILE_CATEGORY.VOICE)
+                    if (acdbFilePro.FileInfo.FileType == FILE_CATEGORY.AUDIOVOICE)
                     {
                         this.ConversionSummary += "Input: Global ACDB file.\\par ";
                         this.ConversionSummary += UpdateAVCSstructureWithProcIDs(acdbFilePro);
@@ -1028,9 +1029,9 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                     // loop then moves to the next resource and adds nothing to the summary.
                     xd = System.Xml.Linq.XDocument.Load(reader);
 
-                    DSP_TYPE dspType = DSP_TYPE.PRIMARY;
+                    DSP_TYPE dspType = DSP_TYPE.ADSP;
                     List<IModuleDefinition> modDefList = null;
-                    ParseResult result = AvsFileParser.ParseFile(xd, ref dspType, ref modDefList);
+                    ParseResult result = AvsFileParser.ParseFile(xd, out dspType, out modDefList);
                     if (result.Code != ParseResult.ERROR_CODE.SUCCESS)
                     {
                         this.ConversionSummary += "ERROR: Parsing AVS file: " + str + " \\par ";
@@ -1044,7 +1045,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
 
                         // If the module already exists, it is reported as a duplicate and its name
                         // is not updated.
-                        if (qsmRes.Code == QSM_RESULT.MODULE_DES_EXISTS)
+                        if (qsmRes.Code == QSM_RESULT.ERROR_MODULE_ALREADY_PRESENT)
                         {
                             this.ConversionSummary += "ERROR: Duplicate module found in AVS files: " + modDef.ModuleName + " \\par ";                            
                         }
@@ -1054,7 +1055,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                         }
                         else if (qsmRes.Code == QSM_RESULT.SUCCESS)
                         {
-                            qsmRes = ((IConversionWizardDataProcessor)sessionManager).UpdateModuleName(DSP_TYPE.PRIMARY, modDef.ModuleId, modDef.ModuleDisplayName);
+                            qsmRes = ((IConversionWizardDataProcessor)sessionManager).UpdateModuleName(DSP_TYPE.ADSP, modDef.ModuleId, modDef.ModuleDisplayName);
 
                             if (qsmRes.Code != QSM_RESULT.SUCCESS)
                             {
@@ -1253,7 +1254,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                             if (!paramDefinitions.ContainsKey(pid))
                             {
                                 IParamDefinition pidDef = null;
-                                ((IConversionWizardDataProcessor)sessionManager).GetParamDefinitionObject(DSP_TYPE.PRIMARY, pid, out pidDef);
+                                ((IConversionWizardDataProcessor)sessionManager).GetParamDefinitionObject(DSP_TYPE.ADSP, pid, out pidDef);
                                 if (pidDef != null)
                                 {
                                     paramDefinitions.Add(pid, pidDef);
@@ -1263,7 +1264,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                     }
 
                     DSPModuleDefinition moduleXmlDef = new DSPModuleDefinition(moduleXEle, paramDefinitions, false);
-                    ((IConversionWizardDataProcessor)sessionManager).AddModule(DSP_TYPE.PRIMARY, (IModuleDefinition)moduleXmlDef);
+                    ((IConversionWizardDataProcessor)sessionManager).AddModule(DSP_TYPE.ADSP, (IModuleDefinition)moduleXmlDef);
                     ValidateWithSessionModule(moduleXmlDef);
                 }
             }
@@ -1315,7 +1316,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                         }
                         if (paramInterface != null)
                         {
-                            DSPParamDefinition.GetInterfaceObject(paramInterface, structList, ref paramDef);
+                            DSPParamDefinition.GetInterfaceObject(paramInterface, structList, out paramDef);
                             paramDefinitions.Add(pidID, paramDef);
                         }
                     }
@@ -1373,9 +1374,9 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                     foreach (IParamDefinition pid in module.ParamDefinitions)
                     {
                         //Searching calibration PIDs
-                        if ((pid.ToolPolicy == TOOL_POLICY.CAL_ONLY) ||
-                            (pid.ToolPolicy == TOOL_POLICY.ALL) ||
-                            (pid.ToolPolicy == TOOL_POLICY.CAL_AND_RTC))
+                        if ((pid.ToolPolicy == TOOL_POLICY.CALIBRATION) ||
+                            (pid.ToolPolicy == TOOL_POLICY.CALIBRATION_AND_RTC) ||
+                            (pid.ToolPolicy == TOOL_POLICY.CALIBRATION_AND_RTC))
                         {
                             // Session versions are read with the same ID parser as the I_id, so a
                             // hex or decimal string compares as a number.
@@ -1425,8 +1426,8 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                                 missingPidStr += "\t " + pid.ParamName + " not found in session! \\par ";
                             }
                         }
-                        else if ((pid.ToolPolicy == TOOL_POLICY.RTC_ONLY) ||
-                            (pid.ToolPolicy == TOOL_POLICY.RTC_MASK) ||
+                        else if ((pid.ToolPolicy == TOOL_POLICY.RTC) ||
+                            (pid.ToolPolicy == TOOL_POLICY.RTC) ||
                             (pid.ToolPolicy == TOOL_POLICY.RTC_READONLY))
                         {
                             if (rtcPidMaps == null)

@@ -56,7 +56,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                 List<DeviceProperties> deviceList = null;
                 foreach (IACDBFileManager file in acdbFiles)
                 {
-                    if (file.FileInfo.FileType == FILE_CATEGORY.GENERAL)
+                    if (file.FileInfo.FileType == FILE_CATEGORY.AUDIOVOICE)
                     {
                         file.GetAllDeviceInfo(out deviceList);
                         foreach (DeviceProperties device in deviceList)
@@ -111,7 +111,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                 // Correct data for the Quad Mic devices
                 foreach (IACDBFileManager fileManager in acdbFiles)
                 {
-                    if (fileManager.FileInfo.FileType == FILE_CATEGORY.GENERAL)
+                    if (fileManager.FileInfo.FileType == FILE_CATEGORY.AUDIOVOICE)
                     {
                         // Quad-mic data is corrected in its own pass, so it finishes for every
                         // GENERAL file before any module is removed in the next loop.
@@ -120,7 +120,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                 }
                 foreach (IACDBFileManager fileManager in acdbFiles)
                 {
-                    if (fileManager.FileInfo.FileType == FILE_CATEGORY.GENERAL)
+                    if (fileManager.FileInfo.FileType == FILE_CATEGORY.AUDIOVOICE)
                     {
                         ConversionSummary += Convert_8952_LA_6_0_3_to_APQ8076_9_0_2.AddClockVotingData(fileManager);
                         ConversionSummary += Convert_8952_LA_6_0_3_to_APQ8076_9_0_2.updateRVEVersion(fileManager, TopoIdsByKeyId);
@@ -141,7 +141,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                         // Update 9.0.1 to 9.0.2 conversion
                         ConversionSummary += Convert_9_0_1_to_9_0_2.MuteDetectionUpdates(fileManager);
                     }
-                    else if (fileManager.FileInfo.FileType == FILE_CATEGORY.VOICE_CVD)
+                    else if (fileManager.FileInfo.FileType == FILE_CATEGORY.AUDIOVOICE)
                     {
                         ConversionSummary += Convert_8996_7_0_7_to_8998_9_0_0.updateAVCSstructure(fileManager, moduleIDsToRemove);
                         ConversionSummary += Convert_8952_LA_6_0_3_to_APQ8076_9_0_2.removeResamplerEnableParam(fileManager, 4);
@@ -190,7 +190,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                 string fileName = "";
                 // This session-wide removal runs after the per-file removals above and uses the
                 // same ID list.
-                QSMResult modulesRemovedRetVal = sessionManager.RemoveUnsupportedModules(DSP_TYPE.AVCS, moduleIDsToRemove);
+                QSMResult modulesRemovedRetVal = sessionManager.RemoveUnsupportedModules(DSP_TYPE.ADSP, moduleIDsToRemove);
 
                 if (QSM_RESULT.SUCCESS == modulesRemovedRetVal.Code)
                 {
@@ -220,7 +220,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                 // Converter 9.0.1 to 9.0.2 conversions
                 foreach (IACDBFileManager file in acdbFiles)
                 {
-                    if (file.FileInfo.FileType == FILE_CATEGORY.GENERAL)
+                    if (file.FileInfo.FileType == FILE_CATEGORY.AUDIOVOICE)
                     {
                         // GENERAL files drop tables 5, 6 and 18, while VOICE_CVD files drop only
                         // table 7.
@@ -239,7 +239,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                             ConversionSummary += "-->Failed to delete data for old voice tables \\par";
                         }
                     }
-                    else if (file.FileInfo.FileType == FILE_CATEGORY.VOICE_CVD)
+                    else if (file.FileInfo.FileType == FILE_CATEGORY.AUDIOVOICE)
                     {
                         voiceTableIDs = new List<uint> { 7 };
                         retVal = Convert_9_0_1_to_9_0_2.RemoveOldVoiceTables(file, sessionManager, voiceTableIDs);
@@ -262,7 +262,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                 //Final wrap-up
                 foreach (IACDBFileManager file in acdbFiles)
                 {
-                    if (file.FileInfo.FileType == FILE_CATEGORY.GENERAL)
+                    if (file.FileInfo.FileType == FILE_CATEGORY.AUDIOVOICE)
                     {
                         // muteDetectionTopoUpdates is never filled in this method, so these calls
                         // always get an empty map.
@@ -270,7 +270,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                         ConversionSummary += Convert_8952_LA_6_0_3_to_APQ8076_9_0_2.addDynamicTableNewCominations(sessionManager, file, muteDetectionTopoUpdates);
                         ConversionSummary += Convert_8952_LA_6_0_3_to_APQ8076_9_0_2.MigrateEVSDataToDynamicTable(file);
                     }
-                    else if (file.FileInfo.FileType == FILE_CATEGORY.VOICE_CVD)
+                    else if (file.FileInfo.FileType == FILE_CATEGORY.AUDIOVOICE)
                     {
                         ConversionSummary += Convert_8952_LA_6_0_3_to_APQ8076_9_0_2.addVocStreamTableNewCominations(file);
                     }

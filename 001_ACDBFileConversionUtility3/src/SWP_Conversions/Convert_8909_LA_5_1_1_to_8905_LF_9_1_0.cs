@@ -4,6 +4,7 @@ using System.Xml;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataProcessor;
 using QACTSessionManagerNS = com.obviro.mm.avt.qact.QACTSessionManagerNS;
 using ACDBFileManagerNS = com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
+using obviro.mm.avt.UtilityLib.ConverterUtility;
 
 namespace ACDBFileConversionUtility3.SWP_Conversions
 {
@@ -41,7 +42,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             List<DeviceProperties> listDeviceProperty = null;
             foreach (ACDBFileManagerNS.IACDBFileManager lstACDBFileManager1 in lstACDBFileManager)
             {
-                if (lstACDBFileManager1.FileInfo.FileType == ACDBFileManagerNS.FILE_CATEGORY.GLOBAL_FILE)
+                if (lstACDBFileManager1.FileInfo.FileType == ACDBFileManagerNS.FILE_CATEGORY.GLOBAL)
                 {
                     lstACDBFileManager1.GetAllDeviceInfo(out listDeviceProperty);
                     foreach (DeviceProperties dev_info in listDeviceProperty)
@@ -92,7 +93,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             // of the update steps below read it.
             foreach (ACDBFileManagerNS.IACDBFileManager acdbfilemanager in lstACDBFileManager)
             {
-                if (acdbfilemanager.FileInfo.FileType == ACDBFileManagerNS.FILE_CATEGORY.GLOBAL_FILE)
+                if (acdbfilemanager.FileInfo.FileType == ACDBFileManagerNS.FILE_CATEGORY.GLOBAL)
                 {
                     Convert_8909_LA_5_1_1_to_8909_LA_9_1_0.correctDataForQuadMicDevice(acdbfilemanager);
                 }
@@ -100,7 +101,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
 
             foreach (ACDBFileManagerNS.IACDBFileManager acdbfilemanager in lstACDBFileManager)
             {
-                if (acdbfilemanager.FileInfo.FileType == ACDBFileManagerNS.FILE_CATEGORY.GLOBAL_FILE)
+                if (acdbfilemanager.FileInfo.FileType == ACDBFileManagerNS.FILE_CATEGORY.GLOBAL)
                 {
                     this.ConversionSummary += Convert_8952_LA_6_0_3_to_APQ8076_9_0_2.AddClockVotingData(acdbfilemanager);
                     this.ConversionSummary += Convert_8952_LA_6_0_3_to_APQ8076_9_0_2.updateRVEVersion(acdbfilemanager, devicePairTopologyMap);
@@ -125,7 +126,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
 
                     foreach (uint TopologyID in Topologieslist)
                     {
-                        if (acdbfilemanager.FileInfo.FileType == ACDBFileManagerNS.FILE_CATEGORY.GLOBAL_FILE)
+                        if (acdbfilemanager.FileInfo.FileType == ACDBFileManagerNS.FILE_CATEGORY.GLOBAL)
                         {
                             retVal = ACDB_Conversions.Convert_9_0_5_to_9_0_6.updateFluence_v6_to_v7(sessionManager, acdbfilemanager, TopologyID);
                         }
@@ -146,7 +147,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
 
                     this.ConversionSummary += ACDB_Conversions.Convert_9_0_10_to_9_0_11.CorrectMadVersion(acdbfilemanager);
                 }
-                else if (acdbfilemanager.FileInfo.FileType == ACDBFileManagerNS.FILE_CATEGORY.VOICE_FILE)
+                else if (acdbfilemanager.FileInfo.FileType == ACDBFileManagerNS.FILE_CATEGORY.AUDIOVOICE)
                 {
                     this.ConversionSummary += Convert_8996_7_0_7_to_8998_9_0_0.updateAVCSstructure(acdbfilemanager, allowedmods);
 
@@ -217,7 +218,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             foreach (XmlNode currNode in xmlTempContents.FirstChild)
             {
                 qsmRes = ((IConversionWizardDataProcessor)sessionManager).UpdateModuleVersion(
-                        obviro.mm.avt.UtilityLib.Enums.DSP_TYPE.DSP_TYPE_ADSP,
+                        obviro.mm.avt.UtilityLib.Enums.DSP_TYPE.ADSP,
                     ConverterUtils.ConvertIDStrToUInt32(currNode.Attributes["ID"].Value), currNode, false);
             }
             if (qsmRes.Code == QACTSessionManagerNS.QSM_RESULT.SUCCESS)
@@ -246,7 +247,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             {
 #pragma warning disable
                 qsmRes1 = ((IConversionWizardDataProcessor)sessionManager).UpdateModuleVersion(
-                        obviro.mm.avt.UtilityLib.Enums.DSP_TYPE.DSP_TYPE_ADSP,
+                        obviro.mm.avt.UtilityLib.Enums.DSP_TYPE.ADSP,
                     ConverterUtils.ConvertIDStrToUInt32(currNode.Attributes["ID"].Value), currNode, true);
 #pragma warning restore
             }
@@ -276,7 +277,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             foreach (XmlNode currNode in xmlTempContents2.FirstChild)
             {
                 qsmres = ((IConversionWizardDataProcessor)sessionManager).UpdateModuleVersion(
-                        obviro.mm.avt.UtilityLib.Enums.DSP_TYPE.DSP_TYPE_ADSP,
+                        obviro.mm.avt.UtilityLib.Enums.DSP_TYPE.ADSP,
                     ConverterUtils.ConvertIDStrToUInt32(currNode.Attributes["ID"].Value), currNode, false);
             }
             if (qsmres.Code == QACTSessionManagerNS.QSM_RESULT.SUCCESS)
@@ -309,7 +310,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             foreach (XmlNode currNode in xmlTempContentsBwe.FirstChild)
             {
                 qsmResBwe = ((IConversionWizardDataProcessor)sessionManager).UpdateModuleVersion(
-                        obviro.mm.avt.UtilityLib.Enums.DSP_TYPE.DSP_TYPE_ADSP,
+                        obviro.mm.avt.UtilityLib.Enums.DSP_TYPE.ADSP,
                     ConverterUtils.ConvertIDStrToUInt32(currNode.Attributes["ID"].Value), currNode, false);
             }
             if (qsmResBwe.Code == QACTSessionManagerNS.QSM_RESULT.SUCCESS)
@@ -332,7 +333,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                 // the only workspace step whose failure sets the result to false.
                 xmlTempContents3.RemoveAll();
                 qsmRes3 = ((IConversionWizardDataProcessor)sessionManager).AddModuleDefinition(
-                        obviro.mm.avt.UtilityLib.Enums.DSP_TYPE.DSP_TYPE_ADSP, currNode);
+                        obviro.mm.avt.UtilityLib.Enums.DSP_TYPE.ADSP, currNode);
             }
             if (qsmRes3.Code == QACTSessionManagerNS.QSM_RESULT.SUCCESS)
             {
@@ -368,7 +369,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             foreach (XmlNode currNode in xmlTempContents4.FirstChild)
             {
                 ((IConversionWizardDataProcessor)sessionManager).UpdateModuleVersion(
-                        obviro.mm.avt.UtilityLib.Enums.DSP_TYPE.DSP_TYPE_ADSP,
+                        obviro.mm.avt.UtilityLib.Enums.DSP_TYPE.ADSP,
                     ConverterUtils.ConvertIDStrToUInt32(currNode.Attributes["ID"].Value), currNode, false);
             }
             }
@@ -376,7 +377,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
 
             // This workspace cleanup uses the same allowed list as the file-level removal, so
             // definitions and data keep the same module set.
-            QSMResult qsmres2 = ((IConversionWizardDataProcessor)sessionManager).RemoveUnsupportedModules(obviro.mm.avt.UtilityLib.Enums.DSP_TYPE.DSP_TYPE_ADSP, allowedmods);
+            QSMResult qsmres2 = ((IConversionWizardDataProcessor)sessionManager).RemoveUnsupportedModules(obviro.mm.avt.UtilityLib.Enums.DSP_TYPE.ADSP, allowedmods);
             if (qsmres2.Code == QACTSessionManagerNS.QSM_RESULT.SUCCESS)
             {
                 ConversionSummary += "Input: Workspace file \\par ";
@@ -399,7 +400,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             }
             foreach (ACDBFileManagerNS.IACDBFileManager acdbfilemanager in lstACDBFileManager)
             {
-                if (acdbfilemanager.FileInfo.FileType == ACDBFileManagerNS.FILE_CATEGORY.GLOBAL_FILE)
+                if (acdbfilemanager.FileInfo.FileType == ACDBFileManagerNS.FILE_CATEGORY.GLOBAL)
                 {
                     // Topology ids whose data is removed from the global tables. Voice files use
                     // their own list below.
@@ -414,7 +415,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                         this.ConversionSummary += "-->Failed to delete data for old voice tables \\par";
                     }
                 }
-                else if (acdbfilemanager.FileInfo.FileType == ACDBFileManagerNS.FILE_CATEGORY.VOICE_FILE)
+                else if (acdbfilemanager.FileInfo.FileType == ACDBFileManagerNS.FILE_CATEGORY.AUDIOVOICE)
                 {
                     List<uint> topologiesToDeleteDataFromVoiceTables = new List<uint>() { 7 };
                     retVal = ACDB_Conversions.Convert_9_0_1_to_9_0_2.RemoveOldVoiceTables(acdbfilemanager, sessionManager, topologiesToDeleteDataFromVoiceTables);
@@ -435,7 +436,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
 
             foreach (ACDBFileManagerNS.IACDBFileManager acdbfilemanager in lstACDBFileManager)
             {
-                if (acdbfilemanager.FileInfo.FileType == ACDBFileManagerNS.FILE_CATEGORY.GLOBAL_FILE)
+                if (acdbfilemanager.FileInfo.FileType == ACDBFileManagerNS.FILE_CATEGORY.GLOBAL)
                 {
                     // The static and dynamic table combination steps run after the old voice
                     // tables have been removed.
@@ -444,7 +445,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
 
                     ConversionSummary += Convert_8952_LA_6_0_3_to_APQ8076_9_0_2.MigrateEVSDataToDynamicTable(acdbfilemanager);
                 }
-                else if (acdbfilemanager.FileInfo.FileType == ACDBFileManagerNS.FILE_CATEGORY.VOICE_FILE)
+                else if (acdbfilemanager.FileInfo.FileType == ACDBFileManagerNS.FILE_CATEGORY.AUDIOVOICE)
                 {
                     ConversionSummary += Convert_8952_LA_6_0_3_to_APQ8076_9_0_2.addVocStreamTableNewCominations(acdbfilemanager);
                 }

@@ -7,10 +7,11 @@ using com.obviro.mm.avt.qact.QACTSessionManagerNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataProcessor;
-using QACTApps;
 using System.Xml;
 using ACDBFileConversionUtility3;
 using ACDBFileConversionUtility3.ACDB_Conversions;
+using obviro.mm.avt.UtilityLib.ConverterUtility;
+using QACTSessionManagerNS = com.obviro.mm.avt.qact.QACTSessionManagerNS;
 #endregion
 
 namespace ACDBFileConversionUtility3.SWP_Conversions
@@ -82,7 +83,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             List<DeviceProperties> deviceinfo = null;
             foreach (IACDBFileManager filemanager in acdbfilelist)
             {
-                if (filemanager.FileInfo.FileType == FILE_CATEGORY.FILE_CATEGORY_ACDB_DATA)
+                if (filemanager.FileInfo.FileType == FILE_CATEGORY.AUDIOVOICE)
                 {
                     filemanager.GetAllDeviceInfo(out deviceinfo);
                     foreach (DeviceProperties device in deviceinfo)
@@ -119,7 +120,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             // topology IDs.
             foreach (IACDBFileManager filemanager in acdbfilelist)
             {
-                if ((filemanager.FileInfo.FileType == FILE_CATEGORY.FILE_CATEGORY_ACDB_DATA))
+                if ((filemanager.FileInfo.FileType == FILE_CATEGORY.AUDIOVOICE))
                 {
                     correctDataForQuadMicDevice(filemanager);
                 }
@@ -128,7 +129,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             {
                 switch (filemanager.FileInfo.FileType)
                 {
-                    case FILE_CATEGORY.FILE_CATEGORY_ACDB_DATA:
+                    case FILE_CATEGORY.AUDIOVOICE:
                         {
                             #region Call Version Conversions here
 
@@ -156,7 +157,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             List<uint> launchTopolyList = new List<uint>() { 1, 5, 23, 24 };
             foreach (uint top in launchTopolyList)
             {
-                if (filemanager.FileInfo.FileType == FILE_CATEGORY.FILE_CATEGORY_ACDB_DATA)
+                if (filemanager.FileInfo.FileType == FILE_CATEGORY.AUDIOVOICE)
                 {
                     retVal = Convert_9_0_5_to_9_0_6.updateFluence_v6_to_v7(sessionManager, filemanager, top);
                 }
@@ -176,7 +177,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                             #endregion
                             break;
                         }
-                    case FILE_CATEGORY.FILE_CATEGORY_WORKSPACE_DATA:
+                    case FILE_CATEGORY.GLOBAL:
                         {
                             #region Call WSP Version conversions here
                             //rel7.0.7
@@ -446,7 +447,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             }
             foreach (IACDBFileManager filemanager in acdbfilelist)
             {
-                if (filemanager.FileInfo.FileType == FILE_CATEGORY.FILE_CATEGORY_ACDB_DATA)
+                if (filemanager.FileInfo.FileType == FILE_CATEGORY.AUDIOVOICE)
                 {
 
                     // Data files and the workspace file pass different table lists to
@@ -465,7 +466,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                     }
                 }
 
-                else if (filemanager.FileInfo.FileType == FILE_CATEGORY.FILE_CATEGORY_WORKSPACE_DATA)
+                else if (filemanager.FileInfo.FileType == FILE_CATEGORY.GLOBAL)
                 {
                     List<uint> CPModule = new List<uint>() { 7 };
 
@@ -489,7 +490,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             foreach (IACDBFileManager filemanager in acdbfilelist)
             {
                 #region Add new table combinations here;
-                if (filemanager.FileInfo.FileType == FILE_CATEGORY.FILE_CATEGORY_ACDB_DATA)
+                if (filemanager.FileInfo.FileType == FILE_CATEGORY.AUDIOVOICE)
                 {
                     // New static and dynamic combinations share modifiedReverbTbl. Both run before
                     // EVS data is migrated to the dynamic table.
@@ -498,7 +499,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                     ConversionSummary += Convert_8952_LA_6_0_3_to_APQ8076_9_0_2.MigrateEVSDataToDynamicTable(filemanager);
 
                 }
-                else if (filemanager.FileInfo.FileType == FILE_CATEGORY.FILE_CATEGORY_WORKSPACE_DATA)
+                else if (filemanager.FileInfo.FileType == FILE_CATEGORY.GLOBAL)
                 {
                     ConversionSummary += Convert_8952_LA_6_0_3_to_APQ8076_9_0_2.addVocStreamTableNewCominations(filemanager);
                 }

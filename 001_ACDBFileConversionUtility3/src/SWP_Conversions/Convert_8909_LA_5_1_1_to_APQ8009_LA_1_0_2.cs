@@ -6,6 +6,7 @@ using obviro.mm.avt.UtilityLib;
 using obviro.mm.avt.UtilityLib.Enums;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataProcessor;
+using obviro.mm.avt.UtilityLib.ConverterUtility;
 
 namespace ACDBFileConversionUtility3.SWP_Conversions
 {
@@ -130,7 +131,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                     }
                     this.ConversionSummary += ACDB_Conversions.Convert_9_0_10_to_9_0_11.CorrectMadVersion(fileManager);
                 }
-                else if (fileManager.FileInfo.FileType == FILE_CATEGORY.BUSTABLE)
+                else if (fileManager.FileInfo.FileType == FILE_CATEGORY.AUDIOVOICE)
                 {
                     this.ConversionSummary += Convert_8996_7_0_7_to_8998_9_0_0.updateAVCSstructure(fileManager, unsupportedModules);
                     this.ConversionSummary += Convert_8952_LA_6_0_3_to_APQ8076_9_0_2.removeResamplerEnableParam(fileManager, 4);
@@ -188,7 +189,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             // elements.
             foreach (XmlNode module in audioSphereModule.FirstChild)
             {
-                result = sessionManager.UpdateModuleVersion(DSP_TYPE.AUDIO_DSP, (Convert.ToUInt32(ConverterUtils.ConvertIDStrToUInt32(module.Attributes["ID"].Value))), module, false);
+                result = sessionManager.UpdateModuleVersion(DSP_TYPE.ADSP, (System.Convert.ToUInt32(ConverterUtils.ConvertIDStrToUInt32(module.Attributes["ID"].Value))), module, false);
             }
 
             // Only the last UpdateModuleVersion result is checked. With a single block that is the
@@ -210,7 +211,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             foreach (XmlNode module in module_.FirstChild.ChildNodes)
             {
                 // True here and false for the other blocks; the version lists differ per module.
-                result = sessionManager.UpdateModuleVersion(DSP_TYPE.AUDIO_DSP, (Convert.ToUInt32(ConverterUtils.ConvertIDStrToUInt32(module.Attributes["ID"].Value))), module, true);
+                result = sessionManager.UpdateModuleVersion(DSP_TYPE.ADSP, (System.Convert.ToUInt32(ConverterUtils.ConvertIDStrToUInt32(module.Attributes["ID"].Value))), module, true);
             }
 
             // Reflects only the final block (0x00010F1F), so failures on the other four modules
@@ -237,7 +238,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                 module__.LoadXml("<BLOCK_LIST><Block name=\"AUDIO_DS1AP\" ID=\"0x00010775\" version=\"2\" type=\"RX\" /></BLOCK_LIST>");
                 foreach (XmlNode module in module__.FirstChild)
                 {
-                    code = sessionManager.UpdateModuleVersion(DSP_TYPE.AUDIO_DSP, (Convert.ToUInt32(ConverterUtils.ConvertIDStrToUInt32(module.Attributes["ID"].Value))), module, false);
+                    code = sessionManager.UpdateModuleVersion(DSP_TYPE.ADSP, (System.Convert.ToUInt32(ConverterUtils.ConvertIDStrToUInt32(module.Attributes["ID"].Value))), module, false);
                 }
 
                 if (code.Code == QSM_RESULT.SUCCESS)
@@ -275,7 +276,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
 
             foreach (XmlNode module in bwe_module_.FirstChild)
             {
-                result = sessionManager.UpdateModuleVersion(DSP_TYPE.AUDIO_DSP, (Convert.ToUInt32(ConverterUtils.ConvertIDStrToUInt32(module.Attributes["ID"].Value))), module, false);
+                result = sessionManager.UpdateModuleVersion(DSP_TYPE.ADSP, (System.Convert.ToUInt32(ConverterUtils.ConvertIDStrToUInt32(module.Attributes["ID"].Value))), module, false);
             }
 
             if (result.Code == QSM_RESULT.SUCCESS)
@@ -299,7 +300,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                 // RemoveAll clears the document while the loop is still enumerating it.
                 // AddModuleDefinition then receives the detached Block node.
                 dtmf_module_.RemoveAll();
-                resultTempo = sessionManager.AddModuleDefinition(DSP_TYPE.AUDIO_DSP, module);
+                resultTempo = sessionManager.AddModuleDefinition(DSP_TYPE.ADSP, module);
             }
 
             // A failed DTMF add is the only workspace step that sets Success to false.
@@ -331,13 +332,13 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                     module____.LoadXml("<BLOCK_LIST><Block name=\"AUDIO_TX_AIG\" ID=\"0x00010716\" version=\"0\" type=\"BOTH\" /></BLOCK_LIST>");
                     foreach (XmlNode module in module____.FirstChild)
                     {
-                        result__ = sessionManager.UpdateModuleVersion(DSP_TYPE.AUDIO_DSP, (Convert.ToUInt32(ConverterUtils.ConvertIDStrToUInt32(module.Attributes["ID"].Value))), module, false);
+                        result__ = sessionManager.UpdateModuleVersion(DSP_TYPE.ADSP, (System.Convert.ToUInt32(ConverterUtils.ConvertIDStrToUInt32(module.Attributes["ID"].Value))), module, false);
                     }
                 }
             }
 
             //Removing deprecated modules from workspace
-            QSMResult removeResult = sessionManager.RemoveUnsupportedModules(DSP_TYPE.AUDIO_DSP, unsupportedModules);
+            QSMResult removeResult = sessionManager.RemoveUnsupportedModules(DSP_TYPE.ADSP, unsupportedModules);
             if (removeResult.Code == QSM_RESULT.SUCCESS)
             {
                 this.ConversionSummary += "Input: Workspace file \\par ";
@@ -377,7 +378,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                         this.ConversionSummary += "-->Failed to delete data for old voice tables \\par";
                     }
                 }
-                else if (fileManager.FileInfo.FileType == FILE_CATEGORY.BUSTABLE)
+                else if (fileManager.FileInfo.FileType == FILE_CATEGORY.AUDIOVOICE)
                 {
                     List<uint> TableIDs = new List<uint> { 7 };
                     Success = ACDB_Conversions.Convert_9_0_1_to_9_0_2.RemoveOldVoiceTables(fileManager, sessionManager, TableIDs);
@@ -412,7 +413,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                     summary_ += Convert_8952_LA_6_0_3_to_APQ8076_9_0_2.MigrateEVSDataToDynamicTable(fileManager);
                     
                 }
-                else if (fileManager.FileInfo.FileType == FILE_CATEGORY.BUSTABLE)
+                else if (fileManager.FileInfo.FileType == FILE_CATEGORY.AUDIOVOICE)
                 {
                     summary_ += Convert_8952_LA_6_0_3_to_APQ8076_9_0_2.addVocStreamTableNewCominations(fileManager);
                 }

@@ -2,9 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Xml;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.SummaryNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
 using obviro.mm.avt.UtilityLib.Enums;
+using obviro.mm.avt.UtilityLib.ConverterUtility;
 
 namespace ACDBFileConversionUtility3.SWP_Conversions
 {
@@ -78,13 +78,13 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
 
                 foreach (IACDBFileManager tempFile in avcFile)
                 {
-                    if (tempFile.FileInfo.FileType == FILE_CATEGORY.GENERAL)
+                    if (tempFile.FileInfo.FileType == FILE_CATEGORY.AUDIOVOICE)
                     {
                         this.ConversionSummary += Convert_8996_7_0_7_to_8998_9_0_0.removeUnsupportedModules(tempFile, moduleToRemoveLsit);
                         this.ConversionSummary += Convert_8996_7_0_7_to_8998_9_0_0.updateFluenceProV1module_with_V2(tempFile);
                         this.ConversionSummary += Convert_8996_7_0_7_to_8998_9_0_0.updateFluenceProV1topo_with_V2(tempFile);
                     }
-                    else if (tempFile.FileInfo.FileType == FILE_CATEGORY.AVCS_GLB)
+                    else if (tempFile.FileInfo.FileType == FILE_CATEGORY.GLOBAL)
                     {
                         this.ConversionSummary += Convert_8996_7_0_7_to_8998_9_0_0.updateAVCSstructure(tempFile, moduleToRemoveLsit);
                     }
@@ -255,7 +255,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                     // The topology is added to the voice-processing area. Its RX_VOICE_FNS_V2
                     // block is one of the module definitions added just above, so the module step
                     // has to run first.
-                    processorResult = ((IConversionWizardDataProcessor)sessionManager).AddNewTopology(curDoc.FirstChild, AREA.VOICE_PROCESSING);
+                    processorResult = ((IConversionWizardDataProcessor)sessionManager).AddNewTopology(curDoc.FirstChild, AREA.VOICE_COPP_RX);
                     if (processorResult.Code == QSM_RESULT.SUCCESS)
                     {
                         noteToAppend = "Added support for VOICE_RX_Default_V3.";
@@ -305,7 +305,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                 //Update ACDBs GCF
                 foreach (IACDBFileManager tempFile in avcFile)
                 {
-                    if (tempFile.FileInfo.FileType == FILE_CATEGORY.GENERAL)
+                    if (tempFile.FileInfo.FileType == FILE_CATEGORY.AUDIOVOICE)
                     {
                         this.ConversionSummary += ACDBFileConversionUtility3.ACDB_Conversions.Convert_9_0_0_to_9_0_1.RemoveUnsupportedModules(tempFile, moduleToRemoveLsit);
                         this.ConversionSummary += ACDBFileConversionUtility3.ACDB_Conversions.Convert_9_0_0_to_9_0_1.FluenceV6SpeechReconstructionUpdates(tempFile, sessionManager);
@@ -316,13 +316,13 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
 
                 foreach (IACDBFileManager tempFile in avcFile)
                 {
-                    if (tempFile.FileInfo.FileType == FILE_CATEGORY.MBA)
+                    if (tempFile.FileInfo.FileType == FILE_CATEGORY.GLOBAL)
                     {
                         //*****Update AMDB Version*********
                         newVer = new AcdbVersionInfo("AMDB", 0, 1, this.ToVersion.Revision, oldVer.CodecName, oldVer.CplInfo);
                         this.ConversionSummary += ACDBFileConversionUtility3.ACDB_Conversions.Convert_9_0_1_to_9_0_2.RemoveAMDBmodules(sessionManager);
                     }
-                    if (tempFile.FileInfo.FileType == FILE_CATEGORY.GENERAL)
+                    if (tempFile.FileInfo.FileType == FILE_CATEGORY.AUDIOVOICE)
                     {
                         // Table IDs 5, 6 and 18 in GENERAL and 7 in AVCS_GLB are the old voice
                         // tables. Their data is removed per file here, and the same tables are
@@ -332,7 +332,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                         this.ConversionSummary += ACDBFileConversionUtility3.ACDB_Conversions.Convert_9_0_1_to_9_0_2.RemoveOldVoiceTables(tempFile, sessionManager, tablesIIDToRemove);
                         this.ConversionSummary += ACDBFileConversionUtility3.ACDB_Conversions.Convert_9_0_3_to_9_0_4.MuteDetectionUpdates(tempFile);
                     }
-                    if (tempFile.FileInfo.FileType == FILE_CATEGORY.AVCS_GLB)
+                    if (tempFile.FileInfo.FileType == FILE_CATEGORY.GLOBAL)
                     {
                         this.ConversionSummary += ACDBFileConversionUtility3.ACDB_Conversions.Convert_9_0_1_to_9_0_2.removeTimewrapModule(tempFile);
                         List<uint> tablesIIDToRemove = new List<uint> { 7 };
@@ -349,10 +349,10 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                 }
 
                 ///*******Removing old voice tables from AVS 900*******////
-                ((IConversionWizardDataProcessor)sessionManager).RemoveTable(FILE_CATEGORY.GENERAL, 5);
-                ((IConversionWizardDataProcessor)sessionManager).RemoveTable(FILE_CATEGORY.GENERAL, 6);
-                ((IConversionWizardDataProcessor)sessionManager).RemoveTable(FILE_CATEGORY.GENERAL, 18);
-                ((IConversionWizardDataProcessor)sessionManager).RemoveTable(FILE_CATEGORY.AVCS_GLB, 7);
+                ((IConversionWizardDataProcessor)sessionManager).RemoveTable(FILE_CATEGORY.AUDIOVOICE, 5);
+                ((IConversionWizardDataProcessor)sessionManager).RemoveTable(FILE_CATEGORY.AUDIOVOICE, 6);
+                ((IConversionWizardDataProcessor)sessionManager).RemoveTable(FILE_CATEGORY.AUDIOVOICE, 18);
+                ((IConversionWizardDataProcessor)sessionManager).RemoveTable(FILE_CATEGORY.GLOBAL, 7);
 
                 /*  PART 3 : CONVERTING 901 WS/ACDB WITH CURRENT TOPOLOTGY TO 902 WITH UIDP2 TOPOLOGY  */  
 
@@ -390,11 +390,11 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                 }
                 foreach (IACDBFileManager tempFile in avcFile)
                 {
-                    if (tempFile.FileInfo.FileType == FILE_CATEGORY.GENERAL)
+                    if (tempFile.FileInfo.FileType == FILE_CATEGORY.AUDIOVOICE)
                     {
                         this.ConversionSummary += ACDBFileConversionUtility3.ACDB_Conversions.Convert_9_0_4_to_9_0_5.AudioSphereInterfaceUpdates(tempFile);
                     }
-                    if (tempFile.FileInfo.FileType == FILE_CATEGORY.AVCS_GLB)
+                    if (tempFile.FileInfo.FileType == FILE_CATEGORY.GLOBAL)
                     {
                         XmlNode areaNode;
                         ((IDefinitionsProvider)sessionManager).GetAllAreaDefinitions(out areaNode);

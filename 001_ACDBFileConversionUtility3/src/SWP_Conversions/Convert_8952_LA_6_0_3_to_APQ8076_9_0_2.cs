@@ -48,7 +48,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             List<DeviceProperties> deviceProperties = null;
             foreach (IACDBFileManager acdbFilePro in fileManagerList)
             {
-                if (acdbFilePro.FileInfo.FileType == FILE_CATEGORY.FTYPE_ACDB_GENERAL_DATA)
+                if (acdbFilePro.FileInfo.FileType == FILE_CATEGORY.AUDIOVOICE)
                 {
                     acdbFilePro.GetAllDeviceInfo(out deviceProperties);
                     foreach (DeviceProperties deviceProperty in deviceProperties)
@@ -109,7 +109,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
 
             foreach (IACDBFileManager acdbFilePro in fileManagerList)
             {
-                if (acdbFilePro.FileInfo.FileType == FILE_CATEGORY.FTYPE_AMDB)
+                if (acdbFilePro.FileInfo.FileType == FILE_CATEGORY.AMDB)
                 {
                     // AMDB files get their own version info that uses codec and CPL values from
                     // the first file's version info. After this, every later file in the loop is
@@ -124,7 +124,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                             versionInfo.CplInfo);
                     ConversionSummary += Convert_9_0_1_to_9_0_2.RemoveAMDBmodules(sessionManager);
                 }
-                if (acdbFilePro.FileInfo.FileType == FILE_CATEGORY.FTYPE_ACDB_GENERAL_DATA)
+                if (acdbFilePro.FileInfo.FileType == FILE_CATEGORY.AUDIOVOICE)
                 {
                     ConversionSummary = ConversionSummary + AddClockVotingData(acdbFilePro);
 
@@ -166,7 +166,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                    };
                     ConversionSummary = ConversionSummary + Convert_9_0_1_to_9_0_2.RemoveOldVoiceTables(acdbFilePro, sessionManager, voiceTablesList);
                 }
-                else if (acdbFilePro.FileInfo.FileType == FILE_CATEGORY.FTYPE_ACDB_CAL_DATA)
+                else if (acdbFilePro.FileInfo.FileType == FILE_CATEGORY.GLOBAL)
                 {
                     ConversionSummary = ConversionSummary + Convert_8996_7_0_7_to_8998_9_0_0.updateAVCSstructure(acdbFilePro, unsupportedModules);
 
@@ -198,10 +198,10 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
 
                 // These tables are removed once for each file in the loop, after that file's data
                 // has been migrated. The removals are repeated for every file.
-                sessionManager.RemoveTable(FILE_CATEGORY.FTYPE_ACDB_GENERAL_DATA, 5);
-                sessionManager.RemoveTable(FILE_CATEGORY.FTYPE_ACDB_GENERAL_DATA, 6);
-                sessionManager.RemoveTable(FILE_CATEGORY.FTYPE_ACDB_GENERAL_DATA, 18);
-                sessionManager.RemoveTable(FILE_CATEGORY.FTYPE_ACDB_CAL_DATA, 7);
+                sessionManager.RemoveTable(FILE_CATEGORY.AUDIOVOICE, 5);
+                sessionManager.RemoveTable(FILE_CATEGORY.AUDIOVOICE, 6);
+                sessionManager.RemoveTable(FILE_CATEGORY.AUDIOVOICE, 18);
+                sessionManager.RemoveTable(FILE_CATEGORY.GLOBAL, 7);
 
                 ConversionSummary += "\r\n--> Updated SWP info successfully.";
 
@@ -536,7 +536,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                             if (secondaryIncdices.IdxValueList[secondaryIncdices.IdxValueList.Count - 2] == (uint)AUDIO_ADSPMODULES.AUDPROC_ID &&
                                 secondaryIncdices.IdxValueList[secondaryIncdices.IdxValueList.Count - 1] == (uint)AUDIO_ADSPMODULES.AUDPROC_PARAM_ID_ENABLE_HIGH_THD_RESAMPLER)
                             {
-                                if (acdbFilePro.RemoveCalData(tblID, primaryIndex, secondaryIncdices) != QSM_RESULT.QCTM_RESULT_SUCCESS)
+                                if (acdbFilePro.RemoveCalData(tblID, primaryIndex, secondaryIncdices) != QSM_RESULT.SUCCESS)
                                 {
                                     retSummary = retSummary + "Error: " + errSummary + "\\par ";
                                     sucess = false;
@@ -610,7 +610,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                                 object obj = sysDefRepo.get_voc_system_default_data_payload(out payloadSize, (uint)AUDIO_ADSPMODULES.VOICE_PARAM_AVC_RVE_V2,
                                 (uint)ACDBStoragePayloadSchemaIDEnum.VOCODER_ENCODER_MODE_ACDB2_9_0,
                                 (SYSDEF_VOCPROC_SAMPLERATE)VOCPROC_SAMPLERATE.VOCPROC_SAMPLERATE_16000, //temporarily adding 16kHZ because avc/rve is single sample rate.
-                                SYSDEF_DIRECTION.DIRECTION_TX, (uint)VocProcessorCalDataSampleRate.SR_16k, 1,
+                                SYSDEF_DIRECTION.TX, (uint)VocProcessorCalDataSampleRate.SR_16k, 1,
                                 SYSDEF_DEVICE_CATEGORY.DEVICE_CATEGORY_INVALID, SYSDEF_DEVICE_CATEGORY.DEVICE_CATEGORY_INVALID, SYSDEF_DUAL_MIC_DEVICE_MODE.DUAL_MIC_DEVICE_INVALID,
                                 SYSDEF_SAMPLERATE.SYSDEF_SAMPLERATE_NONE, SYSDEF_SAMPLERATE.SYSDEF_SAMPLERATE_NONE, 0, secondaryIncdices.IdxValueList[0], secondaryIncdices.IdxValueList[1],
                                 secondaryIncdices.IdxValueList[4], (uint)AUDIO_ADSPMODULES.VOICEPROC_TOPOLOGY_COMMON_ID, 0);
@@ -619,7 +619,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                                 // is overwritten with the old data. The old payload must therefore
                                 // be no longer than the default one, or Array.Copy throws.
                                 Array.Copy(payload, 4, newPayload, 4, payload.Length - 4);
-                                if (acdbFilePro.SetCalData(5, primaryIndex, secondaryIncdices, newPayload, false) != QSM_RESULT.QCTM_RESULT_SUCCESS)
+                                if (acdbFilePro.SetCalData(5, primaryIndex, secondaryIncdices, newPayload, false) != QSM_RESULT.SUCCESS)
                                 {
                                     retSummary = retSummary + "Error: " + errSummary + "\\par ";
                                     sucess = false;
@@ -678,13 +678,13 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                                 object obj = sysDefRepo.get_voc_system_default_data_payload(out payloadSize, (uint)AUDIO_ADSPMODULES.VOICE_PARAM_AVC_RVE_V2,
                                (uint)ACDBStoragePayloadSchemaIDEnum.VOCODER_ENCODER_MODE_ACDB2_9_0,
                                (SYSDEF_VOCPROC_SAMPLERATE)VOCPROC_SAMPLERATE.VOCPROC_SAMPLERATE_16000, //temporarily adding 16kHZ because avc/rve is single sample rate.
-                               SYSDEF_DIRECTION.DIRECTION_TX, (uint)VocProcessorCalDataSampleRate.SR_16k, 1,
+                               SYSDEF_DIRECTION.TX, (uint)VocProcessorCalDataSampleRate.SR_16k, 1,
                                SYSDEF_DEVICE_CATEGORY.DEVICE_CATEGORY_INVALID, SYSDEF_DEVICE_CATEGORY.DEVICE_CATEGORY_INVALID, SYSDEF_DUAL_MIC_DEVICE_MODE.DUAL_MIC_DEVICE_INVALID,
                                SYSDEF_SAMPLERATE.SYSDEF_SAMPLERATE_NONE, SYSDEF_SAMPLERATE.SYSDEF_SAMPLERATE_NONE, 0, secondaryIncdices.IdxValueList[0], secondaryIncdices.IdxValueList[1],
                                secondaryIncdices.IdxValueList[4], (uint)AUDIO_ADSPMODULES.VOICEPROC_TOPOLOGY_COMMON_ID, 0);
                                 byte[] newPayload = (byte[])obj;
                                 Array.Copy(payload, 4, newPayload, 4, payload.Length - 4);
-                                if (acdbFilePro.SetCalData(24, primaryIndex, secondaryIncdices, newPayload, false) != QSM_RESULT.QCTM_RESULT_SUCCESS)
+                                if (acdbFilePro.SetCalData(24, primaryIndex, secondaryIncdices, newPayload, false) != QSM_RESULT.SUCCESS)
                                 {
                                     retSummary = retSummary + "Error: " + errSummary + "\\par ";
                                     sucess = false;
@@ -962,7 +962,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                             SecondaryIndices newSecIdx = new SecondaryIndices(newSecInd.ToArray());
                             byte[] data = (byte[])sys_def_gen;
 
-                            if (acdbFilePro.SetCalData((uint)TABLE_CATEGORY.TABLE_VOICE_CONTROL, primaryIndex, newSecIdx, data, true) != QSM_RESULT.QCTM_RESULT_SUCCESS)
+                            if (acdbFilePro.SetCalData((uint)TABLE_CATEGORY.TABLE_VOICE_CONTROL, primaryIndex, newSecIdx, data, true) != QSM_RESULT.SUCCESS)
                             {
 
                                 summary = summary + "Error: " + errorSummary + "\\par ";
@@ -1114,10 +1114,10 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             moduleListDoc.LoadXml("<Block name=\"TX_VOICE_FLUENCE_PROV2\" ID=\"" + String.Format("0x{0, 8:X8}", TX_VOICE_FLUENCE_PROV2) + "\" type=\"TX\"/>");
 
             QSMResult result = new QSMResult();
-            result = sessionManager.ReplaceModule(DSP_TYPE.DSP_TYPE_ADSP, TX_VOICE_FPECNS_QM, moduleListDoc.FirstChild);
+            result = sessionManager.ReplaceModule(DSP_TYPE.ADSP, TX_VOICE_FPECNS_QM, moduleListDoc.FirstChild);
 
 
-            if (result.Code == QSM_RESULT.QCTM_RESULT_SUCCESS)
+            if (result.Code == QSM_RESULT.SUCCESS)
             {
                 rStr += "Input: Workspace file \\par ";
                 rStr += "\\par ";
@@ -1173,11 +1173,11 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             foreach (XmlNode item in dummyDoc.FirstChild)
             {
                 dummyDoc.RemoveAll();
-                result = sessionManager.AddModule(DSP_TYPE.DSP_TYPE_ADSP, item);
+                result = sessionManager.AddModule(DSP_TYPE.ADSP, item);
 
             }
 
-            if (result.Code == QSM_RESULT.QCTM_RESULT_SUCCESS)
+            if (result.Code == QSM_RESULT.SUCCESS)
             {
                 dispStr = "Added support for AUDIO_EANS_V2 and RX_VOICE_FNS_V2.";
 
@@ -1208,11 +1208,11 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                             + "<Block name =\"RX_VOICE_MBDRC_V2\" ID=\"" + String.Format("0x{0, 8:X8}", RX_VOICE_MBDRC_V2) + "\" dynamicModule = \"true\"/>"
                             + "<Block name =\"RX_VOICE_SPKR_GAIN\" ID=\"" + String.Format("0x{0, 8:X8}", RX_VOICE_SPKR_GAIN) + "\" inBasicView=\"true\"/>"
                             + "</TOPOLOGY>");
-            result = sessionManager.AddNewTopology(dummyDoc.FirstChild, AREA.AREA_ADSP);
+            result = sessionManager.AddNewTopology(dummyDoc.FirstChild, AREA.AFE_TX);
 
 
 
-            if (result.Code == QSM_RESULT.QCTM_RESULT_SUCCESS)
+            if (result.Code == QSM_RESULT.SUCCESS)
             {
                 dispStr = "Added support for VOICE_RX_Default_V3.";
 
@@ -1236,7 +1236,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             // 2 does not affect which topology is chosen.
             topoLatencyLookup.Add(0x00010F75, 2);
             result = sessionManager.RemoveTopology(topoLatencyLookup);
-            if (result.Code == QSM_RESULT.QCTM_RESULT_SUCCESS)
+            if (result.Code == QSM_RESULT.SUCCESS)
             {
                 dispStr = "Removed support for VOICE_TX_QuadMicFluence.";
                 rStr += "Input: Workspace file \\par ";
@@ -1399,22 +1399,19 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             SYSDEF_DEVICE_CATEGORY devType;
             switch (acdbFilePro.FileInfo.DeviceCategory)
             {
-                case DeviceCategoryInfo.BT_HEADSET:
+                case DeviceCategoryInfo.Bluetooth:
                     devType = SYSDEF_DEVICE_CATEGORY.DEVICE_CATEGORY_BT;
                     break;
-                case DeviceCategoryInfo.HANDSET:
+                case DeviceCategoryInfo.Handset:
                     devType = SYSDEF_DEVICE_CATEGORY.DEVICE_CATEGORY_HANDSET;
                     break;
-                case DeviceCategoryInfo.HEADSET:
+                case DeviceCategoryInfo.Headset:
                     devType = SYSDEF_DEVICE_CATEGORY.DEVICE_CATEGORY_HEADSET;
                     break;
-                case DeviceCategoryInfo.TTY:
-                    devType = SYSDEF_DEVICE_CATEGORY.DEVICE_CATEGORY_TTY;
-                    break;
-                case DeviceCategoryInfo.SPEAKER:
+                case DeviceCategoryInfo.Speaker:
                     devType = SYSDEF_DEVICE_CATEGORY.DEVICE_CATEGORY_SPEAKER;
                     break;
-                case DeviceCategoryInfo.USB:
+                case DeviceCategoryInfo.General:
                     devType = SYSDEF_DEVICE_CATEGORY.DEVICE_CATEGORY_USB;
                     break;
                 default:
@@ -1429,7 +1426,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             SYSDEF_DIRECTION direction = SYSDEF_DIRECTION.DIRECTION_INVALID;
             if (mask == 1)
             {
-                direction = SYSDEF_DIRECTION.DIRECTION_TX;
+                direction = SYSDEF_DIRECTION.TX;
             }
             else if (mask == 2)
             {

@@ -10,6 +10,7 @@ using System.IO;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataProcessor;
 using SystemDefaultDataUtilityInterOp;
 using ResourcesLibrary;
+using obviro.mm.avt.UtilityLib.ConverterUtility;
 
 namespace ACDBFileConversionUtility3.SWP_Conversions
 {
@@ -146,7 +147,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                 // Multimedia files get their calibration tables and device topologies changed. The
                 // general sound config file gets its custom topology blob changed. Both get the
                 // new version info.
-                if (acdbFileMgr.FileInfo.FileType == FILE_CATEGORY.MULTIMEDIA_ACDB)
+                if (acdbFileMgr.FileInfo.FileType == FILE_CATEGORY.AUDIOVOICE)
                 {
 
                     // Removal runs before the Fluence swap, so table 24 is already free of the
@@ -155,7 +156,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                     this.ConversionSummary += updateFluenceProV1module_with_V2(acdbFileMgr);
                     this.ConversionSummary += updateFluenceProV1topo_with_V2(acdbFileMgr);
                 }
-                else if (acdbFileMgr.FileInfo.FileType == FILE_CATEGORY.GENERAL_SOUND_CONFIG)
+                else if (acdbFileMgr.FileInfo.FileType == FILE_CATEGORY.GLOBAL)
                 {
                     this.ConversionSummary += updateAVCSstructure(acdbFileMgr, unsupportedModuleList);
                 }
@@ -174,9 +175,9 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                
                 // Applies the same module list at workspace level, in addition to each file's
                 // calibration tables.
-                result = ((IConversionWizardDataProcessor)sessionManager).RemoveUnsupportedModules(DSP_TYPE.DEFAULT_RAW, unsupportedModuleList);
+                result = ((IConversionWizardDataProcessor)sessionManager).RemoveUnsupportedModules(DSP_TYPE.ADSP, unsupportedModuleList);
 
-                if (result.Code == QSM_RESULT.QSM_RESULT_SUCCESS)
+                if (result.Code == QSM_RESULT.SUCCESS)
                 {
                     // "\par" is an RTF paragraph break, and the summary is rendered as RTF.
                     ConversionSummary += "Input: Workspace file \\par ";
@@ -194,10 +195,10 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                 // The replacement module is described by a single Block element. Its ID attribute
                 // holds the same value as TX_VOICE_FLUENCE_PROV2.
                 xmlStruct.LoadXml("<Block name=\"TX_VOICE_FLUENCE_PROV2\" ID=\"0x00010F17\" type=\"TX\"/>");
-                result = ((IConversionWizardDataProcessor)sessionManager).ReplaceModule(DSP_TYPE.DEFAULT_RAW, Convert_8996_7_0_7_to_8998_9_0_0.TX_VOICE_FPECNS_QM, xmlStruct.FirstChild);
+                result = ((IConversionWizardDataProcessor)sessionManager).ReplaceModule(DSP_TYPE.ADSP, Convert_8996_7_0_7_to_8998_9_0_0.TX_VOICE_FPECNS_QM, xmlStruct.FirstChild);
 
 
-                if (result.Code == QSM_RESULT.QSM_RESULT_SUCCESS)
+                if (result.Code == QSM_RESULT.SUCCESS)
                 {
                     ConversionSummary += "Input: Workspace file \\par ";
                     ConversionSummary += summary;
@@ -270,7 +271,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                 byte[] avcsData = null;
                 QSMResult result = acdbFilePro.GetAVCSTopInfo(out avcsData);
 
-                if (result.Code == QSM_RESULT.QSM_RESULT_SUCCESS)
+                if (result.Code == QSM_RESULT.SUCCESS)
                 {
 
                     // TopoInfo parses the raw blob. All edits go through it and are serialised
@@ -318,7 +319,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                         // Step 2. Committing changes 
                         result = acdbFilePro.SetGlobalPropertyData(0x131A7, asp_seq_info);                        
                         
-                        if (result.Code == QSM_RESULT.QSM_RESULT_SUCCESS)
+                        if (result.Code == QSM_RESULT.SUCCESS)
                         {
                             retStr += "--> Updated Custom topologies to remove RX_VOICE_ECRX,TX_VOICE_ELLIPTICAL_FILTER,TX_VOICE_SLOPE_FILTER,TX_VOICE_ENC_GAIN,TX_VOICE_FPECNS_QM modules \\par ";
                         }
@@ -440,20 +441,17 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             // back to NONE.
             switch (acdbFilePro.FileInfo.DeviceCategory)
             {
-                case DeviceCategoryInfo.DEVICE_CATEGORY_SPEAKER:
+                case DeviceCategoryInfo.Speaker:
                     sysDefDevCat = SYSDEF_DEVICE_CATEGORY.SYSDEF_DEVICE_CATEGORY_PLAYBACK_SPEAKER;
                     break;
-                case DeviceCategoryInfo.DEVICE_CATEGORY_HANDSET:
+                case DeviceCategoryInfo.Handset:
                     sysDefDevCat = SYSDEF_DEVICE_CATEGORY.SYSDEF_DEVICE_CATEGORY_PLAYBACK_HANDSET;
                     break;
-                case DeviceCategoryInfo.DEVICE_CATEGORY_HEADSET:
+                case DeviceCategoryInfo.Headset:
                     sysDefDevCat = SYSDEF_DEVICE_CATEGORY.SYSDEF_DEVICE_CATEGORY_PLAYBACK_HEADSET;
                     break;
-                case DeviceCategoryInfo.DEVICE_CATEGORY_BT:
+                case DeviceCategoryInfo.Bluetooth:
                     sysDefDevCat = SYSDEF_DEVICE_CATEGORY.SYSDEF_DEVICE_CATEGORY_PLAYBACK_BT;
-                    break;
-                case DeviceCategoryInfo.DEVICE_CATEGORY_HEARING_AID:
-                    sysDefDevCat = SYSDEF_DEVICE_CATEGORY.SYSDEF_DEVICE_CATEGORY_PLAYBACK_HEARING_AID;
                     break;
                 default:
                     sysDefDevCat = SYSDEF_DEVICE_CATEGORY.SYSDEF_DEVICE_CATEGORY_NONE;
@@ -474,7 +472,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             List<SecondaryIndices> secondaryIndList =null;
             if (retVal == true)
             {
-                QSM_RESULT result = QSM_RESULT.QSM_RESULT_SUCCESS;
+                QSM_RESULT result = QSM_RESULT.SUCCESS;
 
                 foreach (PrimaryIndices prim in primIndList)
                 {
@@ -501,7 +499,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
 
                                     // A failure here exits only the loop over this primary index's
                                     // secondary indices, and the next primary index continues.
-                                    if (result != QSM_RESULT.QSM_RESULT_SUCCESS)
+                                    if (result != QSM_RESULT.SUCCESS)
                                     {
                                         retStr += "Error: " + workspaceName + "\\par ";
                                         isChanged = false;
@@ -514,7 +512,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                                     // First removing the old Indices
                                     result = acdbFilePro.RemoveCalData(24, prim, sec);
 
-                                    if (result != QSM_RESULT.QSM_RESULT_SUCCESS)
+                                    if (result != QSM_RESULT.SUCCESS)
                                     {
                                         retStr += "Error: " + workspaceName + "\\par ";
                                         isChanged = false;
@@ -531,7 +529,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                                     SecondaryIndices updatedSecondaryInd = new SecondaryIndices(updatedSecondaryIndList.ToArray());
 
                                     result = acdbFilePro.SetCalData(24, prim, updatedSecondaryInd, dataContent,true);
-                                    if (result != QSM_RESULT.QSM_RESULT_SUCCESS)
+                                    if (result != QSM_RESULT.SUCCESS)
                                     {
                                         retStr += "Error: " + workspaceName + "\\par ";
                                         isChanged = false;
@@ -551,7 +549,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                                 // First removing the old Indices
                                 result = acdbFilePro.RemoveCalData(24, prim, sec);
 
-                                if (result != QSM_RESULT.QSM_RESULT_SUCCESS)
+                                if (result != QSM_RESULT.SUCCESS)
                                 {
                                     retStr += "Error: " + workspaceName + "\\par ";
                                     isChanged = false;
@@ -630,7 +628,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                                     SecondaryIndices updatedSecondaryInd = new SecondaryIndices(updatedSecondaryIndList.ToArray());
                                     result = acdbFilePro.SetCalData(24, prim, updatedSecondaryInd, dataContent,true);
                                     
-                                    if (result != QSM_RESULT.QSM_RESULT_SUCCESS)
+                                    if (result != QSM_RESULT.SUCCESS)
                                     {
                                         retStr += "Error: " + workspaceName + "\\par ";
                                         isChanged = false;
@@ -671,7 +669,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                                     SecondaryIndices updatedSecondaryInd = new SecondaryIndices(updatedSecondaryIndList.ToArray());
                                     result = acdbFilePro.SetCalData(24, prim, updatedSecondaryInd, dataContent, true);
                                     
-                                    if (result != QSM_RESULT.QSM_RESULT_SUCCESS)
+                                    if (result != QSM_RESULT.SUCCESS)
                                     {
                                         retStr += "Error: " + workspaceName + "\\par ";
                                         isChanged = false;
@@ -745,7 +743,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                                     // GetSecondaryIndicesList.
                                     QSM_RESULT result = acdbFilePro.RemoveCalData((uint)tblID, prim, sec);
                                     {
-                                        if (result != QSM_RESULT.QSM_RESULT_SUCCESS)
+                                        if (result != QSM_RESULT.SUCCESS)
                                         {
                                             retStr += "Error: " + workspaceName + "\\par ";
                                             isChanged = false;

@@ -79,7 +79,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                     ConversionSummary += Convert_8996_7_0_7_to_8998_9_0_0.updateFluenceProV1topo_with_V2(acdbFilePro);
                     ConversionSummary += DeprecateFPROV2EnchancedSpacialFilterSupport(acdbFilePro);
                 }
-                else if (acdbFilePro.FileInfo.FileType == FILE_CATEGORY.DEVCFG)
+                else if (acdbFilePro.FileInfo.FileType == FILE_CATEGORY.CODEC)
                 {
                     // Device config files only get their structure updated against the same
                     // retired module list.
@@ -92,8 +92,8 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             try
             {
                 string convertSUmmary = "";
-                res = sessionManager.RemoveUnsupportedModules(DSP_TYPE.VOICEDSP, deprecatedModuleList);
-                if (res.Code == QSM_RESULT.NO_ERROR)
+                res = sessionManager.RemoveUnsupportedModules(DSP_TYPE.ADSP, deprecatedModuleList);
+                if (res.Code == QSM_RESULT.SUCCESS)
                 {
                     ConversionSummary += "Input: Workspace file \\par ";
                     ConversionSummary += convertSUmmary;
@@ -109,11 +109,11 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                 // FirstChild is the single Block element, used as the replacement definition for
                 // both modules below.
                 xmlDocument.LoadXml("<Block name=\"TX_VOICE_FLUENCE_PROV2\" ID=\"0x00010F17\" type=\"TX\" version=\"4\"/>");
-                res = sessionManager.ReplaceModule(DSP_TYPE.VOICEDSP, TX_VOICE_FPECNS_QM, xmlDocument.FirstChild);
+                res = sessionManager.ReplaceModule(DSP_TYPE.ADSP, TX_VOICE_FPECNS_QM, xmlDocument.FirstChild);
                 // The second call's result overwrites the first, so only the second replacement
                 // decides the summary text and whether the run reports an error.
-                res = sessionManager.ReplaceModule(DSP_TYPE.VOICEDSP, TX_VOICE_FLUENCE_PROV2, xmlDocument.FirstChild);
-                if (res.Code == QSM_RESULT.NO_ERROR)
+                res = sessionManager.ReplaceModule(DSP_TYPE.ADSP, TX_VOICE_FLUENCE_PROV2, xmlDocument.FirstChild);
+                if (res.Code == QSM_RESULT.SUCCESS)
                 {
                     ConversionSummary += "Input: Workspace file \\par ";
                     ConversionSummary += convertSUmmary;
@@ -201,7 +201,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                             if (secondaryIndices.IdxValueList[secondaryIndices.IdxValueList.Count - 1] == TX_VOICE_PARAM_FSTV)
                             {
                                 result = acdbFilePro.RemoveCalData(calTableId, primaryIndices, secondaryIndices);
-                                if (result != QSM_RESULT.NO_ERROR)
+                                if (result != QSM_RESULT.SUCCESS)
                                 {
                                     summaryReport += "Unable to remove cal data. \\par";
                                 }

@@ -74,13 +74,13 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             {
                 // Calibration-table edits apply only to workspace files. ACDB files get only
                 // custom-topology edits. Both kinds are stamped with the new version.
-                if (acdbFilePro.FileInfo.FileType == FILE_CATEGORY.FILE_CATEGORY_Workspace)
+                if (acdbFilePro.FileInfo.FileType == FILE_CATEGORY.AUDIOVOICE)
                 {
                     ConversionSummary += removeUnsupportedModules(acdbFilePro, _unsupportedModuleIDList);
                     ConversionSummary += updateFluenceProV1module_with_V2(acdbFilePro);
                     ConversionSummary += updateFluenceProV1topo_with_V2(acdbFilePro);
                 }
-                else if (acdbFilePro.FileInfo.FileType == FILE_CATEGORY.FILE_CATEGORY_ACDB)
+                else if (acdbFilePro.FileInfo.FileType == FILE_CATEGORY.GLOBAL)
                 {
                     ConversionSummary += updateAVCSstructure(acdbFilePro, _unsupportedModuleIDList);
                 }
@@ -98,8 +98,8 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                 // These session-level steps run once after the per-file loop and act on the whole
                 // workspace. Any exception here marks the conversion as failed. Result codes other
                 // than success also set IsSuccess to false, but the later steps still run.
-                qsmResult = ((IConversionWizardDataProcessor)sessionManager).RemoveUnsupportedModules(DSP_TYPE.DSP_TYPE_ADSP, _unsupportedModuleIDList);
-                if (qsmResult.Code == QSM_RESULT.QSM_SUCCESS)
+                qsmResult = ((IConversionWizardDataProcessor)sessionManager).RemoveUnsupportedModules(DSP_TYPE.ADSP, _unsupportedModuleIDList);
+                if (qsmResult.Code == QSM_RESULT.SUCCESS)
                 {
                     ConversionSummary += "Input: Workspace file \\par ";
                     ConversionSummary += strMsg;
@@ -115,8 +115,8 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                 // The XML block is the replacement module's descriptor. Its ID 0x00010F17 must
                 // match TX_VOICE_FLUENCE_PROV2.
                 xmlDoc.LoadXml("<Block name=\"TX_VOICE_FLUENCE_PROV2\" ID=\"0x00010F17\" type=\"TX\"/>");
-                qsmResult = ((IConversionWizardDataProcessor)sessionManager).ReplaceModule(DSP_TYPE.DSP_TYPE_ADSP, TX_VOICE_FPECNS_QM, xmlDoc.FirstChild);
-                if (qsmResult.Code == QSM_RESULT.QSM_SUCCESS)
+                qsmResult = ((IConversionWizardDataProcessor)sessionManager).ReplaceModule(DSP_TYPE.ADSP, TX_VOICE_FPECNS_QM, xmlDoc.FirstChild);
+                if (qsmResult.Code == QSM_RESULT.SUCCESS)
                 {
                     ConversionSummary += "Input: Workspace file \\par ";
                     ConversionSummary += strMsg;
@@ -185,7 +185,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                 // read, nothing is changed and the method returns an empty string.
                 QSMResult QSMret = acdbFilePro.GetGlobalPropertyData(0x131A7, out retData);
 
-                if (QSMret.Code == QSM_RESULT.QSM_SUCCESS)
+                if (QSMret.Code == QSM_RESULT.SUCCESS)
                 {
                     // Convert to an edit friendly data format
                     TopoInfo topInfo = new TopoInfo(retData);
@@ -233,7 +233,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                     {
                         AVCSTopologySeqInfo topoInfoData = new AVCSTopologySeqInfo(topInfo.GetAllBytes()); 
                         QSMret = acdbFilePro.SetGlobalPropertyData(0x131A7, topoInfoData); 
-                        if (QSMret.Code == QSM_RESULT.QSM_SUCCESS)
+                        if (QSMret.Code == QSM_RESULT.SUCCESS)
                         {
                             // The text is fixed. It names all five modules even if only some of
                             // them were present.
@@ -345,19 +345,16 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             // new EQ rows. Any category not listed maps to INVALID.
             switch (acdbFilePro.FileInfo.DeviceCategory)
             {
-                case DeviceCategoryInfo.HANDSET:
+                case DeviceCategoryInfo.Handset:
                     deviceCategory = SYSDEF_DEVICE_CATEGORY.SYSDEF_DEVICE_CATEGORY_HANDSET;
                     break;
-                case DeviceCategoryInfo.SPEAKER:
+                case DeviceCategoryInfo.Speaker:
                     deviceCategory = SYSDEF_DEVICE_CATEGORY.SYSDEF_DEVICE_CATEGORY_SPEAKER_PHONE;
                     break;
-                case DeviceCategoryInfo.HEADSET:
+                case DeviceCategoryInfo.Headset:
                     deviceCategory = SYSDEF_DEVICE_CATEGORY.SYSDEF_DEVICE_CATEGORY_HEADSET;
                     break;
-                case DeviceCategoryInfo.DUAL_MIC_HANDSET:
-                    deviceCategory = SYSDEF_DEVICE_CATEGORY.SYSDEF_DEVICE_CATEGORY_DUAL_MIC_HEADSET;
-                    break;
-                case DeviceCategoryInfo.GENERIC:
+                case DeviceCategoryInfo.General:
                     deviceCategory = SYSDEF_DEVICE_CATEGORY.SYSDEF_DEVICE_CATEGORY_GENERIC;
                     break;
                 default:
@@ -388,7 +385,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                     {
                         foreach (SecondaryIndices secIndex in secIndexList)
                         {
-                            QSM_RESULT qsmResult = QSM_RESULT.QSM_SUCCESS;
+                            QSM_RESULT qsmResult = QSM_RESULT.SUCCESS;
                             // Parameters 0x10E00 and 0x10E1E carry over as they are. The data is
                             // read, the old row is removed, and the data is written back under the
                             // same key with the module ID changed to TX_VOICE_FLUENCE_PROV2.
@@ -399,7 +396,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                             {
                                 subtableData = null;
                                 qsmResult = acdbFilePro.GetCalData(24, priIndex, secIndex, out subtableData);
-                                if (qsmResult != QSM_RESULT.QSM_SUCCESS)
+                                if (qsmResult != QSM_RESULT.SUCCESS)
                                 {
                                     LogMsgToBox += "Error: " + strMesg + "\\par ";
                                     IsSuccess = false;
@@ -412,7 +409,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                                     continue;
                                 }
                                 qsmResult = acdbFilePro.RemoveCalData(24, priIndex, secIndex);
-                                if (qsmResult != QSM_RESULT.QSM_SUCCESS)
+                                if (qsmResult != QSM_RESULT.SUCCESS)
                                 {
                                     LogMsgToBox += "Error: " + strMesg + "\\par ";
                                     IsSuccess = false;
@@ -425,7 +422,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
 
                                 SecondaryIndices newSecIndex = new SecondaryIndices(newOwIdx.ToArray());
                                 qsmResult = acdbFilePro.SetCalData(24, priIndex, newSecIndex, subtableData, true);
-                                if (qsmResult != QSM_RESULT.QSM_SUCCESS)
+                                if (qsmResult != QSM_RESULT.SUCCESS)
                                 {
                                     LogMsgToBox += "Error: " + strMesg + "\\par ";
                                     IsSuccess = false;
@@ -443,7 +440,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                                 // 0x10E35 (requested with wordSize 2) and parameter 0x10E36
                                 // (requested with wordSize 1).
                                 qsmResult = acdbFilePro.RemoveCalData(24, priIndex, secIndex);
-                                if (qsmResult != QSM_RESULT.QSM_SUCCESS)
+                                if (qsmResult != QSM_RESULT.SUCCESS)
                                 {
                                     LogMsgToBox += "Error: " + strMesg + "\\par ";
                                     IsSuccess = false;
@@ -520,7 +517,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                                     subtableData = ((byte[])system_default_data);
                                     SecondaryIndices newSecIndexEQ = new SecondaryIndices(newOwIdxEQ.ToArray());
                                     qsmResult = acdbFilePro.SetCalData(24, priIndex, newSecIndexEQ, subtableData, true);
-                                    if (qsmResult != QSM_RESULT.QSM_SUCCESS)
+                                    if (qsmResult != QSM_RESULT.SUCCESS)
                                     {
                                         LogMsgToBox += "Error: " + strMesg + "\\par ";
                                         IsSuccess = false;
@@ -559,7 +556,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                                     subtableData = ((byte[])system_default_data);
                                     SecondaryIndices newSecIndexEQ = new SecondaryIndices(newOwIdxEQ.ToArray());
                                     qsmResult = acdbFilePro.SetCalData(24, priIndex, newSecIndexEQ, subtableData, true);
-                                    if (qsmResult != QSM_RESULT.QSM_SUCCESS)
+                                    if (qsmResult != QSM_RESULT.SUCCESS)
                                     {
                                         LogMsgToBox += "Error: " + strMesg + "\\par ";
                                         IsSuccess = false;
@@ -623,7 +620,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                             if (unsupportedModuleList.Contains(secIndex.IdxValueList[secIndex.IdxValueList.Count - 2]))
                             {
                                 QSM_RESULT qsmResult = acdbFilePro.RemoveCalData(24, priIndex, secIndex);
-                                if (qsmResult != QSM_RESULT.QSM_SUCCESS)
+                                if (qsmResult != QSM_RESULT.SUCCESS)
                                 {
                                     strRetBox = strRetBox + "Error: " + strMesg + "\\par ";
                                     // A removal failure clears IsChanged, so the success line is

@@ -73,7 +73,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             // given by BitConverter.
             UInt32 enable = 0;
             QSMResult result = ((IConversionWizardDataProcessor)sessionManager).AddANewDevicePropertyADSP(0x1323E, BitConverter.GetBytes(enable));
-            if (result.Code != QSM_RESULT.QSM_SUCCESS)
+            if (result.Code != QSM_RESULT.SUCCESS)
             {
                 msg = result.LogMessage;
                 return false;

@@ -7,6 +7,7 @@ using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
 using System.Xml;
 using SystemDefaultDataUtilityInterOp;
 using QACTSessionManagerNS = com.obviro.mm.avt.qact.QACTSessionManagerNS;
+using obviro.mm.avt.UtilityLib.ConverterUtility;
 
 namespace ACDBFileConversionUtility3.SWP_Conversions
 {
@@ -52,7 +53,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             // data sits in a different file.
             foreach (IACDBFileManager inputAcdbFile in inputAcdbFiles)
             {
-                if (inputAcdbFile.FileInfo.FileType == FILE_CATEGORY.VOICE_ACDB)
+                if (inputAcdbFile.FileInfo.FileType == FILE_CATEGORY.AUDIOVOICE)
                 {
                     inputAcdbFile.GetAllDeviceInfo(out allDevices);
                     foreach (var dd in allDevices)
@@ -77,7 +78,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
 
                 foreach (IACDBFileManager inputAcdbFile in inputAcdbFiles)
                 {
-                    if (inputAcdbFile.FileInfo.FileType == FILE_CATEGORY.VOICE_ACDB)
+                    if (inputAcdbFile.FileInfo.FileType == FILE_CATEGORY.AUDIOVOICE)
                     {
                         // The voice steps run in this fixed order. Combinations are added first,
                         // then data is migrated and corrected, and modules are removed and
@@ -110,7 +111,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                         this.ConversionSummary += ACDBFileConversionUtility3.ACDB_Conversions.Convert_9_0_1_to_9_0_2.RemoveOldVoiceTables(inputAcdbFile, sessionManager, internalIdListToDelete);
                         this.ConversionSummary += ACDBFileConversionUtility3.ACDB_Conversions.Convert_9_0_2_to_9_0_3.UpdateBASSBoost(sessionManager, inputAcdbFile);
                     }
-                    else if (inputAcdbFile.FileInfo.FileType == FILE_CATEGORY.VOICE_AVCS_ACDB)
+                    else if (inputAcdbFile.FileInfo.FileType == FILE_CATEGORY.GLOBAL)
                     {
                         this.ConversionSummary += Convert_8996_7_0_7_to_8998_9_0_0.updateAVCSstructure(inputAcdbFile, moduleList);
                         this.ConversionSummary += Convert_8952_LA_6_0_3_to_APQ8076_9_0_2.removeResamplerEnableParam(inputAcdbFile, 4);
@@ -140,8 +141,8 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                         // session manager must also implement it or this cast throws. Any
                         // exception lands in the catch below, which marks the whole conversion
                         // failed.
-                        QSMResult result = ((IConversionWizardDataProcessor)sessionManager).RemoveUnsupportedModules(DSP_TYPE.RX, moduleList);
-                        if (result.Code == QACTSessionManagerNS.QSM_RESULT.QSM_OK)
+                        QSMResult result = ((IConversionWizardDataProcessor)sessionManager).RemoveUnsupportedModules(DSP_TYPE.ADSP, moduleList);
+                        if (result.Code == QACTSessionManagerNS.QSM_RESULT.SUCCESS)
                         {
                             ConversionSummary += @"Input: Workspace file \par ";
                             // varvalue is still empty at this point, so this entry shows only the
@@ -160,8 +161,8 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                         // TOPOLOGY node itself. HorSeq and VerSeq place each block: column 1, rows
                         // 1 to 16, in this order.
                         varNode.LoadXml("<TOPOLOGY name=\"VOICE_RX_Default_V2\" ID=\"0x00010F8A\" type=\"RX\"><Block name=\"RX_GAIN\" ID=\"0x00010F20\" HorSeq=\"1\" VerSeq=\"1\" /><Block name=\"RX_VOICE_FNS\" ID=\"0x00010EEB\" dynamicModule=\"true\" HorSeq=\"1\" VerSeq=\"2\" /><Block name=\"RX_VOICE_WV_V2\" ID=\"0x00010F1A\" HorSeq=\"1\" VerSeq=\"3\" /><Block name=\"RX_VOICE_WV\" ID=\"0x00010EE2\" HorSeq=\"1\" VerSeq=\"4\" /><Block name=\"RX_VOICE_AIG\" ID=\"0x00010EFF\" gain_dependant=\"Yes\" inBasicView=\"true\" HorSeq=\"1\" VerSeq=\"5\" /><Block name=\"RX_VOICE_DRC\" ID=\"0x00010EF2\" gain_dependant=\"Yes\" inBasicView=\"true\" HorSeq=\"1\" VerSeq=\"6\" /><Block name=\"RX_VOICE_FIR\" ID=\"0x00010EEA\" gain_dependant=\"Yes\" HorSeq=\"1\" VerSeq=\"7\" /><Block name=\"RX_VOICE_IIR\" ID=\"0x00010EE8\" gain_dependant=\"Yes\" inBasicView=\"true\" HorSeq=\"1\" VerSeq=\"8\" /><Block name=\"RX_VOICE_VOL\" ID=\"0x00010EF5\" gain_dependant=\"Yes\" inBasicView=\"true\" HorSeq=\"1\" VerSeq=\"9\" /><Block name=\"RX_VOICE_AVC_RVE\" ID=\"0x00010EE4\" HorSeq=\"1\" VerSeq=\"10\" /><Block name=\"RX_VOICE_ECRX\" ID=\"0x00010EED\" HorSeq=\"1\" VerSeq=\"11\" /><Block name=\"RX_VOICE_DEC_GAIN\" ID=\"0x00010EFA\" inBasicView=\"true\" HorSeq=\"1\" VerSeq=\"12\" /><Block name=\"RX_VOICE_PBE\" ID=\"0x00010EE5\" HorSeq=\"1\" VerSeq=\"13\" /><Block name=\"RX_VOICE_HPF\" ID=\"0x00010F12\" HorSeq=\"1\" VerSeq=\"14\" /><Block name=\"RX_VOICE_MBDRC_V2\" ID=\"0x00010F23\" dynamicModule=\"true\" HorSeq=\"1\" VerSeq=\"15\" /><Block name=\"RX_VOICE_SPKR_GAIN\" ID=\"0x00010EF9\" inBasicView=\"true\" HorSeq=\"1\" VerSeq=\"16\" /></TOPOLOGY>");
-                        result = ((IConversionWizardDataProcessor)sessionManager).AddNewTopology(varNode.FirstChild, AREA.VOICE_PROCESSING);
-                        if (result.Code == QACTSessionManagerNS.QSM_RESULT.QSM_OK)
+                        result = ((IConversionWizardDataProcessor)sessionManager).AddNewTopology(varNode.FirstChild, AREA.VOICE_COPP_RX);
+                        if (result.Code == QACTSessionManagerNS.QSM_RESULT.SUCCESS)
                         {
                             varvalue = "Added support for VOICE_RX_Default_V2.";
                             ConversionSummary += @"Input: Workspace file \par ";
@@ -179,8 +180,8 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                         // The V3 topology swaps the FNS block for FNS_V2 and drops the ECRX block;
                         // it has no position attributes.
                         varNode.LoadXml("<TOPOLOGY name=\"VOICE_RX_Default_V3\" ID=\"0x00010F8B\" type=\"RX\"><Block name =\"RX_GAIN\" ID=\"0x00010F20\"/><Block name =\"RX_VOICE_FNS_V2\" ID=\"0x00010F24\" dynamicModule=\"true\"/><Block name =\"RX_VOICE_WV_V2\" ID=\"0x00010F1A\"/><Block name =\"RX_VOICE_WV\" ID=\"0x00010EE2\"/><Block name =\"RX_VOICE_AIG\" ID=\"0x00010EFF\" gain_dependant=\"Yes\" inBasicView=\"true\"/><Block name =\"RX_VOICE_DRC\" ID=\"0x00010EF2\" gain_dependant=\"Yes\" inBasicView=\"true\"/><Block name =\"RX_VOICE_FIR\" ID=\"0x00010EEA\" gain_dependant=\"Yes\"/><Block name =\"RX_VOICE_IIR\" ID=\"0x00010EE8\" gain_dependant=\"Yes\" inBasicView=\"true\"/><Block name =\"RX_VOICE_VOL\" ID=\"0x00010EF5\" gain_dependant=\"Yes\" inBasicView=\"true\"/><Block name =\"RX_VOICE_AVC_RVE\" ID=\"0x00010EE4\"/><Block name =\"RX_VOICE_DEC_GAIN\" ID=\"0x00010EFA\" inBasicView=\"true\"/><Block name =\"RX_VOICE_PBE\" ID=\"0x00010EE5\"/><Block name =\"RX_VOICE_HPF\" ID=\"0x00010F12\" /><Block name =\"RX_VOICE_MBDRC_V2\" ID=\"0x00010F23\" dynamicModule = \"true\"/><Block name =\"RX_VOICE_SPKR_GAIN\" ID=\"0x00010EF9\" inBasicView=\"true\"/></TOPOLOGY>");
-                        result = ((IConversionWizardDataProcessor)sessionManager).AddNewTopology(varNode.FirstChild, AREA.VOICE_PROCESSING);
-                        if (result.Code == QACTSessionManagerNS.QSM_RESULT.QSM_OK)
+                        result = ((IConversionWizardDataProcessor)sessionManager).AddNewTopology(varNode.FirstChild, AREA.VOICE_COPP_RX);
+                        if (result.Code == QACTSessionManagerNS.QSM_RESULT.SUCCESS)
                         {
                             varvalue = "Added support for VOICE_RX_Default_V3.";
                             ConversionSummary += @"Input: Workspace file \par ";
@@ -202,10 +203,10 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                         foreach (System.Xml.XmlNode varblockNode in varNode.FirstChild)
                         {
                             varNode.RemoveAll();
-                            result = ((IConversionWizardDataProcessor)sessionManager).AddModuleDefinition(DSP_TYPE.RX, varblockNode);
+                            result = ((IConversionWizardDataProcessor)sessionManager).AddModuleDefinition(DSP_TYPE.ADSP, varblockNode);
                         }
                         // Only the result of the last call in the loop above reaches this check.
-                        if (result.Code == QACTSessionManagerNS.QSM_RESULT.QSM_OK)
+                        if (result.Code == QACTSessionManagerNS.QSM_RESULT.SUCCESS)
                         {
                             varvalue = "Added support for AUDIO_COMPRESSED_LATENCY/MUTE, AUDIO_DELAY, DTS POSTMIX/PREMIX, AUDIO_MFC, AUDIOSPHERE, AUDIO_EANS_V2, TX_VOICE_SMECNS_V2, VOICE_MODULE_TX_DTMF_DETECTION, VOICE_MODULE_TX_AVCRVE, VSS_MODULE_CLOCK_CONTROL, RX_GAIN, RX_VOICE_MBDRC_V2, RX_VOICE_FNS_V2 and VBAT.";
                             ConversionSummary += @"Input: Workspace file \par ";
@@ -223,12 +224,12 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                         {
                             // IDs are read from each block's ID attribute as hex text. The last
                             // argument is passed as false for every block.
-                            result = ((IConversionWizardDataProcessor)sessionManager).UpdateModuleVersion(DSP_TYPE.RX, ConverterUtils.ConvertIDStrToUInt32(varNodeval.Attributes["ID"].Value), varNodeval, false);
+                            result = ((IConversionWizardDataProcessor)sessionManager).UpdateModuleVersion(DSP_TYPE.ADSP, ConverterUtils.ConvertIDStrToUInt32(varNodeval.Attributes["ID"].Value), varNodeval, false);
                         }
 
                         // When the version update fails, no summary line is written and retVal is
                         // not changed.
-                        if (result.Code == QACTSessionManagerNS.QSM_RESULT.QSM_OK)
+                        if (result.Code == QACTSessionManagerNS.QSM_RESULT.SUCCESS)
                         {
                             varvalue = "--> Corrected FV6 block version definitions \\par ";
                             ConversionSummary += @"Input: Workspace file \par ";
@@ -304,7 +305,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                             // Each parameter is written under its own secondary index built from
                             // the parameter ID, reusing slot 0.
                             scndryIndexList[0] = new SecondaryIndices(new uint[] { paramId });
-                            if (acdbFilePro.SetCalData(0x0000000c, primaryIndicesList[0], scndryIndexList[0], data, true) != QACTSessionManagerNS.QSM_RESULT.QSM_OK)
+                            if (acdbFilePro.SetCalData(0x0000000c, primaryIndicesList[0], scndryIndexList[0], data, true) != QACTSessionManagerNS.QSM_RESULT.SUCCESS)
                             {
                                 // The first failed write stops the method, and the remaining
                                 // parameters are not written. error is never assigned, so the

@@ -70,9 +70,9 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             foreach (System.Xml.XmlNode varblockNode in varNode.FirstChild)
             {
                 varNode.RemoveAll();
-                result = ((IConversionWizardDataProcessor)sessionManager).AddModule(DSP_TYPE.RX, varblockNode);
+                result = ((IConversionWizardDataProcessor)sessionManager).AddModule(DSP_TYPE.ADSP, varblockNode);
             }
-            if (result.Code == QACTSessionManagerNS.QSM_RESULT.QSM_OK)
+            if (result.Code == QACTSessionManagerNS.QSM_RESULT.SUCCESS)
             {
                 varvalue = "Added support for Shoebox reverb module";
                 ConSummary = ConSummary + @"Input: Workspace file \par ";
@@ -87,8 +87,8 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             varNode.RemoveAll();
             // The topology is registered in the CUSTOM area, not voice processing.
             varNode.LoadXml("<TOPOLOGY name=\"LSM_TX_TOPOLOGY_ID_ACD\" ID=\"0x00012C1F\" type=\"RX\"><Block name=\"LSM_MODULE_ACD\" ID=\"0x00012C1E\" inBasicView=\"true\" /></TOPOLOGY>");
-            result = ((IConversionWizardDataProcessor)sessionManager).AddNewTopology(varNode.FirstChild, AREA.CUSTOM);
-            if (result.Code == QACTSessionManagerNS.QSM_RESULT.QSM_OK)
+            result = ((IConversionWizardDataProcessor)sessionManager).AddNewTopology(varNode.FirstChild, AREA.LSM);
+            if (result.Code == QACTSessionManagerNS.QSM_RESULT.SUCCESS)
             {
                 varvalue = "Added support for ACD.";
                 ConSummary = ConSummary + @"Input: Workspace file \par ";

@@ -76,7 +76,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
 
             foreach (IACDBFileManager manager in fileManagers)
             {
-                if (manager.FileInfo.FileType == Constants.FILE_TYPE_GLOBAL)
+                if (manager.FileInfo.FileType == FILE_CATEGORY.GLOBAL)
                 {
                     List<DeviceProperties> devicePropList = null;
 
@@ -148,7 +148,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                         file = XDocument.Load(reader);
 
                         /// Parse module definitions from the XML document.
-                        obviro.mm.avt.UtilityLib.Enums.DSP_TYPE dspType = obviro.mm.avt.UtilityLib.Enums.DSP_TYPE.GDSP;
+                        obviro.mm.avt.UtilityLib.Enums.DSP_TYPE dspType = obviro.mm.avt.UtilityLib.Enums.DSP_TYPE.ADSP;
                         List<IModuleDefinition> moduleDefList = null;
                         // dspType is an out argument, so the GDSP value assigned before this call
                         // is replaced by the parser's result.
@@ -162,7 +162,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                             AddModuleToBlockList(sessionManager, moduleDefList);
                             // Module 0x13250 is removed only after the new definition has been
                             // added, and only when parsing succeeded.
-                            sessionManager.RemoveUnsupportedModules(obviro.mm.avt.UtilityLib.Enums.DSP_TYPE.GDSP, new List<uint>() { 0x13250 });
+                            sessionManager.RemoveUnsupportedModules(obviro.mm.avt.UtilityLib.Enums.DSP_TYPE.ADSP, new List<uint>() { 0x13250 });
                         }
                     }
                     catch (Exception) { }
@@ -185,14 +185,14 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                 // Only the first ID in m_appendModuleIds is looked up. If that module is not in
                 // the parsed list, md is null and is still passed to AppendModuleToBlockList.
                 IModuleDefinition md = newModuleDefList.Find(x => x.ModuleId == m_appendModuleIds[0]);
-                retVal = sessionManager.AppendModuleToBlockList(obviro.mm.avt.UtilityLib.Enums.DSP_TYPE.GDSP, obviro.mm.avt.UtilityLib.Enums.ACTION_TYPE.ACTION_DELETE, md);
+                retVal = sessionManager.AppendModuleToBlockList(obviro.mm.avt.UtilityLib.Enums.DSP_TYPE.ADSP, obviro.mm.avt.UtilityLib.Enums.ACTION_TYPE.DELETE, md);
             }
 
             // When newModuleDefList is null, the default QSMResult decides whether this branch
             // logs a failure.
             if (retVal.Code != QSM_RESULT.SUCCESS)
             {
-                retVal.LogError(QSM_RESULT.FAILURE, "Adding new module definitions to Block List is failed");
+                retVal.LogError(QSM_RESULT.ERROR_UNKNOWN, "Adding new module definitions to Block List is failed");
                 return retVal;
             }
 
@@ -219,7 +219,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             {
                 bool result = false;
                 int index = 0;
-                table.GetIndexSequence(TABLE_INDEX.moduleID, out result, out index);
+                table.GetIndexSequence(TABLE_INDEX.MODULE, out result, out index);
 
                 // The result flag set to true is treated as a reason to skip the table, so only
                 // tables for which it comes back false are scanned for module IDs.
@@ -242,8 +242,8 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                             table.MergePrimaryAndSecondaryToIndices(primaryIndices, secondaryIndices, out indices);
 
                             // Check whether the module ID needs to be migrated
-                            if (indices.IndicesList.ContainsKey(TABLE_INDEX.moduleID) &&
-                               indices.IndicesList[TABLE_INDEX.moduleID] == 0x13250)
+                            if (indices.IndicesList.ContainsKey(TABLE_INDEX.MODULE) &&
+                               indices.IndicesList[TABLE_INDEX.MODULE] == 0x13250)
                             {
                                 // Get the calibration data
                                 byte[] calData = null;
@@ -253,10 +253,10 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                                 Dictionary<TABLE_INDEX, uint> newIndices = new Dictionary<TABLE_INDEX, uint>(indices.IndicesList);
 
                                 // Update the new calibration data with new indices
-                                newIndices[TABLE_INDEX.moduleID] = 0x13333;
+                                newIndices[TABLE_INDEX.MODULE] = 0x13333;
                                 // A paramID entry is added or overwritten even if the source
                                 // indices had none.
-                                newIndices[TABLE_INDEX.paramID] = 0x13334;
+                                newIndices[TABLE_INDEX.PARAM] = 0x13334;
 
 
                                 com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS.Indices newIndex = new com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS.Indices(newIndices);
@@ -283,8 +283,8 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                                 fileManager.RemoveCalData(table.TableID, indices);
                             }
                             /// Remove the calibration data of the obsolete module
-                            else if (indices.IndicesList.ContainsKey(TABLE_INDEX.moduleID) &&
-                               indices.IndicesList[TABLE_INDEX.moduleID] == 0x111D3)
+                            else if (indices.IndicesList.ContainsKey(TABLE_INDEX.MODULE) &&
+                               indices.IndicesList[TABLE_INDEX.MODULE] == 0x111D3)
                             {
                                 // Data for module 0x111D3 is dropped without being migrated.
                                 fileManager.RemoveCalData(table.TableID, indices);

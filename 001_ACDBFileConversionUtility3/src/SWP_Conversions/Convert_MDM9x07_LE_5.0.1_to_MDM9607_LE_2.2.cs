@@ -15,6 +15,7 @@ using obviro.mm.avt.UtilityLib.ModuleDefinitionNS;
 using obviro.mm.avt.UtilityLib.ParamDefinitionNS;
 using obviro.mm.avt.UtilityLib.Parsers;
 using ACDBFileConversionUtility3.ACDB_Conversions;
+using obviro.mm.avt.UtilityLib.ConverterUtility;
 
 namespace ACDBFileConversionUtility3.SWP_Conversions
 {
@@ -160,7 +161,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             // A module is marked for a block-list update only when a param that exists in both
             // versions has different element types. Params that were added or removed do not
             // trigger it.
-            foreach (IModuleDefinition modDef in outList[DIFF_TYPE.MODIFIED])
+            foreach (IModuleDefinition modDef in outList[DIFF_TYPE.DIFFERENT])
             {
                 IModuleDefinition curSessionModDef = curSessionModDefList.FirstOrDefault(x => x.ModuleId == modDef.ModuleId);
 
@@ -173,7 +174,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                         {
                             DIFF_CODE code = curSessionParamDef.CompareElementTypes(paramDef);
 
-                            if (code != DIFF_CODE.NO_DIFF &&
+                            if (code != DIFF_CODE.SAME &&
                                 !moduleListToUpdate.Contains(modDef.ModuleId))
                             {
                                 moduleListToUpdate.Add(modDef.ModuleId);
@@ -187,7 +188,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             // Modified modules whose element types still match are updated in place. The others go
             // only to the block list and are left out of the UPDATE action.
             List<IModuleDefinition> moduleDefsList = new List<IModuleDefinition>();
-            foreach (IModuleDefinition modDef in outList[DIFF_TYPE.MODIFIED])
+            foreach (IModuleDefinition modDef in outList[DIFF_TYPE.DIFFERENT])
             {
                 if (moduleListToUpdate.Contains(modDef.ModuleId))
                 {
@@ -200,17 +201,17 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             // Removing this module from the deleted list keeps it out of both the DELETE action
             // and RemoveUnsupportedModules, so it stays in the session even though the AVS XML
             // does not have it.
-            IModuleDefinition myModDef = outList[DIFF_TYPE.DELETED].FirstOrDefault(X => X.ModuleId == SMECNS_MID);
+            IModuleDefinition myModDef = outList[DIFF_TYPE.NOT_FOUND].FirstOrDefault(X => X.ModuleId == SMECNS_MID);
             if (myModDef != null)
             {
-                outList[DIFF_TYPE.DELETED].Remove(myModDef);
+                outList[DIFF_TYPE.NOT_FOUND].Remove(myModDef);
             }
 
             uint FNS_MID = 0x10EEB; 
-            myModDef = outList[DIFF_TYPE.DELETED].FirstOrDefault(X => X.ModuleId == FNS_MID);
+            myModDef = outList[DIFF_TYPE.NOT_FOUND].FirstOrDefault(X => X.ModuleId == FNS_MID);
             if (myModDef != null)
             {
-                outList[DIFF_TYPE.DELETED].Remove(myModDef);
+                outList[DIFF_TYPE.NOT_FOUND].Remove(myModDef);
             }
 
             Dictionary<ACTION_TYPE, IList<IModuleDefinition>> actionListMap =
@@ -219,7 +220,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             actionListMap.Add(ACTION_TYPE.UPDATE, new List<IModuleDefinition>(moduleDefsList));
             // This is the same list object as outList[DELETED]. The removals above are already
             // reflected here, and the same list is read again at line 232.
-            actionListMap.Add(ACTION_TYPE.DELETE, outList[DIFF_TYPE.DELETED]);
+            actionListMap.Add(ACTION_TYPE.DELETE, outList[DIFF_TYPE.NOT_FOUND]);
             actionListMap.Add(ACTION_TYPE.ADD, new List<IModuleDefinition>());
 
             List<uint> vendorIdsList = new List<uint>();
@@ -272,7 +273,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             List<uint> myUpdatedModules = new List<uint>();
             // Every module still marked as deleted, other than the two kept above, is removed from
             // the session.
-            IEnumerable<IModuleDefinition> ModifiedModuleDefs = outList[DIFF_TYPE.DELETED];
+            IEnumerable<IModuleDefinition> ModifiedModuleDefs = outList[DIFF_TYPE.NOT_FOUND];
             foreach (IModuleDefinition modDesc in ModifiedModuleDefs)
             {
                 myUpdatedModules.Add(modDesc.ModuleId);
@@ -287,7 +288,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                 // Deprecate modules to indicate that the next
                 // conversion to the next MD version will remove
                 // the module ID to TID association
-                foreach (IModuleDefinition modDef in outList[DIFF_TYPE.MODIFIED])
+                foreach (IModuleDefinition modDef in outList[DIFF_TYPE.DIFFERENT])
                 {
                     if (outNewTIDChange.Contains(modDef.ModuleId))
                     {
@@ -366,7 +367,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                         List<IModuleDefinition> curModuleDefs = null;
 
                         ParseResult result =
-                            AvsFileParser.ParseFile(topologyDoc, ref dspType, ref curModuleDefs);
+                            AvsFileParser.ParseFile(topologyDoc, out dspType, out curModuleDefs);
 
                         // A parse error is reported, but any definitions the parser still returned
                         // are kept.
@@ -427,7 +428,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                         {
                             // Default param definition to calibration only
                             ((XmlElement)interfaceNode).SetAttribute("toolpolicy",
-                                TOOL_POLICY.CAL.ToString());
+                                TOOL_POLICY.CALIBRATION.ToString());
 
                             interfaceListNode.Add(interfaceNode);
                         }
@@ -466,12 +467,12 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                                 if (isReadOnly)
                                 {
                                     ((XmlElement)interfaceNode).SetAttribute("toolpolicy",
-                                        TOOL_POLICY.RTC_ONLY_READ_ONLY.ToString());
+                                        TOOL_POLICY.RTC_READONLY.ToString());
                                 }
                                 else
                                 {
                                     ((XmlElement)interfaceNode).SetAttribute("toolpolicy",
-                                        TOOL_POLICY.RTC_ONLY.ToString());
+                                        TOOL_POLICY.RTC.ToString());
                                 }
 
                                 interfaceListNode.Add(interfaceNode);
@@ -488,12 +489,12 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                             if (isReadOnly)
                             {
                                 ((XmlElement)foundNode).SetAttribute("toolpolicy",
-                                    TOOL_POLICY.CAL_RTC_READ_ONLY.ToString());
+                                    TOOL_POLICY.CALIBRATION_AND_RTC_READONLY.ToString());
                             }
                             else
                             {
                                 ((XmlElement)foundNode).SetAttribute("toolpolicy",
-                                    TOOL_POLICY.CAL_RTC.ToString());
+                                    TOOL_POLICY.CALIBRATION_AND_RTC.ToString());
                             }
 
                             interfaceListNode.Insert(index, foundNode);
@@ -588,14 +589,14 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
 
                         if (updatedInterfaceNode != null)
                         {
-                            DSPParamDefinition.GetInterfaceObject(updatedInterfaceNode, structList, ref paramDef);
+                            DSPParamDefinition.GetInterfaceObject(updatedInterfaceNode, structList, out paramDef);
 
                             paramDefinitions.Add(interfaceId, paramDef);
                         }
                     }
                 }
             }
-            return QSM_RESULT.QSM_OK;
+            return QSM_RESULT.SUCCESS;
         }
 
         private bool AddOpenDSPModulesFromQwsp(IQACTSessionManager sessionManager,
@@ -794,14 +795,14 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
 
                         if (updatedInterfaceNode != null)
                         {
-                            DSPParamDefinition.GetInterfaceObject(updatedInterfaceNode, structList, ref paramDef);
+                            DSPParamDefinition.GetInterfaceObject(updatedInterfaceNode, structList, out paramDef);
 
                             paramDefinitions.Add(interfaceId, paramDef);
                         }
                     }
                 }
             }
-            return QSM_RESULT.QSM_OK;
+            return QSM_RESULT.SUCCESS;
         }
 
         private void ValidateWithSessionModule(IModuleDefinition module)
@@ -850,9 +851,9 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                 {
                     foreach (IParamDefinition pid in module.ParamDefinitions)
                     {
-                        if (pid.ToolPolicy == TOOL_POLICY.CAL ||
-                            pid.ToolPolicy == TOOL_POLICY.CAL_RTC_READ_ONLY ||
-                            pid.ToolPolicy == TOOL_POLICY.CAL_RTC)
+                        if (pid.ToolPolicy == TOOL_POLICY.CALIBRATION ||
+                            pid.ToolPolicy == TOOL_POLICY.CALIBRATION_AND_RTC_READONLY ||
+                            pid.ToolPolicy == TOOL_POLICY.CALIBRATION_AND_RTC)
                         {
                             // IDs are compared as numbers, so different spellings of the same hex
                             // ID still match.
@@ -914,9 +915,9 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                             }
                         }
                         else if (
-                                pid.ToolPolicy == TOOL_POLICY.RTC_ONLY ||
-                                pid.ToolPolicy == TOOL_POLICY.RTC_ONLY_READ_ONLY ||
-                                pid.ToolPolicy == TOOL_POLICY.CAL_RO)
+                                pid.ToolPolicy == TOOL_POLICY.RTC ||
+                                pid.ToolPolicy == TOOL_POLICY.RTC_READONLY ||
+                                pid.ToolPolicy == TOOL_POLICY.CALIBRATION_AND_RTC_READONLY)
                         {
                             if (rtcPidNodeList == null)
                             {

@@ -15,6 +15,7 @@ using obviro.mm.avt.UtilityLib.ParamDefinitionNS;
 using obviro.mm.avt.UtilityLib.Parsers;
 using System.Xml.Linq;
 using ACDBFileConversionUtility3.ACDB_Conversions;
+using obviro.mm.avt.UtilityLib.ConverterUtility;
 
 namespace ACDBFileConversionUtility3.SWP_Conversions
 {
@@ -77,11 +78,11 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             ConversionSummary += summary;
            
             newVerInfo = new AcdbVersionInfo(ToVersion.SWPName,
-                                                Convert.ToUInt32(ToVersion.Major),
-                                                Convert.ToUInt32(ToVersion.Minor),
-                                                Convert.ToUInt32(ToVersion.Revision),
+                                                System.Convert.ToUInt32(ToVersion.Major),
+                                                System.Convert.ToUInt32(ToVersion.Minor),
+                                                System.Convert.ToUInt32(ToVersion.Revision),
                                                 oldVerInfo.CodecName,
-                                                Convert.ToUInt32(ToVersion.CplInfo));
+                                                System.Convert.ToUInt32(ToVersion.CplInfo));
 
             // Every database gets the same version info object. Result codes from these calls are
             // not checked, so this method returns true whenever at least one database exists.
@@ -103,7 +104,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
 
             //Get All Module Definitions from Session New
             IList<IModuleDefinition> sessionNewModuleDefinitions;
-            sessionManager.GetDefinitionsFromSession(DSP_TYPE.OPEN_DSP, out sessionNewModuleDefinitions);
+            sessionManager.GetDefinitionsFromSession(DSP_TYPE.ADSP, out sessionNewModuleDefinitions);
             //Parse module definitions from AVS xml files present in AvsResources folder.
             IList<IModuleDefinition> resourcesModuleDefinitions;
             GetAllModuleDefinitionsFromAVSXmls(sessionManager, out resourcesModuleDefinitions);
@@ -117,17 +118,17 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             IList<uint> obsoleteMIDs;
             // The diff fills the keyed lists read below. ADDED_TO_SESSION_FILE holds modules only
             // in the session, and ADDED_TO_FINAL holds modules only in the bundled XML.
-            dme.DiffModuleDefinitions(DSP_TYPE.OPEN_DSP, sessionNewModuleDefinitions, resourcesModuleDefinitions, out moduleDefDiffList, out paramDiffList, out modifiedModuleList, out obsoleteMIDs, out modulesWithModifiedParams);
+            dme.DiffModuleDefinitions(DSP_TYPE.ADSP, sessionNewModuleDefinitions, resourcesModuleDefinitions, out moduleDefDiffList, out paramDiffList, out modifiedModuleList, out obsoleteMIDs, out modulesWithModifiedParams);
 
             //From addedToSession module list find FIR module
-            IModuleDefinition firModule = moduleDefDiffList[DIFF_TYPE.ADDED_TO_SESSION_FILE].FirstOrDefault(x => x.ModuleId == 69349);
+            IModuleDefinition firModule = moduleDefDiffList[DIFF_TYPE.DIFFERENT].FirstOrDefault(x => x.ModuleId == 69349);
             // Module 69349 is moved from the session-only list to the bundled-only list, so it is
             // later passed for deletion and removed from the supported list instead of being
             // blocked or deprecated.
             if (firModule != null)
             {
-                moduleDefDiffList[DIFF_TYPE.ADDED_TO_FINAL].Add(firModule);
-                moduleDefDiffList[DIFF_TYPE.ADDED_TO_SESSION_FILE].Remove(firModule);
+                moduleDefDiffList[DIFF_TYPE.NOT_FOUND].Add(firModule);
+                moduleDefDiffList[DIFF_TYPE.DIFFERENT].Remove(firModule);
             }
             
             //Check if core structure changed between session and XML
@@ -136,7 +137,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             // A module is ignored as soon as one shared parameter's element types differ from the
             // bundled description. Parameters found on only one side are not compared, so they
             // never cause a module to be ignored.
-            foreach (IModuleDefinition modDef in moduleDefDiffList[DIFF_TYPE.ADDED_TO_SESSION_FILE])
+            foreach (IModuleDefinition modDef in moduleDefDiffList[DIFF_TYPE.DIFFERENT])
             {
                 IModuleDefinition sessModDef = sessionNewModuleDefinitions.FirstOrDefault(x => x.ModuleId == modDef.ModuleId);
                 if (sessModDef != null)
@@ -146,9 +147,9 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                         IParamDefinition sessParamDef = sessModDef.ParamDefinitions.FirstOrDefault(x => x.ParamId == paramDef.ParamId);
                         if (sessParamDef != null)
                         {
-                            DIFF_CODE diffRes = DIFF_CODE.NOT_COMPARED;
+                            DIFF_CODE diffRes = DIFF_CODE.SAME;
                             diffRes = sessParamDef.CompareElementTypes(paramDef);
-                            if (diffRes != DIFF_CODE.IDENTICAL)
+                            if (diffRes != DIFF_CODE.SAME)
                             {
                                 if (!ignoreMIDs.Contains(modDef.ModuleId))
                                 { 
@@ -168,7 +169,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             // Skip-list modules get default data filled in rather than being blocked or
             // deprecated. Every other session-only module is either blocked, if its structure
             // changed, or queued for the block list as deprecated.
-            foreach (IModuleDefinition modDef in moduleDefDiffList[DIFF_TYPE.ADDED_TO_SESSION_FILE])
+            foreach (IModuleDefinition modDef in moduleDefDiffList[DIFF_TYPE.DIFFERENT])
             {
                 //Check if it is present in skip list, take exception
                 if (!skipList.Contains(modDef.ModuleId))
@@ -176,7 +177,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                     if (ignoreMIDs.Contains(modDef.ModuleId))
                     {
                         //Adding to Blocklist
-                        sessionManager.AppendModuleToBlockList(DSP_TYPE.OPEN_DSP, ACTION_TYPE.ADDED_TO_BLOCK_LIST, modDef);
+                        sessionManager.AppendModuleToBlockList(DSP_TYPE.ADSP, ACTION_TYPE.ADD, modDef);
                     }
                     else
                     {
@@ -197,14 +198,14 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                     IModuleDefinition ModuleDef;
                     // Definitions are taken from the session, not from the diff list, so the
                     // session's parameter set decides which defaults are requested.
-                    sessionManager.GetModuleDefinition(DSP_TYPE.OPEN_DSP, modDef.ModuleId, out ModuleDef);
+                    sessionManager.GetModuleDefinition(DSP_TYPE.ADSP, modDef.ModuleId, out ModuleDef);
                     if (ModuleDef != null)
                     {
                         Dictionary<uint, byte[]> paramSysDef = new Dictionary<uint, byte[]>();
                         foreach (IParamDefinition paramDef in ModuleDef.ParamDefinitions)
                         {
                             // Parameters that the tool skips when parsing get no default data.
-                            if ((paramDef.ToolPolicy != TOOL_POLICY.IGNORE_PARSING) && (paramDef.ToolPolicy != TOOL_POLICY.IGNORE_PARSING_TREAT_AS_RTC_ONLY_PARAMETER))
+                            if ((paramDef.ToolPolicy != TOOL_POLICY.NO_SUPPORT) && (paramDef.ToolPolicy != TOOL_POLICY.RTC))
                             {
                                 object result1 = new object();
                                 uint version = paramDef.Version.HasValue ? paramDef.Version.Value : 0;
@@ -227,7 +228,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                         }
                         if (paramSysDef.Count > 0)
                         {
-                            sessionManager.SetModuleDefaultData(DSP_TYPE.OPEN_DSP, modDef.ModuleId, paramSysDef);
+                            sessionManager.SetModuleDefaultData(DSP_TYPE.ADSP, modDef.ModuleId, paramSysDef);
                         }
                     }
                 }
@@ -236,35 +237,35 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             uint SMECNS_MID = 0x00010EE0;
             // These two IDs are taken out of the bundled-only list before it is used for deletion
             // and unsupported-module removal, so they stay in the session.
-            IModuleDefinition smeCns = moduleDefDiffList[DIFF_TYPE.ADDED_TO_FINAL].FirstOrDefault(X => X.ModuleId == SMECNS_MID);
+            IModuleDefinition smeCns = moduleDefDiffList[DIFF_TYPE.NOT_FOUND].FirstOrDefault(X => X.ModuleId == SMECNS_MID);
             if (smeCns != null)
             {
-                moduleDefDiffList[DIFF_TYPE.ADDED_TO_FINAL].Remove(smeCns);
+                moduleDefDiffList[DIFF_TYPE.NOT_FOUND].Remove(smeCns);
             }
             //Temp FNS variables
             uint FNS_MID = 0x00010EEB;
-            IModuleDefinition fns = moduleDefDiffList[DIFF_TYPE.ADDED_TO_FINAL].FirstOrDefault(X => X.ModuleId == FNS_MID);
+            IModuleDefinition fns = moduleDefDiffList[DIFF_TYPE.NOT_FOUND].FirstOrDefault(X => X.ModuleId == FNS_MID);
             if (fns != null)
             {
-                moduleDefDiffList[DIFF_TYPE.ADDED_TO_FINAL].Remove(fns);
+                moduleDefDiffList[DIFF_TYPE.NOT_FOUND].Remove(fns);
             }
             //end of temp variables
             {
                 Dictionary<ACTION_TYPE, IList<IModuleDefinition>> moduleDefsToSet = new Dictionary<ACTION_TYPE, IList<IModuleDefinition>>();
                 // The deprecated list is copied, so later changes to it do not reach the module
                 // processor.
-                moduleDefsToSet.Add(ACTION_TYPE.ADDED_TO_BLOCK_LIST, new List<IModuleDefinition>(deprecatedModDefList));
+                moduleDefsToSet.Add(ACTION_TYPE.ADD, new List<IModuleDefinition>(deprecatedModDefList));
                 // The deletion entry shares the same list instance as the bundled-only diff list,
                 // so the removals above also apply to the list passed here.
-                moduleDefsToSet.Add(ACTION_TYPE.DELETED_FROM_SESSION, moduleDefDiffList[DIFF_TYPE.ADDED_TO_FINAL]);
-                moduleDefsToSet.Add(ACTION_TYPE.ADDED_TO_SESSION, new List<IModuleDefinition>());
+                moduleDefsToSet.Add(ACTION_TYPE.DELETE, moduleDefDiffList[DIFF_TYPE.NOT_FOUND]);
+                moduleDefsToSet.Add(ACTION_TYPE.ADD, new List<IModuleDefinition>());
 
                 List<uint> containingCoreStructureChangedModulesInSessionModuleIdsList = new List<uint>();
                 Dictionary<uint, uint> paramsToRemoveFromModuleDefinition = new Dictionary<uint, uint>();
                 Dictionary<uint, Dictionary<IParamDescription, DIFF_TYPE>> modifiedParamsList = new Dictionary<uint, Dictionary<IParamDescription, DIFF_TYPE>>();
                 Dictionary<ACTION_TYPE, Dictionary<IModuleDefinition, bool>> eventsOccurredDuringSetModuleList;
 
-                sessionManager.ModuleDiscoveryDataProcessorHandle.SetModuleList(moduleDefsToSet, paramsToRemoveFromModuleDefinition, containingCoreStructureChangedModulesInSessionModuleIdsList, modifiedParamsList, out eventsOccurredDuringSetModuleList, DSP_TYPE.OPEN_DSP);
+                sessionManager.ModuleDiscoveryDataProcessorHandle.SetModuleList(moduleDefsToSet, paramsToRemoveFromModuleDefinition, containingCoreStructureChangedModulesInSessionModuleIdsList, modifiedParamsList, out eventsOccurredDuringSetModuleList, DSP_TYPE.ADSP);
 
                 // Summary lines are grouped by action type. Block-list events are reported as
                 // updates.
@@ -272,7 +273,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                 {
                     foreach (ACTION_TYPE act_type in eventsOccurredDuringSetModuleList.Keys)
                     {
-                        if (act_type == ACTION_TYPE.ADDED_TO_SESSION)
+                        if (act_type == ACTION_TYPE.ADD)
                         {
                             summary += "Following module definitions have been added: \n";
                             foreach (IModuleDefinition modDef in eventsOccurredDuringSetModuleList[act_type].Keys)
@@ -281,7 +282,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                             }
 
                         }
-                        else if (act_type == ACTION_TYPE.ADDED_TO_BLOCK_LIST)
+                        else if (act_type == ACTION_TYPE.ADD)
                         {
                             summary += "Following module definitions have been updated: \n";
                             foreach (IModuleDefinition modDef in eventsOccurredDuringSetModuleList[act_type].Keys)
@@ -289,7 +290,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                                 summary += modDef.ModuleName + " (" + modDef.ModuleId + "), \n";
                             }
                         }
-                        else if (act_type == ACTION_TYPE.DELETED_FROM_SESSION)
+                        else if (act_type == ACTION_TYPE.DELETE)
                         {
                             summary += "Following modules have been deleted: \n";
                             foreach (IModuleDefinition modDef in eventsOccurredDuringSetModuleList[act_type].Keys)
@@ -309,24 +310,24 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                 // same set.
                 List<uint> removeFromSupportedModulesList=new List<uint>();
               
-                foreach (IModuleDefinition modDef in moduleDefDiffList[DIFF_TYPE.ADDED_TO_FINAL])
+                foreach (IModuleDefinition modDef in moduleDefDiffList[DIFF_TYPE.NOT_FOUND])
                 {
                     removeFromSupportedModulesList.Add(modDef.ModuleId);
                 }
 
                 //Calling RemoveUnsupportedModules
-                sessionManager.RemoveUnsupportedModules(DSP_TYPE.OPEN_DSP, removeFromSupportedModulesList);
+                sessionManager.RemoveUnsupportedModules(DSP_TYPE.ADSP, removeFromSupportedModulesList);
 
                 //Only Below call is needed from IConversionWizardDataProcessor ......
                 if (obsoleteMIDs != null)
                 {
                     // Only session-only modules that the diff engine also reported as obsolete are
                     // deprecated. When obsoleteMIDs is null, nothing is deprecated.
-                    foreach (IModuleDefinition modDef in moduleDefDiffList[DIFF_TYPE.ADDED_TO_SESSION_FILE])
+                    foreach (IModuleDefinition modDef in moduleDefDiffList[DIFF_TYPE.DIFFERENT])
                     {
                         if (obsoleteMIDs.Contains(modDef.ModuleId))
                         {
-                            sessionManager.DeprecateModule(DSP_TYPE.OPEN_DSP, modDef.ModuleId);
+                            sessionManager.DeprecateModule(DSP_TYPE.ADSP, modDef.ModuleId);
                         }
                     }
                 }
@@ -390,8 +391,8 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                         try
                         {
                             avsXmlDoc = XDocument.Load(xmlReader);
-                            DSP_TYPE dspType = DSP_TYPE.OPEN_DSP; List<IModuleDefinition> parsedResDefs = null;
-                            ParseResult parseRes = AvsFileParser.ParseFile(avsXmlDoc, ref dspType, ref parsedResDefs);
+                            DSP_TYPE dspType = DSP_TYPE.ADSP; List<IModuleDefinition> parsedResDefs = null;
+                            ParseResult parseRes = AvsFileParser.ParseFile(avsXmlDoc, out dspType, out parsedResDefs);
                             // A failed parse is reported but not fatal. Any definitions the parser
                             // still returned are kept.
                             if (parseRes.Code != ParseResult.ERROR_CODE.SUCCESS)
@@ -444,7 +445,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                         XmlNode iface = interfaceList.SelectSingleNode("INTERFACE[@I_id='" + param.Attributes["I_id"].Value + "']");
                         if (iface != null)
                         {
-                            ((XmlElement)iface).SetAttribute("toolpolicy", TOOL_POLICY.CALIBRATION_DEFINITION.ToString());
+                            ((XmlElement)iface).SetAttribute("toolpolicy", TOOL_POLICY.CALIBRATION.ToString());
                             interfaceListNode.Add(iface);
                         }
                     }
@@ -479,11 +480,11 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                             {
                                 if (readonlyFlag)
                                 {
-                                    ((XmlElement)iface).SetAttribute("toolpolicy", TOOL_POLICY.RUNTIME_CONTROL_ONLY_READONLY.ToString());
+                                    ((XmlElement)iface).SetAttribute("toolpolicy", TOOL_POLICY.RTC_READONLY.ToString());
                                 }
                                 else
                                 {
-                                    ((XmlElement)iface).SetAttribute("toolpolicy", TOOL_POLICY.RUNTIME_CONTROL_ONLY.ToString());
+                                    ((XmlElement)iface).SetAttribute("toolpolicy", TOOL_POLICY.RTC.ToString());
                                 }
                                 interfaceListNode.Add(iface);
                             }
@@ -494,11 +495,11 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                             interfaceListNode.RemoveAt(index);
                             if (readonlyFlag)
                             {
-                                ((XmlElement)interfaceNode).SetAttribute("toolpolicy", TOOL_POLICY.CALIBRATION_DEFINITION_RUNTIME_CONTROL_READONLY.ToString());
+                                ((XmlElement)interfaceNode).SetAttribute("toolpolicy", TOOL_POLICY.CALIBRATION_AND_RTC_READONLY.ToString());
                             }
                             else
                             {
-                                ((XmlElement)interfaceNode).SetAttribute("toolpolicy", TOOL_POLICY.CALIBRATION_DEFINITION_RUNTIME_CONTROL.ToString());
+                                ((XmlElement)interfaceNode).SetAttribute("toolpolicy", TOOL_POLICY.CALIBRATION_AND_RTC.ToString());
                             }
                             interfaceListNode.Insert(index, interfaceNode);
                         }
@@ -538,7 +539,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             }
 
             DSPModuleDefinition dspModule = new DSPModuleDefinition(moduleNode, paramDefinitions, false);
-            sessionManager.AddModule(DSP_TYPE.OPEN_DSP, dspModule);
+            sessionManager.AddModule(DSP_TYPE.ADSP, dspModule);
         }
         /// <summary>
         /// The module's own INTERFACE_LIST entry is preferred over the session interface for the
@@ -577,7 +578,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                         }
                         if (interfaceNode != null)
                         {
-                            DSPParamDefinition.GetInterfaceObject(interfaceNode, structList, ref paramDefinition);
+                            DSPParamDefinition.GetInterfaceObject(interfaceNode, structList, out paramDefinition);
                             paramDefinitions.Add(pid, paramDefinition);
                         }
                     }
@@ -697,7 +698,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                             if (!paramDefinitions.ContainsKey(pid))
                             {
                                 IParamDefinition paramDefinition = null;
-                                sessionManager.GetParamDefinitionObject(DSP_TYPE.OPEN_DSP, pid, out paramDefinition);
+                                sessionManager.GetParamDefinitionObject(DSP_TYPE.ADSP, pid, out paramDefinition);
                                 if (paramDefinition != null)
                                 {
                                     paramDefinitions.Add(pid, paramDefinition);
@@ -708,7 +709,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
 
                     DSPModuleDefinition module = new DSPModuleDefinition(moduleNode1, paramDefinitions, false);
                     // add the module to the session
-                    sessionManager.AddModule(DSP_TYPE.OPEN_DSP, module);
+                    sessionManager.AddModule(DSP_TYPE.ADSP, module);
 
                     // Validation runs after the module is already added, so mismatches are only
                     // reported and never undo the import.
@@ -760,7 +761,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                         }
                         if (interfaceNode != null)
                         {
-                            DSPParamDefinition.GetInterfaceObject(interfaceNode, structList, ref paramDefinition);
+                            DSPParamDefinition.GetInterfaceObject(interfaceNode, structList, out paramDefinition);
                             paramDefinitions.Add(pid, paramDefinition);
                         }
                     }
@@ -821,9 +822,9 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                 {
                     foreach (IParamDefinition pid in module.ParamDefinitions)
                     {
-                        if ((pid.ToolPolicy == TOOL_POLICY.CALIBRATION_DEFINITION) ||
-                            (pid.ToolPolicy == TOOL_POLICY.CALIBRATION_DEFINITION_RUNTIME_CONTROL) ||
-                            (pid.ToolPolicy == TOOL_POLICY.CALIBRATION_DEFINITION_RUNTIME_CONTROL_READONLY))
+                        if ((pid.ToolPolicy == TOOL_POLICY.CALIBRATION) ||
+                            (pid.ToolPolicy == TOOL_POLICY.CALIBRATION_AND_RTC) ||
+                            (pid.ToolPolicy == TOOL_POLICY.CALIBRATION_AND_RTC_READONLY))
                         {
                             // Each matched session entry is removed from the pending list, whether
                             // its version matches or not, so anything left afterwards exists only
@@ -872,9 +873,9 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                                 errMsg += "\t " + pid.ParamName + " not found in session! \\par ";
                             }
                         }
-                        else if ((pid.ToolPolicy == TOOL_POLICY.RUNTIME_CONTROL_ONLY) ||
-                            (pid.ToolPolicy == TOOL_POLICY.IGNORE_PARSING_TREAT_AS_RTC_ONLY_PARAMETER) ||
-                            (pid.ToolPolicy == TOOL_POLICY.RUNTIME_CONTROL_ONLY_READONLY))
+                        else if ((pid.ToolPolicy == TOOL_POLICY.RTC) ||
+                            (pid.ToolPolicy == TOOL_POLICY.RTC) ||
+                            (pid.ToolPolicy == TOOL_POLICY.RTC_READONLY))
                         {
                             if (sessionRtcPids == null)
                             {

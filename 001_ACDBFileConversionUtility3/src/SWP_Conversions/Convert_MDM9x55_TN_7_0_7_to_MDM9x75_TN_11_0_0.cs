@@ -6,6 +6,7 @@ using System;
 
 using com.obviro.mm.avt.qact.QACTSessionManagerNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
+using obviro.mm.avt.UtilityLib.ConverterUtility;
 
 namespace ACDBFileConversionUtility3.SWP_Conversions
 {
@@ -51,7 +52,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
 			// is skipped, but the later steps still run.
 			foreach (IACDBFileManager fm in lstFM)
 			{
-				if (fm.FileInfo.FileType == FILE_CATEGORY.FC_CODEC)
+				if (fm.FileInfo.FileType == FILE_CATEGORY.CODEC)
 				{
 					codecFM = fm;
 					break;
@@ -129,8 +130,8 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
 		/// </summary>
 		private bool AddNewWCD9340Tables(IQACTSessionManager sessionManager, IACDBVersionInfo toVersion, ref string msg)
 		{
-			QSMResult qr = sessionManager.AddTable(FILE_CATEGORY.FC_CODEC, 33u);
-			if (qr.Code == QSM_RESULT.QSM_OK)
+			QSMResult qr = sessionManager.AddTable(FILE_CATEGORY.CODEC, 33u);
+			if (qr.Code == QSM_RESULT.SUCCESS)
 				msg += "Added a new table: WDSP_Module_Calibration in Codec.acdb file. \\par ";
 			else
 			{
@@ -140,8 +141,8 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
 				msg += qr.LogMessage + "\\par";
 				return false;
 			}
-			qr = sessionManager.AddTable(FILE_CATEGORY.FC_CODEC, 34u);
-			if (qr.Code == QSM_RESULT.QSM_OK)
+			qr = sessionManager.AddTable(FILE_CATEGORY.CODEC, 34u);
+			if (qr.Code == QSM_RESULT.SUCCESS)
 				msg += "Added a new table: WDSP_Module_Connectionn in Codec.acdb file. \\par ";
 			else
 			{
@@ -149,8 +150,8 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
 				msg += qr.LogMessage + "\\par";
 				return false;
 			}
-			qr = sessionManager.AddTable(FILE_CATEGORY.FC_CODEC, 35u);
-			if (qr.Code == QSM_RESULT.QSM_OK)
+			qr = sessionManager.AddTable(FILE_CATEGORY.CODEC, 35u);
+			if (qr.Code == QSM_RESULT.SUCCESS)
 				msg += "Added a new table: WDSP_SubGraph_Connection in Codec.acdb file. \\par ";
 			else
 			{
@@ -158,8 +159,8 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
 				msg += qr.LogMessage + "\\par";
 				return false;
 			}
-			qr = sessionManager.AddTable(FILE_CATEGORY.FC_CODEC, 36u);
-			if (qr.Code == QSM_RESULT.QSM_OK)
+			qr = sessionManager.AddTable(FILE_CATEGORY.CODEC, 36u);
+			if (qr.Code == QSM_RESULT.SUCCESS)
 				msg += "Added a new table: WDSP_Dynamic_Module_Info in Codec.acdb file. \\par ";
 			else
 			{
@@ -167,8 +168,8 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
 				msg += qr.LogMessage + "\\par";
 				return false;
 			}
-			qr = sessionManager.AddTable(FILE_CATEGORY.FC_CODEC, 37u);
-			if (qr.Code == QSM_RESULT.QSM_OK)
+			qr = sessionManager.AddTable(FILE_CATEGORY.CODEC, 37u);
+			if (qr.Code == QSM_RESULT.SUCCESS)
 				msg += "Added a new table: WDSP_Module_Info_Data in Codec.acdb file. \\par ";
 			else
 			{
@@ -312,8 +313,8 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
 			// be passed in as nodes.
 			foreach (XmlNode blockEle in moduleDef.FirstChild)
 			{
-				qr = sessionManager.AddModuleDefinition(obviro.mm.avt.UtilityLib.Enums.DSP_TYPE.DSP_QDSP6, blockEle);
-				if (qr.Code != QSM_RESULT.QSM_OK)
+				qr = sessionManager.AddModuleDefinition(obviro.mm.avt.UtilityLib.Enums.DSP_TYPE.ADSP, blockEle);
+				if (qr.Code != QSM_RESULT.SUCCESS)
 				{
 					msg += "Failed to add module definitions in Workspace file. \\par";
 					msg += qr.LogMessage + "\\par";
@@ -387,8 +388,8 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
 			// in the workspace.
 			foreach (XmlNode blockEle in moduleDef.FirstChild)
 			{
-				qr = sessionManager.AddParamDefinition(obviro.mm.avt.UtilityLib.Enums.DSP_TYPE.DSP_QDSP6, blockEle);
-				if (qr.Code != QSM_RESULT.QSM_OK)
+				qr = sessionManager.AddParamDefinition(obviro.mm.avt.UtilityLib.Enums.DSP_TYPE.ADSP, blockEle);
+				if (qr.Code != QSM_RESULT.SUCCESS)
 				{
 					msg += "Failed to add parameter definitions in Workspace file. \\par";
 					msg += qr.LogMessage + "\\par";
@@ -406,8 +407,8 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
 			// into a UInt64 again, so the chunk ID is the same as reading the 8 tag bytes directly
 			// on this platform.
 			byte[] ch_id_tag = BitConverter.GetBytes(BitConverter.ToUInt64(Encoding.ASCII.GetBytes("WDPRPLUT"), 0));
-			qr = sessionManager.AddChunk(FILE_CATEGORY.FC_CODEC, BitConverter.ToUInt64(ch_id_tag, 0));
-			if (qr.Code != QSM_RESULT.QSM_OK)
+			qr = sessionManager.AddChunk(FILE_CATEGORY.CODEC, BitConverter.ToUInt64(ch_id_tag, 0));
+			if (qr.Code != QSM_RESULT.SUCCESS)
 			{
 				msg += "Failed to add device properties chunk in codec.acdb. \\par";
 				msg += qr.LogMessage + "\\par";
@@ -424,8 +425,8 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
 			// The chunk ID is built the same way as in AddWDSPDeviceProperties, but from a
 			// different 8-byte tag.
 			byte[] ch_id_tag = BitConverter.GetBytes(BitConverter.ToUInt64(Encoding.ASCII.GetBytes("WGPRPLUT"), 0));
-			qr = sessionManager.AddChunk(FILE_CATEGORY.FC_CODEC, BitConverter.ToUInt64(ch_id_tag, 0));
-			if (qr.Code != QSM_RESULT.QSM_OK)
+			qr = sessionManager.AddChunk(FILE_CATEGORY.CODEC, BitConverter.ToUInt64(ch_id_tag, 0));
+			if (qr.Code != QSM_RESULT.SUCCESS)
 			{
 				msg += "Failed to add global properties chunk in codec.acdb. \\par";
 				msg += qr.LogMessage + "\\par";

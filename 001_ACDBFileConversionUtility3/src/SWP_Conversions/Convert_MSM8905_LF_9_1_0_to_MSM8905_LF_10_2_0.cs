@@ -73,7 +73,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             {
                 // Calibration entries for the timewarp module are cleared from each table file
                 // before the module definition is removed from the DSP list further down.
-                if (fileMgr.FileInfo.FileType == FILE_CATEGORY.ACDB_TABLE_FILE)
+                if (fileMgr.FileInfo.FileType == FILE_CATEGORY.AUDIOVOICE)
                 {
                     ConversionSummary += removeTimewrapModule(fileMgr);
                 }
@@ -103,8 +103,8 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                         "<Block name=\"RX_VOICE_SPKR_GAIN\" ID=\"0x00010EF9\" inBasicView=\"true\" />" +
                         "</TOPOLOGY>");
 
-            ret = sessionManager.AddNewTopology(xml.FirstChild, AREA.CSVOICE_TOP_TABLE);
-            if (ret.Code == QSM_RESULT.QSM_OK)
+            ret = sessionManager.AddNewTopology(xml.FirstChild, AREA.VOICE_COPP_RX);
+            if (ret.Code == QSM_RESULT.SUCCESS)
             {
                 result = "Added support for VOICE_RX_Default_V2.";
                 ConversionSummary += "Input: Workspace file \\par ";
@@ -128,10 +128,10 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             // The same topology node is added to AFE_TX_TOP and then to AFE_TX_EC_CPD. The result
             // of the first call is overwritten, so only the AFE_TX_EC_CPD outcome decides the
             // summary line.
-            ret = sessionManager.AddNewTopology(xml.FirstChild, AREA.AFE_TX_TOP);
-            ret = sessionManager.AddNewTopology(xml.FirstChild, AREA.AFE_TX_EC_CPD);
+            ret = sessionManager.AddNewTopology(xml.FirstChild, AREA.AFE_TX);
+            ret = sessionManager.AddNewTopology(xml.FirstChild, AREA.AFE_TX);
 
-            if (ret.Code == QSM_RESULT.QSM_OK)
+            if (ret.Code == QSM_RESULT.SUCCESS)
             {
                 result = "Added support for VOICE_TX_SM_ECNS_V2.";
                 ConversionSummary += "Input: Workspace file \\par ";
@@ -156,10 +156,10 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                         "</TOPOLOGY>");
             // The same topology node is added to AFE_TX_TOP and then to AFE_TX_EC_CPD. Only the
             // second result is checked.
-            ret = sessionManager.AddNewTopology(xml.FirstChild, AREA.AFE_TX_TOP);
-            ret = sessionManager.AddNewTopology(xml.FirstChild, AREA.AFE_TX_EC_CPD);
+            ret = sessionManager.AddNewTopology(xml.FirstChild, AREA.AFE_TX);
+            ret = sessionManager.AddNewTopology(xml.FirstChild, AREA.AFE_TX);
 
-            if (ret.Code == QSM_RESULT.QSM_OK)
+            if (ret.Code == QSM_RESULT.SUCCESS)
             {
                 result = "Added support for VOICE_TX_QuadMicFluence.";
                 ConversionSummary += "Input: Workspace file \\par ";
@@ -177,8 +177,8 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
 
             // Removes the timewarp module definition from the ADSP audio module list. This runs
             // after its calibration data was dropped from every table file.
-            ret = sessionManager.RemoveUnsupportedModules(DSP_TYPE.ADSP_AUDIO, removeList);
-            if (ret.Code == QSM_RESULT.QSM_OK)
+            ret = sessionManager.RemoveUnsupportedModules(DSP_TYPE.ADSP, removeList);
+            if (ret.Code == QSM_RESULT.SUCCESS)
             {
                 result = "Removed support for RX_VOICE_TIMEWARP.";
                 ConversionSummary += "Input: Workspace file \\par ";
@@ -209,9 +209,9 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             foreach (XmlNode module in xml.FirstChild)
             {
                 xml.RemoveAll();
-                ret = sessionManager.AddModuleDefinition(DSP_TYPE.ADSP_AUDIO, module);
+                ret = sessionManager.AddModuleDefinition(DSP_TYPE.ADSP, module);
             }
-            if (ret.Code == QSM_RESULT.QSM_OK)
+            if (ret.Code == QSM_RESULT.SUCCESS)
             {
                 result = "Added support for AUDIO_COMPRESSED_LATENCY/MUTE, AUDIO_DELAY, DTS POSTMIX/PREMIX, AUDIO_MFC and VBAT.";
                 ConversionSummary += "Input: Workspace file \\par ";
@@ -331,7 +331,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             // are not checked.
             foreach (XmlNode module in xml.FirstChild.ChildNodes)
             {
-                sessionManager.AddModule(DSP_TYPE.ADSP_AUDIO, (XmlNode)module);
+                sessionManager.AddModule(DSP_TYPE.ADSP, (XmlNode)module);
             }
 
             // This is built only after every other step, so a file is stamped with the new version
@@ -375,7 +375,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             if (isKeyExist)
             {
                 // Remove TIMEWARP_V2_MODULE from VOCSTRM index based on required parameters
-                QSM_RESULT qsmResult = QSM_RESULT.QSM_OK;
+                QSM_RESULT qsmResult = QSM_RESULT.SUCCESS;
                 foreach (PrimaryIndices pIndex in primaryIndices)
                 {
                     // Only the first value of each primary index key is compared with the module
@@ -398,7 +398,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                                 // On the first failed removal the inner loop stops and the success
                                 // flag is cleared. A later primary index that removes an entry
                                 // sets the flag again.
-                                if (qsmResult != QSM_RESULT.QSM_OK)
+                                if (qsmResult != QSM_RESULT.SUCCESS)
                                 {
                                     result = result + "Error: " + msg + "\\par ";
                                     removedTimewrapModule = false;
@@ -433,7 +433,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             QSMResult qsmResult = sessionManager.AddANewDevicePropertyADSP(CAPI_WDSP,   // For opaquePropertyID
                                                                             BitConverter.GetBytes(dummyPayload)    // For Property Payload
                                                                           );
-            if (qsmResult.Code != QSM_RESULT.QSM_OK)
+            if (qsmResult.Code != QSM_RESULT.SUCCESS)
             {
                 msg = qsmResult.LogMessage;
                 return false;

@@ -9,6 +9,7 @@ using System.Xml;
 using obviro.mm.avt.UtilityLib.Enums;
 using ResourcesLibrary;
 using SystemDefaultDataUtilityInterOp;
+using obviro.mm.avt.UtilityLib.ConverterUtility;
 
 namespace ACDBFileConversionUtility3.SWP_Conversions
 {
@@ -142,7 +143,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                     ConversionSummary += Convert_9_0_10_to_9_0_11.CorrectMadVersion(acdbFilePro);
 
                 }
-                else if (acdbFilePro.FileInfo.FileType == FILE_CATEGORY.DEVICE_INDEPENDENT)
+                else if (acdbFilePro.FileInfo.FileType == FILE_CATEGORY.GLOBAL)
                 {
                     ConversionSummary += Convert_9_0_1_to_9_0_2.removeTimewrapModule(acdbFilePro);
                     List<uint> topologyIds = new List<uint> { 0x07 }; // Tx- 7
@@ -204,7 +205,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
 
             string s = "";
             //Remove unsupported modules.
-            QSMResult qsmResult = sessionManager.RemoveUnsupportedModules(DSP_TYPE.QDSP6,removedModules_8917_8937);
+            QSMResult qsmResult = sessionManager.RemoveUnsupportedModules(DSP_TYPE.ADSP,removedModules_8917_8937);
             if (qsmResult.Code == QSM_RESULT.SUCCESS)
             {
                 ConversionSummary += "Input: Workspace file \\par ";
@@ -233,7 +234,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             // qsmResult reflects only the last one.
             foreach (XmlNode n in moduleDef_AUDIOSPHERE.FirstChild)
             {
-                qsmResult = sessionManager.UpdateModuleVersion(DSP_TYPE.QDSP6, ConverterUtils.ConvertIDStrToUInt32(n.Attributes["ID"].Value), n, false);
+                qsmResult = sessionManager.UpdateModuleVersion(DSP_TYPE.ADSP, ConverterUtils.ConvertIDStrToUInt32(n.Attributes["ID"].Value), n, false);
             }
             if (qsmResult.Code == QSM_RESULT.SUCCESS)
             {
@@ -257,7 +258,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             // that succeeds.
             foreach (XmlNode n in moduleDef_SMECNS_V3.FirstChild.ChildNodes)
             {
-                qsmResult = sessionManager.UpdateModuleVersion(DSP_TYPE.QDSP6, ConverterUtils.ConvertIDStrToUInt32(n.Attributes["ID"].Value), n, false);
+                qsmResult = sessionManager.UpdateModuleVersion(DSP_TYPE.ADSP, ConverterUtils.ConvertIDStrToUInt32(n.Attributes["ID"].Value), n, false);
 
                 if (qsmResult.Code == QSM_RESULT.SUCCESS)
                 {
@@ -283,7 +284,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                 AUDIO_DS1AP.LoadXml("<BLOCK_LIST><Block name=\"AUDIO_DS1AP\" ID=\"0x00010775\" version=\"2\" type=\"RX\" /></BLOCK_LIST>");
                 foreach (XmlNode n in AUDIO_DS1AP.FirstChild)
                 {
-                    qsmResult = sessionManager.UpdateModuleVersion(DSP_TYPE.QDSP6, ConverterUtils.ConvertIDStrToUInt32(n.Attributes["ID"].Value), n, false);
+                    qsmResult = sessionManager.UpdateModuleVersion(DSP_TYPE.ADSP, ConverterUtils.ConvertIDStrToUInt32(n.Attributes["ID"].Value), n, false);
                 }
                 if (qsmResult.Code == QSM_RESULT.SUCCESS)
                 {
@@ -321,7 +322,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
 
                 foreach (XmlNode n in CUSTOM_BWE_CONFIG_module.FirstChild)
                 {
-                    qsmResult = sessionManager.UpdateModuleVersion(DSP_TYPE.QDSP6, ConverterUtils.ConvertIDStrToUInt32(n.Attributes["ID"].Value), n, false);
+                    qsmResult = sessionManager.UpdateModuleVersion(DSP_TYPE.ADSP, ConverterUtils.ConvertIDStrToUInt32(n.Attributes["ID"].Value), n, false);
                 }
                 if (qsmResult.Code == QSM_RESULT.SUCCESS)
                 {
@@ -343,7 +344,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             foreach (XmlNode n in xmlDocModuleDef_TONE_DETECTION.FirstChild)
             {
                 xmlDocModuleDef_TONE_DETECTION.RemoveAll();
-                qsmResult = sessionManager.AddModuleDefinition(DSP_TYPE.QDSP6, n);
+                qsmResult = sessionManager.AddModuleDefinition(DSP_TYPE.ADSP, n);
             }
             if (qsmResult.Code == QSM_RESULT.SUCCESS)
             {
@@ -375,7 +376,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                     "</BLOCK_LIST>");
                 foreach (XmlNode n in AIG_module.FirstChild)
                 {
-                    qsmAIG_result = sessionManager.UpdateModuleVersion(DSP_TYPE.QDSP6,
+                    qsmAIG_result = sessionManager.UpdateModuleVersion(DSP_TYPE.ADSP,
                         ConverterUtils.ConvertIDStrToUInt32(n.Attributes["ID"].Value), n, false);
                 }                
             }
@@ -409,8 +410,8 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
 
             // The same definition is added to both COMMON and VOIP. The step counts as done only
             // if both additions succeed.
-            QSMResult topoListAddOperation_SingleMicEcns = sessionManager.AddNewTopology(xmlDocTopoList_SingleMicEcns.FirstChild, AREA.COMMON); // COMMON for non voip cases.
-            QSMResult topoListAddOperation_SingleMicEcns_voip = sessionManager.AddNewTopology(xmlDocTopoList_SingleMicEcns.FirstChild, AREA.VOIP);// VOIP for voip cases.            
+            QSMResult topoListAddOperation_SingleMicEcns = sessionManager.AddNewTopology(xmlDocTopoList_SingleMicEcns.FirstChild, AREA.VOICE_COPP_TX); // COMMON for non voip cases.
+            QSMResult topoListAddOperation_SingleMicEcns_voip = sessionManager.AddNewTopology(xmlDocTopoList_SingleMicEcns.FirstChild, AREA.VOICE_COPP_TX);// VOIP for voip cases.            
 
             if (topoListAddOperation_SingleMicEcns.Code == QSM_RESULT.SUCCESS && 
                 topoListAddOperation_SingleMicEcns_voip.Code == QSM_RESULT.SUCCESS)
@@ -887,7 +888,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             foreach (XmlNode n in moduleDefDoc.FirstChild)
             {
                 moduleDefDoc.RemoveAll();
-                qsmResult = sessionManager.AddModule(DSP_TYPE.QDSP6, n);
+                qsmResult = sessionManager.AddModule(DSP_TYPE.ADSP, n);
             }
             if (qsmResult.Code == QSM_RESULT.SUCCESS)
             {
@@ -904,7 +905,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             moduleDefDoc.RemoveAll();
             moduleDefDoc.LoadXml("<TOPOLOGY name=\"VOICE_RX_Default_V3\" ID=\"0x00010F8B\" type=\"RX\"><Block name =\"RX_GAIN\" ID=\"0x00010F20\"/><Block name =\"RX_VOICE_FNS_V2\" ID=\"0x00010F24\" dynamicModule=\"true\"/><Block name =\"RX_VOICE_WV_V2\" ID=\"0x00010F1A\"/><Block name =\"RX_VOICE_WV\" ID=\"0x00010EE2\"/><Block name =\"RX_VOICE_AIG\" ID=\"0x00010EFF\" gain_dependant=\"Yes\" inBasicView=\"true\"/><Block name =\"RX_VOICE_DRC\" ID=\"0x00010EF2\" gain_dependant=\"Yes\" inBasicView=\"true\"/><Block name =\"RX_VOICE_FIR\" ID=\"0x00010EEA\" gain_dependant=\"Yes\"/><Block name =\"RX_VOICE_IIR\" ID=\"0x00010EE8\" gain_dependant=\"Yes\" inBasicView=\"true\"/><Block name =\"RX_VOICE_VOL\" ID=\"0x00010EF5\" gain_dependant=\"Yes\" inBasicView=\"true\"/><Block name =\"RX_VOICE_AVC_RVE\" ID=\"0x00010EE4\"/><Block name =\"RX_VOICE_DEC_GAIN\" ID=\"0x00010EFA\" inBasicView=\"true\"/><Block name =\"RX_VOICE_PBE\" ID=\"0x00010EE5\"/><Block name =\"RX_VOICE_HPF\" ID=\"0x00010F12\" /><Block name =\"RX_VOICE_MBDRC_V2\" ID=\"0x00010F23\" dynamicModule = \"true\"/><Block name =\"RX_VOICE_SPKR_GAIN\" ID=\"0x00010EF9\" inBasicView=\"true\"/></TOPOLOGY>");
 
-            qsmResult = sessionManager.AddNewTopology(moduleDefDoc.FirstChild, AREA.VOLTE_RECEIVE);
+            qsmResult = sessionManager.AddNewTopology(moduleDefDoc.FirstChild, AREA.VOICE_COPP_RX);
             if (qsmResult.Code == QSM_RESULT.SUCCESS)
             {
                 s = "Added support for VOICE_RX_Default_V3.";
@@ -951,22 +952,16 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             SYSDEF_DEVICE_CATEGORY sysDefMapper;
             switch (acdbFilePro.FileInfo.DeviceCategory)
             {
-                case DeviceCategoryInfo.BUILT_IN_MIC:
-                    sysDefMapper = SYSDEF_DEVICE_CATEGORY.SYSDEF_RX_MIC_BUILTIN;
-                    break;
-                case DeviceCategoryInfo.HANDSET:
+                case DeviceCategoryInfo.Handset:
                     sysDefMapper = SYSDEF_DEVICE_CATEGORY.SYSDEF_RX_HANDSET;
                     break;
-                case DeviceCategoryInfo.HEADSET:
+                case DeviceCategoryInfo.Headset:
                     sysDefMapper = SYSDEF_DEVICE_CATEGORY.SYSDEF_RX_HEADSET;
                     break;
-                case DeviceCategoryInfo.SPEAKER:
+                case DeviceCategoryInfo.Speaker:
                     sysDefMapper = SYSDEF_DEVICE_CATEGORY.SYSDEF_RX_SPEAKER;
                     break;
-                case DeviceCategoryInfo.LINE:
-                    sysDefMapper = SYSDEF_DEVICE_CATEGORY.SYSDEF_RX_LINEOUT;
-                    break;
-                case DeviceCategoryInfo.VOIP:
+                case DeviceCategoryInfo.General:
                     sysDefMapper = SYSDEF_DEVICE_CATEGORY.SYSDEF_TX_MIC_VOIP;
                     break;
                 default:

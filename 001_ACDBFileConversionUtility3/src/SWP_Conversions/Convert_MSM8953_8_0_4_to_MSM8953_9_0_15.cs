@@ -9,6 +9,7 @@ using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataProcess
 using ACDBFileConversionUtility3.ACDB_Conversions;
 using obviro.mm.avt.UtilityLib.Enums;
 using System.Xml;
+using obviro.mm.avt.UtilityLib.ConverterUtility;
 
 #endregion
 
@@ -77,7 +78,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             {
                 // Only ACDB files are scanned for voice topologies. Workspace files are skipped
                 // here.
-                if (calFile.FileInfo.FileType == FILE_CATEGORY.ACDB_FILE)
+                if (calFile.FileInfo.FileType == FILE_CATEGORY.AUDIOVOICE)
                 {
                     //Acdb files
                     calFile.GetAllDeviceInfo(out deviceList);
@@ -134,7 +135,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                 newAcdbVersionInfo = new AcdbVersionInfo(ToVersion.SWPName, ToVersion.Major, ToVersion.Minor, ToVersion.Revision, acdbVersionInfo.CodecName, ToVersion.CplInfo);
                 foreach (IACDBFileManager calFile in CalibrationFiles)
                 {
-                    if (calFile.FileInfo.FileType == FILE_CATEGORY.ACDB_FILE)
+                    if (calFile.FileInfo.FileType == FILE_CATEGORY.AUDIOVOICE)
                     {
 
                         #region Conversion 9_0_0
@@ -206,7 +207,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                         List<uint> fluence_versions = new List<uint> { 1, 5, 23, 24 };
                         foreach (uint versions in fluence_versions)
                         {
-                            if (calFile.FileInfo.FileType == FILE_CATEGORY.ACDB_FILE)
+                            if (calFile.FileInfo.FileType == FILE_CATEGORY.AUDIOVOICE)
                             {
                                 //UpdateFluence
                                 Result = ACDB_Conversions.Convert_9_0_5_to_9_0_6.updateFluence_v6_to_v7(sessionManager, calFile, versions);
@@ -232,7 +233,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                         ConversionSummary += Convert_9_0_10_to_9_0_11.CorrectMadVersion(calFile);
                         #endregion
                     }
-                    else if (calFile.FileInfo.FileType == FILE_CATEGORY.ACDB_WORKSPACE_FILE)
+                    else if (calFile.FileInfo.FileType == FILE_CATEGORY.GLOBAL)
                     {
 
                         #region Conversion 9_0_0
@@ -326,9 +327,9 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                     string ctemp = "";
 
                     // Remove unsurpported modules from workspace file
-                    QSMResult result = sessionManager.RemoveUnsupportedModules(DSP_TYPE.DSP_ADSP, RequiredModules_8976);
+                    QSMResult result = sessionManager.RemoveUnsupportedModules(DSP_TYPE.ADSP, RequiredModules_8976);
 
-                    if (result.Code == QSM_RESULT.QSM_OK)
+                    if (result.Code == QSM_RESULT.SUCCESS)
                     {
                         ConversionSummary += "Input: Workspace file \\par ";
                         ConversionSummary += ctemp;
@@ -360,12 +361,12 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                         // under BLOCK_LIST.
                         foreach (XmlNode nd in TempParamListDoc.FirstChild)
                         {
-                            result1 = sessionManager.UpdateModuleVersion(DSP_TYPE.DSP_ADSP, ConverterUtils.ConvertIDStrToUInt32(nd.Attributes["ID"].Value), nd, false);
+                            result1 = sessionManager.UpdateModuleVersion(DSP_TYPE.ADSP, ConverterUtils.ConvertIDStrToUInt32(nd.Attributes["ID"].Value), nd, false);
                         }
 
                         // Only the result of the last Block is checked. There is a single Block
                         // here, so this covers the whole list.
-                        if (result1.Code == QSM_RESULT.QSM_OK)
+                        if (result1.Code == QSM_RESULT.SUCCESS)
                         {
                             ctemp = "--> Updated AudioSphere module version. \\par ";
 
@@ -383,11 +384,11 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                         TempParamListDoc.LoadXml("<BLOCK_LIST><Block name=\"TX_VOICE_FV5ECNS_SM\" ID=\"0x00010F09\" version=\"8\" type=\"TX\" /><Block name=\"TX_VOICE_FV5ECNS_DM\" ID=\"0x00010F0A\" version=\"9\" type=\"TX\" /><Block name=\"TX_VOICE_FLUENCE_PROV2\" ID=\"0x00010F17\" version=\"6\" type=\"TX\" /><Block name=\"TX_VOICE_DM_FV5_BROADSIDE\" ID=\"0x00010F18\" version=\"5\" type=\"TX\" /><Block name=\"TX_VOICE_SMECNS_V2\" ID=\"0x00010F1F\" version=\"3\" type=\"TX\" /></BLOCK_LIST>");
                         foreach (XmlNode nd in TempParamListDoc.FirstChild.ChildNodes)
                         {
-                            resultFluencePro = sessionManager.UpdateModuleVersion(DSP_TYPE.DSP_ADSP, ConverterUtils.ConvertIDStrToUInt32(nd.Attributes["ID"].Value), nd, false);
+                            resultFluencePro = sessionManager.UpdateModuleVersion(DSP_TYPE.ADSP, ConverterUtils.ConvertIDStrToUInt32(nd.Attributes["ID"].Value), nd, false);
 
                             // Success is reported per Block, so up to five summary lines can be
                             // added, one for each module updated.
-                            if (resultFluencePro.Code == QSM_RESULT.QSM_OK)
+                            if (resultFluencePro.Code == QSM_RESULT.SUCCESS)
                             {
                                 ctemp = "-->\\b Updated Fluence/Fluence Pro and SMECNS Modules \\b0 \\par ";
 
@@ -408,7 +409,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
 
                     // The DS1AP version is raised to 2 only when its current version can be read.
                     // The value read into dss1 is not otherwise inspected.
-                    if (ver_res.Code != QSM_RESULT.QSM_OK)
+                    if (ver_res.Code != QSM_RESULT.SUCCESS)
                     {
                         ConversionSummary += "--> Unable to get version for DS1AP module!";
                     }
@@ -418,10 +419,10 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                         TempParamListDoc.LoadXml("<BLOCK_LIST><Block name=\"AUDIO_DS1AP\" ID=\"0x00010775\" version=\"2\" type=\"RX\" /></BLOCK_LIST>");
                         foreach (XmlNode nd in TempParamListDoc.FirstChild)
                         {
-                            ver_res = sessionManager.UpdateModuleVersion(DSP_TYPE.DSP_ADSP, ConverterUtils.ConvertIDStrToUInt32(nd.Attributes["ID"].Value), nd, false);
+                            ver_res = sessionManager.UpdateModuleVersion(DSP_TYPE.ADSP, ConverterUtils.ConvertIDStrToUInt32(nd.Attributes["ID"].Value), nd, false);
                         }
 
-                        if (ver_res.Code == QSM_RESULT.QSM_OK)
+                        if (ver_res.Code == QSM_RESULT.SUCCESS)
                         {
                             ctemp = "--> Updated DS1AP module version. \\par ";
 
@@ -463,10 +464,10 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                             QSMResult tempResult = new QSMResult();
                             foreach (XmlNode nd in TempParamListDoc.FirstChild)
                             {
-                                tempResult = sessionManager.UpdateModuleVersion(DSP_TYPE.DSP_ADSP, ConverterUtils.ConvertIDStrToUInt32(nd.Attributes["ID"].Value), nd, false);
+                                tempResult = sessionManager.UpdateModuleVersion(DSP_TYPE.ADSP, ConverterUtils.ConvertIDStrToUInt32(nd.Attributes["ID"].Value), nd, false);
                             }
 
-                            if (tempResult.Code == QSM_RESULT.QSM_OK)
+                            if (tempResult.Code == QSM_RESULT.SUCCESS)
                             {
                                 ctemp = "--> Added CUSTOM_BWE config module. \\par ";
 
@@ -492,10 +493,10 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
 
                                 // The DTMF detection module goes through AddModuleDefinition, not
                                 // UpdateModuleVersion. A failure here sets Result to false.
-                                tempResult = sessionManager.AddModuleDefinition(DSP_TYPE.DSP_ADSP, nd);
+                                tempResult = sessionManager.AddModuleDefinition(DSP_TYPE.ADSP, nd);
                             }
 
-                            if (tempResult.Code == QSM_RESULT.QSM_OK)
+                            if (tempResult.Code == QSM_RESULT.SUCCESS)
                             {
                                 ctemp = "--> Added Audio DTMF module. \\par ";
 
@@ -517,14 +518,14 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
 
                     // AUDIO_TX_AIG is set to version 0 only when the module already exists in the
                     // workspace and reports a version.
-                    if (TempResult.Code == QSM_RESULT.QSM_OK && tmpAIGver.HasValue)
+                    if (TempResult.Code == QSM_RESULT.SUCCESS && tmpAIGver.HasValue)
                     {
                         XmlDocument aigParamListDoc = new XmlDocument();
                         aigParamListDoc.LoadXml("<BLOCK_LIST><Block name=\"AUDIO_TX_AIG\" ID=\"0x00010716\" version=\"0\" type=\"BOTH\" /></BLOCK_LIST>");
                         {
                             foreach (XmlNode nd in aigParamListDoc.FirstChild)
                             {
-                                sessionManager.UpdateModuleVersion(DSP_TYPE.DSP_ADSP, ConverterUtils.ConvertIDStrToUInt32(nd.Attributes["ID"].Value), nd, false);
+                                sessionManager.UpdateModuleVersion(DSP_TYPE.ADSP, ConverterUtils.ConvertIDStrToUInt32(nd.Attributes["ID"].Value), nd, false);
                             }
                             
                         }
@@ -567,10 +568,10 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                             // The topology is added to both the CFG and WS areas. Success is
                             // reported only if both adds succeed, and a failure does not change
                             // Result.
-                            QSMResult res1 = sessionManager.AddNewTopology(TempParamListDoc.FirstChild, AREA.CFG);
+                            QSMResult res1 = sessionManager.AddNewTopology(TempParamListDoc.FirstChild, AREA.VOICE_COPP_TX);
 
-                            QSMResult res2 = sessionManager.AddNewTopology(TempParamListDoc.FirstChild, AREA.WS);
-                            if (res1.Code == QSM_RESULT.QSM_OK && res2.Code == QSM_RESULT.QSM_OK)
+                            QSMResult res2 = sessionManager.AddNewTopology(TempParamListDoc.FirstChild, AREA.VOICE_COPP_TX);
+                            if (res1.Code == QSM_RESULT.SUCCESS && res2.Code == QSM_RESULT.SUCCESS)
                             {
                                 ctemp = "Updated VOICE_TX_SingleMicEcns definitions successfully. \\par";
 

@@ -107,11 +107,11 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             }
 
             // Remove unsupported modules in workspace file
-            QSMResult res = (((IConversionWizardDataProcessor)sessionManager).RemoveUnsupportedModules(DSP_TYPE.DEVICE_SUBSYSTEM_LPASS_L, UnsupportedModules));
+            QSMResult res = (((IConversionWizardDataProcessor)sessionManager).RemoveUnsupportedModules(DSP_TYPE.ADSP, UnsupportedModules));
 
             // A failed removal only clears ret_status; the remaining steps still run and files are
             // still restamped.
-            if (res.Code != QSM_RESULT.QSM_RESULT_SUCCESS)
+            if (res.Code != QSM_RESULT.SUCCESS)
             {
                 ConversionSummary += "Failed to remove deprecated modules in Workspace file. \\par";
                 ret_status = false;
@@ -132,7 +132,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             Topologies.Add(70394u, 1); 
 
             res = ((IConversionWizardDataProcessor)sessionManager).RemoveTopology(Topologies);
-            if (res.Code != QSM_RESULT.QSM_RESULT_SUCCESS)
+            if (res.Code != QSM_RESULT.SUCCESS)
             {
                 ConversionSummary += "Failed to remove deprecated topologies in Workspace file. \\par";
                 ret_status = false;
@@ -163,7 +163,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                         // Module removal in Global file
                         ConversionSummary += Convert_8996_7_0_7_to_8998_9_0_0.removeUnsupportedModules(fileMgr, UnsupportedModules);
                     }
-                    else if (fileMgr.FileInfo.FileType == FILE_CATEGORY.ABSTRACT)
+                    else if (fileMgr.FileInfo.FileType == FILE_CATEGORY.AUDIOVOICE)
                     {
                         // Timewarp module removal in Abstract file:
                         ConversionSummary += ACDB_Conversions.Convert_9_0_1_to_9_0_2.removeTimewrapModule(fileMgr);

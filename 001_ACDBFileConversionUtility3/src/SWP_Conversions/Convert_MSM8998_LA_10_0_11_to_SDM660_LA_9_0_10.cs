@@ -42,7 +42,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             // is returned.
             if (fileManagerList.Count > 0)
             {  
-                AcdbVersionInfo versionInfo = fileManagerList[0].FileInfo.VersionInfo;
+                IACDBVersionInfo versionInfo = fileManagerList[0].FileInfo.VersionInfo;
             }
             else
             {
@@ -90,7 +90,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             // version.
             foreach (IACDBFileManager iter in fileManagerList)
             {
-                if (iter.FileInfo.FileType == FILE_CATEGORY.E_CAL_ANC_FILE)
+                if (iter.FileInfo.FileType == FILE_CATEGORY.CODEC)
                 {
                     string ancConfigBuffer = "";
                     Convert_MSM8998_LA_10_0_7_to_SDM660_LA_9_0_7.RemoveANCFeature(iter, sessionManager, ref ancConfigBuffer);
@@ -101,7 +101,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                     ConversionSummary += ancScentBuffer;
                 }               
 
-                if (iter.FileInfo.FileType == FILE_CATEGORY.E_CAL_WCD_FILE)
+                if (iter.FileInfo.FileType == FILE_CATEGORY.CODEC)
                 {
                     // A codec file whose path no longer exists on disk stays in the session, and
                     // it is not stamped with the new version either.

@@ -312,7 +312,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                 // in the second section.
                 msg_good += "-->" + m_TIDDict[ID];
                 msg_good += "\\par ";
-                if (res.Code != com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_RESULT.QSM_RESULT_OK)
+                if (res.Code != com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_RESULT.SUCCESS)
                 {
                     msg_bad += "-->" + m_TIDDict[ID];
                     msg_bad += "\\par ";
@@ -339,7 +339,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                 res = sessionManager.DeprecateModule(dspType, ID);
                 msg_good += "-->" + m_MIDDict[ID];
                 msg_good += "\\par ";
-                if (res.Code != com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_RESULT.QSM_RESULT_OK)
+                if (res.Code != com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_RESULT.SUCCESS)
                 {
                     msg_bad += "-->" + m_MIDDict[ID];
                     msg_bad += "\\par ";
@@ -372,7 +372,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                 }
                 msg_good += "-->" + m_PIDDict[ID];
                 msg_good += "\\par ";
-                if (res.Code != com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_RESULT.QSM_RESULT_OK)
+                if (res.Code != com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_RESULT.SUCCESS)
                 {
                     msg_bad += "-->" + m_PIDDict[ID];
                     msg_bad += "\\par ";
@@ -419,7 +419,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                             // The voice topology is a single property, while audio topologies are
                             // a list keyed by app type. Each uses its own property ID.
                             res = EditDeviceTopology(sessionManager, props, 0x000113AF, new VoiceTopology(toVal));
-                            if (res.Code == com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_RESULT.QSM_RESULT_OK)
+                            if (res.Code == com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_RESULT.SUCCESS)
                             {
                                 flag = true;
                             }
@@ -455,7 +455,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                                 if (replaced)
                                 {
                                     res = EditDeviceTopology(sessionManager, props, 0x000113AD, new_atop);
-                                    if (res.Code == com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_RESULT.QSM_RESULT_OK)
+                                    if (res.Code == com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_RESULT.SUCCESS)
                                     {
                                         flag = true;
                                     }
@@ -494,12 +494,12 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             modifiedDevProp.SetPropertyData(propertyId, propertyData);
             modifiedDevProp.AddEditedProperty(propertyId);
             com.obviro.mm.avt.qact.QACTSessionManagerNS.QSMResult res = sessionManager.EditDeviceTopology(devId, modifiedDevProp);
-            if (res.Code != com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_RESULT.QSM_RESULT_OK)
+            if (res.Code != com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_RESULT.SUCCESS)
             {
                 return res;
             }
             res = sessionManager.SetDeviceInfo(devId, modifiedDevProp);
-            if (res.Code != com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_RESULT.QSM_RESULT_OK)
+            if (res.Code != com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_RESULT.SUCCESS)
             {
                 return res;
             }
@@ -529,7 +529,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                 replacestatus = sessionManager.ReplaceModule(dspType, tup.Item1, xd.FirstChild);
                 msg_good += tup.Item2 + " -- replaced by -->" + xd.FirstChild.Attributes["name"].Value;
                 msg_good += "\\par ";
-                if (replacestatus.Code != com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_RESULT.QSM_RESULT_OK)
+                if (replacestatus.Code != com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_RESULT.SUCCESS)
                 {
                     msg_bad += tup.Item2;
                     msg_bad += "\\par ";
@@ -608,7 +608,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             }
             removed = sessionManager.RemoveTopology(removeSet);
 
-            if (removed.Code != com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_RESULT.QSM_RESULT_OK)
+            if (removed.Code != com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_RESULT.SUCCESS)
             {
                 return "";
             }
@@ -626,7 +626,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             string msg_bad = "Failed to remove modules \\par ";
             // Modules are removed in one call. On failure none are listed, only the failure line.
             removed = sessionManager.RemoveUnsupportedModules(dspType, this.m_MIDDictRemove.Keys.ToList());
-            if (removed.Code != com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_RESULT.QSM_RESULT_OK)
+            if (removed.Code != com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_RESULT.SUCCESS)
             {
                 return msg_bad;
             }
@@ -641,7 +641,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
 
         public string RemoveModulesFromTables(com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS.IACDBFileManager acdbFilePro)
         {
-            com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_RESULT exeres = QSM_RESULT.QSM_RESULT_OK;
+            com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_RESULT exeres = QSM_RESULT.SUCCESS;
             string msg_good = "";
             bool processOk = true;
             bool deleted = false;
@@ -678,7 +678,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                                         removedMID.Add(m_MIDDictRemove[currentMid]);
                                     }
                                     exeres = acdbFilePro.RemoveCalData(tableId, pIndx, sndIndx);
-                                    if (exeres != QSM_RESULT.QSM_RESULT_OK)
+                                    if (exeres != QSM_RESULT.SUCCESS)
                                     {
                                         string exeResStr = "Failed to remove module: " + m_MIDDictRemove[currentMid];
                                         msg_good = msg_good + "Error: " + exeResStr + "\\par ";
@@ -712,7 +712,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
 
         public string ReplaceCalData_FNS_with_FNS_V2(com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS.IACDBFileManager acdbFilePro)
         {
-            QSM_RESULT exeres = QSM_RESULT.QSM_RESULT_OK;
+            QSM_RESULT exeres = QSM_RESULT.SUCCESS;
             ISystemDefaultDataRepository SystemDefDat = new SystemDefaultDataRepositoryClass();
             uint payLoadSize = 0;
             string msg_good = "";
@@ -779,14 +779,14 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                                         }
                                         else
                                         {
-                                            exeres = QSM_RESULT.QSM_RESULT_UNABLE_PROCESS_REQUEST;
+                                            exeres = QSM_RESULT.ERROR_UNKNOWN;
                                         }
                                         break;
                                     default:
-                                        exeres = QSM_RESULT.QSM_RESULT_UNABLE_PROCESS_REQUEST;
+                                        exeres = QSM_RESULT.ERROR_UNKNOWN;
                                         break;
                                 }
-                                if (exeres != QSM_RESULT.QSM_RESULT_OK)
+                                if (exeres != QSM_RESULT.SUCCESS)
                                 {
                                     exeResStr = "Failed to replace module data FNS V1";
                                     msg_good = msg_good + "Error: " + exeResStr + "\\par ";
@@ -825,7 +825,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             string msg_payload_old = "010000000100F4010001B87E6200620000000100010090002C010010280A9AFF736BEF00F84553023449A720000000FD280A0000E8ED7700E8ED77003449A81B33F3000094BB9B04E8ED77003449000000000000";
             string msg_payload_old2 = "00000000000000000000000000000000";
 
-            QSM_RESULT res = QSM_RESULT.QSM_RESULT_OK;
+            QSM_RESULT res = QSM_RESULT.SUCCESS;
 
             List<List<uint>> MBDRCV1IDvals = new List<List<uint>>();
 
@@ -926,7 +926,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                                             res = acdbFilePro.SetCalData(tableId, pIndx, tmpIndex, MBDRCV2_ACDB_Def, true);
                                             break;
                                         default:
-                                            res = QSM_RESULT.QSM_RESULT_UNABLE_PROCESS_REQUEST;
+                                            res = QSM_RESULT.ERROR_UNKNOWN;
                                             break;
                                     }
 
@@ -963,7 +963,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                                     // write ran, and otherwise the result of the switch above. A
                                     // failure stops only the remaining secondary indices of this
                                     // primary index.
-                                    if (res != QSM_RESULT.QSM_RESULT_OK)
+                                    if (res != QSM_RESULT.SUCCESS)
                                     {
                                         tmpStr = "Failed to replace module data for MBDRC V1";
                                         msg_good = msg_good + "Error: " + tmpStr + "\\par ";
@@ -1003,7 +1003,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             string msg_payload_old = "00000000E8030000384A0000409C000040060000AC0D0000000000000040E8394E2D4E2D4E2D004000404E2DCC0C25036400CD0C28004701F84D200000200000";
 
             string msg_good = "";
-            QSM_RESULT exeresWV = QSM_RESULT.QSM_RESULT_OK;
+            QSM_RESULT exeresWV = QSM_RESULT.SUCCESS;
 
             bool ok = true;
             bool success = false;
@@ -1075,10 +1075,10 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                                         exeresWV = acdbFilePro.SetCalData(tableId, pIndx, tmpIndex, arrlist_wv, true);
                                         break;
                                     default:
-                                        exeresWV = QSM_RESULT.QSM_RESULT_UNABLE_PROCESS_REQUEST;
+                                        exeresWV = QSM_RESULT.ERROR_UNKNOWN;
                                         break;
                                 }
-                                if (exeresWV != QSM_RESULT.QSM_RESULT_OK)
+                                if (exeresWV != QSM_RESULT.SUCCESS)
                                 {
                                     tt = "Failed to replace module data for RX_VOICE_WV";
                                     msg_good = msg_good + "Error: " + tt + "\\par ";
@@ -1114,7 +1114,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             bool IsIndexSeqFound = false;
             uint ResultValue = 2;
             uint ResultValue_New = 3;
-            QSM_RESULT exeresWV = QSM_RESULT.QSM_RESULT_OK;
+            QSM_RESULT exeresWV = QSM_RESULT.SUCCESS;
             string tt = "";
             string msg_good = "";
             bool ok = true;
@@ -1148,7 +1148,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                                     sndIndx.IdxValueList.CopyTo(SecodaryIndex, 0);
 
                                     sessionManager.GetTableDefinition(tableId, out tableD);
-                                    tableD.GetIndexSequence(TABLE_INDEX.TABLE_INDEX_DEPENDENT_GKV, out IsIndexSeqFound, out fieldLoc);
+                                    tableD.GetIndexSequence(TABLE_INDEX.BWE, out IsIndexSeqFound, out fieldLoc);
 
                                     // fieldLoc comes from the table definition. If the dependent
                                     // GKV index is not found it stays -1, and the array access
@@ -1191,10 +1191,10 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                                         exeresWV = acdbFilePro.SetCalData(tableId, pIndx, indxs, BBWEEnableData, false);
                                         break;
                                     default:
-                                        exeresWV = QSM_RESULT.QSM_RESULT_UNABLE_PROCESS_REQUEST;
+                                        exeresWV = QSM_RESULT.ERROR_UNKNOWN;
                                         break;
                                 }
-                                if (exeresWV != QSM_RESULT.QSM_RESULT_OK)
+                                if (exeresWV != QSM_RESULT.SUCCESS)
                                 {
                                     tt = "Failed to reset module data for BBWE";
                                     msg_good = msg_good + "Error: " + tt + "\\par ";
@@ -1218,7 +1218,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
 
         public string UpdateAVC_RVEData(com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS.IACDBFileManager acdbFilePro)
         {
-            QSM_RESULT res = QSM_RESULT.QSM_RESULT_OK;
+            QSM_RESULT res = QSM_RESULT.SUCCESS;
             string msg_good = "";
             bool ok = true;
             bool success = false;
@@ -1285,7 +1285,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                                     /*First remove existing AVC_RVE parameter*/
                                     res = acdbFilePro.RemoveCalData(tableId, pIndx, indxs);
 
-                                    if (res != QSM_RESULT.QSM_RESULT_OK)
+                                    if (res != QSM_RESULT.SUCCESS)
                                     {
                                         tt = "Failed to replace VOICE_PARAM_AVC_RVE calibration data with VOICE_PARAM_AVC_RVE_V2 calibration data";
                                         msg_good = msg_good + "Error: " + tt + "\\par ";
@@ -1296,7 +1296,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                                     /*set new AVC_RVE_V2 Data*/
                                     res = acdbFilePro.SetCalData(tableId, pIndx, tmpIndex, out_data_arr, true);
 
-                                    if (res != QSM_RESULT.QSM_RESULT_OK)
+                                    if (res != QSM_RESULT.SUCCESS)
                                     {
                                         tt = "Failed to set VOICE_PARAM_AVC_RVE calibration data to ACDB";
                                         msg_good = msg_good + "Error: " + tt + "\\par ";
@@ -1323,7 +1323,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
         {
             uint TX_VOICE_SMECNS_MID = 0x00010EE0;
             uint TX_VOICE_SMECNS_MID_V2 = 0x00010F1F;
-            QSM_RESULT res = QSM_RESULT.QSM_RESULT_OK;
+            QSM_RESULT res = QSM_RESULT.SUCCESS;
             ISystemDefaultDataRepository SystemDefDat = new SystemDefaultDataRepositoryClass();
             uint payLoadSize = 0;
             // Both channel values stay UNKNOWN, that is 0, in every default payload request below.
@@ -1493,9 +1493,9 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                                     }
                                     else
                                     {
-                                        res = QSM_RESULT.QSM_RESULT_UNABLE_PROCESS_REQUEST;
+                                        res = QSM_RESULT.ERROR_UNKNOWN;
                                     }
-                                    if (res != QSM_RESULT.QSM_RESULT_OK)
+                                    if (res != QSM_RESULT.SUCCESS)
                                     {
                                         tt = "Failed to get/set data for TableID:MID:PID" + tableId + ":" + TX_VOICE_SMECNS_MID_V2.ToString("X8") + ":" + id.ToString("X8");
                                         msg_good = msg_good + "Error: " + tt + "\\par ";
@@ -1552,7 +1552,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             uint moduleID1, uint moduleID12 = 0,
             VOCODER_MAP_OPERATIONS vcOp = VOCODER_MAP_OPERATIONS.REPLACE)
         {
-            QSM_RESULT res = QSM_RESULT.QSM_RESULT_UNABLE_PROCESS_REQUEST;
+            QSM_RESULT res = QSM_RESULT.ERROR_UNKNOWN;
             Dictionary<uint, VOCODER_MODULE_TYPE_DIRECTION> ModuleList = null;
             acdbFilePro.GetVocoderModuleMap(primeIndxs, ref ModuleList);
             if (ModuleList != null)
@@ -1603,7 +1603,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
         {
             ISystemDefaultDataRepository SystemDefDat = new SystemDefaultDataRepositoryClass();
             uint payLoadSize = 0;
-            QSM_RESULT res = QSM_RESULT.QSM_RESULT_OK;
+            QSM_RESULT res = QSM_RESULT.SUCCESS;
             string msg_good = "";
             bool ok = true;
             bool success = false;
@@ -1656,14 +1656,14 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                                         }
                                         else
                                         {
-                                            res = QSM_RESULT.QSM_RESULT_UNABLE_PROCESS_REQUEST;
+                                            res = QSM_RESULT.ERROR_UNKNOWN;
                                         }
                                         break;
                                     default:
-                                        res = QSM_RESULT.QSM_RESULT_UNABLE_PROCESS_REQUEST;
+                                        res = QSM_RESULT.ERROR_UNKNOWN;
                                         break;
                                 }
-                                if (res != QSM_RESULT.QSM_RESULT_OK)
+                                if (res != QSM_RESULT.SUCCESS)
                                 {
                                     tt = "Failed to add module data for RX_VOICE_WV";
                                     msg_good = msg_good + "Error: " + tt + "\\par ";
@@ -1725,7 +1725,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             XmlNode insertedTopoXmlNode = xmlDocument.FirstChild;
 
 
-            sessionManager.AddNewTopology(insertedTopoXmlNode, AREA.AP);
+            sessionManager.AddNewTopology(insertedTopoXmlNode, AREA.VOICE_COPP_RX);
 
             // Deprecation happens after the add, so the deprecated flags apply to blocks that the
             // new topology already lists.

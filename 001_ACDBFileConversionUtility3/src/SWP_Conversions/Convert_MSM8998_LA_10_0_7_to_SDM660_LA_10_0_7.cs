@@ -8,6 +8,7 @@ using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataProcess
 using obviro.mm.avt.UtilityLib.Enums;
 using obviro.mm.avt.UtilityLib;
 using SystemDefaultDataUtilityInterOp;
+using obviro.mm.avt.UtilityLib.ConverterUtility;
 
 namespace ACDBFileConversionUtility3.SWP_Conversions
 {
@@ -50,7 +51,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
              }
              else
              {
-                 this.ConversionSummary = this.ConversionSummary + "No input acdb file is found. " + DataKeeper.LINE_BREAK;
+                 this.ConversionSummary = this.ConversionSummary + "No input acdb file is found. " + ConverterUtils.BREAKLINE;
                  return false;
              }
 

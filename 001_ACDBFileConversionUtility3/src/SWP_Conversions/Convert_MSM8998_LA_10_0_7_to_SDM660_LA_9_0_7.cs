@@ -9,6 +9,7 @@ using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataProcess
 using obviro.mm.avt.UtilityLib.Enums;
 using obviro.mm.avt.UtilityLib;
 using SystemDefaultDataUtilityInterOp;
+using obviro.mm.avt.UtilityLib.ConverterUtility;
 
 namespace ACDBFileConversionUtility3.SWP_Conversions
 {
@@ -55,7 +56,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             }
             else
             {
-                this.ConversionSummary = this.ConversionSummary + "No input acdb file is found. " + DataKeeper.LINE_BREAK;
+                this.ConversionSummary = this.ConversionSummary + "No input acdb file is found. " + ConverterUtils.BREAKLINE;
                 return false;
             }
 
@@ -97,7 +98,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             {
                 // Noise-cancellation removal runs only on GP files. Its result is ignored and only
                 // its messages reach the summary.
-                if (file.FileInfo.FileType == FILE_CATEGORY.GP)
+                if (file.FileInfo.FileType == FILE_CATEGORY.GLOBAL)
                 {
                     sANC_Removal_Msg = "";
                     RemoveANCFeature(file, sessionManager, ref sANC_Removal_Msg);
@@ -110,7 +111,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
 
                 // An optional file that exists on disk is removed from the session and skipped, so
                 // it is never stamped. One that does not exist gets no version stamp either.
-                if (file.FileInfo.FileType == FILE_CATEGORY.OPTIONAL)
+                if (file.FileInfo.FileType == FILE_CATEGORY.AUDIOVOICE)
                 {
                     if (File.Exists(file.FileInfo.FilePath))
                     {
@@ -136,7 +137,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
         public static bool RemoveWDSPDevicePropterty(IQACTSessionManager sessionManager, ref string msg)
         {
             QSMResult rslt = sessionManager.RemoveDevicePropertyADSP(PropertyIDs.WDSP_ENABLE);
-            if (rslt.Code != QSM_RESULT.SUCCEEDED)
+            if (rslt.Code != QSM_RESULT.SUCCESS)
             {
                 msg = rslt.LogMessage;
                 return false;
@@ -174,13 +175,13 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             List<uint> unSupportedModules = new List<uint>() { ModuleIDs.PARAMETER_TIMER_MODULE_ID, ModuleIDs.PARAMETER_QUEUE_MODULE_ID, ModuleIDs.SAL_MODULE_ID, ModuleIDs.WDSP_HW_ACCELERATOR_MODULE_ID };
             QSMResult rslt = new QSMResult();
             rslt = sessionManager.RemoveUnsupportedModules(DSP_TYPE.WDSP, unSupportedModules);
-            if (rslt.Code != QSM_RESULT.SUCCEEDED)
+            if (rslt.Code != QSM_RESULT.SUCCESS)
             {
                 msg = msg + "Failed to remove block definitions from Workspace file. \\par";
                 msg = msg + rslt.LogMessage + "\\par";
                 return false;
             }
-            msg = msg + "Removed WDSP block definitions. " + DataKeeper.LINE_BREAK;
+            msg = msg + "Removed WDSP block definitions. " + ConverterUtils.BREAKLINE;
             return true;
         }
 
@@ -200,14 +201,14 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             foreach (uint paramId in unSupportedParameters)
             {
                 rslt = sessionManager.RemoveParamDefinition(DSP_TYPE.WDSP, paramId);
-                if (rslt.Code != QSM_RESULT.SUCCEEDED)
+                if (rslt.Code != QSM_RESULT.SUCCESS)
                 {
                     msg = msg + "Failed to remove interface definitions from Workspace file. \\par";
                     msg = msg + rslt.LogMessage + "\\par";
                     return false;
                 }
             }
-            msg = msg + "Removed WDSP parameter definitions. " + DataKeeper.LINE_BREAK;
+            msg = msg + "Removed WDSP parameter definitions. " + ConverterUtils.BREAKLINE;
             return true;
         }
 
@@ -254,7 +255,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                             // one is swapped for the config parameter.
                             if (sIdxes.IdxValueList[sIdxes.IdxValueList.Count - 1] == ParameterIDs.PARAM_GROUP_ANC_DEFAULT_CONFIG)
                             {
-                                if (acdbFilePro.RemoveCalData(AudioProcType.WDSP_TX_BE, pIdxes, sIdxes) == QSM_RESULT.SUCCEEDED)
+                                if (acdbFilePro.RemoveCalData(AudioProcType.WDSP_TX_BE, pIdxes, sIdxes) == QSM_RESULT.SUCCESS)
                                 {
                                     // Add PARAM_ANC_CONFIG
                                     object obj = new object();
@@ -270,9 +271,9 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                                         SecondaryIndices ancSecondaryIdxes = new SecondaryIndices(arrIdxes);
                                         overAllResult.Code = acdbFilePro.SetCalData(AudioProcType.WDSP_TX_BE, pIdxes, ancSecondaryIdxes, ancDefaultConfigPayload, true);
                                         //Set Cal Data is not returning proper result because of which ACDB file content is not getting updated above. So added workaround here.
-                                        if (overAllResult.Code != QSM_RESULT.SUCCEEDED)
+                                        if (overAllResult.Code != QSM_RESULT.SUCCESS)
                                         {
-                                            overAllResult.Code = QSM_RESULT.SUCCEEDED;
+                                            overAllResult.Code = QSM_RESULT.SUCCESS;
                                         }
                                         else
                                         {
@@ -294,7 +295,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             }
             if (summary != "")
             {
-                summary = summary + DataKeeper.LINE_BREAK;
+                summary = summary + ConverterUtils.BREAKLINE;
             }
             return overAllResult;
         }
@@ -370,7 +371,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                             acdbFilePro.RemoveDeviceProperty(device.DeviceId, PropertyIDs.ANC_SELECTABLE_PASSIVE_SUPPORT);
                         }
 
-                        summary = summary + "--> Removed ANC support for dev ID: " + device.GetDeviceName() + " " + DataKeeper.LINE_BREAK;
+                        summary = summary + "--> Removed ANC support for dev ID: " + device.GetDeviceName() + " " + ConverterUtils.BREAKLINE;
 
                         retVal = true;
                     }
@@ -383,7 +384,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             }
             if (summary != "")
             {
-                summary = summary + DataKeeper.LINE_BREAK;
+                summary = summary + ConverterUtils.BREAKLINE;
             }
             return retVal;
         }
@@ -399,7 +400,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             bool ant;
             int iAntIdx;
             QSM_RESULT qsmResult = tblDef.GetIndexSequence(TABLE_INDEX.ANTI_POP, out  ant, out  iAntIdx);
-            if (qsmResult == QSM_RESULT.SUCCEEDED)
+            if (qsmResult == QSM_RESULT.SUCCESS)
             {
                 if (ant == true)
                 {
@@ -420,7 +421,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                                 acdbFilePro.RemoveCalData(tblDef.TableID, pri, sec);
                                 retVal = true;
                             }
-                            summary = summary + "Removed cal data for: 0x" + deviceId.ToString("X8") + " in table: 0x" + tblDef.TableID.ToString("X4") + " " + DataKeeper.LINE_BREAK;
+                            summary = summary + "Removed cal data for: 0x" + deviceId.ToString("X8") + " in table: 0x" + tblDef.TableID.ToString("X4") + " " + ConverterUtils.BREAKLINE;
                             break;
                         }
                     }
@@ -441,7 +442,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             summary = "";
             foreach(var file in lstACDB)
             {
-                if (file.FileInfo.FileType == FILE_CATEGORY.GP)
+                if (file.FileInfo.FileType == FILE_CATEGORY.GLOBAL)
                 {
                     List<DeviceProperties> devLst;
                     file.GetAllDeviceInfo(out devLst);
@@ -498,7 +499,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             }
             if (summary != "")
             {
-                summary = "Removed low power listen feature for following devices: " + summary + " " + DataKeeper.LINE_BREAK;
+                summary = "Removed low power listen feature for following devices: " + summary + " " + ConverterUtils.BREAKLINE;
             }
             return true;
         }
@@ -568,13 +569,13 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                     {
                         acdbFilePro.RemoveDeviceProperty(device.DeviceId, PropertyIDs.AANC_DELAY);
                     }
-                    summary = summary + "--> Removed Adaptive ANC support for dev ID: " + device.GetDeviceName() + DataKeeper.LINE_BREAK;
+                    summary = summary + "--> Removed Adaptive ANC support for dev ID: " + device.GetDeviceName() + ConverterUtils.BREAKLINE;
                     retVal = true;
                 }
             }
             if (summary != "")
             {
-                summary = summary + DataKeeper.LINE_BREAK;
+                summary = summary + ConverterUtils.BREAKLINE;
             }
             return retVal;
         }

@@ -83,7 +83,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
 
             QSMResult res = ((IConversionWizardDataProcessor)sessionManager).AddANewDevicePropertyADSP(78398u, BitConverter.GetBytes(WDSPMode));
 
-            if (res.Code != QSM_RESULT.QSM_RESULT_SUCCESS)
+            if (res.Code != QSM_RESULT.SUCCESS)
             {
                 msg = res.LogMessage;
                 return false;

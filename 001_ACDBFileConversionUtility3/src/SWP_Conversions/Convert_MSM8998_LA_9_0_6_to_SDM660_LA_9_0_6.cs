@@ -7,6 +7,7 @@ using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataProcessor;
 using obviro.mm.avt.UtilityLib.Enums;
 using obviro.mm.avt.UtilityLib;
+using obviro.mm.avt.UtilityLib.ConverterUtility;
 
 namespace ACDBFileConversionUtility3.SWP_Conversions
 {
@@ -47,7 +48,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
              }
              else
              {
-                 this.ConversionSummary = this.ConversionSummary + "No input acdb file is found. " + DataKeeper.LINE_BREAK;
+                 this.ConversionSummary = this.ConversionSummary + "No input acdb file is found. " + ConverterUtils.BREAKLINE;
                  return false;
              }
 

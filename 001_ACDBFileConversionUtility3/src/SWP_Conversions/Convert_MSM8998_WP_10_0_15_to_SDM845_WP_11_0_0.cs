@@ -267,13 +267,13 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                 #endregion
             }
 
-            msg += DeprecateTopologies(sessionManager, DSP_TYPE.PPS);
+            msg += DeprecateTopologies(sessionManager, DSP_TYPE.ADSP);
             msg += "\\par ";
 
-            msg += DeprecateModules(sessionManager, DSP_TYPE.PPS);
+            msg += DeprecateModules(sessionManager, DSP_TYPE.ADSP);
             msg += "\\par ";
 
-            msg += DeprecateParameters(sessionManager, DSP_TYPE.PPS);
+            msg += DeprecateParameters(sessionManager, DSP_TYPE.ADSP);
             msg += "\\par ";
         }
 
@@ -397,7 +397,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                 success = success + "-->" + m_TIDDict[key];
                 success += "\\par ";
 
-                if (res.Code != QSM_RESULT.QSM_RESULT_SUCCESS)
+                if (res.Code != QSM_RESULT.SUCCESS)
                 {
                     failure = failure + "-->" + m_TIDDict[key];
                     failure += "\\par ";
@@ -430,7 +430,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                 success = success + "-->" + m_MIDDict[key];
                 success += "\\par ";
 
-                if (res.Code != QSM_RESULT.QSM_RESULT_SUCCESS)
+                if (res.Code != QSM_RESULT.SUCCESS)
                 {
                     failure = failure + "-->" + m_MIDDict[key];
                     failure += "\\par ";
@@ -465,7 +465,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                 success = success + "-->" + m_PIDDict[key];
                 success += "\\par ";
 
-                if (res.Code != QSM_RESULT.QSM_RESULT_SUCCESS)
+                if (res.Code != QSM_RESULT.SUCCESS)
                 {
                     failure = failure + "-->" + m_PIDDict[key];
                     failure += "\\par ";
@@ -518,7 +518,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                             // 0x000113AD holds the audio topology list, as the data passed for
                             // each shows.
                             res = EditDeviceTopology(sessionManager, dp, 0x000113AF, new VoiceTopology(targetTID));
-                            if (res.Code == QSM_RESULT.QSM_RESULT_SUCCESS)
+                            if (res.Code == QSM_RESULT.SUCCESS)
                             {
                                 executedSuccessfully = true;
                             }
@@ -549,7 +549,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                             if (replacedTopologies == true)
                             {
                                 res = EditDeviceTopology(sessionManager, dp, 0x000113AD, newTopo);
-                                if (res.Code == QSM_RESULT.QSM_RESULT_SUCCESS)
+                                if (res.Code == QSM_RESULT.SUCCESS)
                                 {
                                     executedSuccessfully = true;
                                 }
@@ -590,12 +590,12 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             newDeviceProperty.SetPropertyData((uint)propertyId, propertyData);
             newDeviceProperty.AddEditedProperty((uint)propertyId);
             QSMResult res = sessionManager.EditDeviceTopology(deviceID, newDeviceProperty);
-            if (res.Code != QSM_RESULT.QSM_RESULT_SUCCESS)
+            if (res.Code != QSM_RESULT.SUCCESS)
             {
                 return res;
             }
             res = sessionManager.SetDeviceInfo(deviceID, newDeviceProperty);
-            if (res.Code != QSM_RESULT.QSM_RESULT_SUCCESS)
+            if (res.Code != QSM_RESULT.SUCCESS)
             {
                 return res;
             }
@@ -624,7 +624,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                 success = success + key.Item2 + " -- replaced by -->" + xmlDoc.FirstChild.Attributes["name"].Value;
                 success += "\\par ";
 
-                if (res.Code != QSM_RESULT.QSM_RESULT_SUCCESS)
+                if (res.Code != QSM_RESULT.SUCCESS)
                 {
                     failure += key.Item2;
                     failure += "\\par ";
@@ -661,7 +661,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
         public string ModifyComponentsInQWSP(IQACTSessionManager sessionManager)
         {
             string msg = "";
-            msg += ReplaceModulesInQWSP(sessionManager, DSP_TYPE.PPS);
+            msg += ReplaceModulesInQWSP(sessionManager, DSP_TYPE.ADSP);
             msg += " \\par ";
             // These module IDs are removed from the workspace removal list. Their cal data has
             // already been deleted from the tables, but their definitions stay in the workspace.
@@ -670,7 +670,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             m_MIDDictRemove.Remove(69346);
             // The success listing is built only when the session call succeeds, and it names every
             // ID in the list.
-            msg += RemoveModulesFromQWSP(sessionManager, DSP_TYPE.PPS);
+            msg += RemoveModulesFromQWSP(sessionManager, DSP_TYPE.ADSP);
             msg += " \\par ";
             msg += RemoveTopologiesFromQWSP(sessionManager);
             msg += " \\par ";
@@ -696,7 +696,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                 removedmidsInQwsp += " \\par";
             }
             res = sessionManager.RemoveTopology(topgIDPIDMap);
-            if (res.Code != QSM_RESULT.QSM_RESULT_SUCCESS)
+            if (res.Code != QSM_RESULT.SUCCESS)
             {
                 // A failure returns an empty string, so the summary does not mention it.
                 return "";
@@ -712,7 +712,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             string removeModuleSuccessMsg = "\\b Removed \\b0 the following modules: \\par ";
             string removeModuleFailureMsg = "Failed to remove modules \\par ";
             res = sessionManager.RemoveUnsupportedModules(dspType, m_MIDDictRemove.Keys.ToList());
-            if (res.Code != QSM_RESULT.QSM_RESULT_SUCCESS)
+            if (res.Code != QSM_RESULT.SUCCESS)
             {
                 return removeModuleFailureMsg;
             }
@@ -726,7 +726,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
 
         public string RemoveModulesFromTables(IACDBFileManager acdbFilePro)
         {
-            QSM_RESULT rslt = QSM_RESULT.QSM_RESULT_ERROR_UNKNOWN;
+            QSM_RESULT rslt = QSM_RESULT.ERROR_UNKNOWN;
             string operationSummaryMsg = "";
             bool executedSuccessfully = false;
             bool modulesAddedInTable = false;
@@ -763,7 +763,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                                         removedModuleInfo.Add(m_MIDDictRemove[moduleID]);
                                     }
                                     rslt = acdbFilePro.RemoveCalData(tableID, primeIndxs, sndIndx);
-                                    if (rslt != QSM_RESULT.QSM_RESULT_SUCCESS)
+                                    if (rslt != QSM_RESULT.SUCCESS)
                                     {
                                         opMsg = "Failed to remove module: " + m_MIDDictRemove[moduleID];
                                         operationSummaryMsg = operationSummaryMsg + "Error: " + opMsg + "\\par ";
@@ -797,7 +797,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
 
         public string ReplaceCalData_FNS_with_FNS_V2(IACDBFileManager acdbFilePro)
         {
-            QSM_RESULT rslt = QSM_RESULT.QSM_RESULT_ERROR_UNKNOWN;
+            QSM_RESULT rslt = QSM_RESULT.ERROR_UNKNOWN;
             SystemDefaultDataUtilityInterOp.ISystemDefaultDataRepository repos = new SystemDefaultDataUtilityInterOp.SystemDefaultDataRepositoryClass();
             uint errcode;
             string operationSummaryMsg = "";
@@ -863,14 +863,14 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                                         }
                                         else
                                         {
-                                            rslt = QSM_RESULT.QSM_RESULT_ERROR_UNKNOWN;
+                                            rslt = QSM_RESULT.ERROR_UNKNOWN;
                                         }
                                         break;
                                     default:
-                                        rslt = QSM_RESULT.QSM_RESULT_ERROR_UNKNOWN;
+                                        rslt = QSM_RESULT.ERROR_UNKNOWN;
                                         break;
                                 }
-                                if (rslt != QSM_RESULT.QSM_RESULT_SUCCESS)
+                                if (rslt != QSM_RESULT.SUCCESS)
                                 {
                                     opMsg = "Failed to replace module data FNS V1";
                                     operationSummaryMsg = operationSummaryMsg + "Error: " + opMsg + "\\par ";
@@ -904,7 +904,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             // is the 16-byte zero crossover payload.
             string data = "010000000100F4010001B87E6200620000000100010090002C010010280A9AFF736BEF00F84553023449A720000000FD280A0000E8ED7700E8ED77003449A81B33F3000094BB9B04E8ED77003449000000000000";
             string data2 = "00000000000000000000000000000000";
-            QSM_RESULT rslt = QSM_RESULT.QSM_RESULT_ERROR_UNKNOWN;
+            QSM_RESULT rslt = QSM_RESULT.ERROR_UNKNOWN;
 
             List<List<uint>> subInstanceInfo = new List<List<uint>>();
             string operationSummaryMsg = "";
@@ -1023,7 +1023,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                                             rslt = acdbFilePro.SetCalData(tableID, primeIndxs, newObjIndex, defaultV1Data, true);
                                             break;
                                         default:
-                                            rslt = QSM_RESULT.QSM_RESULT_ERROR_UNKNOWN;
+                                            rslt = QSM_RESULT.ERROR_UNKNOWN;
                                             break;
                                     }
 
@@ -1065,7 +1065,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                                         rslt = acdbFilePro.SetCalData(tableID, primeIndxs, newObjIndex, v2Data, true);
                                     }
 
-                                    if (rslt != QSM_RESULT.QSM_RESULT_SUCCESS)
+                                    if (rslt != QSM_RESULT.SUCCESS)
                                     {
                                         opMsg = "Failed to replace module data for MBDRC V1";
                                         operationSummaryMsg = operationSummaryMsg + "Error: " + opMsg + "\\par ";
@@ -1100,7 +1100,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             // The default payload written for the WV V2 playback gain parameter, replacing the V1
             // WV parameter.
             string data = "00000000E8030000384A0000409C000040060000AC0D0000000000000040E8394E2D4E2D4E2D004000404E2DCC0C25036400CD0C28004701F84D200000200000";
-            QSM_RESULT rslt = QSM_RESULT.QSM_RESULT_SUCCESS;
+            QSM_RESULT rslt = QSM_RESULT.SUCCESS;
 
             string operationSummaryMsg = "";
             bool modulesAddedInTable = false;
@@ -1182,11 +1182,11 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                                             break;
                                         }
                                     default:
-                                        rslt = QSM_RESULT.QSM_RESULT_ERROR_UNKNOWN;
+                                        rslt = QSM_RESULT.ERROR_UNKNOWN;
                                         break;
                                 }
 
-                                if (rslt != QSM_RESULT.QSM_RESULT_SUCCESS)
+                                if (rslt != QSM_RESULT.SUCCESS)
                                 {
                                     opMsg = "Failed to replace module data for RX_VOICE_WV";
                                     operationSummaryMsg = operationSummaryMsg + "Error: " + opMsg + "\\par ";
@@ -1220,7 +1220,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             int samplerateIndx = -1;
             bool found = false;
 
-            QSM_RESULT rslt = QSM_RESULT.QSM_RESULT_SUCCESS;
+            QSM_RESULT rslt = QSM_RESULT.SUCCESS;
 
             string operationSummaryMsg = "";
             bool modulesAddedInTable = false;
@@ -1296,9 +1296,9 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                                 }
                                 else
                                 {
-                                    rslt = QSM_RESULT.QSM_RESULT_ERROR_UNKNOWN;
+                                    rslt = QSM_RESULT.ERROR_UNKNOWN;
                                 }
-                                if (rslt != QSM_RESULT.QSM_RESULT_SUCCESS)
+                                if (rslt != QSM_RESULT.SUCCESS)
                                 {
                                     opMsg = "Failed to reset module data for BBWE";
                                     operationSummaryMsg = operationSummaryMsg + "Error: " + opMsg + "\\par ";
@@ -1321,7 +1321,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
 
         public string UpdateAVC_RVEData(IACDBFileManager acdbFilePro)
         {
-            QSM_RESULT rslt = QSM_RESULT.QSM_RESULT_SUCCESS;
+            QSM_RESULT rslt = QSM_RESULT.SUCCESS;
             string operationSummaryMsg = "";
             bool modulesAddedInTable = false;
             bool executedSuccessfully = false;
@@ -1370,7 +1370,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                                 // The old entry is removed before the new one is written. If that
                                 // write fails, the V1 data is already gone.
                                 rslt = acdbFilePro.RemoveCalData(tableID, primeIndxs, avcrveIndx);
-                                if (rslt != QSM_RESULT.QSM_RESULT_SUCCESS)
+                                if (rslt != QSM_RESULT.SUCCESS)
                                 {
                                     var opMsg1 = "Failed to replace VOICE_PARAM_AVC_RVE calibration data with VOICE_PARAM_AVC_RVE_V2 calibration data";
                                     operationSummaryMsg = operationSummaryMsg + "Error: " + opMsg1 + "\\par ";
@@ -1378,7 +1378,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                                     break;
                                 }
                                 rslt = acdbFilePro.SetCalData(tableID, primeIndxs, newObjIndex, defaultData, true);
-                                if (rslt != QSM_RESULT.QSM_RESULT_SUCCESS)
+                                if (rslt != QSM_RESULT.SUCCESS)
                                 {
                                     var opMsg1 = "Failed to set VOICE_PARAM_AVC_RVE calibration data to ACDB";
                                     operationSummaryMsg = operationSummaryMsg + "Error: " + opMsg1 + "\\par ";
@@ -1401,7 +1401,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
 
         public string ReplaceCalData_SMECNS_with_SMECNS_V2(IQACTSessionManager sessionManager, IACDBFileManager acdbFilePro)
         {
-            QSM_RESULT rslt = QSM_RESULT.QSM_RESULT_ERROR_UNKNOWN;
+            QSM_RESULT rslt = QSM_RESULT.ERROR_UNKNOWN;
             SystemDefaultDataUtilityInterOp.ISystemDefaultDataRepository repos = null;
             repos = new SystemDefaultDataUtilityInterOp.SystemDefaultDataRepositoryClass();
 
@@ -1415,10 +1415,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                 case DeviceCategoryInfo.Handset:
                     devType = SystemDefaultDataUtilityInterOp.SYSDEF_DEVICE_CATEGORY.SYSDEF_DEVICE_CATEGORY_HANDSET;
                     break;
-                case DeviceCategoryInfo.HAC:
-                    devType = SystemDefaultDataUtilityInterOp.SYSDEF_DEVICE_CATEGORY.SYSDEF_DEVICE_CATEGORY_HEADSET;
-                    break;
-                case DeviceCategoryInfo.Handsfree:
+                case DeviceCategoryInfo.Speaker:
                     devType = SystemDefaultDataUtilityInterOp.SYSDEF_DEVICE_CATEGORY.SYSDEF_DEVICE_CATEGORY_SPEAKERPHONE;
                     break;
                 default:
@@ -1579,10 +1576,10 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                                     }
                                     else
                                     {
-                                        rslt = QSM_RESULT.QSM_RESULT_ERROR_UNKNOWN;
+                                        rslt = QSM_RESULT.ERROR_UNKNOWN;
                                     }
 
-                                    if (rslt != QSM_RESULT.QSM_RESULT_SUCCESS)
+                                    if (rslt != QSM_RESULT.SUCCESS)
                                     {
                                         opMsg = "Failed to get/set data for TableID:MID:PID" + tableID + ":" + TX_VOICE_SMECNS_V2_MID.ToString("X8") + ":" + pid.ToString("X8");
                                         operationSummaryMsg = operationSummaryMsg + "Error: " + opMsg + "\\par ";
@@ -1628,7 +1625,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
         /// </summary>
         public QSM_RESULT UpdateVocoderModuleMap(IACDBFileManager acdbFilePro, PrimaryIndices primeIndxs, uint moduleID1, uint moduleID12 = 0, VOCODER_MAP_OPERATIONS vcOp = VOCODER_MAP_OPERATIONS.REPLACE)
         {
-            QSM_RESULT rslt = QSM_RESULT.QSM_RESULT_ERROR_UNKNOWN;
+            QSM_RESULT rslt = QSM_RESULT.ERROR_UNKNOWN;
             Dictionary<uint, VOCODER_MODULE_TYPE_DIRECTION> vrMap = null;
             acdbFilePro.GetVocoderModuleMap(primeIndxs, ref vrMap);
             if (vrMap != null)
@@ -1677,7 +1674,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
         {
             SystemDefaultDataUtilityInterOp.ISystemDefaultDataRepository repos = new SystemDefaultDataUtilityInterOp.SystemDefaultDataRepositoryClass();
             uint errcode = 0;
-            QSM_RESULT rslt = QSM_RESULT.QSM_RESULT_SUCCESS;
+            QSM_RESULT rslt = QSM_RESULT.SUCCESS;
 
             string operationSummaryMsg = "";
             bool modulesAddedInTable = false;
@@ -1739,15 +1736,15 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                                         }
                                         else
                                         {
-                                            rslt = QSM_RESULT.QSM_RESULT_ERROR_UNKNOWN;
+                                            rslt = QSM_RESULT.ERROR_UNKNOWN;
                                         }
                                         break;
                                     default:
-                                        rslt = QSM_RESULT.QSM_RESULT_ERROR_UNKNOWN;
+                                        rslt = QSM_RESULT.ERROR_UNKNOWN;
                                         break;
                                 }
 
-                                if (rslt != QSM_RESULT.QSM_RESULT_SUCCESS)
+                                if (rslt != QSM_RESULT.SUCCESS)
                                 {
                                     opMsg = "Failed to add module data for RX_VOICE_WV";
                                     operationSummaryMsg = operationSummaryMsg + "Error: " + opMsg + "\\par ";
@@ -1787,9 +1784,9 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             doc.LoadXml(xmlString);
             // FirstChild is the TOPOLOGY element, because the string has no XML declaration.
             XmlNode node = doc.FirstChild;
-            sessionManager.AddNewTopology(node, AREA.SAVIDA);
-            sessionManager.DeprecateModule(DSP_TYPE.PPS, 0x00010EE2);
-            sessionManager.DeprecateModule(DSP_TYPE.PPS, 0x00010F20);
+            sessionManager.AddNewTopology(node, AREA.VOICE_COPP_RX);
+            sessionManager.DeprecateModule(DSP_TYPE.ADSP, 0x00010EE2);
+            sessionManager.DeprecateModule(DSP_TYPE.ADSP, 0x00010F20);
         }
         #endregion
 

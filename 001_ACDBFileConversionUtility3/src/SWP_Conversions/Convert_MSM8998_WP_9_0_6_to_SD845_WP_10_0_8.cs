@@ -7,6 +7,7 @@ using com.obviro.mm.avt.qact.QACTSessionManagerNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
 using ACDBFileConversionUtility3.ACDB_Conversions;
 using System.Windows.Controls;
+using obviro.mm.avt.UtilityLib.ConverterUtility;
 
 namespace ACDBFileConversionUtility3.SWP_Conversions
 {
@@ -91,7 +92,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             {
                 // DS1AP data is rewritten only in runtime files, and only while the workspace
                 // still reports module version 0.
-                if ((mgr.FileInfo.FileType == FILE_CATEGORY.RUNTIME_FILE) && (ds1ap_module_version.Value == VERSION_0))
+                if ((mgr.FileInfo.FileType == FILE_CATEGORY.AUDIOVOICE) && (ds1ap_module_version.Value == VERSION_0))
                 {
                     ConversionSummary += Convert_9_0_6_to_9_0_7.DS1AP_Updates(mgr, mods);
                 }
@@ -106,7 +107,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                 // the single update.
                 foreach (XmlNode blockNode in xmlDoc.FirstChild)
                 {
-                    qsmRet = sessionManager.UpdateModuleVersion(DSP_TYPE.APPI,
+                    qsmRet = sessionManager.UpdateModuleVersion(DSP_TYPE.ADSP,
                         ConverterUtils.ConvertIDStrToUInt32(blockNode.Attributes["ID"].Value), blockNode, false);
                 }
                 // When the update fails, nothing is added to the summary and the conversion still
@@ -128,7 +129,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                 string summaryMsg = "";
                 // ANC data is refreshed only for QCS605 and MSM8998 files; a failure is written to
                 // the summary but does not stop the stamping.
-                if ((mgr.FileInfo.DeviceCategory == ResourcesLibrary.DeviceCategoryInfo.DEVICE_ACDB_QCS605) || (mgr.FileInfo.DeviceCategory == ResourcesLibrary.DeviceCategoryInfo.DEVICE_ACDB_MSM8998))
+                if ((mgr.FileInfo.DeviceCategory == ResourcesLibrary.DeviceCategoryInfo.General) || (mgr.FileInfo.DeviceCategory == ResourcesLibrary.DeviceCategoryInfo.General))
                 {
                     qsmRet = Convert_10_0_0_to_10_0_1.UpdateANCData(mgr, sessionManager, ref summaryMsg);
                     if (qsmRet.Code != QSM_RESULT.SUCCESS) { ConversionSummary += "Unable to update ANC structure."; }

@@ -243,7 +243,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                 m_PIDVersionDeprecationMap.Add(0x00010217, new List<UInt32>() { 0x00000001, 0x00000002, 0x00000003 });
             }
 
-            DSP_TYPE dspType = DSP_TYPE.DSP_ADSP;
+            DSP_TYPE dspType = DSP_TYPE.ADSP;
             msg += DeprecateTopologies(sessionManager, dspType);
             msg += "\\par ";
             msg += DeprecateModules(sessionManager, dspType);
@@ -669,7 +669,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
         public string ModifyComponentsInQWSP(IQACTSessionManager sessionManager)
         {
             string msg = "";
-            msg += ReplaceModulesInQWSP(sessionManager, DSP_TYPE.DSP_ADSP);
+            msg += ReplaceModulesInQWSP(sessionManager, DSP_TYPE.ADSP);
             msg += " \\par ";
             // These removals keep RX_VOICE_FNS, RX_VOICE_MBDRC and WV1 in the workspace module
             // definitions even though their calibration data was removed from the tables. Removing
@@ -677,7 +677,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             m_MIDDictRemove.Remove(0x00010EEB); //RX_VOICE_FNS
             m_MIDDictRemove.Remove(0x00010EE6); //RX_VOICE_MBDRC
             m_MIDDictRemove.Remove(0x00010EE2); //WV1
-            msg += RemoveModulesFromQWSP(sessionManager, DSP_TYPE.DSP_ADSP);
+            msg += RemoveModulesFromQWSP(sessionManager, DSP_TYPE.ADSP);
             msg += " \\par ";
             msg += RemoveTopologiesFromQWSP(sessionManager);
             msg += " \\par ";
@@ -746,7 +746,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
         /// <returns></returns>
         public string RemoveModulesFromTables(IACDBFileManager acdbFilePro)
         {
-            com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_RESULT result = com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_RESULT.FAILURE;
+            com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_RESULT result = com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_RESULT.ERROR_UNKNOWN;
             string errMsg = "";
             bool modulesStatus = false;
             string tempErrMsg = "";
@@ -824,7 +824,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
         /// <returns></returns>
         public string ReplaceCalData_FNS_with_FNS_V2(IACDBFileManager acdbFilePro)
         {
-            QSM_RESULT result = QSM_RESULT.FAILURE;
+            QSM_RESULT result = QSM_RESULT.ERROR_UNKNOWN;
             ISystemDefaultDataRepository objSysDefData = new SystemDefaultDataRepositoryClass();
             UInt32 status = 0;
             string errMsg = "";
@@ -899,11 +899,11 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                                         }
                                         else
                                         {
-                                            result = QSM_RESULT.QSM_INVALID_INPUT;
+                                            result = QSM_RESULT.ERROR_UNKNOWN;
                                         }
                                         break;
                                     default:
-                                        result = QSM_RESULT.QSM_INVALID_INPUT;
+                                        result = QSM_RESULT.ERROR_UNKNOWN;
                                         break;
                                 }
 
@@ -948,7 +948,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
         {
             var v1HexString = "010000000100F4010001B87E6200620000000100010090002C010010280A9AFF736BEF00F84553023449A720000000FD280A0000E8ED7700E8ED77003449A81B33F3000094BB9B04E8ED77003449000000000000";
             var v2HexString = "00000000000000000000000000000000";
-            QSM_RESULT result = QSM_RESULT.FAILURE;
+            QSM_RESULT result = QSM_RESULT.ERROR_UNKNOWN;
             string errMsg = "";
             bool status_singleModule = false;
             string tempErrMsg = "";
@@ -1073,7 +1073,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                                             result = acdbFilePro.SetCalData(tableID, pIdx, secIdx, bytes, true);
                                             break;
                                         default:
-                                            result = QSM_RESULT.QSM_INVALID_INPUT;
+                                            result = QSM_RESULT.ERROR_UNKNOWN;
                                             break;
                                     }
 
@@ -1223,7 +1223,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                                         result = acdbFilePro.SetCalData(tableID, pIdx, secIdx, bytes, true);
                                         break;
                                     default:
-                                        result = QSM_RESULT.QSM_INVALID_INPUT;
+                                        result = QSM_RESULT.ERROR_UNKNOWN;
                                         break;
                                 }
 
@@ -1303,7 +1303,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                                     // This gives the position of the parameter-index entry in the
                                     // secondary index. It is fetched for every record, although
                                     // the table ID does not change inside this loop.
-                                    tableDefinition.GetIndexSequence(TABLE_INDEX.INDEX_PARAM_ID, out isPidBlock, out paramOffset);
+                                    tableDefinition.GetIndexSequence(TABLE_INDEX.PARAM, out isPidBlock, out paramOffset);
 
                                     // Records whose parameter index is 2 are checked against
                                     // records with index 3 for the same use case. When a match is
@@ -1347,7 +1347,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                                 }
                                 else
                                 {
-                                    status = QSM_RESULT.QSM_INVALID_INPUT;
+                                    status = QSM_RESULT.ERROR_UNKNOWN;
                                 }
 
                                 if (status != QSM_RESULT.SUCCESS)
@@ -1479,7 +1479,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
         {
             uint TX_VOICE_SMECNS_MID     = 0x00010EE0;
             uint TX_VOICE_SMECNS_V2_MID  = 0x00010F1F;
-            QSM_RESULT status            = QSM_RESULT.FAILURE;
+            QSM_RESULT status            = QSM_RESULT.ERROR_UNKNOWN;
             UInt32 status_data           = 0;
             ISystemDefaultDataRepository objSysDefData = new SystemDefaultDataRepositoryClass();
 
@@ -1488,7 +1488,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             SYSDEF_DEVICE_CATEGORY device_category = SYSDEF_DEVICE_CATEGORY.SYSDEF_DEVICE_CATEGORY_ANY;
             switch (acdbFilePro.FileInfo.DeviceCategory)
             {
-                case DeviceCategoryInfo.HandSet:
+                case DeviceCategoryInfo.Handset:
                     device_category = SYSDEF_DEVICE_CATEGORY.SYSDEF_DEVICE_CATEGORY_HANDSET;
                     break;
                 case DeviceCategoryInfo.Headset:
@@ -1657,7 +1657,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                                     }
                                     else
                                     {
-                                        status = QSM_RESULT.QSM_INVALID_INPUT;
+                                        status = QSM_RESULT.ERROR_UNKNOWN;
                                     }
 
                                     if (status != QSM_RESULT.SUCCESS)
@@ -1712,7 +1712,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
 
         public QSM_RESULT UpdateVocoderModuleMap(IACDBFileManager acdbFilePro, PrimaryIndices primeIndxs, uint moduleID1, UInt32 moduleID12 = 0, VOCODER_MAP_OPERATIONS vcOp = VOCODER_MAP_OPERATIONS.REPLACE)
         {
-            QSM_RESULT status = QSM_RESULT.QSM_INVALID_INPUT;
+            QSM_RESULT status = QSM_RESULT.ERROR_UNKNOWN;
             Dictionary<uint, VOCODER_MODULE_TYPE_DIRECTION> vocMap = null;
 
             acdbFilePro.GetVocoderModuleMap(primeIndxs, ref vocMap);
@@ -1817,11 +1817,11 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                                         }
                                         else
                                         {
-                                            result = QSM_RESULT.QSM_INVALID_INPUT;
+                                            result = QSM_RESULT.ERROR_UNKNOWN;
                                         }
                                         break;
                                     default:
-                                        result = QSM_RESULT.QSM_INVALID_INPUT;
+                                        result = QSM_RESULT.ERROR_UNKNOWN;
                                         break;
                                 }
 
@@ -1868,12 +1868,12 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             doc.LoadXml(blockDefinitions);
 
             var startNode = doc.FirstChild;
-            sessionManager.AddNewTopology(startNode, AREA.VOICE_MODULE_INFO);
+            sessionManager.AddNewTopology(startNode, AREA.VOICE_COPP_RX);
 
             // The module deprecation is done again after AddNewTopology, so the newly added blocks
             // also carry the deprecated state.
-            sessionManager.DeprecateModule(DSP_TYPE.DSP_ADSP, 0x00010EE2);
-            sessionManager.DeprecateModule(DSP_TYPE.DSP_ADSP, 0x00010F20);
+            sessionManager.DeprecateModule(DSP_TYPE.ADSP, 0x00010EE2);
+            sessionManager.DeprecateModule(DSP_TYPE.ADSP, 0x00010F20);
         }
 
         #endregion

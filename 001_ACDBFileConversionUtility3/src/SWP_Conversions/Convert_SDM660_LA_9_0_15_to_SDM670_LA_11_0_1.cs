@@ -1,7 +1,6 @@
 using com.obviro.mm.avt.qact.QACTSessionManagerNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataProcessor;
-using ResourcesLibrary.DynamicServiceUtility;
 using System;
 using System.Collections.Generic;
 using System.Linq;

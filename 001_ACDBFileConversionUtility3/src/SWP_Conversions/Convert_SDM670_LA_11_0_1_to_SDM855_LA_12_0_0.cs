@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using UtilityLib;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataProcessor;
@@ -87,7 +86,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             // The workspace block definitions get instance IDs before any ACDB table is moved; a
             // failure here is logged but the ACDB steps still run.
             QSMResult qsmRes = ((IConversionWizardDataProcessor)sessionManager).AddInstanceIDtoAreaDefinitions();
-            if (qsmRes.Code == com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_RESULT.QSM_SUCCESS)
+            if (qsmRes.Code == com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_RESULT.SUCCESS)
             {
                 ConversionSummary += "Input: Workspace file. \\par ";
                 ConversionSummary += "Successfuly updated workspace block definitions. \\par";
@@ -112,16 +111,16 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             {
                 // Files of other types skip the table migration but still go through the Adaptive
                 // ANC table removal below.
-                if (acdbFilePro.FileInfo.FileType == FILE_CATEGORY.ACDB_FILE ||
-                        acdbFilePro.FileInfo.FileType == FILE_CATEGORY.GLOBAL_ACDB_FILE)
+                if (acdbFilePro.FileInfo.FileType == FILE_CATEGORY.AUDIOVOICE ||
+                        acdbFilePro.FileInfo.FileType == FILE_CATEGORY.GLOBAL)
                 {
-                    if (acdbFilePro.FileInfo.FileType == FILE_CATEGORY.GLOBAL_ACDB_FILE)
+                    if (acdbFilePro.FileInfo.FileType == FILE_CATEGORY.GLOBAL)
                     {
                         ConversionSummary += "Input: Global ACDB file.\\par ";
 
                         UInt32 INSTANCE_ID_GLOBAL_PROPERTY_INFO = 0x1327F;
                         qsmRes.Code = acdbFilePro.AddGlobalProperty(INSTANCE_ID_GLOBAL_PROPERTY_INFO, globalPropData);
-                        if (qsmRes.Code == com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_RESULT.QSM_SUCCESS)
+                        if (qsmRes.Code == com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_RESULT.SUCCESS)
                         {
                             ConversionSummary += "Successfuly added INSTANCE_ID_GLOBAL_PROPERTY_INFO. \\par";
                             ConversionSummary += "\\par ";
@@ -137,7 +136,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                     // Order matters: new tables are added and parsed, data is copied, and only
                     // then are old tables removed, so the data still exists while it is copied.
                     qsmRes = AddNewTables(sessionManager, acdbFilePro, acdbVerInfo, tableListMap);
-                    if (qsmRes.Code == com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_RESULT.QSM_SUCCESS)
+                    if (qsmRes.Code == com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_RESULT.SUCCESS)
                     {
                         ConversionSummary += "Successfuly added new tables with instance IDs. \\par";
                         ConversionSummary += "\\par ";
@@ -149,7 +148,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                     }
 
                     qsmRes = ParseAndUpdateTables(acdbFilePro, tableListMap);
-                    if (qsmRes.Code == com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_RESULT.QSM_SUCCESS)
+                    if (qsmRes.Code == com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_RESULT.SUCCESS)
                     {
                         ConversionSummary += "Successfuly updated calibration data to new tables. \\par";
                         ConversionSummary += "\\par ";
@@ -161,7 +160,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                     }
 
                     qsmRes = RemoveTables(acdbFilePro, tableListMap);
-                    if (qsmRes.Code == com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_RESULT.QSM_SUCCESS)
+                    if (qsmRes.Code == com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_RESULT.SUCCESS)
                     {
                         ConversionSummary += "Successfuly removed old Audio/Voice tables. \\par";
                         ConversionSummary += "\\par ";
@@ -182,7 +181,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                 // This runs for every file, not only ACDB and global ones; a failure clears the
                 // overall result.
                 qsmRes.Code = acdbFilePro.RemoveTable(0x0011);
-                if (qsmRes.Code == com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_RESULT.QSM_SUCCESS)
+                if (qsmRes.Code == com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_RESULT.SUCCESS)
                 {
                     ConversionSummary += "Successfuly removed Adaptive ANC table. \\par";
                     ConversionSummary += "\\par ";
@@ -197,10 +196,10 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             //Update AVCS for 8 Byte PROC_ID support
             foreach (IACDBFileManager acdbFilePro in acdbFilePros)
             {
-                if (acdbFilePro.FileInfo.FileType == FILE_CATEGORY.ACDB_FILE ||
-                        acdbFilePro.FileInfo.FileType == FILE_CATEGORY.GLOBAL_ACDB_FILE)
+                if (acdbFilePro.FileInfo.FileType == FILE_CATEGORY.AUDIOVOICE ||
+                        acdbFilePro.FileInfo.FileType == FILE_CATEGORY.GLOBAL)
                 {
-                    if (acdbFilePro.FileInfo.FileType == FILE_CATEGORY.GLOBAL_ACDB_FILE)
+                    if (acdbFilePro.FileInfo.FileType == FILE_CATEGORY.GLOBAL)
                     {
                         ConversionSummary += "Input: Global ACDB file.\\par ";
                         ConversionSummary += UpdateAVCSstructureWithProcIDs(acdbFilePro);
@@ -229,7 +228,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                 QSMResult qsmRes = new QSMResult();
 
                 qsmRes = acdbFilePro.GetAVCSTopInfo(out oldTopoDef);
-                if (qsmRes.Code == QSM_RESULT.QSM_SUCCESS)
+                if (qsmRes.Code == QSM_RESULT.SUCCESS)
                 {
                     TopoInfo toplist = new TopoInfo(oldTopoDef);
                     AVCSTopoSeqWithProcIDInfo topoStruct = new AVCSTopoSeqWithProcIDInfo();
@@ -255,7 +254,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                         AVCSTopoSeqWithProcIDInfo validateTop = new AVCSTopoSeqWithProcIDInfo(tmpTopoDef);
                         qsmRes = acdbFilePro.SetGlobalPropertyData(0x132AC, validateTop);
 
-                        if (qsmRes.Code == QSM_RESULT.QSM_SUCCESS)
+                        if (qsmRes.Code == QSM_RESULT.SUCCESS)
                         {
                             logMessage += "--> Updated AVCS structure with instance ID and PROC ID support. \\par ";
                         }
@@ -284,9 +283,9 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             foreach (TABLE_OLD tblId in tblListMap.Keys)
             {
                 qsmRes.Code = acdbFilePro.AddTable((uint)tblListMap[tblId]);
-                if (qsmRes.Code != QSM_RESULT.QSM_SUCCESS)
+                if (qsmRes.Code != QSM_RESULT.SUCCESS)
                 {
-                    qsmRes.LogError(QSM_RESULT.QSM_FAILURE, "Cannot add " + Enum.GetName(typeof(TABLE_NEW), tblListMap[tblId]));
+                    qsmRes.LogError(QSM_RESULT.ERROR_UNKNOWN, "Cannot add " + Enum.GetName(typeof(TABLE_NEW), tblListMap[tblId]));
                 }
             }
 
@@ -295,10 +294,10 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             ((IConversionWizardDataProcessor)sessionMgr).GetAnyTableDefinition(acdbVerInfo, out tmpTableDefs);
             // The tables are parsed again with the target version's definitions so that the new
             // table IDs are known; only entries with duplicate indices are overwritten.
-            acdbFilePro.ParseCalTables(ref qsmRes, tmpTableDefs, PARSE_MODE.OVERWRITE_DUPLICATE_IDX_ONLY);
-            if (qsmRes.Code != QSM_RESULT.QSM_SUCCESS)
+            acdbFilePro.ParseCalTables(ref qsmRes, tmpTableDefs, PARSE_MODE.JIT);
+            if (qsmRes.Code != QSM_RESULT.SUCCESS)
             {
-                qsmRes.LogError(QSM_RESULT.QSM_FAILURE, "Cannot parse new tables.");
+                qsmRes.LogError(QSM_RESULT.ERROR_UNKNOWN, "Cannot parse new tables.");
             }
             return qsmRes;
         }
@@ -313,13 +312,13 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             foreach (TABLE_OLD tblId in tblListMap.Keys)
             {
                 qsmRes.Code = acdbFilePro.RemoveTable((uint)tblId);
-                if (qsmRes.Code == QSM_RESULT.QSM_SUCCESS)
+                if (qsmRes.Code == QSM_RESULT.SUCCESS)
                 {
                     qsmRes.LogSuccess();
                 }
                 else
                 {
-                    qsmRes.LogError(QSM_RESULT.QSM_FAILURE, "Cannot remove " + Enum.GetName(typeof(TABLE_OLD), tblId));
+                    qsmRes.LogError(QSM_RESULT.ERROR_UNKNOWN, "Cannot remove " + Enum.GetName(typeof(TABLE_OLD), tblId));
                 }
             }
             return qsmRes;
@@ -332,7 +331,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
         private QSMResult ParseAndUpdateTables(IACDBFileManager acdbFilePro, Dictionary<TABLE_OLD, TABLE_NEW> tblListMap)
         {
             QSMResult qsmRes = new QSMResult();
-            qsmRes.Code = QSM_RESULT.QSM_SUCCESS;
+            qsmRes.Code = QSM_RESULT.SUCCESS;
             List<PrimaryIndices> oldPriIdxs, newPriIdxs;
             List<SecondaryIndices> secIdxs;
 
@@ -390,7 +389,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
 
                                             qsmRes.Code = acdbFilePro.SetCalData((uint)tblListMap[tblId], newPriIdx, (SecondaryIndices)secIdx, calData, true);
                                             
-                                            if (qsmRes.Code != QSM_RESULT.QSM_SUCCESS)
+                                            if (qsmRes.Code != QSM_RESULT.SUCCESS)
                                             {
                                                 ConversionSummary += "Unable to set data for " + tblListMap[tblId] + "\\par";
                                             }
@@ -409,7 +408,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                                                 SecondaryIndices newSecIdx = new SecondaryIndices(idxValueList_sec.ToArray());
                                                 qsmRes.Code = acdbFilePro.SetCalData((uint)tblListMap[tblId], newPriIdxsEnum.Current, (SecondaryIndices)newSecIdx, calData, true);
                                                 
-                                                if (qsmRes.Code != QSM_RESULT.QSM_SUCCESS)
+                                                if (qsmRes.Code != QSM_RESULT.SUCCESS)
                                                 {
                                                     ConversionSummary += "Unable to set data for " + tblListMap[tblId] + "\\par";
                                                 }
@@ -428,7 +427,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                 {
                     // A failure skips only the current table; the other tables are still
                     // converted.
-                    qsmRes.LogError(QSM_RESULT.QSM_FAILURE, "Unable to add data for " + Enum.GetName(typeof(TABLE_NEW), tblListMap[tblId]));
+                    qsmRes.LogError(QSM_RESULT.ERROR_UNKNOWN, "Unable to add data for " + Enum.GetName(typeof(TABLE_NEW), tblListMap[tblId]));
                     continue;
                 }
             }

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataProcessor;
-using ResourcesLibrary.DynamicServiceUtility;
 using System.IO;
 
 namespace ACDBFileConversionUtility3.SWP_Conversions

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Text;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
+using obviro.mm.avt.UtilityLib.ConverterUtility;
 
 namespace ACDBFileConversionUtility3.SWP_Conversions
 {
@@ -461,7 +462,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
 
             //Get the updated list of files which are in converted state.
             QSMResult res = sessionManager.GetACDBFilesInfo(out fileInfoList);
-            if (res.Code != QSM_RESULT.NO_ERROR)
+            if (res.Code != QSM_RESULT.SUCCESS)
             {
                 return false;
             }
@@ -490,7 +491,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             sessionManager.setWorkspaceFilePath(outputFile);
 
             res = sessionManager.SaveAllFiles();
-            if (res.Code != QSM_RESULT.NO_ERROR)
+            if (res.Code != QSM_RESULT.SUCCESS)
             {
                 return false;
             }
@@ -509,7 +510,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             sessionManager = QACTSessionManagerUtility.CreateInstance();//Created a new workspace instance
 
             QSMResult qsmRes = sessionManager.OpenFile(outputFile, true);//Open the newly created file in the new workspace.
-            if (qsmRes.Code != QSM_RESULT.NO_ERROR)
+            if (qsmRes.Code != QSM_RESULT.SUCCESS)
             {
                 return false;
             }

@@ -125,7 +125,7 @@ namespace obviro.mm.avt.GraphEditor.BaseGraphEditorNS
                 return;
             }
 
-            if (status == CALVIEW_STATUS.OK_DATA_MODIFIED)
+            if (status == CALVIEW_STATUS.CVS_UNSAVED_DATA)
             {
                 IModuleData modifiedData;
                 fpResult = _calViewControl.GetPayloadFromView(out modifiedData);
@@ -163,13 +163,13 @@ namespace obviro.mm.avt.GraphEditor.BaseGraphEditorNS
                 _calViewControl.SetDataComplete(true, string.Empty);
             }
 
-            else if (status == CALVIEW_STATUS.OK_DATA_NOT_MODIFIED)
+            else if (status == CALVIEW_STATUS.CVS_INITIALIZED)
             {
                 System.Windows.MessageBox.Show("No Data has been modified to set to Host", this.Title, MessageBoxButton.OK, MessageBoxImage.Asterisk);
                 return;
             }
 
-            else if (status == CALVIEW_STATUS.ERROR_INVALID_DATA)
+            else if (status == CALVIEW_STATUS.CVS_INVALID_DATA)
             {
                 System.Windows.MessageBox.Show("Unable to Set the data as the data is invalid", this.Title, MessageBoxButton.OK, MessageBoxImage.Asterisk);
                 return;
@@ -198,7 +198,7 @@ namespace obviro.mm.avt.GraphEditor.BaseGraphEditorNS
                 return;
             }
 
-            if (status == CALVIEW_STATUS.OK_DATA_MODIFIED)
+            if (status == CALVIEW_STATUS.CVS_UNSAVED_DATA)
             {
                 MessageBoxResult dialogResult;
                 dialogResult = MessageBox.Show("There is some unsaved data. Do you want to set the Data before Closing", this.Title, MessageBoxButton.YesNoCancel, MessageBoxImage.Asterisk);

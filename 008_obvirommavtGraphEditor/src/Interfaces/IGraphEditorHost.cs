@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using obviro.mm.avt.FeaturePlugin;
 using obviro.mm.avt.FeaturePluginHost;
 using obviro.mm.avt.UtilityLib.GraphDefinitionNS;
-using obviro.mm.avt.UtilityLib.ModuleDefinitionNS;
+using IModuleInfo = obviro.mm.avt.UtilityLib.GraphDefinitionNS.IModuleInfo;
 
 namespace obviro.mm.avt.GraphEditor.Interfaces
 {

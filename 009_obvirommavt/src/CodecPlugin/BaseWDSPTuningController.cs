@@ -1,19 +1,13 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.IO.Pipes;
-using obviro.avt.diagnostics;
 using obviro.mm.avt.CodecPlugin.PluginBaseClasses;
-using obviro.mm.avt.CodecPlugin.PluginBaseClasses.Interfaces;
-using obviro.mm.avt.CodecPlugin.PluginBaseClasses.Interfaces.RealtimeTuning;
 using obviro.mm.avt.CodecPlugin.PluginBaseClasses.Models;
 using obviro.mm.avt.CodecPluginHost;
 using obviro.mm.avt.CodecPlugin.PluginBaseClasses.Definitions;
-using obviro.mm.avt.CodecPlugin.PluginBaseClasses.Models.IncallSimulationMode;
-using obviro.mm.avt.CodecPlugin.PluginBaseClasses.Models.RecordMode;
 using obviro.mm.avt.CodecPlugin.Utility;
 using obviro.mm.avt.CP_Framework.Utilities;
-using obviro.mm.avt.CP_Framework.WDSPTuning;
-using obviro.mm.avt.CP_Framework.Diagnostics;
 using obviro.mm.avt.Diagnostics;
 using obviro.mm.avt.FeaturePluginHost;
 using obviro.mm.avt.GraphEditor;
@@ -22,15 +16,9 @@ using obviro.mm.avt.UtilityLib;
 using obviro.mm.avt.UtilityLib.Enums;
 using obviro.mm.avt.UtilityLib.GraphDefinitionNS;
 using obviro.mm.avt.UtilityLib.ModuleDefinitionNS;
+using obviro.mm.avt.UtilityLib.ParamDefinitionNS;
 using obviro.mm.avt.CodecPlugin.RealtimeTuning;
-using obviro.mm.avt.CodecPlugin.Tuning;
-using obviro.mm.avt.CodecPlugin.BatterySaver;
-using obviro.mm.avt.CodecPlugin.WcdModelSpecific;
-using obviro.mm.avt.CodecPlugin.PluginBaseClasses.Models.ANCTuning.CustomMode;
-using obviro.mm.avt.CodecPlugin.GainAdjustments;
-using obviro.mm.avt.CodecPlugin.PluginBaseClasses.Models.RealtimeConfigView;
 using obviro.mm.avt.GraphEditorPlugin;
-using obviro.mm.avt.UtilityLib.FileSystemAbstractionNS;
 
 namespace obviro.mm.avt.CodecPlugin
 {
@@ -76,6 +64,22 @@ namespace obviro.mm.avt.CodecPlugin
             GEResult geResult = graphPlugin.GetGraphData(deviceId, out usecaseGraphData);
 
             return WDSPTuning.Utilities.GetCPResultFromGEResult(geResult);
+        }
+
+        /// <summary>
+        /// The WDSP module definitions of the session, and the parameter definitions they hold.
+        /// </summary>
+        public virtual CPResult GetDefinitionsFromSession(out IList<IModuleDefinition> moduleList, out IList<IParamDefinition> paramList)
+        {
+            paramList = null;
+            if (!_cPHost.cphWdspTuningHandle.GetDefinitionsFromSession(DSP_TYPE.DSP_TYPE_QDSP6, out moduleList))
+            {
+                return new CPResult(CPResult.RESULT_TYPE.ERROR,
+                    CPResult.ERROR_CODE.UNKNOWN,
+                    "Unable to get Module Definitions from Host Side");
+            }
+            paramList = moduleList.SelectMany(module => module.ParamDefinitions).ToList();
+            return new CPResult();
         }
 
         public virtual CPResult SetModuleList(Dictionary<ACTION_TYPE, IList<IModuleDefinition>> actionTypeToModuleListMap,

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using obviro.mm.avt.CodecPlugin.Utility;
 using obviro.mm.avt.CodecPluginHost;
-using obviro.mm.avt.CodecPluginResource;
-using obviro.mm.avt.CodecPlugin.SupportAttributeCollection.Impl;
 using System.Reflection;
 using Microsoft.Win32;
 using obviro.mm.avt.UtilityLib;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Windows.Controls;
 using obviro.mm.avt.CodecPlugin.PluginBaseClasses.Definitions;
 using System.Windows;
-using obviro.mm.avt.UtilityLib.Dependencies;
 
 namespace obviro.mm.avt.CodecPlugin
 {

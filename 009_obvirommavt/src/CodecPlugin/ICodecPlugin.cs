@@ -1,6 +1,5 @@
 using System.Windows.Controls;
 using System.Xml;
-using obviro.mm.avt.UtilityLib.Dependencies;
 using obviro.mm.avt.CodecPluginHost;
 
 namespace obviro.mm.avt.CodecPlugin

@@ -1,6 +1,5 @@
 using System.Windows.Controls;
 using System.Windows;
-using obviro.mm.avt.UtilityLib.Dependencies;
 namespace obviro.mm.avt.CodecPlugin
 {
     /// <summary>

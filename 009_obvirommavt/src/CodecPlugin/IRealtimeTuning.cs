@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Controls;
-using obviro.mm.avt.UtilityLib.Dependencies;
 
 namespace obviro.mm.avt.CodecPlugin
 {

@@ -3,9 +3,6 @@ using System.Collections;
 using obviro.mm.avt.UtilityLib;
 using obviro.mm.avt.UtilityLib.Enums;
 using obviro.mm.avt.UtilityLib.ModuleDefinitionNS;
-using obviro.mm.avt.UtilityLib.ModuleDefinitionNS.DataStructuresNS;
-using obviro.mm.avt.UtilityLib.DataStructure;
-using obviro.mm.avt.CommonDefinitions.DataStructure;
 using obviro.mm.avt.CodecPlugin;
 
 

@@ -1,10 +1,6 @@
 using obviro.mm.avt.UtilityLib;
 using obviro.mm.avt.UtilityLib.Enums;
 using obviro.mm.avt.UtilityLib.ModuleDefinitionNS;
-using obviro.mm.avt.UtilityLib.ModuleDefinitionNS.DataStructuresNS;
-using obviro.mm.avt.CommonDefinitions;
-using obviro.mm.avt.CommonDefinitions.Enums;
-using obviro.mm.avt.CommonDefinitions.DataStructure;
 using obviro.mm.avt.CodecPlugin;
 
 namespace obviro.mm.avt.CodecPluginHost

@@ -12,8 +12,13 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin.Simulation
     /// Finds valid recording files under the connected DLL's folder and keeps the first one that
     /// parses; only that one answers requests.
     /// </summary>
-    class RTCSimulationFileManger
+    public class RTCSimulationFileManger
     {
+        /// <summary>
+        /// Raised from the replay threads with each recorded log packet as its time comes.
+        /// </summary>
+        public event EventHandler<RTCBinFile.RTMLogPacket> OnLogpacketReceived;
+
         private string m_strConnectedSimDLLPath;
         private List<string> m_lstSimDLLPaths;
         private RTCBinFile m_RTCBinFile;
@@ -51,14 +56,14 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin.Simulation
                     }
                     else
                     {
-                        Logger.Instance.Log(LogMsgTypes.MSG_MEDIUM, "TargetSimulator",
+                        Logger.Instance.Log(LogMsgTypes.Information, "TargetSimulator",
                             "Invalid RTC Simulation file found: " + binFile);
                     }
                     BStreamReader.Close();
                 }
                 catch (Exception ex)
                 {
-                    Logger.Instance.LogEx(LogMsgTypes.MSG_MEDIUM, "TargetSimulator",
+                    Logger.Instance.LogEx(LogMsgTypes.Information, "TargetSimulator",
                         "Exception while accessing RTC simulation file " + binFile, ex.Message + "\r\n" + ex.StackTrace);
                     // One unreadable file stops the scan and the method returns false before any
                     // recording is loaded.
@@ -76,6 +81,11 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin.Simulation
                     if (parsedRTCBin != null)
                     {
                         m_RTCBinFile = parsedRTCBin;
+                        m_RTCBinFile.OnLogPacket += (sender, logPkt) =>
+                        {
+                            if (OnLogpacketReceived != null)
+                                OnLogpacketReceived(this, logPkt);
+                        };
                         break;
                     }
                 }
@@ -86,7 +96,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin.Simulation
             return false;
         }
 
-        internal byte[] GetResponseBuffer(byte[] reqBuffer)
+        public byte[] GetResponseBuffer(byte[] reqBuffer)
         {
             if (m_RTCBinFile != null)
             {
@@ -99,14 +109,14 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin.Simulation
         /// These members use m_RTCBinFile without a null check, so they throw when no recording was
         /// loaded.
         /// </summary>
-        internal bool StartRTMSimulation(Int16 logCodeEx)
+        public bool StartRTMSimulation(Int16 logCodeEx)
         {
             if (!m_RTCBinFile.StartRTMSimulation(logCodeEx))
                 return false;
             return true;
         }
 
-        internal bool StopRTMSimulation(Int16 logCodeEx)
+        public bool StopRTMSimulation(Int16 logCodeEx)
         {
             m_RTCBinFile.StopRTMSimulation(logCodeEx);
             return true;
@@ -132,6 +142,11 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin.Simulation
         private Dictionary<Guid, ACPHRespBufList> m_ACPHCMDBufMap;
         private Dictionary<Int16, RTMLogPktList> m_RTMLogCodePktMap;
         Dictionary<Int16, AutoResetEvent> m_RTMSimThreadStopEventMap;
+
+        /// <summary>
+        /// Raised by the replay thread of a log code with each packet it replays.
+        /// </summary>
+        public event EventHandler<RTMLogPacket> OnLogPacket;
 
         public List<RTMLogPktList> LogPacketsList()
         {
@@ -184,7 +199,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin.Simulation
             }
             else
             {
-                Logger.Instance.Log(LogMsgTypes.MSG_HIGH,
+                Logger.Instance.Log(LogMsgTypes.Information,
                     "RTCSimulator", "Invalid RTC Simulation file found: " + strRTCBinFilePath);
             }
             BStreamReader.Close();
@@ -251,20 +266,20 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin.Simulation
                     }
                     else if (recordSigStr == "ENDOFLOG")
                     {
-                        Logger.Instance.Log(LogMsgTypes.MSG_HIGH, "RTCSimulator", "Completed parsing file.");
+                        Logger.Instance.Log(LogMsgTypes.Information, "RTCSimulator", "Completed parsing file.");
                         break;
                     }
                     else
                     {
                         // An unknown signature skips only its 8 bytes, and reading carries on
                         // right after it.
-                        Logger.Instance.Log(LogMsgTypes.MSG_MEDIUM,
+                        Logger.Instance.Log(LogMsgTypes.Information,
                             "RTCSimulator", "Uknown signature found: " + recordSigStr);
                     }
                 }
                 catch (Exception ex)
                 {
-                    Logger.Instance.LogEx(LogMsgTypes.MSG_ERROR,
+                    Logger.Instance.LogEx(LogMsgTypes.Error,
                         "RTCSimulator", "Error while parsing bin file: " + rtcBin.FilePath, ex.Message + "\r\n" + ex.StackTrace);
                     br.Close();
                     break;
@@ -353,7 +368,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin.Simulation
 
         /// <summary>
         /// Waits each packet's gap from the one before it and loops back to the first packet at the
-        /// end, until the stop event is set. The packet payload is not sent anywhere here.
+        /// end, until the stop event is set. Each packet is handed on through OnLogPacket.
         /// </summary>
         void RTMSimulationThreadFunc(object shortLogCode)
         {
@@ -371,6 +386,8 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin.Simulation
                     // delay until it is stopped.
                     if (stopEvent.WaitOne(rtmPktsEnum.Current.WaitTime))
                         break;
+                    if (OnLogPacket != null)
+                        OnLogPacket(this, rtmPktsEnum.Current);
                     bCanGetNext = rtmPktsEnum.MoveNext();
                     if (!bCanGetNext)
                     {

@@ -1,7 +1,6 @@
 using obviro.mm.avt.FeaturePluginHost;
 using obviro.mm.avt.GraphEditor;
 using obviro.mm.avt.GraphEditor.Interfaces;
-using obviro.mm.avt.GraphEditor.UIControls;
 using System;
 using System.Windows.Controls;
 

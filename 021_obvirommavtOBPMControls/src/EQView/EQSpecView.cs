@@ -11,15 +11,12 @@ namespace obviro.mm.avt.OBPM_Controls.EQView
     using System.Runtime.Serialization.Formatters.Binary;
     using System.Runtime.Serialization;
     using obviro.mm.avt.IIRCustomControls.ParametricEQ;
-    using obviro.mm.avt.OBPM_Controls.EQSpecViewControl;
     using obviro.mm.avt.UtilityLib.ParamDefinitionNS;
     using obviro.mm.avt.Diagnostics.Logging;
-    using obviro.mm.avt.GraphControl;
-    using obviro.mm.avt.UtilityLib.ControlParamDescriptionNS;
+    using GraphControl;
 
-    using IIRDesignNS = obviro.mm.avt.IIRInterOp;
+    using IIRDesignNS = global::IIRInterOp;
     using obviro.mm.avt.UtilityLib.ConverterUtility;
-    using HelpUtils;
 
     /// <summary>
     /// EQSpecView class

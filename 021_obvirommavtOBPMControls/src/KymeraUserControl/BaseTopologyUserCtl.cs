@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Windows.Controls;
 using obviro.mm.avt.HelpWindowUtilsNS.WPFUtility;
 using System.Windows;
+using obviro.mm.avt.FluenceCustomControls.Views;
 
 namespace obviro.mm.avt.OBPM_Controls.KymeraUserControl
 {

@@ -163,7 +163,7 @@ namespace obviro.mm.avt.BaseFeaturePluginNS
                     {
                         var matchingInterfaceElement = matchingInterfaceElements.First();
                         if (matchingInterfaceElements.Count() > 1)
-                            Logger.Instance.Log(LogMsgTypes.eWarning, GetType().Name, "More than one matching Interface Definitions found");
+                            Logger.Instance.Log(LogMsgTypes.Warning, GetType().Name, "More than one matching Interface Definitions found");
 
                         // The one XmlDocument is reloaded on each pass, so every node added to the
                         // list belongs to that document and is no longer its child after the next
@@ -172,7 +172,7 @@ namespace obviro.mm.avt.BaseFeaturePluginNS
                         interfaceXmlDefinitions.Add(tempInterfaceDefinitionDoc.FirstChild);
                     }
                     else
-                        Logger.Instance.Log(LogMsgTypes.eWarning, this.GetType().Name, "No matching Interface Definitions found");  
+                        Logger.Instance.Log(LogMsgTypes.Warning, this.GetType().Name, "No matching Interface Definitions found");  
                 }
 
                 fpResult = new FPResult();
@@ -356,7 +356,7 @@ namespace obviro.mm.avt.BaseFeaturePluginNS
                         bool bResult = Enum.TryParse(moduleTypeAttribute.Value, out moduleType);
                         if (bResult == false)
                         {
-                            Logger.Instance.Log(LogMsgTypes.eError, this.GetType().Name, "Unknown Module Type present in Module Definitions = " + moduleTypeAttribute.Value);
+                            Logger.Instance.Log(LogMsgTypes.Error, this.GetType().Name, "Unknown Module Type present in Module Definitions = " + moduleTypeAttribute.Value);
                             moduleType = MODULE_TYPE.UNKNOWN;
                         }
                     }
@@ -422,7 +422,7 @@ namespace obviro.mm.avt.BaseFeaturePluginNS
                 catch (Exception e)
                 {
                     // Only the stack trace is logged, not the exception message.
-                    Logger.Instance.Log(Diagnostics.Logging.LogMsgTypes.eError, this.GetType().Name, "Unable to Initialize the interface Definitions due to exception = " + e.StackTrace);
+                    Logger.Instance.Log(Diagnostics.Logging.LogMsgTypes.Error, this.GetType().Name, "Unable to Initialize the interface Definitions due to exception = " + e.StackTrace);
                 }
 
             }

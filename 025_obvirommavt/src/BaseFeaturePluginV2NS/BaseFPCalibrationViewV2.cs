@@ -7,13 +7,12 @@ using obviro.mm.avt.FeaturePluginHost;
 using obviro.mm.avt.GenericControls.Utility.XmlParser;
 using obviro.mm.avt.UtilityLib.Enums;
 using obviro.mm.avt.UtilityLib.ModuleDefinitionNS;
-using obviro.mm.avt.UtilityLib.Tokens;
+using static obviro.mm.avt.UtilityLib.Tokens;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using obviro.mm.avt.HelpWindowUtilsNS;
 using obviro.mm.avt.UtilityLib.ConverterUtility;
-using obviro.mm.avt.UtilityLib.ConverterUtility.ConvertToString;
 using System;
 
 namespace obviro.mm.avt.BaseFeaturePluginV2NS
@@ -60,7 +59,7 @@ namespace obviro.mm.avt.BaseFeaturePluginV2NS
                 var res = GetCalibrationView(context, featurePluginHost, indices, moduleData_n, out calViewHolder);
                 // Unlike the plain branch, this one does not test the holder for null before
                 // wrapping it.
-                if (res.Code == FPResult.ERROR_CODE.NO_ERROR)
+                if (res.Code == FPResult.ERROR_CODE.SUCCESS)
                 {
                     var volumeCalViewHolder = new VolumeCalViewsHolder(calViewHolder, volumeData);
                     volumeCalViewHolder.OnCalibrationDataModified += OnCalViewHolderCalibDataModified;
@@ -80,7 +79,7 @@ namespace obviro.mm.avt.BaseFeaturePluginV2NS
                 var res = GetCalibrationView(context, featurePluginHost, indices, moduleData, out calViewHolder);
                 // Handlers are attached only to a holder that is returned, so a failed build leaks
                 // no subscriptions.
-                if (res.Code == FPResult.ERROR_CODE.NO_ERROR && calViewHolder != null)
+                if (res.Code == FPResult.ERROR_CODE.SUCCESS && calViewHolder != null)
                 {
                     calViewHolder.OnCalibrationDataModified += OnCalViewHolderCalibDataModified;
                     calViewHolder.OnCalViewTabSelectionChanged += OnCalViewTabSelectionChanged;
@@ -317,10 +316,10 @@ namespace obviro.mm.avt.BaseFeaturePluginV2NS
 
         protected virtual void GetBatchCopyAllowedPIdsList(IModuleDefinition moduleDefinition, out List<uint> batchCopyAllowedPIdsList)
         {
-            // Only parameters under the three BATCH_COPY tool policies can be batch copied; the
+            // Only parameters under the three calibration tool policies can be batch copied; the
             // list is empty if none match.
-            batchCopyAllowedPIdsList = new List<uint>(moduleDefinition.ParamDefinitions.Where(item => item.ToolPolicy == TOOL_POLICY.BATCH_COPY_EDIT || item.ToolPolicy == TOOL_POLICY.BATCH_COPY_VISIBLE
-                || item.ToolPolicy == TOOL_POLICY.BATCH_COPY_READONLY).Select(item => item.ParamId));
+            batchCopyAllowedPIdsList = new List<uint>(moduleDefinition.ParamDefinitions.Where(item => item.ToolPolicy == TOOL_POLICY.CALIBRATION || item.ToolPolicy == TOOL_POLICY.CALIBRATION_AND_RTC
+                || item.ToolPolicy == TOOL_POLICY.CALIBRATION_AND_RTC_READONLY).Select(item => item.ParamId));
         }
 
         protected virtual bool GetModuleDefinition(uint moduleId, IFPH_DefinitionsManager hDefinitionsProvider, out IModuleDefinition moduleDefinition)
@@ -328,7 +327,7 @@ namespace obviro.mm.avt.BaseFeaturePluginV2NS
             var moduleDefinitionResult = hDefinitionsProvider.GetModuleDefinition(moduleId, out moduleDefinition);
             // The host answer is used only when it reports no error and gives a definition.
             // Otherwise the first plugin definition with the same module id is used.
-            if (moduleDefinitionResult.Code == FPResult.ERROR_CODE.NO_ERROR && moduleDefinition != null)
+            if (moduleDefinitionResult.Code == FPResult.ERROR_CODE.SUCCESS && moduleDefinition != null)
             {
                 return true;
             }
@@ -342,7 +341,7 @@ namespace obviro.mm.avt.BaseFeaturePluginV2NS
         protected virtual bool GetModuleDefinition(uint topologyId, uint moduleId, uint instanceId, IFPH_DefinitionsManager hDefinitionsProvider, out IModuleDefinition moduleDefinition)
         {
             var moduleDefinitionResult = hDefinitionsProvider.GetModuleDefinition(topologyId, moduleId, instanceId, out moduleDefinition);
-            if (moduleDefinitionResult.Code == FPResult.ERROR_CODE.NO_ERROR && moduleDefinition != null)
+            if (moduleDefinitionResult.Code == FPResult.ERROR_CODE.SUCCESS && moduleDefinition != null)
             {
                 return true;
             }

@@ -8,6 +8,7 @@ using obviro.mm.avt.FeaturePlugin;
 using obviro.mm.avt.FeaturePluginHost;
 using obviro.mm.avt.UtilityLib.Enums;
 using obviro.mm.avt.UtilityLib.ModuleDefinitionNS;
+using IModuleInfo = obviro.mm.avt.FeaturePluginHost.IModuleInfo;
 using obviro.mm.avt.UtilityLib.Parsers;
 using System.Reflection;
 
@@ -190,7 +191,7 @@ namespace obviro.mm.avt.BaseFeaturePluginV2NS
                 ParseResult result = AvsFileParser.ParseFile(xDoc, out target, out moduleDefList);
                 // A file that fails to parse is skipped without logging, and its modules are left
                 // out of both lists.
-                if (result.Code == ParseResult.ERROR_CODE.NO_ERROR)
+                if (result.Code == ParseResult.ERROR_CODE.SUCCESS)
                 {
                     foreach (var moduleDef_n in moduleDefList)
                     {
@@ -202,8 +203,8 @@ namespace obviro.mm.avt.BaseFeaturePluginV2NS
                         var moduleType = moduleDef_n.ModuleType;
                         // The version slot is left null, so a supported module entry never names a
                         // module version.
-                        var midInfo = new MIDInfo(moduleId, null, moduleType);
-                        var modInfo = new ModuleInfo(moduleName, midInfo);
+                        var midInfo = new MIDInfo(moduleId, null, (FeaturePluginHost.MODULE_TYPE)System.Enum.Parse(typeof(FeaturePluginHost.MODULE_TYPE), moduleType.ToString()));
+                        var modInfo = new ModuleInfo(moduleName, midInfo, xmlString);
                         _supportedModulesList.Add(modInfo);
                     }
                 }                

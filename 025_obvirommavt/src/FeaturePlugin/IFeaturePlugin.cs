@@ -1,5 +1,3 @@
-using obviro.mm.avt.UtilityLib.ModuleDefinitionNS;
-using obviro.mm.avt.UtilityLib.ParamDefinitionNS;
 using obviro.mm.avt.FeaturePluginHost;
 using System;
 using System.Collections.Generic;

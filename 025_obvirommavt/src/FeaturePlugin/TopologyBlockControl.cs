@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using obviro.mm.avt.BaseFeaturePluginNS.Interfaces.UtilityInterfaces;
 using obviro.mm.avt.BaseFeaturePluginNS.Utility;
 using obviro.mm.avt.FeaturePluginHost;
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Controls;
 using obviro.mm.avt.FeaturePlugin;
-using obviro.mm.avt.UtilityLib.Dispatcher;
 using obviro.mm.avt.UtilityLib.ModuleDefinitionNS;
 
 namespace obviro.mm.avt.FeaturePluginHost
@@ -218,7 +217,18 @@ namespace obviro.mm.avt.FeaturePluginHost
         AFE_AUDIO_PORT_ID,
         AFE_VOICE_PORT_ID_TX,
         AFE_VOICE_PORT_ID_RX,
-        ADIE_HANDLE_ID
+        ADIE_HANDLE_ID,
+        /// <summary>
+        /// Indices of the real-time monitoring tools, with no table index counterpart: the
+        /// sampling size and data set of the RTM debug parameter, and the instance IDs of the
+        /// speaker, Fluence service configuration and Fluence microphone modules.
+        /// </summary>
+        RTM_SAMPLINGSIZE_DBG_PARAM,
+        RTM_DATA_SET,
+        IDX_SPKR_A_IID,
+        IDX_SPKR_B_IID,
+        IDX_FLUENCE_SERVICE_CFG_IID,
+        IDX_FLUENCE_MIC_IID
     };
 
     public enum DSPRTC_INDEX
@@ -235,7 +245,16 @@ namespace obviro.mm.avt.FeaturePluginHost
         AFE_VOICE_PORT_ID_TX,
         AFE_VOICE_PORT_ID_RX,
         ADIE_HANDLE_ID,
-        INSTANCE
+        INSTANCE,
+        /// <summary>
+        /// Real-time monitoring indices matching the CALTABLE_INDEX members of the same meaning.
+        /// </summary>
+        M_DSP_RTC_PARAM_SAMPL_SIZE,
+        M_DSP_RTC_PARAM_DATASET,
+        RTM_SPKR_A_IID,
+        RTM_SPKR_B_IID,
+        RTM_USER_IID,
+        RTM_MIC_IID
     };
 
     public enum DSPRTC_MODULE_TYPE

@@ -10,6 +10,29 @@ namespace obviro.mm.avt.UtilityLib.ConverterUtility
     public static class ConverterUtils
     {
         /// <summary>
+        /// Line break of the conversion summaries, which are RTF fragments.
+        /// </summary>
+        public const string BREAKLINE = @"\par ";
+
+        /// <summary>
+        /// Appends summary, as UTF-16 bytes (see ConvertStringToBytes), to the summary bytes
+        /// gathered so far; null summaryInBytes starts a new summary.
+        /// </summary>
+        public static void UpdateSummary(String summary, ref Byte[] summaryInBytes)
+        {
+            Byte[] newBytes = ConvertStringToBytes(summary ?? "");
+            if (summaryInBytes == null)
+            {
+                summaryInBytes = newBytes;
+                return;
+            }
+            Byte[] allBytes = new Byte[summaryInBytes.Length + newBytes.Length];
+            Buffer.BlockCopy(summaryInBytes, 0, allBytes, 0, summaryInBytes.Length);
+            Buffer.BlockCopy(newBytes, 0, allBytes, summaryInBytes.Length, newBytes.Length);
+            summaryInBytes = allBytes;
+        }
+
+        /// <summary>
         /// convert byte[] to String
         /// For UTF-16 String
         /// </summary>
@@ -82,7 +105,7 @@ namespace obviro.mm.avt.UtilityLib.ConverterUtility
         /// <summary>
         /// Send ID String to int
         /// </summary>
-        public static UInt32 ConvertIDStrToUInt32(String ID)
+        public static UInt32 ConvertIDStrToUInt32(this String ID)
         {
             try
             {
@@ -139,8 +162,7 @@ namespace obviro.mm.avt.UtilityLib.ConverterUtility
             }
             catch (Exception e)
             {
-                // The message says UInt32 although this method parses UInt64.
-                throw new Exception("Failed to convert String ID = \"" + ID + "\" into UInt32\r\n" + e.Message);
+                throw new Exception("Failed to convert String ID = \"" + ID + "\" into UInt64\r\n" + e.Message);
             }
         }
 
@@ -161,13 +183,13 @@ namespace obviro.mm.avt.UtilityLib.ConverterUtility
             }
             catch (Exception e)
             {
-                throw new Exception("Failed to convert String ID = \"" + ID + "\" into UInt32\r\n" + e.Message);
+                throw new Exception("Failed to convert String ID = \"" + ID + "\" into Int64\r\n" + e.Message);
             }
         }
         /// <summary>
         /// Send ID String to int
         /// </summary>
-        public static UInt16 ConvertStrValToUInt16(String ID)
+        public static UInt16 ConvertStrValToUInt16(this String ID)
         {
             try
             {
@@ -222,7 +244,7 @@ namespace obviro.mm.avt.UtilityLib.ConverterUtility
             }
             catch (Exception e)
             {
-                throw new Exception("Failed to convert String ID = \"" + ID + "\" into Int16\r\n" + e.Message);
+                throw new Exception("Failed to convert String ID = \"" + ID + "\" into Double\r\n" + e.Message);
             }
         }
         /// <summary>
@@ -236,7 +258,7 @@ namespace obviro.mm.avt.UtilityLib.ConverterUtility
         /// <summary>
         /// Convert str into Byte
         /// </summary>
-        public static byte ConvertStrValToByte(String ID)
+        public static byte ConvertStrValToByte(this String ID)
         {
             // No try/catch here, so FormatException or OverflowException reach the caller
             // unwrapped.
@@ -262,7 +284,7 @@ namespace obviro.mm.avt.UtilityLib.ConverterUtility
         /// <summary>
         /// Convert uint to string
         /// </summary>
-        public static String ConvertIDUInt32ToStr(UInt32 ID)
+        public static String ConvertIDUInt32ToStr(this UInt32 ID)
         {
             return "0x" + ID.ToString("X8");
         }
@@ -284,7 +306,7 @@ namespace obviro.mm.avt.UtilityLib.ConverterUtility
             return defaultbuffer;
         }
 
-        public static String ConvertIDUInt16ToStr(UInt16 ID)
+        public static String ConvertIDUInt16ToStr(this UInt16 ID)
         {
             return "0x" + ID.ToString("X4");
         }
@@ -318,7 +340,7 @@ namespace obviro.mm.avt.UtilityLib.ConverterUtility
             return node;
         }
 
-        public static String ConvertBytesToHexString(byte[] bytes)
+        public static String ConvertBytesToHexString(this byte[] bytes)
         {
             StringBuilder hexBuilder = new StringBuilder();
             foreach (byte oneByte in bytes)
@@ -327,7 +349,7 @@ namespace obviro.mm.avt.UtilityLib.ConverterUtility
             }
             return hexBuilder.ToString();
         }
-        public static byte[] ConvertHexStringToBytes(String hexStr)
+        public static byte[] ConvertHexStringToBytes(this String hexStr)
         {
             // An odd length leaves a one-character tail, and Substring(i,2) then throws on it.
             // "0A1B" gives {0x0A, 0x1B}.
@@ -397,7 +419,7 @@ namespace obviro.mm.avt.UtilityLib.ConverterUtility
         /// Convert a string value into int32.
         /// the string value can be hex
         /// </summary>
-        public static bool ConvertToInt32(string valueStr, ref Int32 value)
+        public static bool ConvertToInt32(this string valueStr, ref Int32 value)
         {
             bool handled = false;
             NumberStyles style = NumberStyles.Integer;
@@ -437,7 +459,7 @@ namespace obviro.mm.avt.UtilityLib.ConverterUtility
         /// Convert a string value into uint16
         /// the string value could be a hex number
         /// </summary>
-        public static UInt16 ConvertStringToUI16(string strValue)
+        public static UInt16 ConvertStringToUI16(this string strValue)
         {
             UInt16 result = 0;
             strValue = strValue.Trim();
@@ -480,7 +502,7 @@ namespace obviro.mm.avt.UtilityLib.ConverterUtility
         /// Convert a string value into uint32
         /// the string value could be a hex number
         /// </summary>
-        public static UInt32 ConvertStringToUI32(string strValue)
+        public static UInt32 ConvertStringToUI32(this string strValue)
         {
             UInt32 result = 0;
             strValue = strValue.Trim();
@@ -501,7 +523,7 @@ namespace obviro.mm.avt.UtilityLib.ConverterUtility
         /// Convert a string value into Int32
         /// the string value could be a hex number
         /// </summary>
-        public static Int32 ConvertStringToI32(string strValue)
+        public static Int32 ConvertStringToI32(this string strValue)
         {
             Int32 result = 0;
             strValue = strValue.Trim();
@@ -627,7 +649,7 @@ namespace obviro.mm.avt.UtilityLib.ConverterUtility
             return ConvertUInt32ArrayToBytes(buffer);
         }
 
-        public static String ConvertUInt32ToString(UInt32 ID)
+        public static String ConvertUInt32ToString(this UInt32 ID)
         {
             // Lowercase and at least 6 digits, so 0x1234 gives "0x001234". This differs from the
             // X8 form of ConvertIDUInt32ToStr.
@@ -656,7 +678,7 @@ namespace obviro.mm.avt.UtilityLib.ConverterUtility
         /// <summary>
         /// Send ID String to int
         /// </summary>
-        public static UInt16 ConvertIDStrToUInt16(String ID)
+        public static UInt16 ConvertIDStrToUInt16(this String ID)
         {
             try
             {
@@ -675,7 +697,7 @@ namespace obviro.mm.avt.UtilityLib.ConverterUtility
         /// <summary>
         /// Convert double to string
         /// </summary>
-        public static String ConvertDoubleToString(Double doubleValue)
+        public static String ConvertDoubleToString(this Double doubleValue)
         {
             // Always 20 decimal places, so 0.5 gives "0.50000000000000000000".
             return string.Format("{0:F20}", doubleValue);

@@ -334,7 +334,7 @@ namespace obviro.mm.avt.UtilityLib.DefaultDataNS
             int matchingCriteria = 0;
             // A dependency with an unknown rate on either side never matches, because at least one
             // criterion must be met.
-            if (other.SampleRate != SAMPLERATE.SAMPLERATE_UNKNOWN && this.SampleRate != SAMPLERATE.SAMPLERATE_UNKNOWN)
+            if (other.SampleRate != SAMPLERATE.UNKNOWN && this.SampleRate != SAMPLERATE.UNKNOWN)
             {
                 if (other.SampleRate != this.SampleRate)
                 {

@@ -8,7 +8,6 @@ namespace obviro.mm.avt.UtilityLib.ModuleDefinitionNS
     using Diagnostics.Logging;
     using Enums;
     using ParamDefinitionNS;
-    using TestAutomation.Common.Constants;
 
     /// <summary>
     /// Module Definition for DSP type
@@ -269,7 +268,7 @@ namespace obviro.mm.avt.UtilityLib.ModuleDefinitionNS
                         else
                         {
                             string log = string.Format("Missing ParamId: {0} in Module : {1}", iid, ModuleName);
-                            Logger.Instance.Log(LogMsgTypes.Error | LogMsgTypes.Exception, "ParamMissing", log);
+                            Logger.Instance.Log(LogMsgTypes.Error, "ParamMissing", log);
                         }
                     }
                     else
@@ -325,7 +324,7 @@ namespace obviro.mm.avt.UtilityLib.ModuleDefinitionNS
                         else
                         {
                             string log = string.Format("Missing ParamId: {0} in Module : {1}", iid, ModuleName);
-                            Logger.Instance.Log(LogMsgTypes.Error | LogMsgTypes.Exception, "ParamMissing", log);
+                            Logger.Instance.Log(LogMsgTypes.Error, "ParamMissing", log);
                         }
                     }
                     else
@@ -871,7 +870,7 @@ namespace obviro.mm.avt.UtilityLib.ModuleDefinitionNS
                     {
                         isParamListDiff = true;
                         string log = string.Format("Module : {0}, Param: {1}, Diff Code: {2}", this.ModuleName, firstParam.ParamName, paramDiffCode);
-                        Logger.Instance.Log(LogMsgTypes.Error | LogMsgTypes.Exception, "ModuleComparison", log);
+                        Logger.Instance.Log(LogMsgTypes.Error, "ModuleComparison", log);
 
                         // Entries are keyed by the definition object. The same object appearing
                         // twice in the list would make Add throw.

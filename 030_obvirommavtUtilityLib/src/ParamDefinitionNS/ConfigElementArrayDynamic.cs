@@ -214,14 +214,14 @@ namespace obviro.mm.avt.UtilityLib.ParamDefinitionNS
             }
             // Only one of arrayDefault and default is written, depending on whether the key holds
             // defaults for the whole array.
-            if (_keyConfigElement.HasArrayDefaults())
+            if (_keyConfigElement.HasArrayDefaults(null))
             {
-                XAttribute attr = new XAttribute("arrayDefault", _keyConfigElement.GetDefaultValueStr());
+                XAttribute attr = new XAttribute("arrayDefault", _keyConfigElement.GetDefaultValueStr(null));
                 node.Add(attr);
             }
             else
             {
-                XAttribute attr = new XAttribute("default", _keyConfigElement.GetDefaultValueStr());
+                XAttribute attr = new XAttribute("default", _keyConfigElement.GetDefaultValueStr(null));
                 node.Add(attr);
             }
             if (!string.IsNullOrEmpty(_keyConfigElement.GetDependencyXmlStr()))
@@ -643,7 +643,7 @@ namespace obviro.mm.avt.UtilityLib.ParamDefinitionNS
                         // default value rather than at any earlier value.
                         ConfigElement tmpConfigElement = (ConfigElement)_keyConfigElement.Clone();
                         tmpConfigElement.Name = _keyConfigElement.Name + "[" + i.ToString() + "]";
-                        tmpConfigElement.ApplyDefaultValueToValue();
+                        tmpConfigElement.ApplyDefaultValueToValue(null);
                         // A display name is indexed only when the key has one. Otherwise it stays
                         // as Clone left it.
                         if (string.IsNullOrEmpty(_keyConfigElement.DisplayName) == false)
@@ -674,7 +674,7 @@ namespace obviro.mm.avt.UtilityLib.ParamDefinitionNS
             }
             catch (Exception e1)
             {
-                Logger.Instance.Log(LogMsgTypes.AVTE_LOG_ERROR, "UtilityLib\\ParameterDefinition", "Cannot update dynamic array size for: " + name + " with length: " + lenValue + "\r\n" + e1.Message + "\r\n" + e1.StackTrace);
+                Logger.Instance.Log(LogMsgTypes.Error, "UtilityLib\\ParameterDefinition", "Cannot update dynamic array size for: " + name + " with length: " + lenValue + "\r\n" + e1.Message + "\r\n" + e1.StackTrace);
             }
 
             return false;

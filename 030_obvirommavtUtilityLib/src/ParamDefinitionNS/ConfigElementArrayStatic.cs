@@ -450,7 +450,7 @@ namespace obviro.mm.avt.UtilityLib.ParamDefinitionNS
                 var attShowDB = new XAttribute("showDB", "true");
                 node.Add(attShowDB);
             }
-            if (_keyConfigElement.Policy == ELEMENT_POLICY.PARAM_POLICY)
+            if (_keyConfigElement.Policy == ELEMENT_POLICY.BASIC)
             {
                 var attPolicy = new XAttribute("inBasicView", "true");
                 node.Add(attPolicy);              

@@ -246,7 +246,7 @@ namespace obviro.mm.avt.UtilityLib.ParamDefinitionNS
         /// </summary>
         public DIFF_CODE CompareTo(IParamDefinition other)
         {
-            DIFF_CODE diffCode = DIFF_CODE.UNKNOWN;
+            DIFF_CODE diffCode = DIFF_CODE.SAME;
             if (ParamId != other.ParamId)
             {
                 return DIFF_CODE.PARAM_ID;
@@ -290,7 +290,7 @@ namespace obviro.mm.avt.UtilityLib.ParamDefinitionNS
                     thisElement.GenerateXml(out thisElementNode);
                     otherElement.GenerateXml(out otherElementNode);
                     string log = string.Format("Session Definition: {0} \r\n Reference Definition: {1}", thisElementNode.ToString(), otherElementNode.ToString());
-                    Logger.Instance.Log(LogMsgTypes.Info, "ModuleComparison", log);
+                    Logger.Instance.Log(LogMsgTypes.Information, "ModuleComparison", log);
                     return diffCode;
                 }
             }
@@ -316,7 +316,7 @@ namespace obviro.mm.avt.UtilityLib.ParamDefinitionNS
         /// </summary>
         public DIFF_CODE CompareElementTypes(IParamDefinition other)
         {
-            DIFF_CODE diffCode = DIFF_CODE.UNKNOWN;
+            DIFF_CODE diffCode = DIFF_CODE.SAME;
 
             if ((this.Version == null && other.Version != null) ||
                 (this.Version != null && other.Version == null))
@@ -348,7 +348,7 @@ namespace obviro.mm.avt.UtilityLib.ParamDefinitionNS
                     thisElement.GenerateXml(out thisElementNode);
                     otherElement.GenerateXml(out otherElementNode);
                     string log = string.Format("Session Definition: {0} \r\n Reference Definition: {1}", thisElementNode.ToString(), otherElementNode.ToString());
-                    Logger.Instance.Log(LogMsgTypes.Info, "ModuleComparison", log);
+                    Logger.Instance.Log(LogMsgTypes.Information, "ModuleComparison", log);
                     
                     return diffCode;
                 }

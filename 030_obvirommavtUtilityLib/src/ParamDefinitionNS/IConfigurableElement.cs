@@ -28,6 +28,10 @@ namespace obviro.mm.avt.UtilityLib.ParamDefinitionNS
         INT64 = 7,
         RAW_DATA = 8,
         DOUBLE = 9,
+        /// <summary>
+        /// No element type: what a lookup reports before it has found an element.
+        /// </summary>
+        VOID = 10,
     }
 
     /// <summary>

@@ -530,7 +530,7 @@ namespace obviro.mm.avt.UtilityLib.ParamDefinitionNS
                 BaseElementFactory.LinkElementsForFomulaOrDependent(generatedStruct._childrenList);
                 return generatedStruct;
             }
-            Logger.Instance.Log(LogMsgTypes.eERROR, "UtilityLib\\ParameterDefinition", "Cannot find struct definition for '" + typeStr + "'.", new string[0]);
+            Logger.Instance.Log(LogMsgTypes.Error, "UtilityLib\\ParameterDefinition", "Cannot find struct definition for '" + typeStr + "'.", new string[0]);
             return null;
         }
 
@@ -597,7 +597,7 @@ namespace obviro.mm.avt.UtilityLib.ParamDefinitionNS
                 BaseElementFactory.LinkElementsForFomulaOrDependent(generatedStruct._childrenList);
                 return generatedStruct;
             }
-            Logger.Instance.Log(LogMsgTypes.eERROR, "UtilityLib\\ParameterDefinition", "Cannot find struct definition for '" + typeStr + "'.", new string[0]);
+            Logger.Instance.Log(LogMsgTypes.Error, "UtilityLib\\ParameterDefinition", "Cannot find struct definition for '" + typeStr + "'.", new string[0]);
             return null;
         }
 

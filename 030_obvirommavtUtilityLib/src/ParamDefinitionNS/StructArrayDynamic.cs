@@ -6,7 +6,6 @@ using System.Collections.ObjectModel;
 using obviro.mm.avt.UtilityLib;
 using obviro.mm.avt.UtilityLib.ConverterUtility;
 using obviro.mm.avt.UtilityLib.ParamDefinitionNS;
-using obviro.mm.avt.UtilityLib.DataStructures;
 using obviro.mm.avt.UtilityLib.DefaultDataNS;
 using obviro.mm.avt.UtilityLib.ModuleDefinitionNS;
 using obviro.mm.avt.UtilityLib.Parsers;

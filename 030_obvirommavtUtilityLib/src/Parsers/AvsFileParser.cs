@@ -10,7 +10,6 @@ namespace obviro.mm.avt.UtilityLib.Parsers
   using System.Text.RegularExpressions;
   using obviro.mm.avt.Diagnostics.Logging;
   using obviro.mm.avt.UtilityLib.ParamDefinitionNS;
-  using obviro.mm.avt.UtilityLib.Exceptions;
   using obviro.mm.avt.UtilityLib.Enums;
   using obviro.mm.avt.UtilityLib.ModuleDefinitionNS;
   using obviro.mm.avt.UtilityLib.ConverterUtility;

@@ -50,7 +50,7 @@ namespace obviro.mm.avt.UtilityLib.Parsers
                     // the end. fs.Position is past the length prefix here.
                     if ( payloadSize < 0 || payloadSize > fs.Length - fs.Position )
                     {
-                        Logger.Instance.Log( LogMsgTypes.ERROR, _TAG,  "Invalid payload size: " + payloadSize);
+                        Logger.Instance.Log( LogMsgTypes.Error, _TAG,  "Invalid payload size: " + payloadSize);
                         return null;
                     }
 
@@ -83,10 +83,10 @@ namespace obviro.mm.avt.UtilityLib.Parsers
                         else
                         {
                             if (t == null) {
-                                Logger.Instance.Log( LogMsgTypes.ERROR, _TAG,  "Unable to parse data of type: NULL");
+                                Logger.Instance.Log( LogMsgTypes.Error, _TAG,  "Unable to parse data of type: NULL");
                             }
                             else {
-                                Logger.Instance.Log( LogMsgTypes.ERROR, _TAG,  "Unable to parse data of type: " + t);
+                                Logger.Instance.Log( LogMsgTypes.Error, _TAG,  "Unable to parse data of type: " + t);
                             }
                             return null;
                         }
@@ -129,7 +129,7 @@ namespace obviro.mm.avt.UtilityLib.Parsers
                         else
                         {
 
-                            Logger.Instance.Log( LogMsgTypes.ERROR, _TAG,  "Unable to parse data of type: " + type);
+                            Logger.Instance.Log( LogMsgTypes.Error, _TAG,  "Unable to parse data of type: " + type);
                             return null;
                         }
                     }

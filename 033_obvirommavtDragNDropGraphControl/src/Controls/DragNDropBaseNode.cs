@@ -459,7 +459,7 @@ namespace obviro.mm.avt.DragNDropGraphControl.Controls
             switch (e.Key)
             {
                 // deletes the node, if the graph is editable
-                case Key.Delete :
+                case System.Windows.Input.Key.Delete :
                     // The Delete notification needs a listener, a main-graph parent and an
                     // editable graph. The node only receives this key while it has keyboard focus,
                     // which mouse-down gives it on the main graph.

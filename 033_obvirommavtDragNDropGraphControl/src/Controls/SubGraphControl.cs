@@ -211,6 +211,29 @@ namespace obviro.mm.avt.DragNDropGraphControl.Controls
             return true;
         }
 
+        public bool SetGridInfo(Dictionary<INode, Point> gridInfo)
+        {
+            throw new NotSupportedException();
+        }
+
+        public Control Header
+        {
+            get { throw new NotSupportedException(); }
+            set { throw new NotSupportedException(); }
+        }
+
+        public Control Footer
+        {
+            get { throw new NotSupportedException(); }
+            set { throw new NotSupportedException(); }
+        }
+
+        public Control Legend
+        {
+            get { throw new NotSupportedException(); }
+            set { throw new NotSupportedException(); }
+        }
+
         #endregion
 
         #region Constructors/Destructors/Finalizers ---------------------------------------------------------------------------------------
@@ -229,7 +252,7 @@ namespace obviro.mm.avt.DragNDropGraphControl.Controls
             _guidKey = guidKey;
 
             _layoutMode = LayoutMode.Auto;
-            _flowDirection = FlowDirection.UNKNOWN;
+            _flowDirection = Enums.FlowDirection.UNKNOWN;
 
             Nodes = new ObservableCollection<BaseNode>();
             Connections = new ObservableCollection<IConnection>();
@@ -298,7 +321,7 @@ namespace obviro.mm.avt.DragNDropGraphControl.Controls
                             out columns,
                             out rows);
 
-            if (_flowDirection == FlowDirection.LEFT_TO_RIGHT)
+            if (_flowDirection == Enums.FlowDirection.LEFT_TO_RIGHT)
             {
                 double xLocation = 0;
 
@@ -347,7 +370,7 @@ namespace obviro.mm.avt.DragNDropGraphControl.Controls
                     yLocation += rowMaxHeight;
                 }
             }
-            else if (_flowDirection == FlowDirection.RIGHT_TO_LEFT)
+            else if (_flowDirection == Enums.FlowDirection.RIGHT_TO_LEFT)
             {
                 double xLocation = 0;
 
@@ -393,7 +416,7 @@ namespace obviro.mm.avt.DragNDropGraphControl.Controls
                     yLocation += rowMaxHeight;
                 }
             }
-            else if (_flowDirection == FlowDirection.TOP_TO_BOTTOM)
+            else if (_flowDirection == Enums.FlowDirection.TOP_TO_BOTTOM)
             {
                 double yLocation = 0;
 
@@ -440,7 +463,7 @@ namespace obviro.mm.avt.DragNDropGraphControl.Controls
                     xLocation += rowMaxWidth;
                 }
             }
-            else if (_flowDirection == FlowDirection.BOTTOM_TO_TOP)
+            else if (_flowDirection == Enums.FlowDirection.BOTTOM_TO_TOP)
             {
                 double yLocation = 0;
 
@@ -527,7 +550,7 @@ namespace obviro.mm.avt.DragNDropGraphControl.Controls
             if (sourcePortControl != null && destinationPortControl != null)
             {
                 // Position The Starting Point
-                if (_flowDirection == FlowDirection.LEFT_TO_RIGHT)
+                if (_flowDirection == Enums.FlowDirection.LEFT_TO_RIGHT)
                 {
                     // Left-to-right flow: the line leaves the right edge of the source port at
                     // half its height and enters the left edge of the destination port, both
@@ -535,24 +558,24 @@ namespace obviro.mm.avt.DragNDropGraphControl.Controls
                     sourcePt = sourcePortControl.TranslatePoint(new System.Windows.Point(sourcePortControl.Width, sourcePortControl.Height / 2), _nodesListBox);
                     destinationPt = destinationPortControl.TranslatePoint(new System.Windows.Point(0, destinationPortControl.Height / 2), _nodesListBox);
                 }
-                else if (_flowDirection == FlowDirection.RIGHT_TO_LEFT)
+                else if (_flowDirection == Enums.FlowDirection.RIGHT_TO_LEFT)
                 {
                     sourcePt = sourcePortControl.TranslatePoint(new System.Windows.Point(0, sourcePortControl.Height / 2), _nodesListBox);
                     destinationPt = destinationPortControl.TranslatePoint(new System.Windows.Point(destinationPortControl.Width, destinationPortControl.Height / 2), _nodesListBox);
                 }
-                else if (_flowDirection == FlowDirection.BOTTOM_TO_TOP)
+                else if (_flowDirection == Enums.FlowDirection.BOTTOM_TO_TOP)
                 {
                     sourcePt = sourcePortControl.TranslatePoint(new System.Windows.Point(sourcePortControl.Width / 2, 0), _nodesListBox);
                     destinationPt = destinationPortControl.TranslatePoint(new System.Windows.Point(destinationPortControl.Width / 2, destinationPortControl.Height), _nodesListBox);
                 }
-                else if (_flowDirection == FlowDirection.TOP_TO_BOTTOM)
+                else if (_flowDirection == Enums.FlowDirection.TOP_TO_BOTTOM)
                 {
                     sourcePt = sourcePortControl.TranslatePoint(new System.Windows.Point(sourcePortControl.Width / 2, sourcePortControl.Height), _nodesListBox);
                     destinationPt = destinationPortControl.TranslatePoint(new System.Windows.Point(destinationPortControl.Width / 2, 0), _nodesListBox);
                 }
 
                 // Set the Step Length of the Connection 
-                if (_flowDirection == FlowDirection.LEFT_TO_RIGHT || _flowDirection == FlowDirection.RIGHT_TO_LEFT)
+                if (_flowDirection == Enums.FlowDirection.LEFT_TO_RIGHT || _flowDirection == Enums.FlowDirection.RIGHT_TO_LEFT)
                 {
                     // The step length is set only when the two ends sit at different heights;
                     // level ends keep whatever step length the connection already had. Example:
@@ -563,7 +586,7 @@ namespace obviro.mm.avt.DragNDropGraphControl.Controls
                         connection.XStepLength = (destinationPt.X - sourcePt.X) / 2;
                     }
                 }
-                if (_flowDirection == FlowDirection.BOTTOM_TO_TOP || _flowDirection == FlowDirection.TOP_TO_BOTTOM)
+                if (_flowDirection == Enums.FlowDirection.BOTTOM_TO_TOP || _flowDirection == Enums.FlowDirection.TOP_TO_BOTTOM)
                 {
                     if (sourcePt.X != destinationPt.X)
                     {

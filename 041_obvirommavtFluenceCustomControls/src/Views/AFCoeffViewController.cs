@@ -1,22 +1,15 @@
-using GraphControlCS;
-using HelpWindowUtils;
 using obviro.mm.avt.BaseFeaturePluginNS.CalibrationView;
 using obviro.mm.avt.Diagnostics.Logging;
 using obviro.mm.avt.FeaturePlugin;
 using obviro.mm.avt.FeaturePluginHost;
 using obviro.mm.avt.FluenceCustomControls.Views;
 using obviro.mm.avt.FluenceCustomControls.Views.AFCoeff;
-using obviro.mm.avt.ParamInterfaceLib;
-using obviro.mm.avt.ParamInterfaceLib.ObviroFileFormats;
-using obviro.mm.avt.Session;
-using obviro.mm.avt.Utilities.Utility;
 using System;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Forms;
 using System.Xml;
-using ZedGraph;
 
 
 namespace obviro.mm.avt.FluenceCustomControls.Views

@@ -7,7 +7,6 @@ using System.Windows.Media;
 using System.Windows.Controls;
 using obviro.mm.avt.GenericControls.GraphViewV3;
 using obviro.mm.avt.FluenceCustomControls.Utility;
-using obviro.mm.avt.FluenceCustomControls.Adapters.ControlAdapterV2.ControlAdapter.RTMControlAdapter;
 using obviro.mm.avt.UtilityLib.ParamDefinitionNS;
 using System.ComponentModel;
 using obviro.mm.avt.GenericControls.Utility.XmlParser;

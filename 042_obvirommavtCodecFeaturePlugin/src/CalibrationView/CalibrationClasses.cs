@@ -5,7 +5,7 @@ using System.Text;
 using System.Xml;
 using obviro.mm.avt.UtilityLib.ConverterUtility;
 using obviro.mm.avt.GenericControls.Utility.XmlParser;
-using obviro.mm.avt.UtilityLib.Common;
+using static obviro.mm.avt.UtilityLib.Common;
 using obviro.mm.avt.UtilityLib.ParamDefinitionNS;
 using System.Xml.Linq;
 

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Text;
 using System.Xml;
 using obviro.mm.avt.UtilityLib.ConverterUtility;
-using obviro.mm.avt.UtilityLib.Common;
+using static obviro.mm.avt.UtilityLib.Common;
 using obviro.mm.avt.CodecFeaturePlugin.Properties;
 
 

@@ -5,7 +5,7 @@ using System.Xml;
 using obviro.mm.avt.FeaturePluginHost;
 using obviro.mm.avt.Diagnostics.Logging;
 using obviro.mm.avt.FeaturePlugin;
-using obviro.mm.avt.UtilityLib.Common;
+using static obviro.mm.avt.UtilityLib.Common;
 using System.Collections.ObjectModel;
 using obviro.mm.avt.BaseFeaturePluginNS.CalibrationView;
 using System.Xml.Linq;

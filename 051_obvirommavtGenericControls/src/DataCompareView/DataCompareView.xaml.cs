@@ -4,9 +4,8 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Xml;
 
-using obviro.mm.avt.GenericControls.InterfaceDataCtrl;
-using obviro.mm.avt.Diag.DialogLib;
 using obviro.mm.avt.GenericControls.Utility.XmlParser;
+using InterfaceDataTypes = ResourcesLibrary.InterfaceDataTypes;
 
 namespace obviro.mm.avt.GenericControls.DataCompareView
 {
@@ -31,7 +30,9 @@ namespace obviro.mm.avt.GenericControls.DataCompareView
             this.InitializeComponent();
 
             _interfaceDataTypeDb = new InterfaceDataTypes();
-            _interfaceDataTypeDb.Initialize(xmlDefDB);
+            _interfaceDataTypeDb.AddBaseDataTypes(xmlDefDB.GetBaseTypeDefinitionsInXml());
+            _interfaceDataTypeDb.AddEnumList(xmlDefDB.GetEnumTypeDefinitionsInXml());
+            _interfaceDataTypeDb.AddStructDefs(xmlDefDB.GetStructDefinitionsInXml());
 
             _utilsInstance = new Utils(xmlDefDB);
 

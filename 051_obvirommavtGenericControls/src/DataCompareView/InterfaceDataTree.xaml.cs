@@ -5,7 +5,7 @@ using System.Windows.Media;
 using System.Diagnostics;
 using System.Collections.Generic;
 using System.ComponentModel;
-using obviro.QC.Framework.Services;
+using InterfaceDataTypes = ResourcesLibrary.InterfaceDataTypes;
 using obviro.mm.avt.GenericControls.Utility.XmlParser;
 
 namespace obviro.mm.avt.GenericControls.DataCompareView
@@ -142,7 +142,7 @@ namespace obviro.mm.avt.GenericControls.DataCompareView
         /// and this surfaces as ApplicationException. The type lists stored here are used by all
         /// the Create methods, so this must run before them.
         /// </summary>
-        public void GenerateDataTree(XmlElement instance, IDataTypes metaInfoDef)
+        public void GenerateDataTree(XmlElement instance, InterfaceDataTypes metaInfoDef)
         {
             baseDef = metaInfoDef.BaseDataTypeList;
             structDef = metaInfoDef.StructList;

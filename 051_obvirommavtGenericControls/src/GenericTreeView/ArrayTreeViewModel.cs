@@ -2,9 +2,7 @@ using System.Collections.Generic;
 using System.Text;
 using System.Windows;
 using System.Xml;
-using WPF.QCControls;
 using obviro.mm.avt.GenericControls.Utility.XmlParser;
-using obviro.mm.avt.diagnostics;
 
 namespace obviro.mm.avt.GenericControls.GenericTreeView
 {

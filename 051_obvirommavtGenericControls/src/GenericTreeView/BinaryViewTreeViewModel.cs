@@ -3,7 +3,7 @@ using System.IO;
 using System.Windows.Input;
 using System.Xml;
 using Microsoft.Win32;
-using obviro.mm.avt.GenericControls.Utility.MVVM.ViewModel;
+using obviro.mm.avt.Diagnostics.Logging.LogViewControl;
 using obviro.mm.avt.GenericControls.Utility.XmlParser;
 using System.Windows;
 using obviro.mm.avt.UtilityLib.ConverterUtility;

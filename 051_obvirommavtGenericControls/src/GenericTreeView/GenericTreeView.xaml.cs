@@ -4,6 +4,7 @@ using System.Xml;
 using System.Windows;
 using System.Windows.Controls;
 using obviro.mm.avt.GenericControls.Utility.XmlParser;
+using obviro.mm.avt.GenericControls.GenericTreeViewEx.ViewModels;
 using System.Windows.Media;
 using System.Windows.Input;
 using System.Windows.Data;

@@ -308,7 +308,7 @@ namespace obviro.mm.avt.GenericControls.GenericTreeView
 
         public static bool GenerateTreeNodes(Utils utilsInstance,XmlElement node, GenericTreeViewModel parentNode,bool? isBasicNode, 
                             bool isShowAdvNodes, MODIFIED_STATUS isModified,
-                            string varName, string varType, bool readOnly)
+                            string varName, string varType = "", bool readOnly = false)
         {
             bool createBasicNode = false;
             bool bCreatedOneOrMoreNode = false;
@@ -1447,7 +1447,7 @@ namespace obviro.mm.avt.GenericControls.GenericTreeView
         }
 
         //Copy is implemented only for DataNodeTreeViewModel
-        public virtual void DoCopy(StringBuilder sb, bool isBasic, string prefix)
+        public virtual void DoCopy(StringBuilder sb, bool isBasic, string prefix = "")
         {
             foreach (GenericTreeViewModel node in this.Children)
             {
@@ -1461,7 +1461,7 @@ namespace obviro.mm.avt.GenericControls.GenericTreeView
         }
 
         //Copy is implemented only for DataNodeTreeViewModel and its derived class
-        public virtual void GetNameValuePairsList(List<NameValuePair> nameValuePairsList, bool isBasic, string prefix)
+        public virtual void GetNameValuePairsList(List<NameValuePair> nameValuePairsList, bool isBasic, string prefix = "")
         {
             foreach (GenericTreeViewModel node in this.Children)
             {

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Windows.Input;
 using System.Xml;
-using obviro.mm.avt.GenericControls.Utility.MVVM.ViewModel;
+using obviro.mm.avt.Diagnostics.Logging.LogViewControl;
 using obviro.mm.avt.GenericControls.Utility.XmlParser;
 using obviro.mm.avt.UtilityLib.ConverterUtility;
 

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Windows;
 using System.Xml;
-using WPF.QCControls;
 using obviro.mm.avt.GenericControls.Utility.XmlParser;
 
 namespace obviro.mm.avt.GenericControls.GenericTreeView

@@ -3,8 +3,6 @@ using System.Globalization;
 using System.Windows;
 using System.Windows.Data;
 using System.Windows.Media;
-using QC.WPF.Controls;
-using KnownIcons = QC.WPF.Controls.IconManager2.KnownIcons;
 
 namespace obviro.mm.avt.GenericControls.GenericTreeView
 {

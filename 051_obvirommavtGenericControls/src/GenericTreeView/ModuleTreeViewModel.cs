@@ -3,8 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Xml;
-using WPF.QCControls;
 using obviro.mm.avt.GenericControls.Utility.XmlParser;
+using obviro.mm.avt.GenericControls.GenericTreeViewEx.ViewModels;
 using obviro.mm.avt.GenericControls.GenericTreeView;
 using obviro.mm.avt.GenericControls.Utility;
 

@@ -4,10 +4,8 @@ using System.Linq;
 using System.Text;
 using System.Windows;
 using System.Xml;
-using WPF.QCControls;
 using obviro.mm.avt.GenericControls.Utility.XmlParser;
 using System.Globalization;
-using obviro.mm.avt.diagnostics;
 using obviro.mm.avt.UtilityLib.ConverterUtility;
 
 namespace obviro.mm.avt.GenericControls.GenericTreeView

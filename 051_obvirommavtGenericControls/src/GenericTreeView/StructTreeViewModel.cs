@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Text;
 using System.Windows;
 using System.Xml;
-using WPF.QCControls;
 using obviro.mm.avt.GenericControls.Utility.XmlParser;
 
 namespace obviro.mm.avt.GenericControls.GenericTreeView

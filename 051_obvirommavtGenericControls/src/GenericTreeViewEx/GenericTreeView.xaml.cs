@@ -3,7 +3,6 @@ using obviro.mm.avt.GenericControls.GenericTreeViewEx.ConfigurableViews;
 using obviro.mm.avt.GenericControls.GenericTreeViewEx.InstanceDataMerger;
 using obviro.mm.avt.GenericControls.GenericTreeViewEx.Utility;
 using obviro.mm.avt.GenericControls.GenericTreeViewEx.ViewModels;
-using obviro.mm.avt.UtilityLib.AVTDiagnostics;
 using obviro.mm.avt.UtilityLib.ModuleDefinitionNS;
 using obviro.mm.avt.UtilityLib.ParamDefinitionNS;
 using System;
@@ -78,7 +77,7 @@ namespace obviro.mm.avt.GenericControls.GenericTreeViewEx
 
             _filterConfiguration = new FilterConfiguration
             {
-                MaxElementPolicy = ELEMENT_POLICY.NONE,
+                MaxElementPolicy = ELEMENT_POLICY.BASIC,
                 SearchText = string.Empty
             };
             // The map starts empty, so calling UpdateModuleDefinition before any payload load
@@ -99,7 +98,7 @@ namespace obviro.mm.avt.GenericControls.GenericTreeViewEx
             /* Set the Filter params for Interface tree view */
             FilterConfiguration filterConfiguration = new FilterConfiguration
             {
-                MaxElementPolicy = ELEMENT_POLICY.MAX,
+                MaxElementPolicy = ELEMENT_POLICY.ADVANCED,
                 SearchText = string.Empty
             };
             // The interface view uses the MAX policy, the same one the Advanced box selects. Its
@@ -374,9 +373,9 @@ namespace obviro.mm.avt.GenericControls.GenericTreeViewEx
 
                 errorMsg = string.Empty;
 
-                // Only ALL and GROUP views receive the payload. For any other type the view is
+                // Only FLAT and GROUP views receive the payload. For any other type the view is
                 // left as it is, and the call returns true with an empty message.
-                if (_treeViewType == TREE_VIEW_TYPE.ALL)
+                if (_treeViewType == TREE_VIEW_TYPE.FLAT)
                 {
                     retVal = (_baseTreeViewModel as ModuleTreeViewModel).UpdatePayloadToView(interfaceIdToPayloadMap, out errorMsg);
                 }
@@ -694,11 +693,11 @@ namespace obviro.mm.avt.GenericControls.GenericTreeViewEx
 
             if (ShowAdvParamCheckBox.IsChecked == true && ShowAdvParamCheckBox.IsChecked != null)
             {
-                _filterConfiguration.MaxElementPolicy = ELEMENT_POLICY.MAX;
+                _filterConfiguration.MaxElementPolicy = ELEMENT_POLICY.ADVANCED;
             }
             else
             {
-                _filterConfiguration.MaxElementPolicy = ELEMENT_POLICY.NONE;
+                _filterConfiguration.MaxElementPolicy = ELEMENT_POLICY.BASIC;
             }
 
             _baseTreeViewModel.UpdateVisibilityBasedOnFilterParams(
@@ -871,7 +870,7 @@ namespace obviro.mm.avt.GenericControls.GenericTreeViewEx
                 // With advanced parameters shown, or when the node reports copy-paste as not
                 // enabled, only the plain Copy and Paste pair is offered. The Basic and Entire
                 // split appears only under the basic policy.
-                if (_filterConfiguration.MaxElementPolicy != ELEMENT_POLICY.NONE || isCopyPasteEnabled == false)
+                if (_filterConfiguration.MaxElementPolicy != ELEMENT_POLICY.BASIC || isCopyPasteEnabled == false)
                 {
                     ContextMenu copyPasteContextMenu = new ContextMenu();
                     copyPasteContextMenu.Style = movableMenuContextMenuStyle;
@@ -1029,7 +1028,7 @@ namespace obviro.mm.avt.GenericControls.GenericTreeViewEx
             ShowAdvParamCheckBox.IsChecked = false;
             // Set directly as well, because the Unchecked handler does nothing while no model is
             // attached.
-            _filterConfiguration.MaxElementPolicy = ELEMENT_POLICY.NONE;
+            _filterConfiguration.MaxElementPolicy = ELEMENT_POLICY.BASIC;
 
             // reset the search text box control
             m_searchParamsTxtBox.Text = string.Empty;

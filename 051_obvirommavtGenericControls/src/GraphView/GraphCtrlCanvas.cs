@@ -14,7 +14,6 @@ using System.IO.MemoryMappedFiles;
 using System.Threading;
 using System.Windows.Input;
 using obviro.mm.avt.UtilityLib.Parsers;
-using obviro.mm.avt.UtilityLib.General;
 using obviro.mm.avt.Diagnostics.Logging;
 
 namespace obviro.mm.avt.GenericControls.GraphView
@@ -110,7 +109,7 @@ namespace obviro.mm.avt.GenericControls.GraphView
 
 
         /* set default to LINEAR as we don't know when user sets custom data */
-        PLOT_SCALE_TYPE m_lineGraphPlotScaleType = PLOT_SCALE_TYPE.LINEAR;
+        PLOT_SCALE_TYPE m_lineGraphPlotScaleType = PLOT_SCALE_TYPE.Y_LINEAR;
         public PLOT_SCALE_TYPE LineGraphPlotScaleType
         {
             get { return m_lineGraphPlotScaleType; }
@@ -295,7 +294,7 @@ namespace obviro.mm.avt.GenericControls.GraphView
             {
                 case LINE_GRAPH_TYPE.X_LINEAR_SCALED:
                 case LINE_GRAPH_TYPE.X_LINE_TIME:
-                case LINE_GRAPH_TYPE.X_LOGORITHMIC_SCALED:
+                case LINE_GRAPH_TYPE.X_LOGARITHMIC_SCALED:
                     return m_curLineGraphXMaxSample - m_curLineGraphXMinSample;
                 case LINE_GRAPH_TYPE.PCM:
                     return m_curPcmXMaxSample - m_curPcmXMinSample;
@@ -511,12 +510,12 @@ namespace obviro.mm.avt.GenericControls.GraphView
             {
                 // A zero width would make the bucket size below divide by zero, so the layout is
                 // forced first.
-                Logger.Instance.Log(LogMsgTypes.Trace, _TAG, "[START] Updating Layout:\nActual Height: " +
+                Logger.Instance.Log(LogMsgTypes.Information, _TAG, "[START] Updating Layout:\nActual Height: " +
                     ActualHeight + " Actual Width: " + ActualWidth);
 
                 // When Zoom In is eminent cause this issue
                 UpdateLayout();
-                Logger.Instance.Log(LogMsgTypes.Trace, _TAG, "[END] Updating Layout:\nActual Height: " +
+                Logger.Instance.Log(LogMsgTypes.Information, _TAG, "[END] Updating Layout:\nActual Height: " +
                     ActualHeight + " Actual Width: " + ActualWidth);
             }
             // There are 2 points in each entity list.
@@ -733,7 +732,7 @@ namespace obviro.mm.avt.GenericControls.GraphView
 
             // On a log X axis the first point can be log10(0) = -infinity, so the range start is
             // moved past it once.
-            if (double.IsInfinity(pointStruc.Key) && m_lineGraphType == LINE_GRAPH_TYPE.X_LOGORITHMIC_SCALED)
+            if (double.IsInfinity(pointStruc.Key) && m_lineGraphType == LINE_GRAPH_TYPE.X_LOGARITHMIC_SCALED)
             {
                 m_curLineGraphXMinSample++;
                 pointStruc = m_lineGraphXYaxisSamples[index][m_curLineGraphXMinSample];
@@ -769,7 +768,7 @@ namespace obviro.mm.avt.GenericControls.GraphView
             double retVal = 0;
             // Fixed-point input is first scaled to a real value; e.g. Q15 value 16384 becomes
             // 16384 * 2^-15 = 0.5.
-            if (m_qFactor != QFACTOR.F_NONE && m_lineGraphPlotScaleType != PLOT_SCALE_TYPE.NONE)
+            if (m_qFactor != QFACTOR.NONE && m_lineGraphPlotScaleType != PLOT_SCALE_TYPE.NONE)
             {
                 switch (m_qFactor)
                 {
@@ -800,7 +799,7 @@ namespace obviro.mm.avt.GenericControls.GraphView
             }
             switch (m_lineGraphPlotScaleType)
             {
-                case PLOT_SCALE_TYPE.LINEAR:
+                case PLOT_SCALE_TYPE.Y_LINEAR:
                     retVal = y;
                     break;
                 case PLOT_SCALE_TYPE.Y_MUL_10LOG10:
@@ -1211,7 +1210,7 @@ namespace obviro.mm.avt.GenericControls.GraphView
                  {
                      // algorithm from mathworks: 
                      // http://www.mathworks.in/help/signal/ref/sptool_logarithmic.html
-                     if (m_lineGraphType == LINE_GRAPH_TYPE.X_LOGORITHMIC_SCALED)
+                     if (m_lineGraphType == LINE_GRAPH_TYPE.X_LOGARITHMIC_SCALED)
                      {
                          // A log X axis stores log10 of X; X = 1000 becomes 3, and X = 0 gives
                          // minus infinity, handled when drawing and labelling.
@@ -1341,7 +1340,7 @@ namespace obviro.mm.avt.GenericControls.GraphView
                         KeyValuePair<double, double> _pointPair = m_lineGraphXYaxisSamples[0][(int)strvalue];
                         calvalue = _pointPair.Key;
                     }
-                    else if (m_lineGraphType == LINE_GRAPH_TYPE.X_LOGORITHMIC_SCALED)
+                    else if (m_lineGraphType == LINE_GRAPH_TYPE.X_LOGARITHMIC_SCALED)
                     { /* This Uses m_lineGraphXYaxisSamples */ /* this type is used for: FFT Plot with logorithmic scale on x axis */
                         strvalue = m_curLineGraphXMinSample + i * (m_curLineGraphXMaxSample - m_curLineGraphXMinSample) / number;
                         calvalue = m_lineGraphXYaxisSamples[0][(int)strvalue].Key;

@@ -576,12 +576,12 @@ namespace obviro.mm.avt.GenericControls.GraphView
                     break;
 
                 case 2:
-                    m_lineGraphPlotType = PLOT_SCALE_TYPE.LINEAR;
+                    m_lineGraphPlotType = PLOT_SCALE_TYPE.Y_LINEAR;
                     this.YAxisLabel = "Amplitude";
                     break;
 
                 default:
-                    m_lineGraphPlotType = PLOT_SCALE_TYPE.LINEAR;
+                    m_lineGraphPlotType = PLOT_SCALE_TYPE.Y_LINEAR;
                     this.YAxisLabel = "Amplitude";
                     break;
             }

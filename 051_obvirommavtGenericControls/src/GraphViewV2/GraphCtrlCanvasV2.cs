@@ -17,6 +17,7 @@ using Microsoft.Win32;
 using System.Windows.Shapes;
 using System.Globalization;
 using obviro.mm.avt.Diagnostics.Logging;
+using obviro.mm.avt.GenericControls.GraphView;
 
 namespace obviro.mm.avt.GenericControls.GraphViewV2
 {
@@ -660,9 +661,9 @@ namespace obviro.mm.avt.GenericControls.GraphViewV2
             // The bucket size divides by the width, so a zero width gets one layout pass first.
             if (this.ActualWidth == 0 || this.ActualHeight == 0)
             {
-                Logger.Instance.Log(LogMsgTypes.Info, _TAG, "[START] Updating Layout:\nActual Height: " + this.ActualHeight + " Actual Width: " + this.ActualWidth);
+                Logger.Instance.Log(LogMsgTypes.Information, _TAG, "[START] Updating Layout:\nActual Height: " + this.ActualHeight + " Actual Width: " + this.ActualWidth);
                 this.UpdateLayout();
-                Logger.Instance.Log(LogMsgTypes.Info, _TAG, "[END] Updating Layout:\nActual Height: " + this.ActualHeight + " Actual Width: " + this.ActualWidth);
+                Logger.Instance.Log(LogMsgTypes.Information, _TAG, "[END] Updating Layout:\nActual Height: " + this.ActualHeight + " Actual Width: " + this.ActualWidth);
             }
             
             // Roughly two buckets per pixel column. For example, 100000 points on a width of 500
@@ -2144,7 +2145,7 @@ namespace obviro.mm.avt.GenericControls.GraphViewV2
         {
             if (logError)
             {
-                Logger.Instance.Log(LogMsgTypes.Info, _TAG, "Min and Max values cannot be equal");
+                Logger.Instance.Log(LogMsgTypes.Information, _TAG, "Min and Max values cannot be equal");
             }
 
             return (min == max);

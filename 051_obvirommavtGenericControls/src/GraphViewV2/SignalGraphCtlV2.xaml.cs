@@ -1094,12 +1094,12 @@ namespace obviro.mm.avt.GenericControls.GraphViewV2
                 samplesPerChannel = 0;
                 // A WAV header takes precedence. The caller's sampling rate and channel count are
                 // used only when the WAV parse returns null.
-                channelDataListFileNames = PcmFileParser.ParseWavPcmData(fileName, out samplesPerChannel);
+                channelDataListFileNames = PcmFileParser.ParseWavPcmData(fileName, ref samplesPerChannel);
 
                 //If above returned null then use samplingRate
                 if (channelDataListFileNames == null)
                 {
-                    channelDataListFileNames = PcmFileParser.ParsePcmData(fileName, samplingRate, numChannels, out samplesPerChannel);
+                    channelDataListFileNames = PcmFileParser.ParsePcmData(fileName, samplingRate, numChannels, ref samplesPerChannel);
                 }
 
                 if (channelDataListFileNames != null)
@@ -1254,7 +1254,7 @@ namespace obviro.mm.avt.GenericControls.GraphViewV2
                             }
                             catch (Exception e)
                             {
-                                Logger.Instance.Log(LogLevels.Debug, LogMsgTypes.Exception,
+                                Logger.Instance.Log(LogLevels.Debug, LogMsgTypes.Error,
                                     "SignalGraphCtlV2", e.Message + "\n" + e.StackTrace);
                                 // A failure ends the resize loop with the lists left partly
                                 // trimmed. The plotting after Dispatcher.Invoke still indexes
@@ -1415,7 +1415,7 @@ namespace obviro.mm.avt.GenericControls.GraphViewV2
 
         private void HideLineGraph(string key, int channelNum, LineGraphProperties.LINE_VISIBILITY visibility)
         {
-            m_graphCtrlCanvasList[channelNum].ModifyLineGraphVisibility(key, gVisibility: visibility);
+            m_graphCtrlCanvasList[channelNum].ModifyLineGraphVisibility(key, visibility: visibility);
         }
 
         public void EnableLineGraphVisibilityControl(bool shouldEnable)
@@ -1463,15 +1463,15 @@ namespace obviro.mm.avt.GenericControls.GraphViewV2
                 {
                     xPlots.zoomIn_X(m_xZoomStartPoint.X,
                                         m_xZoomEndPoint.X,
-                                        out m_newStartPoint,
-                                        out m_newEndPoint);
+                                        ref m_newStartPoint,
+                                        ref m_newEndPoint);
                 }
                 else
                 {
                     xPlots.zoomIn_X(m_xZoomEndPoint.X,
                                         m_xZoomStartPoint.X,
-                                        out m_newStartPoint,
-                                        out m_newEndPoint);
+                                        ref m_newStartPoint,
+                                        ref m_newEndPoint);
                 }
             }
 

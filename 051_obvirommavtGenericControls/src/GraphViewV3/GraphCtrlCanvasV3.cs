@@ -10,6 +10,7 @@ namespace obviro.mm.avt.GenericControls.GraphViewV3
     using System.Windows.Media.Imaging;
     using System.Windows.Threading;
     using System.Linq;
+    using obviro.mm.avt.GenericControls.GraphView;
     using UtilityLib;
     using obviro.mm.avt.UtilityLib.Parsers;
     using obviro.mm.avt.GenericControls.GraphViewV2;
@@ -1217,12 +1218,12 @@ namespace obviro.mm.avt.GenericControls.GraphViewV3
         {
             if (xlineGraphData == null || ylineGraphData == null)
             {
-                Diagnostics.Logging.Logger.Instance.Log(Diagnostics.Logging.LogMsgTypes.Info, _TAG, "Invalid data to plot!");
+                Diagnostics.Logging.Logger.Instance.Log(Diagnostics.Logging.LogMsgTypes.Information, _TAG, "Invalid data to plot!");
                 return;
             }
             if (xlineGraphData.Count != ylineGraphData.Count)
             {
-                Diagnostics.Logging.Logger.Instance.Log(Diagnostics.Logging.LogMsgTypes.Info, _TAG, "Invalid data to plot. X and Y axis data do not match!");
+                Diagnostics.Logging.Logger.Instance.Log(Diagnostics.Logging.LogMsgTypes.Information, _TAG, "Invalid data to plot. X and Y axis data do not match!");
                 return;
             }
             if (ylineGraphData.Count > 0)

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Media;
+using obviro.mm.avt.GenericControls.GraphView;
 
 namespace obviro.mm.avt.GenericControls.GraphViewV3
 {

@@ -4,7 +4,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Interop;
 using System.Windows.Input;
-using obviro.mm.avt.GenericControls.Utility.MVVM.ViewModel;
+using obviro.mm.avt.Diagnostics.Logging.LogViewControl;
 
 namespace obviro.mm.avt.GenericControls.Wizard
 {
@@ -201,6 +201,10 @@ namespace obviro.mm.avt.GenericControls.Wizard
       if (SelectedPageChanged != null)
       {
         SelectedPageChanged(this, args);
+      }
+      if (newValue != null)
+      {
+        newValue.RaiseEnter();
       }
     }
     #endregion

@@ -6,7 +6,6 @@ using System.Text;
 using System.Text.RegularExpressions;
 using System.Windows.Controls;
 using obviro.mm.avt.Diagnostics.Logging;
-using obviro.mm.avt.DataUpdateWizard.Interfaces;
 using obviro.mm.avt.DiffMergeEngineNS;
 using obviro.mm.avt.UtilityLib;
 using obviro.mm.avt.UtilityLib.DefaultDataNS;

@@ -5,7 +5,6 @@ using System.Windows.Controls;
 using System.ComponentModel;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
 using System.IO;
-using StringMapNS;
 
 namespace QACT_v3
 {

@@ -21,207 +21,207 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS
             // wrong table.
             switch (tblId)
             {
-                case (uint)ACDBConstants.ACDB_TABLE_ID.AUDPROC:
+                case ACDBCalTableIds.AUDPROC_TBL_ID:
                     // The first two numbers differ per table while the chunk IDs follow one
                     // lookup, definition, data-object pattern. Changing a number changes how that
                     // table's chunks are read, so it must match the file layout.
-                    tableChunkProfileMapping = new ACDBCommonTableChunkMappingDef(3, 2, ACDBChunkIds.AUDPROCLUTCHUNKID, ACDBChunkIds.AUDPROCDFTCHUNKID, ACDBChunkIds.AUDPROCDOTCHUNKID, (uint)ACDBConstants.ACDB_TABLE_ID.AUDPROC);
+                    tableChunkProfileMapping = new ACDBCommonTableChunkMappingDef(3, 2, ACDBChunkIds.AUDPROCLUTCHUNKID, ACDBChunkIds.AUDPROCDFTCHUNKID, ACDBChunkIds.AUDPROCDOTCHUNKID, ACDBCalTableIds.AUDPROC_TBL_ID);
                     break;
 
-                case (uint)ACDBConstants.ACDB_TABLE_ID.AUDPROCGG:
-                    tableChunkProfileMapping = new ACDBCommonTableChunkMappingDef(3, 2, ACDBChunkIds.AUDPROGAINDEPCLUTCHUNKID, ACDBChunkIds.AUDPROGAINDEPCDFTCHUNKID, ACDBChunkIds.AUDPROGAINDEPCDOTCHUNKID, (uint)ACDBConstants.ACDB_TABLE_ID.AUDPROCGG);
+                case ACDBCalTableIds.AUDPROCGAINDEPENDNAT_TBL_ID:
+                    tableChunkProfileMapping = new ACDBCommonTableChunkMappingDef(3, 2, ACDBChunkIds.AUDPROGAINDEPCLUTCHUNKID, ACDBChunkIds.AUDPROGAINDEPCDFTCHUNKID, ACDBChunkIds.AUDPROGAINDEPCDOTCHUNKID, ACDBCalTableIds.AUDPROCGAINDEPENDNAT_TBL_ID);
                     break;
 
-                case (uint)ACDBConstants.ACDB_TABLE_ID.AUDVOL:
-                    tableChunkProfileMapping = new ACDBCommonTableChunkMappingDef(3, 2, ACDBChunkIds.AUDVOLCLUTCHUNKID, ACDBChunkIds.AUDVOLCDFTCHUNKID, ACDBChunkIds.AUDVOLCDOTCHUNKID, (uint)ACDBConstants.ACDB_TABLE_ID.AUDVOL);
+                case ACDBCalTableIds.AUDPROCVOL_TBL_ID:
+                    tableChunkProfileMapping = new ACDBCommonTableChunkMappingDef(3, 2, ACDBChunkIds.AUDVOLCLUTCHUNKID, ACDBChunkIds.AUDVOLCDFTCHUNKID, ACDBChunkIds.AUDVOLCDOTCHUNKID, ACDBCalTableIds.AUDPROCVOL_TBL_ID);
                     break;
 
-                case (uint)ACDBConstants.ACDB_TABLE_ID.VOCPROC:
+                case ACDBCalTableIds.VOCPROC_TBL_ID:
                     // VOCPROC uses 7 for the first number where AUDPROC uses 3, so tables of the
                     // same family do not share values.
-                    tableChunkProfileMapping = new ACDBCommonTableChunkMappingDef(7, 2, ACDBChunkIds.VOCPROCLUTCHUNKID, ACDBChunkIds.VOCPROCDFTCHUNKID, ACDBChunkIds.VOCPROCDOTCHUNKID, (uint)ACDBConstants.ACDB_TABLE_ID.VOCPROC);
+                    tableChunkProfileMapping = new ACDBCommonTableChunkMappingDef(7, 2, ACDBChunkIds.VOCPROCLUTCHUNKID, ACDBChunkIds.VOCPROCDFTCHUNKID, ACDBChunkIds.VOCPROCDOTCHUNKID, ACDBCalTableIds.VOCPROC_TBL_ID);
                     break;
 
-                case (uint)ACDBConstants.ACDB_TABLE_ID.VOCVOL:
-                    tableChunkProfileMapping = new ACDBCommonTableChunkMappingDef(6, 2, ACDBChunkIds.VOCVOLCLUTCHUNKID, ACDBChunkIds.VOCVOLCDFTCHUNKID, ACDBChunkIds.VOCVOLCDOTCHUNKID, (uint)ACDBConstants.ACDB_TABLE_ID.VOCVOL);
+                case ACDBCalTableIds.VOCPROCVOL_TBL_ID:
+                    tableChunkProfileMapping = new ACDBCommonTableChunkMappingDef(6, 2, ACDBChunkIds.VOCVOLCLUTCHUNKID, ACDBChunkIds.VOCVOLCDFTCHUNKID, ACDBChunkIds.VOCVOLCDOTCHUNKID, ACDBCalTableIds.VOCPROCVOL_TBL_ID);
                     break;
 
-                case (uint)ACDBConstants.ACDB_TABLE_ID.AFE:
-                    tableChunkProfileMapping = new ACDBCommonTableChunkMappingDef(2, 2, ACDBChunkIds.AFECLUTCHUNKID, ACDBChunkIds.AFECDFTCHUNKID, ACDBChunkIds.AFECDOTCHUNKID, (uint)ACDBConstants.ACDB_TABLE_ID.AFE);
+                case ACDBCalTableIds.AFE_TBL_ID:
+                    tableChunkProfileMapping = new ACDBCommonTableChunkMappingDef(2, 2, ACDBChunkIds.AFECLUTCHUNKID, ACDBChunkIds.AFECDFTCHUNKID, ACDBChunkIds.AFECDOTCHUNKID, ACDBCalTableIds.AFE_TBL_ID);
                     break;
 
-                case (uint)ACDBConstants.ACDB_TABLE_ID.AFECMN:
-                    tableChunkProfileMapping = new ACDBCommonTableChunkMappingDef(2, 2, ACDBChunkIds.AFECMNCLUTCHUNKID, ACDBChunkIds.AFECMNCDFTCHUNKID, ACDBChunkIds.AFECMNCDOTCHUNKID, (uint)ACDBConstants.ACDB_TABLE_ID.AFECMN);
+                case ACDBCalTableIds.AFECMN_TBL_ID:
+                    tableChunkProfileMapping = new ACDBCommonTableChunkMappingDef(2, 2, ACDBChunkIds.AFECMNCLUTCHUNKID, ACDBChunkIds.AFECMNCDFTCHUNKID, ACDBChunkIds.AFECMNCDOTCHUNKID, ACDBCalTableIds.AFECMN_TBL_ID);
                     break;
 
                 // Chunks with no Ldef or Dotdef chunks
 
-                case (uint)ACDBConstants.ACDB_TABLE_ID.ADIEAN:
+                case ACDBCalTableIds.ADIEANC_TBL_ID:
                     // Only a lookup chunk is given here, with no definition or data-object chunk,
                     // so callers must not expect those chunks for this table.
-                    tableChunkProfileMapping = new ACDBSpecialTableChunkMappingDef(2, ACDBChunkIds.ADIEANCLUTCHUNKID, (uint)ACDBConstants.ACDB_TABLE_ID.ADIEAN);
+                    tableChunkProfileMapping = new ACDBSpecialTableChunkMappingDef(2, ACDBChunkIds.ADIEANCLUTCHUNKID, ACDBCalTableIds.ADIEANC_TBL_ID);
                     break;
 
 
-                case (uint)ACDBConstants.ACDB_TABLE_ID.VOCPROCDEVPAIRPRPTY:
-                    tableChunkProfileMapping = new ACDBCommonTableChunkMappingDef(2, 2, ACDBChunkIds.VOCPROCDEVPAIRPRPTYLUTCHUNKID, ACDBChunkIds.VOCPROCDEVPAIRPRPTYCDFTCHUNKID, ACDBChunkIds.VOCPROCDEVPAIRPRPTYCDOTCHUNKID, (uint)ACDBConstants.ACDB_TABLE_ID.VOCPROCDEVPAIRPRPTY);
+                case ACDBCalTableIds.VOCPROC_DEVPAIR_CFG_TBL:
+                    tableChunkProfileMapping = new ACDBCommonTableChunkMappingDef(2, 2, ACDBChunkIds.VOCPROCDEVPAIRPRPTYLUTCHUNKID, ACDBChunkIds.VOCPROCDEVPAIRPRPTYCDFTCHUNKID, ACDBChunkIds.VOCPROCDEVPAIRPRPTYCDOTCHUNKID, ACDBCalTableIds.VOCPROC_DEVPAIR_CFG_TBL);
                     break;
-                case (uint)ACDBConstants.ACDB_TABLE_ID.LSM:
-                    tableChunkProfileMapping = new ACDBCommonTableChunkMappingDef(2, 2, ACDBChunkIds.LSMCLUTCHUNKID, ACDBChunkIds.LSMCDFTCHUNKID, ACDBChunkIds.LSMCDOTCHUNKID, (uint)ACDBConstants.ACDB_TABLE_ID.LSM);
-                    break;
-
-                case (uint)ACDBConstants.ACDB_TABLE_ID.CODECFEATCFG:
-                    tableChunkProfileMapping = new ACDBSpecialTableChunkMappingDef(2, ACDBChunkIds.CODECFEATLUTCHUNKID, (uint)ACDBConstants.ACDB_TABLE_ID.CODECFEATCFG);
+                case ACDBCalTableIds.LSM_TBL_ID:
+                    tableChunkProfileMapping = new ACDBCommonTableChunkMappingDef(2, 2, ACDBChunkIds.LSMCLUTCHUNKID, ACDBChunkIds.LSMCDFTCHUNKID, ACDBChunkIds.LSMCDOTCHUNKID, ACDBCalTableIds.LSM_TBL_ID);
                     break;
 
-                case (uint)ACDBConstants.ACDB_TABLE_ID.ADIESIDETONE:
-                    tableChunkProfileMapping = new ACDBCommonTableChunkMappingDef(2, 2, ACDBChunkIds.ADIESIDETONECLUTCHUNKID, ACDBChunkIds.ADIESIDETONECDFTCHUNKID, ACDBChunkIds.ADIESIDETONECDOTCHUNKID, (uint)ACDBConstants.ACDB_TABLE_ID.ADIESIDETONE);
+                case ACDBCalTableIds.CODECFEATURES_TBL_ID:
+                    tableChunkProfileMapping = new ACDBSpecialTableChunkMappingDef(2, ACDBChunkIds.CODECFEATLUTCHUNKID, ACDBCalTableIds.CODECFEATURES_TBL_ID);
                     break;
 
-                case (uint)ACDBConstants.ACDB_TABLE_ID.ADAPTIVEAN:
+                case ACDBCalTableIds.ADIESIDETONE_TBL_ID:
+                    tableChunkProfileMapping = new ACDBCommonTableChunkMappingDef(2, 2, ACDBChunkIds.ADIESIDETONECLUTCHUNKID, ACDBChunkIds.ADIESIDETONECDFTCHUNKID, ACDBChunkIds.ADIESIDETONECDOTCHUNKID, ACDBCalTableIds.ADIESIDETONE_TBL_ID);
+                    break;
+
+                case ACDBCalTableIds.ADAPTIVE_ANC_TBL_ID:
                     // A first value of 1 appears for several tables, so nothing can assume a
                     // minimum above one.
-                    tableChunkProfileMapping = new ACDBCommonTableChunkMappingDef(1, 2, ACDBChunkIds.ADAPTIVEANCLUTCHUNKID, ACDBChunkIds.ADAPTIVEANCCDFTCHUNKID, ACDBChunkIds.ADAPTIVEANCCDOTCHUNKID, (uint)ACDBConstants.ACDB_TABLE_ID.ADAPTIVEAN);
+                    tableChunkProfileMapping = new ACDBCommonTableChunkMappingDef(1, 2, ACDBChunkIds.ADAPTIVEANCLUTCHUNKID, ACDBChunkIds.ADAPTIVEANCCDFTCHUNKID, ACDBChunkIds.ADAPTIVEANCCDOTCHUNKID, ACDBCalTableIds.ADAPTIVE_ANC_TBL_ID);
                     break;
 
-                case (uint)ACDBConstants.ACDB_TABLE_ID.VOCVOLWV:
-                    tableChunkProfileMapping = new ACDBCommonTableChunkMappingDef(7, 2, ACDBChunkIds.VOCVOLV2CLUTCHUNKID, ACDBChunkIds.VOCVOLV2CDFTCHUNKID, ACDBChunkIds.VOCVOLV2CDOTCHUNKID, (uint)ACDBConstants.ACDB_TABLE_ID.VOCVOLWV);
+                case ACDBCalTableIds.VOCPROCVOL_V2_TBL_ID:
+                    tableChunkProfileMapping = new ACDBCommonTableChunkMappingDef(7, 2, ACDBChunkIds.VOCVOLV2CLUTCHUNKID, ACDBChunkIds.VOCVOLV2CDFTCHUNKID, ACDBChunkIds.VOCVOLV2CDOTCHUNKID, ACDBCalTableIds.VOCPROCVOL_V2_TBL_ID);
                     break;
 
-                case (uint)ACDBConstants.ACDB_TABLE_ID.VOICEVP3:
-                    tableChunkProfileMapping = new ACDBCommonTableChunkMappingDef(2, 2, ACDBChunkIds.VOICEVP3CLUTCHUNKID, ACDBChunkIds.VOICEVP3CDFTCHUNKID, ACDBChunkIds.VOICEVP3CDOTCHUNKID, (uint)ACDBConstants.ACDB_TABLE_ID.VOICEVP3);
+                case ACDBCalTableIds.VOICE_VP3_TBL_ID:
+                    tableChunkProfileMapping = new ACDBCommonTableChunkMappingDef(2, 2, ACDBChunkIds.VOICEVP3CLUTCHUNKID, ACDBChunkIds.VOICEVP3CDFTCHUNKID, ACDBChunkIds.VOICEVP3CDOTCHUNKID, ACDBCalTableIds.VOICE_VP3_TBL_ID);
                     break;
 
-                case (uint)ACDBConstants.ACDB_TABLE_ID.AUDIORECVP3:
-                    tableChunkProfileMapping = new ACDBCommonTableChunkMappingDef(1, 2, ACDBChunkIds.AUDIORECVP3CLUTCHUNKID, ACDBChunkIds.AUDIORECVP3CDFTCHUNKID, ACDBChunkIds.AUDIORECVP3CDOTCHUNKID, (uint)ACDBConstants.ACDB_TABLE_ID.AUDIORECVP3);
+                case ACDBCalTableIds.AUDIOREC_VP3_TBL_ID:
+                    tableChunkProfileMapping = new ACDBCommonTableChunkMappingDef(1, 2, ACDBChunkIds.AUDIORECVP3CLUTCHUNKID, ACDBChunkIds.AUDIORECVP3CDFTCHUNKID, ACDBChunkIds.AUDIORECVP3CDOTCHUNKID, ACDBCalTableIds.AUDIOREC_VP3_TBL_ID);
                     break;
 
-                case (uint)ACDBConstants.ACDB_TABLE_ID.AUDIORECECVP3:
-                    tableChunkProfileMapping = new ACDBCommonTableChunkMappingDef(2, 2, ACDBChunkIds.AUDIORECECVP3CLUTCHUNKID, ACDBChunkIds.AUDIORECECVP3CDFTCHUNKID, ACDBChunkIds.AUDIORECECVP3CDOTCHUNKID, (uint)ACDBConstants.ACDB_TABLE_ID.AUDIORECECVP3);
+                case ACDBCalTableIds.AUDIOREC_EC_VP3_TBL_ID:
+                    tableChunkProfileMapping = new ACDBCommonTableChunkMappingDef(2, 2, ACDBChunkIds.AUDIORECECVP3CLUTCHUNKID, ACDBChunkIds.AUDIORECECVP3CDFTCHUNKID, ACDBChunkIds.AUDIORECECVP3CDOTCHUNKID, ACDBCalTableIds.AUDIOREC_EC_VP3_TBL_ID);
                     break;
 
-                case (uint)ACDBConstants.ACDB_TABLE_ID.VOCPROCSTAT:
+                case ACDBCalTableIds.VOCPROC_STAT_TBL_ID:
                     // Vocoder offset tables take four numbers and five chunks: lookup, offset,
                     // definition, data-object and data. The non-instance variant ends in 2 and the
                     // instance variant in 3 while the first three numbers match, so both cases
                     // must be edited together.
-                    tableChunkProfileMapping = new ACDBVocoderOffsetTableChunkMappingDef(4, 7, 5, 2, ACDBChunkIds.VOCPROCSTATCLUTCHUNKID, ACDBChunkIds.VOCPROCSTATOFSTCHUNKID, ACDBChunkIds.VOCPROCSTATCDFTCHUNKID, ACDBChunkIds.VOCPROCSTATCDOTCHUNKID, ACDBChunkIds.VOCPROCSTATCVDCHUNKID, (uint)ACDBConstants.ACDB_TABLE_ID.VOCPROCSTAT);
+                    tableChunkProfileMapping = new ACDBVocoderOffsetTableChunkMappingDef(4, 7, 5, 2, ACDBChunkIds.VOCPROCSTATCLUTCHUNKID, ACDBChunkIds.VOCPROCSTATOFSTCHUNKID, ACDBChunkIds.VOCPROCSTATCDFTCHUNKID, ACDBChunkIds.VOCPROCSTATCDOTCHUNKID, ACDBChunkIds.VOCPROCSTATCVDCHUNKID, ACDBCalTableIds.VOCPROC_STAT_TBL_ID);
                     break;
 
-                case (uint)ACDBConstants.ACDB_TABLE_ID.VOCPROCDYN:
-                    tableChunkProfileMapping = new ACDBVocoderOffsetTableChunkMappingDef(3, 8, 6, 2, ACDBChunkIds.VOCPROCDYNCLUTCHUNKID, ACDBChunkIds.VOCPROCDYNOFSTCHUNKID, ACDBChunkIds.VOCPROCDYNCDFTCHUNKID, ACDBChunkIds.VOCPROCDYNCDOTCHUNKID, ACDBChunkIds.VOCPROCDYNCVDCHUNKID, (uint)ACDBConstants.ACDB_TABLE_ID.VOCPROCDYN);
+                case ACDBCalTableIds.VOCPROC_DYN_TBL_ID:
+                    tableChunkProfileMapping = new ACDBVocoderOffsetTableChunkMappingDef(3, 8, 6, 2, ACDBChunkIds.VOCPROCDYNCLUTCHUNKID, ACDBChunkIds.VOCPROCDYNOFSTCHUNKID, ACDBChunkIds.VOCPROCDYNCDFTCHUNKID, ACDBChunkIds.VOCPROCDYNCDOTCHUNKID, ACDBChunkIds.VOCPROCDYNCVDCHUNKID, ACDBCalTableIds.VOCPROC_DYN_TBL_ID);
                     break;
 
-                case (uint)ACDBConstants.ACDB_TABLE_ID.VOCSTREAM:
-                    tableChunkProfileMapping = new ACDBCommonTableChunkMappingDef(3, 2, ACDBChunkIds.VOCSTREAMCLUTCHUNKID, ACDBChunkIds.VOCSTREAMCDFTCHUNKID, ACDBChunkIds.VOCSTREAMCDOTCHUNKID, (uint)ACDBConstants.ACDB_TABLE_ID.VOCSTREAM);
+                case ACDBCalTableIds.VOCSTRM_TBL_ID:
+                    tableChunkProfileMapping = new ACDBCommonTableChunkMappingDef(3, 2, ACDBChunkIds.VOCSTREAMCLUTCHUNKID, ACDBChunkIds.VOCSTREAMCDFTCHUNKID, ACDBChunkIds.VOCSTREAMCDOTCHUNKID, ACDBCalTableIds.VOCSTRM_TBL_ID);
                     break;
 
-                case (uint)ACDBConstants.ACDB_TABLE_ID.AUDSTREAM:
-                    tableChunkProfileMapping = new ACDBCommonTableChunkMappingDef(1, 2, ACDBChunkIds.AUDSTREAMCLUTCHUNKID, ACDBChunkIds.AUDSTREAMCDFTCHUNKID, ACDBChunkIds.AUDSTREAMCDOTCHUNKID, (uint)ACDBConstants.ACDB_TABLE_ID.AUDSTREAM);
+                case ACDBCalTableIds.AUDSTRM_TBL_ID:
+                    tableChunkProfileMapping = new ACDBCommonTableChunkMappingDef(1, 2, ACDBChunkIds.AUDSTREAMCLUTCHUNKID, ACDBChunkIds.AUDSTREAMCDFTCHUNKID, ACDBChunkIds.AUDSTREAMCDOTCHUNKID, ACDBCalTableIds.AUDSTRM_TBL_ID);
                     break;
 
                 //Special Cases corresponding to 'no' LDEF or DOT chunk    
-                case (uint)ACDBConstants.ACDB_TABLE_ID.GLOBAL:
+                case ACDBCalTableIds.GLOBAL_TBL_ID:
                     // GLOBAL has the same lookup-only shape as ADIEAN and CODEC, even though it
                     // sits in a separate group.
-                    tableChunkProfileMapping = new ACDBSpecialTableChunkMappingDef(2, ACDBChunkIds.GLOBALLUTCHUNKID, (uint)ACDBConstants.ACDB_TABLE_ID.GLOBAL);
+                    tableChunkProfileMapping = new ACDBSpecialTableChunkMappingDef(2, ACDBChunkIds.GLOBALLUTCHUNKID, ACDBCalTableIds.GLOBAL_TBL_ID);
                     break;
 
-                case (uint)ACDBConstants.ACDB_TABLE_ID.MINFO:
+                case ACDBCalTableIds.MINFOLUT_TBL_ID:
                     // MINFO is the only lookup-only table with a first value of 1.
-                    tableChunkProfileMapping = new ACDBSpecialTableChunkMappingDef(1, ACDBChunkIds.MINFOLUTCHUNKID, (uint)ACDBConstants.ACDB_TABLE_ID.MINFO);
+                    tableChunkProfileMapping = new ACDBSpecialTableChunkMappingDef(1, ACDBChunkIds.MINFOLUTCHUNKID, ACDBCalTableIds.MINFOLUT_TBL_ID);
                     break;
 
-                case (uint)ACDBConstants.ACDB_TABLE_ID.VOCSTREAM2:
+                case ACDBCalTableIds.VOCSTRM2_TBL_ID:
                     // The vocoder common profile repeats a pair of numbers (7, 2) twice.
                     // VOCSTREAM2INST differs only in its last value, 3.
-                    tableChunkProfileMapping = new ACDBVocoderCommonTableChunkMappingDef(7, 2, 7, 2, ACDBChunkIds.VOCSTREAM2CLUTCHUNKID, ACDBChunkIds.VOCSTREAM2CDFTCHUNKID, ACDBChunkIds.VOCSTREAM2CDOTCHUNKID, (uint)ACDBConstants.ACDB_TABLE_ID.VOCSTREAM2);
+                    tableChunkProfileMapping = new ACDBVocoderCommonTableChunkMappingDef(7, 2, 7, 2, ACDBChunkIds.VOCSTREAM2CLUTCHUNKID, ACDBChunkIds.VOCSTREAM2CDFTCHUNKID, ACDBChunkIds.VOCSTREAM2CDOTCHUNKID, ACDBCalTableIds.VOCSTRM2_TBL_ID);
                     break;
 
                 case (uint)ACDBConstants.ACDB_TABLE_ID.CODEC:
                     tableChunkProfileMapping = new ACDBSpecialTableChunkMappingDef(2, ACDBChunkIds.CODECLUTCHUNKID, (uint)ACDBConstants.ACDB_TABLE_ID.CODEC);
                     break;
 
-                case (uint)ACDBConstants.ACDB_TABLE_ID.AUDSTREAMDEV:
-                    tableChunkProfileMapping = new ACDBCommonTableChunkMappingDef(2, 2, ACDBChunkIds.AUDSTREAMDEVCLUTCHUNKID, ACDBChunkIds.AUDSTREAMDEVCDFTCHUNKID, ACDBChunkIds.AUDSTREAMDEVCDOTCHUNKID, (uint)ACDBConstants.ACDB_TABLE_ID.AUDSTREAMDEV);
+                case ACDBCalTableIds.AUDSTREAM_PER_DEV_TBL_ID:
+                    tableChunkProfileMapping = new ACDBCommonTableChunkMappingDef(2, 2, ACDBChunkIds.AUDSTREAMDEVCLUTCHUNKID, ACDBChunkIds.AUDSTREAMDEVCDFTCHUNKID, ACDBChunkIds.AUDSTREAMDEVCDOTCHUNKID, ACDBCalTableIds.AUDSTREAM_PER_DEV_TBL_ID);
                     break;
-                case (uint)ACDBConstants.ACDB_TABLE_ID.CODECCOMMON:
-                    tableChunkProfileMapping = new ACDBCommonTableChunkMappingDef(2, 2, ACDBChunkIds.CODECCOMMONCLUTCHUNKID, ACDBChunkIds.CODECCOMMONCDFTCHUNKID, ACDBChunkIds.CODECCOMMONCDOTCHUNKID, (uint)ACDBConstants.ACDB_TABLE_ID.CODECCOMMON);
+                case ACDBCalTableIds.CODEC_COMMON_TBL_ID:
+                    tableChunkProfileMapping = new ACDBCommonTableChunkMappingDef(2, 2, ACDBChunkIds.CODECCOMMONCLUTCHUNKID, ACDBChunkIds.CODECCOMMONCDFTCHUNKID, ACDBChunkIds.CODECCOMMONCDOTCHUNKID, ACDBCalTableIds.CODEC_COMMON_TBL_ID);
                     break;
-                case (uint)ACDBConstants.ACDB_TABLE_ID.CODECVOLUME:
-                    tableChunkProfileMapping = new ACDBCommonTableChunkMappingDef(3, 2, ACDBChunkIds.CODECVOLUMECLUTCHUNKID, ACDBChunkIds.CODECVOLUMECDFTCHUNKID, ACDBChunkIds.CODECVOLUMECDOTCHUNKID, (uint)ACDBConstants.ACDB_TABLE_ID.CODECVOLUME);
+                case ACDBCalTableIds.CODEC_VOLUME_TBL_ID:
+                    tableChunkProfileMapping = new ACDBCommonTableChunkMappingDef(3, 2, ACDBChunkIds.CODECVOLUMECLUTCHUNKID, ACDBChunkIds.CODECVOLUMECDFTCHUNKID, ACDBChunkIds.CODECVOLUMECDOTCHUNKID, ACDBCalTableIds.CODEC_VOLUME_TBL_ID);
                     break;
 
                 // Chunks with no Ldef or Dotdef chunks
 
-                case (uint)ACDBConstants.ACDB_TABLE_ID.ADIEFAMILY:
+                case ACDBCalTableIds.ADIEPROFILE_FAMILYA_TBL_ID:
                     // ADIEFAMILY is lookup-only but uses 4 as its first value, unlike the other
                     // tables of this shape.
-                    tableChunkProfileMapping = new ACDBSpecialTableChunkMappingDef(4, ACDBChunkIds.ADIEFAMILYALUTCHUNKID, (uint)ACDBConstants.ACDB_TABLE_ID.ADIEFAMILY);
+                    tableChunkProfileMapping = new ACDBSpecialTableChunkMappingDef(4, ACDBChunkIds.ADIEFAMILYALUTCHUNKID, ACDBCalTableIds.ADIEPROFILE_FAMILYA_TBL_ID);
                     break;
 
-                case (uint)ACDBConstants.ACDB_TABLE_ID.WDSPMODCAL:
+                case ACDBCalTableIds.WDSP_MODULE_CAL_TBL_ID:
                     // WDSP tables use second values of 1 or 3 instead of the 2 used by most
                     // tables, so that value is not a fixed constant.
-                    tableChunkProfileMapping = new ACDBCommonTableChunkMappingDef(2, 1, ACDBChunkIds.WDSPMODCALLUTCHUNKID, ACDBChunkIds.WDSPMODCALCDEFCHUNKID, ACDBChunkIds.WDSPMODCALCDOTCHUNKID, (uint)ACDBConstants.ACDB_TABLE_ID.WDSPMODCAL);
+                    tableChunkProfileMapping = new ACDBCommonTableChunkMappingDef(2, 1, ACDBChunkIds.WDSPMODCALLUTCHUNKID, ACDBChunkIds.WDSPMODCALCDEFCHUNKID, ACDBChunkIds.WDSPMODCALCDOTCHUNKID, ACDBCalTableIds.WDSP_MODULE_CAL_TBL_ID);
                     break;
-                case (uint)ACDBConstants.ACDB_TABLE_ID.WDSPMODCON:
-                    tableChunkProfileMapping = new ACDBCommonTableChunkMappingDef(3, 3, ACDBChunkIds.WDSPMODCONCLUTCHUNKID, ACDBChunkIds.WDSPMODCONCDFTCHUNKID, ACDBChunkIds.WDSPMODCONCDOTCHUNKID, (uint)ACDBConstants.ACDB_TABLE_ID.WDSPMODCON);
+                case ACDBCalTableIds.WDSP_MODULE_CONN_TBL_ID:
+                    tableChunkProfileMapping = new ACDBCommonTableChunkMappingDef(3, 3, ACDBChunkIds.WDSPMODCONCLUTCHUNKID, ACDBChunkIds.WDSPMODCONCDFTCHUNKID, ACDBChunkIds.WDSPMODCONCDOTCHUNKID, ACDBCalTableIds.WDSP_MODULE_CONN_TBL_ID);
                     break;
-                case (uint)ACDBConstants.ACDB_TABLE_ID.WDSPSGCONN:
-                    tableChunkProfileMapping = new ACDBCommonTableChunkMappingDef(4, 3, ACDBChunkIds.WDSPSGCONNCLUTCHUNKID, ACDBChunkIds.WDSPSGCONNCDFTCHUNKID, ACDBChunkIds.WDSPSGCONNCDOTCHUNKID, (uint)ACDBConstants.ACDB_TABLE_ID.WDSPSGCONN);
+                case ACDBCalTableIds.WDSP_SUBGRAPH_CONN_TBL_ID:
+                    tableChunkProfileMapping = new ACDBCommonTableChunkMappingDef(4, 3, ACDBChunkIds.WDSPSGCONNCLUTCHUNKID, ACDBChunkIds.WDSPSGCONNCDFTCHUNKID, ACDBChunkIds.WDSPSGCONNCDOTCHUNKID, ACDBCalTableIds.WDSP_SUBGRAPH_CONN_TBL_ID);
                     break;
-                case (uint)ACDBConstants.ACDB_TABLE_ID.WDSPDYNMOD:
+                case ACDBCalTableIds.WDSP_DYN_MOD_INFO_TBL_ID:
                     // The data-object chunk ID here is named differently from the CDOT pattern
                     // used elsewhere. It is used exactly as it is named.
-                    tableChunkProfileMapping = new ACDBCommonTableChunkMappingDef(1, 1, ACDBChunkIds.WDSPDYNMODLUTCHUNKID, ACDBChunkIds.WDSPDYNMODCDFTCHUNKID, ACDBChunkIds.WDSPDYNMODDOTCHUNKID, (uint)ACDBConstants.ACDB_TABLE_ID.WDSPDYNMOD);
+                    tableChunkProfileMapping = new ACDBCommonTableChunkMappingDef(1, 1, ACDBChunkIds.WDSPDYNMODLUTCHUNKID, ACDBChunkIds.WDSPDYNMODCDFTCHUNKID, ACDBChunkIds.WDSPDYNMODDOTCHUNKID, ACDBCalTableIds.WDSP_DYN_MOD_INFO_TBL_ID);
                     break;
 
-                case (uint)ACDBConstants.ACDB_TABLE_ID.WDSPMODINFO:
-                    tableChunkProfileMapping = new ACDBCommonTableChunkMappingDef(2, 1, ACDBChunkIds.WDSPMODINFOLUTCHUNKID, ACDBChunkIds.WDSPMODINFOCDFTCHUNKID, ACDBChunkIds.WDSPMODINFOCDOTCHUNKID, (uint)ACDBConstants.ACDB_TABLE_ID.WDSPMODINFO);
+                case ACDBCalTableIds.WDSP_MOD_INFO_DATA_TBL_ID:
+                    tableChunkProfileMapping = new ACDBCommonTableChunkMappingDef(2, 1, ACDBChunkIds.WDSPMODINFOLUTCHUNKID, ACDBChunkIds.WDSPMODINFOCDFTCHUNKID, ACDBChunkIds.WDSPMODINFOCDOTCHUNKID, ACDBCalTableIds.WDSP_MOD_INFO_DATA_TBL_ID);
                     break;     
 
                 // DEVCFG
-                case (uint)ACDBConstants.ACDB_TABLE_ID.DEVCFG:
-                    tableChunkProfileMapping = new ACDBCommonTableChunkMappingDef(1, 2, ACDBChunkIds.DEVCLUTCHUNKID, ACDBChunkIds.DEVCFDTCHUNKID, ACDBChunkIds.DEVCDOTCHUNKID, (uint)ACDBConstants.ACDB_TABLE_ID.DEVCFG);
+                case ACDBCalTableIds.DEVPROC_TBL_ID:
+                    tableChunkProfileMapping = new ACDBCommonTableChunkMappingDef(1, 2, ACDBChunkIds.DEVCLUTCHUNKID, ACDBChunkIds.DEVCFDTCHUNKID, ACDBChunkIds.DEVCDOTCHUNKID, ACDBCalTableIds.DEVPROC_TBL_ID);
                     break;
 
                 // DVPR
-                case (uint)ACDBConstants.ACDB_TABLE_ID.DVPR:
-                    tableChunkProfileMapping = new ACDBCommonTableChunkMappingDef(2, 2, ACDBChunkIds.DVPRCLUTCHUNKID, ACDBChunkIds.DVPRCDFTLUTCHUNKID, ACDBChunkIds.DVPRCDOTLUTCHUNKID, (uint)ACDBConstants.ACDB_TABLE_ID.DVPR);
+                case ACDBCalTableIds.DEVPAIRPROC_TBL_ID:
+                    tableChunkProfileMapping = new ACDBCommonTableChunkMappingDef(2, 2, ACDBChunkIds.DVPRCLUTCHUNKID, ACDBChunkIds.DVPRCDFTLUTCHUNKID, ACDBChunkIds.DVPRCDOTLUTCHUNKID, ACDBCalTableIds.DEVPAIRPROC_TBL_ID);
                     break;
-                case (uint)ACDBConstants.ACDB_TABLE_ID.AUDPROCINST:
+                case ACDBCalTableIds.AUDPROC_INST_TBL_ID:
                     // The instance tables below take 3 as the second value, where their
                     // non-instance counterparts mostly take 2.
-                    tableChunkProfileMapping = new ACDBCommonTableChunkMappingDef(3, 3, ACDBChunkIds.AUDPROCINSTLUTCHUNKID, ACDBChunkIds.AUDPROCINSTCDFTCHUNKID, ACDBChunkIds.AUDPROCINSTCDOTCHUNKID, (uint)ACDBConstants.ACDB_TABLE_ID.AUDPROCINST);
+                    tableChunkProfileMapping = new ACDBCommonTableChunkMappingDef(3, 3, ACDBChunkIds.AUDPROCINSTLUTCHUNKID, ACDBChunkIds.AUDPROCINSTCDFTCHUNKID, ACDBChunkIds.AUDPROCINSTCDOTCHUNKID, ACDBCalTableIds.AUDPROC_INST_TBL_ID);
                     break;
 
-                case (uint)ACDBConstants.ACDB_TABLE_ID.AUDVOLINST:
-                    tableChunkProfileMapping = new ACDBCommonTableChunkMappingDef(3, 3, ACDBChunkIds.AUDVOLINSTCLUTCHUNKID, ACDBChunkIds.AUDVOLINSTCDFTCHUNKID, ACDBChunkIds.AUDVOLINSTCDOTCHUNKID, (uint)ACDBConstants.ACDB_TABLE_ID.AUDVOLINST);
+                case ACDBCalTableIds.AUDPROCGAINDEPENDENT_INST_TBL_ID:
+                    tableChunkProfileMapping = new ACDBCommonTableChunkMappingDef(3, 3, ACDBChunkIds.AUDVOLINSTCLUTCHUNKID, ACDBChunkIds.AUDVOLINSTCDFTCHUNKID, ACDBChunkIds.AUDVOLINSTCDOTCHUNKID, ACDBCalTableIds.AUDPROCGAINDEPENDENT_INST_TBL_ID);
                     break;
 
-                case (uint)ACDBConstants.ACDB_TABLE_ID.AFECMNINST:
-                    tableChunkProfileMapping = new ACDBCommonTableChunkMappingDef(2, 3, ACDBChunkIds.AFECMNINSTCLUTCHUNKID, ACDBChunkIds.AFECMNINSTCDFTCHUNKID, ACDBChunkIds.AFECMNINSTCDOTCHUNKID, (uint)ACDBConstants.ACDB_TABLE_ID.AFECMNINST);
+                case ACDBCalTableIds.AFECMN_INST_TBL_ID:
+                    tableChunkProfileMapping = new ACDBCommonTableChunkMappingDef(2, 3, ACDBChunkIds.AFECMNINSTCLUTCHUNKID, ACDBChunkIds.AFECMNINSTCDFTCHUNKID, ACDBChunkIds.AFECMNINSTCDOTCHUNKID, ACDBCalTableIds.AFECMN_INST_TBL_ID);
                     break;
 
-                case (uint)ACDBConstants.ACDB_TABLE_ID.AUDSTREAMINST:
-                    tableChunkProfileMapping = new ACDBCommonTableChunkMappingDef(1, 3, ACDBChunkIds.AUDSTREAMINSTCLUTCHUNKID, ACDBChunkIds.AUDSTREAMINSTCDFTCHUNKID, ACDBChunkIds.AUDSTREAMINSTCDOTCHUNKID, (uint)ACDBConstants.ACDB_TABLE_ID.AUDSTREAMINST);
+                case ACDBCalTableIds.AUDSTRM_INST_TBL_ID:
+                    tableChunkProfileMapping = new ACDBCommonTableChunkMappingDef(1, 3, ACDBChunkIds.AUDSTREAMINSTCLUTCHUNKID, ACDBChunkIds.AUDSTREAMINSTCDFTCHUNKID, ACDBChunkIds.AUDSTREAMINSTCDOTCHUNKID, ACDBCalTableIds.AUDSTRM_INST_TBL_ID);
                     break;
 
-                case (uint)ACDBConstants.ACDB_TABLE_ID.LSMINST:
-                    tableChunkProfileMapping = new ACDBCommonTableChunkMappingDef(2, 3, ACDBChunkIds.LSMINSTCLUTCHUNKID, ACDBChunkIds.LSMINSTCDFTCHUNKID, ACDBChunkIds.LSMINSTCDOTCHUNKID, (uint)ACDBConstants.ACDB_TABLE_ID.LSMINST);
+                case ACDBCalTableIds.LSM_INST_TBL_ID:
+                    tableChunkProfileMapping = new ACDBCommonTableChunkMappingDef(2, 3, ACDBChunkIds.LSMINSTCLUTCHUNKID, ACDBChunkIds.LSMINSTCDFTCHUNKID, ACDBChunkIds.LSMINSTCDOTCHUNKID, ACDBCalTableIds.LSM_INST_TBL_ID);
                     break;
 
-                case (uint)ACDBConstants.ACDB_TABLE_ID.VOCPROCSTATINST:
-                    tableChunkProfileMapping = new ACDBVocoderOffsetTableChunkMappingDef(4, 7, 5, 3, ACDBChunkIds.VOCPROCSTATINSTCLUTCHUNKID, ACDBChunkIds.VOCPROCSTATINSTOFSTCHUNKID, ACDBChunkIds.VOCPROCSTATINSTCDFTCHUNKID, ACDBChunkIds.VOCPROCSTATINSTCDOTCHUNKID, ACDBChunkIds.VOCPROCSTATINSTCVDCHUNKID, (uint)ACDBConstants.ACDB_TABLE_ID.VOCPROCSTATINST);
+                case ACDBCalTableIds.VOCPROC_STAT_INST_TBL_ID:
+                    tableChunkProfileMapping = new ACDBVocoderOffsetTableChunkMappingDef(4, 7, 5, 3, ACDBChunkIds.VOCPROCSTATINSTCLUTCHUNKID, ACDBChunkIds.VOCPROCSTATINSTOFSTCHUNKID, ACDBChunkIds.VOCPROCSTATINSTCDFTCHUNKID, ACDBChunkIds.VOCPROCSTATINSTCDOTCHUNKID, ACDBChunkIds.VOCPROCSTATINSTCVDCHUNKID, ACDBCalTableIds.VOCPROC_STAT_INST_TBL_ID);
                     break;
 
-                case (uint)ACDBConstants.ACDB_TABLE_ID.VOCPROCDYNINST:
-                    tableChunkProfileMapping = new ACDBVocoderOffsetTableChunkMappingDef(3, 8, 6, 3, ACDBChunkIds.VOCPROCDYNINSTCLUTCHUNKID, ACDBChunkIds.VOCPROCDYNINSTOFSTCHUNKID, ACDBChunkIds.VOCPROCDYNINSTCDFTCHUNKID, ACDBChunkIds.VOCPROCDYNINSTCDOTCHUNKID, ACDBChunkIds.VOCPROCDYNINSTCVDCHUNKID, (uint)ACDBConstants.ACDB_TABLE_ID.VOCPROCDYNINST);
+                case ACDBCalTableIds.VOCPROC_DYN_INST_TBL_ID:
+                    tableChunkProfileMapping = new ACDBVocoderOffsetTableChunkMappingDef(3, 8, 6, 3, ACDBChunkIds.VOCPROCDYNINSTCLUTCHUNKID, ACDBChunkIds.VOCPROCDYNINSTOFSTCHUNKID, ACDBChunkIds.VOCPROCDYNINSTCDFTCHUNKID, ACDBChunkIds.VOCPROCDYNINSTCDOTCHUNKID, ACDBChunkIds.VOCPROCDYNINSTCVDCHUNKID, ACDBCalTableIds.VOCPROC_DYN_INST_TBL_ID);
                     break;
 
-                case (uint)ACDBConstants.ACDB_TABLE_ID.VOCSTREAM2INST:
-                    tableChunkProfileMapping = new ACDBVocoderCommonTableChunkMappingDef(7, 2, 7, 3, ACDBChunkIds.VOCSTREAM2INSTCLUTCHUNKID, ACDBChunkIds.VOCSTREAM2INSTCDFTCHUNKID, ACDBChunkIds.VOCSTREAM2INSTCDOTCHUNKID, (uint)ACDBConstants.ACDB_TABLE_ID.VOCSTREAM2INST);
+                case ACDBCalTableIds.VOCSTRM_INST_TBL_ID:
+                    tableChunkProfileMapping = new ACDBVocoderCommonTableChunkMappingDef(7, 2, 7, 3, ACDBChunkIds.VOCSTREAM2INSTCLUTCHUNKID, ACDBChunkIds.VOCSTREAM2INSTCDFTCHUNKID, ACDBChunkIds.VOCSTREAM2INSTCDOTCHUNKID, ACDBCalTableIds.VOCSTRM_INST_TBL_ID);
                     break;
 
                 // Fails fast on an identifier without a mapping. The message carries the raw

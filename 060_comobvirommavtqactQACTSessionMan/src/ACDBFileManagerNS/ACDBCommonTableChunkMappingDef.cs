@@ -3,7 +3,6 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS
     using System;
     using System.Collections.Generic;
     using System.Linq;
-    using ResourcesLibraryNS;
     using ResourcesLibrary;
     using System.IO;
     using System.IO.MemoryMappedFiles;

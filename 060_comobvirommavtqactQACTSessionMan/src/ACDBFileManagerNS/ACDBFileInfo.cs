@@ -5,7 +5,6 @@ using System.Text;
 using ResourcesLibrary;
 using obviro.mm.avt.Diagnostics;
 using obviro.mm.avt.UtilityLib.ConverterUtility;
-using obviro.mm.avt.UtilityLib.UtilityFunctions;
 
 namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS
 {

@@ -14,7 +14,6 @@ using System.IO;
 using System.Linq;
 
 using ResourcesLibrary;
-using AudioSessionManagerAPI;
 using obviro.mm.avt.UtilityLib;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS.ACDBV3FileNS;
@@ -310,7 +309,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS
             // before InitCalTableData, which reads m_OffsetMap for that table. An empty list
             // returns ERROR_UNKNOWN, because result is never assigned.
             QSM_RESULT result = QSM_RESULT.ERROR_UNKNOWN;
-            ACDB_FILE_CATEGORY fileCategory = m_acdbFileV3.GetFileCategory();
+            FILE_CATEGORY fileCategory = m_acdbFileV3.GetFileCategory();
             foreach (TableDefinition tblDef in tDefList)
             {
                 if (false == m_tblDefs.Contains(tblDef))
@@ -342,7 +341,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS
         public virtual QSM_RESULT ResetCdotData(Dictionary<uint, uint> oldNewOffsetList, ref Dictionary<ulong, string> calChunkData)
         {
             QSM_RESULT result = QSM_RESULT.ERROR_UNKNOWN;
-            ACDB_FILE_CATEGORY fileCategory = m_acdbFileV3.GetFileCategory();
+            FILE_CATEGORY fileCategory = m_acdbFileV3.GetFileCategory();
 
             foreach (TableDefinition tblDef in m_tblDefs)
             {

@@ -1,5 +1,4 @@
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS.DatabaseNS;
 
 namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS
 {
@@ -26,9 +25,8 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS
             // without checking that status.
             com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS.ACDBV3FileNS.ACDBV3File acdbV3File = com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS.ACDBV3FileNS.ACDBV3File.CreateInstance(acdbFileInfo.FilePath, ref result, fileCategory);
 
-            // The header is read here, before the null check further down, so a null acdbV3File
-            // fails at this line.
-            uint fileType = acdbV3File.Header.FileType;
+            // A file that could not be opened has no header; it takes the error path further down.
+            uint fileType = (acdbV3File != null) ? acdbV3File.Header.FileType : 0;
 
             // AMDB files only run InitializeProperties; they skip the header, data pool and CDSP
             // steps that the other types go through.

@@ -5,7 +5,6 @@ using System.Text;
 using System.Security.Cryptography;
 using System.IO;
 using ResourcesLibrary;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS.DatabaseNS;
 
 namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS
 {

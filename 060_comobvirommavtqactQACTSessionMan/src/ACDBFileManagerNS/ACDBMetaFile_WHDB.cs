@@ -5,7 +5,6 @@ using System.Xml;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataProcessor;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS.ACDBV3FileNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.DataManagerNS;
 using System.Linq;
 using obviro.mm.avt.UtilityLib.ModuleDefinitionNS;
 namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS

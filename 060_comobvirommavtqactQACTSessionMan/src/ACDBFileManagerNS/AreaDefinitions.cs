@@ -6,6 +6,7 @@ using System.Xml;
 using obviro.mm.avt.UtilityLib;
 using obviro.mm.avt.UtilityLib.AreaDefinitionNS;
 using obviro.mm.avt.UtilityLib.ConverterUtility;
+using obviro.mm.avt.UtilityLib.Enums;
 using System.Xml.Linq;
 
 namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS
@@ -289,7 +290,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS
             }
         }
 
-        internal QSM_RESULT UpdateModuleName(Enums.DSP_TYPE dspType, UInt32 mID, string moduleName)
+        internal QSM_RESULT UpdateModuleName(DSP_TYPE dspType, UInt32 mID, string moduleName)
         {
             // An empty or null set counts as success.
             QSM_RESULT retVal = QSM_RESULT.SUCCESS;

@@ -1,6 +1,5 @@
 using System.ComponentModel.Composition;
 using System.IO;
-using com.obviro.mm.avt.FPFramework;
 using ResourcesLibrary;
 
 namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Xml;
 using System.ComponentModel;
 using obviro.mm.avt.UtilityLib.ConverterUtility;
-using obviro.mm.avt.AVTDiagnostics;
 
 namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS
 {

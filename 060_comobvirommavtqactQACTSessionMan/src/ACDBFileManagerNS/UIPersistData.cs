@@ -5,11 +5,9 @@ using System.Text;
 using System.Xml.Linq;
 using System.Xml;
 using System.Linq.Expressions;
-using obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileAdapterNS;
 using obviro.mm.avt.UtilityLib.ConverterUtility;
 using Microsoft.Win32;
 using System.Security.Cryptography;
-using obviro.mm.avt.qact.ACDBGlobals;
 namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS
 {
     /// <summary>

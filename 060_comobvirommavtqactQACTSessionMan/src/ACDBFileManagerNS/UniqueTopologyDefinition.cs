@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileAdapterNS;
 using System.Xml;
 using obviro.mm.avt.UtilityLib.ConverterUtility;
 namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS

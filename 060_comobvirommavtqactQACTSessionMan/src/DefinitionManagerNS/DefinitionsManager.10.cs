@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using PredefinitionManagerMM;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
 
 using System.Xml;
@@ -215,9 +214,9 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
             // The order is fixed: MODIFIED modules are added first, then DELETED ones are removed,
             // then REFRESHED ones are updated. A module listed both as MODIFIED and DELETED
             // therefore ends up removed.
-            if (actionTypeToModuleListMap.ContainsKey(ACTION_TYPE.MODIFIED))
+            if (actionTypeToModuleListMap.ContainsKey(ACTION_TYPE.UPDATE))
             {
-                moduleList = actionTypeToModuleListMap[ACTION_TYPE.MODIFIED];
+                moduleList = actionTypeToModuleListMap[ACTION_TYPE.UPDATE];
                 Xml.XElement moduleDefNode = null;
                 foreach (IModuleDefinition moduleDef in moduleList)
                 {
@@ -239,9 +238,9 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                 }
             }
 
-            if (actionTypeToModuleListMap.ContainsKey(ACTION_TYPE.DELETED))
+            if (actionTypeToModuleListMap.ContainsKey(ACTION_TYPE.DELETE))
             {
-                moduleList = actionTypeToModuleListMap[ACTION_TYPE.DELETED];
+                moduleList = actionTypeToModuleListMap[ACTION_TYPE.DELETE];
                 List<uint> modulesList = new List<uint>();
                 foreach (IModuleDefinition moduleDef in moduleList)
                 {

@@ -9,17 +9,8 @@ using ResourcesLibrary;
 using obviro.mm.avt.UtilityLib.ModuleDefinitionNS;
 using obviro.mm.avt.UtilityLib.TopologyDefinitionNS;
 
-using obviro.mm.avt.UtilityLib.SessionDataNS;
 
 using obviro.mm.avt.UtilityLib.AreaDefinitionNS;
-using obviro.mm.avt.UtilityLib.XmlUtilsNS;
-using obviro.mm.avt.UtilityLib.DeviceConfigNS;
-using obviro.mm.avt.UtilityLib.ACDBFilesNS;
-using obviro.mm.avt.UtilityLib.MasterModuleListNS;
-using obviro.mm.avt.UtilityLib.ProfileDataNS;
-using obviro.mm.avt.UtilityLib.StreamDefinitionNS;
-using obviro.mm.avt.UtilityLib.DeviceDefinitionNS;
-using obviro.mm.avt.UtilityLib.CustomProtocolDefinitionNS;
 using obviro.mm.avt.UtilityLib.ParamDefinitionNS;
 using obviro.mm.avt.UtilityLib.Enums;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
@@ -27,18 +18,13 @@ using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
 using obviro.mm.avt.UtilityLib.ConverterUtility;
 using obviro.mm.avt.UtilityLib;
 
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.FeaturePlugins;
 
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataProcessor;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBFileManager;
 
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS;
 
-using obviro.mm.avt.UtilityLib.PIDPayloadParser;
 
-using obviro.mm.avt.UtilityLib.CPD;
 using obviro.mm.avt.FeaturePluginHost;
-using obviro.mm.avt.UtilityLib.TopologyMetaData;
 
 namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
 {

@@ -2,16 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.LoggerNS;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Main_Definitions;
 using obviro.mm.avt.UtilityLib.Enums;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
 using obviro.mm.avt.UtilityLib;
 using obviro.mm.avt.UtilityLib.ModuleDefinitionNS;
 using ResourcesLibrary;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.Utility;
-using obviro.mm.avt.UtilityLib.UI;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.QSMData;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataProcessor;
 
 namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
@@ -189,7 +184,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
         }
 
 
-        internal QSM_RESULT GenerateSecondaryIndicesToAdd(IACDBFileManager acdbFileManger, DeviceProperties txDevInfo, DeviceProperties rxDevInfo, GlobalPropertyInfo glblProperties, TableDefinition tableDefinition, ref List<SecondaryIndices> oldIndices, List<uint> moduleList, Dictionary<VOCODER_MODULE_TYPE, List<uint>> txModuleList, Dictionary<VOCODER_MODULE_TYPE, List<uint>> rxModuleList, DIRECTION direction = DIRECTION.BIDIRECTIONAL)
+        internal QSM_RESULT GenerateSecondaryIndicesToAdd(IACDBFileManager acdbFileManger, DeviceProperties txDevInfo, DeviceProperties rxDevInfo, GlobalPropertyInfo glblProperties, TableDefinition tableDefinition, ref List<SecondaryIndices> oldIndices, List<uint> moduleList, Dictionary<VOCODER_MODULE_TYPE, List<uint>> txModuleList, Dictionary<VOCODER_MODULE_TYPE, List<uint>> rxModuleList, DIRECTION direction = DIRECTION.BOTH)
         {
             QSM_RESULT retVal = QSM_RESULT.SUCCESS;
             if (oldIndices == null)

@@ -6,14 +6,9 @@ using Microsoft.Win32;
 using System.Xml.XPath;
 
 using obviro.mm.avt.UtilityLib.Enums;
-using obviro.mm.avt.UtilityLib.Tunning;
-using obviro.mm.avt.UtilityLib.FileBasedDataSource;
-using obviro.mm.avt.UtilityLib.CSVParser;
 
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataProcessor;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.QsmProxyNS;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS.ACDBDataProcessor;
 
 using ResourcesLibrary;
 
@@ -77,11 +72,11 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                             if (txDevInfo.GetDirection() == DIRECTION.RX)
                             {
                                 // incase of RX path read signal path of TX 
-                                qsmResult = GetInstanceList(AREA.AUDIO_TX, audTopology.TopologyId, moduleType, isTypeRx, out instanceList);
+                                qsmResult = GetInstanceList(AREA.AUDIO_COPP_TX, audTopology.TopologyId, moduleType, isTypeRx, out instanceList);
                             }
                             else
                             {
-                                qsmResult = GetInstanceList(AREA.AUDIO_RX, audTopology.TopologyId, moduleType, isTypeRx, out instanceList);
+                                qsmResult = GetInstanceList(AREA.AUDIO_COPP_RX, audTopology.TopologyId, moduleType, isTypeRx, out instanceList);
                             }
 
                             // Only a missing topology aborts the whole expansion; any other
@@ -232,7 +227,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
 
                     // TX devices use the TX matrix area; every other direction, including an unset
                     // one, falls to the RX area.
-                    AREA Area = AREA.SILENT;
+                    AREA Area = AREA.UNKNOWN;
 
                     DIRECTION deviceDir = txDevInfo.GetDirection();
                     if (deviceDir == DIRECTION.TX)
@@ -321,12 +316,12 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
 
                         // Both lists are fetched before filtering, so a missing topology on either
                         // side aborts the whole table regardless of the direction mask.
-                        qsmResult = GetInstanceList(AREA.VPTX, voiceTopTx.TopologyId,
+                        qsmResult = GetInstanceList(AREA.VOICE_COPP_TX, voiceTopTx.TopologyId,
                                                                                     moduleType, isGimmeKeys, out instanceListTx);
                         if (qsmResult == QSM_RESULT.ERROR_TOPOLOGY_NOT_FOUND)
                             return qsmResult;
 
-                        qsmResult = GetInstanceList(AREA.VPRX, voiceTopRx.TopologyId,
+                        qsmResult = GetInstanceList(AREA.VOICE_COPP_RX, voiceTopRx.TopologyId,
                                                                                     moduleType, isGimmeKeys, out instanceListRx);
                         if (qsmResult == QSM_RESULT.ERROR_TOPOLOGY_NOT_FOUND)
                             return qsmResult;

@@ -104,7 +104,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                             if (txDevInfo.GetDirection() == DIRECTION.RX)
                             {
                                 ret = GetModuleList(
-                                AREA.RX_AUDIO_TOPOLOGY,
+                                AREA.AUDIO_COPP_RX,
                                 audioTopo.TopologyId,
                                 bStreamTable,
                                 out moduleList);
@@ -112,7 +112,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                             else
                             {
                                 ret = GetModuleList(
-                                AREA.TX_AUDIO_TOPOLOGY,
+                                AREA.AUDIO_COPP_TX,
                                 audioTopo.TopologyId,
                                 bStreamTable,
                                 out moduleList);
@@ -247,11 +247,11 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
 
                 if (direction == DIRECTION.TX)
                 {
-                    confDeviceArea = AREA.TX_AFE_TOPOLOGY;
+                    confDeviceArea = AREA.AFE_TX;
                 }
                 else
                 {
-                    confDeviceArea = AREA.RX_AFE_TOPOLOGY;
+                    confDeviceArea = AREA.AFE_RX;
                 }
 
                 // AFE topologies are always looked up with false for the stream flag.
@@ -415,7 +415,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                     if (isModuleListEmpty)
                     {
                         ret = GetModuleList(
-                                AREA.LSM_DEVICE_TOPOLOGY,
+                                AREA.LSM,
                                 audioTopo.TopologyId,
                                 false,
                                 out moduleList);
@@ -461,7 +461,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                         // when the first is not found, and the table aborts only if both are
                         // missing.
                         ret = GetModuleList(
-                            AREA.TX_AFE_TOPOLOGY,
+                            AREA.AFE_TX,
                             0x00012E61,
                             false,
                             out moduleList);
@@ -469,7 +469,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                         if (ret == QSM_RESULT.ERROR_TOPOLOGY_NOT_FOUND)
                         {
                             ret = GetModuleList(
-                            AREA.TX_AFE_TOPOLOGY,
+                            AREA.AFE_TX,
                             0x0001025B,
                             false,
                             out moduleList);
@@ -762,14 +762,14 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
 
                     List<uint> listTxModuleList = null;
                     List<uint> listRxModuleList = null;
-                    ret = GetModuleList(AREA.TX_VOICE_TOPOLOGY, vocTxTopology.TopologyId, bTXRX, out listTxModuleList);
+                    ret = GetModuleList(AREA.VOICE_COPP_TX, vocTxTopology.TopologyId, bTXRX, out listTxModuleList);
 
                     if (ret == QSM_RESULT.ERROR_TOPOLOGY_NOT_FOUND)
                     {
                         return ret;
                     }
 
-                    ret = GetModuleList(AREA.RX_VOICE_TOPOLOGY, vocRxTopology.TopologyId, bTXRX, out listRxModuleList);
+                    ret = GetModuleList(AREA.VOICE_COPP_RX, vocRxTopology.TopologyId, bTXRX, out listRxModuleList);
                     if (ret == QSM_RESULT.ERROR_TOPOLOGY_NOT_FOUND)
                     {
                         return ret;

@@ -8,10 +8,9 @@ using System.Resources;
 
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataProcessor;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.DataUtilities;
 
-using obviro.mm.avt.ResourcesLibrary;
 using obviro.mm.avt.UtilityLib;
+using ResourcesLibrary;
 using obviro.mm.avt.UtilityLib.ParamDefinitionNS;
 
 namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
@@ -186,7 +185,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
         /// <summary>
         /// Works out whether a module instance sits on the Tx or Rx path. Only tables 23, 24, 46
         /// and 47 are resolved from the device pair's voice topologies. Every other table gives
-        /// DIRECTION.INVALID with the result left at its default.
+        /// DIRECTION.UNKNOWN with the result left at its default.
         /// </summary>
         public QSMResult GetModuleDirectionfromTableandIndices(uint tableId, Indices indices, 
             DeviceProperties devInfo1, DeviceProperties devInfo2, out DIRECTION moduleDirection)
@@ -218,20 +217,20 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
             // holds the Rx topology, so callers may pass the two devices in either order.
             DIRECTION direction = devInfo1.GetDirection(); // Get Device Direction
             // Both devices must supply a voice topology. A missing topology on either side returns
-            // DIRECTION.INVALID with an error before any lookup is made.
+            // DIRECTION.UNKNOWN with an error before any lookup is made.
             if (direction == DIRECTION.TX)
             {
                 voiceTopologyTx = devInfo1.GetVoiceTopology();
                 if (voiceTopologyTx == null)
                 {
-                    moduleDirection = DIRECTION.INVALID;
+                    moduleDirection = DIRECTION.UNKNOWN;
                     result.LogError(QSM_RESULT.ERROR_UNKNOWN, "Topology Information is Empty");
                     return result;
                 }
                 voiceTopologyRx = devInfo2.GetVoiceTopology();
                 if (voiceTopologyRx == null)
                 {
-                    moduleDirection = DIRECTION.INVALID;
+                    moduleDirection = DIRECTION.UNKNOWN;
                     result.LogError(QSM_RESULT.ERROR_UNKNOWN, "Topology Information is Empty");
                     return result;
                 }
@@ -241,14 +240,14 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                 voiceTopologyRx = devInfo1.GetVoiceTopology();
                 if (voiceTopologyRx == null)
                 {
-                    moduleDirection = DIRECTION.INVALID;
+                    moduleDirection = DIRECTION.UNKNOWN;
                     result.LogError(QSM_RESULT.ERROR_UNKNOWN, "Topology Information is Empty");
                     return result;
                 }
                 voiceTopologyTx = devInfo2.GetVoiceTopology();
                 if (voiceTopologyTx == null)
                 {
-                    moduleDirection = DIRECTION.INVALID;
+                    moduleDirection = DIRECTION.UNKNOWN;
                     result.LogError(QSM_RESULT.ERROR_UNKNOWN, "Topology Information is Empty");
                     return result;
                 }
@@ -260,7 +259,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                                         (voiceTopologyTx.TopologyId, voiceTopologyRx.TopologyId, moduleId, instanceId, out moduleDirection);
             else
             {
-                moduleDirection = DIRECTION.INVALID;
+                moduleDirection = DIRECTION.UNKNOWN;
                 result.LogError(QSM_RESULT.ERROR_UNKNOWN, "Topology Information is Empty");
                 return result;
             }
@@ -269,7 +268,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
         default:
             // Tables outside the voice set have no direction. The result is returned as created,
             // without a logged error.
-            moduleDirection = DIRECTION.INVALID;
+            moduleDirection = DIRECTION.UNKNOWN;
             break;
     }
 

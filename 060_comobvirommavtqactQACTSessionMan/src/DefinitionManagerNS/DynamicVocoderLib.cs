@@ -627,7 +627,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                     {
                         if (cvdToUiMapping.ContainsKey(grd))
                         {
-                            if (direction == DIRECTION.TXRX)
+                            if (direction == DIRECTION.BOTH)
                             {
                                 // Each result is a new list copied from the stored array, so
                                 // callers can change it without touching the map.

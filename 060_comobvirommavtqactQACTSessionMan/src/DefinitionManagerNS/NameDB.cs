@@ -461,17 +461,17 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
         /// Refresh the info in NameDB from the contents of the Global Properties section of a file.
         /// </summary>
         /// <param name="gpi"></param>
-        internal void RefreshFromGlobalProperties(ACDBDataProcessor.GlobalPropertyInfo gpi)
+        internal void RefreshFromGlobalProperties(QSM_Interfaces.ACDBDataProcessor.GlobalPropertyInfo gpi)
         {
             // Each Refresh call below returns early on a null list and leaves that table as it
             // was. A null gpi throws here.
-            ACDBDataProcessor.AppTypeInfoList apiList = gpi.GetAppTypeList();
+            QSM_Interfaces.ACDBDataProcessor.AppTypeInfoList apiList = gpi.GetAppTypeList();
             RefreshAppTypes(apiList);
 
-            ACDBDataProcessor.LsmAppTypeInfoList lsmspiList = gpi.GetLsmAppTypeList();
+            QSM_Interfaces.ACDBDataProcessor.LsmAppTypeInfoList lsmspiList = gpi.GetLsmAppTypeList();
             RefreshLSMAppTypes(lsmspiList);
 
-            ACDBDataProcessor.VfsidGlobalConfigDataList vgcdList = gpi.GetVfsidGlobalConfigData();
+            QSM_Interfaces.ACDBDataProcessor.VfsidGlobalConfigDataList vgcdList = gpi.GetVfsidGlobalConfigData();
             RefreshVSFIDList(vgcdList);
         }
 
@@ -479,7 +479,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
         /// Refreshes the NameDB with the list of FsID values.
         /// </summary>
         /// <param name="vgcdList"></param>
-        private void RefreshVSFIDList(ACDBDataProcessor.VfsidGlobalConfigDataList vgcdList)
+        private void RefreshVSFIDList(QSM_Interfaces.ACDBDataProcessor.VfsidGlobalConfigDataList vgcdList)
         {
             if (vgcdList == null)
                 return;
@@ -495,7 +495,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
 
             // The table is cleared first, so names come only from this list. A repeated Fsid in
             // the list throws on Add.
-            foreach (ACDBDataProcessor.VfsidGlobalConfigData vcfg in vgcdList.VFSIDConfigList)
+            foreach (QSM_Interfaces.ACDBDataProcessor.VfsidGlobalConfigData vcfg in vgcdList.VFSIDConfigList)
             {
                 m_TableIndexTypeIDNamemap[TABLE_INDEX.VFSID].Add(vcfg.Fsid, vcfg.FsidName);
             }
@@ -534,7 +534,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
         /// Refreshes the Table Name ID Dictionary with the contents of the lsmspiList passed in.
         /// </summary>
         /// <param name="lsmspiList"></param>
-        private void RefreshLSMAppTypes(ACDBDataProcessor.LsmAppTypeInfoList lsmspiList)
+        private void RefreshLSMAppTypes(QSM_Interfaces.ACDBDataProcessor.LsmAppTypeInfoList lsmspiList)
         {
             if (lsmspiList == null)
                 return;
@@ -550,7 +550,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
 
             // LSM_APPTYPE is fully replaced. A duplicate ID in the list throws on Add after the
             // table has already been cleared, leaving it partly filled.
-            foreach (ACDBDataProcessor.LsmAppTypeInfo apix in lsmspiList.LSMAppTypeList)
+            foreach (QSM_Interfaces.ACDBDataProcessor.LsmAppTypeInfo apix in lsmspiList.LSMAppTypeList)
             {
                 m_TableIndexTypeIDNamemap[TABLE_INDEX.LSM_APPTYPE].Add(apix.ID, apix.Name);
             }
@@ -562,7 +562,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
         /// Refreshes the Table Name ID Dictionary with the contents of the apiList passed in.
         /// </summary>
         /// <param name="apiList"></param>
-        private void RefreshAppTypes(ACDBDataProcessor.AppTypeInfoList apiList)
+        private void RefreshAppTypes(QSM_Interfaces.ACDBDataProcessor.AppTypeInfoList apiList)
         {
             if (apiList == null)
                 return;
@@ -578,7 +578,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
 
             // APPTYPE is fully replaced, overriding any ApplicationType names loaded from XML. A
             // duplicate ID throws on Add.
-            foreach (ACDBDataProcessor.AppTypeInfo apix in apiList.AppTypeList)
+            foreach (QSM_Interfaces.ACDBDataProcessor.AppTypeInfo apix in apiList.AppTypeList)
             {
                 m_TableIndexTypeIDNamemap[TABLE_INDEX.APPTYPE].Add(apix.ID, apix.Name);
             }

@@ -9,11 +9,8 @@ using System.Xml.Serialization;
 
 using obviro.mm.avt.UtilityLib;
 using obviro.mm.avt.UtilityLib.ConverterUtility;
-using obviro.mm.avt.UtilityLib.deserializerNS;
-using obviro.mm.avt.UtilityLib.WorkspaceRepresentationNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
 using obviro.mm.avt.UtilityLib.ModuleDefinitionNS;
-using obviro.mm.avt.UtilityLib.WorkspaceRepresentations.v2;
 using ResourcesLibrary;
 
 namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS

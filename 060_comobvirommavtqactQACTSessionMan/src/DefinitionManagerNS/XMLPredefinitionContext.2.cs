@@ -2,8 +2,6 @@ using System;
 using System.Diagnostics;
 using System.Xml;
 using System.Collections.Generic;
-using obviro.mm.avt.UtilityLib.TraceManagerNS;
-using obviro.mm.avt.idlbasedinterface;
 
 using System.Linq;
 using System.Collections;
@@ -13,7 +11,6 @@ using obviro.mm.avt.UtilityLib.ParamDefinitionNS;
 using obviro.mm.avt.UtilityLib.ModuleDefinitionNS;
 using obviro.mm.avt.UtilityLib;
 using obviro.mm.avt.FeaturePluginHost;
-using obviro.mm.avt.UtilityLib.ParamDescriptionNS;
 using SystemDefaultDataUtilityInterOp;
 using DIRECTION = ResourcesLibrary.DIRECTION;
 using XmlResourcesUtility = ResourcesLibrary.XmlResourcesUtility;
@@ -109,7 +106,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                 IDictionary<uint, uint?> pidVersionMap = null;
                 // Blocks the plugin manager rejects, or that return no map, add nothing. They do
                 // not stop the loop.
-                QSMResult qsmResult = m_pluginManager.GetPIDVersionsForAModule(CALIBRATION_MODE.CALIBRATION, mid, version, out pidVersionMap);
+                QSMResult qsmResult = m_pluginManager.GetPIDVersionsForAModule(CALIBRATION_MODE.CM_OFFLINE, mid, version, out pidVersionMap);
                 if (QSM_RESULT.SUCCESS == (QSM_RESULT)qsmResult.Code && null != pidVersionMap)
                 {
                     foreach (uint PID in pidVersionMap.Keys)
@@ -283,7 +280,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                     else
                     {
                         IList<uint> calPidList = null;
-                        m_pluginManager.GetModuleDefinition(CALIBRATION_MODE.CALIBRATION, blockDef.ID, blockDef.version, out calPidList);
+                        m_pluginManager.GetModuleDefinition(CALIBRATION_MODE.CM_OFFLINE, blockDef.ID, blockDef.version, out calPidList);
                         if (null != calPidList)
                         {
                             XElement dataViewElement = new XElement("DATA_VIEW");
@@ -298,7 +295,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                         }
 
                         IList<uint> rtPidList = null;
-                        m_pluginManager.GetModuleDefinition(CALIBRATION_MODE.REALTIME_MONITORING, blockDef.ID, blockDef.version, out rtPidList);
+                        m_pluginManager.GetModuleDefinition(CALIBRATION_MODE.CM_RTCRTM, blockDef.ID, blockDef.version, out rtPidList);
                         if (null != rtPidList)
                         {
                             XElement rtViewElement = new XElement("RT_VIEW");

@@ -79,10 +79,10 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                         string directionStr = "BOTH";
                         switch (direction)
                         {
-                            case DIRECTION.RECEIVE:
+                            case DIRECTION.RX:
                                 directionStr = "RX";
                                 break;
-                            case DIRECTION.TRANSFER:
+                            case DIRECTION.TX:
                                 directionStr = "TX";
                                 break;
                         }
@@ -157,10 +157,10 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                         string directionStr = "BOTH";
                         switch (direction)
                         {
-                            case DIRECTION.RECEIVE:
+                            case DIRECTION.RX:
                                 directionStr = "RX";
                                 break;
-                            case DIRECTION.TRANSFER:
+                            case DIRECTION.TX:
                                 directionStr = "TX";
                                 break;
                         }
@@ -424,7 +424,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                             DIFF_CODE diffCode = paramDef.CompareTo(ourParamDef);
 
                             //strictly check if param definitions match
-                            if (diffCode != DIFF_CODE.NO_DIFF)
+                            if (diffCode != DIFF_CODE.SAME)
                             {
                                 // Once a mismatch is found the ID is excluded for good. For
                                 // example, if module A declares PID 5 as X and module B declares

@@ -3,7 +3,6 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
     using global::obviro.mm.avt.FeaturePluginHost;
     using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
     using com.obviro.mm.avt.qact.QACTSessionManagerNS.PluginManager;
-    using com.obviro.mm.avt.qact.ResourcesLibrary;
     using global::obviro.mm.avt.UtilityLib;
     using global::obviro.mm.avt.UtilityLib.AreaDefinitionNS;
     using global::obviro.mm.avt.UtilityLib.ConverterUtility;
@@ -54,7 +53,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                 if (this.m_topologyDefinitionList != null) // custom topologies
                 {
                     XmlDocument tempDoc = new XmlDocument();
-                    IAreaDefinition audioAreaDef = m_areaDefinitions.AreaDefs.Find(x => x.AreaType == AREA.COMMON);
+                    IAreaDefinition audioAreaDef = m_areaDefinitions.AreaDefs.Find(x => x.AreaType == AREA.GLOBAL);
                     ITopologyDefinition tdef = null;
                     foreach (ITopologyDefinition topologyXmlDef in m_topologyDefinitionList)
                     {
@@ -96,7 +95,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
         internal QSM_RESULT GetAllTopologyDefinitions(out IList<ITopologyDefinition> topologyList)
         {
             List<AREA> audioAreas = new List<AREA>();
-            audioAreas.Add(AREA.COMMON);
+            audioAreas.Add(AREA.GLOBAL);
             audioAreas.Add(AREA.AUDIO_CUSTOM);
             
             foreach (AREA area in audioAreas)
@@ -510,7 +509,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                 dir = m_ADSPMIDBlockDefMap[blockID].direction;
                 return QSM_RESULT.SUCCESS;
             }
-            dir = ResourcesLibrary.DIRECTION.DIRECTION_RX;
+            dir = ResourcesLibrary.DIRECTION.RX;
             return QSM_RESULT.ERROR_DATA_NOT_FOUND;
         }
 
@@ -586,7 +585,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
         internal QSM_RESULT GetGlobalTblModuleDefinitions(bool shouldClone, out List<IModuleDefinition> glblTblModulesList)
         {
             glblTblModulesList = null;
-            IAreaDefinition commonArea = m_areaDefinitions.AreaDefs.Find(x => x.AreaType == AREA.COMMON);
+            IAreaDefinition commonArea = m_areaDefinitions.AreaDefs.Find(x => x.AreaType == AREA.GLOBAL);
             if (commonArea != null && commonArea.TopologyDefList != null && commonArea.TopologyDefList.Count > 0)
             {
                 glblTblModulesList = new List<IModuleDefinition>();
@@ -611,7 +610,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
         /// </summary>
         internal QSM_RESULT SetGlobalTblModuleDefinitions(List<IModuleDefinition> glblTblModulesList)
         {
-            IAreaDefinition commonArea = m_areaDefinitions.AreaDefs.Find(x => x.AreaType == AREA.COMMON);
+            IAreaDefinition commonArea = m_areaDefinitions.AreaDefs.Find(x => x.AreaType == AREA.GLOBAL);
             if (commonArea != null && commonArea.TopologyDefList != null && commonArea.TopologyDefList.Count > 0)
             {
                 // Generally the only one Global config flow is supported , so assuming the first topology in
@@ -619,7 +618,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                 // Clear All the global tables for Voice Area.
                 for (int i = commonArea.TopologyDefList[0].ModuleList.Count - 1; i >= 0; --i)
                 {
-                    commonArea.TopologyDefList[0].RemoveABlock(DSP_TYPE.AUDIO, commonArea.TopologyDefList[0].ModuleList[i].ModuleId);
+                    commonArea.TopologyDefList[0].RemoveABlock(DSP_TYPE.ADSP, commonArea.TopologyDefList[0].ModuleList[i].ModuleId);
                 }
 
                 foreach (IModuleDefinition modDef in glblTblModulesList)
@@ -640,7 +639,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
         internal QSM_RESULT IsGlobalTableConfigSupported(out bool isGlobalTblConfigSupported)
         {
             isGlobalTblConfigSupported = false;
-            IAreaDefinition commonArea = m_areaDefinitions.AreaDefs.Find(x => x.AreaType == AREA.COMMON);
+            IAreaDefinition commonArea = m_areaDefinitions.AreaDefs.Find(x => x.AreaType == AREA.GLOBAL);
             if (commonArea != null)
                 isGlobalTblConfigSupported = true;
 
@@ -731,7 +730,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
             foreach (var item in m_ADSPMIDBlockDefMap.Values)
             {
                 IList<XmlNode> temp = null;
-                qsmResult = pluginMgr.GetPIDDefinitionsForAModule(CALIBRATION_MODE.CALMODE_QACT, item.ID, item.version, out temp);
+                qsmResult = pluginMgr.GetPIDDefinitionsForAModule(CALIBRATION_MODE.CM_OFFLINE, item.ID, item.version, out temp);
 
                 if (qsmResult.Code == QSM_RESULT.SUCCESS)
                 {

@@ -396,7 +396,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                 // Add to areaList
                 foreach (IAreaDefinition area in AreaDefinitions.AreaDefs)
                 {
-                    if (area.AreaType == AREA.VP3_TOP_LIST || area.AreaType == AREA.VP2_TOP_LIST)
+                    if (area.AreaType == AREA.VP3_TOP_LIST || area.AreaType == AREA.VP3_TOP_LIST)
                     {
                         // Vocproc list stored as a special area. Don't add into vocproc list.
                     }
@@ -747,7 +747,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
             try
             {
                 /// start remove from picked definitions
-                if (dspType == DSP_TYPE.AUDIO)
+                if (dspType == DSP_TYPE.ADSP)
                 {
                     foreach (uint mid in unsuptedMIDList)
                     {
@@ -776,7 +776,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
 
                     
                 }
-                else if (dspType == DSP_TYPE.WCD_DSP)
+                else if (dspType == DSP_TYPE.WDSP)
                 {
                     foreach (uint mid in unsuptedMIDList)
                     {

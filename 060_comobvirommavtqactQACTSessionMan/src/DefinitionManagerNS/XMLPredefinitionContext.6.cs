@@ -33,7 +33,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                 // A missing "ID" attribute throws inside the try, so it ends up as ERROR_UNKNOWN
                 // rather than an exception to the caller.
                 uint newMID = ConverterUtils.ConvertIDStrToUInt32(newModXmlDef.Attributes["ID"].Value);
-                if (dspType == DSP_TYPE.ADSP_TYPE)
+                if (dspType == DSP_TYPE.ADSP)
                 {
                     // An entry already stored under the new ID is kept, not overwritten. The entry
                     // under oldMID is also left in the map, so both IDs stay resolvable after the
@@ -59,7 +59,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                         topDefinition.ReplaceABlock(oldMID, newModXmlDef);
                     }
                 }
-                else if (dspType == DSP_TYPE.WDSP_TYPE)
+                else if (dspType == DSP_TYPE.WDSP)
                 {
                     // WDSP and WHS replacement only registers the new ID. No topology is rewritten
                     // for these types.
@@ -69,7 +69,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                         m_WDSPMIDBlockDefMap.Add(newMID, newABBlock);
                     }
                 }
-                else if (dspType == DSP_TYPE.WHSENG_TYPE)
+                else if (dspType == DSP_TYPE.WHS)
                 {
                     if (!_WHSModuleIdToModuleDefMap.ContainsKey(newMID))
                     {
@@ -109,7 +109,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                 if (oldMID == newMID)
                 {
 
-                    if (dspType == DSP_TYPE.ADSP_TYPE)
+                    if (dspType == DSP_TYPE.ADSP)
                     {
                         // Removing first means the ContainsKey check below is always false when
                         // the IDs match. The ADSP definition is therefore always rebuilt from the
@@ -142,7 +142,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                             }
                         }
                     }
-                    else if (dspType == DSP_TYPE.WDSP_TYPE)
+                    else if (dspType == DSP_TYPE.WDSP)
                     {
                         // For WDSP and WHS an existing entry with this ID is kept as is, so no new
                         // definition is built here. Topologies are never touched for these DSP
@@ -153,7 +153,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                             m_WDSPMIDBlockDefMap.Add(newMID, newABBlock);
                         }
                     }
-                    else if (dspType == DSP_TYPE.WHSENG_TYPE)
+                    else if (dspType == DSP_TYPE.WHS)
                     {
                         if (!_WHSModuleIdToModuleDefMap.ContainsKey(newMID))
                         {
@@ -209,7 +209,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
             {
                 switch (dspType)
                 {
-                    case DSP_TYPE.ADSP_TYPE:
+                    case DSP_TYPE.ADSP:
                         // Adding never overwrites. A duplicate ID leaves the stored definition and
                         // returns ERROR_MODULE_ALREADY_PRESENT.
                         if (!m_ADSPMIDBlockDefMap.ContainsKey(newMID))
@@ -222,7 +222,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                             result = QSM_RESULT.ERROR_MODULE_ALREADY_PRESENT;
                         }
                         break;
-                    case DSP_TYPE.WDSP_TYPE:
+                    case DSP_TYPE.WDSP:
                         if (!m_WDSPMIDBlockDefMap.ContainsKey(newMID))
                         {
                             // The interface map is created lazily before the module is built,
@@ -241,7 +241,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                         }
                         break;
 
-                    case DSP_TYPE.WHSENG_TYPE:
+                    case DSP_TYPE.WHS:
                         if (!_WHSModuleIdToModuleDefMap.ContainsKey(newMID))
                         {
                             if (_WHSInterfaceDefinitions == null)
@@ -283,7 +283,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
             {
                 switch (dspType)
                 {
-                    case DSP_TYPE.ADSP_TYPE:
+                    case DSP_TYPE.ADSP:
                         // ADSP objects go to m_ADSPMIDBlockObjectMap, not to m_ADSPMIDBlockDefMap
                         // used by the XML overloads.
                         if (!m_ADSPMIDBlockObjectMap.ContainsKey(newMID))
@@ -291,14 +291,14 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                             m_ADSPMIDBlockObjectMap.Add(newMID, newModDef);
                         }
                         break;
-                    case DSP_TYPE.WDSP_TYPE:
+                    case DSP_TYPE.WDSP:
                         if (!m_WDSPMIDBlockDefMap.ContainsKey(newMID))
                         {
                             m_WDSPMIDBlockDefMap.Add(newMID, newModDef);
                         }
                         break;
 
-                    case DSP_TYPE.WHSENG_TYPE:
+                    case DSP_TYPE.WHS:
                         if (!_WHSModuleIdToModuleDefMap.ContainsKey(newMID))
                         {
                             _WHSModuleIdToModuleDefMap.Add(newMID, newModDef);
@@ -331,7 +331,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
             {
                 switch (dspType)
                 {
-                    case DSP_TYPE.ADSP_TYPE:
+                    case DSP_TYPE.ADSP:
                         // Each definition is built before the map is touched. If parsing fails,
                         // the stored entry for this ID stays unchanged. Updating is an upsert: it
                         // adds when absent and replaces when present.
@@ -345,7 +345,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                             m_ADSPMIDBlockDefMap[newMID] = newABBlock;
                         }
                         break;
-                    case DSP_TYPE.WDSP_TYPE:
+                    case DSP_TYPE.WDSP:
                         // Unlike AddModule, this path does not create m_WDSPInterfaceDefinitions.
                         // The interface map is passed exactly as it currently stands.
                         DSPModuleDefinition newWBlock = new DSPModuleDefinition(XElement.Parse(newModXmlDef.OuterXml), m_WDSPInterfaceDefinitions, false);
@@ -359,7 +359,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                         }
                         break;
 
-                    case DSP_TYPE.WHSENG_TYPE:
+                    case DSP_TYPE.WHS:
                         DSPModuleDefinition newHBlock = new DSPModuleDefinition(XElement.Parse(newModXmlDef.OuterXml), _WHSInterfaceDefinitions, false);
                         if (!_WHSModuleIdToModuleDefMap.ContainsKey(newMID))
                         {
@@ -456,7 +456,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                     uint interfaceId = ConverterUtils.ConvertIDStrToUInt32(interfaceNode.Attributes["I_id"].Value);
                     switch (dspType)
                     {
-                        case DSP_TYPE.ADSP_TYPE:
+                        case DSP_TYPE.ADSP:
                             // ADSP interfaces are kept as raw XML strings. WDSP and WHS interfaces
                             // are parsed into IParamDefinition objects. In every case an ID that
                             // is already present keeps its first definition.
@@ -465,7 +465,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                                 m_CustomADSPInterfaceDefinitions.Add(interfaceId, interfaceNode.OuterXml);
                             }
                             break;
-                        case DSP_TYPE.WDSP_TYPE:
+                        case DSP_TYPE.WDSP:
                             if (m_WDSPInterfaceDefinitions == null)
                             {
                                 m_WDSPInterfaceDefinitions = new Dictionary<uint, IParamDefinition>();
@@ -481,7 +481,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                                 m_WDSPInterfaceDefinitions.Add(interfaceId, retVal);
                             }
                             break;
-                        case DSP_TYPE.WHSENG_TYPE:
+                        case DSP_TYPE.WHS:
                             if (_WHSInterfaceDefinitions == null)
                             {
                                 _WHSInterfaceDefinitions = new Dictionary<uint, IParamDefinition>();
@@ -522,7 +522,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                     uint interfaceId = ConverterUtils.ConvertIDStrToUInt32(interfaceNode_new.Attributes["I_id"].Value);
                     switch (dspType)
                     {
-                        case DSP_TYPE.ADSP_TYPE:
+                        case DSP_TYPE.ADSP:
                             if (m_CustomADSPInterfaceDefinitions.ContainsKey(interfaceId))
                             {
                                 m_CustomADSPInterfaceDefinitions[interfaceId] = interfaceNode_new.OuterXml;
@@ -532,7 +532,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                                 m_CustomADSPInterfaceDefinitions.Add(interfaceId, interfaceNode_new.OuterXml);
                             }
                             break;
-                        case DSP_TYPE.WDSP_TYPE:
+                        case DSP_TYPE.WDSP:
                             if (m_WDSPInterfaceDefinitions == null)
                             {
                                 m_WDSPInterfaceDefinitions = new Dictionary<uint, IParamDefinition>();
@@ -552,7 +552,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                                 m_WDSPInterfaceDefinitions.Add(interfaceId, retVal);
                             }
                             break;
-                        case DSP_TYPE.WHSENG_TYPE:
+                        case DSP_TYPE.WHS:
                             if (_WHSInterfaceDefinitions == null)
                             {
                                 _WHSInterfaceDefinitions = new Dictionary<uint, IParamDefinition>();
@@ -595,14 +595,14 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
             {
                 switch (dspType)
                 {
-                    case DSP_TYPE.ADSP_TYPE:
+                    case DSP_TYPE.ADSP:
                         // Removing an unknown ID is not an error. It returns SUCCESS.
                         if (m_CustomADSPInterfaceDefinitions.ContainsKey(interfaceId))
                         {
                             m_CustomADSPInterfaceDefinitions.Remove(interfaceId);
                         }
                         break;
-                    case DSP_TYPE.WDSP_TYPE:
+                    case DSP_TYPE.WDSP:
                         // If no interface map exists yet, there is nothing to remove. SUCCESS is
                         // returned without creating the map.
                         if (m_WDSPInterfaceDefinitions == null)
@@ -614,7 +614,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                             m_WDSPInterfaceDefinitions.Remove(interfaceId);
                         }
                         break;
-                    case DSP_TYPE.WHSENG_TYPE:
+                    case DSP_TYPE.WHS:
                         if (_WHSInterfaceDefinitions == null)
                         {
                             return result;
@@ -671,11 +671,11 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
         {
             // Deleting removes only the module entry. Its parameter definitions stay in
             // m_ADSPPidObjectMap, because other modules may share the same parameter IDs there.
-            if (actionType == ACTION_TYPE.ACTION_DELETE)
+            if (actionType == ACTION_TYPE.DELETE)
             {
                 m_ADSPMIDBlockObjectMap.Remove(moduleInfo.ModuleId);
             }
-            else if (actionType == ACTION_TYPE.ACTION_ADD || actionType == ACTION_TYPE.ACTION_UPDATE)
+            else if (actionType == ACTION_TYPE.ADD || actionType == ACTION_TYPE.UPDATE)
             {
                 // Add and update both replace the module object. The old entry is removed first
                 // because Dictionary.Add throws on a key that already exists.
@@ -694,7 +694,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                     {
                         m_ADSPPidObjectMap.Add(paramDefinition.ParamId, paramDefinition);
                     }
-                    else if (actionType == ACTION_TYPE.ACTION_UPDATE)
+                    else if (actionType == ACTION_TYPE.UPDATE)
                     {
                         m_ADSPPidObjectMap[paramDefinition.ParamId] = paramDefinition;
                     }

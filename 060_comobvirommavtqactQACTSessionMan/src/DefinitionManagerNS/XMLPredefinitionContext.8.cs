@@ -2,28 +2,17 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml;
-using obviro.mm.avt.UtilityLib.BaseClasses;
 using obviro.mm.avt.UtilityLib.ModuleDefinitionNS;
-using obviro.mm.avt.UtilityLib.AudioFileInfoNS;
 using ResourcesLibrary;
 using obviro.mm.avt.UtilityLib;
-using obviro.mm.avt.UtilityLib.CalibrationPointDefinitionNS;
-using obviro.mm.avt.UtilityLib.CalibrationStructDefinitionNS;
-using obviro.mm.avt.UtilityLib.BaseClasses.Deserialized;
 using obviro.mm.avt.UtilityLib.TopologyDefinitionNS;
-using com.obviro.selmeto.avt.applications.SerializationEngine.Classes.DBDefinitions.BaseClasses;
-using FileOperations;
 
-using com.obviro.selmeto.avt.applications.SerializationEngine.Classes.DBDefinitions.BaseClasses.Deserialized;
 using obviro.mm.avt.UtilityLib.ConverterUtility;
-using obviro.mm.avt.UtilityLib.TableDefinitionNS;
 using obviro.mm.avt.UtilityLib.ParamDefinitionNS;
 using obviro.mm.avt.UtilityLib.Enums;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
 
 using System.Xml.Linq;
-using obviro.mm.avt.UtilityLib.Interfaces;
-using QSub;
 
 namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
 {
@@ -39,7 +28,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
         internal QSMResult GetModuleDirectionFromTopology(uint txTopologyId, uint rxTopologyId, uint moduleId, uint? instanceId, out DIRECTION moduleDirection)
         {
             QSMResult qsmResult = new QSMResult();
-            moduleDirection = DIRECTION.INVALID;
+            moduleDirection = DIRECTION.UNKNOWN;
 
             ITopologyDefinition topologyDefinition = m_topologyDefinitionList.Find(x => x.TopologyID== txTopologyId);
 
@@ -84,18 +73,18 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                         return qsmResult;
                     }
 
-                    moduleDirection = DIRECTION.INVALID;
+                    moduleDirection = DIRECTION.UNKNOWN;
                     qsmResult.LogError(QSM_RESULT.ERROR_DATA_NOT_FOUND, "SeqInfo could not be found, so proc ID cannot be determined");
                     return qsmResult;
 
                 }
-                moduleDirection = DIRECTION.INVALID;
+                moduleDirection = DIRECTION.UNKNOWN;
                 qsmResult.LogError(QSM_RESULT.ERROR_TOPOLOGY_NOT_FOUND, "Topology not found with the given RX topology ID");
                 
             }
             else
             {
-                moduleDirection = DIRECTION.INVALID;
+                moduleDirection = DIRECTION.UNKNOWN;
                 qsmResult.LogError(QSM_RESULT.ERROR_TOPOLOGY_NOT_FOUND, "Topology not found with the given TX topology ID");
             }
             return qsmResult;

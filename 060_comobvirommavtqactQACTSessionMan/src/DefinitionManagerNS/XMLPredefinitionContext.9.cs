@@ -5,14 +5,12 @@ using obviro.mm.avt.UtilityLib.DefaultDataNS;
 using obviro.mm.avt.UtilityLib.Enums;
 using obviro.mm.avt.UtilityLib.ModuleDefinitionNS;
 using obviro.mm.avt.UtilityLib.ParamDefinitionNS;
-using obviro.mm.avt.UtilityLib.WHSDataNS;
 using ResourcesLibrary;
 using System.Xml;
 using System.Xml.Serialization;
 using System.Xml.Linq;
 using System.Linq;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.PluginManager;
-using AVTDiagnostics;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
 
 namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
@@ -432,7 +430,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                     {
                         IParamDefinition existingDefinition = commonParams[paramDefinition.ParamId];
                         DIFF_CODE diffCode = paramDefinition.CompareTo(existingDefinition);
-                        if (diffCode != DIFF_CODE.NO_DIFF)
+                        if (diffCode != DIFF_CODE.SAME)
                         {
                             // Once any two definitions of an id differ, the id is removed and
                             // recorded, so a later matching copy cannot add it back.
@@ -714,7 +712,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
 
                                 if (attribute.Value.Equals("BOTH", StringComparison.OrdinalIgnoreCase))
                                 {
-                                    instance.direction = DIRECTION.TX_RX_BOTH;
+                                    instance.direction = DIRECTION.BOTH;
                                     continue;
                                 }
                                 // A type value other than RX, TX or BOTH leaves the direction
@@ -750,7 +748,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                         // If the lookup fails, the direction stays UNKNOWN.
                         if (instance.direction == DIRECTION.UNKNOWN)
                         {
-                            DIRECTION temp = DIRECTION.TX_RX_BOTH;
+                            DIRECTION temp = DIRECTION.BOTH;
                             QSMResult result = pluginManager.GetModuleDirection(instance.ID, instance.version, out temp);
                             if (result.Code == QSM_RESULT.SUCCESS)
                             {

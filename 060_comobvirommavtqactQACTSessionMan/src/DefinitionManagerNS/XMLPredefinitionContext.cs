@@ -13,7 +13,6 @@ using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
 
 using obviro.mm.avt.UtilityLib.Enums;
 using System.Xml.Linq;
-using obviro.mm.avt.Diag;
 using obviro.mm.avt.UtilityLib;
 using obviro.mm.avt.UtilityLib.ConverterUtility;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS;
@@ -681,7 +680,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
         }
 
         // Plugin Manager for Config Info.
-        PluginManager m_pluginManager;
+        PluginManager.PluginManager m_pluginManager;
         List<WDSP_UseCaseDef> m_wdspUseCases;
         List<WDSP_SubGraphTypeDef> m_wdspSubGraphTypes;
 
@@ -712,13 +711,13 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
         /// This constructor sets no definitions and runs no initialization. Lookups that need the
         /// versions info depend on the other constructor.
         /// </summary>
-        public XMLPredefinitionContext(PluginManager pluginMgr, IACDBVersionInfo ACDBVerInfo)
+        public XMLPredefinitionContext(PluginManager.PluginManager pluginMgr, IACDBVersionInfo ACDBVerInfo)
         {
             m_ACDBVerInfo = ACDBVerInfo;
             m_pluginManager = pluginMgr;
         }
 
-        public XMLPredefinitionContext(PluginManager pluginMgr, IACDBVersionInfo ACDBVerInfo, XmlNode xmlPredefVersionsInfo)
+        public XMLPredefinitionContext(PluginManager.PluginManager pluginMgr, IACDBVersionInfo ACDBVerInfo, XmlNode xmlPredefVersionsInfo)
         {
             m_ACDBVerInfo = ACDBVerInfo;
             m_xmlPredefVersionsInfo = xmlPredefVersionsInfo;

@@ -93,7 +93,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.PluginManager
                 }
                 catch (DirectoryNotFoundException dnfe)
                 {
-                    Logger.Instance.Log(LogMsgTypes.eWarning, "QSM", dnfe.Message);
+                    Logger.Instance.Log(LogMsgTypes.Warning, "QSM", dnfe.Message);
                 }
 
             }
@@ -131,11 +131,11 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.PluginManager
             }
             catch (OutOfMemoryException)
             {
-                Logger.Instance.Log(LogMsgTypes.eError, "QSM", "OutofMemoryException in populating plugins-assembly-" + assemblyFilePath);
+                Logger.Instance.Log(LogMsgTypes.Error, "QSM", "OutofMemoryException in populating plugins-assembly-" + assemblyFilePath);
             }
             catch (Exception e)
             {
-                Logger.Instance.Log(LogMsgTypes.eError, "QSM", "Exception in populating plugins-assembly-" + assemblyFilePath + e.Message);
+                Logger.Instance.Log(LogMsgTypes.Error, "QSM", "Exception in populating plugins-assembly-" + assemblyFilePath + e.Message);
             }
             return null;
         }

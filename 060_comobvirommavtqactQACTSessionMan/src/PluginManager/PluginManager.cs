@@ -6,7 +6,6 @@ using System.Linq;
 using ResourcesLibrary;
 using obviro.mm.avt.FeaturePlugin;
 using obviro.mm.avt.FeaturePluginHost;
-using ResourcesLibrary.ResourceXmlData;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.PluginManager;
 using obviro.mm.avt.Diagnostics.Logging;
 using System.Xml;
@@ -184,7 +183,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.PluginManager
         internal QSMResult GetModuleDirection(uint blockID, uint? moduleVersion, out DIRECTION dir)
         {
             QSMResult result = new QSMResult();
-            dir = DIRECTION.DIRECTION_UNKNOWN;
+            dir = DIRECTION.UNKNOWN;
 
             try
             {

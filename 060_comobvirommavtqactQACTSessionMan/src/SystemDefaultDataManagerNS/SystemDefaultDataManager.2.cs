@@ -96,7 +96,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.SystemDefaultDataManagerNS
             }
             else
             {
-                return DIRECTION.None;
+                return DIRECTION.UNKNOWN;
             }
         }
 
@@ -221,7 +221,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.SystemDefaultDataManagerNS
                 }
 
                 QSM_RESULT res = OnGetPIDPredefinitionPayload(pid, pid_vers, out payload);
-                if (QSM_RESULT.QSM_RESULT_SUCCESS == res)
+                if (QSM_RESULT.SUCCESS == res)
                 {
                     // The handler's array is stored by reference, and that same array is handed to
                     // every later caller for this key until ClearSystemDefaultDataCache runs.
@@ -369,7 +369,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.SystemDefaultDataManagerNS
 
                             // Information deduced from the ACDB index info, which will be used when querying SDD
                             uint temp_sample_rate = 0;
-                            DIRECTION mid_direction = DIRECTION.None;
+                            DIRECTION mid_direction = DIRECTION.UNKNOWN;
 
                             // Other device properties
                             uint tx_sample_rate = DataInfo.IndicesInfo.IndicesList[TABLE_INDEX.SAMPLERATE_TX];
@@ -521,7 +521,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.SystemDefaultDataManagerNS
 
                             // Information deduced from the ACDB index info, which will be used when querying SDD
                             uint temp_sample_rate = 0;
-                            DIRECTION mid_direction = DIRECTION.None;
+                            DIRECTION mid_direction = DIRECTION.UNKNOWN;
 
                             // Other device properties
                             uint tx_channel = DataInfo.TxDevProperties.channels;

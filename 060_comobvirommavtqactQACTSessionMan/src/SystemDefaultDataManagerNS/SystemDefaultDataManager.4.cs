@@ -1,13 +1,10 @@
 using System.Diagnostics.CodeAnalysis;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.AMDBDataProcessorNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataProcessor;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.SystemDefaultDataManagerNS.Interop;
 using ResourcesLibrary;
 using System.IO.MemoryMappedFiles;
 using com.obviro.mm.avt.qact;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS.Definitions;
 namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.SystemDefaultDataManagerNS
 {
     /// <summary>

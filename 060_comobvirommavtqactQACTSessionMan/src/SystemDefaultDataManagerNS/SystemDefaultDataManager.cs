@@ -2,7 +2,6 @@ using System.Runtime.Remoting;
 using System.Security;
 using ResourcesLibrary;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Utilities;
 
 namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.SystemDefaultDataManagerNS
 {

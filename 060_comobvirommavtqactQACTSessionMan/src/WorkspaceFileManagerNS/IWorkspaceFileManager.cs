@@ -5,12 +5,9 @@ using ResourcesLibrary;
 using System;
 using System.Collections.Generic;
 using System.Xml;
-using com.obviro.mm.avt.LogManagerProject;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS;
 using System.Diagnostics.CodeAnalysis;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.AMDBDataProcessorNS;
 using System.ComponentModel.Composition.Hosting;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS.Definitions;
 
 namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.WorkspaceFileManagerNS
 {

@@ -6,7 +6,6 @@ using com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS;
 using obviro.mm.avt.UtilityLib;
 using System.IO;
 using obviro.mm.avt.UtilityLib.Enums;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS.AnytoneFileManager;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataProcessor;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ImageFileManagerNS;
@@ -34,7 +33,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.WorkspaceFileManagerNS
             if (m_ADSPInfoNode != null)
             {
                 QSM_RESULT tmpResult = m_DefinitionsManager.ImportADSPInfo(m_ADSPInfoNode);
-                if (tmpResult != QSM_RESULT.OK)
+                if (tmpResult != QSM_RESULT.SUCCESS)
                 {
                     result.LogError(tmpResult, "Unable to import ADSP information");
                 }
@@ -44,7 +43,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.WorkspaceFileManagerNS
             if (m_WDSPInfoNode != null)
             {
                 QSM_RESULT tmpResult = m_DefinitionsManager.ImportWDSPInfo(m_WDSPInfoNode);
-                if (tmpResult != QSM_RESULT.OK)
+                if (tmpResult != QSM_RESULT.SUCCESS)
                 {
                     result.LogError(tmpResult, "Unable to import WDSP information");
                 }
@@ -54,7 +53,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.WorkspaceFileManagerNS
             if (m_WHSInfoNode != null)
             {
                 QSM_RESULT tmpResult = m_DefinitionsManager.ImportWHSInfo(m_WHSInfoNode);
-                if (tmpResult != QSM_RESULT.OK)
+                if (tmpResult != QSM_RESULT.SUCCESS)
                 {
                     result.LogError(tmpResult, "Unable to import WHS information");
                 }
@@ -64,7 +63,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.WorkspaceFileManagerNS
             foreach (DSP_TYPE dspType in m_xDSPNodes.Keys)
             {
                 QSM_RESULT tmpResult = m_DefinitionsManager.ImportxDSPInfo(dspType, m_xDSPNodes[dspType]);
-                if (tmpResult != QSM_RESULT.OK)
+                if (tmpResult != QSM_RESULT.SUCCESS)
                 {
                     String msg = String.Format("Unable to import {0} information", dspType.ToString());
                     result.LogError(tmpResult, msg);
@@ -92,7 +91,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.WorkspaceFileManagerNS
                              codecNameWithoutCDSPTable.Add(item.Value.FileInfo.VersionInfo.CodecName);
                          }
                     }
-                    else if (result.Code != QSM_RESULT.OK)
+                    else if (result.Code != QSM_RESULT.SUCCESS)
                     {
                         // Any other non-OK code stops header parsing, and the remaining files keep
                         // no header state.
@@ -106,7 +105,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.WorkspaceFileManagerNS
                     return;
                 // The prompt is raised only when a handler is attached. With no handler the
                 // missing definitions are silently ignored.
-                if (bHasCDSPDef && pa != null)
+                if (bHasCDSPDef && OnCDSPTableDefRequired != null)
                 {
                     foreach (String codecName in codecNameWithoutCDSPTable)
                     {
@@ -114,7 +113,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.WorkspaceFileManagerNS
                         requestArg.CodecName = codecName;
                         // The handler runs synchronously and writes its answer back into
                         // requestArg, which is read right after this call returns.
-                        pa(requestArg);
+                        OnCDSPTableDefRequired(requestArg);
 
                         // Cancelling logs an error and ends the prompting. That error type then
                         // skips all further parsing below.
@@ -147,7 +146,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.WorkspaceFileManagerNS
                     // This assignment replaces the header result, so a CDSP warning left by
                     // ParseHeader does not reach the final check.
                     result = GetGlobalInfo(out globalInfo);
-                    if (result.Code == QSM_RESULT.OK && globalInfo != null)
+                    if (result.Code == QSM_RESULT.SUCCESS && globalInfo != null)
                     {
                         m_DefinitionsManager.ImportCustomTopologiesFromGlobapProperties(globalInfo);
                     }
@@ -168,10 +167,10 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.WorkspaceFileManagerNS
                                 // since the import.
                                 QSM_RESULT status = m_DefinitionsManager.GetTableDefinitions(out tableDef);
                                 //If definitions failed to be imported, can't happen, but, better safe than sorry
-                                if (status == QSM_RESULT.OK)
+                                if (status == QSM_RESULT.SUCCESS)
                                 {
                                     item.Value.ParseCalTables(ref result, tableDef, parseMode);
-                                    if (result.Code != QSM_RESULT.OK)
+                                    if (result.Code != QSM_RESULT.SUCCESS)
                                     {
                                         // The first table-parse failure stops the loop, and that
                                         // result is carried into InitializeNameDB.
@@ -250,7 +249,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.WorkspaceFileManagerNS
 
             // Only an exact OK code counts as success. Any other warning left at this point is
             // reported through the error path, using that warning's code.
-            if (result.Code == QSM_RESULT.OK)
+            if (result.Code == QSM_RESULT.SUCCESS)
             {
                 if (m_IsWorkspaceRequired)
                 {
@@ -304,7 +303,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.WorkspaceFileManagerNS
             Dictionary<UInt32, string> codecPathNameFromACDBFile  = new Dictionary<UInt32, string>();
             // If codec info cannot be read, an empty map is still passed on, so the refresh runs
             // with no codec names.
-            if (result.Code == QSM_RESULT.OK)
+            if (result.Code == QSM_RESULT.SUCCESS)
             {
                 foreach (CodecProperties info in codecPathInfos)
                 {
@@ -316,7 +315,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.WorkspaceFileManagerNS
             //Refresh from GPI
             GlobalPropertyInfo globalInfo;
             result = GetGlobalInfo(out globalInfo);
-            if (result.Code == QSM_RESULT.OK && globalInfo != null)
+            if (result.Code == QSM_RESULT.SUCCESS && globalInfo != null)
             {
                 m_DefinitionsManager.RefreshFromGlobalProperty(globalInfo);
             }
@@ -362,7 +361,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.WorkspaceFileManagerNS
             List<CodecProperties> codecPaths ;
             result = GetAllCodecInfo(out codecPaths);
             Dictionary<UInt32, string> codecPathNameFromACDBFile = new Dictionary<UInt32, string>();
-            if (result.Code == QSM_RESULT.OK)
+            if (result.Code == QSM_RESULT.SUCCESS)
             {
                 foreach (CodecProperties info in codecPaths)
                 {
@@ -383,7 +382,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.WorkspaceFileManagerNS
             QSMResult result = new QSMResult();
             GlobalPropertyInfo globalInfo;
             result = GetGlobalInfo(out globalInfo);
-            if (result.Code == QSM_RESULT.OK && globalInfo != null)
+            if (result.Code == QSM_RESULT.SUCCESS && globalInfo != null)
             {
                 m_DefinitionsManager.RefreshFromGlobalProperty(globalInfo);
             }
@@ -582,7 +581,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.WorkspaceFileManagerNS
                 }
             }
             // The result ends in error whenever nothing was found, even if no file threw.
-            if (result.Code != QSM_RESULT.OK || devProperties == null)
+            if (result.Code != QSM_RESULT.SUCCESS || devProperties == null)
             {
                 string error = string.Format("Could not find device info for Device ID: 0x{0:X8}", devId);
                 result.LogError(QSM_RESULT.ERROR_UNKNOWN, error);
@@ -618,7 +617,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.WorkspaceFileManagerNS
                     result.LogError(QSM_RESULT.ERROR_UNKNOWN, error);
                 }
             }
-            if (result.Code != QSM_RESULT.OK || prptyData == null)
+            if (result.Code != QSM_RESULT.SUCCESS || prptyData == null)
             {
                 string error = string.Format("Could not find global info for Property ID: 0x{0:X8}", prptyId);
                 result.LogError(QSM_RESULT.ERROR_UNKNOWN, error);
@@ -650,7 +649,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.WorkspaceFileManagerNS
             }
             // A null prptyData is reported as an error after the write has already been attempted.
             // With no WDSP file the result is also an error.
-            if (result.Code != QSM_RESULT.OK || prptyData == null)
+            if (result.Code != QSM_RESULT.SUCCESS || prptyData == null)
             {
                 string error = string.Format("Could not find global info for Property ID: 0x{0:X8}", prptyId);
                 result.LogError(QSM_RESULT.ERROR_UNKNOWN, error);
@@ -683,7 +682,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.WorkspaceFileManagerNS
                     result.LogError(QSM_RESULT.ERROR_UNKNOWN, error);
                 }
             }
-            if (result.Code != QSM_RESULT.OK || prptyData == null)
+            if (result.Code != QSM_RESULT.SUCCESS || prptyData == null)
             {
                 string error = string.Format("Could not find device info for Device ID: 0x{0:X8}", devId);
                 result.LogError(QSM_RESULT.ERROR_UNKNOWN, error);
@@ -715,7 +714,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.WorkspaceFileManagerNS
                 }
             }
             // A null prptyData is reported as an error even when the add call returned normally.
-            if (result.Code != QSM_RESULT.OK || prptyData == null)
+            if (result.Code != QSM_RESULT.SUCCESS || prptyData == null)
             {
                 string error = string.Format("Could not find device info for Device ID: 0x{0:X8}", devId);
                 result.LogError(QSM_RESULT.ERROR_UNKNOWN, error);
@@ -746,7 +745,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.WorkspaceFileManagerNS
                     result.LogError(QSM_RESULT.ERROR_UNKNOWN, error);
                 }
             }
-            if (result.Code != QSM_RESULT.OK || prptyData == null)
+            if (result.Code != QSM_RESULT.SUCCESS || prptyData == null)
             {
                 string error = string.Format("Could not find device info for Device ID: 0x{0:X8}", devId);
                 result.LogError(QSM_RESULT.ERROR_UNKNOWN, error);

@@ -35,7 +35,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.WorkspaceFileManagerNS
                 }
             }
 
-            if (qsmCode == QSM_RESULT.QSM_OK)
+            if (qsmCode == QSM_RESULT.SUCCESS)
             {
 
                 string message = string.Format("Returning caldata for Table ID: 0x{0:X8} , {1}",
@@ -68,11 +68,11 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.WorkspaceFileManagerNS
             foreach (var item in m_ACDBFileManagerMap.Values)
             {
                 qsmCode = item.GetCalData(tbleID, tblIndices, out payload);
-                if (qsmCode == QSM_RESULT.QSM_OK)
+                if (qsmCode == QSM_RESULT.SUCCESS)
                     break;
             }
 
-            if (qsmCode == QSM_RESULT.QSM_OK)
+            if (qsmCode == QSM_RESULT.SUCCESS)
             {
 
                 string message = string.Format("Returning caldata for Table ID: 0x{0:X8} , {1}",
@@ -104,11 +104,11 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.WorkspaceFileManagerNS
             foreach (var item in m_ACDBFileManagerMap.Values)
             {
                 qsmCode = item.GetModuleCalData(tbleID, tblIndices, out payloadMap);
-                if (qsmCode == QSM_RESULT.QSM_OK)
+                if (qsmCode == QSM_RESULT.SUCCESS)
                     break;
             }
 
-            if (qsmCode == QSM_RESULT.QSM_OK)
+            if (qsmCode == QSM_RESULT.SUCCESS)
             {
                 string message = string.Format("Returning caldata for Table ID: 0x{0:X8} , {1}",
                                                tbleID, tblIndices.ToString());
@@ -143,7 +143,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.WorkspaceFileManagerNS
                 }
             }
 
-            if (qsmCode == QSM_RESULT.QSM_OK)
+            if (qsmCode == QSM_RESULT.SUCCESS)
             {
                 result.LogSuccess();
             }
@@ -183,7 +183,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.WorkspaceFileManagerNS
                 if (acdbFilemanager != null)
                 {
                     qsmCode = acdbFilemanager.SetCalData(tbleID, tblIndices, payload, CreateIfNotExists);
-                    if (qsmCode == QSM_RESULT.QSM_OK)
+                    if (qsmCode == QSM_RESULT.SUCCESS)
                     {
                         result.LogSuccess();
                         return result;
@@ -209,11 +209,11 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.WorkspaceFileManagerNS
             foreach (var item in m_ACDBFileManagerMap.Values)
             {
                 qsmCode = item.SetCalData(tbleID, tblIndices, payload, CreateIfNotExists);
-                if (qsmCode == QSM_RESULT.QSM_OK)
+                if (qsmCode == QSM_RESULT.SUCCESS)
                     break;
             }
 
-            if (qsmCode == QSM_RESULT.QSM_OK)
+            if (qsmCode == QSM_RESULT.SUCCESS)
             {
 
                 string message = string.Format("Set caldata for Table ID: 0x{0:X8} , {1}",
@@ -252,7 +252,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.WorkspaceFileManagerNS
                 }
             }
 
-            if (qsmCode == QSM_RESULT.QSM_OK)
+            if (qsmCode == QSM_RESULT.SUCCESS)
             {
 
                 string message = string.Format("Set caldata for Table ID: 0x{0:X8} , {1}",
@@ -282,11 +282,11 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.WorkspaceFileManagerNS
             foreach (var item in m_ACDBFileManagerMap.Values)
             {
                 qsmCode = item.RemoveCalData(tbleID, tblIndices);
-                if (qsmCode == QSM_RESULT.QSM_OK)
+                if (qsmCode == QSM_RESULT.SUCCESS)
                     break;
             }
 
-            if (qsmCode == QSM_RESULT.QSM_OK)
+            if (qsmCode == QSM_RESULT.SUCCESS)
             {
 
                 string message = string.Format("Remove caldata for Table ID: 0x{0:X8} , {1}",
@@ -368,7 +368,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.WorkspaceFileManagerNS
                 {
                     if (fileMgr.HasCodecDataAccess == true)
                     {
-                        if (fileMgr.GetCodecInfo(codecId, out codecProperties) == QSM_RESULT.QSM_OK)
+                        if (fileMgr.GetCodecInfo(codecId, out codecProperties) == QSM_RESULT.SUCCESS)
                         {
                             result.LogSuccess("CodecProperties Retrieved Successfully");
 
@@ -406,7 +406,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.WorkspaceFileManagerNS
                 {
                     if (fileMgr.HasCodecDataAccess == true)
                     {
-                        if (fileMgr.AddCodecProperties(codecInfo) == QSM_RESULT.QSM_OK)
+                        if (fileMgr.AddCodecProperties(codecInfo) == QSM_RESULT.SUCCESS)
                         {
                             result.LogSuccess("Added CodecProperties Successfully");
 
@@ -442,7 +442,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.WorkspaceFileManagerNS
             List<TableDefinition> tableDefinitionList = null;
 
             result.Code = m_DefinitionsManager.GetAllTableDefinitions(out tableDefinitionList);
-            if (result.Code != QSM_RESULT.QSM_OK)
+            if (result.Code != QSM_RESULT.SUCCESS)
             {
                 return result;
             }
@@ -468,7 +468,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.WorkspaceFileManagerNS
                                     // The first failed removal aborts the whole purge. Entries
                                     // already removed from earlier tables or files stay removed,
                                     // so a failure can leave a partial purge.
-                                    if (result.Code != QSM_RESULT.QSM_OK)
+                                    if (result.Code != QSM_RESULT.SUCCESS)
                                     {
                                         return result;
                                     }
@@ -501,7 +501,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.WorkspaceFileManagerNS
 
             result.Code = m_DefinitionsManager.GetAllTableDefinitions(out tableDefinitionList);
 
-            if (result.Code != QSM_RESULT.QSM_OK)
+            if (result.Code != QSM_RESULT.SUCCESS)
             {
                 return result;
             }
@@ -526,7 +526,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.WorkspaceFileManagerNS
                                 {
                                     result.Code = fileMgr.RemoveCalData(tableDef.TableID, primIdx);
 
-                                    if (result.Code != QSM_RESULT.QSM_OK)
+                                    if (result.Code != QSM_RESULT.SUCCESS)
                                     {
                                         return result;
                                     }
@@ -555,7 +555,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.WorkspaceFileManagerNS
                 {
                     if (fileMgr.HasCodecDataAccess == true)
                     {
-                        if (fileMgr.DeleteCodecProperties(codecId) == QSM_RESULT.QSM_OK)
+                        if (fileMgr.DeleteCodecProperties(codecId) == QSM_RESULT.SUCCESS)
                         {
                             result.LogSuccess("Deleted CodecProperties Successfully");
 
@@ -710,7 +710,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.WorkspaceFileManagerNS
 
             result = GetGlobalInfo(out currentGlobalInfo);
 
-            if (result.Code == QSM_RESULT.QSM_OK && currentGlobalInfo != null)
+            if (result.Code == QSM_RESULT.SUCCESS && currentGlobalInfo != null)
             {
                 foreach (var propertyId in currentGlobalInfo.PropertiesMap.Keys)
                 {

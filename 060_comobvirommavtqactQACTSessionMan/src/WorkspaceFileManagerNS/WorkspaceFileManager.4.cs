@@ -8,7 +8,6 @@ using System.IO;
 using System.ComponentModel.Composition;
 
 using obviro.mm.avt.UtilityLib;
-using obviro.mm.avt.diagnostics;
 using obviro.mm.avt.UtilityLib.ConverterUtility;
 using obviro.mm.avt.UtilityLib.Enums;
 

@@ -180,7 +180,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.WorkspaceFileManagerNS
 
             #region Setup the progress event arguments
             //setup progress event args.
-            if (pb != null)
+            if (BatchCopyIndicesGenerationProgressEvent != null)
             {
                 progressArgs = new BatchCopyProgressEventArgs();
                 progressArgs.ProgressMin = 0;
@@ -188,7 +188,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.WorkspaceFileManagerNS
                 progressArgs.ProgressCurrent = 0;
                 progressArgs.ProgressText = "Preparing batchcopy indices...";
                 progressArgs.status = BatchCopyProgressEventArgs.PROGRESS_STATUS.PROGRESS_STAT_STARTED;
-                pb(progressArgs);
+                BatchCopyIndicesGenerationProgressEvent(progressArgs);
             }
             #endregion Setup the progress event arguments
 
@@ -262,11 +262,11 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.WorkspaceFileManagerNS
                         }
                     }
                     // increment the progress
-                    if (pb != null)
+                    if (BatchCopyIndicesGenerationProgressEvent != null)
                     {
                         progressArgs.ProgressCurrent += 1;
                         progressArgs.status = BatchCopyProgressEventArgs.PROGRESS_STATUS.PROGRESS_STAT_IN_PROGRESS;
-                        pb(progressArgs);
+                        BatchCopyIndicesGenerationProgressEvent(progressArgs);
                         // If our Operation is Cancelled, break..
                         if (progressArgs.CancelProgress)
                         {
@@ -284,7 +284,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.WorkspaceFileManagerNS
                 result.LogSuccess();
             }
             // Finish the progress by notifying the complete or cancelled notification..
-            if (pb != null)
+            if (BatchCopyIndicesGenerationProgressEvent != null)
             {
                 // The final notification reports either cancelled or complete. Cancelled results
                 // still return the matches collected up to that point.
@@ -298,7 +298,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.WorkspaceFileManagerNS
                     progressArgs.ProgressText = "Completed preparing batchcopy indices.";
                     progressArgs.status = BatchCopyProgressEventArgs.PROGRESS_STATUS.PROGRESS_STAT_COMPLETE;
                 }
-                pb(progressArgs);
+                BatchCopyIndicesGenerationProgressEvent(progressArgs);
             }
             #endregion
             return result;
@@ -331,7 +331,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.WorkspaceFileManagerNS
             // Unlike the single-table version, the counting pass runs only when a progress
             // callback is set, because the count is used for nothing else. Hidden tables are
             // skipped in both passes, so the maximum matches the number of progress steps.
-            if (pb != null)
+            if (BatchCopyIndicesGenerationProgressEvent != null)
             {
                 int maxIndicesCount = 0;
                 foreach (TableDefinition tmpTableDef in tableDefList)
@@ -358,7 +358,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.WorkspaceFileManagerNS
                 progressArgs.ProgressCurrent = 0;
                 progressArgs.ProgressText = "Preparing batchcopy indices...";
                 progressArgs.status = BatchCopyProgressEventArgs.PROGRESS_STATUS.PROGRESS_STAT_STARTED;
-                pb(progressArgs);
+                BatchCopyIndicesGenerationProgressEvent(progressArgs);
                 #endregion Setup the progress event arguments
             }
             #region Iterate through all the opened ACDB files and fetch indices for each table
@@ -458,11 +458,11 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.WorkspaceFileManagerNS
                                     }
                                 }
                                 // increment the progress
-                                if (pb != null)
+                                if (BatchCopyIndicesGenerationProgressEvent != null)
                                 {
                                     progressArgs.ProgressCurrent += 1;
                                     progressArgs.status = BatchCopyProgressEventArgs.PROGRESS_STATUS.PROGRESS_STAT_IN_PROGRESS;
-                                    pb(progressArgs);
+                                    BatchCopyIndicesGenerationProgressEvent(progressArgs);
                                     // If our Operation is Cancelled, break..
                                     if (progressArgs.CancelProgress)
                                     {
@@ -481,7 +481,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.WorkspaceFileManagerNS
                 }
             }
             // Finish the progress by notifying the complete or cancelled notification..
-            if (pb != null)
+            if (BatchCopyIndicesGenerationProgressEvent != null)
             {
                 if (progressArgs.CancelProgress)
                 {
@@ -493,7 +493,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.WorkspaceFileManagerNS
                     progressArgs.ProgressText = "Completed preparing batchcopy indices.";
                     progressArgs.status = BatchCopyProgressEventArgs.PROGRESS_STATUS.PROGRESS_STAT_COMPLETE;
                 }
-                pb(progressArgs);
+                BatchCopyIndicesGenerationProgressEvent(progressArgs);
             }
             return result;
 

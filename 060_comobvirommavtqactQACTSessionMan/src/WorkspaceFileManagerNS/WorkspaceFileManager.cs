@@ -8,9 +8,6 @@ using System.IO;
 
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBImageFileManagerNS;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.DataTransfer;
-using com.obviro.mm.avt.AudioManager.WSInterface;
 using obviro.mm.avt.Diagnostics.Logging;
 using obviro.mm.avt.UtilityLib;
 using obviro.mm.avt.UtilityLib.Enums;
@@ -111,6 +108,12 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.WorkspaceFileManagerNS
         /// Batch copy generation progress event.
         /// </summary>
         public event QSMDelegateBatchCopyIndicesGenerationProgress BatchCopyIndicesGenerationProgressEvent;
+
+        /// <summary>
+        /// Workspace information of the ADSP and CDSP definitions the workspace was opened with.
+        /// </summary>
+        public string OpenADSPWorkspaceInfo { get; set; }
+        public string OpenCDSPWorkspaceInfo { get; set; }
 
         #endregion
 
@@ -671,7 +674,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.WorkspaceFileManagerNS
                     {
                         xmlWorkspaceDoc.Load(filePath);
 
-                        Logger.Instance.Log(LogMsgTypes.Info, LOG_TAG, "Loaded workspace from plain XML file " + filePath);
+                        Logger.Instance.Log(LogMsgTypes.Information, LOG_TAG, "Loaded workspace from plain XML file " + filePath);
                     }
 
                     catch (Exception)
@@ -693,7 +696,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.WorkspaceFileManagerNS
 
                             xmlWorkspaceDoc.LoadXml(documentContent);
 
-                            Logger.Instance.Log(LogMsgTypes.Info, LOG_TAG, "Loaded XML from compressed file " + filePath);
+                            Logger.Instance.Log(LogMsgTypes.Information, LOG_TAG, "Loaded XML from compressed file " + filePath);
 
                         }
                         catch (Exception)
@@ -729,7 +732,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.WorkspaceFileManagerNS
                                     // Delete the temp file after we are done with it
                                     File.Delete(tempFilePath);
 
-                                    Logger.Instance.Log(LogMsgTypes.Info, LOG_TAG, "Loaded XML from encrypted compressed file " + filePath);
+                                    Logger.Instance.Log(LogMsgTypes.Information, LOG_TAG, "Loaded XML from encrypted compressed file " + filePath);
                                 }
                             }
                             catch (Exception ex)

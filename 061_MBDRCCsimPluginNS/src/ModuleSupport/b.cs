@@ -6,7 +6,6 @@ using System.Runtime.CompilerServices;
 using System.Security;
 using System.Runtime.Serialization;
 using System.Threading;
-using Microsoft.VisualC;
 
 
 [module: UnverifiableCode]

@@ -1,5 +1,5 @@
 using System;
-using obviro.mm.avt.UtilityLib.Common;
+using static obviro.mm.avt.UtilityLib.Common;
 
 namespace obviro.mm.avt.CodecPlugin.PathDesigner
 {

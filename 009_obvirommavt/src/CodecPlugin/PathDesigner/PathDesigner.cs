@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Controls;
-using obviro.mm.avt.UtilityLib.Dependencies;
 
 namespace obviro.mm.avt.CodecPlugin.PathDesigner
 {

@@ -2,7 +2,6 @@ using System.Xml;
 using System.Windows;
 using System.Windows.Controls;
 using System.Collections.Generic;
-using obviro.mm.avt.CodecPlugin.Tuning;
 using System.Collections.ObjectModel;
 namespace obviro.mm.avt.CodecPlugin.RealtimeTuning
 {

@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using obviro.mm.avt.CodecPlugin.Tuning;
 
 namespace obviro.mm.avt.CodecPlugin.RealtimeTuning
 {

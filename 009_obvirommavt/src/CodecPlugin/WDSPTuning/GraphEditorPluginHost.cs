@@ -12,6 +12,7 @@ using obviro.mm.avt.UtilityLib.ModuleDefinitionNS;
 using obviro.mm.avt.FeaturePluginHost;
 using obviro.mm.avt.BaseFeaturePluginNS.Utility;
 using ModuleDefinitionNS = obviro.mm.avt.UtilityLib.ModuleDefinitionNS;
+using IModuleInfo = obviro.mm.avt.UtilityLib.GraphDefinitionNS.IModuleInfo;
 
 namespace obviro.mm.avt.CodecPlugin.WDSPTuning
 {

@@ -3,7 +3,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 
 using obviro.mm.avt.GraphEditorPlugin.ViewModels.Controls;
-using UtilityLib;
 
 namespace obviro.mm.avt.GraphEditorPlugin.View.Controls
 {

@@ -137,8 +137,8 @@ namespace obviro.mm.avt.GraphEditorPlugin.View.Controls
             // it to the right edge, e.g. a 20x10 port gives (0,5) or (20,5).
             Point borderPoint = new Point(0, ActualHeight / 2);
             PortViewModel port = DataContext as PortViewModel;
-            if ((port.Type == PortType.Input && port.StreamDirection == STREAM_DIRECTION.DOWNSTREAM) ||
-                (port.Type == PortType.Output && port.StreamDirection == STREAM_DIRECTION.UPSTREAM))
+            if ((port.Type == PortType.Input && port.StreamDirection == STREAM_DIRECTION.RIGHT_TO_LEFT) ||
+                (port.Type == PortType.Output && port.StreamDirection == STREAM_DIRECTION.LEFT_TO_RIGHT))
             {
                 borderPoint.X += ActualWidth;
             }

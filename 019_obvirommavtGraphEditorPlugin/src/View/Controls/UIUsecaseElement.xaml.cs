@@ -132,10 +132,10 @@ namespace obviro.mm.avt.GraphEditorPlugin.View.Controls
                         // Other directions leave the column as it was set before.
                         switch (_streamDirection)
                         {
-                            case STREAM_DIRECTION.DIR_SENSOR://COL_TO_ROW
+                            case STREAM_DIRECTION.LEFT_TO_RIGHT://COL_TO_ROW
                                 Grid.SetColumn(subGraphElement, subGraphDataViewModel.ColumnNumber);
                                 break;
-                            case STREAM_DIRECTION.DIR_DISPLAY://ROW_TO_COL:
+                            case STREAM_DIRECTION.RIGHT_TO_LEFT://ROW_TO_COL:
                                 //here we need to do some flipping.
                                 Grid.SetColumn(subGraphElement, greatestColumnDepth - subGraphDataViewModel.ColumnNumber - 1);
                                 break;

@@ -11,6 +11,7 @@ using obviro.mm.avt.GraphEditor;
 using obviro.mm.avt.FeaturePlugin;
 using obviro.mm.avt.FeaturePluginHost;
 using obviro.mm.avt.UtilityLib.GraphDefinitionNS;
+using IModuleInfo = obviro.mm.avt.UtilityLib.GraphDefinitionNS.IModuleInfo;
 using obviro.mm.avt.GraphEditor.Interfaces;
 using obviro.mm.avt.GraphEditorPlugin.View.Controls;
 using obviro.mm.avt.GraphEditor.BaseGraphEditorNS;
@@ -91,11 +92,11 @@ namespace obviro.mm.avt.GraphEditorPlugin.ViewModels.Controls
             IUseCaseGraphData            useCaseData        = null;
 
             // If the host call fails, the previous graph view and its view model stay shown.
-            if (_graphEditorHost.GetUseCaseGraphData(_deviceId, newUsecaseInfo.UsecaseId, out useCaseData).Code == GEResult.ERROR_CODE.ERROR_CODE_SUCCESS)
+            if (_graphEditorHost.GetUseCaseGraphData(_deviceId, newUsecaseInfo.UsecaseId, out useCaseData).Code == GEResult.ERROR_CODE.SUCCESS)
             {
                 UsecaseDataViewModel            uaViewModel    = new UsecaseDataViewModel(_deviceId, 
                                                                                           useCaseData, 
-                                                                                          STREAM_DIRECTION.STREAM_DIRECTION_SINK,
+                                                                                          STREAM_DIRECTION.LEFT_TO_RIGHT,
                                                                                           _supportedModuleInfoList);
                 
                 UIUsecaseElement                usecaseControl = new UIUsecaseElement(uaViewModel);
@@ -134,7 +135,7 @@ namespace obviro.mm.avt.GraphEditorPlugin.ViewModels.Controls
                 // Get list of all instance IDs
                 List<UInt32> lstInstanceIds;
                 result = _graphEditorHost.GetInstanceIdsInUse(moduleId, out lstInstanceIds);
-                if (result.Code != GEResult.ERROR_CODE.ERROR_CODE_SUCCESS)
+                if (result.Code != GEResult.ERROR_CODE.SUCCESS)
                 {
                     MessageBox.Show("Error getting list of instance IDs in use: " + result.Description);
                     return;
@@ -149,7 +150,7 @@ namespace obviro.mm.avt.GraphEditorPlugin.ViewModels.Controls
                 {
                     List<IDeviceUsecaseSgtInfo> lstDevInfo;
                     result = _graphEditorHost.GetDeviceCombinationsForMid(moduleId, instanceId, out lstDevInfo);
-                    if (result.Code != GEResult.ERROR_CODE.ERROR_CODE_SUCCESS)
+                    if (result.Code != GEResult.ERROR_CODE.SUCCESS)
                     {
                         mapDevCombos = null;
                         break;
@@ -187,7 +188,7 @@ namespace obviro.mm.avt.GraphEditorPlugin.ViewModels.Controls
 
                 // Unlike the all-instances path, a failure here returns without showing any
                 // message.
-                if (result.Code != GEResult.ERROR_CODE.ERROR_CODE_SUCCESS)
+                if (result.Code != GEResult.ERROR_CODE.SUCCESS)
                 {
                     return;
                 }
@@ -281,7 +282,7 @@ namespace obviro.mm.avt.GraphEditorPlugin.ViewModels.Controls
             this.CurrentModuleChooserViewModel = moduleChooserViewModel;
 
             IList<IUsecaseInfo>        usecaseInfoList;
-            if (_graphEditorHost.GetUseCaseList(_deviceId, out usecaseInfoList).Code == GEResult.ERROR_CODE.ERROR_CODE_SUCCESS)
+            if (_graphEditorHost.GetUseCaseList(_deviceId, out usecaseInfoList).Code == GEResult.ERROR_CODE.SUCCESS)
             {
                 // The host's list is copied so that UsecaseInfoList can expose it as a List. If
                 // the query fails, the field stays null.
@@ -317,7 +318,7 @@ namespace obviro.mm.avt.GraphEditorPlugin.ViewModels.Controls
             ICalViewControl     calViewControl = null;
 
             if(_graphEditorHost.GetCalibrationView(
-                _calMode, moduleId, instanceId, out calViewControl).Code == FPResult.ERROR_CODE.ERROR_CODE_SUCCESS)
+                _calMode, moduleId, instanceId, out calViewControl).Code == FPResult.ERROR_CODE.SUCCESS)
             {
                 CalibrationViewWindow calWin = new CalibrationViewWindow("Calibration View", 
                     moduleId, instanceId, 

@@ -1,4 +1,4 @@
-using obviro.mm.avt.GraphEditorPlugin.View.Utility;
+using obviro.mm.avt.Diagnostics.Logging.LogViewControl;
 using obviro.mm.avt.UtilityLib.GraphDefinitionNS;
 using System;
 using System.Collections.Generic;

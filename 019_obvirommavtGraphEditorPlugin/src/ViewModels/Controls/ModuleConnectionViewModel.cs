@@ -7,7 +7,6 @@ using System.Windows.Media;
 using System.ComponentModel;
 
 using obviro.mm.avt.GraphEditor.Interfaces;
-using GraphEditorFramework;
 using obviro.mm.avt.GraphEditorPlugin.Utility;
 
 namespace obviro.mm.avt.GraphEditorPlugin.ViewModels.Controls
@@ -382,7 +381,7 @@ namespace obviro.mm.avt.GraphEditorPlugin.ViewModels.Controls
                         // freely. Otherwise it is kept, so that segment routes around the source.
                         if (blockingModule == this.sourceModule)
                         {
-                            if (streamDir == STREAM_DIRECTION.STREAM_DIRECTION_RIGHT)
+                            if (streamDir == STREAM_DIRECTION.LEFT_TO_RIGHT)
                             {
                                 currentPoint.X = blockingModule.BlockingRect.AddRight();
                                 if (dir == ROUTE_DIRECTION.ROUTE_RIGHT)
@@ -407,7 +406,7 @@ namespace obviro.mm.avt.GraphEditorPlugin.ViewModels.Controls
                                 // Already heading into the remote's input side. A gap column is
                                 // inserted only when the Ys differ; with equal Ys the line runs
                                 // straight in.
-                                if ((streamDir == STREAM_DIRECTION.STREAM_DIRECTION_RIGHT) && (currentPoint.X < remotePoint.X))
+                                if ((streamDir == STREAM_DIRECTION.LEFT_TO_RIGHT) && (currentPoint.X < remotePoint.X))
                                 {
                                     // We're lined up to connect but might not have a gap yet.
                                     // If Y's are NOT aligned we need to put the gap in there!
@@ -427,7 +426,7 @@ namespace obviro.mm.avt.GraphEditorPlugin.ViewModels.Controls
                                 else if (currentPoint.X < blockingModule.BlockingRect.Left)
                                 {
                                     currentPoint.X = blockingModule.BlockingRect.AddLeft(); // Route left again
-                                    if (streamDir == STREAM_DIRECTION.STREAM_DIRECTION_LEFT)
+                                    if (streamDir == STREAM_DIRECTION.RIGHT_TO_LEFT)
                                     {
                                         // The remote is taken back out of the list while staying
                                         // the blocker. The next Y segment still routes around it,
@@ -442,7 +441,7 @@ namespace obviro.mm.avt.GraphEditorPlugin.ViewModels.Controls
                                 }
                                 else // Must be to the right
                                 {
-                                    if (streamDir == STREAM_DIRECTION.STREAM_DIRECTION_LEFT)
+                                    if (streamDir == STREAM_DIRECTION.RIGHT_TO_LEFT)
                                     {
                                         currentPoint.X = blockingModule.BlockingRect.AddRight(); // Route right
                                         blockingModule = null;
@@ -455,7 +454,7 @@ namespace obviro.mm.avt.GraphEditorPlugin.ViewModels.Controls
                             }
                             else // Must be going LEFT
                             {
-                                if ((streamDir == STREAM_DIRECTION.STREAM_DIRECTION_LEFT) && (currentPoint.X > remotePoint.X))
+                                if ((streamDir == STREAM_DIRECTION.RIGHT_TO_LEFT) && (currentPoint.X > remotePoint.X))
                                 {
                                     // We're lined up to connect but might not have a gap yet.
                                     // If Y's are NOT aligned we need to put the gap in there!
@@ -475,7 +474,7 @@ namespace obviro.mm.avt.GraphEditorPlugin.ViewModels.Controls
                                 else if (currentPoint.X > blockingModule.BlockingRect.Right)
                                 {
                                     currentPoint.X = blockingModule.BlockingRect.AddRight(); // Route right again
-                                    if (streamDir == STREAM_DIRECTION.STREAM_DIRECTION_RIGHT)
+                                    if (streamDir == STREAM_DIRECTION.LEFT_TO_RIGHT)
                                     {
                                         this.blockingModuleList.Remove(blockingModule);
                                     }
@@ -486,7 +485,7 @@ namespace obviro.mm.avt.GraphEditorPlugin.ViewModels.Controls
                                 }
                                 else // Must be to the left
                                 {
-                                    if (streamDir == STREAM_DIRECTION.STREAM_DIRECTION_RIGHT)
+                                    if (streamDir == STREAM_DIRECTION.LEFT_TO_RIGHT)
                                     {
                                         currentPoint.X = blockingModule.BlockingRect.AddLeft(); // Route left
                                         blockingModule = null;
@@ -522,7 +521,7 @@ namespace obviro.mm.avt.GraphEditorPlugin.ViewModels.Controls
                         // Clear path: the route goes to the gap column on the remote's input side,
                         // which is left of it for a rightward stream and right of it otherwise.
                         // needRemoteGap makes the shift happen at most once per route.
-                        if (streamDir == STREAM_DIRECTION.STREAM_DIRECTION_RIGHT)
+                        if (streamDir == STREAM_DIRECTION.LEFT_TO_RIGHT)
                         {
                             // Need gap
                             if (needRemoteGap)
@@ -551,7 +550,7 @@ namespace obviro.mm.avt.GraphEditorPlugin.ViewModels.Controls
                 {
                     if (blockingModule == remoteModule)
                     {
-                        if (streamDir == STREAM_DIRECTION.STREAM_DIRECTION_RIGHT)
+                        if (streamDir == STREAM_DIRECTION.LEFT_TO_RIGHT)
                         {
                             if (needRemoteGap)
                             {

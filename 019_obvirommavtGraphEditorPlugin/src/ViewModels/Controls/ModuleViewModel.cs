@@ -430,10 +430,10 @@ namespace obviro.mm.avt.GraphEditorPlugin.ViewModels.Controls
                 // on the left. Any other direction gives null.
                 switch (_subGraphDataViewModel._streamDirection)
                 {
-                    case STREAM_DIRECTION.STREAM_DIRECTION_SOURCE:
+                    case STREAM_DIRECTION.LEFT_TO_RIGHT:
                         return InputPorts;
 
-                    case STREAM_DIRECTION.STREAM_DIRECTION_SINK:
+                    case STREAM_DIRECTION.RIGHT_TO_LEFT:
                         return OutputPorts;
                 }
                 return null;
@@ -447,10 +447,10 @@ namespace obviro.mm.avt.GraphEditorPlugin.ViewModels.Controls
                 // Mirror of LeftSidePorts. Any other direction gives null.
                 switch (_subGraphDataViewModel._streamDirection)
                 {
-                    case STREAM_DIRECTION.STREAM_DIRECTION_SOURCE:
+                    case STREAM_DIRECTION.LEFT_TO_RIGHT:
                         return OutputPorts;
 
-                    case STREAM_DIRECTION.STREAM_DIRECTION_SINK:
+                    case STREAM_DIRECTION.RIGHT_TO_LEFT:
                         return InputPorts;
                 }
                 return null;

@@ -5,7 +5,6 @@ using System.Windows;
 using obviro.mm.avt.UtilityLib.GraphDefinitionNS;
 using System.ComponentModel;
 using obviro.mm.avt.GraphEditorPlugin.ViewModels.Controls;
-using obviro.mm.avt.GraphEditorPlugin.Controls;
 using obviro.mm.avt.GraphEditorPlugin.ViewModels;
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;
@@ -259,7 +258,7 @@ namespace obviro.mm.avt.GraphEditorPlugin.ViewModels.Controls
             {
                 // For a sink, the sorted column order runs left to right. Otherwise it is
                 // mirrored.
-                if (_streamDirection == STREAM_DIRECTION.STREAM_SINK)
+                if (_streamDirection == STREAM_DIRECTION.LEFT_TO_RIGHT)
                 {
                     columnIndex = module.ColumnNumber;
                 }
@@ -889,7 +888,7 @@ namespace obviro.mm.avt.GraphEditorPlugin.ViewModels.Controls
                 module.BlockingRect.AddBottom();
 
                 // add extra blocking lines for source or sink side
-                if (_streamDirection == STREAM_DIRECTION.STREAM_SINK)
+                if (_streamDirection == STREAM_DIRECTION.LEFT_TO_RIGHT)
                 {
                     module.BlockingRect.AddLeft();
                     module.BlockingRect.AddLeft();

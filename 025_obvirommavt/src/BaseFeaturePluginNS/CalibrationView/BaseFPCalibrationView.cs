@@ -10,6 +10,7 @@ using obviro.mm.avt.FeaturePluginHost;
 using obviro.mm.avt.FeaturePlugin;
 using obviro.mm.avt.UtilityLib.ConverterUtility;
 using obviro.mm.avt.UtilityLib.ModuleDefinitionNS;
+using IModuleInfo = obviro.mm.avt.FeaturePluginHost.IModuleInfo;
 using obviro.mm.avt.BaseFeaturePluginNS.Utility;
 using obviro.mm.avt.GenericControls.Utility.XmlParser;
 using obviro.mm.avt.HelpWindowUtilsNS;
@@ -90,7 +91,7 @@ namespace obviro.mm.avt.BaseFeaturePluginNS.CalibrationView
                 ICalViewsHolder calViewHolder;
                 FPResult result = GetCalibrationView(context, featurePluginHost, indices, mData, out calViewHolder);
 
-                if (result.Code == FPResult.RESULT_TYPE.SUCCESS)
+                if (result.Code == FPResult.ERROR_CODE.SUCCESS)
                 {
                     // Handlers are attached to the wrapping holder, not to the inner one, so
                     // events surface through the volume wrapper.
@@ -114,7 +115,7 @@ namespace obviro.mm.avt.BaseFeaturePluginNS.CalibrationView
 
                 // The inner builder can report success while handing back a null holder. That case
                 // is treated as a failure, so no handlers are attached.
-                if (returnResult.Code == FPResult.RESULT_TYPE.SUCCESS && calViewsHolder != null)
+                if (returnResult.Code == FPResult.ERROR_CODE.SUCCESS && calViewsHolder != null)
                 {
                     calViewsHolder.OnCalibrationDataModified += OnCalViewHolderCalibDataModified;
                     calViewsHolder.OnCalViewTabSelectionChanged += OnCalViewTabSelectionChanged;
@@ -234,7 +235,7 @@ namespace obviro.mm.avt.BaseFeaturePluginNS.CalibrationView
             {
                 _logger.Log(LogMsgTypes.Warning, GetType().Name, "Could not find Module Definition in the FeaturePlugin");
                 string moduleDefXmlStr;
-                if (featurePluginHost.hDefinitionsManager.GetModuleDefinition(moduleId, out moduleDefXmlStr).Code == FPResult.RESULT_TYPE.SUCCESS && moduleDefXmlStr != null)
+                if (featurePluginHost.hDefinitionsManager.GetModuleDefinition(moduleId, out moduleDefXmlStr).Code == FPResult.ERROR_CODE.SUCCESS && moduleDefXmlStr != null)
                 {
                     interfaceIdToXmlDefMap = GetInterfaceIdToXmlDefMap(moduleDefXmlStr, featurePluginHost.hDefinitionsManager);
                     if (interfaceIdToXmlDefMap == null)
@@ -689,7 +690,7 @@ namespace obviro.mm.avt.BaseFeaturePluginNS.CalibrationView
             List<uint> batchCopyAllowedPIdsList;
             // When the host gives a typed module definition, it drives the view. Batch-copy rights
             // then come from param tool policies, and the XML path below is skipped.
-            if (result.Code == FPResult.RESULT_TYPE.SUCCESS && moduleDefinition != null)
+            if (result.Code == FPResult.ERROR_CODE.SUCCESS && moduleDefinition != null)
             {
                 bool retValue = true;
                 string errorString = string.Empty;
@@ -709,9 +710,9 @@ namespace obviro.mm.avt.BaseFeaturePluginNS.CalibrationView
                 if (isModuleDeprecated != null)
                 {
                     if ((bool)isModuleDeprecated)
-                        calViewHolder.Notification("N_DEPRECATED", UtilityLib.Tokens.NOTIFICAION_OP.START_NOTIFICATION, "This module will be deprecated soon");
+                        calViewHolder.Notification("N_DEPRECATED", UtilityLib.Tokens.NOTIFICAION_OP.ADD, "This module will be deprecated soon");
                     else
-                        calViewHolder.Notification("N_DEPRECATED", UtilityLib.Tokens.NOTIFICAION_OP.STOP_NOTIFICATION, "This module will be deprecated soon");
+                        calViewHolder.Notification("N_DEPRECATED", UtilityLib.Tokens.NOTIFICAION_OP.REMOVE, "This module will be deprecated soon");
                 }
 
                 // ---------------------------------------------------------------------
@@ -719,11 +720,11 @@ namespace obviro.mm.avt.BaseFeaturePluginNS.CalibrationView
                 // ---------------------------------------------------------------------
                 if (!retValue)
                 {
-                    calViewHolder.Notification("N_ERROR", UtilityLib.Tokens.NOTIFICAION_OP.START_NOTIFICATION, errorString);
+                    calViewHolder.Notification("N_ERROR", UtilityLib.Tokens.NOTIFICAION_OP.ADD, errorString);
                 }
                 else
                 {
-                    calViewHolder.Notification("N_ERROR", UtilityLib.Tokens.NOTIFICAION_OP.STOP_NOTIFICATION, errorString);
+                    calViewHolder.Notification("N_ERROR", UtilityLib.Tokens.NOTIFICAION_OP.REMOVE, errorString);
                 }
 
                 // The typed path uses GenericCalViewExController, while the XML path uses
@@ -747,7 +748,7 @@ namespace obviro.mm.avt.BaseFeaturePluginNS.CalibrationView
 
             FPResult moduleDefResult = featurePluginHost.hDefinitionsManager.GetModuleDefinition(mID, out moduleDefXmlStr);
 
-            if (moduleDefResult.Code == FPResult.RESULT_TYPE.SUCCESS && moduleDefXmlStr != null)
+            if (moduleDefResult.Code == FPResult.ERROR_CODE.SUCCESS && moduleDefXmlStr != null)
             {
                 XElement moduleDefXElement = XElement.Parse(moduleDefXmlStr);
                 // A NewAdded attribute on the host's module definition marks it as an Open DSP
@@ -827,9 +828,9 @@ namespace obviro.mm.avt.BaseFeaturePluginNS.CalibrationView
             if (deprecated != null)
             {
                 if ((bool)deprecated)
-                    calViewHolder.Notification("N_DEPRECATED", UtilityLib.Tokens.NOTIFICAION_OP.START_NOTIFICATION, "This module will be deprecated soon");
+                    calViewHolder.Notification("N_DEPRECATED", UtilityLib.Tokens.NOTIFICAION_OP.ADD, "This module will be deprecated soon");
                 else
-                    calViewHolder.Notification("N_DEPRECATED", UtilityLib.Tokens.NOTIFICAION_OP.STOP_NOTIFICATION, "This module will be deprecated soon");
+                    calViewHolder.Notification("N_DEPRECATED", UtilityLib.Tokens.NOTIFICAION_OP.REMOVE, "This module will be deprecated soon");
             }
 
             // ---------------------------------------------------------------------
@@ -837,11 +838,11 @@ namespace obviro.mm.avt.BaseFeaturePluginNS.CalibrationView
             // ---------------------------------------------------------------------
             if (!batchCopyRightsAvailableDueToMIDMatching)
             {
-                calViewHolder.Notification("N_ERROR", UtilityLib.Tokens.NOTIFICAION_OP.START_NOTIFICATION, parseErrorString);
+                calViewHolder.Notification("N_ERROR", UtilityLib.Tokens.NOTIFICAION_OP.ADD, parseErrorString);
             }
             else
             {
-                calViewHolder.Notification("N_ERROR", UtilityLib.Tokens.NOTIFICAION_OP.STOP_NOTIFICATION, parseErrorString);
+                calViewHolder.Notification("N_ERROR", UtilityLib.Tokens.NOTIFICAION_OP.REMOVE, parseErrorString);
             }
 
             // interfaceIdToXmlDefMap may be null if no definition source succeeded; it is passed
@@ -881,7 +882,7 @@ namespace obviro.mm.avt.BaseFeaturePluginNS.CalibrationView
             if (hDefinitionsProvider != null)
             {
                 FPResult r = hDefinitionsProvider.GetModuleDefinition(moduleId, out moduleDefinition);
-                if (r.Code == FPResult.RESULT_TYPE.SUCCESS)
+                if (r.Code == FPResult.ERROR_CODE.SUCCESS)
                 {
                     return moduleDefinition.ModuleDisplayName;
                 }
@@ -889,7 +890,7 @@ namespace obviro.mm.avt.BaseFeaturePluginNS.CalibrationView
             if (hDefinitionsProvider != null)
             {
                 FPResult r = hDefinitionsProvider.GetModuleDefinition(moduleId, out moduleDefXmlStr);
-                if (r.Code == FPResult.RESULT_TYPE.SUCCESS)
+                if (r.Code == FPResult.ERROR_CODE.SUCCESS)
                 {
                     XElement feIDEFragement = XElement.Parse(moduleDefXmlStr);
                     return feIDEFragement.Attribute("name").Value;
@@ -914,14 +915,14 @@ namespace obviro.mm.avt.BaseFeaturePluginNS.CalibrationView
 
             IModuleDefinition moduleDefinition = null;
             FPResult result = hDefinitionsManager.GetModuleDefinition(moduleId, out moduleDefinition);
-            if (result.Code == FPResult.RESULT_TYPE.SUCCESS && moduleDefinition != null)
+            if (result.Code == FPResult.ERROR_CODE.SUCCESS && moduleDefinition != null)
             {
                 isModuleDeprecated = moduleDefinition.Deprecated;
             }
             else
             {
                 string moduleDefXmlStr = null;
-                if (hDefinitionsManager.GetModuleDefinition(moduleId, out moduleDefXmlStr).Code == FPResult.RESULT_TYPE.SUCCESS && moduleDefXmlStr != null)
+                if (hDefinitionsManager.GetModuleDefinition(moduleId, out moduleDefXmlStr).Code == FPResult.ERROR_CODE.SUCCESS && moduleDefXmlStr != null)
                 {
 
                     XmlDocument doc = new XmlDocument();
@@ -1285,7 +1286,7 @@ namespace obviro.mm.avt.BaseFeaturePluginNS.CalibrationView
                         }
                     }
                     string interfaceDefStr;
-                    if (!isAssigned && definitionsProviderHost.GetInterfaceDefinition(pId, out interfaceDefStr).Code == FPResult.RESULT_TYPE.SUCCESS)
+                    if (!isAssigned && definitionsProviderHost.GetInterfaceDefinition(pId, out interfaceDefStr).Code == FPResult.ERROR_CODE.SUCCESS)
                     {
                         XmlDocument temp = new XmlDocument();
                         temp.XmlResolver = null;
@@ -1341,9 +1342,10 @@ namespace obviro.mm.avt.BaseFeaturePluginNS.CalibrationView
         /// <param name="batchCopyAllowedPIdsList"></param>
         protected virtual void GetBatchCopyAllowedPIdsList(IModuleDefinition moduleDefinition, out List<uint> batchCopyAllowedPIdsList)
         {
-            // Only the ALLOW, ALLOW_READONLY and ALLOW_REALTIME tool policies grant batch copy.
-            batchCopyAllowedPIdsList = new List<uint>(moduleDefinition.ParamDefinitions.Where(item => (item.ToolPolicy == TOOL_POLICY.ALLOW
-                || item.ToolPolicy == TOOL_POLICY.ALLOW_READONLY || item.ToolPolicy == TOOL_POLICY.ALLOW_REALTIME)).Select(item => item.ParamId));
+            // Only the CALIBRATION, CALIBRATION_AND_RTC_READONLY and CALIBRATION_AND_RTC tool policies
+            // grant batch copy.
+            batchCopyAllowedPIdsList = new List<uint>(moduleDefinition.ParamDefinitions.Where(item => (item.ToolPolicy == TOOL_POLICY.CALIBRATION
+                || item.ToolPolicy == TOOL_POLICY.CALIBRATION_AND_RTC_READONLY || item.ToolPolicy == TOOL_POLICY.CALIBRATION_AND_RTC)).Select(item => item.ParamId));
         }
 
         /// <summary>

@@ -231,7 +231,7 @@ namespace obviro.mm.avt.BaseFeaturePluginNS.CalibrationView
       foreach (ICalViewController calViewController in _calViewControllersList)
       {
         FPResult calViewControllerResult = calViewController.UpdatePayloadToView(interfaceIdToPayloadMap);
-        if (calViewControllerResult.Code != FPResult.ERROR_CODE.NONE)
+        if (calViewControllerResult.Code != FPResult.ERROR_CODE.SUCCESS)
         {
           fpResult = calViewControllerResult;
           _calViewStatus = CALVIEW_STATUS.CVS_INVALID_DATA;
@@ -267,7 +267,7 @@ namespace obviro.mm.avt.BaseFeaturePluginNS.CalibrationView
         {
           IConfigurableCalViewController icalViewController = calViewController as IConfigurableCalViewController;
           FPResult calViewControllerResult = icalViewController.UpdatePayloadToView(moduleDefinition, interfaceIdToPayloadMap);
-          if (calViewControllerResult.Code != FPResult.ERROR_CODE.NONE)
+          if (calViewControllerResult.Code != FPResult.ERROR_CODE.SUCCESS)
           {
             fpResult = calViewControllerResult;
             _calViewStatus = CALVIEW_STATUS.CVS_INVALID_DATA;
@@ -276,7 +276,7 @@ namespace obviro.mm.avt.BaseFeaturePluginNS.CalibrationView
         else
         {
           FPResult calViewControllerResult = calViewController.UpdatePayloadToView(interfaceIdToPayloadMap);
-          if (calViewControllerResult.Code != FPResult.ERROR_CODE.NONE)
+          if (calViewControllerResult.Code != FPResult.ERROR_CODE.SUCCESS)
           {
             fpResult = calViewControllerResult;
             _calViewStatus = CALVIEW_STATUS.CVS_INVALID_DATA;
@@ -311,7 +311,7 @@ namespace obviro.mm.avt.BaseFeaturePluginNS.CalibrationView
         {
           IConfigurableCalViewController icalViewController = calViewController as IConfigurableCalViewController;
           FPResult calViewControllerResult = icalViewController.RefreshPayloadToView(interfaceIdToPayloadMap);
-          if (calViewControllerResult.Code != FPResult.ERROR_CODE.NONE)
+          if (calViewControllerResult.Code != FPResult.ERROR_CODE.SUCCESS)
           {
             fpResult = calViewControllerResult;
             _calViewStatus = CALVIEW_STATUS.CVS_INVALID_DATA;
@@ -320,7 +320,7 @@ namespace obviro.mm.avt.BaseFeaturePluginNS.CalibrationView
         else
         {
           FPResult calViewControllerResult = calViewController.UpdatePayloadToView(interfaceIdToPayloadMap);
-          if (calViewControllerResult.Code != FPResult.ERROR_CODE.NONE)
+          if (calViewControllerResult.Code != FPResult.ERROR_CODE.SUCCESS)
           {
             fpResult = calViewControllerResult;
             _calViewStatus = CALVIEW_STATUS.CVS_INVALID_DATA;
@@ -352,7 +352,7 @@ namespace obviro.mm.avt.BaseFeaturePluginNS.CalibrationView
         {
           IConfigurableCalViewController icalViewController = calViewController as IConfigurableCalViewController;
           FPResult calViewControllerResult = icalViewController.UpdateModuleDefinitionToView(moduleDefinition);
-          if (calViewControllerResult.Code != FPResult.ERROR_CODE.NONE)
+          if (calViewControllerResult.Code != FPResult.ERROR_CODE.SUCCESS)
           {
             fpResult = calViewControllerResult;
             _calViewStatus = CALVIEW_STATUS.CVS_INVALID_DATA;
@@ -376,14 +376,14 @@ namespace obviro.mm.avt.BaseFeaturePluginNS.CalibrationView
       Dictionary<uint, byte[]> interfaceIdToPayloadMap;
       // Only the selected tab's payload is returned, not the merged data of all tabs.
       FPResult fpResult = GetSelectedCalViewController().GetPayloadFromView(out interfaceIdToPayloadMap);
-      if (fpResult.Code == FPResult.ERROR_CODE.NONE)
+      if (fpResult.Code == FPResult.ERROR_CODE.SUCCESS)
       {
         moduleData = new ModuleData(interfaceIdToPayloadMap);
         byte[] calViewUIPersistData = null;
         FPResult fpRes = GetSelectedCalViewController().GetUIPersistData(out calViewUIPersistData);
         // Failing to get UI persist data does not fail this call. The module data is then returned
         // without it.
-        if (fpRes.Code == FPResult.ERROR_CODE.NONE)
+        if (fpRes.Code == FPResult.ERROR_CODE.SUCCESS)
         {
           moduleData.SetCalViewUIPersistData(calViewUIPersistData);
         }
@@ -412,7 +412,7 @@ namespace obviro.mm.avt.BaseFeaturePluginNS.CalibrationView
       {
         CALVIEW_STATUS calViewStatus;
         FPResult calViewControllerResult = calViewController.GetCalibrationViewStatus(out calViewStatus);
-        if (calViewControllerResult.Code != FPResult.ERROR_CODE.NONE)
+        if (calViewControllerResult.Code != FPResult.ERROR_CODE.SUCCESS)
         {
           // When a controller fails, its status is ignored and its result is returned. With
           // several failures the last one wins.

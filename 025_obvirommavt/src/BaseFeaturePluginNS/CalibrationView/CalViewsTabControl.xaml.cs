@@ -5,7 +5,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using obviro.mm.avt.UtilityLib.Tokens;
+using static obviro.mm.avt.UtilityLib.Tokens;
 
 namespace obviro.mm.avt.BaseFeaturePluginNS.CalibrationView
 {
@@ -261,10 +261,10 @@ namespace obviro.mm.avt.BaseFeaturePluginNS.CalibrationView
       Notification notification = new Notification(notificationName, msg);
       switch (opcode)
       {
-        case NOTIFICAION_OP.NOTIFICAION_OP_REMOVE:
+        case NOTIFICAION_OP.REMOVE:
           m_notifications.Remove(notification);
           break;
-        case NOTIFICAION_OP.NOTIFICAION_OP_ADD:
+        case NOTIFICAION_OP.ADD:
           m_notifications.Add(notification);
           break;
         // Any other opcode is ignored.

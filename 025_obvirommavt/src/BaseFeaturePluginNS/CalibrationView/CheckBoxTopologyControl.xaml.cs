@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows;
-using obviro.mm.avt.BaseFeaturePluginNS.Interfaces.UtilityInterfaces;
 using obviro.mm.avt.BaseFeaturePluginNS.Utility;
 using obviro.mm.avt.FeaturePlugin;
 using obviro.mm.avt.FeaturePluginHost;

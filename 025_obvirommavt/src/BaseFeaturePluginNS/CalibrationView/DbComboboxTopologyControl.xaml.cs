@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows;
-using obviro.mm.avt.BaseFeaturePluginNS.Interfaces.UtilityInterfaces;
 using obviro.mm.avt.BaseFeaturePluginNS.Utility;
 using obviro.mm.avt.Diagnostics.Logging;
 using obviro.mm.avt.FeaturePlugin;
@@ -219,9 +218,9 @@ namespace obviro.mm.avt.BaseFeaturePluginNS.CalibrationView
                 // payload and _moduleData are kept, while the clone already holds the new value.
                 if (updatedPayload != null)
                 {
-                    Logger.Instance.LogEx(LogMsgTypes.Info, GetType().Name, "Payload before Change = " , ConverterUtils.ConvertBytesToHexString(payloadDictionary[_dbComboBoxInfo.InterfaceId]));
+                    Logger.Instance.LogEx(LogMsgTypes.Information, GetType().Name, "Payload before Change = " , ConverterUtils.ConvertBytesToHexString(payloadDictionary[_dbComboBoxInfo.InterfaceId]));
                     payloadDictionary[_dbComboBoxInfo.InterfaceId] = updatedPayload;
-                    Logger.Instance.LogEx(LogMsgTypes.Info, GetType().Name, "Payload After Change = " , ConverterUtils.ConvertBytesToHexString(payloadDictionary[_dbComboBoxInfo.InterfaceId]));
+                    Logger.Instance.LogEx(LogMsgTypes.Information, GetType().Name, "Payload After Change = " , ConverterUtils.ConvertBytesToHexString(payloadDictionary[_dbComboBoxInfo.InterfaceId]));
                     // Rebuilt before the setter raises DataModified, so listeners receive the new
                     // payload.
                     _moduleData = new ModuleData(payloadDictionary);

@@ -138,7 +138,7 @@ namespace obviro.mm.avt.BaseFeaturePluginNS.CalibrationView
       _genericTreeView.InvalidData += _genericTreeView_InvalidData;
     }
     public GenericCalViewController(Dictionary<UInt32,XmlNode> interfaceIdToDefMap, string moduleName, Utils utilsInstance)
-      : this(interfaceIdToDefMap, moduleName, utilsInstance, TREE_VIEW_TYPE.TST_NORMAL_VIEW)
+      : this(interfaceIdToDefMap, moduleName, utilsInstance, TREE_VIEW_TYPE.DATA)
     { 
     }
     /// <summary>
@@ -157,7 +157,7 @@ namespace obviro.mm.avt.BaseFeaturePluginNS.CalibrationView
           {
               unknownInterfaces.Add(interfaceId);
               interfaceDefToPayloadMap.Add(GetUnknownInterfaceDefinition(interfaceId), interfaceIdToPayloadMap[interfaceId]);
-              Logger.Instance.Log(obviro.mm.avt.Diagnostics.Logging.LogMsgTypes.LMT_ERROR, "GenericCalViewController", "Unable to Get Interface Definition for Interface Id = " + UtilityLib.ConverterUtility.ConverterUtils.ConvertIDUInt32ToStr(interfaceId));
+              Logger.Instance.Log(obviro.mm.avt.Diagnostics.Logging.LogMsgTypes.Error, "GenericCalViewController", "Unable to Get Interface Definition for Interface Id = " + UtilityLib.ConverterUtility.ConverterUtils.ConvertIDUInt32ToStr(interfaceId));
           }
       }
       foreach (UInt32 interfaceId in interfaceIdToDefMap.Keys)

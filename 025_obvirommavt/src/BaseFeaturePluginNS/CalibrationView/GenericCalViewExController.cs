@@ -263,11 +263,11 @@ namespace obviro.mm.avt.BaseFeaturePluginNS.CalibrationView
             _definitionsManager = definitionsManager;
             _moduleDefinition = moduleDefinition;
             bool showProperTableForCP = false;
-            // The CP table is shown only in CM_RTCRTM mode and only for TP_CP_2_RW or TP_CP_2_RO
-            // policies. Any other mode or policy gives false.
+            // The CP table is shown only in CM_RTCRTM mode and only for the CALIBRATION_AND_RTC and
+            // CALIBRATION_AND_RTC_READONLY policies. Any other mode or policy gives false.
             if (calibrationMode == CALIBRATION_MODE.CM_RTCRTM)
             {
-                if (moduleDefinition.ToolPolicy == UtilityLib.ModuleDefinitionNS.TOOL_POLICY.TP_CP_2_RW || moduleDefinition.ToolPolicy == UtilityLib.ModuleDefinitionNS.TOOL_POLICY.TP_CP_2_RO)
+                if (moduleDefinition.ToolPolicy == UtilityLib.ModuleDefinitionNS.TOOL_POLICY.CALIBRATION_AND_RTC || moduleDefinition.ToolPolicy == UtilityLib.ModuleDefinitionNS.TOOL_POLICY.CALIBRATION_AND_RTC_READONLY)
                 {
                     showProperTableForCP = true;
                 }
@@ -293,7 +293,7 @@ namespace obviro.mm.avt.BaseFeaturePluginNS.CalibrationView
             bool showProperTableForCP = false;
             if (calibrationMode == CALIBRATION_MODE.CM_RTCRTM)
             {
-                if (moduleDefinition.ToolPolicy == UtilityLib.ModuleDefinitionNS.TOOL_POLICY.TP_CP_2_RW || moduleDefinition.ToolPolicy == UtilityLib.ModuleDefinitionNS.TOOL_POLICY.TP_CP_2_RO)
+                if (moduleDefinition.ToolPolicy == UtilityLib.ModuleDefinitionNS.TOOL_POLICY.CALIBRATION_AND_RTC || moduleDefinition.ToolPolicy == UtilityLib.ModuleDefinitionNS.TOOL_POLICY.CALIBRATION_AND_RTC_READONLY)
                 {
                     showProperTableForCP = true;
                 }
@@ -317,7 +317,7 @@ namespace obviro.mm.avt.BaseFeaturePluginNS.CalibrationView
             bool showProperTableForCP = false;
             if (calibrationMode == CALIBRATION_MODE.CM_RTCRTM)
             {
-                if (moduleDefinition.ToolPolicy == UtilityLib.ModuleDefinitionNS.TOOL_POLICY.TP_CP_2_RW || moduleDefinition.ToolPolicy == UtilityLib.ModuleDefinitionNS.TOOL_POLICY.TP_CP_2_RO)
+                if (moduleDefinition.ToolPolicy == UtilityLib.ModuleDefinitionNS.TOOL_POLICY.CALIBRATION_AND_RTC || moduleDefinition.ToolPolicy == UtilityLib.ModuleDefinitionNS.TOOL_POLICY.CALIBRATION_AND_RTC_READONLY)
                 {
                     showProperTableForCP = true;
                 }
@@ -359,7 +359,7 @@ namespace obviro.mm.avt.BaseFeaturePluginNS.CalibrationView
             var result = GetPayloadFromView(out data);
             // Subscribers are notified only when the tree view can produce a payload map, so they
             // never receive a null or partial map from a failed read.
-            if (result.Code == FeaturePlugin.FPResult.ERROR_CODE.SUCCESSFUL)
+            if (result.Code == FeaturePlugin.FPResult.ERROR_CODE.SUCCESS)
             {
                 if (OnCalibrationDataModified != null)
                 {

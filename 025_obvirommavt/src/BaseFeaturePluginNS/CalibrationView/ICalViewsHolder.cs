@@ -1,6 +1,6 @@
 using obviro.mm.avt.FeaturePlugin;
 using obviro.mm.avt.FeaturePluginHost;
-using obviro.mm.avt.UtilityLib.Tokens;
+using static obviro.mm.avt.UtilityLib.Tokens;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -33,9 +33,10 @@ namespace obviro.mm.avt.BaseFeaturePluginNS.Utility
                     case CALIBRATION_MODE.CM_OFFLINE:
                     case CALIBRATION_MODE.CM_ONLINE:
                         {
-                            // Removes PIDs whose tool policy is offline or online; removing an
-                            // absent key is a no-op.
-                            if (pid.ToolPolicy == TOOL_POLICY.TOOL_POLICY_OFFLINE || pid.ToolPolicy == TOOL_POLICY.TOOL_POLICY_ONLINE)
+                            // Removes PIDs whose tool policy is run-time only (RTC, RTM,
+                            // RTC_READONLY), which have no calibration data; removing an absent
+                            // key is a no-op.
+                            if (pid.ToolPolicy == TOOL_POLICY.RTC || pid.ToolPolicy == TOOL_POLICY.RTM || pid.ToolPolicy == TOOL_POLICY.RTC_READONLY)
                             {
                                 _interfaceIDToPayloadMap.Remove(pid.ParamId);
                             }

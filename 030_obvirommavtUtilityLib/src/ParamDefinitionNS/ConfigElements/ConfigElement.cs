@@ -5,7 +5,6 @@ using System.Xml.Linq;
 using obviro.mm.avt.Diagnostics.Logging;
 using obviro.mm.avt.UtilityLib.DefaultDataNS;
 using obviro.mm.avt.UtilityLib.ModuleDefinitionNS;
-using obviro.mm.avt.UtilityLib.ParameterDefinitionNS;
 using obviro.mm.avt.UtilityLib.ConverterUtility;
 using obviro.mm.avt.UtilityLib.Parsers;
 using System.Linq;

@@ -1008,7 +1008,7 @@ namespace obviro.mm.avt.UtilityLib.ParamDefinitionNS.ConfigElements
             newClone._value = _value;
             // The default data is cloned, while ControlSubStructArr is assigned directly.
             newClone._defaultValue = _defaultValue.Clone();
-            newClone._validDisplayTypes = new List<obviro.mm.avt.UtilityLib.DISPLAY_TYPE>(_validDisplayTypes);
+            newClone._validDisplayTypes = new List<DISPLAY_TYPE>(_validDisplayTypes);
             newClone.ControlSubStructArr = this.ControlSubStructArr;
             CopyCommonAttributes(newClone);
             return newClone;

@@ -703,7 +703,7 @@ namespace obviro.mm.avt.UtilityLib.ParamDefinitionNS.ConfigElements
                         {
                             mask = bitField.Attribute("bitMask").Value;
                             def = bitField.Attribute("default").Value;
-                            defaultValueStr = ParamDefinitionUtils.GetBitFieldsValueString(ConfigElements.ELEMENT_TYPE.INT32, defaultValueStr, mask, def);
+                            defaultValueStr = ParamDefinitionUtils.GetBitFieldsValueString(ELEMENT_TYPE.INT32, defaultValueStr, mask, def);
                         }
                         else
                         {

@@ -818,10 +818,7 @@ namespace obviro.mm.avt.UtilityLib.ParamDefinitionNS.ConfigElements
                         XAttribute defAttrib = defEle.Attribute("default");
                         if (defAttrib != null)
                         {
-                            // The value is converted as an unsigned byte, so a negative text such
-                            // as "-1" would fail here, although the "default" attribute accepts
-                            // it.
-                            byte[] newDefValue = new byte[1] { ConverterUtils.ConvertStrValToByte(defAttrib.Value) };
+                            byte[] newDefValue = new byte[1] { (byte)ConverterUtils.ConvertStrValToSByte(defAttrib.Value) };
                             if (oldDefValue == null || newDefValue == null || (!Enumerable.SequenceEqual(newDefValue, oldDefValue)))
                             {
                                 DefaultDataDependencies defaultDepInfo = new DefaultDataDependencies(defEle);

@@ -610,7 +610,7 @@ namespace obviro.mm.avt.UtilityLib.ParamDefinitionNS.ConfigElements
 
             // The byte size is checked only when the base comparison found no difference, so a
             // base difference takes precedence.
-            if (result == DIFF_CODE.NO_DIFF)
+            if (result == DIFF_CODE.SAME)
             {
                 if (otherBase is RawDataConfigElement)
                 {

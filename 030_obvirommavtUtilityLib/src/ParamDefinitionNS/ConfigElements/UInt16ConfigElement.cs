@@ -877,7 +877,7 @@ namespace obviro.mm.avt.UtilityLib.ParamDefinitionNS.ConfigElements
                             {
                                 // An array default is hex text. Embedded comments are stripped
                                 // before the conversion to bytes.
-                                string arrayDefaultAtrValue = arrayDefaultAtr.Value.ClearCommentsInDescription();
+                                string arrayDefaultAtrValue = AvsFileParser.ClearCommentsInDescription(arrayDefaultAtr.Value);
                                 Byte[] djustDefaultBytes = arrayDefaultAtrValue.ConvertHexStringToBytes();
 
                                 // compare with module default, This will avoid storage of redundant data

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Text;
-using obviro.mm.avt.UtilityLib.XmlUtilityNS;
 using obviro.mm.avt.UtilityLib.ConverterUtility;
 using obviro.mm.avt.UtilityLib.ModuleDefinitionNS;
 using System.Xml.Linq;

@@ -3,65 +3,12 @@ using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
-using com.obviro.mm.avt.connectionPluginInterfaces;
 using obviro.mm.avt.QACT.Controller;
 using obviro.mm.avt.QACT.ConnectionManager;
 using obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin;
 
 namespace obviro.mm.avt.QACTUtility.API
 {
-    /// <summary>
-    /// Interface for a RTC Session object
-    /// </summary>
-    public interface IQACTRTCSession
-    {
-        /// <summary>
-        /// Gets ADSP AFECorrKeys data of the currently active use case in the ADSP
-        /// </summary>
-        /// <param name="ServiceID">ServiceID used for querying the data</param>
-        /// <param name="COPPIDorPOPPID">COPPID or POPPID used for querying the data</param>
-        /// <param name="MID">ModuleID used for querying the data</param>
-        /// <param name="PID">ParamID used for querying the data</param>
-        /// <param name="PIDData">Returned data will be populated inside this array</param>
-        /// <returns>API result</returns>
-        QUResult GetADSPRTCData(uint ServiceID, uint COPPIDorPOPPID, uint MID, uint PID, [Out] out byte[] PIDData);
-
-        /// <summary>
-        /// Sets ADSP AFECorrKeys data of the currently active use case in the ADSP
-        /// </summary>
-        /// <param name="ServiceID">ServiceID used for setting the data</param>
-        /// <param name="COPPIDorPOPPID">COPPID or POPPID used for setting the data</param>
-        /// <param name="MID">ModuleID used for setting the data</param>
-        /// <param name="PID">ParamID used for setting the data</param>
-        /// <param name="PIDData">Data which needs to be set in the ADSP</param>
-        /// <returns>API result</returns>
-        QUResult SetADSPRTCData(uint ServiceID, uint COPPIDorPOPPID, uint MID, uint PID, byte[] PIDData);
-
-        /// <summary>
-        /// Gets ADSP AFECorrKeys data of the currently active use case in the ADSP
-        /// </summary>
-        /// <param name="ServiceID">ServiceID used for querying the data</param>
-        /// <param name="COPPIDorPOPPID">COPPID or POPPID used for querying the data</param>
-        /// <param name="MID">ModuleID used for querying the data</param>
-        /// <param name="IID">Instance ID of the module</param>
-        /// <param name="PID">ParamID used for querying the data</param>
-        /// <param name="PIDData">Returned data will be populated inside this array</param>
-        /// <returns>API result</returns>
-        QUResult GetADSPRTCDataV2(uint ServiceID, uint COPPIDorPOPPID, uint MID, uint IID, uint PID, [Out] out byte[] PIDData);
-
-        /// <summary>
-        /// Sets ADSP AFECorrKeys data of the currently active use case in the ADSP
-        /// </summary>
-        /// <param name="ServiceID">ServiceID used for setting the data</param>
-        /// <param name="COPPIDorPOPPID">COPPID or POPPID used for setting the data</param>
-        /// <param name="MID">ModuleID used for setting the data</param>
-        /// <param name="IID">Instance ID of the module</param>
-        /// <param name="PID">ParamID used for setting the data</param>
-        /// <param name="PIDData">Data which needs to be set in the ADSP</param>
-        /// <returns>API result</returns>
-        QUResult SetADSPRTCDataV2(uint ServiceID, uint COPPIDorPOPPID, uint MID, uint IID, uint PID, byte[] PIDData);
-    }
-
     /// <summary>
     ///  RTCSession object to provide API access for RTC ADSP calibration
     /// </summary>
@@ -130,7 +77,7 @@ namespace obviro.mm.avt.QACTUtility.API
             }
 
             QACTRESULT result = m_RTCController.ConnectToPhone(m_MSMConDevInfo);
-            if (result.Result == RESULT.RESULT_SUCCESS)
+            if (result.Result == RESULT.SUCCESS)
             {
                 return new QUResult(QUResult.QU_RESULT_TYPE.INFO,
                     QUResult.QU_RESULT.QU_CMD_SUCCESS,
@@ -158,7 +105,7 @@ namespace obviro.mm.avt.QACTUtility.API
             // m_RTCController is used here without the null check the data calls make, so this
             // should only be called after a successful connect.
             QACTRESULT queryResult = m_RTCController.GetRTCSessionData(out querySessionInfo, format);
-            if (queryResult.Result == RESULT.RESULT_SUCCESS)
+            if (queryResult.Result == RESULT.SUCCESS)
             {
                 strRTCSessionInfo = querySessionInfo;
                 return new QUResult(QUResult.QU_RESULT_TYPE.INFO,
@@ -197,17 +144,17 @@ namespace obviro.mm.avt.QACTUtility.API
             // The keys identify one parameter of one module in the active use case. COPPIDorPOPPID
             // is always stored under the COPP index, whichever ID the caller passed.
             Dictionary<TABLE_INDEX, uint> dictRTCKeys = new Dictionary<TABLE_INDEX, uint>();
-            dictRTCKeys.Add(TABLE_INDEX.TABLE_INDEX_SERVICE_ID, ServiceID);
-            dictRTCKeys.Add(TABLE_INDEX.TABLE_INDEX_COPP_ID, COPPIDorPOPPID);
-            dictRTCKeys.Add(TABLE_INDEX.TABLE_INDEX_MODULE_ID, MID);
-            dictRTCKeys.Add(TABLE_INDEX.TABLE_INDEX_PARAM_ID, PID);
+            dictRTCKeys.Add(TABLE_INDEX.AV_SERVICE_ID, ServiceID);
+            dictRTCKeys.Add(TABLE_INDEX.AV_HANDLE_ID, COPPIDorPOPPID);
+            dictRTCKeys.Add(TABLE_INDEX.MODULE, MID);
+            dictRTCKeys.Add(TABLE_INDEX.PARAM, PID);
             // Filled in by GetDataRTC through ref; it is copied to the out parameter only on
             // success, so a failed query never exposes partial data.
             byte[] returnData = null;
-            QACTRESULT queryResult = m_RTCController.GetDataRTC(RTC_MODULE_TYPE.RTC_MODULE_TYPE_ADSP,
+            QACTRESULT queryResult = m_RTCController.GetDataRTC(RTC_MODULE_TYPE.AV,
                 dictRTCKeys,
                 ref returnData);
-            if (queryResult.Result == RESULT.RESULT_SUCCESS)
+            if (queryResult.Result == RESULT.SUCCESS)
             {
                 PIDData = returnData;
                 return new QUResult(QUResult.QU_RESULT_TYPE.INFO,
@@ -243,16 +190,16 @@ namespace obviro.mm.avt.QACTUtility.API
             // The key set must match the one used by GetADSPRTCData so a value written here is
             // read back from the same parameter.
             Dictionary<TABLE_INDEX, uint> dictRTCKeys = new Dictionary<TABLE_INDEX, uint>();
-            dictRTCKeys.Add(TABLE_INDEX.TABLE_INDEX_SERVICE_ID, ServiceID);
-            dictRTCKeys.Add(TABLE_INDEX.TABLE_INDEX_COPP_ID, COPPIDorPOPPID);
-            dictRTCKeys.Add(TABLE_INDEX.TABLE_INDEX_MODULE_ID, MID);
-            dictRTCKeys.Add(TABLE_INDEX.TABLE_INDEX_PARAM_ID, PID);
+            dictRTCKeys.Add(TABLE_INDEX.AV_SERVICE_ID, ServiceID);
+            dictRTCKeys.Add(TABLE_INDEX.AV_HANDLE_ID, COPPIDorPOPPID);
+            dictRTCKeys.Add(TABLE_INDEX.MODULE, MID);
+            dictRTCKeys.Add(TABLE_INDEX.PARAM, PID);
             // PIDData is passed through unchanged; its length and layout are whatever the target
             // parameter expects.
-            QACTRESULT setResult = m_RTCController.SetDataRTC(RTC_MODULE_TYPE.RTC_MODULE_TYPE_ADSP,
+            QACTRESULT setResult = m_RTCController.SetDataRTC(RTC_MODULE_TYPE.AV,
                 dictRTCKeys,
                 PIDData);
-            if (setResult.Result == RESULT.RESULT_SUCCESS)
+            if (setResult.Result == RESULT.SUCCESS)
             {
                 return new QUResult(QUResult.QU_RESULT_TYPE.INFO,
                    QUResult.QU_RESULT.QU_CMD_SUCCESS,
@@ -285,16 +232,16 @@ namespace obviro.mm.avt.QACTUtility.API
                 return new QUResult(QUResult.QU_RESULT_TYPE.ERROR, QUResult.QU_RESULT.QU_NO_CONNECTION, "No Connected RTC session found!!");
 
             Dictionary<TABLE_INDEX, uint> dictRTCKeys = new Dictionary<TABLE_INDEX, uint>();
-            dictRTCKeys.Add(TABLE_INDEX.TABLE_INDEX_SERVICE_ID, ServiceID);
-            dictRTCKeys.Add(TABLE_INDEX.TABLE_INDEX_COPP_ID, COPPIDorPOPPID);
-            dictRTCKeys.Add(TABLE_INDEX.TABLE_INDEX_MODULE_ID, MID);
+            dictRTCKeys.Add(TABLE_INDEX.AV_SERVICE_ID, ServiceID);
+            dictRTCKeys.Add(TABLE_INDEX.AV_HANDLE_ID, COPPIDorPOPPID);
+            dictRTCKeys.Add(TABLE_INDEX.MODULE, MID);
             // IID is added between the module ID and param ID; a dictionary is keyed by
             // TABLE_INDEX, so the order of these Add calls does not change the lookup.
-            dictRTCKeys.Add(TABLE_INDEX.TABLE_INDEX_INSTANCE_ID, IID);
-            dictRTCKeys.Add(TABLE_INDEX.TABLE_INDEX_PARAM_ID, PID);
+            dictRTCKeys.Add(TABLE_INDEX.INSTANCE, IID);
+            dictRTCKeys.Add(TABLE_INDEX.PARAM, PID);
             byte[] returnData = null;
-            QACTRESULT queryResult = m_RTCController.GetDataRTC(RTC_MODULE_TYPE.RTC_MODULE_TYPE_ADSP, dictRTCKeys, ref returnData);
-            if (queryResult.Result == RESULT.RESULT_SUCCESS)
+            QACTRESULT queryResult = m_RTCController.GetDataRTC(RTC_MODULE_TYPE.AV, dictRTCKeys, ref returnData);
+            if (queryResult.Result == RESULT.SUCCESS)
             {
                 PIDData = returnData;
                 return new QUResult(QUResult.QU_RESULT_TYPE.INFO, QUResult.QU_RESULT.QU_CMD_SUCCESS, "Returning queried data");
@@ -323,15 +270,15 @@ namespace obviro.mm.avt.QACTUtility.API
                 return new QUResult(QUResult.QU_RESULT_TYPE.ERROR, QUResult.QU_RESULT.QU_NO_CONNECTION, "No Connected RTC session found!!");
 
             Dictionary<TABLE_INDEX, uint> dictRTCKeys = new Dictionary<TABLE_INDEX, uint>();
-            dictRTCKeys.Add(TABLE_INDEX.TABLE_INDEX_SERVICE_ID, ServiceID);
-            dictRTCKeys.Add(TABLE_INDEX.TABLE_INDEX_COPP_ID, COPPIDorPOPPID);
-            dictRTCKeys.Add(TABLE_INDEX.TABLE_INDEX_MODULE_ID, MID);
-            dictRTCKeys.Add(TABLE_INDEX.TABLE_INDEX_INSTANCE_ID, IID);
-            dictRTCKeys.Add(TABLE_INDEX.TABLE_INDEX_PARAM_ID, PID);
+            dictRTCKeys.Add(TABLE_INDEX.AV_SERVICE_ID, ServiceID);
+            dictRTCKeys.Add(TABLE_INDEX.AV_HANDLE_ID, COPPIDorPOPPID);
+            dictRTCKeys.Add(TABLE_INDEX.MODULE, MID);
+            dictRTCKeys.Add(TABLE_INDEX.INSTANCE, IID);
+            dictRTCKeys.Add(TABLE_INDEX.PARAM, PID);
             // Uses the same five keys as GetADSPRTCDataV2, so a set followed by a get reaches the
             // same instance parameter.
-            QACTRESULT setResult = m_RTCController.SetDataRTC(RTC_MODULE_TYPE.RTC_MODULE_TYPE_ADSP, dictRTCKeys, PIDData);
-            if (setResult.Result == RESULT.RESULT_SUCCESS)
+            QACTRESULT setResult = m_RTCController.SetDataRTC(RTC_MODULE_TYPE.AV, dictRTCKeys, PIDData);
+            if (setResult.Result == RESULT.SUCCESS)
             {
                 return new QUResult(QUResult.QU_RESULT_TYPE.INFO, QUResult.QU_RESULT.QU_CMD_SUCCESS,
                     "Set data successfully");

@@ -48,14 +48,14 @@ namespace obviro.mm.avt.QACTUtility.API
             CMResult result = GetAllConnectedDevices(out conMgr, out lstConnectedDevices);
             // A warning still counts as usable when at least one device was found; otherwise the
             // list is ignored.
-            if (result.Code == CMResult.CM_RESULT.CM_SUCESS ||
+            if (result.Code == CMResult.CM_RESULT.CM_SUCCESS ||
                 (result.Type == CMResult.CM_RESULT_TYPE.WARNING && lstConnectedDevices.Count > 0))
             {
                 foreach (IConnectedDeviceInfo idevInfo in lstConnectedDevices)
                 {
                     // Only MSM devices are listed; the type check and the cast must both pass,
                     // since a device can report MSM_TYPE without being an MSMConnectedDeviceInfo.
-                    if (idevInfo.ConnectionType == CONNECTION_TYPE.MSM_TYPE)
+                    if (idevInfo.ConnectionType == CONNECTION_TYPE.CT_DIAG_MSM)
                     {
                         if(idevInfo as MSMConnectedDeviceInfo != null)
                         {
@@ -87,8 +87,8 @@ namespace obviro.mm.avt.QACTUtility.API
         {
             string strDeviceName = string.Format("QACT_v{0}.{1}.{2}.{3}", assemblyVer.Major, assemblyVer.Minor, assemblyVer.Build, assemblyVer.MinorRevision);
             // Initialize and configure application-wide logger
-            Diagnostics.Logging.LogLevels logLevel = Diagnostics.Logging.LogLevels.LOG_DEBUG;
-            Diagnostics.Logging.Logger logger = Diagnostics.Logging.Logger.Instance;
+            Diagnostics.Logging.LogLevels logLevel = Diagnostics.Logging.LogLevels.Debug;
+            Diagnostics.Logging.ILogger logger = Diagnostics.Logging.Logger.Instance;
             string logDir = "QACTLogs";
             string appVersion = "v" + assemblyVer.Major + "." + assemblyVer.Minor + "." + assemblyVer.Build + "." + assemblyVer.MinorRevision;
             // Logs at debug level with all trace sources enabled into the QACTLogs folder.
@@ -109,12 +109,12 @@ namespace obviro.mm.avt.QACTUtility.API
             List<IConnectedDeviceInfo> lstConnectedDevices = null;
             ConnectionManager conMgr;
             CMResult result = GetAllConnectedDevices(out conMgr, out lstConnectedDevices);
-            if (result.Code == CMResult.CM_RESULT.CM_SUCESS ||
+            if (result.Code == CMResult.CM_RESULT.CM_SUCCESS ||
                 (result.Type == CMResult.CM_RESULT_TYPE.WARNING && lstConnectedDevices.Count > 0))
             {
                 foreach (IConnectedDeviceInfo idevInfo in lstConnectedDevices)
                 {
-                    if (idevInfo.ConnectionType == CONNECTION_TYPE.MSM_TYPE)
+                    if (idevInfo.ConnectionType == CONNECTION_TYPE.CT_DIAG_MSM)
                     {
                         if(idevInfo as MSMConnectedDeviceInfo != null)
                         {

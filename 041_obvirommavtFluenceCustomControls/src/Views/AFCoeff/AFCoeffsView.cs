@@ -1,15 +1,10 @@
-using GraphControlCS;
 using obviro.mm.avt.FeaturePluginHost;
 using obviro.mm.avt.FluenceCustomControls.Properties;
 using obviro.mm.avt.GenericControls.GraphViewV2;
-using obviro.mm.avt.ParamInterfaceLib;
-using obviro.mm.avt.Session;
-using obviro.mm.avt.Utilities.Utility;
 using System;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
-using ZedGraph;
 
 
 namespace obviro.mm.avt.FluenceCustomControls.Views.AFCoeff

@@ -1,7 +1,5 @@
 using System.Linq.Expressions;
-using FP_Framework;
 using System.ComponentModel;
-using PropertyEditorControls;
 
 
 namespace obviro.mm.avt.FluenceCustomControls.Views.AFCoeff

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using obviro.mm.avt.UtilityLib.Common;
+using static obviro.mm.avt.UtilityLib.Common;
 using obviro.mm.avt.UtilityLib.ConverterUtility;
 
 namespace obviro.mm.avt.CodecFeaturePlugin.CalibrationView.ViewModels

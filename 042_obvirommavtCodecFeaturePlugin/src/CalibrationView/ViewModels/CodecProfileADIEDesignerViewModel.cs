@@ -5,7 +5,7 @@ using obviro.mm.avt.FeaturePluginHost;
 using obviro.mm.avt.GenericControls.CalibrationView;
 using obviro.mm.avt.GenericControls.Utility.XmlParser;
 using obviro.mm.avt.UtilityLib;
-using obviro.mm.avt.UtilityLib.Common;
+using static obviro.mm.avt.UtilityLib.Common;
 using obviro.mm.avt.UtilityLib.ModuleDefinitionNS;
 using System;
 using System.Collections.Generic;

@@ -18,16 +18,16 @@ namespace obviro.mm.avt.GenericControls.GenericTreeViewEx.ConfigurableViews
     internal static class Constants
     {
         public static Dictionary<DISPLAY_TYPE, string> DisplayTypeToReadableTextMap = new Dictionary<DISPLAY_TYPE, string>() { 
-            { DISPLAY_TYPE.BIT_FIELD, "Bit Field" } ,
-            { DISPLAY_TYPE.HEX_VALUE, "QFormatted Value" },
-            { DISPLAY_TYPE.CHECK_BOX, "CheckBox" }, 
-            { DISPLAY_TYPE.DB_TEXT_BOX, "DB TextBox" }, 
-            { DISPLAY_TYPE.DROP_DOWN, "DropDown" },
-            { DISPLAY_TYPE.RAW_DUMP, "Raw Dump" },
-            { DISPLAY_TYPE.BINARY_FILE, "Binary File" },
+            { DISPLAY_TYPE.BITFIELD, "Bit Field" } ,
+            { DISPLAY_TYPE.QFORMATTED_VALUE, "QFormatted Value" },
+            { DISPLAY_TYPE.CHECKBOX, "CheckBox" }, 
+            { DISPLAY_TYPE.DB_TEXTBOX, "DB TextBox" }, 
+            { DISPLAY_TYPE.DROPDOWN, "DropDown" },
+            { DISPLAY_TYPE.DUMP, "Raw Dump" },
+            { DISPLAY_TYPE.FILE, "Binary File" },
             { DISPLAY_TYPE.SLIDER, "Slider" },
-            { DISPLAY_TYPE.TEXT_BOX, "TextBox" },
-            { DISPLAY_TYPE.FORMULA_TEXT_BOX, "Formula TextBox" },
+            { DISPLAY_TYPE.TEXTBOX, "TextBox" },
+            { DISPLAY_TYPE.FORMULA, "Formula TextBox" },
         };
     }
 }

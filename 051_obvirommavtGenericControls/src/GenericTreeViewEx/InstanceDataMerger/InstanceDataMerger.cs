@@ -215,7 +215,7 @@ namespace obviro.mm.avt.GenericControls.GenericTreeViewEx.InstanceDataMerger
                 // Appends to the caller's message instead of replacing it, adding the exception
                 // message and stack trace.
                 msg += ex.Message + "\r\n" + ex.StackTrace;
-                m_logger.Log(LogMsgTypes.eMsgException, LOG_TAG, string.Format("Encountered an issue when Merging Data for a xml instance with Message = {0}", msg));
+                m_logger.Log(LogMsgTypes.Error, LOG_TAG, string.Format("Encountered an issue when Merging Data for a xml instance with Message = {0}", msg));
                 return false;
             }
 

@@ -40,7 +40,7 @@ namespace obviro.mm.avt.GenericControls.GenericTreeViewEx.InstanceDataMerger
 
                 // Exceptions are logged and swallowed, so Candidates can come back partially
                 // filled or empty instead of the constructor failing.
-                Logger.Instance.LogEx(LogMsgTypes.eMsgException, this.GetType().Name, string.Format("Encountered Exception in Constructor with Message = {0}", e.Message), e.StackTrace);
+                Logger.Instance.LogEx(LogMsgTypes.Error, this.GetType().Name, string.Format("Encountered Exception in Constructor with Message = {0}", e.Message), e.StackTrace);
             }
         }
 
@@ -188,7 +188,7 @@ namespace obviro.mm.avt.GenericControls.GenericTreeViewEx.InstanceDataMerger
                     }
                     else
                     {
-                        Logger.Instance.Log(LogMsgTypes.eMsgException, this.GetType().Name, 
+                        Logger.Instance.Log(LogMsgTypes.Error, this.GetType().Name, 
                             "Same Key Alreay exists which is an error. Key = " + firstElementInTable.Key.Name + " Value = " + firstElementInTable.Value);
                     }
                 }

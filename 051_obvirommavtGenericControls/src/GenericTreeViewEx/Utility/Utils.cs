@@ -10,9 +10,9 @@ namespace obviro.mm.avt.GenericControls.GenericTreeViewEx.Utility
     {
         /// <summary>
         /// Refines the declared display type using the first child node only; any later children
-        /// are ignored. A RANGE_LIST child upgrades DETAIL to a drop-down, and a BITFIELD child
+        /// are ignored. A RANGE_LIST child upgrades TEXTBOX to DROPDOWN, and a BITFIELD child
         /// forces BITFIELD whatever the declared type. With no children, a non-empty Q-format value
-        /// turns DETAIL into QFORMAT.
+        /// turns TEXTBOX into QFORMATTED_VALUE.
         /// </summary>
         public static DISPLAY_TYPE GetDisplayTypeBasedOnChildNodes(IConfigElement configElement)
         {
@@ -22,9 +22,9 @@ namespace obviro.mm.avt.GenericControls.GenericTreeViewEx.Utility
 
                 // The RANGE_LIST check comes before BITFIELD, but both look at the same first
                 // child, so at most one of them can match.
-                if (configElement.DisplayType == DISPLAY_TYPE.DETAIL && child.Name.LocalName.Equals("RANGE_LIST"))
+                if (configElement.DisplayType == DISPLAY_TYPE.TEXTBOX && child.Name.LocalName.Equals("RANGE_LIST"))
                 {
-                    return DISPLAY_TYPE.DETAIL_WITH_DROP_DOWN;
+                    return DISPLAY_TYPE.DROPDOWN;
                 }
                 else if (child.Name.LocalName.Equals("BITFIELD"))
                 {
@@ -35,9 +35,9 @@ namespace obviro.mm.avt.GenericControls.GenericTreeViewEx.Utility
                     return configElement.DisplayType;
                 }
             }
-            else if (!string.IsNullOrEmpty(configElement.QFormatValue) && configElement.DisplayType == DISPLAY_TYPE.DETAIL)
+            else if (!string.IsNullOrEmpty(configElement.QFormatValue) && configElement.DisplayType == DISPLAY_TYPE.TEXTBOX)
             {
-                return DISPLAY_TYPE.QFORMAT;
+                return DISPLAY_TYPE.QFORMATTED_VALUE;
             }
             else
             {
@@ -55,9 +55,9 @@ namespace obviro.mm.avt.GenericControls.GenericTreeViewEx.Utility
             {
                 XElement child = configElementArray.Children.First<XElement>();
 
-                if (configElementArray.DisplayType == DISPLAY_TYPE.DETAIL && child.Name.LocalName.Equals("RANGE_LIST"))
+                if (configElementArray.DisplayType == DISPLAY_TYPE.TEXTBOX && child.Name.LocalName.Equals("RANGE_LIST"))
                 {
-                    return DISPLAY_TYPE.DETAIL_WITH_DROP_DOWN;
+                    return DISPLAY_TYPE.DROPDOWN;
                 }
                 else if (child.Name.LocalName.Equals("BITFIELD"))
                 {
@@ -68,9 +68,9 @@ namespace obviro.mm.avt.GenericControls.GenericTreeViewEx.Utility
                     return configElementArray.DisplayType;
                 }
             }
-            else if (!string.IsNullOrEmpty(configElementArray.QFormatValue) && configElementArray.DisplayType == DISPLAY_TYPE.DETAIL)
+            else if (!string.IsNullOrEmpty(configElementArray.QFormatValue) && configElementArray.DisplayType == DISPLAY_TYPE.TEXTBOX)
             {
-                return DISPLAY_TYPE.QFORMAT;
+                return DISPLAY_TYPE.QFORMATTED_VALUE;
             }
             else
             {

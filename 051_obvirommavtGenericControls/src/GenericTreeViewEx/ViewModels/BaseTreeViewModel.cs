@@ -7,7 +7,6 @@ using System.Windows;
 using System.Collections.ObjectModel;
 using obviro.mm.avt.GenericControls.GenericTreeViewEx.Utility;
 using System.Windows.Media;
-using obviro.mm.avt.GenericControls.GenericTreeViewEx.StaticDataPayloads;
 using obviro.mm.avt.GenericControls.GenericTreeViewEx.InstanceDataMerger;
 
 namespace obviro.mm.avt.GenericControls.GenericTreeViewEx.ViewModels

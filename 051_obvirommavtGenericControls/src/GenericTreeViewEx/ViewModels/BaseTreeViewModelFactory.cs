@@ -32,9 +32,9 @@ namespace obviro.mm.avt.GenericControls.GenericTreeViewEx.ViewModels
                 isHiddenElement = false;
 
                 DISPLAY_TYPE dispType = Utility.Utils.GetDisplayTypeBasedOnChildNodes(configElementArray);
-                // Only plain DETAIL arrays get the text-box node. Drop-down, bitfield and Q-format
+                // Only plain TEXTBOX arrays get the text-box node. Drop-down, bitfield and Q-format
                 // arrays all use the general array node.
-                if (dispType == DISPLAY_TYPE.DETAIL)
+                if (dispType == DISPLAY_TYPE.TEXTBOX)
                 {
                     return new ConfigElementArrayTextBoxTreeViewModel(configElementArray, parentNode);
                 }

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using obviro.mm.avt.UtilityLib.ParamDefinitionNS;
 using obviro.mm.avt.UtilityLib.ConverterUtility;
-using obviro.mm.avt.GenericControls.Utility.MVVM.ViewModel;
+using obviro.mm.avt.Diagnostics.Logging.LogViewControl;
 using System.Windows.Input;
 using obviro.mm.avt.GenericControls.GenericTreeViewEx.Utility;
 

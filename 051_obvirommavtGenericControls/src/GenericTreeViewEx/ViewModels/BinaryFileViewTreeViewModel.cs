@@ -4,7 +4,7 @@ using System.Linq;
 using obviro.mm.avt.UtilityLib.ParamDefinitionNS;
 using obviro.mm.avt.UtilityLib.ConverterUtility;
 using System.Windows.Input;
-using obviro.mm.avt.GenericControls.Utility.MVVM.ViewModel;
+using obviro.mm.avt.Diagnostics.Logging.LogViewControl;
 using Microsoft.Win32;
 using System.IO;
 using System.Windows;

@@ -4,7 +4,7 @@ using System.Windows;
 using obviro.mm.avt.GenericControls.GenericTreeViewEx.Utility;
 using obviro.mm.avt.UtilityLib.ParamDefinitionNS;
 using System.Xml.Linq;
-using obviro.mm.avt.GenericControls.Utility.MVVM.ViewModel;
+using obviro.mm.avt.Diagnostics.Logging.LogViewControl;
 using System.Text.RegularExpressions;
 using obviro.mm.avt.UtilityLib.ConverterUtility;
 using obviro.mm.avt.GenericControls.GenericTreeViewEx.InstanceDataMerger;
@@ -263,8 +263,8 @@ namespace obviro.mm.avt.GenericControls.GenericTreeViewEx.ViewModels
         {
             switch (elementType)
             {
-                case ELEMENT_TYPE.BYTE_HEX:
-                case ELEMENT_TYPE.BYTE_STRING:
+                case ELEMENT_TYPE.UINT8:
+                case ELEMENT_TYPE.INT8:
                     {
                         byte bitMask = ConverterUtils.ConvertStrValToByte(bitMaskStr);
                         string bitMaskLeading = Convert.ToString(bitMask, 2).PadLeft(8, '0');
@@ -280,8 +280,8 @@ namespace obviro.mm.avt.GenericControls.GenericTreeViewEx.ViewModels
                         // A zero mask gives -1 for both indexes, and Substring then throws.
                         return ("0x" + Convert.ToByte(retVal.Substring(bitStartIndex, bitLastIndex - bitStartIndex + 1), 2).ToString("X2"));
                     }
-                case ELEMENT_TYPE.SHORT_HEX:
-                case ELEMENT_TYPE.SHORT_STRING:
+                case ELEMENT_TYPE.UINT16:
+                case ELEMENT_TYPE.INT16:
                     {
                         ushort bitMask = ConverterUtils.ConvertStringToUI16(bitMaskStr);
                         string bitMaskLeading = Convert.ToString(bitMask, 2).PadLeft(16, '0');
@@ -294,8 +294,8 @@ namespace obviro.mm.avt.GenericControls.GenericTreeViewEx.ViewModels
                         // The byte and 64-bit cases build a "0x"-prefixed string here.
                         return ConverterUtils.ConvertIDUInt16ToStr(Convert.ToUInt16(retVal.Substring(bitStartIndex, bitLastIndex - bitStartIndex + 1), 2));
                     }
-                case ELEMENT_TYPE.INT32_ID:
-                case ELEMENT_TYPE.INT32_STRING:
+                case ELEMENT_TYPE.UINT32:
+                case ELEMENT_TYPE.INT32:
                     {
                         uint bitMask = ConverterUtils.ConvertStringToUI32(bitMaskStr);
                         string bitMaskLeading = (Convert.ToString(bitMask, 2)).PadLeft(32, '0');
@@ -306,8 +306,8 @@ namespace obviro.mm.avt.GenericControls.GenericTreeViewEx.ViewModels
                         string currentValStrBin = (Convert.ToString(currentVal, 2)).PadLeft(32, '0');
                         return ConverterUtils.ConvertIDUInt32ToStr(Convert.ToUInt32(currentValStrBin.Substring(bitStartIndex, bitLastIndex - bitStartIndex + 1), 2));
                     }
-                case ELEMENT_TYPE.INT64_ID:
-                case ELEMENT_TYPE.INT64_STRING:
+                case ELEMENT_TYPE.UINT64:
+                case ELEMENT_TYPE.INT64:
                     {
                         ulong bitMask = ConverterUtils.ConvertIDStrToUInt64(bitMaskStr);
                         string bitMaskLeading = Convert.ToString(((uint)((bitMask & (ulong)0xffffffff00000000) >> 32)), 2).PadLeft(32, '0')

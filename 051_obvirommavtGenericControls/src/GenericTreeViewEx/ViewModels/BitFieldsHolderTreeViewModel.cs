@@ -236,8 +236,8 @@ namespace obviro.mm.avt.GenericControls.GenericTreeViewEx.ViewModels
             {
                 switch (elementType)
                 {
-                    case ELEMENT_TYPE.BYTE_HEX:
-                    case ELEMENT_TYPE.BYTE_STRING:
+                    case ELEMENT_TYPE.UINT8:
+                    case ELEMENT_TYPE.INT8:
                         {
                             byte bitMask = ConverterUtils.ConvertStrValToByte(bitMaskStr);
                             // The mask is padded to full width so the position of its lowest set
@@ -260,8 +260,8 @@ namespace obviro.mm.avt.GenericControls.GenericTreeViewEx.ViewModels
                             byte newValue = (byte)((currentVal & ~bitMask) | newBitVal);
                             return "0x" + newValue.ToString("X2");
                         }
-                    case ELEMENT_TYPE.SHORT_HEX:
-                    case ELEMENT_TYPE.SHORT_STRING:
+                    case ELEMENT_TYPE.UINT16:
+                    case ELEMENT_TYPE.INT16:
                         {
                             ushort bitMask = ConverterUtils.ConvertStrValToUInt16(bitMaskStr);
                             string bitMaskLeading16 = Convert.ToString(bitMask, 2).PadLeft(16, '0');
@@ -276,8 +276,8 @@ namespace obviro.mm.avt.GenericControls.GenericTreeViewEx.ViewModels
                             ushort newValue16 = (ushort)((currentVal16 & ~bitMask) | newBitVal16);
                             return "0x" + newValue16.ToString("X4");
                         }
-                    case ELEMENT_TYPE.INT32_ID:
-                    case ELEMENT_TYPE.INT32_STRING:
+                    case ELEMENT_TYPE.UINT32:
+                    case ELEMENT_TYPE.INT32:
                         {
                             uint bitMask = ConverterUtils.ConvertIDStrToUInt32(bitMaskStr);
                             string bitMaskLeading = Convert.ToString(bitMask, 2).PadLeft(32, '0');
@@ -292,8 +292,8 @@ namespace obviro.mm.avt.GenericControls.GenericTreeViewEx.ViewModels
                             uint newValue = (currentVal & ~bitMask) | newBitVal;
                             return "0x" + newValue.ToString("X8");
                         }                    
-                    case ELEMENT_TYPE.INT64_ID:
-                    case ELEMENT_TYPE.INT64_STRING:
+                    case ELEMENT_TYPE.UINT64:
+                    case ELEMENT_TYPE.INT64:
                         {
                             ulong bitMask = ConverterUtils.ConvertIDStrToUInt64(bitMaskStr);
                             // The 64-bit mask is built from two 32-bit halves because

@@ -91,7 +91,7 @@ namespace obviro.mm.avt.GenericControls.GenericTreeViewEx.ViewModels
             double value = 0.0;
             // The setter is used so the linked value goes through the same validation and modified
             // events as a user edit.
-            if (_configElement.GetValueBasedOnDependent(ref value))
+            if (_configElement.GetValueBasedOnDependent(out value))
             {
                 bool success = _configElement.SetValue(value);
                 if (success)

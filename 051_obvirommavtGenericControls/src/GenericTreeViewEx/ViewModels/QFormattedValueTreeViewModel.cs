@@ -126,7 +126,7 @@ namespace obviro.mm.avt.GenericControls.GenericTreeViewEx.ViewModels
         protected override void ConfigElement_OnLinkedByElementChanged()
         {
             Double valueBasedOnDependent = 0;
-            if (_configElement.GetValueBasedOnDependent(ref valueBasedOnDependent))
+            if (_configElement.GetValueBasedOnDependent(out valueBasedOnDependent))
             {
                 bool isValueSet = _configElement.SetValue(valueBasedOnDependent);
                 if (isValueSet)

@@ -2,6 +2,7 @@ using System;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Windows.Input;
+using obviro.mm.avt.Diagnostics.Logging.LogViewControl;
 
 namespace obviro.mm.avt.GenericControls.PanelView.ViewModels
 {

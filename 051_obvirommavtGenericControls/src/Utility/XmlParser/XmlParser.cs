@@ -7,9 +7,7 @@ using System.Linq;
 using System.Windows.Controls;
 using System.Windows;
 using System.Globalization;
-using obviro.mm.avt.UtilityLib.FileOperationUtility;
 using obviro.mm.avt.UtilityLib.ConverterUtility;
-using obviro.mm.avt.Utility.Utility;
 using obviro.mm.avt.Diagnostics.Logging;
 
 namespace obviro.mm.avt.GenericControls.Utility.XmlParser

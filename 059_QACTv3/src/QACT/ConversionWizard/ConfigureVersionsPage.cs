@@ -18,7 +18,7 @@ namespace QACT.ConversionWizard
         private AcdbVersion_CW m_toVersion = null;
         private ConversionType_CW m_convType;
 
-        private QACT.QACTView.QACT_VERSION m_versionType = QACT.QACTView.QACT_VERSION.unknown;
+        private QACT.QACTView.QACT_VERSION m_versionType = QACT.QACTView.QACT_VERSION.INVALID_VER;
         private FileType_CW m_fileType = FileType_CW.NONE;
         private ConversionsListDelegate GetConversionsListforSWP;
         private List<FileInfo_CW> m_fileTypeVersionInfo;
@@ -188,7 +188,7 @@ namespace QACT.ConversionWizard
 
             //if the v3 workspace has same version as input
             // i.e. not doing any conversion nothing to do
-            if (m_versionType == QACT.QACTView.QACT_VERSION.V3)
+            if (m_versionType == QACT.QACTView.QACT_VERSION.QACT_V3)
             {
                 if (m_convType == ConversionType_CW.WORKSPACE_TO_ACDB)
                 {
@@ -696,7 +696,7 @@ namespace QACT.ConversionWizard
                 if (m_fileType == FileType_CW.WORKSPACE)
                 {
                     // check the output dir
-                    if (m_versionType == QACT.QACTView.QACT_VERSION.V3)
+                    if (m_versionType == QACT.QACTView.QACT_VERSION.QACT_V3)
                     {
                         CheckOutputDir();
                     }

@@ -30,7 +30,7 @@ namespace QACT.ConversionWizard
         private bool m_isFileOpened = false;
         private bool m_redirectToSummary = false;
         private bool m_isConversionSuccess = false;
-        private QACT_VERSION m_acdbVersion = QACT_VERSION.unknown;
+        private QACT_VERSION m_acdbVersion = QACT_VERSION.INVALID_VER;
         private ConversionType_CW m_convType = default(ConversionType_CW);
         private bool m_isConvertSWP = false;
         private bool m_isConvertCodec = false;
@@ -230,7 +230,7 @@ namespace QACT.ConversionWizard
                         ConfigureVersionsPage configPage = (ConfigureVersionsPage)curPage;
                         // The target version, conversion flags and output name are copied only for
                         // V3 files. For other versions they keep their earlier values.
-                        if (configPage.VersionType == QACT_VERSION.V3)
+                        if (configPage.VersionType == QACT_VERSION.QACT_V3)
                         {
                             m_toVersion = configPage.ToVersion;
                             m_isConvertSWP = configPage.IsConvertSWP;
@@ -293,7 +293,7 @@ namespace QACT.ConversionWizard
             m_buttonCancel.Enabled = false;
             UpdateCursorStatus(Cursors.WaitCursor);
             // Perform the conversion
-            if (m_acdbVersion == QACT_VERSION.V3)
+            if (m_acdbVersion == QACT_VERSION.QACT_V3)
             {
                 bool convertFileStatus = true;
                 string convertFileMsg = "";
@@ -461,7 +461,7 @@ namespace QACT.ConversionWizard
             // Based on the Acdb Version Type do the action
             switch (m_acdbVersion)
             {
-                case QACT_VERSION.V3:
+                case QACT_VERSION.QACT_V3:
                     OpenAndConfigureV3Conversion(configurePage);
                     break;
                 // Any version other than V3 sets the redirect flag, which stops the Next handler

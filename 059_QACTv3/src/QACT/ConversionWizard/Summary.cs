@@ -24,7 +24,7 @@ namespace QACT.ConversionWizard
             {
                 // For V3, plain text is wrapped in a minimal RTF group so RTF control words inside
                 // it are rendered; other versions show it literally.
-                if (acdbVersion == QACT.QACTView.QACT_VERSION.V3)
+                if (acdbVersion == QACT.QACTView.QACT_VERSION.QACT_V3)
                 {
                     string str = "{\\rtf1\\ansi ";
                     str += summary;

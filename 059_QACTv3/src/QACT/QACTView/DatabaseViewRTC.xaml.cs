@@ -6,7 +6,6 @@ using System.Xml;
 using System.Windows.Controls;
 using System.Windows.Input;
 using obviro.mm.avt.QACT.Controller;
-using com.obviro.mm.avt.qact.ACDBFileManagerNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
 using obviro.mm.avt.UtilityLib.ConverterUtility;
@@ -15,7 +14,6 @@ using obviro.mm.avt.FeaturePlugin;
 using obviro.mm.avt.FeaturePluginHost;
 using System.Windows.Media;
 using System.Diagnostics;
-using DSP_Session;
 using obviro.mm.avt.Diagnostics.Logging;
 
 

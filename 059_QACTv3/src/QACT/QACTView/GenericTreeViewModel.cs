@@ -4,7 +4,6 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Windows;
 using System.Xml;
-using QACT.QACTModel;
 
 namespace QACT.QACTView
 {

@@ -17,7 +17,6 @@ using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
 using ResourcesLibrary;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataProcessor;
 using System.Windows.Input;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.CommandLineInterfaceNS;
 using obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin;
 using QACT.QACTView.DnDTopologyViewControls;
 using obviro.mm.avt.FeaturePluginHost;
@@ -107,7 +106,7 @@ namespace QACT.QACTView
                 this.m_offlinePanel.Visibility = System.Windows.Visibility.Visible;
                 this.m_rtcPanel.Visibility = System.Windows.Visibility.Collapsed;
 
-                this.m_audioRecordingUserCtrl = new AudioUseCaseCtrl(AUDIO_USECASE.RECORDING, this.m_viewContext, controller);
+                this.m_audioRecordingUserCtrl = new AudioUseCaseCtrl(AUDIO_USECASE.RECORD, this.m_viewContext, controller);
                 this.m_audioPlaybackUserCtrl = new AudioUseCaseCtrl(AUDIO_USECASE.PLAYBACK, this.m_viewContext, controller);
                 this.m_voiceUserCtrl = new VoiceUseCaseCtrl(this.m_viewContext, controller);
 
@@ -680,7 +679,7 @@ namespace QACT.QACTView
             }
             else if (dir == DIRECTION.TX)
             {
-                audioUsecase = AUDIO_USECASE.RECORDING;
+                audioUsecase = AUDIO_USECASE.RECORD;
                 prefixStr = AUDIO_RECORDING_USECASE;
             }
 
@@ -709,7 +708,7 @@ namespace QACT.QACTView
                     MessageBox.Show(errMessage, "Error", MessageBoxButton.OK, MessageBoxImage.Error);
                     return topologyId.ToString();
                 }
-                audioUsecase = AUDIO_USECASE.RECORDING;
+                audioUsecase = AUDIO_USECASE.RECORD;
                 dir = DIRECTION.TX;
                 prefixStr = AUDIO_RECORDING_USECASE;
             }

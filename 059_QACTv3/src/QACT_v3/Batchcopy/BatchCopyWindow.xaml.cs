@@ -11,7 +11,6 @@ using obviro.mm.avt.GenericControls.Windows;
 using System.Collections.Generic;
 using System.Windows.Controls.Primitives;
 using obviro.mm.avt;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS.SessionManager;
 using System.Windows.Markup;
 
 

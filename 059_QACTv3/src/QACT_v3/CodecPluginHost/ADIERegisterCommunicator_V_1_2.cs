@@ -7,7 +7,6 @@ using System.Reflection;
 using System.Windows;
 
 using QACT_v3.CodecPluginHost;
-using obviro.mm.avt.QACT.ConnectionConfig;
 using obviro.mm.avt.QACT.ConnectionManager;
 using obviro.mm.avt.Diagnostics.Logging;
 using obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin;

@@ -10,13 +10,13 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS.ACDBV3Fi
     public class ACDBFileTypes
     {
         /// <summary>
-        /// BitConverter uses machine byte order; on little-endian hosts the first tag character
-        /// becomes the lowest byte.
+        /// Constants, so that they can be used as case labels: each is the tag's four ASCII
+        /// characters read as a little-endian number, the first character in the lowest byte.
         /// </summary>
-        public static readonly uint GLOBAL = BitConverter.ToUInt32(Encoding.ASCII.GetBytes("GCDB"), 0);
-        public static readonly uint CODEC = BitConverter.ToUInt32(Encoding.ASCII.GetBytes("CCDB"), 0);
-        public static readonly uint AUDIOVOICE = BitConverter.ToUInt32(Encoding.ASCII.GetBytes("AVDB"), 0);
-        public static readonly uint AMDB = BitConverter.ToUInt32(Encoding.ASCII.GetBytes("AMDB"), 0);
-        public static readonly uint WHDB = BitConverter.ToUInt32(Encoding.ASCII.GetBytes("WHDB"), 0);            
+        public const uint GLOBAL = 0x42444347;      // "GCDB"
+        public const uint CODEC = 0x42444343;       // "CCDB"
+        public const uint AUDIOVOICE = 0x42445641;  // "AVDB"
+        public const uint AMDB = 0x42444D41;        // "AMDB"
+        public const uint WHDB = 0x42444857;        // "WHDB"
     }
 }

@@ -1,7 +1,6 @@
 using System;
 using System.Text;
 
-using FTRTFTAuxiliaryLib;
 
 namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataProcessor
 {

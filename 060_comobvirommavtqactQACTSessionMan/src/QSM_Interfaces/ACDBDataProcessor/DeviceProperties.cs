@@ -120,13 +120,13 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataPro
                 // Any direction other than RECORD, including NONE and LOW_POWER, is looked up in
                 // the audio playback area.
                 AREA areaVal = 0;
-                if (dev_dir == DIRECTION.RECORD)
+                if (dev_dir == DIRECTION.TX)
                 {
-                    areaVal = AREA.AUDIO_RECORD;
+                    areaVal = AREA.AUDIO_COPP_TX;
                 }
                 else
                 {
-                    areaVal = AREA.AUDIO_PLAYBACK;
+                    areaVal = AREA.AUDIO_COPP_RX;
                 }
                 if (defManager != null)
                 {
@@ -153,13 +153,13 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataPro
             TopologyDefinitionNS.TopologyDefinition topDef = null;
             AREA areaVal = 0;
             // As with audio, every direction but RECORD maps to the voice playback area.
-            if (dev_dir == DIRECTION.RECORD)
+            if (dev_dir == DIRECTION.TX)
             {
-                areaVal = AREA.VOICE_RECORD;
+                areaVal = AREA.VOICE_COPP_TX;
             }
             else
             {
-                areaVal = AREA.VOICE_PLAYBACK;
+                areaVal = AREA.VOICE_COPP_RX;
             }
             if (defManager != null)
             {
@@ -196,13 +196,13 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataPro
             // Unlike the other checks, this one uses defManager without a null test. The caller
             // only guards it at the top of ValidateProperties.
             defManager.GetAreaDefinitions(out areaDefs);
-            if (dev_dir == DIRECTION.RECORD)
+            if (dev_dir == DIRECTION.TX)
             {
                 // This is a substring match, so every area whose name contains AFE_TX counts, not
                 // just one exact area.
                 list = areaDefs.AreaDefs.FindAll(x => x.AreaName.Contains("AFE_TX"));
             }
-            else if (dev_dir == DIRECTION.PLAYBACK)
+            else if (dev_dir == DIRECTION.RX)
             {
                 list = areaDefs.AreaDefs.FindAll(x => x.AreaName.Contains("AFE_RX"));
             }
@@ -264,17 +264,17 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataPro
         /// </summary>
         private DIRECTION GetDirectionFromMask(uint dirMask)
         {
-            DIRECTION dev_dir = DIRECTION.NONE;
+            DIRECTION dev_dir = DIRECTION.UNKNOWN;
             switch (dirMask)
             {
                 case 2:
                     {
-                        dev_dir = DIRECTION.RECORD;
+                        dev_dir = DIRECTION.TX;
                         break;
                     }
                 case 1:
                     {
-                        dev_dir = DIRECTION.PLAYBACK;
+                        dev_dir = DIRECTION.RX;
                         break;
                     }
                 case 4:
@@ -416,7 +416,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataPro
         {
             // DeviceSpecificInfo takes priority. The dedicated direction property is read only
             // when it is absent.
-            DIRECTION dev_dir = DIRECTION.NONE;
+            DIRECTION dev_dir = DIRECTION.UNKNOWN;
             DeviceSpecificInfo devSpecInfo = 
                 (DeviceSpecificInfo)this.GetPropertyData(0x113B7);
 
@@ -432,7 +432,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataPro
                     QSM_RESULT result = devSpecInfo.parsePayload(defInfo);
                     // A parse failure reports NONE rather than a partly parsed mask.
                     if (result != QSM_RESULT.SUCCESS)
-                        return DIRECTION.NONE;
+                        return DIRECTION.UNKNOWN;
                 }
             }
 

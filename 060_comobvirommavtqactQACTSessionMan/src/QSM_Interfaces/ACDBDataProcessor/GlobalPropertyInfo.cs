@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using com.ACDBDataProcessor;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
 using ResourcesLibrary;
@@ -170,10 +169,10 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataPro
             {
                 switch (pId)
                 {
-                    case PIDsDefines.AUDSTRM_TOPID:
+                    case ACDBV3GlobalPropertyPIDS.AUDPROC_STRM_TOPID:
                         isQwspRequired = IsQwspRequired_AudStrmTopId(defManager);
                         break;
-                    case PIDsDefines.AVCS_OPENDSP_SEQ_INFO:
+                    case ACDBV3GlobalPropertyPIDS.AVCS_TOPOLOGY_INFO_GLOBAL_PROPERTY:
                         isQwspRequired = IsQwspRequired_AVCSOpenDSPSeqInfo(defManager);
                         break;
                     default:
@@ -200,7 +199,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataPro
         /// </summary>
         public AppTypeInfoList GetAppTypeList()
         {
-            PropertyData PropDataInfo = GetPropertyData(PIDsDefines.APPTYPE_INFO);
+            PropertyData PropDataInfo = GetPropertyData(ACDBV3GlobalPropertyPIDS.APPTYPE_INFO);
             if (PropDataInfo != null)
             {
                 return (AppTypeInfoList)PropDataInfo;
@@ -215,7 +214,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataPro
 
             List<AppTypeInfo> AppTypeList = new List<AppTypeInfo>();
 
-            PropertyData PropDataInfo = GetPropertyData(PIDsDefines.APPTYPE_INFO);
+            PropertyData PropDataInfo = GetPropertyData(ACDBV3GlobalPropertyPIDS.APPTYPE_INFO);
             if (PropDataInfo != null)
             {
                 AppTypeInfoList gblAppTypeList;
@@ -235,7 +234,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataPro
         /// </summary>
         public AudioTopologyList GetAudioPoppTopologyList()
         {
-            PropertyData PropDataInfo = GetPropertyData(PIDsDefines.AUDSTRM_TOPID);
+            PropertyData PropDataInfo = GetPropertyData(ACDBV3GlobalPropertyPIDS.AUDPROC_STRM_TOPID);
             if (PropDataInfo != null)
             {
                 return (AudioTopologyList)PropDataInfo;
@@ -248,7 +247,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataPro
         /// </summary>
         public VolumeLevels GetAudioVolumeLevels()
         {
-            PropertyData PropDataInfo = GetPropertyData(PIDsDefines.VOLPATH_ADM_VOLNAME_INFO);
+            PropertyData PropDataInfo = GetPropertyData(ACDBV3GlobalPropertyPIDS.AUD_VOL_STEPS);
             if (PropDataInfo != null)
             {
                 return (VolumeLevels)PropDataInfo;
@@ -261,7 +260,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataPro
         /// </summary>
         public VolumeLevels GetVoiceVolumeLevels()
         {
-            PropertyData PropDataInfo = GetPropertyData(PIDsDefines.VOLPATH_MVM_VOLNAME_INFO);
+            PropertyData PropDataInfo = GetPropertyData(ACDBV3GlobalPropertyPIDS.VOC_VOL_STEPS);
             if (PropDataInfo != null)
             {
                 return (VolumeLevels)PropDataInfo;
@@ -275,7 +274,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataPro
         /// </summary>
         public VfsidGlobalConfigDataList GetVfsidGlobalConfigData()
         {
-            PropertyData PropDataInfo = GetPropertyData(PIDsDefines.LIVEVOICE_VFSID_GLB_INFO);
+            PropertyData PropDataInfo = GetPropertyData(ACDBV3GlobalPropertyPIDS.VFSID_GLB_CONFIG);
             if (PropDataInfo != null)
             {
                 return (VfsidGlobalConfigDataList)PropDataInfo;
@@ -288,7 +287,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataPro
         /// </summary>
         public LsmAppTypeInfoList GetLsmAppTypeList()
         {
-            PropertyData PropDataInfo = GetPropertyData(PIDsDefines.LSM_APPTYPE_INFO);
+            PropertyData PropDataInfo = GetPropertyData(ACDBV3GlobalPropertyPIDS.LSMAPPTYPE_GLOBAL_PROPERTY);
             if (PropDataInfo != null)
             {
                 return (LsmAppTypeInfoList)PropDataInfo;
@@ -301,7 +300,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataPro
         /// </summary>
         internal bool SetCustomizedTopMetaDataInfo(CustomizedTopologyMetaDataStruct customizedTopologyMetaDataStruct)
         {
-            return SetPropertyData(PIDsDefines.CUSTOMIZED_TOP_METADATA, customizedTopologyMetaDataStruct);
+            return SetPropertyData(ACDBV3GlobalPropertyPIDS.CUSTOMIZED_TOPOLOGY_META_DATA_GLOBAL_PROPERTY, customizedTopologyMetaDataStruct);
         }
 
         /// <summary>
@@ -310,7 +309,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataPro
         /// <returns>CustomizedTopologyMetaDataStruct</returns>
         public CustomizedTopologyMetaDataStruct GetCustomizedTopMetaDataInfo()
         {
-            PropertyData PropDataInfo = GetPropertyData(PIDsDefines.CUSTOMIZED_TOP_METADATA);
+            PropertyData PropDataInfo = GetPropertyData(ACDBV3GlobalPropertyPIDS.CUSTOMIZED_TOPOLOGY_META_DATA_GLOBAL_PROPERTY);
             if (PropDataInfo != null)
             {
                 return (CustomizedTopologyMetaDataStruct)PropDataInfo;
@@ -324,7 +323,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataPro
         /// </summary>
         internal bool SetAVCSTopInfo(AVCSTopologySeqInfo topologySeqInfo)
         {
-            return SetPropertyData(PIDsDefines.AVCS_OPENDSP_SEQ_INFO, topologySeqInfo);
+            return SetPropertyData(ACDBV3GlobalPropertyPIDS.AVCS_TOPOLOGY_INFO_GLOBAL_PROPERTY, topologySeqInfo);
         }
 
         /// <summary>
@@ -332,21 +331,21 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataPro
         /// </summary>
         internal bool SetAVCSTopInfoWithInstance(AVCSTopoSeqWithInstanceInfo topologySeqInfo)
         {
-            return SetPropertyData(PIDsDefines.AVCS_OPENDSP_SEQ_INFO_WITH_INSTANCE, topologySeqInfo);
+            return SetPropertyData(ACDBV3GlobalPropertyPIDS.AVCS_TOPOLOGY_INFO_GLOBAL_PROPERTY_V2, topologySeqInfo);
         }
         /// <summary>
         /// This method sets AVCS open topology Info
         /// </summary>
         internal bool SetAVCSTopInfoWithProcID(AVCSTopoSeqWithProcIDInfo topologySeqInfo)
         {
-            return SetPropertyData(PIDsDefines.AVCS_OPENDSP_SEQ_INFO_WITH_PROCID, topologySeqInfo);
+            return SetPropertyData(ACDBV3GlobalPropertyPIDS.AVCS_TOPOLOGY_INFO_GLOBAL_PROPERTY_V3, topologySeqInfo);
         }
         /// <summary>
         /// This method return AVCS Open Topology Information
         /// </summary>
         public AVCSTopologySeqInfo GetAVCSTopInfo()
         {
-            PropertyData PropDataInfo = GetPropertyData(PIDsDefines.AVCS_OPENDSP_SEQ_INFO);
+            PropertyData PropDataInfo = GetPropertyData(ACDBV3GlobalPropertyPIDS.AVCS_TOPOLOGY_INFO_GLOBAL_PROPERTY);
             if (PropDataInfo != null)
             {
                 return (AVCSTopologySeqInfo)PropDataInfo;
@@ -360,7 +359,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataPro
         /// </summary>
         public AVCSTopoSeqWithInstanceInfo GetAVCSTopInfoWithInstance()
         {
-            PropertyData PropDataInfo = GetPropertyData(PIDsDefines.AVCS_OPENDSP_SEQ_INFO_WITH_INSTANCE);
+            PropertyData PropDataInfo = GetPropertyData(ACDBV3GlobalPropertyPIDS.AVCS_TOPOLOGY_INFO_GLOBAL_PROPERTY_V2);
             if (PropDataInfo != null)
             {
                 return (AVCSTopoSeqWithInstanceInfo)PropDataInfo;
@@ -375,7 +374,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataPro
         /// </summary>
         public AVCSTopoSeqWithProcIDInfo GetAVCSTopInfoWithProcID()
         {
-            PropertyData PropDataInfo = GetPropertyData(PIDsDefines.AVCS_OPENDSP_SEQ_INFO_WITH_PROCID);
+            PropertyData PropDataInfo = GetPropertyData(ACDBV3GlobalPropertyPIDS.AVCS_TOPOLOGY_INFO_GLOBAL_PROPERTY_V3);
             if (PropDataInfo != null)
             {
                 return (AVCSTopoSeqWithProcIDInfo)PropDataInfo;
@@ -430,7 +429,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataPro
         /// </summary>
         public CustomCVDCombinationsList GetCustomCVDConfigData()
         {
-            PropertyData PropDataInfo = GetPropertyData(PIDsDefines.CUSTOM_CVD_COMBINATIONS);
+            PropertyData PropDataInfo = GetPropertyData(ACDBV3GlobalPropertyPIDS.CUSTOM_CVD_COMBINATIONS_GLOBAL_PROPERTY);
             if (PropDataInfo != null)
             {
                 return (CustomCVDCombinationsList)PropDataInfo;
@@ -443,7 +442,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataPro
         /// </summary>
         public bool IsInstanceIDsupported() 
         {
-            PropertyData PropDataInfo = GetPropertyData(PIDsDefines.AVCS_OPEN_DSP_SEQ_INFO_WITH_INSTANCE_ID_SUPPORTED);
+            PropertyData PropDataInfo = GetPropertyData(ACDBV3GlobalPropertyPIDS.INSTANCE_ID_GLOBAL_PROPERTY_INFO);
 
             if (PropDataInfo != null)
             {
@@ -456,7 +455,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataPro
         /// </summary>
         public bool ProcIDSupported()
         {
-            PropertyData PropDataInfo = GetPropertyData(PIDsDefines.AVCS_OPENDSP_SEQ_INFO_WITH_PROCID);
+            PropertyData PropDataInfo = GetPropertyData(ACDBV3GlobalPropertyPIDS.AVCS_TOPOLOGY_INFO_GLOBAL_PROPERTY_V3);
 
             if (PropDataInfo != null)
             {

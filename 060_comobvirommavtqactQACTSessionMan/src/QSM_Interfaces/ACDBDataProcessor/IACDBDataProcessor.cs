@@ -1,12 +1,9 @@
 using System;
-using com.obviro.mm.avt.sf.CalLib;
 using obviro.mm.avt.UtilityLib.TopologyDefinitionNS;
 using obviro.mm.avt.UtilityLib.ModuleDefinitionNS;
 using obviro.mm.avt.UtilityLib.ParamDefinitionNS;
-using com.obviro.mm.avt.sf.CalLib.FixedPointConverter;
 using obviro.mm.avt.UtilityLib;
 using obviro.mm.avt.UtilityLib.Enums;
-using obviro.mm.avt.UtilityLib.UseCaseDefinitionNS;
 using obviro.mm.avt.UtilityLib.AreaDefinitionNS;
 using qact = com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataProcessor;
 using System.Security.Cryptography;

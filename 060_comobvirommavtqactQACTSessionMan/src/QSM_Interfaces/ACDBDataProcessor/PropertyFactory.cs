@@ -3,37 +3,11 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Text;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
-using QsmAudioCalMetaInfo = com.obviro.mm.avt.qact.Metadata.AudioCalibration.AudioCalMetaInfo;
-using QsmConfigurationName = com.obviro.mm.avt.qact.Metadata.AudioCalibration.ConfigurationName;
-using QsmConfiguration = com.obviro.mm.avt.qact.Metadata.AudioCalibration.Configuration;
-using QsmConcreteParameter = com.obviro.mm.avt.qact.Metadata.AudioCalibration.ConcreteParameter;
-using QsmParameter = com.obviro.mm.avt.qact.Metadata.AudioCalibration.Parameter;
-using QsmParameterPoolConnection = com.obviro.mm.avt.qact.Metadata.AudioCalibration.ParameterPoolConnection;
-using QsmConfigFile = com.obviro.mm.avt.qact.Metadata.AudioCalibration.ConfigFile;
-using QsmParameterName = com.obviro.mm.avt.qact.Metadata.AudioCalibration.ParameterName;
-using QsmVoiceDatabaseInfo = com.obviro.mm.avt.qact.Metadata.AudioCalibration.VoiceDatabaseInfomation;
-using QsmVoiceModePoolGroupConnection = com.obviro.mm.avt.qact.Metadata.AudioCalibration.VoiceModePoolGroupConnection;
-using QsmVoiceDatabaseConnection = com.obviro.mm.avt.qact.Metadata.AudioCalibration.VoiceDatabaseConnection;
-using QsmDeviceConfigPool = com.obviro.mm.avt.qact.Metadata.AudioCalibration.DeviceConfigPool;
-using QsmVoiceModePool = com.obviro.mm.avt.qact.Metadata.AudioCalibration.VoiceModePool;
-using QsmConfigurationPool = com.obviro.mm.avt.qact.Metadata.AudioCalibration.ConfigurationPool;
-using QsmDeviceConfig = com.obviro.mm.avt.qact.Metadata.AudioCalibration.DeviceConfig;
-using QsmConfigName = com.obviro.mm.avt.qact.Metadata.AudioCalibration.ConfigurationName;
-using QsmConfigurationVersion = com.obviro.mm.avt.qact.Metadata.AudioCalibration.VoiceConfigurationDatabaseVersion;
-using QsmPerformanceMonitorInfo = com.obviro.mm.avt.qact.Metadata.AudioCalibration.PerformanceMonitorInfo;
-using QsmPerformanceMonitorCategory = com.obviro.mm.avt.qact.Metadata.AudioCalibration.PerformanceMonitorCategory;
-using com.obviro.mm.avt.qact.AudioCalibration;
-using com.obviro.mm.avt.qact.QACTMetaDataProcessorNS;
-using QsmDeviceSession = com.obviro.mm.avt.qact.Metadata.AudioCalibration.DeviceSession;
 using System.ComponentModel.Composition;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.QSM_Exceptions;
 using System.Xml.Linq;
 using System.ComponentModel.Composition.Hosting;
-using com.obviro.mm.avt.qact.utilities;
 using Microsoft.Win32;
 using System.Reflection;
-using com.obviro.mm.avt.qact.UtilityLib;
-using QsmSpkrProtParameter = com.obviro.mm.avt.qact.Metadata.AudioCalibration.SpeakerProtectionBinaryData;
 
 namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataProcessor
 {

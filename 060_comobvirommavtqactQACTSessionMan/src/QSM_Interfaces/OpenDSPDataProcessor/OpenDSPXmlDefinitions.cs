@@ -1,6 +1,5 @@
 using System.Xml;
 using ResourcesLibrary;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Utilities;
 
 namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.OpenDSPDataProcessor
 {

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Text;
 using obviro.mm.avt.UtilityLib.ConverterUtility;
 
-using obviro.mm.avt.UtilityLib.Common;
+using static obviro.mm.avt.UtilityLib.Common;
 
 namespace obviro.mm.avt.CodecPlugin.PathDesigner.ViewModels
 {

@@ -2,7 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Windows.Input;
 using System.Collections.ObjectModel;
-using obviro.mm.avt.UtilityLib.Common;
+using static obviro.mm.avt.UtilityLib.Common;
 using System.Collections.Generic;
 using obviro.mm.avt.CodecPlugin.PathDesigner.Views;
 using System.Linq;

@@ -1,4 +1,4 @@
-using obviro.mm.avt.UtilityLib.Common;
+using static obviro.mm.avt.UtilityLib.Common;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -1,4 +1,4 @@
-using obviro.mm.avt.UtilityLib.Common;
+using static obviro.mm.avt.UtilityLib.Common;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;

@@ -8,6 +8,7 @@ using System.Collections.ObjectModel;
 using System.Windows;
 using obviro.mm.avt.UtilityLib.ConverterUtility;
 using obviro.mm.avt.Diagnostics.Logging;
+using obviro.mm.avt.Diagnostics.Logging.LogViewControl;
 using obviro.mm.avt.CodecPluginHost;
 
 namespace obviro.mm.avt.CodecPlugin.RealtimeTuning.ViewModels

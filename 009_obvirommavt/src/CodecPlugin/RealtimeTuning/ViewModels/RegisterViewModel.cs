@@ -6,6 +6,7 @@ using System.ComponentModel;
 using System.Windows;
 using obviro.mm.avt.UtilityLib.ConverterUtility;
 using obviro.mm.avt.Diagnostics.Logging;
+using obviro.mm.avt.Diagnostics.Logging.LogViewControl;
 using obviro.mm.avt.CodecPluginHost;
 
 namespace obviro.mm.avt.CodecPlugin.RealtimeTuning.ViewModels

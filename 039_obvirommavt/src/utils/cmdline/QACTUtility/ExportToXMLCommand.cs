@@ -98,7 +98,7 @@ namespace obviro.mm.avt.utils.cmdline.QACTUtility
             // The export runs inside an offline session opened on the input file, so that session
             // must be created first.
             QSMResult resetStatus = ((IACDBDataProcessor)m_QSMObject).ExportTuningDataToXML(OutputFilePath);
-            if ( resetStatus.Code == QSM_RESULT.QSM_OK )
+            if ( resetStatus.Code == QSM_RESULT.SUCCESS )
             {
                 errorMessage = "Exported to xml file : " + OutputFilePath;
                 retVal = true;

@@ -147,12 +147,12 @@ namespace obviro.mm.avt.utils.cmdline.QACTUtility
             // These four indices locate the parameter within a running COPP or POPP session. The
             // service ID and PP ID come from get_active_ADSP_RTC_info.
             Dictionary<TABLE_INDEX, uint> tableIndDic = new Dictionary<TABLE_INDEX, uint>();
-            tableIndDic.Add(TABLE_INDEX.SERVICE_ID, ServiceID);
-            tableIndDic.Add(TABLE_INDEX.PP_ID, COPPorPOPPID);
-            tableIndDic.Add(TABLE_INDEX.MODULE_ID, MID);
-            tableIndDic.Add(TABLE_INDEX.PARAM_ID, PID);
+            tableIndDic.Add(TABLE_INDEX.AV_SERVICE_ID, ServiceID);
+            tableIndDic.Add(TABLE_INDEX.AV_HANDLE_ID, COPPorPOPPID);
+            tableIndDic.Add(TABLE_INDEX.MODULE, MID);
+            tableIndDic.Add(TABLE_INDEX.PARAM, PID);
             byte[] payload = null;
-            QACTRESULT qactResult = m_RTCController.GetDataRTC(RTC_MODULE_TYPE.AUDIO, tableIndDic, ref payload);
+            QACTRESULT qactResult = m_RTCController.GetDataRTC(RTC_MODULE_TYPE.AV, tableIndDic, ref payload);
             if (qactResult.Result == RESULT.SUCCESS )
             {
                 Payload = payload;

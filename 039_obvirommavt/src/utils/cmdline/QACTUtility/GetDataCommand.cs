@@ -240,14 +240,14 @@ namespace obviro.mm.avt.utils.cmdline.QACTUtility
             // device, module and parameter, and table 12 only by module and parameter.
             if (tableID == 38)
             {
-                tableIndDic.Add(TABLE_INDEX.DEVICE_ID, DeviceID);
-                tableIndDic.Add(TABLE_INDEX.MODULE_ID, MID);
-                tableIndDic.Add(TABLE_INDEX.PARAM_ID, PID);
+                tableIndDic.Add(TABLE_INDEX.DEVICE, DeviceID);
+                tableIndDic.Add(TABLE_INDEX.MODULE, MID);
+                tableIndDic.Add(TABLE_INDEX.PARAM, PID);
                 Indices indices = new Indices(tableIndDic);
                 byte[] resultPayload;
                 QSMResult subResult = ((IACDBDataProcessor)m_QSMObject).GetData(tableID, indices, out resultPayload);
 
-                if (subResult.Code != QSM_RESULT.QSM_OK)
+                if (subResult.Code != QSM_RESULT.SUCCESS)
                 {
                     errorMessage = subResult.LogMessage;
                     return false;
@@ -268,7 +268,7 @@ namespace obviro.mm.avt.utils.cmdline.QACTUtility
                         uint nEventID = BitConverter.ToUInt32(resultPayload, offset);
                         if (nEventID == EventID)
                         {
-                            PID_Variable_Type = ELEMENT_TYPE.Uint32;
+                            PID_Variable_Type = ELEMENT_TYPE.UINT32;
                             // The value sits 4 bytes after the matching event ID and is always
                             // printed as a Uint32.
                             PID_Variable_Offset = offset + 4;
@@ -291,7 +291,7 @@ namespace obviro.mm.avt.utils.cmdline.QACTUtility
                     IModuleDefinition mDef = null;
                     QSM_RESULT result = m_QSMObject.WHSDataProcessorHandle.GetModuleDefinition(MID, out mDef);
 
-                    if (result != QSM_RESULT.QSM_OK)
+                    if (result != QSM_RESULT.SUCCESS)
                     {
                         errorMessage = subResult.LogMessage;
                         return false;
@@ -318,14 +318,14 @@ namespace obviro.mm.avt.utils.cmdline.QACTUtility
             }
             else if (tableID == 12)
             {
-                tableIndDic.Add(TABLE_INDEX.MODULE_ID, MID);
-                tableIndDic.Add(TABLE_INDEX.PARAM_ID, PID);
+                tableIndDic.Add(TABLE_INDEX.MODULE, MID);
+                tableIndDic.Add(TABLE_INDEX.PARAM, PID);
                 Indices indices = new Indices(tableIndDic);
 
                 byte[] resultPayload;
                 QSMResult qResult = ((IACDBDataProcessor)m_QSMObject).GetData(tableID, indices, out resultPayload);
 
-                if (qResult.Code != QSM_RESULT.QSM_OK)
+                if (qResult.Code != QSM_RESULT.SUCCESS)
                 {
                     errorMessage = qResult.LogMessage;
                     return false;
@@ -334,7 +334,7 @@ namespace obviro.mm.avt.utils.cmdline.QACTUtility
                 IModuleDefinition mDef = null;
                 QSM_RESULT result = m_QSMObject.WHSDataProcessorHandle.GetModuleDefinition(MID, out mDef);
 
-                if (result != QSM_RESULT.QSM_OK)
+                if (result != QSM_RESULT.SUCCESS)
                 {
                     errorMessage = qResult.LogMessage;
                     return false;
@@ -368,21 +368,21 @@ namespace obviro.mm.avt.utils.cmdline.QACTUtility
         {
             // Only these four element types print anything. Any other type leaves OutputMessage
             // unchanged and still returns true. Every value is formatted as eight hex digits.
-            if (PID_Variable_Type == ELEMENT_TYPE.Uint8)
+            if (PID_Variable_Type == ELEMENT_TYPE.UINT8)
             {
                 // A Uint8 variable is read as a 4-byte Int32 here, so the three bytes that follow
                 // it appear in the output.
                 OutputMessage = string.Format("Value: 0x{0:X8}", BitConverter.ToInt32(PID_Payload, PID_Variable_Offset));
             }
-            else if (PID_Variable_Type == ELEMENT_TYPE.Uint32)
+            else if (PID_Variable_Type == ELEMENT_TYPE.UINT32)
             {
                 OutputMessage = string.Format("Value: 0x{0:X8}", BitConverter.ToUInt32(PID_Payload, PID_Variable_Offset));
             }
-            else if (PID_Variable_Type == ELEMENT_TYPE.Uint16)
+            else if (PID_Variable_Type == ELEMENT_TYPE.UINT16)
             {
                 OutputMessage = string.Format("Value: 0x{0:X8}", BitConverter.ToUInt16(PID_Payload, PID_Variable_Offset));
             }
-            else if (PID_Variable_Type == ELEMENT_TYPE.Int16)
+            else if (PID_Variable_Type == ELEMENT_TYPE.INT16)
             {
                 OutputMessage = string.Format("Value: 0x{0:X8}", BitConverter.ToInt16(PID_Payload, PID_Variable_Offset));
             }

@@ -105,7 +105,7 @@ namespace obviro.mm.avt.utils.cmdline.QACTUtility
             }
             Console.WriteLine("Please wait while importing XML file ...");
             QSMResult resetStatus = ((IACDBDataProcessor)m_QSMObject).ImportTuningDataFromXML(InputFilePath);
-            if ( resetStatus.Code == QSM_RESULT.QSM_OK )
+            if ( resetStatus.Code == QSM_RESULT.SUCCESS )
             {
                 errorMessage = "Imported to xml file : " + OutputFilePath;
                 retVal = true;

@@ -1,9 +1,6 @@
 using com.obviro.mm.avt.qact.QACTSessionManagerNS;
 
-using obviro.mm.avt.utility;
 using obviro.mm.avt.QACT.Controller;
-using obviro.mm.avt.QACT.WaveformPlayerNS;
-using obviro.mm.avt.UIComponents.Log;
 using obviro.mm.avt.UtilityLib.ConverterUtility;
 
 namespace obviro.mm.avt.utils.cmdline.QACTUtility
@@ -36,7 +33,7 @@ namespace obviro.mm.avt.utils.cmdline.QACTUtility
 
             QSMResult result = m_QSMObject.OpenFile(strFilePath, true);
 
-            if ((result.Code == QSM_RESULT.SUCCESS) || (result.Code == QSM_RESULT.QSM_RESULT_UPDATED))
+            if ((result.Code == QSM_RESULT.SUCCESS) || (result.Code == QSM_RESULT.WARNING))
             {
                 return true;
             }

@@ -1,7 +1,4 @@
-using obviro.mm.avt.utility;
 using obviro.mm.avt.QACT.Controller;
-using obviro.mm.avt.QACT.WaveformPlayerNS;
-using obviro.mm.avt.UIComponents.Log;
 using obviro.mm.avt.UtilityLib.ConverterUtility;
 
 namespace obviro.mm.avt.utils.cmdline.QACTUtility
@@ -34,7 +31,7 @@ namespace obviro.mm.avt.utils.cmdline.QACTUtility
             QACTRESULT result =
                 m_controller.OfflineControllerHandle.OpenFile(strFilePath);
 
-            if (result.Result == RESULT.SUCCESS || result.Result == RESULT.UPDATED)
+            if (result.Result == RESULT.SUCCESS || result.Result == RESULT.SUCCESS_WITH_WARNING)
             {
                 return true;
             }

@@ -5,7 +5,6 @@ using System.Reflection;
 
 using obviro.mm.avt.Diagnostics.Logging;
 using obviro.mm.avt.QACT.Controller;
-using obviro.mm.avt.QACT.Utilities;
 
 namespace obviro.mm.avt.utils.cmdline.QACTUtility
 {
@@ -101,7 +100,7 @@ namespace obviro.mm.avt.utils.cmdline.QACTUtility
                     {
                         cmd += String.Join(" ", args);
                     }
-                    Logger.Instance.Log(LogMsgTypes.INFO, "QLAN", "Received command: " + cmd);
+                    Logger.Instance.Log(LogMsgTypes.Information, "QLAN", "Received command: " + cmd);
 
                     //Execute command
                     foreach (BaseCommand command in commandList)
@@ -168,7 +167,7 @@ namespace obviro.mm.avt.utils.cmdline.QACTUtility
                     {
                         cmd += String.Join(" ", args);
                     }
-                    Logger.Instance.LogEx(LogMsgTypes.ERROR, "QLAN", "Failed to process commandline arguments. Error: " + result.ToString() + "\r\n" +
+                    Logger.Instance.LogEx(LogMsgTypes.Error, "QLAN", "Failed to process commandline arguments. Error: " + result.ToString() + "\r\n" +
                                      cmd, ErrorMessage);
 
                 }
@@ -186,7 +185,7 @@ namespace obviro.mm.avt.utils.cmdline.QACTUtility
             string FileNamePrefix = String.Format("QACT_v{0}.{1}.{2}.{3}", assemblyVer.Major, assemblyVer.Minor, assemblyVer.Build,
                                                                           assemblyVer.MinorRevision);
 
-            LogLevels maxlogLevel = LogLevels.VERBOSE;
+            LogLevels maxlogLevel = LogLevels.Verbose;
 
             // A relative path, so logs are written under the current working directory.
             string sFilePath = "QACTLogs";

@@ -2,10 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 
-using obviro.mm.avt.utility;
 using obviro.mm.avt.QACT.Controller;
-using obviro.mm.avt.QACT.WaveformPlayerNS;
-using obviro.mm.avt.UIComponents.Log;
 using obviro.mm.avt.QACT.ConnectionManager;
 using obviro.mm.avt.UtilityLib.ConfigManager;
 using obviro.mm.avt.UtilityLib.ConverterUtility;
@@ -54,7 +51,7 @@ namespace obviro.mm.avt.utils.cmdline.QACTUtility
                 QACTConnectionConfig,
                 out m_lstConnectedDevices);
 
-            if (cmResult.Code == CMResult.CM_RESULT.SUCCESS)
+            if (cmResult.Code == CMResult.CM_RESULT.CM_SUCCESS)
             {
                 return true;
             }

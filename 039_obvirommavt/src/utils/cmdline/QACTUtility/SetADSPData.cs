@@ -3,7 +3,6 @@ using System.Linq;
 using System.Collections.Generic;
 using System.IO;
 
-using obviro.mm.avt.UtilityLib.CMDLineCommandClass;
 using obviro.mm.avt.UtilityLib.ConverterUtility;
 using obviro.mm.avt.QACT.Controller;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
@@ -135,13 +134,13 @@ namespace obviro.mm.avt.utils.cmdline.QACTUtility
             Dictionary<TABLE_INDEX, UInt32> indexParamSet = new Dictionary<TABLE_INDEX, UInt32>();
             // The dictionary is keyed by TABLE_INDEX, so each Add must use a distinct key. Adding
             // a key twice throws ArgumentException.
-            indexParamSet.Add(TABLE_INDEX.ADSP_SUBSYS_SERVICEID_INDEX, ServiceID);
-            indexParamSet.Add(TABLE_INDEX.COPP_POPP_ID_INDEX, COPPorPOPPID);
-            indexParamSet.Add(TABLE_INDEX.MOD_ID_INDEX, MID);
-            indexParamSet.Add(TABLE_INDEX.PARAM_ID_INDEX, PID);
+            indexParamSet.Add(TABLE_INDEX.AV_SERVICE_ID, ServiceID);
+            indexParamSet.Add(TABLE_INDEX.AV_HANDLE_ID, COPPorPOPPID);
+            indexParamSet.Add(TABLE_INDEX.MODULE, MID);
+            indexParamSet.Add(TABLE_INDEX.PARAM, PID);
             
             //Set the RTC data
-            QACTRESULT ret = m_RTCController.SetDataRTC(RTC_MODULE_TYPE.RTC_ADSP_SUBSYS, indexParamSet, Payload);
+            QACTRESULT ret = m_RTCController.SetDataRTC(RTC_MODULE_TYPE.AV, indexParamSet, Payload);
 
             if (ret.Result == RESULT.SUCCESS)
             {
@@ -294,16 +293,16 @@ namespace obviro.mm.avt.utils.cmdline.QACTUtility
 
             //Prepare index parameter set
             Dictionary<TABLE_INDEX, UInt32> indexParamSet = new Dictionary<TABLE_INDEX, UInt32>();
-            indexParamSet.Add(TABLE_INDEX.ADSP_SUBSYS_SERVICEID_INDEX, ServiceID);
-            indexParamSet.Add(TABLE_INDEX.COPP_POPP_ID_INDEX, COPPorPOPPID);
-            indexParamSet.Add(TABLE_INDEX.MOD_ID_INDEX, MID);
-            indexParamSet.Add(TABLE_INDEX.PARAM_ID_INDEX, PID);
+            indexParamSet.Add(TABLE_INDEX.AV_SERVICE_ID, ServiceID);
+            indexParamSet.Add(TABLE_INDEX.AV_HANDLE_ID, COPPorPOPPID);
+            indexParamSet.Add(TABLE_INDEX.MODULE, MID);
+            indexParamSet.Add(TABLE_INDEX.PARAM, PID);
 
             //Retrieve the RTC data
             byte[] data = null;
             // data starts as null and is filled by the controller through ref. Its contents are
             // kept only when the result is SUCCESS.
-            QACTRESULT ret = m_RTCController.GetDataRTC(RTC_MODULE_TYPE.RTC_ADSP_SUBSYS, indexParamSet, ref data);
+            QACTRESULT ret = m_RTCController.GetDataRTC(RTC_MODULE_TYPE.AV, indexParamSet, ref data);
 
             if (ret.Result == RESULT.SUCCESS)
             {
@@ -497,13 +496,13 @@ namespace obviro.mm.avt.utils.cmdline.QACTUtility
             
             //Prepare index parameter set
             Dictionary<TABLE_INDEX, UInt32> indexParamSet = new Dictionary<TABLE_INDEX, UInt32>();
-            indexParamSet.Add(TABLE_INDEX.ADSP_SUBSYS_SERVICEID_INDEX, ServiceID);
-            indexParamSet.Add(TABLE_INDEX.COPP_POPP_ID_INDEX, COPPorPOPPID);
-            indexParamSet.Add(TABLE_INDEX.MOD_ID_INDEX, MID);
-            indexParamSet.Add(TABLE_INDEX.PARAM_ID_INDEX, PID);
+            indexParamSet.Add(TABLE_INDEX.AV_SERVICE_ID, ServiceID);
+            indexParamSet.Add(TABLE_INDEX.AV_HANDLE_ID, COPPorPOPPID);
+            indexParamSet.Add(TABLE_INDEX.MODULE, MID);
+            indexParamSet.Add(TABLE_INDEX.PARAM, PID);
 
             //Set the RTC data
-            QACTRESULT ret = m_RTCController.SetDataRTC(RTC_MODULE_TYPE.RTC_ADSP_SUBSYS, indexParamSet, Payload);
+            QACTRESULT ret = m_RTCController.SetDataRTC(RTC_MODULE_TYPE.AV, indexParamSet, Payload);
 
             if (ret.Result == RESULT.SUCCESS)
             {
@@ -654,17 +653,17 @@ namespace obviro.mm.avt.utils.cmdline.QACTUtility
 
             //Prepare index parameter set
             Dictionary<TABLE_INDEX, UInt32> indexParamSet = new Dictionary<TABLE_INDEX, UInt32>();
-            indexParamSet.Add(TABLE_INDEX.ADSP_SUBSYS_SERVICEID_INDEX, ServiceID);
-            indexParamSet.Add(TABLE_INDEX.COPP_POPP_ID_INDEX, COPPorPOPPID);
-            indexParamSet.Add(TABLE_INDEX.MOD_ID_INDEX, MID);
+            indexParamSet.Add(TABLE_INDEX.AV_SERVICE_ID, ServiceID);
+            indexParamSet.Add(TABLE_INDEX.AV_HANDLE_ID, COPPorPOPPID);
+            indexParamSet.Add(TABLE_INDEX.MODULE, MID);
             // The instance index goes into the same dictionary as the other indices, which is what
             // lets v2 address one instance of a module.
-            indexParamSet.Add(TABLE_INDEX.MOD_ID_INSTANCE_INDEX, IID);
-            indexParamSet.Add(TABLE_INDEX.PARAM_ID_INDEX, PID);
+            indexParamSet.Add(TABLE_INDEX.INSTANCE, IID);
+            indexParamSet.Add(TABLE_INDEX.PARAM, PID);
 
             //Retrieve the RTC data
             byte[] data = null;
-            QACTRESULT ret = m_RTCController.GetDataRTC(RTC_MODULE_TYPE.RTC_ADSP_SUBSYS, indexParamSet, ref data);
+            QACTRESULT ret = m_RTCController.GetDataRTC(RTC_MODULE_TYPE.AV, indexParamSet, ref data);
 
             if (ret.Result == RESULT.SUCCESS)
             {
@@ -833,16 +832,16 @@ namespace obviro.mm.avt.utils.cmdline.QACTUtility
 
             //Prepare index parameter set
             Dictionary<TABLE_INDEX, UInt32> indexParamSet = new Dictionary<TABLE_INDEX, UInt32>();
-            indexParamSet.Add(TABLE_INDEX.ADSP_SUBSYS_SERVICEID_INDEX, ServiceID);
-            indexParamSet.Add(TABLE_INDEX.COPP_POPP_ID_INDEX, COPPorPOPPID);
-            indexParamSet.Add(TABLE_INDEX.MOD_ID_INDEX, MID);
+            indexParamSet.Add(TABLE_INDEX.AV_SERVICE_ID, ServiceID);
+            indexParamSet.Add(TABLE_INDEX.AV_HANDLE_ID, COPPorPOPPID);
+            indexParamSet.Add(TABLE_INDEX.MODULE, MID);
             // MOD_ID_INSTANCE_INDEX is a key that the non-v2 commands do not add to the
             // dictionary.
-            indexParamSet.Add(TABLE_INDEX.MOD_ID_INSTANCE_INDEX, IID);
-            indexParamSet.Add(TABLE_INDEX.PARAM_ID_INDEX, PID);
+            indexParamSet.Add(TABLE_INDEX.INSTANCE, IID);
+            indexParamSet.Add(TABLE_INDEX.PARAM, PID);
 
             //Set the RTC data
-            QACTRESULT ret = m_RTCController.SetDataRTC(RTC_MODULE_TYPE.RTC_ADSP_SUBSYS, indexParamSet, Payload);
+            QACTRESULT ret = m_RTCController.SetDataRTC(RTC_MODULE_TYPE.AV, indexParamSet, Payload);
 
             if (ret.Result == RESULT.SUCCESS)
             {
@@ -998,17 +997,17 @@ namespace obviro.mm.avt.utils.cmdline.QACTUtility
 
             //Prepare index parameter set
             Dictionary<TABLE_INDEX, UInt32> indexParamSet = new Dictionary<TABLE_INDEX, UInt32>();
-            indexParamSet.Add(TABLE_INDEX.ADSP_SUBSYS_SERVICEID_INDEX, ServiceID);
-            indexParamSet.Add(TABLE_INDEX.COPP_POPP_ID_INDEX, COPPorPOPPID);
-            indexParamSet.Add(TABLE_INDEX.MOD_ID_INDEX, MID);
-            indexParamSet.Add(TABLE_INDEX.MOD_ID_INSTANCE_INDEX, IID);
-            indexParamSet.Add(TABLE_INDEX.PARAM_ID_INDEX, PID);
+            indexParamSet.Add(TABLE_INDEX.AV_SERVICE_ID, ServiceID);
+            indexParamSet.Add(TABLE_INDEX.AV_HANDLE_ID, COPPorPOPPID);
+            indexParamSet.Add(TABLE_INDEX.MODULE, MID);
+            indexParamSet.Add(TABLE_INDEX.INSTANCE, IID);
+            indexParamSet.Add(TABLE_INDEX.PARAM, PID);
 
             //Retrieve the RTC data
             byte[] data = null;
             // The request uses the same five-key index set as get_ADSP_RTC_datav2. Only the output
             // target differs.
-            QACTRESULT ret = m_RTCController.GetDataRTC(RTC_MODULE_TYPE.RTC_ADSP_SUBSYS, indexParamSet, ref data);
+            QACTRESULT ret = m_RTCController.GetDataRTC(RTC_MODULE_TYPE.AV, indexParamSet, ref data);
 
             if (ret.Result == RESULT.SUCCESS)
             {

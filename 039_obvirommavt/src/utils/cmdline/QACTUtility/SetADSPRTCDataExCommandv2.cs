@@ -4,7 +4,6 @@ using System.Collections.Generic;
 
 using obviro.mm.avt.Diagnostics.Logging;
 using obviro.mm.avt.QACT.Controller;
-using obviro.mm.avt.QACT.Utilities;
 using obviro.mm.avt.utils.cmdline.QACTUtility;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
 
@@ -158,14 +157,14 @@ namespace obviro.mm.avt.utils.cmdline.QACTUtility
             // The controller takes the address as a dictionary keyed by table index. Each key is
             // added once, and Add would throw on a duplicate.
             Dictionary<TABLE_INDEX, uint> servicePIDs = new Dictionary<TABLE_INDEX, uint>();
-            servicePIDs.Add(TABLE_INDEX.SERVICE_ID, this.ServiceID);
-            servicePIDs.Add(TABLE_INDEX.COPP_POPP_ID, this.COPPorPOPPID);
-            servicePIDs.Add(TABLE_INDEX.MODULE_ID, this.MID);
-            servicePIDs.Add(TABLE_INDEX.MODULE_INSTANCE_ID, this.IID);
-            servicePIDs.Add(TABLE_INDEX.PARAM_ID, this.PID);
+            servicePIDs.Add(TABLE_INDEX.AV_SERVICE_ID, this.ServiceID);
+            servicePIDs.Add(TABLE_INDEX.AV_HANDLE_ID, this.COPPorPOPPID);
+            servicePIDs.Add(TABLE_INDEX.MODULE, this.MID);
+            servicePIDs.Add(TABLE_INDEX.INSTANCE, this.IID);
+            servicePIDs.Add(TABLE_INDEX.PARAM, this.PID);
 
             
-            QACTRESULT rtcResult = this.m_RTCController.SetDataRTC(RTC_MODULE_TYPE.ADSP, servicePIDs, this.Payload);
+            QACTRESULT rtcResult = this.m_RTCController.SetDataRTC(RTC_MODULE_TYPE.AV, servicePIDs, this.Payload);
 
             if (rtcResult.Result == RESULT.SUCCESS)
             {

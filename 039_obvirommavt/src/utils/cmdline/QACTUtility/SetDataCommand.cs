@@ -2,9 +2,7 @@ using System;
 using obviro.mm.avt.UtilityLib.ParamDefinitionNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
-using obviro.mm.avt.MSMConnectionPlugin;
 using obviro.mm.avt.utils.cmdline.QACTUtility;
-using obviro.mm.avt.diagnostics.ConnectionManagerFramework.Plugin;
 using System.Collections.Generic;
 using obviro.mm.avt.UtilityLib.ConverterUtility;
 using System.Windows;
@@ -240,15 +238,15 @@ namespace obviro.mm.avt.utils.cmdline.QACTUtility
             if (this.tableID == 38)
             {
 
-                indexDictionary.Add(TABLE_INDEX.AFE_DEVICE_ID, this.DeviceID);
-                indexDictionary.Add(TABLE_INDEX.AFE_MID, this.MID);
-                indexDictionary.Add(TABLE_INDEX.AFE_PRE_POST_PARAMETER_ID, this.PID);
+                indexDictionary.Add(TABLE_INDEX.DEVICE, this.DeviceID);
+                indexDictionary.Add(TABLE_INDEX.MODULE, this.MID);
+                indexDictionary.Add(TABLE_INDEX.PARAM, this.PID);
                 Indices indices = new Indices(indexDictionary);
 
                 byte[] bytesModPara = null;
 
                 QSMResult results = ((IACDBDataProcessor)m_QSMObject).GetData(this.tableID, indices, out bytesModPara);
-                if (results.Code != QSM_RESULT.QSM_RESULT_SUCCESS)
+                if (results.Code != QSM_RESULT.SUCCESS)
                 {
                     errorMessage = results.LogMessage;
                     return false;
@@ -298,7 +296,7 @@ namespace obviro.mm.avt.utils.cmdline.QACTUtility
                     Buffer.BlockCopy(tempBytes, 0, bytesModPara, PID_Variable_Offset, 4);
 
                     results = ((IACDBDataProcessor)m_QSMObject).SetData(this.tableID, indices, bytesModPara, false);
-                    if (results.Code != QSM_RESULT.QSM_RESULT_SUCCESS)
+                    if (results.Code != QSM_RESULT.SUCCESS)
                     {
                         errorMessage = results.LogMessage;
                         return false;
@@ -312,7 +310,7 @@ namespace obviro.mm.avt.utils.cmdline.QACTUtility
                     // Uses the module definition to find where the named variable lies inside the
                     // parameter data and what type it is.
                     QSM_RESULT tempSuccess = m_QSMObject.WHSDataProcessorHandle.GetModuleDefinition(this.MID, out tempModDef);
-                    if (tempSuccess != QSM_RESULT.QSM_RESULT_SUCCESS)
+                    if (tempSuccess != QSM_RESULT.SUCCESS)
                     {
                         // On failure this copies the message from the earlier successful GetData,
                         // not from GetModuleDefinition.
@@ -333,12 +331,12 @@ namespace obviro.mm.avt.utils.cmdline.QACTUtility
 
                     // Only ANALOG_INT and FLAGS are handled in table 38. Any other type leaves
                     // pid_variable_data null, and the BlockCopy below throws.
-                    if (pid_variable_type == ELEMENT_TYPE.ANALOG_INT)
+                    if (pid_variable_type == ELEMENT_TYPE.INT32)
                     {
                         int tempvalueint = ConverterUtils.ConvertIDStrToInt32(this.PID_Variable_Value);
                         pid_variable_data = BitConverter.GetBytes(tempvalueint); ;
                     }
-                    else if (pid_variable_type == ELEMENT_TYPE.FLAGS)
+                    else if (pid_variable_type == ELEMENT_TYPE.UINT32)
                     {
                         uint tempvalueUint = ConverterUtils.ConvertIDStrToUInt32(this.PID_Variable_Value);
                         pid_variable_data = BitConverter.GetBytes(tempvalueUint);
@@ -350,7 +348,7 @@ namespace obviro.mm.avt.utils.cmdline.QACTUtility
 
                     results = ((IACDBDataProcessor)m_QSMObject).SetData(this.tableID, indices, bytesModPara, false);
 
-                    if (results.Code != QSM_RESULT.QSM_RESULT_SUCCESS)
+                    if (results.Code != QSM_RESULT.SUCCESS)
                     {
                         errorMessage = results.LogMessage;
                         return false;
@@ -376,14 +374,14 @@ namespace obviro.mm.avt.utils.cmdline.QACTUtility
             {
                 // No device index is used for table 12, so the device argument is ignored on this
                 // path.
-                indexDictionary.Add(TABLE_INDEX.AFE_MID, this.MID);
-                indexDictionary.Add(TABLE_INDEX.AFE_PRE_POST_PARAMETER_ID, this.PID);
+                indexDictionary.Add(TABLE_INDEX.MODULE, this.MID);
+                indexDictionary.Add(TABLE_INDEX.PARAM, this.PID);
                 Indices indices = new Indices(indexDictionary);
 
                 byte[] bytesModPara = null;
 
                 QSMResult results = ((IACDBDataProcessor)m_QSMObject).GetData(this.tableID, indices, out bytesModPara);
-                if (results.Code != QSM_RESULT.QSM_RESULT_SUCCESS)
+                if (results.Code != QSM_RESULT.SUCCESS)
                 {
                     errorMessage = results.LogMessage;
                     return false;
@@ -391,7 +389,7 @@ namespace obviro.mm.avt.utils.cmdline.QACTUtility
 
                 IModuleDefinition tempModDef = null;
                 QSM_RESULT tempSuccess = m_QSMObject.WHSDataProcessorHandle.GetModuleDefinition(this.MID, out tempModDef);
-                if (tempSuccess != QSM_RESULT.QSM_RESULT_SUCCESS)
+                if (tempSuccess != QSM_RESULT.SUCCESS)
                 {
                     errorMessage = results.LogMessage;
                     return false;
@@ -408,7 +406,7 @@ namespace obviro.mm.avt.utils.cmdline.QACTUtility
                 this.PID_Variable_Type = pid_variable_type;
                 this.PID_Variable_Offset = pid_variable_offset;
 
-                if (pid_variable_type == ELEMENT_TYPE.ANALOG_INT)
+                if (pid_variable_type == ELEMENT_TYPE.INT32)
                 {
                     // Signed values go through ConvertStringToI32/I16 here, unlike the 38 path,
                     // which uses ConvertIDStrToInt32. So the same text may parse differently
@@ -416,17 +414,17 @@ namespace obviro.mm.avt.utils.cmdline.QACTUtility
                     int tempvalueint = ConverterUtils.ConvertStringToI32(this.PID_Variable_Value);
                     pid_variable_data = BitConverter.GetBytes(tempvalueint);
                 }
-                else if (pid_variable_type == ELEMENT_TYPE.FLAGS)
+                else if (pid_variable_type == ELEMENT_TYPE.UINT32)
                 {
                     uint tempvalueUint = ConverterUtils.ConvertIDStrToUInt32(this.PID_Variable_Value);
                     pid_variable_data = BitConverter.GetBytes(tempvalueUint);
                 }
-                else if (pid_variable_type == ELEMENT_TYPE.ANALOG_SHORT)
+                else if (pid_variable_type == ELEMENT_TYPE.INT16)
                 {
                     Int16 tempValueByte = ConverterUtils.ConvertStringToI16(this.PID_Variable_Value);
                     pid_variable_data = BitConverter.GetBytes(tempValueByte);
                 }
-                else if (pid_variable_type == ELEMENT_TYPE.FLAGS_SHORT)
+                else if (pid_variable_type == ELEMENT_TYPE.UINT16)
                 {
                     ushort tempValueByte = ConverterUtils.ConvertIDStrToUInt16(this.PID_Variable_Value);
                     pid_variable_data = BitConverter.GetBytes(tempValueByte);
@@ -435,18 +433,18 @@ namespace obviro.mm.avt.utils.cmdline.QACTUtility
                 // The number of bytes copied follows the field type: four for 32-bit types, two
                 // for 16-bit. A type outside these four leaves the buffer unchanged, and the entry
                 // is still written back and saved.
-                if (PID_Variable_Type == ELEMENT_TYPE.FLAGS || PID_Variable_Type == ELEMENT_TYPE.ANALOG_INT)
+                if (PID_Variable_Type == ELEMENT_TYPE.UINT32 || PID_Variable_Type == ELEMENT_TYPE.INT32)
                 {
                     Buffer.BlockCopy(pid_variable_data, 0, bytesModPara, this.PID_Variable_Offset, 4);
                 }
-                else if (PID_Variable_Type == ELEMENT_TYPE.FLAGS_SHORT || PID_Variable_Type == ELEMENT_TYPE.ANALOG_SHORT)
+                else if (PID_Variable_Type == ELEMENT_TYPE.UINT16 || PID_Variable_Type == ELEMENT_TYPE.INT16)
                 {
                     Buffer.BlockCopy(pid_variable_data, 0, bytesModPara, this.PID_Variable_Offset, 2);
                 }
 
                 results = ((IACDBDataProcessor)m_QSMObject).SetData(this.tableID, indices, bytesModPara, false);
 
-                if (results.Code != QSM_RESULT.QSM_RESULT_SUCCESS)
+                if (results.Code != QSM_RESULT.SUCCESS)
                 {
                     errorMessage = results.LogMessage;
                     return false;

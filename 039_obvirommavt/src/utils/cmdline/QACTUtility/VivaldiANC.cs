@@ -7,7 +7,6 @@ using obviro.mm.avt.UtilityLib.ConverterUtility;
 using System.Collections.Generic;
 using obviro.mm.avt.UtilityLib.ParamDefinitionNS;
 using obviro.mm.avt.UtilityLib.ModuleDefinitionNS;
-using obviro.mm.avt.MSMConnectionPlugin;
 using System.Windows;
 
 namespace obviro.mm.avt.utils.cmdline.QACTUtility
@@ -160,16 +159,16 @@ namespace obviro.mm.avt.utils.cmdline.QACTUtility
             // the unsupported-codec branch.
             if (acdbFilesInfo[0].VersionInfo.CodecName.Substring(0, 7).ToString() == "WCD9335")
             {
-                indexDictionary.Add(TABLE_INDEX.AFE_DEVICE_ID, this.ANCDeviceID);
+                indexDictionary.Add(TABLE_INDEX.DEVICE, this.ANCDeviceID);
                 // The codec decides which parameter ID is looked up, and later which byte offsets
                 // hold the gains, so the two codec checks must stay in step.
-                indexDictionary.Add(TABLE_INDEX.AFE_PRE_POST_PARAMETER_ID, B_Family_ADIE_ANC_Info.ANC_tasha_PID);
+                indexDictionary.Add(TABLE_INDEX.PARAM, B_Family_ADIE_ANC_Info.ANC_tasha_PID);
             }
             else if (acdbFilesInfo[0].VersionInfo.CodecName.Substring(0, 7).ToString() == "WCD9330" ||
                 acdbFilesInfo[0].VersionInfo.CodecName.Substring(0, 7).ToString() == "WCD9320")
             {
-                indexDictionary.Add(TABLE_INDEX.AFE_DEVICE_ID, this.ANCDeviceID);
-                indexDictionary.Add(TABLE_INDEX.AFE_PRE_POST_PARAMETER_ID, B_Family_ADIE_ANC_Info.ANC_taiko_PID);
+                indexDictionary.Add(TABLE_INDEX.DEVICE, this.ANCDeviceID);
+                indexDictionary.Add(TABLE_INDEX.PARAM, B_Family_ADIE_ANC_Info.ANC_taiko_PID);
             }
             else
             {
@@ -184,7 +183,7 @@ namespace obviro.mm.avt.utils.cmdline.QACTUtility
             byte[] ANCPIDdata = null;
 
             QSMResult results = ((IACDBDataProcessor)m_QSMObject).GetData(B_Family_ADIE_ANC_Info.ANCTblID, indices, out ANCPIDdata);
-            if (results.Code != QSM_RESULT.QSM_RESULT_SUCCESS)
+            if (results.Code != QSM_RESULT.SUCCESS)
             {
                 errorMessage = results.LogMessage;
                 success = false;
@@ -217,7 +216,7 @@ namespace obviro.mm.avt.utils.cmdline.QACTUtility
 
                 //Set the updated data
                 results = ((IACDBDataProcessor)m_QSMObject).SetData(B_Family_ADIE_ANC_Info.ANCTblID, indices, ANCPIDdata, false);
-                if (results.Code != QSM_RESULT.QSM_RESULT_SUCCESS)
+                if (results.Code != QSM_RESULT.SUCCESS)
                 {
                     errorMessage = results.LogMessage;
                     success = false;
@@ -336,14 +335,14 @@ namespace obviro.mm.avt.utils.cmdline.QACTUtility
             // get and set address the same entry.
             if (acdbFilesInfo[0].VersionInfo.CodecName.Substring(0, 7).ToString() == "WCD9335")
             {
-                indexDictionary.Add(TABLE_INDEX.AFE_DEVICE_ID, this.ANCDeviceID);
-                indexDictionary.Add(TABLE_INDEX.AFE_PRE_POST_PARAMETER_ID, B_Family_ADIE_ANC_Info.ANC_tasha_PID);
+                indexDictionary.Add(TABLE_INDEX.DEVICE, this.ANCDeviceID);
+                indexDictionary.Add(TABLE_INDEX.PARAM, B_Family_ADIE_ANC_Info.ANC_tasha_PID);
             }
             else if (acdbFilesInfo[0].VersionInfo.CodecName.Substring(0, 7).ToString() == "WCD9330" ||
                 acdbFilesInfo[0].VersionInfo.CodecName.Substring(0, 7).ToString() == "WCD9320")
             {
-                indexDictionary.Add(TABLE_INDEX.AFE_DEVICE_ID, this.ANCDeviceID);
-                indexDictionary.Add(TABLE_INDEX.AFE_PRE_POST_PARAMETER_ID, B_Family_ADIE_ANC_Info.ANC_taiko_PID);
+                indexDictionary.Add(TABLE_INDEX.DEVICE, this.ANCDeviceID);
+                indexDictionary.Add(TABLE_INDEX.PARAM, B_Family_ADIE_ANC_Info.ANC_taiko_PID);
             }
             else
             {
@@ -359,7 +358,7 @@ namespace obviro.mm.avt.utils.cmdline.QACTUtility
             byte[] ANCPIDdata = null;
 
             QSMResult results = ((IACDBDataProcessor)m_QSMObject).GetData(B_Family_ADIE_ANC_Info.ANCTblID, indices, out ANCPIDdata);
-            if (results.Code != QSM_RESULT.QSM_RESULT_SUCCESS)
+            if (results.Code != QSM_RESULT.SUCCESS)
             {
                 errorMessage = results.LogMessage;
                 success = false;

@@ -93,7 +93,7 @@ namespace obviro.mm.avt.utils.cmdline.QACTUtility
                       }
                       else
                       {
-                        cfgele.GeneratePayload(ref payloadBytes);
+                        cfgele.GeneratePayload(out payloadBytes);
                         offset += payloadBytes.Length;
                       }
                     }
@@ -109,7 +109,7 @@ namespace obviro.mm.avt.utils.cmdline.QACTUtility
                         }
                         else
                         {
-                          cfgele.GeneratePayload(ref payloadBytes);
+                          cfgele.GeneratePayload(out payloadBytes);
                           offset += payloadBytes.Length;
                         }
                       }
@@ -122,7 +122,7 @@ namespace obviro.mm.avt.utils.cmdline.QACTUtility
                 {
                   // Skipping an unneeded struct still adds its whole payload size, so later fields
                   // keep the right offset.
-                  ele.GeneratePayload(ref payloadBytes);
+                  ele.GeneratePayload(out payloadBytes);
                   offset += payloadBytes.Length;
                 }
               }
@@ -142,7 +142,7 @@ namespace obviro.mm.avt.utils.cmdline.QACTUtility
                 }
                 else
                 {
-                  cfgele.GeneratePayload(ref payloadBytes);
+                  cfgele.GeneratePayload(out payloadBytes);
                   offset += payloadBytes.Length;
                 }
               }
@@ -158,7 +158,7 @@ namespace obviro.mm.avt.utils.cmdline.QACTUtility
                   }
                   else
                   {
-                    cfgele.GeneratePayload(ref payloadBytes);
+                    cfgele.GeneratePayload(out payloadBytes);
                     offset += payloadBytes.Length;
                   }
                 }
@@ -414,12 +414,12 @@ namespace obviro.mm.avt.utils.cmdline.QACTUtility
       if (listOfIACDBFileInfo[0].VersionInfo.CodecName.Substring(0, 7).ToString() == "WCD9335")
       {
         tableId2DeviceIDMap.Add(ACDBFileManagerNS.TABLE_INDEX.DEVICE, this.ANCDeviceID);
-        tableId2DeviceIDMap.Add(ACDBFileManagerNS.TABLE_INDEX.CustomTopID, B_Family_ADIE_ANC_Info.ANC_tasha_PID);
+        tableId2DeviceIDMap.Add(ACDBFileManagerNS.TABLE_INDEX.PARAM, B_Family_ADIE_ANC_Info.ANC_tasha_PID);
       }
       else if (listOfIACDBFileInfo[0].VersionInfo.CodecName.Substring(0, 7).ToString() == "WCD9330" || listOfIACDBFileInfo[0].VersionInfo.CodecName.Substring(0, 7).ToString() == "WCD9320")
       {
         tableId2DeviceIDMap.Add(ACDBFileManagerNS.TABLE_INDEX.DEVICE, this.ANCDeviceID);
-        tableId2DeviceIDMap.Add(ACDBFileManagerNS.TABLE_INDEX.CustomTopID, B_Family_ADIE_ANC_Info.ANC_taiko_PID);
+        tableId2DeviceIDMap.Add(ACDBFileManagerNS.TABLE_INDEX.PARAM, B_Family_ADIE_ANC_Info.ANC_taiko_PID);
       }
       else
       {

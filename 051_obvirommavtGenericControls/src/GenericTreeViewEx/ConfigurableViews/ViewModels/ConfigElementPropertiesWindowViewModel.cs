@@ -315,28 +315,25 @@ namespace obviro.mm.avt.GenericControls.GenericTreeViewEx.ConfigurableViews.View
         #region Static Helper Methods
 
         /// <summary>
-        /// Maps a display type to its editor: string combo box, check box, or min/max limits for
-        /// the spin box, text box, button and file path types. Any other type returns null, meaning
+        /// Maps a display type to its editor: drop-down, check box, or min/max limits for the
+        /// slider, text box and file types. Any other type returns null, meaning
         /// no advanced editor.
         /// </summary>
         private static IConfigElementPropertiesViewModel GetConfigElementPropertiesViewModel(DISPLAY_TYPE displayType,
             IConfigurableElement configurableElement)
         {
             IConfigElementPropertiesViewModel configElementPropertyViewModel = null;
-            if (displayType == DISPLAY_TYPE.COMBO_BOX_STR)
+            if (displayType == DISPLAY_TYPE.DROPDOWN)
             {
                 configElementPropertyViewModel = new ComboBoxConfigPropertiesViewModel(configurableElement);
             }
-            else if (displayType == DISPLAY_TYPE.CHECK_BOX)
+            else if (displayType == DISPLAY_TYPE.CHECKBOX)
             {
                 configElementPropertyViewModel = new CheckBoxConfigPropertiesViewModel(configurableElement);
             }
-            else if (displayType == DISPLAY_TYPE.SPIN_BOX ||
-                     displayType == DISPLAY_TYPE.SPIN_BOX_HEX ||
-                     displayType == DISPLAY_TYPE.TEXT_BOX_HEX ||
-                     displayType == DISPLAY_TYPE.TEXT_BOX_INT ||
-                     displayType == DISPLAY_TYPE.BUTTON ||
-                     displayType == DISPLAY_TYPE.FILE_PATH
+            else if (displayType == DISPLAY_TYPE.SLIDER ||
+                     displayType == DISPLAY_TYPE.TEXTBOX ||
+                     displayType == DISPLAY_TYPE.FILE
                 )
             {
                 // Limits are read from the element, so the editor opens with the element's current

@@ -67,9 +67,9 @@ namespace obviro.mm.avt.GenericControls.GenericTreeViewEx.ConfigurableViews.View
             base.InitializeViewModel();
             // Policies missing from the map show as Regular instead of throwing a
             // KeyNotFoundException.
-            if( Constants.ElementPolicyToFontWeightMap.ContainsKey( _configurableElement.Policy ) )
+            if( Utility.Constants.ElementPolicyToFontWeightMap.ContainsKey( _configurableElement.Policy ) )
             {
-                _fontWeight = Constants.ElementPolicyToFontWeightMap[_configurableElement.Policy];
+                _fontWeight = Utility.Constants.ElementPolicyToFontWeightMap[_configurableElement.Policy];
             }
             else
             {
@@ -87,11 +87,11 @@ namespace obviro.mm.avt.GenericControls.GenericTreeViewEx.ConfigurableViews.View
         }
         private void UpdateFontWeightBasedOnElementPolicy( ELEMENT_POLICY elementPolicy )
         {
-            if( Constants.ElementPolicyToFontWeightMap.ContainsKey( elementPolicy ) )
+            if( Utility.Constants.ElementPolicyToFontWeightMap.ContainsKey( elementPolicy ) )
             {
                 // Reads the element's policy, which SetElementPolicy has just set to
                 // elementPolicy, so both refer to the same value.
-                _fontWeight = Constants.ElementPolicyToFontWeightMap[_configurableElement.Policy];
+                _fontWeight = Utility.Constants.ElementPolicyToFontWeightMap[_configurableElement.Policy];
             }
             else
             {

@@ -48,7 +48,7 @@ namespace obviro.mm.avt.GenericControls.GenericTreeViewEx.ViewModels.CofigElemen
                 case DISPLAY_TYPE.TEXTBOX:
                     {
                         // A FILE element shown as a text box is opened in the binary file view.
-                        if(configElement.ElementType == ELEMENT_TYPE.FILE)
+                        if(configElement.ElementType == ELEMENT_TYPE.RAW_DATA)
                         {
                             childNodeToReturn = new BinaryFileViewTreeViewModel(configElement, parentNode);
                         }
@@ -59,13 +59,13 @@ namespace obviro.mm.avt.GenericControls.GenericTreeViewEx.ViewModels.CofigElemen
                         break;
                     }
 
-                case DISPLAY_TYPE.QTEXTBOX:
+                case DISPLAY_TYPE.QFORMATTED_VALUE:
                     {
                         childNodeToReturn = new QFormattedValueTreeViewModel(configElement, parentNode);
                         break;
                     }
 
-                case DISPLAY_TYPE.DBTEXTBOX:
+                case DISPLAY_TYPE.DB_TEXTBOX:
                     {
                         childNodeToReturn = new DbTextBoxTreeViewModel(configElement, parentNode);
                         break;
@@ -83,31 +83,31 @@ namespace obviro.mm.avt.GenericControls.GenericTreeViewEx.ViewModels.CofigElemen
                         break;
                     }
 
-                case DISPLAY_TYPE.COMBOBOX:
+                case DISPLAY_TYPE.DROPDOWN:
                     {
                         childNodeToReturn = new ComboBoxTreeViewModel(configElement, parentNode);
                         break;
                     }
 
-                case DISPLAY_TYPE.BINARY_DUMPVIEW:
+                case DISPLAY_TYPE.DUMP:
                     {
                         childNodeToReturn = new BinaryDumpViewTreeViewModel(configElement, parentNode);
                         break;
                     }
 
-                case DISPLAY_TYPE.FILEBROWSER:
+                case DISPLAY_TYPE.FILE:
                     {
                         childNodeToReturn = new BinaryFileViewTreeViewModel(configElement, parentNode);
                         break;
                     }
 
-                case DISPLAY_TYPE.BITFIELDS:
+                case DISPLAY_TYPE.BITFIELD:
                     {
                         childNodeToReturn = new BitFieldsHolderTreeViewModel(configElement, parentNode);
                         break;
                     }
 
-                case DISPLAY_TYPE.FORMULATEXTBOX:
+                case DISPLAY_TYPE.FORMULA:
                     {
                         childNodeToReturn = new FormulaTextBoxTreeViewModel(configElement, parentNode);
                         break;

@@ -9,7 +9,7 @@ using System.Windows.Input;
 using System.IO;
 using Microsoft.Win32;
 using obviro.mm.avt.GenericControls.Wizard;
-using obviro.mm.avt.GenericControls.Utility.MVVM.ViewModel;
+using obviro.mm.avt.Diagnostics.Logging.LogViewControl;
 using obviro.mm.avt.Diagnostics.Logging;
 using obviro.mm.avt.UtilityLib.Enums;
 
@@ -63,7 +63,7 @@ namespace obviro.mm.avt.DataUpdateWizard.ViewModels.NavigationPageViewModels
                 // a DSP_TYPE name.
                 DSP_TYPE dspType = (DSP_TYPE)Enum.Parse(typeof(DSP_TYPE), item.FileType, true);
 
-                if (dspType != DSP_TYPE.UNKNOWN)
+                if (dspType != DSP_TYPE.UNKOWN)
                 {
                     ObservableCollection<FileInfo> collection;
 
@@ -131,14 +131,14 @@ namespace obviro.mm.avt.DataUpdateWizard.ViewModels.NavigationPageViewModels
                     blacklistedModulesNotImportedStringBuilder.Append(item.FileName + "\r\n");
                     anyFileImported = true;
                 }
-                else if (result.Code == MDW_Result.ERROR_CODE.NONE)
+                else if (result.Code == MDW_Result.ERROR_CODE.SUCCESS)
                 {
                     anyFileImported = true;
                 }
             }
 
             // This is an error only when every file failed with INVALID_FILE or returned an
-            // unhandled code. A single file with code NONE, WARNING or HAS_UNLICENSED_MODULES
+            // unhandled code. A single file with code SUCCESS, WARNING or HAS_UNLICENSED_MODULES
             // counts as imported.
             if (anyFileImported == false)
             {
@@ -178,7 +178,7 @@ namespace obviro.mm.avt.DataUpdateWizard.ViewModels.NavigationPageViewModels
 
                     // A file that cannot be typed is skipped rather than added. Only one summary
                     // warning is shown after all selected files are processed.
-                    if (result.Code != MDW_Result.ERROR_CODE.NONE)
+                    if (result.Code != MDW_Result.ERROR_CODE.SUCCESS)
                     {
                         fileLoadFailure = true;
                     }

@@ -263,8 +263,8 @@ namespace obviro.mm.avt.DataUpdateWizard.ViewModels.NavigationPageViewModels
 
                         // Each definition fills its own payload for the same dependency key. The
                         // two arrays are then compared byte by byte.
-                        m_sessionParamDefinition.GetDefaultPayload(dependency, ref sessionParamPayload);
-                        m_referenceParamDefinition.GetDefaultPayload(dependency, ref referenceParamPayload);
+                        m_sessionParamDefinition.GetDefaultPayload(dependency, out sessionParamPayload);
+                        m_referenceParamDefinition.GetDefaultPayload(dependency, out referenceParamPayload);
 
                         // True means the payloads differ, so the negation below selects black for
                         // identical data.
@@ -301,8 +301,8 @@ namespace obviro.mm.avt.DataUpdateWizard.ViewModels.NavigationPageViewModels
                         byte[] sessionParamPayload = null;
                         byte[] referenceParamPayload = null;
 
-                        m_sessionParamDefinition.GetDefaultPayload(dependency, ref sessionParamPayload);
-                        m_referenceParamDefinition.GetDefaultPayload(dependency, ref referenceParamPayload);
+                        m_sessionParamDefinition.GetDefaultPayload(dependency, out sessionParamPayload);
+                        m_referenceParamDefinition.GetDefaultPayload(dependency, out referenceParamPayload);
 
                         bool payloadsDifferent = ComparePayloads(sessionParamPayload, referenceParamPayload);
 

@@ -29,8 +29,8 @@ namespace obviro.mm.avt.DataUpdateWizard.ViewModels.NavigationPageViewModels
         /// <param name="duwController">The duw controller.</param>
         public ModuleConfigPageViewModel(DependencyObject wizardControl, IMDW_ControllerHost duwController)
         {
-            // Holds NONE until InitializeViewModel receives the real type from the controller.
-            _dspType = DSP_TYPE.NONE;
+            // Holds UNKOWN until InitializeViewModel receives the real type from the controller.
+            _dspType = DSP_TYPE.UNKOWN;
             _wizardControl = wizardControl;
             _duwController = duwController;
 
@@ -40,13 +40,13 @@ namespace obviro.mm.avt.DataUpdateWizard.ViewModels.NavigationPageViewModels
             // the controller is ignored.
             _diffTypeToModulesListMap = new Dictionary<DIFF_TYPE, ObservableCollection<ModuleInfoViewModel>>();
             _addedModulesList = new ObservableCollection<ModuleInfoViewModel>();
-            _diffTypeToModulesListMap.Add(DIFF_TYPE.ADD_FINAL, _addedModulesList);
+            _diffTypeToModulesListMap.Add(DIFF_TYPE.NEW, _addedModulesList);
             _deletedModulesList = new ObservableCollection<ModuleInfoViewModel>();
-            _diffTypeToModulesListMap.Add(DIFF_TYPE.DEL_FINAL, _deletedModulesList);
+            _diffTypeToModulesListMap.Add(DIFF_TYPE.NOT_FOUND, _deletedModulesList);
             _modifiedModulesList = new ObservableCollection<ModuleInfoViewModel>();
-            _diffTypeToModulesListMap.Add(DIFF_TYPE.MOD_FINAL, _modifiedModulesList);
+            _diffTypeToModulesListMap.Add(DIFF_TYPE.DIFFERENT, _modifiedModulesList);
             _unmodifiedModulesList = new ObservableCollection<ModuleInfoViewModel>();
-            _diffTypeToModulesListMap.Add(DIFF_TYPE.UNCHANGE, _unmodifiedModulesList);
+            _diffTypeToModulesListMap.Add(DIFF_TYPE.SAME, _unmodifiedModulesList);
             // Filled by ValidateModuleOverwrite and read by SetModuleSelectionToController, so the
             // overwrite check must run before the selection is applied.
             _overWriteModuleList = new List<uint>();
@@ -63,7 +63,7 @@ namespace obviro.mm.avt.DataUpdateWizard.ViewModels.NavigationPageViewModels
             Dictionary<IModuleDefinition, IModuleDefinition> replaceModuleMap;
 
             MDW_Result result = _duwController.GetModuleList(out _dspType, out modulesList, out moduleParamDiffListMap, out replaceModuleMap, out var moduleDeprecateList, out var moduleStubList);
-            if (result.Code != MDW_ReturnCode.SUCCESS)
+            if (result.Code != MDW_Result.ERROR_CODE.SUCCESS)
             {
                 MessageBox.Show(result.Description, "Data Update Wizard", MessageBoxButton.OK, MessageBoxImage.Error);
                 // On failure the lists keep their previous contents and the visibility flags are
@@ -92,7 +92,7 @@ namespace obviro.mm.avt.DataUpdateWizard.ViewModels.NavigationPageViewModels
                         // Added, deleted and unchanged modules colour every parameter like the
                         // module itself; only modified modules colour each parameter by its own
                         // diff type.
-                        if (modDiffType != DIFF_TYPE.MOD_FINAL)
+                        if (modDiffType != DIFF_TYPE.DIFFERENT)
                         {
                             foreach (ParamInfoViewModel param in moduleInfoViewModel.ParamsList)
                             {
@@ -114,15 +114,15 @@ namespace obviro.mm.avt.DataUpdateWizard.ViewModels.NavigationPageViewModels
                                     if (paramDesc != null)
                                         param.ForegroundBrush = GetBrushBasedOnDiffType(paramDiffTypeMap[paramDesc]);
                                     else
-                                        param.ForegroundBrush = GetBrushBasedOnDiffType(DIFF_TYPE.UNCHANGE);
+                                        param.ForegroundBrush = GetBrushBasedOnDiffType(DIFF_TYPE.SAME);
                                 }
-                                Brush deletedBrush =  GetBrushBasedOnDiffType(DIFF_TYPE.DEL_FINAL);
+                                SolidColorBrush deletedBrush =  GetBrushBasedOnDiffType(DIFF_TYPE.NOT_FOUND);
                                 // Deleted parameters no longer exist in the module definition, so
                                 // they are not in ParamsList; they are added as extra grey rows
                                 // taken from the diff map.
                                 foreach (IParamDescription paramDesc in moduleParamDiffListMap[moduleInfoViewModel.ModuleId].Keys)
                                 {
-                                    if (moduleParamDiffListMap[moduleInfoViewModel.ModuleId][paramDesc] == DIFF_TYPE.DEL_FINAL)
+                                    if (moduleParamDiffListMap[moduleInfoViewModel.ModuleId][paramDesc] == DIFF_TYPE.NOT_FOUND)
                                     {
                                         moduleInfoViewModel.AddDeletedParamInfo(paramDesc.ParamName, paramDesc.ParamId, deletedBrush);
                                     }
@@ -148,10 +148,10 @@ namespace obviro.mm.avt.DataUpdateWizard.ViewModels.NavigationPageViewModels
             foreach (IModuleDefinition delModDef in replaceModuleMap.Keys)
             {
                 ModuleInfoViewModel moduleInfoViewModel = new ModuleInfoViewModel(delModDef);
-                moduleInfoViewModel.ForegroundBrush = GetBrushBasedOnDiffType(DIFF_TYPE.DEL_FINAL);
+                moduleInfoViewModel.ForegroundBrush = GetBrushBasedOnDiffType(DIFF_TYPE.NOT_FOUND);
                 foreach (ParamInfoViewModel param in moduleInfoViewModel.ParamsList)
                 {
-                    param.ForegroundBrush = GetBrushBasedOnDiffType(DIFF_TYPE.DEL_FINAL);
+                    param.ForegroundBrush = GetBrushBasedOnDiffType(DIFF_TYPE.NOT_FOUND);
                 }
                 // Replacement pairs are forced on and locked so the user cannot apply one half of
                 // a replacement without the other; both halves are always in the selected sets
@@ -161,7 +161,7 @@ namespace obviro.mm.avt.DataUpdateWizard.ViewModels.NavigationPageViewModels
                 moduleInfoViewModel.AdditionalInfo = "This module is being replaced by " +
                                      replaceModuleMap[delModDef].ModuleName + "(" +
                                      replaceModuleMap[delModDef].ModuleId.ConvertIDUInt32ToStr() + ")";
-                _diffTypeToModulesListMap[DIFF_TYPE.DEL_FINAL].Add(moduleInfoViewModel);
+                _diffTypeToModulesListMap[DIFF_TYPE.NOT_FOUND].Add(moduleInfoViewModel);
 
                 // Updating Added Module list
                 ModuleInfoViewModel addedModuleInfoViewModel = new ModuleInfoViewModel(replaceModuleMap[delModDef]);
@@ -169,7 +169,7 @@ namespace obviro.mm.avt.DataUpdateWizard.ViewModels.NavigationPageViewModels
                 // replacement creates the added entry and later ones only append their name and id
                 // to its AdditionalInfo, so the replacing module is listed once.
                 ModuleInfoViewModel alreadyAddedModuleInfoViewModel =
-                    _diffTypeToModulesListMap[DIFF_TYPE.ADD_FINAL].FirstOrDefault(x => x.ModuleId == addedModuleInfoViewModel.ModuleId);
+                    _diffTypeToModulesListMap[DIFF_TYPE.NEW].FirstOrDefault(x => x.ModuleId == addedModuleInfoViewModel.ModuleId);
                 if (alreadyAddedModuleInfoViewModel != null)
                 {
                     //The replacing module is already in the added module list so just update the additional Info
@@ -179,28 +179,28 @@ namespace obviro.mm.avt.DataUpdateWizard.ViewModels.NavigationPageViewModels
                 else
                 {
                     //Go ahead an add a new Moudle Info View Model in the AddModule List
-                    addedModuleInfoViewModel.ForegroundBrush = GetBrushBasedOnDiffType(DIFF_TYPE.ADD_FINAL);
+                    addedModuleInfoViewModel.ForegroundBrush = GetBrushBasedOnDiffType(DIFF_TYPE.NEW);
                     foreach (ParamInfoViewModel param in addedModuleInfoViewModel.ParamsList)
                     {
-                        param.ForegroundBrush = GetBrushBasedOnDiffType(DIFF_TYPE.ADD_FINAL);
+                        param.ForegroundBrush = GetBrushBasedOnDiffType(DIFF_TYPE.NEW);
                     }
                     addedModuleInfoViewModel.IsSelected = true;
                     addedModuleInfoViewModel.IsEnabled = false;
                     addedModuleInfoViewModel.AdditionalInfo = "This module is being added in place of " +
                                                delModDef.ModuleName + "(" + delModDef.ModuleId.ConvertIDUInt32ToStr() + ")";
-                    _diffTypeToModulesListMap[DIFF_TYPE.ADD_FINAL].Add(addedModuleInfoViewModel);
+                    _diffTypeToModulesListMap[DIFF_TYPE.NEW].Add(addedModuleInfoViewModel);
                 }
             }
 
             //Stub definition in AVS is already present in modified list crossout all such files
-            for (int i = _diffTypeToModulesListMap[DIFF_TYPE.MOD_FINAL].Count - 1; i >= 0; i--)
+            for (int i = _diffTypeToModulesListMap[DIFF_TYPE.DIFFERENT].Count - 1; i >= 0; i--)
             {
-                ModuleInfoViewModel moduleInfoViewModel = _diffTypeToModulesListMap[DIFF_TYPE.MOD_FINAL][i];
+                ModuleInfoViewModel moduleInfoViewModel = _diffTypeToModulesListMap[DIFF_TYPE.DIFFERENT][i];
                 if (moduleStubList.Contains(moduleInfoViewModel.ModuleId))
                 {
                     // Only the module row is recoloured grey; its parameter rows keep the colours
                     // they were given as a modified module.
-                    moduleInfoViewModel.ForegroundBrush = GetBrushBasedOnDiffType(DIFF_TYPE.DEL_FINAL);
+                    moduleInfoViewModel.ForegroundBrush = GetBrushBasedOnDiffType(DIFF_TYPE.NOT_FOUND);
                     moduleInfoViewModel.IsSelected = true;
                     moduleInfoViewModel.IsEnabled = false;
                     moduleInfoViewModel.AdditionalInfo = "This module has been stubbed and will be removed";
@@ -208,8 +208,8 @@ namespace obviro.mm.avt.DataUpdateWizard.ViewModels.NavigationPageViewModels
                     // A stubbed module is moved rather than copied, so it appears only once, in
                     // the deleted list, and is sent to the controller as a removal instead of an
                     // update.
-                    _diffTypeToModulesListMap[DIFF_TYPE.DEL_FINAL].Add(moduleInfoViewModel);
-                    _diffTypeToModulesListMap[DIFF_TYPE.MOD_FINAL].Remove(moduleInfoViewModel);
+                    _diffTypeToModulesListMap[DIFF_TYPE.NOT_FOUND].Add(moduleInfoViewModel);
+                    _diffTypeToModulesListMap[DIFF_TYPE.DIFFERENT].Remove(moduleInfoViewModel);
                 }
             }
 
@@ -223,16 +223,16 @@ namespace obviro.mm.avt.DataUpdateWizard.ViewModels.NavigationPageViewModels
                     Visibility.Visible : Visibility.Collapsed;
                 switch (modDiffType)
                 {
-                    case DIFF_TYPE.ADD_FINAL:
+                    case DIFF_TYPE.NEW:
                         AddedModulesVisibility = visibility;
                         break;
-                    case DIFF_TYPE.DEL_FINAL:
+                    case DIFF_TYPE.NOT_FOUND:
                         DeletedModulesVisibility = visibility;
                         break;
-                    case DIFF_TYPE.MOD_FINAL:
+                    case DIFF_TYPE.DIFFERENT:
                         ModifiedModulesVisibility = visibility;
                         break;
-                    case DIFF_TYPE.UNCHANGE:
+                    case DIFF_TYPE.SAME:
                         UnmodifiedModulesVisibility = visibility;
                         break;
                 }
@@ -311,14 +311,14 @@ namespace obviro.mm.avt.DataUpdateWizard.ViewModels.NavigationPageViewModels
         {
             // Taking Tick marked list from datagrids
             Dictionary<ACTION_TYPE, IList<IModuleDefinition>> modDefs = new Dictionary<ACTION_TYPE, IList<IModuleDefinition>>();
-            modDefs.Add(ACTION_TYPE.ADD_TO_MDF, new List<IModuleDefinition>(
-                _diffTypeToModulesListMap[DIFF_TYPE.ADD_FINAL].Where(item => (item.IsSelected == true)).
+            modDefs.Add(ACTION_TYPE.ADD, new List<IModuleDefinition>(
+                _diffTypeToModulesListMap[DIFF_TYPE.NEW].Where(item => (item.IsSelected == true)).
                 Select(item => item.ModuleDefinition)));
-            modDefs.Add(ACTION_TYPE.REMOVE_FROM_MDF, new List<IModuleDefinition>(
-                _diffTypeToModulesListMap[DIFF_TYPE.DEL_FINAL].Where(item => (item.IsSelected == true)).
+            modDefs.Add(ACTION_TYPE.DELETE, new List<IModuleDefinition>(
+                _diffTypeToModulesListMap[DIFF_TYPE.NOT_FOUND].Where(item => (item.IsSelected == true)).
                 Select(item => item.ModuleDefinition)));
-            modDefs.Add(ACTION_TYPE.UPDATE_IN_MDF, new List<IModuleDefinition>(
-                _diffTypeToModulesListMap[DIFF_TYPE.MOD_FINAL].Where(item => (item.IsSelected == true)).
+            modDefs.Add(ACTION_TYPE.UPDATE, new List<IModuleDefinition>(
+                _diffTypeToModulesListMap[DIFF_TYPE.DIFFERENT].Where(item => (item.IsSelected == true)).
                 Select(item => item.ModuleDefinition)));
 
             summaryResult = null;
@@ -345,7 +345,7 @@ namespace obviro.mm.avt.DataUpdateWizard.ViewModels.NavigationPageViewModels
             {
                 foreach(ACTION_TYPE action in summaryResult.Keys)
                 {
-                    if (action == ACTION_TYPE.UPDATE_IN_MDF)
+                    if (action == ACTION_TYPE.UPDATE)
                     {
                         if (OnModuleDefinitionUpdated != null)
                         {
@@ -356,7 +356,7 @@ namespace obviro.mm.avt.DataUpdateWizard.ViewModels.NavigationPageViewModels
                             }
                         }
                     }
-                    if (action == ACTION_TYPE.REMOVE_FROM_MDF)
+                    if (action == ACTION_TYPE.DELETE)
                     {
                         if (OnModuleDefinitionDeleted != null)
                         {
@@ -385,7 +385,7 @@ namespace obviro.mm.avt.DataUpdateWizard.ViewModels.NavigationPageViewModels
             MDW_Result res =
                 _duwController.GetParamDataCompareControl(moduleId, paramId, out compareView);
 
-            if (res.Code != MDW_ReturnCode.SUCCESS)
+            if (res.Code != MDW_Result.ERROR_CODE.SUCCESS)
             {
                 MessageBox.Show(Window.GetWindow(_wizardControl), "Unable to create a Compare View due to error = " + res.Description, "Module Update Wizard", MessageBoxButton.OK, MessageBoxImage.Error);
                 return;
@@ -460,13 +460,13 @@ namespace obviro.mm.avt.DataUpdateWizard.ViewModels.NavigationPageViewModels
         {
             switch (diffType)
             {
-                case DIFF_TYPE.MOD_FINAL:
+                case DIFF_TYPE.DIFFERENT:
                     return Brushes.Red;
-                case DIFF_TYPE.ADD_FINAL:
+                case DIFF_TYPE.NEW:
                     return Brushes.Blue;
-                case DIFF_TYPE.DEL_FINAL:
+                case DIFF_TYPE.NOT_FOUND:
                     return Brushes.Gray;
-                case DIFF_TYPE.UNCHANGE:
+                case DIFF_TYPE.SAME:
                     return Brushes.Black;
             }
             return Brushes.Black;
@@ -540,7 +540,7 @@ namespace obviro.mm.avt.DataUpdateWizard.ViewModels.NavigationPageViewModels
             if (_duwController.DspType == DSP_TYPE.ADSP)
             {
                 List<IModuleDefinition> deletedModModDefs = new List<IModuleDefinition>(
-                    _diffTypeToModulesListMap[DIFF_TYPE.DEL_FINAL].Where(item => (item.IsSelected == true)).
+                    _diffTypeToModulesListMap[DIFF_TYPE.NOT_FOUND].Where(item => (item.IsSelected == true)).
                     Select(item => item.ModuleDefinition));
                 if (deletedModModDefs.Count > 0)
                 {
@@ -583,7 +583,7 @@ namespace obviro.mm.avt.DataUpdateWizard.ViewModels.NavigationPageViewModels
             // check is no longer overwritten.
             _overWriteModuleList.Clear();
 
-            var selectedModDefs = _diffTypeToModulesListMap[DIFF_TYPE.MOD_FINAL].Where(item => (item.IsSelected == true)).
+            var selectedModDefs = _diffTypeToModulesListMap[DIFF_TYPE.DIFFERENT].Where(item => (item.IsSelected == true)).
                                                               Select(item => item.ModuleDefinition);
 
             IList<IModuleDefinition> modifiedModulesSessionList = _duwController.SessionModuleDefinitions;
@@ -607,7 +607,7 @@ namespace obviro.mm.avt.DataUpdateWizard.ViewModels.NavigationPageViewModels
                     foreach (IParamDefinition paramDef in modDef.ParamDefinitions)
                     {
                         IParamDefinition paramDefSession = modDefSessionList.ParamDefinitions.FirstOrDefault(x => x.ParamId == paramDef.ParamId);
-                        if (paramDefSession != null && paramDefSession.CompareElementTypes(paramDef) != DIFF_CODE.IDENTICAL)
+                        if (paramDefSession != null && paramDefSession.CompareElementTypes(paramDef) != DIFF_CODE.SAME)
                         {
                             required = true;
                             headerText = "Following module definitions have conflicting definitions compared to ACDB file definitions.";

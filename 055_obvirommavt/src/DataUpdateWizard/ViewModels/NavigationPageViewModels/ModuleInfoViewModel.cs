@@ -7,7 +7,7 @@ namespace obviro.mm.avt.DataUpdateWizard.ViewModels.NavigationPageViewModels
     using System.Collections.ObjectModel;
     using obviro.mm.avt.UtilityLib.ModuleDefinitionNS;
     using System.Windows.Input;
-    using obviro.mm.avt.GenericControls.Utility.MVVM.ViewModel;
+    using obviro.mm.avt.Diagnostics.Logging.LogViewControl;
     using System.Windows.Media;
     using System.Windows.Controls;
     using obviro.mm.avt.UtilityLib.ParamDefinitionNS;

@@ -4,7 +4,7 @@ namespace obviro.mm.avt.DataUpdateWizard.ViewModels.NavigationPageViewModels
     using System.ComponentModel;
     using System.Windows.Input;
     using System.Windows.Media;
-    using obviro.mm.avt.GenericControls.Utility.MVVM.ViewModel;
+    using obviro.mm.avt.Diagnostics.Logging.LogViewControl;
 
 
     /// <summary>

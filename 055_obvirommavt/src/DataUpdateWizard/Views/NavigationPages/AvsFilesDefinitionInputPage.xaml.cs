@@ -2,9 +2,7 @@ namespace obviro.mm.avt.DataUpdateWizard.Views.NavigationPages
 {
     using System.Windows;
     using System.Windows.Controls;
-    using anArchSim.generated;
     using obviro.mm.avt.UtilityLib.DefaultDataNS;
-    using obviro.mm.avt.UtilityLib.Diagnostics.Utilities;
     using obviro.mm.avt.GenericControls.Wizard;
     
     internal partial class AVSFilesDefinitionsInputPage : NavigationWizardPage

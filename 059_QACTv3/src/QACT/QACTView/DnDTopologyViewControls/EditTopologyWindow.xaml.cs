@@ -4,7 +4,7 @@ using System.Windows.Controls;
 using obviro.mm.avt.ObteRa.DnDDesigners;
 using obviro.mm.avt.UtilityLib.Enums;
 using obviro.mm.avt.UtilityLib.TopologyDefinitionNS;
-using RALNOZA.WPF.Controls;
+using QC.WPF.Controls;
 
 namespace QACT.QACTView.DnDTopologyViewControls
 {

@@ -6,7 +6,6 @@ using System.Linq;
 using System.Text;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
-using com.obviro.mm.avt.qact.Utility.AVTController;
 
 namespace QACT_v3.Batchcopy.ViewModels
 {

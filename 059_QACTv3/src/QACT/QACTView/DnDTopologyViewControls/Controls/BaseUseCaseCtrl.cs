@@ -10,7 +10,6 @@ using System.Windows.Media.Imaging;
 using System.Windows.Shapes;
 using obviro.mm.avt.QACT.Model;
 using System;
-using obviro.mm.avt.QACT.View;
 using obviro.mm.avt.Diagnostics.Logging;
 using obviro.mm.avt.UtilityLib.Enums;
 using obviro.mm.avt.DragNDropGraphControl.Controls;

@@ -1,9 +1,6 @@
 using System;
-using obviro.tools.atct.TopologyControls.ViewModels;
 using obviro.mm.avt.GenericControls.ComboBoxPanelView.ViewModels;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
-using obviro.test.tms.IdentifierInfo;
-using obviro.mm.avt.UtilityLib.ACDBIDViewModel;
 using System.Windows;
 
 namespace QACT.QACTView.DnDTopologyViewControls.Controls

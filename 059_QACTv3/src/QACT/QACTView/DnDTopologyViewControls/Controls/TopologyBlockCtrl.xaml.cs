@@ -7,7 +7,6 @@ using System.Windows.Media.Imaging;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
 using obviro.mm.avt.FeaturePlugin;
 using obviro.mm.avt.QACT.Controller;
-using obviro.mm.avt.qact;
 using obviro.mm.avt.UtilityLib.ModuleDefinitionNS;
 
 namespace QACT.QACTView.DnDTopologyViewControls.Controls

@@ -1,5 +1,3 @@
-using QACT_v3.OpenDspDesigner.ModuleManager.Model;
-using QACT_v3.OpenDspDesigner.ModuleManager.Models;
 using obviro.mm.avt.UtilityLib.Enums;
 using obviro.mm.avt.UtilityLib.ModuleDefinitionNS;
 using obviro.mm.avt.UtilityLib.ParamDefinitionNS;

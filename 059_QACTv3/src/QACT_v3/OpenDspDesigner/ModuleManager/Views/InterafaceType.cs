@@ -1,5 +1,4 @@
 using System.Windows;
-using QACT_v3.OpenDspDesigner.ModuleManager.Model;
 using obviro.mm.avt.UtilityLib.Enums;
 
 namespace QACT_v3.OpenDspDesigner.ModuleManager.Views

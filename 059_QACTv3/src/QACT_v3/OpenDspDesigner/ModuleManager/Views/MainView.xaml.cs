@@ -11,13 +11,9 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Runtime.Serialization.Json;
 using QACT_v3.OpenDspDesigner;
-using obviro.mm.avt.IPCUtils.RestartQACTApplication;
-using obviro.mm.avt.LIFileParser;
 using obviro.mm.avt.QACT.Controller;
 using System.Windows.Forms;
 using obviro.mm.avt.HelpWindowUtilsNS;
-using obviro.mm.avt.FileHandlerUtility;
-using obviro.mm.avt.FileHandlerUtility.MergedExtensionManager;
 using System.Windows.Markup;
 using System.Windows.Media.Animation;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Windows;
 using obviro.mm.avt.UtilityLib.ModuleDefinitionNS;
-using QACT_v3.OpenDspDesigner.ModuleManager.Model;
 using obviro.mm.avt.UtilityLib.Enums;
 
 namespace QACT_v3.OpenDspDesigner.ModuleManager.Views

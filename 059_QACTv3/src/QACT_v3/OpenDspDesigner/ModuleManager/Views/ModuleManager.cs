@@ -7,9 +7,7 @@ using System.Windows;
 using System.Xml;
 using System.Windows.Forms;
 using System.IO;
-using QACT_v3.WinFormsLib;
 using obviro.mm.avt.UtilityLib.ConverterUtility;
-using DataGrid_tool;
 
 namespace QACT_v3.OpenDspDesigner.ModuleManager.Views
 {

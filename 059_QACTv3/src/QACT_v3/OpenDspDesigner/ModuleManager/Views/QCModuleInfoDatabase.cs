@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using QACT_v3.DesignerViews;
 using System.Windows.Forms;
 using System.Xml;
 using obviro.mm.avt.UtilityLib.ConverterUtility;

@@ -14,11 +14,8 @@ using obviro.mm.avt.UtilityLib.Enums;
 using obviro.mm.avt.UtilityLib.ModuleDefinitionNS;
 using obviro.mm.avt.UtilityLib.ParamDefinitionNS;
 using obviro.mm.avt.FeaturePlugin;
-using Com.Talvavan.RALDALIN.APR.CSwitch;
-using ApplicationManager.TalvavanTools.APR.APRComm;
 using System.Xml.XPath;
 using System.Xml.Serialization;
-using obviro.mm.avt.UtilityLib.Apr;
 using System.Runtime.InteropServices;
 using QACT_v3.CodecPluginHost;
 using obviro.mm.avt.Diagnostics.Logging;
@@ -27,16 +24,12 @@ using obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin;
 using ICommunicator = QACT_v3.CodecPluginHost.ICommunicator;
 using IRegisterCommunicator = QACT_v3.CodecPluginHost.IADIERegisterCommunicator;
 using System.Drawing;
-using obviro.mm.avt.FeaturePlugin.Tapps.CalibrationViews;
-using obviro.mm.avt.FeaturePlugin.Tapps.CalibrationViews.ViewModelControl;
-using QAudioCal.Views.ControlLib;
 using obviro.mm.avt.QACT.Model;
 using obviro.mm.avt.UtilityLib.GraphDefinitionNS;
 using obviro.mm.avt.DiffMergeEngineNS;
 using obviro.mm.avt.CodecPlugin.Utility;
 using obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin;
 using obviro.mm.avt.CP_Framework.Utilities;
-using CP_Framework;
 
 namespace obviro.mm.avt.CodecPluginHost
 {

@@ -3,13 +3,10 @@ using System.Collections.Generic;
 
 using obviro.mm.avt.CodecPluginHost;
 using obviro.mm.avt.CodecPlugin;
-using obviro.mm.avt.DSPModule.PluginManager;
 using obviro.mm.avt.FeaturePluginHost;
 
 using obviro.mm.avt.Diagnostics.Logging;
 
-using obviro.mm.avt.PathXMLParser;
-using obviro.mm.avt.DataSet;
 
 using obviro.mm.avt.QACT.Controller;
 using obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin;

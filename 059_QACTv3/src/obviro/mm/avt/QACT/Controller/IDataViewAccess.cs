@@ -10,7 +10,6 @@ using obviro.mm.avt.UtilityLib.Enums;
 using obviro.mm.avt.UtilityLib.ModuleDefinitionNS;
 using obviro.mm.avt.UtilityLib.ParamDefinitionNS;
 using obviro.mm.avt.UtilityLib.TopologyDefinitionNS;
-using obviro.mm.avt.UtilityLib.QSM_DataFormatNS;
 using System.Xml;
 using obviro.mm.avt.FeaturePluginHost;
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Controls;
 using obviro.mm.avt.DataUpdateWizard;
-using obviro.mm.avt.DataUpdateWizard.Interfaces;
 using obviro.mm.avt.UtilityLib;
 using obviro.mm.avt.UtilityLib.Enums;
 using obviro.mm.avt.UtilityLib.ModuleDefinitionNS;

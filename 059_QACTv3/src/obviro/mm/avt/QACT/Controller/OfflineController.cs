@@ -11,7 +11,6 @@ using System.Windows;
 using System.Xml;
 using System.Collections;
 using obviro.mm.avt.UtilityLib.ParamDefinitionNS;
-using obviro.mm.avt.TopologyDesigner;
 using obviro.mm.avt.UtilityLib;
 using obviro.mm.avt.DiffMergeEngineNS;
 using obviro.mm.avt.QACT.Model;
@@ -21,7 +20,6 @@ using obviro.mm.avt.UtilityLib.Enums;
 using obviro.mm.avt.UtilityLib.ModuleDefinitionNS;
 using obviro.mm.avt.UtilityLib.GraphDefinitionNS;
 using obviro.mm.avt.CodecPluginHost;
-using obviro.mm.avt.UtilityLib.DspProperties;
 
 namespace obviro.mm.avt.QACT.Controller
 {

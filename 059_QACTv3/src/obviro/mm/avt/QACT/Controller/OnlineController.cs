@@ -4,7 +4,6 @@ using obviro.mm.avt.Diagnostics.Logging;
 using obviro.mm.avt.QACT.ConnectionManager;
 using obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin;
 using obviro.mm.avt.QACT.Model;
-using obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin.Model;
 
 using ResourcesLibrary;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;

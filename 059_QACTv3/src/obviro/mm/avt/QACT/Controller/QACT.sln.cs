@@ -17,12 +17,8 @@ using obviro.mm.avt.UtilityLib;
 using obviro.mm.avt.UtilityLib.Enums;
 using obviro.mm.avt.UtilityLib.ModuleDefinitionNS;
 using obviro.mm.avt.UtilityLib.ConfigManager;
-using obviro.mm.avt.UtilityLib.RuleManager;
 using obviro.mm.avt.UtilityLib.ParamDefinitionNS;
 using obviro.mm.avt.UtilityLib.ConverterUtility;
-using obviro.mm.avt.UtilityLib.EncryptUtility;
-using obviro.mm.avt.UtilityLib.GraphLib;
-using obviro.mm.avt.UtilityLib.DataValidators;
 using obviro.mm.avt.UtilityLib.TopologyDefinitionNS;
 
 using obviro.mm.avt.QACT.Model;
@@ -33,22 +29,17 @@ using obviro.mm.avt.QACT.ConnectionManager;
 using obviro.mm.avt.FeaturePlugin;
 using obviro.mm.avt.FeaturePluginHost;
 using QACT_v3.CodecPluginHost;
-using QACTResource.Common.XMLTags;
 using obviro.mm.avt.CodecPlugin;
 using obviro.mm.avt.CodecPlugin.PluginBaseClasses;
 using obviro.mm.avt.CodecPlugin.PluginBaseClasses.Definitions;
 
 
-using obviro.mm.avt.GeneralEncodeUtility;
 
 using com.obviro.mm.avt.qact.QACTSessionManagerNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.WHSFileManagerNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataProcessor;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.OpenDSPDataProcessor;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.MetaInfoDataProcessor;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBFileDataProcessor;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.WHSFileDataProcessor;
 
 using Indices = com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS.Indices;
 using TABLE_INDEX = com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS.TABLE_INDEX;
@@ -56,12 +47,7 @@ using PrimaryIndices = com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManag
 using SecondaryIndices = com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS.SecondaryIndices;
 using DSP_TYPE = obviro.mm.avt.UtilityLib.Enums.DSP_TYPE;
 
-using WHS_ConnectionPlugin;
-using ConnectionPluginInterfaces.WHSDeviceDesignerData;
-using FileIORuleCheckShared;
-using obviro.mm.avt.UtilityLib.MsgTypes;
 
-using obviro.mm.avt.ConversionWizardController;
 
 namespace obviro.mm.avt.QACT.Controller
 {

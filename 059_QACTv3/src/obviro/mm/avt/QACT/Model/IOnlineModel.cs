@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using obviro.mm.avt.QACT.ConnectionManager;
 using obviro.mm.avt.QACT.Controller;
 using obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin;
-using obviro.mm.avt.QACT.ModelInterfaces;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
 using System.Xml;
 using System.Windows.Controls;

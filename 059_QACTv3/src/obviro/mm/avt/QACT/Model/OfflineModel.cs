@@ -11,9 +11,9 @@ namespace obviro.mm.avt.QACT.Model
     using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
     using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces;
     using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.OpenDSPDataProcessor;
+    using ACDBDataProcessor = com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataProcessor;
     using obviro.mm.avt.UtilityLib.TopologyDefinitionNS;
     using obviro.mm.avt.UtilityLib.Enums;
-    using ToolPlugin_Framework.DataStructures;
 
 
     /// <summary>

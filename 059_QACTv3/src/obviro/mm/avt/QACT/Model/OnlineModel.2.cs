@@ -9,28 +9,18 @@ using obviro.mm.avt.Diagnostics.Logging;
 using QACTResult = obviro.mm.avt.QACT.Controller.QACTRESULT;
 
 using System.Runtime.InteropServices;
-using QACTPluginInterface;
 using obviro.mm.avt.QACT.ConnectionManager;
 using obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin;
-using obviro.mm.avt.QACT.Module.QactCodecPlugin;
 using System.Windows.Forms;
 using System.Windows;
-using obviro.mm.avt.QACT.QACTModules.QACTModuleControl;
-using obviro.mm.avt.QACT.QACTModules.PluginsHandling;
 using System.ComponentModel.Composition;
 using System.ComponentModel.Composition.Hosting;
 using obviro.mm.avt.QACT.Controller;
-using obviro.mm.avt.QACT.Alias;
 using ResourcesLibrary;
-using QMSL;
-using obviro.mm.avt.QC.WPF.Controls;
 using System.Windows.Controls;
-using obviro.mm.avt.QACT.ErrorHandling;
 using System.Security.Permissions;
-using QNX;
 using obviro.mm.avt.UtilityLib.ConverterUtility;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.QACTExceptions;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
 
 namespace obviro.mm.avt.QACT.Model

@@ -6,7 +6,6 @@ using System.Xml;
 using System.Text;
 using obviro.mm.avt.QACT.ConnectionManager;
 using obviro.mm.avt.QACT.Controller;
-using obviro.mm.avt.QACT.Error;
 using ResourcesLibrary;
 using System.Windows.Controls;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS;
@@ -14,9 +13,7 @@ using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
 using obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin;
 using obviro.mm.avt.Diagnostics.Logging;
 using obviro.mm.avt.UtilityLib.ConverterUtility;
-using ResourcesLibrary.HelperEnums;
 using obviro.mm.avt.UtilityLib.Enums;
-using helper;
 
 namespace obviro.mm.avt.QACT.Model
 {

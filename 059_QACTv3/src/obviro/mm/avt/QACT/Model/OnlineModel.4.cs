@@ -8,7 +8,6 @@ using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
 using ResourcesLibrary;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces;
 using obviro.mm.avt.QACT.Controller;
-using obviro.mm.avt.QACT.Controller.SessionController;
 
 using obviro.mm.avt.Diagnostics.Logging;
 

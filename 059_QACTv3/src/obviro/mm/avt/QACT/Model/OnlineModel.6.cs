@@ -7,12 +7,6 @@ using System.Diagnostics;
 
 using com.obviro.mm.avt.qact.QACTSessionManagerNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
-using com.obviro.mm.avt.qact.QACTTargetManagerNS;
-using com.obviro.mm.avt.qact.QACTHWDeviceManagerNS;
-using com.obviro.mm.avt.qact.QACTHWDeviceManagerNS.QACTDeviceNS;
-using com.obviro.mm.avt.qact.ACDBFileManagerNS;
-using com.obviro.mm.avt.qact.QACTPluginManagerNS;
-using com.obviro.mm.avt.qact.QACTLogFileManagerNS;
 
 using obviro.mm.avt.UtilityLib;
 using obviro.mm.avt.Diagnostics;
@@ -21,7 +15,6 @@ using obviro.mm.avt.QACT.Controller;
 using obviro.mm.avt.QACT.ConnectionManager;
 using obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin;
 using obviro.mm.avt.UtilityLib.ConverterUtility;
-using obviro.mm.avt.UtilityLib.FileSystemUtils;
 using System.Collections;
 using obviro.mm.avt.QACT.Model;
 

@@ -10,9 +10,7 @@ using obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
 using QACT_v3;
-using obviro.mm.avt.QACT.Utility;
 using System.Xml;
-using obviro.mm.avt.DataProvider;
 
 namespace obviro.mm.avt.QACT.Model
 {

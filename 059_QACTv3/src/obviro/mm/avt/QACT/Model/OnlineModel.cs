@@ -7,22 +7,16 @@ using System.Runtime.InteropServices;
 using System.IO;
 using obviro.mm.avt.QACT.Controller;
 using obviro.mm.avt.CodecPluginHost;
-using QACTCommandWrapper;
 using obviro.mm.avt.QACT.Model;
 using obviro.mm.avt.QACT.ConnectionManager;
 using obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin;
 using obviro.mm.avt.Diagnostics.Logging;
-using ACDBFileDataStructures;
-using obviro.mm.avt.QACT.QACTCommandHandlers;
-using obviro.mm.avt.DataStructures;
 using ResourcesLibrary;
 using System.Xml.Serialization;
 using QACT_v3.CodecPluginHost;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSMInteropClasses;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
 using System.Windows.Forms;
-using obviro.mm.avt.QACT.Data;
 
 namespace obviro.mm.avt.QACT.Model
 {

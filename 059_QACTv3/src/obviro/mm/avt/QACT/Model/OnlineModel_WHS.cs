@@ -11,8 +11,6 @@ using obviro.mm.avt.QACT.Controller;
 using obviro.mm.avt.QACT.ConnectionManager;
 using obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin;
 using obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin;
-using obviro.mm.avt.QACT.CodecPluginHost;
-using obviro.mm.avt.ACDBFileConversionUtility;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
 
 using System.Threading;

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using obviro.mm.avt.FeaturePluginHost;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS.AdvancedMmacManagerNS;
-using obviro.mm.avt.QACT.Controller.FeaturePluginHost;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataProcessor;
 

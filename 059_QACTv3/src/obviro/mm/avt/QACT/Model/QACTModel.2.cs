@@ -4,14 +4,13 @@ using System.IO;
 using QACT_v3.CodecPluginHost;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
-using com.obviro.mm.avt.utility;
 using System.Xml;
 using obviro.mm.avt.DiffMergeEngineNS;
 using obviro.mm.avt.QACT.Controller;
 using obviro.mm.avt.UtilityLib;
 using obviro.mm.avt.UtilityLib.ModuleDefinitionNS;
 using obviro.mm.avt.UtilityLib.TopologyDefinitionNS;
-using obviro.mm.avt.DGC.FileManager;
+using Enums = obviro.mm.avt.UtilityLib.Enums;
 
 namespace obviro.mm.avt.QACT.Model
 {

@@ -7,23 +7,14 @@ using System.Collections.Generic;
 using obviro.mm.avt.UtilityLib;
 using obviro.mm.avt.UtilityLib.ConverterUtility;
 using obviro.mm.avt.UtilityLib.Enums;
-using obviro.mm.avt.UtilityLib.Files;
-using obviro.mm.avt.UtilityLib.XmlUtility;
-using obviro.mm.avt.UtilityLib.Logging;
 
 using com.obviro.mm.avt.qact.QACTSessionManagerNS;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.BatchCopyHelper;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.IndexHelper;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.CoreServices;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataProcessor;
 
-using WHS_TOOLS.Common;
 
-using CoreService.Services.UndoRedo;
 using QACT_v3.CodecPluginHost;
 using obviro.mm.avt.QACT.Controller;
-using obviro.mm.avt.QACT.View;
 using obviro.mm.avt.FeaturePluginHost;
 using ResourcesLibrary;
 

@@ -21,15 +21,11 @@ using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.DeviceDesignerDataProcessor;
 using obviro.mm.avt.UtilityLib.ModuleDefinitionNS;
 using obviro.mm.avt.UtilityLib.Enums;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.PSMTDataProcessor;
 using QACT_v3.QACTController.Adapters;
 using QACT_v3.CodecPluginHost;
-using com.obviro.mm.avt.DBC.Common;
 
 namespace obviro.mm.avt.QACT.Model
 {
-    using Controller;
-    using obviro.mm.avt.QACT.Controller.Ver2.XmlModels;
 
     public abstract partial class QACTModel : ICodecPluginDataProcessor
     {

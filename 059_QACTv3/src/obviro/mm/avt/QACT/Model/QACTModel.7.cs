@@ -6,23 +6,17 @@ using System.Xml;
 using obviro.mm.avt.UtilityLib.ModuleDefinitionNS;
 using obviro.mm.avt.UtilityLib.ParamDefinitionNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
-using com.obviro.avt.definitionsprovider;
-using obviro.mm.avt.Log;
-using obviro.mm.avt.QACT.Model.VolumePlugin;
 using System.Collections;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces;
 using obviro.mm.avt.QACT.Controller;
-using obviro.mm.avt.UtilityLib.ConversionWizardResult;
-using obviro.mm.avt.QACT.Model.ModuleDiscovery;
 using obviro.mm.avt.UtilityLib.GraphDefinitionNS;
 using obviro.mm.avt.CodecPluginHost;
 using obviro.mm.avt.UtilityLib;
 using ResourcesLibrary;
 using obviro.mm.avt.CodecPlugin.Utility;
-using off_avtdiagnostics;
 using System.Xml.Linq;
 using obviro.mm.avt.CodecPlugin;
-using obviro.mm.avt.GenericInterface;
+using QACTSessionManagerNS = com.obviro.mm.avt.qact.QACTSessionManagerNS;
 
 namespace obviro.mm.avt.QACT.Model
 {

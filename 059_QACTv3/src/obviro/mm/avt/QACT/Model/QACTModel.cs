@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using obviro.mm.avt.QACT.View;
 using obviro.mm.avt.QACT.Controller;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS;
 using System;
@@ -8,7 +7,6 @@ using obviro.mm.avt.UtilityLib.Enums;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
 using System.Xml;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.CodecDataProcessor;
-using obviro.mm.avt.QACT.Model.Definitions;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.SystemDefaultDataManagerNS;
 using obviro.mm.avt.UtilityLib;
 using CPI = obviro.mm.avt.CodecPlugin;
@@ -34,12 +32,28 @@ namespace obviro.mm.avt.QACT.Model
         #endregion
 
         /// <summary>
-        /// Adding and removing CVD combinations is left to each derived model. newlyAddedModule
-        /// tells the implementation whether the combination came from a module just added.
+        /// Adding and removing CVD combinations is left to the derived model that edits them (the
+        /// offline model); the others report a failure. newlyAddedModule tells the implementation
+        /// whether the combination came from a module just added.
         /// </summary>
-        internal abstract QACTRESULT AddDataForNewCVDCombination(QSM_Interfaces.ACDBDataProcessor.CustomCVDCombination newCombination, bool newlyAddedModule);
-        internal abstract QACTRESULT RemoveDataForCVDCombination(QSM_Interfaces.ACDBDataProcessor.CustomCVDCombination newCombination);
-        internal abstract QACTRESULT SetCustomCVDData(QSM_Interfaces.ACDBDataProcessor.CustomCVDCombinationsList newCombinationList);
+        internal virtual QACTRESULT AddDataForNewCVDCombination(QSM_Interfaces.ACDBDataProcessor.CustomCVDCombination newCombination, bool newlyAddedModule)
+        {
+            return CustomCVDNotSupported();
+        }
+        internal virtual QACTRESULT RemoveDataForCVDCombination(QSM_Interfaces.ACDBDataProcessor.CustomCVDCombination newCombination)
+        {
+            return CustomCVDNotSupported();
+        }
+        internal virtual QACTRESULT SetCustomCVDData(QSM_Interfaces.ACDBDataProcessor.CustomCVDCombinationsList newCombinationList)
+        {
+            return CustomCVDNotSupported();
+        }
+        private static QACTRESULT CustomCVDNotSupported()
+        {
+            QACTRESULT result = new QACTRESULT();
+            result.SetResult(RESULT.FAILURE, "Custom CVD data can be edited offline only.");
+            return result;
+        }
 
         #region Qact_V3 Ported interfaces
 
@@ -615,6 +629,15 @@ namespace obviro.mm.avt.QACT.Model
                return true;
            }
            return false;
+        }
+
+        /// <summary>
+        /// Pushes the WHS calibration data to the connected device. Only the online WHS model has
+        /// a device to push to; the others report false.
+        /// </summary>
+        public virtual bool UpdateWHSDataOnline()
+        {
+            return false;
         }
 
         #region Acdb file management ported interfaces

@@ -6,14 +6,6 @@ using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;//Indices
 namespace obviro.mm.avt.QACT.Controller.PluginManager
 {
     /// <summary>
-    /// Delegate type for the host's answer to a feature asking for a persisted UI value. The key
-    /// identifies the control and the return value reports whether anything was found. When it
-    /// returns false, callers should not rely on the contents of Data. Because Data is an out
-    /// parameter, the handler must assign it on every path, including the path that returns false.
-    /// </summary>
-    public delegate bool DelegetGetUIPersistData(string Key, out string Data);
-
-    /// <summary>
     /// Provides the methods and Events for Calibration View opration.
     /// </summary>
     public interface IPM_CalibrationView
@@ -25,7 +17,7 @@ namespace obviro.mm.avt.QACT.Controller.PluginManager
         /// <param name="indices">table indices</param>
         /// <param name="moduleData">Module data of the FeaturePlugin</param>
         /// <returns>Retruns QACTRESULT.SUCCESS if the data is retrieved Succcssfull else Returns failure message</returns>
-        QACTRESULT GetModuleData(ModelInterfaces.CALMODE calMode, Dictionary<TABLE_INDEX, uint> indices, out obviro.mm.avt.FeaturePlugin.IModuleData moduleData);
+        QACTRESULT GetModuleData(CALMODE calMode, Dictionary<TABLE_INDEX, uint> indices, out obviro.mm.avt.FeaturePlugin.IModuleData moduleData);
 
         /// <summary>
         /// Gets the Calibration View Control from FeaturePlugin
@@ -77,7 +69,7 @@ namespace obviro.mm.avt.QACT.Controller.PluginManager
         /// <param name="indices">table indices</param>
         /// <param name="viewStatus">out variable of CALVIEW_STATUS</param>
         /// <returns>Retruns QACTRESULT.SUCCESS if the data is retrieved Succcssfull else Returns failure message</returns>
-        QACTRESULT GetCalibrationViewStatus(ModelInterfaces.CALMODE calMode, Dictionary<TABLE_INDEX, uint> indices, out obviro.mm.avt.FeaturePluginHost.CALVIEW_STATUS viewStatus);
+        QACTRESULT GetCalibrationViewStatus(CALMODE calMode, Dictionary<TABLE_INDEX, uint> indices, out obviro.mm.avt.FeaturePluginHost.CALVIEW_STATUS viewStatus);
 
         /// <summary>
         /// Gets the Batch copy allowed PID list from Feature.
@@ -106,7 +98,7 @@ namespace obviro.mm.avt.QACT.Controller.PluginManager
         /// <param name="indices">table indices</param>
         /// <param name="selectedIndice">Selected Index</param>
         /// <returns>Retruns QACTRESULT.SUCCESS if the data is retrieved Succcssfull else Returns failure message</returns>
-        QACTRESULT GetSelectedIndice(ModelInterfaces.CALMODE calMode, Dictionary<TABLE_INDEX, uint> indices, out uint? selectedIndice);
+        QACTRESULT GetSelectedIndice(CALMODE calMode, Dictionary<TABLE_INDEX, uint> indices, out uint? selectedIndice);
 
         /// <summary>
         /// Clears all Calibration Controls.
@@ -119,7 +111,7 @@ namespace obviro.mm.avt.QACT.Controller.PluginManager
         /// <param name="calMode">cal mode</param>
         /// <param name="indices">table indices</param>
         /// <returns >retruns Success if the Request succeeds.</returns>
-        QACTRESULT SetDataComplete(ModelInterfaces.CALMODE calMode, Dictionary<TABLE_INDEX, uint> indices);
+        QACTRESULT SetDataComplete(CALMODE calMode, Dictionary<TABLE_INDEX, uint> indices);
 
         /// <summary>
         /// Raised by feature to get persisted value of an UI control with inputs as Control X Path and returning the data.

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using obviro.mm.avt.QACT.ModelInterfaces;
 using obviro.mm.avt.QACT.Model;
 using obviro.mm.avt.FeaturePluginHost;
 

@@ -3,16 +3,14 @@ using System.Collections.Generic;
 using obviro.mm.avt.UtilityLib;
 using obviro.mm.avt.UtilityLib.ConverterUtility;
 using obviro.mm.avt.UtilityLib.Enums;
-using obviro.mm.avt.UtilityLib.PropertyNS;
 using obviro.mm.avt.UtilityLib.TopologyDefinitionNS;
 using obviro.mm.avt.UtilityLib.ModuleDefinitionNS;
-using obviro.mm.avt.UtilityLib.DefinitionsNS;
 using ResourcesLibrary;
-using com.obviro.mm.avt.zenravex.RalreVexNS.ACDBFileManagerNS.ACDBV3FileNS;
-using com.obviro.mm.avt.zenravex.RalreVexNS.QSM_Interfaces.ACDBDataProcessor;
-using com.obviro.mm.avt.zenravex.RalreVexNS.DefinitionManagerNS;
+using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS.ACDBV3FileNS;
+using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataProcessor;
+using com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS;
 
-namespace com.obviro.mm.avt.zenravex.RalreVexNS.ACDBFileManagerNS
+namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS
 {
     internal class IndexTypeNotFoundException : Exception
     {
@@ -42,7 +40,7 @@ namespace com.obviro.mm.avt.zenravex.RalreVexNS.ACDBFileManagerNS
         public ACDBMetaFile_AMDB
             (
                 ACDBV3File v3File,
-                com.obviro.mm.avt.zenravex.RalreVexNS.DefinitionManagerNS.DefinitionsManager defManager
+                com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS.DefinitionsManager defManager
             )
             : base(ACDBFileTypes.AMDB, v3File, defManager)
         {

@@ -4,16 +4,14 @@ using System.Xml;
 using obviro.mm.avt.UtilityLib;
 using obviro.mm.avt.UtilityLib.ConverterUtility;
 using obviro.mm.avt.UtilityLib.Enums;
-using obviro.mm.avt.UtilityLib.PropertyNS;
 using obviro.mm.avt.UtilityLib.TopologyDefinitionNS;
 using obviro.mm.avt.UtilityLib.ModuleDefinitionNS;
-using obviro.mm.avt.UtilityLib.DefinitionsNS;
 using ResourcesLibrary;
-using com.obviro.mm.avt.zenravex.RalreVexNS.ACDBFileManagerNS.ACDBV3FileNS;
-using com.obviro.mm.avt.zenravex.RalreVexNS.QSM_Interfaces.ACDBDataProcessor;
-using com.obviro.mm.avt.zenravex.RalreVexNS.DefinitionManagerNS;
+using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS.ACDBV3FileNS;
+using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataProcessor;
+using com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS;
 
-namespace com.obviro.mm.avt.zenravex.RalreVexNS.ACDBFileManagerNS
+namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS
 {
     internal class ACDBMetaFile_AudioVoice : ACDBMetaFile, IDevicePropertiesAccessor
     {

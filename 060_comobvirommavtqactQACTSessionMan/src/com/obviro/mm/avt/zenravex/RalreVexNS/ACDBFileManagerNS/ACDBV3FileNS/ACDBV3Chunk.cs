@@ -1,7 +1,7 @@
 using System;
 using System.Text;
 
-namespace com.obviro.mm.avt.zenravex.RalreVexNS.ACDBFileManagerNS.ACDBV3FileNS
+namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS.ACDBV3FileNS
 {
     /// <summary>
     /// ACDB V3 Chunk Header

@@ -1,0 +1,53 @@
+using System;
+using System.IO;
+using obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin;
+using Xunit;
+
+namespace QACT.Tests.MSMConnectionPlugin
+{
+    /// <summary>
+    /// The frames that DiagOverATLASTransporter sends and reads: command ID, payload length and
+    /// payload out; command ID, length, result flag, then payload or error code back.
+    /// </summary>
+    public class ACPHFramingTests
+    {
+        private static byte[] Frame(short commandID, byte result, int value)
+        {
+            MemoryStream stream = new MemoryStream();
+            BinaryWriter writer = new BinaryWriter(stream);
+            writer.Write(commandID);
+            writer.Write(5u);
+            writer.Write(result);
+            writer.Write(value);
+            return stream.ToArray();
+        }
+
+        [Fact]
+        public void RequestFrameCarriesCommandIDAndPayloadLength()
+        {
+            byte[] frame;
+            Assert.True(BaseACPHCommand.GenerateCmdBuffer(new CMDGetTGTV(), out frame));
+            BinaryReader reader = new BinaryReader(new MemoryStream(frame));
+            Assert.Equal((short)TargetCommands.CMD_GET_TARGETVERSION, reader.ReadInt16());
+            Assert.Equal(0u, reader.ReadUInt32());
+            Assert.Equal(6, frame.Length);
+        }
+
+        [Fact]
+        public void ResponseFrameGivesThePayloadOnSuccessAndTheErrorCodeOnFailure()
+        {
+            CMDGetTGTV command = new CMDGetTGTV();
+            BaseACPHCommand baseCommand = command;
+            Assert.True(BaseACPHCommand.ParseResponseBuffer(Frame(command.CommandID, 1, 0x012A7B), ref baseCommand));
+            Assert.True(command.CommandResult);
+            Assert.Equal(0x012A7B, command.TGTV);
+
+            command = new CMDGetTGTV();
+            baseCommand = command;
+            // A failed command: its parser refuses the reply and the error code is kept.
+            Assert.False(BaseACPHCommand.ParseResponseBuffer(Frame(command.CommandID, 0, 23), ref baseCommand));
+            Assert.False(command.CommandResult);
+            Assert.Equal(23, command.ResultCode);
+        }
+    }
+}
