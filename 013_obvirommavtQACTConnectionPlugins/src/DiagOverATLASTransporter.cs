@@ -517,7 +517,8 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
         /// <summary>
         /// Registers the log code and waits in the background, up to RTM_VERIFY_WAIT_INTERVAL, for
         /// a packet of that code; OnRTMSupportVerified then tells whether one came. The log code is
-        /// deregistered again after the wait. The returned result is that of the registration.
+        /// deregistered again after the wait. The returned result is that of the registration, with
+        /// TC_INVALID_COMMAND when the phone refuses the log code.
         /// </summary>
         public virtual CPResult VerifyRTMSupport(short logcode)
         {
@@ -541,6 +542,12 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
 
             CPResult cpResult = RegisterLogCodeEx(logcode);
             bool registered = cpResult.Code == CPResult.CP_RESULT.TC_SUCCESS;
+            if (cpResult.Code == CPResult.CP_RESULT.TC_CMD_FAILURE)
+            {
+                // The phone refused the log code: RTM is not supported for it.
+                cpResult = new CPResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_INVALID_COMMAND,
+                    string.Format("RTM is not supported for logCode: 0x{0:X}", logcode));
+            }
 
             ThreadPool.QueueUserWorkItem(state =>
             {

@@ -225,7 +225,7 @@ namespace QACTLib
                 {
                     string filePath = dialog.FileName;
 
-                    Logger.Instance.Log(LogMsgTypes.Trace, LOGTAG, "Imported file: " + filePath);
+                    Logger.Instance.Log(LogMsgTypes.Information, LOGTAG, "Imported file: " + filePath);
 
                     //Import workspace file.
                     QACTRESULT res = m_controller.ImportWorkspaceFile(filePath);

@@ -41,7 +41,7 @@ namespace QACT_v3
             if ( m_areasDef == null || m_PVC_Index_PreDef == null )
             {
                 string exceptionInfo = "PVC Index PreDefinitions have not been initialized.";
-                Logger.Instance.Log( LogMsgTypes.qactlib, LOGTAG, exceptionInfo );
+                Logger.Instance.Log( LogMsgTypes.Information, LOGTAG, exceptionInfo );
                 throw new Exception( exceptionInfo );
             }
 
@@ -76,7 +76,7 @@ namespace QACT_v3
             if ( tableNode == null )
             {
                 string exceptionInfo = "Failed to find pre definitions for PVC indices for table ID: " + tblID;
-                Logger.Instance.Log( LogMsgTypes.qactlib, LOGTAG, exceptionInfo );
+                Logger.Instance.Log( LogMsgTypes.Information, LOGTAG, exceptionInfo );
                 throw new Exception( exceptionInfo );
             }
 
@@ -118,7 +118,7 @@ namespace QACT_v3
             if ( areaNode == null )
             {
                 string exceptionInfo = "When querying PVC info, cannot find topologies under area for Voice : " + mDirection;
-                Logger.Instance.Log( LogMsgTypes.qactlib, LOGTAG, exceptionInfo );
+                Logger.Instance.Log( LogMsgTypes.Information, LOGTAG, exceptionInfo );
                 throw new Exception( exceptionInfo );
             }
 
@@ -131,14 +131,14 @@ namespace QACT_v3
                 if ( topNode == null )
                 {
                     string exceptionInfo = "When querying PVC info, cannot find topology definition for topology ID: " + voc_top;
-                    Logger.Instance.Log( LogMsgTypes.qactlib, LOGTAG, exceptionInfo );
+                    Logger.Instance.Log( LogMsgTypes.Information, LOGTAG, exceptionInfo );
                     throw new Exception( exceptionInfo );
                 }
                 XmlNode modNode = topNode.SelectSingleNode( ConverterUtils.GetXmlPath( "Block", "ID", mID ) );
                 if ( modNode == null )
                 {
                     string exceptionInfo = "When querying PVC info, cannot find module info for module ID: " + mID + " in topology: " + voc_top;
-                    Logger.Instance.Log( LogMsgTypes.qactlib, LOGTAG, exceptionInfo );
+                    Logger.Instance.Log( LogMsgTypes.Information, LOGTAG, exceptionInfo );
                     throw new Exception( exceptionInfo );
                 }
 
@@ -159,7 +159,7 @@ namespace QACT_v3
                 if ( direcNode == null )
                 {
                     string exceptionInfo = "When querying PVC info, cannot find direction node for direction  " + mDirection + " under table: " + tblID;
-                    Logger.Instance.Log( LogMsgTypes.qactlib, LOGTAG, exceptionInfo );
+                    Logger.Instance.Log( LogMsgTypes.Information, LOGTAG, exceptionInfo );
                     throw new Exception( exceptionInfo );
                 }
                 
@@ -169,7 +169,7 @@ namespace QACT_v3
                 if ( typeNode == null || typeNode.FirstChild == null )
                 {
                     string exceptionInfo = "When querying PVC info, cannot find PVC node for type  " + modTyp + " under direction: " + mDirection + " in table: " + tblID;
-                    Logger.Instance.Log( LogMsgTypes.qactlib, LOGTAG, exceptionInfo );
+                    Logger.Instance.Log( LogMsgTypes.Information, LOGTAG, exceptionInfo );
                     throw new Exception( exceptionInfo );
                 }
 
@@ -178,7 +178,7 @@ namespace QACT_v3
             else
             {
                 string exceptionInfo = "When querying PVC info, cannot find topology ID for device:  " + device_ID;
-                Logger.Instance.Log( LogMsgTypes.qactlib, LOGTAG, exceptionInfo );
+                Logger.Instance.Log( LogMsgTypes.Information, LOGTAG, exceptionInfo );
                 throw new Exception( exceptionInfo );
             }
         }

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Windows.Forms;
 using System.IO;
 using ConversionWizardController;
+using QACT_v3.ImageFileWizard;
 
 namespace QACT.ConversionWizard
 {
@@ -19,7 +20,7 @@ namespace QACT.ConversionWizard
         private ConversionType_CW m_convType;
 
         private QACT.QACTView.QACT_VERSION m_versionType = QACT.QACTView.QACT_VERSION.INVALID_VER;
-        private FileType_CW m_fileType = FileType_CW.NONE;
+        private FileType_CW m_fileType = FileType_CW.UNKNOWN;
         private ConversionsListDelegate GetConversionsListforSWP;
         private List<FileInfo_CW> m_fileTypeVersionInfo;
         private bool isConvertSWP = false;
@@ -190,7 +191,7 @@ namespace QACT.ConversionWizard
             // i.e. not doing any conversion nothing to do
             if (m_versionType == QACT.QACTView.QACT_VERSION.QACT_V3)
             {
-                if (m_convType == ConversionType_CW.WORKSPACE_TO_ACDB)
+                if (m_convType == ConversionType_CW.ACDB)
                 {
                     if (m_wspComboBox.SelectedIndex == 0)
                     {
@@ -275,10 +276,10 @@ namespace QACT.ConversionWizard
                 return;
             }
 
-            // For CODEC_CHANGE the conversionList holds codec targets, not version targets.
+            // For CODEC the conversionList holds codec targets, not version targets.
             // Keeping the earlier version list preserves the index mapping that
             // m_wspComboBox_SelectedIndexChanged uses.
-            if (convType != ConversionType_CW.CODEC_CHANGE)
+            if (convType != ConversionType_CW.CODEC)
             {
                 m_conversionList = conversionList;
             }    
@@ -287,11 +288,11 @@ namespace QACT.ConversionWizard
 
             FileInfo_CW fileInfo = null;
 
-            if (m_fileType == FileType_CW.WORKSPACE)
+            if (m_fileType == FileType_CW.QWSP)
             {
                 fileInfo = GetWorkspaceInfo(fileTypeVersionInfo);
             }
-            else if (m_fileType == FileType_CW.CACHE &&
+            else if (m_fileType == FileType_CW.ACDB &&
                      fileTypeVersionInfo.Count == 1)
             {
                 fileInfo = fileTypeVersionInfo[0];
@@ -351,8 +352,8 @@ namespace QACT.ConversionWizard
 
             switch (conversionType)
             {
-                case ConversionType_CW.WORKSPACE_TO_ACDB:
-                case ConversionType_CW.ACDB_TO_WORKSPACE:
+                case ConversionType_CW.ACDB:
+                case ConversionType_CW.SWP:
                     // These values are a placeholder target matching the input. The selection
                     // change raised below replaces m_toVersion with a new object.
                     m_toVersion.Major = fileInfo.Major;
@@ -371,7 +372,7 @@ namespace QACT.ConversionWizard
                     m_wspComboBox.SelectedItem = m_wspComboBox.Items[0];
                     break;
 
-                case ConversionType_CW.CODEC_CHANGE:
+                case ConversionType_CW.CODEC:
                     m_codecComboBox.Items.Clear();
                     m_codecComboBox.Items.AddRange(conversionListItems.ToArray());
                     m_codecComboBox.Visible = true;
@@ -404,7 +405,7 @@ namespace QACT.ConversionWizard
 
             switch (conversionType)
             {
-                case ConversionType_CW.ACDB_TO_WORKSPACE:
+                case ConversionType_CW.SWP:
                     data = "";
                     /* Input file */
                     data = string.Format("{0} v{1}.{2}.{3}", fileInfo.Swp,
@@ -431,7 +432,7 @@ namespace QACT.ConversionWizard
                     }
                     break;
 
-                case ConversionType_CW.WORKSPACE_TO_ACDB:
+                case ConversionType_CW.ACDB:
                     /* Input file */
                     data = "";
                     if(fileInfo.CplInfo!=null)
@@ -460,7 +461,7 @@ namespace QACT.ConversionWizard
                     }
                     break;
 
-                case ConversionType_CW.CODEC_CHANGE:
+                case ConversionType_CW.CODEC:
                     tempconversionItems.Add(fileInfo.Codec);
 
                     // Get all conversion list accourdingly
@@ -520,11 +521,11 @@ namespace QACT.ConversionWizard
                 }
 
                 //Get the selected file.
-                if (m_fileType == FileType_CW.WORKSPACE)
+                if (m_fileType == FileType_CW.QWSP)
                 {
                     wspFileInfo = GetWorkspaceInfo(m_fileTypeVersionInfo);
                 }
-                else if (m_fileType == FileType_CW.CACHE)
+                else if (m_fileType == FileType_CW.ACDB)
                 {
                     wspFileInfo = m_fileTypeVersionInfo[0];
                 }
@@ -568,7 +569,7 @@ namespace QACT.ConversionWizard
                     isConvertCodec = true;
                 }
             }
-            if (m_convType == ConversionType_CW.ACDB_TO_WORKSPACE)
+            if (m_convType == ConversionType_CW.SWP)
             {
                 if (m_wspComboBox.SelectedIndex != 0)
                 {
@@ -588,18 +589,18 @@ namespace QACT.ConversionWizard
                 // Get the codec list.
                 GetConversionsListforSWP(swp,
                                          m_fileType,
-                                         ConversionType_CW.CODEC_CHANGE,
+                                         ConversionType_CW.CODEC,
                                          ref m_fileTypeVersionInfo,
                                          ref codecConversionList,
                                          ref msg);
 
                 // m_fileTypeVersionInfo was passed by ref, so the handler may have replaced it;
                 // the input file's info is looked up again from the list it returned.
-                if (m_fileType == FileType_CW.WORKSPACE)
+                if (m_fileType == FileType_CW.QWSP)
                 {
                     wspFileInfo = GetWorkspaceInfo(m_fileTypeVersionInfo);
                 }
-                else if (m_fileType == FileType_CW.CACHE)
+                else if (m_fileType == FileType_CW.ACDB)
                 {
                     wspFileInfo = m_fileTypeVersionInfo[0];
                 }
@@ -608,7 +609,7 @@ namespace QACT.ConversionWizard
                 {
                     List<string> conversionListItems = GetConversionItemsBasedOnConversionType(
                                                                                                 wspFileInfo,
-                                                                                                ConversionType_CW.CODEC_CHANGE,
+                                                                                                ConversionType_CW.CODEC,
                                                                                                 codecConversionList
                                                                                               );
                     // The codec combo is filled again here for the new target.
@@ -617,7 +618,7 @@ namespace QACT.ConversionWizard
                     // to false.
                     PopulateControlsBasedOnConversionType(
                                                             wspFileInfo,
-                                                            ConversionType_CW.CODEC_CHANGE,
+                                                            ConversionType_CW.CODEC,
                                                             conversionListItems
                                                          );
                 }
@@ -676,15 +677,15 @@ namespace QACT.ConversionWizard
 
             fileDialog.AddExtension = true;
 
-            if (m_fileType == FileType_CW.CACHE)
+            if (m_fileType == FileType_CW.ACDB)
             {
                 fileDialog.Filter = "ACDB Files(*.acdb)|*.acdb";
             }
-            else if (m_fileType == FileType_CW.IMAGE)
+            else if (m_fileType == FileType_CW.IMG)
             {
                 fileDialog.Filter = "Image Files(*.img)|*.img";
             }
-            else if (m_fileType == FileType_CW.WORKSPACE)
+            else if (m_fileType == FileType_CW.QWSP)
             {
                 fileDialog.Filter = "Workspace Files(*.qwsp)|*.qwsp";
             }
@@ -693,7 +694,7 @@ namespace QACT.ConversionWizard
             {
                 m_outputTextBox.Text = fileDialog.FileName;
                 // The same-directory warning is shown only for V3 workspaces.
-                if (m_fileType == FileType_CW.WORKSPACE)
+                if (m_fileType == FileType_CW.QWSP)
                 {
                     // check the output dir
                     if (m_versionType == QACT.QACTView.QACT_VERSION.QACT_V3)
@@ -738,9 +739,9 @@ namespace QACT.ConversionWizard
 
             // The extension check is case-sensitive, so ".QWSP" is rejected. On failure the field
             // is cleared, so the user has to pick the file again.
-            if (((m_fileType == FileType_CW.WORKSPACE) && (!tempOutputFileName.EndsWith(".qwsp"))) ||
-                ((m_fileType == FileType_CW.CACHE) && (!tempOutputFileName.EndsWith(".acdb"))) ||
-                ((m_fileType == FileType_CW.IMAGE) && (!tempOutputFileName.EndsWith(".img"))))
+            if (((m_fileType == FileType_CW.QWSP) && (!tempOutputFileName.EndsWith(".qwsp"))) ||
+                ((m_fileType == FileType_CW.ACDB) && (!tempOutputFileName.EndsWith(".acdb"))) ||
+                ((m_fileType == FileType_CW.IMG) && (!tempOutputFileName.EndsWith(".img"))))
             {
                 ret = false;
                 err = "Please select valid file name!";

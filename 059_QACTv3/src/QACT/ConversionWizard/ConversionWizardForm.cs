@@ -8,6 +8,7 @@ using QACT.QACTView;
 using ConversionWizardController;
 
 using obviro.mm.avt.Diagnostics.Profiler;
+using QACT_v3.ImageFileWizard;
 
 namespace QACT.ConversionWizard
 {
@@ -297,13 +298,13 @@ namespace QACT.ConversionWizard
             {
                 bool convertFileStatus = true;
                 string convertFileMsg = "";
-                if (m_convType == ConversionType_CW.CONVERT_ACDB)
+                if (m_convType == ConversionType_CW.ACDB)
                 {
                     convertFileStatus = m_cwController.Convert(m_convType, m_outputFileName, m_toVersion, ref convertFileMsg);
                 }
                 else if (m_isConvertSWP)
                 {
-                    convertFileStatus = m_cwController.Convert(ConversionType_CW.CONVERT_SWP, m_outputFileName, m_toVersion, ref convertFileMsg);
+                    convertFileStatus = m_cwController.Convert(ConversionType_CW.SWP, m_outputFileName, m_toVersion, ref convertFileMsg);
                 }
 
                 string convertFileCodecMsg = "";
@@ -312,7 +313,7 @@ namespace QACT.ConversionWizard
                 // step's message, never substituted for it.
                 if (m_isConvertCodec && (convertFileStatus != false))
                 {
-                    convertFileStatus = m_cwController.Convert(ConversionType_CW.CONVERT_CODEC, m_outputFileName, m_toVersion, ref convertFileCodecMsg);
+                    convertFileStatus = m_cwController.Convert(ConversionType_CW.CODEC, m_outputFileName, m_toVersion, ref convertFileCodecMsg);
                     retMsg = convertFileMsg + convertFileCodecMsg;
                 }
                 else
@@ -404,14 +405,14 @@ namespace QACT.ConversionWizard
 
             // For SWP conversions the codec conversions are loaded as well. Finding either list is
             // enough to stay on the Configure Versions page.
-            if (m_convType == ConversionType_CW.CONVERT_SWP)
+            if (m_convType == ConversionType_CW.SWP)
             {
                 m_cwController.GetConversionList(m_inputFileName, m_fileType,
-                    ConversionType_CW.CONVERT_CODEC, out fileTypes, out conversionVersionList, ref errorMsg, false);
+                    ConversionType_CW.CODEC, out fileTypes, out conversionVersionList, ref errorMsg, false);
 
                 if (conversionVersionList != null)
                 {
-                    configurePage.UpdateVersionCtrls(ConversionType_CW.CONVERT_CODEC, fileTypes, conversionVersionList);
+                    configurePage.UpdateVersionCtrls(ConversionType_CW.CODEC, fileTypes, conversionVersionList);
                     convListFound = true;
                 }
             }

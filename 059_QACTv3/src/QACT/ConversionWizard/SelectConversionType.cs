@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Forms;
 using ConversionWizardController;
+using QACT_v3.ImageFileWizard;
 
 namespace QACT.ConversionWizard
 {
@@ -20,14 +21,14 @@ namespace QACT.ConversionWizard
             m_pageType = PageType.SEL_CONVERSION_TYPE;
             // The ACDB radio button is checked in the designer, so the starting value matches the
             // visible selection before any CheckedChanged event fires.
-            m_convType = ConversionType_CW.ACDB_CONVERSION;
+            m_convType = ConversionType_CW.ACDB;
         }
 
         public override bool ValidatePageInfo(ref string error)
         {
-            // Any set value other than INVALID passes, so validation fails only when ConvType is
-            // assigned INVALID from outside.
-            if (m_convType != ConversionType_CW.INVALID)
+            // Any set value other than NONE passes, so validation fails only when ConvType is
+            // assigned NONE from outside.
+            if (m_convType != ConversionType_CW.NONE)
             {
                 return true;
             }
@@ -49,11 +50,11 @@ namespace QACT.ConversionWizard
                 RadioButton currentButton = (RadioButton)sender;
                 if (m_radioButtonACDBConversion.Checked)
                 {
-                    m_convType = ConversionType_CW.ACDB_CONVERSION;
+                    m_convType = ConversionType_CW.ACDB;
                 }
                 else if (m_radioButtonPLConversion.Checked)
                 {
-                    m_convType = ConversionType_CW.PL_CONVERSION;
+                    m_convType = ConversionType_CW.SWP;
                 }
             }
         }

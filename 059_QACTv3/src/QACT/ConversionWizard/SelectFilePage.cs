@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Text;
 using System.Windows.Forms;
 using System.IO;
+using QACT_v3.ImageFileWizard;
 
 namespace QACT.ConversionWizard
 {
@@ -11,7 +12,7 @@ namespace QACT.ConversionWizard
     {
         private const short ACDB_FILE_SIGNATURE_LENGTH = 4;
 
-        private ConversionWizardController.FileType_CW m_fileType = ConversionWizardController.FileType_CW.ANY;
+        private ConversionWizardController.FileType_CW m_fileType = ConversionWizardController.FileType_CW.UNKNOWN;
         private string m_filter = "";
 
         public string SelectedFile
@@ -39,13 +40,13 @@ namespace QACT.ConversionWizard
                 default:
                     m_filter = "Workspace files (*.qwsp)|*.qwsp|Calibration Files(*.acdb)|*.acdb|Image Files(*.img)|*.img";
                     break;
-                case ConversionWizardController.FileType_CW.WORKSPACE:
+                case ConversionWizardController.FileType_CW.QWSP:
                     m_filter = "Workspace files (*.qwsp)|*.qwsp";
                     break;
-                case ConversionWizardController.FileType_CW.CALIBRATION:
+                case ConversionWizardController.FileType_CW.ACDB:
                     m_filter = "Calibration Files(*.acdb)|*.acdb";
                     break;
-                case ConversionWizardController.FileType_CW.IMAGE:
+                case ConversionWizardController.FileType_CW.IMG:
                     m_filter = "Image Files(*.img)|*.img";
                     break;
             }

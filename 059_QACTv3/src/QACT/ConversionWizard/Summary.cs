@@ -1,5 +1,6 @@
 using System;
 using System.Windows.Forms;
+using QACT_v3.ImageFileWizard;
 
 namespace QACT.ConversionWizard
 {

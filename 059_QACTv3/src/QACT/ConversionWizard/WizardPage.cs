@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Windows.Forms;
+using QACT_v3.ImageFileWizard;
 
 namespace QACT.ConversionWizard
 {
@@ -10,7 +11,7 @@ namespace QACT.ConversionWizard
     /// </summary>
     public class WizardPage : UserControl
     {
-        protected QACT.ConversionWizard.PageType m_pageType;
+        protected PageType m_pageType;
         public PageType pageType
         {
             get { return m_pageType; }
@@ -24,6 +25,24 @@ namespace QACT.ConversionWizard
         public WizardPage()
         {
             InitializeComponent();
+        }
+
+        /// <summary>
+        /// Page that Next leads to, in a wizard whose pages name their neighbours.
+        /// </summary>
+        public PageType NextPageType { get; set; }
+
+        /// <summary>
+        /// Page that Back leads to, in a wizard whose pages name their neighbours.
+        /// </summary>
+        public PageType PrePageType { get; set; }
+
+        /// <summary>
+        /// Validation of a page that reports its errors itself; the base page accepts any input.
+        /// </summary>
+        public virtual bool ValidatePageInfo()
+        {
+            return true;
         }
 
         /// <summary>

@@ -678,23 +678,23 @@ namespace QACT.QACTView
                                 }
                             }
                             m_controller.CalibrationViewManager.SetDataComplete(m_viewContext.CalibrationMode, m_allSelectedIndicesWithoutPID);
-                            UpdateLogWindow("'Set Data' was successful", messageString.ToString(), LogMsgTypes.LOGMSG_INFO);
+                            UpdateLogWindow("'Set Data' was successful", messageString.ToString(), LogMsgTypes.Information);
                         }
                         else
                         {
-                            UpdateLogWindow("'Set Data' was failed", messageString.ToString(), LogMsgTypes.LOGMSG_ERR);
+                            UpdateLogWindow("'Set Data' was failed", messageString.ToString(), LogMsgTypes.Error);
                         }
                         #endregion
                     }
                 }
                 else if(settingData)
                 {
-                    UpdateLogWindow("Nothing is set since there is no data changed from UI.", LogMsgTypes.LOGMSG_INFO);
+                    UpdateLogWindow("Nothing is set since there is no data changed from UI.", LogMsgTypes.Information);
                 }
             }
             catch (Exception ex)
             {
-                Logger.Instance.LogEx(LogMsgTypes.LOGMSG_ERR, LOG_TAG, "Failed to set data as Ecnountered Exception = " + ex.Message, ex.StackTrace);
+                Logger.Instance.LogEx(LogMsgTypes.Error, LOG_TAG, "Failed to set data as Ecnountered Exception = " + ex.Message, ex.StackTrace);
             }
             return true;
         }
@@ -807,7 +807,7 @@ namespace QACT.QACTView
             {
                 string message = "Unknown error for getting data!\r\n";
                 MessageBox.Show(message, "Warning! " + DateTime.Now.ToString("[MM\\/dd\\/yyyy HH:mm]"), MessageBoxButton.OK, MessageBoxImage.Hand);
-                Logger.Instance.LogEx(LogMsgTypes.LOGMSG_ERR, LOG_TAG, message + ex.Message, ex.StackTrace);
+                Logger.Instance.LogEx(LogMsgTypes.Error, LOG_TAG, message + ex.Message, ex.StackTrace);
             }
             finally
             {
@@ -916,11 +916,11 @@ namespace QACT.QACTView
 
                 if (allSet)
                 {
-                    UpdateLogWindow("'Get Data' was successful", messageString.ToString(), LogMsgTypes.LOGMSG_INFO);
+                    UpdateLogWindow("'Get Data' was successful", messageString.ToString(), LogMsgTypes.Information);
                 }
                 else
                 {
-                    UpdateLogWindow("'Get Data' was failed", messageString.ToString(), LogMsgTypes.LOGMSG_INFO);
+                    UpdateLogWindow("'Get Data' was failed", messageString.ToString(), LogMsgTypes.Information);
                 }
             }
             return curVol_curPID_payload_dict;

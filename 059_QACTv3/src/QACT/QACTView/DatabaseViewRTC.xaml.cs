@@ -862,7 +862,7 @@ namespace QACT.QACTView
                 {
                     String mName = m_selectedModule.Tag.Attributes["name"].Value;
                     if (logToui == true)
-                        UpdateLogWindow(mName + " is disabled on target. Its previously set calibration data is being shown in UI.", LogMsgTypes.Info);
+                        UpdateLogWindow(mName + " is disabled on target. Its previously set calibration data is being shown in UI.", LogMsgTypes.Information);
                 }
             }
             else
@@ -909,14 +909,14 @@ namespace QACT.QACTView
                 if (isSuccessForGetCommand == true)
                 {
                     if (logToui == true)
-                        UpdateLogWindow("'Get Data DSP' was successful.", getBuilder.ToString(), LogMsgTypes.Info);
+                        UpdateLogWindow("'Get Data DSP' was successful.", getBuilder.ToString(), LogMsgTypes.Information);
                 }
             }
             else
             {
                 String format = "'Get Data DSP' failed! Not all PID data was received.\r\n";
                 if (logToui == true)
-                    UpdateLogWindow(format, getBuilder.ToString(), LogMsgTypes.Info);
+                    UpdateLogWindow(format, getBuilder.ToString(), LogMsgTypes.Information);
             }
             return pidValPairs;
         }
@@ -1148,11 +1148,11 @@ namespace QACT.QACTView
                             // again.
                             m_onlineController.CalibrationViewManager.SetDataComplete(m_viewContext.CalibrationMode,
                                 this.m_selectedIndices);
-                            UpdateLogWindow("'Set Data DSP' was successful.", setBuilder.ToString(), LogMsgTypes.Info);
+                            UpdateLogWindow("'Set Data DSP' was successful.", setBuilder.ToString(), LogMsgTypes.Information);
                         }
                         else
                         {
-                            UpdateLogWindow("'Set Data DSP' was failed.", setBuilder.ToString(), LogMsgTypes.Info);
+                            UpdateLogWindow("'Set Data DSP' was failed.", setBuilder.ToString(), LogMsgTypes.Information);
                             // Since we won't set data, update payload UI as DSP read data
                             if (isSetSuccess == true)
                             {
@@ -1171,7 +1171,7 @@ namespace QACT.QACTView
                 {
                     //nothing will need set data command
                     if (settingData == true)
-                        UpdateLogWindow("Nothing is set since there is no data changed from UI.", LogMsgTypes.Info);
+                        UpdateLogWindow("Nothing is set since there is no data changed from UI.", LogMsgTypes.Information);
                 }
             }
             catch (Exception ex)

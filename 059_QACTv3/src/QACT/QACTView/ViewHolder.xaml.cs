@@ -300,11 +300,11 @@ namespace QACT.QACTView
 
             if(controller.CalibrationMode == CALMODE.CM_OFFLINE)
             {
-                Logger.Instance.Log(LogMsgTypes.Info, "", FILE_OPEN_SUCCESS_STRING, ViewHolderLogControlIDs);
+                Logger.Instance.Log(LogMsgTypes.Information, "", FILE_OPEN_SUCCESS_STRING, ViewHolderLogControlIDs);
             }
             else
             {
-                Logger.Instance.Log(LogMsgTypes.Info, "", CONNECT_PHONE_SUCCESS_STRING, ViewHolderLogControlIDs);
+                Logger.Instance.Log(LogMsgTypes.Information, "", CONNECT_PHONE_SUCCESS_STRING, ViewHolderLogControlIDs);
             }
         }
 
@@ -1232,7 +1232,7 @@ namespace QACT.QACTView
                         }
                     }
 
-                    Logger.Instance.Log(LogMsgTypes.Info, "", SAVE_FILE_SUCCESS_STRING, ViewHolderLogControlIDs);
+                    Logger.Instance.Log(LogMsgTypes.Information, "", SAVE_FILE_SUCCESS_STRING, ViewHolderLogControlIDs);
                 }
             }
 
@@ -1390,7 +1390,7 @@ namespace QACT.QACTView
                         }
                     }
 
-                    Logger.Instance.Log(LogMsgTypes.Info, "", SAVE_FILE_AS_SUCCESS_STRING, ViewHolderLogControlIDs);
+                    Logger.Instance.Log(LogMsgTypes.Information, "", SAVE_FILE_AS_SUCCESS_STRING, ViewHolderLogControlIDs);
                     Mouse.OverrideCursor = null;
                 }
                 else
@@ -1587,7 +1587,7 @@ namespace QACT.QACTView
                 propWindow.WindowStartupLocation = WindowStartupLocation.CenterScreen;
                 propWindow.ShowDialog();
 
-                Logger.Instance.Log(LogMsgTypes.Info, "", FILE_PROPERTIES_SUCCESS_STRING, ViewHolderLogControlIDs);
+                Logger.Instance.Log(LogMsgTypes.Information, "", FILE_PROPERTIES_SUCCESS_STRING, ViewHolderLogControlIDs);
             }
             else
             {
@@ -1671,17 +1671,17 @@ namespace QACT.QACTView
                     // Log API response with selected file name, for UI sanity testing.
                     if (result.Result == RESULT.SUCCESS)
                     {
-                        Logger.Instance.Log(LogMsgTypes.Info, "", "Merging acdbdelta file(s) was successful.", ViewHolderLogControlIDs);
+                        Logger.Instance.Log(LogMsgTypes.Information, "", "Merging acdbdelta file(s) was successful.", ViewHolderLogControlIDs);
                     }
                     else if (result.Result == RESULT.WARNING)
                     {
                         string unprocessedFilename =  string.Join(", ", unprocessedFileName.ToArray());
-                        Logger.Instance.Log(LogMsgTypes.Warn, "", "Few file(s) are not merged."
+                        Logger.Instance.Log(LogMsgTypes.Warning, "", "Few file(s) are not merged."
                                                                     + " For more information check log files"
                                                                     , ViewHolderLogControlIDs);
 
                         // For Logging Purpose
-                        Logger.Instance.Log(LogMsgTypes.Info,
+                        Logger.Instance.Log(LogMsgTypes.Information,
                                             "",
                                             unprocessedFilename + " file(s) are invalid.",
                                             new string[] { "" });
@@ -1722,7 +1722,7 @@ namespace QACT.QACTView
                     //Set the Busy/wait curson
                     this.Cursor = Cursors.Wait;
 
-                    Logger.Instance.Log(LogMsgTypes.Info, LOG_TAG, "QACT is exporting Calibration Data. This may take several minutes. Please wait.......", m_logger.MainLogControlId);
+                    Logger.Instance.Log(LogMsgTypes.Information, LOG_TAG, "QACT is exporting Calibration Data. This may take several minutes. Please wait.......", m_logger.MainLogControlId);
                     string sFilePath = dlg.FileName;
 
                     try
@@ -1733,7 +1733,7 @@ namespace QACT.QACTView
 
                         if (Success)
                         {
-                            Logger.Instance.Log(LogMsgTypes.Info, LOG_TAG, "Calibration data exported successfully.", m_logger.MainLogControlId);
+                            Logger.Instance.Log(LogMsgTypes.Information, LOG_TAG, "Calibration data exported successfully.", m_logger.MainLogControlId);
                         }
                         else
                         {
@@ -1784,7 +1784,7 @@ namespace QACT.QACTView
                 //Set the Busy/wait curson
                 this.Cursor = Cursors.Wait;
 
-                Logger.Instance.Log(LogMsgTypes.Info, LOG_TAG, "QACT is importing Calibration Data. This may take several minutes. Please wait...", m_logger.MainLogControlId);
+                Logger.Instance.Log(LogMsgTypes.Information, LOG_TAG, "QACT is importing Calibration Data. This may take several minutes. Please wait...", m_logger.MainLogControlId);
                 string sFilePath = dlg.FileName;
 
                 try
@@ -1796,7 +1796,7 @@ namespace QACT.QACTView
                     if (rs.Result == RESULT.SUCCESS)
                     {
                         RefreshView();
-                        Logger.Instance.Log(LogMsgTypes.Info, LOG_TAG, "Calibration data imported successfully.", m_logger.MainLogControlId);
+                        Logger.Instance.Log(LogMsgTypes.Information, LOG_TAG, "Calibration data imported successfully.", m_logger.MainLogControlId);
                     }
                     else if (rs.Result == RESULT.SUCCESS_WITH_WARNING)
                     {
@@ -1807,7 +1807,7 @@ namespace QACT.QACTView
                         {
                             MessageBox.Show(rs.Message, "Warning! " + DateTime.Now.ToString("[MM\\/dd\\/yyyy HH:mm]"),
                                                     MessageBoxButton.OK, MessageBoxImage.Asterisk);
-                            Logger.Instance.Log(LogMsgTypes.Warn, LOG_TAG, rs.Message, m_logger.MainLogControlId);
+                            Logger.Instance.Log(LogMsgTypes.Warning, LOG_TAG, rs.Message, m_logger.MainLogControlId);
                         }
                     }
                     else
@@ -2152,7 +2152,7 @@ namespace QACT.QACTView
 
                         if (setResult.Result == RESULT.SUCCESS)
                         {
-                            Logger.Instance.Log(LogMsgTypes.Info, "", "Set Device Information was successful.", ViewHolderLogControlIDs);
+                            Logger.Instance.Log(LogMsgTypes.Information, "", "Set Device Information was successful.", ViewHolderLogControlIDs);
 
                             if (isWdspSupport)
                             {
@@ -2176,7 +2176,7 @@ namespace QACT.QACTView
 
                                 if (setWdspPropertiesResult.Result == RESULT.SUCCESS)
                                 {
-                                    Logger.Instance.Log(LogMsgTypes.Info, "", "Set WDSP Device Configuration was successful.", ViewHolderLogControlIDs);
+                                    Logger.Instance.Log(LogMsgTypes.Information, "", "Set WDSP Device Configuration was successful.", ViewHolderLogControlIDs);
                                 }
                                 else
                                 {
@@ -2308,7 +2308,7 @@ namespace QACT.QACTView
                         result = controllerHandle.SetOpenDSPItems(ModifiedOpenDSPItem.Parameter, currentForm.GetOpenDspParamList());
                         if (result.Result == RESULT.SUCCESS)
                         {
-                            Logger.Instance.Log(LogMsgTypes.Info, "", "Set Parameter information was successful", ViewHolderLogControlIDs);
+                            Logger.Instance.Log(LogMsgTypes.Information, "", "Set Parameter information was successful", ViewHolderLogControlIDs);
                         }
                         else
                         {
@@ -2363,7 +2363,7 @@ namespace QACT.QACTView
                         result = controllerHandle.SetOpenDSPItems(ModifiedOpenDSPItem.Module, currentForm.GetOpenDspModuleAndABViewList());
                         if (result.Result == RESULT.SUCCESS)
                         {
-                            Logger.Instance.Log(LogMsgTypes.Info, "", "Set module information was successful", ViewHolderLogControlIDs);
+                            Logger.Instance.Log(LogMsgTypes.Information, "", "Set module information was successful", ViewHolderLogControlIDs);
                         }
                         else
                         {
@@ -2414,7 +2414,7 @@ namespace QACT.QACTView
                         result = controllerHandle.SetOpenDSPItems(ModifiedOpenDSPItem.Topology, currentForm.GetOpenDspTopologyList());
                         if (result.Result == RESULT.SUCCESS)
                         {
-                            Logger.Instance.Log(LogMsgTypes.Info, "", "Set topology information was successful", ViewHolderLogControlIDs);
+                            Logger.Instance.Log(LogMsgTypes.Information, "", "Set topology information was successful", ViewHolderLogControlIDs);
                         }
                         else
                         {
@@ -2479,7 +2479,7 @@ namespace QACT.QACTView
                         result = controllerHandle.SetOpenDSPItems(ModifiedOpenDSPItem.All, currentForm.GetAllOpenDSPItemLists());
                         if (result.Result == RESULT.SUCCESS)
                         {
-                            Logger.Instance.Log(LogMsgTypes.Info, "", "Set database information was successful", ViewHolderLogControlIDs);
+                            Logger.Instance.Log(LogMsgTypes.Information, "", "Set database information was successful", ViewHolderLogControlIDs);
                         }
                         else
                         {
@@ -2551,7 +2551,7 @@ namespace QACT.QACTView
                 result = controllerHandle.SetTopologySequenceInfoXml(newTooplogySequence);
                 if (result.Result == RESULT.SUCCESS)
                 {
-                    Logger.Instance.Log(LogMsgTypes.Info, "", "Set topology sequence information was successful", ViewHolderLogControlIDs);
+                    Logger.Instance.Log(LogMsgTypes.Information, "", "Set topology sequence information was successful", ViewHolderLogControlIDs);
                     
                     // Refresh the Topology view if already selected with new attach/detach information from sequencer.
                     if (m_leftTabControl.SelectedItem == this.m_topologyViewTabItem)
@@ -3218,12 +3218,12 @@ namespace QACT.QACTView
 
             if (m_controller.GetAllMetaInfo(out metaInfoEnumerator).Result != RESULT.SUCCESS)
             {
-                m_logger.LogEx(LogMsgTypes.Warn, LOG_TAG, "Unable to Get Meta Designer Info", "This file does not support MetaInfo Designer since it does not contain Meta Info Table.", m_logger.MainLogControlId);
+                m_logger.LogEx(LogMsgTypes.Warning, LOG_TAG, "Unable to Get Meta Designer Info", "This file does not support MetaInfo Designer since it does not contain Meta Info Table.", m_logger.MainLogControlId);
                 MessageBox.Show("This file does not support MetaInfo Designer since it does not contain Meta Info Table.", "Warning", MessageBoxButton.OK, MessageBoxImage.Asterisk);
                 return;
             }
 
-            m_logger.Log(LogMsgTypes.Info, LOG_TAG, "Got Meta Designer Info successfully.", m_logger.MainLogControlId);
+            m_logger.Log(LogMsgTypes.Information, LOG_TAG, "Got Meta Designer Info successfully.", m_logger.MainLogControlId);
 
             MetaInfoDesignerForm metainfoDesigner = new MetaInfoDesignerForm(metaInfoEnumerator);
             metainfoDesigner.ShowDialog();
@@ -3232,7 +3232,7 @@ namespace QACT.QACTView
             {
                 if (m_controller.SetAllMetaInfo(metainfoDesigner.GetMetaInfoEnumerator()).Result == RESULT.SUCCESS)
                 {
-                    m_logger.Log(LogMsgTypes.Info, LOG_TAG, "Meta Designer Info set to ACDB successfully.", m_logger.MainLogControlId);
+                    m_logger.Log(LogMsgTypes.Information, LOG_TAG, "Meta Designer Info set to ACDB successfully.", m_logger.MainLogControlId);
                 }
                 else
                 {
@@ -3371,7 +3371,7 @@ namespace QACT.QACTView
                 }
                 catch (Exception err)
                 {
-                    m_logger.LogEx(LogMsgTypes.Fatal, LOG_TAG, "Unhandled exception: " + err.Message, err.StackTrace);
+                    m_logger.LogEx(LogMsgTypes.Critical, LOG_TAG, "Unhandled exception: " + err.Message, err.StackTrace);
                     MessageBox.Show("Error in Data Update Wizard. Please check logs for more information", "Data Update Wizard", MessageBoxButton.OK, MessageBoxImage.Stop);
                 }
             }

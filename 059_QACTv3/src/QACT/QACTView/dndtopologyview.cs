@@ -1288,7 +1288,7 @@ namespace QACT.QACTView
                 {
                     if (settingData)
                     {
-                        UpdateLogWindow("Nothing is set since there is no data changed from UI.", LogMsgTypes.Info);
+                        UpdateLogWindow("Nothing is set since there is no data changed from UI.", LogMsgTypes.Information);
                     }
                     return true;
                 }
@@ -1384,7 +1384,7 @@ namespace QACT.QACTView
                 {
                     //Inorder to clear the isModified bool in case of Volume Ctrl module this has to be last function to set.
                     this.m_controller.CalibrationViewManager.SetDataComplete(this.m_viewContext.CalibrationMode, datacontext.SelectedIndicesWithoutPID);
-                    UpdateLogWindow("'Set Data' was successful", logMessageBuilder.ToString(), LogMsgTypes.Info);
+                    UpdateLogWindow("'Set Data' was successful", logMessageBuilder.ToString(), LogMsgTypes.Information);
                     window.SetStatus(true);
                 }
                 else
@@ -1432,7 +1432,7 @@ namespace QACT.QACTView
                 {
                     if (settingData)
                     {
-                        UpdateLogWindow("Nothing is set since there is no data changed from UI.", LogMsgTypes.Info);
+                        UpdateLogWindow("Nothing is set since there is no data changed from UI.", LogMsgTypes.Information);
                     }
                     return true;
                 }
@@ -1586,7 +1586,7 @@ namespace QACT.QACTView
                     }
                     //Inorder to clear the isModified bool in case of Volume Ctrl module this has to be last function to set.
                     this.m_controller.CalibrationViewManager.SetDataComplete(this.m_viewContext.CalibrationMode, datacontext.SelectedIndicesWithoutPID);
-                    UpdateLogWindow("'Set Data' was successful", logMessageBuilder.ToString(), LogMsgTypes.Info);
+                    UpdateLogWindow("'Set Data' was successful", logMessageBuilder.ToString(), LogMsgTypes.Information);
                     window.SetStatus(true);
                 }
                 else
@@ -1674,11 +1674,11 @@ namespace QACT.QACTView
                 }
                 if (getDataStatus)
                 {
-                    UpdateLogWindow("'Get Data' was successful", messageLogBuilder.ToString(), LogMsgTypes.Info);
+                    UpdateLogWindow("'Get Data' was successful", messageLogBuilder.ToString(), LogMsgTypes.Information);
                 }
                 else
                 {
-                    UpdateLogWindow("'Get Data' was failed", messageLogBuilder.ToString(), LogMsgTypes.Info);
+                    UpdateLogWindow("'Get Data' was failed", messageLogBuilder.ToString(), LogMsgTypes.Information);
                 }
             }
 

@@ -18,7 +18,7 @@ namespace QACT_v3.CodecPluginHost
             // The cast throws InvalidCastException if the plugin does not also implement
             // IMSM_ConnectionPluginOnlineRTC.
             tcResult = ((IMSM_ConnectionPluginOnlineRTC)baseTargetCommunicator).GetADIERTCVersionInfo(out adieDriverVersionInfo);
-            if (tcResult.Code == CPResult.CP_RESULT.CP_SUCCESS)
+            if (tcResult.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 uint adieRTCMajorRevision = adieDriverVersionInfo.Major;
                 uint adieRTCMinorRevision = adieDriverVersionInfo.Minor;
@@ -63,7 +63,7 @@ namespace QACT_v3.CodecPluginHost
             uint DCV_MajorVersion = 0;
             uint DCV_MinorVersion = 0;
             tcResult = baseTargetCommunicator.GetDriverServiceVersion(out DCV_MajorVersion, out DCV_MinorVersion);
-            if (tcResult.Code != CPResult.CP_RESULT.CP_SUCCESS)
+            if (tcResult.Code != CPResult.CP_RESULT.TC_SUCCESS)
             {
                 Logger.Instance.Log(LogMsgTypes.Error, LOG_TAG, "Failed to retrieve driver service version");
                 return null;
@@ -71,7 +71,7 @@ namespace QACT_v3.CodecPluginHost
             else
             {
                 // Replaces the returned result with a plain success that has an empty description.
-                tcResult = new obviro.mm.avt.QACT.ConnectionManager.CPResult(obviro.mm.avt.QACT.ConnectionManager.CPResult.CP_RESULT_TYPE.CP_RESULT_TYPE_SUCCESS, obviro.mm.avt.QACT.ConnectionManager.CPResult.CP_RESULT.CP_SUCCESS, "");
+                tcResult = new obviro.mm.avt.QACT.ConnectionManager.CPResult(obviro.mm.avt.QACT.ConnectionManager.CPResult.CP_RESULT_TYPE.INFO, obviro.mm.avt.QACT.ConnectionManager.CPResult.CP_RESULT.TC_SUCCESS, "");
             }
             switch (DCV_MajorVersion)
             {

@@ -51,7 +51,7 @@ namespace QACT_v3.CodecPluginHost
             string err = string.Empty;
             string codecType = "";
             CPResult tcResult = ((IMSM_ConnectionPluginOnlineRTC)m_targetCommunicator).GetCodecType(ref codecType);
-            if (tcResult.Code == CPResult.CP_RESULT.CP_SUCCESS)
+            if (tcResult.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 m_codecId = codecType;
             }
@@ -63,7 +63,7 @@ namespace QACT_v3.CodecPluginHost
             }
             string codecVersion = "";
             tcResult = ((IMSM_ConnectionPluginOnlineRTC)m_targetCommunicator).GetCodecVersion(ref codecVersion);
-            if (tcResult.Code == CPResult.CP_RESULT.CP_SUCCESS)
+            if (tcResult.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 m_codecVersion = codecVersion;
             }
@@ -150,7 +150,7 @@ namespace QACT_v3.CodecPluginHost
             // The mask goes with the address so the target can return only the masked bits.
             RegisterInfo registerInfo = new RegisterInfo(registerData.RegisterAddress, registerData.RegisterMask);
             CPResult result = ((IMSM_ConnectionPluginOnlineRTC)m_targetCommunicator).GetADIERegisterV1(ref registerInfo);
-            if (result.Code == CPResult.CP_RESULT.CP_SUCCESS)
+            if (result.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 registerData.RegisterValue = registerInfo.Value;
                 return true;
@@ -165,7 +165,7 @@ namespace QACT_v3.CodecPluginHost
         {
             RegisterInfo registerInfo = new RegisterInfo(registerData.RegisterAddress, registerData.RegisterMask, registerData.RegisterValue);
             CPResult result = ((IMSM_ConnectionPluginOnlineRTC)m_targetCommunicator).SetADIERegisterV1(registerInfo);
-            if (result.Code == CPResult.CP_RESULT.CP_SUCCESS)
+            if (result.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 return true;
             }
@@ -185,7 +185,7 @@ namespace QACT_v3.CodecPluginHost
             CPResult result = ((IMSM_ConnectionPluginOnlineRTC)m_targetCommunicator).GetADIERegisterMultipleV1(ref registerInfoList);
             // The count check guards the index-by-index copy below. Values are matched to requests
             // by position, so the target must reply in request order.
-            if (result.Code == CPResult.CP_RESULT.CP_SUCCESS && registerInfoList.Count == registerDataList.Count)
+            if (result.Code == CPResult.CP_RESULT.TC_SUCCESS && registerInfoList.Count == registerDataList.Count)
             {
                 // Values are written into the caller's existing RegisterData objects. The ref list
                 // itself is never replaced.
@@ -209,7 +209,7 @@ namespace QACT_v3.CodecPluginHost
                 registerInfoList.Add(new RegisterInfo(registerData.RegisterAddress, registerData.RegisterMask, registerData.RegisterValue));
             }
             CPResult result = ((IMSM_ConnectionPluginOnlineRTC)m_targetCommunicator).SetADIERegisterMultipleV1(registerInfoList);
-            if (result.Code == CPResult.CP_RESULT.CP_SUCCESS)
+            if (result.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 return true;
             }

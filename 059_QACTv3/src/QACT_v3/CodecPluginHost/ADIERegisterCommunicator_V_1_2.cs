@@ -87,14 +87,14 @@ namespace QACT_v3.CodecPluginHost
         {
             List<UInt32> adieCodecInfoList;
             CPResult result = ((IMSM_ConnectionPluginOnlineRTC)m_targetCommunicator).GetCodecInfo(out adieCodecInfoList);
-            if (result.Code != CPResult.CP_RESULT.CP_SUCCESS)
+            if (result.Code != CPResult.CP_RESULT.TC_SUCCESS)
             {
-                Logger.Instance.Log(LogMsgTypes.MSG_HI, LogTag, "Unable to Initialize Codec Information for 1.2 Interface. Error: " + result.Description);
+                Logger.Instance.Log(LogMsgTypes.Information, LogTag, "Unable to Initialize Codec Information for 1.2 Interface. Error: " + result.Description);
                 return false;
             }
             else if (adieCodecInfoList.Count % 4 != 0)
             {
-                Logger.Instance.Log(LogMsgTypes.MSG_HI, LogTag, "Unable to Initialize Codec Information for 1.2 Interface. Unexpected response received.");
+                Logger.Instance.Log(LogMsgTypes.Information, LogTag, "Unable to Initialize Codec Information for 1.2 Interface. Unexpected response received.");
                 return false;
             }
             //Got Uint32 Ids list. Have to convert it into proper Codec Info Object
@@ -177,7 +177,7 @@ namespace QACT_v3.CodecPluginHost
                             }
                             catch (Exception ex)
                             {
-                                Logger.Instance.LogEx(LogMsgTypes.MSG_HI, "ADIECommFact", "exception", ex.Message + "\r\n" + ex.StackTrace);
+                                Logger.Instance.LogEx(LogMsgTypes.Information, "ADIECommFact", "exception", ex.Message + "\r\n" + ex.StackTrace);
                                 // Rethrowing with "throw ex" resets the stack trace, which is why
                                 // the full trace is written to the log first.
                                 throw ex;
@@ -203,14 +203,14 @@ namespace QACT_v3.CodecPluginHost
         {
             RegisterInfo lregInfo = new RegisterInfo(registerData.RegisterAddress, registerData.RegisterMask);
             CPResult lresult = ((IMSM_ConnectionPluginOnlineRTC)m_targetCommunicator).GetADIERegisterV2(registerData.I2CAddress, ref lregInfo);
-            if (lresult.Code == CPResult.CP_RESULT.CP_SUCCESS)
+            if (lresult.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 registerData.RegisterValue = lregInfo.Value;
                 return true;
             }
             else
             {
-                Logger.Instance.Log(LogMsgTypes.MSG_HI, LogTag, "Cannot get ADIE RTC data.\r\n" + lresult.Description);
+                Logger.Instance.Log(LogMsgTypes.Information, LogTag, "Cannot get ADIE RTC data.\r\n" + lresult.Description);
                 return false;
             }
         }
@@ -224,13 +224,13 @@ namespace QACT_v3.CodecPluginHost
         {
             RegisterInfo lregInfo = new RegisterInfo(registerData.RegisterAddress, registerData.RegisterMask, registerData.RegisterValue);
             CPResult lresult = ((IMSM_ConnectionPluginOnlineRTC)m_targetCommunicator).SetADIERegisterV2(registerData.I2CAddress, lregInfo);
-            if (lresult.Code == CPResult.CP_RESULT.CP_SUCCESS)
+            if (lresult.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 return true;
             }
             else
             {
-                Logger.Instance.Log(LogMsgTypes.MSG_HI, LogTag, "Cannot set ADIE RTC data.\r\n" + lresult.Description);
+                Logger.Instance.Log(LogMsgTypes.Information, LogTag, "Cannot set ADIE RTC data.\r\n" + lresult.Description);
                 return false;
             }
         }
@@ -270,7 +270,7 @@ namespace QACT_v3.CodecPluginHost
                         lregInfoList.Add(new RegisterInfo(lregisterData.RegisterAddress, lregisterData.RegisterMask));
                     }
                     CPResult lCPResult = ((IMSM_ConnectionPluginOnlineRTC)m_targetCommunicator).GetADIERegisterMultipleV2(lI2CAddress, ref lregInfoList);
-                    if (lCPResult.Code == CPResult.CP_RESULT.CP_SUCCESS)
+                    if (lCPResult.Code == CPResult.CP_RESULT.TC_SUCCESS)
                     {
                         // Values are copied back only when the reply has one entry per request. A
                         // shorter or longer reply leaves the values unchanged, and the method
@@ -285,7 +285,7 @@ namespace QACT_v3.CodecPluginHost
                     }
                     else
                     {
-                        Logger.Instance.Log(LogMsgTypes.MSG_HI, LogTag, "Cannot get ADIE RTC data for all registers.\r\n");
+                        Logger.Instance.Log(LogMsgTypes.Information, LogTag, "Cannot get ADIE RTC data for all registers.\r\n");
                         lresult = false;
                     }
                 }
@@ -294,7 +294,7 @@ namespace QACT_v3.CodecPluginHost
             catch (Exception GetMultipleEx)
             {
                 String lstrFinalErrorMessage = "Cannot get ADIE RTC data for all registers.";
-                Logger.Instance.Log(LogMsgTypes.MSG_HI, LogTag, lstrFinalErrorMessage + "\r\n" + GetMultipleEx.Message + "\r\n" + GetMultipleEx.StackTrace);
+                Logger.Instance.Log(LogMsgTypes.Information, LogTag, lstrFinalErrorMessage + "\r\n" + GetMultipleEx.Message + "\r\n" + GetMultipleEx.StackTrace);
                 return false;
             }
         }
@@ -329,10 +329,10 @@ namespace QACT_v3.CodecPluginHost
                         lregInfoList.Add(new RegisterInfo(lregisterData.RegisterAddress, lregisterData.RegisterMask, lregisterData.RegisterValue));
                     }
                     CPResult lCPResult = ((IMSM_ConnectionPluginOnlineRTC)m_targetCommunicator).SetADIERegisterMultipleV2(lI2CAddress, lregInfoList);
-                    if (lCPResult.Code != CPResult.CP_RESULT.CP_SUCCESS)
+                    if (lCPResult.Code != CPResult.CP_RESULT.TC_SUCCESS)
                     {
                         // A failed set is logged with the "get" message text.
-                        Logger.Instance.Log(LogMsgTypes.MSG_HI, LogTag, "Cannot get ADIE RTC data for all registers.\r\n");
+                        Logger.Instance.Log(LogMsgTypes.Information, LogTag, "Cannot get ADIE RTC data for all registers.\r\n");
                         lresult = false;
                     }
                 }
@@ -341,7 +341,7 @@ namespace QACT_v3.CodecPluginHost
             catch (Exception SetMultipleEx)
             {
                 String lstrFinalErrorMessage = "Cannot set ADIE RTC data for all registers.";
-                Logger.Instance.Log(LogMsgTypes.MSG_HI, LogTag, lstrFinalErrorMessage + "\r\n" + SetMultipleEx.Message + "\r\n" + SetMultipleEx.StackTrace);
+                Logger.Instance.Log(LogMsgTypes.Information, LogTag, lstrFinalErrorMessage + "\r\n" + SetMultipleEx.Message + "\r\n" + SetMultipleEx.StackTrace);
                 return false;
             }
         }

@@ -48,7 +48,7 @@ namespace QACT_v3.CodecPluginHost
             List<uint> codecInfoList=null;
          CPResult cpResult= m_targetCommunicator.GetCodecInfo(out codecInfoList);
 
-         if (cpResult.Code == CPResult.CP_RESULT.RESULT_SUCCESS)
+         if (cpResult.Code == CPResult.CP_RESULT.TC_SUCCESS)
          {
              //It should come in the multiples of 3.
              if ((codecInfoList.Count % 3) == 0)
@@ -167,7 +167,7 @@ namespace QACT_v3.CodecPluginHost
         {
             RegisterInfo registerInfo = new RegisterInfo(registerData.RegisterAddress, registerData.RegisterMask);
             CPResult cpResult=  m_targetCommunicator.GetRegisterValue(ref registerInfo);
-            if (cpResult.Code == CPResult.CP_RESULT.RESULT_SUCCESS)
+            if (cpResult.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 registerData.RegisterValue = registerInfo.Value;
                 return true;
@@ -180,7 +180,7 @@ namespace QACT_v3.CodecPluginHost
         {
             RegisterInfo registerInfo = new RegisterInfo(registerData.RegisterAddress, registerData.RegisterMask, registerData.RegisterValue);
             CPResult cpResult = m_targetCommunicator.SetRegisterValue(registerInfo);
-            if (cpResult.Code == CPResult.CP_RESULT.RESULT_SUCCESS)
+            if (cpResult.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 return true;
             }
@@ -205,7 +205,7 @@ namespace QACT_v3.CodecPluginHost
                 }
 
                 CPResult cpResult = m_targetCommunicator.GetRegisterValueMutiple(ref registerInfoList);
-                if (cpResult.Code == CPResult.CP_RESULT.RESULT_SUCCESS)
+                if (cpResult.Code == CPResult.CP_RESULT.TC_SUCCESS)
                 {
                     // Values are copied back by position, only if the count came back unchanged;
                     // otherwise the call still returns true with values left as they were.
@@ -246,7 +246,7 @@ namespace QACT_v3.CodecPluginHost
                 }
 
                 CPResult cpResult = m_targetCommunicator.SetRegisterValueMutiple(registerInfoList);
-                if (cpResult.Code != CPResult.CP_RESULT.RESULT_SUCCESS)
+                if (cpResult.Code != CPResult.CP_RESULT.TC_SUCCESS)
                 {
                     // The message says "get" although this path reports a failed write.
                     Logger.Instance.Log(LogMsgTypes.Error, LogTag, "Cannot get ADIE RTC data for all registers.\r\n");

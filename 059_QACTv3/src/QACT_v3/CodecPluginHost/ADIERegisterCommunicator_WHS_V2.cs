@@ -53,8 +53,8 @@ namespace QACT_v3.CodecPluginHost
             List<uint> responseData;
             CPResult cpResult;
             cpResult = m_targetCommunicator.GetCodecInfoV2(out responseData);
-            cpResult = new CPResult(CPResult.CP_RESULT_TYPE.FALSE, CPResult.CP_RESULT.SUCCESS, "");
-            if (cpResult.Code == CPResult.CP_RESULT.SUCCESS)
+            cpResult = new CPResult(CPResult.CP_RESULT_TYPE.INFO, CPResult.CP_RESULT.TC_SUCCESS, "");
+            if (cpResult.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 // A reply whose length is not a multiple of four is rejected as a whole, and the
                 // previous codec list is left unchanged.
@@ -173,7 +173,7 @@ namespace QACT_v3.CodecPluginHost
         {
             RegisterInfo regInfo = new RegisterInfo(registerData.RegisterAddress,registerData.RegisterMask);
             CPResult cpResult = m_targetCommunicator.GetRegisterValueV2(registerData.I2CAddress, ref regInfo);
-            if (cpResult.Code == CPResult.CP_RESULT.SUCCESS)
+            if (cpResult.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 registerData.RegisterValue = regInfo.Value;
                 return true;
@@ -189,7 +189,7 @@ namespace QACT_v3.CodecPluginHost
         {
             RegisterInfo regInfo = new RegisterInfo(registerData.RegisterAddress, registerData.RegisterMask, registerData.RegisterValue);
             CPResult cpResult = m_targetCommunicator.SetRegisterValueV2(registerData.I2CAddress, regInfo);
-            if (cpResult.Code == CPResult.CP_RESULT.SUCCESS)
+            if (cpResult.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 return true;
             }
@@ -218,7 +218,7 @@ namespace QACT_v3.CodecPluginHost
                     regInfoList.Add(new RegisterInfo(registerData.RegisterAddress, registerData.RegisterMask));
                 }
                 CPResult cpResult = m_targetCommunicator.GetRegisterValueMutipleV2(i2cAddress, ref regInfoList);
-                if (cpResult.Code == CPResult.CP_RESULT.SUCCESS)
+                if (cpResult.Code == CPResult.CP_RESULT.TC_SUCCESS)
                 {
                     // Values are copied back by position only when the reply has the same count.
                     // On a count mismatch the entries keep their old values, yet true is still
@@ -263,7 +263,7 @@ namespace QACT_v3.CodecPluginHost
                     regInfoList.Add(new RegisterInfo(registerData.RegisterAddress, registerData.RegisterMask, registerData.RegisterValue));
                 }
                 CPResult cpResult = m_targetCommunicator.SetRegisterValueMutipleV2(i2cAddress, regInfoList);
-                if (cpResult.Code != CPResult.CP_RESULT.SUCCESS)
+                if (cpResult.Code != CPResult.CP_RESULT.TC_SUCCESS)
                 {
                     Logger.Instance.Log(LogMsgTypes.Error, LogTag, "Cannot get ADIE RTC data for all registers.\r\n");
                     flag = false;

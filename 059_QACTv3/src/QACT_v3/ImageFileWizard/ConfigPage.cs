@@ -8,6 +8,7 @@ using obviro.mm.avt.UtilityLib.ConverterUtility;
 using obviro.mm.avt.Diagnostics.Logging;
 using obviro.mm.avt.QACT.Model;
 using obviro.mm.avt.QACT.Controller;
+using QACT.ConversionWizard;
 
 namespace QACT_v3.ImageFileWizard
 {

@@ -4,6 +4,7 @@ using System.Windows.Forms;
 
 //3rd party libraries
 using obviro.mm.avt.Diagnostics.Logging;
+using QACT.ConversionWizard;
 
 namespace QACT_v3.ImageFileWizard
 {

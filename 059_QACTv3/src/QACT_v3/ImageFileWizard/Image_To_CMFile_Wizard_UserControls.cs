@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
+using QACT.ConversionWizard;
 
 namespace QACT_v3.ImageFileWizard
 {

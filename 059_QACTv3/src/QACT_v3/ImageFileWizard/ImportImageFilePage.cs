@@ -2,6 +2,7 @@ using System;
 using System.Windows.Forms;
 using System.Drawing;
 using System.IO;
+using QACT.ConversionWizard;
 
 namespace QACT_v3.ImageFileWizard
 {

@@ -1,8 +1,8 @@
 namespace QACT_v3.ImageFileWizard
 {
     /// <summary>
-    /// Pages of the image file wizard. The numbering starts at zero and follows the order of the
-    /// steps, so reordering members changes the numeric values.
+    /// Pages of the image file wizard and of the conversion wizard. The numbering starts at zero
+    /// and follows the order of the steps, so reordering members changes the numeric values.
     /// </summary>
     public enum PageType
     {
@@ -11,6 +11,8 @@ namespace QACT_v3.ImageFileWizard
         IMAGE,         //Selection of QCN image to edit or the creation of a new one.
         CONFIG,        //Selection of the QCN-Configuration block.
         OUTPUTPATH,    //Selection of the output file path.
-        SUMMARY        //Confirmation of user Inputs. 
+        SUMMARY,       //Confirmation of user Inputs. 
+        SELECTFILE,            //Conversion wizard: selection of the file to convert.
+        SEL_CONVERSION_TYPE    //Conversion wizard: selection of the conversion type.
     }
 }

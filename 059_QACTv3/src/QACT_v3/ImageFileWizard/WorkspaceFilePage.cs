@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using QACT_v3.ImageFileWizard;
+using QACT.ConversionWizard;
 
 namespace QACT_v3.ImageFileWizard
 {

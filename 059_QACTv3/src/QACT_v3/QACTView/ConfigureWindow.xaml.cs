@@ -48,7 +48,7 @@ namespace QACT_v3.QACTView
             List<AcdbVersion_CW> acdbVersionList_CW = null;
             string strMessage = "";
 
-            m_conversionWizardMgnr.GetCodecConversionsList(sessionManager, FileType_CW.ACDB_FILE, acdbVersionInfoObj, ConversionType_CW.BIDIRECTIONAL_CODEC, out fileInfoList_CW, out acdbVersionList_CW, ref strMessage);
+            m_conversionWizardMgnr.GetCodecConversionsList(sessionManager, FileType_CW.ACDB, acdbVersionInfoObj, ConversionType_CW.CODEC, out fileInfoList_CW, out acdbVersionList_CW, ref strMessage);
             List<string> codecConversionList = new List<string>();
             // Only the first workspace file's codec is taken, and the break stops the scan there.
             // It is placed ahead of the conversion targets so it lands at index 0.
@@ -100,7 +100,7 @@ namespace QACT_v3.QACTView
                                                                             m_acdbVersionInfo.Minor, m_acdbVersionInfo.Revision, m_acdbVersionInfo.CplInfo, selectedCodec);
             string strMessage = "";
 
-            bool bConverted=m_conversionWizardMgnr.Convert(ConversionType_CW.BIDIRECTIONAL_CODEC, null, selectedAcdbVersion, ref strMessage);
+            bool bConverted=m_conversionWizardMgnr.Convert(ConversionType_CW.CODEC, null, selectedAcdbVersion, ref strMessage);
 
             if (bConverted == true)
             {
@@ -147,7 +147,7 @@ namespace QACT_v3.QACTView
             {
                 System.Xml.XmlNode codecSuppFeaturesXmlNode = codec.GetCodecSupportedFeatures();
                 QSMResult qsmObj=m_sessionManager.ReplaceCodecSupportedFeatures(codecSuppFeaturesXmlNode);
-                if (qsmObj.Code != QSM_RESULT.QSM_SUCCESS)
+                if (qsmObj.Code != QSM_RESULT.SUCCESS)
                 {
                     return false;
                 }
@@ -159,7 +159,7 @@ namespace QACT_v3.QACTView
         private bool UpdateSWPName()
         {
             QSMResult qsm = m_sessionManager.UpdateSWPName(txtSWP.Text);
-            if (qsm.Code != QSM_RESULT.QSM_SUCCESS)
+            if (qsm.Code != QSM_RESULT.SUCCESS)
             {
                 return false;
             }
@@ -176,7 +176,7 @@ namespace QACT_v3.QACTView
         private void CloseWindowWithLogMsg(string LogMessage)
         {
             Close();
-            Logger.Instance.Log(LogMsgTypes.MSG_INFORMATION, "", LogMessage, ViewHolderLogControlIDs);
+            Logger.Instance.Log(LogMsgTypes.Information, "", LogMessage, ViewHolderLogControlIDs);
 
         }
 

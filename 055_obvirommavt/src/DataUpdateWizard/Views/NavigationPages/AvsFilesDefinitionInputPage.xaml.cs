@@ -10,7 +10,7 @@ namespace obviro.mm.avt.DataUpdateWizard.Views.NavigationPages
         #region Constructors ...
         public AVSFilesDefinitionsInputPage()
         {
-            // The page adds nothing beyond NavigationWizardPage; its markup is an empty grid.
+            // The page binds to an AVSFilesDefinitionsInputPageViewModel set as its DataContext.
             InitializeComponent();
         }
         #endregion

@@ -166,11 +166,11 @@ namespace QACT_v3.QACTController.Adapters
                         else
                             deviceDsgnrData.Value.GetAnyDefinition(defnNode.Name, out definitionList);
                         // A missing definition stops the whole build with
-                        // FILES_WITH_ERRORS_PRESENT. devInfo then holds the data section but no
+                        // ERROR_XML_DEFINITIONS_NOT_FOUND. devInfo then holds the data section but no
                         // DEVDEG_DEF.
                         if (definitionList == null)
                         {
-                            m_QSMResult.Code = QSM_RESULT.FILES_WITH_ERRORS_PRESENT;
+                            m_QSMResult.Code = QSM_RESULT.ERROR_XML_DEFINITIONS_NOT_FOUND;
                             return m_QSMResult;
                         }
 
@@ -224,7 +224,7 @@ namespace QACT_v3.QACTController.Adapters
             result.Code = this.getCodecFileInfo(out codecFileInfo);
             // Having no codec file is not an error. The list is left with only its Codec_Info
             // attribute.
-            if (result.Code == QSM_RESULT.COULD_NOT_FIND_FILE_TO_PROCESS)
+            if (result.Code == QSM_RESULT.ERROR_CODEC_FILE_NOT_FOUND)
             {
                 result.Code = QSM_RESULT.SUCCESS;
                 return result;
@@ -251,8 +251,8 @@ namespace QACT_v3.QACTController.Adapters
             }
             if (voiceProfileList == null || result.Code != QSM_RESULT.SUCCESS)
             {
-                result.Code = QSM_RESULT.COULD_NOT_FIND_CODEC_PROPERTIES;
-                result.LogError(QSM_RESULT.COULD_NOT_FIND_CODEC_PROPERTIES, "Cannot find codec properties.");
+                result.Code = QSM_RESULT.ERROR_CODEC_PROPERTY_NOT_FOUND;
+                result.LogError(QSM_RESULT.ERROR_CODEC_PROPERTY_NOT_FOUND, "Cannot find codec properties.");
                 return result;
             }
 
@@ -307,7 +307,7 @@ namespace QACT_v3.QACTController.Adapters
                     return QSM_RESULT.SUCCESS;
                 }
             }
-            return QSM_RESULT.COULD_NOT_FIND_FILE_TO_PROCESS;
+            return QSM_RESULT.ERROR_CODEC_FILE_NOT_FOUND;
         }
 
         private QSMResult GenerateGlobalProperties(XmlNode dataNode)
@@ -327,8 +327,8 @@ namespace QACT_v3.QACTController.Adapters
             }
             if (globalPropertiesDefnNode == null || GlobalPropertiesResult.Code != QSM_RESULT.SUCCESS)
             {
-                GlobalPropertiesResult.Code = QSM_RESULT.COULD_NOT_FIND_GLBL_PROPS;
-                GlobalPropertiesResult.LogError(QSM_RESULT.COULD_NOT_FIND_GLBL_PROPS, "Cannot find Global properties.");
+                GlobalPropertiesResult.Code = QSM_RESULT.ERROR_GLOBAL_PROPERTY_NOT_FOUND;
+                GlobalPropertiesResult.LogError(QSM_RESULT.ERROR_GLOBAL_PROPERTY_NOT_FOUND, "Cannot find Global properties.");
                 return GlobalPropertiesResult;
             }
 
@@ -690,14 +690,14 @@ namespace QACT_v3.QACTController.Adapters
                         else
                         {
                             // A device not present in the loaded properties cannot keep its old
-                            // topology, so it fails with COULD_NOT_FIND_DEVICE_PROPERTIES.
+                            // topology, so it fails with ERROR_DEVICE_PROPERTY_NOT_FOUND.
                             DeviceProperties devPrp = m_deviceProperties.Find(x => x.DeviceId == devID);
                             if (devPrp != null)
                             {
                                 audTop = devPrp.GetAudioTopology();
                             }
                             else
-                                return QSM_RESULT.COULD_NOT_FIND_DEVICE_PROPERTIES;
+                                return QSM_RESULT.ERROR_DEVICE_PROPERTY_NOT_FOUND;
                         }
                         devPrpty.AddPropertyData((UInt32)DevProperties.AUD_TOPOLOGY, audTop);
                         if (isDeviceModified && property.Attributes["TopEdited"] != null)
@@ -713,13 +713,13 @@ namespace QACT_v3.QACTController.Adapters
                                 voiceTop = devPrp.GetVoiceTopology();
                             }
                             else
-                                return QSM_RESULT.COULD_NOT_FIND_DEVICE_PROPERTIES;
+                                return QSM_RESULT.ERROR_DEVICE_PROPERTY_NOT_FOUND;
                         }
                         else
                         {
                             QSM_RESULT voiceTopResult = generateTopologyFromXmlNode(property, out voiceTop);
                             if (voiceTopResult != QSM_RESULT.SUCCESS)
-                                return QSM_RESULT.UNSUPPORTED_TOPOLOGY;
+                                return QSM_RESULT.ERROR_TOPOLOGY_NOT_FOUND;
                         }
                         devPrpty.AddPropertyData((UInt32)DevProperties.VOICE_COPP_TOPOLOGY, voiceTop);
                         if (isDeviceModified && property.Attributes["TopEdited"] != null)
@@ -749,13 +749,13 @@ namespace QACT_v3.QACTController.Adapters
                                 voiceAfeTop = devPrp.GetAfeTopology();
                             }
                             else
-                                return QSM_RESULT.COULD_NOT_FIND_DEVICE_PROPERTIES;
+                                return QSM_RESULT.ERROR_DEVICE_PROPERTY_NOT_FOUND;
                         }
                         else
                         {
                             QSM_RESULT voiceAfeTopResult = generateTopologyFromXmlNode(property, out voiceAfeTop);
                             if (voiceAfeTopResult != QSM_RESULT.SUCCESS)
-                                return QSM_RESULT.UNSUPPORTED_AFE_TOPOLOGY;
+                                return QSM_RESULT.ERROR_NO_AFE_TOPOLOGY;
                         }
                         devPrpty.AddPropertyData((UInt32)DevProperties.VOICE_AFE_TOPOLOGY, voiceAfeTop);
                         if (isDeviceModified && property.Attributes["TopEdited"] != null)
@@ -827,7 +827,7 @@ namespace QACT_v3.QACTController.Adapters
                             if (devPrp != null)
                                 aStreamTopology = devPrp.GetLSMTopology();
                             else
-                                return QSM_RESULT.COULD_NOT_FIND_DEVICE_PROPERTIES;
+                                return QSM_RESULT.ERROR_DEVICE_PROPERTY_NOT_FOUND;
                         }
                         else
                         {
@@ -835,7 +835,7 @@ namespace QACT_v3.QACTController.Adapters
                             // An empty LSM topology ID is allowed. The property is then left unset
                             // rather than failing.
                             if ((result != QSM_RESULT.SUCCESS) &&
-                                (result != QSM_RESULT.EMPTY_DEFINITION_NODE)) //child elements may not be present, if so create device with default device properties only
+                                (result != QSM_RESULT.ERROR_DATA_NOT_FOUND)) //child elements may not be present, if so create device with default device properties only
                             {
                                 return result;
                             }
@@ -859,7 +859,7 @@ namespace QACT_v3.QACTController.Adapters
                         {
                             QSM_RESULT lsmV2Result = generateLsmTopV2FromXMlNode(property, out lsmTopologyV2);
                             // An empty V2 list is not an error; it is simply left out.
-                            if (lsmV2Result == QSM_RESULT.EMPTY_DEFINITION_NODE)
+                            if (lsmV2Result == QSM_RESULT.ERROR_DATA_NOT_FOUND)
                                 continue;
                             if (lsmV2Result != QSM_RESULT.SUCCESS)
                                 return lsmV2Result;
@@ -870,7 +870,7 @@ namespace QACT_v3.QACTController.Adapters
                             if (devPrp != null)
                                 lsmTopologyV2 = devPrp.GetLSMTopology_V2();
                             else
-                                return QSM_RESULT.COULD_NOT_FIND_DEVICE_PROPERTIES;
+                                return QSM_RESULT.ERROR_DEVICE_PROPERTY_NOT_FOUND;
                         }
                         devPrpty.AddPropertyData((UInt32)DevProperties.LSM_TOPOLOGY_V2, lsmTopologyV2);
                         if (isDeviceModified && property.Attributes["TopEdited"] != null)
@@ -977,7 +977,7 @@ namespace QACT_v3.QACTController.Adapters
                             if (devPrp != null)
                                 aStreamTopology2 = devPrp.GetAfeTopologyV2();
                             else
-                                return QSM_RESULT.COULD_NOT_FIND_DEVICE_PROPERTIES;
+                                return QSM_RESULT.ERROR_DEVICE_PROPERTY_NOT_FOUND;
                         }
                         else
                         {
@@ -1013,7 +1013,7 @@ namespace QACT_v3.QACTController.Adapters
                         VoiceTopology gatewayTop = null;
                         QSM_RESULT result6 = generateTopologyFromXmlNode(property, out gatewayTop);
                         if (result6 != QSM_RESULT.SUCCESS)
-                            return QSM_RESULT.UNSUPPORTED_TOPOLOGY;
+                            return QSM_RESULT.ERROR_TOPOLOGY_NOT_FOUND;
                         devPrpty.AddPropertyData((UInt32)DevProperties.GATEWAY_TOPOLOGY, gatewayTop);
                         if (isDeviceModified && property.Attributes["TopEdited"] != null)
                             devPrpty.AddEditedProperty((UInt32)DevProperties.GATEWAY_TOPOLOGY);
@@ -1022,7 +1022,7 @@ namespace QACT_v3.QACTController.Adapters
                         GroupDevicesData groupDevTop = null;
                         QSM_RESULT result7 = generateGroupdevicesfromXmlNode(property, out groupDevTop);
                         if (result7 != QSM_RESULT.SUCCESS)
-                            return QSM_RESULT.UNSUPPORTED_TOPOLOGY;
+                            return QSM_RESULT.ERROR_TOPOLOGY_NOT_FOUND;
                         devPrpty.AddPropertyData((UInt32)DevProperties.GROUPDEVICE_TOPOLOGY, groupDevTop);
                         if (isDeviceModified && property.Attributes["Edited"] != null)
                             devPrpty.AddEditedProperty((UInt32)DevProperties.GROUPDEVICE_TOPOLOGY);
@@ -1205,7 +1205,7 @@ namespace QACT_v3.QACTController.Adapters
             if (childNode.Attributes["ID"].Value.Equals(""))
             {
                 featureData = null;
-                return QSM_RESULT.EMPTY_DEFINITION_NODE;
+                return QSM_RESULT.ERROR_DATA_NOT_FOUND;
             }
             UInt32 topologyID = ConverterUtility.ConverterUtils.ConvertIDStrToUInt32(childNode.Attributes["ID"].Value);
             featureData = new FeatureSupport(topologyID);
@@ -1280,12 +1280,12 @@ namespace QACT_v3.QACTController.Adapters
 
         private QSM_RESULT generateTopologyFromXmlNode(XmlNode childNode, out VoiceTopology topology)
         {
-            // An empty ID returns EMPTY_DEFINITION_NODE with a null topology. Callers decide
+            // An empty ID returns ERROR_DATA_NOT_FOUND with a null topology. Callers decide
             // whether that is fatal.
             if (childNode.Attributes["ID"].Value.Equals(""))
             {
                 topology = null;
-                return QSM_RESULT.EMPTY_DEFINITION_NODE;
+                return QSM_RESULT.ERROR_DATA_NOT_FOUND;
             }
             UInt32 topologyID = ConverterUtility.ConverterUtils.ConvertIDStrToUInt32(childNode.Attributes["ID"].Value);
             topology = new VoiceTopology(topologyID);
@@ -1297,7 +1297,7 @@ namespace QACT_v3.QACTController.Adapters
             if (childNode.Attributes["ID"].Value.Equals(""))
             {
                 topology = null;
-                return QSM_RESULT.EMPTY_DEFINITION_NODE;
+                return QSM_RESULT.ERROR_DATA_NOT_FOUND;
             }
             UInt32 topologyID = ConverterUtility.ConverterUtils.ConvertIDStrToUInt32(childNode.Attributes["ID"].Value);
             topology = new GroupDevicesData(topologyID);
@@ -1407,8 +1407,8 @@ namespace QACT_v3.QACTController.Adapters
             }
             if (devPrptyDefsNode == null)
             {
-                DevPropsResult.Code = QSM_RESULT.COULD_NOT_FIND_DEVICE_PROPERTIES;
-                DevPropsResult.LogError(QSM_RESULT.COULD_NOT_FIND_DEVICE_PROPERTIES, "Cannot find Device Properties.");
+                DevPropsResult.Code = QSM_RESULT.ERROR_DEVICE_PROPERTY_NOT_FOUND;
+                DevPropsResult.LogError(QSM_RESULT.ERROR_DEVICE_PROPERTY_NOT_FOUND, "Cannot find Device Properties.");
                 return DevPropsResult;
             }
 
@@ -1850,7 +1850,7 @@ namespace QACT_v3.QACTController.Adapters
                     return QSM_RESULT.SUCCESS;
                 }
             }
-            return QSM_RESULT.FAILED_TO_GET_FILETYPEINFO;
+            return QSM_RESULT.ERROR_FILE_TYPE_NOT_FOUND;
         }
 
         /// <summary>
@@ -2041,7 +2041,7 @@ namespace QACT_v3.QACTController.Adapters
             modfiedDeviceIdsList = new List<ModifiedDeviceInfo>();
             XmlNode devPropsNode = devDsgnrXml.SelectSingleNode("DEVICE_PROPERTY_LIST");
             if (devPropsNode == null)
-                return QSM_RESULT.COULD_NOT_FIND_DEVICE_PROPERTIES;
+                return QSM_RESULT.ERROR_DEVICE_PROPERTY_NOT_FOUND;
 
             EDITTYPE devType = EDITTYPE.INVALID;
 
@@ -2182,7 +2182,7 @@ namespace QACT_v3.QACTController.Adapters
             referenceAppTypeMapping = new Dictionary<AppTypeInfo, AppTypeInfo>();
             XmlNode globalPrptyNode = devDsgnrXml.SelectSingleNode("GLOBAL_PROPERTY_LIST");
             if (globalPrptyNode == null)
-                return QSM_RESULT.COULD_NOT_FIND_GLBL_PROPS;
+                return QSM_RESULT.ERROR_GLOBAL_PROPERTY_NOT_FOUND;
 
             //enumerate on the selected global property list
             foreach (XmlNode propertyNode in globalPrptyNode)

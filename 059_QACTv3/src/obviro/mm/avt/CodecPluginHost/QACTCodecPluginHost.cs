@@ -379,17 +379,17 @@ namespace obviro.mm.avt.CodecPluginHost
             }
             else
             {
-                _logger.Log(LogMsgTypes.DEBUG, LOG_TAG, "Unable to get ADIE Register Communicator. So, Codec Plugin cannot be initialized");
+                _logger.Log(LogMsgTypes.Information, LOG_TAG, "Unable to get ADIE Register Communicator. So, Codec Plugin cannot be initialized");
                 // An unsupported ADIE RTC is reported to the caller as a success variant, so the
                 // session can continue without register tuning. Other failures are only logged,
                 // and rest is left as it was.
-                if (cpResult.Code == QACT.ConnectionManager.CPResult.CP_RESULT.RTC_NOT_SUPPORTED)
+                if (cpResult.Code == QACT.ConnectionManager.CPResult.CP_RESULT.TC_INVALID_COMMAND)
                 {
                     rest.SetResult(QACT.Controller.RESULT.SUCCESS_ADIE_RTC_UNSUPPORTED, "ADIE RTC not supported with this target");
                 }
                 else
                 {
-                    _logger.Log(LogMsgTypes.DEBUG, LOG_TAG, "Unable to get ADIE Register Communicator. So, aborting the process");
+                    _logger.Log(LogMsgTypes.Information, LOG_TAG, "Unable to get ADIE Register Communicator. So, aborting the process");
                 }
             }
 
@@ -464,14 +464,14 @@ namespace obviro.mm.avt.CodecPluginHost
             }
             else
             {
-                _logger.Log(LogMsgTypes.DEBUG, LOG_TAG, "Unable to get ADIE Register Communicator. So, Codec Plugin cannot be initialized");
-                if (cpResult.Code == QACT.ConnectionManager.CPResult.CP_RESULT.RTC_NOT_SUPPORTED)
+                _logger.Log(LogMsgTypes.Information, LOG_TAG, "Unable to get ADIE Register Communicator. So, Codec Plugin cannot be initialized");
+                if (cpResult.Code == QACT.ConnectionManager.CPResult.CP_RESULT.TC_INVALID_COMMAND)
                 {
                     rest.SetResult(QACT.Controller.RESULT.SUCCESS_ADIE_RTC_UNSUPPORTED, "ADIE RTC not supported with this target");
                 }
                 else
                 {
-                    _logger.Log(LogMsgTypes.DEBUG, LOG_TAG, "Unable to get ADIE Register Communicator. So, aborting the process");
+                    _logger.Log(LogMsgTypes.Information, LOG_TAG, "Unable to get ADIE Register Communicator. So, aborting the process");
                 }
             }
 
@@ -721,11 +721,11 @@ namespace obviro.mm.avt.CodecPluginHost
 
             if (retVal)
             {
-                _logger.Log(LogMsgTypes.INFO, LOG_TAG, "Add Codec Path Data was Successfull.", _logger.MainLogControlId);
+                _logger.Log(LogMsgTypes.Information, LOG_TAG, "Add Codec Path Data was Successfull.", _logger.MainLogControlId);
             }
             else
             {
-                _logger.Log(LogMsgTypes.DEBUG, LOG_TAG, "Unable to add Codec Path Data.", _logger.MainLogControlId);
+                _logger.Log(LogMsgTypes.Information, LOG_TAG, "Unable to add Codec Path Data.", _logger.MainLogControlId);
             }
 
             return retVal;
@@ -752,11 +752,11 @@ namespace obviro.mm.avt.CodecPluginHost
 
             if (retVal)
             {
-                _logger.Log(LogMsgTypes.INFO, LOG_TAG, "Set Codec Path Data was Successfull.", _logger.MainLogControlId);
+                _logger.Log(LogMsgTypes.Information, LOG_TAG, "Set Codec Path Data was Successfull.", _logger.MainLogControlId);
             }
             else
             {
-                _logger.Log(LogMsgTypes.DEBUG, LOG_TAG, "Unable to set Codec Path Data.", _logger.MainLogControlId);
+                _logger.Log(LogMsgTypes.Information, LOG_TAG, "Unable to set Codec Path Data.", _logger.MainLogControlId);
             }
 
             return retVal;
@@ -782,11 +782,11 @@ namespace obviro.mm.avt.CodecPluginHost
 
             if (retVal)
             {
-                _logger.Log(LogMsgTypes.INFO, LOG_TAG, "Delete Codec Path Data was Successfull.", _logger.MainLogControlId);
+                _logger.Log(LogMsgTypes.Information, LOG_TAG, "Delete Codec Path Data was Successfull.", _logger.MainLogControlId);
             }
             else
             {
-                _logger.Log(LogMsgTypes.DEBUG, LOG_TAG, "Unable to delete Codec Path Data.", _logger.MainLogControlId);
+                _logger.Log(LogMsgTypes.Information, LOG_TAG, "Unable to delete Codec Path Data.", _logger.MainLogControlId);
             }
 
             return retVal;
@@ -867,7 +867,7 @@ namespace obviro.mm.avt.CodecPluginHost
                 {
                     xmlDoc.Load(filePath);
                     // add a log
-                    Logger.Instance.Log(LogMsgTypes.INFO, LOG_TAG, "Loaded workspace from plain XML file " + filePath);
+                    Logger.Instance.Log(LogMsgTypes.Information, LOG_TAG, "Loaded workspace from plain XML file " + filePath);
                 }
                 catch (Exception)
                 {
@@ -887,7 +887,7 @@ namespace obviro.mm.avt.CodecPluginHost
                         string xmlData = Utilities.Unzip(buffer);
                         xmlDoc.LoadXml(xmlData);
 
-                        Logger.Instance.Log(LogMsgTypes.INFO, LOG_TAG, "Loaded XML from compressed file " + filePath);
+                        Logger.Instance.Log(LogMsgTypes.Information, LOG_TAG, "Loaded XML from compressed file " + filePath);
                     }
                     catch (Exception)
                     {
@@ -911,12 +911,12 @@ namespace obviro.mm.avt.CodecPluginHost
                                 string xmlData = Utilities.Unzip(buffer);
                                 xmlDoc.LoadXml(xmlData);
                                 File.Delete(strTempFile);
-                                Logger.Instance.Log(LogMsgTypes.INFO, LOG_TAG, "Loaded XML from encrypted compressed file " + filePath);
+                                Logger.Instance.Log(LogMsgTypes.Information, LOG_TAG, "Loaded XML from encrypted compressed file " + filePath);
                             }
                         }
                         catch (Exception ex)
                         {
-                            Logger.Instance.Log(LogMsgTypes.DEBUG, LOG_TAG, "Failed loading XML from " + filePath + ". Exception - " + ex.Message);
+                            Logger.Instance.Log(LogMsgTypes.Information, LOG_TAG, "Failed loading XML from " + filePath + ". Exception - " + ex.Message);
                         }
                     }
                 }
@@ -1013,12 +1013,12 @@ namespace obviro.mm.avt.CodecPluginHost
                                     string xmlData = Utilities.Unzip(buffer);
                                     xmlDoc.LoadXml(xmlData);
                                     File.Delete(strTempFile);
-                                    Logger.Instance.Log(LogMsgTypes.INFO, LOG_TAG, "Loaded XML from encrypted compressed file " + filePath);
+                                    Logger.Instance.Log(LogMsgTypes.Information, LOG_TAG, "Loaded XML from encrypted compressed file " + filePath);
                                 }
                             }
                             catch (Exception ex)
                             {
-                                Logger.Instance.Log(LogMsgTypes.DEBUG, LOG_TAG, "Failed loading XML from " + filePath + ". Exception - " + ex.Message);
+                                Logger.Instance.Log(LogMsgTypes.Information, LOG_TAG, "Failed loading XML from " + filePath + ". Exception - " + ex.Message);
                             }
                         }
                     }

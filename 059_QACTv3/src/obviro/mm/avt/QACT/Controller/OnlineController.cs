@@ -627,7 +627,7 @@ namespace obviro.mm.avt.QACT.Controller
                 return retVal;
             }
 
-            if (cpResult.Code == CPResult.CP_RESULT.CP_RESULT_SUCCESS)
+            if (cpResult.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 // The register value is written back only on success. On failure, regData keeps
                 // the value the caller passed in.
@@ -673,7 +673,7 @@ namespace obviro.mm.avt.QACT.Controller
                 return retVal;
             }
 
-            if (cpResult.Code == CPResult.CP_RESULT.CP_RESULT_SUCCESS)
+            if (cpResult.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 return retVal;
             }
@@ -699,7 +699,7 @@ namespace obviro.mm.avt.QACT.Controller
             }
             TCVersionInfo tcVersion;
             CPResult cpResult = m_qactModel.OnlineModelHandle.GetADIERTCVersionInfo(out tcVersion);
-            if (cpResult.Code == CPResult.CP_RESULT.CP_RESULT_SUCCESS)
+            if (cpResult.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 majorVersion = tcVersion.Major;
                 minorVersion = tcVersion.Minor;
@@ -730,10 +730,10 @@ namespace obviro.mm.avt.QACT.Controller
             // fails, the code skips the else branch, goes to the final return and reports success,
             // with codecVersion possibly left at its empty starting value.
             CPResult cpResult = m_qactModel.OnlineModelHandle.GetCodecType(ref codecId);
-            if (cpResult.Code == CPResult.CP_RESULT.CP_RESULT_SUCCESS)
+            if (cpResult.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 cpResult = m_qactModel.OnlineModelHandle.GetCodecVersion(ref codecVersion);
-                if (cpResult.Code == CPResult.CP_RESULT.CP_RESULT_SUCCESS)
+                if (cpResult.Code == CPResult.CP_RESULT.TC_SUCCESS)
                 {
                     return retVal;
                 }
@@ -765,7 +765,7 @@ namespace obviro.mm.avt.QACT.Controller
             
             List<uint> codecInfoList;
             CPResult cpResult = m_qactModel.OnlineModelHandle.GetCodecInfo(out codecInfoList); 
-            if (cpResult.Code == CPResult.CP_RESULT.CP_RESULT_SUCCESS)
+            if (cpResult.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 //4 codec info parameter passed for each codec
                 if((codecInfoList.Count%4) == 0)
@@ -810,7 +810,7 @@ namespace obviro.mm.avt.QACT.Controller
                 return retVal;
             }
             CPResult cpResult = m_qactModel.OnlineModelHandle.PushFileToTarget(fileData, phonePath);
-            if (cpResult.Code == CPResult.CP_RESULT.CP_RESULT_SUCCESS)
+            if (cpResult.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 return retVal;
             }
@@ -847,7 +847,7 @@ namespace obviro.mm.avt.QACT.Controller
 
             CPResult cpResult = m_qactModel.OnlineModelHandle.StartRecording(txdeviceID, write, bitwidth, duration, channel, samplerate, filepath);
 
-            if (cpResult.Code == CPResult.CP_RESULT.CP_RESULT_SUCCESS)
+            if (cpResult.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 return retVal;
             }
@@ -883,7 +883,7 @@ namespace obviro.mm.avt.QACT.Controller
 
             CPResult cpResult = m_qactModel.OnlineModelHandle.StartPlayback(rxdeviceID, bitwidth, duration, channel, samplerate, Playfilepath, PlaybackMode);
 
-            if (cpResult.Code == CPResult.CP_RESULT.CP_RESULT_SUCCESS)
+            if (cpResult.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 return retVal;
             }
@@ -909,7 +909,7 @@ namespace obviro.mm.avt.QACT.Controller
             CPResult cpResult = m_qactModel.OnlineModelHandle.StartPlayRecording(rxdeviceID, txdeviceID, write, bitwidth,
                                 duration, channel, samplerate, Playfilepath, Recfilepath, PlaybackMode);
 
-            if (cpResult.Code == CPResult.CP_RESULT.CP_RESULT_SUCCESS)
+            if (cpResult.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 return retVal;
             }
@@ -931,36 +931,36 @@ namespace obviro.mm.avt.QACT.Controller
             // CPResult text added.
             switch (tcResult.Code)
             {
-                case CPResult.CP_RESULT.CP_RESULT_CONNECTION_BROKEN:
+                case CPResult.CP_RESULT.TC_NO_CONNECTION:
                     qactResult.SetResult(RESULT.FAILURE, ERROR_CODE.CONNECTION_BROKEN, strDefaultDescription + ": No phone connection found");
                     break;
-                case CPResult.CP_RESULT.CP_RESULT_INVALID_PHONE_FILE_PATH:
+                case CPResult.CP_RESULT.FTS_ERR_INVALID_FILE_PATH:
                     qactResult.SetResult(RESULT.FAILURE, ERROR_CODE.INVALID_FILE_PATH, strDefaultDescription + ": Invalid file path provided to push to phone");
                     break;
-                case CPResult.CP_RESULT.CP_RESULT_PUSH_FILE_TO_TARGET_FAILED:
+                case CPResult.CP_RESULT.FTS_ERR_PUSH_FILE_TO_TARGET_FAILED:
                     qactResult.SetResult(RESULT.FAILURE, ERROR_CODE.PUSH_FILE_TO_TARGET_FAILED, strDefaultDescription + ": Failed to push file to phone");
                     break;
-                case CPResult.CP_RESULT.CP_RESULT_UNSUPPORTED_SERVICES:
+                case CPResult.CP_RESULT.MCS_FTS_UNSUPPORTED_TARGET:
                     qactResult.SetResult(RESULT.FAILURE, ERROR_CODE.UNSUPPORTED_SERVICES, strDefaultDescription + ": Unsupported services.");
                     break;
-                case CPResult.CP_RESULT.CP_RESULT_ACTIVE_SESSION_FOUND:
+                case CPResult.CP_RESULT.MCS_ERR_ACTIVE_SESSION_FOUND:
                     qactResult.SetResult(RESULT.FAILURE, ERROR_CODE.ACTIVE_SESSION_FOUND, strDefaultDescription + ": Active session found.");
                     break;
-                case CPResult.CP_RESULT.CP_RESULT_INVALID_REC_DURATION:
+                case CPResult.CP_RESULT.MCS_ERR_INVALID_REC_DURATION:
                     qactResult.SetResult(RESULT.FAILURE, ERROR_CODE.INVALID_REC_DURATION, strDefaultDescription + ": Invalid record duration");
                     break;
-                case CPResult.CP_RESULT.CP_RESULT_NO_ACTIVE_SESSION_FOUND:
+                case CPResult.CP_RESULT.MCS_ERR_NO_ACTIVE_SESSION_FOUND:
                     qactResult.SetResult(RESULT.FAILURE, ERROR_CODE.NO_ACTIVE_SESSION_FOUND, strDefaultDescription + ": No active session found");
                     break;
-                case CPResult.CP_RESULT.CP_RESULT_FAILED_TO_START_PLAYRECORDING:
+                case CPResult.CP_RESULT.MCS_START_PLAYRECORDING_FAILED:
                     qactResult.SetResult(RESULT.FAILURE, ERROR_CODE.FAILED_TO_START_PLAYRECORDING, strDefaultDescription + ": Failed to start playback recording");
                     break;
-                case CPResult.CP_RESULT.CP_RESULT_FAILED_TO_STOP_RECORDING:
+                case CPResult.CP_RESULT.MCS_STOP_RECORDING_FAILED:
                     qactResult.SetResult(RESULT.FAILURE, ERROR_CODE.FAILED_TO_STOP_RECORDING, strDefaultDescription + ": Failed to stop recording");
                     break;
                 // A success code gives back a fresh result with nothing set, the same as a direct
                 // success return in the callers.
-                case CPResult.CP_RESULT.CP_RESULT_SUCCESS:
+                case CPResult.CP_RESULT.TC_SUCCESS:
                     break;
                 default:
                     qactResult.SetResult(RESULT.FAILURE, ERROR_CODE.UNKOWN, strDefaultDescription + ": " + tcResult.ToString());
@@ -982,7 +982,7 @@ namespace obviro.mm.avt.QACT.Controller
 
             CPResult cpResult = m_qactModel.OnlineModelHandle.EnableANC(flag, devID);
 
-            if (cpResult.Code == CPResult.CP_RESULT.CP_RESULT_SUCCESS)
+            if (cpResult.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 return retVal;
             }
@@ -1006,7 +1006,7 @@ namespace obviro.mm.avt.QACT.Controller
 
             CPResult cpResult = m_qactModel.OnlineModelHandle.StopRecording();
 
-            if (cpResult.Code == CPResult.CP_RESULT.CP_RESULT_SUCCESS)
+            if (cpResult.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 return retVal;
             }
@@ -1033,7 +1033,7 @@ namespace obviro.mm.avt.QACT.Controller
 
             CPResult cpResult = m_qactModel.OnlineModelHandle.UpdateEndpointIDs(refEndpoint, srcID,sinkID,out prevAudioTerminalID);
 
-            if (cpResult.Code == CPResult.CP_RESULT.CP_RESULT_SUCCESS)
+            if (cpResult.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 return retVal;
             }

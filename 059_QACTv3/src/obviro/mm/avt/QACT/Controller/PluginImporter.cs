@@ -86,7 +86,7 @@ namespace obviro.mm.avt.QACT.Controller
                 // catches mainly the exception of DirectoryNotFound
                 catch (System.IO.DirectoryNotFoundException direx)
                 {
-                    obviro.mm.avt.Diagnostics.Logging.Logger.Instance.Log(obviro.mm.avt.Diagnostics.Logging.LogMsgTypes.LOGTYPE_WARNING, "PLM", direx.Message, new string[] { });
+                    obviro.mm.avt.Diagnostics.Logging.Logger.Instance.Log(obviro.mm.avt.Diagnostics.Logging.LogMsgTypes.Warning, "PLM", direx.Message, new string[] { });
                 }
             }
 
@@ -129,11 +129,11 @@ namespace obviro.mm.avt.QACT.Controller
             }
             catch (OutOfMemoryException)
             {
-                obviro.mm.avt.Diagnostics.Logging.Logger.Instance.Log(obviro.mm.avt.Diagnostics.Logging.LogMsgTypes.LOGTYPE_ERROR, "PVM", "OutofMemoryException in populating plugins-assembly-" + assemblyFilePath, new string[] { }); 
+                obviro.mm.avt.Diagnostics.Logging.Logger.Instance.Log(obviro.mm.avt.Diagnostics.Logging.LogMsgTypes.Error, "PVM", "OutofMemoryException in populating plugins-assembly-" + assemblyFilePath, new string[] { }); 
             }
             catch (Exception e)
             {
-                obviro.mm.avt.Diagnostics.Logging.Logger.Instance.Log(obviro.mm.avt.Diagnostics.Logging.LogMsgTypes.LOGTYPE_ERROR, "PVM", "Exception in populating plugins-assembly-" + assemblyFilePath + e.Message, new string[] { });
+                obviro.mm.avt.Diagnostics.Logging.Logger.Instance.Log(obviro.mm.avt.Diagnostics.Logging.LogMsgTypes.Error, "PVM", "Exception in populating plugins-assembly-" + assemblyFilePath + e.Message, new string[] { });
             }
 
             return null;

@@ -157,7 +157,7 @@ namespace obviro.mm.avt.QACT.Controller
             // The licence check runs even when a specific plugin matches, because an unlicensed
             // module gets no view either way.
             bool isMIDWhitelisted = this._baseController.LicMgrHandle.IsModuleWhiteListed(MID);
-            Logger.Instance.Log(LogMsgTypes.Info, LOG_TAG, "MID to be displayed is " + ConverterUtils.ConvertUInt32ToString(MID) + " which is " + (isMIDWhitelisted == true ? "whitelisted" : "blacklisted"));
+            Logger.Instance.Log(LogMsgTypes.Information, LOG_TAG, "MID to be displayed is " + ConverterUtils.ConvertUInt32ToString(MID) + " which is " + (isMIDWhitelisted == true ? "whitelisted" : "blacklisted"));
 
             if (lstCalViewPlugins.Count == 0)
             {
@@ -394,7 +394,7 @@ namespace obviro.mm.avt.QACT.Controller
 
             lstCalViewPlugins = (from i in this.m_CV_PluginList where i.Metadata.MID.Contains(MID) select i.Value).ToList();
             bool isMIDWhitelisted = this._baseController.LicMgrHandle.IsModuleWhiteListed(MID);
-            Logger.Instance.Log(LogMsgTypes.Info, LOG_TAG, "MID to be displayed is " + ConverterUtils.ConvertUInt32ToString(MID) + " which is " + (isMIDWhitelisted == true ? "whitelisted" : "blacklisted"));
+            Logger.Instance.Log(LogMsgTypes.Information, LOG_TAG, "MID to be displayed is " + ConverterUtils.ConvertUInt32ToString(MID) + " which is " + (isMIDWhitelisted == true ? "whitelisted" : "blacklisted"));
 
             if (lstCalViewPlugins.Count == 0)
             {

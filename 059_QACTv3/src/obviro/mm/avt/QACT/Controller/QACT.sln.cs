@@ -767,7 +767,7 @@ namespace obviro.mm.avt.QACT.Controller
             {
                 res.SetResult(RESULT.FAILURE, ERROR_CODE.UNKOWN, ex.Message + "Error importing workspace file." + CHECKLOGSINFO);
 
-                Logger.Instance.LogEx(LogMsgTypes.ERROR, this.LOGTAG, "Error Importing workspace file.", ex.Message + "\r\n" + ex.StackTrace);
+                Logger.Instance.LogEx(LogMsgTypes.Error, this.LOGTAG, "Error Importing workspace file.", ex.Message + "\r\n" + ex.StackTrace);
             }
             return res;
         }
@@ -791,7 +791,7 @@ namespace obviro.mm.avt.QACT.Controller
 
                 res.SetResult(RESULT.FAILURE, ERROR_CODE.UNKOWN, e.Message + "Error detecting file modified status." + CHECKLOGSINFO);
 
-                Logger.Instance.LogEx(LogMsgTypes.ERROR, this.LOGTAG, "Error detecting file modified status.", e.Message + "\r\n" + e.StackTrace);
+                Logger.Instance.LogEx(LogMsgTypes.Error, this.LOGTAG, "Error detecting file modified status.", e.Message + "\r\n" + e.StackTrace);
             }
             return res;
         }
@@ -812,7 +812,7 @@ namespace obviro.mm.avt.QACT.Controller
             {
                 res.SetResult(RESULT.FAILURE, ERROR_CODE.UNKOWN, e.Message + "Error gathering ACDB Files info." + CHECKLOGSINFO);
 
-                Logger.Instance.LogEx(LogMsgTypes.ERROR, this.LOGTAG, "Error gathering ACDB Files info.", e.Message + "\r\n" + e.StackTrace);
+                Logger.Instance.LogEx(LogMsgTypes.Error, this.LOGTAG, "Error gathering ACDB Files info.", e.Message + "\r\n" + e.StackTrace);
             }
 
             return res;
@@ -832,7 +832,7 @@ namespace obviro.mm.avt.QACT.Controller
             {
                 res.SetResult(RESULT.FAILURE, ERROR_CODE.UNKOWN, e.Message + "Error obtaining codec name." + CHECKLOGSINFO);
 
-                Logger.Instance.LogEx(LogMsgTypes.ERROR, this.LOGTAG, "Error obtaining codec name.", e.Message + "\r\n" + e.StackTrace);
+                Logger.Instance.LogEx(LogMsgTypes.Error, this.LOGTAG, "Error obtaining codec name.", e.Message + "\r\n" + e.StackTrace);
             }
 
             return res;
@@ -852,7 +852,7 @@ namespace obviro.mm.avt.QACT.Controller
             {
                 res.SetResult(RESULT.FAILURE, ERROR_CODE.UNKOWN, e.Message + "Error in obtaining  files list." + CHECKLOGSINFO);
 
-                Logger.Instance.LogEx(LogMsgTypes.ERROR, this.LOGTAG, "Error in obtaining  files list.", e.Message + "\r\n" + e.StackTrace);
+                Logger.Instance.LogEx(LogMsgTypes.Error, this.LOGTAG, "Error in obtaining  files list.", e.Message + "\r\n" + e.StackTrace);
             }
 
             return res;
@@ -871,7 +871,7 @@ namespace obviro.mm.avt.QACT.Controller
             {
                 res.SetResult(RESULT.FAILURE, ERROR_CODE.UNKOWN, e.Message + "Error in obtaining  files list." + CHECKLOGSINFO);
 
-                Logger.Instance.LogEx(LogMsgTypes.ERROR, this.LOGTAG, "Error in obtaining  files list.", e.Message + "\r\n" + e.StackTrace);
+                Logger.Instance.LogEx(LogMsgTypes.Error, this.LOGTAG, "Error in obtaining  files list.", e.Message + "\r\n" + e.StackTrace);
             }
 
             return res;
@@ -895,7 +895,7 @@ namespace obviro.mm.avt.QACT.Controller
             {
                 res.SetResult(RESULT.FAILURE, ERROR_CODE.UNKOWN, e.Message + "Error saving files." + CHECKLOGSINFO);
 
-                Logger.Instance.LogEx(LogMsgTypes.ERROR, this.LOGTAG, "Error saving files.", e.Message + "\r\n" + e.StackTrace);
+                Logger.Instance.LogEx(LogMsgTypes.Error, this.LOGTAG, "Error saving files.", e.Message + "\r\n" + e.StackTrace);
             }
 
             PerformanceProfiler.Instance.Stop(ACTION.IMPORT_CAL_DATA);
@@ -920,7 +920,7 @@ namespace obviro.mm.avt.QACT.Controller
             {
                 res.SetResult(RESULT.FAILURE, ERROR_CODE.UNKOWN, e.Message + "Error saving files." + CHECKLOGSINFO);
 
-                Logger.Instance.LogEx(LogMsgTypes.ERROR, this.LOGTAG, "Error saving files.", e.Message + "\r\n" + e.StackTrace);
+                Logger.Instance.LogEx(LogMsgTypes.Error, this.LOGTAG, "Error saving files.", e.Message + "\r\n" + e.StackTrace);
             }
 
             PerformanceProfiler.Instance.Stop(ACTION.IMPORT_CAL_DATA);
@@ -1080,7 +1080,7 @@ namespace obviro.mm.avt.QACT.Controller
             {
                 res.SetResult(RESULT.FAILURE, ERROR_CODE.UNKOWN, "Error obtaining table list!" + CHECKLOGSINFO);
 
-                Logger.Instance.LogEx(LogMsgTypes.ERROR, this.LOGTAG, "Error obtaining table list!", e.Message + "\r\n" + e.StackTrace);
+                Logger.Instance.LogEx(LogMsgTypes.Error, this.LOGTAG, "Error obtaining table list!", e.Message + "\r\n" + e.StackTrace);
             }
             
             return res;
@@ -1097,7 +1097,7 @@ namespace obviro.mm.avt.QACT.Controller
             {
                 res.SetResult(RESULT.FAILURE, ERROR_CODE.UNKOWN, "Error obtaining secondary indices!" + CHECKLOGSINFO);
 
-                Logger.Instance.LogEx(LogMsgTypes.ERROR, this.LOGTAG, "Error obtaining secondary indices for tableID:" + tblID, e.Message + "\r\n" + e.StackTrace);
+                Logger.Instance.LogEx(LogMsgTypes.Error, this.LOGTAG, "Error obtaining secondary indices for tableID:" + tblID, e.Message + "\r\n" + e.StackTrace);
             }
 
             return res;
@@ -1116,7 +1116,7 @@ namespace obviro.mm.avt.QACT.Controller
             catch (Exception e)
             {
                 res.SetResult(RESULT.FAILURE, ERROR_CODE.UNKOWN, "Error obtaining payload!" + CHECKLOGSINFO);
-                Logger.Instance.LogEx(LogMsgTypes.ERROR, this.LOGTAG, "Error obtaining payload for tableID:" + tblID + ", Indices: " + allIndices.ToString(), e.Message + "\r\n" + e.StackTrace);
+                Logger.Instance.LogEx(LogMsgTypes.Error, this.LOGTAG, "Error obtaining payload for tableID:" + tblID + ", Indices: " + allIndices.ToString(), e.Message + "\r\n" + e.StackTrace);
             }
             return res;
         }
@@ -1134,7 +1134,7 @@ namespace obviro.mm.avt.QACT.Controller
             catch (Exception e)
             {
                 res.SetResult(RESULT.FAILURE, ERROR_CODE.UNKOWN, "Error obtaining module payload!" + CHECKLOGSINFO);
-                Logger.Instance.LogEx(LogMsgTypes.ERROR, this.LOGTAG, "Error obtaining module payload for tableID:" + tblID + ", Indices: " + indicesWithoutPid.ToString(), e.Message + "\r\n" + e.StackTrace);
+                Logger.Instance.LogEx(LogMsgTypes.Error, this.LOGTAG, "Error obtaining module payload for tableID:" + tblID + ", Indices: " + indicesWithoutPid.ToString(), e.Message + "\r\n" + e.StackTrace);
             }
 
             return res;
@@ -1277,7 +1277,7 @@ namespace obviro.mm.avt.QACT.Controller
             {
                 res.SetResult(RESULT.FAILURE, ERROR_CODE.UNKOWN, "Error obtaining batch copy indices!" + CHECKLOGSINFO);
 
-                Logger.Instance.LogEx(LogMsgTypes.ERROR, this.LOGTAG, "Error obtaining batch copy indices for mID:" + sourceID, e.Message + "\r\n" + e.StackTrace);
+                Logger.Instance.LogEx(LogMsgTypes.Error, this.LOGTAG, "Error obtaining batch copy indices for mID:" + sourceID, e.Message + "\r\n" + e.StackTrace);
             }
 
             return res;
@@ -1311,7 +1311,7 @@ namespace obviro.mm.avt.QACT.Controller
             {
                 res.SetResult(RESULT.FAILURE, ERROR_CODE.UNKOWN, "Error with BatchSet!" + CHECKLOGSINFO);
 
-                Logger.Instance.LogEx(LogMsgTypes.ERROR, this.LOGTAG, "Error with BatchSet!", e.Message + "\r\n" + e.StackTrace);
+                Logger.Instance.LogEx(LogMsgTypes.Error, this.LOGTAG, "Error with BatchSet!", e.Message + "\r\n" + e.StackTrace);
 
             }
             finally
@@ -1347,7 +1347,7 @@ namespace obviro.mm.avt.QACT.Controller
             {
                 res.SetResult(RESULT.FAILURE, ERROR_CODE.UNKOWN, "Error getting Module Definition!" + CHECKLOGSINFO);
 
-                Logger.Instance.LogEx(LogMsgTypes.ERROR, this.GetType().Name, "Error getting Module Definition!", e.Message + "\r\n" + e.StackTrace);
+                Logger.Instance.LogEx(LogMsgTypes.Error, this.GetType().Name, "Error getting Module Definition!", e.Message + "\r\n" + e.StackTrace);
 
             }
             return res;
@@ -1374,7 +1374,7 @@ namespace obviro.mm.avt.QACT.Controller
             {
                 res.SetResult(RESULT.FAILURE, ERROR_CODE.UNKOWN, "Error getting Module Definition!" + CHECKLOGSINFO);
 
-                Logger.Instance.LogEx(LogMsgTypes.ERROR, this.GetType().Name, "Error getting Module Definition!", e.Message + "\r\n" + e.StackTrace);
+                Logger.Instance.LogEx(LogMsgTypes.Error, this.GetType().Name, "Error getting Module Definition!", e.Message + "\r\n" + e.StackTrace);
 
             }
             return res;
@@ -1403,7 +1403,7 @@ namespace obviro.mm.avt.QACT.Controller
             {
                 res.SetResult(RESULT.FAILURE, ERROR_CODE.FAILED_GET_MODULES_FOR_TOPOLOGY, "Error getting module definition!" + CHECKLOGSINFO);
 
-                Logger.Instance.LogEx(LogMsgTypes.ERROR, this.GetType().Name, "Error getting module definition from indices!", e.Message + "\r\n" + e.StackTrace);
+                Logger.Instance.LogEx(LogMsgTypes.Error, this.GetType().Name, "Error getting module definition from indices!", e.Message + "\r\n" + e.StackTrace);
 
             }
             return res;
@@ -1422,7 +1422,7 @@ namespace obviro.mm.avt.QACT.Controller
             {
                 res.SetResult(RESULT.FAILURE, ERROR_CODE.UNKOWN, "Error getting Area Definitions!" + CHECKLOGSINFO);
 
-                Logger.Instance.LogEx(LogMsgTypes.ERROR, this.GetType().Name, "Error getting Area Definitions!", e.Message + "\r\n" + e.StackTrace);
+                Logger.Instance.LogEx(LogMsgTypes.Error, this.GetType().Name, "Error getting Area Definitions!", e.Message + "\r\n" + e.StackTrace);
 
             }
 
@@ -1443,7 +1443,7 @@ namespace obviro.mm.avt.QACT.Controller
             {
                 res.SetResult(RESULT.FAILURE, ERROR_CODE.UNKOWN, "Error getting topology in use!" + CHECKLOGSINFO);
 
-                Logger.Instance.LogEx(LogMsgTypes.ERROR, this.GetType().Name, "Error getting topology in use!", e.Message + "\r\n" + e.StackTrace);
+                Logger.Instance.LogEx(LogMsgTypes.Error, this.GetType().Name, "Error getting topology in use!", e.Message + "\r\n" + e.StackTrace);
 
             }
 
@@ -1463,7 +1463,7 @@ namespace obviro.mm.avt.QACT.Controller
             {
                 res.SetResult(RESULT.FAILURE, ERROR_CODE.UNKOWN, "Error getting Topology Definitions!" + CHECKLOGSINFO);
 
-                Logger.Instance.LogEx(LogMsgTypes.ERROR, this.GetType().Name, "Error getting Topology Definitions!", e.Message + "\r\n" + e.StackTrace);
+                Logger.Instance.LogEx(LogMsgTypes.Error, this.GetType().Name, "Error getting Topology Definitions!", e.Message + "\r\n" + e.StackTrace);
 
             }
 
@@ -1483,7 +1483,7 @@ namespace obviro.mm.avt.QACT.Controller
             {
                 res.SetResult(RESULT.FAILURE, ERROR_CODE.UNKOWN, "Error getting Topology UI info!" + CHECKLOGSINFO);
 
-                Logger.Instance.LogEx(LogMsgTypes.ERROR, this.GetType().Name, "Error getting Topology UI info!", e.Message + "\r\n" + e.StackTrace);
+                Logger.Instance.LogEx(LogMsgTypes.Error, this.GetType().Name, "Error getting Topology UI info!", e.Message + "\r\n" + e.StackTrace);
 
             }
 
@@ -1503,7 +1503,7 @@ namespace obviro.mm.avt.QACT.Controller
             {
                 res.SetResult(RESULT.FAILURE, ERROR_CODE.UNKOWN, "Error getting Module Description!" + CHECKLOGSINFO);
 
-                Logger.Instance.LogEx(LogMsgTypes.ERROR, this.GetType().Name, "Error getting Module Description!", e.Message + "\r\n" + e.StackTrace);
+                Logger.Instance.LogEx(LogMsgTypes.Error, this.GetType().Name, "Error getting Module Description!", e.Message + "\r\n" + e.StackTrace);
 
             }
 
@@ -1522,7 +1522,7 @@ namespace obviro.mm.avt.QACT.Controller
             {
                 res.SetResult(RESULT.FAILURE, ERROR_CODE.UNKOWN, "Error obtaining Interface Definition!" + CHECKLOGSINFO);
 
-                Logger.Instance.LogEx(LogMsgTypes.ERROR, this.GetType().Name, "Error obtaining Interface Definition!", e.Message + "\r\n" + e.StackTrace);
+                Logger.Instance.LogEx(LogMsgTypes.Error, this.GetType().Name, "Error obtaining Interface Definition!", e.Message + "\r\n" + e.StackTrace);
             }
 
             return res;
@@ -1544,7 +1544,7 @@ namespace obviro.mm.avt.QACT.Controller
                 topologyDesignerVersion = 0;
                 res.SetResult(RESULT.FAILURE, ERROR_CODE.UNKOWN, "Error obtaining Topology Designer Version!" + CHECKLOGSINFO);
 
-                Logger.Instance.LogEx(LogMsgTypes.ERROR, this.GetType().Name, "Error obtaining Topology Designer Version!", e.Message + "\r\n" + e.StackTrace);
+                Logger.Instance.LogEx(LogMsgTypes.Error, this.GetType().Name, "Error obtaining Topology Designer Version!", e.Message + "\r\n" + e.StackTrace);
             }
 
             return res;
@@ -1831,7 +1831,7 @@ namespace obviro.mm.avt.QACT.Controller
             {
                 res.SetResult(RESULT.FAILURE, ERROR_CODE.UNKOWN, e.Message + "Error to Set QC module content!" + CHECKLOGSINFO);
 
-                Logger.Instance.LogEx(LogMsgTypes.ERROR, this.LOGTAG, "Error to Set QC module content!", e.Message + "\r\n" + e.StackTrace);
+                Logger.Instance.LogEx(LogMsgTypes.Error, this.LOGTAG, "Error to Set QC module content!", e.Message + "\r\n" + e.StackTrace);
             }
             return res;
         }
@@ -1846,7 +1846,7 @@ namespace obviro.mm.avt.QACT.Controller
             {
                 res.SetResult(RESULT.FAILURE, ERROR_CODE.UNKOWN, e.Message + "Error to Set custom module content!" + CHECKLOGSINFO);
 
-                Logger.Instance.LogEx(LogMsgTypes.ERROR, this.LOGTAG, "Error to Set custom module content!", e.Message + "\r\n" + e.StackTrace);
+                Logger.Instance.LogEx(LogMsgTypes.Error, this.LOGTAG, "Error to Set custom module content!", e.Message + "\r\n" + e.StackTrace);
             }
             return res;
         }
@@ -1864,7 +1864,7 @@ namespace obviro.mm.avt.QACT.Controller
             {
                 _res.SetResult(RESULT.FAILURE, ERROR_CODE.UNKOWN, e.Message + "Error in getting DSPModuleDesignerInfo!" + CHECKLOGSINFO);
 
-                Logger.Instance.LogEx(LogMsgTypes.ERROR, this.LOGTAG, "Failed to get DSPModuleDesignerInfo!", e.Message + "\r\n" + e.StackTrace);
+                Logger.Instance.LogEx(LogMsgTypes.Error, this.LOGTAG, "Failed to get DSPModuleDesignerInfo!", e.Message + "\r\n" + e.StackTrace);
             }
 
             return _res;
@@ -1936,7 +1936,7 @@ namespace obviro.mm.avt.QACT.Controller
         }
 
         /// <summary>
-        /// QSMResult is converted to QACTRESULT. Only QSM_RESULT.NONE counts as success, and any
+        /// QSMResult is converted to QACTRESULT. Only QSM_RESULT.SUCCESS counts as success, and any
         /// other code becomes a FAILURE carrying the model's log message.
         /// </summary>
         public QACTRESULT GetDeviceName(List<uint> deviceIDList, ref Dictionary<uint, string> devIDNameMap)
@@ -1947,7 +1947,7 @@ namespace obviro.mm.avt.QACT.Controller
             try
             {
                 QSMResult qsmRes = m_qactModel.GetDeviceName(deviceIDList, ref devIDNameMap);
-                if (qsmRes.Code != QSM_RESULT.NONE)
+                if (qsmRes.Code != QSM_RESULT.SUCCESS)
                 {
                     res.SetResult(RESULT.FAILURE, qsmRes.LogMessage);
                 }
@@ -1957,7 +1957,7 @@ namespace obviro.mm.avt.QACT.Controller
             {
                 res.SetResult(RESULT.FAILURE, ERROR_CODE.UNKOWN, "Error in obtaining device name!" + CHECKLOGSINFO);
 
-                Logger.Instance.LogEx(LogMsgTypes.ERROR, this.LOGTAG, "Error in obtaining device name!", e.Message + "\r\n" + e.StackTrace);
+                Logger.Instance.LogEx(LogMsgTypes.Error, this.LOGTAG, "Error in obtaining device name!", e.Message + "\r\n" + e.StackTrace);
             }
 
             return res;
@@ -1970,7 +1970,7 @@ namespace obviro.mm.avt.QACT.Controller
             try
             {
                 QSMResult qsmRes = m_qactModel.GetIndexNameList(indexType, ref idxValueNameMap);
-                if (qsmRes.Code != QSM_RESULT.NONE)
+                if (qsmRes.Code != QSM_RESULT.SUCCESS)
                 {
                     res.SetResult(RESULT.FAILURE, qsmRes.LogMessage);
                 }
@@ -1980,7 +1980,7 @@ namespace obviro.mm.avt.QACT.Controller
             {
                 res.SetResult(RESULT.FAILURE, ERROR_CODE.UNKOWN, "Error obtaining index name!" + CHECKLOGSINFO);
 
-                Logger.Instance.LogEx(LogMsgTypes.ERROR, this.LOGTAG, "Error obtaining index name!", e.Message + "\r\n" + e.StackTrace);
+                Logger.Instance.LogEx(LogMsgTypes.Error, this.LOGTAG, "Error obtaining index name!", e.Message + "\r\n" + e.StackTrace);
             }
 
             return res;
@@ -1994,7 +1994,7 @@ namespace obviro.mm.avt.QACT.Controller
             try
             {
                 QSMResult qsmRes = m_qactModel.GetVolumeModuleType(MID, TableID,ref volumeModuleType);
-                if (qsmRes.Code != QSM_RESULT.NONE)
+                if (qsmRes.Code != QSM_RESULT.SUCCESS)
                 {
                     res.SetResult(RESULT.FAILURE, qsmRes.LogMessage);
                 }
@@ -2005,7 +2005,7 @@ namespace obviro.mm.avt.QACT.Controller
                 res.SetResult(RESULT.FAILURE, ERROR_CODE.UNKOWN, e.Message + "Error obtaining volume module type for module ID:" +
                     ConverterUtils.ConvertIDUInt32ToStr(MID) + CHECKLOGSINFO);
 
-                Logger.Instance.LogEx(LogMsgTypes.ERROR, this.LOGTAG, "Error obtaining volume module type for :" + ConverterUtils.ConvertIDUInt32ToStr(MID),
+                Logger.Instance.LogEx(LogMsgTypes.Error, this.LOGTAG, "Error obtaining volume module type for :" + ConverterUtils.ConvertIDUInt32ToStr(MID),
                     e.Message + "\r\n" + e.StackTrace);
             }
 
@@ -2031,7 +2031,7 @@ namespace obviro.mm.avt.QACT.Controller
                 res.SetResult(RESULT.FAILURE, ERROR_CODE.UNKOWN, e.Message + "Error obtaining index Name for type: " + 
                     indexType + " value: " + ConverterUtils.ConvertIDUInt32ToStr(IndexValue) + CHECKLOGSINFO);
 
-                Logger.Instance.LogEx(LogMsgTypes.ERROR, this.LOGTAG, "Error obtaining index Name for type: " + 
+                Logger.Instance.LogEx(LogMsgTypes.Error, this.LOGTAG, "Error obtaining index Name for type: " + 
                     indexType + " value: " + ConverterUtils.ConvertIDUInt32ToStr(IndexValue) , e.Message + "\r\n" + e.StackTrace);
             }
 
@@ -2069,7 +2069,7 @@ namespace obviro.mm.avt.QACT.Controller
                 res.SetResult(RESULT.FAILURE, ERROR_CODE.UNKOWN, e.Message + "Error obtaining topology definition for area: " + 
                     area.ToString()  + " topology ID: " + ConverterUtils.ConvertIDUInt32ToStr(topologyID) + CHECKLOGSINFO);
 
-                Logger.Instance.LogEx(LogMsgTypes.ERROR, this.LOGTAG, "Error obtaining topology definition for area: " +
+                Logger.Instance.LogEx(LogMsgTypes.Error, this.LOGTAG, "Error obtaining topology definition for area: " +
                     area.ToString() + " topology ID: " + ConverterUtils.ConvertIDUInt32ToStr(topologyID), e.Message + "\r\n" + e.StackTrace);
             }
 
@@ -2090,7 +2090,7 @@ namespace obviro.mm.avt.QACT.Controller
                 res.SetResult(RESULT.FAILURE, ERROR_CODE.UNKOWN, e.Message + "Error obtaining topology definition for area: " +
                     area.ToString() + " topology ID: " + ConverterUtils.ConvertIDUInt32ToStr(topologyID) + CHECKLOGSINFO);
 
-                Logger.Instance.LogEx(LogMsgTypes.ERROR, this.LOGTAG, "Error obtaining topology definition for area: " +
+                Logger.Instance.LogEx(LogMsgTypes.Error, this.LOGTAG, "Error obtaining topology definition for area: " +
                     area.ToString() + " topology ID: " + ConverterUtils.ConvertIDUInt32ToStr(topologyID), e.Message + "\r\n" + e.StackTrace);
             }
 
@@ -2109,7 +2109,7 @@ namespace obviro.mm.avt.QACT.Controller
             {
                 res.SetResult(RESULT.FAILURE, ERROR_CODE.UNKOWN, e.Message + "Error obtaining warning message!" + CHECKLOGSINFO);
 
-                Logger.Instance.LogEx(LogMsgTypes.ERROR, this.LOGTAG, "Error obtaining warning message! ", e.Message + "\r\n" + e.StackTrace);
+                Logger.Instance.LogEx(LogMsgTypes.Error, this.LOGTAG, "Error obtaining warning message! ", e.Message + "\r\n" + e.StackTrace);
             }
             return res;
         }
@@ -2167,7 +2167,7 @@ namespace obviro.mm.avt.QACT.Controller
             catch (Exception e)
             {
                 res.SetResult(RESULT.FAILURE, ERROR_CODE.UNKOWN, "Error obtaining Calibration View UI Persistence data!" + CHECKLOGSINFO);
-                Logger.Instance.LogEx(LogMsgTypes.ERROR, this.LOGTAG, "Error obtaining Calibration View UI Persistence data for tableID:" + tblID + ", Indices: " + allIndices.ToString(), e.Message + "\r\n" + e.StackTrace);
+                Logger.Instance.LogEx(LogMsgTypes.Error, this.LOGTAG, "Error obtaining Calibration View UI Persistence data for tableID:" + tblID + ", Indices: " + allIndices.ToString(), e.Message + "\r\n" + e.StackTrace);
             }
             return res;
         }
@@ -2183,7 +2183,7 @@ namespace obviro.mm.avt.QACT.Controller
             catch (Exception e)
             {
                 res.SetResult(RESULT.FAILURE, ERROR_CODE.UNKOWN, "Error setting Calibration View UI Persistence data!" + CHECKLOGSINFO);
-                Logger.Instance.LogEx(LogMsgTypes.ERROR, this.LOGTAG, "Error setting Calibration View UI Persistence data for tableID:" + tblID + ", Indices: " + allIndices.ToString(), e.Message + "\r\n" + e.StackTrace);
+                Logger.Instance.LogEx(LogMsgTypes.Error, this.LOGTAG, "Error setting Calibration View UI Persistence data for tableID:" + tblID + ", Indices: " + allIndices.ToString(), e.Message + "\r\n" + e.StackTrace);
             }
 
             return res;
@@ -2204,7 +2204,7 @@ namespace obviro.mm.avt.QACT.Controller
             {
                 channelMapping = null;
                 res.SetResult(RESULT.FAILURE, ERROR_CODE.UNKOWN, "Unable to get supported Channel mappings");
-                Logger.Instance.LogEx(LogMsgTypes.ERROR, this.LOGTAG, "Unable to get supported Channel mappings", e.Message + "\r\n" + e.StackTrace);
+                Logger.Instance.LogEx(LogMsgTypes.Error, this.LOGTAG, "Unable to get supported Channel mappings", e.Message + "\r\n" + e.StackTrace);
             }
             return res;
         }

@@ -22,7 +22,7 @@ namespace obviro.mm.avt.QACT.Controller
         public bool AddDevice(DeviceProperties newDeviceProperties, out string errorMsg)
         {
             QSMResult result = _deviceDesignerDataProcessor.AddDeviceProperties(newDeviceProperties);
-            if (result.Code == QSM_RESULT.QSM_SUCCESS)
+            if (result.Code == QSM_RESULT.SUCCESS)
             {
                 // Callers get an empty string, never null, on success.
                 errorMsg = string.Empty;
@@ -40,7 +40,7 @@ namespace obviro.mm.avt.QACT.Controller
         public bool DeleteDevice(uint deviceId, out string errorMsg)
         {
             QSMResult result = _deviceDesignerDataProcessor.DeleteDeviceProperties(deviceId);
-            if (result.Code == QSM_RESULT.QSM_SUCCESS)
+            if (result.Code == QSM_RESULT.SUCCESS)
             {
                 errorMsg = string.Empty;
                 return true;
@@ -55,7 +55,7 @@ namespace obviro.mm.avt.QACT.Controller
         public bool EditDevice(DeviceProperties editedDeviceProperties, out string errorMsg)
         {
             QSMResult result = _deviceDesignerDataProcessor.EditDeviceProperties(editedDeviceProperties);
-            if (result.Code == QSM_RESULT.QSM_SUCCESS)
+            if (result.Code == QSM_RESULT.SUCCESS)
             {
                 errorMsg = string.Empty;
                 return true;
@@ -74,7 +74,7 @@ namespace obviro.mm.avt.QACT.Controller
         public bool EditDeviceId(uint oldDeviceId, uint newDeviceId, out string errorMsg)
         {
             QSMResult result = _deviceDesignerDataProcessor.EditDeviceId(oldDeviceId, newDeviceId);
-            if (result.Code == QSM_RESULT.QSM_SUCCESS)
+            if (result.Code == QSM_RESULT.SUCCESS)
             {
                 errorMsg = string.Empty;
                 return true;
@@ -89,7 +89,7 @@ namespace obviro.mm.avt.QACT.Controller
         public bool SetDeviceModuleAssocationInfo(uint deviceId, IList<uint> associatedModuleIdsList, out string errorMsg)
         {
             QSMResult result = _deviceDesignerDataProcessor.SetDeviceModuleAssocationInfo(deviceId, associatedModuleIdsList);
-            if (result.Code == QSM_RESULT.QSM_SUCCESS)
+            if (result.Code == QSM_RESULT.SUCCESS)
             {
                 errorMsg = string.Empty;
                 return true;
@@ -108,7 +108,7 @@ namespace obviro.mm.avt.QACT.Controller
         public bool SetDevicePairModuleAssocationInfo(uint txDeviceId, uint rxDeviceId, IList<uint> associatedModuleIdsList, out string errorMsg)
         {
             QSMResult result = _deviceDesignerDataProcessor.SetDevicePairModuleAssocationInfo(txDeviceId, rxDeviceId, associatedModuleIdsList);
-            if (result.Code == QSM_RESULT.QSM_SUCCESS)
+            if (result.Code == QSM_RESULT.SUCCESS)
             {
                 errorMsg = string.Empty;
                 return true;
@@ -123,7 +123,7 @@ namespace obviro.mm.avt.QACT.Controller
         public bool SetModulesPresentInGlobalTable(IList<uint> moduleIdsPresentInGlobalTable, out string errorMsg)
         {
             QSMResult result = _deviceDesignerDataProcessor.SetModulesPresentInGlobalTable(moduleIdsPresentInGlobalTable);
-            if (result.Code == QSM_RESULT.QSM_SUCCESS)
+            if (result.Code == QSM_RESULT.SUCCESS)
             {
                 errorMsg = string.Empty;
                 return true;
@@ -154,7 +154,7 @@ namespace obviro.mm.avt.QACT.Controller
         /// </summary>
         public bool GetDeviceDesignerData(out IDictionary<IACDBFileInfo, WHSDeviceDesignerData> allDeviceDesignerData)
         {
-            return (_deviceDesignerDataProcessor.GetDeviceDesignerData(out allDeviceDesignerData).Code == QSM_RESULT.QSM_SUCCESS);
+            return (_deviceDesignerDataProcessor.GetDeviceDesignerData(out allDeviceDesignerData).Code == QSM_RESULT.SUCCESS);
         }
     }
 }

@@ -44,7 +44,7 @@ namespace obviro.mm.avt.QACT.Model
             //Connect to device
             CPResult codePlugRes = m_TargetCommunicator.ConnectToDevice(ref m_ConnectedDevInfo);
 
-            if (codePlugRes.Code == CPResult.CP_RESULT.CP_RES_SUCCESS)
+            if (codePlugRes.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 m_connectParams.PhoneName = m_ConnectedDevInfo.DeviceName;
                 //check the target version to check if current Target Communicator is updated to live target
@@ -52,7 +52,7 @@ namespace obviro.mm.avt.QACT.Model
                 // The communicator must implement IMSM_ConnectionPluginOnlineRTC for this cast and
                 // every later one in this file; otherwise an InvalidCastException is thrown.
                 codePlugRes = ((IMSM_ConnectionPluginOnlineRTC)m_TargetCommunicator).GetTargetVersion(ref tgtv);
-                if (codePlugRes.Code == CPResult.CP_RESULT.CP_RES_SUCCESS)
+                if (codePlugRes.Code == CPResult.CP_RESULT.TC_SUCCESS)
                 {
 
                     // An unknown version means this communicator does not support a live target,
@@ -65,7 +65,7 @@ namespace obviro.mm.avt.QACT.Model
                         // The ACPH version and the maximum buffer size must be read before any
                         // data request. A failure on either ends the connection attempt.
                         codePlugRes = ((IMSM_ConnectionPluginOnlineRTC)m_TargetCommunicator).GetACPHVersionInfo(out m_ACPHVer);
-                        if (codePlugRes.Code != CPResult.CP_RESULT.CP_RES_SUCCESS)
+                        if (codePlugRes.Code != CPResult.CP_RESULT.TC_SUCCESS)
                         {
                             Logger.Instance.Log(LogMsgTypes.Error, ModelLogTag, codePlugRes.Description);
                             ConnectionResult.SetResult(RESULT.FAILURE, ERROR_CODE.FAILED_CONNECT_TARGET, codePlugRes.Description);
@@ -73,7 +73,7 @@ namespace obviro.mm.avt.QACT.Model
                             return;
                         }
                         codePlugRes = ((IMSM_ConnectionPluginOnlineRTC)m_TargetCommunicator).GetMaxACPHBufferSize(out m_ACPHMaxBufferSize);
-                        if (codePlugRes.Code != CPResult.CP_RESULT.CP_RES_SUCCESS)
+                        if (codePlugRes.Code != CPResult.CP_RESULT.TC_SUCCESS)
                         {
                             Logger.Instance.Log(LogMsgTypes.Error, ModelLogTag, codePlugRes.Description);
                             ConnectionResult.SetResult(RESULT.FAILURE, ERROR_CODE.FAILED_CONNECT_TARGET, codePlugRes.Description);
@@ -96,7 +96,7 @@ namespace obviro.mm.avt.QACT.Model
 
                         // Checked after the handlers are removed, so they are detached on the
                         // failure path as well.
-                        if (codePlugRes.Code != CPResult.CP_RESULT.CP_RES_SUCCESS)
+                        if (codePlugRes.Code != CPResult.CP_RESULT.TC_SUCCESS)
                         {
                             Logger.Instance.Log(LogMsgTypes.Error, ModelLogTag, codePlugRes.Description);
                             ConnectionResult.SetResult(RESULT.FAILURE, ERROR_CODE.FAILED_TO_GET_FILEINFO, codePlugRes.Description);
@@ -272,14 +272,14 @@ namespace obviro.mm.avt.QACT.Model
             QACTRESULT QActResult = new QACTRESULT();
             List<TableDefinition> tblDefs;
             QSMResult QSMres = m_qactSessionManager.GetTableDefinitions(out tblDefs);
-            if (QSMres.Code == QSM_RESULT.QSM_SUCCESS)
+            if (QSMres.Code == QSM_RESULT.SUCCESS)
             {
                 foreach (var tblDef in tblDefs)
                 {
                     uint curTableId = tblDef.TableID;
                     List<uint> liHeapEntries;
                     CPResult cpRes = ((IMSM_ConnectionPluginOnlineRTC)m_TargetCommunicator).GetHeapEntriesForTable(curTableId, out liHeapEntries);
-                    if (cpRes.Code != CPResult.CP_RESULT.CP_RES_SUCCESS)
+                    if (cpRes.Code != CPResult.CP_RESULT.TC_SUCCESS)
                     {
                         string errDesc = string.Format("Failed to get heap entries for Table ID: 0x{0:X}", curTableId);
                         Logger.Instance.Log(LogMsgTypes.Error, ModelLogTag, errDesc);
@@ -293,7 +293,7 @@ namespace obviro.mm.avt.QACT.Model
 
                     int numOfIndices;
                     QSM_RESULT indicesRes = tblDef.GetNumberOfRawIndices(out numOfIndices);
-                    if (indicesRes != QSM_RESULT.QSM_SUCCESS)
+                    if (indicesRes != QSM_RESULT.SUCCESS)
                     {
                         string errDesc = string.Format("Error to get number of indices for Table ID: 0x{0:X}", curTableId);
                         Logger.Instance.Log(LogMsgTypes.Error, ModelLogTag, errDesc);
@@ -319,7 +319,7 @@ namespace obviro.mm.avt.QACT.Model
                         // A failed read skips only this entry; the remaining entries of the table
                         // are still fetched.
                         cpRes = ((IMSM_ConnectionPluginOnlineRTC)m_TargetCommunicator).GetACDBData(curTableId, curIndices, out payload);
-                        if (cpRes.Code != CPResult.CP_RESULT.CP_RES_SUCCESS)
+                        if (cpRes.Code != CPResult.CP_RESULT.TC_SUCCESS)
                         {
                             string indexresult = string.Concat(curIndices.Select(p => { return string.Format("0x{0:X8}]", p); }));
                             string errDesc = string.Format("Failed to get data for heap entry [TableID: 0x{0:X}][Indices: {1}] ", curTableId, indexresult);
@@ -331,7 +331,7 @@ namespace obviro.mm.avt.QACT.Model
                         // Entries that map to no known record are dropped silently, with no log
                         // message.
                         QSMres = m_qactSessionManager.GetPrimaryIndicesFromRawIds(curTableId, curIndices, out primaryindices);
-                        if (QSMres.Code != QSM_RESULT.QSM_SUCCESS)
+                        if (QSMres.Code != QSM_RESULT.SUCCESS)
                         {
                             continue;
                         }
@@ -368,7 +368,7 @@ namespace obviro.mm.avt.QACT.Model
             if (e.IsSuccess == true)
             {
                 strMsg = "All Files download complete. ";
-                Logger.Instance.Log(LogMsgTypes.Log, ModelLogTag, strMsg, Logger.Instance.MainLogControlId);
+                Logger.Instance.Log(LogMsgTypes.Information, ModelLogTag, strMsg, Logger.Instance.MainLogControlId);
             }
             else
             {
@@ -387,7 +387,7 @@ namespace obviro.mm.avt.QACT.Model
             if (e.IsSuccess == true)
             {
                 strMsg = "File: " + e.FileInfo.ReadableFileName + " download complete.";
-                Logger.Instance.Log(LogMsgTypes.Log, ModelLogTag, strMsg, Logger.Instance.MainLogControlId);
+                Logger.Instance.Log(LogMsgTypes.Information, ModelLogTag, strMsg, Logger.Instance.MainLogControlId);
             }
             else
             {
@@ -406,7 +406,7 @@ namespace obviro.mm.avt.QACT.Model
             if (e.IsSuccess == true)
             {
                 strMsg = "Files download from phone started. Number of files to download: " + e.FileCount;
-                Logger.Instance.Log(LogMsgTypes.Log, ModelLogTag, strMsg, Logger.Instance.MainLogControlId);
+                Logger.Instance.Log(LogMsgTypes.Information, ModelLogTag, strMsg, Logger.Instance.MainLogControlId);
             }
             else
             {
@@ -447,7 +447,7 @@ namespace obviro.mm.avt.QACT.Model
                 try
                 {
                     CPResult cpResult = m_TargetCommunicator.ReconnectToDevice(isRTCActive);
-                    if (cpResult.Code == CPResult.CP_RESULT.CP_RES_SUCCESS)
+                    if (cpResult.Code == CPResult.CP_RESULT.TC_SUCCESS)
                     {
                         ((IMSM_ConnectionPluginOnlineRTC)m_TargetCommunicator).OnPhoneDisconnected += new EventHandler<CPBaseEventArg>(m_TrgtCmnctr_OnPhoneDisconnected);
                         ((IMSM_RealtimeMonitor)m_TargetCommunicator).OnLogpacketReceived += new EventHandler<CPLogPacketReceivedEventArg>(m_TargetCommunicator_OnLogpacketReceived);
@@ -492,7 +492,7 @@ namespace obviro.mm.avt.QACT.Model
             // A record may expand to several raw index tuples; every tuple is returned in
             // allIndicesRawValues.
             QSMResult conversionResult = m_qactSessionManager.GetRawIdsFromIndices(tblID, allIndices, out primaryIndices, out secondaryIndices, out allIndicesRawValues);
-            if (conversionResult.Code != QSM_RESULT.QSM_SUCCESS)
+            if (conversionResult.Code != QSM_RESULT.SUCCESS)
             {
                 QActResult.SetResult(RESULT.FAILURE, conversionResult.LogMessage);
                 return QActResult;
@@ -512,7 +512,7 @@ namespace obviro.mm.avt.QACT.Model
             // and the heap data and the session stay untouched.
             CPResult cpResult = ((IMSM_ConnectionPluginOnlineRTC)m_TargetCommunicator).GetACDBData(tblID, allindices, out payload);
 
-            if (cpResult.Code != CPResult.CP_RESULT.CP_RES_SUCCESS)
+            if (cpResult.Code != CPResult.CP_RESULT.TC_SUCCESS)
             {
                 ERROR_CODE errCode = TranslateErrorCodeCPResultToQACTResult(cpResult.Code);
                 QActResult.SetResult(RESULT.FAILURE, errCode, cpResult.Description);
@@ -522,7 +522,7 @@ namespace obviro.mm.avt.QACT.Model
             if (printLogs)
             {
                 sb.AppendLine(ConverterUtils.ConvertBytesToHexString(payload));
-                Logger.Instance.LogEx(LogMsgTypes.Log, ModelLogTag, "Get Data' was successful.", sb.ToString());
+                Logger.Instance.LogEx(LogMsgTypes.Information, ModelLogTag, "Get Data' was successful.", sb.ToString());
             }
 
             bool containsEntry = true;

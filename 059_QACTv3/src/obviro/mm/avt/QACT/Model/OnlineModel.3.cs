@@ -38,7 +38,7 @@ namespace obviro.mm.avt.QACT.Model
 
             // This starts as a failure so that an empty RawIDsList ends as a failure with this
             // message instead of reporting success without writing anything.
-            CPResult cpResult = new CPResult(CPResult.CP_RESULT_TYPE.CP, CPResult.CP_RESULT.FAILURE,
+            CPResult cpResult = new CPResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_GENERAL_FAILURE,
                     "No RawIDs found during 'SetData' operation");
             // One set of indices can expand to several raw ID sets, and each one is written to the
             // device on its own with the same payload.
@@ -55,7 +55,7 @@ namespace obviro.mm.avt.QACT.Model
                 }
 
                 cpResult = ((IMSM_ConnectionPluginOnlineRTC)m_TargetCommunicator).SetACDBData(tblID, rawIDs, payload);
-                if (cpResult.Code != CPResult.CP_RESULT.SUCCESS)
+                if (cpResult.Code != CPResult.CP_RESULT.TC_SUCCESS)
                 {
                     // The first failing raw ID set stops the loop, and cpResult keeps that
                     // failure. Sets already written to the device stay written, but the cache is
@@ -64,7 +64,7 @@ namespace obviro.mm.avt.QACT.Model
                 }
             }
 
-            if (cpResult.Code == CPResult.CP_RESULT.SUCCESS)
+            if (cpResult.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 // The device write has succeeded, so any cached copy for these raw IDs is now
                 // stale; it is dropped before the base SetData runs so that a later save does not
@@ -91,7 +91,7 @@ namespace obviro.mm.avt.QACT.Model
         {
             QACTRESULT qactResult = new QACTRESULT();
             CPResult cpResult = ((IMSM_ConnectionPluginOnlineRTC)m_TargetCommunicator).SetACDBData(tblID, indices, payload);
-            if (cpResult.Code != CPResult.CP_RESULT.SUCCESS)
+            if (cpResult.Code != CPResult.CP_RESULT.TC_SUCCESS)
             {
                 qactResult.SetResult(RESULT.FAILURE, cpResult.Description);
                 return qactResult;
@@ -233,13 +233,13 @@ namespace obviro.mm.avt.QACT.Model
             {
                 ((IMSM_RealtimeMonitor)m_TargetCommunicator).OnRTMSupportVerified += m_TargetCommunicator_OnRTMSupportVerified;
                 CPResult cpRes = ((IMSM_RealtimeMonitor)m_TargetCommunicator).VerifyRTMSupport(rtmLogCode);
-                if (cpRes.Code != CPResult.CP_RESULT.SUCCESS)
+                if (cpRes.Code != CPResult.CP_RESULT.TC_SUCCESS)
                 {
                     ((IMSM_RealtimeMonitor)m_TargetCommunicator).OnRTMSupportVerified -= m_TargetCommunicator_OnRTMSupportVerified;
-                    if (cpRes.Code == CPResult.CP_RESULT.RTM_NOT_SUPPORTED)
+                    if (cpRes.Code == CPResult.CP_RESULT.TC_INVALID_COMMAND)
                     {
                         ret.SetResult(RESULT.SUCCESS_WITH_WARNING, "RTM support not exists.");
-                        Logger.Instance.LogEx(LogMsgTypes.Warn, ModelLogTag, "RTM support not exists.", cpRes.Description, Logger.Instance.MainLogControlId);
+                        Logger.Instance.LogEx(LogMsgTypes.Warning, ModelLogTag, "RTM support not exists.", cpRes.Description, Logger.Instance.MainLogControlId);
                     }
                     else
                     {
@@ -268,7 +268,7 @@ namespace obviro.mm.avt.QACT.Model
 
             // starting RTC
             CPResult cpRes = ((IMSM_ConnectionPluginOnlineRTC)m_TargetCommunicator).StartDSPCalibration();
-            if (cpRes.Code != CPResult.CP_RESULT.SUCCESS)
+            if (cpRes.Code != CPResult.CP_RESULT.TC_SUCCESS)
             {
                 ret.SetResult(RESULT.FAILURE, "Error starting DSP calibration.");
             }
@@ -287,7 +287,7 @@ namespace obviro.mm.avt.QACT.Model
         {
             QACTRESULT ret = new QACTRESULT();
             CPResult cpRes = ((IMSM_ConnectionPluginOnlineRTC)m_TargetCommunicator).StopDSPCalibration();
-            if (cpRes.Code != CPResult.CP_RESULT.SUCCESS)
+            if (cpRes.Code != CPResult.CP_RESULT.TC_SUCCESS)
             {
                 ret.SetResult(RESULT.FAILURE, "Error stopping DSP calibration.");
             }
@@ -312,7 +312,7 @@ namespace obviro.mm.avt.QACT.Model
             DSPRTCVersion = null;
             rtHandles = null;
             CPResult cpRes = ((IMSM_ConnectionPluginOnlineRTC)m_TargetCommunicator).GetRTHandlesAnyVersion(out DSPRTCVersion, out rtHandles);
-            if (cpRes.Code != CPResult.CP_RESULT.SUCCESS)
+            if (cpRes.Code != CPResult.CP_RESULT.TC_SUCCESS)
             {
                 ret.SetResult(RESULT.FAILURE, ERROR_CODE.FAILED_TO_GET_RTC_VERS, cpRes.Description);
             }
@@ -327,7 +327,7 @@ namespace obviro.mm.avt.QACT.Model
             RTCSessionHandlesBase rtHandles = null;
 
             CPResult cpRes = ((IMSM_ConnectionPluginOnlineRTC)m_TargetCommunicator).GetRTHandlesAnyVersion(out versionInfo, out rtHandles);
-            if (cpRes.Code == CPResult.CP_RESULT.SUCCESS)
+            if (cpRes.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 string tcRtcInfo = rtHandles.GetXMLFormat();
                 res = GetRTCInfoFromTCXml(versionInfo, tcRtcInfo, ref rtcInfoXml);

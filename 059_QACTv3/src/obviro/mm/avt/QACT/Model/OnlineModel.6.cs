@@ -301,7 +301,7 @@ namespace obviro.mm.avt.QACT.Model
                         ((IMSM_ConnectionPluginOnlineRTC)m_TargetCommunicator).GetInstanceDataFromDSP(idsList.ToArray(), out dspPayload)
                         : ((IMSM_ConnectionPluginOnlineRTC)m_TargetCommunicator).GetDataFromDSP(idsList.ToArray(), out dspPayload);
 
-                    if (dspResult.Code == CPResult.CP_RESULT.CP_SUCCESS)
+                    if (dspResult.Code == CPResult.CP_RESULT.TC_SUCCESS)
                     {
                         // The plugin buffer is copied into a new array, so the caller's payload
                         // does not share storage with the plugin's.
@@ -322,7 +322,7 @@ namespace obviro.mm.avt.QACT.Model
                     CPResult afeResult = isInstanceIdSupported ?
                         ((IMSM_ConnectionPluginOnlineRTC)m_TargetCommunicator).GetInstanceDataFromAFE(idsList.ToArray(), out afePayload)
                         : ((IMSM_ConnectionPluginOnlineRTC)m_TargetCommunicator).GetDataFromAFE(idsList.ToArray(), out afePayload);
-                    if (afeResult.Code == CPResult.CP_RESULT.CP_SUCCESS)
+                    if (afeResult.Code == CPResult.CP_RESULT.TC_SUCCESS)
                     {
                         payload = new byte[afePayload.Length];
                         Array.Copy(afePayload, payload, afePayload.Length);
@@ -339,7 +339,7 @@ namespace obviro.mm.avt.QACT.Model
                     byte[] sidetonePayload;
                     CPResult adieSidetoneResult = ((IMSM_ConnectionPluginOnlineRTC)m_TargetCommunicator).GetADIESidetone(
                         idsList.ToArray(), out sidetonePayload);
-                    if (adieSidetoneResult.Code == CPResult.CP_RESULT.CP_SUCCESS)
+                    if (adieSidetoneResult.Code == CPResult.CP_RESULT.TC_SUCCESS)
                     {
                         payload = new byte[sidetonePayload.Length];
                         Array.Copy(sidetonePayload, payload, sidetonePayload.Length);
@@ -397,7 +397,7 @@ namespace obviro.mm.avt.QACT.Model
                     CPResult dspResult = isInstanceIdSupported ?
                         ((IMSM_ConnectionPluginOnlineRTC)m_TargetCommunicator).SetInstanceDataToDSP(idsList.ToArray(), payload)
                         : ((IMSM_ConnectionPluginOnlineRTC)m_TargetCommunicator).SetDataToDSP(idsList.ToArray(), payload);
-                    if (dspResult.Code == CPResult.CP_RESULT.CP_SUCCESS)
+                    if (dspResult.Code == CPResult.CP_RESULT.TC_SUCCESS)
                     {
                         qactResult.SetResult(RESULT.SUCCESS, "");
                     }
@@ -412,7 +412,7 @@ namespace obviro.mm.avt.QACT.Model
                     CPResult afeResult = isInstanceIdSupported ?
                         ((IMSM_ConnectionPluginOnlineRTC)m_TargetCommunicator).SetInstanceDataToAFE(idsList.ToArray(), payload)
                         : ((IMSM_ConnectionPluginOnlineRTC)m_TargetCommunicator).SetDataToAFE(idsList.ToArray(), payload);
-                    if (afeResult.Code == CPResult.CP_RESULT.CP_SUCCESS)
+                    if (afeResult.Code == CPResult.CP_RESULT.TC_SUCCESS)
                     {
                         qactResult.SetResult(RESULT.SUCCESS, "");
                     }
@@ -425,7 +425,7 @@ namespace obviro.mm.avt.QACT.Model
                     break;
                 case RTC_MODULE_TYPE.ADIESIDETONE:
                     CPResult adieSidetoneResult = ((IMSM_ConnectionPluginOnlineRTC)m_TargetCommunicator).SetADIESidetone(idsList.ToArray(), payload);
-                    if (adieSidetoneResult.Code == CPResult.CP_RESULT.CP_SUCCESS)
+                    if (adieSidetoneResult.Code == CPResult.CP_RESULT.TC_SUCCESS)
                     {
                         qactResult.SetResult(RESULT.SUCCESS, "");
                     }
@@ -629,18 +629,18 @@ namespace obviro.mm.avt.QACT.Model
             ERROR_CODE errorCode = ERROR_CODE.UNKOWN;
             switch (tcResult)
             {
-                case CPResult.CP_RESULT.CP_DLOAD_ERR_RDCT_FAIL:
+                case CPResult.CP_RESULT.TC_NO_CONNECTION:
                     errorCode = ERROR_CODE.CONNECTION_BROKEN;
                     break;
-                case CPResult.CP_RESULT.CP_DLOAD_ERR_AUDIOVOICE:
+                case CPResult.CP_RESULT.TC_CMD_FAILURE:
                     // A download error on the audio/voice path is reported as FAILED_GET_DATA_RTC
                     // even when it comes from a set call.
                     errorCode = ERROR_CODE.FAILED_GET_DATA_RTC;
                     break;
-                case CPResult.CP_RESULT.CP_FAILURE:
+                case CPResult.CP_RESULT.TC_GENERAL_FAILURE:
                     errorCode = ERROR_CODE.UNKOWN;
                     break;
-                case CPResult.CP_RESULT.CP_INVALID_INPUT:
+                case CPResult.CP_RESULT.TC_INVALID_INPUT:
                     errorCode = ERROR_CODE.INVALID_INPUT_DATA;
                     break;
 
@@ -662,7 +662,7 @@ namespace obviro.mm.avt.QACT.Model
             CPResult cpResult = ((IMSM_RealtimeMonitor)m_TargetCommunicator).RegisterLogCodeEx(LogCode);
             QACTRESULT qactResult = new QACTRESULT();
 
-            if (cpResult.Code != CPResult.CP_RESULT.CP_SUCCESS)
+            if (cpResult.Code != CPResult.CP_RESULT.TC_SUCCESS)
             {
                 // The log code is shown in hex without a prefix; for example 0x1234 prints as
                 // "1234".
@@ -693,7 +693,7 @@ namespace obviro.mm.avt.QACT.Model
             CPResult cpResult = ((IMSM_RealtimeMonitor)m_TargetCommunicator).DeregisterLogCode(Logcode);
             QACTRESULT qactResult = new QACTRESULT();
 
-            if (cpResult.Code != CPResult.CP_RESULT.CP_SUCCESS)
+            if (cpResult.Code != CPResult.CP_RESULT.TC_SUCCESS)
             {
                 string errMsg = string.Format("Failed to deregister logcode:{0:X}", Logcode);
                 qactResult.SetResult(RESULT.FAILURE, errMsg);

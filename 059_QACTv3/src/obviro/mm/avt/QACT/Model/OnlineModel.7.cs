@@ -104,7 +104,7 @@ namespace obviro.mm.avt.QACT.Model
                 if (tableObj == null || tableObj.TableID != tableIndices.TableID)
                 {
                     QSMResult qr = m_qactSessionManager.GetOneTableDefinition(tableIndices.TableID, out tableObj);
-                    if (qr.Code == QSM_RESULT.QSM_SUCCESS)
+                    if (qr.Code == QSM_RESULT.SUCCESS)
                     {
                         lastTableID = tableIndices.TableID;
                     }
@@ -121,11 +121,11 @@ namespace obviro.mm.avt.QACT.Model
                     // It falls back to VOC_VOL_STEP when no AUD_VOL_STEP index exists. If neither
                     // is found, the whole table entry is skipped and no progress event is sent for
                     // it.
-                    if(qr == QSM_RESULT.QSM_TABLE_DEFN_INDEX_TYPE_AUD_VOL_STEP)
+                    if(qr == QSM_RESULT.ERROR_DATA_NOT_FOUND)
                     {
                         // try and get VOC_VOL_STEP
                         qr = tableObj.GetIndexSequence(TABLE_INDEX.TABLE_INDEX_VOC_VOL_STEP, out isFlatIndex, out pos);
-                        if (qr == QSM_RESULT.QSM_TABLE_DEFN_INDEX_TYPE_AUD_VOL_STEP)
+                        if (qr == QSM_RESULT.ERROR_DATA_NOT_FOUND)
                         {
                             // cannot find index of volume step.
                             Diagnostics.Logging.Logger.Instance.Log(Diagnostics.Logging.LogMsgTypes.Error, OnlineModel.ModelLogTag, "Failed to get AUD_VOL_STEP/VOC_VOL_STEP index position in table: " + tableObj.TableName);
@@ -416,13 +416,13 @@ namespace obviro.mm.avt.QACT.Model
                 return BatchSetLegacy(fpCopyModuleData, bcHeader, srcBCPayload, targetIndices);
             }
 
-            Diagnostics.Logging.Logger.Instance.Log(Diagnostics.Logging.LogMsgTypes.Info, ModelLogTag, "Performing batchcopy to to local session...", Diagnostics.Logging.Logger.Instance.MainLogControlId);
+            Diagnostics.Logging.Logger.Instance.Log(Diagnostics.Logging.LogMsgTypes.Information, ModelLogTag, "Performing batchcopy to to local session...", Diagnostics.Logging.Logger.Instance.MainLogControlId);
 
             // The local session is updated before anything is sent to the phone. A later phone
             // failure therefore leaves the local session already changed.
             result = base.BatchSet(fpCopyModuleData, bcHeader, srcBCPayload, targetIndices);
 
-            Diagnostics.Logging.Logger.Instance.Log(Diagnostics.Logging.LogMsgTypes.Info, ModelLogTag, "Performing batchcopy to phone ACDB... ", Diagnostics.Logging.Logger.Instance.MainLogControlId);
+            Diagnostics.Logging.Logger.Instance.Log(Diagnostics.Logging.LogMsgTypes.Information, ModelLogTag, "Performing batchcopy to phone ACDB... ", Diagnostics.Logging.Logger.Instance.MainLogControlId);
 
             // Handles volume module case where all indices needs to be sent to ACDB in one packet (if there is enough space).
             if (srcBCPayload.IsVolumeModule)
@@ -505,12 +505,12 @@ namespace obviro.mm.avt.QACT.Model
                             CPResult CPResult = ((MSMConnectionPlugin.IMSM_ConnectionPluginOnlineRTC)m_TargetCommunicator).BatchSetOnline(curTableObj.TableID, data, rawIndicesList.ToArray());
                             // A lost connection aborts the whole batch at once. A communication
                             // error only marks the result as failed, and sending continues.
-                            if (CPResult.Code == ConnectionManager.CPResult.CP_RESULT.CP_ERROR_PHONE_NOT_CONNECTED)
+                            if (CPResult.Code == ConnectionManager.CPResult.CP_RESULT.TC_NO_CONNECTION)
                             { //Connection lost.
                                 result.SetResult(RESULT.FAILURE, "No phone connected");
                                 return result;
                             }
-                            else if (CPResult.Code == ConnectionManager.CPResult.CP_RESULT.CP_ERROR_PHONE_COMMUNICATION_ERROR)
+                            else if (CPResult.Code == ConnectionManager.CPResult.CP_RESULT.TC_CMD_FAILURE)
                             {
                                 Diagnostics.Logging.Logger.Instance.Log(Diagnostics.Logging.LogMsgTypes.Error, OnlineModel.ModelLogTag, "Error while performing batchcopy. Please refer to logfile for more details", Diagnostics.Logging.Logger.Instance.MainLogControlId);
                                 result.SetResult(RESULT.FAILURE, "Failure in BatchSet command.");
@@ -565,12 +565,12 @@ namespace obviro.mm.avt.QACT.Model
                                 CPResult CPResult = ((MSMConnectionPlugin.IMSM_ConnectionPluginOnlineRTC)m_TargetCommunicator).BatchSetOnline(curTableObj.TableID, data, rawIndicesList.ToArray());
                                 // This flushes the packet before it overflows. If rawIndicesList
                                 // is empty at this point, an empty packet is still sent.
-                                if (CPResult.Code == ConnectionManager.CPResult.CP_RESULT.CP_ERROR_PHONE_NOT_CONNECTED)
+                                if (CPResult.Code == ConnectionManager.CPResult.CP_RESULT.TC_NO_CONNECTION)
                                 { //Connection lost.
                                     result.SetResult(RESULT.FAILURE, "No phone connected");
                                     return result;
                                 }
-                                else if (CPResult.Code == ConnectionManager.CPResult.CP_RESULT.CP_ERROR_PHONE_COMMUNICATION_ERROR)
+                                else if (CPResult.Code == ConnectionManager.CPResult.CP_RESULT.TC_CMD_FAILURE)
                                 {
                                     Diagnostics.Logging.Logger.Instance.Log(Diagnostics.Logging.LogMsgTypes.Error, OnlineModel.ModelLogTag, "Error while performing batchcopy. Please refer to logfile for more details", Diagnostics.Logging.Logger.Instance.MainLogControlId);
                                     result.SetResult(RESULT.FAILURE, "Failure in BatchSet command.");
@@ -614,12 +614,12 @@ namespace obviro.mm.avt.QACT.Model
                 {
                     // Batch together this 'packet' and get ready for the next packet.
                     CPResult CPResult = ((MSMConnectionPlugin.IMSM_ConnectionPluginOnlineRTC)m_TargetCommunicator).BatchSetOnline(curTableObj.TableID, data, rawIndicesList.ToArray());
-                    if (CPResult.Code == ConnectionManager.CPResult.CP_RESULT.CP_ERROR_PHONE_NOT_CONNECTED)
+                    if (CPResult.Code == ConnectionManager.CPResult.CP_RESULT.TC_NO_CONNECTION)
                     { //Connection lost.
                         result.SetResult(RESULT.FAILURE, "No phone connected");
                         return result;
                     }
-                    else if (CPResult.Code == ConnectionManager.CPResult.CP_RESULT.CP_ERROR_PHONE_COMMUNICATION_ERROR)
+                    else if (CPResult.Code == ConnectionManager.CPResult.CP_RESULT.TC_CMD_FAILURE)
                     {
                         Diagnostics.Logging.Logger.Instance.Log(Diagnostics.Logging.LogMsgTypes.Error, OnlineModel.ModelLogTag, "Error while performing batchcopy. Please refer to logfile for more details", Diagnostics.Logging.Logger.Instance.MainLogControlId);
                         result.SetResult(RESULT.FAILURE, "Failure in BatchSet command.");

@@ -107,12 +107,12 @@ namespace obviro.mm.avt.QACT.Model
                             // bytes per index. A table with 5 raw indices takes 20 bytes per row.
                             tableIndicesOne = (uint)(rawIndCount * 4);
 							QSM_RESULT volumeIndexSeqRes = tableDef.GetIndexSequence(TABLE_INDEX.AUD_VOL_STEP, out bVolStepIdFound, out volTableIdx);
-							if (volumeIndexSeqRes == QSM_RESULT.QSM_INVALIDPARAMS)
+							if (volumeIndexSeqRes == QSM_RESULT.ERROR_DATA_NOT_FOUND)
 							{
 								volumeIndexSeqRes = tableDef.GetIndexSequence(TABLE_INDEX.VOC_VOL_STEP, out bVolStepIdFound, out volTableIdx);
-								if (volumeIndexSeqRes == QSM_RESULT.QSM_INVALIDPARAMS)
+								if (volumeIndexSeqRes == QSM_RESULT.ERROR_DATA_NOT_FOUND)
 								{
-									Logger.Instance.Log(LogMsgTypes.QACTError, ModelLogTag, "Failed to get AUD_VOL_STEP/VOC_VOL_STEP index position in table: " + tableDef.TableName);
+									Logger.Instance.Log(LogMsgTypes.Error, ModelLogTag, "Failed to get AUD_VOL_STEP/VOC_VOL_STEP index position in table: " + tableDef.TableName);
 									// Skips this table's entries when neither volume step index
 									// can be found in it. tableDef keeps this table, so the next
 									// entry with the same TableID is also skipped without another
@@ -132,14 +132,14 @@ namespace obviro.mm.avt.QACT.Model
                             {
                                 //DCI commands and responses indices are all unsigned 32-bit Little Endian
                                 CPResult cpResult = m_TargetCommunicator.BatchSetOnline(tableDef.TableID, payload, cachedIndices.ToArray());
-                                if (cpResult.Code == CPResult.CP_RESULT.CP_NO_PHONE_CONNECTED)
+                                if (cpResult.Code == CPResult.CP_RESULT.TC_NO_CONNECTION)
                                 {
                                     result.SetResult(RESULT.FAILURE, "No phone connected");
                                     return result;
                                 }
-                                else if (cpResult.Code == CPResult.CP_RESULT.CP_FAILURE)
+                                else if (cpResult.Code == CPResult.CP_RESULT.TC_GENERAL_FAILURE)
                                 {
-                                    Logger.Instance.Log(LogMsgTypes.QACTError, ModelLogTag, "Error while performing batchcopy. Please refer to logfile for more details", Logger.Instance.MainLogControlId);
+                                    Logger.Instance.Log(LogMsgTypes.Error, ModelLogTag, "Error while performing batchcopy. Please refer to logfile for more details", Logger.Instance.MainLogControlId);
                                     result.SetResult(RESULT.FAILURE, "Failure in BatchSet command.");
                                 }
 
@@ -177,14 +177,14 @@ namespace obviro.mm.avt.QACT.Model
                                 {
                                     //DCI commands and responses indices are all unsigned 32-bit Little Endian
                                     CPResult cpResult = m_TargetCommunicator.BatchSetOnline(tableDef.TableID, payload, cachedIndices.ToArray());
-                                    if (cpResult.Code == CPResult.CP_RESULT.CP_NO_PHONE_CONNECTED)
+                                    if (cpResult.Code == CPResult.CP_RESULT.TC_NO_CONNECTION)
                                     {
                                         result.SetResult(RESULT.FAILURE, "No phone connected");
                                         return result;
                                     }
-                                    else if (cpResult.Code == CPResult.CP_RESULT.CP_FAILURE)
+                                    else if (cpResult.Code == CPResult.CP_RESULT.TC_GENERAL_FAILURE)
                                     {
-                                        Logger.Instance.LogEx(LogMsgTypes.QACTError, ModelLogTag,
+                                        Logger.Instance.LogEx(LogMsgTypes.Error, ModelLogTag,
                                             "Error while performing batchcopy. Please refer to logfile for more details",
                                             Logger.Instance.MainLogControlId);
                                         result.SetResult(RESULT.FAILURE, "Failure in BatchSet command.");
@@ -221,14 +221,14 @@ namespace obviro.mm.avt.QACT.Model
                     if (cachedIndices.Count > 0)
                     {
                         CPResult cpResult = m_TargetCommunicator.BatchSetOnline(tableDef.TableID, payload, cachedIndices.ToArray());
-                        if (cpResult.Code == CPResult.CP_RESULT.CP_NO_PHONE_CONNECTED)
+                        if (cpResult.Code == CPResult.CP_RESULT.TC_NO_CONNECTION)
                         {
                             result.SetResult(RESULT.FAILURE, "No phone connected");
                             return result;
                         }
-                        else if (cpResult.Code == CPResult.CP_RESULT.CP_FAILURE)
+                        else if (cpResult.Code == CPResult.CP_RESULT.TC_GENERAL_FAILURE)
                         {
-                            Logger.Instance.Log(LogMsgTypes.QACTError, ModelLogTag, "Error while performing batchcopy. Please refer to logfile for more details", Logger.Instance.MainLogControlId);
+                            Logger.Instance.Log(LogMsgTypes.Error, ModelLogTag, "Error while performing batchcopy. Please refer to logfile for more details", Logger.Instance.MainLogControlId);
                             result.SetResult(RESULT.FAILURE, "Failure in BatchSet command.");
                         }
 
@@ -374,14 +374,14 @@ namespace obviro.mm.avt.QACT.Model
                 try
                 {
                     m_xmlWorkspaceDoc.LoadXml(fileContent);
-                    Logger.Instance.Log(LogMsgTypes.QACTVerbose, ModelLogTag, "Loaded workspace from plain XML file " + filePath);
+                    Logger.Instance.Log(LogMsgTypes.Information, ModelLogTag, "Loaded workspace from plain XML file " + filePath);
                 }
                 catch (Exception)
                 {
                     // If the text does not load as plain XML, the file is next tried as compressed
                     // content.
                     bCompressed = true;
-                    Logger.Instance.Log(LogMsgTypes.QACTVerbose, ModelLogTag, "Failed to load XML. Checking if the file is compressed");
+                    Logger.Instance.Log(LogMsgTypes.Information, ModelLogTag, "Failed to load XML. Checking if the file is compressed");
                 }
                 
                 //Maybe Zipped
@@ -393,12 +393,12 @@ namespace obviro.mm.avt.QACT.Model
                         string zippedContent = System.IO.File.ReadAllText(filePath, Encoding.Default);
                         string actualContent = obviro.mm.avt.UtilityLib.Utilities.Unzip(zippedContent);
                         m_xmlWorkspaceDoc.LoadXml(actualContent);
-                        Logger.Instance.Log(LogMsgTypes.QACTVerbose, ModelLogTag, "Loaded XML from compressed file " + filePath);
+                        Logger.Instance.Log(LogMsgTypes.Information, ModelLogTag, "Loaded XML from compressed file " + filePath);
                     }
                     catch (Exception)
                     {
                         bEncrypted = true;
-                        Logger.Instance.Log(LogMsgTypes.QACTVerbose, ModelLogTag, "Failed to load XML. Checking if the file is encrypted");
+                        Logger.Instance.Log(LogMsgTypes.Information, ModelLogTag, "Failed to load XML. Checking if the file is encrypted");
                     }
                     
 
@@ -420,12 +420,12 @@ namespace obviro.mm.avt.QACT.Model
                                 m_xmlWorkspaceDoc.LoadXml(compressedContent);
 
                                 System.IO.File.Delete(tempFile);
-                                Logger.Instance.Log(LogMsgTypes.QACTVerbose, ModelLogTag, "Loaded XML from encrypted compressed file " + filePath);
+                                Logger.Instance.Log(LogMsgTypes.Information, ModelLogTag, "Loaded XML from encrypted compressed file " + filePath);
                             }
                         }
                         catch (Exception ex)
                         {
-                            Logger.Instance.Log(LogMsgTypes.QACTError, ModelLogTag, "Failed loading XML from " + filePath + ". Exception - " + ex.Message);
+                            Logger.Instance.Log(LogMsgTypes.Error, ModelLogTag, "Failed loading XML from " + filePath + ". Exception - " + ex.Message);
                         }
                     }
                 }
@@ -445,7 +445,7 @@ namespace obviro.mm.avt.QACT.Model
                         if (!uint.TryParse(wspVersion.Substring(wspVersion.IndexOf('_') + 1), out wspHighestVerNum))
                         {
                             errMsg = string.Format("The loaded workspace file: '{0}' does not contain correct version info. Cannot open this file.", filePath);
-                            Logger.Instance.Log(LogMsgTypes.QACTError, ModelLogTag, errMsg);
+                            Logger.Instance.Log(LogMsgTypes.Error, ModelLogTag, errMsg);
                             result.SetResult(RESULT.FAILURE, ERROR_CODE.FILE_FORMAT_NOT_SUPPORT, errMsg);
                             return null;
                         }
@@ -453,7 +453,7 @@ namespace obviro.mm.avt.QACT.Model
                     else if (!uint.TryParse(wspVersion, out wspHighestVerNum))
                     {
                         errMsg = string.Format("The loaded workspace file: '{0}' does not contain correct version info. Cannot open this file.", filePath);
-                        Logger.Instance.Log(LogMsgTypes.QACTError, ModelLogTag, errMsg);
+                        Logger.Instance.Log(LogMsgTypes.Error, ModelLogTag, errMsg);
                         result.SetResult(RESULT.FAILURE, ERROR_CODE.FILE_FORMAT_NOT_SUPPORT, errMsg);
                         return null;
                     }                    
@@ -466,7 +466,7 @@ namespace obviro.mm.avt.QACT.Model
                 {
                     //This might be a older workspace file. We can only support opening latest workspace file, all older version were purely experimental.
                     errMsg = string.Format("Cannot find ACDB file paths info in this workspace file: '{0}'. Cannot open this file.", filePath);
-                    Logger.Instance.Log(LogMsgTypes.QACTError, ModelLogTag, errMsg);
+                    Logger.Instance.Log(LogMsgTypes.Error, ModelLogTag, errMsg);
                     result.SetResult(RESULT.FAILURE, ERROR_CODE.FILE_FORMAT_NOT_CORRECT, errMsg);
                     return null;
                 }
@@ -494,7 +494,7 @@ namespace obviro.mm.avt.QACT.Model
             catch (Exception ex)
             {
                 errMsg = "Failed to parse loaded workspace file for unknown reason.";
-                Logger.Instance.LogEx(LogMsgTypes.QACTError, ModelLogTag, errMsg, ex.Message + "\r\n" + ex.StackTrace);
+                Logger.Instance.LogEx(LogMsgTypes.Error, ModelLogTag, errMsg, ex.Message + "\r\n" + ex.StackTrace);
                 result.SetResult(RESULT.FAILURE, ERROR_CODE.UNKOWN, errMsg);
                 return null;
             }

@@ -87,7 +87,7 @@ namespace obviro.mm.avt.QACT.Model
 				m_targetConnectMutex.ReleaseMutex();
 				m_targetConnectMutex.Close();
 				m_targetConnectMutex = null;
-				Logger.Instance.Log(LogMsgTypes.Info, ModelLogTag, "Released Mutex for target connection: " + TARGET_CONNECT_SEMAPHORE_NAME);
+				Logger.Instance.Log(LogMsgTypes.Information, ModelLogTag, "Released Mutex for target connection: " + TARGET_CONNECT_SEMAPHORE_NAME);
 			}
 
 			try
@@ -112,7 +112,7 @@ namespace obviro.mm.avt.QACT.Model
 			// m_ConnectedDevInfo are only set there.
 			CPResult cpres = m_TargetCommunicator.GetConnectedDeviceList(new List<IPluginConfiguration>() {m_ConnectedDevInfo.PluginConfiguration}, out result_connectInfoList);
 			string errorStr = "";
-			if(cpres.Code == CPResult.CP_RESULT.SUCCESS)
+			if(cpres.Code == CPResult.CP_RESULT.TC_SUCCESS)
 			{
 				Dictionary<int, string> tmpConnectedPhoneList = new Dictionary<int, string>();
 				foreach(IConnectedDeviceInfo devInfo in result_connectInfoList)
@@ -145,7 +145,7 @@ namespace obviro.mm.avt.QACT.Model
 
 			// The mutex is kept when the disconnect fails, so other instances stay blocked from a
 			// phone that may still be attached.
-			if(cpres.Code != CPResult.CP_RESULT.SUCCESS)
+			if(cpres.Code != CPResult.CP_RESULT.TC_SUCCESS)
 			{
 				strErr = "Cannot disconnect the target." + cpres.Description;
 				Logger.Instance.Log(LogMsgTypes.Error, ModelLogTag, strErr);
@@ -159,14 +159,14 @@ namespace obviro.mm.avt.QACT.Model
 				}
 				catch (Exception err)
 				{
-					Logger.Instance.LogEx(LogMsgTypes.Info, ModelLogTag, "Exception received while releasing Mutex for target connection: " + TARGET_CONNECT_SEMAPHORE_NAME, err.Message + "\r\n" + err.StackTrace);
+					Logger.Instance.LogEx(LogMsgTypes.Information, ModelLogTag, "Exception received while releasing Mutex for target connection: " + TARGET_CONNECT_SEMAPHORE_NAME, err.Message + "\r\n" + err.StackTrace);
 				}
 
 				// The handle is closed and cleared even when the release failed. This lets a later
 				// connect create a fresh mutex.
 				m_targetConnectMutex.Close();
 				m_targetConnectMutex = null;
-				Logger.Instance.Log(LogMsgTypes.Info, ModelLogTag, "Released Mutex for target connection: " + TARGET_CONNECT_SEMAPHORE_NAME);
+				Logger.Instance.Log(LogMsgTypes.Information, ModelLogTag, "Released Mutex for target connection: " + TARGET_CONNECT_SEMAPHORE_NAME);
 			}
 
 			return result;
@@ -219,7 +219,7 @@ namespace obviro.mm.avt.QACT.Model
 				// Close and DisconnectFromPhone both call ReleaseMutex, which throws if run on a
 				// different thread from the one that created it.
 				m_targetConnectMutex = new Mutex(true, TARGET_CONNECT_SEMAPHORE_NAME);
-				Logger.Instance.Log(LogMsgTypes.Info, ModelLogTag, "Created Mutex for target connection: " + TARGET_CONNECT_SEMAPHORE_NAME);
+				Logger.Instance.Log(LogMsgTypes.Information, ModelLogTag, "Created Mutex for target connection: " + TARGET_CONNECT_SEMAPHORE_NAME);
 			}
 
 			// This raises the event even when the connection failed. Subscribers must check

@@ -68,7 +68,7 @@ namespace obviro.mm.avt.QACT.Model
                 m_targetConnectMutex.ReleaseMutex();
                 m_targetConnectMutex.Close();
                 m_targetConnectMutex = null;
-                Logger.Instance.Log(LogMsgTypes.QACT_LOG_DETAILED, ModelLogTag, "Released Mutex for target connection: " + TARGET_CONNECT_SEMAPHORE_NAME);
+                Logger.Instance.Log(LogMsgTypes.Information, ModelLogTag, "Released Mutex for target connection: " + TARGET_CONNECT_SEMAPHORE_NAME);
             }
 
             try
@@ -79,7 +79,7 @@ namespace obviro.mm.avt.QACT.Model
             }
             catch (Exception ex)
             {
-                Logger.Instance.LogEx(LogMsgTypes.ERROR, ModelLogTag, "Error deleting temp directory: ", ex.Message + "\r\n" + ex.StackTrace);
+                Logger.Instance.LogEx(LogMsgTypes.Error, ModelLogTag, "Error deleting temp directory: ", ex.Message + "\r\n" + ex.StackTrace);
             }
             
             m_curWhsImageBinData = null;
@@ -107,7 +107,7 @@ namespace obviro.mm.avt.QACT.Model
                 // exception as "not connected elsewhere", including a failed cast of the device
                 // info.
                 alreadyExists = true;
-                Logger.Instance.Log(LogMsgTypes.ERROR, ModelLogTag, "Mutex for target connection alrady exists: " + TARGET_CONNECT_SEMAPHORE_NAME);
+                Logger.Instance.Log(LogMsgTypes.Error, ModelLogTag, "Mutex for target connection alrady exists: " + TARGET_CONNECT_SEMAPHORE_NAME);
             }
             catch
             {
@@ -118,7 +118,7 @@ namespace obviro.mm.avt.QACT.Model
             {
                 // Handling Dual Instance of connection with same phone
                 string message = String.Format("Target is already connected to another instance of QACT.\r\n");
-                Logger.Instance.Log(LogMsgTypes.QACT_LOG_CRITICAL, ModelLogTag, message);
+                Logger.Instance.Log(LogMsgTypes.Critical, ModelLogTag, message);
                 QACTRESULT reslt = new QACTRESULT();
                 reslt.SetResult(RESULT.FAILURE, message);
                 return reslt;
@@ -144,7 +144,7 @@ namespace obviro.mm.avt.QACT.Model
 
                 // Connection is successful. Now create the mutex
                 m_targetConnectMutex = new Mutex(true, TARGET_CONNECT_SEMAPHORE_NAME);
-                Logger.Instance.Log(LogMsgTypes.QACT_LOG_DETAILED, ModelLogTag, "Created Mutex for target connection: " + TARGET_CONNECT_SEMAPHORE_NAME);
+                Logger.Instance.Log(LogMsgTypes.Information, ModelLogTag, "Created Mutex for target connection: " + TARGET_CONNECT_SEMAPHORE_NAME);
             }
 
             // Raised on success and on failure alike, so subscribers must check ConnectionResult.
@@ -174,11 +174,11 @@ namespace obviro.mm.avt.QACT.Model
             // by ref and may replace it.
             m_connectParams = new ConnectToPhoneParams(m_ConnectedDevInfo.DeviceName);
 
-            if (cpResult.Code != CPResult.CP_RESULT.CP_RESULT_SUCCESS)
+            if (cpResult.Code != CPResult.CP_RESULT.TC_SUCCESS)
             {
                 // connection with target failed
                 m_connectionPlugin.DisconnectFromDevice();
-                Logger.Instance.Log(LogMsgTypes.ERROR, ModelLogTag, cpResult.Description);
+                Logger.Instance.Log(LogMsgTypes.Error, ModelLogTag, cpResult.Description);
                 reslt.SetResult(RESULT.FAILURE, ERROR_CODE.FAILED_CONNECT_TARGET, cpResult.Description);
                 m_connectParams.ConnectionResult = reslt;
                 return;
@@ -188,11 +188,11 @@ namespace obviro.mm.avt.QACT.Model
             TGTV tgtv = TGTV.TGTV_V_UNKNOWN;
 
             cpResult = m_connectionPlugin.GetTargetVersion(ref tgtv);
-            if (cpResult.Code != CPResult.CP_RESULT.CP_RESULT_SUCCESS)
+            if (cpResult.Code != CPResult.CP_RESULT.TC_SUCCESS)
             {
                 // connection with target failed
                 m_connectionPlugin.DisconnectFromDevice();
-                Logger.Instance.Log(LogMsgTypes.ERROR, ModelLogTag, cpResult.Description);
+                Logger.Instance.Log(LogMsgTypes.Error, ModelLogTag, cpResult.Description);
                 reslt.SetResult(RESULT.FAILURE, ERROR_CODE.FAILED_CONNECT_TARGET, cpResult.Description);
                 m_connectParams.ConnectionResult = reslt;
                 return;
@@ -220,10 +220,10 @@ namespace obviro.mm.avt.QACT.Model
             m_connectionPlugin.OnFileDownloadStarted -= m_connectionPlugin_OnFileDownloadStarted;
             m_connectionPlugin.OnFileDownloadComplete -= m_connectionPlugin_OnFileDownloadComplete;
 
-            if (cpResult.Code != CPResult.CP_RESULT.CP_RESULT_SUCCESS)
+            if (cpResult.Code != CPResult.CP_RESULT.TC_SUCCESS)
             {
                 // connection with target failed
-                Logger.Instance.Log(LogMsgTypes.ERROR, ModelLogTag, cpResult.Description);
+                Logger.Instance.Log(LogMsgTypes.Error, ModelLogTag, cpResult.Description);
                 reslt.SetResult(RESULT.FAILURE, ERROR_CODE.FAILED_TO_GET_FILEINFO, cpResult.Description);
                 m_connectParams.ConnectionResult = reslt;
                 return;
@@ -250,7 +250,7 @@ namespace obviro.mm.avt.QACT.Model
             }
             catch (Exception e)
             {
-                Logger.Instance.Log(LogMsgTypes.ERROR, ModelLogTag, "Failed to copy downloaded Image file. " + e.Message);
+                Logger.Instance.Log(LogMsgTypes.Error, ModelLogTag, "Failed to copy downloaded Image file. " + e.Message);
                 reslt.SetResult(RESULT.FAILURE, ERROR_CODE.FAILED_TO_GET_FILEINFO, "Failed to copy downloaded Image file");
                 m_connectParams.ConnectionResult = reslt;
                 return;
@@ -289,7 +289,7 @@ namespace obviro.mm.avt.QACT.Model
                         }
                         catch (Exception e)
                         {
-                            Logger.Instance.Log(LogMsgTypes.ERROR, ModelLogTag, "Failed to copy imported .qwsp file. " + e.Message);
+                            Logger.Instance.Log(LogMsgTypes.Error, ModelLogTag, "Failed to copy imported .qwsp file. " + e.Message);
                             reslt.SetResult(RESULT.FAILURE, ERROR_CODE.FAILED_TO_GET_FILEINFO, "Failed to copy imported .qwsp file");
                             m_connectParams.ConnectionResult = reslt;
                             return;
@@ -303,7 +303,7 @@ namespace obviro.mm.avt.QACT.Model
                     }
                     else
                     {
-                        Logger.Instance.Log(LogMsgTypes.ERROR, ModelLogTag, "Error receiving .qwsp file from user!");
+                        Logger.Instance.Log(LogMsgTypes.Error, ModelLogTag, "Error receiving .qwsp file from user!");
                         reslt.SetResult(RESULT.FAILURE, ERROR_CODE.FAILED_CONNECT_TARGET, "Error receiving .qwsp file from user!");
                         m_connectParams.ConnectionResult = reslt;
                         return;
@@ -354,12 +354,12 @@ namespace obviro.mm.avt.QACT.Model
                 msg = "Files download from phone started. Number of files to download: " + e.FileCount;
 
                 // send the log to Main log
-                Logger.Instance.Log(LogMsgTypes.QACT_LOG_DETAILED, ModelLogTag, msg, new string[] { Logger.Instance.MainLogControlId });
+                Logger.Instance.Log(LogMsgTypes.Information, ModelLogTag, msg, new string[] { Logger.Instance.MainLogControlId });
             }
             else
             {
                 msg = "Failed to start download files from phone.";
-                Logger.Instance.Log(LogMsgTypes.ERROR, ModelLogTag, msg, new string[] { Logger.Instance.MainLogControlId });
+                Logger.Instance.Log(LogMsgTypes.Error, ModelLogTag, msg, new string[] { Logger.Instance.MainLogControlId });
             }
 
             if (OnOnlineConnectionProgressChanged != null)
@@ -377,12 +377,12 @@ namespace obviro.mm.avt.QACT.Model
                 msg = "File: " + e.FileInfo.FileName + " download complete.";
 
                 // send the log to Main log
-                Logger.Instance.Log(LogMsgTypes.QACT_LOG_DETAILED, ModelLogTag, msg, new string[] { Logger.Instance.MainLogControlId });
+                Logger.Instance.Log(LogMsgTypes.Information, ModelLogTag, msg, new string[] { Logger.Instance.MainLogControlId });
             }
             else
             {
                 msg = "Failed to download file:" + e.FileInfo.FileName;
-                Logger.Instance.Log(LogMsgTypes.ERROR, ModelLogTag, msg, new string[] { Logger.Instance.MainLogControlId });
+                Logger.Instance.Log(LogMsgTypes.Error, ModelLogTag, msg, new string[] { Logger.Instance.MainLogControlId });
             }
 
             if (OnOnlineConnectionProgressChanged != null)
@@ -401,7 +401,7 @@ namespace obviro.mm.avt.QACT.Model
             {
                 NotifyTargetDisconnect();
             }
-            Logger.Instance.Log(LogMsgTypes.ERROR, ModelLogTag, "Phone disconnected. Reason: "+e.Event.ToString());
+            Logger.Instance.Log(LogMsgTypes.Error, ModelLogTag, "Phone disconnected. Reason: "+e.Event.ToString());
         }
 
         void m_TargetCommunicator_OnLogpacketReceived(object sender, CPLogPacketReceivedEventArg e)
@@ -422,7 +422,7 @@ namespace obviro.mm.avt.QACT.Model
                     {
                         // Assuming isRTC is Active and trying to acquire Target
                         CPResult res1 = m_connectionPlugin.ReconnectToDevice(isRTCActive);
-                        if (res1.Code == CPResult.CP_RESULT.CP_RESULT_SUCCESS)
+                        if (res1.Code == CPResult.CP_RESULT.TC_SUCCESS)
                         {
                             // The handler is attached again only on success, matching the detach
                             // in the disconnect handler, so it is never attached twice.
@@ -432,7 +432,7 @@ namespace obviro.mm.avt.QACT.Model
                     catch (Exception ex)
                     {
                         msg = "Cannot connect a target.";
-                        Logger.Instance.LogEx(LogMsgTypes.ERROR, ModelLogTag, msg,ex.Message + "\r\n" + ex.StackTrace);
+                        Logger.Instance.LogEx(LogMsgTypes.Error, ModelLogTag, msg,ex.Message + "\r\n" + ex.StackTrace);
                         res.SetResult(RESULT.FAILURE, ERROR_CODE.FAILED_CONNECT_TARGET, msg);
                         return res;
                     }
@@ -440,7 +440,7 @@ namespace obviro.mm.avt.QACT.Model
             catch (Exception ex)
             {
                 msg = "Failed to initialize TargetCommunicator";
-                Logger.Instance.LogEx(LogMsgTypes.ERROR, ModelLogTag, msg, ex.Message + "\r\n" + ex.StackTrace);
+                Logger.Instance.LogEx(LogMsgTypes.Error, ModelLogTag, msg, ex.Message + "\r\n" + ex.StackTrace);
                 res.SetResult(RESULT.FAILURE, ERROR_CODE.FAILED_CONNECT_TARGET, msg);
                 return res;
             }
@@ -459,7 +459,7 @@ namespace obviro.mm.avt.QACT.Model
 
             CPResult connectRes = m_connectionPlugin.GetConnectedDeviceList(listPluginConfig, out connectedDevList);
 
-            if (connectRes.Code == CPResult.CP_RESULT.CP_RESULT_SUCCESS)
+            if (connectRes.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 Dictionary<int, string> dict = new Dictionary<int, string>();
                 foreach (IConnectedDeviceInfo connectedInfo in connectedDevList)
@@ -481,7 +481,7 @@ namespace obviro.mm.avt.QACT.Model
             else
             {
                 string errMsg = "Cannot Connect to phone. " + connectRes.Description;
-                Logger.Instance.Log(LogMsgTypes.ERROR, ModelLogTag, errMsg);
+                Logger.Instance.Log(LogMsgTypes.Error, ModelLogTag, errMsg);
                 res.SetResult(RESULT.FAILURE, ERROR_CODE.FAILED_TO_FIND_CONNECTED_TARGET, errMsg);
             }
             return res;
@@ -494,10 +494,10 @@ namespace obviro.mm.avt.QACT.Model
             
             // try disconnecting from phone
             var cpResult = m_connectionPlugin.DisconnectFromDevice();
-            if (cpResult.Code != CPResult.CP_RESULT.CP_RESULT_SUCCESS)
+            if (cpResult.Code != CPResult.CP_RESULT.TC_SUCCESS)
             {
                 msg = "Cannot disconnect the target."+cpResult.Description;
-                Logger.Instance.Log(LogMsgTypes.ERROR, ModelLogTag, msg);
+                Logger.Instance.Log(LogMsgTypes.Error, ModelLogTag, msg);
                 res.SetResult(RESULT.FAILURE, ERROR_CODE.FAILED_TO_DISCONNECT, msg);
             }
             else
@@ -511,12 +511,12 @@ namespace obviro.mm.avt.QACT.Model
                     }
                     catch (Exception ex)
                     {
-                        Logger.Instance.LogEx(LogMsgTypes.QACT_LOG_DETAILED, ModelLogTag, "Exception received while releasing Mutex for target connection: "
+                        Logger.Instance.LogEx(LogMsgTypes.Information, ModelLogTag, "Exception received while releasing Mutex for target connection: "
                             + TARGET_CONNECT_SEMAPHORE_NAME, ex.Message + "\r\n" + ex.StackTrace);
                     }
                     m_targetConnectMutex.Close();
                     m_targetConnectMutex = null;
-                    Logger.Instance.Log(LogMsgTypes.QACT_LOG_DETAILED, ModelLogTag, "Released Mutex for target connection: " + TARGET_CONNECT_SEMAPHORE_NAME);
+                    Logger.Instance.Log(LogMsgTypes.Information, ModelLogTag, "Released Mutex for target connection: " + TARGET_CONNECT_SEMAPHORE_NAME);
                 }
             }
             return res;
@@ -549,7 +549,7 @@ namespace obviro.mm.avt.QACT.Model
             if(GetWHSAcdbFileBinaryData(out curWHSdata))
             {
                 var cpRes = m_connectionPlugin.PushImageData(m_imgFileAddress, curWHSdata);
-                if (cpRes.Code == CPResult.CP_RESULT.CP_RESULT_SUCCESS)
+                if (cpRes.Code == CPResult.CP_RESULT.TC_SUCCESS)
                 {
                     res = true;
                 }
@@ -645,13 +645,13 @@ namespace obviro.mm.avt.QACT.Model
         public CPResult GetCodecInfo(out List<uint> codecList)
         {
             codecList = null;
-            CPResult res = new CPResult(CPResult.CP_RESULT_TYPE.CP_RESULT_TYPE_DEBUG, CPResult.CP_RESULT.CP_RESULT_FAILURE, "");
+            CPResult res = new CPResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_GENERAL_FAILURE, "");
             string errorMsg = "";
 
             //getting adie driver version 
             uint majorDriverVer, minorDriverVer;
             res = m_connectionPlugin.GetDriverServiceVersion(out majorDriverVer, out minorDriverVer);
-            if (res.Code != CPResult.CP_RESULT.CP_RESULT_SUCCESS)
+            if (res.Code != CPResult.CP_RESULT.TC_SUCCESS)
             {
                 return res;
             }
@@ -677,16 +677,16 @@ namespace obviro.mm.avt.QACT.Model
                         default:
                             errorMsg = "Unsupported ADIE RTC Driver Minor Revision = " + minorDriverVer + " where as Driver Major Revision = " + majorDriverVer;
                             res.Description = errorMsg;
-                            res.Code = CPResult.CP_RESULT.CP_RESULT_ERROR_NOT_SUPPORTED;
-                            Logger.Instance.Log(LogMsgTypes.ERROR, LOG_TAG, errorMsg);
+                            res.Code = CPResult.CP_RESULT.TC_UNSUPPORTED_VERSION;
+                            Logger.Instance.Log(LogMsgTypes.Error, LOG_TAG, errorMsg);
                             return res;
                     }
                     break;
                 default:
                     errorMsg = "Unsupported ADIE RTC Driver Major Revision = " + majorDriverVer;
                     res.Description = errorMsg;
-                    res.Code = CPResult.CP_RESULT.CP_RESULT_ERROR_NOT_SUPPORTED;
-                    Logger.Instance.Log(LogMsgTypes.ERROR, LOG_TAG, errorMsg);
+                    res.Code = CPResult.CP_RESULT.TC_UNSUPPORTED_VERSION;
+                    Logger.Instance.Log(LogMsgTypes.Error, LOG_TAG, errorMsg);
                     return res;
             }
             return res;

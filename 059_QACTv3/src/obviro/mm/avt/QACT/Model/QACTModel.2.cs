@@ -84,7 +84,7 @@ namespace obviro.mm.avt.QACT.Model
             QSMResult qsmResult = m_qactSessionManager.ComparePrimaryIndicesData(fileInfo, tblID,
                                                   leftDataSet, otherFileInfo, otherSessionManager,
                                                   otherTblID, rightDataSet, out masterComparisonInfo);
-            if (qsmResult.Code != QSM_RESULT.QSM_SUCCESS)
+            if (qsmResult.Code != QSM_RESULT.SUCCESS)
             {
                 qactResult.SetResult(RESULT.FAILURE, qsmResult.LogMessage);
             }
@@ -99,7 +99,7 @@ namespace obviro.mm.avt.QACT.Model
             QACTRESULT qactResult = new QACTRESULT();
             QSMResult qsmResult = m_qactSessionManager.ComparePrimaryIndicesDelta(fileInfo, tblID, leftDataSet, otherFileInfo,
                                                     otherSessionManager, otherTblID, rightDataSet,out _deltaComparisonInfo);
-            if (qsmResult.Code != QSM_RESULT.QSM_SUCCESS)
+            if (qsmResult.Code != QSM_RESULT.SUCCESS)
             {
                 qactResult.SetResult(RESULT.FAILURE, qsmResult.LogMessage);
             }
@@ -117,7 +117,7 @@ namespace obviro.mm.avt.QACT.Model
             // model's.
             QSMResult qsmResult = m_qactSessionManager.MergeIndicesData(fromTblID, fromPrimaryIds, fromSecIds,
                                                                    toSessionManager.SessionManager, toTblID, toPrimaryIds, toSecIds);
-            if (qsmResult.Code != QSM_RESULT.QSM_SUCCESS)
+            if (qsmResult.Code != QSM_RESULT.SUCCESS)
             {
                 qactResult.SetResult(RESULT.FAILURE, qsmResult.LogMessage);
             }
@@ -147,7 +147,7 @@ namespace obviro.mm.avt.QACT.Model
             //get the capabilities from session manager and MERGE it
             IList<DIFF_CAPABILITIES> sessionManagerCapabilities;
             QSMResult qsmResult = m_qactSessionManager.GetDiffMergeCapabilities(out  sessionManagerCapabilities);
-            if (qsmResult.Code != QSM_RESULT.QSM_SUCCESS)
+            if (qsmResult.Code != QSM_RESULT.SUCCESS)
             {
                 qactResult.SetResult(RESULT.FAILURE, qsmResult.LogMessage);
                 return qactResult;
@@ -167,7 +167,7 @@ namespace obviro.mm.avt.QACT.Model
             // Some wrappers receive a bare QSM_RESULT instead of a QSMResult, so they report a
             // fixed message without a log message.
             QSM_RESULT resultCode = m_qactSessionManager.GetAllTopologyDefinitions(out topologyList);
-            if (resultCode != QSM_RESULT.QSM_SUCCESS)
+            if (resultCode != QSM_RESULT.SUCCESS)
             {
                 qactResult.SetResult(RESULT.FAILURE, "Error getting topology definitions!");
             }
@@ -178,7 +178,7 @@ namespace obviro.mm.avt.QACT.Model
         {
             QACTRESULT qactResult = new QACTRESULT();
             QSM_RESULT resultCode = m_qactSessionManager.GetAllTopologyUIInfo(out topologyUIInfoMap);
-            if (resultCode != QSM_RESULT.QSM_SUCCESS)
+            if (resultCode != QSM_RESULT.SUCCESS)
             {
                 qactResult.SetResult(RESULT.FAILURE, "Error getting topology UI info!");
             }
@@ -192,7 +192,7 @@ namespace obviro.mm.avt.QACT.Model
             QACTRESULT qactResult = new QACTRESULT();
             QSMResult qsmResult = m_qactSessionManager.SetTopologyList(otherSessionManager, actionTypeToTopologyListMap,
                                                             diffTopoModuleMap, out resultSummary);
-            if (qsmResult.Code != QSM_RESULT.QSM_SUCCESS)
+            if (qsmResult.Code != QSM_RESULT.SUCCESS)
             {
                 // The session manager's log message is dropped here. resultSummary is still
                 // returned so callers can see which topologies per action succeeded.
@@ -208,7 +208,7 @@ namespace obviro.mm.avt.QACT.Model
             // SaveAcdbDeltaFileData split the same work into filling a delta file manager and then
             // writing it.
             QSMResult qsmResult = m_qactSessionManager.SaveAcdbDeltaFile(fileInfo, comparisonData, acdbDeltaFilePath, out acdbDeltaFileNames);
-            if (qsmResult.Code != QSM_RESULT.QSM_SUCCESS)
+            if (qsmResult.Code != QSM_RESULT.SUCCESS)
             {
                 result.SetResult(RESULT.FAILURE, "Unable to save acdbdelta file(s)");
             }
@@ -221,7 +221,7 @@ namespace obviro.mm.avt.QACT.Model
             // The manager is passed by ref, so the session manager may replace the caller's
             // instance.
             QSMResult qsmResult = m_qactSessionManager.SetAcdbDeltaFileData(fileInfo, comparisonData, ref acdbDeltaFileManager);
-            if (qsmResult.Code != QSM_RESULT.QSM_SUCCESS)
+            if (qsmResult.Code != QSM_RESULT.SUCCESS)
             {
                 result.SetResult(RESULT.FAILURE, "Unable to SET acdbdelta file data.");
             }
@@ -232,7 +232,7 @@ namespace obviro.mm.avt.QACT.Model
         {
             QACTRESULT result = new QACTRESULT();
             QSMResult qsmResult = m_qactSessionManager.SaveAcdbDeltaFileData(fileInfo, acdbDeltaFilePath, acdbDeltaFileManager, out acdbDeltaFileNames);
-            if (qsmResult.Code != QSM_RESULT.QSM_SUCCESS)
+            if (qsmResult.Code != QSM_RESULT.SUCCESS)
             {
                 result.SetResult(RESULT.FAILURE, "Unable to save acdbdelta file(s)");
             }
@@ -312,7 +312,7 @@ namespace obviro.mm.avt.QACT.Model
             QSMResult qsmResult = m_qactSessionManager.OpenFile(filePath, bOnlineModel, out openFileResult);
             QACTRESULT result = new OpenFileQACTRESULT(openFileResult);
             QACTRESULT adieResult = new OpenFileQACTRESULT(openFileResult);
-            if (qsmResult.Code == QSM_RESULT.QSM_SUCCESS)
+            if (qsmResult.Code == QSM_RESULT.SUCCESS)
             {
                 //Initialize the codec plugin dll
                 bool bInitCodec = InitializeCodecPlugin(ref adieResult);
@@ -342,7 +342,7 @@ namespace obviro.mm.avt.QACT.Model
                 result.SetResult(RESULT.CODECPLUGIN_UNINITIALIZED, "Require Workspace file");
                 return result;
             }
-            else if (qsmResult.Code == QSM_RESULT.QSM_FAILURE_FILE_SUPPORTED_BUT_REQUIRE_DATA_FROM_USER)
+            else if (qsmResult.Code == QSM_RESULT.WARNING_REQUIRE_QWSP_FILE)
             {
                 // A fresh result is used here because adieResult was built from openFileResult for
                 // the success path.
@@ -362,13 +362,13 @@ namespace obviro.mm.avt.QACT.Model
                 result.SetResult(RESULT.CODECPLUGIN_UNINITIALIZED_REQUIRE_WSP_FOR_OPENDSP, "Require Workspace file");
                 return result;
             }
-            else if (qsmResult.Code == QSM_RESULT.QSM_INVALID_GSL_DATA_FILE)
+            else if (qsmResult.Code == QSM_RESULT.ERROR_INVALID_FILE_CONTENT)
             {
                 // An invalid GSL data file is reported as a failure with warning, not a hard
                 // failure, and the log message is passed through unchanged.
                 result.SetResult(RESULT.FAILURE_WITH_WARNING, qsmResult.LogMessage);
             }
-            else if (qsmResult.Code == QSM_RESULT.QSM_SIZE_CONFLICT_AFTER_ENDIANESS_CHANGE)
+            else if (qsmResult.Code == QSM_RESULT.ERROR_CANNOT_OPEN_INDIVIDUAL_ACDB_FILE)
             {
                 // This case also carries an error code so callers can tell that an individual ACDB
                 // file could not be opened.
@@ -387,7 +387,7 @@ namespace obviro.mm.avt.QACT.Model
         {
             QACTRESULT qactResult = new QACTRESULT();
             QSMResult qsmResult = m_qactSessionManager.GetADSPModuleDefinition(moduleId, out moduleDefXmlStr);
-            if (qsmResult.Code != QSM_RESULT.QSM_SUCCESS)
+            if (qsmResult.Code != QSM_RESULT.SUCCESS)
             {
                 qactResult.SetResult(RESULT.FAILURE, "Unable to get Module Definition for Module Id: " + moduleId + " " + qsmResult.LogMessage);
             }
@@ -403,7 +403,7 @@ namespace obviro.mm.avt.QACT.Model
             adspModuleList = null;
             IList<IModuleDefinition> allModuleList = null;
             QSMResult qsmResult = m_qactSessionManager.GetDefinitionsFromSession(Enums.DSP_TYPE.ADSP, out allModuleList);
-            if (qsmResult.Code != QSM_RESULT.QSM_SUCCESS)
+            if (qsmResult.Code != QSM_RESULT.SUCCESS)
             {
                 qactResult.SetResult(RESULT.FAILURE, "Unable to get all Module Definitions:" + qsmResult.LogMessage);
             }
@@ -421,7 +421,7 @@ namespace obviro.mm.avt.QACT.Model
             // Per the comments above, modules whose names end in "Global" are treated as global
             // table modules, and any CVD module UI has to be added by the caller.
             QSMResult qsmResult = m_qactSessionManager.GetGlobalTblModules(out glblTblModulesList);
-            if (qsmResult.Code != QSM_RESULT.QSM_SUCCESS)
+            if (qsmResult.Code != QSM_RESULT.SUCCESS)
             {
                 qactResult.SetResult(RESULT.FAILURE, "Unable to get all Module Definitions:" + qsmResult.LogMessage);
             }
@@ -432,7 +432,7 @@ namespace obviro.mm.avt.QACT.Model
         {
             QACTRESULT qactResult = new QACTRESULT();
             QSMResult qsmResult = m_qactSessionManager.IsGlobalTableConfigSupported(out isGlobalTblConfigSupported);
-            if (qsmResult.Code != QSM_RESULT.QSM_SUCCESS)
+            if (qsmResult.Code != QSM_RESULT.SUCCESS)
             {
                 qactResult.SetResult(RESULT.FAILURE, "Unable to get Global table configuration supported or not:" + qsmResult.LogMessage);
             }
@@ -447,7 +447,7 @@ namespace obviro.mm.avt.QACT.Model
         {
             QACTRESULT qactResult = new QACTRESULT();
             QSMResult qsmResult = m_qactSessionManager.GetModuleDefinition(dspType, moduleId, out wDspModuleDefinition);
-            if (qsmResult.Code != QSM_RESULT.QSM_SUCCESS)
+            if (qsmResult.Code != QSM_RESULT.SUCCESS)
             {
                 qactResult.SetResult(RESULT.FAILURE, "Unable to get Module Definition for Module Id: " + moduleId + " " + qsmResult.LogMessage);
             }
@@ -463,7 +463,7 @@ namespace obviro.mm.avt.QACT.Model
             moduleDefinition = null;
             QSMResult qsmResult = m_qactSessionManager.GetModuleDefinition(topologyId, moduleId, instanceId,
                                                                            out moduleDefinition);
-            if (qsmResult.Code != QSM_RESULT.QSM_SUCCESS)
+            if (qsmResult.Code != QSM_RESULT.SUCCESS)
             {
                 qactResult.SetResult(RESULT.FAILURE, "Unable to get module definition from indices!" +
                                                      qsmResult.LogMessage);
@@ -476,7 +476,7 @@ namespace obviro.mm.avt.QACT.Model
         {
             QACTRESULT qactResult = new QACTRESULT();
             QSM_RESULT resultCode = m_qactSessionManager.GetAllAreaDefinitions(out areaDefinitions);
-            if (resultCode != QSM_RESULT.QSM_SUCCESS)
+            if (resultCode != QSM_RESULT.SUCCESS)
             {
                 qactResult.SetResult(RESULT.FAILURE, "Unable to get Area definitions");
             }

@@ -342,7 +342,7 @@ namespace obviro.mm.avt.QACT.Model
             {
                 qactResultSet.SetResult(RESULT.SUCCESS, "ACDB Delta File(s) Merged Sucessfully!");
             }
-            else if (result.Code == QSM_RESULT.QSM_DELTA_DATA_NOT_MERGED)
+            else if (result.Code == QSM_RESULT.WARNING_SET_ACDB_DELTA_CAL_DATA)
             {
                 qactResultSet.SetResult(RESULT.WARNING, "Some ACDB Delta File(s) are not Merged!");
             }
@@ -378,7 +378,7 @@ namespace obviro.mm.avt.QACT.Model
             {
                 qactResultSet.SetResult(RESULT.SUCCESS, "ACDB Delta File(s) Merged Sucessfully!");
             }
-            else if (result.Code == QSM_RESULT.QSM_DELTA_DATA_NOT_MERGED)
+            else if (result.Code == QSM_RESULT.WARNING_SET_ACDB_DELTA_CAL_DATA)
             {
                 qactResultSet.SetResult(RESULT.WARNING, "Some ACDB Delta File(s) are not Merged!");
             }

@@ -64,7 +64,7 @@ namespace obviro.mm.avt.QACT.Model
             // The plugin profile is converted to the session's profile form before adding. Only
             // QSM_SUCCESS counts as success.
             QSM_RESULT qsmResult = m_qactSessionManager.AddCodecData(CodecPluginHostUtility.GetQSMCodecProfile(codecProfile));
-            if (qsmResult == QSM_RESULT.QSM_SUCCESS)
+            if (qsmResult == QSM_RESULT.SUCCESS)
                 return true;
             return false;
         }
@@ -72,7 +72,7 @@ namespace obviro.mm.avt.QACT.Model
         {
             // Deletion matches the converted profile. Any other result code is reported as false.
             QSM_RESULT qsmResult = m_qactSessionManager.DeleteCodecData(CodecPluginHostUtility.GetQSMCodecProfile(codecProfile));
-            if (qsmResult == QSM_RESULT.QSM_SUCCESS)
+            if (qsmResult == QSM_RESULT.SUCCESS)
                 return true;
             return false;
         }
@@ -80,7 +80,7 @@ namespace obviro.mm.avt.QACT.Model
         public virtual bool GetAllCodecInfo(out System.Collections.Generic.IEnumerator<obviro.mm.avt.CodecPlugin.CodecProfile> codecProfileEnumerator)
         {
             System.Collections.Generic.IEnumerator<CodecProfile> codecProfileIEnumerator = null;
-            if (m_qactSessionManager.GetAllCodecInfo(out codecProfileIEnumerator) == QSM_RESULT.QSM_SUCCESS)
+            if (m_qactSessionManager.GetAllCodecInfo(out codecProfileIEnumerator) == QSM_RESULT.SUCCESS)
             {
                 List<obviro.mm.avt.CodecPlugin.CodecProfile> codecDataList = new List<obviro.mm.avt.CodecPlugin.CodecProfile>();
                 while (codecProfileIEnumerator.MoveNext())
@@ -132,14 +132,14 @@ namespace obviro.mm.avt.QACT.Model
         public bool GetGlobalPropertyData(uint globalPropertyId, out byte[] globalPropertyData)
         {
             QSM_RESULT qsmResult = m_qactSessionManager.GetGlobalPropertyData(globalPropertyId, out globalPropertyData);
-            if (qsmResult == QSM_RESULT.QSM_SUCCESS)
+            if (qsmResult == QSM_RESULT.SUCCESS)
                 return true;
             return false;
         }
         public bool SetGlobalPropertyData(uint globalPropertyId, byte[] globalPropertyData)
         {
             QSM_RESULT qsmResult = m_qactSessionManager.SetGlobalPropertyData(globalPropertyId, globalPropertyData);
-            if (qsmResult == QSM_RESULT.QSM_SUCCESS)
+            if (qsmResult == QSM_RESULT.SUCCESS)
                 return true;
             return false;
         }
@@ -149,7 +149,7 @@ namespace obviro.mm.avt.QACT.Model
         {
             List<QSM_Interfaces.ACDBDataProcessor.DeviceProperties> devicePropertiesList;
             QSMResult qsmResult = m_qactSessionManager.GetAllDeviceInfo(out devicePropertiesList);
-            if (qsmResult.Code == QSM_RESULT.QSM_SUCCESS)
+            if (qsmResult.Code == QSM_RESULT.SUCCESS)
             {
                 List<CPI.PluginBaseClasses.Definitions.DeviceDefinition> deviceDefinitionList = new List<CPI.PluginBaseClasses.Definitions.DeviceDefinition>();
                 foreach (QSM_Interfaces.ACDBDataProcessor.DeviceProperties deviceProperty in devicePropertiesList)
@@ -169,7 +169,7 @@ namespace obviro.mm.avt.QACT.Model
         public bool GetAllExistingDataInTable(uint tableId, out IEnumerator<CPI.PluginBaseClasses.Definitions.CodecPPData> codecPPDataEnumerator)
         {
             System.Collections.Generic.IEnumerator<CDSPData> codecDspDataEnumerator = null;
-            if (m_qactSessionManager.GetAllIndicesData(tableId, out codecDspDataEnumerator) == QSM_RESULT.QSM_SUCCESS)
+            if (m_qactSessionManager.GetAllIndicesData(tableId, out codecDspDataEnumerator) == QSM_RESULT.SUCCESS)
             {
                 List<CPI.PluginBaseClasses.Definitions.CodecPPData> ppDataList = new List<CPI.PluginBaseClasses.Definitions.CodecPPData>();
                 while (codecDspDataEnumerator.MoveNext())
@@ -195,7 +195,7 @@ namespace obviro.mm.avt.QACT.Model
             // The indices and payload are wrapped in a new CDSPData for the session, so
             // codecPPData must not be null.
             QSM_RESULT qsmResult = m_qactSessionManager.AddCodecDSPData(tableId, new CDSPData(CodecPluginHostUtility.GetQSMIndices(codecPPData.Indices),codecPPData.PayLoad));
-            if (qsmResult == QSM_RESULT.QSM_SUCCESS)
+            if (qsmResult == QSM_RESULT.SUCCESS)
                 return true;
             return false;
         }
@@ -219,7 +219,7 @@ namespace obviro.mm.avt.QACT.Model
         {
             // Only the indices identify the entry to delete. Any non-success code gives false.
             QSM_RESULT qsmResult = m_qactSessionManager.DeleteCodecDSPData(tableId, CodecPluginHostUtility.GetQSMIndices(indices));
-            if (qsmResult == QSM_RESULT.QSM_SUCCESS)
+            if (qsmResult == QSM_RESULT.SUCCESS)
                 return true;
             return false;
         }
@@ -230,7 +230,7 @@ namespace obviro.mm.avt.QACT.Model
             QSM_Interfaces.ACDBDataProcessor.PropertyData g_Data;
             QSMResult qsmResult = m_qactSessionManager.GetCodecGlobalProperty(prptyId, out g_Data);
 
-            if (qsmResult.Code == QSM_RESULT.QSM_SUCCESS)
+            if (qsmResult.Code == QSM_RESULT.SUCCESS)
             {
                 prptyData = CodecPluginHostUtility.GetCodecPluginPropertyData(g_Data);
                 return true;
@@ -248,7 +248,7 @@ namespace obviro.mm.avt.QACT.Model
             // The out list is whatever the session manager assigns, even when the call fails.
             // Callers should rely on it only when true is returned.
             QSMResult qsmResult = m_qactSessionManager.GetWdspDevicesList(out devicesList);
-            if (qsmResult.Code == QSM_RESULT.QSM_SUCCESS)
+            if (qsmResult.Code == QSM_RESULT.SUCCESS)
             {
                 return true;
             }
@@ -258,7 +258,7 @@ namespace obviro.mm.avt.QACT.Model
         {
             List<WDSPBlockInfo> blockList;
             QSMResult qsmResult = m_qactSessionManager.GetSupportedWDSPModulesList(out blockList);
-            if (qsmResult.Code == QSM_RESULT.QSM_SUCCESS)
+            if (qsmResult.Code == QSM_RESULT.SUCCESS)
             {
                 moduleInfoList = CodecPluginHostUtility.GetCodecPluginBlockInfo(blockList);
                 return true;
@@ -276,7 +276,7 @@ namespace obviro.mm.avt.QACT.Model
             // The property data is converted before the call, so prptyData must be something the
             // conversion accepts.
             QSMResult result = m_qactSessionManager.SetCodecGlobalProperty(prptyId, CodecPluginHostUtility.GetQSMPropertyData(prptyData));
-            if (result.Code == QSM_RESULT.QSM_SUCCESS)
+            if (result.Code == QSM_RESULT.SUCCESS)
             {
                 return true;
             }
@@ -290,7 +290,7 @@ namespace obviro.mm.avt.QACT.Model
             QSM_Interfaces.ACDBDataProcessor.PropertyData d_Data;
             QSMResult qsmResult = m_qactSessionManager.GetCodecDeviceProperty(devId, prptyId, out d_Data);
 
-            if (qsmResult.Code == QSM_RESULT.QSM_SUCCESS)
+            if (qsmResult.Code == QSM_RESULT.SUCCESS)
             {
                 prptyData = CodecPluginHostUtility.GetCodecPluginPropertyData(d_Data);
                 return true;
@@ -313,7 +313,7 @@ namespace obviro.mm.avt.QACT.Model
             QSM_Interfaces.ACDBDataProcessor.PropertyData d_Data = CodecPluginHostUtility.GetQSMPropertyData(prptyData);
             QSMResult qsmResult = m_qactSessionManager.AddCodecDeviceProperty(devId, prptyId, d_Data);
 
-            if (qsmResult.Code == QSM_RESULT.QSM_SUCCESS)
+            if (qsmResult.Code == QSM_RESULT.SUCCESS)
             {
                 return true;
             }
@@ -328,7 +328,7 @@ namespace obviro.mm.avt.QACT.Model
             QSM_Interfaces.ACDBDataProcessor.PropertyData d_Data = CodecPluginHostUtility.GetQSMPropertyData(prptyData);
             QSMResult qsmResult = m_qactSessionManager.SetCodecDeviceProperty(devId, prptyId, d_Data);
 
-            if (qsmResult.Code == QSM_RESULT.QSM_SUCCESS)
+            if (qsmResult.Code == QSM_RESULT.SUCCESS)
             {
                 return true;
             }
@@ -359,7 +359,7 @@ namespace obviro.mm.avt.QACT.Model
             // The table definition must resolve before anything else, because merging primary and
             // secondary indices depends on it. If it does not resolve, the out list is null and
             // the method returns false.
-            if (m_qactSessionManager.GetTableDefinition(tableId, out tableDefinition).Code == QSM_RESULT.QSM_SUCCESS)
+            if (m_qactSessionManager.GetTableDefinition(tableId, out tableDefinition).Code == QSM_RESULT.SUCCESS)
             {
                 indicesList = new List<obviro.mm.avt.CodecPlugin.Indices>();
                 List<QSMFileTypeInfo> acdbFileTypeInfoList;
@@ -384,7 +384,7 @@ namespace obviro.mm.avt.QACT.Model
                                 // into full indices are skipped without notice. The list can
                                 // therefore be shorter than the number of pairs found, and no
                                 // error is reported for the skipped ones.
-                                if (tableDefinition.MergePrimaryAndSecondaryToIndices(primaryIndices, secondaryIndices, out indices) == QSM_RESULT.QSM_SUCCESS)
+                                if (tableDefinition.MergePrimaryAndSecondaryToIndices(primaryIndices, secondaryIndices, out indices) == QSM_RESULT.SUCCESS)
                                     indicesList.Add(CodecPluginHostUtility.GetCodecPluginIndices(indices));
                             }
                         }
@@ -452,7 +452,7 @@ namespace obviro.mm.avt.QACT.Model
             // The payload is whatever the session manager assigns, even when the read fails. It is
             // only meaningful when true is returned.
             QSMResult qsmResult = m_qactSessionManager.GetData(tblId, CodecPluginHostUtility.GetQSMIndices(ids), out payload);
-            if (qsmResult.Code == QSM_RESULT.QSM_SUCCESS)
+            if (qsmResult.Code == QSM_RESULT.SUCCESS)
                 return true;
             return false;
         }
@@ -462,7 +462,7 @@ namespace obviro.mm.avt.QACT.Model
             // CreateIfNotExists is passed through unchanged. When it is false, writing to indices
             // that do not exist yet fails.
             QSMResult qsmResult = m_qactSessionManager.SetData(tblId, CodecPluginHostUtility.GetQSMIndices(ids), payload,CreateIfNotExists);
-            if (qsmResult.Code == QSM_RESULT.QSM_SUCCESS)
+            if (qsmResult.Code == QSM_RESULT.SUCCESS)
                 return true;
             return false;
         }
@@ -472,7 +472,7 @@ namespace obviro.mm.avt.QACT.Model
             // This never creates a missing entry. Only existing data at these indices is
             // overwritten, unlike SetCalData, where the caller chooses.
             QSMResult qsmResult = m_qactSessionManager.SetData(tblId, CodecPluginHostUtility.GetQSMIndices(ids), payload, false);
-            if (qsmResult.Code == QSM_RESULT.QSM_SUCCESS)
+            if (qsmResult.Code == QSM_RESULT.SUCCESS)
                 return true;
             return false;
         }
@@ -480,7 +480,7 @@ namespace obviro.mm.avt.QACT.Model
         public bool DeleteCalData(uint tblId, CPI.Indices ids)
         {
             QSMResult qsmResult = m_qactSessionManager.DeleteData(tblId, CodecPluginHostUtility.GetQSMIndices(ids));
-            if (qsmResult.Code == QSM_RESULT.QSM_SUCCESS)
+            if (qsmResult.Code == QSM_RESULT.SUCCESS)
                 return true;
             return false;
         }
@@ -491,7 +491,7 @@ namespace obviro.mm.avt.QACT.Model
             // The plugin index type is mapped to the session's table index type before the lookup.
             // indexName is only meaningful on true.
             QSMResult qsmResult = m_qactSessionManager.GetCodecIndexName(CodecPluginHostUtility.GetQSMTableIdex(indexType), IndexValue,out indexName);
-            if (qsmResult.Code == QSM_RESULT.QSM_SUCCESS)
+            if (qsmResult.Code == QSM_RESULT.SUCCESS)
                 return true;
             return false;
         }
@@ -546,7 +546,7 @@ namespace obviro.mm.avt.QACT.Model
         {
             
           QSMResult result =  m_qactSessionManager.GetDefinitionsFromSession(dspType, out moduleList);
-            if (result.Code == QSM_RESULT.QSM_SUCCESS)
+            if (result.Code == QSM_RESULT.SUCCESS)
             {
                 return true;
             }
@@ -565,7 +565,7 @@ namespace obviro.mm.avt.QACT.Model
            // actionType selects whether the definition is updated or deleted. The session decides
            // what happens to modules it does not know.
            QSMResult result =  m_qactSessionManager.ModuleDiscoveryDataProcessorHandle.UpdateModuleDefinition(dspType,actionType,moduleInfo);
-            if (result.Code == QSM_RESULT.QSM_SUCCESS)
+            if (result.Code == QSM_RESULT.SUCCESS)
             {
                 return true;
             }
@@ -580,7 +580,7 @@ namespace obviro.mm.avt.QACT.Model
         {
             // This is the same as GetDefinitionsFromSession with the DSP type fixed to WHS.
             QSMResult result = m_qactSessionManager.GetDefinitionsFromSession(DSP_TYPE.WHS, out moduleDefinitionsList);
-            if (result.Code == QSM_RESULT.QSM_SUCCESS)
+            if (result.Code == QSM_RESULT.SUCCESS)
             {
                 return true;
             }
@@ -598,7 +598,7 @@ namespace obviro.mm.avt.QACT.Model
             // This is the same as SetUpdatedModuleInfo with the DSP type fixed to WHS. It goes
             // through the module discovery handle, not the WHS data processor handle.
             QSMResult result =  m_qactSessionManager.ModuleDiscoveryDataProcessorHandle.UpdateModuleDefinition(DSP_TYPE.WHS, actionType, moduleDefinition);
-            if (result.Code == QSM_RESULT.QSM_SUCCESS)
+            if (result.Code == QSM_RESULT.SUCCESS)
             {
                 return true;
             }
@@ -615,7 +615,7 @@ namespace obviro.mm.avt.QACT.Model
         {
             // The lookup goes through the WHS data processor. moduleDefinition is set by that call
             // whatever the result.
-            if (m_qactSessionManager.WHSDataProcessorHandle.GetModuleDefinition(moduleId, out moduleDefinition) == QSM_RESULT.QSM_SUCCESS)
+            if (m_qactSessionManager.WHSDataProcessorHandle.GetModuleDefinition(moduleId, out moduleDefinition) == QSM_RESULT.SUCCESS)
             {
                 return true;
             }
@@ -624,7 +624,7 @@ namespace obviro.mm.avt.QACT.Model
 
         public bool GetWHSIndexName(uint indexId, obviro.mm.avt.CodecPlugin.TABLE_INDEX indexType, out string indexName)
         {
-           if (m_qactSessionManager.WHSDataProcessorHandle.GetIndexName(indexId, CodecPluginHostUtility.GetQSMTableIdex(indexType), out indexName) == QSM_RESULT.QSM_SUCCESS)
+           if (m_qactSessionManager.WHSDataProcessorHandle.GetIndexName(indexId, CodecPluginHostUtility.GetQSMTableIdex(indexType), out indexName) == QSM_RESULT.SUCCESS)
            {
                return true;
            }
@@ -646,7 +646,7 @@ namespace obviro.mm.avt.QACT.Model
         {
             // binData is whatever the WHS processor assigns. Only a true return means it holds the
             // file contents.
-            if (m_qactSessionManager.WHSDataProcessorHandle.GetWHSFileBinaryData(out binData) == QSM_RESULT.QSM_SUCCESS)
+            if (m_qactSessionManager.WHSDataProcessorHandle.GetWHSFileBinaryData(out binData) == QSM_RESULT.SUCCESS)
             {
                 return true;
             }
@@ -662,7 +662,7 @@ namespace obviro.mm.avt.QACT.Model
             // SessionManager returns m_qactSessionManager, so this goes through the same session
             // as the other methods.
             QSMResult result = SessionManager.GetParamListForWDSPModule(moduleId, out paramList);
-            if (result.Code == QSM_RESULT.QSM_SUCCESS)
+            if (result.Code == QSM_RESULT.SUCCESS)
             {
                 return true;
             }

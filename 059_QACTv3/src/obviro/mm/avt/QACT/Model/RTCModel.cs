@@ -52,7 +52,7 @@ namespace obviro.mm.avt.QACT.Model
             QACTRESULT result = new QACTRESULT();
             string strTmpDescription = "";
             CPResult cpResult = m_TargetCommunicator.DisconnectFromDevice();
-            if (cpResult.Code != CPResult.CP_RESULT.CP_RET_SUCCESS)
+            if (cpResult.Code != CPResult.CP_RESULT.TC_SUCCESS)
             {
                 strTmpDescription = "Cannot disconnect phone." + cpResult.Description;
                 Logger.Instance.Log(LogMsgTypes.Error, this.ModelLogTag, strTmpDescription);
@@ -72,12 +72,12 @@ namespace obviro.mm.avt.QACT.Model
                     }
                     catch (Exception e)
                     {
-                        Logger.Instance.LogEx(LogMsgTypes.Info, ModelLogTag, "Exception received while releasing Mutex for target connection: " + TARGET_CONNECT_SEMAPHORE_NAME, e.Message + "\r\n" + e.StackTrace);
+                        Logger.Instance.LogEx(LogMsgTypes.Information, ModelLogTag, "Exception received while releasing Mutex for target connection: " + TARGET_CONNECT_SEMAPHORE_NAME, e.Message + "\r\n" + e.StackTrace);
                     }
 
                     m_targetConnectMutex.Close();
                     m_targetConnectMutex = null;
-                    Logger.Instance.Log(LogMsgTypes.Info, this.ModelLogTag, "Released Mutex for target connection: " + TARGET_CONNECT_SEMAPHORE_NAME);
+                    Logger.Instance.Log(LogMsgTypes.Information, this.ModelLogTag, "Released Mutex for target connection: " + TARGET_CONNECT_SEMAPHORE_NAME);
                 }
             }
 
@@ -121,7 +121,7 @@ namespace obviro.mm.avt.QACT.Model
             // only releases it when it is non-null.
             CPResult cpResult = m_TargetCommunicator.ConnectToDevice(ref m_ConnectedDevInfo);
 
-            if (cpResult.Code == CPResult.CP_RESULT.CP_RET_SUCCESS)
+            if (cpResult.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 // Target connect succeddded, we can start RTC commands but we need to extract target version first
                 m_connectParams = new ConnectToPhoneParams(m_ConnectedDevInfo.DeviceName);
@@ -130,7 +130,7 @@ namespace obviro.mm.avt.QACT.Model
                 // A version must be read before any RTC command is issued. TGTV_UNKNOWN counts as
                 // a failure even when the call itself succeeds.
                 cpResult = ((IMSM_ConnectionPluginOnlineRTC)m_TargetCommunicator).GetTargetVersion(ref tgtVers);
-                if (cpResult.Code == CPResult.CP_RESULT.CP_RET_SUCCESS)
+                if (cpResult.Code == CPResult.CP_RESULT.TC_SUCCESS)
                 {
                     // This early return and the two below leave the device connected and do not
                     // call DisconnectFromDevice, unlike the version-query failure branch.
@@ -147,7 +147,7 @@ namespace obviro.mm.avt.QACT.Model
 
                     // Querying ACPH Version.
                     cpResult = ((IMSM_ConnectionPluginOnlineRTC)m_TargetCommunicator).GetACPHVersionInfo(out m_ACPHVer);
-                    if (cpResult.Code != CPResult.CP_RESULT.CP_RET_SUCCESS)
+                    if (cpResult.Code != CPResult.CP_RESULT.TC_SUCCESS)
                     {
                         Logger.Instance.Log(LogMsgTypes.Error, ModelLogTag, cpResult.Description);
                         result.SetResult(RESULT.FAILURE, ERROR_CODE.FAILED_CONNECT_TARGET, cpResult.Description);
@@ -157,7 +157,7 @@ namespace obviro.mm.avt.QACT.Model
 
                     // Query max buffer size
                     cpResult = ((IMSM_ConnectionPluginOnlineRTC)m_TargetCommunicator).GetMaxACPHBufferSize(out m_ACPHMaxBufferSize);
-                    if (cpResult.Code != CPResult.CP_RESULT.CP_RET_SUCCESS)
+                    if (cpResult.Code != CPResult.CP_RESULT.TC_SUCCESS)
                     {
                         Logger.Instance.Log(LogMsgTypes.Error, ModelLogTag, cpResult.Description);
                         result.SetResult(RESULT.FAILURE, ERROR_CODE.FAILED_CONNECT_TARGET, cpResult.Description);
@@ -213,7 +213,7 @@ namespace obviro.mm.avt.QACT.Model
             RTCSessionHandlesBase sessionHandles;
             CPResult cpResult = ((IMSM_ConnectionPluginOnlineRTC)m_TargetCommunicator).GetRTHandlesAnyVersion(out verInfo, out sessionHandles);
 
-            if (cpResult.Code == CPResult.CP_RESULT.CP_RET_SUCCESS)
+            if (cpResult.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 if (isXMLFormat == true)
                 {
@@ -275,7 +275,7 @@ namespace obviro.mm.avt.QACT.Model
                         cpResult = m_TargetCommunicator.GetDataFromDSP(indices.ToArray(), out avdata);
                     }
                         
-                    if(cpResult.Code == CPResult.CP_RESULT.CP_RET_SUCCESS)
+                    if(cpResult.Code == CPResult.CP_RESULT.TC_SUCCESS)
                     {
                         payload = new byte[avdata.Length];
                         Array.Copy(avdata, payload, avdata.Length);
@@ -302,7 +302,7 @@ namespace obviro.mm.avt.QACT.Model
                         cpResult = m_TargetCommunicator.GetDataFromAFE(indices.ToArray(), out afedata);
                     }
 
-                    if (cpResult.Code == CPResult.CP_RESULT.CP_RET_SUCCESS)
+                    if (cpResult.Code == CPResult.CP_RESULT.TC_SUCCESS)
                     {
                         payload = new byte[afedata.Length];
                         Array.Copy(afedata, payload, afedata.Length);
@@ -322,7 +322,7 @@ namespace obviro.mm.avt.QACT.Model
 
                     cpResult = m_TargetCommunicator.GetADIESidetone(indices.ToArray(), out adiedata);
 
-                    if (cpResult.Code == CPResult.CP_RESULT.CP_RET_SUCCESS)
+                    if (cpResult.Code == CPResult.CP_RESULT.TC_SUCCESS)
                     {
                         payload = new byte[adiedata.Length];
                         Array.Copy(adiedata, payload, adiedata.Length);
@@ -382,7 +382,7 @@ namespace obviro.mm.avt.QACT.Model
                         cpResult = m_TargetCommunicator.SetDataToDSP(indices.ToArray(), payload);
                     }
 
-                    if(cpResult.Code == CPResult.CP_RESULT.CP_RET_SUCCESS)
+                    if(cpResult.Code == CPResult.CP_RESULT.TC_SUCCESS)
                     {
                         result.SetResult(RESULT.SUCCESS);
                     }
@@ -406,7 +406,7 @@ namespace obviro.mm.avt.QACT.Model
                         cpResult = m_TargetCommunicator.SetDataToAFE(indices.ToArray(), payload);
                     }
                     
-                    if (cpResult.Code == CPResult.CP_RESULT.CP_RET_SUCCESS)
+                    if (cpResult.Code == CPResult.CP_RESULT.TC_SUCCESS)
                     {
                         result.SetResult(RESULT.SUCCESS);
                     }
@@ -423,7 +423,7 @@ namespace obviro.mm.avt.QACT.Model
 
                     cpResult = m_TargetCommunicator.SetADIESidetone(indices.ToArray(), payload);
 
-                    if (cpResult.Code == CPResult.CP_RESULT.CP_RET_SUCCESS)
+                    if (cpResult.Code == CPResult.CP_RESULT.TC_SUCCESS)
                     {
                         result.SetResult(RESULT.SUCCESS);
                     }
@@ -624,16 +624,16 @@ namespace obviro.mm.avt.QACT.Model
             ERROR_CODE cpError = ERROR_CODE.UNKOWN;
             switch (tcResult)
             {
-                case CPResult.CP_RESULT.CP_RET_CONNECTION_BROKEN:
+                case CPResult.CP_RESULT.TC_NO_CONNECTION:
                     cpError = ERROR_CODE.CONNECTION_BROKEN;
                     break;
-                case CPResult.CP_RESULT.CP_RET_FAILED_GET_DATA_RTC:
+                case CPResult.CP_RESULT.TC_CMD_FAILURE:
                     cpError = ERROR_CODE.FAILED_GET_DATA_RTC;
                     break;
-                case CPResult.CP_RESULT.CP_RET_FAILURE:
+                case CPResult.CP_RESULT.TC_GENERAL_FAILURE:
                     cpError = ERROR_CODE.UNKOWN;
                     break;
-                case CPResult.CP_RESULT.CP_RET_INVALID_DATA_PROVIDED:
+                case CPResult.CP_RESULT.TC_INVALID_INPUT:
                     cpError = ERROR_CODE.INVALID_INPUT_DATA;
                     break;
             }
