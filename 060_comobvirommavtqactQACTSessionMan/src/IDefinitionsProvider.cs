@@ -210,7 +210,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
         /// <param name="TableID"></param>
         /// <param name="volumeModuleType"></param>
         /// <returns></returns>
-        QSMResult GetVolumeModuleType(uint MID, uint TableID, out VOLUME_MODULE_TYPE volumeModuleType);
+        QSMResult GetVolumeModuleType(uint MID, uint TableID, out global::obviro.mm.avt.FeaturePluginHost.VOLUME_MODULE_TYPE volumeModuleType);
         /// <summary>
         /// Looks up a warning of the given WarningType and returns its text through warningStr.
         /// Callers should rely on the QSMResult, not on the string, to learn whether such a warning

@@ -64,7 +64,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                 // When the caller passes no diff, CompareTo fills it by comparing the stored
                 // module with the new one. A caller-supplied diff, for example one taken from a
                 // patch, is used as it is.
-                toBeUpdatedModule.CompareTo(type, newModuleDef, ref diffModuleParam);
+                toBeUpdatedModule.CompareTo(type, newModuleDef, out diffModuleParam);
             }
 
             //Update module attributes
@@ -315,7 +315,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
 
                 // The stored payload is parsed into curParam before it is cloned, so the clone is
                 // taken from the parsed param.
-                Boolean parserRes = curParam.ParsePayload(oldData, ref error);
+                Boolean parserRes = curParam.ParsePayload(oldData, out error);
 
                 if (parserRes == false)
                 {
@@ -350,7 +350,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
 
                     // The rewritten payload is the default payload built from the resized clone,
                     // not the old bytes.
-                    dspParamDef.GetDefaultPayload(defaultDependencies, ref updatedData);
+                    dspParamDef.GetDefaultPayload(defaultDependencies, out updatedData);
 
                     //Make sure to copy to version start byte and length
                     byte[] versionBytes = BitConverter.GetBytes(version);

@@ -212,11 +212,11 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
         /// <param name="TableID">Table ID</param>
         /// <param name="volumeModuleType">if configurable/shared this is set accordingly</param>
         /// <returns>Result object indicating the status of the request.</returns>
-        public QSMResult GetVolumeModuleType(uint MID, uint TableID, out VOLUME_MODULE_TYPE volumeModuleType)
+        public QSMResult GetVolumeModuleType(uint MID, uint TableID, out global::obviro.mm.avt.FeaturePluginHost.VOLUME_MODULE_TYPE volumeModuleType)
         {
             // Set before the call because the definitions manager takes it by ref and may leave it
             // unchanged. A module that is not a volume module then reports VMT_NONE.
-            volumeModuleType = VOLUME_MODULE_TYPE.VMT_NONE;
+            volumeModuleType = global::obviro.mm.avt.FeaturePluginHost.VOLUME_MODULE_TYPE.VMT_NONE;
             return m_definitionsManager.GetVolumeModuleType(MID, TableID, ref volumeModuleType);
         }
 

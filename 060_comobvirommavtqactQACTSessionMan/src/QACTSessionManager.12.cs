@@ -204,7 +204,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                                         if (GetTopologyDefinition(AREA.VOICE_COPP_TX, voiceTx.TopologyId, out txTopoDefn).Code == QSM_RESULT.SUCCESS)
                                         {
                                             var modSeqList = txTopoDefn.ModuleSequenceList;
-                                            if (null != modSeqList.FirstOrDefault(mod => mod.ModuleSequenceData.ModuleInfo.ModuleID == moduleId && mod.ModuleSequenceData.ModuleInfo.ModuleInstanceId == instanceID))
+                                            if (null != modSeqList.FirstOrDefault(mod => mod.ModuleId == moduleId && mod.InstanceId == instanceID))
                                             {
                                                 topologyId = voiceTx.TopologyId;
                                                 // Success is logged explicitly because qsmResult
@@ -230,7 +230,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                                         if (GetTopologyDefinition(AREA.VOICE_COPP_RX, voiceRx.TopologyId, out rxTopoDefn).Code == QSM_RESULT.SUCCESS)
                                         {
                                             var modSeqList = rxTopoDefn.ModuleSequenceList;
-                                            if (null != modSeqList.FirstOrDefault(mod => mod.ModuleSequenceData.ModuleInfo.ModuleID == moduleId && mod.ModuleSequenceData.ModuleInfo.ModuleInstanceId == instanceID))
+                                            if (null != modSeqList.FirstOrDefault(mod => mod.ModuleId == moduleId && mod.InstanceId == instanceID))
                                             {
                                                 topologyId = voiceRx.TopologyId;
                                                 qsmResult.LogSuccess();
@@ -746,7 +746,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                     //Add default data for new secondary indices to ACDB Calibration Data file and Voice Calibration Data
                     foreach (var secInd in expandedSecondaryIndices)
                     {
-                        var indices = new Indices();
+                        Indices indices;
 
                         qsmResult.Code = tableDef.MergePrimaryAndSecondaryToIndices(primIdx, secInd, out indices);
                         if (qsmResult.Code != QSM_RESULT.SUCCESS)

@@ -43,7 +43,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
             QSM_RESULT result = QSM_RESULT.SUCCESS;
             combinations = new Dictionary<PrimaryIndices, List<SecondaryIndices>>();
 
-            List<string> deviceList = globalPropertyInfo.GetAppTypeList();
+            AppTypeInfoList deviceList = globalPropertyInfo.GetAppTypeList();
 
             uint topologyId = audTopp.TopologyId;
 
@@ -52,11 +52,11 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
             // dictionary.
             if (moduleList == null)
             {
-                result = m_definitionsManager.GetModuleList(AREA.TX, topologyId, false, out moduleList);
+                result = m_definitionsManager.GetModuleList(AREA.AUDIO_POPP_TX, topologyId, false, out moduleList);
 
                 if (result == QSM_RESULT.ERROR_TOPOLOGY_NOT_FOUND)
                 {
-                    result = m_definitionsManager.GetModuleList(AREA.RX, topologyId, false, out moduleList);
+                    result = m_definitionsManager.GetModuleList(AREA.AUDIO_POPP_RX, topologyId, false, out moduleList);
                 }
                 if (result == QSM_RESULT.ERROR_TOPOLOGY_NOT_FOUND)
                 {
@@ -90,10 +90,10 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                     if (isInstancePresent) //handling instance
                     {
                         List<uint> instList = null;
-                        QSM_RESULT instanceIdResult = m_definitionsManager.GetInstanceList(AREA.TX, topologyId, module, out instList);
+                        QSM_RESULT instanceIdResult = m_definitionsManager.GetInstanceList(AREA.AUDIO_POPP_TX, topologyId, module, out instList);
                         if (instanceIdResult != QSM_RESULT.SUCCESS)
                         {
-                            instanceIdResult = m_definitionsManager.GetInstanceList(AREA.RX, topologyId, module, out instList);
+                            instanceIdResult = m_definitionsManager.GetInstanceList(AREA.AUDIO_POPP_RX, topologyId, module, out instList);
                         }
                         // If neither TX nor RX has an instance list, the whole build stops with
                         // that error. The combinations gathered so far are still returned through

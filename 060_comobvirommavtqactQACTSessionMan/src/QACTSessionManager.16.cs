@@ -81,7 +81,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                                                                         }
                                                                   );
 
-                        Dictionary<UInt32, VOCODER_MODULE_TYPE_DIRECTION> txModuleList = null;
+                        Dictionary<UInt32, ResourcesLibrary.VOCODER_MODULE_TYPE_DIRECTION> txModuleList = null;
                         List<SecondaryIndices> secondaryIndicesList = null;
                         acdbFileManager.GetSecondaryIndicesList(voiceFeaturesTableDef.TableID, primeIdx, out secondaryIndicesList);
                         acdbFileManager.GetVocoderModuleMap(primeIdx, ref txModuleList);
@@ -188,7 +188,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                         List<uint> tsampleRates = txDevProperties.GetSupportedSampleRates();
                         List<uint> rsampleRates = rxDevProperties.GetSupportedSampleRates();
 
-                        Dictionary<UInt32, VOCODER_MODULE_TYPE_DIRECTION> txModuleList = null;
+                        Dictionary<UInt32, ResourcesLibrary.VOCODER_MODULE_TYPE_DIRECTION> txModuleList = null;
                         List<SecondaryIndices> secondaryIndicesList = null;
                         acdbFileManager.GetSecondaryIndicesList(voiceFeaturesTableDef.TableID, primeIdx, out secondaryIndicesList);
                         acdbFileManager.GetVocoderModuleMap(primeIdx, ref txModuleList);

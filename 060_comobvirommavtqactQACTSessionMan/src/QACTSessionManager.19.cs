@@ -347,7 +347,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
 
                         foreach (KeyValuePair<Indices, byte[]> combinationForAModuleAndDevice in combinationsForAModuleAndDevice)
                         {
-                            QSMResult qsmResult = m_qwspFileManager.SetCalData((uint)Table.DEVPROC, combinationForAModuleAndDevice.Key, combinationForAModuleAndDevice.Value, true);
+                            QSMResult qsmResult = m_qwspFileManager.SetCalData(ResourcesLibrary.ACDBCalTableIds.DEVPROC_TBL_ID, combinationForAModuleAndDevice.Key, combinationForAModuleAndDevice.Value, true);
 
                             if (qsmResult.Code != QSM_RESULT.SUCCESS)
                             {
@@ -382,7 +382,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
 
                         foreach (KeyValuePair<Indices, byte[]> combinationForAModuleAndDevice in combinationsForAModuleAndDevice)
                         {
-                            QSMResult qsmResult = m_qwspFileManager.RemoveCalData((uint)Table.DEVPROC, combinationForAModuleAndDevice.Key);
+                            QSMResult qsmResult = m_qwspFileManager.RemoveCalData(ResourcesLibrary.ACDBCalTableIds.DEVPROC_TBL_ID, combinationForAModuleAndDevice.Key);
 
                             if (qsmResult.Code != QSM_RESULT.SUCCESS)
                             {
@@ -434,7 +434,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
 
                         foreach (KeyValuePair<Indices, byte[]> combinationForAModuleAndDevice in combinationsForAModuleAndDevicePair)
                         {
-                            QSMResult qsmResult = m_qwspFileManager.SetCalData((uint)Table.DEVPAIRPROC, combinationForAModuleAndDevice.Key, combinationForAModuleAndDevice.Value, true);
+                            QSMResult qsmResult = m_qwspFileManager.SetCalData(ResourcesLibrary.ACDBCalTableIds.DEVPAIRPROC_TBL_ID, combinationForAModuleAndDevice.Key, combinationForAModuleAndDevice.Value, true);
 
                             if (qsmResult.Code != QSM_RESULT.SUCCESS)
                             {
@@ -465,7 +465,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
 
                         foreach (KeyValuePair<Indices, byte[]> combinationForAModuleAndDevice in combinationsForAModuleAndDevice)
                         {
-                            QSMResult qsmResult = m_qwspFileManager.RemoveCalData((uint)Table.DEVPAIRPROC, combinationForAModuleAndDevice.Key);
+                            QSMResult qsmResult = m_qwspFileManager.RemoveCalData(ResourcesLibrary.ACDBCalTableIds.DEVPAIRPROC_TBL_ID, combinationForAModuleAndDevice.Key);
 
                             if (qsmResult.Code != QSM_RESULT.SUCCESS)
                             {
@@ -518,7 +518,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
 
                         foreach (KeyValuePair<Indices, byte[]> combinationForAModule in combinationsListForAModule)
                         {
-                            QSMResult qsmResult = m_qwspFileManager.SetCalData((uint)Table.GLOBAL, combinationForAModule.Key, combinationForAModule.Value, true);
+                            QSMResult qsmResult = m_qwspFileManager.SetCalData(ResourcesLibrary.ACDBCalTableIds.GLOBAL_TBL_ID, combinationForAModule.Key, combinationForAModule.Value, true);
 
                             if (qsmResult.Code != QSM_RESULT.SUCCESS)
                             {
@@ -549,7 +549,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
 
                         foreach (KeyValuePair<Indices, byte[]> combinationForAModule in combinationsListForAModule)
                         {
-                            QSMResult qsmResult = m_qwspFileManager.RemoveCalData((uint)Table.GLOBAL, combinationForAModule.Key);
+                            QSMResult qsmResult = m_qwspFileManager.RemoveCalData(ResourcesLibrary.ACDBCalTableIds.GLOBAL_TBL_ID, combinationForAModule.Key);
 
                             if (qsmResult.Code != QSM_RESULT.SUCCESS)
                             {

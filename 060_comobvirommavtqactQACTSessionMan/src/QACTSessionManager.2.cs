@@ -545,7 +545,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
 
                 string val = acdbFileInfo.Attributes["category"].Value;
                 if (val.Trim().Length == 0)
-                    eCategory = ResourcesLibrary.DeviceCategoryInfo.CATEGORY_OTHERS;
+                    eCategory = ResourcesLibrary.DeviceCategoryInfo.General;
                 else if (!Enum.TryParse<ResourcesLibrary.DeviceCategoryInfo>(val, out eCategory))
                 {
                     retResult.LogError(QSM_RESULT.ERROR_INVALID_FILE_CONTENT, "Invalid 'category' attribute value: " + val);

@@ -78,8 +78,8 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                 {
                     // Both diffs must be taken before the removal below, while the old definition
                     // is still reachable from the area.
-                    newTopologyDifference = oldDefinition.CompareTo(newDefinition, ref diffResult);
-                    moduleTypeDifference = oldDefinition.CompareModuleType(newDefinition, ref diffResultModule);
+                    newTopologyDifference = oldDefinition.CompareTo(newDefinition, out diffResult);
+                    moduleTypeDifference = oldDefinition.CompareModuleType(newDefinition, out diffResultModule);
                 }
                 else
                 {

@@ -343,7 +343,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                 case TABLE_INDEX.DEVICE_RX:
                 case TABLE_INDEX.DEVICE_TX:
                     DeviceProperties device;
-                    QSM_Interfaces.QSMResult qResult = WHSDeviceDesignerDataProcessor.GetDeviceProperties(indexId, out device);
+                    QSMResult qResult = WHSDeviceDesignerDataProcessor.GetDeviceProperties(indexId, out device);
 
                     if (qResult.Code == QSM_RESULT.SUCCESS)
                     {

@@ -146,7 +146,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                                     }
 
                                     //its a catch all code, if the same module is added in two processors, the one which would be used in sys def in wrap function would be added, had to put the condition otherwise the same module gets added and then it becomes ambigious. wrap would take care of getting the right one for wrap based case of sys def, so if it is compatible with already added module, then skip adding it, otherwise name would be appended with instance ID. in wrap cyase name has to remain same.
-                                    IModuleDefinition dspMod = dspMidList[modDefinition.ModuleId].Find(item => (item.Instance == modDefinition.Instance));
+                                    IModuleDefinition dspMod = dspMidList[modDefinition.ModuleId].Find(item => (item.InstanceId == modDefinition.InstanceId));
                                     // Only the first definition for each module and instance pair
                                     // is kept. A later processor that declares the same pair is
                                     // ignored, so each list holds at most one entry per instance.

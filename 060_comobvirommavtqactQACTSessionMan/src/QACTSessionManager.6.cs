@@ -169,13 +169,13 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                             if (tableResult == QSM_RESULT.SUCCESS && tableDef != null)
                             {
 
-                                KeyValuePair<int, Indices> indicesPair;
+                                Indices indicesPair;
                                 tableResult = tableDef.MergePrimaryAndSecondaryToIndices(primaryIndice, secondaryIndice, out indicesPair);
 
                                 if (tableResult == QSM_RESULT.SUCCESS)
                                 {
 
-                                    GenericResult qresult = this.m_qwspFileManager.GetCalData(tableId, indicesPair, out data);
+                                    QSMResult qresult = this.m_qwspFileManager.GetCalData(tableId, indicesPair, out data);
 
                                     // An entry whose calibration data cannot be read is left out
                                     // silently, and the method still returns SUCCESS.

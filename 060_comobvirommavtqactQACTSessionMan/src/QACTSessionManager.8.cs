@@ -474,14 +474,14 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                         // Secondary indices use the workspace's copy of the device, while the
                         // defaults above use the file manager's copy.
                         this.m_qwspFileManager.GetDeviceInfo(pIdx.IdxValueList[0], out DeviceProperties dev);    //dev1 id will be deviceId in case of 1d data
-                        this.m_definitionsManager.GenerateSecondaryIndicesToAdd(acdbFileMgr, dev, null, globInfo, tableDef, ref secondaryIdxList);
+                        this.m_definitionsManager.GenerateSecondaryIndicesToAdd(acdbFileMgr, dev, null, globInfo, tableDef, ref secondaryIdxList, null, null, null);
                     }
                     else if (tableDef.Type == TABLE_TYPE.DEVICE_PAIR_BASED)
                     {
                         //Get Device Info
                         this.m_qwspFileManager.GetDeviceInfo(pIdx.IdxValueList[0], out DeviceProperties dev1);  //dev1 id will be txDevId in case of 2d data
                         this.m_qwspFileManager.GetDeviceInfo(pIdx.IdxValueList[1], out DeviceProperties dev2);  //dev2 id will be rxDevId in case of 2d data
-                        this.m_definitionsManager.GenerateSecondaryIndicesToAdd(acdbFileMgr, dev1, dev2, globInfo, tableDef, ref secondaryIdxList);
+                        this.m_definitionsManager.GenerateSecondaryIndicesToAdd(acdbFileMgr, dev1, dev2, globInfo, tableDef, ref secondaryIdxList, null, null, null);
                     }
 
                     foreach (SecondaryIndices secIdx in secondaryIdxList)

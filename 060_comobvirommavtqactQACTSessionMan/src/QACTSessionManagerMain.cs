@@ -52,7 +52,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                 return result;
             }
 
-            AREA area = AREA.VOICE_SYSTEM;
+            AREA area = AREA.UNKNOWN;
             VoiceTopology VTopology = null;
 
             // The property ID selects which topology the device supplies and which area it is
@@ -163,7 +163,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
             ResourcesLibrary.DIRECTION dir = txDeviceInfo.GetDirection();
             VoiceTopology voiceTopology = txDeviceInfo.GetVoiceTopology();
             // The lookup area follows the device's own direction, not its TX/RX role in the pair.
-            AREA area = AREA.VOICE_SYSTEM;
+            AREA area = AREA.UNKNOWN;
             if (dir == ResourcesLibrary.DIRECTION.TX)
             {
                 area = AREA.VOICE_COPP_TX;
@@ -199,7 +199,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
             #region RX Device
             dir = rxDeviceInfo.GetDirection();
             voiceTopology = rxDeviceInfo.GetVoiceTopology();
-            area = AREA.VOICE_SYSTEM;
+            area = AREA.UNKNOWN;
             if (dir == ResourcesLibrary.DIRECTION.TX)
             {
                 area = AREA.VOICE_COPP_TX;
@@ -453,7 +453,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
 
                 DevDepend.acdbVerInfo = acdbFileManger.FileInfo.VersionInfo;
 
-                DevDepend.CategoryId = (DeviceCategoryInfo)deviceInfo.CategoryId;
+                DevDepend.CategoryId = (ResourcesLibrary.DeviceCategoryInfo)deviceInfo.CategoryId;
 
                 DevDepend.channels = deviceInfo.GetChannelConfig();
 
@@ -515,7 +515,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
 
             txDevDepend.acdbVerInfo = acdbFileManger.FileInfo.VersionInfo;
 
-            txDevDepend.CategoryId = (DeviceCategoryInfo)txDeviceInfo.CategoryId;
+            txDevDepend.CategoryId = (ResourcesLibrary.DeviceCategoryInfo)txDeviceInfo.CategoryId;
 
             txDevDepend.channels = txDeviceInfo.GetChannelConfig();
 
@@ -525,7 +525,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
 
             rxDevDepend.acdbVerInfo = acdbFileManger.FileInfo.VersionInfo;
 
-            rxDevDepend.CategoryId = (DeviceCategoryInfo)rxDeviceInfo.CategoryId;
+            rxDevDepend.CategoryId = (ResourcesLibrary.DeviceCategoryInfo)rxDeviceInfo.CategoryId;
 
             rxDevDepend.channels = rxDeviceInfo.GetChannelConfig();
 

@@ -525,7 +525,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                     // A true result means the added module is already in the topology. Its new
                     // entries then take the next instance after the highest one found, for example
                     // max 2 gives instance 3.
-                    containsMultipleInstances = topology.IsModuleExists(tobeAddedModule, ref curMaxInstanceId);
+                    containsMultipleInstances = topology.IsModuleExists(tobeAddedModule, out curMaxInstanceId);
 
                     if (containsMultipleInstances)
                     {

@@ -72,7 +72,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                             // A metadata entry for this area is dropped once its chain is no
                             // longer a new custom chain in that area. Entries for other areas are
                             // left for their own pass of the outer loop.
-                            if (newTops.Find(t => t.TopologyID == customizedTopologyMetaDataStruct.TopList[i].topoMetaDataStruct.ID) == null)
+                            if (newTops.Find(t => t.TopologyID == customizedTopologyMetaDataStruct.TopList[i].TopID) == null)
                             {
                                 customizedTopologyMetaDataStruct.RemoveATopology(i);
                             }

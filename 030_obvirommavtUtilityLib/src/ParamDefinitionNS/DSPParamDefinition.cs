@@ -567,7 +567,7 @@ namespace obviro.mm.avt.UtilityLib.ParamDefinitionNS
             return true;
         }
 
-        private static bool ParsePayloadForConfigElement(IConfigElement configElement, byte[] payload, bool isParsingDefaultValue, ref int currentOffset)
+        public static bool ParsePayloadForConfigElement(IConfigElement configElement, byte[] payload, bool isParsingDefaultValue, ref int currentOffset)
         {
             string valueStr = string.Empty;
             DefaultDataDependencies dependency = null;

@@ -17,7 +17,8 @@ namespace obviro.mm.avt.UtilityLib.Parsers
             SUCCESS,
             WARNING,
             UNKOWN,
-            INVALID_FILE
+            INVALID_FILE,
+            DUPLICATE_MODULES
         }
 
         public enum RESULT_TYPE

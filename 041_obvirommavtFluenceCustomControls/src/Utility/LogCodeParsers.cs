@@ -55,7 +55,7 @@ namespace obviro.mm.avt.FluenceCustomControls.Utility
 
                 if (paramSize[0] + curOffSet > data.Length)
                 {
-                    Logger.Instance.Log(LogMsgTypes.eError, "LogCodeParsers", "Unable to parse the remaining payload.");
+                    Logger.Instance.Log(LogMsgTypes.Error, "LogCodeParsers", "Unable to parse the remaining payload.");
                     break;
                 }
 
@@ -129,7 +129,7 @@ namespace obviro.mm.avt.FluenceCustomControls.Utility
                 curOffSet += 16;
                 if (nPayloadSize > (uint)(data.Length - curOffSet))
                 {
-                    Logger.Instance.Log(LogMsgTypes.eError, "LogCodeParsers", "Error parsing logCode 0x158A: Invalid payload size!!");
+                    Logger.Instance.Log(LogMsgTypes.Error, "LogCodeParsers", "Error parsing logCode 0x158A: Invalid payload size!!");
                     return false;
                 }
                 payload = new byte[nPayloadSize];
@@ -146,7 +146,7 @@ namespace obviro.mm.avt.FluenceCustomControls.Utility
             }
             else
             {
-                Logger.Instance.Log(LogMsgTypes.eError, "LogCodeParsers", "Error parsing logCode 0x158A: Invalid logHeaderSize!!");
+                Logger.Instance.Log(LogMsgTypes.Error, "LogCodeParsers", "Error parsing logCode 0x158A: Invalid logHeaderSize!!");
                 bRet = false;
             }
             return bRet;
@@ -185,7 +185,7 @@ namespace obviro.mm.avt.FluenceCustomControls.Utility
             curOffSet += 32;
             if (nPayloadSize > (uint)(data.Length - curOffSet))
             {
-                Logger.Instance.Log(LogMsgTypes.eError, "LogCodeParsers", "Error parsing PCM data: Invalid payload size!!");
+                Logger.Instance.Log(LogMsgTypes.Error, "LogCodeParsers", "Error parsing PCM data: Invalid payload size!!");
                 payload = new byte[0];
                 return false;
             }

@@ -117,7 +117,7 @@ namespace obviro.mm.avt.FluenceCustomControls.Views
 
         public FPResult GetUIPersistData(out byte[] uiPersistData)
         {
-            FPResult res = new FPResult(FPResult.RESULT_TYPE.eWarning, FPResult.ERROR_CODE.eGenericError, "");
+            FPResult res = new FPResult(FPResult.RESULT_TYPE.WARNING, FPResult.ERROR_CODE.UNKOWN, "");
             uiPersistData = null;
             return res;
         }

@@ -2,8 +2,6 @@ using System.Windows.Forms;
 using OBPMLib;
 using OBPM.OBPMView;
 using Microsoft.Win32;
-using obviro.mm.avt.UtilityLib.QACT_LogOptions;
-using GenericControls;
 
 namespace OBPMLib
 {

@@ -41,7 +41,7 @@ namespace OBPMLib
 
         public OBPMToolPlugin()
         {
-            this.ToolPlugin_Type = TOOLPLUGIN_TYPE.TOOLPLUGIN_OBPM;
+            this.ToolPlugin_Type = TOOLPLUGIN_TYPE.OBPM;
         }
         #endregion
 
@@ -69,7 +69,7 @@ namespace OBPMLib
 
         public override bool IsSupported_Connect(CONNECTION_TYPE connType)
         {
-            if (connType == CONNECTION_TYPE.MCLIENT)
+            if (connType == CONNECTION_TYPE.CT_SPI_KYMERA)
             {
                 return true;
             }
@@ -196,8 +196,8 @@ namespace OBPMLib
             //File path
             if (!File.Exists(filePath))
             {
-                returnResult = new OpenFileResult(OPEN_FILE_RESULT.FAILURE_IN_FILE_OPEN, new List<string>() { filePath });
-                result.LogError(OBPM_QSM_RESULT.FAILURE_INVALID_FILE_PATH,"Invalid File path: " + filePath);
+                returnResult = new OpenFileResult(OPEN_FILE_RESULT.INVALID_FILE_PATH_WSP, new List<string>() { filePath });
+                result.LogError(OBPM_QSM_RESULT.ERROR_INVALID_FILE_PATH,"Invalid File path: " + filePath);
                 return returnResult;
             }
             try
@@ -278,7 +278,7 @@ namespace OBPMLib
                                 catch (Exception ex)
                                 {
                                     result.LogSuccess("Failed loading XML from " + filePath + ". Exception - " + ex.Message);
-                                    returnResult = new OpenFileResult(OPEN_FILE_RESULT.FAILURE_IN_FILE_OPEN, filePath);
+                                    returnResult = new OpenFileResult(OPEN_FILE_RESULT.CORRUPTED_FILE_DATA, filePath);
                                 }
                             }
                         }
@@ -299,7 +299,7 @@ namespace OBPMLib
                                 // valid.
                                 if (nodes.Attributes[xmlAttributeToolPlugin] == null)
                                 {
-                                    returnResult = new OpenFileResult(OPEN_FILE_RESULT.FAILURE_IN_FILE_OPEN, "The loaded workspace file: '" + filePath + "' does not contain obpm text. Cannot open this file.");
+                                    returnResult = new OpenFileResult(OPEN_FILE_RESULT.INVALID_XML_FORMAT_WSP, "The loaded workspace file: '" + filePath + "' does not contain obpm text. Cannot open this file.");
                                 }
                                 else
                                 {
@@ -309,7 +309,7 @@ namespace OBPMLib
                                     {
                                         searchresult = true;
                                     }
-                                    returnResult = new OpenFileResult(OPEN_FILE_RESULT.PASS);
+                                    returnResult = new OpenFileResult(OPEN_FILE_RESULT.SUCCESS);
                                     result.LogSuccess();
                                 }
                             }
@@ -317,27 +317,27 @@ namespace OBPMLib
                             {
                                 string strError = "The loaded workspace file: " + filePath + " has a wrong format.";
                                 
-                                returnResult = new OpenFileResult(OPEN_FILE_RESULT.FAILURE_IN_FILE_OPEN, strError);
-                                result.LogError(OBPM_QSM_RESULT.FAILURE_INVALID_WSP_FORMAT, strError);
+                                returnResult = new OpenFileResult(OPEN_FILE_RESULT.INVALID_XML_FORMAT_WSP, strError);
+                                result.LogError(OBPM_QSM_RESULT.ERROR_INVALID_FILE_FORMAT, strError);
                             }
                         }
                     }
                     catch (Exception ex)
                     {
                         Logger.Instance.LogEx(LogMsgTypes.Error, this.GetType().Name, "Encountered Exception while Opening the file :" + filePath, ex.Message + Environment.NewLine + ex.StackTrace);
-                        returnResult = new OpenFileResult(OPEN_FILE_RESULT.FAILURE_UNKNOWN, "Unknown Exception encountered while opening the files. Please refer to QACT Log file for more information");
+                        returnResult = new OpenFileResult(OPEN_FILE_RESULT.UNKNOWN, "Unknown Exception encountered while opening the files. Please refer to QACT Log file for more information");
                     }
                 }
                 else
                 {
-                    returnResult = new OpenFileResult(OPEN_FILE_RESULT.FAILURE_FILE_EXTENSION_NOT_SUPPORTED, "The loaded file: " + filePath + " has unknown extnsion. Currently we only support .qwsp/.acdb");
-                    result.LogError(OBPM_QSM_RESULT.FAILURE_FILE_EXTENSION_NOT_SUPPORTED, "The loaded file: " + filePath + " has unknown extnsion. Currently we only support .qwsp/.acdb");
+                    returnResult = new OpenFileResult(OPEN_FILE_RESULT.UNKNOWN_FILE_EXTENSION, "The loaded file: " + filePath + " has unknown extnsion. Currently we only support .qwsp/.acdb");
+                    result.LogError(OBPM_QSM_RESULT.ERROR_INVALID_FILE_TYPE, "The loaded file: " + filePath + " has unknown extnsion. Currently we only support .qwsp/.acdb");
                 }
             }
             catch (Exception ex)
             {
                 Logger.Instance.LogEx(LogMsgTypes.Error, this.GetType().Name, "Encountered Exception while Opening the file :" + filePath, ex.Message + Environment.NewLine + ex.StackTrace);
-                returnResult = new OpenFileResult(OPEN_FILE_RESULT.FAILURE_UNKNOWN, "Unknown Exception encountered while opening the files. Please refer to QACT Log file for more information");
+                returnResult = new OpenFileResult(OPEN_FILE_RESULT.UNKNOWN, "Unknown Exception encountered while opening the files. Please refer to QACT Log file for more information");
             }
 
             return returnResult;

@@ -8,7 +8,6 @@ namespace WDSP_Configurator
     using System.Windows.Forms;
     using WDSP_Configurator.ViewModels;
     using System.Windows.Interop;
-    using Avt.QACT;
 
     #region Required data structures and related classes
 

@@ -64,7 +64,7 @@ namespace QACTLib
         /// <returns></returns>
         public override bool IsSupported_Connect(CONNECTION_TYPE connType)
         {
-            if (connType == CONNECTION_TYPE.WIFI || connType == CONNECTION_TYPE.USB || connType == CONNECTION_TYPE.QPST)
+            if (connType == CONNECTION_TYPE.CT_DIAG_MSM || connType == CONNECTION_TYPE.CT_HID_WHS)
             {
                 return true;
             }
@@ -161,7 +161,7 @@ namespace QACTLib
                 System.Windows.MessageBox.Show(result.Message, "Error!");
                 // On this synchronous failure path the connect profiling is stopped here.
                 // Otherwise it is stopped at the end of the completion handler.
-                PerformanceProfiler.Instance.Stop(ACTION.ACT_CONNECT_DEVICE);
+                PerformanceProfiler.Instance.Stop(ACTION.Connection);
                 return false;
             }
             return true;
@@ -435,7 +435,7 @@ namespace QACTLib
             // This runs on every path, including success, so that the framework always gets a
             // completion signal and the profiler is stopped exactly once per event.
             this.OnlineConnectionComplete(null);
-            PerformanceProfiler.Instance.Stop(ACTION.ACT_CONNECT_DEVICE);
+            PerformanceProfiler.Instance.Stop(ACTION.Connection);
         }
 
         /// <summary>

@@ -155,7 +155,7 @@ namespace QACT_v3
                 // on a path.
                 for (pModel = curTreeNodeModel as TreeViewModel; pModel != null; pModel = pModel.Parent)
                 {
-                    if (((TreeViewModel)pModel).NodeType == TABLE_INDEX.TABLE_INDEX_NONE)
+                    if (((TreeViewModel)pModel).NodeType == TABLE_INDEX.UNKNOWN)
                     {
                         tblID = pModel.IDs.IdxValueList[0];
                         break;
@@ -167,17 +167,17 @@ namespace QACT_v3
                         {
                             selectedPrmryIndicesTypeValueDic.Add(TABLE_INDEX.FREQ_TYPE, pModel.IDs.IdxValueList[1]);
                         }
-                        if (((TreeViewModel)pModel).NodeType == TABLE_INDEX.OEM_MODULE_TYPE && (pModel.IDs.IdxValueList.Length > 1))
+                        if (((TreeViewModel)pModel).NodeType == TABLE_INDEX.MODULE_TYPE && (pModel.IDs.IdxValueList.Length > 1))
                         {
-                            selectedPrmryIndicesTypeValueDic.Add(TABLE_INDEX.OEM_INSTANCE_ID, pModel.IDs.IdxValueList[1]);
+                            selectedPrmryIndicesTypeValueDic.Add(TABLE_INDEX.INSTANCE, pModel.IDs.IdxValueList[1]);
                         }
                     }
                     else
                     {
                         selectedScndryIndicesTypeValueDic.Add(((TreeViewModel)pModel).NodeType, pModel.IDs.IdxValueList[0]);
-                        if (((TreeViewModel)pModel).NodeType == TABLE_INDEX.OEM_MODULE_TYPE && (pModel.IDs.IdxValueList.Length > 1))
+                        if (((TreeViewModel)pModel).NodeType == TABLE_INDEX.MODULE_TYPE && (pModel.IDs.IdxValueList.Length > 1))
                         {
-                            selectedScndryIndicesTypeValueDic.Add(TABLE_INDEX.OEM_INSTANCE_ID, pModel.IDs.IdxValueList[1]);
+                            selectedScndryIndicesTypeValueDic.Add(TABLE_INDEX.INSTANCE, pModel.IDs.IdxValueList[1]);
                         }
                     }
 
@@ -189,11 +189,11 @@ namespace QACT_v3
                             selectedIndicesTypeValueDic.Add(TABLE_INDEX.FREQ_TYPE, pModel.IDs.IdxValueList[1]);
                         }
                     }
-                    else if (((TreeViewModel)pModel).NodeType == TABLE_INDEX.OEM_MODULE_TYPE)
+                    else if (((TreeViewModel)pModel).NodeType == TABLE_INDEX.MODULE_TYPE)
                     {
                         if (pModel.IDs.IdxValueList.Length > 1)
                         {
-                            selectedIndicesTypeValueDic.Add(TABLE_INDEX.OEM_INSTANCE_ID, pModel.IDs.IdxValueList[1]);
+                            selectedIndicesTypeValueDic.Add(TABLE_INDEX.INSTANCE, pModel.IDs.IdxValueList[1]);
                         }
                     }
                 }
@@ -202,7 +202,7 @@ namespace QACT_v3
                 // TryGetValue leaves this null for a table without layout info, and the next line
                 // needs it to be present.
                 m_layoutInfo.Tbl_IndicesInfo.TryGetValue(tblID, out tblLayoutInfo);
-                bool hasMdlInstnIdInfoInNavVw = tblLayoutInfo.NavViewIndicesInfoList.Find(item => item.Type == TABLE_INDEX.OEM_INSTANCE_ID) != null;
+                bool hasMdlInstnIdInfoInNavVw = tblLayoutInfo.NavViewIndicesInfoList.Find(item => item.Type == TABLE_INDEX.INSTANCE) != null;
 
                 IndexLayoutInfo nextLevelIndxInfoShouldInView = null;
                 bool isLeafNode = false;
@@ -239,7 +239,7 @@ namespace QACT_v3
                 if (nextLevelIndxInfoShouldInView != null)
                 {
                     List<uint> advancedOnlyModuleList = new List<uint>();
-                    if (nextLevelIndxInfoShouldInView.Type == TABLE_INDEX.OEM_MODULE_TYPE)
+                    if (nextLevelIndxInfoShouldInView.Type == TABLE_INDEX.MODULE_TYPE)
                     {
                         // The advanced-only list is fetched only for a module level; for other
                         // levels it stays empty and never filters anything.
@@ -256,11 +256,11 @@ namespace QACT_v3
                     int instanceIdIndex;
                     // The instance-ID field exists only when GetIndexSequence succeeds;
                     // instanceIdIndex is used only in that case.
-                    bool isInstnceIdFldExisting = calDataTable.TableDefinition.GetIndexSequence(TABLE_INDEX.OEM_INSTANCE_ID, out isInstanceIdInPrimaryIndexFld, out instanceIdIndex) == QSM_RESULT.SUCCESS;
+                    bool isInstnceIdFldExisting = calDataTable.TableDefinition.GetIndexSequence(TABLE_INDEX.INSTANCE, out isInstanceIdInPrimaryIndexFld, out instanceIdIndex) == QSM_RESULT.SUCCESS;
                     int oemModuleTypeSeq;
                     bool isOEMModuleIndexField;
                     // oemModuleTypeSeq is used only when the instance-ID field exists.
-                    calDataTable.TableDefinition.GetIndexSequence(TABLE_INDEX.OEM_MODULE_TYPE, out isOEMModuleIndexField, out oemModuleTypeSeq);
+                    calDataTable.TableDefinition.GetIndexSequence(TABLE_INDEX.MODULE_TYPE, out isOEMModuleIndexField, out oemModuleTypeSeq);
                     // Distinct value sets still present in the data for this level; the removal
                     // step below compares the children against them.
                     List<List<uint>> tableData = new List<List<uint>>();
@@ -307,12 +307,12 @@ namespace QACT_v3
                                         displayText += "&" + GetIndexName(TABLE_INDEX.FREQ_TYPE, freqVal);
                                     }
                                 }
-                                else if (nextLevelIndxInfoShouldInView.Type == TABLE_INDEX.OEM_MODULE_TYPE)
+                                else if (nextLevelIndxInfoShouldInView.Type == TABLE_INDEX.MODULE_TYPE)
                                 {
                                     bool isOemInstnIndxExist = false;
                                     foreach (TABLE_INDEX_INFO tmpPrmryIndxInfo in calDataTable.TableDefinition.PrimaryIndicesType)
                                     {
-                                        if (tmpPrmryIndxInfo.TableIndex == TABLE_INDEX.OEM_INSTANCE_ID)
+                                        if (tmpPrmryIndxInfo.TableIndex == TABLE_INDEX.INSTANCE)
                                         {
                                             isOemInstnIndxExist = true;
                                             break;
@@ -326,7 +326,7 @@ namespace QACT_v3
                                         newRowData.Add(instanceIdVal);
                                         if (SHOW_INSTANCE_ID_FOR_ALL_MODULES)
                                         {
-                                            displayText += "&" + GetIndexName(TABLE_INDEX.OEM_INSTANCE_ID, instanceIdVal);
+                                            displayText += "&" + GetIndexName(TABLE_INDEX.INSTANCE, instanceIdVal);
                                         }
                                     }                                    
                                 }
@@ -395,7 +395,7 @@ namespace QACT_v3
                                 Indices fullIndices;
                                 calDataTable.TableDefinition.MergePrimaryAndSecondaryToIndices(primaryIndices, calDataSecondaryIndices, out fullIndices);
 
-                                if (nextLevelIndxInfoShouldInView.Type == TABLE_INDEX.OEM_MODULE_TYPE)
+                                if (nextLevelIndxInfoShouldInView.Type == TABLE_INDEX.MODULE_TYPE)
                                 {
                                     uint moduleID = calDataSecondaryIndices.IdxValueList[nextLevelIndxInfoShouldInView.Seq];
                                     // In basic mode, modules on the advanced-only list are
@@ -436,7 +436,7 @@ namespace QACT_v3
                                     // GetModuleName returns one, otherwise the index name, with
                                     // "_" and the instance ID appended when that is enabled; a
                                     // name "X" with instance 2 gives "X_2".
-                                    if ((nextLevelIndxInfoShouldInView.Type == TABLE_INDEX.OEM_MODULE_TYPE) 
+                                    if ((nextLevelIndxInfoShouldInView.Type == TABLE_INDEX.MODULE_TYPE) 
                                         && (isInstnceIdFldExisting != false))
                                     {
                                         string tmpModuleName = GetModuleName(tblID, fullIndices);
@@ -473,7 +473,7 @@ namespace QACT_v3
                                         // already exists, for instance after the instance-ID
                                         // display setting changed, it takes the new text before
                                         // the node is added.
-                                        if (nextLevelIndxInfoShouldInView.Type == TABLE_INDEX.OEM_MODULE_TYPE && isInstnceIdFldExisting)
+                                        if (nextLevelIndxInfoShouldInView.Type == TABLE_INDEX.MODULE_TYPE && isInstnceIdFldExisting)
                                         {
                                             TreeViewModel existingChild = curTreeNodeModel.GetAChildViewModel(newTableViewModel.IDs);
                                             if (existingChild != null)
@@ -586,7 +586,7 @@ namespace QACT_v3
                         IndicesList tableIndices = new IndicesList(new uint[] { tblID });
                         // TABLE_INDEX_NONE marks the root, which is where the upward walks stop;
                         // the node's only value is the table ID.
-                        tableViewModel = new TreeViewModel("TABLE_" + tableName, tableIndices, null, TABLE_INDEX.TABLE_INDEX_NONE, true);
+                        tableViewModel = new TreeViewModel("TABLE_" + tableName, tableIndices, null, TABLE_INDEX.UNKNOWN, true);
                         tableViewModel.NodeExpandOrCollapsed += NodeExpandOrCollapsed;
                         bool isInserted = false;
                         // Insertion keeps the list ordered by display text using culture-aware
@@ -632,7 +632,7 @@ namespace QACT_v3
                 // secondary nodes.
                 for (INavigationNodeViewModel pModel = tvModel as TreeViewModel; pModel != null; pModel = pModel.Parent)
                 {
-                    if (((TreeViewModel)pModel).NodeType == TABLE_INDEX.TABLE_INDEX_NONE)
+                    if (((TreeViewModel)pModel).NodeType == TABLE_INDEX.UNKNOWN)
                     {
                         tblID = pModel.IDs.IdxValueList[0];
                         break;
@@ -649,9 +649,9 @@ namespace QACT_v3
                     else
                     {
                         selectedScndryIndicesTypeValueDic.Add(((TreeViewModel)pModel).NodeType, pModel.IDs.IdxValueList[0]);
-                        if (((TreeViewModel)pModel).NodeType == TABLE_INDEX.OEM_MODULE_TYPE && (pModel.IDs.IdxValueList.Length > 1))
+                        if (((TreeViewModel)pModel).NodeType == TABLE_INDEX.MODULE_TYPE && (pModel.IDs.IdxValueList.Length > 1))
                         {
-                            selectedScndryIndicesTypeValueDic.Add(TABLE_INDEX.OEM_INSTANCE_ID, pModel.IDs.IdxValueList[1]);
+                            selectedScndryIndicesTypeValueDic.Add(TABLE_INDEX.INSTANCE, pModel.IDs.IdxValueList[1]);
                         }
                     }
 
@@ -663,18 +663,18 @@ namespace QACT_v3
                             selectedIndicesTypeValueDic.Add(TABLE_INDEX.FREQ_TYPE, pModel.IDs.IdxValueList[1]);
                         }
                     }
-                    else if (((TreeViewModel)pModel).NodeType == TABLE_INDEX.OEM_MODULE_TYPE)
+                    else if (((TreeViewModel)pModel).NodeType == TABLE_INDEX.MODULE_TYPE)
                     {
                         if (pModel.IDs.IdxValueList.Length > 1)
                         {
-                            selectedIndicesTypeValueDic.Add(TABLE_INDEX.OEM_INSTANCE_ID, pModel.IDs.IdxValueList[1]);
+                            selectedIndicesTypeValueDic.Add(TABLE_INDEX.INSTANCE, pModel.IDs.IdxValueList[1]);
                         }
                     }
                 }
 
                 IndicesLayoutInfo tblLayoutInfo = null;
                 m_layoutInfo.Tbl_IndicesInfo.TryGetValue(tblID, out tblLayoutInfo);
-                bool hasMdlInstnIdInfoInNavVw = tblLayoutInfo.NavViewIndicesInfoList.Find(item => item.Type == TABLE_INDEX.OEM_INSTANCE_ID) != null;
+                bool hasMdlInstnIdInfoInNavVw = tblLayoutInfo.NavViewIndicesInfoList.Find(item => item.Type == TABLE_INDEX.INSTANCE) != null;
 
                 IndexLayoutInfo nextLevelIndxInfoShouldInView = null;
                 bool isOEMModuleTypeLeafNode = false;
@@ -707,7 +707,7 @@ namespace QACT_v3
                 if (nextLevelIndxInfoShouldInView != null)
                 {
                     List<uint> advancedOnlyModuleList = new List<uint>();
-                    if (nextLevelIndxInfoShouldInView.Type == TABLE_INDEX.OEM_MODULE_TYPE)
+                    if (nextLevelIndxInfoShouldInView.Type == TABLE_INDEX.MODULE_TYPE)
                     {
                         GetAdvancedOnlyModules(tblID, selectedIndicesTypeValueDic, ref advancedOnlyModuleList);
                     }
@@ -740,11 +740,11 @@ namespace QACT_v3
 
                 bool isInstanceIdInPrimaryIndexFld;
                 int instanceIdIndex;
-                bool isInstnceIdFldExisting = calDataTable.TableDefinition.GetIndexSequence(TABLE_INDEX.OEM_INSTANCE_ID, out isInstanceIdInPrimaryIndexFld, out instanceIdIndex) == QSM_RESULT.SUCCESS;
+                bool isInstnceIdFldExisting = calDataTable.TableDefinition.GetIndexSequence(TABLE_INDEX.INSTANCE, out isInstanceIdInPrimaryIndexFld, out instanceIdIndex) == QSM_RESULT.SUCCESS;
 
                 bool isOEMModuleTypeInPrimaryIndexFld;
                 int oemModuleTypeSeq;
-                calDataTable.TableDefinition.GetIndexSequence(TABLE_INDEX.OEM_MODULE_TYPE, out isOEMModuleTypeInPrimaryIndexFld, out oemModuleTypeSeq);
+                calDataTable.TableDefinition.GetIndexSequence(TABLE_INDEX.MODULE_TYPE, out isOEMModuleTypeInPrimaryIndexFld, out oemModuleTypeSeq);
 
                 if (nextLevelIndexInfoShouldInNavView.IsPrimary) // primary indices
                 {
@@ -789,7 +789,7 @@ namespace QACT_v3
                             
                             if (isInstnceIdFldExisting)
                             {
-                                if (nextLevelIndexInfoShouldInNavView.Type == TABLE_INDEX.OEM_MODULE_TYPE)
+                                if (nextLevelIndexInfoShouldInNavView.Type == TABLE_INDEX.MODULE_TYPE)
                                 {
                                     // The instance ID is read from the position right after the
                                     // module type. It becomes the node's second value, and the
@@ -833,7 +833,7 @@ namespace QACT_v3
                         {
                             Indices indices;
                             calDataTable.TableDefinition.MergePrimaryAndSecondaryToIndices(curIndices, calDataSecondaryIndices, out indices);
-                            if (nextLevelIndexInfoShouldInNavView.Type == TABLE_INDEX.OEM_MODULE_TYPE)
+                            if (nextLevelIndexInfoShouldInNavView.Type == TABLE_INDEX.MODULE_TYPE)
                             {
                                 uint tmpMdlTypeVal = calDataSecondaryIndices.IdxValueList[nextLevelIndexInfoShouldInNavView.Seq];
                                 if (m_isBasicMode && advancedOnlyModuleList.Contains(tmpMdlTypeVal))
@@ -870,7 +870,7 @@ namespace QACT_v3
                                 IndicesList newIndices;
                                 // Same node shape as on refresh: [module, instance] with the
                                 // module name as text when available, otherwise just [value].
-                                if (nextLevelIndexInfoShouldInNavView.Type == TABLE_INDEX.OEM_MODULE_TYPE && isInstnceIdFldExisting != false)
+                                if (nextLevelIndexInfoShouldInNavView.Type == TABLE_INDEX.MODULE_TYPE && isInstnceIdFldExisting != false)
                                 {
                                     string tmpModuleName = GetModuleName(tblID, indices);
                                     if (!string.IsNullOrEmpty(tmpModuleName))
@@ -884,7 +884,7 @@ namespace QACT_v3
                                     // read from this row.
                                     if (isInstanceIdInPrimaryIndexFld)
                                     {
-                                        tmpInstanceId = selectedPrmryIndicesTypeValueDic[TABLE_INDEX.OEM_INSTANCE_ID];
+                                        tmpInstanceId = selectedPrmryIndicesTypeValueDic[TABLE_INDEX.INSTANCE];
                                     }
                                     else
                                     {

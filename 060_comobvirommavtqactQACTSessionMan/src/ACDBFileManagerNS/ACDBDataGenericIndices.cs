@@ -29,7 +29,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS
         /// device table in LUT file.
         /// </summary>
         /// <param name="idxValueList"> List of 32bit values</param>
-        public PrimaryIndices(uint[] idxValueList)
+        public PrimaryIndices(params uint[] idxValueList)
         {
             // Copies the input, so later changes to the caller's array do not move the key. A null
             // argument throws.
@@ -327,7 +327,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS
         /// data offset to be set will be done after reading the chunk.
         /// </summary>
         /// <param name="secIdx"></param>
-        public SecondaryIndices(UInt32[] secIdx)
+        public SecondaryIndices(params UInt32[] secIdx)
         {
             m_idxValueList = new System.Collections.Generic.List<uint>(secIdx).ToArray();
             // DataOffset stays 0 until it is set after the chunk is read.

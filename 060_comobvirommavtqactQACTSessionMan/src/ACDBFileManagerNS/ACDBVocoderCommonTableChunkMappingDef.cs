@@ -283,7 +283,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS
                     // share the same content or data offset.
                     cdftMap.UpdateReferenceCount(currentRow.CdftOffset);
                     cdotMap.UpdateReferenceCount(currentRow.CdotOffset);
-                    List<CdftCdotData> lstCdftcdotData = GetCdftCdotListForLutChunk(tDef, currentRow, accessor1, accessor2);
+                    IEnumerable<CdftCdotData> lstCdftcdotData = GetCdftCdotListForLutChunk(tDef, currentRow, accessor1, accessor2);
                     foreach (CdftCdotData cdftCdotItr in lstCdftcdotData)
                     {
                         uint[] cdftIds = cdftCdotItr.CdftIds;

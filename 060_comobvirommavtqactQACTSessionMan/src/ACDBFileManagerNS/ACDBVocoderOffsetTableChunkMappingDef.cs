@@ -236,7 +236,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS
                 bool isPrimaryIdx = false;
                 int seqNum = int.MinValue;
                 uint volIdxVal = 0;
-                if (tDef.GetIndexSequence(TABLE_INDEX.VOC_VOL_STEP, out isPrimaryIdx, out seqNum) == ResultCode.SUCCESS)
+                if (tDef.GetIndexSequence(TABLE_INDEX.VOC_VOL_STEP, out isPrimaryIdx, out seqNum) == QSM_RESULT.SUCCESS)
                 {
                     hasVocVolIdx = true;
                     if (isPrimaryIdx)

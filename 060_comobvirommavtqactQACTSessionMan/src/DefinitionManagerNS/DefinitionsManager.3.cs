@@ -155,7 +155,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                                     List<ModuleSequenceInfo> moduleSequenceList = new List<ModuleSequenceInfo>();
                                     foreach (uint module in msi)
                                     {
-                                        moduleSequenceList.Add(new ModuleSequenceInfo(module));
+                                        moduleSequenceList.Add(new ModuleSequenceInfo(module, null, null));
                                     }
                                     topology.UpdateBlockListSequence(moduleSequenceList);
                                 }
@@ -173,7 +173,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                                 List<ModuleSequenceInfo> moduleSequenceList = new List<ModuleSequenceInfo>();
                                 foreach (uint module in msi)
                                 {
-                                    moduleSequenceList.Add(new ModuleSequenceInfo(module));
+                                    moduleSequenceList.Add(new ModuleSequenceInfo(module, null, null));
                                 }
                                 topology.UpdateBlockListSequence(moduleSequenceList);
                             }

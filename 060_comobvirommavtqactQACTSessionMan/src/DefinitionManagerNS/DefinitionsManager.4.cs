@@ -634,7 +634,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                             break;
                         }
                     }
-                    result = GetParamList((DSP_TYPE)procId.Value, moduleId, out paramIdList, ABDefinitionInputType.MODULE, IsBlockDefinition_InsteadModuleDefinition: false);
+                    result = GetParamList((DSP_TYPE)procId.Value, moduleId, out paramIdList, ABDefinitionInputType.MODULE);
                 }
 
                 if (result.Code == QSM_RESULT.SUCCESS)

@@ -121,7 +121,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                     }
                     else
                     {
-                        topoList = txDevInfo.GetPropertyData((uint)(DEVICE_PROPERTY.DEVICE_PROP_AUDIO_TOPOLOGY_LSM_LIST)) as AudioTopologyList;
+                        topoList = txDevInfo.GetPropertyData(ACDBV3DevicePropertyPIDS.LSM_TOPID_V2) as AudioTopologyList;
                     }
 
                     int moduleTypeIdxInSeq = 0;
@@ -173,7 +173,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                     }
                     else
                     {
-                        topoList = txDevInfo.GetPropertyData((uint)(DEVICE_PROPERTY.DEVICE_PROP_AUDIO_TOPOLOGY_LSM_LIST)) as AudioTopologyList;
+                        topoList = txDevInfo.GetPropertyData(ACDBV3DevicePropertyPIDS.LSM_TOPID_V2) as AudioTopologyList;
                     }
 
                     int moduleTypeIdxInSeq = 0;
@@ -215,7 +215,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                 {
                     // The front-end topology is tried first and the V2 form only when it is
                     // absent; with neither, nothing is added for this table.
-                    AbstractTopology topology = txDevInfo.GetAfeTopology();
+                    VoiceTopology topology = txDevInfo.GetAfeTopology();
                     if (topology == null)
                     {
                         topology = txDevInfo.GetAfeTopologyV2();
@@ -400,7 +400,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
             AudioTopologyList topoList = null;
 
             if (voiceTopology == null)
-                topoList = (AudioTopologyList)(txDevInfo.GetPropertyData((uint)(DEVICE_PROPERTY.DEVICE_PROP_AUDIO_TOPOLOGY_LSM_LIST)));
+                topoList = (AudioTopologyList)(txDevInfo.GetPropertyData(ACDBV3DevicePropertyPIDS.LSM_TOPID_V2));
             else
             {
                 topoList = new AudioTopologyList();

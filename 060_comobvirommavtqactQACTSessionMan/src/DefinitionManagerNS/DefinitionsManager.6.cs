@@ -70,18 +70,18 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
             // is part of the direction, because reading it for TX alone would need a list that may
             // be null.
             if (txModuleList == null)
-                returnStatus = GetVocoderTableModuleList(global::obviro.mm.avt.UtilityLib.Enums.AREA.TX, txTopoInfo.TopologyId, out txModuleList);
+                returnStatus = GetVocoderTableModuleList(global::obviro.mm.avt.UtilityLib.Enums.AREA.VOICE_COPP_TX, txTopoInfo.TopologyId, out txModuleList);
             if (rxModuleList == null && direction != ResourcesLibrary.DIRECTION.TX)
-                returnStatus = GetVocoderTableModuleList(global::obviro.mm.avt.UtilityLib.Enums.AREA.RX, rxTopoInfo.TopologyId, out rxModuleList);
+                returnStatus = GetVocoderTableModuleList(global::obviro.mm.avt.UtilityLib.Enums.AREA.VOICE_COPP_RX, rxTopoInfo.TopologyId, out rxModuleList);
             if (direction != ResourcesLibrary.DIRECTION.TX)
             {
-                txCount += rxModuleList[VOCODER_MODULE_TYPE.VOCODER_DEPENDANT].Count + rxModuleList[VOCODER_MODULE_TYPE.VOLUME_DEPENDANT].Count;
-                rxCount += rxModuleList[VOCODER_MODULE_TYPE.VOCODER_DEPENDANT].Count + rxModuleList[VOCODER_MODULE_TYPE.COMMON].Count;
+                txCount += rxModuleList[VOCODER_MODULE_TYPE.DYNAMIC].Count + rxModuleList[VOCODER_MODULE_TYPE.VOLUME].Count;
+                rxCount += rxModuleList[VOCODER_MODULE_TYPE.DYNAMIC].Count + rxModuleList[VOCODER_MODULE_TYPE.STATIC].Count;
             }
             if (direction != ResourcesLibrary.DIRECTION.RX)
             {
-                txCount += txModuleList[VOCODER_MODULE_TYPE.VOCODER_DEPENDANT].Count + txModuleList[VOCODER_MODULE_TYPE.VOLUME_DEPENDANT].Count;
-                rxCount += txModuleList[VOCODER_MODULE_TYPE.VOCODER_DEPENDANT].Count + txModuleList[VOCODER_MODULE_TYPE.COMMON].Count;
+                txCount += txModuleList[VOCODER_MODULE_TYPE.DYNAMIC].Count + txModuleList[VOCODER_MODULE_TYPE.VOLUME].Count;
+                rxCount += txModuleList[VOCODER_MODULE_TYPE.DYNAMIC].Count + txModuleList[VOCODER_MODULE_TYPE.STATIC].Count;
             }
 
             XmlNode vocoderDefNode = null;
@@ -116,7 +116,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                     // Volume Dependant indices
                     //
 
-                    VOCODER_MODULE_TYPE vocoderModuleType = VOCODER_MODULE_TYPE.VOLUME_DEPENDANT;
+                    VOCODER_MODULE_TYPE vocoderModuleType = VOCODER_MODULE_TYPE.VOLUME;
                     foreach (List<uint> list in rxDependantIndicesList[vocoderModuleType])
                     {
                         for (uint k = 0; k < volumeInfo.VolumeLevel; k++)
@@ -133,7 +133,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                     // throw here.
                     rxDependantIndicesList[vocoderModuleType] = rxVolumeIndicesList[vocoderModuleType];
 
-                    vocoderModuleType = VOCODER_MODULE_TYPE.VOCODER_DEPENDANT;
+                    vocoderModuleType = VOCODER_MODULE_TYPE.DYNAMIC;
 
                     //
                     //Fill in 0xffffffff for sampling frequency to vocoder dependent tble indices
@@ -236,18 +236,18 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                     if ((tableDefinition.TableID == 24) ||
                         (tableDefinition.TableID == 47))
                     {
-                        if (tX.ContainsKey(VOCODER_MODULE_TYPE.COMMON))
+                        if (tX.ContainsKey(VOCODER_MODULE_TYPE.STATIC))
                         {
-                            foreach (List<uint> commonIds in tX[VOCODER_MODULE_TYPE.COMMON])
+                            foreach (List<uint> commonIds in tX[VOCODER_MODULE_TYPE.STATIC])
                             {
                                 List<uint> newSecodaryIndicesList = new List<uint>(list.IdxValueList);
                                 newSecodaryIndicesList.AddRange(commonIds);
                                 newSecondaryIndices.Add(new SecondaryIndices(newSecodaryIndicesList.ToArray()));
                             }
                         }
-                        if (rX.ContainsKey(VOCODER_MODULE_TYPE.COMMON))
+                        if (rX.ContainsKey(VOCODER_MODULE_TYPE.STATIC))
                         {
-                            foreach (List<uint> commonIds in rX[VOCODER_MODULE_TYPE.COMMON])
+                            foreach (List<uint> commonIds in rX[VOCODER_MODULE_TYPE.STATIC])
                             {
                                 List<uint> newSecodaryIndicesList = new List<uint>(list.IdxValueList);
                                 newSecodaryIndicesList.AddRange(commonIds);
@@ -258,9 +258,9 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                     else if (tableDefinition.TableID == 23 ||
                         tableDefinition.TableID == 46)
                     {
-                        if (rX.ContainsKey(VOCODER_MODULE_TYPE.VOLUME_DEPENDANT))
+                        if (rX.ContainsKey(VOCODER_MODULE_TYPE.VOLUME))
                         {
-                            foreach (List<uint> volumeIds in rX[VOCODER_MODULE_TYPE.VOLUME_DEPENDANT])
+                            foreach (List<uint> volumeIds in rX[VOCODER_MODULE_TYPE.VOLUME])
                             {
                                 // With custom combinations on, generated rows whose fifth index is
                                 // 2, 3 or 4 are skipped, because the custom lists below supply
@@ -282,7 +282,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                             {
                                 for (uint volumeIdx = 0; volumeIdx < volumeInfo.VolumeLevel; volumeIdx++)
                                 {
-                                    foreach (uint moduleId in rxModuleList[VOCODER_MODULE_TYPE.VOLUME_DEPENDANT])
+                                    foreach (uint moduleId in rxModuleList[VOCODER_MODULE_TYPE.VOLUME])
                                     {
                                         List<uint> newSecodaryIndicesList = new List<uint>(list.IdxValueList);
                                         newSecodaryIndicesList.Add(combination.NWID);
@@ -300,9 +300,9 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                     }
                     // The order TX, then RX, sets the order of rows in the output for each old
                     // index.
-                    if (tX.ContainsKey(VOCODER_MODULE_TYPE.VOCODER_DEPENDANT))
+                    if (tX.ContainsKey(VOCODER_MODULE_TYPE.DYNAMIC))
                     {
-                        foreach (List<uint> vocoderIds in tX[VOCODER_MODULE_TYPE.VOCODER_DEPENDANT])
+                        foreach (List<uint> vocoderIds in tX[VOCODER_MODULE_TYPE.DYNAMIC])
                         {
                             if ((!customCombListEnabled) || ((vocoderIds[4] != 2) && (vocoderIds[4] != 3) && (vocoderIds[4] != 4)))
                             {
@@ -317,7 +317,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                             {
                                 foreach (UsecaseCombination combination in listTXCustomComb)
                                 {
-                                    foreach (uint voModuleId in txModuleList[VOCODER_MODULE_TYPE.VOCODER_DEPENDANT])
+                                    foreach (uint voModuleId in txModuleList[VOCODER_MODULE_TYPE.DYNAMIC])
                                     {
                                         List<uint> moduleSpecficNewSecondaryIndicesList = new List<uint>(list.IdxValueList);
                                         moduleSpecficNewSecondaryIndicesList.Add(combination.NWID);
@@ -336,9 +336,9 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                             }
                         }
                     }
-                    if (rX.ContainsKey(VOCODER_MODULE_TYPE.VOCODER_DEPENDANT))
+                    if (rX.ContainsKey(VOCODER_MODULE_TYPE.DYNAMIC))
                     {
-                        foreach (List<uint> vocoderIds in rX[VOCODER_MODULE_TYPE.VOCODER_DEPENDANT])
+                        foreach (List<uint> vocoderIds in rX[VOCODER_MODULE_TYPE.DYNAMIC])
                         {
                             if ((!customCombListEnabled) || ((vocoderIds[4] != 2) && (vocoderIds[4] != 3) && (vocoderIds[4] != 4)))
                             {
@@ -353,7 +353,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                             {
                                 foreach (UsecaseCombination combination in listRXCustomComb)
                                 {
-                                    foreach (uint moduleId in rxModuleList[VOCODER_MODULE_TYPE.VOCODER_DEPENDANT])
+                                    foreach (uint moduleId in rxModuleList[VOCODER_MODULE_TYPE.DYNAMIC])
                                     {
                                         List<uint> moduleSpecficNewSecondaryIndicesList = new List<uint>(list.IdxValueList);
                                         moduleSpecficNewSecondaryIndicesList.Add(combination.NWID);
@@ -396,9 +396,9 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
             // All three keys are always present and start empty, so callers can index any type
             // without a missing-key error, even when no topology is found.
             moduleList = new Dictionary<VOCODER_MODULE_TYPE, List<uint>>();
-            moduleList.Add(VOCODER_MODULE_TYPE.VOCODER_DEPENDANT, new List<uint>());
-            moduleList.Add(VOCODER_MODULE_TYPE.COMMON, new List<uint>());
-            moduleList.Add(VOCODER_MODULE_TYPE.VOLUME_DEPENDANT, new List<uint>());
+            moduleList.Add(VOCODER_MODULE_TYPE.DYNAMIC, new List<uint>());
+            moduleList.Add(VOCODER_MODULE_TYPE.STATIC, new List<uint>());
+            moduleList.Add(VOCODER_MODULE_TYPE.VOLUME, new List<uint>());
 
             TopologyDefinition topoDef = null;
             // A missing topology leaves the lists empty, and the method still reports success.
@@ -473,15 +473,15 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                             // combinations but are dropped.
                             if (node.Name.Equals("Common"))
                             {
-                                modulesList.Add(VOCODER_MODULE_TYPE.COMMON, allCombinations);
+                                modulesList.Add(VOCODER_MODULE_TYPE.STATIC, allCombinations);
                             }
                             else if (node.Name.Equals("VocoderDependant"))
                             {
-                                modulesList.Add(VOCODER_MODULE_TYPE.VOCODER_DEPENDANT, allCombinations);
+                                modulesList.Add(VOCODER_MODULE_TYPE.DYNAMIC, allCombinations);
                             }
                             else if (node.Name.Equals("Volume"))
                             {
-                                modulesList.Add(VOCODER_MODULE_TYPE.VOLUME_DEPENDANT, allCombinations);
+                                modulesList.Add(VOCODER_MODULE_TYPE.VOLUME, allCombinations);
                             }
                         }
                     }

@@ -172,14 +172,14 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                 // Either lookup form succeeding counts as the module being defined. The down-mix
                 // module takes priority over the surround module, and both apply only to
                 // configurations of two or more channels.
-                if ((m_XMLPredefContextMap.GetADSPModuleDefinition(downMixModuleID, out downMixModuleName) == CalibrationStrength.Success ||
-                    m_XMLPredefContextMap.GetADSPModuleDefinition(downMixModuleID, false, out downMixModule) == CalibrationStrength.Success) &&
+                if ((m_XMLPredefContextMap.GetADSPModuleDefinition(downMixModuleID, out downMixModuleName) == QSM_RESULT.SUCCESS ||
+                    m_XMLPredefContextMap.GetADSPModuleDefinition(downMixModuleID, false, out downMixModule) == QSM_RESULT.SUCCESS) &&
                     (channelConfig >= 2))
                 {
                     moduleList.Add(downMixModuleID);
                 }
-                else if ((m_XMLPredefContextMap.GetADSPModuleDefinition(RXAFESurroundChannel, out downMixModuleName) == CalibrationStrength.Success ||
-                         m_XMLPredefContextMap.GetADSPModuleDefinition(RXAFESurroundChannel, false, out downMixModule) == CalibrationStrength.Success) &&
+                else if ((m_XMLPredefContextMap.GetADSPModuleDefinition(RXAFESurroundChannel, out downMixModuleName) == QSM_RESULT.SUCCESS ||
+                         m_XMLPredefContextMap.GetADSPModuleDefinition(RXAFESurroundChannel, false, out downMixModule) == QSM_RESULT.SUCCESS) &&
                          (channelConfig >= 2))
                 {
                     moduleList.Add(RXAFESurroundChannel);
@@ -217,7 +217,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
             {
                 // The first AFE topology getter is preferred and the V2 getter is used only when
                 // it returns null. With neither, this table has nothing to add.
-                AudioTopology afetopo = txDevInfo.GetAfeTopology();
+                VoiceTopology afetopo = txDevInfo.GetAfeTopology();
                 if (afetopo == null)
                 {
                     afetopo = txDevInfo.GetAfeTopologyV2();
@@ -640,7 +640,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                     // The BWE FIR module is added only when its definition is known to the
                     // predefined context map.
                     if ((tableDefinition.TableID == (uint)ACDBID.ADSP_PP_TOPO_PIP_TABLE_ID) &&
-                        ((m_XMLPredefContextMap.GetADSPModuleDefinition(BWE_FIR_ID, out AANCModuleName) == CalibrationStrength.Success)))
+                        ((m_XMLPredefContextMap.GetADSPModuleDefinition(BWE_FIR_ID, out AANCModuleName) == QSM_RESULT.SUCCESS)))
                     {
                         moduleList.Add(BWE_FIR_ID);
                     }

@@ -71,7 +71,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
             {
                 instanceList.AddRange(from item in topologyDef.ModuleList
                                       where item.ModuleId == mID
-                                      select item.InstanceId.Value);
+                                      select (uint)item.InstanceId.Value);
             }
             return result.Code;
         }
@@ -203,7 +203,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
             return GenerateCombinationsToAdd(acdbFileManger, deviceInfo, (DeviceProperties)null, glblProperties, tableDefinition, out newIndices);
         }
 
-        internal QSMResult GetVolumeModuleType(uint MID, uint TableID, ref VOLUME_MODULE_TYPE volumeModuleType)
+        internal QSMResult GetVolumeModuleType(uint MID, uint TableID, ref global::obviro.mm.avt.FeaturePluginHost.VOLUME_MODULE_TYPE volumeModuleType)
         {
             QSM_RESULT result = QSM_RESULT.ERROR_UNKNOWN;
             result = m_XMLPredefContextMap.GetVolumeModuleType(MID, TableID, ref volumeModuleType);

@@ -292,7 +292,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
             if (!indices.IndicesList.ContainsKey(TABLE_INDEX.MODULE)
                    || !indices.IndicesList.ContainsKey(TABLE_INDEX.INSTANCE))
             {
-                procId = (UInt16)PROCESSOR_NAME.MDSP;
+                procId = (UInt16)global::obviro.mm.avt.UtilityLib.Enums.DSP_TYPE.MDSP;
                 result.LogSuccess();
                 return result;
             }
@@ -429,7 +429,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                 default:
                     // Any unlisted table falls back to MDSP with success, the same as a table that
                     // lacks module or instance indices.
-                    procId = (UInt16)PROCESSOR_NAME.MDSP;
+                    procId = (UInt16)global::obviro.mm.avt.UtilityLib.Enums.DSP_TYPE.MDSP;
                     result.LogSuccess();
                     break;
             }
@@ -457,7 +457,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
             // success, as in the keyed variant.
             if (moduleIdIdx == -1 || instanceIdIdx == -1)
             {
-                procId = (UInt16)PROCESSOR_NAME.MDSP;
+                procId = (UInt16)global::obviro.mm.avt.UtilityLib.Enums.DSP_TYPE.MDSP;
                 result.LogSuccess();
                 return result;
             }
@@ -588,7 +588,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                     break;
 
                 default:
-                    procId = (UInt16)PROCESSOR_NAME.MDSP;
+                    procId = (UInt16)global::obviro.mm.avt.UtilityLib.Enums.DSP_TYPE.MDSP;
                     result.LogSuccess();
                     break;
             }
@@ -761,7 +761,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
             XElement rootElement = doc.Root;
             // A definition that parses but cannot be turned into a parameter object gives
             // ERROR_XML_DEFINITIONS_NOT_FOUND, and newParam stays null.
-            bool status = DSPParamDefinition.GetInterfaceObject(rootElement, ref newParam);
+            bool status = DSPParamDefinition.GetInterfaceObject(rootElement, out newParam);
 
             if(!status)
             {

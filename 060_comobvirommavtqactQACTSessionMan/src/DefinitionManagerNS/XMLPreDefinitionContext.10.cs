@@ -698,7 +698,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
             // stays ANY.
             if (derivedVocoderModuleType == VOCODER_MODULE_TYPE.VOCODER_MODULE_ANY)
             {
-                List<VOCODER_MODULE_TYPE> moduleTypes = new List<VOCODER_MODULE_TYPE>() { VOCODER_MODULE_TYPE.VOCODER_MODULE_STATIC, VOCODER_MODULE_TYPE.VOCODER_MODULE_DYNAMIC, VOCODER_MODULE_TYPE.VOCODER_MODULE_VOLUME };
+                List<VOCODER_MODULE_TYPE> moduleTypes = new List<VOCODER_MODULE_TYPE>() { VOCODER_MODULE_TYPE.STATIC, VOCODER_MODULE_TYPE.DYNAMIC, VOCODER_MODULE_TYPE.VOLUME };
                 foreach (VOCODER_MODULE_TYPE vocoderType in moduleTypes)
                 {
                     // MODULE_TYPE_ID is written on the local copy of the struct, so the caller's

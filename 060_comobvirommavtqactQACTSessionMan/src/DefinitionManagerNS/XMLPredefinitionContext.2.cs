@@ -10,6 +10,7 @@ using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
 using obviro.mm.avt.UtilityLib.ParamDefinitionNS;
 using obviro.mm.avt.UtilityLib.ModuleDefinitionNS;
 using obviro.mm.avt.UtilityLib;
+using obviro.mm.avt.UtilityLib.ConverterUtility;
 using obviro.mm.avt.FeaturePluginHost;
 using SystemDefaultDataUtilityInterOp;
 using DIRECTION = ResourcesLibrary.DIRECTION;
@@ -59,7 +60,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                         }
                         // With no dataView_ID attribute, dataViewHex stays null and the path is
                         // built from that null value.
-                        XmlNode dataViewNode = ABViewListNode.SelectSingleNode(ConverterUtility.ConverterUtils.GetXmlPath("AB_VIEW", "dataView_ID", dataViewHex));
+                        XmlNode dataViewNode = ABViewListNode.SelectSingleNode(ConverterUtils.GetXmlPath("AB_VIEW", "dataView_ID", dataViewHex));
                         if (null != dataViewNode)
                         {
                             // custom view found, import the view
@@ -78,7 +79,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                 {
                     // The first definition read for an ID is kept. Later duplicates are only
                     // logged, so the order of the block list decides which one survives.
-                    QSMResult.LogInfo("Duplicate block definition found for BlockID:" + ConverterUtility.ConverterUtils.ConvertIDUInt32ToStr(newModuleDef.ID));
+                    QSMResult.LogInfo("Duplicate block definition found for BlockID:" + ConverterUtils.ConvertIDUInt32ToStr(newModuleDef.ID));
                 }
 
             }
@@ -287,7 +288,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                             foreach (uint pid in calPidList)
                             {
                                 XElement interfaceElement = new XElement("INTERFACE");
-                                interfaceElement.SetAttributeValue("I_id", ConverterUtility.ConverterUtils.ConvertIDUInt32ToStr(pid));
+                                interfaceElement.SetAttributeValue("I_id", ConverterUtils.ConvertIDUInt32ToStr(pid));
                                 dataViewElement.Add(interfaceElement);
                             }
                             blockElement.Add(dataViewElement);
@@ -306,7 +307,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                                     pidList.Add(pid);
                                 }
                                 XElement interfaceElement = new XElement("INTERFACE");
-                                interfaceElement.SetAttributeValue("I_id", ConverterUtility.ConverterUtils.ConvertIDUInt32ToStr(pid));
+                                interfaceElement.SetAttributeValue("I_id", ConverterUtils.ConvertIDUInt32ToStr(pid));
                                 rtViewElement.Add(interfaceElement);
                             }
                             blockElement.Add(rtViewElement);
@@ -342,11 +343,11 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                                     // hexStr rather than with an empty string.
                                     if (null != payload && payloadSize > 0)
                                     {
-                                        string hexStr = ConverterUtility.ConverterUtils.ConvertBytesToHexString((byte[])payload);
+                                        string hexStr = ConverterUtils.ConvertBytesToHexString((byte[])payload);
                                         interfaceElement.SetAttributeValue("hexStr", hexStr);
                                     }
                                 }
-                                DSPParamDefinition.GetInterfaceObject(interfaceElement, ref paramDefinition);
+                                DSPParamDefinition.GetInterfaceObject(interfaceElement, out paramDefinition);
                                 if (null != paramDefinition && !paramDefinitions.ContainsKey(pid))
                                 {
                                     paramDefinitions.Add(pid, paramDefinition);
@@ -491,7 +492,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                 // If query == TABLE_LIST, filter the tables based on the configured codec name
                 if (strDefinitionName.Equals("TABLE_LIST") && null != predefInfoNodeRef && predefInfoNodeRef.HasChildNodes)
                 {
-                    string strCodecXPath = ConverterUtility.ConverterUtils.GetXmlPath("CODEC", "name", m_ACDBVerInfo.CodecName);
+                    string strCodecXPath = ConverterUtils.GetXmlPath("CODEC", "name", m_ACDBVerInfo.CodecName);
                     // TABLE_LIST is narrowed to the CODEC child whose name matches the configured
                     // codec. If no codec matches, the result is null.
                     predefInfoNodeRef = predefInfoNodeRef.SelectSingleNode(strCodecXPath);
@@ -593,7 +594,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                     // find the AB_View with the data view hex String
                     if (null != ABViewListNode)
                     {
-                        XmlNode dataViewNode = ABViewListNode.SelectSingleNode(ConverterUtility.ConverterUtils.GetXmlPath("AB_VIEW", "dataView_ID", dataViewHex));
+                        XmlNode dataViewNode = ABViewListNode.SelectSingleNode(ConverterUtils.GetXmlPath("AB_VIEW", "dataView_ID", dataViewHex));
                         if (null != dataViewNode)
                         {
                             // custom view found, import the view
@@ -707,7 +708,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                 foreach (XElement interfaceNode in viewNode.Elements())
                 {
                     String strHex = interfaceNode.Attribute("I_id").Value;
-                    uint pid = ConverterUtility.ConverterUtils.ConvertIDStrToUInt32(strHex);
+                    uint pid = ConverterUtils.ConvertIDStrToUInt32(strHex);
                     if (!paramDefinitions.ContainsKey(pid))
                     {
                         IParamDefinition paramDefinition = null;
@@ -746,7 +747,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                         // reports success.
                         if (null != param)
                         {
-                            DSPParamDefinition.GetInterfaceObject(param, structList, ref paramDefinition);
+                            DSPParamDefinition.GetInterfaceObject(param, structList, out paramDefinition);
 
                             paramDefinitions.Add(pid, paramDefinition);
 
@@ -821,7 +822,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
 
                     }
 
-                    uint moduleId = ConverterUtility.ConverterUtils.ConvertIDStrToUInt32(node.Attributes["ID"].Value);
+                    uint moduleId = ConverterUtils.ConvertIDStrToUInt32(node.Attributes["ID"].Value);
 
                     // check if custom param view is defined for this block, if so import it
                     if (null != node.Attributes["dataView_ID"])
@@ -853,7 +854,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                 {
                     // Standalone views are keyed by their view ID, while views attached to a block
                     // are keyed by the block ID. Both share one map.
-                    uint dataViewId = ConverterUtility.ConverterUtils.ConvertIDStrToUInt32(node.Attributes["dataView_ID"].Value);
+                    uint dataViewId = ConverterUtils.ConvertIDStrToUInt32(node.Attributes["dataView_ID"].Value);
                     if (!m_ABViewIDDefinitionMap.ContainsKey(dataViewId))
                     {
                         m_ABViewIDDefinitionMap.Add(dataViewId, node.OuterXml);
@@ -896,7 +897,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                 {
                     if (node.Name == "Block")
                     {
-                        uint moduleId = ConverterUtility.ConverterUtils.ConvertIDStrToUInt32(node.Attributes["ID"].Value);
+                        uint moduleId = ConverterUtils.ConvertIDStrToUInt32(node.Attributes["ID"].Value);
                         if (!m_ADSPMIDBlockObjectMap.ContainsKey(moduleId))
                         {
                             // import the block reference to the block map

@@ -97,7 +97,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                 XmlDocument definitionDoc = new XmlDocument();
 
                 XElement moduleXml = null;
-                moduleDef.GenerateXml(ref moduleXml);
+                moduleDef.GenerateXml(out moduleXml);
                 definitionDoc.LoadXml(moduleXml.ToString());
                 XmlNode moduleNode = retDef.ImportNode(definitionDoc.DocumentElement, true);
                 blockListNode.AppendChild(moduleNode);
@@ -175,7 +175,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                 XmlDocument definitionDoc = new XmlDocument();
 
                 XElement moduleXml = null;
-                moduleDef.GenerateXml(ref moduleXml);
+                moduleDef.GenerateXml(out moduleXml);
                 definitionDoc.LoadXml(moduleXml.ToString());
                 XmlNode moduleNode = retDef.ImportNode(definitionDoc.DocumentElement, true);
                 blockListNode.AppendChild(moduleNode);
@@ -203,7 +203,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
             {
                 // A module is included when its ID does not pass IsTalvavanID, or when it is
                 // flagged as an OpenDSP module.
-                if (!blockDef.ID.IsTalvavanID()
+                if (!Utilities.IsTalvavanID(blockDef.ID)
                     || blockDef.isOpenDSPModule)
                 {
                     XmlDocument definitionDoc = new XmlDocument();
@@ -311,7 +311,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
             foreach (DSPModuleDefinition module in m_ADSPMIDBlockObjectMap.Values)
             {
                 XElement moduleDefinition = null;
-                module.GenerateXml(ref moduleDefinition);
+                module.GenerateXml(out moduleDefinition);
 
                 XElement supportedPIDNode = moduleDefinition.Element("INTERFACE_LIST");
                 if (supportedPIDNode != null)
@@ -360,7 +360,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                 // be a DSPParamDefinition; any other implementation throws here.
                 DSPParamDefinition paramDef = (DSPParamDefinition)param;
                 XElement interfaceNode = null;
-                paramDef.GenerateXml(ref interfaceNode);
+                paramDef.GenerateXml(out interfaceNode);
 
                 interfaceDoc.Load(interfaceNode.CreateReader());
 
@@ -498,7 +498,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                     {
                         XElement pidEle = XElement.Parse(pidNode.OuterXml);
                         IParamDefinition interfaceDef = null;
-                        if (DSPParamDefinition.GetInterfaceObject(pidEle, ref interfaceDef))
+                        if (DSPParamDefinition.GetInterfaceObject(pidEle, out interfaceDef))
                         {
                             m_ADSPPidObjectMap.Add(PID, interfaceDef);
                         }

@@ -624,7 +624,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                 foreach (IModuleDefinition modDef in glblTblModulesList)
                 {
                     IModuleDescription tmpModDesc = modDef;
-                    commonArea.TopologyDefList[0].AddABlock(tmpModDesc);
+                    commonArea.TopologyDefList[0].AddABlock(tmpModDesc, tmpModDesc.InstanceId);
                 }   
             }
 

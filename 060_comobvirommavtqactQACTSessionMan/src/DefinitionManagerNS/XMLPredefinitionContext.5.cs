@@ -160,19 +160,19 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
             {
                 if (mode == FPHost.CALIBRATION_MODE.OFF_TARGET_STUB)
                 {
-                    if ((interfaceDef.ToolPolicy == TOOL_POLICY.GET_SET_AND_STORE_TO_DEVCFG ||
+                    if ((interfaceDef.ToolPolicy == TOOL_POLICY.CALIBRATION_AND_RTC ||
                         interfaceDef.ToolPolicy == TOOL_POLICY.READ_ONLY ||
-                        interfaceDef.ToolPolicy == TOOL_POLICY.GET_SET_AND_MAP_FOR_CALIBRATION ||
-                        interfaceDef.ToolPolicy == TOOL_POLICY.MAP_FOR_CALIBRATION_READ_ONLY))
+                        interfaceDef.ToolPolicy == TOOL_POLICY.CALIBRATION ||
+                        interfaceDef.ToolPolicy == TOOL_POLICY.CALIBRATION_AND_RTC_READONLY))
                     {
                         pidList.Add(interfaceDef.ParamId);
                     }
                 }
                 else
                 {
-                    if (interfaceDef.ToolPolicy == TOOL_POLICY.GET_SET_AND_STORE_TO_DEVCFG ||
-                        interfaceDef.ToolPolicy == TOOL_POLICY.GET_SET ||
-                        interfaceDef.ToolPolicy == TOOL_POLICY.MAP_FOR_CALIBRATION_READ_ONLY)
+                    if (interfaceDef.ToolPolicy == TOOL_POLICY.CALIBRATION_AND_RTC ||
+                        interfaceDef.ToolPolicy == TOOL_POLICY.RTC ||
+                        interfaceDef.ToolPolicy == TOOL_POLICY.CALIBRATION_AND_RTC_READONLY)
                     {
                         pidList.Add(interfaceDef.ParamId);
                     }
@@ -230,19 +230,19 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                 {
                     if (mode == FPHost.CALIBRATION_MODE.OFF_TARGET_STUB)
                     {
-                        if ((interfaceDef.ToolPolicy == TOOL_POLICY.GET_SET_AND_STORE_TO_DEVCFG ||
+                        if ((interfaceDef.ToolPolicy == TOOL_POLICY.CALIBRATION_AND_RTC ||
                             interfaceDef.ToolPolicy == TOOL_POLICY.READ_ONLY ||
-                            interfaceDef.ToolPolicy == TOOL_POLICY.GET_SET_AND_MAP_FOR_CALIBRATION ||
-                            interfaceDef.ToolPolicy == TOOL_POLICY.MAP_FOR_CALIBRATION_READ_ONLY))
+                            interfaceDef.ToolPolicy == TOOL_POLICY.CALIBRATION ||
+                            interfaceDef.ToolPolicy == TOOL_POLICY.CALIBRATION_AND_RTC_READONLY))
                         {
                             pidList.Add(interfaceDef.ParamId);
                         }
                     }
                     else
                     {
-                        if (interfaceDef.ToolPolicy == TOOL_POLICY.GET_SET_AND_STORE_TO_DEVCFG ||
-                            interfaceDef.ToolPolicy == TOOL_POLICY.GET_SET ||
-                            interfaceDef.ToolPolicy == TOOL_POLICY.MAP_FOR_CALIBRATION_READ_ONLY)
+                        if (interfaceDef.ToolPolicy == TOOL_POLICY.CALIBRATION_AND_RTC ||
+                            interfaceDef.ToolPolicy == TOOL_POLICY.RTC ||
+                            interfaceDef.ToolPolicy == TOOL_POLICY.CALIBRATION_AND_RTC_READONLY)
                         {
                             pidList.Add(interfaceDef.ParamId);
                         }
@@ -643,7 +643,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                 foreach (IAreaDefinition area in AreaDefinitions.AreaDefs)
                 {
 
-                    if (area.AreaType == AREA.VOC_PROC)
+                    if (area.AreaType == AREA.VOICE_COPP_TX)
                     {
 
                         // to prevent copying of unintended topology clone

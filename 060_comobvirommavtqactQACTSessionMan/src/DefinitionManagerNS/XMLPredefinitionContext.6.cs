@@ -477,7 +477,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                                 // GetInterfaceObject fills retVal through the ref argument.
                                 // Whatever it leaves there, null included, is what gets stored
                                 // under interfaceId.
-                                DSPParamDefinition.GetInterfaceObject(xml, ref retVal);
+                                DSPParamDefinition.GetInterfaceObject(xml, out retVal);
                                 m_WDSPInterfaceDefinitions.Add(interfaceId, retVal);
                             }
                             break;
@@ -490,7 +490,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                             {
                                 XElement xml = XElement.Parse(interfaceNode.OuterXml);
                                 IParamDefinition retVal = null;
-                                DSPParamDefinition.GetInterfaceObject(xml, ref retVal);
+                                DSPParamDefinition.GetInterfaceObject(xml, out retVal);
                                 _WHSInterfaceDefinitions.Add(interfaceId, retVal);
                             }
                             break;
@@ -541,7 +541,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                             // failure leaves any existing entry for this ID in place.
                             XElement xml = XElement.Parse(interfaceNode_new.OuterXml);
                             IParamDefinition retVal = null;
-                            DSPParamDefinition.GetInterfaceObject(xml, ref retVal);
+                            DSPParamDefinition.GetInterfaceObject(xml, out retVal);
                             // Replacing is an upsert: a missing ID is added rather than rejected.
                             if (m_WDSPInterfaceDefinitions.ContainsKey(interfaceId))
                             {
@@ -560,7 +560,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
 
                             XElement xmlDef = XElement.Parse(interfaceNode_new.OuterXml);
                             IParamDefinition retValDef = null;
-                            DSPParamDefinition.GetInterfaceObject(xmlDef, ref retValDef);
+                            DSPParamDefinition.GetInterfaceObject(xmlDef, out retValDef);
                             if (_WHSInterfaceDefinitions.ContainsKey(interfaceId))
                             {
                                 _WHSInterfaceDefinitions[interfaceId] = retValDef;

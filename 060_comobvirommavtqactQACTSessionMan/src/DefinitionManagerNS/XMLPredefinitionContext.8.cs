@@ -512,7 +512,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                     {
                         IParamDefinition iParamDef = null;
                         XElement xmlContext = XElement.Parse(interfaceNode.OuterXml);
-                        DSPParamDefinition.GetInterfaceObject(xmlContext, ref iParamDef);
+                        DSPParamDefinition.GetInterfaceObject(xmlContext, out iParamDef);
                         m_WDSPInterfaceDefinitions.Add(I_id, iParamDef);
 
                     }
@@ -534,7 +534,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                 {
                     DSPParamDefinition paramdef =  (DSPParamDefinition)(m_WDSPInterfaceDefinitions[PID]);
                     XElement tempXmlContext = null;
-                    paramdef.GenerateXml(ref tempXmlContext);
+                    paramdef.GenerateXml(out tempXmlContext);
                     strPIDDef = tempXmlContext.ToString();
                     return QSM_RESULT.SUCCESS;
                 }
@@ -598,7 +598,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
 
                 // First convert the MODULE DEF INTO XML CONTEXT
                 XElement moduleDefContext = null;
-                modDef.GenerateXml(ref moduleDefContext);
+                modDef.GenerateXml(out moduleDefContext);
 
                 //now search only for common interfaces ID in this block
                 XElement interfaceNodeContext = moduleDefContext.Element("INTERFACE_LIST");
@@ -639,7 +639,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
             foreach (DSPParamDefinition interfaceDef in commonInterfaceIdList.Values)
             {
                 XElement interfaceXmlContext = null;
-                interfaceDef.GenerateXml(ref interfaceXmlContext);
+                interfaceDef.GenerateXml(out interfaceXmlContext);
                 // Load replaces the temporary document's content each time, so it holds only the
                 // current interface.
                 tempInterfaceListXmlDoc.Load(interfaceXmlContext.CreateReader());

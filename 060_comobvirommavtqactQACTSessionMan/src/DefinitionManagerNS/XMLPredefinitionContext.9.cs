@@ -361,7 +361,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
             foreach (IModuleDefinition moduleDefinition in _WHSModuleIdToModuleDefMap.Values)
             {
                 XElement moduleElement = null;
-                moduleDefinition.GenerateXml(ref moduleElement);
+                moduleDefinition.GenerateXml(out moduleElement);
 
                 XElement moduleInterfaceList = moduleElement.Element("INTERFACE_LIST");
                 if (moduleInterfaceList != null)
@@ -403,7 +403,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                 // implementation throws InvalidCastException here.
                 DSPParamDefinition dspParamDefinition = (DSPParamDefinition)paramDefinition;
                 XElement paramElement = null;
-                dspParamDefinition.GenerateXml(ref paramElement);
+                dspParamDefinition.GenerateXml(out paramElement);
                 // paramDoc is reloaded for each parameter, and its root is imported into xmlDoc so
                 // it can be appended under interfaceListNode, which belongs to xmlDoc.
                 paramDoc.Load(paramElement.CreateReader());

@@ -125,7 +125,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
             foreach (IModuleDefinition moduleDefinition in _xDSPModuleIdToModuleDefMap[type].Values)
             {
                 XElement moduleDefinitionNode_T = null;
-                moduleDefinition.GenerateXml(ref moduleDefinitionNode_T);
+                moduleDefinition.GenerateXml(out moduleDefinitionNode_T);
                 XElement listInterfacesNode = moduleDefinitionNode_T.Element("INTERFACE_LIST");
                 if (listInterfacesNode != null)
                 {
@@ -162,7 +162,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
             {
                 DSPParamDefinition tempDef = (DSPParamDefinition)paramDef;
                 XElement paramDefEle = null;
-                tempDef.GenerateXml(ref paramDefEle);
+                tempDef.GenerateXml(out paramDefEle);
                 // xmlDoc1 is reloaded on each pass, so the node is taken from it right away.
                 // ImportNode copies it into xmlDoc, because AppendChild needs nodes from the
                 // owning document.

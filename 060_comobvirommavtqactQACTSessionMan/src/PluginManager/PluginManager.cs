@@ -204,7 +204,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.PluginManager
                     item = supportedModules.FirstOrDefault(e => { if (e.MIDinfo.MID == blockID) { return e.MIDinfo.Version == moduleVersion; } return false; });
                     if (item != null)
                     {
-                        dir = item.MIDinfo.Type;
+                        dir = (DIRECTION)item.MIDinfo.Type;
                         result.Code = QSM_RESULT.SUCCESS;
                         break;
                     }

@@ -115,6 +115,15 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.WorkspaceFileManagerNS
         public string OpenADSPWorkspaceInfo { get; set; }
         public string OpenCDSPWorkspaceInfo { get; set; }
 
+        /// <summary>
+        /// Workspace file versions that change how a workspace is read.
+        /// </summary>
+        internal enum WORKSPACE_VERSION
+        {
+            VER_4 = 4,
+            VER_6 = 6
+        }
+
         #endregion
 
         #region Properties

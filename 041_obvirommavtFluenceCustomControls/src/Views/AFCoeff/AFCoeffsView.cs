@@ -83,7 +83,7 @@ namespace obviro.mm.avt.FluenceCustomControls.Views.AFCoeff
     {
         #region Private Member Variables
         private AFCoeffsViewModel _afCoeffsViewModel = default(AFCoeffsViewModel);
-        private CALVIEW_STATUS _calViewStatus = CALVIEW_STATUS.CALVIEW_STATUS_UNKNOWN;
+        private CALVIEW_STATUS _calViewStatus = CALVIEW_STATUS.CVS_UNINITIALIZED;
         #endregion Private Member Variables
 
         #region Constructor
@@ -125,7 +125,7 @@ namespace obviro.mm.avt.FluenceCustomControls.Views.AFCoeff
                 //// Call method of ViewModel class
                 _afCoeffsViewModel.UpdateRTMDataToView(pid_payload_dic);
             }
-            _calViewStatus = CALVIEW_STATUS.CALVIEW_STATUS_VALID;          
+            _calViewStatus = CALVIEW_STATUS.CVS_INITIALIZED;          
         }
 
         /// <summary>

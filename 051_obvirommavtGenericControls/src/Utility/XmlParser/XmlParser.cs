@@ -121,7 +121,7 @@ namespace obviro.mm.avt.GenericControls.Utility.XmlParser
 
 				if (!isPad)
 				{
-                    if (pIDXmlNode.ParentNode != null)
+                    if (pIDXmlNode.ParentNode is XmlElement)
                     {
                         throw new Exception("Failed to build an instance for: " + pIDXmlNode.ParentNode.Attributes["name"].Value +
                             "\r\n\r\n For the structure: '" + pIDXmlNode.Attributes["name"].Value + "', the binary string is not compatible with its definition.");

@@ -2,7 +2,6 @@ using System.Windows.Controls;
 using obviro.mm.avt.Diagnostics.Logging;
 using obviro.mm.avt.OBPM.Controller;
 using System.Windows;
-using obviro.mm.avt.OBPMResources;
 
 namespace OBPM.OBPMView
 {

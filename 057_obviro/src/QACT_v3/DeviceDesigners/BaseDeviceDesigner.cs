@@ -1,4 +1,3 @@
-using GenericControls;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;

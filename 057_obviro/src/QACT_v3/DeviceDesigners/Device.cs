@@ -1,9 +1,7 @@
 using System.Collections.Generic;
-using QualTerms;
 using System.Drawing.Design;
 using System.Windows.Forms;
 using System.Windows.Forms.Design;
-using QACT_v3.Common;
 
 namespace QACT_v3.DeviceDesigners
 {

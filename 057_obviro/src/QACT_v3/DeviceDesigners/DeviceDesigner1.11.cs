@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Xml;
-using obviro.mm.avt.UtilityLib.Controls;
 using obviro.mm.avt.UtilityLib.ConverterUtility;
-using obviro.mm.avt.ResourcesHandler;
 
 namespace QACT_v3.DeviceDesigners
 {

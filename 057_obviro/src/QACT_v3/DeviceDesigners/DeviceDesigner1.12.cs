@@ -7,14 +7,12 @@ namespace QACT_v3.DeviceDesigners
     using System.Windows.Forms;
     using System.Xml;
     using QACT_v3;
-    using QACT_v3.GenericControls;
     using obviro.mm.avt;
     using obviro.mm.avt.Diagnostics;
     using obviro.mm.avt.Diagnostics.Logging;
     using obviro.mm.avt.DragNDropGraphControl;
     using obviro.mm.avt.UtilityLib;
     using obviro.mm.avt.UtilityLib.ConverterUtility;
-    using obviro.mm.avt.UtilityLib.Xml;
 
     public partial class DeviceDesigner1 : BaseDeviceDesigner
     {

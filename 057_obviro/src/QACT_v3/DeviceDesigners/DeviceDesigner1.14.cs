@@ -7,8 +7,6 @@ using System.Text.RegularExpressions;
 
 using obviro.mm.avt.GenericControls;
 using obviro.mm.avt.UtilityLib.ConverterUtility;
-using obviro.mm.avt.UtilityLib.CommonUtilities.XmlFileManager;
-using obviro.mm.avt.QACTSessionManager.GlobalDataManager;
 
 namespace QACT_v3.DeviceDesigners
 {

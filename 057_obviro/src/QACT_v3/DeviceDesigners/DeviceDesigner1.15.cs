@@ -3,7 +3,6 @@ using ResourcesLibrary;
 using System.Windows.Forms;
 using obviro.mm.avt.UtilityLib;
 using obviro.mm.avt.UtilityLib.ConverterUtility;
-using AVTDiagnostics.GraphGen.DevProperty_View;
 using System;
 using System.Collections.Generic;
 using System.Drawing;

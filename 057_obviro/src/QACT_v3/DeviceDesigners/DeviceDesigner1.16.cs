@@ -1,5 +1,3 @@
-using ACDBConvert;
-using GenericControls;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -8,12 +6,8 @@ using System.Windows.Forms;
 using System.Windows.Media;
 using System.Xml;
 
-using obviro.mm.avt.XmlViewer;
 using obviro.mm.avt.Diagnostics;
-using obviro.mm.avt.cs2c;
 using obviro.mm.avt.UtilityLib.ConverterUtility;
-using obviro.mm.avt.Session;
-using obviro.mm.avt.XmlUtility;
 using ResourcesLibrary;
 using obviro.mm.avt.UtilityLib;
 using System.Linq;
@@ -493,7 +487,7 @@ namespace QACT_v3.DeviceDesigners
         #region WarningType Handler
         public override void VerifyWarning(WarningType warningType)
         {
-            if (warningType == WarningType.devInfoDataCount)
+            if (warningType == WarningType.DEVICE_DESIGNER_DEVICE_CHECK_5_0_X)
             {
                 m_check5xDevDesignerDataCount = true;
             }

@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using System.Windows.Input;
 using System.Windows.Controls;
 using ObteRa.Designers.DeviceDesigners;
-using RALNOZA.WPF.Controls;
 
 namespace QACT_v3.DeviceDesigners
 {

@@ -1,5 +1,4 @@
 using System;
-using RALNOZA.GraphControl;
 using System.Xml;
 using System.Xml.XPath;
 using System.Xml.Schema;
@@ -7,7 +6,6 @@ using System.Windows.Forms;
 using System.Collections.Generic;
 using System.Drawing;
 using obviro.mm.avt.UtilityLib.ConverterUtility;
-using QACT.SessionManager;
 using System.Globalization;
 using QACT_v3.DeviceDesigners;
 using Control = System.Windows.Forms.Control;
@@ -18,7 +16,7 @@ namespace QACT_v3.DeviceDesigners
     /// <summary>
     /// Device Designer control Version 1
     /// </summary>
-    public class DeviceDesigner1 : BaseDeviceDesigner
+    public partial class DeviceDesigner1 : BaseDeviceDesigner
     {
         /// <summary>
         /// Reads the device and global definitions and data, then removes, hides or disables

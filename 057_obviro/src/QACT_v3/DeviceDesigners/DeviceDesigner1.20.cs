@@ -1,11 +1,9 @@
 using System;
 using System.Linq;
-using QualTerms;
 using System.Windows.Controls;
 using System.Xml;
 using System.Windows.Controls.Primitives;
 using System.Windows;
-using TalvavanDragNDrop;
 using System.Windows.Forms;
 using Button = System.Windows.Forms.Button;
 using Control = System.Windows.Controls.Control;

@@ -10,15 +10,10 @@ namespace QACT_v3.DeviceDesigners
     using System.Drawing;
     using System.Globalization;
     using System.Windows;
-    using Microsoft.Windows.Controls.Ribbon;
     using System.Windows.Media;
     using obviro.mm.avt.UtilityLib;
     using obviro.mm.avt.UtilityLib.ConverterUtility;
-    using obviro.mm.avt.QACTSessionManager;
-    using obviro.mm.avt.ControlUtils;
-    using obviro.mm.avt.UtilityLib.Model;
     using System.Linq.Expressions;
-    using obviro.mm.avt.UtilityLib.Model.QACT;
 
     public partial class DeviceDesigner1 : BaseDeviceDesigner
     {

@@ -8,11 +8,7 @@ using System.Xml;
 using System.Xml.XPath;
 
 using ResourcesLibrary;
-using ACPRINTF;
-using QCChart2D;
-using QACTSessionManager;
 
-using DeviceDesignerAppDCN;
 
 namespace QACT_v3.DeviceDesigners
 {

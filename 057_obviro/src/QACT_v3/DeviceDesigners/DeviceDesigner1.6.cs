@@ -6,9 +6,7 @@ using System.Xml;
 using System.Windows;
 using System.Windows.Controls;
 using obviro.mm.avt.UtilityLib.ConverterUtility;
-using QACT_v3.PopupWindows;
 using System.Linq;
-using obviro.mm.avt.ResourceLib;
 namespace QACT_v3.DeviceDesigners
 {
     public partial class DeviceDesigner1 : BaseDeviceDesigner

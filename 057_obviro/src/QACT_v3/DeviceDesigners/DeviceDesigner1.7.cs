@@ -1,9 +1,7 @@
 using System;
 using System.Xml;
 using System.Windows.Forms;
-using QACT_v3.Logger;
 using System.Diagnostics.Eventing;
-using PTTracer;
 
 namespace QACT_v3.DeviceDesigners
 {

@@ -3,19 +3,11 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Xml;
-using RALNOZA;
 
-using RALNOZA.WPF.Controls;
 
-using QACT_v3.Helpers;
-using QACT_v3.ProjectExplorer;
 
-using QACT_v3.DragNDrop_Graph;
 
-using obviro.mm.avt.GenericControls.Interop;
 using System.Text.RegularExpressions;
-using QACT_v3.Helpers.AppData;
-using QACT_v3.QACTDragNDropGraph;
 using UtilityLib = obviro.mm.avt.UtilityLib;
 namespace QACT_v3.DeviceDesigners
 {
@@ -362,7 +354,7 @@ namespace QACT_v3.DeviceDesigners
             }
             else
             {
-                obviro.mm.avt.Diagnostics.Logging.Logger.Instance.Log(obviro.mm.avt.Diagnostics.Logging.LogMsgTypes.eErrorMsg, GetType().Name, "No Group Device Config Info");
+                obviro.mm.avt.Diagnostics.Logging.Logger.Instance.Log(obviro.mm.avt.Diagnostics.Logging.LogMsgTypes.Error, GetType().Name, "No Group Device Config Info");
             }
         }
 

@@ -3,11 +3,8 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Forms;
 using System.Xml;
-using QCT.Properties;
-using QACTSessionManager;
 using System.Threading;
-using UtilityLib;
-using ResourceLibrary;
+using ResourcesLibrary;
 
 namespace QACT_v3.DeviceDesigners
 {
@@ -57,8 +54,6 @@ namespace QACT_v3.DeviceDesigners
         private List<CheckBox> m_afeBytePerSrCheckBoxList;
         private ComboBox m_ChannelConfigcmbBox;
         private List<Control> m_groupItemsList;
-        private List<ComboBox> m_ChanelTypeCmbBoxList;
-        private List<Label> m_ChanelTypeLabelList;
         private List<string> m_spkrProtFbDevPairList;
         /// <summary>
         /// The list is static, so every designer instance in the process shares it, and controls
@@ -114,7 +109,6 @@ namespace QACT_v3.DeviceDesigners
         private List<XmlNode> m_ancDevicesEdited;
         private List<XmlNode> m_aancDevicesEdited;
         private bool m_shareChannelIsChanged;
-        private bool m_slotNumberIsChanged;
 
         /// <summary>
         /// Fields with no access modifier are private by default in C#, the same as the fields

@@ -3,28 +3,11 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using System.Xml;
-using RALNOZA.QXDM;
 
 using WForms = System.Windows.Forms;
 using Drawing = System.Drawing;
 using System.Windows.Markup;
-using obviro.mm.avt.AVTDiagnostics;
-using obviro.mm.avt.UtilityLib.ParserUtility;
-using obviro.mm.avt.UtilityLib.ViewHelper;
 using obviro.mm.avt.UtilityLib.ConverterUtility;
-using obviro.mm.avt.ConnectionManager.MasterController;
-using obviro.mm.avt.SessionManager.DesigncomponentsCollection;
-using obviro.mm.avt.SessionManager.ResourceManager;
-using obviro.mm.avt.UtilityLib.FileProcess;
-using obviro.mm.avt.ConnectionManager.ConfigUtility;
-using obviro.mm.avt.UtilityLib.NavigatorHelper;
-using obviro.mm.avt.UtilityLib.ErrorHandling;
-using obviro.mm.avt.UtilityLib.HelpDocsHelper;
-using obviro.mm.avt.UtilityLib.Tree;
-using obviro.mm.avt.UtilityLib.CommonControlHelper;
-using obviro.mm.avt.UtilityLib.Logger;
-using obviro.mm.avt.SessionManager.DebugMonitor;
-using obviro.mm.avt.ConnectionManager.Communication;
 
 
 namespace QACT_v3.DeviceDesigners

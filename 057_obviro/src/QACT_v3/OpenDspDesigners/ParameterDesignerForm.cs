@@ -9,7 +9,6 @@ using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.OpenDSPDataProc
 using System.Xml;
 using obviro.mm.avt.Diagnostics.Logging;
 using obviro.mm.avt.UtilityLib;
-using obviro.mm.avt.WPF.Controls;
 using obviro.mm.avt.HelpWindowUtilsNS;
 
 namespace QACT_v3.OpenDspDesigners

@@ -275,9 +275,9 @@ namespace QACT.ConversionWizard
                     {
                         // The profiler measures only the conversion, not the page switch around
                         // it.
-                        PerformanceProfiler.Instance.Start(ACTION.PROCESSING);
+                        PerformanceProfiler.Instance.Start(ACTION.CW_Conversion);
                         ConvertFileAndCreateSummary(nextPage);
-                        PerformanceProfiler.Instance.Stop(ACTION.PROCESSING);
+                        PerformanceProfiler.Instance.Stop(ACTION.CW_Conversion);
                     }
                     break;
             }

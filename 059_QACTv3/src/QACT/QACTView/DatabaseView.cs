@@ -257,11 +257,11 @@ namespace QACT.QACTView
                     int seqdex = -1;
                     if (bUnderAudioBasedVol)
                     {
-                        GetIDIndexSequenceBasedOnIndexType(tableID, TABLE_INDEX.CALIDX_PKEY_16, false, out seqdex);
+                        GetIDIndexSequenceBasedOnIndexType(tableID, TABLE_INDEX.AUD_VOL_STEP, false, out seqdex);
                     }
                     else
                     {
-                        GetIDIndexSequenceBasedOnIndexType(tableID, TABLE_INDEX.CALIDX_PKEY_17, false, out seqdex);
+                        GetIDIndexSequenceBasedOnIndexType(tableID, TABLE_INDEX.VOC_VOL_STEP, false, out seqdex);
                     }
                     // If the table has no volume-step key, seqdex stays at -1 and the maximum
                     // stays 0, so only step 0 is read later.
@@ -314,10 +314,10 @@ namespace QACT.QACTView
                 //================for pid
                 m_pIDListForSelectedModule.Clear();
                 int pidSeq = 0;
-                // The PID list comes from the filtered secondary indices at the CALIDX_PKEY_6
+                // The PID list comes from the filtered secondary indices at the PARAM
                 // position, in the order first seen and without duplicates. If the table has no
                 // such key, the list stays empty and no per-PID data is read.
-                bool bPIndexExists = GetIDIndexSequenceBasedOnIndexType(tableID, TABLE_INDEX.CALIDX_PKEY_6, false, out pidSeq);
+                bool bPIndexExists = GetIDIndexSequenceBasedOnIndexType(tableID, TABLE_INDEX.PARAM, false, out pidSeq);
                 
                 if (bPIndexExists)
                 {
@@ -362,7 +362,7 @@ namespace QACT.QACTView
                 case 40:
                 case 41:
                     {
-                        devID = selectedNavIndices[TABLE_INDEX.CALIDX_PKEY_1];
+                        devID = selectedNavIndices[TABLE_INDEX.DEVICE];
                         uint topoIdx = selectedNavIndices[TABLE_INDEX.CALIDX_PKEY_7];
                         DeviceProperties devProp = m_curDevInfoList.Find(x => x.DeviceId == devID);
                         if (devProp == null)
@@ -374,10 +374,10 @@ namespace QACT.QACTView
                         // definition.
                         AudioTopology topo = devProp.GetAudioTopology().GetAudioTopology(topoIdx);
                         uint topoID = topo.TopologyId;
-                        AREA curArea = AREA.AUDIO_RX;
+                        AREA curArea = AREA.AUDIO_COPP_RX;
                         if (devProp.GetDirection() == ResourcesLibrary.DIRECTION.TX)
                         {
-                            curArea = AREA.AUDIO_TX;
+                            curArea = AREA.AUDIO_COPP_TX;
                         }
 
                         XmlNode topoDefNode = null;
@@ -429,10 +429,10 @@ namespace QACT.QACTView
                             }
                             {
                                 uint topoID = devProp.GetVoiceTopology().TopologyId;
-                                AREA curArea = AREA.VOICE_RX;
+                                AREA curArea = AREA.VOICE_COPP_RX;
                                 if (devProp.GetDirection() == ResourcesLibrary.DIRECTION.TX)
                                 {
-                                    curArea = AREA.VOICE_TX;
+                                    curArea = AREA.VOICE_COPP_TX;
                                 }
                                 XmlNode topoDefNode = null;
                                 QACTRESULT rslt = m_controller.GetTopologyDefinition(devIDIdx, curArea, topoID, out topoDefNode);
@@ -501,7 +501,7 @@ namespace QACT.QACTView
                 // invalid or changed, nothing is written.
                 m_controller.CalibrationViewManager.GetCalibrationViewStatus(m_viewContext.CalibrationMode, m_allSelectedIndicesWithoutPID,
                   out status);
-                if (status == CALVIEW_STATUS.VIEW_INVALID)
+                if (status == CALVIEW_STATUS.CVS_INVALID_DATA)
                 {
                     string message = @"Invalid data!";
                     MessageBoxResult rslt = MessageBox.Show(message + "\r\n" +
@@ -512,7 +512,7 @@ namespace QACT.QACTView
                         return false;
                     }
                 }
-                else if (status == CALVIEW_STATUS.DATA_CHANGED)
+                else if (status == CALVIEW_STATUS.CVS_UNSAVED_DATA)
                 {
                     bool setDataForMe = false;
                     // settingData is true for an explicit Set, which writes without asking. The
@@ -582,7 +582,7 @@ namespace QACT.QACTView
                                 // Each PID gets its own copy of the selection with the PID added.
                                 // The shared selection therefore never holds a PID between writes.
                                 Dictionary<TABLE_INDEX, uint> idxDic = new Dictionary<TABLE_INDEX, uint>(m_allSelectedIndicesWithoutPID);
-                                idxDic.Add(TABLE_INDEX.CALIDX_PKEY_6, pid);
+                                idxDic.Add(TABLE_INDEX.PARAM, pid);
                                 Indices idx = new Indices(idxDic);
                                 byte[] data = null;
                                 // A single failed PID write marks the whole set as failed but does
@@ -627,16 +627,16 @@ namespace QACT.QACTView
                                         byte[] data = null;
                                         if (pidDict.TryGetValue(pid, out data))
                                         {
-                                            idxDic.Add(TABLE_INDEX.CALIDX_PKEY_6, pid);
+                                            idxDic.Add(TABLE_INDEX.PARAM, pid);
                                             if (underVolTable)
                                             {
                                                 if (audioBasedVol)
                                                 {
-                                                    idxDic[TABLE_INDEX.CALIDX_PKEY_16] = volStep;
+                                                    idxDic[TABLE_INDEX.AUD_VOL_STEP] = volStep;
                                                 }
                                                 else
                                                 {
-                                                    idxDic[TABLE_INDEX.CALIDX_PKEY_17] = volStep;
+                                                    idxDic[TABLE_INDEX.VOC_VOL_STEP] = volStep;
                                                 }
                                             }
 
@@ -789,7 +789,7 @@ namespace QACT.QACTView
                     m_calViewContentPresenter.Content = retCalView.GetCalibrationView();
                     // Indexing CALIDX_PKEY_5 throws if the selection lacks it. The catch below
                     // turns that into the generic error box.
-                    SetModuleUsage(m_allSelectedIndicesWithoutPID[TABLE_INDEX.CALIDX_PKEY_5]);
+                    SetModuleUsage(m_allSelectedIndicesWithoutPID[TABLE_INDEX.MODULE]);
                 }
                 else
                 {
@@ -866,19 +866,19 @@ namespace QACT.QACTView
 
                     // The PID and volume-step keys are added to a copy, so the shared selection
                     // dictionary never holds a PID. Add would throw if the selection already
-                    // contained CALIDX_PKEY_6.
+                    // contained PARAM.
                     Dictionary<TABLE_INDEX, uint> dic_for_inPlaceIndices = new Dictionary<TABLE_INDEX, uint>(m_allSelectedIndicesWithoutPID);
-                    dic_for_inPlaceIndices.Add(TABLE_INDEX.CALIDX_PKEY_6, pid);
-                    // Audio-based volume tables use CALIDX_PKEY_16 as the step key and the others
-                    // use CALIDX_PKEY_17. This must match the key used to compute m_curMaxVolSteps
+                    dic_for_inPlaceIndices.Add(TABLE_INDEX.PARAM, pid);
+                    // Audio-based volume tables use AUD_VOL_STEP as the step key and the others
+                    // use VOC_VOL_STEP. This must match the key used to compute m_curMaxVolSteps
                     // and the key used when the data is set.
                     if (forAudio)
                     {
-                        dic_for_inPlaceIndices[TABLE_INDEX.CALIDX_PKEY_16] = volStep; 
+                        dic_for_inPlaceIndices[TABLE_INDEX.AUD_VOL_STEP] = volStep; 
                     }
                     else
                     {
-                        dic_for_inPlaceIndices[TABLE_INDEX.CALIDX_PKEY_17] = volStep;
+                        dic_for_inPlaceIndices[TABLE_INDEX.VOC_VOL_STEP] = volStep;
                     }
                     Indices inPlaceIndices = new Indices(dic_for_inPlaceIndices);
 #endregion

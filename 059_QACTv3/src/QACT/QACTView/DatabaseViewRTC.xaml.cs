@@ -606,9 +606,9 @@ namespace QACT.QACTView
                 {
                     // add search IDs and module ID
                     m_selectedIndices.Clear();
-                    m_selectedIndices.Add(TABLE_INDEX.VQ_SERVICE_ID, vqSvcID);
+                    m_selectedIndices.Add(TABLE_INDEX.AV_SERVICE_ID, vqSvcID);
                     m_selectedIndices.Add(TABLE_INDEX.DSP_ID, dspID);
-                    m_selectedIndices.Add(TABLE_INDEX.RTC_MOD_ID, moduleId);
+                    m_selectedIndices.Add(TABLE_INDEX.MODULE, moduleId);
 
                     // The same "&" test as above picks which keys go in: RTC_COPP_ID for a single
                     // ID, or the RSYNC/TSYNC pair for an "rx&tx" ID.
@@ -616,7 +616,7 @@ namespace QACT.QACTView
                     {
                         if (corrNode.Attributes["ID"].Value.Contains("&") == false)
                         {
-                            m_selectedIndices.Add(TABLE_INDEX.RTC_COPP_ID, fieldCopp);
+                            m_selectedIndices.Add(TABLE_INDEX.AV_HANDLE_ID, fieldCopp);
                         }
                         else
                         {
@@ -627,7 +627,7 @@ namespace QACT.QACTView
                     }
                     if (instance_id.HasValue)
                     {
-                        m_selectedIndices.Add(TABLE_INDEX.INSTANCE_ID, instance_id.Value);
+                        m_selectedIndices.Add(TABLE_INDEX.INSTANCE, instance_id.Value);
                     }
 
                     // now modify search id for each case
@@ -731,13 +731,13 @@ namespace QACT.QACTView
                     // Set Command and Get Command are same for CODEC table
                     if (isADieCodec_PID == true)
                     {
-                        m_selectedIndices.Add(TABLE_INDEX.CODEC_RTC_ID, ConverterUtils.ConvertIDStrToUInt32(txId));
+                        m_selectedIndices.Add(TABLE_INDEX.ADIE_HANDLE_ID, ConverterUtils.ConvertIDStrToUInt32(txId));
                     }
                 }
             }
             else
             {
-                    m_selectedIndices.Add(TABLE_INDEX.PORT_IDX, ConverterUtils.ConvertIDStrToUInt32(ids));
+                    m_selectedIndices.Add(TABLE_INDEX.AFE_AUDIO_PORT_ID, ConverterUtils.ConvertIDStrToUInt32(ids));
             }
             String thirdLevelModuleId = corrNode.Attributes["ID"].Value;
 
@@ -758,11 +758,11 @@ namespace QACT.QACTView
                 // now find module id and add to all of them
                 UInt32 moduleId = ConverterUtils.ConvertIDStrToUInt32(thirdLevelModuleId);
 
-                m_selectedIndices.Add(TABLE_INDEX.RTC_MOD_ID, moduleId);
+                m_selectedIndices.Add(TABLE_INDEX.MODULE, moduleId);
 
                 if (instance_id.HasValue)
                 {
-                    m_selectedIndices.Add(TABLE_INDEX.INSTANCE_ID, instance_id.Value);
+                    m_selectedIndices.Add(TABLE_INDEX.INSTANCE, instance_id.Value);
                 }
 
                 // now modify search id for each case
@@ -937,7 +937,7 @@ namespace QACT.QACTView
                 m_onlineController.CalibrationViewManager.GetCalibrationViewStatus(m_viewContext.CalibrationMode,
                     m_selectedIndices, out status);
 
-                if (status == CALVIEW_STATUS.INVALIDATED)
+                if (status == CALVIEW_STATUS.CVS_INVALID_DATA)
                 {
                     // invalidated data
                     String errStr = "Invalid data!";
@@ -961,7 +961,7 @@ namespace QACT.QACTView
                     }
 
                 }
-                else if (status == CALVIEW_STATUS.MODIFIED)
+                else if (status == CALVIEW_STATUS.CVS_UNSAVED_DATA)
                 {
                     bool toSetDataToDSP = false;
                     // false comes from module switches, closing, view switches and batch copy, so
@@ -981,7 +981,7 @@ namespace QACT.QACTView
                             toSetDataToDSP = false;
 
                             // Since we won't set data, update payload UI as DSP read data
-                            status = CALVIEW_STATUS.READ;
+                            status = CALVIEW_STATUS.CVS_INITIALIZED;
                             // Declining discards the edits. The device values are read back, and
                             // all cached calibration views are cleared so the old modifications do
                             // not return.
@@ -1067,9 +1067,9 @@ namespace QACT.QACTView
                             {
                                 // The AV set call is made without the COPP ID key, even though the
                                 // get call included it.
-                                if (Ids.ContainsKey(TABLE_INDEX.RTC_COPP_ID))
+                                if (Ids.ContainsKey(TABLE_INDEX.AV_HANDLE_ID))
                                 {
-                                    Ids.Remove(TABLE_INDEX.RTC_COPP_ID);
+                                    Ids.Remove(TABLE_INDEX.AV_HANDLE_ID);
                                 }
                                 UInt32 pidValue = Ids[TABLE_INDEX.SEARCH_KEY_INDEXER_ENTRY];
                                 Byte[] byteBuffer = null;
@@ -1081,7 +1081,7 @@ namespace QACT.QACTView
                                     if (setResult.Result != RESULT.SUCCESS)
                                     {
                                         isSetAllSuccess = false;
-                                        UInt32 moduleId = Ids[TABLE_INDEX.RTC_MOD_ID];
+                                        UInt32 moduleId = Ids[TABLE_INDEX.MODULE];
                                         // These two module IDs get a sampling-rate hint instead of
                                         // a hex dump of the payload.
                                         if (moduleId == 0x10F23)
@@ -1119,9 +1119,9 @@ namespace QACT.QACTView
                                                 isSetSuccess = true;
                                                 isSetAllSuccess = false;
                                                 // generate warning message
-                                                UInt32 tableId = Ids[TABLE_INDEX.RTC_MOD_ID];
+                                                UInt32 tableId = Ids[TABLE_INDEX.MODULE];
                                                 string tableName = "";
-                                                this.m_onlineController.GetIndexName(TABLE_INDEX.RTC_MOD_ID, tableId, out tableName);
+                                                this.m_onlineController.GetIndexName(TABLE_INDEX.MODULE, tableId, out tableName);
                                                 System.Windows.MessageBox.Show("The " + tableName + " could not be enabled on the " +
                                                     "DSP.  Typically this is caused by the module not being supported for the current use case.  " +
                                                     "Please check the corresponding tuning documents for the feature on " +

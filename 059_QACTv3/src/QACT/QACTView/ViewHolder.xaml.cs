@@ -32,6 +32,7 @@ using System.Collections;
 using obviro.mm.avt.ObteRa.DnDDesigners;
 using obviro.mm.avt.ObteRa.DnDDesigners.Version1;
 using obviro.mm.avt.QACT.ConnectionManager;
+using obviro.mm.avt.QACT.ToolPlugin_Framework;
 using obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin;
 using obviro.mm.avt.DataUpdateWizard.Views;
 using DialogResult = System.Windows.Forms.DialogResult;
@@ -124,7 +125,7 @@ namespace QACT.QACTView
                 m_controller.CalibrationMode == CALMODE.CM_RTCRTM)
             {
                 m_adieCalibrationButton.Visibility = Visibility.Visible;
-                if (((BaseController)m_controller).ConnectionType == CONNECTION_TYPE.USB)
+                if (((BaseController)m_controller).ConnectionType == CONNECTION_TYPE.CT_HID_WHS)
                 {
                     m_dspCalibrationButton.Visibility = Visibility.Visible;
                 }
@@ -498,15 +499,15 @@ namespace QACT.QACTView
                                     "Target Disconnected !!", System.Windows.Forms.MessageBoxButtons.RetryCancel);
 
             // Save-and-exit is the default if the dialog returns something other than Retry.
-            ResourcesLibrary.Utils.DisconnectToDo toDo = ResourcesLibrary.Utils.DisconnectToDo.ExitDataSaved;
+            ResourcesLibrary.Utils.DisconnectToDo toDo = ResourcesLibrary.Utils.DisconnectToDo.SAVETOFILE;
 
             switch (result)
             {
                 case System.Windows.Forms.DialogResult.Cancel:
-                    toDo = ResourcesLibrary.Utils.DisconnectToDo.ExitDataSaved;
+                    toDo = ResourcesLibrary.Utils.DisconnectToDo.SAVETOFILE;
                     break;
                 case System.Windows.Forms.DialogResult.Retry:
-                    toDo = ResourcesLibrary.Utils.DisconnectToDo.Retry;
+                    toDo = ResourcesLibrary.Utils.DisconnectToDo.RETRY;
                     break;
             }
 
@@ -520,7 +521,7 @@ namespace QACT.QACTView
         /// </summary>
         void OnlineControllerHandle_NotifyTargetDisconnect()
         {
-            ResourcesLibrary.Utils.DisconnectToDo toDo = ResourcesLibrary.Utils.DisconnectToDo.Retry;
+            ResourcesLibrary.Utils.DisconnectToDo toDo = ResourcesLibrary.Utils.DisconnectToDo.RETRY;
             this.m_controller.OnlineControllerHandle.NotifyTargetDisconnect -= new Action(OnlineControllerHandle_NotifyTargetDisconnect);
             bool retrySuccess = false;
 
@@ -538,7 +539,7 @@ namespace QACT.QACTView
                     // reconnect attempt goes round again with the same choice.
                     while (!retrySuccess)
                     {
-                        if (ResourcesLibrary.Utils.DisconnectToDo.Retry == toDo)
+                        if (ResourcesLibrary.Utils.DisconnectToDo.RETRY == toDo)
                         {
                             ConnectedTargetInfo connectedTargetInfo = null;
                             QACTRESULT result = this.m_controller.OnlineControllerHandle.GetConnectedPhoneList(ref connectedTargetInfo);
@@ -564,7 +565,7 @@ namespace QACT.QACTView
                                     }
                                     else
                                     {
-                                        toDo = ResourcesLibrary.Utils.DisconnectToDo.ExitDataSaved;
+                                        toDo = ResourcesLibrary.Utils.DisconnectToDo.SAVETOFILE;
                                         continue;
                                     }
                                 }
@@ -589,13 +590,13 @@ namespace QACT.QACTView
                             {
                                 //Error getting the list of phones
                                 MessageBox.Show("Error getting connected target list!\r\nError: " + result.Message, "Error!");
-                                toDo = ResourcesLibrary.Utils.DisconnectToDo.ExitDataSaved;
+                                toDo = ResourcesLibrary.Utils.DisconnectToDo.SAVETOFILE;
                             }
                         }
 
                         // Save-and-exit runs Save As and then closes the session; there is no path
                         // out of the loop without one of these outcomes.
-                        if (ResourcesLibrary.Utils.DisconnectToDo.ExitDataSaved == toDo)
+                        if (ResourcesLibrary.Utils.DisconnectToDo.SAVETOFILE == toDo)
                         {
                             //Save as file a default name
                             //Shutdown application
@@ -829,7 +830,7 @@ namespace QACT.QACTView
             if (dsp != null && dsp != "")
             {
                 List<string> dspArray = new List<string>(dsp.Split(';'));
-                DSP_TYPE toolDsp = DSP_TYPE.DSP_UNDEFINED;
+                DSP_TYPE toolDsp = DSP_TYPE.UNKOWN;
                 foreach (string dspname in dspArray)
                 {
                     // Enum.Parse throws on a name that is not a DSP_TYPE member; the exception is
@@ -889,7 +890,7 @@ namespace QACT.QACTView
                                     {
                                         m_ToolsMenu.Items.Remove(m_whsDeviceDesignerMenuItem);
                                     }
-                                    else if (dspType.Contains(DSP_TYPE.DSP_ADSP) || dspType.Contains(DSP_TYPE.DSP_MDSP))
+                                    else if (dspType.Contains(DSP_TYPE.ADSP) || dspType.Contains(DSP_TYPE.MDSP))
                                     {
                                         m_ToolsMenu.Items.Remove(m_deviceDesignerMenuItem);
                                     }
@@ -1727,9 +1728,9 @@ namespace QACT.QACTView
 
                     try
                     {
-                        PerformanceProfiler.Instance.Start(ACTION.EXPORT_CALIBRATION_DATA);
+                        PerformanceProfiler.Instance.Start(ACTION.ExportToXML);
                         bool Success = m_controller.ExportCalibrationData(window.GetSeletedExportDataType(), sFilePath).Result == RESULT.SUCCESS;
-                        PerformanceProfiler.Instance.Stop(ACTION.EXPORT_CALIBRATION_DATA);
+                        PerformanceProfiler.Instance.Stop(ACTION.ExportToXML);
 
                         if (Success)
                         {
@@ -1789,9 +1790,9 @@ namespace QACT.QACTView
 
                 try
                 {
-                    PerformanceProfiler.Instance.Start(ACTION.IMPORT_CALIBRATION_DATA);
+                    PerformanceProfiler.Instance.Start(ACTION.ImportFromXML);
                     QACTRESULT rs = m_controller.ImportCalibrationData(sFilePath);
-                    PerformanceProfiler.Instance.Stop(ACTION.IMPORT_CALIBRATION_DATA);
+                    PerformanceProfiler.Instance.Stop(ACTION.ImportFromXML);
 
                     if (rs.Result == RESULT.SUCCESS)
                     {
@@ -2145,7 +2146,7 @@ namespace QACT.QACTView
                     // Device data can be written only through the offline controller.
                     if (m_controller.OfflineControllerHandle != null)
                     {
-                        PerformanceProfiler.Instance.Start(ACTION.SET_DEVICE_DATA);
+                        PerformanceProfiler.Instance.Start(ACTION.DeviceDesignerSetOperation);
                         deviceDesigner.GetVolumeMetaInfo(out isMetaInfo, out MinVolume, out isVolumeRangeEnabled, out StepSizeVolume);
                         m_controller.SetVolumeMetaData(isMetaInfo, MinVolume, isVolumeRangeEnabled, StepSizeVolume);
                         QACTRESULT setResult = m_controller.OfflineControllerHandle.SetDeviceDesignerInfo(deviceData);
@@ -2213,7 +2214,7 @@ namespace QACT.QACTView
                         {
                             Logger.Instance.Log(LogMsgTypes.Error, "", "Failed to Set Device Information.", ViewHolderLogControlIDs);
                         }
-                        PerformanceProfiler.Instance.Stop(ACTION.SET_DEVICE_DATA);
+                        PerformanceProfiler.Instance.Stop(ACTION.DeviceDesignerSetOperation);
                     }
                     else
                     {
@@ -2305,7 +2306,7 @@ namespace QACT.QACTView
                     IOfflineController controllerHandle = m_controller.OfflineControllerHandle;
                     if (controllerHandle != null)
                     {
-                        result = controllerHandle.SetOpenDSPItems(ModifiedOpenDSPItem.Parameter, currentForm.GetOpenDspParamList());
+                        result = controllerHandle.SetOpenDSPItems(ModifiedOpenDSPItem.PARAMETER, currentForm.GetOpenDspParamList());
                         if (result.Result == RESULT.SUCCESS)
                         {
                             Logger.Instance.Log(LogMsgTypes.Information, "", "Set Parameter information was successful", ViewHolderLogControlIDs);
@@ -2360,7 +2361,7 @@ namespace QACT.QACTView
                     IOfflineController controllerHandle = m_controller.OfflineControllerHandle;
                     if (controllerHandle != null)
                     {
-                        result = controllerHandle.SetOpenDSPItems(ModifiedOpenDSPItem.Module, currentForm.GetOpenDspModuleAndABViewList());
+                        result = controllerHandle.SetOpenDSPItems(ModifiedOpenDSPItem.MODULE, currentForm.GetOpenDspModuleAndABViewList());
                         if (result.Result == RESULT.SUCCESS)
                         {
                             Logger.Instance.Log(LogMsgTypes.Information, "", "Set module information was successful", ViewHolderLogControlIDs);
@@ -2411,7 +2412,7 @@ namespace QACT.QACTView
                     IOfflineController controllerHandle = m_controller.OfflineControllerHandle;
                     if (controllerHandle != null)
                     {
-                        result = controllerHandle.SetOpenDSPItems(ModifiedOpenDSPItem.Topology, currentForm.GetOpenDspTopologyList());
+                        result = controllerHandle.SetOpenDSPItems(ModifiedOpenDSPItem.TOPOLOGY, currentForm.GetOpenDspTopologyList());
                         if (result.Result == RESULT.SUCCESS)
                         {
                             Logger.Instance.Log(LogMsgTypes.Information, "", "Set topology information was successful", ViewHolderLogControlIDs);
@@ -2476,7 +2477,7 @@ namespace QACT.QACTView
                     IOfflineController controllerHandle = m_controller.OfflineControllerHandle;
                     if (controllerHandle != null)
                     {
-                        result = controllerHandle.SetOpenDSPItems(ModifiedOpenDSPItem.All, currentForm.GetAllOpenDSPItemLists());
+                        result = controllerHandle.SetOpenDSPItems(ModifiedOpenDSPItem.ALL, currentForm.GetAllOpenDSPItemLists());
                         if (result.Result == RESULT.SUCCESS)
                         {
                             Logger.Instance.Log(LogMsgTypes.Information, "", "Set database information was successful", ViewHolderLogControlIDs);
@@ -3316,8 +3317,7 @@ namespace QACT.QACTView
         {
             if (m_controller.CalibrationMode == CALMODE.CM_OFFLINE ||
                 (m_controller.CalibrationMode == CALMODE.CM_ONLINE &&
-                 (((BaseController)m_controller).ConnectionType == CONNECTION_TYPE.USB_WHS ||
-                  ((BaseController)m_controller).ConnectionType == CONNECTION_TYPE.WHS)))
+                 (((BaseController)m_controller).ConnectionType == CONNECTION_TYPE.CT_HID_WHS)))
             {
                 try
                 {
@@ -3349,8 +3349,7 @@ namespace QACT.QACTView
                     // Online WHS data is pushed after the wizard, before refreshing the views.
                     if (m_controller.CalibrationMode == CALMODE.CM_ONLINE)
                     {
-                        if (((BaseController)m_controller).ConnectionType == CONNECTION_TYPE.USB_WHS ||
-                            ((BaseController)m_controller).ConnectionType == CONNECTION_TYPE.WHS)
+                        if (((BaseController)m_controller).ConnectionType == CONNECTION_TYPE.CT_HID_WHS)
                         {
                             ((BaseController)m_controller).UpdateWHSDataOnline();
                         }

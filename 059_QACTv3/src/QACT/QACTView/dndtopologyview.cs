@@ -440,7 +440,7 @@ namespace QACT.QACTView
                 }
                 else
                 {
-                    dir = DIRECTION.TX_RX;
+                    dir = DIRECTION.BOTH;
                 }
 
                 //Sorted on display name as key
@@ -458,7 +458,7 @@ namespace QACT.QACTView
                             // with id 11 is shown as "Mic (11)".
                             string deviceName = string.Format("{0} ({1})", device.GetDeviceName(), device.DeviceId);
                             Dictionary<TABLE_INDEX, uint> selectedIndices = new Dictionary<TABLE_INDEX, uint>();
-                            selectedIndices.Add(TABLE_INDEX.INDEX_1, device.DeviceId);
+                            selectedIndices.Add(TABLE_INDEX.DEVICE, device.DeviceId);
                             ComboBoxItemVal deviceVal = new ComboBoxItemVal(deviceName, selectedIndices);
                             // The sorted list orders entries by display name. Add throws on a
                             // duplicate key, and names carry the device id so that two devices
@@ -655,7 +655,7 @@ namespace QACT.QACTView
             // is true.
             uint uid = coppHandle.GetDeviceId().Value;
             string idName;
-            this.m_controller.GetIndexName(TABLE_INDEX.INDEX_1, uid, out idName);
+            this.m_controller.GetIndexName(TABLE_INDEX.DEVICE, uid, out idName);
 
             List<DeviceProperties> deviceProperties;
             this.m_controller.GetAllDeviceInfo(out deviceProperties);
@@ -691,7 +691,7 @@ namespace QACT.QACTView
             uint? topologyId = coppHandle.GetTopologyId();          
             ITopologyDefinition topologyDef;
 
-            ((IDataViewAccess)this.m_controller).GetTopologyDefinition(AREA.AUDIO_ADM_RX_COPP, topologyId.Value, out topologyDef);
+            ((IDataViewAccess)this.m_controller).GetTopologyDefinition(AREA.AUDIO_COPP_RX, topologyId.Value, out topologyDef);
             if (topologyDef != null)
             {
                 audioUsecase = AUDIO_USECASE.PLAYBACK;
@@ -700,7 +700,7 @@ namespace QACT.QACTView
             }
             else
             {
-                ((IDataViewAccess)this.m_controller).GetTopologyDefinition(AREA.AUDIO_ADM_TX_COPP, topologyId.Value, out topologyDef);
+                ((IDataViewAccess)this.m_controller).GetTopologyDefinition(AREA.AUDIO_COPP_TX, topologyId.Value, out topologyDef);
                 if (topologyDef == null)
                 {
                     string errMessage = "Invalid Topology Id: " + topologyId.Value;
@@ -764,8 +764,8 @@ namespace QACT.QACTView
                             if (devicePairInfo.HasDeviceIDs)
                             {
                                 string tx_id_Str, rx_id_Str;
-                                this.m_controller.GetIndexName(TABLE_INDEX.INDEX_1, devicePairInfo.TX_ID, out tx_id_Str);
-                                this.m_controller.GetIndexName(TABLE_INDEX.INDEX_1, devicePairInfo.RX_ID, out rx_id_Str);
+                                this.m_controller.GetIndexName(TABLE_INDEX.DEVICE, devicePairInfo.TX_ID, out tx_id_Str);
+                                this.m_controller.GetIndexName(TABLE_INDEX.DEVICE, devicePairInfo.RX_ID, out rx_id_Str);
                                 name = string.Format("{0} : {1} & {2} + TX_POPP & RX_POPP", VOICE_USECASE, tx_id_Str, rx_id_Str);
                             }
                             else
@@ -855,7 +855,7 @@ namespace QACT.QACTView
                 
                 if (topologyId != null)
                 {
-                    ((IDataViewAccess)this.m_controller).GetTopologyDefinition(AREA.AUDIO_ADM_RX_POPP, topologyId.Value, out topologyDef);
+                    ((IDataViewAccess)this.m_controller).GetTopologyDefinition(AREA.AUDIO_POPP_RX, topologyId.Value, out topologyDef);
 
                     if (topologyDef == null)
                     {
@@ -992,7 +992,7 @@ namespace QACT.QACTView
             string curModuleName;
             // This lookup requires INDEX_5 in the selected indices, and it runs even when the
             // payload read failed.
-            this.m_controller.GetIndexName(TABLE_INDEX.INDEX_5, curdataContext.SelectedIndicesWithoutPID[TABLE_INDEX.INDEX_5], out curModuleName);
+            this.m_controller.GetIndexName(TABLE_INDEX.MODULE, curdataContext.SelectedIndicesWithoutPID[TABLE_INDEX.MODULE], out curModuleName);
 
             if (m_eResult != null && m_eResult.Result == RESULT.SUCCESS && curCalView != null)
             {
@@ -1072,9 +1072,9 @@ namespace QACT.QACTView
                     else
                     {
                         uint steinerMode = 0;
-                        if (this.m_allSelectedIndicesWithoutPID.ContainsKey(TABLE_INDEX.INDEX_17))
+                        if (this.m_allSelectedIndicesWithoutPID.ContainsKey(TABLE_INDEX.VOC_VOL_STEP))
                         {
-                            steinerMode = this.m_allSelectedIndicesWithoutPID[TABLE_INDEX.INDEX_17];
+                            steinerMode = this.m_allSelectedIndicesWithoutPID[TABLE_INDEX.VOC_VOL_STEP];
                         }
                         // A steiner mode of uint.MaxValue reads a single step with that value
                         // instead of the per-level steps.
@@ -1115,7 +1115,7 @@ namespace QACT.QACTView
             }
 
             string curModuleName;
-            this.m_controller.GetIndexName(TABLE_INDEX.INDEX_5, curdataContext.SelectedIndicesWithoutPID[TABLE_INDEX.INDEX_5], out curModuleName);
+            this.m_controller.GetIndexName(TABLE_INDEX.MODULE, curdataContext.SelectedIndicesWithoutPID[TABLE_INDEX.MODULE], out curModuleName);
 
             if (m_eResult != null && m_eResult.Result == RESULT.SUCCESS && curCalView != null)
             {                
@@ -1215,16 +1215,16 @@ namespace QACT.QACTView
                     Dictionary<uint, byte[]> mIIDPayload = this.GetPayloadRtcForASelectedModule(window.Context.RtcModuleType, window.Context.SelectedIndicesWithoutPID, window.Context.PIDListForSelectedModule);
                     List<string> batchCmdList = new List<string>();
                     string mIIDSummaryName;
-                    this.m_controller.GetIndexName(TABLE_INDEX.INDEX_5, window.Context.SelectedIndicesWithoutPID[TABLE_INDEX.INDEX_5], out mIIDSummaryName);
-                    if (window.Context.SelectedIndicesWithoutPID.ContainsKey(TABLE_INDEX.INDEX_35))
+                    this.m_controller.GetIndexName(TABLE_INDEX.MODULE, window.Context.SelectedIndicesWithoutPID[TABLE_INDEX.MODULE], out mIIDSummaryName);
+                    if (window.Context.SelectedIndicesWithoutPID.ContainsKey(TABLE_INDEX.INSTANCE))
                     {
-                        // When INDEX_35 is present, its value is appended to the batch entry name.
+                        // When INSTANCE is present, its value is appended to the batch entry name.
                         // For example, module name M with value 3 gives "M_3".
-                        mIIDSummaryName = mIIDSummaryName + "_" + window.Context.SelectedIndicesWithoutPID[TABLE_INDEX.INDEX_35].ToString();
+                        mIIDSummaryName = mIIDSummaryName + "_" + window.Context.SelectedIndicesWithoutPID[TABLE_INDEX.INSTANCE].ToString();
                     }
                     batchCmdList.Add(mIIDSummaryName);
 
-                    base.StartBatchcopyRTC(window.Context.SelectedIndicesWithoutPID, window.Context.SelectedIndicesWithoutPID[TABLE_INDEX.INDEX_5], batchCmdList, mIIDPayload);
+                    base.StartBatchcopyRTC(window.Context.SelectedIndicesWithoutPID, window.Context.SelectedIndicesWithoutPID[TABLE_INDEX.MODULE], batchCmdList, mIIDPayload);
                     return true;
                 }
                 return false;
@@ -1273,7 +1273,7 @@ namespace QACT.QACTView
                 //Check calibration view status every time set data clicked
                 this.m_controller.CalibrationViewManager.GetCalibrationViewStatus(this.m_viewContext.CalibrationMode, datacontext.SelectedIndicesWithoutPID, out curCalVwStatus);
 
-                if (curCalVwStatus == CALVIEW_STATUS.ERROR)
+                if (curCalVwStatus == CALVIEW_STATUS.CVS_UNKNOWN_ERROR)
                 {
                     string msgString = "Invalid data!";
                     MessageBoxResult msgDialogRes = MessageBox.Show(msgString + "\r\n -- Select 'Yes' to fix it.\r\n -- Select 'No' to ignore. No data will be set.",
@@ -1284,7 +1284,7 @@ namespace QACT.QACTView
                     return (msgDialogRes == MessageBoxResult.Yes) ? false : true;
                 }
 
-                if (curCalVwStatus != CALVIEW_STATUS.DATA_MODIFIED)
+                if (curCalVwStatus != CALVIEW_STATUS.CVS_UNSAVED_DATA)
                 {
                     if (settingData)
                     {
@@ -1308,7 +1308,7 @@ namespace QACT.QACTView
                         // Declining to set while closing throws away the edits. Every calibration
                         // view is cleared, not only this one, so no stale modified state survives
                         // to a later set.
-                        curCalVwStatus = CALVIEW_STATUS.DATA_RX;
+                        curCalVwStatus = CALVIEW_STATUS.CVS_INITIALIZED;
 
                         //When user refreshed topology, undo data change, do not need to set data, clear UI modified data.
                         this.m_controller.CalibrationViewManager.ClearAllCalibrationViews();
@@ -1350,7 +1350,7 @@ namespace QACT.QACTView
                         Dictionary<TABLE_INDEX, uint> curIndices = new Dictionary<TABLE_INDEX, uint>(datacontext.SelectedIndicesWithoutPID);
                         // Each PID is written with its own copy of the indices plus INDEX_6, so
                         // the window context stays unchanged.
-                        curIndices.Add(TABLE_INDEX.INDEX_6, pid);
+                        curIndices.Add(TABLE_INDEX.PARAM, pid);
                         byte[] curPayload = null;
                         if (dictPIDPayload.TryGetValue(pid, out curPayload))
                         {
@@ -1417,7 +1417,7 @@ namespace QACT.QACTView
                 //Check calibration view status every time set data clicked
                 this.m_controller.CalibrationViewManager.GetCalibrationViewStatus(this.m_viewContext.CalibrationMode, datacontext.SelectedIndicesWithoutPID, out curCalVwStatus);
 
-                if (curCalVwStatus == CALVIEW_STATUS.ERROR)
+                if (curCalVwStatus == CALVIEW_STATUS.CVS_UNKNOWN_ERROR)
                 {
                     string msgString = "Invalid data!";
                     MessageBoxResult msgDialogRes = MessageBox.Show(msgString + "\r\n -- Select 'Yes' to fix it.\r\n -- Select 'No' to ignore. No data will be set.",
@@ -1428,7 +1428,7 @@ namespace QACT.QACTView
                     return (msgDialogRes == MessageBoxResult.Yes) ? false : true;
                 }
 
-                if (curCalVwStatus != CALVIEW_STATUS.DATA_MODIFIED)
+                if (curCalVwStatus != CALVIEW_STATUS.CVS_UNSAVED_DATA)
                 {
                     if (settingData)
                     {
@@ -1449,7 +1449,7 @@ namespace QACT.QACTView
                     else
                     {
                         continueToSetData = false;
-                        curCalVwStatus = CALVIEW_STATUS.DATA_RX;
+                        curCalVwStatus = CALVIEW_STATUS.CVS_INITIALIZED;
                     }
                 }
                 else
@@ -1494,7 +1494,7 @@ namespace QACT.QACTView
                             Dictionary<TABLE_INDEX, uint> curIndices = new Dictionary<TABLE_INDEX, uint>(datacontext.SelectedIndicesWithoutPID);
                             // Each PID is written with its own copy of the indices plus INDEX_6,
                             // so the window context stays unchanged.
-                            curIndices.Add(TABLE_INDEX.INDEX_6, pid);
+                            curIndices.Add(TABLE_INDEX.PARAM, pid);
                             byte[] curPayload = null;
                             if (dictPIDPayload.TryGetValue(pid, out curPayload))
                             {
@@ -1537,17 +1537,17 @@ namespace QACT.QACTView
                                     byte[] curPayload = null;
                                     if (curVlmStepPIDPayload.TryGetValue(curPID, out curPayload))
                                     {
-                                        curColumnIDIndicesMap.Add(TABLE_INDEX.INDEX_6, curPID);
+                                        curColumnIDIndicesMap.Add(TABLE_INDEX.PARAM, curPID);
 
                                         if (isVolumeTableAudio == true)
                                         {
-                                            // The volume step key replaces the INDEX_16 (audio) or
-                                            // INDEX_17 (voice) value for each write.
-                                            curColumnIDIndicesMap[TABLE_INDEX.INDEX_16] = ucTypeStep;
+                                            // The volume step key replaces the AUD_VOL_STEP (audio) or
+                                            // VOC_VOL_STEP (voice) value for each write.
+                                            curColumnIDIndicesMap[TABLE_INDEX.AUD_VOL_STEP] = ucTypeStep;
                                         }
                                         else
                                         {
-                                            curColumnIDIndicesMap[TABLE_INDEX.INDEX_17] = ucTypeStep;
+                                            curColumnIDIndicesMap[TABLE_INDEX.VOC_VOL_STEP] = ucTypeStep;
                                         }
                                         QACTRESULT dummyResult = m_controller.SetData(curTblId, curIndices, curPayload);
                                         if (dummyResult.Result != RESULT.SUCCESS)
@@ -1631,17 +1631,17 @@ namespace QACT.QACTView
                     Dictionary<TABLE_INDEX, uint> curColumnIDIndicesMap = new Dictionary<TABLE_INDEX, uint>(this.m_allSelectedIndicesWithoutPID);
                     // The PID is added to a copy so the shared index map is left unchanged between
                     // iterations.
-                    curColumnIDIndicesMap.Add(TABLE_INDEX.INDEX_6, pid);
+                    curColumnIDIndicesMap.Add(TABLE_INDEX.PARAM, pid);
 
                     if (forAudio == true)
                     {
-                        // For volume tables the step is written into INDEX_16 (audio) or INDEX_17
+                        // For volume tables the step is written into AUD_VOL_STEP (audio) or VOC_VOL_STEP
                         // (voice) of each request.
-                        curColumnIDIndicesMap[TABLE_INDEX.INDEX_16] = volumeStep;
+                        curColumnIDIndicesMap[TABLE_INDEX.AUD_VOL_STEP] = volumeStep;
                     }
                     else
                     {
-                        curColumnIDIndicesMap[TABLE_INDEX.INDEX_17] = volumeStep;
+                        curColumnIDIndicesMap[TABLE_INDEX.VOC_VOL_STEP] = volumeStep;
                     }
 
                     Indices curcompleteIndices = new Indices(curColumnIDIndicesMap);

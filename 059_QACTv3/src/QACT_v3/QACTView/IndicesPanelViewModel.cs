@@ -99,7 +99,7 @@ namespace QACT_v3.QACTView
                 {
                     IndexLayoutInfo curChildIndexLayoutInfo = indicesLayoutInfo.IndicesViewIndicesInfoList[i];
 
-                    if (isVolumeModule && (curChildIndexLayoutInfo.Type == TABLE_INDEX.Volume_level || curChildIndexLayoutInfo.Type == TABLE_INDEX.Device))
+                    if (isVolumeModule && (curChildIndexLayoutInfo.Type == TABLE_INDEX.Volume_level || curChildIndexLayoutInfo.Type == TABLE_INDEX.DEVICE))
                     {
                         continue;
                     }
@@ -135,7 +135,7 @@ namespace QACT_v3.QACTView
                             if (isVolumeModule)
                             {
                                 if (indicesLayoutInfo.IndicesViewIndicesInfoList[i + 1].Type == TABLE_INDEX.Volume_level ||
-                                    indicesLayoutInfo.IndicesViewIndicesInfoList[i + 1].Type == TABLE_INDEX.Device)
+                                    indicesLayoutInfo.IndicesViewIndicesInfoList[i + 1].Type == TABLE_INDEX.DEVICE)
                                 {
                                     // When the next level is skipped, the level after it is used.
                                     // If nothing follows the skipped level, the offset stays -1

@@ -25,7 +25,6 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataPro
         /// </summary>
         List<uint> m_editedPropertiesList;
 
-        internal delegate com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS.DataPoolChunk GetDataPoolChunkDelegate();
         internal event GetDataPoolChunkDelegate GetDataPoolChunk;
 
         public List<uint> EditedPropertiesList

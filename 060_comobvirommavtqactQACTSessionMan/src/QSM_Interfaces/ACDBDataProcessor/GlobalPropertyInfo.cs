@@ -6,6 +6,7 @@ using ResourcesLibrary;
 using obviro.mm.avt.UtilityLib.AreaDefinitionNS;
 using obviro.mm.avt.UtilityLib.TopologyDefinitionNS;
 using obviro.mm.avt.UtilityLib;
+using obviro.mm.avt.UtilityLib.ConverterUtility;
 using obviro.mm.avt.UtilityLib.Enums;
 
 namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataProcessor
@@ -48,13 +49,13 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataPro
                 if (defManager != null)
                 {
                     TopologyDefinition topDef = null;
-                    defManager.GetTopologyDefinition(AREA.TOPOLOGY_AUDPP, audTop.TopologyId, out topDef);
+                    defManager.GetTopologyDefinition(AREA.AUDIO_POPP_RX, audTop.TopologyId, out topDef);
                     if (topDef == null)
                     {
-                        defManager.GetTopologyDefinition(AREA.TOPOLOGY_AUDPOST, audTop.TopologyId, out topDef);
+                        defManager.GetTopologyDefinition(AREA.AUDIO_POPP_TX, audTop.TopologyId, out topDef);
                         if (topDef == null)
                         {
-                            QSMResult.LogInfo("audTop.TopologyId not found!: " + UtilityLib.ConverterUtility.ConverterUtils.ConvertIDUInt32ToStr(audTop.TopologyId));
+                            QSMResult.LogInfo("audTop.TopologyId not found!: " + ConverterUtils.ConvertIDUInt32ToStr(audTop.TopologyId));
                             isQwspRequired = true;
                             break;
                         }
@@ -95,7 +96,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataPro
                     }
                     if (!topFound)
                     {
-                        QSMResult.LogInfo("Open DSP TopologyId not found!: " + UtilityLib.ConverterUtility.ConverterUtils.ConvertIDUInt32ToStr(topDefStruct.TopID));
+                        QSMResult.LogInfo("Open DSP TopologyId not found!: " + ConverterUtils.ConvertIDUInt32ToStr(topDefStruct.TopID));
                         isQwspRequired = true;
                         break;
                     }
@@ -122,7 +123,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataPro
                     }
                     if (!topFound)
                     {
-                        QSMResult.LogInfo("Open DSP TopologyId not found!: " + UtilityLib.ConverterUtility.ConverterUtils.ConvertIDUInt32ToStr(topDefStruct.TopID));
+                        QSMResult.LogInfo("Open DSP TopologyId not found!: " + ConverterUtils.ConvertIDUInt32ToStr(topDefStruct.TopID));
                         isQwspRequired = true;
                         break;
                     }
@@ -148,7 +149,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataPro
                     }
                     if (!topFound)
                     {
-                        QSMResult.LogInfo("Open DSP TopologyId not found!: " + UtilityLib.ConverterUtility.ConverterUtils.ConvertIDUInt32ToStr(topDefStruct.TopID));
+                        QSMResult.LogInfo("Open DSP TopologyId not found!: " + ConverterUtils.ConvertIDUInt32ToStr(topDefStruct.TopID));
                         isQwspRequired = true;
                         break;
                     }

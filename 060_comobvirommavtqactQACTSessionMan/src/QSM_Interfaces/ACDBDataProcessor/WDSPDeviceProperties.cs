@@ -39,7 +39,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataPro
         /// </summary>
         public string GetDeviceName()
         {
-            DeviceName deviceName = (DeviceName)GetPropertyData(WDSPDevicePropertyPIDs.DEVICE_NAME);
+            DeviceName deviceName = (DeviceName)GetPropertyData(ResourcesLibrary.WDSPDevicePropertyPIDs.DEVICE_NAME);
             return deviceName.Name;
         }
         /// <summary>
@@ -48,13 +48,13 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataPro
         /// </summary>
         public UseCaseSgtInfo GetDeviceUseCaseSGTInfo()
         {
-            UseCaseSgtInfo useCaseSgtInfo = (UseCaseSgtInfo)GetPropertyData(WDSPDevicePropertyPIDs.USECASE_SGT_INFO);
+            UseCaseSgtInfo useCaseSgtInfo = (UseCaseSgtInfo)GetPropertyData(ResourcesLibrary.WDSPDevicePropertyPIDs.USECASE_SGT_INFO);
             return useCaseSgtInfo;
         }
 
         public DeviceSgtCombinationsInfo GetDeviceSgtCombinationsInfo()
         {
-            DeviceSgtCombinationsInfo devSgtCombnInfo = (DeviceSgtCombinationsInfo)GetPropertyData(WDSPDevicePropertyPIDs.DEVICE_SGT_COMBINATIONS_INFO);
+            DeviceSgtCombinationsInfo devSgtCombnInfo = (DeviceSgtCombinationsInfo)GetPropertyData(ResourcesLibrary.WDSPDevicePropertyPIDs.DEVICE_SGT_COMBINATIONS_INFO);
             return devSgtCombnInfo;
         }
 

@@ -603,8 +603,8 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
             if (null != qsmDeviceProperties)
             {
                 obj.ID = qsmDeviceProperties.DeviceId;
-                obj.Category = qsmDeviceProperties.DeviceCategory;
-                obj.Direction = qsmDeviceProperties.GetDirection();
+                obj.Category = (DeviceCategoryInfo)qsmDeviceProperties.DeviceCategory;
+                obj.Direction = (Direction)qsmDeviceProperties.GetDirection();
                 obj.Channels = qsmDeviceProperties.GetChannelConfig();
                 obj.ChannelTypes = qsmDeviceProperties.GetChannelTypes();
                 // The sample rates and paired IDs are copied into new lists, so plugins do not

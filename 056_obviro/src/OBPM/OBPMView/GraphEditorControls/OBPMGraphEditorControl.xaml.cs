@@ -8,11 +8,9 @@ using obviro.mm.avt.FeaturePluginHost;
 using obviro.mm.avt.GraphEditorPlugin.View.Resources.AddResources;
 using obviro.mm.avt.GraphEditorPlugin.View.Resources.UsecaseResources;
 using obviro.mm.avt.Offline;
-using obviro.mm.avt.Interfaces.Services;
 using obviro.mm.avt.GraphEditorPlugin;
 using obviro.mm.avt.GraphEditorPlugin.View.Controls;
 using obviro.mm.avt.OBPM.Controller;
-using GraphEditorPlugin;
 
 namespace OBPM.OBPMView.GraphEditorControls
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using obviro.mm.avt.UtilityLib.GraphDefinitionNS;
-using obviro.mm.avt.ConnectionProxyPlugin.Framework.CapabilityConfig.Configurations;
 
 using obviro.mm.avt.GraphEditorPlugin.ViewModels.Controls;
 

@@ -1,4 +1,3 @@
-using QACT_LogOption;
 using obviro.mm.avt.UtilityLib.GraphDefinitionNS;
 
 namespace OBPM.OBPMView.GraphEditorControls

@@ -8,7 +8,6 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Shapes;
 using obviro.mm.avt.OBPM.Controller;
-using UtilityLib;
 using System.Linq;
 using System.Reflection;
 

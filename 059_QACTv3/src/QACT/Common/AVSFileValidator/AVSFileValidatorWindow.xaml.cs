@@ -69,7 +69,7 @@ namespace QACT.Common.AVSFileValidator
                 {
                     // A file that is already listed, as judged by FileInfo.Equals, is not added
                     // again.
-                    FileInfo newFileInfoObject = new FileInfo(DSP_TYPE.QDSP6.ToString(), file);
+                    FileInfo newFileInfoObject = new FileInfo(DSP_TYPE.ADSP.ToString(), file);
                     if (_avsFileInfosList.FirstOrDefault(item => item.Equals(newFileInfoObject)) == null)
                     {
                         _avsFileInfosList.Add(newFileInfoObject);
@@ -149,7 +149,7 @@ namespace QACT.Common.AVSFileValidator
                     reader.Close();
                     // The parser receives the DSP type by ref and may replace it. QDSP6 is only
                     // its starting value.
-                    DSP_TYPE soundModelInDsp = DSP_TYPE.QDSP6;
+                    DSP_TYPE soundModelInDsp = DSP_TYPE.ADSP;
                     List<IModuleDefinition> modules = null;
                     // On success, modules holds the parsed module definitions. It starts as null
                     // and is filled by the parser.

@@ -450,7 +450,7 @@ namespace QACT_v3.Batchcopy.ViewModels
                         // In a volume module, a node whose next index is RX_PORT or TX_PORT is
                         // created with the extra flag. The j bound keeps j+1 inside the array.
                         if (isVolumeModule && j < secondaryIndexSeqInfo.Length -1
-                            && (secondaryIndexSeqInfo[j+1].TableIndex == TABLE_INDEX.RX_PORT || secondaryIndexSeqInfo[j+1].TableIndex == TABLE_INDEX.TX_PORT))
+                            && (secondaryIndexSeqInfo[j+1].TableIndex == TABLE_INDEX.AFE_VOICE_PORT_ID_RX || secondaryIndexSeqInfo[j+1].TableIndex == TABLE_INDEX.AFE_VOICE_PORT_ID_TX))
                         {
                             existingIndiceViewModel = new IndiceNodeViewModel(tableIndexInfo.TableIndex, BatchCopyUtility.GetPrefixText(tableIndexInfo.TableIndex), displayString, tmp, indiceNodeViewModel, true);
                         }
@@ -510,11 +510,11 @@ namespace QACT_v3.Batchcopy.ViewModels
         /// </summary>
         private string GetNodeText(TABLE_INDEX tableIndex, uint indiceValue)
         {
-            if ((tableIndex == TABLE_INDEX.INSTANCE_ID) && (m_PIDDefMap.ContainsKey(indiceValue) == true))
+            if ((tableIndex == TABLE_INDEX.INSTANCE) && (m_PIDDefMap.ContainsKey(indiceValue) == true))
             {
                 return m_PIDDefMap[indiceValue];
             }
-            if ((tableIndex == TABLE_INDEX.MODULE_ID) && (m_MIDDefMap.ContainsKey(indiceValue) == true))
+            if ((tableIndex == TABLE_INDEX.MODULE) && (m_MIDDefMap.ContainsKey(indiceValue) == true))
             {
                 return m_MIDDefMap[indiceValue];
             }

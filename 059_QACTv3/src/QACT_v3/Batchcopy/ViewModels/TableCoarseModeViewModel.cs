@@ -74,7 +74,7 @@ namespace QACT_v3.Batchcopy.ViewModels
                 }
                 // Layer 0 of a device table with two primary index types gets the fixed header
                 // "DevicePair" instead of the joined prefixes.
-                if (layerID == 0 && sourceTableDef.Type == TABLE_TYPE.DEV_TABLE && sourceTableDef.PrimaryIndicesType.Count == 2)
+                if (layerID == 0 && sourceTableDef.Type == TABLE_TYPE.DEVICE_BASED && sourceTableDef.PrimaryIndicesType.Count == 2)
                     this.m_indiceGroupsList.Add(new IndiceGroupViewModel("DevicePair", seqList.ToArray()));
                 else
                     this.m_indiceGroupsList.Add(new IndiceGroupViewModel(indicesSeqText.ToString(), seqList.ToArray()));
@@ -124,7 +124,7 @@ namespace QACT_v3.Batchcopy.ViewModels
                         List<uint> indicesValuesList = new List<uint>();
                         bool isFirst = true;
                         bool containsInvalid = false;
-                        TABLE_INDEX tableIndex = TABLE_INDEX.NONE;
+                        TABLE_INDEX tableIndex = TABLE_INDEX.UNKNOWN;
                         foreach (uint seq in seqList)
                         {
                             bool isIndexOptional;
@@ -213,7 +213,7 @@ namespace QACT_v3.Batchcopy.ViewModels
                     List<uint> indicesValuesList = new List<uint>();
                     bool isFirst = true;
                     bool containsInvalid = false;
-                    TABLE_INDEX tableIndex = TABLE_INDEX.NONE;
+                    TABLE_INDEX tableIndex = TABLE_INDEX.UNKNOWN;
                     foreach (uint seq in seqList)
                     {
                         bool isIndexOptional;

@@ -96,7 +96,7 @@ namespace QACT_v3.QACTController.Adapters
                 deviceDsgnrDef.SetAttribute("ID", deviceDsgnrData.Key.FileTypeID.ToString());
                 // Files with no device category get an empty category attribute instead of the
                 // name "None".
-                if (deviceDsgnrData.Key.DeviceCategory == DeviceCategoryInfo.None)
+                if (deviceDsgnrData.Key.DeviceCategory == DeviceCategoryInfo.Unknown)
                 {
                     deviceDsgnrDef.SetAttribute("category", "");
                 }
@@ -1358,11 +1358,11 @@ namespace QACT_v3.QACTController.Adapters
                 XmlElement appTypeElement = xmlDoc.CreateElement("APPTYPE");
                 appTypeElement.SetAttribute("ID", ConverterUtility.ConverterUtils.ConvertIDUInt32ToStr(appTypeData.AppTypeList[index].ID));
                 String direction;
-                if (appTypeData.AppTypeList[index].Direction == APPTYPEDIRECTION.BOTH)
+                if (appTypeData.AppTypeList[index].Direction == APPTYPEDIRECTION.Both)
                 {
                     direction = "Both";
                 }
-                else if (appTypeData.AppTypeList[index].Direction == APPTYPEDIRECTION.TX)
+                else if (appTypeData.AppTypeList[index].Direction == APPTYPEDIRECTION.Tx)
                 {
                     direction = "Tx";
                 }
@@ -2043,7 +2043,7 @@ namespace QACT_v3.QACTController.Adapters
             if (devPropsNode == null)
                 return QSM_RESULT.ERROR_DEVICE_PROPERTY_NOT_FOUND;
 
-            EDITTYPE devType = EDITTYPE.INVALID;
+            EDITTYPE devType = EDITTYPE.UNKNOWN;
 
             // Devices are walked from the last child to the first, so each kind's list in
             // modifiedDevicesList holds devices in reverse document order.
@@ -2051,12 +2051,12 @@ namespace QACT_v3.QACTController.Adapters
             {
                 XmlNode devNode = devPropsNode.ChildNodes[index];
 
-                devType = EDITTYPE.INVALID;
+                devType = EDITTYPE.UNKNOWN;
                 // The checks run in priority order: DelDevice wins over NewDevice, and NewDevice
                 // wins over TopEdited or Edited.
                 if (devNode.Attributes["DelDevice"] != null)
                 {
-                    devType = EDITTYPE.DELETED;
+                    devType = EDITTYPE.DELETE;
                 }
                 else if (devNode.Attributes["NewDevice"] != null)
                 {
@@ -2064,19 +2064,19 @@ namespace QACT_v3.QACTController.Adapters
                     // so anything that call changes in the node is what CreateDevPrptyNodeFromXml
                     // reads.
                     PVC_Index_PreDef.UpdateOneDevVocProcTop(devNode);
-                    devType = EDITTYPE.NEW;
+                    devType = EDITTYPE.ADD;
                 }
                 else if (devNode.Attributes["TopEdited"] != null)
                 {
-                    devType = EDITTYPE.TOPOLOGY_CHANGED;
+                    devType = EDITTYPE.TOPOLOGY_EDIT;
                     if (devNode.Attributes["Edited"] != null)
                     {
-                        devType = EDITTYPE.TOP_AND_DEFAULT_PROPS_CHANGED;
+                        devType = EDITTYPE.TOPOLOGY_AND_PRPTY_EDIT;
                     }
                 }
                 else if (devNode.Attributes["Edited"] != null)
                 {
-                    devType = EDITTYPE.DEFAULT_PROPS_CHANGED;
+                    devType = EDITTYPE.EDIT;
                 }
 
                 // An ID change is recorded separately from the edit kind. A device carrying only
@@ -2093,7 +2093,7 @@ namespace QACT_v3.QACTController.Adapters
 
 
                 // Nodes with no edit marker are skipped entirely.
-                if (devType != EDITTYPE.INVALID)
+                if (devType != EDITTYPE.UNKNOWN)
                 {
                     DeviceProperties deviceProperty = null;
                     Boolean devPrprtyWithNewTopology = false;
@@ -2102,7 +2102,7 @@ namespace QACT_v3.QACTController.Adapters
                     // DeviceProperties objects. The first keeps the stored topology and goes under
                     // DEFAULT_PROPS_CHANGED. The second takes the topology from the XML and goes
                     // under TOPOLOGY_CHANGED. No TOP_AND_DEFAULT_PROPS_CHANGED key is ever added.
-                    if (devType == EDITTYPE.TOP_AND_DEFAULT_PROPS_CHANGED)
+                    if (devType == EDITTYPE.TOPOLOGY_AND_PRPTY_EDIT)
                     {
                         // With false, the topology cases copy the device's current topology from
                         // m_deviceProperties instead of reading the edited XML.
@@ -2111,15 +2111,15 @@ namespace QACT_v3.QACTController.Adapters
                         if (result != QSM_RESULT.SUCCESS)
                             return result;
 
-                        if (modifiedDevicesList.ContainsKey(EDITTYPE.DEFAULT_PROPS_CHANGED))
+                        if (modifiedDevicesList.ContainsKey(EDITTYPE.EDIT))
                         {
-                           modifiedDevicesList[EDITTYPE.DEFAULT_PROPS_CHANGED].Add(deviceProperty);
+                           modifiedDevicesList[EDITTYPE.EDIT].Add(deviceProperty);
                         }
                         else
                         {
                             List<DeviceProperties> devicesList = new List<DeviceProperties>();
                             devicesList.Add(deviceProperty);
-                            modifiedDevicesList.Add(EDITTYPE.DEFAULT_PROPS_CHANGED, devicesList);
+                            modifiedDevicesList.Add(EDITTYPE.EDIT, devicesList);
                         }
 
                         // This second pass rebuilds the device from the same node, this time
@@ -2129,15 +2129,15 @@ namespace QACT_v3.QACTController.Adapters
                         if (result != QSM_RESULT.SUCCESS)
                             return result;
 
-                        if (modifiedDevicesList.ContainsKey(EDITTYPE.TOPOLOGY_CHANGED))
+                        if (modifiedDevicesList.ContainsKey(EDITTYPE.TOPOLOGY_EDIT))
                         {
-                            modifiedDevicesList[EDITTYPE.TOPOLOGY_CHANGED].Add(deviceProperty);
+                            modifiedDevicesList[EDITTYPE.TOPOLOGY_EDIT].Add(deviceProperty);
                         }
                         else
                         {
                             List<DeviceProperties> devicesList = new List<DeviceProperties>();
                             devicesList.Add(deviceProperty);
-                            modifiedDevicesList.Add(EDITTYPE.TOPOLOGY_CHANGED, devicesList);
+                            modifiedDevicesList.Add(EDITTYPE.TOPOLOGY_EDIT, devicesList);
                         }
 
 
@@ -2237,14 +2237,14 @@ namespace QACT_v3.QACTController.Adapters
                                 if (deleted != true)
                                 {
                                     UInt32 appTypeVal = ConverterUtility.ConverterUtils.ConvertIDStrToUInt32(appTypeNode.Attributes["ID"].Value);
-                                    APPTYPEDIRECTION appTypeDirection = APPTYPEDIRECTION.BOTH;
+                                    APPTYPEDIRECTION appTypeDirection = APPTYPEDIRECTION.Both;
                                     // A direction other than Tx, Rx or Both stays BOTH.
                                     if (appTypeNode.Attributes["direction"].Value.Equals("Tx"))
-                                        appTypeDirection = APPTYPEDIRECTION.TX;
+                                        appTypeDirection = APPTYPEDIRECTION.Tx;
                                     else if (appTypeNode.Attributes["direction"].Value.Equals("Rx"))
-                                        appTypeDirection = APPTYPEDIRECTION.RX;
+                                        appTypeDirection = APPTYPEDIRECTION.Rx;
                                     else if (appTypeNode.Attributes["direction"].Value.Equals("Both"))
-                                        appTypeDirection = APPTYPEDIRECTION.BOTH;
+                                        appTypeDirection = APPTYPEDIRECTION.Both;
                                     UInt32 tempDir = (UInt32)appTypeDirection;
                                     String appTypeName = appTypeNode.Attributes["name"].Value;
                                     Byte[] appTypeNameInByte = Encoding.Unicode.GetBytes(appTypeName);

@@ -46,7 +46,7 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
         /// </summary>
         private List<TABLE_INDEX> INDICES_PANEL_INDICES = new List<TABLE_INDEX> { TABLE_INDEX.TABLE_INDEX_APPI_ID };
 
-        private List<TABLE_INDEX> SAMPLING_RATE_PANEL_INDICES = new List<TABLE_INDEX> { TABLE_INDEX.TABLE_INDEX_SAMPLERATE_ID };
+        private List<TABLE_INDEX> SAMPLING_RATE_PANEL_INDICES = new List<TABLE_INDEX> { TABLE_INDEX.SAMPLERATE };
         private ComboBoxItemVal m_currenntComboBox = null;
         private AUDIO_USECASE m_usecase;
 
@@ -214,7 +214,7 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
             
             Dictionary<TABLE_INDEX, uint> data = (Dictionary<TABLE_INDEX, uint>)comboBoxItemVal.Tag;
 
-            primaryIndicesValues[0] = data[TABLE_INDEX.TABLE_INDEX_DEVICE_ID];
+            primaryIndicesValues[0] = data[TABLE_INDEX.DEVICE];
             m_primaryIndices = new PrimaryIndices(primaryIndicesValues);
 
             // Unregsiter before refreshing indices. Otherwise we get unwated events of the other comboboxes changing.
@@ -313,14 +313,14 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
 
                     // Add throws on a duplicate key, which is why the three RTC dictionaries are
                     // cleared first.
-                    m_selectedAudCoppRtcIndices.Add(TABLE_INDEX.TABLE_INDEX_HANDLE_ID, rtcdata.COPPHandle.COPPID);
-                    m_selectedAudCoppRtcIndices.Add(TABLE_INDEX.TABLE_INDEX_SERVICE_ID, 8);
+                    m_selectedAudCoppRtcIndices.Add(TABLE_INDEX.AV_HANDLE_ID, rtcdata.COPPHandle.COPPID);
+                    m_selectedAudCoppRtcIndices.Add(TABLE_INDEX.AV_SERVICE_ID, 8);
 
                     UpdateAfeRtcIndicesInfo(isInstanceSupported, rtcdata);
 
                     if (rtcdata.COPPHandle.HasDeviceId)
                     {
-                        m_selectedAudCoppRtcIndices.Add(TABLE_INDEX.TABLE_INDEX_DEVICE_ID, rtcdata.COPPHandle.GetDeviceId().Value);
+                        m_selectedAudCoppRtcIndices.Add(TABLE_INDEX.DEVICE, rtcdata.COPPHandle.GetDeviceId().Value);
                     }
                 }
 
@@ -336,22 +336,22 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
                         m_audioPoppIndicesPanel.Visibility = Visibility.Collapsed;
                     }
 
-                    m_selectedAudPoppRtcIndices.Add(TABLE_INDEX.TABLE_INDEX_HANDLE_ID, rtcdata.POPPHandle.GetPoppId());
-                    m_selectedAudPoppRtcIndices.Add(TABLE_INDEX.TABLE_INDEX_SERVICE_ID, 7);
+                    m_selectedAudPoppRtcIndices.Add(TABLE_INDEX.AV_HANDLE_ID, rtcdata.POPPHandle.GetPoppId());
+                    m_selectedAudPoppRtcIndices.Add(TABLE_INDEX.AV_SERVICE_ID, 7);
                 }
 
                 // This runs even when there is no COPP handle, so the dictionary may hold only
                 // module keys.
-                m_selectedAudCoppRtcIndices.Add(TABLE_INDEX.TABLE_INDEX_MODULE_ID, 0);
+                m_selectedAudCoppRtcIndices.Add(TABLE_INDEX.MODULE, 0);
                 if (isInstanceSupported)
                 {
-                    m_selectedAudCoppRtcIndices.Add(TABLE_INDEX.TABLE_INDEX_MODULE_INSTANCE_ID, 0);
+                    m_selectedAudCoppRtcIndices.Add(TABLE_INDEX.INSTANCE, 0);
                 }
 
-                m_selectedAudPoppRtcIndices.Add(TABLE_INDEX.TABLE_INDEX_MODULE_ID, 0);
+                m_selectedAudPoppRtcIndices.Add(TABLE_INDEX.MODULE, 0);
                 if (isInstanceSupported)
                 {
-                    m_selectedAudPoppRtcIndices.Add(TABLE_INDEX.TABLE_INDEX_MODULE_INSTANCE_ID, 0);
+                    m_selectedAudPoppRtcIndices.Add(TABLE_INDEX.INSTANCE, 0);
                 }
             }
             else
@@ -398,11 +398,11 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
                 {
                     AudioRTCAFEPortInfoV2 afeInfo = (AudioRTCAFEPortInfoV2)(object)coppHandle.AudioAFEPortInfo;
 
-                    m_selectedAfeRtcIndices.Add(TABLE_INDEX.TABLE_INDEX_AFE_PORT_ID, afeInfo.PORT_ID);
-                    m_selectedAfeRtcIndices.Add(TABLE_INDEX.TABLE_INDEX_MODULE_ID, 0);
+                    m_selectedAfeRtcIndices.Add(TABLE_INDEX.AFE_AUDIO_PORT_ID, afeInfo.PORT_ID);
+                    m_selectedAfeRtcIndices.Add(TABLE_INDEX.MODULE, 0);
                     if (isInstanceSupported)
                     {
-                        m_selectedAfeRtcIndices.Add(TABLE_INDEX.TABLE_INDEX_MODULE_INSTANCE_ID, 0);
+                        m_selectedAfeRtcIndices.Add(TABLE_INDEX.INSTANCE, 0);
                     }
                 }
             }
@@ -770,7 +770,7 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
                             TABLE_INDEX tblIndex;
                             table.TableDefinition.GetIndexInfo(tblOffset, out isUserSelectable, out tblIndex);
 
-                            if (tblIndex != TABLE_INDEX.TABLE_INDEX_PARAM_ID)
+                            if (tblIndex != TABLE_INDEX.PARAM)
                             {
                                 m_selectedAudProcIndices.Add(tblIndex, 0);
                             }
@@ -794,7 +794,7 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
                             TABLE_INDEX tblIndex;
                             table.TableDefinition.GetIndexInfo(tblOffset, out isUserSelectable, out tblIndex);
 
-                            if (tblIndex != TABLE_INDEX.TABLE_INDEX_PARAM_ID)
+                            if (tblIndex != TABLE_INDEX.PARAM)
                             {
                                 m_selectedAudProcGainDepIndices.Add(tblIndex, 0);
                             }
@@ -837,7 +837,7 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
                     TABLE_INDEX tblIndex;
                     table.TableDefinition.GetIndexInfo(tblOffset, out isUserSelectable, out tblIndex);
 
-                    if (tblIndex != TABLE_INDEX.TABLE_INDEX_PARAM_ID)
+                    if (tblIndex != TABLE_INDEX.PARAM)
                     {
                         m_selectedafeCmnIndices.Add(tblIndex, 0);
                     }
@@ -888,11 +888,11 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
 
             if (m_usecase == AUDIO_USECASE.PLAYBACK)
             {
-                areaDef = areaDefs.AreaDefs.Find(x => x.AreaType == AREA.AREA_VOICE_RX_POPP);
+                areaDef = areaDefs.AreaDefs.Find(x => x.AreaType == AREA.AUDIO_POPP_RX);
             }
             else if (m_usecase == AUDIO_USECASE.RECORD)
             {
-                areaDef = areaDefs.AreaDefs.Find(x => x.AreaType == AREA.AREA_VOICE_TX_COPP);
+                areaDef = areaDefs.AreaDefs.Find(x => x.AreaType == AREA.AUDIO_COPP_TX);
             }
 
             if (areaDef == null)
@@ -932,7 +932,7 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
                     int index = -1;
                     // This is the position of the module ID inside a secondary index entry. It is
                     // the same for every entry, so the lookup gives the same result on every pass.
-                    GetIDIndexSequenceBasedOnIndexType(tableID, TABLE_INDEX.TABLE_INDEX_MODULE_ID, false, out index);
+                    GetIDIndexSequenceBasedOnIndexType(tableID, TABLE_INDEX.MODULE, false, out index);
 
                     if (!primaryList.Contains(s.IdxValueList[index]))
                     {
@@ -965,7 +965,7 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
                     TABLE_INDEX tblIndex;
                     tbl.TableDefinition.GetIndexInfo(tblOffset, out isUserSelectable, out tblIndex);
 
-                    if (tblIndex != TABLE_INDEX.TABLE_INDEX_PARAM_ID)
+                    if (tblIndex != TABLE_INDEX.PARAM)
                     {
                         m_selectedAudStrmIndices.Add(tblIndex, 0);
                     }
@@ -1013,10 +1013,10 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
                 if (rtcdata.COPPHandle != null)
                 {
                     IGraphInfo graphInfo = null;
-                    AREA area = AREA.AREA_VOICE_RX;
+                    AREA area = AREA.AUDIO_COPP_RX;
                     if (m_usecase == AUDIO_USECASE.RECORD)
                     {
-                        area = AREA.AREA_VOICE_TX;
+                        area = AREA.AUDIO_COPP_TX;
                     }
 
                     // A handle without a device ID is drawn directly from its topology ID. A
@@ -1037,13 +1037,13 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
                             return sucess;
                         }
 
-                        if (area == AREA.AREA_VOICE_TX)
+                        if (area == AREA.AUDIO_COPP_TX)
                         {
-                            graphInfo.Direction = FlowDirection.DIR_LEFT_TO_RIGHT;
+                            graphInfo.Direction = FlowDirection.LEFT_TO_RIGHT;
                         }
-                        else if (area == AREA.AREA_VOICE_RX)
+                        else if (area == AREA.AUDIO_COPP_RX)
                         {
-                            graphInfo.Direction = FlowDirection.DIR_RIGHT_TO_LEFT_1;
+                            graphInfo.Direction = FlowDirection.RIGHT_TO_LEFT;
                         }
                         else
                         {
@@ -1094,7 +1094,7 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
             foreach (INode node in graphControl.Nodes)
             {
                 IModuleDescription moduleInfo = (IModuleDescription)node.Tag;
-                if (datacontext == null || datacontext.SelectedIndicesWithoutPID[TABLE_INDEX.TABLE_INDEX_MODULE_ID] == moduleInfo.ModuleId)
+                if (datacontext == null || datacontext.SelectedIndicesWithoutPID[TABLE_INDEX.MODULE] == moduleInfo.ModuleId)
                 {
                     List<uint> paramIds = new List<uint>();
                     IModuleDefinition moduleDef;
@@ -1134,10 +1134,10 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
 
                     // The shared selectedIndices dictionary is overwritten for each node, so the
                     // values from the last node remain after the loop.
-                    selectedIndices[TABLE_INDEX.TABLE_INDEX_MODULE_ID] = moduleInfo.ModuleId;
+                    selectedIndices[TABLE_INDEX.MODULE] = moduleInfo.ModuleId;
                     if (moduleInfo.InstanceId != null)
                     {
-                        selectedIndices[TABLE_INDEX.TABLE_INDEX_MODULE_INSTANCE_ID] = (uint)moduleInfo.InstanceId.Value;
+                        selectedIndices[TABLE_INDEX.INSTANCE] = (uint)moduleInfo.InstanceId.Value;
                     }
 
                     Dictionary<uint, byte[]> valBytes = null;
@@ -1165,10 +1165,10 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
                             uint topologyId = afeInfo.TopologyID;
 
                             IGraphInfo graphInfo = null;
-                            AREA area = AREA.AREA_VOICE_RX_AFE_OUT;
+                            AREA area = AREA.AFE_RX;
                             if (m_usecase == AUDIO_USECASE.RECORD)
                             {
-                                area = AREA.AREA_VOICE_TX_AFE_IN;
+                                area = AREA.AFE_TX;
                             }
                             QACTRESULT result = GetAdspTopologyGraphDefinition(area, topologyId, out graphInfo);
                             if (result.Result != RESULT.SUCCESS || graphInfo == null)
@@ -1179,13 +1179,13 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
                                 return sucess;
                             }
 
-                            if (area == AREA.AREA_VOICE_TX_AFE_IN)
+                            if (area == AREA.AFE_TX)
                             {
-                                graphInfo.Direction = FlowDirection.DIR_LEFT_TO_RIGHT;
+                                graphInfo.Direction = FlowDirection.LEFT_TO_RIGHT;
                             }
-                            else if (area == AREA.AREA_VOICE_RX_AFE_OUT)
+                            else if (area == AREA.AFE_RX)
                             {
-                                graphInfo.Direction = FlowDirection.DIR_RIGHT_TO_LEFT_1;
+                                graphInfo.Direction = FlowDirection.RIGHT_TO_LEFT;
                             }
                             else
                             {
@@ -1226,10 +1226,10 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
                     else
                     {
                         IGraphInfo graphInfo;
-                        AREA area = AREA.AREA_VOICE_RX_POPP;
+                        AREA area = AREA.AUDIO_POPP_RX;
                         if (m_usecase == AUDIO_USECASE.RECORD)
                         {
-                            area = AREA.AREA_VOICE_TX_COPP;
+                            area = AREA.AUDIO_COPP_TX;
                         }
 
                         // Without an app type, the stream graph is drawn only for the older
@@ -1245,13 +1245,13 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
                                 return false;
                             }
 
-                            if (area == AREA.AREA_VOICE_TX_COPP)
+                            if (area == AREA.AUDIO_COPP_TX)
                             {
-                                graphInfo.Direction = FlowDirection.DIR_LEFT_TO_RIGHT;
+                                graphInfo.Direction = FlowDirection.LEFT_TO_RIGHT;
                             }
-                            else if (area == AREA.AREA_VOICE_RX_POPP)
+                            else if (area == AREA.AUDIO_POPP_RX)
                             {
-                                graphInfo.Direction = FlowDirection.DIR_RIGHT_TO_LEFT_1;
+                                graphInfo.Direction = FlowDirection.RIGHT_TO_LEFT;
                             }
                             else
                             {
@@ -1367,10 +1367,10 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
             bool ret = true;
             InitializeIcons(devId);
             IGraphInfo graphInfo = null;
-            AREA area = AREA.AREA_VOICE_RX;
+            AREA area = AREA.AUDIO_COPP_RX;
             if (m_usecase == AUDIO_USECASE.RECORD)
             {
-                area = AREA.AREA_VOICE_TX;
+                area = AREA.AUDIO_COPP_TX;
             }
             uint topologyId;
             ret = GetGraphDefinition(devId, apptypid, area, out topologyId, out graphInfo);
@@ -1431,10 +1431,10 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
             uint id = m_primaryIndices.IdxValueList[0];
 
             IGraphInfo graphInfo = null;
-            AREA area = AREA.AREA_VOICE_RX_AFE_OUT;
+            AREA area = AREA.AFE_RX;
             if (m_usecase == AUDIO_USECASE.RECORD)
             {
-                area = AREA.AREA_VOICE_TX_AFE_IN;
+                area = AREA.AFE_TX;
             }
             uint topologyId;
             ret = GetGraphDefinition(id, area, out topologyId, out graphInfo);
@@ -1478,10 +1478,10 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
             bool ret = true;
             IGraphInfo graphInfo = null;
 
-            AREA area = AREA.AREA_VOICE_RX_POPP;
+            AREA area = AREA.AUDIO_POPP_RX;
             if (m_usecase == AUDIO_USECASE.RECORD)
             {
-                area = AREA.AREA_VOICE_TX_COPP;
+                area = AREA.AUDIO_COPP_TX;
             }
 
             uint topologyId;
@@ -1594,18 +1594,18 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
             foreach (INode node in graphInfo.Nodes)
             {
                 IModuleDescription moduleInfo = (IModuleDescription)node.Tag;
-                if (datacontext == null || datacontext.SelectedIndicesWithoutPID[TABLE_INDEX.TABLE_INDEX_MODULE_ID] == moduleInfo.ModuleId)
+                if (datacontext == null || datacontext.SelectedIndicesWithoutPID[TABLE_INDEX.MODULE] == moduleInfo.ModuleId)
                 {
-                    m_selectedAudProcIndices[TABLE_INDEX.TABLE_INDEX_MODULE_ID] = moduleInfo.ModuleId;
+                    m_selectedAudProcIndices[TABLE_INDEX.MODULE] = moduleInfo.ModuleId;
                     if (moduleInfo.InstanceId != null)
                     {
-                        m_selectedAudProcIndices[TABLE_INDEX.TABLE_INDEX_MODULE_INSTANCE_ID] = (uint)moduleInfo.InstanceId.Value;
+                        m_selectedAudProcIndices[TABLE_INDEX.INSTANCE] = (uint)moduleInfo.InstanceId.Value;
                     }
 
-                    m_selectedAudProcGainDepIndices[TABLE_INDEX.TABLE_INDEX_MODULE_ID] = moduleInfo.ModuleId;
+                    m_selectedAudProcGainDepIndices[TABLE_INDEX.MODULE] = moduleInfo.ModuleId;
                     if (moduleInfo.InstanceId != null)
                     {
-                        m_selectedAudProcGainDepIndices[TABLE_INDEX.TABLE_INDEX_MODULE_INSTANCE_ID] = (uint)moduleInfo.InstanceId.Value;
+                        m_selectedAudProcGainDepIndices[TABLE_INDEX.INSTANCE] = (uint)moduleInfo.InstanceId.Value;
                     }
 
                     uint audProcTblId = 0;
@@ -1626,25 +1626,25 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
                             // are not supported, the selected indices have no MODULE_INSTANCE_ID
                             // entry, so the key uses null and only matches entries stored with a
                             // null instance.
-                            if (m_midPidMap.ContainsKey(new KeyValuePair<uint, uint?>(moduleInfo.ModuleId, m_selectedAudProcGainDepIndices.ContainsKey(TABLE_INDEX.TABLE_INDEX_MODULE_INSTANCE_ID) ? m_selectedAudProcGainDepIndices[TABLE_INDEX.TABLE_INDEX_MODULE_INSTANCE_ID] : (uint?)null)))
+                            if (m_midPidMap.ContainsKey(new KeyValuePair<uint, uint?>(moduleInfo.ModuleId, m_selectedAudProcGainDepIndices.ContainsKey(TABLE_INDEX.INSTANCE) ? m_selectedAudProcGainDepIndices[TABLE_INDEX.INSTANCE] : (uint?)null)))
                             {
                                 GetDataForSelectedModule(tableID, m_selectedAudProcGainDepIndices,
-                                                         m_midPidMap[new KeyValuePair<uint, uint?>(moduleInfo.ModuleId, m_selectedAudProcGainDepIndices.ContainsKey(TABLE_INDEX.TABLE_INDEX_MODULE_INSTANCE_ID) ? m_selectedAudProcGainDepIndices[TABLE_INDEX.TABLE_INDEX_MODULE_INSTANCE_ID] : (uint?) null)],
+                                                         m_midPidMap[new KeyValuePair<uint, uint?>(moduleInfo.ModuleId, m_selectedAudProcGainDepIndices.ContainsKey(TABLE_INDEX.INSTANCE) ? m_selectedAudProcGainDepIndices[TABLE_INDEX.INSTANCE] : (uint?) null)],
                                                          out valBytes);
-                                fixedModuleList = m_midPidMap[new KeyValuePair<uint, uint?>(moduleInfo.ModuleId, m_selectedAudProcGainDepIndices.ContainsKey(TABLE_INDEX.TABLE_INDEX_MODULE_INSTANCE_ID) ? m_selectedAudProcGainDepIndices[TABLE_INDEX.TABLE_INDEX_MODULE_INSTANCE_ID] : (uint?) null)];
+                                fixedModuleList = m_midPidMap[new KeyValuePair<uint, uint?>(moduleInfo.ModuleId, m_selectedAudProcGainDepIndices.ContainsKey(TABLE_INDEX.INSTANCE) ? m_selectedAudProcGainDepIndices[TABLE_INDEX.INSTANCE] : (uint?) null)];
                             }
                         }
                         else
                         {
                             tableID = audProcTblId;
                             selectedIndices = m_selectedAudProcIndices;
-                            if (m_midPidMap.ContainsKey(new KeyValuePair<uint, uint?>(moduleInfo.ModuleId, m_selectedAudProcIndices.ContainsKey(TABLE_INDEX.TABLE_INDEX_MODULE_INSTANCE_ID) ? m_selectedAudProcIndices[TABLE_INDEX.TABLE_INDEX_MODULE_INSTANCE_ID] : (uint?)null)))
+                            if (m_midPidMap.ContainsKey(new KeyValuePair<uint, uint?>(moduleInfo.ModuleId, m_selectedAudProcIndices.ContainsKey(TABLE_INDEX.INSTANCE) ? m_selectedAudProcIndices[TABLE_INDEX.INSTANCE] : (uint?)null)))
                             {
                                 GetDataForSelectedModule(tableID, m_selectedAudProcIndices,
                                                          m_midPidMap[
-                                                             new KeyValuePair<uint, uint?>(moduleInfo.ModuleId, m_selectedAudProcIndices.ContainsKey(TABLE_INDEX.TABLE_INDEX_MODULE_INSTANCE_ID) ? m_selectedAudProcIndices[TABLE_INDEX.TABLE_INDEX_MODULE_INSTANCE_ID] : (uint?) null)
+                                                             new KeyValuePair<uint, uint?>(moduleInfo.ModuleId, m_selectedAudProcIndices.ContainsKey(TABLE_INDEX.INSTANCE) ? m_selectedAudProcIndices[TABLE_INDEX.INSTANCE] : (uint?) null)
                                                              ], out valBytes);
-                                fixedModuleList = m_midPidMap[new KeyValuePair<uint, uint?>(moduleInfo.ModuleId, m_selectedAudProcIndices.ContainsKey(TABLE_INDEX.TABLE_INDEX_MODULE_INSTANCE_ID) ? m_selectedAudProcIndices[TABLE_INDEX.TABLE_INDEX_MODULE_INSTANCE_ID] : (uint?) null)];
+                                fixedModuleList = m_midPidMap[new KeyValuePair<uint, uint?>(moduleInfo.ModuleId, m_selectedAudProcIndices.ContainsKey(TABLE_INDEX.INSTANCE) ? m_selectedAudProcIndices[TABLE_INDEX.INSTANCE] : (uint?) null)];
                             }
                         }
 
@@ -1662,12 +1662,12 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
             foreach (INode node in graphInfo.Nodes)
             {
                 IModuleDescription moduleInfo = (IModuleDescription)node.Tag;
-                if (datacontext == null || datacontext.SelectedIndicesWithoutPID[TABLE_INDEX.TABLE_INDEX_MODULE_ID] == moduleInfo.ModuleId)
+                if (datacontext == null || datacontext.SelectedIndicesWithoutPID[TABLE_INDEX.MODULE] == moduleInfo.ModuleId)
                 {
-                    m_selectedafeCmnIndices[TABLE_INDEX.TABLE_INDEX_MODULE_ID] = moduleInfo.ModuleId;
+                    m_selectedafeCmnIndices[TABLE_INDEX.MODULE] = moduleInfo.ModuleId;
                     if (moduleInfo.InstanceId != null)
                     {
-                        m_selectedafeCmnIndices[TABLE_INDEX.TABLE_INDEX_MODULE_INSTANCE_ID] = (uint)moduleInfo.InstanceId.Value;
+                        m_selectedafeCmnIndices[TABLE_INDEX.INSTANCE] = (uint)moduleInfo.InstanceId.Value;
                     }
 
                     uint audProcTblId = 0;
@@ -1681,10 +1681,10 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
                         List<uint> fixedModuleList = null;
                         tableID = afeTblId;
 
-                        if (m_midPidMap.ContainsKey(new KeyValuePair<uint, uint?>(moduleInfo.ModuleId, m_selectedafeCmnIndices.ContainsKey(TABLE_INDEX.TABLE_INDEX_MODULE_INSTANCE_ID) ? m_selectedafeCmnIndices[TABLE_INDEX.TABLE_INDEX_MODULE_INSTANCE_ID] : (uint?) null)))
+                        if (m_midPidMap.ContainsKey(new KeyValuePair<uint, uint?>(moduleInfo.ModuleId, m_selectedafeCmnIndices.ContainsKey(TABLE_INDEX.INSTANCE) ? m_selectedafeCmnIndices[TABLE_INDEX.INSTANCE] : (uint?) null)))
                         {
-                            GetDataForSelectedModule(tableID, m_selectedafeCmnIndices, m_midPidMap[new KeyValuePair<uint, uint?>(moduleInfo.ModuleId, m_selectedafeCmnIndices.ContainsKey(TABLE_INDEX.TABLE_INDEX_MODULE_INSTANCE_ID) ? m_selectedafeCmnIndices[TABLE_INDEX.TABLE_INDEX_MODULE_INSTANCE_ID] : (uint?)null)], out valBytes);
-                                       fixedModuleList = m_midPidMap[new KeyValuePair<uint, uint?>(moduleInfo.ModuleId, m_selectedafeCmnIndices.ContainsKey(TABLE_INDEX.TABLE_INDEX_MODULE_INSTANCE_ID) ? m_selectedafeCmnIndices[TABLE_INDEX.TABLE_INDEX_MODULE_INSTANCE_ID] : (uint?) null)];
+                            GetDataForSelectedModule(tableID, m_selectedafeCmnIndices, m_midPidMap[new KeyValuePair<uint, uint?>(moduleInfo.ModuleId, m_selectedafeCmnIndices.ContainsKey(TABLE_INDEX.INSTANCE) ? m_selectedafeCmnIndices[TABLE_INDEX.INSTANCE] : (uint?)null)], out valBytes);
+                                       fixedModuleList = m_midPidMap[new KeyValuePair<uint, uint?>(moduleInfo.ModuleId, m_selectedafeCmnIndices.ContainsKey(TABLE_INDEX.INSTANCE) ? m_selectedafeCmnIndices[TABLE_INDEX.INSTANCE] : (uint?) null)];
                         }
 
                         SetModuleTopologyBlock(tableID, m_selectedafeCmnIndices, fixedModuleList, moduleInfo, valBytes, node);
@@ -1702,12 +1702,12 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
             {
                 IModuleDescription moduleInfo = (IModuleDescription)node.Tag;
 
-                if (datacontext == null || datacontext.SelectedIndicesWithoutPID[TABLE_INDEX.TABLE_INDEX_MODULE_ID] == moduleInfo.ModuleId)
+                if (datacontext == null || datacontext.SelectedIndicesWithoutPID[TABLE_INDEX.MODULE] == moduleInfo.ModuleId)
                 {
-                    m_selectedAudStrmIndices[TABLE_INDEX.TABLE_INDEX_MODULE_ID] = moduleInfo.ModuleId;
+                    m_selectedAudStrmIndices[TABLE_INDEX.MODULE] = moduleInfo.ModuleId;
                     if (moduleInfo.InstanceId != null)
                     {
-                        m_selectedAudStrmIndices[TABLE_INDEX.TABLE_INDEX_MODULE_INSTANCE_ID] = (uint)moduleInfo.InstanceId.Value;
+                        m_selectedAudStrmIndices[TABLE_INDEX.INSTANCE] = (uint)moduleInfo.InstanceId.Value;
                     }
 
                     uint audProcTblId = 0;
@@ -1720,13 +1720,13 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
                         Dictionary<uint, byte[]> valBytes = null;
                         List<uint> fixedModuleList = null;
                         tableID = audStrmTblId;
-                        if (m_midPidMap.ContainsKey(new KeyValuePair<uint, uint?>(moduleInfo.ModuleId, m_selectedAudStrmIndices.ContainsKey(TABLE_INDEX.TABLE_INDEX_MODULE_INSTANCE_ID) ? m_selectedAudStrmIndices[TABLE_INDEX.TABLE_INDEX_MODULE_INSTANCE_ID] : (uint?)null)))
+                        if (m_midPidMap.ContainsKey(new KeyValuePair<uint, uint?>(moduleInfo.ModuleId, m_selectedAudStrmIndices.ContainsKey(TABLE_INDEX.INSTANCE) ? m_selectedAudStrmIndices[TABLE_INDEX.INSTANCE] : (uint?)null)))
                         {
                             GetDataForSelectedModule(tableID, m_selectedAudStrmIndices,
                                                      m_midPidMap[
-                                                         new KeyValuePair<uint, uint?>(moduleInfo.ModuleId, m_selectedAudStrmIndices.ContainsKey(TABLE_INDEX.TABLE_INDEX_MODULE_INSTANCE_ID) ? m_selectedAudStrmIndices[TABLE_INDEX.TABLE_INDEX_MODULE_INSTANCE_ID] : (uint?) null)
+                                                         new KeyValuePair<uint, uint?>(moduleInfo.ModuleId, m_selectedAudStrmIndices.ContainsKey(TABLE_INDEX.INSTANCE) ? m_selectedAudStrmIndices[TABLE_INDEX.INSTANCE] : (uint?) null)
                                                          ], out valBytes);
-                            fixedModuleList = m_midPidMap[new KeyValuePair<uint, uint?>(moduleInfo.ModuleId, m_selectedAudStrmIndices.ContainsKey(TABLE_INDEX.TABLE_INDEX_MODULE_INSTANCE_ID) ? m_selectedAudStrmIndices[TABLE_INDEX.TABLE_INDEX_MODULE_INSTANCE_ID] : (uint?) null)];
+                            fixedModuleList = m_midPidMap[new KeyValuePair<uint, uint?>(moduleInfo.ModuleId, m_selectedAudStrmIndices.ContainsKey(TABLE_INDEX.INSTANCE) ? m_selectedAudStrmIndices[TABLE_INDEX.INSTANCE] : (uint?) null)];
                         }
                         
                         SetModuleTopologyBlock(tableID, m_selectedAudStrmIndices, fixedModuleList, moduleInfo, valBytes, node);
@@ -1742,8 +1742,8 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
         /// </summary>
         private void CollectSelectedIndices()
         {
-            m_selectedAudProcIndices[TABLE_INDEX.TABLE_INDEX_DEVICE_ID] = m_primaryIndices.IdxValueList[0];
-            m_selectedAudProcGainDepIndices[TABLE_INDEX.TABLE_INDEX_DEVICE_ID] = m_primaryIndices.IdxValueList[0];
+            m_selectedAudProcIndices[TABLE_INDEX.DEVICE] = m_primaryIndices.IdxValueList[0];
+            m_selectedAudProcGainDepIndices[TABLE_INDEX.DEVICE] = m_primaryIndices.IdxValueList[0];
 
             IndicesPanelViewModel viewModel = (IndicesPanelViewModel)m_sampleRateIndicesPanel.DataContext;
             var retDic = viewModel.CollectAllSelectedIndices();
@@ -1782,12 +1782,12 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
             
             // The AFE table shares the device ID and the sample rate with device processing, but
             // it takes no app type.
-            m_selectedafeCmnIndices[TABLE_INDEX.TABLE_INDEX_DEVICE_ID] = m_primaryIndices.IdxValueList[0];
+            m_selectedafeCmnIndices[TABLE_INDEX.DEVICE] = m_primaryIndices.IdxValueList[0];
             viewModel = (IndicesPanelViewModel)m_sampleRateIndicesPanel.DataContext;
             retDic = viewModel.CollectAllSelectedIndices();
-            if (retDic.ContainsKey(TABLE_INDEX.TABLE_INDEX_SAMPLERATE_ID))
+            if (retDic.ContainsKey(TABLE_INDEX.SAMPLERATE))
             {
-                m_selectedafeCmnIndices[TABLE_INDEX.TABLE_INDEX_SAMPLERATE_ID] = retDic[TABLE_INDEX.TABLE_INDEX_SAMPLERATE_ID];
+                m_selectedafeCmnIndices[TABLE_INDEX.SAMPLERATE] = retDic[TABLE_INDEX.SAMPLERATE];
             }
             
             viewModel = (IndicesPanelViewModel)m_audioPoppIndicesPanel.DataContext;
@@ -1922,10 +1922,10 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
 
         private void m_afeTopEditBtn_Click(object sender, RoutedEventArgs e)
         {
-            AREA area = AREA.AREA_VOICE_RX_AFE_OUT;
+            AREA area = AREA.AFE_RX;
             if (m_usecase == AUDIO_USECASE.RECORD)
             {
-                area = AREA.AREA_VOICE_TX_AFE_IN;
+                area = AREA.AFE_TX;
             }
 
             EditTopology(area, m_afeCmnTextBlock);
@@ -1933,10 +1933,10 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
 
         private void m_audioCoppTopEditBtn_Click(object sender, RoutedEventArgs e)
         {
-            AREA area = AREA.AREA_VOICE_RX;
+            AREA area = AREA.AUDIO_COPP_RX;
             if (m_usecase == AUDIO_USECASE.RECORD)
             {
-                area = AREA.AREA_VOICE_TX;
+                area = AREA.AUDIO_COPP_TX;
             }
 
             EditTopology(area, m_audioCoppTextBlock);
@@ -1944,10 +1944,10 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
 
         private void m_audioPoppTopEditBtn_Click(object sender, RoutedEventArgs e)
         {
-            AREA area = AREA.AREA_VOICE_RX_POPP;
+            AREA area = AREA.AUDIO_POPP_RX;
             if (m_usecase == AUDIO_USECASE.RECORD)
             {
-                area = AREA.AREA_VOICE_TX_COPP;
+                area = AREA.AUDIO_COPP_TX;
             }
 
             EditTopology(area, m_audioPoppTextBlock);

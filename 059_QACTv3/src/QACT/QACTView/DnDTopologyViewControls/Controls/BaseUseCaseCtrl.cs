@@ -163,8 +163,8 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
             // checked below against the modules actually drawn in the graph.
             foreach (TABLE_INDEX t in datacontext.SelectedIndicesWithoutPID.Keys)
             {
-                if (t == TABLE_INDEX.AUDIO_ACDB_MODULE_SERVICE_IDX ||
-                    t == TABLE_INDEX.AUDIO_ACDB_MODULE_INSTANCE_IDX)
+                if (t == TABLE_INDEX.AV_SERVICE_ID ||
+                    t == TABLE_INDEX.INSTANCE)
                     continue;
 
                 //check the index key-value pair with the indices list in the active use case
@@ -187,11 +187,11 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
             {
                 // This read requires the module-service key to be present in the incoming context
                 // whenever the other indices match.
-                uint newModServiceId = datacontext.SelectedIndicesWithoutPID[TABLE_INDEX.AUDIO_ACDB_MODULE_SERVICE_IDX];
+                uint newModServiceId = datacontext.SelectedIndicesWithoutPID[TABLE_INDEX.AV_SERVICE_ID];
                 //compare instanceid's too
                 ushort? newInstId = null;
-                if (datacontext.SelectedIndicesWithoutPID.ContainsKey(TABLE_INDEX.AUDIO_ACDB_MODULE_INSTANCE_IDX))
-                    newInstId = (ushort)datacontext.SelectedIndicesWithoutPID[TABLE_INDEX.AUDIO_ACDB_MODULE_INSTANCE_IDX];
+                if (datacontext.SelectedIndicesWithoutPID.ContainsKey(TABLE_INDEX.INSTANCE))
+                    newInstId = (ushort)datacontext.SelectedIndicesWithoutPID[TABLE_INDEX.INSTANCE];
                 if (graphControl != null)
                 {
                     foreach (var item in graphControl.Nodes)
@@ -265,11 +265,11 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
             // right to left. An unmatched area keeps the graph's default direction and only logs.
             if (area == AREA.AVTAREA_VSM || area == AREA.AVTAREA_AFE_V2)
             {
-                graphDef.Direction = obviro.mm.avt.DragNDropGraphControl.Enums.FlowDirection.LeftToRight;
+                graphDef.Direction = obviro.mm.avt.DragNDropGraphControl.Enums.FlowDirection.LEFT_TO_RIGHT;
             }
             else if (area == AREA.AVTAREA_VPM || area == AREA.AVTAREA_AFE_V3)
             {
-                graphDef.Direction = obviro.mm.avt.DragNDropGraphControl.Enums.FlowDirection.RightToLeft;
+                graphDef.Direction = obviro.mm.avt.DragNDropGraphControl.Enums.FlowDirection.RIGHT_TO_LEFT;
             }
             else
             {
@@ -367,11 +367,11 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
             // ASM (stream) flows left to right and ADM (device) right to left.
             if (area == AREA.AVTAREA_ASM)
             {
-                graphDef.Direction = obviro.mm.avt.DragNDropGraphControl.Enums.FlowDirection.LeftToRight;
+                graphDef.Direction = obviro.mm.avt.DragNDropGraphControl.Enums.FlowDirection.LEFT_TO_RIGHT;
             }
             else if (area == AREA.AVTAREA_ADM)
             {
-                graphDef.Direction = obviro.mm.avt.DragNDropGraphControl.Enums.FlowDirection.RightToLeft;
+                graphDef.Direction = obviro.mm.avt.DragNDropGraphControl.Enums.FlowDirection.RIGHT_TO_LEFT;
             }
             else
             {
@@ -424,11 +424,11 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
             // POPP record graphs flow left to right and POPP playback graphs flow right to left.
             if (area == AREA.AVTAREA_AUDIO_POPPSREC)
             {
-                graphDef.Direction = obviro.mm.avt.DragNDropGraphControl.Enums.FlowDirection.LeftToRight;
+                graphDef.Direction = obviro.mm.avt.DragNDropGraphControl.Enums.FlowDirection.LEFT_TO_RIGHT;
             }
             else if (area == AREA.AVTAREA_AUDIO_POPPSPLAY)
             {
-                graphDef.Direction = obviro.mm.avt.DragNDropGraphControl.Enums.FlowDirection.RightToLeft;
+                graphDef.Direction = obviro.mm.avt.DragNDropGraphControl.Enums.FlowDirection.RIGHT_TO_LEFT;
             }
             else
             {
@@ -594,7 +594,7 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
                 // OnGetIDIndexSequenceBasedOnIndexType subscriber. If the position is unknown
                 // (negative), the method returns with graphInfo still null and no partial graph.
                 int mIndex = -1;
-                GetIDIndexSequenceBasedOnIndexType(tblId, TABLE_INDEX.AUDIO_ACDB_MODULE_SERVICE_IDX, false, out mIndex);
+                GetIDIndexSequenceBasedOnIndexType(tblId, TABLE_INDEX.AV_SERVICE_ID, false, out mIndex);
                 if (mIndex < 0)
                 {
                     return;
@@ -823,9 +823,9 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
                     // When the module-service key is absent, module ID 0 is checked against the
                     // disabled list.
                     uint moduleId = 0;
-                    if (tmpSelectedIndices.ContainsKey(TABLE_INDEX.AUDIO_ACDB_MODULE_SERVICE_IDX))
+                    if (tmpSelectedIndices.ContainsKey(TABLE_INDEX.AV_SERVICE_ID))
                     {
-                        moduleId = tmpSelectedIndices[TABLE_INDEX.AUDIO_ACDB_MODULE_SERVICE_IDX];
+                        moduleId = tmpSelectedIndices[TABLE_INDEX.AV_SERVICE_ID];
                     }
                     if(disabledModuleIdStringList.Contains(moduleId))
                     {
@@ -857,9 +857,9 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
                 if (disabledModuleIdStringList != null)
                 {
                     uint moduleId = 0;
-                    if (allSelectedIndicesWithoutPID.ContainsKey(TABLE_INDEX.AUDIO_ACDB_MODULE_SERVICE_IDX))
+                    if (allSelectedIndicesWithoutPID.ContainsKey(TABLE_INDEX.AV_SERVICE_ID))
                     {
-                        moduleId = allSelectedIndicesWithoutPID[TABLE_INDEX.AUDIO_ACDB_MODULE_SERVICE_IDX];
+                        moduleId = allSelectedIndicesWithoutPID[TABLE_INDEX.AV_SERVICE_ID];
                     }
                     if (disabledModuleIdStringList.Contains(moduleId))
                     {
@@ -925,9 +925,9 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
 
                     // A param-ID key already present in the indices takes precedence, and in that
                     // case every PID in the data is written under that same param ID.
-                    if (!tmpSelectedIndices.ContainsKey(TABLE_INDEX.AUDIO_ACDB_PARAM_ID_IDX))
+                    if (!tmpSelectedIndices.ContainsKey(TABLE_INDEX.PARAM))
                     {
-                        tmpSelectedIndices.Add(TABLE_INDEX.AUDIO_ACDB_PARAM_ID_IDX, pid);
+                        tmpSelectedIndices.Add(TABLE_INDEX.PARAM, pid);
                     }
 
                     byte[] payload = null;
@@ -965,9 +965,9 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
                         // secondary indices passed alongside it.
                         tmpSelectedIndices.Remove(TABLE_INDEX.AUDIO_ACDB_CAL_ID_IDX);
 
-                        if (!tmpSelectedIndices.ContainsKey(TABLE_INDEX.AUDIO_ACDB_PARAM_ID_IDX))
+                        if (!tmpSelectedIndices.ContainsKey(TABLE_INDEX.PARAM))
                         {
-                            tmpSelectedIndices.Add(TABLE_INDEX.AUDIO_ACDB_PARAM_ID_IDX, pid);
+                            tmpSelectedIndices.Add(TABLE_INDEX.PARAM, pid);
                         }
 
                         Indices cIndx = new Indices(tmpSelectedIndices);
@@ -1035,9 +1035,9 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
                 int mod_service_idx = -1, param_id_idx = -1, instance_id_idx = -1;
                 if (OnGetIDIndexSequenceBasedOnIndexType != null)
                 {
-                    OnGetIDIndexSequenceBasedOnIndexType(tableID, TABLE_INDEX.AUDIO_ACDB_MODULE_SERVICE_IDX, false, out mod_service_idx);
-                    OnGetIDIndexSequenceBasedOnIndexType(tableID, TABLE_INDEX.AUDIO_ACDB_PARAM_ID_IDX, false, out param_id_idx);
-                    OnGetIDIndexSequenceBasedOnIndexType(tableID, TABLE_INDEX.AUDIO_ACDB_MODULE_INSTANCE_IDX, false, out instance_id_idx);
+                    OnGetIDIndexSequenceBasedOnIndexType(tableID, TABLE_INDEX.AV_SERVICE_ID, false, out mod_service_idx);
+                    OnGetIDIndexSequenceBasedOnIndexType(tableID, TABLE_INDEX.PARAM, false, out param_id_idx);
+                    OnGetIDIndexSequenceBasedOnIndexType(tableID, TABLE_INDEX.INSTANCE, false, out instance_id_idx);
 
                     foreach (SecondaryIndices secIdx in secondaryIndicesList)
                     {
@@ -1080,12 +1080,12 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
                 {
                     // Both the module-service and the param-ID keys must be present in every
                     // entry, and the dictionary indexer throws otherwise.
-                    uint mid = currentIndices.IndicesList[TABLE_INDEX.AUDIO_ACDB_MODULE_SERVICE_IDX];
-                    uint pid = currentIndices.IndicesList[TABLE_INDEX.AUDIO_ACDB_PARAM_ID_IDX];
+                    uint mid = currentIndices.IndicesList[TABLE_INDEX.AV_SERVICE_ID];
+                    uint pid = currentIndices.IndicesList[TABLE_INDEX.PARAM];
                     uint? instanceId = null;
-                    if(currentIndices.IndicesList.ContainsKey(TABLE_INDEX.AUDIO_ACDB_MODULE_INSTANCE_IDX))
+                    if(currentIndices.IndicesList.ContainsKey(TABLE_INDEX.INSTANCE))
                     {
-                            instanceId = currentIndices.IndicesList[TABLE_INDEX.AUDIO_ACDB_MODULE_INSTANCE_IDX];
+                            instanceId = currentIndices.IndicesList[TABLE_INDEX.INSTANCE];
                     }
                     KeyValuePair<uint, uint?> tempMap = new KeyValuePair<uint, uint?>(mid, instanceId);
                     if (!m_midPidMap.ContainsKey(tempMap))

@@ -102,7 +102,7 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
                 System.Windows.Visibility vis = System.Windows.Visibility.Visible;
                 // A module dropdown at the root is hidden. The choices still branch by module,
                 // though.
-                if (indicesLayoutInfo.IndicesViewIndicesInfoList[0].Type == TABLE_INDEX.MODULE_ID)
+                if (indicesLayoutInfo.IndicesViewIndicesInfoList[0].Type == TABLE_INDEX.MODULE)
                     vis = System.Windows.Visibility.Collapsed;
 
                 // Display names from idNameMap override the layout names, and tableIdxMap can
@@ -186,7 +186,7 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
                                     indicesLayoutInfo.IndicesViewIndicesInfoList[nextIndex].Type == TABLE_INDEX.POPP_ID ||
                                     indicesLayoutInfo.IndicesViewIndicesInfoList[nextIndex].Type == TABLE_INDEX.ASM_ID ||
                                     indicesLayoutInfo.IndicesViewIndicesInfoList[nextIndex].Type == TABLE_INDEX.PASM_ID ||
-                                    indicesLayoutInfo.IndicesViewIndicesInfoList[nextIndex].Type == TABLE_INDEX.MODULE_ID)
+                                    indicesLayoutInfo.IndicesViewIndicesInfoList[nextIndex].Type == TABLE_INDEX.MODULE)
                                     vis = System.Windows.Visibility.Collapsed;
                                 if (null == tmpEntry.NextIndiceViewModel)
                                 {
@@ -243,7 +243,7 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
             if (null == CurrentIndiceViewModel)
             {
                 System.Windows.Visibility vis = System.Windows.Visibility.Visible;
-                if (indicesLayoutInfo.IndicesInSeq[0] == TABLE_INDEX.MODULE_ID)
+                if (indicesLayoutInfo.IndicesInSeq[0] == TABLE_INDEX.MODULE)
                     vis = System.Windows.Visibility.Collapsed;
 
                 string IndicenName="";
@@ -357,7 +357,7 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
             IndiceViewModel viewModel = null;
             // The module position comes from the main layout list, not from the dependent one. If
             // there is no MODULE_ID there, idxModuleID is null and the filter below throws.
-            var idxModuleID = indicesLayoutInfo.IndicesViewIndicesInfoList.Find(x => x.Type == TABLE_INDEX.MODULE_ID);
+            var idxModuleID = indicesLayoutInfo.IndicesViewIndicesInfoList.Find(x => x.Type == TABLE_INDEX.MODULE);
             for (int i = 0; i < scndIndicesList.Count; i++)
             {
                 // Rows for other modules are skipped entirely, so their values never appear in any
@@ -446,12 +446,12 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
             }
 
             IndiceViewModel viewModel = null;
-            var idxModuleID = indicesLayoutInfo.IndicesViewIndicesInfoList.Find(x => x.Type == TABLE_INDEX.MODULE_ID);
+            var idxModuleID = indicesLayoutInfo.IndicesViewIndicesInfoList.Find(x => x.Type == TABLE_INDEX.MODULE);
             for (int i = 0; i < indicesList.Count; i++)
             {
                 // Rows must contain a MODULE_ID key. Otherwise this lookup throws before any
                 // filtering happens.
-                bool isValid = moduleList.Contains(indicesList[i].IndicesList[TABLE_INDEX.MODULE_ID]);
+                bool isValid = moduleList.Contains(indicesList[i].IndicesList[TABLE_INDEX.MODULE]);
 
                 if (isValid)
                 {
@@ -552,14 +552,14 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
             {
                 if (usecase == AUDIO_USECASE.PLAYBACK)
                 {
-                    if (appTypeInfo.Direction != APPTYPEDIRECTION.RECORD)
+                    if (appTypeInfo.Direction != APPTYPEDIRECTION.Tx)
                     { }
                     else
                         continue;
                 }
                 else
                 {
-                    if (appTypeInfo.Direction != APPTYPEDIRECTION.PLAY)
+                    if (appTypeInfo.Direction != APPTYPEDIRECTION.Rx)
                     { }
                     else
                         continue;

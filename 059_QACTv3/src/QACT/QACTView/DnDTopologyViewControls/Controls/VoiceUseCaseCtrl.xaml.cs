@@ -96,15 +96,15 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
 
          private List<TABLE_INDEX> TX_SAMPLING_RATE_PANEL_INDICES = new List<TABLE_INDEX>
         {
-            TABLE_INDEX.TI_AFE_TX_SAMPLING_RATE_INDEX
+            TABLE_INDEX.AFE_SAMPLERATE_TX
         };
          private List<TABLE_INDEX> RX_SAMPLING_RATE_PANEL_INDICES = new List<TABLE_INDEX>
         {
-            TABLE_INDEX.TI_AFE_RX_SAMPLING_RATE_INDEX
+            TABLE_INDEX.AFE_SAMPLERATE_RX
         };
          private List<TABLE_INDEX> VOLUME_STEP_PANEL_INDICES = new List<TABLE_INDEX>
         {
-            TABLE_INDEX.TI_COPP_VOLUME_STEP_INDEX
+            TABLE_INDEX.AUD_VOL_STEP
         };
          
          /// <summary>
@@ -318,8 +318,8 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
             // The Tag must be a TABLE_INDEX dictionary holding both TI_TX_DEVICE_ID and
             // TI_RX_DEVICE_ID. If either key is missing, the indexer throws.
             Dictionary<TABLE_INDEX, UInt32> selectedIndices =  ((Dictionary<TABLE_INDEX, UInt32>)comboBoxItemVal.Tag);
-            idxVals[0] = selectedIndices[TABLE_INDEX.TI_TX_DEVICE_ID];
-            idxVals[1] = selectedIndices[TABLE_INDEX.TI_RX_DEVICE_ID];
+            idxVals[0] = selectedIndices[TABLE_INDEX.DEVICE_TX];
+            idxVals[1] = selectedIndices[TABLE_INDEX.DEVICE_RX];
             // Primary indices are always ordered [TX device, RX device]. Code further down reads
             // IdxValueList[0] as TX and [1] as RX.
             m_primaryIndices = new PrimaryIndices(idxVals);
@@ -414,45 +414,45 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
                 {
                     // The COPP handle is cast to VoiceRTCCOPPHandleInfo, so a handle of any other
                     // type throws here.
-                    m_selectedCoppRtcIndices.Add(TABLE_INDEX.TI_AV_MODULE_ID, ((VoiceRTCCOPPHandleInfo)rtcInfo.COPPHandle).COPPID);
-                    // The COPP set uses TI_AV_PID 6 and the POPP set uses 5; both values are kept
+                    m_selectedCoppRtcIndices.Add(TABLE_INDEX.AV_HANDLE_ID, ((VoiceRTCCOPPHandleInfo)rtcInfo.COPPHandle).COPPID);
+                    // The COPP set uses PARAM 6 and the POPP set uses 5; both values are kept
                     // as they stand.
-                    m_selectedCoppRtcIndices.Add(TABLE_INDEX.TI_AV_PID, 6);
-                    m_selectedCoppRtcIndices.Add(TABLE_INDEX.TI_RX_DEVICE_ID, rtcInfo.ActiveDevPair.RX_ID);
-                    m_selectedCoppRtcIndices.Add(TABLE_INDEX.TI_TX_DEVICE_ID, rtcInfo.ActiveDevPair.TX_ID);
+                    m_selectedCoppRtcIndices.Add(TABLE_INDEX.PARAM, 6);
+                    m_selectedCoppRtcIndices.Add(TABLE_INDEX.DEVICE_RX, rtcInfo.ActiveDevPair.RX_ID);
+                    m_selectedCoppRtcIndices.Add(TABLE_INDEX.DEVICE_TX, rtcInfo.ActiveDevPair.TX_ID);
 
                     if (rtcInfo.COPPHandle.AFEPortInfo != null)
                     {
                         // The TX and RX AFE sets get the same port pair. Direction comes from the
                         // graph that reads them, not from these entries.
-                        m_selectedRxAfeRtcIndices.Add(TABLE_INDEX.TI_TX_PORT_ID, (uint)rtcInfo.COPPHandle.AFEPortInfo.TX_PORT_ID);
-                        m_selectedRxAfeRtcIndices.Add(TABLE_INDEX.TI_RX_PORT_ID, (uint)rtcInfo.COPPHandle.AFEPortInfo.RX_PORT_ID);
+                        m_selectedRxAfeRtcIndices.Add(TABLE_INDEX.AFE_VOICE_PORT_ID_TX, (uint)rtcInfo.COPPHandle.AFEPortInfo.TX_PORT_ID);
+                        m_selectedRxAfeRtcIndices.Add(TABLE_INDEX.AFE_VOICE_PORT_ID_RX, (uint)rtcInfo.COPPHandle.AFEPortInfo.RX_PORT_ID);
 
-                        m_selectedTxAfeRtcIndices.Add(TABLE_INDEX.TI_TX_PORT_ID, (uint)rtcInfo.COPPHandle.AFEPortInfo.TX_PORT_ID);
-                        m_selectedTxAfeRtcIndices.Add(TABLE_INDEX.TI_RX_PORT_ID, (uint)rtcInfo.COPPHandle.AFEPortInfo.RX_PORT_ID);
+                        m_selectedTxAfeRtcIndices.Add(TABLE_INDEX.AFE_VOICE_PORT_ID_TX, (uint)rtcInfo.COPPHandle.AFEPortInfo.TX_PORT_ID);
+                        m_selectedTxAfeRtcIndices.Add(TABLE_INDEX.AFE_VOICE_PORT_ID_RX, (uint)rtcInfo.COPPHandle.AFEPortInfo.RX_PORT_ID);
                     }
                 }
 
                 if (rtcInfo.POPPHandle != null)
                 {
-                    m_selectedPoppRtcIndices.Add(TABLE_INDEX.TI_AV_MODULE_ID, rtcInfo.POPPHandle.POPPID);
-                    m_selectedPoppRtcIndices.Add(TABLE_INDEX.TI_AV_PID, 5);   
+                    m_selectedPoppRtcIndices.Add(TABLE_INDEX.AV_HANDLE_ID, rtcInfo.POPPHandle.POPPID);
+                    m_selectedPoppRtcIndices.Add(TABLE_INDEX.PARAM, 5);   
                 }
 
                 // Module ID and instance ID start at 0 as placeholders.
                 // RefreshVoiceRtcViewFromFeaturePlugins overwrites them for each node before data
                 // is read.
-                m_selectedCoppRtcIndices.Add(TABLE_INDEX.TI_VOCPROC_MODULE_ID, 0);
-                m_selectedPoppRtcIndices.Add(TABLE_INDEX.TI_VOCPROC_MODULE_ID, 0);
-                m_selectedRxAfeRtcIndices.Add(TABLE_INDEX.TI_VOCPROC_MODULE_ID, 0);
-                m_selectedTxAfeRtcIndices.Add(TABLE_INDEX.TI_VOCPROC_MODULE_ID, 0);
+                m_selectedCoppRtcIndices.Add(TABLE_INDEX.MODULE, 0);
+                m_selectedPoppRtcIndices.Add(TABLE_INDEX.MODULE, 0);
+                m_selectedRxAfeRtcIndices.Add(TABLE_INDEX.MODULE, 0);
+                m_selectedTxAfeRtcIndices.Add(TABLE_INDEX.MODULE, 0);
 
                 if (isInstanceIdsSupported)
                 {
-                    m_selectedCoppRtcIndices.Add(TABLE_INDEX.TI_INSTANCE_ID, 0);
-                    m_selectedPoppRtcIndices.Add(TABLE_INDEX.TI_INSTANCE_ID, 0);
-                    m_selectedRxAfeRtcIndices.Add(TABLE_INDEX.TI_INSTANCE_ID, 0);
-                    m_selectedTxAfeRtcIndices.Add(TABLE_INDEX.TI_INSTANCE_ID, 0);
+                    m_selectedCoppRtcIndices.Add(TABLE_INDEX.INSTANCE, 0);
+                    m_selectedPoppRtcIndices.Add(TABLE_INDEX.INSTANCE, 0);
+                    m_selectedRxAfeRtcIndices.Add(TABLE_INDEX.INSTANCE, 0);
+                    m_selectedTxAfeRtcIndices.Add(TABLE_INDEX.INSTANCE, 0);
                 }
 
 
@@ -1047,7 +1047,7 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
                             bool isMandatory;
                             TABLE_INDEX indexType;
                             vocProcStaticTable.TableDefinition.GetIndexInfo(i, out isMandatory, out indexType);
-                            if (indexType != TABLE_INDEX.TI_VOCPROC_PID)
+                            if (indexType != TABLE_INDEX.PARAM)
                                 m_selectedVocProcStaticIndices.Add(indexType, 0);
                         }
                     }
@@ -1067,7 +1067,7 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
                             bool isMandatory;
                             TABLE_INDEX indexType;
                             vocProcDynamicTable.TableDefinition.GetIndexInfo(i, out isMandatory, out indexType);
-                            if (indexType != TABLE_INDEX.TI_VOCPROC_PID)
+                            if (indexType != TABLE_INDEX.PARAM)
                                 m_selectedVocProcDynamicIndices.Add(indexType, 0);
                         }
                     }
@@ -1118,7 +1118,7 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
                     bool isMandatory;
                     TABLE_INDEX indexType;
                     sidetoneTable.TableDefinition.GetIndexInfo(i, out isMandatory, out indexType);
-                    if (indexType != TABLE_INDEX.TI_VOCPROC_PID)
+                    if (indexType != TABLE_INDEX.PARAM)
                         m_selectedSidetoneIndices.Add(indexType, 0);
                 }
             }
@@ -1155,10 +1155,10 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
             // Ties the AFE matching media-format index to the sample-rate index of its direction.
             // CollectSelectedIndices copies the sample-rate selection into that slot.
             Dictionary<TABLE_INDEX, TABLE_INDEX> txdependentindices = new Dictionary<TABLE_INDEX, TABLE_INDEX>();
-            txdependentindices.Add(TABLE_INDEX.TI_MATCHING_MEDIAFMT_INDEX, TABLE_INDEX.TI_AFE_TX_SAMPLING_RATE_INDEX);
+            txdependentindices.Add(TABLE_INDEX.TI_MATCHING_MEDIAFMT_INDEX, TABLE_INDEX.AFE_SAMPLERATE_TX);
 
             Dictionary<TABLE_INDEX, TABLE_INDEX> rxdependentindices = new Dictionary<TABLE_INDEX, TABLE_INDEX>();
-            rxdependentindices.Add(TABLE_INDEX.TI_MATCHING_MEDIAFMT_INDEX, TABLE_INDEX.TI_AFE_RX_SAMPLING_RATE_INDEX);
+            rxdependentindices.Add(TABLE_INDEX.TI_MATCHING_MEDIAFMT_INDEX, TABLE_INDEX.AFE_SAMPLERATE_RX);
   
                 //TX
                 List<SecondaryIndices> txsecondaryIndicesList = null;
@@ -1191,7 +1191,7 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
                     TABLE_INDEX indexType;
                     afeTable.TableDefinition.GetIndexInfo(i, out isMandatory, out indexType);
 
-                    if (indexType != TABLE_INDEX.TI_VOCPROC_PID)
+                    if (indexType != TABLE_INDEX.PARAM)
                     {
                         m_selectedafeCmnTxIndices.Add(indexType, 0);
                         m_selectedafeCmnRxIndices.Add(indexType, 0);
@@ -1232,7 +1232,7 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
                 int MID_INDEX = -1;
                 // Gives the position of the module ID within the primary indices. This does not
                 // change inside the loop.
-                GetIDIndexSequenceBasedOnIndexType(vocStrmTblId, TABLE_INDEX.TI_VOCPROC_MODULE_ID, true, out MID_INDEX);
+                GetIDIndexSequenceBasedOnIndexType(vocStrmTblId, TABLE_INDEX.MODULE, true, out MID_INDEX);
                 if (!popperDependentIndices.Contains(primaryIndex.IdxValueList[MID_INDEX]))
                 {
                     popperDependentIndices.Add(primaryIndex.IdxValueList[MID_INDEX]);
@@ -1249,7 +1249,7 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
 
             GetParamListForModule(vocStrmTblId, popperIndicesList);
 
-            List<TABLE_INDEX> poppDependentIndicesList = new List<TABLE_INDEX> { TABLE_INDEX.TI_TX_SAMPLING_RATE_INDEX };
+            List<TABLE_INDEX> poppDependentIndicesList = new List<TABLE_INDEX> { TABLE_INDEX.SAMPLERATE_TX };
             poppIndicesPanelViewModel.UpdateIndicesViewModel(vocStrmTblId, popperIndicesList, poppDependentIndicesList, popperDependentIndices);
             
             if (m_selectedVocStrmIndices == null)
@@ -1260,7 +1260,7 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
                     bool isMandatory;
                     TABLE_INDEX indexType;
                     popperTable.TableDefinition.GetIndexInfo(i, out isMandatory, out indexType);
-                    if (indexType != TABLE_INDEX.TI_VOCPROC_PID)
+                    if (indexType != TABLE_INDEX.PARAM)
                         m_selectedVocStrmIndices.Add(indexType, 0);
                 }
             }
@@ -1318,8 +1318,8 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
             indicesPanelViewModel.UpdateDependentIndicesViewModel(tableID, secondaryIndicesList,indicesList, txtopologyModuleId);
             
             List<TABLE_INDEX> indicesList1 = new List<TABLE_INDEX>{
-                TABLE_INDEX.TI_RX_SAMPLING_RATE_INDEX,
-                TABLE_INDEX.TI_TX_SAMPLING_RATE_INDEX,
+                TABLE_INDEX.SAMPLERATE_RX,
+                TABLE_INDEX.SAMPLERATE_TX,
                 TABLE_INDEX.TI_COPP_MATCHING_MEDIAFMT_INDEX};
 
             txIndicesPanelViewModel.UpdateDependentIndicesViewModel(tableID, secondaryIndicesList, indicesList1, txtopologyModuleId);
@@ -1397,8 +1397,8 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
 
                         // These dereference the graph info without a check, so an unknown topology
                         // ID throws here.
-                        txGraphInfo.Direction = FlowDirection.LeftToRight;
-                        rxGraphInfo.Direction = FlowDirection.RightToLeft;
+                        txGraphInfo.Direction = FlowDirection.LEFT_TO_RIGHT;
+                        rxGraphInfo.Direction = FlowDirection.RIGHT_TO_LEFT;
  
                         GraphControl txGraphControl = new GraphControl();
                         txGraphControl.OnNodeDoubleClick += new MouseDoubleClickDelegate(GraphControl_OnNodeDoubleClick);
@@ -1515,7 +1515,7 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
             foreach (INode node in graphControl.Nodes)
             {
                 IModuleDescription moduleDesc = (IModuleDescription)node.Tag;
-                if (datacontext != null && datacontext.SelectedIndicesWithoutPID[TABLE_INDEX.TI_VOCPROC_MODULE_ID] != moduleDesc.ModuleId)
+                if (datacontext != null && datacontext.SelectedIndicesWithoutPID[TABLE_INDEX.MODULE] != moduleDesc.ModuleId)
                 {
                     continue;
                 }
@@ -1526,7 +1526,7 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
                 if (moduleDesc.ProcId == null)
                 {
                    // A module with no processor ID is looked up on the ADSP.
-                   m_controller.GetModuleDefinition(DSP_TYPE.DSP_ADSP, moduleDesc.ModuleId, out moduleDefinition);
+                   m_controller.GetModuleDefinition(DSP_TYPE.ADSP, moduleDesc.ModuleId, out moduleDefinition);
                 }
                 else
                 {
@@ -1559,10 +1559,10 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
                         moduleParams.AddRange(idList);
                     }
                 }
-                selectedIndices[TABLE_INDEX.TI_VOCPROC_MODULE_ID] = moduleDesc.ModuleId;
+                selectedIndices[TABLE_INDEX.MODULE] = moduleDesc.ModuleId;
                 if (moduleDesc.InstanceId != null)
                 {
-                    selectedIndices[TABLE_INDEX.TI_INSTANCE_ID] = (UInt32)moduleDesc.InstanceId;
+                    selectedIndices[TABLE_INDEX.INSTANCE] = (UInt32)moduleDesc.InstanceId;
                 }
 
                 Dictionary<UInt32, Byte[]> data = null;
@@ -1861,11 +1861,11 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
             IGraphInfo afeRxGraphInfo = null;
 
             UInt32 topIdTx = 0;
-            status = GetGraphDefinition(txDevId, AREA.TX_AFE, out topIdTx, out afeTxGraphInfo);
+            status = GetGraphDefinition(txDevId, AREA.AFE_TX, out topIdTx, out afeTxGraphInfo);
 
             //Disabled the button if the topology is not custom:
             ITopologyDefinition topologyDefinitionTx;
-            m_controller.GetTopologyDefinition(AREA.TX_AFE, topIdTx, out topologyDefinitionTx);
+            m_controller.GetTopologyDefinition(AREA.AFE_TX, topIdTx, out topologyDefinitionTx);
             if (topologyDefinitionTx != null && m_viewContext.CalibrationMode == CALMODE.CM_OFFLINE)
             {
                 if (topologyDefinitionTx.IsCustomTopology == false)
@@ -1905,11 +1905,11 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
             txGraphControl.Refresh();
 
             UInt32 topIdRx = 0;
-            status = GetGraphDefinition(rxDevId, AREA.RX_AFE, out topIdRx, out afeRxGraphInfo);
+            status = GetGraphDefinition(rxDevId, AREA.AFE_RX, out topIdRx, out afeRxGraphInfo);
 
             //Disabled the button if the topology is not custom:
             ITopologyDefinition topologyDefinitionRx;
-            m_controller.GetTopologyDefinition(AREA.RX_AFE, topIdRx, out topologyDefinitionRx);
+            m_controller.GetTopologyDefinition(AREA.AFE_RX, topIdRx, out topologyDefinitionRx);
             if (topologyDefinitionRx != null && m_viewContext.CalibrationMode == CALMODE.CM_OFFLINE)
             {
                 if (topologyDefinitionRx.IsCustomTopology == false) 
@@ -2167,21 +2167,21 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
                 // The node Tag must hold an IModuleDescription. The null check further down comes
                 // after the Tag has already been dereferenced.
                 IModuleDescription moduleDesc = (IModuleDescription)node.Tag;
-                if (datacontext != null && datacontext.SelectedIndicesWithoutPID[TABLE_INDEX.TI_VOCPROC_MODULE_ID] != moduleDesc.ModuleId)
+                if (datacontext != null && datacontext.SelectedIndicesWithoutPID[TABLE_INDEX.MODULE] != moduleDesc.ModuleId)
                 {
                     continue;
                 }
                 
-                m_selectedVocProcStaticIndices[TABLE_INDEX.TI_VOCPROC_MODULE_ID] = moduleDesc.ModuleId;
+                m_selectedVocProcStaticIndices[TABLE_INDEX.MODULE] = moduleDesc.ModuleId;
                 if (moduleDesc.InstanceId != null)
                 {
-                    m_selectedVocProcStaticIndices[TABLE_INDEX.TI_INSTANCE_ID] = (UInt32)moduleDesc.InstanceId;
+                    m_selectedVocProcStaticIndices[TABLE_INDEX.INSTANCE] = (UInt32)moduleDesc.InstanceId;
                 }
                 
-                m_selectedVocProcDynamicIndices[TABLE_INDEX.TI_VOCPROC_MODULE_ID] = moduleDesc.ModuleId;
+                m_selectedVocProcDynamicIndices[TABLE_INDEX.MODULE] = moduleDesc.ModuleId;
                 if (moduleDesc.InstanceId != null)
                 {
-                    m_selectedVocProcDynamicIndices[TABLE_INDEX.TI_INSTANCE_ID] = (UInt32)moduleDesc.InstanceId;
+                    m_selectedVocProcDynamicIndices[TABLE_INDEX.INSTANCE] = (UInt32)moduleDesc.InstanceId;
                 }
                 
                 GetTablesToQuery(out staticTblId, out dynamicTblId, out afeTblId, out vocStrmTblId);
@@ -2200,9 +2200,9 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
                         refinedindices = m_selectedVocProcStaticIndices;
 
                         UInt32? instanceId = null;
-                        if (refinedindices.ContainsKey(TABLE_INDEX.TI_INSTANCE_ID))
+                        if (refinedindices.ContainsKey(TABLE_INDEX.INSTANCE))
                         {
-                            instanceId = refinedindices[TABLE_INDEX.TI_INSTANCE_ID];
+                            instanceId = refinedindices[TABLE_INDEX.INSTANCE];
                         }
 
                         var midPid = new KeyValuePair<UInt32, UInt32?>(moduleDesc.ModuleId, instanceId);
@@ -2220,9 +2220,9 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
                         refinedindices = m_selectedVocProcDynamicIndices;
 
                         UInt32? instanceId = null;
-                        if (refinedindices.ContainsKey(TABLE_INDEX.TI_INSTANCE_ID))
+                        if (refinedindices.ContainsKey(TABLE_INDEX.INSTANCE))
                         {
-                            instanceId = refinedindices[TABLE_INDEX.TI_INSTANCE_ID];
+                            instanceId = refinedindices[TABLE_INDEX.INSTANCE];
                         }
 
                         var midPid = new KeyValuePair<UInt32, UInt32?>(moduleDesc.ModuleId, instanceId);
@@ -2238,9 +2238,9 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
                         refinedindices = m_selectedVocProcDynamicIndices;
 
                         UInt32? instanceId = null;
-                        if (refinedindices.ContainsKey(TABLE_INDEX.TI_INSTANCE_ID))
+                        if (refinedindices.ContainsKey(TABLE_INDEX.INSTANCE))
                         {
-                            instanceId = refinedindices[TABLE_INDEX.TI_INSTANCE_ID];
+                            instanceId = refinedindices[TABLE_INDEX.INSTANCE];
                         }
 
                         var midPid = new KeyValuePair<UInt32, UInt32?>(moduleDesc.ModuleId, instanceId);
@@ -2285,22 +2285,22 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
             foreach (INode node in graphInfo.Nodes)
             {
                 IModuleDescription moduleDesc = (IModuleDescription)node.Tag;
-                if (datacontext != null && datacontext.SelectedIndicesWithoutPID[TABLE_INDEX.TI_VOCPROC_MODULE_ID] != moduleDesc.ModuleId)
+                if (datacontext != null && datacontext.SelectedIndicesWithoutPID[TABLE_INDEX.MODULE] != moduleDesc.ModuleId)
                 {
                     continue;
                 }
 
                 
-                m_selectedafeCmnTxIndices[TABLE_INDEX.TI_VOCPROC_MODULE_ID] = moduleDesc.ModuleId;
+                m_selectedafeCmnTxIndices[TABLE_INDEX.MODULE] = moduleDesc.ModuleId;
                 if (moduleDesc.InstanceId != null)
                 {
-                    m_selectedafeCmnTxIndices[TABLE_INDEX.TI_INSTANCE_ID] = (UInt32)moduleDesc.InstanceId;
+                    m_selectedafeCmnTxIndices[TABLE_INDEX.INSTANCE] = (UInt32)moduleDesc.InstanceId;
                 }
 
-                m_selectedafeCmnRxIndices[TABLE_INDEX.TI_VOCPROC_MODULE_ID] = moduleDesc.ModuleId;
+                m_selectedafeCmnRxIndices[TABLE_INDEX.MODULE] = moduleDesc.ModuleId;
                 if (moduleDesc.InstanceId != null)
                 {
-                    m_selectedafeCmnRxIndices[TABLE_INDEX.TI_INSTANCE_ID] = (UInt32)moduleDesc.InstanceId;
+                    m_selectedafeCmnRxIndices[TABLE_INDEX.INSTANCE] = (UInt32)moduleDesc.InstanceId;
                 }
 
                 GetTablesToQuery(out staticTblId, out dynamicTblId, out afeTblId, out vocStrmTblId);
@@ -2322,9 +2322,9 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
                     }
 
                     UInt32? instanceId = null;
-                    if (refinedindices.ContainsKey(TABLE_INDEX.TI_INSTANCE_ID))
+                    if (refinedindices.ContainsKey(TABLE_INDEX.INSTANCE))
                     {
-                        instanceId = refinedindices[TABLE_INDEX.TI_INSTANCE_ID];
+                        instanceId = refinedindices[TABLE_INDEX.INSTANCE];
                     }
 
                     var midPid = new KeyValuePair<UInt32, UInt32?>(moduleDesc.ModuleId, instanceId);
@@ -2350,23 +2350,23 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
                 return;
             }
 
-            CollectSelectedIndices(DIRECTION.NONE);
+            CollectSelectedIndices(DIRECTION.UNKNOWN);
 
             UInt32 staticTblId, dynamicTblId, afeTblId, vocStrmTblId, currentTblId = 0;
 
             foreach (INode node in graphInfo.Nodes)
             {
                 IModuleDescription moduleDesc = (IModuleDescription)node.Tag;
-                if (datacontext != null && datacontext.SelectedIndicesWithoutPID[TABLE_INDEX.TI_VOCPROC_MODULE_ID] != moduleDesc.ModuleId)
+                if (datacontext != null && datacontext.SelectedIndicesWithoutPID[TABLE_INDEX.MODULE] != moduleDesc.ModuleId)
                 {
                     continue;
                 }
 
                 
-                m_selectedVocStrmIndices[TABLE_INDEX.TI_VOCPROC_MODULE_ID] = moduleDesc.ModuleId;
+                m_selectedVocStrmIndices[TABLE_INDEX.MODULE] = moduleDesc.ModuleId;
                 if (moduleDesc.InstanceId != null)
                 {
-                    m_selectedVocStrmIndices[TABLE_INDEX.TI_INSTANCE_ID] = (UInt32)moduleDesc.InstanceId;
+                    m_selectedVocStrmIndices[TABLE_INDEX.INSTANCE] = (UInt32)moduleDesc.InstanceId;
                 }
 
                 
@@ -2383,9 +2383,9 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
                     currentTblId = vocStrmTblId;
 
                     UInt32? instanceId = null;
-                    if (currentIndices.ContainsKey(TABLE_INDEX.TI_INSTANCE_ID))
+                    if (currentIndices.ContainsKey(TABLE_INDEX.INSTANCE))
                     {
-                        instanceId = currentIndices[TABLE_INDEX.TI_INSTANCE_ID];
+                        instanceId = currentIndices[TABLE_INDEX.INSTANCE];
                     }
 
                     var midPid = new KeyValuePair<UInt32, UInt32?>(moduleDesc.ModuleId, instanceId);
@@ -2406,7 +2406,7 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
         /// </summary>
         private void RefreshSidetoneViewFromFeaturePlugins(GraphControl adieSidetoneGraphInfo, GraphControl afeSidetoneGraphInfo, CalViewDataContext datacontext = null)
         {
-            CollectSelectedIndices(DIRECTION.NONE);
+            CollectSelectedIndices(DIRECTION.UNKNOWN);
 
             List<UInt32> tableList = new List<UInt32> { ADIE_SIDETONE_TABLE, AFE_SIDETONE_TABLE };
             foreach (UInt32 tabId in tableList)
@@ -2433,13 +2433,13 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
                 foreach (INode node in sidetoneGraphInfo.Nodes)
                 {
                     IModuleDescription moduleDesc = (IModuleDescription)node.Tag;
-                    if (datacontext != null && datacontext.SelectedIndicesWithoutPID[TABLE_INDEX.TI_VOCPROC_MODULE_ID] != moduleDesc.ModuleId)
+                    if (datacontext != null && datacontext.SelectedIndicesWithoutPID[TABLE_INDEX.MODULE] != moduleDesc.ModuleId)
                     {
                         continue;
                     }
 
                     
-                    m_selectedSidetoneIndices[TABLE_INDEX.TI_VOCPROC_MODULE_ID] = moduleDesc.ModuleId;
+                    m_selectedSidetoneIndices[TABLE_INDEX.MODULE] = moduleDesc.ModuleId;
 
                     if (moduleDesc != null)
                     {
@@ -2495,12 +2495,12 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
         /// </summary>
         private void CollectSelectedIndices(DIRECTION dir)
         {
-            m_selectedVocProcStaticIndices[TABLE_INDEX.TI_TX_DEVICE_ID] = m_primaryIndices.IdxValueList[0];
-            m_selectedVocProcDynamicIndices[TABLE_INDEX.TI_TX_DEVICE_ID] = m_primaryIndices.IdxValueList[0];
-            m_selectedSidetoneIndices[TABLE_INDEX.TI_TX_DEVICE_ID] = m_primaryIndices.IdxValueList[0];
-            m_selectedVocProcStaticIndices[TABLE_INDEX.TI_RX_DEVICE_ID] = m_primaryIndices.IdxValueList[1];
-            m_selectedVocProcDynamicIndices[TABLE_INDEX.TI_RX_DEVICE_ID] = m_primaryIndices.IdxValueList[1];
-            m_selectedSidetoneIndices[TABLE_INDEX.TI_RX_DEVICE_ID] = m_primaryIndices.IdxValueList[1];
+            m_selectedVocProcStaticIndices[TABLE_INDEX.DEVICE_TX] = m_primaryIndices.IdxValueList[0];
+            m_selectedVocProcDynamicIndices[TABLE_INDEX.DEVICE_TX] = m_primaryIndices.IdxValueList[0];
+            m_selectedSidetoneIndices[TABLE_INDEX.DEVICE_TX] = m_primaryIndices.IdxValueList[0];
+            m_selectedVocProcStaticIndices[TABLE_INDEX.DEVICE_RX] = m_primaryIndices.IdxValueList[1];
+            m_selectedVocProcDynamicIndices[TABLE_INDEX.DEVICE_RX] = m_primaryIndices.IdxValueList[1];
+            m_selectedSidetoneIndices[TABLE_INDEX.DEVICE_RX] = m_primaryIndices.IdxValueList[1];
                
             // Sample-rate selections go only into the static cache.
             IndicesPanelViewModel vm1 = (IndicesPanelViewModel)m_txSampleRateIndicesPanel.DataContext;
@@ -2564,7 +2564,7 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
                 }
 
                 // Assigning the volume step index to 0xFFFFFFFF so that all graph elements conditions are true.
-                m_selectedVocProcDynamicIndices[TABLE_INDEX.TI_COPP_VOLUME_STEP_INDEX] = uint.MaxValue;
+                m_selectedVocProcDynamicIndices[TABLE_INDEX.AUD_VOL_STEP] = uint.MaxValue;
 
             }
             else
@@ -2590,24 +2590,24 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
             }
 
             // For Multi dep. calculation
-            m_selectedafeCmnTxIndices[TABLE_INDEX.TI_DEVICE_ID] = m_primaryIndices.IdxValueList[0];
-            m_selectedafeCmnRxIndices[TABLE_INDEX.TI_DEVICE_ID] = m_primaryIndices.IdxValueList[1];
+            m_selectedafeCmnTxIndices[TABLE_INDEX.DEVICE] = m_primaryIndices.IdxValueList[0];
+            m_selectedafeCmnRxIndices[TABLE_INDEX.DEVICE] = m_primaryIndices.IdxValueList[1];
 
             vm1 = (IndicesPanelViewModel)m_txSampleRateIndicesPanel.DataContext;
             collectedIndices = vm1.CollectAllSelectedIndices();
-            if ((collectedIndices.ContainsKey(TABLE_INDEX.TI_AFE_TX_SAMPLING_RATE_INDEX)))
+            if ((collectedIndices.ContainsKey(TABLE_INDEX.AFE_SAMPLERATE_TX)))
             {
                 // The AFE media-format slot takes the value of that direction's sample-rate
                 // selection, as linked in InitializeAfeCmnData.
-                m_selectedafeCmnTxIndices[TABLE_INDEX.TI_MATCHING_MEDIAFMT_INDEX] = collectedIndices[TABLE_INDEX.TI_AFE_TX_SAMPLING_RATE_INDEX];
+                m_selectedafeCmnTxIndices[TABLE_INDEX.TI_MATCHING_MEDIAFMT_INDEX] = collectedIndices[TABLE_INDEX.AFE_SAMPLERATE_TX];
             }
      
             vm2 = (IndicesPanelViewModel)m_rxSampleRateIndicesPanel.DataContext;
             collectedIndices = vm2.CollectAllSelectedIndices();
                 
-             if ((collectedIndices.ContainsKey(TABLE_INDEX.TI_AFE_RX_SAMPLING_RATE_INDEX)))
+             if ((collectedIndices.ContainsKey(TABLE_INDEX.AFE_SAMPLERATE_RX)))
              {
-                m_selectedafeCmnRxIndices[TABLE_INDEX.TI_MATCHING_MEDIAFMT_INDEX] = collectedIndices[TABLE_INDEX.TI_AFE_RX_SAMPLING_RATE_INDEX];
+                m_selectedafeCmnRxIndices[TABLE_INDEX.TI_MATCHING_MEDIAFMT_INDEX] = collectedIndices[TABLE_INDEX.AFE_SAMPLERATE_RX];
              }  
 
             vm3 = (IndicesPanelViewModel)m_dependentIndicesPanel.DataContext;
@@ -2675,7 +2675,7 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
                     continue;
                 }
                 string moduleName = "";
-                m_controller.GetIndexName(TABLE_INDEX.TI_VOCPROC_MODULE_ID, mid, out moduleName);
+                m_controller.GetIndexName(TABLE_INDEX.MODULE, mid, out moduleName);
 
                 UInt32[] modArray = new UInt32[1] {mid};
                 // The node GUID is an MD5 hash of the module ID, so the same module always gets
@@ -2686,7 +2686,7 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
                 node.AutomationId = "Module_" + ConverterUtils.ConvertIDUInt32ToStr(mid);
 
                 IModuleDefinition moduleDef = null;
-                m_controller.GetModuleDefinition(DSP_TYPE.DSP_ADSP, mid, out moduleDef);
+                m_controller.GetModuleDefinition(DSP_TYPE.ADSP, mid, out moduleDef);
 
                 // Fall back mechanism
                 if (moduleDef == null)
@@ -2742,11 +2742,11 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
             // Set the direction
             if (dir == DIRECTION.TX)
             {
-                graphInfo.Direction = FlowDirection.LeftToRight;
+                graphInfo.Direction = FlowDirection.LEFT_TO_RIGHT;
             }
             else
             {
-                graphInfo.Direction = FlowDirection.RightToLeft;
+                graphInfo.Direction = FlowDirection.RIGHT_TO_LEFT;
             }
             return true;
         }
@@ -2937,12 +2937,12 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
 
         private void m_afeTxEditTopBtn_Click(object sender, RoutedEventArgs e)
         {
-            EditTopology(AREA.TX_AFE, m_afeCmnTxTextBlock);
+            EditTopology(AREA.AFE_TX, m_afeCmnTxTextBlock);
         }
 
         private void m_afeRxEditTopBtn_Click(object sender, RoutedEventArgs e)
         {
-            EditTopology(AREA.RX_AFE, m_afeCmnRxTextBlock);
+            EditTopology(AREA.AFE_RX, m_afeCmnRxTextBlock);
         }
 
         private void m_voiceCoppTxEditTopBtn_Click(object sender, RoutedEventArgs e)

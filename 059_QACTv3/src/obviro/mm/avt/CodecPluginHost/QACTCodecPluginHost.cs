@@ -1478,12 +1478,12 @@ namespace obviro.mm.avt.CodecPluginHost
         {
             foreach (IUseCaseGraphData usecaseGraphData in usecaseData.Keys)
             {
-                if (usecaseData[usecaseGraphData] == DIFF_TYPE.ADDED)
+                if (usecaseData[usecaseGraphData] == DIFF_TYPE.NEW)
                 {
                     if (m_PluginRef.WDSPTuningHandle != null)
                         m_PluginRef.WDSPTuningHandle.AddUsecaseData(codecPluginHost, deviceId, usecaseGraphData);
                 }
-                else if (usecaseData[usecaseGraphData] == DIFF_TYPE.DIFFED)
+                else if (usecaseData[usecaseGraphData] == DIFF_TYPE.DIFFERENT)
                 {
                     // The indexer throws KeyNotFoundException if either map lacks this use case
                     // id, so both maps must contain every diffed use case.

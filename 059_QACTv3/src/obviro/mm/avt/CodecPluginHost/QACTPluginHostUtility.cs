@@ -32,7 +32,7 @@ namespace obviro.mm.avt.CodecPluginHost
                 switch (curr_proertyId)
                 {
                     case (uint)QC_WHS_PROPERTIES.PROP_WHS_VOC_CHANGED: changeDevicePropList.Add(DEVICE_PROPERTY.VOCODER); break;
-                    case (uint)QC_WHS_PROPERTIES.PROP_WHS_TOPOLOGY_CONFIG_CHANGED: changeDevicePropList.Add(DEVICE_PROPERTY.TOP_CONFIG); break;
+                    case (uint)QC_WHS_PROPERTIES.PROP_WHS_TOPOLOGY_CONFIG_CHANGED: changeDevicePropList.Add(DEVICE_PROPERTY.TOPOLOGY); break;
                     case (uint)QC_WHS_PROPERTIES.PROP_WHS_DEVICE_CONFIG_CHANGED: changeDevicePropList.Add(DEVICE_PROPERTY.DEVICE_CONFIG); break;
                 }
             }
@@ -52,7 +52,7 @@ namespace obviro.mm.avt.CodecPluginHost
             }
             else
             {
-                return CALIBRATION_MODE.CALIBRATION_NONE;
+                return CALIBRATION_MODE.CM_UNKNOWN;
             }
         }
     }

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using obviro.mm.avt.FeaturePluginHost;
 using obviro.mm.avt.FeaturePlugin;
 using com.obviro.mm.avt.qact.OBPMSessionManager;
-using obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin;
 
 
 namespace obviro.mm.avt.OBPM.Controller

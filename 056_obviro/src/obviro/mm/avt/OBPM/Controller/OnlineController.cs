@@ -7,14 +7,11 @@ using obviro.mm.avt.QACT.ConnectionPlugins.Kymera_ConnectionPlugin;
 using obviro.mm.avt.OBPM.Model;
 using System.ComponentModel.Composition;
 using obviro.mm.avt.OBPM.Controller;
-using obviro.mm.avt.UtilityLib.KymeraNS;
-using obviro.mm.avt.UtilityLib.CommunicationNS;
 using System.Windows;
 
 using obviro.mm.avt.FeaturePlugin;
 using obviro.mm.avt.FeaturePlugin.OpHREnumerations;
 using obviro.mm.avt.UtilityLib.GraphDefinitionNS;
-using obviro.mm.avt.UtilityLib.CommandProcessorNS;
 using obviro.mm.avt.Diagnostics.Logging;
 
 namespace obviro.mm.avt.OBPM.Controller

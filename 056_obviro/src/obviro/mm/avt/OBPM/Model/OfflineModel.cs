@@ -1,10 +1,7 @@
 namespace obviro.mm.avt.OBPM.Model
 {
-    using obviro.mm.avt.File;
-    using com.obviro.mm.avt.FileSelectionService;
     using obviro.mm.avt.OBPM.Controller;
     using obviro.mm.avt.FeaturePlugin;
-    using com.obviro.mm.avt.OBPM.FeaturePlugin;
     using com.obviro.mm.avt.qact.OBPMSessionManager;
     using obviro.mm.avt.UtilityLib;
     using System;
@@ -24,7 +21,7 @@ namespace obviro.mm.avt.OBPM.Model
         {
             m_mode = MODELMODE.OFFLINE;
             m_ModuleIDParameterObjMap = new Dictionary<uint, Parameter>();
-            m_obpmSessionManager.SetSessionMode(SESSIONMODE.LOCAL);
+            m_obpmSessionManager.SetSessionMode(SESSIONMODE.OFFLINE);
             m_ModuleIDTerminalInfoMap = new Dictionary<uint, TerminalInfo>();
         }
         /// <summary>

@@ -6,27 +6,18 @@ using System.Runtime.InteropServices;
 using System.Threading;
 using System.Windows;
 
-using obviro.mm.avt.QACT.EndPoint;
 using obviro.mm.avt.OBPM.Controller;
-using obviro.mm.avt.OBPM.View;
 using obviro.mm.avt.QACT.ConnectionManager;
 using obviro.mm.avt.QACT.ConnectionPlugins.Kymera_ConnectionPlugin;
-using obviro.mm.avt.Diagnostics.Error;
 using obviro.mm.avt.Diagnostics.Logging;
 using System.ComponentModel;
 using obviro.mm.avt.QACT.ConnectionPlugins;
-using obviro.mm.avt.GenericControls.KymeraControls.MonitorRate;
-using obviro.mm.avt.QACT.Common;
 using System.Xaml;
-using obviro.mm.avt.QACT.Diagnostics;
 using obviro.mm.avt.OBPM.Model.FormControls;
-using obviro.mm.avt.OBPM.Controller.ProjectInfo;
-using obviro.mm.avt.OBPM.Model.GraphDefinition;
 using obviro.mm.avt.UtilityLib.GraphDefinitionNS;
 using obviro.mm.avt.FeaturePlugin;
 using System.Xml.Linq;
 using com.obviro.mm.avt.qact.OBPMSessionManager;
-using obviro.mm.avt.OBPM.Controller.ParameterManager;
 
 namespace obviro.mm.avt.OBPM.Model
 {

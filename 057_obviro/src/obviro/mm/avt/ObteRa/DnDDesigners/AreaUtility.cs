@@ -18,20 +18,20 @@ namespace obviro.mm.avt.ObteRa.DnDDesigners
         /// <returns>A list of areas.</returns>
         public static IList<AREA> GetAreasBasedOnTopologyDirection(TOPOLOGY_DIRECTION topologyDirection)
         {
-            // RX gives four areas and TX gives five, including AREA_TX_VENC. Any other direction
+            // RX gives four areas and TX gives five, including VOICE_POPP. Any other direction
             // returns null, which callers must handle.
-            if (topologyDirection == TOPOLOGY_DIRECTION.TOPOLOGY_DIRECTION_RX)
+            if (topologyDirection == TOPOLOGY_DIRECTION.RX)
             {
                 return new List<AREA>()
                            {
-                               AREA.AREA_RX_STREAM_PRE_MUX, AREA.AREA_RX_AUDIO, AREA.AREA_RX_ADEC, AREA.AREA_RX_VOICE
+                               AREA.AUDIO_POPP_RX, AREA.AUDIO_COPP_RX, AREA.AFE_RX, AREA.VOICE_COPP_RX
                            };
             }
-            else if (topologyDirection == TOPOLOGY_DIRECTION.TOPOLOGY_DIRECTION_TX)
+            else if (topologyDirection == TOPOLOGY_DIRECTION.TX)
             {
                 return new List<AREA>()
                            {
-                               AREA.AREA_TX_STREAM_PRE_DEMUX, AREA.AREA_TX_AUDIO, AREA.AREA_TX_ENDPOINT_DEC, AREA.AREA_TX_VOICE, AREA.AREA_TX_VENC
+                               AREA.AUDIO_POPP_TX, AREA.AUDIO_COPP_TX, AREA.AFE_TX, AREA.VOICE_COPP_TX, AREA.VOICE_POPP
                            };
             }
             return null;
@@ -46,10 +46,10 @@ namespace obviro.mm.avt.ObteRa.DnDDesigners
         {
             // An area can be both an audio area and an RX or TX area. GetNameModuleTypePairsList
             // relies on that overlap.
-            if ((areaType == AREA.AREA_RX_AUDIO)
-                || (areaType == AREA.AREA_TX_AUDIO)
-                || (areaType == AREA.AREA_RX_ADEC)
-                || (areaType == AREA.AREA_TX_ENDPOINT_DEC))
+            if ((areaType == AREA.AUDIO_COPP_RX)
+                || (areaType == AREA.AUDIO_COPP_TX)
+                || (areaType == AREA.AFE_RX)
+                || (areaType == AREA.AFE_TX))
             {
                 return true;
             }
@@ -63,11 +63,11 @@ namespace obviro.mm.avt.ObteRa.DnDDesigners
         /// <returns>True if the area type is a voice area.</returns>
         public static bool IsVoiceArea(AREA areaType)
         {
-            // AREA_VOICE counts as voice but is in neither the RX nor the TX set, so it gets only
-            // the common pair below.
-            if ((areaType == AREA.AREA_RX_VOICE)
-                || (areaType == AREA.AREA_TX_VOICE)
-                || (areaType == AREA.AREA_VOICE))
+            // VOICE_POPP (the voice stream area) counts as voice and is in the TX set, so it gets the
+            // TX voice pairs below.
+            if ((areaType == AREA.VOICE_COPP_RX)
+                || (areaType == AREA.VOICE_COPP_TX)
+                || (areaType == AREA.VOICE_POPP))
             {
                 return true;
             }
@@ -83,10 +83,10 @@ namespace obviro.mm.avt.ObteRa.DnDDesigners
         /// </returns>
         public static bool IsRxArea(AREA areaType)
         {
-            if ((areaType == AREA.AREA_RX_AUDIO)
-                || (areaType == AREA.AREA_RX_VOICE)
-                || (areaType == AREA.AREA_RX_ADEC)
-                || (areaType == AREA.AREA_RX_STREAM_PRE_MUX))
+            if ((areaType == AREA.AUDIO_COPP_RX)
+                || (areaType == AREA.VOICE_COPP_RX)
+                || (areaType == AREA.AFE_RX)
+                || (areaType == AREA.AUDIO_POPP_RX))
             {
                 return true;
             }
@@ -102,11 +102,11 @@ namespace obviro.mm.avt.ObteRa.DnDDesigners
         /// </returns>
         public static bool IsTxArea(AREA areaType)
         {
-            if ((areaType == AREA.AREA_TX_VOICE)
-                || (areaType == AREA.AREA_TX_AUDIO)
-                || (areaType == AREA.AREA_TX_ENDPOINT_DEC)
-                || (areaType == AREA.AREA_TX_VENC)
-                || (areaType == AREA.AREA_TX_STREAM_PRE_DEMUX))
+            if ((areaType == AREA.VOICE_COPP_TX)
+                || (areaType == AREA.AUDIO_COPP_TX)
+                || (areaType == AREA.AFE_TX)
+                || (areaType == AREA.VOICE_POPP)
+                || (areaType == AREA.AUDIO_POPP_TX))
             {
                 return true;
             }
@@ -118,7 +118,7 @@ namespace obviro.mm.avt.ObteRa.DnDDesigners
         /// </summary>
         /// <param name="areaType">Type of the area.</param>
         /// <returns>Name Module Type Pairs List</returns>
-        public static IList<NameModuleTypePair> GetNameModuleTypePairsList(AREA areaType)
+        public static IList<NameModuleTypePair> GetNameModuleTypePairsList(this AREA areaType)
         {
             // Checked in order: RX audio, then RX voice, then TX voice. TX audio areas fall
             // through to the common-only default.
@@ -126,30 +126,30 @@ namespace obviro.mm.avt.ObteRa.DnDDesigners
             {
                 return new List<NameModuleTypePair>()
                            {
-                               new NameModuleTypePair("Common", VOCODER_MODULE_TYPE.VOCODER_MODULE_TYPE_COMMON), new NameModuleTypePair("Gain Dependant", VOCODER_MODULE_TYPE.VOCODER_MODULE_TYPE_GAIN_DEP)
+                               new NameModuleTypePair("Common", VOCODER_MODULE_TYPE.STATIC), new NameModuleTypePair("Gain Dependant", VOCODER_MODULE_TYPE.VOLUME)
                            };
             }
             else if (IsVoiceArea(areaType) && IsRxArea(areaType))
             {
-                // "Volume" maps to the same GAIN_DEP type that RX audio labels "Gain Dependant".
+                // "Volume" maps to the same VOLUME type that RX audio labels "Gain Dependant".
                 // Only the display name differs.
                 return new List<NameModuleTypePair>()
                            {
-                               new NameModuleTypePair("Common", VOCODER_MODULE_TYPE.VOCODER_MODULE_TYPE_COMMON), new NameModuleTypePair("Volume", VOCODER_MODULE_TYPE.VOCODER_MODULE_TYPE_GAIN_DEP), new NameModuleTypePair("Dynamic", VOCODER_MODULE_TYPE.VOCODER_MODULE_TYPE_DYNAMIC)
+                               new NameModuleTypePair("Common", VOCODER_MODULE_TYPE.STATIC), new NameModuleTypePair("Volume", VOCODER_MODULE_TYPE.VOLUME), new NameModuleTypePair("Dynamic", VOCODER_MODULE_TYPE.DYNAMIC)
                            };
             }
             else if (IsVoiceArea(areaType) && IsTxArea(areaType))
             {
                 return new List<NameModuleTypePair>()
                            {
-                               new NameModuleTypePair("Common", VOCODER_MODULE_TYPE.VOCODER_MODULE_TYPE_COMMON), new NameModuleTypePair("Dynamic", VOCODER_MODULE_TYPE.VOCODER_MODULE_TYPE_DYNAMIC)
+                               new NameModuleTypePair("Common", VOCODER_MODULE_TYPE.STATIC), new NameModuleTypePair("Dynamic", VOCODER_MODULE_TYPE.DYNAMIC)
                            };
             }
-            // Default for every other area, including AREA_VOICE, TX audio and the stream and VENC
+            // Default for every other area, including TX audio and the audio stream
             // areas. The list is never empty.
             return new List<NameModuleTypePair>()
                        {
-                           new NameModuleTypePair("Common", VOCODER_MODULE_TYPE.VOCODER_MODULE_TYPE_COMMON)
+                           new NameModuleTypePair("Common", VOCODER_MODULE_TYPE.STATIC)
                        };
         }
     }

@@ -65,8 +65,8 @@ namespace obviro.mm.avt.ObteRa.DnDDesigners
         /// </summary>
         public GraphInfo()
         {
-            m_flowDirection = FlowDirection.TOPTOSOUTH;
-            m_drawMode = LayoutMode.AUTOMATIC;
+            m_flowDirection = FlowDirection.TOP_TO_BOTTOM;
+            m_drawMode = LayoutMode.Auto;
 
             m_nodesList = new List<INode>();
             m_connectionsList = new List<IConnection>();
@@ -79,7 +79,7 @@ namespace obviro.mm.avt.ObteRa.DnDDesigners
         /// </summary>
         public GraphInfo(IList<INode> nodesList, IList<IConnection> connectionsList)
         {
-            m_flowDirection = FlowDirection.TOPTOSOUTH;
+            m_flowDirection = FlowDirection.TOP_TO_BOTTOM;
 
             m_nodesList = new List<INode>(nodesList);
             m_connectionsList = new List<IConnection>(connectionsList);

@@ -6,8 +6,6 @@ using System.Diagnostics.Contracts;
 
 using obviro.mm.avt.UtilityLib.ModuleDefinitionNS;
 using obviro.mm.avt.UtilityLib.TopologyDefinitionNS;
-using obviro.mm.avt.UtilityLib.TopologyDefinitionNS.ContentDefinitionNS;
-using obviro.mm.avt.UtilityLib.TopologyDefinitionNS.TopologyUIInfoNS;
 using obviro.mm.avt.UtilityLib.Enums;
 
 namespace obviro.mm.avt.ObteRa.DnDDesigners

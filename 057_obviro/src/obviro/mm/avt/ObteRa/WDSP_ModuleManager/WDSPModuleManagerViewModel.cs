@@ -8,7 +8,7 @@ using System.Windows.Input;
 
 using obviro.mm.avt.Diagnostics.Logging;
 
-using obviro.mm.avt.GenericControls.Utility.MVVM.ViewModel;
+using obviro.mm.avt.Diagnostics.Logging.LogViewControl;
 using obviro.mm.avt.UtilityLib.ConverterUtility;
 
 namespace obviro.mm.avt.ObteRa.WDSP_ModuleManager

@@ -28,7 +28,7 @@ namespace obviro.mm.avt.QACT.Controller
             // result.
             moduleDefXmlStr = null;
             return new FPResult(FPResult.RESULT_TYPE.ERROR,
-                                  FPResult.ERROR_CODE.IMPLEMENTATION_ERROR,
+                                  FPResult.ERROR_CODE.UNKOWN,
                                   "Unable to find the Module Definition for " +
                                   "Module Id = " + ConverterUtils.ConvertIDUInt32ToStr(moduleId));
         }
@@ -44,7 +44,7 @@ namespace obviro.mm.avt.QACT.Controller
                 return new FPResult();
             }
             return new FPResult(FPResult.RESULT_TYPE.ERROR,
-                                  FPResult.ERROR_CODE.IMPLEMENTATION_ERROR,
+                                  FPResult.ERROR_CODE.UNKOWN,
                                   "Unable to find the Module Definition for " +
                                   "Module Id = " + ConverterUtils.ConvertIDUInt32ToStr(moduleId));
         }
@@ -59,7 +59,7 @@ namespace obviro.mm.avt.QACT.Controller
             }
             interfaceDefXmlStr = null;
             return new FPResult(FPResult.RESULT_TYPE.ERROR,
-                                  FPResult.ERROR_CODE.INVALID_INPUT,
+                                  FPResult.ERROR_CODE.INVALID_INPUT_DATA,
                                   "Unable to find the Interface Definition for PId = " + ConverterUtils.ConvertIDUInt32ToStr(interfaceId));
 
         }
@@ -80,7 +80,7 @@ namespace obviro.mm.avt.QACT.Controller
             }
             ChannelMappingDictionary = null;
             return new FPResult(FPResult.RESULT_TYPE.ERROR,
-                                  FPResult.ERROR_CODE.INVALID_INPUT,
+                                  FPResult.ERROR_CODE.INVALID_INPUT_DATA,
                                   "Unable to find the Channel mappings");
         }
 
@@ -102,7 +102,7 @@ namespace obviro.mm.avt.QACT.Controller
             foreach (IParamDescription paramDescr in moduleDefinition.ParamDefinitions)
             {
                 // Add throws if the same parameter description shows up twice in ParamDefinitions.
-                paramDefinitionsAndEventMap.Add(paramDescr, DIFF_TYPE.CHANGED);
+                paramDefinitionsAndEventMap.Add(paramDescr, DIFF_TYPE.DIFFERENT);
             }
             Dictionary<uint, Dictionary<IParamDescription, DIFF_TYPE>> moduleToParamListMap =
                 new Dictionary<uint, Dictionary<IParamDescription, DIFF_TYPE>>
@@ -127,7 +127,7 @@ namespace obviro.mm.avt.QACT.Controller
                 return new FPResult();
             }
             return new FPResult(FPResult.RESULT_TYPE.ERROR,
-                                 FPResult.ERROR_CODE.QACT_VIEW_UPDATE_REQUEST_FAILED,
+                                 FPResult.ERROR_CODE.UNKOWN,
                                  "Unable to Update Module Definition on Host Side"
                 );
         }
@@ -143,7 +143,7 @@ namespace obviro.mm.avt.QACT.Controller
             }
             moduleDefinition = null;
             return new FPResult(FPResult.RESULT_TYPE.ERROR,
-                                   FPResult.ERROR_CODE.INVALID_INPUT,
+                                   FPResult.ERROR_CODE.INVALID_INPUT_DATA,
                                    "Module definition not found!");
         }
 

@@ -179,7 +179,7 @@ namespace obviro.mm.avt.QACT.Controller
             //NOTE: PID IS NOT CURRENTLY SUPPORTED BY QACT
             //      FEATURE PLUGIN MUST SEND PID TOGETHER WITH DATA
 
-            if (indices.ContainsKey(CALTABLE_INDEX.PID))
+            if (indices.ContainsKey(CALTABLE_INDEX.PARAM))
             {
                 //convert each index in indices that from FPH CALTABLE_INDEX into
                 //   QACT's ACDBFileManagerNS.TABLE_INDEX
@@ -192,7 +192,7 @@ namespace obviro.mm.avt.QACT.Controller
                 {
                     // The data is keyed by the PID the caller supplied, so the map holds at most
                     // one entry.
-                    PID_DataMap.Add(indices[CALTABLE_INDEX.PID], caldata);
+                    PID_DataMap.Add(indices[CALTABLE_INDEX.PARAM], caldata);
                 }
                 else
                 {
@@ -202,7 +202,7 @@ namespace obviro.mm.avt.QACT.Controller
             else
             {
                 retVal.SetResult(FPResult.RESULT_TYPE.ERROR,
-                                 FPResult.ERROR_CODE.NOT_ALLOWED_FAILURE,
+                                 FPResult.ERROR_CODE.INVALID_INPUT_DATA,
                                  "GetCalData() is not implemented completely. As per current implementation, feature plugin need to send PID also");
             }
             #endregion
@@ -233,7 +233,7 @@ namespace obviro.mm.avt.QACT.Controller
                 // as they are.
                 if (!qactIndicesNew.ContainsValue(dataKeyValuePair.Key))
                 {
-                    qactIndicesNew.Add(TABLE_INDEX.PID, dataKeyValuePair.Key);
+                    qactIndicesNew.Add(TABLE_INDEX.PARAM, dataKeyValuePair.Key);
                 }
                 
                 qactCollIndices = new Indices(qactIndicesNew);
@@ -296,7 +296,7 @@ namespace obviro.mm.avt.QACT.Controller
         {
             IOnlineController onlineController = m_baseController.OnlineControllerHandle as IOnlineController;
             if(onlineController == null)
-                return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.NOT_ONLINE_SESSION, "Not an online session");
+                return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.NO_PHONE_CONNECTED, "Not an online session");
 
             RegisterData qactRegData;
             // A codec handle selects RegisterDataV2 so the controller can address one codec among
@@ -325,7 +325,7 @@ namespace obviro.mm.avt.QACT.Controller
         {
             IOnlineController onlineController = m_baseController.OnlineControllerHandle as IOnlineController;
             if (onlineController == null)
-                return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.NOT_ONLINE_SESSION, "Not an online session");
+                return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.NO_PHONE_CONNECTED, "Not an online session");
 
             RegisterData qactRegData;
             // The same V2 selection as GetRegister applies. The register value is also copied
@@ -379,11 +379,11 @@ namespace obviro.mm.avt.QACT.Controller
                 if (isOperationSuccess)
                     return new FPResult();
                 else
-                    return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.GENERIC_ERROR, "Failed to get some registers");
+                    return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.UNKOWN, "Failed to get some registers");
             }
             else
             {
-                return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.NOT_ALLOWED_FAILURE, "null or no register list received");
+                return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.INVALID_INPUT_DATA, "null or no register list received");
             }
         }
 
@@ -406,11 +406,11 @@ namespace obviro.mm.avt.QACT.Controller
                 if (isOperationSuccess)
                     return new FPResult();
                 else
-                    return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.GENERIC_ERROR, "Failed to set some registers");
+                    return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.UNKOWN, "Failed to set some registers");
             }
             else
             {
-                return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.NOT_ALLOWED_FAILURE, "null or no register list received");
+                return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.INVALID_INPUT_DATA, "null or no register list received");
             }
         }
 
@@ -420,7 +420,7 @@ namespace obviro.mm.avt.QACT.Controller
             minorVersion = 0;
             IOnlineController onlineController = m_baseController.OnlineControllerHandle as IOnlineController;
             if (onlineController == null)
-                return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.NOT_ONLINE_SESSION, "Not an online session");
+                return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.NO_PHONE_CONNECTED, "Not an online session");
 
             QACTRESULT qactResult = onlineController.GetADIERTCVersions(out majorVersion, out minorVersion);
             if (qactResult.Result == RESULT.SUCCESS)
@@ -465,7 +465,7 @@ namespace obviro.mm.avt.QACT.Controller
             adieCodecInfoList = new List<IADIECodecInfoV2>();
             IOnlineController onlineController = m_baseController.OnlineControllerHandle as IOnlineController;
             if (onlineController == null)
-                return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.NOT_ONLINE_SESSION, "Not an online session");
+                return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.NO_PHONE_CONNECTED, "Not an online session");
 
             List<ADIECodecInfoV2> qactList;
 
@@ -506,7 +506,7 @@ namespace obviro.mm.avt.QACT.Controller
             else
             {
                 adieRtcControl = null;
-                fpResult = new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.GENERIC_ERROR, "Online Connection not present");
+                fpResult = new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.UNKOWN, "Online Connection not present");
             }
             return fpResult;
         }
@@ -514,7 +514,7 @@ namespace obviro.mm.avt.QACT.Controller
         {
             IOnlineController onlineController = m_baseController.OnlineControllerHandle as IOnlineController;
             if (onlineController == null)
-                return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.NOT_ONLINE_SESSION, "Not an online session");
+                return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.NO_PHONE_CONNECTED, "Not an online session");
 
             QACTRESULT qactResult = onlineController.EnableANC(flag, devID);
 
@@ -529,7 +529,7 @@ namespace obviro.mm.avt.QACT.Controller
             prevAudioTerminalID = 0;
             IOnlineController onlineController = m_baseController.OnlineControllerHandle as IOnlineController;
             if (onlineController == null)
-                return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.NOT_ONLINE_SESSION, "Not an online session");
+                return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.NO_PHONE_CONNECTED, "Not an online session");
 
             QACTRESULT qactResult = onlineController.UpdateEndpointIDs(refEndpoint, srcID, sinkID, out prevAudioTerminalID);
             if (qactResult.Result == RESULT.SUCCESS)
@@ -544,7 +544,7 @@ namespace obviro.mm.avt.QACT.Controller
         {
             IOnlineController onlineController = m_baseController.OnlineControllerHandle as IOnlineController;
             if (onlineController == null)
-                return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.NOT_ONLINE_SESSION, "Not an online session");
+                return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.NO_PHONE_CONNECTED, "Not an online session");
 
             QACTRESULT qactResult = onlineController.PushFileToPhone(fileData, phonePath);
             if (qactResult.Result == RESULT.SUCCESS)
@@ -560,7 +560,7 @@ namespace obviro.mm.avt.QACT.Controller
         {
             IOnlineController onlineController = m_baseController.OnlineControllerHandle as IOnlineController;
             if (onlineController == null)
-                return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.NOT_ONLINE_SESSION, "Not an online session");
+                return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.NO_PHONE_CONNECTED, "Not an online session");
 
             QACTRESULT qactResult = onlineController.StartRecording(txdeviceID, write, bitwidth, duration,
                                                                      channel, samplerate, filepath);
@@ -576,7 +576,7 @@ namespace obviro.mm.avt.QACT.Controller
         {
             IOnlineController onlineController = m_baseController.OnlineControllerHandle as IOnlineController;
             if (onlineController == null)
-                return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.NOT_ONLINE_SESSION, "Not an online session");
+                return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.NO_PHONE_CONNECTED, "Not an online session");
 
             QACTRESULT qactResult = onlineController.StartPlayback(rxdeviceID, bitwidth, duration,
                                                                     channel, samplerate, Playfilepath, PlaybackMode);
@@ -591,7 +591,7 @@ namespace obviro.mm.avt.QACT.Controller
         {
             IOnlineController onlineController = m_baseController.OnlineControllerHandle as IOnlineController;
             if (onlineController == null)
-                return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.NOT_ONLINE_SESSION, "Not an online session");
+                return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.NO_PHONE_CONNECTED, "Not an online session");
 
             QACTRESULT qactResult = onlineController.StartPlayRecording(rxdeviceID, txdeviceID, write, bitwidth,
                                                                       duration, channel, samplerate, Playfilepath,
@@ -606,7 +606,7 @@ namespace obviro.mm.avt.QACT.Controller
         {
             IOnlineController onlineController = m_baseController.OnlineControllerHandle as IOnlineController;
             if (onlineController == null)
-                return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.NOT_ONLINE_SESSION, "Not an online session");
+                return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.NO_PHONE_CONNECTED, "Not an online session");
 
             QACTRESULT qactResult = onlineController.StopCurrentRecording();
             if (qactResult.Result == RESULT.SUCCESS)
@@ -644,7 +644,7 @@ namespace obviro.mm.avt.QACT.Controller
             {
                 IOnlineController onlineController = m_baseController.OnlineControllerHandle as IOnlineController;
                 if (onlineController == null)
-                    return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.NOT_ONLINE_SESSION, "Not an online session");
+                    return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.NO_PHONE_CONNECTED, "Not an online session");
 
                 // The online controller is assumed to also be a real-time controller. Otherwise
                 // this is null and the next line throws.
@@ -658,7 +658,7 @@ namespace obviro.mm.avt.QACT.Controller
                 }
             }
             // This is reached only when the host has been disposed and the controller cleared.
-            return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.NOT_CONNECTED, "No phone connected");
+            return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.NO_PHONE_CONNECTED, "No phone connected");
 
         }
 
@@ -675,7 +675,7 @@ namespace obviro.mm.avt.QACT.Controller
             {
                 IOnlineController onlineController = m_baseController.OnlineControllerHandle as IOnlineController;
                 if (onlineController == null)
-                    return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.NOT_ONLINE_SESSION, "Not an online session");
+                    return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.NO_PHONE_CONNECTED, "Not an online session");
 
                 IRealTimeController controller = onlineController as IRealTimeController;
                 QACTRESULT qactResult = controller.UnsubscribeRTMData(Logcode);
@@ -686,14 +686,14 @@ namespace obviro.mm.avt.QACT.Controller
                     return TraslateQACTResultToFPResult(qactResult, "Failed to Unsubsrib Logcode:" + Logcode);
                 }
             }
-            return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.NOT_CONNECTED, "No phone connected");
+            return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.NO_PHONE_CONNECTED, "No phone connected");
         }
 
         public FPResult UpdateGetRtcButton(bool isEnable, IFP_RTCInfo rtcInfo)
         {
             IOnlineController onlineController = m_baseController.OnlineControllerHandle as IOnlineController;
             if (onlineController == null)
-                return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.NOT_ONLINE_SESSION, "Not an online session");
+                return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.NO_PHONE_CONNECTED, "Not an online session");
 
             Dictionary<TABLE_INDEX, uint> indicesList;
             // Indices are mapped by numeric value, so the same enum numbering rule as the ACDB
@@ -703,14 +703,14 @@ namespace obviro.mm.avt.QACT.Controller
             if (qactResult.Result == RESULT.SUCCESS)
                 return new FPResult("Updated Get RTC button.");
             else
-                return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.GENERIC_ERROR, "Error updating Get RTC button.");
+                return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.UNKOWN, "Error updating Get RTC button.");
         }
 
         public FPResult UpdateSetRtcButton(bool isEnable, IFP_RTCInfo rtcInfo)
         {
             IOnlineController onlineController = m_baseController.OnlineControllerHandle as IOnlineController;
             if (onlineController == null)
-                return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.NOT_ONLINE_SESSION, "Not an online session");
+                return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.NO_PHONE_CONNECTED, "Not an online session");
 
             Dictionary<TABLE_INDEX, uint> indicesList;
             TranlateFpSelectedIndices(rtcInfo.Indices, out indicesList);
@@ -718,14 +718,14 @@ namespace obviro.mm.avt.QACT.Controller
             if (qactResult.Result == RESULT.SUCCESS)
                 return new FPResult("Updated Set RTC button.");
             else
-                return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.GENERIC_ERROR, "Error updating Set RTC button.");
+                return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.UNKOWN, "Error updating Set RTC button.");
         }
 
         public FPResult IsAutoRefreshRtc(bool isEnable, IFP_RTCInfo rtcInfo)
         {
             IOnlineController onlineController = m_baseController.OnlineControllerHandle as IOnlineController;
             if (onlineController == null)
-                return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.NOT_ONLINE_SESSION, "Not an online session");
+                return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.NO_PHONE_CONNECTED, "Not an online session");
 
             Dictionary<TABLE_INDEX, uint> indicesList;
             TranlateFpSelectedIndices(rtcInfo.Indices, out indicesList);
@@ -733,7 +733,7 @@ namespace obviro.mm.avt.QACT.Controller
             if (qactResult.Result == RESULT.SUCCESS)
                 return new FPResult("Updated AutoRefresh mode.");
             else
-                return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.GENERIC_ERROR, "Error updating AutoRefresh mode.");
+                return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.UNKOWN, "Error updating AutoRefresh mode.");
         }
 
         public FPResult GetRTCSessionInfo(out String strXMLSessionInfo)
@@ -741,7 +741,7 @@ namespace obviro.mm.avt.QACT.Controller
             strXMLSessionInfo = "";
             IOnlineController onlineController = m_baseController.OnlineControllerHandle as IOnlineController;
             if (onlineController == null)
-                return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.NOT_ONLINE_SESSION, "Not an online session");
+                return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.NO_PHONE_CONNECTED, "Not an online session");
 
             IRealTimeController controller = onlineController as IRealTimeController;
             System.Xml.XmlNode xmlSessionNode;
@@ -770,7 +770,7 @@ namespace obviro.mm.avt.QACT.Controller
                                                                            x => x.Value); 
             IOnlineController onlineController = m_baseController.OnlineControllerHandle as IOnlineController;
             if (onlineController == null)
-                return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.NOT_ONLINE_SESSION, "Not an online session");
+                return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.NO_PHONE_CONNECTED, "Not an online session");
 
             IRealTimeController controller = onlineController as IRealTimeController;
             QACTRESULT qactResult = controller.GetDataRTC(moduleType, dicIndex, ref payload);
@@ -794,7 +794,7 @@ namespace obviro.mm.avt.QACT.Controller
             // exist in TABLE_INDEX or Enum.Parse throws.
             IOnlineController onlineController = m_baseController.OnlineControllerHandle as IOnlineController;
             if (onlineController == null)
-                return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.NOT_ONLINE_SESSION, "Not an online session");
+                return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.NO_PHONE_CONNECTED, "Not an online session");
 
             IRealTimeController controller = onlineController as IRealTimeController;
             QACTRESULT qactResult = controller.SetDataRTC(moduleType, dicIndex, payload);
@@ -814,58 +814,58 @@ namespace obviro.mm.avt.QACT.Controller
         /// </summary>
         public FPResult LoadHTF(uint moduleId)
         {
-            return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.NOT_SUPPORTED, "LoadHTF() is not supported");
+            return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.UNSUPPORTED_SERVICES, "LoadHTF() is not supported");
         }
 
         public FPResult SaveHTF(uint moduleId)
         {
-            return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.NOT_SUPPORTED, "SaveHTF() is not supported");
+            return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.UNSUPPORTED_SERVICES, "SaveHTF() is not supported");
         }
 
         public FPResult ReadPersist(uint moduleId)
         {
-            return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.NOT_SUPPORTED, "ReadPersist() is not supported");
+            return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.UNSUPPORTED_SERVICES, "ReadPersist() is not supported");
         }
 
         public FPResult WritePersist(uint moduleId, bool bWriteAllParam)
         {
-            return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.NOT_SUPPORTED, "WritePersist() is not supported");
+            return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.UNSUPPORTED_SERVICES, "WritePersist() is not supported");
         }
 
         public FPResult GetControls(uint moduleId, out Dictionary<string, Dictionary<string, ushort>> ctrlStringsValueMap, out Dictionary<string, ushort> statSymbolValueMap)
         {
             ctrlStringsValueMap = null;
             statSymbolValueMap = null;
-            return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.NOT_SUPPORTED, "GetControls() is not supported");
+            return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.UNSUPPORTED_SERVICES, "GetControls() is not supported");
         }
 
         public FPResult ControlMessage(uint moduleId, string ctrlSymbol, string ctrlCmd)
         {
-            return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.NOT_SUPPORTED, "ControlMessage() is not supported");
+            return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.UNSUPPORTED_SERVICES, "ControlMessage() is not supported");
         }
 
         public FPResult GetDefaultParameter(uint moduleId, out Dictionary<uint, byte[]> PID_DataMap)
         {
             PID_DataMap = null;
-            return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.NOT_SUPPORTED, "GetDefaultParameter() is not supported");
+            return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.UNSUPPORTED_SERVICES, "GetDefaultParameter() is not supported");
         }
 
         public FPResult SendCtrlMsgCommand(uint moduleID, List<uint> listcmdData)
         {
-            return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.NOT_SUPPORTED, "SendCtrlMsgCommand() is not supported");
+            return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.UNSUPPORTED_SERVICES, "SendCtrlMsgCommand() is not supported");
         }
 
         public FPResult ReadTerminalInfo(uint moduleID, out List<string> listInpTer, out List<string> listOutTer)
         {
             listInpTer = null;
             listOutTer = null;
-            return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.NOT_SUPPORTED, "ReadTerminalInfo() is not supported");
+            return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.UNSUPPORTED_SERVICES, "ReadTerminalInfo() is not supported");
         }
 
         public FPResult GetStatistics(uint moduleID, out Dictionary<uint, byte[]> PID_StatDataMap)
         {
             PID_StatDataMap = null;
-            return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.NOT_SUPPORTED, "GetStatistics() is not supported");
+            return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.UNSUPPORTED_SERVICES, "GetStatistics() is not supported");
         }
 
         #endregion
@@ -878,23 +878,23 @@ namespace obviro.mm.avt.QACT.Controller
         public FPResult GetModuleInfo(uint moduleID, string moduleName, out string strModuleInfo)
         {
             strModuleInfo = null;
-            return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.NOT_SUPPORTED, "GetModuleInfo() is not supported");
+            return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.UNSUPPORTED_SERVICES, "GetModuleInfo() is not supported");
         }
 
         public FPResult ReadMIPS(uint moduleID, out string strMIPS)
         {
             strMIPS = null;
-            return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.NOT_SUPPORTED, "ReadMIPS() is not supported");
+            return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.UNSUPPORTED_SERVICES, "ReadMIPS() is not supported");
         }
 
         public FPResult ReadMemoryUsage(out string strMemoryUsage)
         {
             strMemoryUsage = null;
-            return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.NOT_SUPPORTED, "ReadMemoryUsage() is not supported");
+            return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.UNSUPPORTED_SERVICES, "ReadMemoryUsage() is not supported");
         }
         public FPResult ShowCapabilityView(string stroperatorID)
         {
-            return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.NOT_SUPPORTED, "ShowCapabilityView() is not supported");
+            return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.UNSUPPORTED_SERVICES, "ShowCapabilityView() is not supported");
         }
         #endregion
 
@@ -912,7 +912,7 @@ namespace obviro.mm.avt.QACT.Controller
             {
                 case ERROR_CODE.CONNECTION_BROKEN:
                     retVal.SetResult(FPResult.RESULT_TYPE.ERROR,
-                                     FPResult.ERROR_CODE.NOT_CONNECTED,
+                                     FPResult.ERROR_CODE.NO_PHONE_CONNECTED,
                                      (strDefaultMessage + ": No phone connection found"));
                     break;
                 case ERROR_CODE.INVALID_FILE_PATH:
@@ -928,7 +928,7 @@ namespace obviro.mm.avt.QACT.Controller
 
                 case ERROR_CODE.UNSUPPORTED_SERVICES:
                     retVal.SetResult(FPResult.RESULT_TYPE.ERROR,
-                                     FPResult.ERROR_CODE.NOT_SUPPORTED,
+                                     FPResult.ERROR_CODE.UNSUPPORTED_SERVICES,
                                      strDefaultMessage + ": Unsupported services.");
                     break;
                 case ERROR_CODE.ACTIVE_SESSION_FOUND:
@@ -962,7 +962,7 @@ namespace obviro.mm.avt.QACT.Controller
                     break;
                 default:
                     retVal.SetResult(FPResult.RESULT_TYPE.ERROR,
-                                     FPResult.ERROR_CODE.GENERIC_ERROR,
+                                     FPResult.ERROR_CODE.UNKOWN,
                                      strDefaultMessage + ": " + qactResult.ToString());
                     break;
             }

@@ -182,9 +182,9 @@ namespace obviro.mm.avt.QACT.Controller
                 {
                     if (pluginViewCache.CalibratioinMode == CALIBRATION_MODE.ACTIVATE)
                     {
-                        if (pluginViewCache.ViewIndices.ContainsKey(CALTABLE_INDEX.MODULE_ID))
+                        if (pluginViewCache.ViewIndices.ContainsKey(CALTABLE_INDEX.MODULE))
                         {
-                            if (pluginViewCache.ViewIndices[CALTABLE_INDEX.MODULE_ID] == moduleId)
+                            if (pluginViewCache.ViewIndices[CALTABLE_INDEX.MODULE] == moduleId)
                             {
                                 pluginViewList.Add(pluginViewCache);
                             }
@@ -206,9 +206,9 @@ namespace obviro.mm.avt.QACT.Controller
                 {
                     if (pluginViewCache.CalibratioinMode == CALIBRATION_MODE.ACTIVATE)
                     {
-                        if (pluginViewCache.ViewIndices.ContainsKey(CALTABLE_INDEX.MODULE_ID))
+                        if (pluginViewCache.ViewIndices.ContainsKey(CALTABLE_INDEX.MODULE))
                         {
-                            if (pluginViewCache.ViewIndices[CALTABLE_INDEX.MODULE_ID] == moduleId)
+                            if (pluginViewCache.ViewIndices[CALTABLE_INDEX.MODULE] == moduleId)
                             {
                                 pluginsToRemove.Add(pluginViewCache);
                             }

@@ -117,7 +117,7 @@ namespace obviro.mm.avt.QACT.Controller
                 {
                     //filter module data based on calibration mode an supported configs
                     IModuleDefinition modDef = null;
-                    m_ADSPFPHost.hDefinitionsManager.GetModuleDefinition(CalIndices[CALTABLE_INDEX.MID], out modDef);
+                    m_ADSPFPHost.hDefinitionsManager.GetModuleDefinition(CalIndices[CALTABLE_INDEX.MODULE], out modDef);
 
                     moduleData.FilterModuleDataBasedOnCalMode(CalMode, modDef);
                 }
@@ -144,9 +144,9 @@ namespace obviro.mm.avt.QACT.Controller
             }
 
             uint MID;
-            if (!indices.TryGetValue(CALTABLE_INDEX.MID, out MID))
+            if (!indices.TryGetValue(CALTABLE_INDEX.MODULE, out MID))
             {
-                return new FPResult(FPResult.RESULT_TYPE.FAILURE, FPResult.ERROR_CODE.NO_MID, "Unable to find Module Id in Indice Combination");
+                return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.UNSUPPORTED_MID, "Unable to find Module Id in Indice Combination");
             }
 
             List<IFeaturePlugin> lstCalViewPlugins = null;
@@ -182,7 +182,7 @@ namespace obviro.mm.avt.QACT.Controller
                         if (_baseController.GetCodecPluginHost(out qactCodecPluginHost).Result != RESULT.SUCCESS || qactCodecPluginHost == null)
                         {
                             calViewControl = null;
-                            return new FPResult(FPResult.RESULT_TYPE.FAILURE, FPResult.ERROR_CODE.INTERNAL_ERROR, "Unable to get Handle of CodecPluginHost");
+                            return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.INTERNAL_ERROR, "Unable to get Handle of CodecPluginHost");
                         }
                         else
                         {
@@ -229,10 +229,10 @@ namespace obviro.mm.avt.QACT.Controller
                 }
 
                 string str = modName + " is not licensed!\n\nPlease contact QACT Support if you would like to tune this module.";
-                return new FPResult(FPResult.RESULT_TYPE.FAILURE, FPResult.ERROR_CODE.APP_SPECIFIC_ERROR_CODE, str);
+                return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.UNKOWN, str);
             }
 
-            return new FPResult(FPResult.RESULT_TYPE.FAILURE, FPResult.ERROR_CODE.APP_SPECIFIC_ERROR_CODE, "Unable to find Suitable Feature Plugin to get the View");
+            return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.UNKOWN, "Unable to find Suitable Feature Plugin to get the View");
         }
 
         /// <summary>
@@ -252,9 +252,9 @@ namespace obviro.mm.avt.QACT.Controller
             }
 
             uint MID;
-            if (!indices.TryGetValue(CALTABLE_INDEX.MID, out MID))
+            if (!indices.TryGetValue(CALTABLE_INDEX.MODULE, out MID))
             {
-                return new FPResult(FPResult.RESULT_TYPE.FAILURE, FPResult.ERROR_CODE.NO_MID, "Unable to find Module Id in Indice Combination");
+                return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.UNSUPPORTED_MID, "Unable to find Module Id in Indice Combination");
             }
 
             List<IFeaturePlugin> lstCalViewPlugins = (from i in this.m_CV_PluginList where i.Metadata.MID.Contains(MID) select i.Value).ToList();
@@ -269,16 +269,16 @@ namespace obviro.mm.avt.QACT.Controller
                 // Persisted UI data is merged only in local and global calibration modes. It is
                 // written into moduleData by ref before the view is built, so the new view starts
                 // with it.
-                if (calViewDataContext.Mode == CALIBRATION_MODE.LOCAL_CALIBRATION || calViewDataContext.Mode == CALIBRATION_MODE.GLOBAL_CALIBRATION)
+                if (calViewDataContext.Mode == CALIBRATION_MODE.CM_OFFLINE || calViewDataContext.Mode == CALIBRATION_MODE.CM_ONLINE)
                 {
                     if (GetWDSPUIPersistDataEvent != null)
                     {
                         //get ALL AUD CAL PARAMS
-                        uint iID = indices[CALTABLE_INDEX.AUD_CAL_INSTANCE_ID];
+                        uint iID = indices[CALTABLE_INDEX.INSTANCE];
                         Dictionary<TABLE_INDEX, uint> sessionIndices = new Dictionary<TABLE_INDEX, uint>()
                         {
-                            {TABLE_INDEX.MID, indices[CALTABLE_INDEX.MID]},
-                            {TABLE_INDEX.PID, indices[CALTABLE_INDEX.PID]},
+                            {TABLE_INDEX.MODULE, indices[CALTABLE_INDEX.MODULE]},
+                            {TABLE_INDEX.PARAM, indices[CALTABLE_INDEX.PARAM]},
                         };
                         GetWDSPUIPersistDataEvent(iID, sessionIndices, ref moduleData);
                     }
@@ -298,7 +298,7 @@ namespace obviro.mm.avt.QACT.Controller
                 return res;
             }
 
-            return new FPResult(FPResult.RESULT_TYPE.FAILURE, FPResult.ERROR_CODE.APP_SPECIFIC_ERROR_CODE, "Unable to find Suitable Feature Plugin to get the View");
+            return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.UNKOWN, "Unable to find Suitable Feature Plugin to get the View");
         }
 
         /// <summary>
@@ -350,12 +350,12 @@ namespace obviro.mm.avt.QACT.Controller
             // The translation builds a new dictionary, so the Remove below never changes the
             // cached view's own indices.
             TranslateSelectedIndices(indicesInfo, out indices);
-            if (indices.ContainsKey(TABLE_INDEX.AUD_CAL_INSTANCE_ID) == true)
+            if (indices.ContainsKey(TABLE_INDEX.INSTANCE) == true)
             {
-                uint instanceId = indices[TABLE_INDEX.AUD_CAL_INSTANCE_ID];
+                uint instanceId = indices[TABLE_INDEX.INSTANCE];
                 // The instance ID is passed on its own, so it is removed from the index set sent
                 // with it.
-                indices.Remove(TABLE_INDEX.AUD_CAL_INSTANCE_ID);
+                indices.Remove(TABLE_INDEX.INSTANCE);
                 Dictionary<uint, byte[]> payload;
                 if (this._baseController.GetModuleData(instanceId, new Indices(indices), out payload).Result == RESULT.SUCCESS)
                 {
@@ -385,9 +385,9 @@ namespace obviro.mm.avt.QACT.Controller
             }
 
             uint MID;
-            if (!indices.TryGetValue(CALTABLE_INDEX.MID, out MID))
+            if (!indices.TryGetValue(CALTABLE_INDEX.MODULE, out MID))
             {
-                return new FPResult(FPResult.RESULT_TYPE.FAILURE, FPResult.ERROR_CODE.NO_MID, "Unable to find Module Id in Indice Combination");
+                return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.UNSUPPORTED_MID, "Unable to find Module Id in Indice Combination");
             }
 
             List<IFeaturePlugin> lstCalViewPlugins = null;
@@ -411,7 +411,7 @@ namespace obviro.mm.avt.QACT.Controller
                 {
                     // Persisted UI data is merged only in local and global calibration modes, and
                     // only for a licensed module that has a plugin.
-                    if (calViewDataContext.Mode == CALIBRATION_MODE.LOCAL_CALIBRATION || calViewDataContext.Mode == CALIBRATION_MODE.GLOBAL_CALIBRATION)
+                    if (calViewDataContext.Mode == CALIBRATION_MODE.CM_OFFLINE || calViewDataContext.Mode == CALIBRATION_MODE.CM_ONLINE)
                     {
                         if (GetUIPersistDataEvent != null)
                         {
@@ -447,9 +447,9 @@ namespace obviro.mm.avt.QACT.Controller
                 }
 
                 string str = modName + " is not licensed.\n\nPlease contact QACT Support if you would like to tune this module.";
-                return new FPResult(FPResult.RESULT_TYPE.FAILURE, FPResult.ERROR_CODE.APP_SPECIFIC_ERROR_CODE, str);
+                return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.UNKOWN, str);
             }
-            return new FPResult(FPResult.RESULT_TYPE.FAILURE, FPResult.ERROR_CODE.APP_SPECIFIC_ERROR_CODE, "Unable to find Suitable Feature Plugin to get the View");
+            return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.UNKOWN, "Unable to find Suitable Feature Plugin to get the View");
         }
 
         /// <summary>
@@ -516,7 +516,7 @@ namespace obviro.mm.avt.QACT.Controller
             TPViewBlockControl = null;
             QACTRESULT tempResult = new QACTRESULT();
             uint MID;
-            if (!calDBindices.TryGetValue(CALTABLE_INDEX.MID, out MID))
+            if (!calDBindices.TryGetValue(CALTABLE_INDEX.MODULE, out MID))
             {
                 tempResult.SetResult(RESULT.FAILURE, ERROR_CODE.UNKOWN, "Unable to find Module Id in Indice Combination");
                 return tempResult;
@@ -582,7 +582,7 @@ namespace obviro.mm.avt.QACT.Controller
         public QACTRESULT GetCalibrationViewStatus(CALMODE calMode, Dictionary<TABLE_INDEX, uint> indices, out CALVIEW_STATUS viewStatus)
         {
             // If no view is cached, viewStatus stays NONE and a failure is returned.
-            viewStatus = CALVIEW_STATUS.NONE;
+            viewStatus = CALVIEW_STATUS.CVS_UNINITIALIZED;
             //translate CAL MODE
             CALIBRATION_MODE CalMode = (CALIBRATION_MODE)calMode;
 
@@ -721,7 +721,7 @@ namespace obviro.mm.avt.QACT.Controller
             ICalViewDataContext calViewDataContext = new CalibrationViewDataContext(context);
 
             uint MID;
-            if (!calDBIndices.TryGetValue(CALTABLE_INDEX.MID, out MID))
+            if (!calDBIndices.TryGetValue(CALTABLE_INDEX.MODULE, out MID))
             {
                 Result.SetResult(RESULT.FAILURE, ERROR_CODE.UNKOWN, "Unable to find module ID!");
                 return Result;
@@ -869,14 +869,14 @@ namespace obviro.mm.avt.QACT.Controller
                 }
 
                 string str = modName + " is not licensed.\n\nPlease contact QACT Support if you would like to tune this module.";
-                FPResult fpResult = new FPResult(FPResult.RESULT_TYPE.FAILURE, FPResult.ERROR_CODE.APP_SPECIFIC_ERROR_CODE, str);
+                FPResult fpResult = new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.UNKOWN, str);
                 PIDCompareControl = null;
                 return TranslateFPResultToQACTResult(fpResult);
             }
 
             PIDCompareControl = null;
 
-            return TranslateFPResultToQACTResult(new FPResult(FPResult.RESULT_TYPE.FAILURE, FPResult.ERROR_CODE.APP_SPECIFIC_ERROR_CODE, "Unable to find Suitable Feature Plugin to get the View"));
+            return TranslateFPResultToQACTResult(new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.UNKOWN, "Unable to find Suitable Feature Plugin to get the View"));
         }
 
         public QACTRESULT CompareModuleData(uint MID, uint PID, IParamDefinition leftParamDefinition, IParamDefinition rightParamDefinition, out System.Windows.Controls.Control PIDCompareControl)
@@ -923,13 +923,13 @@ namespace obviro.mm.avt.QACT.Controller
                 }
 
                 string str = modName + " is not licensed.\n\nPlease contact QACT Support if you would like to tune this module.";
-                FPResult fpResult = new FPResult(FPResult.RESULT_TYPE.FAILURE, FPResult.ERROR_CODE.APP_SPECIFIC_ERROR_CODE, str);
+                FPResult fpResult = new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.UNKOWN, str);
                 PIDCompareControl = null;
                 return TranslateFPResultToQACTResult(fpResult);
             }
 
             PIDCompareControl = null;
-            return TranslateFPResultToQACTResult(new FPResult(FPResult.RESULT_TYPE.FAILURE, FPResult.ERROR_CODE.APP_SPECIFIC_ERROR_CODE, "Unable to find Suitable Feature Plugin to get the View"));
+            return TranslateFPResultToQACTResult(new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.UNKOWN, "Unable to find Suitable Feature Plugin to get the View"));
         }
 
         public QACTRESULT CompareModuleData(uint MID, uint PID, byte[] LeftPIDData, obviro.mm.avt.UtilityLib.ParamDefinitionNS.IParamDefinition leftParamDefinition, byte[] RightPIDData, obviro.mm.avt.UtilityLib.ParamDefinitionNS.IParamDefinition rightParamDefinition, out System.Windows.Controls.Control PIDCompareControl)
@@ -964,7 +964,7 @@ namespace obviro.mm.avt.QACT.Controller
                     else
                     {
                         PIDCompareControl = null;
-                        return TranslateFPResultToQACTResult(new FPResult(FPResult.RESULT_TYPE.FAILURE, FPResult.ERROR_CODE.APP_SPECIFIC_ERROR_CODE, "Unable to get comparision view from feature plugin!"));
+                        return TranslateFPResultToQACTResult(new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.UNKOWN, "Unable to get comparision view from feature plugin!"));
                     }
                 }
             }
@@ -985,13 +985,13 @@ namespace obviro.mm.avt.QACT.Controller
                 }
 
                 string str = modName + " is not licensed.\n\nPlease contact QACT Support if you would like to tune this module.";
-                FPResult fpResult = new FPResult(FPResult.RESULT_TYPE.FAILURE, FPResult.ERROR_CODE.APP_SPECIFIC_ERROR_CODE, str);
+                FPResult fpResult = new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.UNKOWN, str);
                 PIDCompareControl = null;
                 return TranslateFPResultToQACTResult(fpResult);
             }
 
             PIDCompareControl = null;
-            return TranslateFPResultToQACTResult(new FPResult(FPResult.RESULT_TYPE.FAILURE, FPResult.ERROR_CODE.APP_SPECIFIC_ERROR_CODE, "Unable to find Suitable Feature Plugin to get the View"));
+            return TranslateFPResultToQACTResult(new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.UNKOWN, "Unable to find Suitable Feature Plugin to get the View"));
         }
 
         #endregion

@@ -613,15 +613,14 @@ namespace obviro.mm.avt.QACT.Controller
                 {
                 }
 
-                // USB and ETHERNET_WHS share the WHS online model, while plain ETHERNET gets
+                // A WHS device gets the WHS online model, while an MSM target over diag gets
                 // OnlineModel. Any other connection type leaves m_qactModel null.
                 switch (connectType)
                 {
-                    case CONNECTION_TYPE.ETHERNET:
+                    case CONNECTION_TYPE.CT_DIAG_MSM:
                         m_qactModel = new OnlineModel(this);
                         break;
-                    case CONNECTION_TYPE.USB:
-                    case CONNECTION_TYPE.ETHERNET_WHS:
+                    case CONNECTION_TYPE.CT_HID_WHS:
                         m_qactModel = new OnlineModel_WHS(this);
                         break;
                     default:
@@ -883,7 +882,7 @@ namespace obviro.mm.avt.QACT.Controller
         /// </summary>
         public QACTRESULT SaveFile()
         {
-            PerformanceProfiler.Instance.Start(ACTION.IMPORT_CAL_DATA);
+            PerformanceProfiler.Instance.Start(ACTION.SaveFile);
 
             QACTRESULT res = new QACTRESULT();
             try
@@ -898,7 +897,7 @@ namespace obviro.mm.avt.QACT.Controller
                 Logger.Instance.LogEx(LogMsgTypes.Error, this.LOGTAG, "Error saving files.", e.Message + "\r\n" + e.StackTrace);
             }
 
-            PerformanceProfiler.Instance.Stop(ACTION.IMPORT_CAL_DATA);
+            PerformanceProfiler.Instance.Stop(ACTION.SaveFile);
             return res;
         }
 
@@ -908,7 +907,7 @@ namespace obviro.mm.avt.QACT.Controller
         /// </summary>
         public virtual QACTRESULT SaveFileAs(List<QSMFileTypeInfo> fileList, bool saveAsAligned, List<QSMFileTypeInfo> deletedFileList)
         {
-            PerformanceProfiler.Instance.Start(ACTION.IMPORT_CAL_DATA);
+            PerformanceProfiler.Instance.Start(ACTION.SaveFile);
 
             QACTRESULT res = new QACTRESULT();
             try
@@ -923,7 +922,7 @@ namespace obviro.mm.avt.QACT.Controller
                 Logger.Instance.LogEx(LogMsgTypes.Error, this.LOGTAG, "Error saving files.", e.Message + "\r\n" + e.StackTrace);
             }
 
-            PerformanceProfiler.Instance.Stop(ACTION.IMPORT_CAL_DATA);
+            PerformanceProfiler.Instance.Stop(ACTION.SaveFile);
             return res;
         }
 
@@ -1046,7 +1045,7 @@ namespace obviro.mm.avt.QACT.Controller
 
             if (GetACDBFilesInfo(out openFileList).Result == RESULT.SUCCESS)
             {
-                if (openFileList.Find(item => (item.FileType == FILE_CATEGORY.AVDB) || (item.FileType == FILE_CATEGORY.GLOBAL_ACDB)) == null)
+                if (openFileList.Find(item => (item.FileType == FILE_CATEGORY.AVDB) || (item.FileType == FILE_CATEGORY.GLOBAL)) == null)
                 {
                     return false;
                 }
@@ -1149,7 +1148,7 @@ namespace obviro.mm.avt.QACT.Controller
                 // re-created in the codec plugin's Indices type, and createIfNotExists is false,
                 // so only existing entries can be updated. The model's bool result is mapped to a
                 // FAILURE QACTRESULT.
-                if (this.m_connectionType == CONNECTION_TYPE.ETHERNET_WHS)
+                if (this.m_connectionType == CONNECTION_TYPE.CT_HID_WHS)
                 {
                     Dictionary<obviro.mm.avt.CodecPlugin.TABLE_INDEX, uint> tnewI = new Dictionary<obviro.mm.avt.CodecPlugin.TABLE_INDEX, uint>();
 

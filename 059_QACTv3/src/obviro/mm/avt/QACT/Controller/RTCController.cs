@@ -21,7 +21,7 @@ namespace obviro.mm.avt.QACT.Controller
         /// Gets called when the application runs the RTCController parameter-less constructor.
         /// </summary>
         public RTCController()
-            : base(CALMODE.CM_RTCONLY, CONNECTION_TYPE.TCP)
+            : base(CALMODE.CM_RTCONLY, CONNECTION_TYPE.CT_DIAG_MSM)
         {
 
         }

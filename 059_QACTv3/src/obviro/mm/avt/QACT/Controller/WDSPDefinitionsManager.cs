@@ -17,7 +17,7 @@ namespace obviro.mm.avt.QACT.Controller
         {
             moduleDefXmlStr = null;
             return new FPResult(FPResult.RESULT_TYPE.ERROR,
-                FPResult.ERROR_CODE.UNSUPPORTED_FEATURE,
+                FPResult.ERROR_CODE.UNSUPPORTED_SERVICES,
                 "Cannot get WDSP Definitions in XML Format");
         }
 
@@ -30,7 +30,7 @@ namespace obviro.mm.avt.QACT.Controller
                 return new FPResult();
             }
             return new FPResult(FPResult.RESULT_TYPE.ERROR,
-                 FPResult.ERROR_CODE.UNSUPPORTED_FEATURE,
+                 FPResult.ERROR_CODE.UNSUPPORTED_SERVICES,
                  "Unable to find WDSP Interface Definition in Session Manager");
         }
 
@@ -39,7 +39,7 @@ namespace obviro.mm.avt.QACT.Controller
         {
             moduleDefinition = null;
             return new FPResult(FPResult.RESULT_TYPE.ERROR,
-                   FPResult.ERROR_CODE.INVALID_INPUT,
+                   FPResult.ERROR_CODE.INVALID_INPUT_DATA,
                    "Module definition query not supported for WDSP with indices!");
         }
 
@@ -47,7 +47,7 @@ namespace obviro.mm.avt.QACT.Controller
         {
             interfaceDefXmlStr = null;
             return new FPResult(FPResult.RESULT_TYPE.ERROR,
-                FPResult.ERROR_CODE.UNSUPPORTED_FEATURE,
+                FPResult.ERROR_CODE.UNSUPPORTED_SERVICES,
                 "Cannot get WDSP Definitions in XML Format");
 
         }
@@ -68,7 +68,7 @@ namespace obviro.mm.avt.QACT.Controller
             }
             ChannelMappingDictionary = null;
             return new FPResult(FPResult.RESULT_TYPE.ERROR,
-                                  FPResult.ERROR_CODE.INVALID_INPUT,
+                                  FPResult.ERROR_CODE.INVALID_INPUT_DATA,
                                   "Unable to find the Channel mappings");
         }
 
@@ -102,7 +102,7 @@ namespace obviro.mm.avt.QACT.Controller
                 return new FPResult();
             }
             return new FPResult(FPResult.RESULT_TYPE.ERROR,
-                                 FPResult.ERROR_CODE.QACT_VIEW_UPDATE_REQUEST_FAILED,
+                                 FPResult.ERROR_CODE.UNKOWN,
                                  "Unable to Update Module Definition on Host Side"
                 );
         }

@@ -30,7 +30,7 @@ namespace obviro.mm.avt.QACT.Controller
                 if (moduleDefinition == null)
                 {
                     return new FPResult(FPResult.RESULT_TYPE.ERROR,
-                                          FPResult.ERROR_CODE.UNSUPPORTED_FEATURE,
+                                          FPResult.ERROR_CODE.UNSUPPORTED_SERVICES,
                                           "Unable to find WHS Module Definition in CodecPlugin");
                 }
 
@@ -38,7 +38,7 @@ namespace obviro.mm.avt.QACT.Controller
             }
             moduleDefinition = null;
             return new FPResult(FPResult.RESULT_TYPE.ERROR,
-                                   FPResult.ERROR_CODE.UNSUPPORTED_FEATURE,
+                                   FPResult.ERROR_CODE.UNSUPPORTED_SERVICES,
                                    "Unable to find WHS Module Definition in CodecPlugin");
         }
 
@@ -46,7 +46,7 @@ namespace obviro.mm.avt.QACT.Controller
         {
             moduleDefinition = null;
             return new FPResult(FPResult.RESULT_TYPE.ERROR,
-                                  FPResult.ERROR_CODE.INVALID_INPUT,
+                                  FPResult.ERROR_CODE.INVALID_INPUT_DATA,
                                   "Module definition query not supported for WHS with indices!");
         }
 
@@ -67,7 +67,7 @@ namespace obviro.mm.avt.QACT.Controller
             if (result.Code != CodecPlugin.Utility.CPResult.ERROR_CODE.SUCCESS)
             {
                 return new FPResult(FPResult.RESULT_TYPE.ERROR,
-                                     FPResult.ERROR_CODE.QACT_VIEW_UPDATE_REQUEST_FAILED,
+                                     FPResult.ERROR_CODE.UNKOWN,
                             result.Description);
             }
             // A call that succeeds but does not confirm this definition in the UPDATE summary
@@ -81,7 +81,7 @@ namespace obviro.mm.avt.QACT.Controller
                 return new FPResult();
             }
             return new FPResult(FPResult.RESULT_TYPE.ERROR,
-                                 FPResult.ERROR_CODE.QACT_VIEW_UPDATE_REQUEST_FAILED,
+                                 FPResult.ERROR_CODE.UNKOWN,
                                  "Unable to Update Module Definition on Host Side");
         }
 

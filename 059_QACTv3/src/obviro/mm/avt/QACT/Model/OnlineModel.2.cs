@@ -48,7 +48,7 @@ namespace obviro.mm.avt.QACT.Model
             {
                 m_connectParams.PhoneName = m_ConnectedDevInfo.DeviceName;
                 //check the target version to check if current Target Communicator is updated to live target
-                TGTV tgtv = TGTV.TGTV_UNKNOWN;
+                TGTV tgtv = TGTV.UNKNOWN;
                 // The communicator must implement IMSM_ConnectionPluginOnlineRTC for this cast and
                 // every later one in this file; otherwise an InvalidCastException is thrown.
                 codePlugRes = ((IMSM_ConnectionPluginOnlineRTC)m_TargetCommunicator).GetTargetVersion(ref tgtv);
@@ -57,7 +57,7 @@ namespace obviro.mm.avt.QACT.Model
 
                     // An unknown version means this communicator does not support a live target,
                     // so the connection is refused before any handler is attached.
-                    if (tgtv != TGTV.TGTV_UNKNOWN)
+                    if (tgtv != TGTV.UNKNOWN)
                     {
                         ((IMSM_ConnectionPluginOnlineRTC)m_TargetCommunicator).OnPhoneDisconnected += new EventHandler<CPBaseEventArg>(m_TrgtCmnctr_OnPhoneDisconnected);
                         ((IMSM_RealtimeMonitor)m_TargetCommunicator).OnLogpacketReceived += new EventHandler<CPLogPacketReceivedEventArg>(m_TargetCommunicator_OnLogpacketReceived);

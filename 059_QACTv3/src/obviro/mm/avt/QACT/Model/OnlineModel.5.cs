@@ -136,7 +136,7 @@ namespace obviro.mm.avt.QACT.Model
                         this.m_prevActDevID = "";
                     }
                     string appName = "";
-                    m_qactSessionManager.GetIndexName(TABLE_INDEX.APP_TYPE, ConverterUtils.ConvertStringToUI32(appTypeID), out appName, false);
+                    m_qactSessionManager.GetIndexName(TABLE_INDEX.APPTYPE, ConverterUtils.ConvertStringToUI32(appTypeID), out appName, false);
                     // An app type with no name in the index shows its raw ID as appTypeName.
                     if (appName == "")
                     {
@@ -252,7 +252,7 @@ namespace obviro.mm.avt.QACT.Model
                             if (qactTopId != "")
                             {
                                 ResourcesLibrary.DIRECTION direction = devinfo.GetDirection();
-                                AREA devDirection = AREA.INVALID;
+                                AREA devDirection = AREA.UNKNOWN;
                                 // Only PLAYBACK maps to RX calibration. Every other direction,
                                 // unknown included, is treated as TX.
                                 if (direction == ResourcesLibrary.DIRECTION.PLAYBACK)

@@ -466,7 +466,7 @@ namespace obviro.mm.avt.QACT.Model
             if (moduleType == RTC_MODULE_TYPE.AV)
             {
                 UInt32 serviceIdValue;
-                if (!idsMap.TryGetValue(TABLE_INDEX.TABLE_INDEX_SERVICE_ID, out serviceIdValue))
+                if (!idsMap.TryGetValue(TABLE_INDEX.AV_SERVICE_ID, out serviceIdValue))
                 {
                     throw new Exception("No SERVICE_ID received to query AudioVoice data from DSP");
                 }
@@ -476,12 +476,12 @@ namespace obviro.mm.avt.QACT.Model
                     throw new Exception("No COPP/POPP handle received to query AudioVoice data from DSP");
                 }
                 UInt32 mIdValue;
-                if (!idsMap.TryGetValue(TABLE_INDEX.TABLE_INDEX_MID, out mIdValue))
+                if (!idsMap.TryGetValue(TABLE_INDEX.MODULE, out mIdValue))
                 {
                     throw new Exception("No MID received to query AudioVoice data from DSP");
                 }
                 UInt32 pIdValue;
-                if (!idsMap.TryGetValue(TABLE_INDEX.TABLE_INDEX_PID, out pIdValue))
+                if (!idsMap.TryGetValue(TABLE_INDEX.PARAM, out pIdValue))
                 {
                     throw new Exception("No PID received to query AudioVoice data from DSP");
                 }
@@ -514,11 +514,11 @@ namespace obviro.mm.avt.QACT.Model
                     if (isSetCommand)
                     {                       
 
-                        if (!idsMap.TryGetValue(TABLE_INDEX.TABLE_INDEX_RTC_TXPORTID, out portIdTxValue))
+                        if (!idsMap.TryGetValue(TABLE_INDEX.AFE_VOICE_PORT_ID_TX, out portIdTxValue))
                         {
                             throw new Exception("No PortIDTX received to query AFE data from DSP");
                         }
-                        if (!idsMap.TryGetValue(TABLE_INDEX.TABLE_INDEX_PORTID, out portIdTValue))
+                        if (!idsMap.TryGetValue(TABLE_INDEX.AFE_AUDIO_PORT_ID, out portIdTValue))
                         {
                             throw new Exception("No PortIDRX received to query AFE data from DSP");
                         }
@@ -527,20 +527,20 @@ namespace obviro.mm.avt.QACT.Model
                     {
                         // A get without the combined port accepts either key. The TX port ID is
                         // tried first; when it is found, the plain port ID is not looked up.
-                        if (!idsMap.TryGetValue(TABLE_INDEX.TABLE_INDEX_RTC_TXPORTID, out portIdRTxValue) &&
-                            !idsMap.TryGetValue(TABLE_INDEX.TABLE_INDEX_PORTID, out portIdRValue))
+                        if (!idsMap.TryGetValue(TABLE_INDEX.AFE_VOICE_PORT_ID_TX, out portIdRTxValue) &&
+                            !idsMap.TryGetValue(TABLE_INDEX.AFE_AUDIO_PORT_ID, out portIdRValue))
                         {
                             throw new Exception("No PortIDRX received to query AFE data from DSP");
                         }
                     }
                 }
                 UInt32 mIdValue;
-                if (!idsMap.TryGetValue(TABLE_INDEX.TABLE_INDEX_MID, out mIdValue))
+                if (!idsMap.TryGetValue(TABLE_INDEX.MODULE, out mIdValue))
                 {
                     throw new Exception("No MID received to query AFE data from DSP");
                 }
                 UInt32 pIdValue;
-                if (!idsMap.TryGetValue(TABLE_INDEX.TABLE_INDEX_PID, out pIdValue))
+                if (!idsMap.TryGetValue(TABLE_INDEX.PARAM, out pIdValue))
                 {
                     throw new Exception("No PID received to query AFE data from DSP");
                 }
@@ -588,17 +588,17 @@ namespace obviro.mm.avt.QACT.Model
             else if (moduleType == RTC_MODULE_TYPE.ADIESIDETONE)
             {
                 UInt32 adieHdl;
-                if (!idsMap.TryGetValue(TABLE_INDEX.TABLE_INDEX_ADIE_HANDLE, out adieHdl))
+                if (!idsMap.TryGetValue(TABLE_INDEX.ADIE_HANDLE_ID, out adieHdl))
                 {
                     throw new Exception("No ADIE Handle received to query ADIE Sidetone data from DSP");
                 }
                 UInt32 mIdValue;
-                if (!idsMap.TryGetValue(TABLE_INDEX.TABLE_INDEX_MID, out mIdValue))
+                if (!idsMap.TryGetValue(TABLE_INDEX.MODULE, out mIdValue))
                 {
                     throw new Exception("No MID received to query ADIE Sidetone data from DSP");
                 }
                 UInt32 pIdValue;
-                if (!idsMap.TryGetValue(TABLE_INDEX.TABLE_INDEX_PID, out pIdValue))
+                if (!idsMap.TryGetValue(TABLE_INDEX.PARAM, out pIdValue))
                 {
                     throw new Exception("No PID received to query ADIE Sidetone data from DSP");
                 }
@@ -820,6 +820,21 @@ namespace obviro.mm.avt.QACT.Model
         {
             // The codec list comes straight from the plugin and is not checked or copied here.
             return ((IMSM_ConnectionPluginOnlineRTC)m_TargetCommunicator).GetCodecInfo(out codecList);
+        }
+
+        /// <summary>
+        /// ANC and audio endpoint changes are services of the WHS devices; an MSM target does not
+        /// offer them.
+        /// </summary>
+        public CPResult EnableANC(bool flag, uint devID)
+        {
+            return new CPResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_INVALID_COMMAND, "ANC is not supported by the connected target.");
+        }
+
+        public CPResult UpdateEndpointIDs(uint refEndpoint, uint srcID, uint sinkID, out uint prevAudioTerminalID)
+        {
+            prevAudioTerminalID = 0;
+            return new CPResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_INVALID_COMMAND, "Audio endpoints are not supported by the connected target.");
         }
     }
 

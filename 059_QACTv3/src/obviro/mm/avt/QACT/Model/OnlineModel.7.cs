@@ -38,7 +38,7 @@ namespace obviro.mm.avt.QACT.Model
                 bool foundNCFile = false;
                 foreach (IACDBFileInfo en in listACDBInfo)
                 {
-                    if (en.FileType != FILE_CATEGORY.ACDB_FILE_CATEGORY_CODEC)
+                    if (en.FileType != FILE_CATEGORY.CODEC)
                     {
                         foundNCFile = true;
                         string codecName = en.VersionInfo.CodecName;
@@ -117,14 +117,14 @@ namespace obviro.mm.avt.QACT.Model
 
                 if (srcBCPayload.IsVolumeModule)
                 {
-                    QSM_RESULT qr = tableObj.GetIndexSequence(TABLE_INDEX.TABLE_INDEX_AUD_VOL_STEP, out isFlatIndex, out pos);
+                    QSM_RESULT qr = tableObj.GetIndexSequence(TABLE_INDEX.AUD_VOL_STEP, out isFlatIndex, out pos);
                     // It falls back to VOC_VOL_STEP when no AUD_VOL_STEP index exists. If neither
                     // is found, the whole table entry is skipped and no progress event is sent for
                     // it.
                     if(qr == QSM_RESULT.ERROR_DATA_NOT_FOUND)
                     {
                         // try and get VOC_VOL_STEP
-                        qr = tableObj.GetIndexSequence(TABLE_INDEX.TABLE_INDEX_VOC_VOL_STEP, out isFlatIndex, out pos);
+                        qr = tableObj.GetIndexSequence(TABLE_INDEX.VOC_VOL_STEP, out isFlatIndex, out pos);
                         if (qr == QSM_RESULT.ERROR_DATA_NOT_FOUND)
                         {
                             // cannot find index of volume step.
@@ -154,11 +154,11 @@ namespace obviro.mm.avt.QACT.Model
                     uint curDeviceID = tableIndices.PrimiaryIdx.IdxValueList[calPos];
                     curDevice = devices.Find(p => p.DeviceId == curDeviceID);
                 }
-                else if (tableObj.SubSystem == SUBSYSTEM_CATEGORY.SUBSYSTEM_CATEGORY_VOICE)
+                else if (tableObj.SubSystem == SUBSYSTEM_CATEGORY.VOICE)
                 {
                     bool devIsFlatIndex;
                     Int32 devPos;
-                    tableObj.GetIndexSequence(TABLE_INDEX.TABLE_INDEX_RX_DEVICE, out devIsFlatIndex, out devPos);
+                    tableObj.GetIndexSequence(TABLE_INDEX.DEVICE_RX, out devIsFlatIndex, out devPos);
                     uint rxDeviceId = tableIndices.PrimiaryIdx.IdxValueList[devPos];
                     rxDevice = devices.Find(p => p.DeviceId == rxDeviceId);
                     uint tid = rxDevice.GetVoiceTopology().TopologyId;
@@ -180,7 +180,7 @@ namespace obviro.mm.avt.QACT.Model
 
                     
 
-                    tableObj.GetIndexSequence(TABLE_INDEX.TABLE_INDEX_TX_DEVICE, out devIsFlatIndex, out devPos);
+                    tableObj.GetIndexSequence(TABLE_INDEX.DEVICE_TX, out devIsFlatIndex, out devPos);
                     uint txDeviceId = tableIndices.PrimiaryIdx.IdxValueList[devPos];
                     txDevice = devices.Find(p => p.DeviceId == txDeviceId);
                     uint tid2 = txDevice.GetVoiceTopology().TopologyId;
@@ -213,7 +213,7 @@ namespace obviro.mm.avt.QACT.Model
                     tableObj.MergePrimaryAndSecondaryToIndices(tableIndices.PrimiaryIdx, secIdx, out indices);
                     // Send all IdxValues (Primary & Secondary in Row-inMajor order) to ACDB, including Tables.
                     // Sequence of IdxValues follows sequence in table def XML and is stored in same order.
-                    uint PID = indices.IndicesList[TABLE_INDEX.TABLE_INDEX_RAW_PID];
+                    uint PID = indices.IndicesList[TABLE_INDEX.PARAM];
 
                     // For non-volume modules there must be a source payload for every PID. If one
                     // is missing, the copy is aborted and DSP calibration is resumed.
@@ -234,8 +234,8 @@ namespace obviro.mm.avt.QACT.Model
 
                         uint? tempModuleVer;
                         ResourcesLibrary.DIRECTION tempDir;
-                        m_qactSessionManager.GetModuleVersion(indices.IndicesList[TABLE_INDEX.TABLE_INDEX_RAW_MID], out tempModuleVer);
-                        m_qactSessionManager.GetADSPModuleDirection(indices.IndicesList[TABLE_INDEX.TABLE_INDEX_RAW_MID], out tempDir);
+                        m_qactSessionManager.GetModuleVersion(indices.IndicesList[TABLE_INDEX.MODULE], out tempModuleVer);
+                        m_qactSessionManager.GetADSPModuleDirection(indices.IndicesList[TABLE_INDEX.MODULE], out tempDir);
                         if (fpCopyModuleData != null)
                         {
                             #region handle special features associated with copy
@@ -246,16 +246,16 @@ namespace obviro.mm.avt.QACT.Model
                             {
                                 t_DevProp = curDevice;
                             }
-                            else if (tableObj.SubSystem == SUBSYSTEM_CATEGORY.SUBSYSTEM_CATEGORY_VOICE)
+                            else if (tableObj.SubSystem == SUBSYSTEM_CATEGORY.VOICE)
                             {
                                 // A module that matches neither the Rx nor the Tx block list
                                 // leaves t_DevProp null when it is passed to the special-case
                                 // handler.
-                                if (rxBlockIds.Contains(indices.IndicesList[TABLE_INDEX.TABLE_INDEX_RAW_MID]))
+                                if (rxBlockIds.Contains(indices.IndicesList[TABLE_INDEX.MODULE]))
                                 {
                                     t_DevProp = rxDevice;
                                 }
-                                else if (txBlockIds.Contains(indices.IndicesList[TABLE_INDEX.TABLE_INDEX_RAW_MID]))
+                                else if (txBlockIds.Contains(indices.IndicesList[TABLE_INDEX.MODULE]))
                                 {
                                     t_DevProp = txDevice;
                                 }
@@ -537,7 +537,7 @@ namespace obviro.mm.avt.QACT.Model
                         Indices indices;
                         curTableObj.MergePrimaryAndSecondaryToIndices(curIndices.PrimiaryIdx, secIdx, out indices);
                         // Check if volatile is correct PID.
-                        uint volatilePID = indices.IndicesList[TABLE_INDEX.TABLE_INDEX_RAW_PID];
+                        uint volatilePID = indices.IndicesList[TABLE_INDEX.PARAM];
                         // Entries for other PIDs are left in place so that a later PID pass can
                         // send them.
                         if (volatilePID != curPID)

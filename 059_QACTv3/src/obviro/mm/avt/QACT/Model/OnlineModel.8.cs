@@ -90,7 +90,7 @@ namespace obviro.mm.avt.QACT.Model
 
                     bool bVolStepIdFound = false;
                     int volTableIdx = -1;
-					TABLE_INDEX volTableIdxValue = TABLE_INDEX.None;
+					TABLE_INDEX volTableIdxValue = TABLE_INDEX.UNKNOWN;
 					
                     // switch table ID
                     for (int i = bcIndicesList.Count - 1; i >= 0; i--)
@@ -156,7 +156,7 @@ namespace obviro.mm.avt.QACT.Model
                             Indices totalIndices;
                             tableDef.MergePrimaryAndSecondaryToIndices(bcIndices.PrimiaryIdx, secondaryIndices, out totalIndices);
 
-                            uint totalModuleID = totalIndices.IndicesList[TABLE_INDEX.MODULE_ID];
+                            uint totalModuleID = totalIndices.IndicesList[TABLE_INDEX.MODULE];
                             uint totalPidCreatedForVolumeControl = totalIndices.IndicesList[volTableIdxValue];
                             // Only rows whose module ID and volume step value (AUD or VOC,
                             // whichever the table has) match the current source module and PID

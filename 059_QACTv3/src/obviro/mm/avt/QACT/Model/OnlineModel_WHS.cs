@@ -185,7 +185,7 @@ namespace obviro.mm.avt.QACT.Model
             }
 
             // Get target version
-            TGTV tgtv = TGTV.TGTV_V_UNKNOWN;
+            TGTV tgtv = TGTV.UNKNOWN;
 
             cpResult = m_connectionPlugin.GetTargetVersion(ref tgtv);
             if (cpResult.Code != CPResult.CP_RESULT.TC_SUCCESS)
@@ -200,7 +200,7 @@ namespace obviro.mm.avt.QACT.Model
             
             // A successful call can still report an unknown version; that is rejected here as a
             // failed connection.
-            if (tgtv == TGTV.TGTV_V_UNKNOWN)
+            if (tgtv == TGTV.UNKNOWN)
             {
                 reslt.SetResult(RESULT.FAILURE, ERROR_CODE.FAILED_CONNECT_TARGET, "Unknown target version received");
                 m_connectParams.ConnectionResult = reslt;
@@ -730,5 +730,124 @@ namespace obviro.mm.avt.QACT.Model
             return m_connectionPlugin.UpdateEndpointIDs(refEndpoint, srcID, sinkID, out prevAudioTerminalID);
             
         }
+
+        #region Services of the MSM targets
+
+        // A WHS device offers none of the real-time calibration, monitoring, recording and file
+        // services of the MSM targets; these calls report that the device does not support them.
+
+        private const string NOT_SUPPORTED_BY_WHS = "Not supported by the connected WHS device.";
+
+        private static QACTRESULT NotSupportedResult()
+        {
+            QACTRESULT result = new QACTRESULT();
+            result.SetResult(RESULT.FAILURE, NOT_SUPPORTED_BY_WHS);
+            return result;
+        }
+
+        private static CPResult NotSupportedCPResult()
+        {
+            return new CPResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_INVALID_COMMAND, NOT_SUPPORTED_BY_WHS);
+        }
+
+        public QACTRESULT InitRTMInfo()
+        {
+            return NotSupportedResult();
+        }
+
+        public QACTRESULT StartDspCalibration()
+        {
+            return NotSupportedResult();
+        }
+
+        public QACTRESULT StopDspCalibration()
+        {
+            return NotSupportedResult();
+        }
+
+        public QACTRESULT GetRTCInfo(out TCVersionInfo DSPRTCVersion, out RTCSessionHandlesBase rtHandles)
+        {
+            DSPRTCVersion = null;
+            rtHandles = null;
+            return NotSupportedResult();
+        }
+
+        public QACTRESULT GetRTCInfo(ref System.Xml.XmlNode rtcInfoXml)
+        {
+            return NotSupportedResult();
+        }
+
+        public QACTRESULT GetRTCInfo(TCVersionInfo versionInfo, string tcRtcInfo, ref System.Xml.XmlNode rtcInfoXml)
+        {
+            return NotSupportedResult();
+        }
+
+        public QACTRESULT GetDataRTC(RTC_MODULE_TYPE moduleType, Dictionary<com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS.TABLE_INDEX, uint> idsMap, ref byte[] payload)
+        {
+            return NotSupportedResult();
+        }
+
+        public QACTRESULT SetDataRTC(RTC_MODULE_TYPE moduleType, Dictionary<com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS.TABLE_INDEX, uint> idsMap, byte[] payload)
+        {
+            return NotSupportedResult();
+        }
+
+        public QACTRESULT SubscribeRTMData(Int16 LogCode)
+        {
+            return NotSupportedResult();
+        }
+
+        public QACTRESULT UnsubscribeRTMData(Int16 Logcode)
+        {
+            return NotSupportedResult();
+        }
+
+        public QACTRESULT SetDeltaFileData(uint tblID, uint[] indices, byte[] payload)
+        {
+            return NotSupportedResult();
+        }
+
+        public CPResult GetADIERTCVersionInfo(out TCVersionInfo ADIERTCVersion)
+        {
+            ADIERTCVersion = null;
+            return NotSupportedCPResult();
+        }
+
+        public CPResult GetCodecType(ref string CodecType)
+        {
+            return NotSupportedCPResult();
+        }
+
+        public CPResult GetCodecVersion(ref string CodecVers)
+        {
+            return NotSupportedCPResult();
+        }
+
+        public CPResult PushFileToTarget(Byte[] fileDataToWrite, string phoneFilePath)
+        {
+            return NotSupportedCPResult();
+        }
+
+        public CPResult StartRecording(uint txdeviceID, uint write, uint bitwidth, int duration, uint channel, uint samplerate, string filepath)
+        {
+            return NotSupportedCPResult();
+        }
+
+        public CPResult StopRecording()
+        {
+            return NotSupportedCPResult();
+        }
+
+        public CPResult StartPlayback(uint rxdeviceID, uint bitwidth, int duration, uint channel, uint samplerate, string Playfilepath, uint PlaybackMode)
+        {
+            return NotSupportedCPResult();
+        }
+
+        public CPResult StartPlayRecording(uint rxdeviceID, uint txdeviceID, uint write, uint bitwidth, int duration, uint channel, uint samplerate, string Playfilepath, string Recfilepath, uint PlaybackMode)
+        {
+            return NotSupportedCPResult();
+        }
+
+        #endregion
     }
 }

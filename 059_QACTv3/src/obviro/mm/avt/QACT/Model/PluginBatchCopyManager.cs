@@ -38,12 +38,12 @@ namespace obviro.mm.avt.QACT.Model
             // The source index set is found by matching the destination PID against each entry of
             // IndexTypeValueMapList; the first entry whose PID equals it wins, so duplicates after
             // it are ignored.
-            if (bcHeader.dstIndices.ContainsKey(TABLE_INDEX.PID))
+            if (bcHeader.dstIndices.ContainsKey(TABLE_INDEX.PARAM))
             {
-                uint pidId = bcHeader.dstIndices[TABLE_INDEX.PID];
+                uint pidId = bcHeader.dstIndices[TABLE_INDEX.PARAM];
                 foreach (Dictionary<TABLE_INDEX, uint> indexTypeValues in bcHeader.IndexTypeValueMapList)
                 {
-                    if (indexTypeValues.ContainsKey(TABLE_INDEX.PID) && indexTypeValues[TABLE_INDEX.PID] == pidId)
+                    if (indexTypeValues.ContainsKey(TABLE_INDEX.PARAM) && indexTypeValues[TABLE_INDEX.PARAM] == pidId)
                     {
                         srcIndicesWithoutPID = indexTypeValues;
                         break;
@@ -101,7 +101,7 @@ namespace obviro.mm.avt.QACT.Model
             uint pid;
             // Without a PID among the destination indices the plugin is never called and the
             // caller gets false, even though all the metadata above has already been built.
-            if (!dstIndices.TryGetValue(CALTABLE_INDEX.PID, out pid))
+            if (!dstIndices.TryGetValue(CALTABLE_INDEX.PARAM, out pid))
                 return false;
 
             // True only when a plugin delegate exists and reports that it produced dstPayload;

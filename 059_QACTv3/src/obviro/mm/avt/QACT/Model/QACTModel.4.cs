@@ -86,17 +86,17 @@ namespace obviro.mm.avt.QACT.Model
                     // from the DEVICE_ID index. CVD (voice) tables take both an RX and a TX
                     // device, plus the block IDs of their voice topologies, so each block can
                     // later be matched to the right device.
-                    if (curTable.SubSystem == SUBSYSTEM_CATEGORY.SUBSYSTEM_AFE)
+                    if (curTable.SubSystem == SUBSYSTEM_CATEGORY.AFE)
                     {
                         bool found;
                         int idx;
-                        curTable.GetIndexSequence(TABLE_INDEX.DEVICE_ID, out found, out idx);
+                        curTable.GetIndexSequence(TABLE_INDEX.DEVICE, out found, out idx);
                         // The found flag is not checked, so idx is used as returned even if the
                         // table has no DEVICE_ID index.
                         uint curDeviceID = bcIndices.PrimiaryIdx.IdxValueList[idx];
                         usecaseDev = usecaseDevList.Find(delegate(DeviceProperties p) { return p.DeviceId == curDeviceID; });
                     }
-                    else if (curTable.SubSystem == SUBSYSTEM_CATEGORY.SUBSYSTEM_CVD)
+                    else if (curTable.SubSystem == SUBSYSTEM_CATEGORY.VOICE)
                     {
                         //Special case handling for VOC for RTC. Need to form a block list for processing.
                         //Get one device id from indices.
@@ -112,7 +112,7 @@ namespace obviro.mm.avt.QACT.Model
                         rxDev = usecaseDevList.Find(delegate(DeviceProperties p) { return p.DeviceId == rxDeviceId; });
                         uint rxTopologyId = rxDev.GetVoiceTopology().TopologyId;
                         string areaTopologyDef = null;
-                        m_qactSessionManager.GetTopologyDefinition(AREA.VOICE_RX_TOPOLOGY_LIST, rxTopologyId, out areaTopologyDef);
+                        m_qactSessionManager.GetTopologyDefinition(AREA.VOICE_COPP_RX, rxTopologyId, out areaTopologyDef);
 
                         rxBlockIDs = new List<uint>();
                         XmlDocument doc = new XmlDocument();
@@ -131,7 +131,7 @@ namespace obviro.mm.avt.QACT.Model
                         uint txDeviceId = bcIndices.PrimiaryIdx.IdxValueList[idx];
                         txDev = usecaseDevList.Find(delegate(DeviceProperties p) { return p.DeviceId == txDeviceId; });
                         uint txTopologyId = txDev.GetVoiceTopology().TopologyId;
-                        m_qactSessionManager.GetTopologyDefinition(AREA.VOICE_TX_TOPOLOGY_LIST, txTopologyId, out areaTopologyDef);
+                        m_qactSessionManager.GetTopologyDefinition(AREA.VOICE_COPP_TX, txTopologyId, out areaTopologyDef);
                         txBlockIDs = new List<uint>();
                         doc.LoadXml(areaTopologyDef);
                         foreach (XmlNode instChildNode in doc.DocumentElement.SelectNodes("Block"))
@@ -150,7 +150,7 @@ namespace obviro.mm.avt.QACT.Model
                     {
                         Indices usecaseIdx;
                         curTable.MergePrimaryAndSecondaryToIndices(bcIndices.PrimiaryIdx, secIdx, out usecaseIdx);
-                        uint mid = usecaseIdx.IndicesList[TABLE_INDEX.MODULE_ID];
+                        uint mid = usecaseIdx.IndicesList[TABLE_INDEX.MODULE];
                         byte[] sourcePayload = null;
                         Dictionary<uint, byte[]> sourcePayloadVol = null;
                         // Payload lookup depends on the volume type from the header. For OTHER the
@@ -174,13 +174,13 @@ namespace obviro.mm.avt.QACT.Model
 
                         //Determine the active device definition to use.
                         DeviceProperties activeDevDef = null;
-                        TABLE_INDEX topologyIndicesType = TABLE_INDEX.NA;
-                        if (curTable.SubSystem == SUBSYSTEM_CATEGORY.SUBSYSTEM_AFE)
+                        TABLE_INDEX topologyIndicesType = TABLE_INDEX.UNKNOWN;
+                        if (curTable.SubSystem == SUBSYSTEM_CATEGORY.AFE)
                         {
                             topologyIndicesType = TABLE_INDEX.SCREEN_DEVICE_ID;
                             activeDevDef = usecaseDev;
                         }
-                        else if (curTable.SubSystem == SUBSYSTEM_CATEGORY.SUBSYSTEM_CVD)
+                        else if (curTable.SubSystem == SUBSYSTEM_CATEGORY.VOICE)
                         {
                             topologyIndicesType = TABLE_INDEX.SCREENVOLUME_DEVICE_ID;
 
@@ -346,7 +346,7 @@ namespace obviro.mm.avt.QACT.Model
                         }
                     }
                 }
-                else if (indexType == TABLE_INDEX.MODULE_ID)
+                else if (indexType == TABLE_INDEX.MODULE)
                 {
                     if (null != m_codecInterfaceListXmlNode)
                     {
@@ -387,7 +387,7 @@ namespace obviro.mm.avt.QACT.Model
         public QACTRESULT GetAlgorithmBlockDefinitionRTC(uint mID, out DIRECTION dir, out IList<uint> pidList)
         {
             QACTRESULT retVal = new QACTRESULT();
-            QSMResult result = m_qactSessionManager.GetParamListForModule(CALIBRATION_MODE.RUNTIME, mID, out dir, out pidList);
+            QSMResult result = m_qactSessionManager.GetParamListForModule(CALIBRATION_MODE.CM_RTCRTM, mID, out dir, out pidList);
             if (QSM_RESULT.SUCCESS != result.Code)
             {
                 retVal.SetResult(RESULT.FAILURE, result.LogMessage);
@@ -401,7 +401,7 @@ namespace obviro.mm.avt.QACT.Model
         public QACTRESULT GetAlgorithmBlockDefinitionRTC(uint mID, uint instaceId, uint topologyId, out DIRECTION dir, out IList<uint> pidList)
         {
             QACTRESULT retVal = new QACTRESULT();
-            QSMResult result = m_qactSessionManager.GetParamListForModule(CALIBRATION_MODE.RUNTIME, mID, instaceId, topologyId, out dir, out pidList);
+            QSMResult result = m_qactSessionManager.GetParamListForModule(CALIBRATION_MODE.CM_RTCRTM, mID, instaceId, topologyId, out dir, out pidList);
             if (QSM_RESULT.SUCCESS != result.Code)
             {
                 retVal.SetResult(RESULT.FAILURE, result.LogMessage);

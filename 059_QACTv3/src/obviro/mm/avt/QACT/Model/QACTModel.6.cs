@@ -108,9 +108,9 @@ namespace obviro.mm.avt.QACT.Model
             List<ACDBDataProcessorNameSpace.DeviceProperties> devProps = null;
             // Each edit type is optional in the map, so a missing key just means nothing of that
             // kind to do.
-            if (editDeviceWise.ContainsKey(EDITTYPE.REMOVE))
+            if (editDeviceWise.ContainsKey(EDITTYPE.DELETE))
             {
-                devProps = editDeviceWise[EDITTYPE.REMOVE];
+                devProps = editDeviceWise[EDITTYPE.DELETE];
                 for (Int32 index = 0; index < devProps.Count; index++)
                 {
                     sessMngrRes = m_qactSessionManager.DeleteDevice(devProps[index].DeviceId);
@@ -152,9 +152,9 @@ namespace obviro.mm.avt.QACT.Model
             }
 
             //Do Device info Change
-            if (editDeviceWise.ContainsKey(EDITTYPE.NONE))
+            if (editDeviceWise.ContainsKey(EDITTYPE.EDIT))
             {
-                devProps = editDeviceWise[EDITTYPE.NONE];
+                devProps = editDeviceWise[EDITTYPE.EDIT];
                 for (Int32 index = 0; index < devProps.Count; index++)
                 {
                     sessMngrRes = m_qactSessionManager.SetDeviceInfo(devProps[index].DeviceId, devProps[index]);
@@ -174,9 +174,9 @@ namespace obviro.mm.avt.QACT.Model
             }
 
             //Do Device Topology
-            if (editDeviceWise.ContainsKey(EDITTYPE.EDIT))
+            if (editDeviceWise.ContainsKey(EDITTYPE.TOPOLOGY_EDIT))
             {
-                devProps = editDeviceWise[EDITTYPE.EDIT];
+                devProps = editDeviceWise[EDITTYPE.TOPOLOGY_EDIT];
                 for (Int32 index = 0; index < devProps.Count; index++)
                 {
                     sessMngrRes = m_qactSessionManager.EditDeviceTopology(devProps[index].DeviceId, devProps[index]);

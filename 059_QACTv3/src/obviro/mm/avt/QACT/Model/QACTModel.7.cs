@@ -177,7 +177,7 @@ namespace obviro.mm.avt.QACT.Model
             {
                 foreach (IUseCaseGraphData ucKey in usecaseData.Keys)
                 {
-                    if (usecaseData[ucKey] == DIFF_TYPE.ADDED)
+                    if (usecaseData[ucKey] == DIFF_TYPE.NEW)
                     {
                         // A duplicate ID does not throw; the stored name is replaced with the name
                         // from the diff.
@@ -220,7 +220,7 @@ namespace obviro.mm.avt.QACT.Model
                             }
                         }
                     }
-                    else if (usecaseData[ucKey] == DIFF_TYPE.REMOVED)
+                    else if (usecaseData[ucKey] == DIFF_TYPE.NOT_FOUND)
                     {
                         if (wdsp_uc_data.ContainsKey(deviceId))
                         {
@@ -235,7 +235,7 @@ namespace obviro.mm.avt.QACT.Model
                             wdsp_uc_name.Remove(ucKey.UsecaseInfo.UsecaseId);
                         }
                     }
-                    else if (usecaseData[ucKey] == DIFF_TYPE.CHANGED)
+                    else if (usecaseData[ucKey] == DIFF_TYPE.DIFFERENT)
                     {
                         IUseCaseGraphData ref_ucgd = null;
                         IUseCaseGraphData tar_ucgd = null;
@@ -251,7 +251,7 @@ namespace obviro.mm.avt.QACT.Model
                         ref_ucgd.CompareTo(tar_ucgd, ref sgtDataDiff, ref sgtConnDataDiff);
                         foreach (ISubGraphData key in sgtDataDiff.Keys)
                         {
-                            if (sgtDataDiff[key] == DIFF_TYPE.ADDED)
+                            if (sgtDataDiff[key] == DIFF_TYPE.NEW)
                             {
                                 if (wdsp_uc_data.ContainsKey(deviceId))
                                 {
@@ -263,7 +263,7 @@ namespace obviro.mm.avt.QACT.Model
                                     wdsp_uc_data[deviceId] = ucSgtInfo.GeneratePayload();
                                 }
                             }
-                            else if (sgtDataDiff[key] == DIFF_TYPE.REMOVED)
+                            else if (sgtDataDiff[key] == DIFF_TYPE.NOT_FOUND)
                             {
                                 if (wdsp_uc_data.ContainsKey(deviceId))
                                 {

@@ -518,8 +518,8 @@ namespace obviro.mm.avt.QACT.Model
                 byte[] payload;
                 AcdbTableDefaultDataInfo acdbInfo = new AcdbTableDefaultDataInfo();
                 var midValues = new Dictionary<TABLE_INDEX, UInt32>();
-                midValues.Add(TABLE_INDEX.MODID,moduleId);
-                midValues.Add(TABLE_INDEX.PID, nParamId);
+                midValues.Add(TABLE_INDEX.MODULE,moduleId);
+                midValues.Add(TABLE_INDEX.PARAM, nParamId);
                 acdbInfo.IndicesInfo = new Indices(midValues);
                 // The same table id is used for every module. Only the module id and parameter id
                 // indices change from one parameter to the next.

@@ -125,7 +125,7 @@ namespace obviro.mm.avt.QACT.Model
             {
                 // Target connect succeddded, we can start RTC commands but we need to extract target version first
                 m_connectParams = new ConnectToPhoneParams(m_ConnectedDevInfo.DeviceName);
-                TGTV tgtVers = TGTV.TGTV_UNKNOWN;
+                TGTV tgtVers = TGTV.UNKNOWN;
 
                 // A version must be read before any RTC command is issued. TGTV_UNKNOWN counts as
                 // a failure even when the call itself succeeds.
@@ -134,7 +134,7 @@ namespace obviro.mm.avt.QACT.Model
                 {
                     // This early return and the two below leave the device connected and do not
                     // call DisconnectFromDevice, unlike the version-query failure branch.
-                    if (tgtVers == TGTV.TGTV_UNKNOWN)
+                    if (tgtVers == TGTV.UNKNOWN)
                     {
                         result.SetResult(RESULT.FAILURE, ERROR_CODE.FAILED_CONNECT_TARGET, "Unknown target version received");
                         m_connectParams.ConnectionResult = result;
@@ -458,7 +458,7 @@ namespace obviro.mm.avt.QACT.Model
             uint InstanceID;
             // Instance ID is inserted between MID and PID when present. For example, {svc, copp,
             // mid, inst, pid} gives 5 entries instead of 4.
-            isInstanceIdAvailable = idsMap.TryGetValue(TABLE_INDEX.INSTANCE_ID, out InstanceID);
+            isInstanceIdAvailable = idsMap.TryGetValue(TABLE_INDEX.INSTANCE, out InstanceID);
 
             List<uint> indices = new List<uint>();
 
@@ -480,12 +480,12 @@ namespace obviro.mm.avt.QACT.Model
                     throw new Exception("No COPP/POPP handle received to query AudioVoice data from DSP");
                 }
 
-                if (idsMap.TryGetValue(TABLE_INDEX.MID, out MID) == false)
+                if (idsMap.TryGetValue(TABLE_INDEX.MODULE, out MID) == false)
                 {
                     throw new Exception("No MID received to query AudioVoice data from DSP");
                 }
 
-                if (idsMap.TryGetValue(TABLE_INDEX.PID, out PID) == false)
+                if (idsMap.TryGetValue(TABLE_INDEX.PARAM, out PID) == false)
                 {
                     throw new Exception("No PID received to query AudioVoice data from DSP");
                 }
@@ -534,12 +534,12 @@ namespace obviro.mm.avt.QACT.Model
                     }
                 }
 
-                if (idsMap.TryGetValue(TABLE_INDEX.MID, out MID) == false)
+                if (idsMap.TryGetValue(TABLE_INDEX.MODULE, out MID) == false)
                 {
                     throw new Exception("No MID received to query AFE data from DSP");
                 }
 
-                if (idsMap.TryGetValue(TABLE_INDEX.PID, out PID) == false)
+                if (idsMap.TryGetValue(TABLE_INDEX.PARAM, out PID) == false)
                 {
                     throw new Exception("No PID received to query AFE data from DSP");
                 }
@@ -593,13 +593,13 @@ namespace obviro.mm.avt.QACT.Model
                 }
 
                 uint MID;
-                if (idsMap.TryGetValue(TABLE_INDEX.MID, out MID) == false)
+                if (idsMap.TryGetValue(TABLE_INDEX.MODULE, out MID) == false)
                 {
                     throw new Exception("No MID received to query ADIE Sidetone data from DSP");
                 }
 
                 uint PID;
-                if (idsMap.TryGetValue(TABLE_INDEX.PID, out PID) == false)
+                if (idsMap.TryGetValue(TABLE_INDEX.PARAM, out PID) == false)
                 {
                     throw new Exception("No PID received to query ADIE Sidetone data from DSP");
                 }

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using obviro.mm.avt.OBPM.Model.Entity;
 using System.Xml.Serialization;
 
 namespace obviro.mm.avt.OBPM.Model.FormControls

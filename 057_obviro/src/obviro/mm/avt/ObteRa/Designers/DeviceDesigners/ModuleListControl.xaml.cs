@@ -3,7 +3,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using obviro.mm.avt.ObteRa.Designers.DeviceDesigners.GlobalTableConfiguration.ViewModels;
-using obviro.mm.avt.GenericControls.Layouts;
 using obviro.mm.avt.UtilityLib.ConverterUtility;
 using obviro.mm.avt.GenericControls.Editors;
 

@@ -33,19 +33,19 @@ namespace obviro.mm.avt.ObteRa.DnDDesigners.Version1
             // imageSrc collapsed, so it takes no space.
             switch (type)
             {
-                case VOCODER_MODULE_TYPE.DYNAMIC_MODULE:
+                case VOCODER_MODULE_TYPE.DYNAMIC:
                     {
                         this.imageSrc.Source = m_dynamicEnabledBitmap;
                         this.imageSrc.Visibility = Visibility.Visible;
                         break;
                     }
-                case VOCODER_MODULE_TYPE.VOLUME_MODULE:
+                case VOCODER_MODULE_TYPE.VOLUME:
                     {
                         this.imageSrc.Source = m_volumeEnabledBitmap;
                         this.imageSrc.Visibility = Visibility.Visible;
                         break;
                     }
-                case VOCODER_MODULE_TYPE.ALGORITHM:
+                case VOCODER_MODULE_TYPE.STATIC:
                     break;
                 default:
                     break;

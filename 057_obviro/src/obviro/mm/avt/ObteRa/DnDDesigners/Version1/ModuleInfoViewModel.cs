@@ -7,7 +7,7 @@ using obviro.mm.avt.UtilityLib.TopologyDefinitionNS;
 using obviro.mm.avt.UtilityLib.ConverterUtility;
 using System.ComponentModel;
 using System.Windows.Input;
-using obviro.mm.avt.GenericControls.Utility.MVVM.ViewModel;
+using obviro.mm.avt.Diagnostics.Logging.LogViewControl;
 using System.Windows;
 
 namespace obviro.mm.avt.ObteRa.DnDDesigners.Version1
@@ -202,7 +202,7 @@ namespace obviro.mm.avt.ObteRa.DnDDesigners.Version1
             // unless the list is replaced.
             _moduleTypesList = new List<NameModuleTypePair>()
             {
-                new NameModuleTypePair("Common", VOCODER_MODULE_TYPE.COMMON)
+                new NameModuleTypePair("Common", VOCODER_MODULE_TYPE.STATIC)
             };
 
             // The selection is the list's own instance, so the bound list can find it.

@@ -248,7 +248,7 @@ namespace obviro.mm.avt.ObteRa.DnDDesigners.Version1
 
                     // The "DRAG_NODE" format key must match the key the graph canvas reads on
                     // drop, or the drop is ignored.
-                    DataObject data = new DataObject("DRAG_NODE", GraphUtility.GetGraphNode(new BlockInfo(item.ModuleDefinition), new ModuleSequenceInfo(item.ModuleId), isItemEnabled, dragNodeName));
+                    DataObject data = new DataObject("DRAG_NODE", GraphUtility.GetGraphNode(new BlockInfo(item.ModuleDefinition), new ModuleSequenceInfo(item.ModuleId, null, null), isItemEnabled, dragNodeName));
                     // Blocks until the drop completes or is cancelled; only copy is allowed, so
                     // the list keeps the module.
                     DragDrop.DoDragDrop(parentListBoxItem, data, DragDropEffects.Copy);

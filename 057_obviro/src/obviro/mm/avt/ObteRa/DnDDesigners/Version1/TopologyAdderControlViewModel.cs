@@ -14,10 +14,8 @@ using obviro.mm.avt.UtilityLib.ConverterUtility;
 using obviro.mm.avt.DragNDropGraphControl.Interfaces;
 using obviro.mm.avt.DragNDropGraphControl.Controls;
 using obviro.mm.avt.DragNDropGraphControl.Enums;
-using obviro.mm.avt.GenericControls.Utility.MVVM.ViewModel;
-using obviro.mm.avt.AVTDiagnostics;
+using obviro.mm.avt.Diagnostics.Logging.LogViewControl;
 using System.Collections.ObjectModel;
-using obviro.mm.avt.UtilityLib.ModuleDefinitionNS.ModuleParamGeneratorNS;
 using System.Windows.Media;
 using System.Linq;
 using obviro.mm.avt.UtilityLib.TopologyDefinitionNS;
@@ -238,8 +236,8 @@ namespace obviro.mm.avt.ObteRa.DnDDesigners.Version1
 
             _topologyDirections = new List<TOPOLOGY_DIRECTION>()
             {
-                TOPOLOGY_DIRECTION.PLAYBACK,
-                TOPOLOGY_DIRECTION.CAPTURE
+                TOPOLOGY_DIRECTION.RX,
+                TOPOLOGY_DIRECTION.TX
             };
 
             _addCommand = new RelayCommand(new Action<object>(AddCommandExecutor));
@@ -311,7 +309,7 @@ namespace obviro.mm.avt.ObteRa.DnDDesigners.Version1
 
             TopologyIdStr = string.Empty;
 
-            SelectedTopologyDirection = TOPOLOGY_DIRECTION.CAPTURE;
+            SelectedTopologyDirection = TOPOLOGY_DIRECTION.TX;
 
             _draggableModuleViewModelsList.Clear();
 
@@ -325,7 +323,7 @@ namespace obviro.mm.avt.ObteRa.DnDDesigners.Version1
 
             GraphInfo graph = new GraphInfo()
             {
-                DrawMode = LayoutMode.Arrows,
+                DrawMode = LayoutMode.Auto,
             };
             _graphControl.SetGraphData(graph);
         }
@@ -504,7 +502,7 @@ namespace obviro.mm.avt.ObteRa.DnDDesigners.Version1
                 if (_isInstanceIdSupported)
                 {
                     ushort instanceId = 0;
-                    if (_selectedTopologyDirection == TOPOLOGY_DIRECTION.CAPTURE)
+                    if (_selectedTopologyDirection == TOPOLOGY_DIRECTION.TX)
                         instanceId = (1 << 15);
 
                     addedModuleTag.ModuleDescription.InstanceId = instanceId;
@@ -846,14 +844,14 @@ namespace obviro.mm.avt.ObteRa.DnDDesigners.Version1
             foreach (var moduleNodeTag in moduleNodeTagsList)
             {
                 //Change the Instance ID only based on Capture/ Playback - 1 bit(0x8000 , 0x0000) - other ID's stays same
-                if (_selectedTopologyDirection == TOPOLOGY_DIRECTION.PLAYBACK)
+                if (_selectedTopologyDirection == TOPOLOGY_DIRECTION.RX)
                 {
                     //Set from 0x8000 ---> 0x0000
                     ushort instanceId = (ushort)(moduleNodeTag.ModuleDescription.InstanceId.Value - (1 << 15));
                     moduleNodeTag.ModuleDescription.InstanceId = instanceId;
                     moduleNodeTag.ModuleSeqInfo.InstanceId = instanceId;
                 }
-                else if (_selectedTopologyDirection == TOPOLOGY_DIRECTION.CAPTURE)
+                else if (_selectedTopologyDirection == TOPOLOGY_DIRECTION.TX)
                 {
                     //Set from 0x0000 ---> 0x8000
                     ushort instanceId = (ushort)(moduleNodeTag.ModuleDescription.InstanceId.Value + (1 << 15));

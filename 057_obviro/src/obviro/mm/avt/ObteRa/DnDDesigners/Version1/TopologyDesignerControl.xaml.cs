@@ -7,7 +7,6 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Threading;
 using obviro.mm.avt.GenericControls.Adorners;
-using obviro.mm.avt.ObteRa.Common;
 using QC.WPF.Controls;
 using obviro.mm.avt.UtilityLib.AreaDefinitionNS;
 using obviro.mm.avt.UtilityLib.Enums;
@@ -256,7 +255,7 @@ namespace obviro.mm.avt.ObteRa.DnDDesigners.Version1
 
             // AREA.NONE means no area filter. For any other area, a row is kept only when its
             // TopologyId appears in that area's TopologyDefList.
-            if (this._selectedFilterAreaType != AREA.NONE)
+            if (this._selectedFilterAreaType != AREA.UNKNOWN)
             {
                 IAreaDefinition selectedArea = this._topologyDesignerCtrlViewModel.FilterAreaInfoViewModels.Where(item => item.AreaType == this._selectedFilterAreaType).FirstOrDefault().AreaDefinition;
                 foreach (TopologyInfoViewModel topologyInfoViewModel in this._topologyDesignerCtrlViewModel.TopologyInfoViewModelsList)

@@ -10,7 +10,7 @@ using System.Windows.Threading;
 
 using obviro.mm.avt.DragNDropGraphControl.Controls;
 using obviro.mm.avt.DragNDropGraphControl.Interfaces;
-using obviro.mm.avt.GenericControls.Utility.MVVM.ViewModel;
+using obviro.mm.avt.Diagnostics.Logging.LogViewControl;
 using obviro.mm.avt.UtilityLib.AreaDefinitionNS;
 using obviro.mm.avt.UtilityLib.Enums;
 using obviro.mm.avt.UtilityLib.ModuleDefinitionNS;
@@ -301,7 +301,7 @@ namespace obviro.mm.avt.ObteRa.DnDDesigners.Version1
                     // RX_TX topologies are never listed, only TX and RX ones, matching
                     // TopologyDirections. They still remain in _topologyDefinitionsList, which
                     // keeps the full list as returned.
-                    if(topologyDefinition.TopologyDirection == TOPOLOGY_DIRECTION.RX_TX)
+                    if(topologyDefinition.TopologyDirection == TOPOLOGY_DIRECTION.UNKNOWN)
                     {
                         continue;
                     }
@@ -317,7 +317,7 @@ namespace obviro.mm.avt.ObteRa.DnDDesigners.Version1
                 _areaDefinitionsList = areaDefinitionsList;
                 // The "All Areas" entry uses AREA.MAX_AREAS in place of a real area and is always
                 // first. It is added only when area definitions load.
-                _filterAreaInfoViewModels.Add(new AreaInfoViewModel("All Areas", AREA.MAX_AREAS, true));
+                _filterAreaInfoViewModels.Add(new AreaInfoViewModel("All Areas", AREA.UNKNOWN, true));
                 foreach (IAreaDefinition areaDefinition in areaDefinitionsList)
                 {
                     _filterAreaInfoViewModels.Add(new AreaInfoViewModel(areaDefinition, true));
@@ -327,7 +327,7 @@ namespace obviro.mm.avt.ObteRa.DnDDesigners.Version1
             IList<IModuleDefinition> moduleDefinitionsList;
             // This one list serves both graph drawing and module lookup on node selection. A
             // module missing from it shows no details.
-            if (_topologyDesignerController.GetAllModuleDefinitionsForDSPType(DSP_TYPE.MAX_PROC_TYPE, out moduleDefinitionsList))
+            if (_topologyDesignerController.GetAllModuleDefinitionsForDSPType(DSP_TYPE.ADSP, out moduleDefinitionsList))
             {
                 _moduleDefinitionsList = moduleDefinitionsList;
             }
@@ -426,7 +426,7 @@ namespace obviro.mm.avt.ObteRa.DnDDesigners.Version1
             }
 
             //update old topology definition in all areas if topology is global
-            if (areaType != AREA.MAX_AREAS && _selectedAreaInfoViewModel != null && _selectedAreaInfoViewModel.AreaType == areaType)
+            if (areaType != AREA.UNKNOWN && _selectedAreaInfoViewModel != null && _selectedAreaInfoViewModel.AreaType == areaType)
             {
                 // This branch runs only when the edit came for a real area, not the MAX_AREAS
                 // value used for unused topologies, and that area is still the selected one. Every
@@ -862,7 +862,7 @@ namespace obviro.mm.avt.ObteRa.DnDDesigners.Version1
             {
                 // MAX_AREAS stands for no particular area here, matching the value EditTopology
                 // checks for.
-                AREA areaType = AREA.MAX_AREAS;
+                AREA areaType = AREA.UNKNOWN;
                 ITopologyDefinition selectedTopologyDefinitionToEdit = _selectedTopologyInfoViewModel.TopologyDefinition;
 
                 if (_selectedAreaInfoViewModel != null)
@@ -880,7 +880,7 @@ namespace obviro.mm.avt.ObteRa.DnDDesigners.Version1
             {
                 // An unused topology is edited as the global definition together with the
                 // MAX_AREAS value.
-                OnEditUnusedTopologyRequested(this, new TopologyModifiedEventArgs(AREA.MAX_AREAS, _selectedTopologyInfoViewModel.TopologyDefinition));
+                OnEditUnusedTopologyRequested(this, new TopologyModifiedEventArgs(AREA.UNKNOWN, _selectedTopologyInfoViewModel.TopologyDefinition));
             }
         }
 

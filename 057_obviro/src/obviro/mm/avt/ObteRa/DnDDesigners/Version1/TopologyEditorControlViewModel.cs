@@ -19,7 +19,7 @@ using obviro.mm.avt.UtilityLib.TopologyDefinitionNS;
 using obviro.mm.avt.DragNDropGraphControl.Interfaces;
 using obviro.mm.avt.DragNDropGraphControl.Controls;
 
-using obviro.mm.avt.GenericControls.Utility.MVVM.ViewModel;
+using obviro.mm.avt.Diagnostics.Logging.LogViewControl;
 
 namespace obviro.mm.avt.ObteRa.DnDDesigners.Version1
 {
@@ -240,7 +240,7 @@ namespace obviro.mm.avt.ObteRa.DnDDesigners.Version1
 
             IList<IModuleDefinition> moduleDefinitionsList;
             // Only modem DSP modules are offered in the palette and used to resolve graph nodes.
-            if (_topologyDesignerController.GetAllModuleDefinitionsForDSPType(DSP_TYPE.DSP_TYPE_MODEM, 
+            if (_topologyDesignerController.GetAllModuleDefinitionsForDSPType(DSP_TYPE.MDSP, 
                                                                     out moduleDefinitionsList))
             {
                 _moduleDefinitionsList = moduleDefinitionsList;
@@ -257,8 +257,8 @@ namespace obviro.mm.avt.ObteRa.DnDDesigners.Version1
             // The direction list offers only these two values.
             _topologyDirections = new List<TOPOLOGY_DIRECTION> ()
                                         {
-                                            TOPOLOGY_DIRECTION.TOPOLOGY_DIRECTION_BOTH,
-                                            TOPOLOGY_DIRECTION.TOPOLOGY_DIRECTION_PLAYBACK
+                                            TOPOLOGY_DIRECTION.TX,
+                                            TOPOLOGY_DIRECTION.RX
                                         };
 
             _saveCommand = new RelayCommand(SaveCommandExecutor);
@@ -541,7 +541,7 @@ namespace obviro.mm.avt.ObteRa.DnDDesigners.Version1
                 if(_isInstanceIdSupported)
                 {
                     ushort instanceId = 0;
-                    if(_selectedTopologyDirection == TOPOLOGY_DIRECTION.TOPOLOGY_DIRECTION_PLAYBACK)
+                    if(_selectedTopologyDirection == TOPOLOGY_DIRECTION.RX)
                     {
                         instanceId = 32768;
                     }
@@ -679,7 +679,7 @@ namespace obviro.mm.avt.ObteRa.DnDDesigners.Version1
 
             // The external area is written to the shared definitions, and every other area to its
             // own area definition.
-            if (_currentAreaType == AREA.EXTERNAL_AREA)
+            if (_currentAreaType == AREA.UNKNOWN)
             {
                 if (!HostFunctionsUtility.UpdateTopologyDefinition(_topologyDesignerController,
                                                                         topologyDefinition))

@@ -34,23 +34,23 @@ namespace obviro.mm.avt.ObteRa.DnDDesigners.Version2
 
                 string moduleDisplayName = modDesc.ModuleName;
                 ModuleSequenceInfo modSeqInfo = topologyDefinition.ModuleSequenceList.FirstOrDefault(item => { return (item.ModuleId == modDesc.ModuleId && item.InstanceId == modDesc.InstanceId); });
-                DSP_TYPE procType = DSP_TYPE.DSP_TYPE_INVALID;
+                DSP_TYPE procType = DSP_TYPE.UNKOWN;
 
                 // ProcId values other than ADSP, MDSP or SDSP leave the type at INVALID. The
                 // module is then kept only when the dictionary has an INVALID key.
                 if (modSeqInfo != null && modSeqInfo.ProcId != null)
                 {
-                    if (modSeqInfo.ProcId == (byte)DSP_TYPE.DSP_TYPE_ADSP)
+                    if (modSeqInfo.ProcId == (byte)DSP_TYPE.ADSP)
                     {
-                        procType = DSP_TYPE.DSP_TYPE_ADSP;
+                        procType = DSP_TYPE.ADSP;
                     }
-                    else if (modSeqInfo.ProcId == (byte)DSP_TYPE.DSP_TYPE_MDSP)
+                    else if (modSeqInfo.ProcId == (byte)DSP_TYPE.MDSP)
                     {
-                        procType = DSP_TYPE.DSP_TYPE_MDSP;
+                        procType = DSP_TYPE.MDSP;
                     }
-                    else if (modSeqInfo.ProcId == (byte)DSP_TYPE.DSP_TYPE_SDSP)
+                    else if (modSeqInfo.ProcId == (byte)DSP_TYPE.SDSP)
                     {
-                        procType = DSP_TYPE.DSP_TYPE_SDSP;
+                        procType = DSP_TYPE.SDSP;
                     }
                 }
 

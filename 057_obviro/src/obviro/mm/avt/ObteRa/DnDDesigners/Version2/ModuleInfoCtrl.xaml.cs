@@ -2,8 +2,6 @@ using System.CodeDom.Compiler;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Markup;
-using obviro.mm.avt.SessionManager;
-using obviro.mm.avt.SessionManager.CameraControl;
 using System.Windows.Threading;
 
 namespace obviro.mm.avt.ObteRa.DnDDesigners.Version2

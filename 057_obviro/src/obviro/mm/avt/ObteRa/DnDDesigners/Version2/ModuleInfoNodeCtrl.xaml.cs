@@ -31,15 +31,15 @@ namespace obviro.mm.avt.ObteRa.DnDDesigners.Version2
             // other types leave it collapsed.
             switch (type)
             {                
-                case ModuleDefinitionNS.VOCODER_MODULE_TYPE.VOCODER_DYNAMIC_MODULE:
+                case ModuleDefinitionNS.VOCODER_MODULE_TYPE.DYNAMIC:
                     imageSrc.Source = m_dynamicEnabledBitmap;
                     imageSrc.Visibility = System.Windows.Visibility.Visible;
                     break;
-                case ModuleDefinitionNS.VOCODER_MODULE_TYPE.VOCODER_VOLUME_BALANCE_MODULE:
+                case ModuleDefinitionNS.VOCODER_MODULE_TYPE.VOLUME:
                     imageSrc.Source = m_volumeEnabledBitmap;
                     imageSrc.Visibility = System.Windows.Visibility.Visible;
                     break;
-                case ModuleDefinitionNS.VOCODER_MODULE_TYPE.VOCODER_TOPOLOGY_MODULE:
+                case ModuleDefinitionNS.VOCODER_MODULE_TYPE.STATIC:
                 default:
                     //Keep the image hidden. Module is neither a dynamic module nor a volume control module.
                     break;

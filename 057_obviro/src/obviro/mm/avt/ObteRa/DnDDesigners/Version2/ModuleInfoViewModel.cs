@@ -8,7 +8,7 @@ using obviro.mm.avt.UtilityLib.ModuleDefinitionNS;
 using obviro.mm.avt.UtilityLib.ParamDefinitionNS;
 using System.Windows;
 using System.Windows.Input;
-using obviro.mm.avt.GenericControls.Utility.MVVM.ViewModel;
+using obviro.mm.avt.Diagnostics.Logging.LogViewControl;
 using obviro.mm.avt.UtilityLib.ConverterUtility;
 
 namespace obviro.mm.avt.ObteRa.DnDDesigners.Version2
@@ -229,7 +229,7 @@ namespace obviro.mm.avt.ObteRa.DnDDesigners.Version2
             // Common is the only type offered and it starts selected, so applying writes COMMON
             // unless the list is replaced through the setter.
             _moduleTypesList = new List<NameModuleTypePair>
-            { new NameModuleTypePair("Common",VOCODER_MODULE_TYPE.COMMON) };
+            { new NameModuleTypePair("Common",VOCODER_MODULE_TYPE.STATIC) };
             _selectedModuleType = _moduleTypesList.First();
             // The initial text comes from the description's instance ID, but refresh and revert
             // read the sequence info's ID.

@@ -11,16 +11,14 @@ using System.Windows.Input;
 using System.Text.RegularExpressions;
 
 using obviro.mm.avt.GenericControls.Utility;
-using obviro.mm.avt.GenericControls.Utility.MVVM.ViewModel;
+using obviro.mm.avt.Diagnostics.Logging.LogViewControl;
 using obviro.mm.avt.UtilityLib.ModuleDefinitionNS;
 using obviro.mm.avt.DragNDropGraphControl.Interfaces;
 using obviro.mm.avt.DragNDropGraphControl.Controls;
-using obviro.mm.avt.DragNDropGraphControl.Attributes;
 using obviro.mm.avt.DragNDropGraphControl.Enums;
 using obviro.mm.avt.UtilityLib.Enums;
 using obviro.mm.avt.UtilityLib.TopologyDefinitionNS;
 using obviro.mm.avt.UtilityLib.ConverterUtility;
-using obviro.mm.avt.UtilityLib.ModuleServicesNS;
 
 namespace obviro.mm.avt.ObteRa.DnDDesigners.Version2
 {
@@ -453,7 +451,7 @@ namespace obviro.mm.avt.ObteRa.DnDDesigners.Version2
             _graphControl.SetGraphData(
                                         new GraphInfo()
                                         {
-                                            DrawMode = LayoutMode.Row,
+                                            DrawMode = LayoutMode.Auto,
                                         });
         }
 

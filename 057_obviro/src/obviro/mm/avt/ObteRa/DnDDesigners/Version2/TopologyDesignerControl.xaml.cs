@@ -283,7 +283,7 @@ namespace obviro.mm.avt.ObteRa.DnDDesigners.Version2
             }
 
             //filter all out topologies
-            if (_selectedFilterAreaType != AREA.NON)
+            if (_selectedFilterAreaType != AREA.UNKNOWN)
             {
                 //filter for areatype
                 IAreaDefinition tempAreaDef = _topologyDesignerCtrlViewModel.FilterAreaInfoViewModels.FirstOrDefault(item => item.AreaType == _selectedFilterAreaType).AreaDefinition;

@@ -7,9 +7,7 @@ using System.Windows.Input;
 using System.Collections.ObjectModel;
 using obviro.mm.avt.DragNDropGraphControl.Controls;
 using obviro.mm.avt.DragNDropGraphControl.Interfaces;
-using obviro.mm.avt.DragNDropGraphControl.ViewModels;
-using obviro.mm.avt.GenericControls.Controls;
-using obviro.mm.avt.GenericControls.Utility.MVVM.ViewModel;
+using obviro.mm.avt.Diagnostics.Logging.LogViewControl;
 using obviro.mm.avt.UtilityLib;
 using obviro.mm.avt.UtilityLib.AreaDefinitionNS;
 using obviro.mm.avt.UtilityLib.Enums;
@@ -346,8 +344,8 @@ namespace obviro.mm.avt.ObteRa.DnDDesigners.Version2
             // when topologies are loaded.
             _topologyDirections = new List<TOPOLOGY_DIRECTION>()
                                       {
-                                          TOPOLOGY_DIRECTION.RX_TX,
-                                          TOPOLOGY_DIRECTION.RX_ONLY
+                                          TOPOLOGY_DIRECTION.TX,
+                                          TOPOLOGY_DIRECTION.RX
                                       };
             _areaInfoViewModelsList = new ObservableCollection<AreaInfoViewModel>();
             _topologyInfoViewModelsList = new ObservableCollection<TopologyInfoViewModel>();
@@ -360,7 +358,7 @@ namespace obviro.mm.avt.ObteRa.DnDDesigners.Version2
                 {
                     // Topologies with DIR_UNKNOWN stay in _topologyDefinitionsList but are not
                     // listed in the view.
-                    if (topologyDefinition.TopologyDirection == TOPOLOGY_DIRECTION.DIR_UNKNOWN)
+                    if (topologyDefinition.TopologyDirection == TOPOLOGY_DIRECTION.UNKNOWN)
                         continue;
 
                     infoViewModel = new TopologyInfoViewModel(topologyDefinition);
@@ -375,7 +373,7 @@ namespace obviro.mm.avt.ObteRa.DnDDesigners.Version2
                 _areaDefinitionsList = areaDefinitions;
                 // The "All Areas" entry is always first, and it is added only when the area
                 // definitions load.
-                _filterAreaInfoViewModels.Add(new AreaInfoViewModel("All Areas", AREA.AREA_ALL, true));
+                _filterAreaInfoViewModels.Add(new AreaInfoViewModel("All Areas", AREA.UNKNOWN, true));
                 foreach (var areaDefinition in areaDefinitions)
                 {
                     _filterAreaInfoViewModels.Add(new AreaInfoViewModel(areaDefinition, true));
@@ -468,7 +466,7 @@ namespace obviro.mm.avt.ObteRa.DnDDesigners.Version2
                 topologyDef.UpdateBlockListSequence(blockListSeq);
             }
 
-            if (areaType != AREA.AREA_UNKNOWN)
+            if (areaType != AREA.UNKNOWN)
             {
                 if (_selectedAreaInfoViewModel != null && _selectedAreaInfoViewModel.AreaType == areaType)
                 {
@@ -621,7 +619,7 @@ namespace obviro.mm.avt.ObteRa.DnDDesigners.Version2
                 return;
             }
 
-            var dspType = DSP_TYPE.DSP_ADSP; // default DSP_ADSP
+            var dspType = DSP_TYPE.ADSP; // default DSP_ADSP
 
             if ((nodeTag.ModuleSeqInfo.ProcId != null))
             {
@@ -871,7 +869,7 @@ namespace obviro.mm.avt.ObteRa.DnDDesigners.Version2
         {
             if (_selectedAreaInfoViewModel != null && OnEditTopologyRequested != null)
             {
-                var areaType = AREA.AREA_UNKNOWN;
+                var areaType = AREA.UNKNOWN;
                 var topologyDefinition = _selectedTopologyInfoViewModel.TopologyDefinition;
                 if (_selectedAreaInfoViewModel != null)
                 {
@@ -883,7 +881,7 @@ namespace obviro.mm.avt.ObteRa.DnDDesigners.Version2
             else if (_selectedAreaInfoViewModel == null && OnEditUnusedTopologyRequested != null)
             {
                 OnEditUnusedTopologyRequested(this,
-                    new TopologyModifiedEventArgs(AREA.AREA_UNKNOWN, _selectedTopologyInfoViewModel.TopologyDefinition));
+                    new TopologyModifiedEventArgs(AREA.UNKNOWN, _selectedTopologyInfoViewModel.TopologyDefinition));
             }
         }
 

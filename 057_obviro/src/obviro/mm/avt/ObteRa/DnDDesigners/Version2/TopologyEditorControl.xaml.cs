@@ -5,7 +5,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 
 using obviro.mm.avt.DragNDropGraphControl.Utility;
-using obviro.mm.avt.DragNDropGraphControl.ViewModel;
 using obviro.mm.avt.UtilityLib.ConverterUtility;
 
 namespace obviro.mm.avt.ObteRa.DnDDesigners.Version2

@@ -14,7 +14,7 @@ using obviro.mm.avt.UtilityLib.TopologyDefinitionNS;
 using System.Windows.Media;
 using System.Windows.Controls;
 using obviro.mm.avt.UtilityLib.ConverterUtility;
-using obviro.mm.avt.GenericControls.Utility.MVVM.ViewModel;
+using obviro.mm.avt.Diagnostics.Logging.LogViewControl;
 using System.Text.RegularExpressions;
 using obviro.mm.avt.UtilityLib.AreaDefinitionNS;
 
@@ -346,8 +346,8 @@ namespace obviro.mm.avt.ObteRa.DnDDesigners.Version2
 
             _topologyDirections = new List<TOPOLOGY_DIRECTION>()
             {
-                TOPOLOGY_DIRECTION.TOPOLOGY_DIRECTION_RX,                
-                TOPOLOGY_DIRECTION.TOPOLOGY_DIRECTION_TX
+                TOPOLOGY_DIRECTION.RX,                
+                TOPOLOGY_DIRECTION.TX
             };
 
             _saveCommand = new RelayCommand(SaveCommandExecutor);
@@ -633,7 +633,7 @@ namespace obviro.mm.avt.ObteRa.DnDDesigners.Version2
                 if (_isInstanceIdSupported == true)
                 {
                     ushort instanceId = 0;
-                    if (this._selectedTopologyDirection == TOPOLOGY_DIRECTION.TOPOLOGY_DIRECTION_TX)
+                    if (this._selectedTopologyDirection == TOPOLOGY_DIRECTION.TX)
                     {
                         // The first copy of a module in a TX topology starts its instance ids at
                         // 0x8000. In RX it starts at 0.

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using obviro.mm.avt.ObteRa.Designers.UtilityNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataProcessor;
 
 

@@ -105,7 +105,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS
             if (txDevProp != null)
             {
                 VoiceTopology txTopo = txDevProp.GetVoiceTopology();
-                m_definitionManager.GetTopologyDefinition(AREA.TX, txTopo.TopologyId, out txTopoDef);
+                m_definitionManager.GetTopologyDefinition(AREA.VOICE_COPP_TX, txTopo.TopologyId, out txTopoDef);
             }
             else
             {
@@ -117,7 +117,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS
             if (rxDevProp != null)
             {
                 VoiceTopology rxTopo = rxDevProp.GetVoiceTopology();
-                m_definitionManager.GetTopologyDefinition(AREA.RX, rxTopo.TopologyId, out rxTopoDef);
+                m_definitionManager.GetTopologyDefinition(AREA.VOICE_COPP_RX, rxTopo.TopologyId, out rxTopoDef);
             }
 
             if (txTopoDef == null)

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
-using obviro.mm.avt.UtilityLib.Interfaces;
 using obviro.mm.avt.UtilityLib.ModuleDefinitionNS;
 
 namespace obviro.mm.avt.ObteRa.Designers.DeviceDesigners.GlobalTableConfiguration.ViewModels

@@ -4,11 +4,10 @@ using System.Linq;
 using System.Collections.ObjectModel;
 using System.Windows.Controls;
 using System.Windows;
-using obviro.mm.avt.GenericControls.Utility.MVVM.ViewModel;
+using obviro.mm.avt.Diagnostics.Logging.LogViewControl;
 using System.Windows.Input;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS;
-using dgColorPalette = DragNDropGraphControl.ColorPaletteConstants;
 using obviro.mm.avt.ObteRa.Designers.DeviceDesigners.WHSDeviceDesignerNS.View;
 
 namespace obviro.mm.avt.ObteRa.Designers.DeviceDesigners.WHSDeviceDesignerNS.ViewModel
@@ -90,7 +89,7 @@ namespace obviro.mm.avt.ObteRa.Designers.DeviceDesigners.WHSDeviceDesignerNS.Vie
                 // Only global-table files feed the list. If several global-table entries exist,
                 // their modules are appended one after another, so a module id can appear twice.
                 // If there are none, the list stays empty.
-                if (acdbFileInfo.FileType == FILE_CATEGORY.GLOBAL_TABLE)
+                if (acdbFileInfo.FileType == FILE_CATEGORY.GLOBAL)
                 {
                     IList<uint> modulesPresentInGlobalTable = acdbFileToDeviceDesignerDataMap[acdbFileInfo].ModulesPresentInGlobalTable;
                     foreach (var availableModule in acdbFileToDeviceDesignerDataMap[acdbFileInfo].AvailableModulesList)

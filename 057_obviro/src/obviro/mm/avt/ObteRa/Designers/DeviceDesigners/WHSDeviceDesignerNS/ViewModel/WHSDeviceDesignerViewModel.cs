@@ -9,7 +9,7 @@ using com.obviro.mm.avt.qact.QACTSessionManagerNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataProcessor;
 using obviro.mm.avt.Diagnostics.Logging;
-using obviro.mm.avt.GenericControls.Utility.MVVM.ViewModel;
+using obviro.mm.avt.Diagnostics.Logging.LogViewControl;
 using obviro.mm.avt.ObteRa.Designers.DeviceDesigners.WHSDeviceDesignerNS.View;
 using obviro.mm.avt.UtilityLib.ConverterUtility;
 using obviro.mm.avt.UtilityLib.ModuleDefinitionNS;
@@ -864,7 +864,7 @@ namespace obviro.mm.avt.ObteRa.Designers.DeviceDesigners.WHSDeviceDesignerNS.Vie
                 {
                     _designerControl.ShowWarningMessage("Unable to Delete DevicePairInfo from ViewModel for Device Id = " + ConverterUtils.ConvertIDUInt32ToStr(SelectedDevicePropertiesViewModel.DeviceId));
                 }
-                _logger.Log(LogMsgTypes.Info, WHS_DEVICE_DESIGNER_LOG_TAG, "Deleted Device with Name = " + SelectedDevicePropertiesViewModel.DeviceName + "  Id = " + SelectedDevicePropertiesViewModel.DeviceIdStr,
+                _logger.Log(LogMsgTypes.Information, WHS_DEVICE_DESIGNER_LOG_TAG, "Deleted Device with Name = " + SelectedDevicePropertiesViewModel.DeviceName + "  Id = " + SelectedDevicePropertiesViewModel.DeviceIdStr,
                         _logger.MainLogControlId);
                 _devicePropertiesViewModelsList.Remove(SelectedDevicePropertiesViewModel);
 
@@ -888,7 +888,7 @@ namespace obviro.mm.avt.ObteRa.Designers.DeviceDesigners.WHSDeviceDesignerNS.Vie
         {
             foreach (IACDBFileInfo acdbFileInfo in acdbFileToDeviceDesignerDataMap.Keys)
             {
-                if (acdbFileInfo.FileType == FILE_CATEGORY.ADIE_FM_FILE)
+                if (acdbFileInfo.FileType == FILE_CATEGORY.CODEC)
                 {
                     _deviceDesignerData = acdbFileToDeviceDesignerDataMap[acdbFileInfo];
                     _deviceDesignerData.GetAnyDefinition("DEV_DIRECTION_LIST", out _deviceDirectionsListNode);

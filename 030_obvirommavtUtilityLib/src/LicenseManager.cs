@@ -1,4 +1,4 @@
-namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
+namespace obviro.mm.avt.UtilityLib
 {
     /// <summary>
     /// Licence check of the calibration modules: only a whitelisted module may be shown, edited,

@@ -1,0 +1,80 @@
+using System.Collections.ObjectModel;
+using System.ComponentModel;
+
+namespace obviro.mm.avt.GenericControls.PanelView.ViewModels
+{
+    /// <summary>
+    /// Base class of an indices panel: the list of indices (each with its entries) that the panel
+    /// shows, in display order.
+    /// </summary>
+    public class BaseIndicePanelViewModel : INotifyPropertyChanged
+    {
+        /// <summary>
+        /// Underlying indice list, filled by the subclasses
+        /// </summary>
+        protected ObservableCollection<IIndiceViewModel> m_indiceViewModelsList;
+
+        /// <summary>
+        /// Read-only view of the indice list, for data binding
+        /// </summary>
+        private ReadOnlyObservableCollection<IIndiceViewModel> m_readOnlyIndiceViewModelsList;
+
+        #region protected methods
+
+        /// <summary>
+        /// Method to be called by the subclasses whenever a property value has been changed
+        /// </summary>
+        /// <param name="propertyName">property name where it was changed</param>
+        protected virtual void RaisePropertyChanged(string propertyName)
+        {
+            if (PropertyChanged != null)
+                PropertyChanged(this, new PropertyChangedEventArgs(propertyName));
+        }
+
+        /// <summary>
+        /// Constructor
+        /// </summary>
+        protected BaseIndicePanelViewModel()
+        {
+            m_indiceViewModelsList = new ObservableCollection<IIndiceViewModel>();
+            m_readOnlyIndiceViewModelsList = new ReadOnlyObservableCollection<IIndiceViewModel>(m_indiceViewModelsList);
+        }
+
+        #endregion
+        #region public properties
+
+        /// <summary>
+        /// Indices shown by the panel
+        /// </summary>
+        public virtual ReadOnlyObservableCollection<IIndiceViewModel> IndiceViewModelsList
+        {
+            get { return m_readOnlyIndiceViewModelsList; }
+        }
+
+        #endregion
+        #region public methods
+
+        /// <summary>
+        /// Appends an indice to the panel
+        /// </summary>
+        public virtual void AddIndice(IIndiceViewModel indiceViewModel)
+        {
+            m_indiceViewModelsList.Add(indiceViewModel);
+        }
+
+        /// <summary>
+        /// Removes every indice from the panel
+        /// </summary>
+        public virtual void ClearIndices()
+        {
+            m_indiceViewModelsList.Clear();
+        }
+
+        #endregion
+
+        #region Property Changed event
+
+        public event PropertyChangedEventHandler PropertyChanged;
+        #endregion
+    }
+}
