@@ -10,6 +10,7 @@ namespace ResourcesLibrary
         RX,
         TX,
         BOTH,
-        AUXPGA
+        AUXPGA,
+        LOW_POWER
     }
 }

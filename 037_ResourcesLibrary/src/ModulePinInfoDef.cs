@@ -6,7 +6,9 @@ namespace ResourcesLibrary
     public enum MODULE_TYPE_PIN_INFO
     {
         STATIC=0,
-        DYNAMIC
+        DYNAMIC,
+        BALANCED,
+        UNBALANCED
     }
 
     public class ModulePinInfoDef

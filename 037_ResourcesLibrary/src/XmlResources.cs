@@ -678,5 +678,6 @@ namespace ResourcesLibrary
         Both,
         Tx,
         Rx,
+        INVALID,
     }
 }

@@ -15,6 +15,7 @@ using System.IO;
 using obviro.mm.avt.UtilityLib;
 using obviro.mm.avt.UtilityLib.Enums;
 using obviro.mm.avt.UtilityLib.TopologyDefinitionNS;
+using ACDB_TABLE_ID = com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBConstants.ACDB_TABLE_ID;
 
 namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
 {

@@ -278,7 +278,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                     {
                         // A type is handled unless its direction is RX on an RX device or TX on a
                         // TX device. AUDIO types are always handled.
-                        if (appTypeInfo.Direction == ResourcesLibrary.APPTYPEDIRECTION.AUDIO || ((appTypeInfo.Direction != ResourcesLibrary.APPTYPEDIRECTION.Rx || updatedDeviceProperties.GetDirection() != ResourcesLibrary.DIRECTION.RX) && (appTypeInfo.Direction != ResourcesLibrary.APPTYPEDIRECTION.Tx || updatedDeviceProperties.GetDirection() != ResourcesLibrary.DIRECTION.TX)))
+                        if (appTypeInfo.Direction == ResourcesLibrary.APPTYPEDIRECTION.Both || ((appTypeInfo.Direction != ResourcesLibrary.APPTYPEDIRECTION.Rx || updatedDeviceProperties.GetDirection() != ResourcesLibrary.DIRECTION.RX) && (appTypeInfo.Direction != ResourcesLibrary.APPTYPEDIRECTION.Tx || updatedDeviceProperties.GetDirection() != ResourcesLibrary.DIRECTION.TX)))
                         {
                             // A new type takes the topology of its reference type when one is
                             // mapped; otherwise it uses this fixed topology.
@@ -294,7 +294,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                     List<ACDBFileManagerNS.SecondaryIndices> secondaryIndices;
                     foreach (QSM_Interfaces.ACDBDataProcessor.AppTypeInfo appTypeInfo in removedAppTypes)
                     {
-                        if (appTypeInfo.Direction == ResourcesLibrary.APPTYPEDIRECTION.AUDIO || ((appTypeInfo.Direction != ResourcesLibrary.APPTYPEDIRECTION.Rx || updatedDeviceProperties.GetDirection() != ResourcesLibrary.DIRECTION.RX) && (appTypeInfo.Direction != ResourcesLibrary.APPTYPEDIRECTION.Tx || updatedDeviceProperties.GetDirection() != ResourcesLibrary.DIRECTION.TX)))
+                        if (appTypeInfo.Direction == ResourcesLibrary.APPTYPEDIRECTION.Both || ((appTypeInfo.Direction != ResourcesLibrary.APPTYPEDIRECTION.Rx || updatedDeviceProperties.GetDirection() != ResourcesLibrary.DIRECTION.RX) && (appTypeInfo.Direction != ResourcesLibrary.APPTYPEDIRECTION.Tx || updatedDeviceProperties.GetDirection() != ResourcesLibrary.DIRECTION.TX)))
                         {
                             secondaryIndices = null;
                             acdbFileManager.GetSecondaryIndicesList(tableID, primaryIndices, out secondaryIndices);

@@ -99,7 +99,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                             return result;
                         }
                         //call SetCalData
-                        result.Code = globalDataACDB.SetCalData(TABLE_INDEX.MODULE_PARAM_UNICAST_DATA_TYPE, pi, si, value, true);
+                        result.Code = globalDataACDB.SetCalData(ResourcesLibrary.ACDBCalTableIds.GLOBAL_TBL_ID, pi, si, value, true);
                         if (result.Code != QSM_RESULT.SUCCESS)
                         {
                             return result;
@@ -116,7 +116,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                         PrimaryIndices pi = new PrimaryIndices(moduleIds);
                         SecondaryIndices si = new SecondaryIndices(paramIds);
                         //call RemoveCalData
-                        result.Code = globalDataACDB.RemoveCalData(TABLE_INDEX.MODULE_PARAM_UNICAST_DATA_TYPE, pi, si);
+                        result.Code = globalDataACDB.RemoveCalData(ResourcesLibrary.ACDBCalTableIds.GLOBAL_TBL_ID, pi, si);
 
                         if (result.Code != QSM_RESULT.SUCCESS)
                         {

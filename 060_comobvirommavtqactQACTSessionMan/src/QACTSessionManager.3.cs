@@ -694,7 +694,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
             status = false;
             XmlNode base_node;
             m_definitionsManager.GetGlobalPropertiesDefinition(out base_node);
-            status = (base_node.SelectSingleNode(XML_CONSTANTS.OBVIRO_AMDB_TAG_NAME) != null);
+            status = (base_node.SelectSingleNode(global::obviro.mm.avt.UtilityLib.Tokens.XML_ACDB_AMDB_SUPPORT) != null);
             result.LogSuccess("IsAMDBSupported: " + status);
             return result;
         }

@@ -72,7 +72,7 @@ namespace obviro.mm.avt.CodecPlugin
         public virtual CPResult GetDefinitionsFromSession(out IList<IModuleDefinition> moduleList, out IList<IParamDefinition> paramList)
         {
             paramList = null;
-            if (!_cPHost.cphWdspTuningHandle.GetDefinitionsFromSession(DSP_TYPE.DSP_TYPE_QDSP6, out moduleList))
+            if (!_cPHost.cphWdspTuningHandle.GetDefinitionsFromSession(DSP_TYPE.WDSP, out moduleList))
             {
                 return new CPResult(CPResult.RESULT_TYPE.ERROR,
                     CPResult.ERROR_CODE.UNKNOWN,

@@ -106,7 +106,7 @@ namespace obviro.mm.avt.OBPM_Controls.KymeraUserControl
             }
             catch (Exception ex)
             {
-                Diagnostics.Logging.Logger.Instance.Log(Diagnostics.Logging.LogMsgTypes.debug, "KymeraUserCtl:ConfigUtilityFun", "Exception during GetRangeListElements " + ex.ToString());
+                Diagnostics.Logging.Logger.Instance.Log(Diagnostics.Logging.LogMsgTypes.Information, "KymeraUserCtl:ConfigUtilityFun", "Exception during GetRangeListElements " + ex.ToString());
             }
         }
 
@@ -151,7 +151,7 @@ namespace obviro.mm.avt.OBPM_Controls.KymeraUserControl
             }
             catch (Exception ex)
             {
-                Diagnostics.Logging.Logger.Instance.Log(Diagnostics.Logging.LogMsgTypes.debug, "KymeraUserCtl:ConfigUtilityFun", "Exception during Enable/disable group item in calibration view " + ex.ToString());
+                Diagnostics.Logging.Logger.Instance.Log(Diagnostics.Logging.LogMsgTypes.Information, "KymeraUserCtl:ConfigUtilityFun", "Exception during Enable/disable group item in calibration view " + ex.ToString());
             }            
         }        
     }

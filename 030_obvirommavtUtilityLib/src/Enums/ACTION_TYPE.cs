@@ -8,6 +8,10 @@ namespace obviro.mm.avt.UtilityLib.Enums
         UNKNOWN=0,
         ADD, 
         DELETE=2,
-        UPDATE=3
+        UPDATE=3,
+        OVERWRITE=4,
+        REFRESHED=5,
+        ACTION_BIT_AREA_SET=6,
+        ACTION_BIT_AREA_CLEAR=7
     }
 }

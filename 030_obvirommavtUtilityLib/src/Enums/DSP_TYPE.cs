@@ -13,5 +13,17 @@ namespace obviro.mm.avt.UtilityLib.Enums
         WDSP = 5,
         WHS = 6,
         KYMERA = 7,
+        // Processor kinds named by the session manager (060).
+        LPASS_0 = 8,
+        LPASS_1 = 9,
+        OpenDSP = 10,
+        RV = 11,
+        VV = 12,
+        APPS_PROCESSOR = 13,
+        WINDOWS_PROCESSOR = 14,
+        SW = 15,
+        TALVAVAN = 16,
+        COMMON = 17,
+        DSP_MODULE_DEFINITION = 18,
     }
 }

@@ -120,5 +120,7 @@ namespace obviro.mm.avt.UtilityLib.ModuleDefinitionNS
         STATISTIC_NAME,
         PORT_ID,
         PORT_NAME,
+        MERGED,
+        MERGED_VERSION_CHANGED,
     }
 }

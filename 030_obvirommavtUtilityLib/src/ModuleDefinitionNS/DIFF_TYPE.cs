@@ -10,5 +10,6 @@ namespace obviro.mm.avt.UtilityLib.ModuleDefinitionNS
         NEW = 1,
         DIFFERENT = 2,
         NOT_FOUND = 3,
+        REPLACE = 4,
     }
 }

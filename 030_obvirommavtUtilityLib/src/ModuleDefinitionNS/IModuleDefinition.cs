@@ -18,7 +18,22 @@ namespace obviro.mm.avt.UtilityLib.ModuleDefinitionNS
         RTM = 3,
         CALIBRATION_AND_RTC = 4,
         RTC_READONLY = 5,
-        CALIBRATION_AND_RTC_READONLY = 6
+        CALIBRATION_AND_RTC_READONLY = 6,
+        // Policies named by the session manager (060), numbered after the ones above.
+        READ_WRITE = 7,
+        READ_ONLY = 8,
+        WRITE_ONLY = 9,
+        INIT = 10,
+        VARY_INIT = 11,
+        SET_TO_DEFAULTS = 12,
+        READ_ONLY_DEFAULTS = 13,
+        EXPOSE_FOR_STATIC_TUNING = 14,
+        EXPOSE_NEW_FOR_STATIC_TUNING = 15,
+        EXPOSE_FOR_REAL_TIME_TUNING = 16,
+        EXPOSE_NEW_FOR_REAL_TIME_TUNING = 17,
+        HIDE_FROM_TOOL = 18,
+        HIDE_FROM_TOOL_FOR_REAL_TIME_TUNING = 19,
+        NOT_CONFIGURED = 20
     }
 
     /// <summary>
@@ -37,7 +52,20 @@ namespace obviro.mm.avt.UtilityLib.ModuleDefinitionNS
         UNKNOWN = 0,
         STATIC = 1,
         DYNAMIC = 2,
-        VOLUME = 3
+        VOLUME = 3,
+        // Vocoder module kinds named by the session manager (060).
+        TX = 4,
+        NB = 5,
+        WB = 6,
+        SW = 7,
+        SW_DYNAMIC = 8,
+        RX_RATE_MATCH = 9,
+        NEUTRAL = 10,
+        POST_PROC = 11,
+        VOCODER = 12,
+        VOICE = 13,
+        VOICE_RX_PATH = 14,
+        VOCODER_MODULE_ANY = 15
     }
 
     /// <summary>

@@ -7,6 +7,7 @@ namespace obviro.mm.avt.UtilityLib.ModuleDefinitionNS
     {
         STATIC=0,
         DYNAMIC=1,
+        BALANCED=2,
     }
 
     /// <summary>

@@ -160,7 +160,7 @@ namespace OBPMLib
             }
 
             // Stopped on both outcomes so the OPEN_FILE timing is always closed.
-            PerformanceProfiler.Instance.Stop(ACTION.OPEN_FILE);
+            PerformanceProfiler.Instance.Stop(ACTION.OpenFile);
         }
 
         public override void Close()

@@ -284,7 +284,7 @@ namespace QACTLib
             m_mainForm.SessionIsClosed += new Action(m_mainForm_SessionIsClosed);
             m_mainForm.ViewQuickTipWindowEvent += new Action(m_mainForm_ViewQuickTipWindowEvent);
             m_mainForm.SetStatusEvent += new Action<string>(m_mainForm_SetStatusEvent);
-            m_mainForm.MaximizeWindowEvent += new QACT.QACTView.MaximizeWindowDelegate(m_mainForm_MaximizeWindowEvent);
+            m_mainForm.MaximizeWindowEvent += new MaximizeWindowDelegate(m_mainForm_MaximizeWindowEvent);
             m_mainForm.MinimizeWindowEvent += MinimizeWindowEventHandler;
             m_mainForm.MouseMovementEvent += new Action(m_mainForm_MouseMoveEvent);
         }

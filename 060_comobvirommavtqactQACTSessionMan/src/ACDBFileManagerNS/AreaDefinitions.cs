@@ -7,6 +7,7 @@ using obviro.mm.avt.UtilityLib;
 using obviro.mm.avt.UtilityLib.AreaDefinitionNS;
 using obviro.mm.avt.UtilityLib.ConverterUtility;
 using obviro.mm.avt.UtilityLib.Enums;
+using Enums = obviro.mm.avt.UtilityLib.Enums;
 using System.Xml.Linq;
 
 namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS

@@ -349,7 +349,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
             }
             IList<uint> paramIdList = null;
             // Query the plugin manager first
-            this.PluginManager.GetModuleDefinition(CALIBRATION_MODE.PLAYBACK, ID, version.Value, out paramIdList);
+            this.PluginManager.GetModuleDefinition(CALIBRATION_MODE.CM_RTCRTM, ID, version.Value, out paramIdList);
             // A non-null plugin answer wins even if it is an empty list. The XML context is
             // consulted only when the plugin returns null.
             if (paramIdList != null)
@@ -359,7 +359,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
             else
             {
                 // If not supported by the plugin manager, find them in XML
-                QSM_RESULT result = m_XMLPredefContextMap.GetPIDListForANewAddedADSPModule(CALIBRATION_MODE.PLAYBACK, ID, out pIDList);
+                QSM_RESULT result = m_XMLPredefContextMap.GetPIDListForANewAddedADSPModule(CALIBRATION_MODE.CM_RTCRTM, ID, out pIDList);
                 // Any other XML result leaves the code as initialised by new QSMResult().
                 if (result == QSM_RESULT.INFO_NO_DATAVIEW_FOR_A_MODULE)
                     qsmResult.Code = QSM_RESULT.INFO_NO_DATAVIEW_FOR_A_MODULE;

@@ -97,7 +97,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                     instanceList.AddRange(from item in topologyDef.ModuleList
                                           where
                                               (item.ModuleId == mID && (item.VocoderModuleType == VOCODER_MODULE_TYPE.SW || item.VocoderModuleType == VOCODER_MODULE_TYPE.SW_DYNAMIC))
-                                          select item.InstanceId.Value);
+                                          select (uint)item.InstanceId.Value);
                 }
                 else
                 {
@@ -105,7 +105,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                                           where
                                               (item.ModuleId == mID &&
                                                (item.VocoderModuleType == VOCODER_MODULE_TYPE.POST_PROC || item.VocoderModuleType == VOCODER_MODULE_TYPE.SW_DYNAMIC))
-                                          select item.InstanceId.Value);
+                                          select (uint)item.InstanceId.Value);
                 }
             }
             return result.Code;

@@ -53,7 +53,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                 {
                     QSMResult res = new QSMResult();
                     IList<uint> supportedPIDs = null;
-                    res = m_pluginManager.GetModuleDefinition(CALIBRATION_MODE.OpenDSP, blockDef.ID, blockDef.version, out supportedPIDs);
+                    res = m_pluginManager.GetModuleDefinition(CALIBRATION_MODE.CM_RTCRTM, blockDef.ID, blockDef.version, out supportedPIDs);
                     if (res.Code == QSM_RESULT.SUCCESS)
                     {
                         XmlElement dataView = retDef.CreateElement(XMLDefinitionSpecifications.DataView_NODE);
@@ -701,7 +701,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                                 else if (m_ADSPMIDBlockDefMap.TryGetValue(moduleID, out blkDef))
                                 {
                                     IList<uint> supportedPIDList;
-                                    QSMResult res = m_pluginManager.GetModuleDefinition(CALIBRATION_MODE.OpenDSP,
+                                    QSMResult res = m_pluginManager.GetModuleDefinition(CALIBRATION_MODE.CM_RTCRTM,
                                         moduleID, blkDef.version, out supportedPIDList);
                                     if (res.Code == QSM_RESULT.SUCCESS)
                                     {

@@ -158,7 +158,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
 
             foreach (IParamDefinition interfaceDef in moduleDef.ParamDefinitions)
             {
-                if (mode == FPHost.CALIBRATION_MODE.OFF_TARGET_STUB)
+                if (mode == FPHost.CALIBRATION_MODE.CM_OFFLINE)
                 {
                     if ((interfaceDef.ToolPolicy == TOOL_POLICY.CALIBRATION_AND_RTC ||
                         interfaceDef.ToolPolicy == TOOL_POLICY.READ_ONLY ||
@@ -228,7 +228,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                 pidList = new List<uint>();
                 foreach (IParamDefinition interfaceDef in module.ParamDefinitions)
                 {
-                    if (mode == FPHost.CALIBRATION_MODE.OFF_TARGET_STUB)
+                    if (mode == FPHost.CALIBRATION_MODE.CM_OFFLINE)
                     {
                         if ((interfaceDef.ToolPolicy == TOOL_POLICY.CALIBRATION_AND_RTC ||
                             interfaceDef.ToolPolicy == TOOL_POLICY.READ_ONLY ||

@@ -198,7 +198,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                         IParamDefinition paramInCommonList = commonParams[paramDef.ParamId];
                         DIFF_CODE code = paramDef.CompareTo(paramInCommonList);
                         // Any diff code means do not add this to the list.
-                        if (code != DIFF_CODE.SUCCESS)
+                        if (code != DIFF_CODE.SAME)
                         {
                             // The id is recorded here so the else branch below cannot re-add it
                             // from a later module.

@@ -175,12 +175,12 @@ namespace obviro.mm.avt.CodecPlugin.RealtimeTuning
                     // A file with only blank lines counts as a failure.
                     if (registerDataList.Count > 0)
                     {
-                        _logger.Log(LogMsgTypes.ConsoleMessage, ADIE_RTC_TAG, "Importing Register snapshot from file: " + fileName, "MainLogControl");
+                        _logger.Log(LogMsgTypes.Information, ADIE_RTC_TAG, "Importing Register snapshot from file: " + fileName, "MainLogControl");
                         // False means at least one page's batch write failed. Pages handled before
                         // it may already have been written.
                         if (m_codecRegistersViewModel.ImportRegisterSnapshot(registerDataList))
                         {
-                            _logger.Log(LogMsgTypes.ConsoleMessage, ADIE_RTC_TAG, "Import success!!" + fileName, "MainLogControl");
+                            _logger.Log(LogMsgTypes.Information, ADIE_RTC_TAG, "Import success!!" + fileName, "MainLogControl");
                         }
                         else
                         {
@@ -195,7 +195,7 @@ namespace obviro.mm.avt.CodecPlugin.RealtimeTuning
             }
             catch (Exception e)
             {
-                _logger.Log(LogMsgTypes.Exception, ADIE_RTC_TAG, e.Message);
+                _logger.Log(LogMsgTypes.Error, ADIE_RTC_TAG, e.Message);
                 MessageBox.Show("Import failed!! Please refer to log window for details", "Import Register Snapshot");
             }
             finally
@@ -236,11 +236,11 @@ namespace obviro.mm.avt.CodecPlugin.RealtimeTuning
                  {
                      m_codecRegistersViewModel.ExportRegisterSnapshot(ref sb);
                      sw.WriteLine(sb.ToString());
-                     _logger.Log(LogMsgTypes.ConsoleMessage, ADIE_RTC_TAG, "Exported Register snapshot to file: " + fileName, "MainLogControl");
+                     _logger.Log(LogMsgTypes.Information, ADIE_RTC_TAG, "Exported Register snapshot to file: " + fileName, "MainLogControl");
                  }
                  catch (Exception e)
                  {
-                     _logger.Log(LogMsgTypes.Exception, ADIE_RTC_TAG, e.Message, "MainLogControl");
+                     _logger.Log(LogMsgTypes.Error, ADIE_RTC_TAG, e.Message, "MainLogControl");
                      MessageBox.Show("Export failed!! Please refer to log window for details", "Export Register Snapshot");
                  }
                  finally

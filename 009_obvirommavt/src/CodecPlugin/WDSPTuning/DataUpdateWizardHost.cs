@@ -71,7 +71,7 @@ namespace obviro.mm.avt.CodecPlugin.WDSPTuning
 
                 foreach (var module in moduleList)
                 {
-                     status = m_iCPH.cphWdspTuningHandle.SetUpdatedModuleInfo(DSP_TYPE.DSP_TYPE_QDSP6,
+                     status = m_iCPH.cphWdspTuningHandle.SetUpdatedModuleInfo(DSP_TYPE.WDSP,
                         ACTION_TYPE.UPDATE, module);
                     if (!status)
                     {
@@ -110,7 +110,7 @@ namespace obviro.mm.avt.CodecPlugin.WDSPTuning
                     }
 
                     // Delete modules from all the lists
-                    status = m_iCPH.cphWdspTuningHandle.SetUpdatedModuleInfo(DSP_TYPE.DSP_TYPE_QDSP6,
+                    status = m_iCPH.cphWdspTuningHandle.SetUpdatedModuleInfo(DSP_TYPE.WDSP,
                         ACTION_TYPE.DELETE, module);
                     if (!status)
                     {
@@ -124,11 +124,11 @@ namespace obviro.mm.avt.CodecPlugin.WDSPTuning
                     }
                 }
             }
-            if (actionTypeToModuleListMap.ContainsKey(ACTION_TYPE.NEW))
+            if (actionTypeToModuleListMap.ContainsKey(ACTION_TYPE.ADD))
             {
-                resultSummary.Add(ACTION_TYPE.NEW, new Dictionary<IModuleDefinition, bool>());
+                resultSummary.Add(ACTION_TYPE.ADD, new Dictionary<IModuleDefinition, bool>());
 
-                moduleList = actionTypeToModuleListMap[ACTION_TYPE.NEW];
+                moduleList = actionTypeToModuleListMap[ACTION_TYPE.ADD];
 
                 foreach (var module in moduleList)
                 {
@@ -141,17 +141,17 @@ namespace obviro.mm.avt.CodecPlugin.WDSPTuning
                         return result;
                     }
 
-                    status = m_iCPH.cphWdspTuningHandle.SetUpdatedModuleInfo(DSP_TYPE.DSP_TYPE_QDSP6,
-                        ACTION_TYPE.NEW, module);
+                    status = m_iCPH.cphWdspTuningHandle.SetUpdatedModuleInfo(DSP_TYPE.WDSP,
+                        ACTION_TYPE.ADD, module);
                     if (!status)
                     {
-                        resultSummary[ACTION_TYPE.NEW].Add(module, false);
+                        resultSummary[ACTION_TYPE.ADD].Add(module, false);
                         result.SetResult(CPResult.RESULT_TYPE.ERROR, CPResult.ERROR_CODE.INVALID_PAYLOAD,
                             "Unable to update module ID:" + module.ModuleId);
                     }
                     else
                     {
-                        resultSummary[ACTION_TYPE.NEW].Add(module, true);
+                        resultSummary[ACTION_TYPE.ADD].Add(module, true);
                     }
 
                 }
@@ -184,7 +184,7 @@ namespace obviro.mm.avt.CodecPlugin.WDSPTuning
 
             // get base module definition
             bool status =
-                m_iCPH.cphWdspTuningHandle.GetDefinitionsFromSession(DSP_TYPE.DSP_TYPE_QDSP6,
+                m_iCPH.cphWdspTuningHandle.GetDefinitionsFromSession(DSP_TYPE.WDSP,
                     out currentModuleDefinitionsList);
 
             if (!status)
@@ -206,12 +206,12 @@ namespace obviro.mm.avt.CodecPlugin.WDSPTuning
 
             Dictionary<IParamDescription, DIFF_TYPE> paramDifferences = null;
 
-            DIFF_CODE diffCode = toBeUpdatedModule.CompareModuleDescription(DSP_TYPE.DSP_TYPE_QDSP6, oldModule);
+            DIFF_CODE diffCode = toBeUpdatedModule.CompareModuleDescription(DSP_TYPE.WDSP, oldModule);
 
             // CompareModuleDescription reports one difference at a time. Each case must clear that
             // difference on oldModule, or the loop never ends, because the compare below repeats
             // until NO_DIFFERENCE.
-            while (diffCode != DIFF_CODE.NO_DIFFERENCE)
+            while (diffCode != DIFF_CODE.SAME)
             {
                 switch (diffCode)
                 {
@@ -233,7 +233,7 @@ namespace obviro.mm.avt.CodecPlugin.WDSPTuning
 
                             break;
                         }
-                    case DIFF_CODE.MODULE_DISPLAY_NAME:
+                    case DIFF_CODE.MODULE_DISPLAYNAME:
                         {
                             oldModule.SetModuleDisplayName(toBeUpdatedModule.ModuleDisplayName);
 
@@ -245,7 +245,7 @@ namespace obviro.mm.avt.CodecPlugin.WDSPTuning
        
                             break;
                         }
-                    case DIFF_CODE.MODULE_INFO_PIN_TYPE:
+                    case DIFF_CODE.MODULE_INFO_PINTYPE:
                         {
                             oldModule.ModuleInfo.PinInfo.SetPinType(toBeUpdatedModule.ModuleInfo.PinInfo.PinType);
                             break;
@@ -272,7 +272,7 @@ namespace obviro.mm.avt.CodecPlugin.WDSPTuning
                             break;
                         }
 
-                    case DIFF_CODE.MODULE_INFO_PID_FWK:
+                    case DIFF_CODE.MODULE_INFO_PIDFWK:
                         {
                             oldModule.ModuleInfo.SetPidFwk(toBeUpdatedModule.ModuleInfo.PidFwk);
                             break;
@@ -280,7 +280,7 @@ namespace obviro.mm.avt.CodecPlugin.WDSPTuning
 
                     // UpdateWDSPModuleInfoPins changes oldModule's pin object in place, which is
                     // what makes the next compare move on.
-                    case DIFF_CODE.MODULE_INFO_FIELDS_INPUT_PINS:
+                    case DIFF_CODE.MODULE_INFO_INPUTPINS:
                         {
                             result = UpdateWDSPModuleInfoPins(toBeUpdatedModule.ModuleInfo.PinInfo.InputPins,
                                 oldModule.ModuleInfo.PinInfo.InputPins);
@@ -290,7 +290,7 @@ namespace obviro.mm.avt.CodecPlugin.WDSPTuning
                             }
                             break;
                         }
-                    case DIFF_CODE.MODULE_INFO_FIELDS_OUTPUT_PINS:
+                    case DIFF_CODE.MODULE_INFO_OUTPUTPINS:
                         {
                             result = UpdateWDSPModuleInfoPins(toBeUpdatedModule.ModuleInfo.PinInfo.OutputPins,
                                 oldModule.ModuleInfo.PinInfo.OutputPins);
@@ -311,16 +311,16 @@ namespace obviro.mm.avt.CodecPlugin.WDSPTuning
                 }
 
                 // Re-calculate differences for finer differences
-                diffCode = toBeUpdatedModule.CompareModuleDescription(DSP_TYPE.DSP_TYPE_QDSP6, oldModule);
+                diffCode = toBeUpdatedModule.CompareModuleDescription(DSP_TYPE.WDSP, oldModule);
             }
 
             // once module descriptor is updated find out if any params have changed.
-            diffCode = oldModule.CompareTo(DSP_TYPE.DSP_TYPE_QDSP6, toBeUpdatedModule, ref paramDifferences);
+            diffCode = oldModule.CompareTo(DSP_TYPE.WDSP, toBeUpdatedModule, ref paramDifferences);
 
             // CompareTo is called on oldModule, so NEW and DELETED are taken relative to the
             // session's definition. The keys are therefore looked up in toBeUpdatedModule for new
             // params.
-            if (diffCode != DIFF_CODE.NO_DIFFERENCE && paramDifferences !=null)
+            if (diffCode != DIFF_CODE.SAME && paramDifferences !=null)
             {
                 // There were some differences in the params.
 
@@ -347,7 +347,7 @@ namespace obviro.mm.avt.CodecPlugin.WDSPTuning
                                 }
                                 break;
                             }
-                        case DIFF_TYPE.DELETED:
+                        case DIFF_TYPE.NOT_FOUND:
                             {
                                 // delete the param from the wdsp
                                 result = DeleteWDSPParam(oldModule.ModuleId, paramDescription.ParamId);
@@ -357,7 +357,7 @@ namespace obviro.mm.avt.CodecPlugin.WDSPTuning
                                 }
                                 break;
                             }
-                        case DIFF_TYPE.UPDATED:
+                        case DIFF_TYPE.DIFFERENT:
                             {
                                 // Find out if the param version has changed, if so call a function to update wdsp
                                 result = UpdateWDSPParam(toBeUpdatedModule, oldModule, paramDescription.ParamId);
@@ -367,7 +367,7 @@ namespace obviro.mm.avt.CodecPlugin.WDSPTuning
                                 }
                                 break;
                             }
-                        case DIFF_TYPE.NONE:
+                        case DIFF_TYPE.SAME:
                             {
                                 break;
                             }
@@ -665,17 +665,17 @@ namespace obviro.mm.avt.CodecPlugin.WDSPTuning
             {
                 switch (diffcode)
                 {
-                    case DIFF_CODE.PIN_ID_SIZE:
+                    case DIFF_CODE.MODULE_INFO_PINSIZE:
                         {
                             oldPins.SetPinIdSize(newPins.PinIdSize);
                             break;
                         }
-                    case DIFF_CODE.MAX_PINS:
+                    case DIFF_CODE.MODULE_INFO_MAXPINS:
                         {
                             oldPins.SetMaxPins(newPins.MaxPins);
                             break;
                         }
-                    case DIFF_CODE.PIN_IDS:
+                    case DIFF_CODE.MODULE_INFO_PINID:
                         {
                             Logger.Instance.Log(LogMsgTypes.Error, "DATAUPDATEWIZARD",
                                 "Module info pin ids cannot be changed");
@@ -683,7 +683,7 @@ namespace obviro.mm.avt.CodecPlugin.WDSPTuning
                                 "Module info pin ids cannot be changed");
                             return result;
                         }
-                    case DIFF_CODE.PIN_NAMES:
+                    case DIFF_CODE.MODULE_INFO_PINNAME:
                         {
                             // This is the same object as oldPins, not a copy.
                             var pinObjNewValue = oldPins;
@@ -694,7 +694,7 @@ namespace obviro.mm.avt.CodecPlugin.WDSPTuning
                 }
 
                 diffcode = Pin.AreEqual(newPins, oldPins);
-            } while (diffcode != DIFF_CODE.NO_DIFFERENCE);
+            } while (diffcode != DIFF_CODE.SAME);
 
             return result;
 

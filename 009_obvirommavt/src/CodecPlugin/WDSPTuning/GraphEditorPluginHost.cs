@@ -245,8 +245,8 @@ namespace obviro.mm.avt.CodecPlugin.WDSPTuning
             deviceName = "0x" + deviceId.ToString("X8");
             if (m_iCPH.cphWdspTuningHandle == null)
             {
-                result.SetResult(GEResult.RESULT_TYPE.FAILURE,
-                    GEResult.ERROR_CODE.INVALID_ARGUMENT,
+                result.SetResult(GEResult.RESULT_TYPE.ERROR,
+                    GEResult.ERROR_CODE.INVALID_HANDLE,
                     "Invalid handle provided from codec plugin host!");
                 return result;
             }
@@ -260,8 +260,8 @@ namespace obviro.mm.avt.CodecPlugin.WDSPTuning
             moduleName = "0x" + moduleId.ToString("X8");
             if (m_iCPH.cphWdspTuningHandle == null)
             {
-                result.SetResult(GEResult.RESULT_TYPE.FAILURE,
-                    GEResult.ERROR_CODE.INVALID_ARGUMENT,
+                result.SetResult(GEResult.RESULT_TYPE.ERROR,
+                    GEResult.ERROR_CODE.INVALID_HANDLE,
                     "Invalid handle provided from codec plugin host!");
                 return result;
             }
@@ -279,8 +279,8 @@ namespace obviro.mm.avt.CodecPlugin.WDSPTuning
             usecasesList = new List<IUsecaseInfo>();
             if (m_iCPH.cphWdspTuningHandle == null)
             {
-                result.SetResult(GEResult.RESULT_TYPE.FAILURE,
-                    GEResult.ERROR_CODE.INVALID_ARGUMENT,
+                result.SetResult(GEResult.RESULT_TYPE.ERROR,
+                    GEResult.ERROR_CODE.INVALID_HANDLE,
                     "Invalid handle provided from codec plugin host!");
                 return result;
             }
@@ -289,7 +289,7 @@ namespace obviro.mm.avt.CodecPlugin.WDSPTuning
             retVal = GetUseCaseInfo(deviceId, out errorMesg, out usecaseSgtInfo);
             if (!retVal)
             {
-                result.SetResult(GEResult.RESULT_TYPE.FAILURE, GEResult.ERROR_CODE.INTERNAL_ERROR, errorMesg);
+                result.SetResult(GEResult.RESULT_TYPE.ERROR, GEResult.ERROR_CODE.UNKNOWN, errorMesg);
                 return result;
             }
             foreach (uint usecaseId in usecaseSgtInfo.Data.Keys)
@@ -314,8 +314,8 @@ namespace obviro.mm.avt.CodecPlugin.WDSPTuning
             usecaseGraphData = null;
             if (m_iCPH.cphWdspTuningHandle == null)
             {
-                result.SetResult(GEResult.RESULT_TYPE.FAILURE,
-                    GEResult.ERROR_CODE.INVALID_ARGUMENT,
+                result.SetResult(GEResult.RESULT_TYPE.ERROR,
+                    GEResult.ERROR_CODE.INVALID_HANDLE,
                     "Invalid handle provided from codec plugin host!");
                 return result;
             }
@@ -325,14 +325,14 @@ namespace obviro.mm.avt.CodecPlugin.WDSPTuning
             retVal = GetUseCaseInfo(deviceId, out errorMesg, out usecaseSgtInfo);
             if (!retVal)
             {
-                result.SetResult(GEResult.RESULT_TYPE.FAILURE, GEResult.ERROR_CODE.INTERNAL_ERROR, errorMesg);
+                result.SetResult(GEResult.RESULT_TYPE.ERROR, GEResult.ERROR_CODE.UNKNOWN, errorMesg);
                 return result;
             }
             if (!usecaseSgtInfo.Data.ContainsKey(usecaseId))
             {
                 result.SetResult(
-                    GEResult.RESULT_TYPE.FAILURE,
-                    GEResult.ERROR_CODE.INVALID_ARGUMENT,
+                    GEResult.RESULT_TYPE.ERROR,
+                    GEResult.ERROR_CODE.UNKNOWN,
                     "Could not get usecase/device combination!");
                 return result;
             }
@@ -363,8 +363,8 @@ namespace obviro.mm.avt.CodecPlugin.WDSPTuning
                         retVal = ParseModulePortInfo(payload, out metaData, out inputPorts, out outputPorts);
                         if (!retVal)
                         {
-                            result.SetResult(GEResult.RESULT_TYPE.FAILURE,
-                                GEResult.ERROR_CODE.FUNCTION_FAILED,
+                            result.SetResult(GEResult.RESULT_TYPE.ERROR,
+                                GEResult.ERROR_CODE.UNKNOWN,
                                 "Invalid module info provided from codec plugin host for module: " + moduleId);
                             return result;
                         }
@@ -404,7 +404,7 @@ namespace obviro.mm.avt.CodecPlugin.WDSPTuning
                         srcSubgraph, remoteSubgraph, out subgraphCons);
                     if (result.Code != GEResult.ERROR_CODE.SUCCESS)
                     {
-                        result.SetResult(GEResult.RESULT_TYPE.FAILURE, GEResult.ERROR_CODE.FUNCTION_FAILED,
+                        result.SetResult(GEResult.RESULT_TYPE.ERROR, GEResult.ERROR_CODE.UNKNOWN,
                             "Unable to get subgraphs for device: " + deviceId + " usecase: " + usecaseId);
                         return result;
                     }
@@ -453,8 +453,8 @@ namespace obviro.mm.avt.CodecPlugin.WDSPTuning
                 bool retVal = ParseModuleConnectionInfo(payload, out moduleConnectionInfoList);
                 if (!retVal)
                 {
-                    result.SetResult(GEResult.RESULT_TYPE.FAILURE,
-                        GEResult.ERROR_CODE.FUNCTION_FAILED,
+                    result.SetResult(GEResult.RESULT_TYPE.ERROR,
+                        GEResult.ERROR_CODE.UNKNOWN,
                         "Invalid connection payload provided from codec plugin host");
                     return result;
                 }
@@ -483,8 +483,8 @@ namespace obviro.mm.avt.CodecPlugin.WDSPTuning
             bool retVal = CreateModuleConnectionInfo(moduleConnectionInfoList, out payload);
             if (!retVal)
             {
-                result.SetResult(GEResult.RESULT_TYPE.FAILURE,
-                    GEResult.ERROR_CODE.FUNCTION_FAILED,
+                result.SetResult(GEResult.RESULT_TYPE.ERROR,
+                    GEResult.ERROR_CODE.UNKNOWN,
                     "Unable to parse module connection info!");
                 return result;
             }
@@ -516,8 +516,8 @@ namespace obviro.mm.avt.CodecPlugin.WDSPTuning
                 bool retVal = ParseModuleConnectionInfo(payload, out moduleConnectionInfoList);
                 if (!retVal)
                 {
-                    result.SetResult(GEResult.RESULT_TYPE.FAILURE,
-                        GEResult.ERROR_CODE.FUNCTION_FAILED,
+                    result.SetResult(GEResult.RESULT_TYPE.ERROR,
+                        GEResult.ERROR_CODE.UNKNOWN,
                         "Invalid connection payload provided from codec plugin host");
                     return result;
                 }
@@ -655,7 +655,7 @@ namespace obviro.mm.avt.CodecPlugin.WDSPTuning
                 success = GetUseCaseInfo(deviceId, out errorMesg, out useCaseSgtInfo);
                 if (!success)
                 {
-                    result.SetResult(GEResult.RESULT_TYPE.FAILURE, GEResult.ERROR_CODE.FUNCTION_FAILED,
+                    result.SetResult(GEResult.RESULT_TYPE.ERROR, GEResult.ERROR_CODE.UNKNOWN,
                         "Unable to get usecase info for device: " + deviceId);
                     return result;
                 }
@@ -693,8 +693,8 @@ namespace obviro.mm.avt.CodecPlugin.WDSPTuning
             GEResult result = new GEResult();
             if (m_iCPH.cphWdspTuningHandle == null)
             {
-                result.SetResult(GEResult.RESULT_TYPE.FAILURE,
-                    GEResult.ERROR_CODE.INVALID_ARGUMENT,
+                result.SetResult(GEResult.RESULT_TYPE.ERROR,
+                    GEResult.ERROR_CODE.INVALID_HANDLE,
                     "Invalid handle provided from codec plugin host!");
                 return result;
             }
@@ -703,15 +703,15 @@ namespace obviro.mm.avt.CodecPlugin.WDSPTuning
             bool retVal = m_iCPH.cphWdspTuningHandle.GetCodecGlobalProperty(MODULE_INSTANCE_COMNINATIONS_INFO_PID, out property);
             if ((retVal == false) || (property == null))
             {
-                result.SetResult(GEResult.RESULT_TYPE.FAILURE,
-                    GEResult.ERROR_CODE.INTERNAL_ERROR,
+                result.SetResult(GEResult.RESULT_TYPE.ERROR,
+                    GEResult.ERROR_CODE.UNKNOWN,
                     "Error getting module instance combinations property");
                 return result;
             }
             if (!(property is ModuleInstanceCombinationsInfo))
             {
-                result.SetResult(GEResult.RESULT_TYPE.FAILURE,
-                    GEResult.ERROR_CODE.INTERNAL_ERROR,
+                result.SetResult(GEResult.RESULT_TYPE.ERROR,
+                    GEResult.ERROR_CODE.UNKNOWN,
                     "Wrong type returned for module combinations property");
                 return result;
             }
@@ -1653,7 +1653,7 @@ namespace obviro.mm.avt.CodecPlugin.WDSPTuning
                 IModuleData modData = new ModuleData(PID_DataMap);
                 Dictionary<CALTABLE_INDEX, uint> tableTag = new Dictionary<CALTABLE_INDEX, uint>
                                                                     {
-                                                                            {CALTABLE_INDEX.TABLE, WDSP_MODULE_CAL_TBL_ID },
+                                                                            {CALTABLE_INDEX.TABLE_INDEX, WDSP_MODULE_CAL_TBL_ID },
                                                                             {CALTABLE_INDEX.MODULE, moduleId  },
                                                                             {CALTABLE_INDEX.INSTANCE, instaceId}
                                                                     };
@@ -1663,7 +1663,7 @@ namespace obviro.mm.avt.CodecPlugin.WDSPTuning
             {
                 calibrationView = null;
                 _logger.Log(LogMsgTypes.Error, LOG_HEADER, "Unable to Get the Data for Module Id = " + moduleId + " Instance Id =" + instaceId);
-                return new FPResult(FPResult.RESULT_TYPE.FAILURE, FPResult.ERROR_CODE.FUNCTION_FAILED,
+                return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.UNKOWN,
                     "Unable to Get the Data for Module Id = " + moduleId + " Instance Id =" + instaceId);
             }
         }
@@ -1695,7 +1695,7 @@ namespace obviro.mm.avt.CodecPlugin.WDSPTuning
                     else
                     {
                         _logger.Log(LogMsgTypes.Error, LOG_HEADER, "Unable to get Payload for Interface Id = " + paramId);
-                        return new GEResult(GEResult.RESULT_TYPE.FAILURE, GEResult.ERROR_CODE.INTERNAL_ERROR, "Unable to get Payload for Interface Id = " + paramId);
+                        return new GEResult(GEResult.RESULT_TYPE.ERROR, GEResult.ERROR_CODE.UNKNOWN, "Unable to get Payload for Interface Id = " + paramId);
                     }
                 }
             }
@@ -1703,9 +1703,23 @@ namespace obviro.mm.avt.CodecPlugin.WDSPTuning
             {
                 _logger.Log(LogMsgTypes.Error, LOG_HEADER, "Unable to Query the Secondary Indices Information for Table Id = "
                     + WDSP_MODULE_CAL_TBL_ID + " Module Id = " + moduleId + " Instance Id = " + instanceId);
-                return new GEResult(GEResult.RESULT_TYPE.FAILURE, GEResult.ERROR_CODE.INTERNAL_ERROR, "Unable to Get Secondary Indices Information");
+                return new GEResult(GEResult.RESULT_TYPE.ERROR, GEResult.ERROR_CODE.UNKNOWN, "Unable to Get Secondary Indices Information");
             }
 
+            return new GEResult();
+        }
+
+        /// <summary>
+        /// The system default payloads of the module, by PID, used to restore its defaults; they
+        /// are the same for every instance.
+        /// </summary>
+        public GEResult GetDefaults(uint moduleId, uint instanceId, out Dictionary<uint, byte[]> PID_DataMap)
+        {
+            if (!m_iCPH.cphWdspTuningHandle.GetSystemDefaultData(moduleId, out PID_DataMap))
+            {
+                _logger.Log(LogMsgTypes.Error, LOG_HEADER, "Unable to get system default data for module: " + moduleId);
+                return new GEResult(GEResult.RESULT_TYPE.ERROR, GEResult.ERROR_CODE.UNKNOWN, "Unable to get system default data for module: " + moduleId);
+            }
             return new GEResult();
         }
 
@@ -1727,7 +1741,7 @@ namespace obviro.mm.avt.CodecPlugin.WDSPTuning
                 if (!m_iCPH.cphWdspTuningHandle.SetCalData(WDSP_MODULE_CAL_TBL_ID, indices, payload, createIfNotExists))
                 {
                     _logger.Log(LogMsgTypes.Error, LOG_HEADER, "Unable to set the Payload for Interface Id = " + PID);
-                    return new GEResult(GEResult.RESULT_TYPE.FAILURE, GEResult.ERROR_CODE.INTERNAL_ERROR, "Unable to set the Payload for Interface Id = " + PID);
+                    return new GEResult(GEResult.RESULT_TYPE.ERROR, GEResult.ERROR_CODE.UNKNOWN, "Unable to set the Payload for Interface Id = " + PID);
                 }
             }
             return new GEResult();
@@ -1747,7 +1761,7 @@ namespace obviro.mm.avt.CodecPlugin.WDSPTuning
             if (!m_iCPH.cphWdspTuningHandle.SetCalViewUIPersistData(WDSP_MODULE_CAL_TBL_ID, indices, calViewUiPersistDataBytes))
             {
                 _logger.Log(LogMsgTypes.Error, LOG_HEADER, "Unable to set the UI data for Module Id = " + moduleId);
-                return new GEResult(GEResult.RESULT_TYPE.FAILURE, GEResult.ERROR_CODE.INTERNAL_ERROR, "Unable to set the UI data for Module Id = " + moduleId);
+                return new GEResult(GEResult.RESULT_TYPE.ERROR, GEResult.ERROR_CODE.UNKNOWN, "Unable to set the UI data for Module Id = " + moduleId);
             }
             return new GEResult();
         }
@@ -1761,8 +1775,8 @@ namespace obviro.mm.avt.CodecPlugin.WDSPTuning
                                                   { TABLE_INDEX.PARAM, paramId } });
             if (!m_iCPH.cphWdspTuningHandle.DeleteCalData(WDSP_MODULE_CAL_TBL_ID, indices))
             {
-                result.SetResult(GEResult.RESULT_TYPE.FAILURE,
-                    GEResult.ERROR_CODE.INTERNAL_ERROR,
+                result.SetResult(GEResult.RESULT_TYPE.ERROR,
+                    GEResult.ERROR_CODE.UNKNOWN,
                     "Error deleting cal data!");
             }
             return result;
@@ -1936,7 +1950,7 @@ namespace obviro.mm.avt.CodecPlugin.WDSPTuning
                         tempSgData.SubGraphId, tempModData.ModuleId, tempModData.InstanceId, tempModData.MetaData, payloadMapping, out errorMesg);
                     if (!retVal)
                     {
-                        result.SetResult(GEResult.RESULT_TYPE.FAILURE, GEResult.ERROR_CODE.FUNCTION_FAILED,
+                        result.SetResult(GEResult.RESULT_TYPE.ERROR, GEResult.ERROR_CODE.UNKNOWN,
                             "Uable to add module:" + tempModData.ModuleId + " to usecase:" + usecase.UsecaseInfo.UsecaseId);
                         return result;
                     }
@@ -1947,7 +1961,7 @@ namespace obviro.mm.avt.CodecPlugin.WDSPTuning
                                                         tempSgData.SubGraphId, tempModConInfo, out errorMesg);
                     if (!retVal)
                     {
-                        result.SetResult(GEResult.RESULT_TYPE.FAILURE, GEResult.ERROR_CODE.FUNCTION_FAILED,
+                        result.SetResult(GEResult.RESULT_TYPE.ERROR, GEResult.ERROR_CODE.UNKNOWN,
                             "Uable to add module Connection in subgraph" + tempSgData.SubGraphId);
                         return result;
                     }
@@ -1959,7 +1973,7 @@ namespace obviro.mm.avt.CodecPlugin.WDSPTuning
                            tempSubgraphConInfo, out errorMesg);
                 if (!retVal)
                 {
-                    result.SetResult(GEResult.RESULT_TYPE.FAILURE, GEResult.ERROR_CODE.FUNCTION_FAILED,
+                    result.SetResult(GEResult.RESULT_TYPE.ERROR, GEResult.ERROR_CODE.UNKNOWN,
                         "Uable to add subgraph Connection in subgraph" + usecase.UsecaseInfo.UsecaseId);
                     return result;
                 }
@@ -1984,7 +1998,7 @@ namespace obviro.mm.avt.CodecPlugin.WDSPTuning
             // connections stay stored.
             foreach (ISubGraphData subgraph in subGraphsList.Keys)
             {
-                if (subGraphsList[subgraph] == ModuleDefinitionNS.DIFF_TYPE.ADDED)
+                if (subGraphsList[subgraph] == ModuleDefinitionNS.DIFF_TYPE.NEW)
                 {
                     ISubGraphData newSubGraph = refUsecase.SubGraphsList.FirstOrDefault(X => X.SubGraphId == subgraph.SubGraphId);
                     foreach (IModuleData moduleData in newSubGraph.ModuleList)
@@ -1998,7 +2012,7 @@ namespace obviro.mm.avt.CodecPlugin.WDSPTuning
                             moduleConInfo, out errorMesg);
                     }
                 }
-                else if (subGraphsList[subgraph] == ModuleDefinitionNS.DIFF_TYPE.MODIFIED)
+                else if (subGraphsList[subgraph] == ModuleDefinitionNS.DIFF_TYPE.DIFFERENT)
                 {
                     ISubGraphData refSubGraph = refUsecase.SubGraphsList.FirstOrDefault(X => X.SubGraphId == subgraph.SubGraphId);
                     ISubGraphData targetSubGraph = targetUsecase.SubGraphsList.FirstOrDefault(X => X.SubGraphId == subgraph.SubGraphId);
@@ -2007,17 +2021,17 @@ namespace obviro.mm.avt.CodecPlugin.WDSPTuning
                     refSubGraph.GetDifferences(targetSubGraph, ref modulesList, ref moduleConnectionList);
                     foreach (var moduleData in modulesList.Keys)
                     {
-                        if (modulesList[moduleData] == ModuleDefinitionNS.DIFF_TYPE.ADDED)
+                        if (modulesList[moduleData] == ModuleDefinitionNS.DIFF_TYPE.NEW)
                         {
                             AddModuleData(deviceId, refUsecase.UsecaseInfo.UsecaseId, subgraph.SubGraphId,
                                 moduleData.ModuleId, moduleData.InstanceId, moduleData.MetaData, payloadMapping, out errorMesg);
                         }
-                        else if (modulesList[moduleData] == ModuleDefinitionNS.DIFF_TYPE.DELETED)
+                        else if (modulesList[moduleData] == ModuleDefinitionNS.DIFF_TYPE.NOT_FOUND)
                         {
                             DeleteModuleData(deviceId, refUsecase.UsecaseInfo.UsecaseId, subgraph.SubGraphId,
                                 moduleData.ModuleId, moduleData.InstanceId, out errorMesg);
                         }
-                        else if (modulesList[moduleData] == ModuleDefinitionNS.DIFF_TYPE.MODIFIED)
+                        else if (modulesList[moduleData] == ModuleDefinitionNS.DIFF_TYPE.DIFFERENT)
                         {
                             IModuleData refModData = refSubGraph.ModuleList.FirstOrDefault(X => X.ModuleId == moduleData.ModuleId);
                             IModuleData targetModData = targetSubGraph.ModuleList.FirstOrDefault(X => X.ModuleId == moduleData.ModuleId);
@@ -2025,11 +2039,11 @@ namespace obviro.mm.avt.CodecPlugin.WDSPTuning
                     }
                     foreach (var moduleCon in moduleConnectionList.Keys)
                     {
-                        if (moduleConnectionList[moduleCon] == ModuleDefinitionNS.DIFF_TYPE.ADDED)
+                        if (moduleConnectionList[moduleCon] == ModuleDefinitionNS.DIFF_TYPE.NEW)
                         {
                             AddModuleConnection(deviceId, refUsecase.UsecaseInfo.UsecaseId, subgraph.SubGraphId, moduleCon, out errorMesg);
                         }
-                        else if (moduleConnectionList[moduleCon] == ModuleDefinitionNS.DIFF_TYPE.DELETED)
+                        else if (moduleConnectionList[moduleCon] == ModuleDefinitionNS.DIFF_TYPE.NOT_FOUND)
                         {
                             DeleteModuleConnection(deviceId, refUsecase.UsecaseInfo.UsecaseId, subgraph.SubGraphId, moduleCon, out errorMesg);
                         }
@@ -2040,11 +2054,11 @@ namespace obviro.mm.avt.CodecPlugin.WDSPTuning
             // connections refer to modules that have already been added.
             foreach (ISubGraphConnectionInfo subgraphCon in sgConnectionInfoList.Keys)
             {
-                if (sgConnectionInfoList[subgraphCon] == ModuleDefinitionNS.DIFF_TYPE.ADDED)
+                if (sgConnectionInfoList[subgraphCon] == ModuleDefinitionNS.DIFF_TYPE.NEW)
                 {
                     AddSubgraphConnection(deviceId, refUsecase.UsecaseInfo.UsecaseId, subgraphCon, out errorMesg);
                 }
-                else if (sgConnectionInfoList[subgraphCon] == ModuleDefinitionNS.DIFF_TYPE.DELETED)
+                else if (sgConnectionInfoList[subgraphCon] == ModuleDefinitionNS.DIFF_TYPE.NOT_FOUND)
                 {
                     DeleteSubgraphConnection(deviceId, refUsecase.UsecaseInfo.UsecaseId, subgraphCon, out errorMesg);
                 }

@@ -31,7 +31,7 @@ namespace obviro.mm.avt.CodecPlugin.WDSPTuning
             if (obj != null && obj.GetType() == typeof(GEResult.ERROR_CODE))
                 return (GEResult.ERROR_CODE)obj;
 
-            return GEResult.ERROR_CODE.ERR_UNKNOWN;
+            return GEResult.ERROR_CODE.UNKNOWN;
         }
 
         /// <summary>
@@ -44,7 +44,7 @@ namespace obviro.mm.avt.CodecPlugin.WDSPTuning
             if (obj != null && obj.GetType() == typeof(GEResult.RESULT_TYPE))
                 return (GEResult.RESULT_TYPE)obj;
 
-            return GEResult.RESULT_TYPE.RESULT_FAIL;
+            return GEResult.RESULT_TYPE.ERROR;
         }
 
         /// <summary>

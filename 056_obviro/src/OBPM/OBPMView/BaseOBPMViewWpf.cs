@@ -48,7 +48,7 @@ namespace OBPM.OBPMView
             // early messages from views are dropped.
             if (ViewHolder.ViewHolderLogControlIDs != null)
             {
-                Logger.Instance.Log(LogMsgTypes.Info, ViewLogTag, logMessage, ViewHolder.ViewHolderLogControlIDs);
+                Logger.Instance.Log(LogMsgTypes.Information, ViewLogTag, logMessage, ViewHolder.ViewHolderLogControlIDs);
             }
         }
 
@@ -56,7 +56,7 @@ namespace OBPM.OBPMView
         {
             if (ViewHolder.ViewHolderLogControlIDs != null)
             {
-                Logger.Instance.LogEx(LogMsgTypes.Info, ViewLogTag, shortMessage, detailedMessage, ViewHolder.ViewHolderLogControlIDs);
+                Logger.Instance.LogEx(LogMsgTypes.Information, ViewLogTag, shortMessage, detailedMessage, ViewHolder.ViewHolderLogControlIDs);
             }
         }
         #endregion

@@ -92,7 +92,7 @@ namespace OBPM.OBPMView
                 dbViewCtx.CalibrationMode = this.m_controller.CalibrationMode;
                 // The database view always starts in basic view mode, whatever the calibration
                 // mode.
-                dbViewCtx.DataViewMode = ResourcesLibrary.Utils.CalViewBasicAdvancedType.CBAT_BASIC;
+                dbViewCtx.DataViewMode = ResourcesLibrary.Utils.CalViewBasicAdvancedType.Basic;
                 dbViewCtx.CodecName = "Kymera";
 
                 // Add Database View Tab
@@ -171,11 +171,11 @@ namespace OBPM.OBPMView
             {
                 // In offline mode the session opens from a file, so the file-open message is
                 // logged; otherwise the device-connect message is.
-                obviro.mm.avt.Diagnostics.Logging.Logger.Instance.Log(LogMsgTypes.INFO, ViewLogTag, FILE_OPEN_SUCCESS_STRING, ViewHolderLogControlIDs);
+                obviro.mm.avt.Diagnostics.Logging.Logger.Instance.Log(LogMsgTypes.Information, ViewLogTag, FILE_OPEN_SUCCESS_STRING, ViewHolderLogControlIDs);
             }
             else
             {
-                obviro.mm.avt.Diagnostics.Logging.Logger.Instance.Log(LogMsgTypes.INFO, ViewLogTag, CONNECT_DEVICE_SUCCESS_STRING, ViewHolderLogControlIDs);
+                obviro.mm.avt.Diagnostics.Logging.Logger.Instance.Log(LogMsgTypes.Information, ViewLogTag, CONNECT_DEVICE_SUCCESS_STRING, ViewHolderLogControlIDs);
             }
 
             // Keep the menu check in step with the shared quick-tip setting. Later changes arrive
@@ -347,7 +347,7 @@ namespace OBPM.OBPMView
             // Runs when the controller reports that the target was lost. It tells the database
             // view, stops listening to the device and then asks the host to close the window.
             this.SetStatusEvent("Device Disconnected");
-            obviro.mm.avt.Diagnostics.Logging.Logger.Instance.Log(LogMsgTypes.ERROR, OBPMView.ViewHolder.ViewLogTag, "Device Disconnected",
+            obviro.mm.avt.Diagnostics.Logging.Logger.Instance.Log(LogMsgTypes.Error, OBPMView.ViewHolder.ViewLogTag, "Device Disconnected",
                                      obviro.mm.avt.Diagnostics.Logging.Logger.Instance.MainLogControlId);
 
             if (null != this.m_databaseViewTabItem)
@@ -367,7 +367,7 @@ namespace OBPM.OBPMView
         {
             // Only reports the state. The session stays open, unlike on disconnect.
             this.SetStatusEvent("Device Not Ready");
-            obviro.mm.avt.Diagnostics.Logging.Logger.Instance.Log(LogMsgTypes.ERROR, OBPMView.ViewHolder.ViewLogTag, "Device Not Ready",
+            obviro.mm.avt.Diagnostics.Logging.Logger.Instance.Log(LogMsgTypes.Error, OBPMView.ViewHolder.ViewLogTag, "Device Not Ready",
                                      obviro.mm.avt.Diagnostics.Logging.Logger.Instance.MainLogControlId);
         }
 
@@ -667,7 +667,7 @@ namespace OBPM.OBPMView
                 string logStr = "Cannot open the log file.";
                 // Failures are written to the log and then shown to the user, rather than passed
                 // to the caller.
-                m_logger.LogEx(LogMsgTypes.ERROR, "", logStr + exce.Message, exce.StackTrace);
+                m_logger.LogEx(LogMsgTypes.Error, "", logStr + exce.Message, exce.StackTrace);
 
                 MessageBox.Show("Cannot open the log file.");
             }
@@ -727,7 +727,7 @@ namespace OBPM.OBPMView
             }
             catch (Exception exc)
             {
-                this.m_logger.LogEx(LogMsgTypes.ERROR, "", "Exit_Executed" + exc.Message, exc.StackTrace);
+                this.m_logger.LogEx(LogMsgTypes.Error, "", "Exit_Executed" + exc.Message, exc.StackTrace);
             }
         }
 

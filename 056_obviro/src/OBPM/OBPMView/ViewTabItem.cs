@@ -1,5 +1,6 @@
 using System.Windows.Controls;
 using obviro.mm.avt.OBPM.Controller;
+using OBPM.OBPMView.GraphEditorControls;
 
 namespace OBPM.OBPMView
 {
@@ -16,11 +17,19 @@ namespace OBPM.OBPMView
         }
 
         /// <summary>
-        /// Null if Content was replaced by anything that is not a BaseOBPMViewWpf.
+        /// The database view this tab holds, or null on the graph tab.
         /// </summary>
-        public BaseOBPMViewWpf View
+        public DatabaseView View
         {
-            get { return Content as BaseOBPMViewWpf; }
+            get { return Content as DatabaseView; }
+        }
+
+        /// <summary>
+        /// The graph view this tab holds, or null on the database tab.
+        /// </summary>
+        public OBPMGraphEditorControl GraphView
+        {
+            get { return Content as OBPMGraphEditorControl; }
         }
 
         public ViewTabItem(CALMODE mode, string header, BaseOBPMViewWpf control)

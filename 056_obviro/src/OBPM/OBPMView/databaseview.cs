@@ -351,7 +351,7 @@ namespace OBPM.OBPMView
                             }
                         }
                         catch { }
-                        Logger.Instance.Log(LogMsgTypes.PerofmanceCheck, LOG_TAG, "Workspace file:" + workspacePath, Logger.Instance.MainLogControlId);
+                        Logger.Instance.Log(LogMsgTypes.Information, LOG_TAG, "Workspace file:" + workspacePath, Logger.Instance.MainLogControlId);
                         OBPMRESULT result = m_controller.OnlineControllerHandle.OpenFile(workspacePath);
 
                         if (result.Result == RESULT.SUCCESS)
@@ -631,7 +631,7 @@ namespace OBPM.OBPMView
                     Dictionary<CALTABLE_INDEX, uint> Index_IDMap
                         = new Dictionary<CALTABLE_INDEX, uint>()
                     {
-                        {CALTABLE_INDEX.OPERATORID, m_moduleID}
+                        {CALTABLE_INDEX.INSTANCE, m_moduleID}
                     };
 
                     ICalViewDataContext calibrationViewDataContext = new CalibrationViewDataContext(m_moduleName, mode);
@@ -716,7 +716,7 @@ namespace OBPM.OBPMView
                         Index_IDMap, m_operatorID, out calViewStatus);
                 }
 
-                if (calViewStatus == CALVIEW_STATUS.CALVIEW_STATUS_INVALID)
+                if (calViewStatus == CALVIEW_STATUS.CVS_UNKNOWN_ERROR)
                 {
                     string msgFixIt = "Invalid data!";
                     // The title carries the current time so repeated prompts can be told apart.
@@ -734,7 +734,7 @@ namespace OBPM.OBPMView
                         return true;
                     }
                 }
-                else if (calViewStatus == CALVIEW_STATUS.CALVIEW_STATUS_DATA_DIRTY)
+                else if (calViewStatus == CALVIEW_STATUS.CVS_UNSAVED_DATA)
                 {
                     bool setData = false;
                     // Display "Data for this selected module is modified do you wish to update change"
@@ -962,14 +962,14 @@ namespace OBPM.OBPMView
                 {
                     strLogMessage = string.Format("Get default data for OPID 0x{0:X} was ", m_operatorID);
                 }
-                bool bResult = GetCalibrationData(CALIBDATATYPE.CALIBDATATYPE_DEFAULT);
+                bool bResult = GetCalibrationData(CALIBDATATYPE.DEFAULT);
                 if (bResult)
                 {
-                    obviro.mm.avt.Diagnostics.Logging.Logger.Instance.Log(LogMsgTypes.PerofmanceCheck, LOG_TAG, strLogMessage + "Successful", Logger.Instance.MainLogControlId);
+                    obviro.mm.avt.Diagnostics.Logging.Logger.Instance.Log(LogMsgTypes.Information, LOG_TAG, strLogMessage + "Successful", Logger.Instance.MainLogControlId);
                 }
                 else
                 {
-                    obviro.mm.avt.Diagnostics.Logging.Logger.Instance.Log(LogMsgTypes.PerofmanceCheck, LOG_TAG, strLogMessage + "Failed", Logger.Instance.MainLogControlId);
+                    obviro.mm.avt.Diagnostics.Logging.Logger.Instance.Log(LogMsgTypes.Information, LOG_TAG, strLogMessage + "Failed", Logger.Instance.MainLogControlId);
                 }
             }
             else
@@ -1232,7 +1232,7 @@ namespace OBPM.OBPMView
                                     cfgCalViewCtrl.GetCalibrationViewStatus(out calViewStatus);
                                     // A dirty view is not refreshed, so live statistics never
                                     // overwrite values the user has edited but not yet set.
-                                    if (calViewStatus != CALVIEW_STATUS.CALVIEW_STATUS_DATA_DIRTY)
+                                    if (calViewStatus != CALVIEW_STATUS.CVS_UNSAVED_DATA)
                                     {
                                         cfgCalViewCtrl.RefreshPayloadToView(moduleData);
                                     }

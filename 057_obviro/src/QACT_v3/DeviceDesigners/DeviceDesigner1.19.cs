@@ -3342,6 +3342,7 @@ namespace QACT_v3.DeviceDesigners
           this.AudioECDevicePairList_txtoany.Size = new System.Drawing.Size(613, 571);
           this.AudioECDevicePairList_txtoany.TabIndex = 7;
           this.AudioECDevicePairList_txtoany.AfterSelect += new System.Windows.Forms.TreeViewEventHandler(this.AudioECDevicePairList_AfterSelect_txtoany);
+          this.AudioECDevicePairList_txtoany.KeyUp += new System.Windows.Forms.KeyEventHandler(this.AudioECDevPairTreeView_txtoany_KeyUp);
           // 
           // panel11
           // 

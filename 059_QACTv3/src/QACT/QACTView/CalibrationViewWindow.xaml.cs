@@ -15,14 +15,14 @@ namespace QACT.QACTView
 {
     #region OnGetDataClick
 
-    public delegate void OnGetDataClick(
-        Window win);
+    internal delegate bool OnGetDataClick(
+        CalibrationViewWindow win);
     #endregion
 
     #region OnSetDataClick
 
-    public delegate void OnSetDataClick(
-        Window win);
+    internal delegate bool OnSetDataClick(
+        CalibrationViewWindow win);
     #endregion
 
     #region OnBatchCopyClick
@@ -30,8 +30,8 @@ namespace QACT.QACTView
     /// <summary>
     /// doFwdCopy is true only for the CM_RTCRTM mode window.
     /// </summary>
-    public delegate void OnBatchCopyClick(
-        Window win,bool doFwdCopy);
+    internal delegate bool OnBatchCopyClick(
+        CalibrationViewWindow win,bool doFwdCopy);
     #endregion
 
     /// <summary>

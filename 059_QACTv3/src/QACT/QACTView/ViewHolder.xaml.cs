@@ -36,6 +36,7 @@ using obviro.mm.avt.QACT.ToolPlugin_Framework;
 using obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin;
 using obviro.mm.avt.DataUpdateWizard.Views;
 using DialogResult = System.Windows.Forms.DialogResult;
+using TABLE_INDEX = com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS.TABLE_INDEX;
 
 namespace QACT.QACTView
 {
@@ -2297,7 +2298,7 @@ namespace QACT.QACTView
 
             if (result.Result == RESULT.SUCCESS)
             {
-                ParameterDesignerForm currentForm = new ParameterDesignerForm(globalData);
+                ParameterDesignerForm currentForm = new ParameterDesignerForm(globalData, false, null);
 
                 DialogResult r = currentForm.ShowDialog();
 
@@ -2351,7 +2352,7 @@ namespace QACT.QACTView
                 }
                 else
                 {
-                    currentForm = new ModuleDesignerForm(globalData, false);
+                    currentForm = new ModuleDesignerForm(globalData, false, null, false);
                 }
 
                 DialogResult r = currentForm.ShowDialog();
@@ -3321,7 +3322,7 @@ namespace QACT.QACTView
             {
                 try
                 {
-                    IMDW_Controller mdwController = null;
+                    obviro.mm.avt.DataUpdateWizard.IMDW_Controller mdwController = null;
                     if (m_controller.CalibrationMode == CALMODE.CM_ONLINE)
                     {
                         mdwController = new ModuleDiscoveryWizardController(m_controller.OnlineControllerHandle);

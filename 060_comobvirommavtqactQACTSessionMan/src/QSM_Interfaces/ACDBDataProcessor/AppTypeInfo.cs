@@ -42,19 +42,19 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataPro
         {
             get
             {
-                // Type values outside 0 to 2 fall back to APP_DECODING_NOT_SUPPORTED, the same
+                // Type values outside 0 to 2 fall back to Tx, the same
                 // result as 0.
-                APPTYPEDIRECTION dir = APPTYPEDIRECTION.APP_DECODING_NOT_SUPPORTED;
+                APPTYPEDIRECTION dir = APPTYPEDIRECTION.Tx;
                 switch (m_type)
                 {
                     case 0:
-                        dir = APPTYPEDIRECTION.APP_DECODING_NOT_SUPPORTED;
+                        dir = APPTYPEDIRECTION.Tx;
                         break;
                     case 1:
-                        dir = APPTYPEDIRECTION.APP_ENCODING_NOT_SUPPORTED;
+                        dir = APPTYPEDIRECTION.Rx;
                         break;
                     case 2:
-                        dir = APPTYPEDIRECTION.APP_SUPPORTED;
+                        dir = APPTYPEDIRECTION.Both;
                         break;
                 }
                 return dir;

@@ -138,7 +138,7 @@ namespace obviro.mm.avt.CodecPlugin.PathDesigner.ViewModels
                 genericViewInputString.Add(m_adieProfileInterfaceDefinition, m_currentCodecProfile.ProfilePayload);
                 // Clears the tree first so repeated loads do not add a second copy of the data.
                 m_genericViewInstance.ClearTreeView();
-                m_genericViewInstance.ParseAndUpdateGenericView(genericViewInputString, "Data", TREE_VIEW_TYPE.TREE_VIEW_TYPE_AVAILABLE_ONLY);
+                m_genericViewInstance.ParseAndUpdateGenericView(genericViewInputString, "Data", TREE_VIEW_TYPE.DATA);
             }
         }
 

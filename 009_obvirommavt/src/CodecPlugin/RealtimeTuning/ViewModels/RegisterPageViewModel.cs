@@ -130,7 +130,7 @@ namespace obviro.mm.avt.CodecPlugin.RealtimeTuning.ViewModels
             {
                 if (_logger != null)
                 {
-                    _logger.Log(LogMsgTypes.ConsoleMessage, ADIE_RTC_TAG, "Registers Successfully Set for Page Id = " + m_pageId, "MainLogControl");
+                    _logger.Log(LogMsgTypes.Information, ADIE_RTC_TAG, "Registers Successfully Set for Page Id = " + m_pageId, "MainLogControl");
                 }
                 return true;
             }
@@ -138,7 +138,7 @@ namespace obviro.mm.avt.CodecPlugin.RealtimeTuning.ViewModels
             {
                 if (_logger != null)
                 {
-                    _logger.Log(LogMsgTypes.Exception, ADIE_RTC_TAG, "Failed to Set Registers for Page Id = " + m_pageId, "MainLogControl");
+                    _logger.Log(LogMsgTypes.Error, ADIE_RTC_TAG, "Failed to Set Registers for Page Id = " + m_pageId, "MainLogControl");
                 }
                 return false;
             }
@@ -156,7 +156,7 @@ namespace obviro.mm.avt.CodecPlugin.RealtimeTuning.ViewModels
             {
                 if (_logger != null)
                 {
-                    _logger.Log(LogMsgTypes.Exception, ADIE_RTC_TAG, "Failed to Get Registers for Page Id = " + m_pageId, "MainLogControl");
+                    _logger.Log(LogMsgTypes.Error, ADIE_RTC_TAG, "Failed to Get Registers for Page Id = " + m_pageId, "MainLogControl");
                 }
                 string msgPhrase = GetCodecPagePhrases();
                 MessageBox.Show(string.Format("Unable to Get Data from Multiple Registers{0}", msgPhrase), ADIE_RTC_TAG);
@@ -186,7 +186,7 @@ namespace obviro.mm.avt.CodecPlugin.RealtimeTuning.ViewModels
             {
                 if (_logger != null)
                 {
-                    _logger.Log(LogMsgTypes.ConsoleMessage, ADIE_RTC_TAG, "Registers Successfully Get for Page Id = " + m_pageId, "MainLogControl");
+                    _logger.Log(LogMsgTypes.Information, ADIE_RTC_TAG, "Registers Successfully Get for Page Id = " + m_pageId, "MainLogControl");
                 }
                 // Extra check to make sure that the updated data is available for every register
                 if (registersList.Count == registerViewModelsList.Count)

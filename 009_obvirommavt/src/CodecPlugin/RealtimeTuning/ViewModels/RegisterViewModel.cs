@@ -201,14 +201,14 @@ namespace obviro.mm.avt.CodecPlugin.RealtimeTuning.ViewModels
             {
                 if (_logger != null)
                 {
-                    _logger.Log(LogMsgTypes.ConsoleMessage, ADIE_RTC_TAG, "Set Successful for Register = " + RegisterNameAndAddress, "MainLogControl");
+                    _logger.Log(LogMsgTypes.Information, ADIE_RTC_TAG, "Set Successful for Register = " + RegisterNameAndAddress, "MainLogControl");
                 }
             }
             else
             {
                 if (_logger != null)
                 {
-                    _logger.Log(LogMsgTypes.Exception, ADIE_RTC_TAG, "Failed to Set for Register = " + RegisterNameAndAddress, "MainLogControl");
+                    _logger.Log(LogMsgTypes.Error, ADIE_RTC_TAG, "Failed to Set for Register = " + RegisterNameAndAddress, "MainLogControl");
                 }
                 MessageBox.Show("Unable to Set Data to Register", ADIE_RTC_TAG);
             }
@@ -221,7 +221,7 @@ namespace obviro.mm.avt.CodecPlugin.RealtimeTuning.ViewModels
             {
                 if (_logger != null)
                 {
-                    _logger.Log(LogMsgTypes.ConsoleMessage, ADIE_RTC_TAG, "Get Successful for Register = " + RegisterNameAndAddress, "MainLogControl");
+                    _logger.Log(LogMsgTypes.Information, ADIE_RTC_TAG, "Get Successful for Register = " + RegisterNameAndAddress, "MainLogControl");
                 }
                 UpdateViewWithData((uint)(registerData.RegisterValue));
             }
@@ -229,7 +229,7 @@ namespace obviro.mm.avt.CodecPlugin.RealtimeTuning.ViewModels
             {
                 if (_logger != null)
                 {
-                    _logger.Log(LogMsgTypes.Exception, ADIE_RTC_TAG, "Failed to Get for Register = " + RegisterNameAndAddress, "MainLogControl");
+                    _logger.Log(LogMsgTypes.Error, ADIE_RTC_TAG, "Failed to Get for Register = " + RegisterNameAndAddress, "MainLogControl");
                 }
                 MessageBox.Show("Unable to Get Data from Register", ADIE_RTC_TAG);
             }

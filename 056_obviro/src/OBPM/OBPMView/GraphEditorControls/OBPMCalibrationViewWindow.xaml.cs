@@ -50,7 +50,7 @@ namespace OBPM.OBPMView.GraphEditorControls
             // On failure the view keeps whatever it held before, and no partial defaults are
             // applied.
             GEResult result = _graphEditorHost.GetDefaults(_moduleId, _instanceId, out pidDefaults);
-            if (result.Code != GEResult.ERROR_CODE.NONE)
+            if (result.Code != GEResult.ERROR_CODE.SUCCESS)
             {
                 MessageBox.Show("Unable to get the Defaults from the Host", Title + " : Calibration View", MessageBoxButton.OK, MessageBoxImage.Warning); 
                 return;
@@ -62,7 +62,7 @@ namespace OBPM.OBPMView.GraphEditorControls
 
             FPResult fpResult = _calViewControl.UpdatePayloadToView(moduleData);
 
-            if (fpResult.Code != FPResult.ERROR_CODE.NONE)
+            if (fpResult.Code != FPResult.ERROR_CODE.SUCCESS)
             {
                 MessageBox.Show("Unable to Update the View with Defaults from the Host", Title + " : Calibration View", MessageBoxButton.OK, MessageBoxImage.Warning);
             }
@@ -74,7 +74,7 @@ namespace OBPM.OBPMView.GraphEditorControls
             // This reads the current values from the host. Loading them into the view replaces any
             // edits that have not been written yet.
             GEResult result = _graphEditorHost.GetData(_moduleId, _instanceId, out moduleData);
-            if (result.Code != GEResult.ERROR_CODE.NONE)
+            if (result.Code != GEResult.ERROR_CODE.SUCCESS)
             {
                 MessageBox.Show("Unable to get the Data from the Host", Title + " : Calibration View", MessageBoxButton.OK, MessageBoxImage.Warning);
                 return;
@@ -83,7 +83,7 @@ namespace OBPM.OBPMView.GraphEditorControls
             IModuleData moduleDataNew = new BaseGraphEditorNS.ModuleData(moduleData);
             FPResult fpResult = _calViewControl.UpdatePayloadToView(moduleDataNew);
 
-            if (fpResult.Code != FPResult.ERROR_CODE.NONE)
+            if (fpResult.Code != FPResult.ERROR_CODE.SUCCESS)
             {
                 MessageBox.Show("Unable to Update the View with Data from the Host", Title + " : Calibration View", MessageBoxButton.OK, MessageBoxImage.Warning);
             }
@@ -98,17 +98,17 @@ namespace OBPM.OBPMView.GraphEditorControls
             // NO_MODIFICATIONS, INVALID_DATA and any other value just show a message.
             fpResult = _calViewControl.GetCalibrationViewStatus(out calViewStatus);
 
-            if (fpResult.Code != FPResult.ERROR_CODE.NONE)
+            if (fpResult.Code != FPResult.ERROR_CODE.SUCCESS)
             {
                 MessageBox.Show("Unable to get the Calibration View Status Properly", Title, MessageBoxButton.OK, MessageBoxImage.Exclamation);
                 return;
             }
-            else if (calViewStatus == CALVIEW_STATUS.MODIFIED)
+            else if (calViewStatus == CALVIEW_STATUS.CVS_UNSAVED_DATA)
             {
                 IModuleData moduleData;
                 fpResult = _calViewControl.GetPayloadFromView(out moduleData);
 
-                if (fpResult.Code != FPResult.ERROR_CODE.NONE)
+                if (fpResult.Code != FPResult.ERROR_CODE.SUCCESS)
                 {
                     MessageBox.Show("Unable to Get the Data from the View", Title + " : Calibration View", MessageBoxButton.OK, MessageBoxImage.Warning);
                     return;
@@ -120,7 +120,7 @@ namespace OBPM.OBPMView.GraphEditorControls
                 // The whole PID map read from the view is sent in one call, not just the values
                 // that changed.
                 GEResult geResult = _graphEditorHost.SetData(_moduleId, _instanceId, pidDataMap, false);
-                if (geResult.Code != GEResult.ERROR_CODE.NONE)
+                if (geResult.Code != GEResult.ERROR_CODE.SUCCESS)
                 {
                     MessageBox.Show("Unable to Set the Host with Data from the View", Title + " : Calibration View", MessageBoxButton.OK, MessageBoxImage.Warning);
                     return;
@@ -140,11 +140,11 @@ namespace OBPM.OBPMView.GraphEditorControls
                 // result.
                 _calViewControl.SetDataComplete(true, String.Empty);
             }
-            else if (calViewStatus == CALVIEW_STATUS.NO_MODIFICATIONS)
+            else if (calViewStatus == CALVIEW_STATUS.CVS_INITIALIZED)
             {
                 MessageBox.Show("No Data has been modified to set to Host", Title, MessageBoxButton.OK, MessageBoxImage.Information);
             }
-            else if (calViewStatus == CALVIEW_STATUS.INVALID_DATA)
+            else if (calViewStatus == CALVIEW_STATUS.CVS_UNKNOWN_ERROR)
             {
                 MessageBox.Show("Unable to Set the data as the data is invalid", Title, MessageBoxButton.OK, MessageBoxImage.Information);
             }
@@ -165,11 +165,11 @@ namespace OBPM.OBPMView.GraphEditorControls
 
             fpResult = _calViewControl.GetCalibrationViewStatus(out calViewStatus);
 
-            if (fpResult.Code != FPResult.ERROR_CODE.NONE)
+            if (fpResult.Code != FPResult.ERROR_CODE.SUCCESS)
             {
                 MessageBox.Show("Unable to get the Calibration View Status Properly", Title, MessageBoxButton.OK, MessageBoxImage.Exclamation);
             }
-            else if (calViewStatus == CALVIEW_STATUS.MODIFIED)
+            else if (calViewStatus == CALVIEW_STATUS.CVS_UNSAVED_DATA)
             {
                 // Only a MODIFIED view triggers this prompt; any other status, including
                 // INVALID_DATA, lets the window close without asking.
@@ -181,7 +181,7 @@ namespace OBPM.OBPMView.GraphEditorControls
                     // This follows the same sequence as Set Data: read the payload from the view,
                     // write the PID data, then write the UI persist data.
                     fpResult = _calViewControl.GetPayloadFromView(out moduleData);
-                    if (fpResult.Code != FPResult.ERROR_CODE.NONE)
+                    if (fpResult.Code != FPResult.ERROR_CODE.SUCCESS)
                     {
                         MessageBox.Show("Unable to Get the Data from the View", Title + " : Calibration View", MessageBoxButton.OK, MessageBoxImage.Warning);
                         return;
@@ -191,7 +191,7 @@ namespace OBPM.OBPMView.GraphEditorControls
                     moduleData.GetAllPIDData(out pidDataMap);
 
                     GEResult geResult = _graphEditorHost.SetData(_moduleId, _instanceId, pidDataMap, false);
-                    if (geResult.Code != GEResult.ERROR_CODE.NONE)
+                    if (geResult.Code != GEResult.ERROR_CODE.SUCCESS)
                     {
                         MessageBox.Show("Unable to Set the Host with Data from the View", Title + " : Calibration View", MessageBoxButton.OK, MessageBoxImage.Warning);
                         return;

@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using obviro.mm.avt.UtilityLib.GraphDefinitionNS;
+using IModuleInfo = obviro.mm.avt.UtilityLib.GraphDefinitionNS.IModuleInfo;
 using obviro.mm.avt.UtilityLib.ModuleDefinitionNS;
 using obviro.mm.avt.UtilityLib.Enums;
 using obviro.mm.avt.FeaturePlugin;
@@ -495,17 +496,17 @@ namespace OBPM.OBPMView.GraphEditorControls
                 // modData stays null and the user is told there is nothing to tune.
                 if (m_controller.CalibrationMode == CALMODE.CM_OFFLINE)
                 {
-                    err = m_controller.OfflineControllerHandle.GetCalibrationData(moduleId, CALIBDATATYPE.CALIB_DATA_CURRENT, out modData);
+                    err = m_controller.OfflineControllerHandle.GetCalibrationData(moduleId, CALIBDATATYPE.CURRENT, out modData);
                 }
                 else if (m_controller.CalibrationMode == CALMODE.CM_ONLINE)
                 {
                     if (m_controller.CalibrationMode != CALMODE.CM_RTCRTM)
                     {
-                        err = m_controller.OnlineControllerHandle.GetCalibrationDataRTC(moduleId, CALIBDATATYPE.CALIB_DATA_CURRENT, out modData);
+                        err = m_controller.OnlineControllerHandle.GetCalibrationDataRTC(moduleId, CALIBDATATYPE.CURRENT, out modData);
                     }
                     else
                     {
-                        err = m_controller.OnlineControllerHandle.GetCalibrationData(moduleId, CALIBDATATYPE.CALIB_DATA_CURRENT, out modData);
+                        err = m_controller.OnlineControllerHandle.GetCalibrationData(moduleId, CALIBDATATYPE.CURRENT, out modData);
                     }
                 }
 
@@ -525,7 +526,7 @@ namespace OBPM.OBPMView.GraphEditorControls
 
                     Dictionary<CALTABLE_INDEX, uint> hashIndexToValue = new Dictionary<CALTABLE_INDEX, uint>
                     {
-                        {CALTABLE_INDEX.CALTABLE_INDEX_MODULE_ID, moduleId}
+                        {CALTABLE_INDEX.MODULE, moduleId}
                     };
 
                     // In online mode, the mode argument from the caller is replaced by
@@ -555,7 +556,7 @@ namespace OBPM.OBPMView.GraphEditorControls
                 else if (modData == null)
                 {
                     result = new FPResult(obviro.mm.avt.FeaturePlugin.FPResult.RESULT_TYPE.ERROR,
-                                            FPResult.ERROR_CODE.INVALID_INPUT,
+                                            FPResult.ERROR_CODE.INVALID_INPUT_DATA,
                                             "No Parameters to tune for capability ID " + moduleId.ToString());
                     MessageBox.Show("No Parameters to tune for capability ID " + moduleId.ToString());
                 }
@@ -585,17 +586,17 @@ namespace OBPM.OBPMView.GraphEditorControls
             if (m_controller.CalibrationMode == CALMODE.CM_OFFLINE)
             {
 
-               err = m_controller.OfflineControllerHandle.GetCalibrationData(moduleId, CALIBDATATYPE.CALIB_DATA_CURRENT, out modData);
+               err = m_controller.OfflineControllerHandle.GetCalibrationData(moduleId, CALIBDATATYPE.CURRENT, out modData);
             }
             else if (m_controller.CalibrationMode == CALMODE.CM_ONLINE)
             {
                 if (m_controller.CalibrationMode != CALMODE.CM_RTCRTM)
                 {
-                    err = m_controller.OnlineControllerHandle.GetCalibrationDataRTC(moduleId, CALIBDATATYPE.CALIB_DATA_CURRENT, out modData);
+                    err = m_controller.OnlineControllerHandle.GetCalibrationDataRTC(moduleId, CALIBDATATYPE.CURRENT, out modData);
                 }
                 else
                 {
-                    err = m_controller.OnlineControllerHandle.GetCalibrationData(moduleId, CALIBDATATYPE.CALIB_DATA_CURRENT, out modData);
+                    err = m_controller.OnlineControllerHandle.GetCalibrationData(moduleId, CALIBDATATYPE.CURRENT, out modData);
                 }
             }
 
@@ -623,17 +624,17 @@ namespace OBPM.OBPMView.GraphEditorControls
             obviro.mm.avt.FeaturePlugin.IModuleData modData = null;
             if (m_controller.CalibrationMode == CALMODE.CM_OFFLINE)
             {
-                err = m_controller.OfflineControllerHandle.GetCalibrationData(moduleId,CALIBDATATYPE.CALIB_DATA_FACTORY, out modData);
+                err = m_controller.OfflineControllerHandle.GetCalibrationData(moduleId,CALIBDATATYPE.DEFAULT, out modData);
             }
             else if (m_controller.CalibrationMode == CALMODE.CM_ONLINE)
             {
                 if (m_controller.CalibrationMode != CALMODE.CM_RTCRTM)
                 {
-                    err = m_controller.OnlineControllerHandle.GetCalibrationDataRTC(moduleId, CALIBDATATYPE.CALIB_DATA_FACTORY, out modData);
+                    err = m_controller.OnlineControllerHandle.GetCalibrationDataRTC(moduleId, CALIBDATATYPE.DEFAULT, out modData);
                 }
                 else
                 {
-                    err = m_controller.OnlineControllerHandle.GetCalibrationData(moduleId, CALIBDATATYPE.CALIB_DATA_FACTORY, out modData);
+                    err = m_controller.OnlineControllerHandle.GetCalibrationData(moduleId, CALIBDATATYPE.DEFAULT, out modData);
                 }
             }
 
@@ -666,18 +667,18 @@ namespace OBPM.OBPMView.GraphEditorControls
             {
                 Dictionary<CALTABLE_INDEX, uint> hashIndexToValue = new Dictionary<CALTABLE_INDEX, uint>
                 {
-                    {CALTABLE_INDEX.CALTABLE_INDEX_MODULE_ID, moduleId}
+                    {CALTABLE_INDEX.MODULE, moduleId}
                 };
 
                 IOnlineController OnlineHanlde = m_controller.OnlineControllerHandle;
                 //Online
                 if (OnlineHanlde != null)
                 {
-                    err = m_controller.OnlineControllerHandle.SetCalibrationDataRTC(hashIndexToValue[CALTABLE_INDEX.CALTABLE_INDEX_MODULE_ID], modData);
+                    err = m_controller.OnlineControllerHandle.SetCalibrationDataRTC(hashIndexToValue[CALTABLE_INDEX.MODULE], modData);
                 }
                 else//offline
                 {
-                    err = m_controller.OfflineControllerHandle.SetCalibrationData(hashIndexToValue[CALTABLE_INDEX.CALTABLE_INDEX_MODULE_ID], modData);
+                    err = m_controller.OfflineControllerHandle.SetCalibrationData(hashIndexToValue[CALTABLE_INDEX.MODULE], modData);
                 }
 
                 if (err.Result != RESULT.SUCCESS)

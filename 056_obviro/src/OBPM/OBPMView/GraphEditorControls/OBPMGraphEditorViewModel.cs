@@ -7,12 +7,9 @@ using System.Windows.Threading;
 
 using obviro.mm.avt.FeaturePluginHost;
 using obviro.mm.avt.GraphEditor;
-using obviro.mm.avt.GraphEditor.Commands.MoveCommandElements;
 using obviro.mm.avt.GraphEditor.Interfaces;
 using obviro.mm.avt.GraphEditorPlugin.View.Controls;
-using obviro.mm.avt.GraphEditorPlugin.ViewModels.Commands;
 using obviro.mm.avt.GraphEditorPlugin.ViewModels.Controls;
-using obviro.mm.avt.GraphEditorPlugin.ViewModels.XmlDataManager;
 using obviro.mm.avt.UtilityLib.GraphDefinitionNS;
 
 namespace OBPM.OBPMView.GraphEditorControls
@@ -48,10 +45,10 @@ namespace OBPM.OBPMView.GraphEditorControls
             var geResult = _graphEditorHost.GetUseCaseGraphData(_deviceId, newUsecaseInfo.UsecaseId,
                 out initialUcGraphData);
 
-            if (geResult.Code == GEResult.ERROR_CODE.NONE)
+            if (geResult.Code == GEResult.ERROR_CODE.SUCCESS)
             {
                 var usecaseViewModel = new OBPMUsecaseDataViewModel(_deviceId, initialUcGraphData,
-                    STREAM_DIRECTION.STREAM_PLAY,_supportedModuleInfoList);
+                    STREAM_DIRECTION.LEFT_TO_RIGHT,_supportedModuleInfoList);
 
                 var usecaseElement = new UIUsecaseElement(usecaseViewModel);
                 usecaseViewModel.OnModuleCalViewRequested += usecaseViewModel_OnModuleCalViewRequested;
@@ -115,7 +112,7 @@ namespace OBPM.OBPMView.GraphEditorControls
             IList<IUsecaseInfo> usecaseList;
             GEResult geResult = _graphEditorHost.GetUseCaseList(_deviceId, out usecaseList);
 
-            if (geResult.Code == GEResult.ERROR_CODE.NONE)
+            if (geResult.Code == GEResult.ERROR_CODE.SUCCESS)
             {
                 // The list is copied so that later changes to the host's list do not affect the
                 // view model.

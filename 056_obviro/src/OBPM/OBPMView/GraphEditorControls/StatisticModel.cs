@@ -90,11 +90,11 @@ namespace OBPM.OBPMView.GraphEditorControls
         {
             if (Name != other.Name)
             {
-                return DIFF_CODE.NAME;
+                return DIFF_CODE.MODULE_NAME;
             }
 
 
-            return DIFF_CODE.NONE;
+            return DIFF_CODE.SAME;
         }
         #endregion
     }

@@ -147,13 +147,12 @@ namespace QACT.Common.AVSFileValidator
                 {
                     data = XDocument.Load(reader);
                     reader.Close();
-                    // The parser receives the DSP type by ref and may replace it. QDSP6 is only
-                    // its starting value.
+                    // The parser sets the DSP type found in the file.
                     DSP_TYPE soundModelInDsp = DSP_TYPE.ADSP;
                     List<IModuleDefinition> modules = null;
                     // On success, modules holds the parsed module definitions. It starts as null
                     // and is filled by the parser.
-                    ParseResult result = AvsFileParser.ParseFile(data, ref soundModelInDsp, ref modules);
+                    ParseResult result = AvsFileParser.ParseFile(data, out soundModelInDsp, out modules);
                     if (result.Code != ParseResult.ERROR_CODE.SUCCESS)
                     {
                         Dispatcher.Invoke(new Action(() => errorString.Inlines.Add(new Run(string.Format("\nERROR parsing AVS file: " + file.FileName)))), System.Windows.Threading.DispatcherPriority.Background);

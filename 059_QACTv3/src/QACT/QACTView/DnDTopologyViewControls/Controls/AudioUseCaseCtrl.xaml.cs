@@ -1039,11 +1039,11 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
 
                         if (area == AREA.AUDIO_COPP_TX)
                         {
-                            graphInfo.Direction = FlowDirection.LEFT_TO_RIGHT;
+                            graphInfo.Direction = obviro.mm.avt.DragNDropGraphControl.Enums.FlowDirection.LEFT_TO_RIGHT;
                         }
                         else if (area == AREA.AUDIO_COPP_RX)
                         {
-                            graphInfo.Direction = FlowDirection.RIGHT_TO_LEFT;
+                            graphInfo.Direction = obviro.mm.avt.DragNDropGraphControl.Enums.FlowDirection.RIGHT_TO_LEFT;
                         }
                         else
                         {
@@ -1181,11 +1181,11 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
 
                             if (area == AREA.AFE_TX)
                             {
-                                graphInfo.Direction = FlowDirection.LEFT_TO_RIGHT;
+                                graphInfo.Direction = obviro.mm.avt.DragNDropGraphControl.Enums.FlowDirection.LEFT_TO_RIGHT;
                             }
                             else if (area == AREA.AFE_RX)
                             {
-                                graphInfo.Direction = FlowDirection.RIGHT_TO_LEFT;
+                                graphInfo.Direction = obviro.mm.avt.DragNDropGraphControl.Enums.FlowDirection.RIGHT_TO_LEFT;
                             }
                             else
                             {
@@ -1247,11 +1247,11 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
 
                             if (area == AREA.AUDIO_COPP_TX)
                             {
-                                graphInfo.Direction = FlowDirection.LEFT_TO_RIGHT;
+                                graphInfo.Direction = obviro.mm.avt.DragNDropGraphControl.Enums.FlowDirection.LEFT_TO_RIGHT;
                             }
                             else if (area == AREA.AUDIO_POPP_RX)
                             {
-                                graphInfo.Direction = FlowDirection.RIGHT_TO_LEFT;
+                                graphInfo.Direction = obviro.mm.avt.DragNDropGraphControl.Enums.FlowDirection.RIGHT_TO_LEFT;
                             }
                             else
                             {

@@ -1397,8 +1397,8 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
 
                         // These dereference the graph info without a check, so an unknown topology
                         // ID throws here.
-                        txGraphInfo.Direction = FlowDirection.LEFT_TO_RIGHT;
-                        rxGraphInfo.Direction = FlowDirection.RIGHT_TO_LEFT;
+                        txGraphInfo.Direction = obviro.mm.avt.DragNDropGraphControl.Enums.FlowDirection.LEFT_TO_RIGHT;
+                        rxGraphInfo.Direction = obviro.mm.avt.DragNDropGraphControl.Enums.FlowDirection.RIGHT_TO_LEFT;
  
                         GraphControl txGraphControl = new GraphControl();
                         txGraphControl.OnNodeDoubleClick += new MouseDoubleClickDelegate(GraphControl_OnNodeDoubleClick);
@@ -2742,11 +2742,11 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
             // Set the direction
             if (dir == DIRECTION.TX)
             {
-                graphInfo.Direction = FlowDirection.LEFT_TO_RIGHT;
+                graphInfo.Direction = obviro.mm.avt.DragNDropGraphControl.Enums.FlowDirection.LEFT_TO_RIGHT;
             }
             else
             {
-                graphInfo.Direction = FlowDirection.RIGHT_TO_LEFT;
+                graphInfo.Direction = obviro.mm.avt.DragNDropGraphControl.Enums.FlowDirection.RIGHT_TO_LEFT;
             }
             return true;
         }

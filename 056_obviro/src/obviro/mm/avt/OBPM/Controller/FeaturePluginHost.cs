@@ -12,7 +12,7 @@ namespace obviro.mm.avt.OBPM.Controller
     /// One object serves every host service interface; each h-property below returns this same
     /// instance, so state held here is shared by all of them.
     /// </summary>
-    internal class FeaturePluginHost : IFeaturePluginHost, IFPH_ACDBDataEnumerator, IFPH_CodecRealtimeTuning, IFPH_FileTransferService, IFPH_MediaControlService, IFPH_DSPRealtimeTuning, IFPH_QCCDataEnumerator, IDisposable
+    internal partial class FeaturePluginHost : IFeaturePluginHost, IFPH_ACDBDataEnumerator, IFPH_CodecRealtimeTuning, IFPH_FileTransferService, IFPH_MediaControlService, IFPH_DSPRealtimeTuning, IFPH_QCCDataEnumerator, IDisposable
     {
 
         #region Constructors
@@ -103,7 +103,7 @@ namespace obviro.mm.avt.OBPM.Controller
             {
                 connectionName = "";
                 isConnected = false;
-                fpResult.SetResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.NO_CONNECTION, "No connected device");
+                fpResult.SetResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.NO_PHONE_CONNECTED, "No connected device");
             }
             else
             {
@@ -148,7 +148,7 @@ namespace obviro.mm.avt.OBPM.Controller
             IOnlineController oc = m_baseController.OnlineControllerHandle;
             if (oc == null)
             {
-                fpResult.SetResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.NO_CONNECTION, "No connected device");
+                fpResult.SetResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.NO_PHONE_CONNECTED, "No connected device");
             }
             return fpResult;
         }
@@ -171,11 +171,11 @@ namespace obviro.mm.avt.OBPM.Controller
             {
                 // The online path reads real-time calibration data; the offline path reads the
                 // same data type from the offline session.
-                oc.GetCalibrationDataRTC(indices[CALTABLE_INDEX.OPID], CALIBDATATYPE.CD_RTC, out md);
+                oc.GetCalibrationDataRTC(indices[CALTABLE_INDEX.INSTANCE], CALIBDATATYPE.CURRENT, out md);
             }
             else
             {
-                m_baseController.OfflineControllerHandle.GetCalibrationData(indices[CALTABLE_INDEX.OPID], CALIBDATATYPE.CD_RTC, out md);
+                m_baseController.OfflineControllerHandle.GetCalibrationData(indices[CALTABLE_INDEX.INSTANCE], CALIBDATATYPE.CURRENT, out md);
             }
 
             // The callee's result code is not checked here; success is decided only by whether
@@ -190,7 +190,7 @@ namespace obviro.mm.avt.OBPM.Controller
                 // On failure the out map is null rather than empty, so callers must test the
                 // result before using it.
                 PID_DataMap = null;
-                return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.READ_CALIBRATION_FAILED, "Failed to get data");
+                return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.UNKOWN, "Failed to get data");
             }
         }
 
@@ -207,11 +207,11 @@ namespace obviro.mm.avt.OBPM.Controller
                 {
                     // Only the OPID index selects the target; a missing OPID key throws before
                     // anything is written.
-                    res = oc.SetCalibrationDataRTC(indices[CALTABLE_INDEX.OPID], md);
+                    res = oc.SetCalibrationDataRTC(indices[CALTABLE_INDEX.INSTANCE], md);
                 }
                 else
                 {
-                    res = m_baseController.OfflineControllerHandle.SetCalibrationData(indices[CALTABLE_INDEX.OPID], md);
+                    res = m_baseController.OfflineControllerHandle.SetCalibrationData(indices[CALTABLE_INDEX.INSTANCE], md);
                 }
 
                 if (res.Result == RESULT.SUCCESS)
@@ -222,7 +222,7 @@ namespace obviro.mm.avt.OBPM.Controller
 
             // A failed write reports the READ_CALIBRATION_FAILED code, so callers cannot tell read
             // and write failures apart by code.
-            return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.READ_CALIBRATION_FAILED, "Failed to set data");
+            return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.UNKOWN, "Failed to set data");
         }
         #endregion
 
@@ -265,11 +265,11 @@ namespace obviro.mm.avt.OBPM.Controller
 
             if (result.Result == RESULT.SUCCESS)
             {
-                fpResult.SetResult(FPResult.RESULT_TYPE.SUCCESS, FPResult.ERROR_CODE.SUCCESS, "Loaded HTF file successfully");
+                fpResult.SetResult(FPResult.RESULT_TYPE.SUCESS, FPResult.ERROR_CODE.SUCCESS, "Loaded HTF file successfully");
             }
             else
             {
-                fpResult.SetResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.READ_GENERIC_FAILED, result.Message);
+                fpResult.SetResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.UNKOWN, result.Message);
             }
 
             return fpResult;
@@ -287,11 +287,11 @@ namespace obviro.mm.avt.OBPM.Controller
             OBPMRESULT result = m_baseController.SaveHTF();
             if (result.Result == RESULT.SUCCESS)
             {
-                fpResult.SetResult(FPResult.RESULT_TYPE.SUCCESS, FPResult.ERROR_CODE.SUCCESS, "Saved HTF file successfully.");
+                fpResult.SetResult(FPResult.RESULT_TYPE.SUCESS, FPResult.ERROR_CODE.SUCCESS, "Saved HTF file successfully.");
             }
             else
             {
-                fpResult.SetResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.READ_GENERIC_FAILED, result.Message);
+                fpResult.SetResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.UNKOWN, result.Message);
             }
             return fpResult;
         }
@@ -310,7 +310,7 @@ namespace obviro.mm.avt.OBPM.Controller
         public FPResult StartRecording(uint txdeviceID, uint write, uint bitwidth, Int32 duration, uint channel, uint samplerate, string filepath)
         {
             //Kymera's ANC does not support Recording
-            return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.PERSITENCE_ACCESS_FAILED, "ANC on Kymera does not support Recording control");
+            return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.UNSUPPORTED_SERVICES, "ANC on Kymera does not support Recording control");
         }
 
         ///<summary>
@@ -323,7 +323,7 @@ namespace obviro.mm.avt.OBPM.Controller
         public FPResult StartPlayback(uint rxdeviceID, uint bitwidth, Int32 duration, uint channel, uint samplerate, string Playfilepath, uint PlaybackMode)
         {
             //Kymera's ANC does not support Recording
-            return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.PERSITENCE_ACCESS_FAILED, "ANC on Kymera does not support Recording control");
+            return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.UNSUPPORTED_SERVICES, "ANC on Kymera does not support Recording control");
         }
 
         ///<summary>
@@ -343,7 +343,7 @@ namespace obviro.mm.avt.OBPM.Controller
           string Recfilepath, uint PlaybackMode)
         {
             //Kymera's ANC does not support Recording
-            return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.PERSITENCE_ACCESS_FAILED, "ANC on Kymera does not support Recording control");
+            return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.UNSUPPORTED_SERVICES, "ANC on Kymera does not support Recording control");
         }
 
         /// <summary>
@@ -353,7 +353,7 @@ namespace obviro.mm.avt.OBPM.Controller
         public FPResult StopCurrentRecording()
         {
             //Kymera's ANC does not support Recording
-            return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.PERSITENCE_ACCESS_FAILED, "ANC on Kymera does not support Recording control");
+            return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.UNSUPPORTED_SERVICES, "ANC on Kymera does not support Recording control");
         }
 
         #endregion
@@ -382,12 +382,12 @@ namespace obviro.mm.avt.OBPM.Controller
                 }
                 else
                 {
-                    return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.READ_GENERIC_FAILED, obpmResult.Message);
+                    return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.UNKOWN, obpmResult.Message);
                 }
             }
             // Offline read returns PERSITENCE_ACCESS_FAILED, unlike the offline write below, which
             // returns READ_GENERIC_FAILED.
-            return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.PERSITENCE_ACCESS_FAILED, "Access to Persistence only availabe in Online mode");
+            return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.UNSUPPORTED_SERVICES, "Access to Persistence only availabe in Online mode");
         }
 
         /// <summary>
@@ -410,10 +410,10 @@ namespace obviro.mm.avt.OBPM.Controller
                 }
                 else
                 {
-                    return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.READ_GENERIC_FAILED, obpmResult.Message);
+                    return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.UNKOWN, obpmResult.Message);
                 }
             }
-            return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.READ_GENERIC_FAILED, "Access to Persistence only available in Online mode");
+            return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.UNKOWN, "Access to Persistence only available in Online mode");
         }
 
         /// <summary>
@@ -440,10 +440,10 @@ namespace obviro.mm.avt.OBPM.Controller
                 }
                 else
                 {
-                    return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.READ_GENERIC_FAILED, strReadOverrideControl + "Failed");
+                    return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.UNKOWN, strReadOverrideControl + "Failed");
                 }
             }
-            return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.PERSITENCE_ACCESS_FAILED, "Access to Statistics Overide Controls information only available in Online mode");
+            return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.UNSUPPORTED_SERVICES, "Access to Statistics Overide Controls information only available in Online mode");
         }
 
         /// <summary>
@@ -476,11 +476,11 @@ namespace obviro.mm.avt.OBPM.Controller
             OBPMRESULT res = null;
             if (m_baseController.OnlineControllerHandle != null)
             {
-                res = m_baseController.OnlineControllerHandle.GetCalibrationData(moduleId, CALIBDATATYPE.CD_DEFAULT, out mDataOut);
+                res = m_baseController.OnlineControllerHandle.GetCalibrationData(moduleId, CALIBDATATYPE.DEFAULT, out mDataOut);
             }
             else if (m_baseController.OfflineControllerHandle != null)
             {
-                res = m_baseController.OfflineControllerHandle.GetCalibrationData(moduleId, CALIBDATATYPE.CD_DEFAULT, out mDataOut);
+                res = m_baseController.OfflineControllerHandle.GetCalibrationData(moduleId, CALIBDATATYPE.DEFAULT, out mDataOut);
             }
 
             if (mDataOut != null && res.Result == RESULT.SUCCESS)
@@ -490,7 +490,7 @@ namespace obviro.mm.avt.OBPM.Controller
             }
             else
             {
-                return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.READ_GENERIC_FAILED, strReadDefaultParameter + "Failed");
+                return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.UNKOWN, strReadDefaultParameter + "Failed");
             }
         }
 
@@ -510,7 +510,7 @@ namespace obviro.mm.avt.OBPM.Controller
             }
             else
             {
-                return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.READ_GENERIC_FAILED, strSendCtrlMessage + "Failed");
+                return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.UNKOWN, strSendCtrlMessage + "Failed");
             }
         }
 
@@ -535,7 +535,7 @@ namespace obviro.mm.avt.OBPM.Controller
             }
             else
             {
-                return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.READ_GENERIC_FAILED, strReadTerminalInfo + "failed");
+                return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.UNKOWN, strReadTerminalInfo + "failed");
             }
         }
 
@@ -556,7 +556,7 @@ namespace obviro.mm.avt.OBPM.Controller
             }
             else
             {
-                return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.READ_GENERIC_FAILED, strReadStatistics + "failed");
+                return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.UNKOWN, strReadStatistics + "failed");
             }
         }
 
@@ -587,7 +587,7 @@ namespace obviro.mm.avt.OBPM.Controller
 
             if (obpmResult.Result != RESULT.SUCCESS)
             {
-                return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.READ_GENERIC_FAILED, "Module Information Read failed");
+                return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.UNKOWN, "Module Information Read failed");
 
             }
             // Example: module 0x1A online with OPID 0x4001 and UCID 0x02 gives "
@@ -628,7 +628,7 @@ namespace obviro.mm.avt.OBPM.Controller
             }
             else
             {
-                return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.READ_GENERIC_FAILED, strReadMIPSInfo + "failed");
+                return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.UNKOWN, strReadMIPSInfo + "failed");
             }
         }
 
@@ -647,7 +647,7 @@ namespace obviro.mm.avt.OBPM.Controller
             }
             else
             {
-                return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.READ_GENERIC_FAILED, strReadMemoryUsage + "failed");
+                return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.UNKOWN, strReadMemoryUsage + "failed");
             }
         }
 
@@ -667,7 +667,7 @@ namespace obviro.mm.avt.OBPM.Controller
             }
             else
             {
-                return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.READ_GENERIC_FAILED, strShowCapabilityView + "failed");
+                return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.UNKOWN, strShowCapabilityView + "failed");
             }
         }
 

@@ -7,6 +7,7 @@ using obviro.mm.avt.Diagnostics.Logging;
 using obviro.mm.avt.FeaturePlugin;
 using obviro.mm.avt.QACT.ConnectionManager;
 using obviro.mm.avt.UtilityLib.GraphDefinitionNS;
+using IModuleData = obviro.mm.avt.FeaturePlugin.IModuleData;
 
 namespace obviro.mm.avt.OBPM.Controller
 {

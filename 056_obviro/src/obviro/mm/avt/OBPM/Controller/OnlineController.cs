@@ -10,8 +10,8 @@ using obviro.mm.avt.OBPM.Controller;
 using System.Windows;
 
 using obviro.mm.avt.FeaturePlugin;
-using obviro.mm.avt.FeaturePlugin.OpHREnumerations;
 using obviro.mm.avt.UtilityLib.GraphDefinitionNS;
+using IModuleData = obviro.mm.avt.FeaturePlugin.IModuleData;
 using obviro.mm.avt.Diagnostics.Logging;
 
 namespace obviro.mm.avt.OBPM.Controller

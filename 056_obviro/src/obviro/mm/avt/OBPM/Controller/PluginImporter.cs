@@ -79,7 +79,7 @@ namespace obviro.mm.avt.OBPM.Controller
         }
         catch ( DirectoryNotFoundException e )
         {
-          Logger.Instance.Log( LogMsgTypes.LOG_WARN, "PLM", e.Message );
+          Logger.Instance.Log( LogMsgTypes.Warning, "PLM", e.Message );
         }
       }
       //Create the CompositionContainer with the parts in the catalog
@@ -122,14 +122,14 @@ namespace obviro.mm.avt.OBPM.Controller
       {
 
         Logger.Instance.Log(
-            LogMsgTypes.LOG_ERR,
+            LogMsgTypes.Error,
             "PVM",
             "OutofMemoryException in populating plugins-assembly-" + assemblyFilePath );
       }
       catch ( Exception ex )
       {
         Logger.Instance.Log(
-           LogMsgTypes.LOG_ERR,
+           LogMsgTypes.Error,
            "PVM",
            "Exception in populating plugins-assembly-" + assemblyFilePath + ex.Message );
       }

@@ -70,7 +70,7 @@ namespace obviro.mm.avt.OBPM.Controller
         if ( result.Code != 0 )
         {
           Logger.Instance.Log(
-              LogMsgTypes.LOG_ERR,
+              LogMsgTypes.Error,
               "PVM",
               string.Format( "Failed to dispose view while removing from cache" ) );
         }
@@ -115,8 +115,8 @@ namespace obviro.mm.avt.OBPM.Controller
       {
         if ( cache.DspType == dspType &&
             cache.CalibratioinMode == CALIBRATION_MODE.CALMODE_MM_MODULE &&
-            cache.ViewIndices.ContainsKey( CALTABLE_INDEX.IMM_MODULE_ID ) &&
-            cache.ViewIndices[CALTABLE_INDEX.IMM_MODULE_ID] == moduleId )
+            cache.ViewIndices.ContainsKey( CALTABLE_INDEX.MODULE ) &&
+            cache.ViewIndices[CALTABLE_INDEX.MODULE] == moduleId )
         {
           views.Add( cache );
         }
@@ -135,8 +135,8 @@ namespace obviro.mm.avt.OBPM.Controller
       {
         if ( cache.DspType == dspType &&
             cache.CalibratioinMode == CALIBRATION_MODE.CALMODE_MM_MODULE &&
-            cache.ViewIndices.ContainsKey( CALTABLE_INDEX.IMM_MODULE_ID ) &&
-            cache.ViewIndices[CALTABLE_INDEX.IMM_MODULE_ID] == moduleId )
+            cache.ViewIndices.ContainsKey( CALTABLE_INDEX.MODULE ) &&
+            cache.ViewIndices[CALTABLE_INDEX.MODULE] == moduleId )
         {
           viewsToClear.Add( cache );
         }

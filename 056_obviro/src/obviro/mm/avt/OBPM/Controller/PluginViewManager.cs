@@ -181,7 +181,7 @@ namespace obviro.mm.avt.OBPM.Controller
 
                     // Saved UI state is attached by module ID; without a MID the payload is still
                     // returned, but the call reports failure.
-                    if (Indices.TryGetValue(CALTABLE_INDEX.INDEX_MID, out MID))
+                    if (Indices.TryGetValue(CALTABLE_INDEX.MODULE, out MID))
                     {
                         if (SetUIPersistDataEvent != null)
                         {
@@ -190,7 +190,7 @@ namespace obviro.mm.avt.OBPM.Controller
                     }
                     else
                     {
-                        fpresult = new FPResult(FPResult.RESULT_TYPE.FEATURE_PLUGIN_RETURN_FAILURE, FPResult.ERROR_CODE.FP_MID_NOT_FOUND_INDICES, "Unable to find Module Id in Indice Combination");
+                        fpresult = new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.UNKNOWN_INDICE_COMBINATION, "Unable to find Module Id in Indice Combination");
                     }
                 }
 
@@ -241,9 +241,9 @@ namespace obviro.mm.avt.OBPM.Controller
             {
                 UInt32 MID;
 
-                if (!indices.TryGetValue(CALTABLE_INDEX.INDEX_MID, out MID))
+                if (!indices.TryGetValue(CALTABLE_INDEX.MODULE, out MID))
                 {
-                    return new FPResult(FPResult.RESULT_TYPE.FEATURE_PLUGIN_RETURN_FAILURE, FPResult.ERROR_CODE.FP_MID_NOT_FOUND_INDICES, "Unable to find Module Id in Indice Combination");
+                    return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.UNKNOWN_INDICE_COMBINATION, "Unable to find Module Id in Indice Combination");
                 }
 
                 List<IFeaturePlugin> featurePluginList = null;
@@ -285,7 +285,7 @@ namespace obviro.mm.avt.OBPM.Controller
                     return fpresult;
                 }
             }
-            return new FPResult(FPResult.RESULT_TYPE.FEATURE_PLUGIN_RETURN_FAILURE, FPResult.ERROR_CODE.FP_NOT_SUITABLE, "Unable to find Suitable Feature Plugin to get the View");
+            return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.UNSUPPORTED_MID, "Unable to find Suitable Feature Plugin to get the View");
 
         }
 
@@ -304,7 +304,7 @@ namespace obviro.mm.avt.OBPM.Controller
             else
             {
                 calViewControl = null;
-                fpresult = new FPResult(FPResult.RESULT_TYPE.FEATURE_PLUGIN_RETURN_FAILURE, FPResult.ERROR_CODE.FP_DSP_TYPE_NOT_SUPPORTED,
+                fpresult = new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.UNSUPPORTED_SERVICES,
                     "CodecPlugin is not supposed to query any other DSP Type Calibration Views");
             }
 
@@ -314,7 +314,7 @@ namespace obviro.mm.avt.OBPM.Controller
         public OBPMRESULT GetCalibrationViewStatus(CALMODE calMode, Dictionary<TABLE_INDEX, UInt32> indices, UInt32 opID,
             out CALVIEW_STATUS viewStatus)
         {
-            viewStatus = CALVIEW_STATUS.UNINITIALIZED;
+            viewStatus = CALVIEW_STATUS.CVS_UNINITIALIZED;
             CALIBRATION_MODE mode = (CALIBRATION_MODE)calMode;
             Dictionary<CALTABLE_INDEX, UInt32> indicesWithoutPID;
             TranlateSelectedIndices(indices, out indicesWithoutPID);

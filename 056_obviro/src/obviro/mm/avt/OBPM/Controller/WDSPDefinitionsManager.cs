@@ -1,7 +1,6 @@
 namespace obviro.mm.avt.OBPM.Controller
 {
     using System.Collections.Generic;
-    using GraphEditorFramework.Utilities;
     using obviro.mm.avt.FeaturePlugin;
     using obviro.mm.avt.FeaturePluginHost;
     using obviro.mm.avt.UtilityLib;
@@ -33,7 +32,7 @@ namespace obviro.mm.avt.OBPM.Controller
             // The out parameter must be assigned before returning; null signals that no XML is
             // produced.
             moduleDefXmlStr = null;
-            return new FPResult(FPResult.RESULT_TYPE.FAILED_INVALID_USAGE, FPResult.ERROR_CODE.FAILED_FUNCTION_NOT_IMPLEMENTED, "Cannot get WDSP Definitions in XML Format");
+            return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.UNSUPPORTED_SERVICES, "Cannot get WDSP Definitions in XML Format");
         }
 
         /// <summary>
@@ -56,7 +55,7 @@ namespace obviro.mm.avt.OBPM.Controller
             {
                 // On failure the out parameter keeps whatever the controller assigned, which may
                 // be non-null when the status was not SUCCESS.
-                result = new FPResult(FPResult.RESULT_TYPE.FAILED_INVALID_USAGE, FPResult.ERROR_CODE.FAILED_FUNCTION_NOT_IMPLEMENTED,
+                result = new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.UNSUPPORTED_SERVICES,
                                       "Unable to find WDSP Interface Definition in Session Manager");
             }
 
@@ -76,7 +75,7 @@ namespace obviro.mm.avt.OBPM.Controller
             moduleDefinition = null;
             // Unlike the XML overloads, this reports invalid parameters rather than not
             // implemented, so callers can tell the two refusals apart.
-            return new FPResult(FPResult.RESULT_TYPE.FAILED_INVALID_USAGE, FPResult.ERROR_CODE.FAILED_PARAMETERS_INVALID, "Module definition query not supported for WDSP with indices!");
+            return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.INVALID_INPUT_DATA, "Module definition query not supported for WDSP with indices!");
         }
 
         /// <summary>
@@ -103,7 +102,7 @@ namespace obviro.mm.avt.OBPM.Controller
             // Interface definitions are refused with the same message used for module XML
             // requests.
             interfaceDefXmlStr = null;
-            return new FPResult(FPResult.RESULT_TYPE.FAILED_INVALID_USAGE, FPResult.ERROR_CODE.FAILED_FUNCTION_NOT_IMPLEMENTED, "Cannot get WDSP Definitions in XML Format");
+            return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.UNSUPPORTED_SERVICES, "Cannot get WDSP Definitions in XML Format");
         }
 
         #endregion // Public Methods
@@ -128,7 +127,7 @@ namespace obviro.mm.avt.OBPM.Controller
             Dictionary<ACTION_TYPE, IList<IModuleDefinition>> moduleDefs = new Dictionary<ACTION_TYPE, IList<IModuleDefinition>>
             {
                 {
-                    ACTION_TYPE.ACTION_TYPE_DEFINITION_UPDATE,
+                    ACTION_TYPE.UPDATE,
                     new List<IModuleDefinition>
                         {
                             moduleDefinition
@@ -147,22 +146,22 @@ namespace obviro.mm.avt.OBPM.Controller
                 // Success needs all four conditions: controller success, the action key present,
                 // this exact definition present, and its flag true. Any missing entry yields the
                 // same failure as an explicit false.
-                if (((res.Result == RESULT.SUCCESS) && dictRes.ContainsKey(ACTION_TYPE.ACTION_TYPE_DEFINITION_UPDATE)
-                    && dictRes[ACTION_TYPE.ACTION_TYPE_DEFINITION_UPDATE].ContainsKey(moduleDefinition)
-                    && dictRes[ACTION_TYPE.ACTION_TYPE_DEFINITION_UPDATE][moduleDefinition]))
+                if (((res.Result == RESULT.SUCCESS) && dictRes.ContainsKey(ACTION_TYPE.UPDATE)
+                    && dictRes[ACTION_TYPE.UPDATE].ContainsKey(moduleDefinition)
+                    && dictRes[ACTION_TYPE.UPDATE][moduleDefinition]))
                 {
                     // The result was already constructed above; SetResult overwrites it on both
                     // paths, so the default value is never returned.
-                    result.SetResult(FPResult.RESULT_TYPE.SUCCESS, FPResult.ERROR_CODE.FAILED_NONE, "Update Module Definition information successful");
+                    result.SetResult(FPResult.RESULT_TYPE.SUCESS, FPResult.ERROR_CODE.SUCCESS, "Update Module Definition information successful");
                 }
                 else
                 {
-                    result.SetResult(FPResult.RESULT_TYPE.FAILED_INVALID_USAGE, FPResult.ERROR_CODE.FAILED_FILE_IO, "Unable to Update Module Definition information");
+                    result.SetResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.INVALID_FILE_PATH, "Unable to Update Module Definition information");
                 }
             }
             else
             {
-                result.SetResult(FPResult.RESULT_TYPE.FAILED_INVALID_USAGE, FPResult.ERROR_CODE.FAILED_FILE_IO, "Unable to Update Module Definition information");
+                result.SetResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.INVALID_FILE_PATH, "Unable to Update Module Definition information");
             }
 
             return result;

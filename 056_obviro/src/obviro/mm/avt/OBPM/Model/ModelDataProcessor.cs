@@ -159,7 +159,7 @@ namespace obviro.mm.avt.OBPM.Model
             List<uint> outParamsList;
             CPResult readStatCode = m_TargetDevice.ReadStatistics(opID, statCount, out outParamsList);
 
-            if (readStatCode.Code == CPResult.CP_RESULT.SUCCESS)
+            if (readStatCode.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 List<UInt32> outlstAsPCVals;
                 // Statistics arrive as 16-bit halves as well; an odd count leaves the last value
@@ -875,7 +875,7 @@ namespace obviro.mm.avt.OBPM.Model
 
             CPResult readParamsCode = m_TargetDevice.ReadParam(opID, out listParameters, (UInt16)count, offset);
 
-            if (readParamsCode.Code != CPResult.CP_RESULT.SUCCESS)
+            if (readParamsCode.Code != CPResult.CP_RESULT.TC_SUCCESS)
             {
                 Logger.Instance.Log(LogMsgTypes.Error, ModelParamLogTag, readParamsCode.Description);
                 result.SetResult(RESULT.FAILURE, ERROR_CODE.FAILED_GET_DATA_ONLINE, readParamsCode.Description);
@@ -893,7 +893,7 @@ namespace obviro.mm.avt.OBPM.Model
             result.SetResult(RESULT.SUCCESS, "Getting default parameter from device is successful");
             CPResult readParamsCode = m_TargetDevice.ReadDefaults(opID, out listDefParameters, (UInt16)count, offset);
 
-            if (readParamsCode.Code != CPResult.CP_RESULT.SUCCESS)
+            if (readParamsCode.Code != CPResult.CP_RESULT.TC_SUCCESS)
             {
                 Logger.Instance.Log(LogMsgTypes.Error, ModelParamLogTag, readParamsCode.Description);
                 result.SetResult(RESULT.FAILURE, ERROR_CODE.FAILED_GET_DATA_ONLINE, readParamsCode.Description);
@@ -913,7 +913,7 @@ namespace obviro.mm.avt.OBPM.Model
 
             CPResult writeParamCode = m_TargetDevice.WriteParam(opID, numBlocks, listParam, bResetToDefaults);
 
-            if (writeParamCode.Code != CPResult.CP_RESULT.SUCCESS)
+            if (writeParamCode.Code != CPResult.CP_RESULT.TC_SUCCESS)
             {
                 Logger.Instance.Log(LogMsgTypes.Error, ModelParamLogTag, writeParamCode.Description);
          
@@ -930,7 +930,7 @@ namespace obviro.mm.avt.OBPM.Model
             CPResult CPResultCode;
 
             CPResultCode = m_TargetDevice.SetProfilerState(bEnable);
-            if (CPResultCode.Code != CPResult.CP_RESULT.SUCCESS)
+            if (CPResultCode.Code != CPResult.CP_RESULT.TC_SUCCESS)
             {
                 bWrite = false;
                 Logger.Instance.Log(LogMsgTypes.Error, ModelParamLogTag, CPResultCode.Description);
@@ -944,7 +944,7 @@ namespace obviro.mm.avt.OBPM.Model
 
             CPResult systemChangeCode = m_TargetDevice.GetSystemEvent(ref eobpmSystemevt);
 
-            if (systemChangeCode.Code != CPResult.CP_RESULT.SUCCESS)
+            if (systemChangeCode.Code != CPResult.CP_RESULT.TC_SUCCESS)
             {
                 Logger.Instance.Log(LogMsgTypes.Error, ModelParamLogTag, systemChangeCode.Description);
                 result.SetResult(RESULT.FAILURE, ERROR_CODE.FAILED_GET_DATA_ONLINE, systemChangeCode.Description);
@@ -968,7 +968,7 @@ namespace obviro.mm.avt.OBPM.Model
             }
             catch (System.Exception e)
             {
-                Logger.Instance.Log(LogMsgTypes.Debug, ModelParamLogTag, "IsSystemEvent " + e.Message);
+                Logger.Instance.Log(LogMsgTypes.Information, ModelParamLogTag, "IsSystemEvent " + e.Message);
             }
             return bSystemEvent;
         }
@@ -985,7 +985,7 @@ namespace obviro.mm.avt.OBPM.Model
             }
             catch (System.Exception e)
             {
-                Logger.Instance.Log(LogMsgTypes.Debug, ModelParamLogTag, "IsOperatorChange " + e.Message);
+                Logger.Instance.Log(LogMsgTypes.Information, ModelParamLogTag, "IsOperatorChange " + e.Message);
             }
             return status;
         }
@@ -1002,7 +1002,7 @@ namespace obviro.mm.avt.OBPM.Model
             }
             catch (System.Exception e)
             {
-                Logger.Instance.Log(LogMsgTypes.Debug, ModelParamLogTag, "IsEndpointChange " + e.Message);
+                Logger.Instance.Log(LogMsgTypes.Information, ModelParamLogTag, "IsEndpointChange " + e.Message);
             }
             return status;
         }
@@ -1019,7 +1019,7 @@ namespace obviro.mm.avt.OBPM.Model
             }
             catch (System.Exception e)
             {
-                Logger.Instance.Log(LogMsgTypes.Debug, ModelParamLogTag, "IsConnectionChange " + e.Message);
+                Logger.Instance.Log(LogMsgTypes.Information, ModelParamLogTag, "IsConnectionChange " + e.Message);
             }
             return status;
         }
@@ -1029,11 +1029,11 @@ namespace obviro.mm.avt.OBPM.Model
             bool status = false;
             try
             {
-                status = (Convert.ToBoolean(systemEvent & EOBPMSystemEvent.USECASECHANGE));
+                status = (Convert.ToBoolean(systemEvent & EOBPMSystemEvent.OBPM_SYS_EVENT_UCID_CHANGE));
             }
             catch (System.Exception e)
             {
-                Logger.Instance.Log(LogMsgTypes.Debug, ModelParamLogTag, "IsUseCaseChange " + e.Message);
+                Logger.Instance.Log(LogMsgTypes.Information, ModelParamLogTag, "IsUseCaseChange " + e.Message);
             }
             return status;
         }
@@ -1043,11 +1043,11 @@ namespace obviro.mm.avt.OBPM.Model
             bool status = false;
             try
             {
-                status = (Convert.ToBoolean(systemEvent & EOBPMSystemEvent.PERSISTENCE));
+                status = (Convert.ToBoolean(systemEvent & EOBPMSystemEvent.OBPM_SYS_EVENT_PS_READY));
             }
             catch (System.Exception e)
             {
-                Logger.Instance.Log(LogMsgTypes.Debug, ModelParamLogTag, "IsPersistenceAvailable " + e.Message);
+                Logger.Instance.Log(LogMsgTypes.Information, ModelParamLogTag, "IsPersistenceAvailable " + e.Message);
             }
             return status;
         }
@@ -1057,11 +1057,11 @@ namespace obviro.mm.avt.OBPM.Model
             bool status = false;
             try
             {
-                status = (Convert.ToBoolean(systemEvent & EOBPMSystemEvent.LICENSING));
+                status = (Convert.ToBoolean(systemEvent & EOBPMSystemEvent.OBPM_SYS_EVENT_LICENCE_READY));
             }
             catch (System.Exception e)
             {
-                Logger.Instance.Log(LogMsgTypes.Debug, ModelParamLogTag, "IsLicensingAvailable " + e.Message);
+                Logger.Instance.Log(LogMsgTypes.Information, ModelParamLogTag, "IsLicensingAvailable " + e.Message);
             }
             return status;
         }
@@ -1071,11 +1071,11 @@ namespace obviro.mm.avt.OBPM.Model
             bool status = false;
             try
             {
-                status = (Convert.ToBoolean(systemEvent & EOBPMSystemEvent.MIPS));
+                status = (Convert.ToBoolean(systemEvent & EOBPMSystemEvent.OBPM_SYS_EVENT_MIPS_AVAILABLE));
             }
             catch (System.Exception e)
             {
-                Logger.Instance.Log(LogMsgTypes.Debug, ModelParamLogTag, "IsMIPSEnabled " + e.Message);
+                Logger.Instance.Log(LogMsgTypes.Information, ModelParamLogTag, "IsMIPSEnabled " + e.Message);
             }
             return status;
         }
@@ -1182,7 +1182,7 @@ namespace obviro.mm.avt.OBPM.Model
             }
             catch (System.Exception e)
             {
-                Logger.Instance.Log(LogMsgTypes.Debug, ModelParamLogTag, "GetTerminalInfo " + e.Message);
+                Logger.Instance.Log(LogMsgTypes.Information, ModelParamLogTag, "GetTerminalInfo " + e.Message);
             }
             return status;
 
@@ -1330,7 +1330,7 @@ namespace obviro.mm.avt.OBPM.Model
 
 
             // Reached for every ID that is not shown in operator or endpoint format, including 0.
-            Logger.Instance.Log(LogMsgTypes.Debug, ModelParamLogTag, "Terminal type: Neither Operator or Endpoint");
+            Logger.Instance.Log(LogMsgTypes.Information, ModelParamLogTag, "Terminal type: Neither Operator or Endpoint");
             
         }
 

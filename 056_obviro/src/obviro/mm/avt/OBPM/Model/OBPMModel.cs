@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using com.obviro.mm.avt.qact.OBPMSessionManager;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS;
+using obviro.mm.avt.UtilityLib;
 using obviro.mm.avt.OBPM.Controller;
 using obviro.mm.avt.UtilityLib.ModuleDefinitionNS;
 

@@ -8,6 +8,7 @@ namespace obviro.mm.avt.OBPM.Model
     using System.Collections.Generic;
     using System.Windows;
     using obviro.mm.avt.UtilityLib.GraphDefinitionNS;
+    using IModuleData = obviro.mm.avt.FeaturePlugin.IModuleData;
 
     /// <summary>
     /// This class manages the offline ModuleData

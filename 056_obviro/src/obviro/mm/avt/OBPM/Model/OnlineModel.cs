@@ -15,6 +15,7 @@ using obviro.mm.avt.QACT.ConnectionPlugins;
 using System.Xaml;
 using obviro.mm.avt.OBPM.Model.FormControls;
 using obviro.mm.avt.UtilityLib.GraphDefinitionNS;
+using IModuleData = obviro.mm.avt.FeaturePlugin.IModuleData;
 using obviro.mm.avt.FeaturePlugin;
 using System.Xml.Linq;
 using com.obviro.mm.avt.qact.OBPMSessionManager;
@@ -57,7 +58,7 @@ namespace obviro.mm.avt.OBPM.Model
         private Dictionary<uint, string> m_moduleIdNamesMap = null;
         private BackgroundWorker m_BkrndthreadMonitoring = null;
         private int m_iMonitoringDSPDelay = 1000; //for 1 second (1000 ms)
-        private EOBPMSystemEvent m_eSystemEvent = EOBPMSystemEvent.INIT_EVENT;
+        private EOBPMSystemEvent m_eSystemEvent = EOBPMSystemEvent.OBPM_SYS_EVENT_OP_NONE;
         private uint ANC_TUNING_CAPID = 16514;
         private Dictionary<uint, TerminalInfo> m_OpIDTerminalInfoMap = null;
         #endregion
@@ -141,7 +142,7 @@ namespace obviro.mm.avt.OBPM.Model
             capIDVersionSampleRateMap = new Dictionary<uint, CapabilityData>();
             m_ConnectionsInfoMap = new Dictionary<uint, structConnection>();
             m_moduleIdNamesMap = new Dictionary<uint, string>();
-            m_eSystemEvent = EOBPMSystemEvent.INIT_EVENT;
+            m_eSystemEvent = EOBPMSystemEvent.OBPM_SYS_EVENT_OP_NONE;
             m_bDeviceDisconnected = false;
             m_iMonitoringDSPDelay = 1000;
             m_OPIDPersistStoreIdsMap = new Dictionary<uint, stPersistStoreIDs>();
@@ -291,7 +292,7 @@ namespace obviro.mm.avt.OBPM.Model
             // ConnectToDevice must have run first. DeviceIndex is the key, and a duplicate index
             // from the plugin would throw.
             CPResult res = m_TargetCommunicator.GetConnectedDeviceList(new List<IPluginConfiguration>(){m_ConnectedDevInfo.PluginConfiguration}, out List<IConnectedDeviceInfo> devicelist);
-            if (res.Code == CPResult.CP_RESULT.SUCCESS)
+            if (res.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 Dictionary<int, string> connectedListInfo = new Dictionary<int, string>();
                 foreach (IConnectedDeviceInfo connectedDevName in devicelist)
@@ -321,7 +322,7 @@ namespace obviro.mm.avt.OBPM.Model
             OBPMRESULT retVal = new OBPMRESULT();
             string description = "";
             CPResult res = m_TargetCommunicator.DisconnectFromDevice();
-            if (res.Code != CPResult.CP_RESULT.SUCCESS)
+            if (res.Code != CPResult.CP_RESULT.TC_SUCCESS)
             {
                 description = "Cannot disconnect the target." + res.Description;
                 Logger.Instance.Log(LogMsgTypes.Warning, Model_Log_Tag, description);
@@ -382,7 +383,7 @@ namespace obviro.mm.avt.OBPM.Model
                 // This handler is invoked without a null check, so a subscriber must be attached
                 // before ConnectToDevice is called.
                 OnOnlineConnectionProgressChanged(description);
-                Logger.Instance.Log(LogMsgTypes.FatalError, Model_Log_Tag, description);
+                Logger.Instance.Log(LogMsgTypes.Critical, Model_Log_Tag, description);
                 retRes.SetResult(RESULT.FAILURE, description);
                 return retRes;
             }
@@ -453,7 +454,7 @@ namespace obviro.mm.avt.OBPM.Model
                     OnOnlineConnectionProgressChanged("Connecting to the device...");
                 }
                 res = m_TargetCommunicator.ConnectToDevice(ref m_ConnectedDevInfo);
-                if (res.Code == CPResult.CP_RESULT.SUCCESS)
+                if (res.Code == CPResult.CP_RESULT.TC_SUCCESS)
                 {
                     // m_connectParams is replaced here with one that carries the device name. Its
                     // ConnectionResult is set further down, so the completion handler must not run
@@ -467,7 +468,7 @@ namespace obviro.mm.avt.OBPM.Model
                         if (bProceedFurther)
                         {
                             res = m_TargetCommunicator.GetOperatorList(out moduleIdMapInfo);
-                            if (res.Code != CPResult.CP_RESULT.SUCCESS)
+                            if (res.Code != CPResult.CP_RESULT.TC_SUCCESS)
                             {
                                 Logger.Instance.Log(LogMsgTypes.Warning, Model_Log_Tag, res.Description);
                                 retRes.SetResult(RESULT.FAILURE, ERROR_CODE.FAILED_GET_DATA_ONLINE, res.Description);
@@ -808,7 +809,7 @@ namespace obviro.mm.avt.OBPM.Model
                     string strmMajVer = "";
                     string strMinVer = "";
                     CPResult ressVersion = m_TargetCommunicator.ReadVersion(operatorID, out strmMajVer, out strMinVer);
-                    if (ressVersion.Code != CPResult.CP_RESULT.SUCCESS)
+                    if (ressVersion.Code != CPResult.CP_RESULT.TC_SUCCESS)
                     {
                         Logger.Instance.Log(LogMsgTypes.Warning, Model_Log_Tag, ressVersion.Description);
                     }
@@ -851,7 +852,7 @@ namespace obviro.mm.avt.OBPM.Model
                 m_KymeraDevinfo.DeviceName = m_ConnectedDevInfo.DeviceName;
                 UInt16 chipversion=0;
                 CPResult res = m_TargetCommunicator.GetChipVersion(ref chipversion);
-                if (res.Code != CPResult.CP_RESULT.SUCCESS)
+                if (res.Code != CPResult.CP_RESULT.TC_SUCCESS)
                 {
                     Logger.Instance.Log(LogMsgTypes.Warning, Model_Log_Tag, res.Description);
                 }
@@ -864,7 +865,7 @@ namespace obviro.mm.avt.OBPM.Model
                 if (!m_KymeraDevinfo.DeviceName.Contains("kalsim"))
                 {
                     res = m_TargetCommunicator.GetFirmwareVersion(ref strFirmwareVer);
-                    if (res.Code != CPResult.CP_RESULT.SUCCESS)
+                    if (res.Code != CPResult.CP_RESULT.TC_SUCCESS)
                     {
                         Logger.Instance.Log(LogMsgTypes.Warning, Model_Log_Tag, res.Description);
                     }
@@ -878,7 +879,7 @@ namespace obviro.mm.avt.OBPM.Model
                 string strKymeraVer = "";
 
                 res = m_TargetCommunicator.GetKymeraVersion(out strKvmBVer, out strKymeraVer);
-                if (res.Code != CPResult.CP_RESULT.SUCCESS)
+                if (res.Code != CPResult.CP_RESULT.TC_SUCCESS)
                 {
                     Logger.Instance.Log(LogMsgTypes.Warning, Model_Log_Tag, res.Description);
                 }
@@ -1035,7 +1036,7 @@ namespace obviro.mm.avt.OBPM.Model
                         if (bIsLicenseReq)
                         {
                             CPResult resCP = m_TargetCommunicator.GetLicensing(licFeatures, ref licenseStatus);
-                            if (resCP.Code != CPResult.CP_RESULT.SUCCESS)
+                            if (resCP.Code != CPResult.CP_RESULT.TC_SUCCESS)
                             {
                                 Logger.Instance.Log(LogMsgTypes.Warning, Model_Log_Tag, resCP.Description);
                             }
@@ -1044,7 +1045,7 @@ namespace obviro.mm.avt.OBPM.Model
                         capability.HasLicense = licenseStatus;
 
                         #region Check if the capabilty has persistence
-                        EOBPMSystemEvent eSystemEvent = EOBPMSystemEvent.INIT_EVENT;
+                        EOBPMSystemEvent eSystemEvent = EOBPMSystemEvent.OBPM_SYS_EVENT_OP_NONE;
                         // A fresh system-change read is used so the persistence flag reflects the
                         // current device state, not the monitoring thread's last snapshot.
                         m_objModelDataProcessor.GetSystemChange(ref eSystemEvent);
@@ -1095,7 +1096,7 @@ namespace obviro.mm.avt.OBPM.Model
             else
             {
                 CPResult res = m_TargetCommunicator.GetUseCaseID(operatorID, out UCID, out PSID);
-                if (res.Code != CPResult.CP_RESULT.SUCCESS)
+                if (res.Code != CPResult.CP_RESULT.TC_SUCCESS)
                 {
                     Logger.Instance.Log(LogMsgTypes.Warning, Model_Log_Tag, res.Description);
                 }
@@ -1394,7 +1395,7 @@ namespace obviro.mm.avt.OBPM.Model
             }
             catch (Exception e)
             {
-                Logger.Instance.Log(LogMsgTypes.Message, Model_Log_Tag, strdescFail + e.ToString());
+                Logger.Instance.Log(LogMsgTypes.Information, Model_Log_Tag, strdescFail + e.ToString());
                 retRes.SetResult(RESULT.FAILURE, ERROR_CODE.FAILED_GET_DATA_ONLINE, strdescFail);
             }
             finally
@@ -1418,7 +1419,7 @@ namespace obviro.mm.avt.OBPM.Model
             {
                 Dictionary<uint, structConnection> listConnInfo = null;
                 CPResult resconnect = m_TargetCommunicator.GetConnectionList(out listConnInfo, 0);
-                if (resconnect.Code != CPResult.CP_RESULT.SUCCESS || listConnInfo == null)
+                if (resconnect.Code != CPResult.CP_RESULT.TC_SUCCESS || listConnInfo == null)
                 {
                     ret = false;
                     Logger.Instance.Log(LogMsgTypes.Warning, Model_Log_Tag, "Get Connection information failed");
@@ -1607,7 +1608,7 @@ namespace obviro.mm.avt.OBPM.Model
                     stPersistStoreIDs persStoreIds = ReadPersistStoreIDs(operatorID);
                     List<uint> paramInfoList = new List<uint>();
                     CPResult resCP = m_TargetCommunicator.ReadPersistent(moduleID, persStoreIds.UCID, out paramInfoList);
-                    if (resCP.Code != CPResult.CP_RESULT.SUCCESS)
+                    if (resCP.Code != CPResult.CP_RESULT.TC_SUCCESS)
                     {
                         Logger.Instance.Log(LogMsgTypes.Warning, Model_Log_Tag, resCP.Description);
                         retRes.SetResult(RESULT.FAILURE, ERROR_CODE.FAILED_GET_DATA_ONLINE, resCP.Description);
@@ -1705,7 +1706,7 @@ namespace obviro.mm.avt.OBPM.Model
                                     if (dataLength > 0)
                                     {
                                         CPResult resCP = m_TargetCommunicator.WritePersistent(moduleID, persStoreIds.UCID, paramInfoList);
-                                        if (resCP.Code != CPResult.CP_RESULT.SUCCESS)
+                                        if (resCP.Code != CPResult.CP_RESULT.TC_SUCCESS)
                                         {
                                             string strmsg = string.Format("Error in writing persistence for module ID 0x{0:X} with operator ID ox{1:X} ", operatorID, moduleID);
                                             Logger.Instance.Log(LogMsgTypes.Warning, Model_Log_Tag, strmsg + resCP.Description);
@@ -1728,12 +1729,12 @@ namespace obviro.mm.avt.OBPM.Model
                                                 Thread.Sleep(500);
                                             }
                                             string strDesc1 = "Please close and restart QACT application and power-on the device to get updated persistence information.";
-                                            Logger.Instance.Log(LogMsgTypes.Message, Model_Log_Tag, strDesc1, Logger.Instance.MainLogControlId);
+                                            Logger.Instance.Log(LogMsgTypes.Information, Model_Log_Tag, strDesc1, Logger.Instance.MainLogControlId);
                                         }
                                     }
                                     else
                                     {
-                                        Logger.Instance.Log(LogMsgTypes.Message, Model_Log_Tag, "No changed parameters for writing persistence data", Logger.Instance.MainLogControlId);
+                                        Logger.Instance.Log(LogMsgTypes.Information, Model_Log_Tag, "No changed parameters for writing persistence data", Logger.Instance.MainLogControlId);
                                     }
                                 }
                             }
@@ -1810,7 +1811,7 @@ namespace obviro.mm.avt.OBPM.Model
                                 if ((capInfo.HasPersistence)&&(dataLength > 0))
                                 {
                                     CPResult resCP = m_TargetCommunicator.WritePersistent(opIDModId.Value, persStoreIds.UCID, paramInfoList);
-                                    if (resCP.Code != CPResult.CP_RESULT.SUCCESS)
+                                    if (resCP.Code != CPResult.CP_RESULT.TC_SUCCESS)
                                     {
                                         String strDesc = String.Format("Error in writing persistence for module ID 0x{0:X} with operator ID ox{1:X} ", operatorID, moduleID);
                                         Logger.Instance.Log(LogMsgTypes.Warning, Model_Log_Tag, strDesc + resCP.Description);
@@ -1837,7 +1838,7 @@ namespace obviro.mm.avt.OBPM.Model
                 if(isSuccess)
                 {
                     string strDesc1 = "Please close and restart QACT application and power-on the device to get updated persistence information.";
-                    Logger.Instance.Log(LogMsgTypes.Message, Model_Log_Tag, strDesc1, Logger.Instance.MainLogControlId);
+                    Logger.Instance.Log(LogMsgTypes.Information, Model_Log_Tag, strDesc1, Logger.Instance.MainLogControlId);
                 }
             }
             catch (Exception e)
@@ -1917,7 +1918,7 @@ namespace obviro.mm.avt.OBPM.Model
                         {
                             controlId = (UInt16)ctrlIDInfo;
                             CPResult resCP = m_TargetCommunicator.SetControlCmd(operatorID, controlId, ctrlCmdValue, bIsDisableOpCmd);
-                            if (resCP.Code != CPResult.CP_RESULT.SUCCESS)
+                            if (resCP.Code != CPResult.CP_RESULT.TC_SUCCESS)
                             {
                                 string msg = strDesc + " " + operatorID.ToString() + " " + moduleID.ToString();
                                 Logger.Instance.Log(LogMsgTypes.Error, Model_Log_Tag, msg);
@@ -1952,7 +1953,7 @@ namespace obviro.mm.avt.OBPM.Model
                 string strDesc = "Error in sending the control messages";
                 uint operatorID = GetOperatorID(moduleID);
                 CPResult resCP = m_TargetCommunicator.SetControlCmd(operatorID, listCmdValues);
-                if (resCP.Code != CPResult.CP_RESULT.SUCCESS)
+                if (resCP.Code != CPResult.CP_RESULT.TC_SUCCESS)
                 {
                     string msg = strDesc + " " + operatorID.ToString() + " " + moduleID.ToString();
                     Logger.Instance.Log(LogMsgTypes.Error, Model_Log_Tag, msg);
@@ -2332,7 +2333,7 @@ namespace obviro.mm.avt.OBPM.Model
             OBPMRESULT retRes = new OBPMRESULT();
             retRes.SetResult(RESULT.SUCCESS, "Getting endpoint information from device is successful");
             CPResult resCP = m_TargetCommunicator.GetEndpointInfo(endpointiD, out listEndInfo);
-            if (resCP.Code != CPResult.CP_RESULT.SUCCESS)
+            if (resCP.Code != CPResult.CP_RESULT.TC_SUCCESS)
             {
                 Logger.Instance.Log(LogMsgTypes.Warning, Model_Log_Tag, resCP.Description);
                 retRes.SetResult(RESULT.FAILURE, ERROR_CODE.FAILED_GET_DATA_ONLINE, resCP.Description);
@@ -2347,7 +2348,7 @@ namespace obviro.mm.avt.OBPM.Model
             OBPMRESULT retRes = new OBPMRESULT();
             retRes.SetResult(RESULT.SUCCESS, "Getting memory usage information from device is successful");
             CPResult resCP = m_TargetCommunicator.GetMemoryUsage(out strMemoryUsage, out hCur, out hSize, out hMin, out pCur, out pSize, out pMin);
-            if (resCP.Code != CPResult.CP_RESULT.SUCCESS)
+            if (resCP.Code != CPResult.CP_RESULT.TC_SUCCESS)
             {
                 Logger.Instance.Log(LogMsgTypes.Warning, Model_Log_Tag, resCP.Description);
                 retRes.SetResult(RESULT.FAILURE, ERROR_CODE.FAILED_GET_DATA_ONLINE, resCP.Description);
@@ -2365,7 +2366,7 @@ namespace obviro.mm.avt.OBPM.Model
             {
                 retRes.SetResult(RESULT.SUCCESS, "Getting MIPS inforamtion from device is successful");
                 CPResult resCP = m_TargetCommunicator.ReadMIPS(OpID, out strMIPS, out mcps, out free);
-                if (resCP.Code != CPResult.CP_RESULT.SUCCESS)
+                if (resCP.Code != CPResult.CP_RESULT.TC_SUCCESS)
                 {
                     Logger.Instance.Log(LogMsgTypes.Warning, Model_Log_Tag, resCP.Description);
                     retRes.SetResult(RESULT.FAILURE, ERROR_CODE.FAILED_GET_DATA_ONLINE, resCP.Description);
@@ -2388,7 +2389,7 @@ namespace obviro.mm.avt.OBPM.Model
             {
                 retRes.SetResult(RESULT.SUCCESS, "Getting Use case information from device is successful");
                 CPResult resCP = m_TargetCommunicator.GetUseCaseID(opID, out UCID, out PSID);
-                if (resCP.Code != CPResult.CP_RESULT.SUCCESS)
+                if (resCP.Code != CPResult.CP_RESULT.TC_SUCCESS)
                 {
                     Logger.Instance.Log(LogMsgTypes.Warning, Model_Log_Tag, resCP.Description);
                     retRes.SetResult(RESULT.FAILURE, ERROR_CODE.FAILED_GET_DATA_ONLINE, resCP.Description);
@@ -2409,7 +2410,7 @@ namespace obviro.mm.avt.OBPM.Model
             {
                 retRes.SetResult(RESULT.SUCCESS, "Set UCID to device is successful");
                 CPResult resCP = m_TargetCommunicator.SetUseCaseID(opID, UCID);
-                if (resCP.Code != CPResult.CP_RESULT.SUCCESS)
+                if (resCP.Code != CPResult.CP_RESULT.TC_SUCCESS)
                 {
                     Logger.Instance.Log(LogMsgTypes.Warning, Model_Log_Tag, resCP.Description);
                     retRes.SetResult(RESULT.FAILURE, ERROR_CODE.FAILED_SET_DATA_ONLINE, resCP.Description);

@@ -34,7 +34,7 @@ namespace obviro.mm.avt.QACT.Controller
         /// </summary>
         public CalibrationViewDataContext(DBViewContext context)
         {
-            m_mode = context.CalibrationMode;
+            m_mode = obviro.mm.avt.CodecPluginHost.QACTPluginHostUtility.GetCalibrationModeFromQACTCalMode(context.CalibrationMode);
             m_codecName = context.CodecName;
             m_topologyId = context.TopologyId;
         }

@@ -131,10 +131,10 @@ namespace obviro.mm.avt.QACT.Controller
                 foreach (DeviceProperties qactDevice in qactDevices)
                 {
                     fpDevice = new FPHDeviceProperties();
-                    fpDevice.Category = qactDevice.DeviceCategory;
+                    fpDevice.Category = (obviro.mm.avt.FeaturePluginHost.DeviceCategoryInfo)qactDevice.DeviceCategory;
                     fpDevice.Channels = qactDevice.GetChannelConfig();
                     fpDevice.ChannelTypes = qactDevice.GetChannelTypes();
-                    fpDevice.Direction = qactDevice.GetDirection();
+                    fpDevice.Direction = (obviro.mm.avt.FeaturePluginHost.Direction)qactDevice.GetDirection();
                     VoiceTopology afeTopologyV2 = qactDevice.GetAfeTopologyV2();
                     // AfeTopologyV2 stays null when the device has no AFE topology.
                     // VoiceTopologyID below falls back to 0 instead.
@@ -773,7 +773,7 @@ namespace obviro.mm.avt.QACT.Controller
                 return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.NO_PHONE_CONNECTED, "Not an online session");
 
             IRealTimeController controller = onlineController as IRealTimeController;
-            QACTRESULT qactResult = controller.GetDataRTC(moduleType, dicIndex, ref payload);
+            QACTRESULT qactResult = controller.GetDataRTC((RTC_MODULE_TYPE)moduleType, dicIndex, ref payload);
             if (qactResult.Result == RESULT.SUCCESS)
             {
                 return new FPResult("Successfully returning caldata");
@@ -797,7 +797,7 @@ namespace obviro.mm.avt.QACT.Controller
                 return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.NO_PHONE_CONNECTED, "Not an online session");
 
             IRealTimeController controller = onlineController as IRealTimeController;
-            QACTRESULT qactResult = controller.SetDataRTC(moduleType, dicIndex, payload);
+            QACTRESULT qactResult = controller.SetDataRTC((RTC_MODULE_TYPE)moduleType, dicIndex, payload);
             if (qactResult.Result == RESULT.SUCCESS)
             {
                 return new FPResult("Successfully set caldata");

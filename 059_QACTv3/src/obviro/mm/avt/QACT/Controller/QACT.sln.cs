@@ -46,6 +46,8 @@ using TABLE_INDEX = com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerN
 using PrimaryIndices = com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS.PrimaryIndices;
 using SecondaryIndices = com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS.SecondaryIndices;
 using DSP_TYPE = obviro.mm.avt.UtilityLib.Enums.DSP_TYPE;
+using PropertyData = obviro.mm.avt.CodecPlugin.PropertyData;
+using WDSPBlockInfo = obviro.mm.avt.CodecPlugin.WDSPBlockInfo;
 
 
 
@@ -1154,7 +1156,7 @@ namespace obviro.mm.avt.QACT.Controller
 
                     foreach (KeyValuePair<com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS.TABLE_INDEX, uint> idxPair in allIndices.IndicesList)
                     {
-                        tnewI.Add(idxPair.Key, idxPair.Value);
+                        tnewI.Add((obviro.mm.avt.CodecPlugin.TABLE_INDEX)Enum.Parse(typeof(obviro.mm.avt.CodecPlugin.TABLE_INDEX), idxPair.Key.ToString()), idxPair.Value);
                     }
 
                     obviro.mm.avt.CodecPlugin.Indices newIds = new obviro.mm.avt.CodecPlugin.Indices(tnewI);
@@ -1173,7 +1175,7 @@ namespace obviro.mm.avt.QACT.Controller
             {
                 // Unlike most wrappers, this one reports the exception message and stack trace in
                 // the result instead of writing to the log.
-                res.SetResult(RESULT.FAILURE, e.Message, e.Message + Environment.NewLine + e.StackTrace);
+                res.SetResult(RESULT.FAILURE, e.Message + Environment.NewLine + e.StackTrace);
             }
             return res;
         }

@@ -148,11 +148,11 @@ namespace obviro.mm.avt.QACT.Model
                         // to OpenFile as it is.
                         if (!bWSPPresent)
                         {
-                            if (OnPhoneConnectionRequestWorkspaceFile != null)
+                            if (OnOnlineConnectionRequestWorkspaceFile != null)
                             {
                                 WorkspaceFileParams wsf = new WorkspaceFileParams()
                                 { FilePath = null, FileOpenResult = null };
-                                OnPhoneConnectionRequestWorkspaceFile(wsf);
+                                OnOnlineConnectionRequestWorkspaceFile(wsf);
                                 if (wsf.FileOpenResult.Result == RESULT.SUCCESS)
                                 {
                                     FileInfo f = new FileInfo(wsf.FilePath);
@@ -427,9 +427,9 @@ namespace obviro.mm.avt.QACT.Model
         {
             ((IMSM_RealtimeMonitor)m_TargetCommunicator).OnLogpacketReceived -= new EventHandler<CPLogPacketReceivedEventArg>(m_TargetCommunicator_OnLogpacketReceived);
             ((IMSM_ConnectionPluginOnlineRTC)m_TargetCommunicator).OnPhoneDisconnected -= new EventHandler<CPBaseEventArg>(m_TrgtCmnctr_OnPhoneDisconnected);
-            if (OnOnlinePhoneDisconnected != null)
+            if (NotifyTargetDisconnect != null)
             {
-                OnOnlinePhoneDisconnected();
+                NotifyTargetDisconnect();
             }
             Logger.Instance.Log(LogMsgTypes.Error, ModelLogTag, "Phone disconnected. Reason: " + e.Event.ToString());
         }

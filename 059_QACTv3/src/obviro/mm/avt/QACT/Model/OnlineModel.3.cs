@@ -216,6 +216,8 @@ namespace obviro.mm.avt.QACT.Model
             return base.SaveFileAs(lstModifiedFiles, saveAsAligned, deletedFileList);
         }
 
+        private QSMDelegateBatchCopyProgress le;
+
         public event QSMDelegateBatchCopyProgress BatchCopyOnlineProgressEvent
         {
             add { le += value; }
@@ -300,9 +302,9 @@ namespace obviro.mm.avt.QACT.Model
 
         void m_TargetCommunicator_OnRTCSessionInfoChanged(object sender, CPRTCSessionInfoEventArg e)
         {
-            if (la != null)
+            if (OnRTCSessionInfoChanged != null)
             {
-                la(this, e);
+                OnRTCSessionInfoChanged(this, e);
             }
         }
 

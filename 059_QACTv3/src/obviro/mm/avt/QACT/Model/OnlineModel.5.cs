@@ -9,11 +9,8 @@ using obviro.mm.avt.UtilityLib;
 using obviro.mm.avt.UtilityLib.ConverterUtility;
 using obviro.mm.avt.UtilityLib.Enums;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces;
+using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataProcessor;
 using ResourcesLibrary;
-using COPPConfigurationFileTool = obviro.mm.avt.QACT.Model.COPPConfigurationFile.COPPConfigurationFileTool;
-using COPPConfigurationFileToolUtils = obviro.mm.avt.QACT.Model.COPPConfigurationFile.COPPConfigurationFileToolUtils;
-using COPPConfigurationFileToolConstants = obviro.mm.avt.QACT.Model.COPPConfigurationFile.COPPConfigurationFileToolConstants;
-using COPPConfigurationFileToolConverterUtility = obviro.mm.avt.QACT.Model.COPPConfigurationFile.COPPConfigurationFileToolConverterUtility;
 namespace obviro.mm.avt.QACT.Model
 {
     public partial class OnlineModel : QACTModel, IOnlineModel

@@ -704,6 +704,8 @@ namespace obviro.mm.avt.QACT.Model
         /// <summary>
         /// On Logpacket Received
         /// </summary>
+        private EventHandler<CPLogPacketReceivedEventArg> lf;
+
         public event EventHandler<CPLogPacketReceivedEventArg> OnLogpacketReceived
         {
             add

@@ -527,7 +527,7 @@ namespace obviro.mm.avt.QACT.Model
         // ids – Collections of unique table Ids associated with a device entry
         // payload - Blob from Model (cast to byte[]).
         // return - true: if data is set and the WHS data is updated online, false: otherwise. 
-        public override bool SetCalData(uint tableId, Indices ids, byte[] payload, bool CreateIfNotExists)
+        public override bool SetCalData(uint tableId, obviro.mm.avt.CodecPlugin.Indices ids, byte[] payload, bool CreateIfNotExists)
         {
             bool res = false;
             // The device is pushed to only after the base model has accepted the change.

@@ -58,10 +58,10 @@ namespace obviro.mm.avt.QACT.Model
                 TranlateSelectedIndices(srcIndicesWithoutPID, out srcIndices);
             }
 
-            FPHDeviceProperties deviceProperties = new FPHDeviceProperties();
-            deviceProperties.Category = bcHeader.dstDevProperties.DeviceCategory;
+            obviro.mm.avt.QACT.Controller.FeaturePluginHost.FPHDeviceProperties deviceProperties = new obviro.mm.avt.QACT.Controller.FeaturePluginHost.FPHDeviceProperties();
+            deviceProperties.Category = (obviro.mm.avt.FeaturePluginHost.DeviceCategoryInfo)bcHeader.dstDevProperties.DeviceCategory;
             deviceProperties.Channels = bcHeader.dstDevProperties.GetChannelConfig();
-            deviceProperties.Direction = bcHeader.dstDevProperties.GetDirection();
+            deviceProperties.Direction = (obviro.mm.avt.FeaturePluginHost.Direction)bcHeader.dstDevProperties.GetDirection();
             VoiceTopology vtopo = bcHeader.dstDevProperties.GetAfeTopologyV2();
             if (vtopo != null)
                 deviceProperties.AfeTopologyV2 = vtopo.TopologyId;

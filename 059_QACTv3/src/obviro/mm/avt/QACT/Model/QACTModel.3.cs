@@ -490,7 +490,7 @@ namespace obviro.mm.avt.QACT.Model
 
         /// <summary>
         /// Batch-copy targets for a source in one table. The progress handler is attached only for
-        /// the length of the lookup, so progress from this call is forwarded through fw and later
+        /// the length of the lookup, so progress from this call is forwarded through BatchCopyIndicesGenerationProgressEvent and later
         /// batch-copy runs do not fire it. The list the caller passes in is never read: it is set
         /// to null first and then replaced by the session manager's out value.
         /// </summary>
@@ -517,14 +517,14 @@ namespace obviro.mm.avt.QACT.Model
         }
 
         /// <summary>
-        /// Forwards batch-copy progress to fw. When fw is null the event is dropped, so a lookup
+        /// Forwards batch-copy progress to BatchCopyIndicesGenerationProgressEvent. When BatchCopyIndicesGenerationProgressEvent is null the event is dropped, so a lookup
         /// still runs without any listener.
         /// </summary>
         void m_qactSessionManager_BatchCopyIndicesGenerationProgressEvent(BatchCopyProgressEventArgs eventArgs)
         {
-            if (fw != null)
+            if (BatchCopyIndicesGenerationProgressEvent != null)
             {
-                fw(eventArgs);
+                BatchCopyIndicesGenerationProgressEvent(eventArgs);
             }
         }
 

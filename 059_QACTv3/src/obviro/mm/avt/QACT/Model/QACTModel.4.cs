@@ -41,7 +41,7 @@ namespace obviro.mm.avt.QACT.Model
             {
                 //Prepare info for live progress report
                 BatchCopyProgressEventArgs bcPE = new BatchCopyProgressEventArgs();
-                if (null != fx)
+                if (null != BatchCopyProgressEvent)
                 {
                     bcPE.ProgressMin = 0;
                     // The progress range is the number of target index sets. An empty list goes
@@ -50,7 +50,7 @@ namespace obviro.mm.avt.QACT.Model
                     bcPE.ProgressCurrent = 0;
                     bcPE.ProgressText = "Performing batchcopy to local session...";
                     bcPE.status = BatchCopyProgressEventArgs.PROGRESS_STATUS.REPORTPCT;
-                    fx(bcPE);
+                    BatchCopyProgressEvent(bcPE);
                 }
 
                 //Perform batchcopy
@@ -240,7 +240,7 @@ namespace obviro.mm.avt.QACT.Model
                             }
                         }
                     }
-                    if (null != fx)
+                    if (null != BatchCopyProgressEvent)
                     {
                         // Progress moves on once per target index set, not once per module, so it
                         // reaches ProgressMax exactly when every target has been handled.
@@ -253,20 +253,20 @@ namespace obviro.mm.avt.QACT.Model
                             // replaces it.
                             bcPE.error = hookResultReprt;
                         }
-                        fx(bcPE);
+                        BatchCopyProgressEvent(bcPE);
                     }
                 }
-                if (null != fx)
+                if (null != BatchCopyProgressEvent)
                 {
                     bcPE.ProgressText = "Completed batchcopy to local session.";
                     bcPE.status = BatchCopyProgressEventArgs.PROGRESS_STATUS.COMPLETE;
-                    fx(bcPE);
+                    BatchCopyProgressEvent(bcPE);
                 }
             }
             else
             {
                 // The handler is attached only for this call and removed straight after, so
-                // progress from the session manager goes through fx only while this batch runs.
+                // progress from the session manager goes through BatchCopyProgressEvent only while this batch runs.
                 // The removal uses a new delegate of the same method and target, which the event
                 // recognises as equal to the one added.
                 m_qactSessionManager.BatchCopyProgressEvent += new QSMDelegateBatchCopyProgress(m_qactSessionManager_BatchCopyProgressEvent);
@@ -285,9 +285,9 @@ namespace obviro.mm.avt.QACT.Model
         /// </summary>
         protected virtual void m_qactSessionManager_BatchCopyProgressEvent(BatchCopyProgressEventArgs eventArgs)
         {
-            if (null != fx)
+            if (null != BatchCopyProgressEvent)
             {
-                fx(eventArgs);
+                BatchCopyProgressEvent(eventArgs);
             }
         }
 

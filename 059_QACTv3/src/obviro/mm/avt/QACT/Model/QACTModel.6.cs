@@ -11,9 +11,7 @@ using ACDBDataProcessorNameSpace = com.obviro.mm.avt.qact.QACTSessionManagerNS.Q
 
 using QACTSessionManagerNameSpace = com.obviro.mm.avt.qact.QACTSessionManagerNS;
 using ACDBFileManagerNameSpace = com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
-using QCTablesReaderNameSpace = com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS.QCTablesReader;
 
-using CodecPluginInterface = com.obviro.mm.avt.qact.QACTFileReaderNS;
 using ResourcesLibrary;
 using CodecPluginHostClass = obviro.mm.avt.CodecPluginHost;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS;
@@ -26,6 +24,7 @@ using QACT_v3.CodecPluginHost;
 
 namespace obviro.mm.avt.QACT.Model
 {
+    using Controller;
 
     public abstract partial class QACTModel : ICodecPluginDataProcessor
     {

@@ -17,6 +17,7 @@ using obviro.mm.avt.CodecPlugin.Utility;
 using System.Xml.Linq;
 using obviro.mm.avt.CodecPlugin;
 using QACTSessionManagerNS = com.obviro.mm.avt.qact.QACTSessionManagerNS;
+using QSM_Interfaces = com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces;
 
 namespace obviro.mm.avt.QACT.Model
 {
@@ -248,7 +249,7 @@ namespace obviro.mm.avt.QACT.Model
                         // CompareTo fills both diff maps by comparing the reference definition
                         // with the target one; only the subgraph diff is used here, to add or drop
                         // subgraph entries under this use case in the device payload.
-                        ref_ucgd.CompareTo(tar_ucgd, ref sgtDataDiff, ref sgtConnDataDiff);
+                        ref_ucgd.CompareTo(tar_ucgd, out sgtDataDiff, out sgtConnDataDiff);
                         foreach (ISubGraphData key in sgtDataDiff.Keys)
                         {
                             if (sgtDataDiff[key] == DIFF_TYPE.NEW)

@@ -55,7 +55,7 @@ namespace obviro.mm.avt.QACT.Model
             if (cpResult.Code != CPResult.CP_RESULT.TC_SUCCESS)
             {
                 strTmpDescription = "Cannot disconnect phone." + cpResult.Description;
-                Logger.Instance.Log(LogMsgTypes.Error, this.ModelLogTag, strTmpDescription);
+                Logger.Instance.Log(LogMsgTypes.Error, ModelLogTag, strTmpDescription);
 
                 result.SetResult(RESULT.FAILURE, ERROR_CODE.FAILED_TO_DISCONNECT, strTmpDescription);
             }
@@ -77,7 +77,7 @@ namespace obviro.mm.avt.QACT.Model
 
                     m_targetConnectMutex.Close();
                     m_targetConnectMutex = null;
-                    Logger.Instance.Log(LogMsgTypes.Information, this.ModelLogTag, "Released Mutex for target connection: " + TARGET_CONNECT_SEMAPHORE_NAME);
+                    Logger.Instance.Log(LogMsgTypes.Information, ModelLogTag, "Released Mutex for target connection: " + TARGET_CONNECT_SEMAPHORE_NAME);
                 }
             }
 
@@ -101,18 +101,18 @@ namespace obviro.mm.avt.QACT.Model
                 // found", is treated as "free", so the catch is the normal path.
                 Mutex m = Mutex.OpenExisting(TARGET_CONNECT_SEMAPHORE_NAME);
                 useExistingFlag = true;
-                Logger.Instance.Log(LogMsgTypes.Error, this.ModelLogTag, "Mutex for target connection alrady exists: " + TARGET_CONNECT_SEMAPHORE_NAME);
+                Logger.Instance.Log(LogMsgTypes.Error, ModelLogTag, "Mutex for target connection alrady exists: " + TARGET_CONNECT_SEMAPHORE_NAME);
             }
             catch
             {
-                Logger.Instance.Log(LogMsgTypes.Error, this.ModelLogTag, "Exception while opening Mutex : " + TARGET_CONNECT_SEMAPHORE_NAME);
+                Logger.Instance.Log(LogMsgTypes.Error, ModelLogTag, "Exception while opening Mutex : " + TARGET_CONNECT_SEMAPHORE_NAME);
                 useExistingFlag = false;
             }
 
             if (useExistingFlag)
             {
                 string errMsg = string.Format("{0}\r\n", "Target is already connected to another instance of QACT.");
-                Logger.Instance.Log(LogMsgTypes.Warning, this.ModelLogTag, errMsg);
+                Logger.Instance.Log(LogMsgTypes.Warning, ModelLogTag, errMsg);
                 result.SetResult(RESULT.FAILURE, errMsg);
                 return result;
             }
@@ -279,7 +279,7 @@ namespace obviro.mm.avt.QACT.Model
                     {
                         payload = new byte[avdata.Length];
                         Array.Copy(avdata, payload, avdata.Length);
-                        result.SetResult(RESULT.SUCCESS);
+                        result.SetResult(RESULT.SUCCESS, "");
                     }
                     else
                     {
@@ -306,7 +306,7 @@ namespace obviro.mm.avt.QACT.Model
                     {
                         payload = new byte[afedata.Length];
                         Array.Copy(afedata, payload, afedata.Length);
-                        result.SetResult(RESULT.SUCCESS);
+                        result.SetResult(RESULT.SUCCESS, "");
                     }
                     else
                     {
@@ -326,7 +326,7 @@ namespace obviro.mm.avt.QACT.Model
                     {
                         payload = new byte[adiedata.Length];
                         Array.Copy(adiedata, payload, adiedata.Length);
-                        result.SetResult(RESULT.SUCCESS);
+                        result.SetResult(RESULT.SUCCESS, "");
                     }
                     else
                     {
@@ -384,7 +384,7 @@ namespace obviro.mm.avt.QACT.Model
 
                     if(cpResult.Code == CPResult.CP_RESULT.TC_SUCCESS)
                     {
-                        result.SetResult(RESULT.SUCCESS);
+                        result.SetResult(RESULT.SUCCESS, "");
                     }
                     else
                     {
@@ -408,7 +408,7 @@ namespace obviro.mm.avt.QACT.Model
                     
                     if (cpResult.Code == CPResult.CP_RESULT.TC_SUCCESS)
                     {
-                        result.SetResult(RESULT.SUCCESS);
+                        result.SetResult(RESULT.SUCCESS, "");
                     }
                     else
                     {
@@ -425,7 +425,7 @@ namespace obviro.mm.avt.QACT.Model
 
                     if (cpResult.Code == CPResult.CP_RESULT.TC_SUCCESS)
                     {
-                        result.SetResult(RESULT.SUCCESS);
+                        result.SetResult(RESULT.SUCCESS, "");
                     }
                     else
                     {
