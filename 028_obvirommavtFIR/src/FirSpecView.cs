@@ -477,15 +477,15 @@ namespace obviro.mm.avt.FIR
             string modName = "";
             ModuleType devType = ModuleType.UNKNOWN;
             //Checking whether the tool is running in RTC or ACDB mode
-            bool isRTC = calMode == CALIBRATION_MODE.CALIBRATION_MODE_RTC;
+            bool isRTC = calMode == CALIBRATION_MODE.CM_RTCRTM;
             if (!isRTC)
             {
-                if (ConverterUtils.ConvertIDInt32ToStr((int)indices[CALTABLE_INDEX.CAL_TABLE_ACDB_DEVICE_ID]) == "0x00010EE9")
+                if (ConverterUtils.ConvertIDInt32ToStr((int)indices[CALTABLE_INDEX.MODULE]) == "0x00010EE9")
                 {
                     devType = ModuleType.TX;
                     modName = "TX_VOICE_FIR";
                 }
-                else if (ConverterUtils.ConvertIDInt32ToStr((int)indices[CALTABLE_INDEX.CAL_TABLE_ACDB_DEVICE_ID]) == "0x00010EEA")
+                else if (ConverterUtils.ConvertIDInt32ToStr((int)indices[CALTABLE_INDEX.MODULE]) == "0x00010EEA")
                 {
                     devType = ModuleType.RX;
                     modName = "RX_VOICE_FIR";
@@ -496,9 +496,9 @@ namespace obviro.mm.avt.FIR
                     uint nbwb = 0;
 
                     if (devType == ModuleType.RX)
-                        indices.TryGetValue(CALTABLE_INDEX.CAL_TABLE_ACDB_SAMPLE_RATE_8, out nbwb);
+                        indices.TryGetValue(CALTABLE_INDEX.SAMPLERATE, out nbwb);
                     else
-                        indices.TryGetValue(CALTABLE_INDEX.CAL_TABLE_ACDB_SAMPLE_RATE_8, out nbwb);
+                        indices.TryGetValue(CALTABLE_INDEX.SAMPLERATE, out nbwb);
 
                     // A nonzero sample-rate index is taken as the rate ID; zero falls back to the
                     // voice sample-rate lookup.
@@ -509,7 +509,7 @@ namespace obviro.mm.avt.FIR
                     {
                         //get the sample rate value.
                         uint sampling_rate = 0;
-                        indices.TryGetValue(CALTABLE_INDEX.CAL_TABLE_ACDB_SAMPLE_RATE_1, out sampling_rate);
+                        indices.TryGetValue(CALTABLE_INDEX.VOICE_BANDWIDTH, out sampling_rate);
                         //convert it into a string PID value and update the sampling rate accordingly.
                         samplingRateInCSTable = UtilityFunctions.getVoiceSampleRate(ConverterUtils.ConvertIDUInt32ToStr(sampling_rate));
                     }
@@ -519,7 +519,7 @@ namespace obviro.mm.avt.FIR
                     uint nsampRateId = 0;
                     //For AWD case the device ID will be not assigned. So in that case we are taking all the sampling Rates present in RTC mode
 
-                    if (!indices.TryGetValue(CALTABLE_INDEX.CAL_TABLE_ACDB_SAMPLE_RATE_8, out nsampRateId))
+                    if (!indices.TryGetValue(CALTABLE_INDEX.SAMPLERATE, out nsampRateId))
                     {
                         samplingRateInCSTable = CollectAllSamplingRatesInRTC();
                     }
@@ -1195,8 +1195,8 @@ namespace obviro.mm.avt.FIR
 
             for (int i = 0; i < intNumFilterTaps; i++)
             {
-                Logger.Instance.Log(obviro.mm.avt.Diagnostics.Logging.LogLevels.BLANK, obviro.mm.avt.Diagnostics.Logging.LogMsgTypes.Error, "No Of Taps = " + intNumFilterTaps.ToString(), "");
-                Logger.Instance.Log(obviro.mm.avt.Diagnostics.Logging.LogLevels.BLANK, obviro.mm.avt.Diagnostics.Logging.LogMsgTypes.Error, "FIR Coefficeint = " + dblFIRFilt[i].ToString(), "");
+                Logger.Instance.Log(obviro.mm.avt.Diagnostics.Logging.LogLevels.Default, obviro.mm.avt.Diagnostics.Logging.LogMsgTypes.Error, "No Of Taps = " + intNumFilterTaps.ToString(), "");
+                Logger.Instance.Log(obviro.mm.avt.Diagnostics.Logging.LogLevels.Default, obviro.mm.avt.Diagnostics.Logging.LogMsgTypes.Error, "FIR Coefficeint = " + dblFIRFilt[i].ToString(), "");
                 // A NaN coefficient stops the design before any coefficient list or graph is
                 // changed.
                 if (dblFIRFilt[i].ToString() == Double.NaN.ToString())
@@ -2755,15 +2755,15 @@ namespace obviro.mm.avt.FIR
 
                 }
                 m_equalizerCtl.FreqencyPoints = actualNoOfEQPts;
-                //This function will set equlaizer  data accordingly to the EQ points and
-                //it will fire equalizer parameter changed function which will align the fir filter graph,
-                //pointsCoefficnets, and the simulated resp. graph. 
+                //This function will set equlaizer  data accordingly to the EQ points. With false it
+                //does not raise FreqGainValuesChanged, so the fir filter graph, coefficients and the
+                //simulated resp. graph stay as they are until the points are changed.
                 m_equalizerCtl.SetEqualizerData(m_lstEQFreqArr.ToArray(), m_lstEQGrainArr.ToArray(), false);
 
             }
             catch (Exception ex)
             {
-                Logger.Instance.Log(obviro.mm.avt.Diagnostics.Logging.LogLevels.BLANK, obviro.mm.avt.Diagnostics.Logging.LogMsgTypes.Error, "Error in getting EQ points.\r\n", ex.Message, ex.StackTrace);
+                Logger.Instance.Log(obviro.mm.avt.Diagnostics.Logging.LogLevels.Default, obviro.mm.avt.Diagnostics.Logging.LogMsgTypes.Error, "Error in getting EQ points.\r\n", ex.Message, ex.StackTrace);
             }
         }
         #endregion

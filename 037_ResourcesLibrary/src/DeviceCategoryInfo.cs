@@ -12,6 +12,7 @@ namespace ResourcesLibrary
         Headset,
         Bluetooth,
         Hdmi,
-        General
+        General,
+        INVALID
     }
 }

@@ -3,10 +3,8 @@ using obviro.mm.avt.CodecFeaturePlugin.Properties;
 using System.ComponentModel.Composition;
 
 using obviro.mm.avt.BaseFeaturePluginNS;
-using obviro.mm.avt.BaseFeaturePluginNS.ViewModel;
 using obviro.mm.avt.CodecFeaturePlugin.CalibrationView;
 using obviro.mm.avt.CodecFeaturePlugin.DiffMerge;
-using obviro.mm.avt.FeaturePlugin.Common;
 
 namespace obviro.mm.avt.CodecFeaturePlugin
 {

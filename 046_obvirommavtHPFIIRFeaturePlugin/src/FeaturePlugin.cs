@@ -6,7 +6,6 @@ using obviro.mm.avt.FeaturePluginHost;
 using obviro.mm.avt.HPF_IIR_FeaturePlugin.CalibrationView;
 using obviro.mm.avt.HPF_IIR_FeaturePlugin.DiffMerge;
 using obviro.mm.avt.Diagnostics.Logging;
-using obviro.mm.avt.UtilityLib.WinAppInfo;
 using obviro.mm.avt.GenericControls.Utility.XmlParser;
 
 

@@ -589,7 +589,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                 string text = current.fileInfo.DeviceCategory.ToString();
                 // An INVALID device category is written as an empty category attribute rather than
                 // as the enum name.
-                if (current.fileInfo.DeviceCategory == ResourcesLibrary.DeviceCategoryInfo.Unknown)
+                if (current.fileInfo.DeviceCategory == ResourcesLibrary.DeviceCategoryInfo.INVALID)
                 {
                     text = "";
                 }

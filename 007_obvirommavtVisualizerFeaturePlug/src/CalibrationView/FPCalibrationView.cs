@@ -37,7 +37,7 @@ namespace obviro.mm.avt.VisualizerFeaturePlugin.CalibrationView
             {
                 _logger.Log(LogMsgTypes.Error, GetType().Name, "Could Not Find Index for Type Module in indices Dictionary");
                 calViewHolder = null;
-                return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.XML_PARSING_ERROR, "Could Not Find Index for Type Module in indices Dictionary");
+                return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.INVALID_INPUT_DATA, "Could Not Find Index for Type Module in indices Dictionary");
             }
 
             Dictionary<UInt32, Byte[]> PIDDataMapFromModuleData;
@@ -70,9 +70,9 @@ namespace obviro.mm.avt.VisualizerFeaturePlugin.CalibrationView
             if (interfaceIdToXmlDefMap == null)
             {
                 calViewHolder = null;
-                return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.XML_PARSING_ERROR, "Could not find MID Definition in the FeaturePlugin");
+                return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.INVALID_INPUT_DATA, "Could not find MID Definition in the FeaturePlugin");
             }
-            calViewHolder = new CalViewsHolder(GetModuleName(MID), parametersTableToFollow);
+            calViewHolder = new CalViewsHolder(GetModuleName(MID), parametersTableToFollow, GetBatchCopyFunctionPointer(datacontext.Mode, MID));
 
 
             ICalViewController specViewcalViewController = new SpecViewController(interfaceIdToXmlDefMap,

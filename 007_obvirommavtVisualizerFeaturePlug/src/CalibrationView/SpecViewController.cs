@@ -40,7 +40,7 @@ namespace obviro.mm.avt.VisualizerFeaturePlugin.CalibrationView
         {
             if (!UpdateInterfaceDefAndPayloadToSpecView(_interfaceIdToDefMap, interfaceIdToPayloadMap))
             {
-                return (new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.XML_PARSING_ERROR, "Unable to Update view with input Payload"));
+                return (new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.INVALID_INPUT_DATA, "Unable to Update view with input Payload"));
             }
             return new FPResult();
         }
@@ -57,13 +57,13 @@ namespace obviro.mm.avt.VisualizerFeaturePlugin.CalibrationView
             }
             else
             {
-                return (new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.XML_PARSING_ERROR, "Unable to get payload from View"));
+                return (new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.INVALID_INPUT_DATA, "Unable to get payload from View"));
             }
         }
 
         public FPResult GetCalibrationViewStatus(out CALVIEW_STATUS viewStatus)
         {
-            viewStatus = CALVIEW_STATUS.LOADED;
+            viewStatus = CALVIEW_STATUS.CVS_INITIALIZED;
 
             if (specview.GetCalibrationViewStatus(out viewStatus))
             {
@@ -71,7 +71,7 @@ namespace obviro.mm.avt.VisualizerFeaturePlugin.CalibrationView
             }
             else
             {
-                return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.XML_PARSING_ERROR, "Unable to get Calibration View Status from View");
+                return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.INVALID_INPUT_DATA, "Unable to get Calibration View Status from View");
             }
         }
 
@@ -90,7 +90,7 @@ namespace obviro.mm.avt.VisualizerFeaturePlugin.CalibrationView
         /// </summary>
         public FPResult GetUIPersistData(out byte[] uiPersistData)
         {
-            FPResult fpResult = new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.XML_PARSING_ERROR, "");
+            FPResult fpResult = new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.INVALID_INPUT_DATA, "");
             uiPersistData = null;
             return fpResult;
         }

@@ -65,7 +65,7 @@ namespace obviro.mm.avt.VisualizerFeaturePlugin.CalibrationView
         public string HandleSpecialCaseForSampleRateIndex(CALIBRATION_MODE calMode, Dictionary<CALTABLE_INDEX, UInt32> indices)
         {
             string sampleRate = "";
-            if ((calMode == CALIBRATION_MODE.SPECVIEW))
+            if ((calMode == CALIBRATION_MODE.CM_RTCRTM))
             {
                 sampleRate = UtilityFunctions.CollectAllSamplingRatesInRTC();
             }
@@ -94,18 +94,18 @@ namespace obviro.mm.avt.VisualizerFeaturePlugin.CalibrationView
         {
             if (!this.m_allDataValid)
             {
-                viewStatus = CALVIEW_STATUS.INVALID_DATA;
+                viewStatus = CALVIEW_STATUS.CVS_INVALID_DATA;
                 return true;
             }
             else
             {
                 if (this.dataIsModified)
                 {
-                    viewStatus = CALVIEW_STATUS.MODIFIED;
+                    viewStatus = CALVIEW_STATUS.CVS_UNSAVED_DATA;
                 }
                 else
                 {
-                    viewStatus = CALVIEW_STATUS.LOADED;
+                    viewStatus = CALVIEW_STATUS.CVS_INITIALIZED;
                 }
                 return true;
             }

@@ -33,11 +33,11 @@ namespace obviro.mm.avt.AVC_RVE_FeaturePlugin.CalibrationView
             uint? mIdVersion = null;
             // Every later step needs the module index, so without it no view is built and a failed
             // result is returned.
-            if (false == indices.ContainsKey(obviro.mm.avt.FeaturePluginHost.CALTABLE_INDEX.CT_INDEX_MODULE))
+            if (false == indices.ContainsKey(obviro.mm.avt.FeaturePluginHost.CALTABLE_INDEX.MODULE))
             {
                 _logger.Log(obviro.mm.avt.Diagnostics.Logging.LogMsgTypes.Error, GetType().Name, "Could Not Find Index for Type Module in indices Dictionary");
                 calViewsHolder = null;
-                return new FPResult(FPResult.RESULT_TYPE.FAILED, FPResult.ERROR_CODE.ERROR_GENERIC, "Could Not Find Index for Type Module in indices Dictionary");
+                return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.UNKOWN, "Could Not Find Index for Type Module in indices Dictionary");
             }
             Dictionary<uint, byte[]> PID_Data;
             moduleData.GetAllPIDData(out PID_Data);
@@ -47,7 +47,7 @@ namespace obviro.mm.avt.AVC_RVE_FeaturePlugin.CalibrationView
             if (false == mIdVersion.HasValue)
             {
                 uint mIdVersionOut;
-                bool result = GetMIDVersion(context.Mode, indices[CALTABLE_INDEX.CT_INDEX_MODULE], PID_Data, out mIdVersionOut);
+                bool result = GetMIDVersion(context.Mode, indices[CALTABLE_INDEX.MODULE], PID_Data, out mIdVersionOut);
                 if (result)
                 {
                     mIdVersion = mIdVersionOut;
@@ -59,7 +59,7 @@ namespace obviro.mm.avt.AVC_RVE_FeaturePlugin.CalibrationView
                 }
             }
 
-            uint mId = indices[CALTABLE_INDEX.CT_INDEX_MODULE];
+            uint mId = indices[CALTABLE_INDEX.MODULE];
             List<uint> supportedIntfList = null;
             // Only interfaces whose definitions are found for this module and version appear in
             // this map, and the spec view check is made against it.

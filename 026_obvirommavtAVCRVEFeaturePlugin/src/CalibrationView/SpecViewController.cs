@@ -54,7 +54,7 @@ namespace obviro.mm.avt.AVC_RVE_FeaturePlugin.CalibrationView
                 // Convert SpecView to Actual Payload
                 if (false == UpdateSpecViewPayloadToActual(PID_DataMap))
                 {
-                    return new FPResult(FPResult.RESULT_TYPE.FAILED, FPResult.ERROR_CODE.ERROR_FP_PARSE,
+                    return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.INVALID_INPUT_DATA,
                         "Unable to Convert the Spec View Payload to Actual Payload");
                 }
             }
@@ -84,7 +84,7 @@ namespace obviro.mm.avt.AVC_RVE_FeaturePlugin.CalibrationView
         {
             // UI persist data is not offered by this view, so callers always get a failed result
             // and null data.
-            FPResult result = new FPResult(FPResult.RESULT_TYPE.FAILED, FPResult.ERROR_CODE.ERROR_FP_PARSE, "");
+            FPResult result = new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.INVALID_INPUT_DATA, "");
             uiPersistData = null;
             return result;
         }

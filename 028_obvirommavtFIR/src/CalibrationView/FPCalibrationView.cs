@@ -50,7 +50,7 @@ namespace obviro.mm.avt.FIR.CalibrationView
 
             calViewHolder = null;
 
-            return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.MODULE_INDEX_NOT_FOUND, "Could Not Find Index for Type Module in indices Dictionary");
+            return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.UNSUPPORTED_MID, "Could Not Find Index for Type Module in indices Dictionary");
          }
 
          Dictionary<uint, byte[]> PID_DataMap;
@@ -67,7 +67,7 @@ namespace obviro.mm.avt.FIR.CalibrationView
                moduleMIDVersion = parsedMIDVersion;
             else
             {
-               _logger.Log(LogMsgTypes.ErrorVerbose, GetType().Name, "Unable to determine the Module Version from Payload", _mainLogControlId);
+               _logger.Log(LogMsgTypes.Error, GetType().Name, "Unable to determine the Module Version from Payload", _mainLogControlId);
                return base.GetCalibrationView(context, featurePluginHost, indices, moduleData, out calViewHolder);
             }
          }
@@ -76,7 +76,7 @@ namespace obviro.mm.avt.FIR.CalibrationView
          // call fills in.
          FPResult retResult = base.GetCalibrationView(context, featurePluginHost, indices, moduleData, out calViewHolder);
 
-         if (retResult.Code != FPResult.ERROR_CODE.NONE)
+         if (retResult.Code != FPResult.ERROR_CODE.SUCCESS)
             return retResult;
 
          uint midForMerge = indices[CALTABLE_INDEX.MODULE];

@@ -44,7 +44,7 @@ namespace obviro.mm.avt.FIR.CalibrationView
       {
          bool retVal = _FIRspecView.UpdateInterfaceDefAndPayloadToSpecView(interfaceIdToPayloadMap);
          if (!retVal)
-            return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.GENERAL_FAILURE, "Unable to Update View with the given payload");
+            return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.UNKOWN, "Unable to Update View with the given payload");
 
          return new FPResult();
       }
@@ -60,7 +60,7 @@ namespace obviro.mm.avt.FIR.CalibrationView
             return new FPResult();
 
          // A null payload from the view is reported as a failure, and the out map stays null.
-         return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.GENERAL_FAILURE, "Unable to get payload from the View");
+         return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.UNKOWN, "Unable to get payload from the View");
       }
 
 
@@ -68,9 +68,9 @@ namespace obviro.mm.avt.FIR.CalibrationView
       {
          // Only the view's modified flag decides between MODIFIED and READ.
          if (_FIRspecView.IsDataModified)
-            viewStatus = CALVIEW_STATUS.MODIFIED;
+            viewStatus = CALVIEW_STATUS.CVS_UNSAVED_DATA;
          else
-            viewStatus = CALVIEW_STATUS.READ;
+            viewStatus = CALVIEW_STATUS.CVS_INITIALIZED;
 
          return new FPResult();
       }
@@ -97,7 +97,7 @@ namespace obviro.mm.avt.FIR.CalibrationView
       public FPResult GetUIPersistData(out byte[] uiPersistData)
       {
           // UI state is never persisted; callers always get an error and null data.
-          FPResult retVal = new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.GENERAL_FAILURE, "");
+          FPResult retVal = new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.UNKOWN, "");
           uiPersistData = null;
           return retVal;
       }

@@ -19,8 +19,6 @@ namespace obviro.mm.avt.UtilityLib.Enums
         OpenDSP = 10,
         RV = 11,
         VV = 12,
-        APPS_PROCESSOR = 13,
-        WINDOWS_PROCESSOR = 14,
         SW = 15,
         TALVAVAN = 16,
         COMMON = 17,

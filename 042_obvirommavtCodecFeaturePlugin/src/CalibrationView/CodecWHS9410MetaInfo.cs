@@ -6,6 +6,7 @@ using System.Xml;
 using obviro.mm.avt.UtilityLib.ConverterUtility;
 using static obviro.mm.avt.UtilityLib.Common;
 using obviro.mm.avt.CodecFeaturePlugin.Properties;
+using obviro.mm.avt.CodecPlugin.PathDesigner;
 
 
 

@@ -10,6 +10,7 @@ using System.Collections.ObjectModel;
 using obviro.mm.avt.BaseFeaturePluginNS.CalibrationView;
 using System.Xml.Linq;
 using obviro.mm.avt.CodecFeaturePlugin.Properties;
+using obviro.mm.avt.CodecPlugin.PathDesigner;
 
 namespace obviro.mm.avt.CodecFeaturePlugin.CalibrationView
 {
@@ -43,7 +44,7 @@ namespace obviro.mm.avt.CodecFeaturePlugin.CalibrationView
             {
                 _logger.Log(LogMsgTypes.Error, GetType().Name, "Could Not Find Index for Type Module in indices Dictionary");
                 calViewHolder = null;
-                return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.MODULE_KEY_NOT_FOUND, "Could Not Find Index for Type Module in indices Dictionary");
+                return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.INVALID_INDICE_COMBINATION, "Could Not Find Index for Type Module in indices Dictionary");
             }
 
             Dictionary<UInt32, byte[]> pidDataMap;
@@ -69,7 +70,7 @@ namespace obviro.mm.avt.CodecFeaturePlugin.CalibrationView
 
             FPResult result = base.GetCalibrationView(context, featurePluginHost, indices, moduleData, out calViewHolder);
 
-            if (result.Code == FPResult.ERROR_CODE.NONE)
+            if (result.Code == FPResult.ERROR_CODE.SUCCESS)
             {
                 uint moduleId = indices[CALTABLE_INDEX.MODULE];
                 string moduleName = GetModuleName(moduleId);
@@ -84,7 +85,7 @@ namespace obviro.mm.avt.CodecFeaturePlugin.CalibrationView
                 {
                     _logger.Log(LogMsgTypes.Error, GetType().Name,
                         string.Format("Could Not Find Module with Module Id = 0x{0:X8} and Version = {1}", moduleId, MIDVersion));
-                    return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.MODULE_INFO_NOT_FOUND, "Unable to find Proper Module Definition");
+                    return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.UNSUPPORTED_MID, "Unable to find Proper Module Definition");
                 }
 
                 Dictionary<uint, XmlNode> interfaceIdToDefMap = GetInterfaceIdToXmlDefMap(context.Mode, moduleId, MIDVersion, pidDataMap);
@@ -124,10 +125,10 @@ namespace obviro.mm.avt.CodecFeaturePlugin.CalibrationView
             XElement xMainNode = XElement.Parse(moduleDefXml);
             IList<KeyValuePair<string, ICalViewController>> specViewControllers = new List<KeyValuePair<string, ICalViewController>>();
 
-            // The designer view is built only in capture and playback modes. Other modes get an
+            // The designer view is built only in the offline and online modes. Other modes get an
             // empty list.
-            if (calMode == CALIBRATION_MODE.CAPTURE ||
-                calMode == CALIBRATION_MODE.PLAYBACK)
+            if (calMode == CALIBRATION_MODE.CM_OFFLINE ||
+                calMode == CALIBRATION_MODE.CM_ONLINE)
             {
                 XElement xSpecViewNode = xMainNode.Element("SPEC_VIEW");
                 // The module definition must have a SPEC_VIEW element with a name attribute, or

@@ -4,12 +4,12 @@ using System.Windows.Controls;
 using obviro.mm.avt.FeaturePluginHost;
 using obviro.mm.avt.BaseFeaturePluginNS.CalibrationView;
 using obviro.mm.avt.FeaturePlugin;
-using obviro.mm.avt.UtilityLib.TreeNodeImpl;
 using System.Windows;
 using obviro.mm.avt.CodecFeaturePlugin.CalibrationView.ViewModels;
 using obviro.mm.avt.CodecFeaturePlugin.CalibrationView.Views;
 using obviro.mm.avt.GenericControls.Utility.XmlParser;
 using System.Xml;
+using obviro.mm.avt.CodecPlugin.PathDesigner;
 
 namespace obviro.mm.avt.CodecFeaturePlugin.CalibrationView
 {

@@ -36,21 +36,21 @@ namespace obviro.mm.avt.GenericFeaturePlugin.CalibrationView
         {
             // Without a module ID the override cannot match a module, so control passes to the
             // base view.
-            if (indices.ContainsKey(CALTABLE_INDEX.INDEX_MODULE_ID))
+            if (indices.ContainsKey(CALTABLE_INDEX.MODULE))
             {
                 // Both module IDs get the same text block, so the later version is shown the same
                 // way as the first.
-                if ((indices[CALTABLE_INDEX.INDEX_MODULE_ID] == MID_WIDE_VOICE) || (indices[CALTABLE_INDEX.INDEX_MODULE_ID] == MID_WIDE_VOICE_V2))
+                if ((indices[CALTABLE_INDEX.MODULE] == MID_WIDE_VOICE) || (indices[CALTABLE_INDEX.MODULE] == MID_WIDE_VOICE_V2))
                 {
-                    UInt32 mid = indices[CALTABLE_INDEX.INDEX_MODULE_ID];
+                    UInt32 mid = indices[CALTABLE_INDEX.MODULE];
                     string moduleName = GetModuleName(mid, featurePluginHost.hDefinitionsManager);
                     // The suffix is added only when an instance ID is present. With no instance ID
                     // the plain module name is shown, even if instance IDs were asked for.
                     if (true == showInstanceId)
                     {
-                        if (indices.ContainsKey(CALTABLE_INDEX.INDEX_MODULE_INSTANCE_ID))
+                        if (indices.ContainsKey(CALTABLE_INDEX.INSTANCE))
                         {
-                            moduleName = moduleName + "_" + indices[CALTABLE_INDEX.INDEX_MODULE_INSTANCE_ID];
+                            moduleName = moduleName + "_" + indices[CALTABLE_INDEX.INSTANCE];
                         }
                     }
                     bool? IsDeprecated = IsModuleDeprecated(mid, featurePluginHost.hDefinitionsManager);

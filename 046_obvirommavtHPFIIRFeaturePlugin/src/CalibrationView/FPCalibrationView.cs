@@ -4,14 +4,10 @@ using System.Collections.ObjectModel;
 using obviro.mm.avt.BaseFeaturePluginNS.CalibrationView;
 using obviro.mm.avt.FeaturePluginHost;
 using obviro.mm.avt.FeaturePlugin;
-using obviro.mm.avt.GenericControls.CalibrationView;
-using obviro.mm.avt.GenericControls.CalibrationView.ViewStatesData;
 using obviro.mm.avt.GenericControls;
 using obviro.mm.avt.Diagnostics.Logging;
 using System.Xml;
-using obviro.mm.avt.FPUtility;
 using obviro.mm.avt.HPF_IIR_FeaturePlugin.Model;
-using obviro.mm.avt.Constants;
 using obviro.mm.avt.GenericControls.Utility.XmlParser;
 using obviro.mm.avt.UtilityLib.ConverterUtility;
 using System.Windows.Forms;
@@ -68,19 +64,19 @@ namespace obviro.mm.avt.HPF_IIR_FeaturePlugin.CalibrationView
            Dictionary<CALTABLE_INDEX, UInt32> indices, IModuleData moduleData, out ICalViewsHolder calViewHolder)
         {
             uint? midVersion = null;
-            if (!indices.ContainsKey(CALTABLE_INDEX.TYPE_MODULE))
+            if (!indices.ContainsKey(CALTABLE_INDEX.MODULE))
             {
                 _logger.Log(LogMsgTypes.Error, GetType().Name,
                            "Could Not Find Index for Type Module in indices Dictionary");
 
                 calViewHolder = null;
                 return new FPResult(FPResult.RESULT_TYPE.ERROR,
-                    FPResult.ERROR_CODE.INDEX_FOR_MODULE_NOT_FOUND,
+                    FPResult.ERROR_CODE.UNSUPPORTED_MID,
                     "Could Not Find Index for Type Module in indices Dictionary");
             }
 
             // Reading the module ID is safe only after the ContainsKey check above.
-            uint moduleID = indices[CALTABLE_INDEX.TYPE_MODULE];
+            uint moduleID = indices[CALTABLE_INDEX.MODULE];
 
             // Only these module IDs get the specification view; all others use the base
             // implementation.
@@ -94,7 +90,7 @@ namespace obviro.mm.avt.HPF_IIR_FeaturePlugin.CalibrationView
                 if(midVersion == null)
                 {
                     uint version;
-                    bool isSuccess = GetMIDVersion(context.Mode, indices[CALTABLE_INDEX.TYPE_MODULE], pidToPayloadMapping, out version);
+                    bool isSuccess = GetMIDVersion(context.Mode, indices[CALTABLE_INDEX.MODULE], pidToPayloadMapping, out version);
                     if (isSuccess)
                     {
                         midVersion = version;
@@ -130,7 +126,7 @@ namespace obviro.mm.avt.HPF_IIR_FeaturePlugin.CalibrationView
                 {
                     calViewHolder = null;
                     return new FPResult(FPResult.RESULT_TYPE.ERROR,
-                        FPResult.ERROR_CODE.MID_DEFINITION_NOT_FOUND,
+                        FPResult.ERROR_CODE.UNSUPPORTED_MID,
                         "Could not find MID Definition in the FeaturePlugin");
                 }
 
@@ -185,8 +181,8 @@ namespace obviro.mm.avt.HPF_IIR_FeaturePlugin.CalibrationView
 
             // Throws KeyNotFoundException if the destination indices lack the module or
             // configuration index; there is no ContainsKey guard here.
-            uint moduleID = metaInfo.DestinationIndices[CALTABLE_INDEX.TYPE_MODULE];
-            uint configId = metaInfo.DestinationIndices[CALTABLE_INDEX.TYPE_CONFIGURATION];
+            uint moduleID = metaInfo.DestinationIndices[CALTABLE_INDEX.MODULE];
+            uint configId = metaInfo.DestinationIndices[CALTABLE_INDEX.PARAM];
 
             if (moduleID == 0x00010F12 || moduleID == 0x00010F11)
             {
@@ -201,29 +197,29 @@ namespace obviro.mm.avt.HPF_IIR_FeaturePlugin.CalibrationView
                     uint sourceSamplingRateInBitsPerSample = 8000;
                     uint destinationSamplingRateInBitsPerSample = 8000;
 
-                    if (metaInfo.SourceIndices.ContainsKey(CALTABLE_INDEX.CAPI2_CLIENT_RX_SAMPLE_RATE) && 
-                        metaInfo.DestinationDeviceProperties.Direction == Direction.Rx)
-                        sourceSamplingRateInBitsPerSample = metaInfo.SourceIndices[CALTABLE_INDEX.CAPI2_CLIENT_RX_SAMPLE_RATE];
-                    else if (metaInfo.SourceIndices.ContainsKey(CALTABLE_INDEX.CAPI2_CLIENT_TX_SAMPLE_RATE) && 
-                        metaInfo.DestinationDeviceProperties.Direction == Direction.Tx)
-                        sourceSamplingRateInBitsPerSample = metaInfo.SourceIndices[CALTABLE_INDEX.CAPI2_CLIENT_TX_SAMPLE_RATE];
-                    else if (metaInfo.SourceIndices.ContainsKey(CALTABLE_INDEX.VOICE_SAMPLE_RATE))
+                    if (metaInfo.SourceIndices.ContainsKey(CALTABLE_INDEX.SAMPLERATE_RX) && 
+                        metaInfo.DestinationDeviceProperties.Direction == Direction.RX)
+                        sourceSamplingRateInBitsPerSample = metaInfo.SourceIndices[CALTABLE_INDEX.SAMPLERATE_RX];
+                    else if (metaInfo.SourceIndices.ContainsKey(CALTABLE_INDEX.SAMPLERATE_TX) && 
+                        metaInfo.DestinationDeviceProperties.Direction == Direction.TX)
+                        sourceSamplingRateInBitsPerSample = metaInfo.SourceIndices[CALTABLE_INDEX.SAMPLERATE_TX];
+                    else if (metaInfo.SourceIndices.ContainsKey(CALTABLE_INDEX.VOICE_BANDWIDTH))
                         sourceSamplingRateInBitsPerSample = 
-                            Utils.GetVoiceSampleRateBasedOnVoiceBandWidth(metaInfo.SourceIndices[CALTABLE_INDEX.VOICE_SAMPLE_RATE]);
-                    else if (metaInfo.SourceIndices.ContainsKey(CALTABLE_INDEX.SAMPLING_RATE))
-                        sourceSamplingRateInBitsPerSample = metaInfo.SourceIndices[CALTABLE_INDEX.SAMPLING_RATE];
+                            Model.Utils.GetVoiceSampleRateBasedOnVoiceBandWidth(metaInfo.SourceIndices[CALTABLE_INDEX.VOICE_BANDWIDTH]);
+                    else if (metaInfo.SourceIndices.ContainsKey(CALTABLE_INDEX.SAMPLERATE))
+                        sourceSamplingRateInBitsPerSample = metaInfo.SourceIndices[CALTABLE_INDEX.SAMPLERATE];
                     
-                    if (metaInfo.DestinationIndices.ContainsKey(CALTABLE_INDEX.CAPI2_CLIENT_RX_SAMPLE_RATE) && 
-                        metaInfo.DestinationDeviceProperties.Direction == Direction.Rx)
-                        destinationSamplingRateInBitsPerSample = metaInfo.DestinationIndices[CALTABLE_INDEX.CAPI2_CLIENT_RX_SAMPLE_RATE];
-                    else if (metaInfo.DestinationIndices.ContainsKey(CALTABLE_INDEX.CAPI2_CLIENT_TX_SAMPLE_RATE) && 
-                        metaInfo.DestinationDeviceProperties.Direction == Direction.Tx)
-                        destinationSamplingRateInBitsPerSample = metaInfo.DestinationIndices[CALTABLE_INDEX.CAPI2_CLIENT_TX_SAMPLE_RATE];
-                    else if (metaInfo.DestinationIndices.ContainsKey(CALTABLE_INDEX.VOICE_SAMPLE_RATE))
+                    if (metaInfo.DestinationIndices.ContainsKey(CALTABLE_INDEX.SAMPLERATE_RX) && 
+                        metaInfo.DestinationDeviceProperties.Direction == Direction.RX)
+                        destinationSamplingRateInBitsPerSample = metaInfo.DestinationIndices[CALTABLE_INDEX.SAMPLERATE_RX];
+                    else if (metaInfo.DestinationIndices.ContainsKey(CALTABLE_INDEX.SAMPLERATE_TX) && 
+                        metaInfo.DestinationDeviceProperties.Direction == Direction.TX)
+                        destinationSamplingRateInBitsPerSample = metaInfo.DestinationIndices[CALTABLE_INDEX.SAMPLERATE_TX];
+                    else if (metaInfo.DestinationIndices.ContainsKey(CALTABLE_INDEX.VOICE_BANDWIDTH))
                         destinationSamplingRateInBitsPerSample = 
-                            Utils.GetVoiceSampleRateBasedOnVoiceBandWidth(metaInfo.DestinationIndices[CALTABLE_INDEX.VOICE_SAMPLE_RATE]);
-                    else if (metaInfo.DestinationIndices.ContainsKey(CALTABLE_INDEX.SAMPLING_RATE))
-                        destinationSamplingRateInBitsPerSample = metaInfo.DestinationIndices[CALTABLE_INDEX.SAMPLING_RATE];
+                            Model.Utils.GetVoiceSampleRateBasedOnVoiceBandWidth(metaInfo.DestinationIndices[CALTABLE_INDEX.VOICE_BANDWIDTH]);
+                    else if (metaInfo.DestinationIndices.ContainsKey(CALTABLE_INDEX.SAMPLERATE))
+                        destinationSamplingRateInBitsPerSample = metaInfo.DestinationIndices[CALTABLE_INDEX.SAMPLERATE];
 
                     // The definition is cloned before the source payload is parsed into it, so the
                     // shared definition in _interfaceDefDb is not changed by this copy.

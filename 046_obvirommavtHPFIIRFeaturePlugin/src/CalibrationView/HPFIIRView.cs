@@ -13,7 +13,7 @@ using obviro.mm.avt.FeaturePluginHost;
 using obviro.mm.avt.GenericControls.Utility.XmlParser;
 using obviro.mm.avt.HelpWindowUtilsNS;
 using obviro.mm.avt.UtilityLib.ConverterUtility;
-using VOICE_HPF_COEFFS = obviro.mm.avt.HPF_IIR_FeaturePlugin.Model.VoiceHPFCoeffs.VOICE_HPF_COEFFS;
+using static obviro.mm.avt.HPF_IIR_FeaturePlugin.Model.VoiceHPFCoeffs;
 
 namespace obviro.mm.avt.HPF_IIR_FeaturePlugin.CalibrationView
 {
@@ -164,7 +164,7 @@ namespace obviro.mm.avt.HPF_IIR_FeaturePlugin.CalibrationView
             {
                 // Exceptions during construction are logged and not rethrown, so the control is
                 // still created.
-                _logger.LogEx(LogMsgTypes.ERROR, LOG_TAG, "Failed to initialize HPF view. Please check the log file for detail information.", ex.Message + "\r\n" + ex.StackTrace);
+                _logger.LogEx(LogMsgTypes.Error, LOG_TAG, "Failed to initialize HPF view. Please check the log file for detail information.", ex.Message + "\r\n" + ex.StackTrace);
             }
         }
         #endregion
@@ -350,7 +350,7 @@ namespace obviro.mm.avt.HPF_IIR_FeaturePlugin.CalibrationView
                             m_presetCoeffs_cur = VOICE_HPF_COEFFS.PresetCoeffs_8k;
                             m_SamplingRate = 8000;
 
-                            _logger.Log(LogMsgTypes.ERROR, LOG_TAG, "VOICE_HPF_FILTER coeffs are invalid: " + coeffs);
+                            _logger.Log(LogMsgTypes.Error, LOG_TAG, "VOICE_HPF_FILTER coeffs are invalid: " + coeffs);
                             MessageBox.Show("Cannot decide voice samplerate. Please select voice sampling rate and cut-off.", "Message", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                         }
                         break;
@@ -509,7 +509,7 @@ namespace obviro.mm.avt.HPF_IIR_FeaturePlugin.CalibrationView
             }
             catch (Exception e)
             {
-                _logger.LogEx(LogMsgTypes.ERROR, LOG_TAG, "Failed to guess HPF samplerate for received data: " + m_hpfIIRParamNode.Attributes["hexStr"].Value, e.Message + "\r\n" + e.StackTrace);
+                _logger.LogEx(LogMsgTypes.Error, LOG_TAG, "Failed to guess HPF samplerate for received data: " + m_hpfIIRParamNode.Attributes["hexStr"].Value, e.Message + "\r\n" + e.StackTrace);
             }
         }
 
@@ -595,13 +595,13 @@ namespace obviro.mm.avt.HPF_IIR_FeaturePlugin.CalibrationView
                     m_presetCoeffs_cur = VOICE_HPF_COEFFS.PresetCoeffs_8k;
                     m_SamplingRate = 8000;
 
-                    _logger.Log(LogMsgTypes.ERROR, LOG_TAG, "VOICE_HPF_FILTER coeffs are invalid: " + coeffs);
+                    _logger.Log(LogMsgTypes.Error, LOG_TAG, "VOICE_HPF_FILTER coeffs are invalid: " + coeffs);
                     MessageBox.Show("Cannot decide samplerate. Please check the log window for more information.", "Message", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                 }
             }
             catch (Exception e)
             {
-                _logger.LogEx(LogMsgTypes.ERROR, LOG_TAG, "Failed to guess HPF samplerate for received data: " + m_hpfIIRParamNode.Attributes["hexStr"].Value, e.Message + "\r\n" + e.StackTrace);
+                _logger.LogEx(LogMsgTypes.Error, LOG_TAG, "Failed to guess HPF samplerate for received data: " + m_hpfIIRParamNode.Attributes["hexStr"].Value, e.Message + "\r\n" + e.StackTrace);
             }
             return;
         }
@@ -636,7 +636,7 @@ namespace obviro.mm.avt.HPF_IIR_FeaturePlugin.CalibrationView
 
                 if (!bFindMatch)
                 {
-                    _logger.Log(LogMsgTypes.ERROR, LOG_TAG, "VOICE_HPF_FILTER coeffs are invalid: " + coeffs);
+                    _logger.Log(LogMsgTypes.Error, LOG_TAG, "VOICE_HPF_FILTER coeffs are invalid: " + coeffs);
 
                     string message = "";
                     if (m_srStatus == SAMPLERATE_STATUS.DECIDED)
@@ -661,7 +661,7 @@ namespace obviro.mm.avt.HPF_IIR_FeaturePlugin.CalibrationView
             }
             catch (Exception e)
             {
-                _logger.Log(LogMsgTypes.ERROR, LOG_TAG, e.Message + "\r\n" + e.StackTrace);
+                _logger.Log(LogMsgTypes.Error, LOG_TAG, e.Message + "\r\n" + e.StackTrace);
                 MessageBox.Show("Cannot decide cut-off frequency.", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 // This path is also taken when the FilterCoeffs sequence is missing or
                 // m_presetCoeffs_cur is null, since enumerating either throws.
@@ -1171,7 +1171,7 @@ namespace obviro.mm.avt.HPF_IIR_FeaturePlugin.CalibrationView
                         // "TX_VOICE_HPF.SpecView.Cut_off_Freq".
                         parentTooltipPath = m_modName + "." + parentTooltipPath;
 
-                        string tooltip = helpWindowUtils.GetToolTipText(UI_TYPE.WINFORMS, parentTooltipPath);
+                        string tooltip = helpWindowUtils.GetToolTipText(UI_TYPE.DSP_CALVIEW_UI, parentTooltipPath);
                         if ((tooltip != null) && (tooltip != ""))
                         {
                             m_toolTipProvider.SetToolTip(parent, tooltip);
@@ -1182,7 +1182,7 @@ namespace obviro.mm.avt.HPF_IIR_FeaturePlugin.CalibrationView
             }
             catch (System.Exception ex)
             {
-                _logger.LogEx(LogMsgTypes.ERROR, this.GetType().Name, "Exception in SetChildrenToolTip() = " + ex.Message, ex.StackTrace);
+                _logger.LogEx(LogMsgTypes.Error, this.GetType().Name, "Exception in SetChildrenToolTip() = " + ex.Message, ex.StackTrace);
             }
         }
 
@@ -1351,9 +1351,9 @@ namespace obviro.mm.avt.HPF_IIR_FeaturePlugin.CalibrationView
             // EMPTY is never reported. MODIFIED holds after a user edit or an automatic repair,
             // until SetDataComplete or the next payload load.
             if (_dataIsModified == true)
-                viewStatus = CALVIEW_STATUS.MODIFIED;
+                viewStatus = CALVIEW_STATUS.CVS_UNSAVED_DATA;
             else
-                viewStatus = CALVIEW_STATUS.VALID;
+                viewStatus = CALVIEW_STATUS.CVS_INITIALIZED;
 
             return new FPResult();
         }

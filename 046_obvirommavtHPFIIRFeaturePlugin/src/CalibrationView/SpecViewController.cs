@@ -82,7 +82,7 @@ namespace obviro.mm.avt.HPF_IIR_FeaturePlugin.CalibrationView
         /// </summary>
         public FPResult GetUIPersistData(out byte[] uiPersistData)
         {
-            FPResult result = new FPResult(FPResult.RESULT_TYPE.FAIL, FPResult.ERROR_CODE.FP_OPERATION_FAILED, "");
+            FPResult result = new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.UNKOWN, "");
             uiPersistData = null;
             return result;
         }
@@ -97,7 +97,7 @@ namespace obviro.mm.avt.HPF_IIR_FeaturePlugin.CalibrationView
         {
             _logger = Logger.Instance;
 
-            bool calModeIsFTM = (calMode == CALIBRATION_MODE.FTM);
+            bool calModeIsFTM = (calMode == CALIBRATION_MODE.CM_RTCRTM);
             bool isAudioTable;
             // Must run before the view is built, because the rate list and the audio-table flag
             // are constructor arguments of the view.
@@ -120,12 +120,12 @@ namespace obviro.mm.avt.HPF_IIR_FeaturePlugin.CalibrationView
         List<uint> GetSamplingRates(Dictionary<CALTABLE_INDEX, UInt32> indices, ReadOnlyCollection<IModuleInfo> moduleInfosList, out bool isAudioTable)
         {
             isAudioTable = false;
-            if (!indices.ContainsKey(CALTABLE_INDEX.MODULEID))
+            if (!indices.ContainsKey(CALTABLE_INDEX.MODULE))
                 return null;
 
             IModuleInfo moduleInfo;
             {
-                uint moduleId = indices[CALTABLE_INDEX.MODULEID];
+                uint moduleId = indices[CALTABLE_INDEX.MODULE];
                 // Takes the first module whose MID matches; duplicate MIDs after the first are
                 // ignored.
                 moduleInfo = moduleInfosList.FirstOrDefault<IModuleInfo>(item => item.MIDinfo.MID == moduleId);
@@ -141,29 +141,29 @@ namespace obviro.mm.avt.HPF_IIR_FeaturePlugin.CalibrationView
 
             MODULE_TYPE moduleType = moduleInfo.MIDinfo.Type;
 
-            if (indices.ContainsKey(CALTABLE_INDEX.VOC_SAMPLE_RATE))
+            if (indices.ContainsKey(CALTABLE_INDEX.SAMPLERATE))
             {
                 // Only the VOC_SAMPLE_RATE path marks the table as an audio table.
                 isAudioTable = true;
-                return new List<uint>() { indices[CALTABLE_INDEX.VOC_SAMPLE_RATE] };
+                return new List<uint>() { indices[CALTABLE_INDEX.SAMPLERATE] };
             }
-            else if (indices.ContainsKey(CALTABLE_INDEX.VOC_BAND_WIDTH))
+            else if (indices.ContainsKey(CALTABLE_INDEX.VOICE_BANDWIDTH))
             {
                 // The band-width index is converted to a rate, and unknown codes fall back to
                 // 8000.
                 return
                     new List<uint>()
                         {
-                            Model.Utils.GetVoiceSampleRateBasedOnVoiceBandWidth(indices[CALTABLE_INDEX.VOC_BAND_WIDTH])
+                            Model.Utils.GetVoiceSampleRateBasedOnVoiceBandWidth(indices[CALTABLE_INDEX.VOICE_BANDWIDTH])
                         };
             }
-            else if (indices.ContainsKey(CALTABLE_INDEX.SAMPLE_RATE) && moduleType == MODULE_TYPE.RX)
+            else if (indices.ContainsKey(CALTABLE_INDEX.SAMPLERATE_RX) && moduleType == MODULE_TYPE.RX)
             {
-                return new List<uint>() { indices[CALTABLE_INDEX.SAMPLE_RATE] };
+                return new List<uint>() { indices[CALTABLE_INDEX.SAMPLERATE_RX] };
             }
-            else if(indices.ContainsKey(CALTABLE_INDEX.VOC_TX_SAMPLE_RATE) && moduleType == MODULE_TYPE.TX)
+            else if(indices.ContainsKey(CALTABLE_INDEX.SAMPLERATE_TX) && moduleType == MODULE_TYPE.TX)
             {
-                return new List<uint>() { indices[CALTABLE_INDEX.VOC_TX_SAMPLE_RATE] };
+                return new List<uint>() { indices[CALTABLE_INDEX.SAMPLERATE_TX] };
             }
 
              return null;           

@@ -10,6 +10,7 @@ using obviro.mm.avt.FeaturePluginHost;
 using obviro.mm.avt.UtilityLib.ModuleDefinitionNS;
 using obviro.mm.avt.UtilityLib.ParamDefinitionNS;
 using obviro.mm.avt.UtilityLib.ConverterUtility;
+using IModuleInfo = obviro.mm.avt.FeaturePluginHost.IModuleInfo;
 namespace obviro.mm.avt.IIRFeaturePlugin.CalibrationView
 {
     /// <summary>
@@ -30,11 +31,11 @@ namespace obviro.mm.avt.IIRFeaturePlugin.CalibrationView
             uint? MIDVersion = null;
             // The module ID index is required for both the version lookup and the choice of view.
             // Without it, calViewHolder is null and a failure result is returned.
-            if (!indices.ContainsKey(CALTABLE_INDEX.MODULE_ID))
+            if (!indices.ContainsKey(CALTABLE_INDEX.MODULE))
             {
                 _logger.Log(LogMsgTypes.Error, this.GetType().Name, "Could Not Find Index for Type Module in indices Dictionary");
                 calViewHolder = null;
-                return new FPResult(FPResult.RESULT_TYPE.FAILURE, FPResult.ERROR_CODE.CALVIEW_ERROR_MISSING_INDICES_FROM_UNIT_MANAGER, "Could Not Find Index for Type Module in indices Dictionary");
+                return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.INVALID_INDICE_COMBINATION, "Could Not Find Index for Type Module in indices Dictionary");
             }
             Dictionary<uint, byte[]> payload;
             moduleData.GetAllPIDData(out payload);
@@ -45,7 +46,7 @@ namespace obviro.mm.avt.IIRFeaturePlugin.CalibrationView
             if (MIDVersion == null)
             {
                 uint moduleVersion;
-                bool bRet = base.GetMIDVersion(context.Mode, indices[CALTABLE_INDEX.MODULE_ID], payload, out moduleVersion);
+                bool bRet = base.GetMIDVersion(context.Mode, indices[CALTABLE_INDEX.MODULE], payload, out moduleVersion);
                 if (bRet)
                 {
                     MIDVersion = moduleVersion;
@@ -62,7 +63,7 @@ namespace obviro.mm.avt.IIRFeaturePlugin.CalibrationView
             FPResult result = base.GetCalibrationView(context, featurePluginHost, indices, moduleData, out calViewHolder);
             if (result.Code == FPResult.ERROR_CODE.SUCCESS)
             {
-                uint nModuleDeviceID = indices[CALTABLE_INDEX.MODULE_ID];
+                uint nModuleDeviceID = indices[CALTABLE_INDEX.MODULE];
                 // Module 0x1031F gets the multi-channel spec view. Every other module gets the
                 // plain spec view.
                 if (nModuleDeviceID == 0x1031F)
@@ -130,7 +131,7 @@ namespace obviro.mm.avt.IIRFeaturePlugin.CalibrationView
         {
             bool bRet = false;
             bool bValidSelection = false;
-            uint nDstModuleId = metaInfo.DestinationIndices[CALTABLE_INDEX.MODULE_ID];
+            uint nDstModuleId = metaInfo.DestinationIndices[CALTABLE_INDEX.MODULE];
             // Destination modules other than 0x1031F get a raw byte copy, but only when both
             // payloads have the same length. Otherwise nothing is written.
             if (nDstModuleId != 0x1031F)
@@ -146,7 +147,7 @@ namespace obviro.mm.avt.IIRFeaturePlugin.CalibrationView
                 }
             }
 
-            uint nDstInterfaceId = metaInfo.DestinationIndices[CALTABLE_INDEX.INTERFACE_ID];
+            uint nDstInterfaceId = metaInfo.DestinationIndices[CALTABLE_INDEX.PARAM];
             switch (nDstInterfaceId)
             {
                 case 0x1031C:
@@ -325,9 +326,9 @@ namespace obviro.mm.avt.IIRFeaturePlugin.CalibrationView
                 errorMesg = "Could not copy data. Either the source channel types contains zeros or the channel types did not match";
                 // The device ID is appended as 8 hex digits only when the destination indices
                 // carry it.
-                if (metaInfo.DestinationIndices.ContainsKey(CALTABLE_INDEX.DEVICE_ID))
+                if (metaInfo.DestinationIndices.ContainsKey(CALTABLE_INDEX.DEVICE))
                 {
-                    uint nDeviceID = metaInfo.DestinationIndices[CALTABLE_INDEX.DEVICE_ID];
+                    uint nDeviceID = metaInfo.DestinationIndices[CALTABLE_INDEX.DEVICE];
                     errorMesg = errorMesg + " for device ID: 0x" + nDeviceID.ToString("X8");
                 }
             }

@@ -21,6 +21,8 @@ using GraphControl;
 using obviro.mm.avt.Diagnostics.Logging;
 using obviro.mm.avt.BaseFeaturePluginNS.CalibrationView;
 using obviro.mm.avt.HelpWindowUtilsNS;
+using Utils = obviro.mm.avt.GenericControls.Utility.XmlParser.Utils;
+using IIRViewMode = ResourcesLibrary.Utils.IIRViewMode;
 
 namespace obviro.mm.avt.IIRFeaturePlugin.CalibrationView
 {
@@ -665,7 +667,7 @@ internal class IIRSpecView : System.Windows.Forms.UserControl
                     if ((moduleName != null) && (!moduleName.Equals("")))
                     {
                         moduleName = m_modName + "." + moduleName;
-                        String tooltipText = helpWindowUtils.GetToolTipText(UI_TYPE.CAL_DATA_VIEW, moduleName);
+                        String tooltipText = helpWindowUtils.GetToolTipText(UI_TYPE.DSP_CALVIEW_UI, moduleName);
                         if ((tooltipText != null) && (!tooltipText.Equals("")))
                             m_toolTipProvider.SetToolTip(parent, tooltipText);
                     }
@@ -4051,15 +4053,15 @@ internal class IIRSpecView : System.Windows.Forms.UserControl
     {
         if (false == m_allDataValid)
         {
-            viewStatus = CALVIEW_STATUS.ERROR;
+            viewStatus = CALVIEW_STATUS.CVS_UNKNOWN_ERROR;
         }
         else if (_dataIsModified)
         {
-            viewStatus = CALVIEW_STATUS.MODIFIED;
+            viewStatus = CALVIEW_STATUS.CVS_UNSAVED_DATA;
         }
         else
         {
-            viewStatus = CALVIEW_STATUS.UNMODIFIED;
+            viewStatus = CALVIEW_STATUS.CVS_INITIALIZED;
         }
         return new FPResult();
     }

@@ -16,6 +16,7 @@ using obviro.mm.avt.Diagnostics.Logging;
 using obviro.mm.avt.UtilityLib.ConverterUtility;
 using obviro.mm.avt.IIRFeaturePlugin.Model;
 using obviro.mm.avt.IIRCustomControls.ParametricEQ;
+using IIRViewMode = ResourcesLibrary.Utils.IIRViewMode;
 
 namespace obviro.mm.avt.IIRFeaturePlugin.CalibrationView
 {
@@ -96,7 +97,7 @@ namespace obviro.mm.avt.IIRFeaturePlugin.CalibrationView
             MODULE_TYPE modType;
             GetModuleName(indices, moduleInfosList, out modName, out modType);
 
-            bool isMSMCal = calMode == CALIBRATION_MODE.CALIBRATION_MODE_MSM;
+            bool isMSMCal = calMode == CALIBRATION_MODE.CM_RTCRTM;
             List<uint> samplingRates = GetSamplingRates(indices, moduleInfosList);
 
             _iirSpecView = new MultichannelIIRSpecView(utilsInstance, interfaceIdToDefMap, winformSpecViewHolder, samplingRates, modName,
@@ -116,7 +117,7 @@ namespace obviro.mm.avt.IIRFeaturePlugin.CalibrationView
         {
             // Without a module id index, placeholder name and UNKNOWN type are used, so
             // construction still succeeds.
-            if (!indices.ContainsKey(CALTABLE_INDEX.IID_MAX_INDEX))
+            if (!indices.ContainsKey(CALTABLE_INDEX.MODULE))
             {
                 _logger.Log(LogMsgTypes.Warning, LOG_TAG, "Indice Information does not contains Module ID Table Indice");
                 moduleName = "Unknown_Module";
@@ -124,7 +125,7 @@ namespace obviro.mm.avt.IIRFeaturePlugin.CalibrationView
                 return;
             }
 
-            uint moduleId = indices[CALTABLE_INDEX.IID_MAX_INDEX];
+            uint moduleId = indices[CALTABLE_INDEX.MODULE];
             IModuleInfo moduleInfo = moduleInfosList.FirstOrDefault(item => item.MIDinfo.MID == moduleId);
             if (moduleInfo == null)
             {
@@ -144,12 +145,12 @@ namespace obviro.mm.avt.IIRFeaturePlugin.CalibrationView
         private List<uint> GetSamplingRates(Dictionary<CALTABLE_INDEX, uint> indices, ReadOnlyCollection<IModuleInfo> moduleInfosList)
         {
             // Without a module id, every supported rate is offered.
-            if (!indices.ContainsKey(CALTABLE_INDEX.IID_MAX_INDEX))
+            if (!indices.ContainsKey(CALTABLE_INDEX.MODULE))
             {
                 return Utils.SupportedSamplingRates;
             }
 
-            uint moduleId = indices[CALTABLE_INDEX.IID_MAX_INDEX];
+            uint moduleId = indices[CALTABLE_INDEX.MODULE];
             IModuleInfo moduleInfo = moduleInfosList.FirstOrDefault(item => item.MIDinfo.MID == moduleId);
 
             if (moduleInfo == null)
@@ -161,26 +162,26 @@ namespace obviro.mm.avt.IIRFeaturePlugin.CalibrationView
             MODULE_TYPE moduleType = moduleInfo.MIDinfo.Type;
 
             //MSM Mode
-            if (indices.ContainsKey(CALTABLE_INDEX.MAX_SAMPLING_RATE_INDEX))
+            if (indices.ContainsKey(CALTABLE_INDEX.SAMPLERATE))
             {
-                return new List<uint>() { indices[CALTABLE_INDEX.MAX_SAMPLING_RATE_INDEX] };
+                return new List<uint>() { indices[CALTABLE_INDEX.SAMPLERATE] };
             }
 
             //Device Mode
             //AudioDevice with VoiceBandWidth Index present
-            if (indices.ContainsKey(CALTABLE_INDEX.AUDIO_VOICE_BAND_WIDTH_INDEX))
+            if (indices.ContainsKey(CALTABLE_INDEX.VOICE_BANDWIDTH))
             {
-                return new List<uint>() { Utils.GetVoiceSampleRateBasedOnVoiceBandWidth(indices[CALTABLE_INDEX.AUDIO_VOICE_BAND_WIDTH_INDEX]) };
+                return new List<uint>() { Utils.GetVoiceSampleRateBasedOnVoiceBandWidth(indices[CALTABLE_INDEX.VOICE_BANDWIDTH]) };
             }
             //RX
-            if (indices.ContainsKey(CALTABLE_INDEX.SAMPLING_RATE_RX_INDEX) && moduleType == MODULE_TYPE.AUDIO_MODULE_RX)
+            if (indices.ContainsKey(CALTABLE_INDEX.SAMPLERATE_RX) && moduleType == MODULE_TYPE.RX)
             {
-                return new List<uint>() { indices[CALTABLE_INDEX.SAMPLING_RATE_RX_INDEX] };
+                return new List<uint>() { indices[CALTABLE_INDEX.SAMPLERATE_RX] };
             }
             //TX
-            if (indices.ContainsKey(CALTABLE_INDEX.SAMPLING_RATE_TX_INDEX) && moduleType == MODULE_TYPE.AUDIO_MODULE_TX)
+            if (indices.ContainsKey(CALTABLE_INDEX.SAMPLERATE_TX) && moduleType == MODULE_TYPE.TX)
             {
-                return new List<uint>() { indices[CALTABLE_INDEX.SAMPLING_RATE_TX_INDEX] };
+                return new List<uint>() { indices[CALTABLE_INDEX.SAMPLERATE_TX] };
             }
 
             return Utils.SupportedSamplingRates;
@@ -208,7 +209,7 @@ namespace obviro.mm.avt.IIRFeaturePlugin.CalibrationView
             // A missing or empty snapshot is reported as success with a warning, not as failure.
             if (uiPersistData == null)
             {
-                fpRes.SetResult(FPResult.RESULT_TYPE.SUCCESS_WITH_WARNING, FPResult.ERROR_CODE.WARN_PERSISTDATA, "No UI Persist data.");
+                fpRes.SetResult(FPResult.RESULT_TYPE.WARNING, FPResult.ERROR_CODE.INVALID_INPUT_DATA, "No UI Persist data.");
             }
 
             return fpRes;

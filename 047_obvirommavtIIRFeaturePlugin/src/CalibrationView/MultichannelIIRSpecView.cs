@@ -9,14 +9,14 @@ using obviro.mm.avt.BaseFeaturePluginNS.CalibrationView;
 using obviro.mm.avt.FeaturePluginHost;
 using obviro.mm.avt.GenericControls;
 using obviro.mm.avt.GenericControls.Utility.XmlParser;
-using obviro.mm.avt.IIRFeaturePlugin.Exceptions;
-using obviro.mm.avt.IIRFeaturePlugin.CoeffParamData;
 using obviro.mm.avt.GenericControls.ChannelConfigDlgView;
 using GraphControl;
 using obviro.mm.avt.IIRCustomControls.ParametricEQ;
 using obviro.mm.avt.GenericControls.Utility;
 using obviro.mm.avt.UtilityLib.ConverterUtility;
 using obviro.mm.avt.IIRFeaturePlugin.Model;
+using Utils = obviro.mm.avt.GenericControls.Utility.XmlParser.Utils;
+using IIRViewMode = ResourcesLibrary.Utils.IIRViewMode;
 
 namespace obviro.mm.avt.IIRFeaturePlugin.CalibrationView
 {

@@ -9,6 +9,7 @@ using obviro.mm.avt.FeaturePluginHost;
 using obviro.mm.avt.GenericControls.Utility.XmlParser;
 using obviro.mm.avt.IIRFeaturePlugin.Model;
 using obviro.mm.avt.UtilityLib.ConverterUtility;
+using IIRViewMode = ResourcesLibrary.Utils.IIRViewMode;
 
 namespace obviro.mm.avt.IIRFeaturePlugin.CalibrationView
 {
@@ -133,7 +134,7 @@ namespace obviro.mm.avt.IIRFeaturePlugin.CalibrationView
         {
             // UI persistence is not supported here, so callers always receive a warning result and
             // a null buffer.
-            FPResult result = new FPResult(FPResult.RESULT_TYPE.WARNING, FPResult.ERROR_CODE.GEN_ERROR_UNKNOWN, "");
+            FPResult result = new FPResult(FPResult.RESULT_TYPE.WARNING, FPResult.ERROR_CODE.UNKOWN, "");
             uiPersistData = null;
             return result;
         }
@@ -163,7 +164,7 @@ namespace obviro.mm.avt.IIRFeaturePlugin.CalibrationView
             GetModuleName(indices, moduleInfosList, out moduleName, out moduleType);
 
             // Any mode other than COPP is passed to the view as the non-COPP case.
-            bool isCopp = calMode == CALIBRATION_MODE.COPP;
+            bool isCopp = calMode == CALIBRATION_MODE.CM_RTCRTM;
 
             // Usually a single rate taken from the indices; falls back to the full supported list
             // when no index pins it down.
@@ -196,7 +197,7 @@ namespace obviro.mm.avt.IIRFeaturePlugin.CalibrationView
         {
             // Without a module ID index there is no way to look the module up, so a generic name
             // is used and only a warning is logged.
-            if (false == indices.ContainsKey(CALTABLE_INDEX.MODULEID_TABLE))
+            if (false == indices.ContainsKey(CALTABLE_INDEX.MODULE))
             {
                 this._logger.Log(LogMsgTypes.Warning, LOG_TAG,
                     "Indice Information does not contains Module ID Table Indice");
@@ -205,7 +206,7 @@ namespace obviro.mm.avt.IIRFeaturePlugin.CalibrationView
             }
             else
             {
-                uint moduleId = indices[CALTABLE_INDEX.MODULEID_TABLE];
+                uint moduleId = indices[CALTABLE_INDEX.MODULE];
                 IModuleInfo moduleInfo;
                 // The first module whose MID matches wins; duplicate MIDs in the list are not
                 // distinguished.
@@ -246,10 +247,10 @@ namespace obviro.mm.avt.IIRFeaturePlugin.CalibrationView
 
             // Missing module ID index means the module type is unknown, so every supported rate is
             // offered.
-            if (!indices.ContainsKey(CALTABLE_INDEX.MODULEID_TABLE))
+            if (!indices.ContainsKey(CALTABLE_INDEX.MODULE))
                 return Model.Utils.SupportedSamplingRates;
 
-            uint moduleId = indices[CALTABLE_INDEX.MODULEID_TABLE];
+            uint moduleId = indices[CALTABLE_INDEX.MODULE];
             IModuleInfo moduleInfo;
             moduleInfo = moduleInfosList.FirstOrDefault(delegate(IModuleInfo item)
                                                         {
@@ -270,14 +271,14 @@ namespace obviro.mm.avt.IIRFeaturePlugin.CalibrationView
             // Priority order: an explicit sampling rate index, then a voice band index, then an RX
             // or TX rate only when it matches the module's own direction; otherwise all supported
             // rates.
-            if (indices.ContainsKey(CALTABLE_INDEX.SAMPLING_RATE))
-                return new List<uint>() { indices[CALTABLE_INDEX.SAMPLING_RATE] };
-            else if (indices.ContainsKey(CALTABLE_INDEX.BAND_INFO))
-                return new List<uint>() { Model.Utils.GetVoiceSampleRateBasedOnVoiceBandWidth(indices[CALTABLE_INDEX.BAND_INFO]) };
-            else if (indices.ContainsKey(CALTABLE_INDEX.RX_SAMPLERATE) && moduleType == MODULE_TYPE.RX)
-                return new List<uint>() { indices[CALTABLE_INDEX.RX_SAMPLERATE] };
-            else if (indices.ContainsKey(CALTABLE_INDEX.TX_SAMPLERATE) && moduleType == MODULE_TYPE.TX)
-                return new List<uint>() { indices[CALTABLE_INDEX.TX_SAMPLERATE] };
+            if (indices.ContainsKey(CALTABLE_INDEX.SAMPLERATE))
+                return new List<uint>() { indices[CALTABLE_INDEX.SAMPLERATE] };
+            else if (indices.ContainsKey(CALTABLE_INDEX.VOICE_BANDWIDTH))
+                return new List<uint>() { Model.Utils.GetVoiceSampleRateBasedOnVoiceBandWidth(indices[CALTABLE_INDEX.VOICE_BANDWIDTH]) };
+            else if (indices.ContainsKey(CALTABLE_INDEX.SAMPLERATE_RX) && moduleType == MODULE_TYPE.RX)
+                return new List<uint>() { indices[CALTABLE_INDEX.SAMPLERATE_RX] };
+            else if (indices.ContainsKey(CALTABLE_INDEX.SAMPLERATE_TX) && moduleType == MODULE_TYPE.TX)
+                return new List<uint>() { indices[CALTABLE_INDEX.SAMPLERATE_TX] };
             else
                 return Model.Utils.SupportedSamplingRates;
         }

@@ -60,9 +60,9 @@ namespace obviro.mm.avt.IIRFeaturePlugin.DefaultData
 
             // The PID must be present in the indices and defined in the module definition,
             // otherwise no default payload is produced.
-            if (indicesList.ContainsKey(CALTABLE_INDEX.PARAMID_TABLE))
+            if (indicesList.ContainsKey(CALTABLE_INDEX.PARAM))
             {
-                paramId = indicesList[CALTABLE_INDEX.PARAMID_TABLE];
+                paramId = indicesList[CALTABLE_INDEX.PARAM];
                 paramDef = moduleDefinition.ParamDefinitions.FirstOrDefault(X => X.ParamId == paramId);
                 if (paramDef == null)
                     return false;
@@ -101,7 +101,7 @@ namespace obviro.mm.avt.IIRFeaturePlugin.DefaultData
                 byte[] pIdData = null;
                 // If payload generation fails, pIdDefaultData stays null but the method still
                 // returns true.
-                if (paramDef.GeneratePayload(ref pIdData))
+                if (paramDef.GeneratePayload(out pIdData))
                 {
                     // Copies the generated buffer so the returned array is separate from the one
                     // the parameter definition filled.
@@ -110,7 +110,7 @@ namespace obviro.mm.avt.IIRFeaturePlugin.DefaultData
             }
             else if (paramDef != null)
             {
-                paramDef.GetDefaultPayload(null, ref data);
+                paramDef.GetDefaultPayload(null, out data);
             }
             else
             {

@@ -5,11 +5,6 @@ using System.Text;
 using obviro.mm.avt.BaseFeaturePluginNS.DiffMerge;
 using obviro.mm.avt.FeaturePlugin;
 using obviro.mm.avt.IIRFeaturePlugin.CalibrationView;
-using obviro.mm.avt.Diagnostics.AVTExceptions;
-using obviro.mm.avt.DataModel.Utils.PersistModelNS;
-using obviro.mm.avt.DataModel.Utils.PersistModelNS.ModuleInfoNS;
-using obviro.mm.avt.DataModel.Utils.PersistModelNS.ParamInfoNS;
-using obviro.mm.avt.DataModel.Utils.PersistModelNS.StructElementNS;
 using obviro.mm.avt.FeaturePluginHost;
 
 using obviro.mm.avt.UtilityLib.ConverterUtility;

@@ -4,8 +4,6 @@ using System.Linq;
 using System.IO;
 using System.Windows;
 using System.Globalization;
-using obviro.mm.avt.GenericControls.GraphControl;
-using obviro.mm.avt.GenericControls.GraphControl.Model;
 
 namespace obviro.mm.avt.IIRFeaturePlugin.Model
 {

@@ -152,7 +152,7 @@ namespace obviro.mm.avt.MC_FIR_FeaturePlugin.Views
             // size.
             errRes = InitializeLibrary(CSIM_LIBRARY_WAV_LEN_TIME * samplingRate,
                                                     CSIM_LIBRARY_FREQ_POINTS);
-            if (errRes.Code != CSimResult.ERROR_CODE.NO_ERRORS)
+            if (errRes.Code != CSimResult.ERROR_CODE.SUCCESS)
             {
                 _logger.Log(LogMsgTypes.Error, _TAG, "Unable to initialize csim library!");
                 return false;

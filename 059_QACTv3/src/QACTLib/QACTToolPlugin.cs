@@ -38,7 +38,7 @@ namespace QACTLib
         /// </summary>
         public QACTToolPlugin()
         {
-            ToolPlugin_Type = TOOLPLUGIN_TYPE.DLL;
+            ToolPlugin_Type = TOOLPLUGIN_TYPE.QACT;
         }
 
         #region BaseToolPlugin Implementation

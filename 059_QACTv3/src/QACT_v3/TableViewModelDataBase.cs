@@ -397,7 +397,7 @@ namespace QACT_v3
 
                                 if (nextLevelIndxInfoShouldInView.Type == TABLE_INDEX.MODULE_TYPE)
                                 {
-                                    uint moduleID = calDataSecondaryIndices.IdxValueList[nextLevelIndxInfoShouldInView.Seq];
+                                    uint moduleID = calDataSecondaryIndices.IdxValueList[(int)nextLevelIndxInfoShouldInView.Seq];
                                     // In basic mode, modules on the advanced-only list are
                                     // dropped. The list is filled only when this level is the
                                     // module type.
@@ -428,7 +428,7 @@ namespace QACT_v3
 
                                 if (isIndxValueMatched)
                                 {
-                                    uint curNodeVal = calDataSecondaryIndices.IdxValueList[nextLevelIndxInfoShouldInView.Seq];
+                                    uint curNodeVal = calDataSecondaryIndices.IdxValueList[(int)nextLevelIndxInfoShouldInView.Seq];
                                     string displayText = GetIndexName(nextLevelIndxInfoShouldInView.Type, curNodeVal);
                                     List<uint> newRowData = new List<uint>();
                                     // Module nodes in tables with an instance-ID field hold
@@ -835,7 +835,7 @@ namespace QACT_v3
                             calDataTable.TableDefinition.MergePrimaryAndSecondaryToIndices(curIndices, calDataSecondaryIndices, out indices);
                             if (nextLevelIndexInfoShouldInNavView.Type == TABLE_INDEX.MODULE_TYPE)
                             {
-                                uint tmpMdlTypeVal = calDataSecondaryIndices.IdxValueList[nextLevelIndexInfoShouldInNavView.Seq];
+                                uint tmpMdlTypeVal = calDataSecondaryIndices.IdxValueList[(int)nextLevelIndexInfoShouldInNavView.Seq];
                                 if (m_isBasicMode && advancedOnlyModuleList.Contains(tmpMdlTypeVal))
                                 {
                                     continue;
@@ -865,7 +865,7 @@ namespace QACT_v3
 
                             if (isIndxValueMatched)
                             {
-                                uint curNodeVal = calDataSecondaryIndices.IdxValueList[nextLevelIndexInfoShouldInNavView.Seq];
+                                uint curNodeVal = calDataSecondaryIndices.IdxValueList[(int)nextLevelIndexInfoShouldInNavView.Seq];
                                 string displayText = GetIndexName(nextLevelIndexInfoShouldInNavView.Type, curNodeVal);
                                 IndicesList newIndices;
                                 // Same node shape as on refresh: [module, instance] with the

@@ -306,7 +306,13 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
             doc.Add(xele);
 
             Dictionary<uint, IParamDefinition> commonParams = null;
-            GetCommonInterfaceDefinitions(DSP_TYPE.APPS_PROCESSOR, out commonParams);
+            GetCommonInterfaceDefinitions(DSP_TYPE.ADSP, out commonParams);
+            // Workspaces from version 7 on import their blocks only as objects, so the XML block
+            // map may not exist yet; create it as GetAlgorithmBlockName does.
+            if (m_ADSPMIDBlockDefMap == null)
+            {
+                m_ADSPMIDBlockDefMap = new Dictionary<uint, AlgorithmBlockDefinition>();
+            }
 
             foreach (DSPModuleDefinition module in m_ADSPMIDBlockObjectMap.Values)
             {
@@ -402,11 +408,11 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
 
             Dictionary<uint, IModuleDefinition> modules = new Dictionary<uint, IModuleDefinition>();
 
-            if (dspType == DSP_TYPE.WINDOWS_PROCESSOR)
+            if (dspType == DSP_TYPE.WDSP)
             {
                 modules = m_WDSPMIDBlockDefMap;
             }
-            else if (dspType == DSP_TYPE.APPS_PROCESSOR)
+            else if (dspType == DSP_TYPE.ADSP)
             {
                 modules = m_ADSPMIDBlockObjectMap;
             }

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Text;
 using System.Xml;
 using System.IO;
+using obviro.mm.avt.UtilityLib.ParamDefinitionNS;
 using static obviro.mm.avt.UtilityLib.Common;
 
 namespace obviro.mm.avt.CodecPlugin.PathDesigner
@@ -466,6 +467,108 @@ namespace obviro.mm.avt.CodecPlugin.PathDesigner
             }
 
             return actionValue;
+        }
+
+        /// <summary>
+        /// Parameter that holds a codec profile: its fixed elements, then the codec_profile array
+        /// of 8-byte action type/value pairs.
+        /// </summary>
+        private const uint CODEC_PROFILE_PID = 78456u;
+
+        /// <summary>
+        /// Parses the action list from the Payload. The fixed part is as long as the payload the
+        /// definition's elements before codec_profile generate; the rest is read as type/value
+        /// pairs in BitConverter byte order.
+        /// </summary>
+        public virtual void ParseCodecProfilePayload(
+            IList<IParamDefinition> paramDefinitions,
+            Dictionary<uint, byte[]> interfaceIdToPayloadMap,
+            out List<ActionCdc> actionsList)
+        {
+            actionsList = new List<ActionCdc>();
+
+            int totalOffset = GetCodecProfileOffsets(paramDefinitions)[string.Empty];
+            var codecPayload = interfaceIdToPayloadMap[CODEC_PROFILE_PID];
+            if (totalOffset >= codecPayload.Length)
+            {
+                return;
+            }
+
+            int i = totalOffset;
+            while (i < codecPayload.Length)
+            {
+                UInt32 actionType = BitConverter.ToUInt32(codecPayload, i);
+                i += 4;
+                UInt32 actionValue = BitConverter.ToUInt32(codecPayload, i);
+                i += 4;
+                actionsList.Add(new ActionCdc(actionType, actionValue));
+            }
+        }
+
+        /// <summary>
+        /// The reverse of ParseCodecProfilePayload: keeps the fixed part of the stored payload,
+        /// with num_of_profiles set to the number of actions, and writes the actions after it.
+        /// The other payloads of the map are passed on unchanged.
+        /// </summary>
+        public virtual Dictionary<uint, byte[]> GeneratePIDPayloadMap(
+            IList<IParamDefinition> paramDefinitions,
+            Dictionary<uint, byte[]> interfaceIdToPayloadMap,
+            List<ActionCdc> actionsList)
+        {
+            Dictionary<uint, byte[]> retValue = new Dictionary<uint, byte[]>(interfaceIdToPayloadMap);
+            Dictionary<string, int> offsets = GetCodecProfileOffsets(paramDefinitions);
+            int totalOffset = offsets[string.Empty];
+
+            byte[] fixedPart = new byte[totalOffset];
+            Array.Copy(interfaceIdToPayloadMap[CODEC_PROFILE_PID], fixedPart, Math.Min(totalOffset, interfaceIdToPayloadMap[CODEC_PROFILE_PID].Length));
+            int numOfProfilesOffset;
+            if (offsets.TryGetValue(NUM_OF_PROFILES, out numOfProfilesOffset))
+            {
+                byte[] count = BitConverter.GetBytes((uint)actionsList.Count);
+                Array.Copy(count, 0, fixedPart, numOfProfilesOffset, Math.Min(count.Length, totalOffset - numOfProfilesOffset));
+            }
+
+            List<byte> payloadList = new List<byte>(fixedPart);
+            foreach (var action in actionsList)
+            {
+                payloadList.AddRange(BitConverter.GetBytes(action.ActionType));
+                payloadList.AddRange(BitConverter.GetBytes(action.ActionValue));
+            }
+            retValue[CODEC_PROFILE_PID] = payloadList.ToArray();
+            return retValue;
+        }
+
+        private const string NUM_OF_PROFILES = "num_of_profiles";
+
+        /// <summary>
+        /// Byte offsets in the codec profile payload: of num_of_profiles, and under the empty key
+        /// the length of the fixed part, both from the payloads the elements generate.
+        /// </summary>
+        private static Dictionary<string, int> GetCodecProfileOffsets(IList<IParamDefinition> paramDefinitions)
+        {
+            Dictionary<string, int> offsets = new Dictionary<string, int>();
+            int offset = 0;
+            foreach (var paramDefinition in paramDefinitions.Where(item => item.ParamId == CODEC_PROFILE_PID))
+            {
+                foreach (var element in paramDefinition.ElementsList)
+                {
+                    IStructArray structElement = element as IStructArray;
+                    if (structElement != null && structElement.Name == "codec_profile")
+                    {
+                        break;
+                    }
+                    IConfigElement configElement = element as IConfigElement;
+                    if (configElement != null && configElement.Name == NUM_OF_PROFILES)
+                    {
+                        offsets[NUM_OF_PROFILES] = offset;
+                    }
+                    byte[] elementPayload;
+                    element.GeneratePayload(out elementPayload);
+                    offset += elementPayload.Length;
+                }
+            }
+            offsets[string.Empty] = offset;
+            return offsets;
         }
 
         /// <summary>

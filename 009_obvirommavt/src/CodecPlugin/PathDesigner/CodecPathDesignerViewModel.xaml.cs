@@ -8,6 +8,7 @@ using obviro.mm.avt.CodecPlugin.PluginBaseClasses.Models;
 using obviro.mm.avt.UtilityLib.ConverterUtility;
 using obviro.mm.avt.CodecPlugin.PathDesigner.ViewModels;
 using obviro.mm.avt.CodecPlugin.PathDesigner.Views;
+using obviro.mm.avt.Diagnostics.Logging.LogViewControl;
 
 namespace obviro.mm.avt.CodecPlugin.PathDesigner
 {

@@ -102,7 +102,12 @@ namespace obviro.mm.avt.CodecPlugin.PathDesigner
         /// <summary>
         /// Parameter is dropdown.
         /// </summary>
-        DROPDOWN
+        DROPDOWN,
+
+        /// <summary>
+        /// Parameter is an on/off value.
+        /// </summary>
+        BOOLEAN
     }
 
 
@@ -130,6 +135,11 @@ namespace obviro.mm.avt.CodecPlugin.PathDesigner
         /// Indicates a specified delay should occur in the execution of a command.
         /// </summary>
         DELAY,
+
+        /// <summary>
+        /// Updates a value.
+        /// </summary>
+        UPDATE_VAL,
     }
 
 

@@ -13,6 +13,7 @@ using obviro.mm.avt.CodecPlugin.RealtimeTuning.ViewModels;
 using obviro.mm.avt.CodecPluginHost;
 using Microsoft.Win32;
 using System.IO;
+using obviro.mm.avt.Diagnostics.Logging.LogViewControl;
 
 
 namespace obviro.mm.avt.CodecPlugin.RealtimeTuning

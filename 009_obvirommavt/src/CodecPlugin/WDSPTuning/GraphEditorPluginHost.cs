@@ -13,6 +13,8 @@ using obviro.mm.avt.FeaturePluginHost;
 using obviro.mm.avt.BaseFeaturePluginNS.Utility;
 using ModuleDefinitionNS = obviro.mm.avt.UtilityLib.ModuleDefinitionNS;
 using IModuleInfo = obviro.mm.avt.UtilityLib.GraphDefinitionNS.IModuleInfo;
+using ModuleInfo = obviro.mm.avt.UtilityLib.GraphDefinitionNS.ModuleInfo;
+using IModuleData = obviro.mm.avt.UtilityLib.GraphDefinitionNS.IModuleData;
 
 namespace obviro.mm.avt.CodecPlugin.WDSPTuning
 {
@@ -1650,7 +1652,7 @@ namespace obviro.mm.avt.CodecPlugin.WDSPTuning
 
             if (GetData(moduleId, instaceId, out PID_DataMap).Code == GEResult.ERROR_CODE.SUCCESS)
             {
-                IModuleData modData = new ModuleData(PID_DataMap);
+                obviro.mm.avt.FeaturePlugin.IModuleData modData = new obviro.mm.avt.BaseFeaturePluginNS.Utility.ModuleData(PID_DataMap);
                 Dictionary<CALTABLE_INDEX, uint> tableTag = new Dictionary<CALTABLE_INDEX, uint>
                                                                     {
                                                                             {CALTABLE_INDEX.TABLE_INDEX, WDSP_MODULE_CAL_TBL_ID },
@@ -1991,7 +1993,7 @@ namespace obviro.mm.avt.CodecPlugin.WDSPTuning
         {
             Dictionary<ISubGraphData, ModuleDefinitionNS.DIFF_TYPE> subGraphsList = null;
             Dictionary<ISubGraphConnectionInfo, ModuleDefinitionNS.DIFF_TYPE> sgConnectionInfoList = null;
-            refUsecase.CompareTo(targetUsecase, ref subGraphsList, ref sgConnectionInfoList);
+            refUsecase.CompareTo(targetUsecase, out subGraphsList, out sgConnectionInfoList);
             string errorMesg = "";
 
             // Subgraphs marked DELETED are not handled in this loop, so their modules and

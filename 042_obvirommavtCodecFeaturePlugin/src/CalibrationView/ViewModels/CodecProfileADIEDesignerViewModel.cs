@@ -2,7 +2,6 @@ using obviro.mm.avt.BaseFeaturePluginNS.CalibrationView;
 using obviro.mm.avt.CodecFeaturePlugin.CalibrationView.Views;
 using obviro.mm.avt.FeaturePlugin;
 using obviro.mm.avt.FeaturePluginHost;
-using obviro.mm.avt.GenericControls.CalibrationView;
 using obviro.mm.avt.GenericControls.Utility.XmlParser;
 using obviro.mm.avt.UtilityLib;
 using static obviro.mm.avt.UtilityLib.Common;
@@ -16,6 +15,9 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Xml;
+using obviro.mm.avt.CodecPlugin.PathDesigner;
+using obviro.mm.avt.CodecPlugin.PathDesigner.ViewModels;
+using obviro.mm.avt.Diagnostics.Logging.LogViewControl;
 
 namespace obviro.mm.avt.CodecFeaturePlugin.CalibrationView.ViewModels
 {
@@ -30,7 +32,7 @@ namespace obviro.mm.avt.CodecFeaturePlugin.CalibrationView.ViewModels
         private Utils m_utilsInstance = null;
         private CALIBRATION_MODE m_calMode;
         private IFeaturePluginHost m_featurePluginHost = null;
-        private CALVIEW_STATUS m_calViewStatus = CALVIEW_STATUS.C_DATA_NOT_AVAILABLE;
+        private CALVIEW_STATUS m_calViewStatus = CALVIEW_STATUS.CVS_UNINITIALIZED;
         private UInt32 m_moduleID = new UInt32();
         private string m_moduleName = string.Empty;
         private string m_moduleDefXml = string.Empty;
@@ -157,7 +159,7 @@ namespace obviro.mm.avt.CodecFeaturePlugin.CalibrationView.ViewModels
             m_modifyEntryCommand = new RelayCommand(ModifyEntry, IsEntrySelected);
 
             // The status is set to available before any payload has been loaded.
-            m_calViewStatus = CALVIEW_STATUS.C_DATA_AVAILABLE;
+            m_calViewStatus = CALVIEW_STATUS.CVS_INITIALIZED;
             m_utilsInstance = utilsInstance;
             m_calMode = calMode;
             m_featurePluginHost = featurePluginHost;
@@ -266,7 +268,7 @@ namespace obviro.mm.avt.CodecFeaturePlugin.CalibrationView.ViewModels
         {
             // The status becomes uncommitted even with no subscriber. The payload is only
             // generated when someone listens.
-            m_calViewStatus = CALVIEW_STATUS.C_UNCOMMITTED_DATA_AVAILABLE;
+            m_calViewStatus = CALVIEW_STATUS.CVS_UNSAVED_DATA;
             if (OnCalibrationDataModified != null)
             {
                 Dictionary<UInt32, byte[]> PID_DataMap;
@@ -368,9 +370,9 @@ namespace obviro.mm.avt.CodecFeaturePlugin.CalibrationView.ViewModels
             // when uncommited data is there and the user does not want to commit the data
             // he closes the view that way the view status is shown as incomplete, so if no
             // data modification or no red transitions are present we need to mark the status as available
-            if (m_calViewStatus == CALVIEW_STATUS.C_UNCOMMITTED_DATA_AVAILABLE)
+            if (m_calViewStatus == CALVIEW_STATUS.CVS_UNSAVED_DATA)
             {
-                m_calViewStatus = CALVIEW_STATUS.C_DATA_AVAILABLE;
+                m_calViewStatus = CALVIEW_STATUS.CVS_INITIALIZED;
             }
         }
 

@@ -3,6 +3,7 @@ using obviro.mm.avt.UtilityLib.ModuleDefinitionNS;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
+using obviro.mm.avt.CodecPlugin.PathDesigner.ViewModels;
 
 
 namespace obviro.mm.avt.CodecFeaturePlugin.CalibrationView.Views

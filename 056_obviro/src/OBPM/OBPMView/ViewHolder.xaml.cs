@@ -135,7 +135,7 @@ namespace OBPM.OBPMView
                         // The graph tab becomes index 1. It is added only online, so the selection
                         // handler reaches index 1 only in that mode.
                         this.m_graphPluginHost = new OBPMGraphEditorHost(m_controller);
-                        var graphView = new OBPMGraphEditorControl(instanceID, eCALMODE, this.m_graphPluginHost, this.m_controller);
+                        var graphView = new OBPMGraphEditorControl(instanceID, (obviro.mm.avt.FeaturePluginHost.CALIBRATION_MODE)eCALMODE, this.m_graphPluginHost, this.m_controller);
                         this.m_graphViewTabItem = new ViewTabItem(eCALMODE, "Graph View", graphView);
                         this.m_leftTabControl.Items.Add(m_graphViewTabItem);
                     }

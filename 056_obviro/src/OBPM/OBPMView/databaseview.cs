@@ -454,7 +454,7 @@ namespace OBPM.OBPMView
                 // logged.
                 if (isModuleWhiteListed)
                 {
-                    GetCalibrationData(CALIBDATATYPE.CALIBDATATYPE_PERSISTANCE);
+                    GetCalibrationData(CALIBDATATYPE.CURRENT);
                 }
                 else
                 {
@@ -573,12 +573,12 @@ namespace OBPM.OBPMView
                 // Pass IModuleData to CalibrationUIWrapper to get UI.
                 if (m_controller.CalibrationMode == obviro.mm.avt.OBPM.Controller.CALMODE.CM_OFFLINE)
                 {
-                    ShowCalibrationView(moduleData, CALIBRATION_MODE.NORMAL,
+                    ShowCalibrationView(moduleData, CALIBRATION_MODE.CM_OFFLINE,
                         ECALIBRATIOVIEWACTION.UPDATE);
                 }
                 else
                 {
-                    ShowCalibrationView(moduleData, m_bCalMode,
+                    ShowCalibrationView(moduleData, (CALIBRATION_MODE)m_bCalMode,
                         ECALIBRATIOVIEWACTION.UPDATE);
                 }
 
@@ -631,14 +631,14 @@ namespace OBPM.OBPMView
                     Dictionary<CALTABLE_INDEX, uint> Index_IDMap
                         = new Dictionary<CALTABLE_INDEX, uint>()
                     {
-                        {CALTABLE_INDEX.INSTANCE, m_moduleID}
+                        {CALTABLE_INDEX.MODULE, m_moduleID}
                     };
 
                     ICalViewDataContext calibrationViewDataContext = new CalibrationViewDataContext(m_moduleName, mode);
 
-                    // DSP_TYPE.OFFLINE is passed in every calibration mode. Only the data context
+                    // DSP_TYPE.KYMERA is passed in every calibration mode. Only the data context
                     // carries the mode.
-                    m_controller.CalibrationViewManager.GetCalibrationView(DSP_TYPE.OFFLINE
+                    m_controller.CalibrationViewManager.GetCalibrationView(DSP_TYPE.KYMERA
                         , calibrationViewDataContext
                         , Index_IDMap
                         , m_operatorID
@@ -701,7 +701,7 @@ namespace OBPM.OBPMView
                 Dictionary<TABLE_INDEX, uint> Index_IDMap = new Dictionary<TABLE_INDEX, uint>();
                 // This must match the map built in ShowCalibrationView, or the status and data
                 // lookups will not find the displayed view.
-                Index_IDMap.Add(TABLE_INDEX.OPERATORID, m_moduleID);
+                Index_IDMap.Add(TABLE_INDEX.MODULE, m_moduleID);
 
                 // The status, data and completion calls choose their mode from m_viewContext, but
                 // the set call below chooses from m_controller. The two need to agree for the data
@@ -838,7 +838,7 @@ namespace OBPM.OBPMView
                 {
                     // After a successful read the view is refreshed so it shows what the device
                     // now holds.
-                    GetCalibrationData(CALIBDATATYPE.CALIBDATATYPE_PERSISTANCE);
+                    GetCalibrationData(CALIBDATATYPE.CURRENT);
                     UpdateLogWindow(strLogMessage + "successful");
                 }
                 else
@@ -901,7 +901,7 @@ namespace OBPM.OBPMView
                 {
                     // Waits briefly after the load before reading the data back into the view.
                     Thread.Sleep(10);
-                    GetCalibrationData(CALIBDATATYPE.CALIBDATATYPE_PERSISTANCE);
+                    GetCalibrationData(CALIBDATATYPE.CURRENT);
                     UpdateLogWindow("HTF File was loaded successfully");
                 }
             }
@@ -1018,7 +1018,7 @@ namespace OBPM.OBPMView
                 m_controller.OnlineControllerHandle.MonitorStatistics(bMonitor);
             }
             // The data is re-read after the mode change so the view is rebuilt in the new mode.
-            GetCalibrationData(CALIBDATATYPE.CALIBDATATYPE_PERSISTANCE);
+            GetCalibrationData(CALIBDATATYPE.CURRENT);
         }
 
         public void SetMonitoringRefreshRate()
@@ -1095,7 +1095,7 @@ namespace OBPM.OBPMView
         #region UIEvents
         private void GetDataBtn_Click(object sender, RoutedEventArgs e)
         {
-            GetCalibrationData(CALIBDATATYPE.CALIBDATATYPE_PERSISTANCE);
+            GetCalibrationData(CALIBDATATYPE.CURRENT);
         }
 
         private void SetDataBtn_Click(object sender, RoutedEventArgs e)
@@ -1173,7 +1173,7 @@ namespace OBPM.OBPMView
         {
             // Monitor callbacks keep arriving while another tab is active. They are ignored then,
             // so this view is not updated in the background.
-            if (m_controller.TabViewType != obviro.mm.avt.OBPM.Controller.VIEWTYPE.DATABASE)
+            if (m_controller.TabViewType != obviro.mm.avt.OBPM.Model.ETabView.EDATABASEVIEW)
             {
                 return;
             }
@@ -1201,7 +1201,7 @@ namespace OBPM.OBPMView
 
         private void OnlineControllerHandle_OnUpdateStatistics(uint statInterfaceID, byte[] statData)
         {
-            if (m_controller.TabViewType != obviro.mm.avt.OBPM.Controller.VIEWTYPE.DATABASE)
+            if (m_controller.TabViewType != obviro.mm.avt.OBPM.Model.ETabView.EDATABASEVIEW)
             {
                 return;
             }

@@ -399,6 +399,7 @@ namespace QACT_v3.DeviceDesigners
             m_DeviceSnapshot.islisten = lowPwrListenCheckBox.Checked;
             m_DeviceSnapshot.isHPlisten = highPwrListenCheckBox.Checked;
             m_DeviceSnapshot.isspkrprot = spkrFeedbackCheckBox.Checked;
+            m_DeviceSnapshot.isInvFirTest = isInvFirTestDevCheckBox.Checked;
         }
 
         private void devIDTextBox_Leave(object sender, EventArgs e)

@@ -395,6 +395,78 @@ namespace QACT.ConversionWizard
             Clipboard.SetDataObject(strToClipboard, true, 5, 2); // Copy text to the clipboard
         }
 
+        /// <summary>
+        /// Fills the grid for the chosen package and SWP: one row per version of the package, one
+        /// column per SWP. A cell tells how a file of that SWP reaches the version: by an ACDB
+        /// conversion, by an SWP conversion (internal ones are hidden from customers), not at
+        /// all, or NA when the SWP does not know the version.
+        /// </summary>
+        private void RefreshDataGrid()
+        {
+            List<string> swps = new List<string>();
+            string swpFilter = m_comboBoxSwp.SelectedIndex > 0 ? m_comboBoxSwp.SelectedItem.ToString() : null;
+            foreach (string swp in m_swpList)
+            {
+                if (swpFilter == null || swpFilter.Split('/').Any(x => string.Equals(x.Trim(), swp, StringComparison.OrdinalIgnoreCase)))
+                {
+                    swps.Add(swp);
+                }
+            }
+
+            m_dataGridView.Rows.Clear();
+            m_dataGridView.Columns.Clear();
+            m_dataGridView.Columns.Add("Version", "Version");
+            foreach (string swp in swps)
+            {
+                m_dataGridView.Columns.Add(swp, swp);
+            }
+
+            uint? package = null;
+            if (m_comboBoxPackage.SelectedIndex > 0)
+            {
+                package = m_packageList[m_comboBoxPackage.SelectedIndex - 1];
+            }
+
+            foreach (AcdbVersion version in m_acdbUniqueVersionList)
+            {
+                if (package.HasValue && version.Major != package.Value)
+                {
+                    continue;
+                }
+
+                List<string> cells = new List<string>();
+                cells.Add(version.ToString());
+                foreach (string swp in swps)
+                {
+                    cells.Add(GetConversionText(swp, version));
+                }
+                m_dataGridView.Rows.Add(cells.ToArray());
+            }
+        }
+
+        private string GetConversionText(string swp, AcdbVersion version)
+        {
+            if (!m_supportedVersions.ContainsKey(swp))
+            {
+                return VERSION_NOT_SUPPORTED;
+            }
+
+            if (IsToConversionPresent(swp, version))
+            {
+                bool isHidden = m_hiddenConversions.ContainsKey(swp) && IsHiddenConversion(swp, version);
+                return isHidden ? ACDB_INTERNAL : ACDB_EXTERNAL;
+            }
+
+            List<AcdbVersion> swpSources = new List<AcdbVersion>();
+            if (IsSwpConversionSupported(swp, version, ref swpSources))
+            {
+                bool isHidden = swpSources.All(x => m_hiddenSwpConversions.ContainsKey(x.Swp) && IsHiddenSwpConversion(x.Swp, swp, version));
+                return isHidden ? SWP_INTERNAL : SWP_EXTERNAL;
+            }
+
+            return IsVersionSupported(swp, version) ? NO_CONVERSIONS : VERSION_NOT_SUPPORTED;
+        }
+
         private void m_comboBoxSwp_SelectedIndexChanged(object sender, EventArgs e)
         {
             this.RefreshDataGrid();

@@ -400,7 +400,7 @@ namespace QACT.QACTView
 
                     //Init Workspace Handling view here
                     Control whsView;
-                    if (codecHost.GetWHSCalibrationView(mode, out whsView).Code != obviro.mm.avt.CodecPlugin.Utility.CPResult.ERROR_CODE.NONE)
+                    if (codecHost.GetWHSCalibrationView(mode, out whsView).Code != obviro.mm.avt.CodecPlugin.Utility.CPResult.ERROR_CODE.SUCCESS)
                     {
                         MessageBox.Show("QACT could not load the Codec plugin", "Error");
                         return;
@@ -2058,7 +2058,7 @@ namespace QACT.QACTView
 
                 if (!m_UITestVersion && m_devDesignerShowWarnings)
                 {
-                    deviceDesigner.VerifyWarning(ResourcesLibrary.WarningType.WARNING_FLAG_2);
+                    deviceDesigner.VerifyWarning(ResourcesLibrary.WarningType.DEVICE_DESIGNER_DEVICE_CHECK_5_0_X);
                 }
 
                 //Added for wdsp support
@@ -2589,7 +2589,7 @@ namespace QACT.QACTView
                 IACDBFileInfo temp = null;
                 foreach (IACDBFileInfo info in acdbFiles)
                 {
-                    if (info.FileType == FILE_CATEGORY.FILE_ADSP)
+                    if (info.FileType == FILE_CATEGORY.AMDB)
                     {
                         temp = info;
                     }

@@ -6,6 +6,7 @@ using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
 using System.Collections;
 using obviro.mm.avt.UtilityLib.ConverterUtility;
 using QACT_v3.Batchcopy;
+using VOLUME_MODULE_TYPE = obviro.mm.avt.FeaturePluginHost.VOLUME_MODULE_TYPE;
 
 namespace QACT_v3.BatchCopy
 {

@@ -8,6 +8,7 @@ using obviro.mm.avt.CodecPluginHost;
 using obviro.mm.avt.Diagnostics.Logging;
 using obviro.mm.avt.QACT.ConnectionManager;
 using obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin;
+using QACT_v3.ADIEViews;
 namespace QACT_v3.CodecPluginHost
 {
     /// <summary>

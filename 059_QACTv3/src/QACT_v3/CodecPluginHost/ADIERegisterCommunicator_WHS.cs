@@ -61,8 +61,8 @@ namespace QACT_v3.CodecPluginHost
                      uint codecId = codecInfoList[i * 3 + 1];
                      uint codecRevision = codecInfoList[i * 3 + 2];
                      // The target gives one revision value, unlike the major/minor pair on plug-in
-                     // definitions.
-                     m_adieCodecInfosList.Add(new ADIECodecInfo(codecHandle, codecId, codecRevision));
+                     // definitions; it is taken as the major revision with minor revision 0.
+                     m_adieCodecInfosList.Add(new ADIECodecInfo(codecHandle, codecId, codecRevision, 0));
                  }
 
                  return true;

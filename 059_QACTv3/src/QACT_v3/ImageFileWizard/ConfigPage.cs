@@ -157,7 +157,7 @@ namespace QACT_v3.ImageFileWizard
                     // qactResult is expected to be set by the parser; if it stays null, reading
                     // Result throws.
                     wspFileProcessor.ParseWorkSpaceFile(wspFileList[i], ref acdbFileList, ref qactResult);
-                    if (qactResult.Result == QACTRESULT.RESULT.FAILURE)
+                    if (qactResult.Result == RESULT.FAILURE)
                     {
                         // Workspaces that fail to parse are left out of the page, and all of their
                         // messages are shown together in one warning.

@@ -106,7 +106,7 @@ namespace QACT_v3.QACTView
 
                     // Seq maps a display level to its position in the row's value list, so display
                     // order may differ from the stored order.
-                    uint idValue = childIndices.IdxValueList[curChildIndexLayoutInfo.Seq];
+                    uint idValue = childIndices.IdxValueList[(int)curChildIndexLayoutInfo.Seq];
                     IndiceEntryViewModel foundIndiceEntryViewModel = null;
 
                     // No break here, so if values repeat, the last match is the one kept.

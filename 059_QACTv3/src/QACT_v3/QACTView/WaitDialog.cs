@@ -96,7 +96,7 @@ namespace QACT_v3.QACTView
             if (e.Result is QACTRESULT)
             {
                 QACTRESULT res = e.Result as QACTRESULT;
-                if (res != null && res.Result == QActInterfaceResult.Fail)
+                if (res != null && res.Result == RESULT.FAILURE)
                 {
                     this.SetText(res.Message);
                     btCancel.Visible = false;

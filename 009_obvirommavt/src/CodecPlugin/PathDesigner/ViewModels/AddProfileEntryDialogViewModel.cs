@@ -6,6 +6,7 @@ using System.ComponentModel;
 using System.Globalization;
 using System.Windows;
 using System.Windows.Input;
+using obviro.mm.avt.Diagnostics.Logging.LogViewControl;
 
 namespace obviro.mm.avt.CodecPlugin.PathDesigner.ViewModels
 {
@@ -13,11 +14,11 @@ namespace obviro.mm.avt.CodecPlugin.PathDesigner.ViewModels
     /// View model for the add/edit dialog. The caller reads CurrentActionEntryInfo after the window
     /// closes, and Cancel sets it to null.
     /// </summary>
-    internal class AddProfileEntryDialogViewModel : DependencyObject,
+    public class AddProfileEntryDialogViewModel : DependencyObject,
                                                     INotifyPropertyChanged
     {
         #region CTOR
-        internal AddProfileEntryDialogViewModel(CodecMetaInfo codecMetaInfo)
+        public AddProfileEntryDialogViewModel(CodecMetaInfo codecMetaInfo)
         {
             this.m_codecMetaInfo = codecMetaInfo;
             // ResetView reads m_codecMetaInfo, so the field must be assigned first. Its dependency

@@ -6,6 +6,7 @@ using static obviro.mm.avt.UtilityLib.Common;
 using System.Collections.Generic;
 using obviro.mm.avt.CodecPlugin.PathDesigner.Views;
 using System.Linq;
+using obviro.mm.avt.Diagnostics.Logging.LogViewControl;
 
 namespace obviro.mm.avt.CodecPlugin.PathDesigner.ViewModels
 {

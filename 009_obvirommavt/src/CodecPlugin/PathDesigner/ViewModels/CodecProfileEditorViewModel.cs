@@ -5,6 +5,7 @@ using System.Windows.Input;
 
 using obviro.mm.avt.UtilityLib.ConverterUtility;
 using System.Windows;
+using obviro.mm.avt.Diagnostics.Logging.LogViewControl;
 
 namespace obviro.mm.avt.CodecPlugin.PathDesigner.ViewModels
 {

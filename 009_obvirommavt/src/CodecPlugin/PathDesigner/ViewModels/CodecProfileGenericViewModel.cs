@@ -6,6 +6,7 @@ using System.Xml;
 using obviro.mm.avt.GenericControls.Utility.XmlParser;
 using obviro.mm.avt.GenericControls.GenericTreeView;
 using System.Windows.Input;
+using obviro.mm.avt.Diagnostics.Logging.LogViewControl;
 
 namespace obviro.mm.avt.CodecPlugin.PathDesigner.ViewModels
 {

@@ -2,6 +2,7 @@ using System;
 using System.Windows.Forms;
 using obviro.mm.avt.OBPM.Controller;
 using com.obviro.mm.avt.qact;
+using OBPMSessionManager = com.obviro.mm.avt.qact.OBPMSessionManager;
 
 namespace OBPM.OBPMView.FormViewControls
 {

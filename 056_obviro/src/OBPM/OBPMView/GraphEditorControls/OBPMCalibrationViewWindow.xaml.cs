@@ -9,6 +9,7 @@ using obviro.mm.avt.FeaturePlugin;
 using obviro.mm.avt.FeaturePluginHost;
 using obviro.mm.avt.GraphEditor.Interfaces;
 using obviro.mm.avt.GraphEditor;
+using BaseGraphEditorNS = obviro.mm.avt.OBPM.Controller;
 
 namespace OBPM.OBPMView.GraphEditorControls
 {

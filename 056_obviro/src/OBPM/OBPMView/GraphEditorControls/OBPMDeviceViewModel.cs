@@ -30,8 +30,8 @@ namespace OBPM.OBPMView.GraphEditorControls
         {
             // The entries are built from MCPS and Heap as they are now, which is "no data" unless
             // an override sets them first.
-            DevicePropertyList.Add(new ModuleProperty(MODULEPROPERTY_TYPE.MODULEPROPERTY_TYPE_READONLY, "MCPS", MCPS));
-            DevicePropertyList.Add(new ModuleProperty(MODULEPROPERTY_TYPE.MODULEPROPERTY_TYPE_READONLY, "Heap", Heap));
+            DevicePropertyList.Add(new ModuleProperty(MODULEPROPERTY_TYPE.TYPE_RO_STRING, "MCPS", MCPS));
+            DevicePropertyList.Add(new ModuleProperty(MODULEPROPERTY_TYPE.TYPE_RO_STRING, "Heap", Heap));
         }
 
         public string MCPS

@@ -6,6 +6,8 @@ using System.Collections.Generic;
 using System.Linq;
 using obviro.mm.avt.UtilityLib.GraphDefinitionNS;
 using IModuleInfo = obviro.mm.avt.UtilityLib.GraphDefinitionNS.IModuleInfo;
+using Kymera_ConnectionPlugin = obviro.mm.avt.QACT.ConnectionPlugins.Kymera_ConnectionPlugin;
+using ModuleData = obviro.mm.avt.UtilityLib.GraphDefinitionNS.ModuleData;
 using obviro.mm.avt.UtilityLib.ModuleDefinitionNS;
 using obviro.mm.avt.UtilityLib.Enums;
 using obviro.mm.avt.FeaturePlugin;
@@ -233,7 +235,7 @@ namespace OBPM.OBPMView.GraphEditorControls
                                 // because that branch checks only OPIDModuleIDMap.
                                 if (result.Result == RESULT.SUCCESS)
                                 {
-                                    ObservableCollection<obviro.mm.avt.GraphEditor.IStatistic> StatList = new ObservableCollection<obviro.mm.avt.GraphEditor.IStatistic>();
+                                    ObservableCollection<IStatistic> StatList = new ObservableCollection<IStatistic>();
 
                                     IModuleDefinition modDef = null;
                                     result = m_controller.GetModuleDefinition(modInfo.ModuleId, out modDef);
@@ -368,7 +370,7 @@ namespace OBPM.OBPMView.GraphEditorControls
                         inPortList.Add(new Port(i, i.ToString()));
                     }
 
-                    ObservableCollection<obviro.mm.avt.GraphEditor.IStatistic> epList = new ObservableCollection<obviro.mm.avt.GraphEditor.IStatistic>();
+                    ObservableCollection<IStatistic> epList = new ObservableCollection<IStatistic>();
 
                     if (bSrc)
                     {
@@ -430,7 +432,7 @@ namespace OBPM.OBPMView.GraphEditorControls
             else
             {
                 return new GEResult(obviro.mm.avt.GraphEditor.GEResult.RESULT_TYPE.ERROR,
-                                    GEResult.ERROR_CODE.INVALID_INPUT,
+                                    GEResult.ERROR_CODE.UNKNOWN,
                                     "Failed GraphEditorHost.GetModuleName");
             }
         }
@@ -475,7 +477,7 @@ namespace OBPM.OBPMView.GraphEditorControls
             else
             {
                 return new GEResult(obviro.mm.avt.GraphEditor.GEResult.RESULT_TYPE.ERROR,
-                                    GEResult.ERROR_CODE.INVALID_INPUT,
+                                    GEResult.ERROR_CODE.UNKNOWN,
                                     "Failed GraphEditorHost.GetModuleName");
             }
 
@@ -608,7 +610,7 @@ namespace OBPM.OBPMView.GraphEditorControls
             }
             else
             {
-                result.SetResult(GEResult.RESULT_TYPE.ERROR, GEResult.ERROR_CODE.INVALID_INPUT, "Failed GraphEditorHost.GetData");
+                result.SetResult(GEResult.RESULT_TYPE.ERROR, GEResult.ERROR_CODE.UNKNOWN, "Failed GraphEditorHost.GetData");
             }
             return result;
         }
@@ -646,7 +648,7 @@ namespace OBPM.OBPMView.GraphEditorControls
             }
             else
             {
-                result.SetResult(GEResult.RESULT_TYPE.ERROR, GEResult.ERROR_CODE.INVALID_INPUT, "Failed GraphEditorHost.GetDefaults");
+                result.SetResult(GEResult.RESULT_TYPE.ERROR, GEResult.ERROR_CODE.UNKNOWN, "Failed GraphEditorHost.GetDefaults");
             }
             return result;
         }
@@ -683,7 +685,7 @@ namespace OBPM.OBPMView.GraphEditorControls
 
                 if (err.Result != RESULT.SUCCESS)
                 {
-                    result.SetResult(GEResult.RESULT_TYPE.ERROR, GEResult.ERROR_CODE.INVALID_INPUT, "Failed GraphEditorHost.SetData");
+                    result.SetResult(GEResult.RESULT_TYPE.ERROR, GEResult.ERROR_CODE.UNKNOWN, "Failed GraphEditorHost.SetData");
                 }
             }
             return result;
@@ -712,7 +714,7 @@ namespace OBPM.OBPMView.GraphEditorControls
             else
             {
                 return new GEResult(obviro.mm.avt.GraphEditor.GEResult.RESULT_TYPE.ERROR,
-                                    GEResult.ERROR_CODE.INVALID_INPUT,
+                                    GEResult.ERROR_CODE.UNKNOWN,
                                     "Failed GraphEditorHost.GetModuleName");
             }
 
@@ -725,7 +727,7 @@ namespace OBPM.OBPMView.GraphEditorControls
             out List<IDeviceUsecaseSgtInfo> deviceUsecaseSgtList)
         {
             GEResult result = new GEResult(GEResult.RESULT_TYPE.ERROR,
-                                GEResult.ERROR_CODE.INVALID_INPUT,
+                                GEResult.ERROR_CODE.UNKNOWN,
                                 "GraphEditorHost.GetDeviceCombinationsForMid unsupported");
             deviceUsecaseSgtList = null;
             return result;
@@ -734,7 +736,7 @@ namespace OBPM.OBPMView.GraphEditorControls
         public GEResult GetInstanceIdsInUse(uint moduleId, out List<uint> instanceIdList)
         {
             GEResult result = new GEResult(GEResult.RESULT_TYPE.ERROR,
-                                GEResult.ERROR_CODE.INVALID_INPUT,
+                                GEResult.ERROR_CODE.UNKNOWN,
                                 "GraphEditorHost.GetInstanceIdsInUse unsupported");
             instanceIdList = null;
             return result;
@@ -754,7 +756,7 @@ namespace OBPM.OBPMView.GraphEditorControls
                                        Dictionary<uint, Dictionary<ushort, Dictionary<uint, byte[]>>> payloadMapping)
         {
             GEResult result = new GEResult(GEResult.RESULT_TYPE.ERROR,
-                                GEResult.ERROR_CODE.INVALID_INPUT,
+                                GEResult.ERROR_CODE.UNKNOWN,
                                 "GraphEditorHost.AddUsecaseData unsupported");
             return result;
         }
@@ -765,7 +767,7 @@ namespace OBPM.OBPMView.GraphEditorControls
                                           Dictionary<uint, Dictionary<ushort, Dictionary<uint, byte[]>>> payloadMapping)
         {
             GEResult result = new GEResult(GEResult.RESULT_TYPE.ERROR,
-                                GEResult.ERROR_CODE.INVALID_INPUT,
+                                GEResult.ERROR_CODE.UNKNOWN,
                                 "GraphEditorHost.UpdateUsecaseData unsupported");
             return result;
         }

@@ -62,12 +62,12 @@ namespace OBPM.OBPMView.GraphEditorControls
         /// </summary>
         protected override void InitializeViewModel()
         {
-            this.ModulePropertyList.Add(new ModuleProperty(MODULEPROPERTY_TYPE.SIMPLE, "Name", this.ModuleName));
+            this.ModulePropertyList.Add(new ModuleProperty(MODULEPROPERTY_TYPE.TYPE_RO_STRING, "Name", this.ModuleName));
 
             // The ushort cast keeps only the low 16 bits, so a ModuleId of 0x12345 is shown as
             // 0x2345.
-            this.ModulePropertyList.Add(new ModuleProperty(MODULEPROPERTY_TYPE.HEXDECIMAL, "Capability Id", (ushort)this.ModuleId));
-            this.ModulePropertyList.Add(new ModuleProperty(MODULEPROPERTY_TYPE.HEXDECIMAL, "Operator Id", this.InstanceId));
+            this.ModulePropertyList.Add(new ModuleProperty(MODULEPROPERTY_TYPE.TYPE_RO_UINT32, "Capability Id", (ushort)this.ModuleId));
+            this.ModulePropertyList.Add(new ModuleProperty(MODULEPROPERTY_TYPE.TYPE_RO_UINT32, "Operator Id", this.InstanceId));
 
             // Config ModuleElement for Input Ports
             foreach (IPort inpPort in _moduleData.InputPorts)
@@ -112,11 +112,11 @@ namespace OBPM.OBPMView.GraphEditorControls
 
 
             // The same 16-bit cast applies here: a UCID of 70000 is shown as 0x1170.
-            this.ModulePropertyList.Add(new ModuleProperty(MODULEPROPERTY_TYPE.HEXDECIMAL, "UCID", (ushort)this.ModuleUCID));
-            this.ModulePropertyList.Add(new ModuleProperty(MODULEPROPERTY_TYPE.SIMPLE, "License", this.ModuleLicense));
-            this.ModulePropertyList.Add(new ModuleProperty(MODULEPROPERTY_TYPE.DECIMAL, "Sample Rate", this.ModuleSampleRate));
-            this.ModulePropertyList.Add(new ModuleProperty(MODULEPROPERTY_TYPE.SIMPLE, "Number of Inputs", this.ModuleInputPort));
-            this.ModulePropertyList.Add(new ModuleProperty(MODULEPROPERTY_TYPE.SIMPLE, "Number of Outputs", this.ModuleOutputPort));
+            this.ModulePropertyList.Add(new ModuleProperty(MODULEPROPERTY_TYPE.TYPE_RO_UINT32, "UCID", (ushort)this.ModuleUCID));
+            this.ModulePropertyList.Add(new ModuleProperty(MODULEPROPERTY_TYPE.TYPE_RO_STRING, "License", this.ModuleLicense));
+            this.ModulePropertyList.Add(new ModuleProperty(MODULEPROPERTY_TYPE.TYPE_RO_STRING, "Sample Rate", this.ModuleSampleRate));
+            this.ModulePropertyList.Add(new ModuleProperty(MODULEPROPERTY_TYPE.TYPE_RO_STRING, "Number of Inputs", this.ModuleInputPort));
+            this.ModulePropertyList.Add(new ModuleProperty(MODULEPROPERTY_TYPE.TYPE_RO_STRING, "Number of Outputs", this.ModuleOutputPort));
 
             foreach (IStatistic statistic in mobj.Statistics)
             {
@@ -273,7 +273,7 @@ namespace OBPM.OBPMView.GraphEditorControls
                 // set.
                 if (this._mpMIPSMemory == null)
                 {
-                    this._mpMIPSMemory = new ModuleProperty(MODULEPROPERTY_TYPE.SIMPLE, "MIPSMemory", _mipsmemory);
+                    this._mpMIPSMemory = new ModuleProperty(MODULEPROPERTY_TYPE.TYPE_RO_STRING, "MIPSMemory", _mipsmemory);
                     this.DevicePropertyList.Add(_mpMIPSMemory);
                 }
 
@@ -290,7 +290,7 @@ namespace OBPM.OBPMView.GraphEditorControls
 
                 if (this._mpMIPSMemory == null)
                 {
-                    this._mpMIPSMemory = new ModuleProperty(MODULEPROPERTY_TYPE.SIMPLE, "MIPSMemory", _mipsmemory);
+                    this._mpMIPSMemory = new ModuleProperty(MODULEPROPERTY_TYPE.TYPE_RO_STRING, "MIPSMemory", _mipsmemory);
                     this.DevicePropertyList.Add(_mpMIPSMemory);
                 }
                 else
@@ -307,7 +307,7 @@ namespace OBPM.OBPMView.GraphEditorControls
             get{
                 if (this._mpMCPS == null)
                 {
-                    this._mpMCPS = new ModuleProperty(MODULEPROPERTY_TYPE.SIMPLE, "MCPS", _moduleMCPS.mcps);
+                    this._mpMCPS = new ModuleProperty(MODULEPROPERTY_TYPE.TYPE_RO_STRING, "MCPS", _moduleMCPS.mcps);
                     this.DevicePropertyList.Add(_mpMCPS);
                 }
 
@@ -333,7 +333,7 @@ namespace OBPM.OBPMView.GraphEditorControls
                 // each figure to a single row.
                 if (this._mpMCPS == null)
                 {
-                    this._mpMCPS = new ModuleProperty(MODULEPROPERTY_TYPE.SIMPLE, "MCPS", _moduleMCPS.mcps);
+                    this._mpMCPS = new ModuleProperty(MODULEPROPERTY_TYPE.TYPE_RO_STRING, "MCPS", _moduleMCPS.mcps);
                     this.DevicePropertyList.Add(_mpMCPS);
                 }
                 else
@@ -351,7 +351,7 @@ namespace OBPM.OBPMView.GraphEditorControls
             {
                 if (this._mpFree == null)
                 {
-                    this._mpFree = new ModuleProperty(MODULEPROPERTY_TYPE.SIMPLE, "Free", _moduleMCPS.free);
+                    this._mpFree = new ModuleProperty(MODULEPROPERTY_TYPE.TYPE_RO_STRING, "Free", _moduleMCPS.free);
                     this.DevicePropertyList.Add(_mpFree);
                 }
 
@@ -368,7 +368,7 @@ namespace OBPM.OBPMView.GraphEditorControls
 
                 if (this._mpFree == null)
                 {
-                    this._mpFree = new ModuleProperty(MODULEPROPERTY_TYPE.SIMPLE, "Free", _moduleMCPS.free);
+                    this._mpFree = new ModuleProperty(MODULEPROPERTY_TYPE.TYPE_RO_STRING, "Free", _moduleMCPS.free);
                     this.DevicePropertyList.Add(_mpFree);
                 }
                 else
@@ -385,7 +385,7 @@ namespace OBPM.OBPMView.GraphEditorControls
             {
                 if (this._mpHeapCurrent == null)
                 {
-                    this._mpHeapCurrent = new ModuleProperty(MODULEPROPERTY_TYPE.SIMPLE, "CurrentHeap", _moduleHeap.heapCur);
+                    this._mpHeapCurrent = new ModuleProperty(MODULEPROPERTY_TYPE.TYPE_RO_STRING, "CurrentHeap", _moduleHeap.heapCur);
                     this.DevicePropertyList.Add(_mpHeapCurrent);
                 }
 
@@ -405,7 +405,7 @@ namespace OBPM.OBPMView.GraphEditorControls
 
                 if (this._mpHeapCurrent == null)
                 {
-                    this._mpHeapCurrent = new ModuleProperty(MODULEPROPERTY_TYPE.SIMPLE, "CurrentHeap", _moduleHeap.heapCur);
+                    this._mpHeapCurrent = new ModuleProperty(MODULEPROPERTY_TYPE.TYPE_RO_STRING, "CurrentHeap", _moduleHeap.heapCur);
                     this.DevicePropertyList.Add(_mpHeapCurrent);
                 }
                 else
@@ -423,7 +423,7 @@ namespace OBPM.OBPMView.GraphEditorControls
             {
                 if (this._mpHeapSize == null)
                 {
-                    this._mpHeapSize = new ModuleProperty(MODULEPROPERTY_TYPE.SIMPLE, "HeapSize", _moduleHeap.heapSize);
+                    this._mpHeapSize = new ModuleProperty(MODULEPROPERTY_TYPE.TYPE_RO_STRING, "HeapSize", _moduleHeap.heapSize);
                     this.DevicePropertyList.Add(_mpHeapSize);
                 }
 
@@ -441,7 +441,7 @@ namespace OBPM.OBPMView.GraphEditorControls
 
                 if (this._mpHeapSize == null)
                 {
-                    this._mpHeapSize = new ModuleProperty(MODULEPROPERTY_TYPE.SIMPLE, "HeapSize", _moduleHeap.heapSize);
+                    this._mpHeapSize = new ModuleProperty(MODULEPROPERTY_TYPE.TYPE_RO_STRING, "HeapSize", _moduleHeap.heapSize);
                     this.DevicePropertyList.Add(_mpHeapSize);
                 }
                 else
@@ -460,7 +460,7 @@ namespace OBPM.OBPMView.GraphEditorControls
             {
                 if (this._mpHeapMinimum == null)
                 {
-                    this._mpHeapMinimum = new ModuleProperty(MODULEPROPERTY_TYPE.SIMPLE, "HeapMin", _moduleHeap.heapMin);
+                    this._mpHeapMinimum = new ModuleProperty(MODULEPROPERTY_TYPE.TYPE_RO_STRING, "HeapMin", _moduleHeap.heapMin);
                     this.DevicePropertyList.Add(_mpHeapMinimum);
                 }
 
@@ -478,7 +478,7 @@ namespace OBPM.OBPMView.GraphEditorControls
 
                 if (this._mpHeapMinimum == null)
                 {
-                    this._mpHeapMinimum = new ModuleProperty(MODULEPROPERTY_TYPE.SIMPLE, "HeapMin", _moduleHeap.heapMin);
+                    this._mpHeapMinimum = new ModuleProperty(MODULEPROPERTY_TYPE.TYPE_RO_STRING, "HeapMin", _moduleHeap.heapMin);
                     this.DevicePropertyList.Add(_mpHeapMinimum);
                 }
                 else
@@ -497,7 +497,7 @@ namespace OBPM.OBPMView.GraphEditorControls
             {
                 if (this._mpPoolCurrent == null)
                 {
-                    this._mpPoolCurrent = new ModuleProperty(MODULEPROPERTY_TYPE.SIMPLE, "CurrentPool", _moduleHeap.poolCur);
+                    this._mpPoolCurrent = new ModuleProperty(MODULEPROPERTY_TYPE.TYPE_RO_STRING, "CurrentPool", _moduleHeap.poolCur);
                     this.DevicePropertyList.Add(_mpPoolCurrent);
                 }
 
@@ -515,7 +515,7 @@ namespace OBPM.OBPMView.GraphEditorControls
 
                 if (this._mpPoolCurrent == null)
                 {
-                    this._mpPoolCurrent = new ModuleProperty(MODULEPROPERTY_TYPE.SIMPLE, "CurrentPool", _moduleHeap.poolCur);
+                    this._mpPoolCurrent = new ModuleProperty(MODULEPROPERTY_TYPE.TYPE_RO_STRING, "CurrentPool", _moduleHeap.poolCur);
                     this.DevicePropertyList.Add(_mpPoolCurrent);
                 }
                 else
@@ -533,7 +533,7 @@ namespace OBPM.OBPMView.GraphEditorControls
             {
                 if (this._mpPoolSize == null)
                 {
-                    this._mpPoolSize = new ModuleProperty(MODULEPROPERTY_TYPE.SIMPLE, "PoolSize", _moduleHeap.poolSize);
+                    this._mpPoolSize = new ModuleProperty(MODULEPROPERTY_TYPE.TYPE_RO_STRING, "PoolSize", _moduleHeap.poolSize);
                     this.DevicePropertyList.Add(_mpPoolSize);
                 }
 
@@ -551,7 +551,7 @@ namespace OBPM.OBPMView.GraphEditorControls
 
                 if (this._mpPoolSize == null)
                 {
-                    this._mpPoolSize = new ModuleProperty(MODULEPROPERTY_TYPE.SIMPLE, "PoolSize", _moduleHeap.poolSize);
+                    this._mpPoolSize = new ModuleProperty(MODULEPROPERTY_TYPE.TYPE_RO_STRING, "PoolSize", _moduleHeap.poolSize);
                     this.DevicePropertyList.Add(_mpPoolSize);
                 }
                 else
@@ -569,7 +569,7 @@ namespace OBPM.OBPMView.GraphEditorControls
             {
                 if (this._mpPoolMinimum == null)
                 {
-                    this._mpPoolMinimum = new ModuleProperty(MODULEPROPERTY_TYPE.SIMPLE, "PoolMin", _moduleHeap.poolMin);
+                    this._mpPoolMinimum = new ModuleProperty(MODULEPROPERTY_TYPE.TYPE_RO_STRING, "PoolMin", _moduleHeap.poolMin);
                     this.DevicePropertyList.Add(_mpPoolMinimum);
                 }
 
@@ -587,7 +587,7 @@ namespace OBPM.OBPMView.GraphEditorControls
 
                 if (this._mpPoolMinimum == null)
                 {
-                    this._mpPoolMinimum = new ModuleProperty(MODULEPROPERTY_TYPE.SIMPLE, "PoolMin", _moduleHeap.poolMin);
+                    this._mpPoolMinimum = new ModuleProperty(MODULEPROPERTY_TYPE.TYPE_RO_STRING, "PoolMin", _moduleHeap.poolMin);
                     this.DevicePropertyList.Add(_mpPoolMinimum);
                 }
                 else

@@ -3,6 +3,7 @@ using obviro.mm.avt.UtilityLib.Enums;
 using obviro.mm.avt.UtilityLib.ModuleDefinitionNS;
 using obviro.mm.avt.UtilityLib.ParamDefinitionNS;
 using obviro.mm.avt.UtilityLib.Parsers;
+using obviro.mm.avt.UtilityLib.ConverterUtility;
 using ACDBFileConversionUtility3;
 using System;
 using System.Collections.Generic;

@@ -11,6 +11,7 @@ using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
 using System.Xml;
 using System.Linq;
 using ResourcesLibrary;
+using ConverterUtility = obviro.mm.avt.UtilityLib.ConverterUtility;
 
 namespace QACT_v3.QACTController.Adapters
 {
@@ -510,7 +511,7 @@ namespace QACT_v3.QACTController.Adapters
                                 int temp1 = 0;
                                 // Only 2- and 4-byte fields are read. Any other size leaves the
                                 // offset unchanged, so the payload must not contain such fields.
-                                if (ConverterUtility.ConverterUtils.ConvertToInt32(childNode.GetAttribute("size"), out temp1))
+                                if (ConverterUtility.ConverterUtils.ConvertToInt32(childNode.GetAttribute("size"), ref temp1))
                                 {
                                     String name = childNode.GetAttribute("name");
                                     if (temp1 == sizeof(UInt16))
@@ -563,7 +564,7 @@ namespace QACT_v3.QACTController.Adapters
                             foreach (XmlElement childNode in tdmGroupListElement)
                             {
                                 int temp1 = 0;
-                                if (ConverterUtility.ConverterUtils.ConvertToInt32(childNode.GetAttribute("size"), out temp1))
+                                if (ConverterUtility.ConverterUtils.ConvertToInt32(childNode.GetAttribute("size"), ref temp1))
                                 {
                                     String name = childNode.GetAttribute("name");
                                     if (temp1 == sizeof(UInt16))
@@ -607,7 +608,7 @@ namespace QACT_v3.QACTController.Adapters
                         foreach (XmlElement childNode in syncCfgElement.ChildNodes)
                         {
                             int temp1 = 0;
-                            if (ConverterUtility.ConverterUtils.ConvertToInt32(childNode.GetAttribute("size"), out temp1))
+                            if (ConverterUtility.ConverterUtils.ConvertToInt32(childNode.GetAttribute("size"), ref temp1))
                             {
                                 // This case also reads 1-byte fields, which the group lists do
                                 // not.
@@ -1037,7 +1038,7 @@ namespace QACT_v3.QACTController.Adapters
                         foreach (XmlElement node in property.ChildNodes)
                         {
                             int tempsize = 0;
-                            if (ConverterUtility.ConverterUtils.ConvertToInt32(node.GetAttribute("size"), out tempsize))
+                            if (ConverterUtility.ConverterUtils.ConvertToInt32(node.GetAttribute("size"), ref tempsize))
                             {
                                 if (tempsize == 1)
                                 {
@@ -2316,7 +2317,7 @@ namespace QACT_v3.QACTController.Adapters
                                     int tempsize = 0;
                                     // Fields whose size is not 1, 2 or 4, or does not parse, add
                                     // no bytes, so the payload follows only the sized fields.
-                                    if (ConverterUtility.ConverterUtils.ConvertToInt32(node.GetAttribute("size"), out tempsize))
+                                    if (ConverterUtility.ConverterUtils.ConvertToInt32(node.GetAttribute("size"), ref tempsize))
                                     {
                                         if (tempsize == 1)
                                         {
@@ -2359,7 +2360,7 @@ namespace QACT_v3.QACTController.Adapters
                                 {
 
                                     int tempsize = 0;
-                                    if (ConverterUtility.ConverterUtils.ConvertToInt32(node.GetAttribute("size"), out tempsize))
+                                    if (ConverterUtility.ConverterUtils.ConvertToInt32(node.GetAttribute("size"), ref tempsize))
                                     {
                                         if (tempsize == 1)
                                         {
@@ -2396,7 +2397,7 @@ namespace QACT_v3.QACTController.Adapters
                             foreach (XmlElement syncCfgChildNode in propertyNode.ChildNodes)
                             {
                                 int tempsize = 0;
-                                if (ConverterUtility.ConverterUtils.ConvertToInt32(syncCfgChildNode.GetAttribute("size"), out tempsize))
+                                if (ConverterUtility.ConverterUtils.ConvertToInt32(syncCfgChildNode.GetAttribute("size"), ref tempsize))
                                 {
                                     if (tempsize == 1)
                                     {

@@ -675,9 +675,9 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
             TABLE_INDEX qct_index;
             foreach (KeyValuePair<CALTABLE_INDEX, uint> kvp in indicesList)
             {
-                qct_index = kvp.Key;
-                // TABLE_INDEX values are taken directly from CALTABLE_INDEX keys. Duplicate keys
-                // cannot occur because the source is itself a dictionary.
+                qct_index = (TABLE_INDEX)Enum.Parse(typeof(TABLE_INDEX), kvp.Key.ToString());
+                // TABLE_INDEX values are matched to the CALTABLE_INDEX keys by name. Duplicate
+                // keys cannot occur because the source is itself a dictionary.
                 allSelectedIndicesWithoutPID.Add(qct_index, kvp.Value);
             }
         }

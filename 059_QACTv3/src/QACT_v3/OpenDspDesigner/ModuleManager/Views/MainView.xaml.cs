@@ -62,7 +62,7 @@ namespace QACT_v3.OpenDspDesigner.ModuleManager.Views
                 this.GenFiles_but.Visibility = System.Windows.Visibility.Visible;
                 this.ProcId_cmb.Visibility = System.Windows.Visibility.Visible;
 
-                string[] proclist = ModuleObject.GetProcIDList();
+                List<string> proclist = ModuleObject.GetProcIDList();
 
                 foreach (string procname in proclist)
                 {
@@ -128,7 +128,7 @@ namespace QACT_v3.OpenDspDesigner.ModuleManager.Views
             ModuleObject = ModuleManager.GetInstance();
             if (ModuleObject.IsProcIDSupported())
             {
-                string default_ProcID = ModuleObject.GetDefaultProcID();
+                uint default_ProcID = ModuleObject.GetDefaultProcID();
                 ModuleObject.GetAMDBSessionDataforProcID(default_ProcID, out qcContent, out custContent);
             }
             else

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Text;
 using obviro.mm.avt.FeaturePluginHost;
 using System.Windows.Controls;
@@ -124,7 +125,7 @@ namespace obviro.mm.avt.CodecPluginHost
         {
             // Starts as the "not supported" failure, so both a missing plugin and a plugin without
             // a WHS tuning handle return this result with a null list.
-            CPResult cpResult = new CPResult(CPResult.RESULT_TYPE.FAILURE, CPResult.ERROR_CODE.WHS_TUNING_NOT_SUPPORTED, "No WHS Tuning Handle Present on the CodecPlugin");
+            CPResult cpResult = new CPResult(CPResult.RESULT_TYPE.ERROR, CPResult.ERROR_CODE.UNKNOWN, "No WHS Tuning Handle Present on the CodecPlugin");
             moduleDefinitionsList = null;
             if (m_PluginRef == null || m_PluginRef.WHSTuningHandle == null)
                 return cpResult;
@@ -136,7 +137,7 @@ namespace obviro.mm.avt.CodecPluginHost
 
         public CPResult GetWHSCalibrationView(CALIBRATION_MODE calibrationMode, out System.Windows.Controls.Control calibrationView)
         {
-            CPResult cpResult = new CPResult(CPResult.RESULT_TYPE.FAILURE, CPResult.ERROR_CODE.WHS_TUNING_NOT_SUPPORTED, "No WHS Tuning Handle Present on the CodecPlugin");
+            CPResult cpResult = new CPResult(CPResult.RESULT_TYPE.ERROR, CPResult.ERROR_CODE.UNKNOWN, "No WHS Tuning Handle Present on the CodecPlugin");
             calibrationView = null;
             if (m_PluginRef != null && m_PluginRef.WHSTuningHandle != null)
             {
@@ -791,6 +792,29 @@ namespace obviro.mm.avt.CodecPluginHost
             }
 
             return retVal;
+        }
+
+        /// <summary>
+        /// Deletes the codec profiles stored under the given indices.
+        /// </summary>
+        /// <param name="indicesList">Indices of the codec profiles to delete</param>
+        /// <returns>true - If all profiles found under the indices are deleted properly</returns>
+        public bool DeleteCodecProfiles(IList<Indices> indicesList)
+        {
+            List<CodecProfile> profilesToDelete = new List<CodecProfile>();
+            IEnumerator<CodecProfile> codecProfiles;
+            if (indicesList != null && m_codecPluginDataProcessor.GetAllCodecInfo(out codecProfiles) && codecProfiles != null)
+            {
+                while (codecProfiles.MoveNext())
+                {
+                    CodecProfile profile = codecProfiles.Current;
+                    if (profile != null && profile.Indices != null && indicesList.Any(x => x != null && x.CompareTo(profile.Indices) == 0))
+                    {
+                        profilesToDelete.Add(profile);
+                    }
+                }
+            }
+            return DeleteCodecProfiles(profilesToDelete);
         }
 
         public byte[] GetCodecProfilePayload(CodecProfile codecProfile)
@@ -1613,7 +1637,7 @@ namespace obviro.mm.avt.CodecPluginHost
                 CALIBRATION_MODE calibrationMode = QACTPluginHostUtility.GetCalibrationModeFromQACTCalMode(calMode);
                 // Success means exactly ERROR_CODE.NO_ERROR; any other code gives false, even when
                 // the plugin set graphControl.
-                return m_PluginRef.WDSPTuningHandle.GetGraphControl(devicedId, calibrationMode, out graphControl).Code == CPResult.ERROR_CODE.NO_ERROR;
+                return m_PluginRef.WDSPTuningHandle.GetGraphControl(devicedId, calibrationMode, out graphControl).Code == CPResult.ERROR_CODE.SUCCESS;
             }
             else
             {
@@ -1646,7 +1670,7 @@ namespace obviro.mm.avt.CodecPluginHost
             // Also reached for WDSP or WHS when the plugin lacks the matching handle, so the
             // "unknown DSP type" message covers that case too.
             result = null;
-            return new CPResult(CPResult.RESULT_TYPE.FAILURE, CPResult.ERROR_CODE.CALIBRATION_VIEW_NOT_SUPPORTED, "Unknown DSP Type for Codec Plugin");
+            return new CPResult(CPResult.RESULT_TYPE.ERROR, CPResult.ERROR_CODE.UNKNOWN, "Unknown DSP Type for Codec Plugin");
         }
     }
 }

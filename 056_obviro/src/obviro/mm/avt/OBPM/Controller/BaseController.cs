@@ -4,6 +4,7 @@ using System.IO;
 using System.Reflection;
 using System.Windows;
 
+using com.obviro.mm.avt.qact.OBPMSessionManager;
 using obviro.mm.avt.Diagnostics.Logging;
 using obviro.mm.avt.FeaturePlugin;
 using obviro.mm.avt.OBPM.Controller.PluginManager;
@@ -26,6 +27,7 @@ namespace obviro.mm.avt.OBPM.Controller
         protected const string CHECKLOGSINFO = "\r\nPlease check logs for more information.";
 
         protected string LOGTAG = "Controller";
+        private const string HTF_FILE_FILTER = "HTF files (*.htf)|*.htf|All files (*.*)|*.*";
         protected QACTConfigManager m_qactConfig = null;
 
         private CALMODE m_mode;
@@ -192,7 +194,8 @@ namespace obviro.mm.avt.OBPM.Controller
             }
             catch (Exception ex)
             {
-                res.SetResult(RESULT.FAILURE, ERROR_CODE.UNKOWN, "Error opening file " + filePath + "." + CHECKLOGSINFO);
+                // Still an open-file result, so the caller can show its title and message.
+                res = new OpenFileOBPMRESULT(new OpenFileResult(OPEN_FILE_RESULT.UNKNOWN, "Error opening file " + filePath + "." + CHECKLOGSINFO));
                 Logger.Instance.LogEx(LogMsgTypes.Error, LOGTAG, "Error opening file " + filePath, ex.Message + "\r\n" + ex.StackTrace);
             }
             return res;
@@ -215,18 +218,47 @@ namespace obviro.mm.avt.OBPM.Controller
             return res;
         }
 
+        /// <summary>
+        /// Loads a tuning (HTF) file, chosen by the user, into the connected device.
+        /// </summary>
         public virtual OBPMRESULT LoadHTF()
         {
             OBPMRESULT res = new OBPMRESULT();
-            res.SetResult(RESULT.FAILURE, ERROR_CODE.UNSUPPORTED_SERVICES, "Loading an HTF file is not available in this session.");
-            return res;
+            if (m_obpmModel == null || m_obpmModel.OnlineModelHandle == null)
+            {
+                res.SetResult(RESULT.FAILURE, ERROR_CODE.NO_FILE_OPENED_OR_TARGET_CONNECTED, "HTF files are loaded into a connected device.");
+                return res;
+            }
+            Microsoft.Win32.OpenFileDialog dialog = new Microsoft.Win32.OpenFileDialog();
+            dialog.Filter = HTF_FILE_FILTER;
+            if (dialog.ShowDialog() != true)
+            {
+                res.SetResult(RESULT.OPERATION_CANCELLED, "Loading the HTF file was cancelled.");
+                return res;
+            }
+            return m_obpmModel.OnlineModelHandle.LoadHTF(dialog.FileName);
         }
 
+        /// <summary>
+        /// Saves the connected device's current parameters to a tuning (HTF) file chosen by the
+        /// user.
+        /// </summary>
         public virtual OBPMRESULT SaveHTF()
         {
             OBPMRESULT res = new OBPMRESULT();
-            res.SetResult(RESULT.FAILURE, ERROR_CODE.UNSUPPORTED_SERVICES, "Saving an HTF file is not available in this session.");
-            return res;
+            if (m_obpmModel == null || m_obpmModel.OnlineModelHandle == null)
+            {
+                res.SetResult(RESULT.FAILURE, ERROR_CODE.NO_FILE_OPENED_OR_TARGET_CONNECTED, "HTF files are saved from a connected device.");
+                return res;
+            }
+            Microsoft.Win32.SaveFileDialog dialog = new Microsoft.Win32.SaveFileDialog();
+            dialog.Filter = HTF_FILE_FILTER;
+            if (dialog.ShowDialog() != true)
+            {
+                res.SetResult(RESULT.OPERATION_CANCELLED, "Saving the HTF file was cancelled.");
+                return res;
+            }
+            return m_obpmModel.OnlineModelHandle.SaveHTF(dialog.FileName);
         }
 
         /// <summary>
@@ -272,10 +304,21 @@ namespace obviro.mm.avt.OBPM.Controller
             get { return m_PMView; }
         }
 
+        /// <summary>
+        /// The view in front; the model is told too, since it sends graph updates only while the
+        /// graph view shows.
+        /// </summary>
         public ETabView TabViewType
         {
             get { return m_tabViewType; }
-            set { m_tabViewType = value; }
+            set
+            {
+                m_tabViewType = value;
+                if (m_obpmModel != null)
+                {
+                    m_obpmModel.TabView = value;
+                }
+            }
         }
 
         public OBPMRESULT GetModuleDefinition(uint moduleId, out IModuleDefinition wDspModuleDefinition)

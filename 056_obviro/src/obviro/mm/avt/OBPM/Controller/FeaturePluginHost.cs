@@ -171,11 +171,11 @@ namespace obviro.mm.avt.OBPM.Controller
             {
                 // The online path reads real-time calibration data; the offline path reads the
                 // same data type from the offline session.
-                oc.GetCalibrationDataRTC(indices[CALTABLE_INDEX.INSTANCE], CALIBDATATYPE.CURRENT, out md);
+                oc.GetCalibrationDataRTC(indices[CALTABLE_INDEX.MODULE], CALIBDATATYPE.CURRENT, out md);
             }
             else
             {
-                m_baseController.OfflineControllerHandle.GetCalibrationData(indices[CALTABLE_INDEX.INSTANCE], CALIBDATATYPE.CURRENT, out md);
+                m_baseController.OfflineControllerHandle.GetCalibrationData(indices[CALTABLE_INDEX.MODULE], CALIBDATATYPE.CURRENT, out md);
             }
 
             // The callee's result code is not checked here; success is decided only by whether
@@ -207,11 +207,11 @@ namespace obviro.mm.avt.OBPM.Controller
                 {
                     // Only the OPID index selects the target; a missing OPID key throws before
                     // anything is written.
-                    res = oc.SetCalibrationDataRTC(indices[CALTABLE_INDEX.INSTANCE], md);
+                    res = oc.SetCalibrationDataRTC(indices[CALTABLE_INDEX.MODULE], md);
                 }
                 else
                 {
-                    res = m_baseController.OfflineControllerHandle.SetCalibrationData(indices[CALTABLE_INDEX.INSTANCE], md);
+                    res = m_baseController.OfflineControllerHandle.SetCalibrationData(indices[CALTABLE_INDEX.MODULE], md);
                 }
 
                 if (res.Result == RESULT.SUCCESS)

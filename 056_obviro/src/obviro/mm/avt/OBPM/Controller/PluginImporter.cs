@@ -6,6 +6,7 @@ using System.Security;
 
 using System.ComponentModel.Composition;
 using System.ComponentModel.Composition.Hosting;
+using System.ComponentModel.Composition.Primitives;
 
 using obviro.mm.avt.Diagnostics.Logging;
 

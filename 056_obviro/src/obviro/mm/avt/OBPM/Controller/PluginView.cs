@@ -94,7 +94,7 @@ namespace obviro.mm.avt.OBPM.Controller
 
         public CalibrationViewDataContext(DBViewContext context)
         {
-            m_mode = context.CalibrationMode;
+            m_mode = (CALIBRATION_MODE)context.CalibrationMode;
             m_codecName = context.CodecName;
         }
 

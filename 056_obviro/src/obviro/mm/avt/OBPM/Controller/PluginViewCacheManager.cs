@@ -114,7 +114,7 @@ namespace obviro.mm.avt.OBPM.Controller
       foreach ( PluginViewCache cache in m_CachedPluginViewList )
       {
         if ( cache.DspType == dspType &&
-            cache.CalibratioinMode == CALIBRATION_MODE.CALMODE_MM_MODULE &&
+            cache.CalibratioinMode == CALIBRATION_MODE.CM_UNKNOWN &&
             cache.ViewIndices.ContainsKey( CALTABLE_INDEX.MODULE ) &&
             cache.ViewIndices[CALTABLE_INDEX.MODULE] == moduleId )
         {
@@ -134,7 +134,7 @@ namespace obviro.mm.avt.OBPM.Controller
       foreach ( PluginViewCache cache in m_CachedPluginViewList )
       {
         if ( cache.DspType == dspType &&
-            cache.CalibratioinMode == CALIBRATION_MODE.CALMODE_MM_MODULE &&
+            cache.CalibratioinMode == CALIBRATION_MODE.CM_UNKNOWN &&
             cache.ViewIndices.ContainsKey( CALTABLE_INDEX.MODULE ) &&
             cache.ViewIndices[CALTABLE_INDEX.MODULE] == moduleId )
         {

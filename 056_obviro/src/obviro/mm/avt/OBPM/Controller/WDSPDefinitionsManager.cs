@@ -156,12 +156,12 @@ namespace obviro.mm.avt.OBPM.Controller
                 }
                 else
                 {
-                    result.SetResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.INVALID_FILE_PATH, "Unable to Update Module Definition information");
+                    result.SetResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.UNKOWN, "Unable to Update Module Definition information");
                 }
             }
             else
             {
-                result.SetResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.INVALID_FILE_PATH, "Unable to Update Module Definition information");
+                result.SetResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.UNKOWN, "Unable to Update Module Definition information");
             }
 
             return result;

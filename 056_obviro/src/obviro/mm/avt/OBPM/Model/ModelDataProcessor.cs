@@ -753,7 +753,7 @@ namespace obviro.mm.avt.OBPM.Model
                     result.SetResult(RESULT.UNSUPPORTED_AUDIO_TYPE);
                 }else
                 {
-                    result.SetResult(RESULT.SUCCESS, RESULT.LOAD_SUCCESS);
+                    result.SetResult(RESULT.SUCCESS, RESULT.LOAD_SUCCESS.ToString());
                 }
 
                 return result;

@@ -21,6 +21,9 @@ namespace obviro.mm.avt.OBPM.Model
         protected ModelDataProcessor m_objModelDataProcessor;
         // Serialises the commands sent to the target by the UI and by the monitoring thread.
         protected readonly object m_cmdLockObject = new object();
+        // The view the user has in front, set by the controller; online updates for the graph
+        // view are sent only while it is shown.
+        protected ETabView m_TabView;
         #endregion
 
         public OBPMModel()
@@ -44,6 +47,12 @@ namespace obviro.mm.avt.OBPM.Model
         public OnlineModel OnlineModelHandle
         {
             get { return this as OnlineModel; }
+        }
+
+        public ETabView TabView
+        {
+            get { return m_TabView; }
+            set { m_TabView = value; }
         }
 
         public MODELMODE Mode

@@ -9,6 +9,7 @@ namespace obviro.mm.avt.OBPM.Model
     using System.Windows;
     using obviro.mm.avt.UtilityLib.GraphDefinitionNS;
     using IModuleData = obviro.mm.avt.FeaturePlugin.IModuleData;
+    using ModuleData = obviro.mm.avt.OBPM.Controller.ModuleData;
 
     /// <summary>
     /// This class manages the offline ModuleData

@@ -7,22 +7,25 @@ using System.Threading;
 using System.Windows;
 
 using obviro.mm.avt.OBPM.Controller;
+using obviro.mm.avt.OBPM.View;
 using obviro.mm.avt.QACT.ConnectionManager;
 using obviro.mm.avt.QACT.ConnectionPlugins.Kymera_ConnectionPlugin;
 using obviro.mm.avt.Diagnostics.Logging;
 using System.ComponentModel;
 using obviro.mm.avt.QACT.ConnectionPlugins;
+using obviro.mm.avt.GenericControls.KymeraControls.MonitorRate;
 using System.Xaml;
 using obviro.mm.avt.OBPM.Model.FormControls;
 using obviro.mm.avt.UtilityLib.GraphDefinitionNS;
 using IModuleData = obviro.mm.avt.FeaturePlugin.IModuleData;
+using ModuleData = obviro.mm.avt.OBPM.Controller.ModuleData;
 using obviro.mm.avt.FeaturePlugin;
 using System.Xml.Linq;
 using com.obviro.mm.avt.qact.OBPMSessionManager;
 
 namespace obviro.mm.avt.OBPM.Model
 {
-    public class OnlineModel : OBPMModel, IOnlineModel, IRealTimeMonitoring
+    public partial class OnlineModel : OBPMModel, IOnlineModel, IRealTimeMonitoring
     {
         #region Class Variable Definitions
         #region private const string variable definitions
@@ -1469,7 +1472,7 @@ namespace obviro.mm.avt.OBPM.Model
                 // repeat, make Add throw and leave m_mapTerminalConnections unset.
                 foreach (structTerminal terminfo in mapterm.Values)
                 {
-                    if (terminfo.usEndType != (ushort)EP_TYPE.ep_unknown)
+                    if (terminfo.usEndType != (ushort)ESTREAM_DEVICE.STREAM_DEVICE_UNKNOWN)
                     {
                         m_OpIDTerminalMap.Add((ushort)terminfo.usTermID, terminfo);
                     }

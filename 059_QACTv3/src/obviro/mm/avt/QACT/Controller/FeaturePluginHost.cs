@@ -365,7 +365,7 @@ namespace obviro.mm.avt.QACT.Controller
                     result = GetRegister(ref regData);
                     // Success here is judged by ERROR_CODE.NONE. SetMultipleRegister instead
                     // judges by RESULT_TYPE.ERROR.
-                    if (result.Code == FPResult.ERROR_CODE.NONE)
+                    if (result.Code == FPResult.ERROR_CODE.SUCCESS)
                     {
                         // regData and regDataObj point to the same object, so GetRegister has
                         // already written the value. This copy repeats that write.
@@ -917,12 +917,12 @@ namespace obviro.mm.avt.QACT.Controller
                     break;
                 case ERROR_CODE.INVALID_FILE_PATH:
                     retVal.SetResult(FPResult.RESULT_TYPE.ERROR,
-                                     FPResult.ERROR_CODE.INVALID_PATH,
+                                     FPResult.ERROR_CODE.INVALID_FILE_PATH,
                                      strDefaultMessage + ": Invalid file path provided to push to phone");
                     break;
                 case ERROR_CODE.PUSH_FILE_TO_TARGET_FAILED:
                     retVal.SetResult(FPResult.RESULT_TYPE.ERROR,
-                                     FPResult.ERROR_CODE.PUSH_FILE_FAILED,
+                                     FPResult.ERROR_CODE.PUSH_FILE_TO_TARGET_FAILED,
                                      strDefaultMessage + ": Failed to push file to phone");
                     break;
 
@@ -933,9 +933,9 @@ namespace obviro.mm.avt.QACT.Controller
                     break;
                 case ERROR_CODE.ACTIVE_SESSION_FOUND:
                     // An active session found is still reported as an error, even though the
-                    // plugin code is FOUND_STARTED_SUCCESS.
+                    // session it names is found and started (code ACTIVE_SESSION_FOUND).
                     retVal.SetResult(FPResult.RESULT_TYPE.ERROR,
-                                     FPResult.ERROR_CODE.FOUND_STARTED_SUCCESS,
+                                     FPResult.ERROR_CODE.ACTIVE_SESSION_FOUND,
                                      strDefaultMessage + ": Active session found.");
                     break;
                 case ERROR_CODE.INVALID_REC_DURATION:

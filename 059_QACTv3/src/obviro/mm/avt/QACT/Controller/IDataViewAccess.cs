@@ -12,6 +12,7 @@ using obviro.mm.avt.UtilityLib.ParamDefinitionNS;
 using obviro.mm.avt.UtilityLib.TopologyDefinitionNS;
 using System.Xml;
 using obviro.mm.avt.FeaturePluginHost;
+using VOLUME_MODULE_TYPE = obviro.mm.avt.FeaturePluginHost.VOLUME_MODULE_TYPE;
 
 namespace obviro.mm.avt.QACT.Controller
 {

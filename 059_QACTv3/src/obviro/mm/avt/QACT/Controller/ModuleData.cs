@@ -32,6 +32,31 @@ namespace obviro.mm.avt.QACT.Controller
 			_interfaceIDToPayloadMap = new Dictionary<uint, byte[]>(PID_DataMap);
 		}
 
+        /// <summary>
+        /// Offline and online calibration carry no data of the run-time-only parameters (tool
+        /// policy RTC, RTM or RTC_READONLY); their payloads are removed. A null definition and
+        /// the other modes leave the data as it is.
+        /// </summary>
+        public void FilterModuleDataBasedOnCalMode(CALIBRATION_MODE calMode, IModuleDefinition moduleDef)
+        {
+            if (moduleDef == null || (calMode != CALIBRATION_MODE.CM_OFFLINE && calMode != CALIBRATION_MODE.CM_ONLINE))
+            {
+                return;
+            }
+            foreach (var pid in moduleDef.ParamDefinitions)
+            {
+                if (pid.ToolPolicy == TOOL_POLICY.RTC || pid.ToolPolicy == TOOL_POLICY.RTM || pid.ToolPolicy == TOOL_POLICY.RTC_READONLY)
+                {
+                    RemovePayload(pid.ParamId);
+                }
+            }
+        }
+
+        private void RemovePayload(uint pid)
+        {
+            _interfaceIDToPayloadMap.Remove(pid);
+        }
+
         public void GetAllPIDData(out Dictionary<uint, byte[]> PID_PayloadMap)
         {
             // Hands out the internal dictionary itself, so edits by the caller change this

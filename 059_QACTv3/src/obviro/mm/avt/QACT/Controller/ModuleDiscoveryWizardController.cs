@@ -113,7 +113,7 @@ namespace obviro.mm.avt.QACT.Controller
             }
             else
             {
-                return new MDW_Result(MDW_Result.RESULT_TYPE.FAILURE, MDW_Result.ERROR_CODE.NON_ERROR, result.Message);
+                return new MDW_Result(MDW_Result.RESULT_TYPE.ERROR, MDW_Result.ERROR_CODE.SUCCESS, result.Message);
             }
         }
 

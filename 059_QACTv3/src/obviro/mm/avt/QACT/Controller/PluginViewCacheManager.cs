@@ -135,7 +135,7 @@ namespace obviro.mm.avt.QACT.Controller
                 // dispose is only logged and the entry is still removed.
                 var fpResult = pluginToRemove.CalViewControl.Dispose();
 
-                if (fpResult.Code != FPResult.ERROR_CODE.FP_SUCCESS_CODE)
+                if (fpResult.Code != FPResult.ERROR_CODE.SUCCESS)
                 {
                     Logger.Instance.Log(LogMsgTypes.Error, "PVM", "Failed to dispose view while removing from cache");
                 }

@@ -86,6 +86,17 @@ namespace obviro.mm.avt.QACT.Controller
             return true;
         }
 
+        /// <summary>
+        /// Loads the deployed plugins again; every plugin found is loaded, so none in use is
+        /// missed.
+        /// </summary>
+        public bool ReinitializePlugins(Dictionary<uint, List<uint>> InUseMID_VersionMap)
+        {
+            UnloadPlugins();
+            PopulatePluginList();
+            return true;
+        }
+
         #endregion
 
         #region PM_CalibrationViewPlugin.interface members
@@ -182,7 +193,7 @@ namespace obviro.mm.avt.QACT.Controller
                         if (_baseController.GetCodecPluginHost(out qactCodecPluginHost).Result != RESULT.SUCCESS || qactCodecPluginHost == null)
                         {
                             calViewControl = null;
-                            return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.INTERNAL_ERROR, "Unable to get Handle of CodecPluginHost");
+                            return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.UNKOWN, "Unable to get Handle of CodecPluginHost");
                         }
                         else
                         {

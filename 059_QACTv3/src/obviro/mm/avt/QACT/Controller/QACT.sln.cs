@@ -43,6 +43,7 @@ using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.MetaInfoDataPro
 
 using Indices = com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS.Indices;
 using TABLE_INDEX = com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS.TABLE_INDEX;
+using VOLUME_MODULE_TYPE = obviro.mm.avt.FeaturePluginHost.VOLUME_MODULE_TYPE;
 using PrimaryIndices = com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS.PrimaryIndices;
 using SecondaryIndices = com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS.SecondaryIndices;
 using DSP_TYPE = obviro.mm.avt.UtilityLib.Enums.DSP_TYPE;
@@ -412,7 +413,7 @@ namespace obviro.mm.avt.QACT.Controller
 
         /// <summary>
         /// Only WDSP and WHS views can be requested through the codec plugin path. Any other DSP
-        /// type gets a FAILED result with INVALID_DSP_TYPE and a null control, so callers must
+        /// type gets a FAILED result with INVALID_INPUT_DATA and a null control, so callers must
         /// check the result before using calViewControl.
         /// </summary>
         public FPResult GetCalibrationView(DSP_TYPE dspType, ICalViewDataContext calViewDataContext, Dictionary<CALTABLE_INDEX, uint> indices, IModuleData moduleData, out ICalViewControl calViewControl)
@@ -429,7 +430,7 @@ namespace obviro.mm.avt.QACT.Controller
             // The out parameter must be assigned on every path, so it is set to null before the
             // failure result is returned.
             calViewControl = null;
-            return new FPResult(FPResult.RESULT_TYPE.FAILED, FPResult.ERROR_CODE.INVALID_DSP_TYPE, "CodecPlugin is not supposed to query any other DSP Type Calibration Views");
+            return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.INVALID_INPUT_DATA, "CodecPlugin is not supposed to query any other DSP Type Calibration Views");
         }
 
         #region ICodecPluginDataProcessor Members
@@ -1047,7 +1048,7 @@ namespace obviro.mm.avt.QACT.Controller
 
             if (GetACDBFilesInfo(out openFileList).Result == RESULT.SUCCESS)
             {
-                if (openFileList.Find(item => (item.FileType == FILE_CATEGORY.AVDB) || (item.FileType == FILE_CATEGORY.GLOBAL)) == null)
+                if (openFileList.Find(item => (item.FileType == FILE_CATEGORY.AUDIOVOICE) || (item.FileType == FILE_CATEGORY.GLOBAL)) == null)
                 {
                     return false;
                 }

@@ -86,6 +86,36 @@ namespace obviro.mm.avt.QACT.Controller
         }
 
 
+        /// <summary>
+        /// WHS definitions exist only as objects of the codec plugin, not as XML.
+        /// </summary>
+        public FPResult GetModuleDefinition(uint moduleId, out string moduleDefXmlStr)
+        {
+            moduleDefXmlStr = null;
+            return new FPResult(FPResult.RESULT_TYPE.ERROR,
+                FPResult.ERROR_CODE.UNSUPPORTED_SERVICES,
+                "Cannot get WHS Definitions in XML Format");
+        }
+
+        public FPResult GetInterfaceDefinition(uint interfaceId, out string interfaceDefXmlStr)
+        {
+            interfaceDefXmlStr = null;
+            return new FPResult(FPResult.RESULT_TYPE.ERROR,
+                FPResult.ERROR_CODE.UNSUPPORTED_SERVICES,
+                "Cannot get WHS Definitions in XML Format");
+        }
+
+        /// <summary>
+        /// A WHS codec defines no channel types.
+        /// </summary>
+        public FPResult GetSupportedChannelTypes(out Dictionary<uint, string> ChannelMappingDictionary)
+        {
+            ChannelMappingDictionary = null;
+            return new FPResult(FPResult.RESULT_TYPE.ERROR,
+                                  FPResult.ERROR_CODE.UNSUPPORTED_SERVICES,
+                                  "Channel mappings are not supported for WHS");
+        }
+
         public WHSDefinitionsManager(QACTCodecPluginHost codecPluginHost)
         {
             _codecPluginHost = codecPluginHost;

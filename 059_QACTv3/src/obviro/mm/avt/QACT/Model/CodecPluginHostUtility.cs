@@ -34,7 +34,7 @@ namespace obviro.mm.avt.QACT.Model
 
         public static DeviceDefinition GetDeviceDefinition(DeviceProperties deviceProperties)
         {
-            DEVICE_CATEGORY_INFO deviceCategory = deviceProperties.DeviceCategory;
+            DEVICE_CATEGORY_INFO deviceCategory = (DEVICE_CATEGORY_INFO)deviceProperties.DeviceCategory;
             string deviceName = deviceProperties.GetDeviceName();
             uint deviceID = deviceProperties.DeviceId;
             // Zero stands for no gateway topology when the device has none. The voice and audio

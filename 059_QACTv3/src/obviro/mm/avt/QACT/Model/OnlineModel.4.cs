@@ -153,7 +153,7 @@ namespace obviro.mm.avt.QACT.Model
             {
                 // Any failure, including a missing ID or name attribute on a module, stops the
                 // append part way through; modules already appended stay in the tree.
-                Logger.Instance.LogEx(LogMsgTypes.Error, this.ModelLogTag, "Failed to get RTC topology for:" + TopologyID, (ex.Message + "\r\n" + ex.StackTrace));
+                Logger.Instance.LogEx(LogMsgTypes.Error, ModelLogTag, "Failed to get RTC topology for:" + TopologyID, (ex.Message + "\r\n" + ex.StackTrace));
                 qactResult.SetResult(QACT.Controller.RESULT.FAILURE, QACT.Controller.ERROR_CODE.FAILED_TO_GET_RTCINFO, "Failed to get RTC topology for: "+ TopologyID);
             }
             return qactResult;
@@ -348,7 +348,7 @@ namespace obviro.mm.avt.QACT.Model
                         // and it adds nothing to the joined name or type.
                         if (topologyid.Equals("0x00000000"))
                         {
-                            Logger.Instance.Log(LogMsgTypes.Error, this.ModelLogTag, "Received invalid topology ID:0x00000000");
+                            Logger.Instance.Log(LogMsgTypes.Error, ModelLogTag, "Received invalid topology ID:0x00000000");
                         }
                         else
                         {
@@ -444,7 +444,7 @@ namespace obviro.mm.avt.QACT.Model
             catch (Exception ex)
             {
                 // The node may already hold some modules when this is reached.
-                Logger.Instance.LogEx(LogMsgTypes.Error, this.ModelLogTag, "Failed to get RTC topology for devID: " + TopologyIDs, ex.Message + "\r\n" + ex.StackTrace);
+                Logger.Instance.LogEx(LogMsgTypes.Error, ModelLogTag, "Failed to get RTC topology for devID: " + TopologyIDs, ex.Message + "\r\n" + ex.StackTrace);
             }
         }
     }

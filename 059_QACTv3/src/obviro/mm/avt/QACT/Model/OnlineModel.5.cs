@@ -250,9 +250,9 @@ namespace obviro.mm.avt.QACT.Model
                             {
                                 ResourcesLibrary.DIRECTION direction = devinfo.GetDirection();
                                 AREA devDirection = AREA.UNKNOWN;
-                                // Only PLAYBACK maps to RX calibration. Every other direction,
+                                // Only RX maps to RX calibration. Every other direction,
                                 // unknown included, is treated as TX.
-                                if (direction == ResourcesLibrary.DIRECTION.PLAYBACK)
+                                if (direction == ResourcesLibrary.DIRECTION.RX)
                                 {
                                     devDirection = AREA.CALIBRATION_RX;
                                 }

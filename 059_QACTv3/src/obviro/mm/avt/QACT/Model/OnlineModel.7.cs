@@ -68,7 +68,7 @@ namespace obviro.mm.avt.QACT.Model
 
             // RTC mode pauses DSP calibration while writing and resumes it on every exit path. Any
             // new early return has to resume it as well.
-            CALMODE mode = (bcHeader.IsRTC) ? CALMODE.CM_RTCRTM : CALMODE.CNTOLDLOADER_CM_RTCRTM;
+            CALMODE mode = (bcHeader.IsRTC) ? CALMODE.CM_RTCRTM : CALMODE.CM_ONLINE;
 
             List<DeviceProperties> devices = null;
             GetAllDeviceInfo(out devices);

@@ -95,7 +95,7 @@ namespace obviro.mm.avt.QACT.Model
             else if (bcHeader.volModuleType == com.obviro.mm.avt.qact.QACTSessionManagerNS.VOLUME_MODULE_TYPE.LEGACY)
                 bcInfo.VolumeModuleType = obviro.mm.avt.FeaturePluginHost.VOLUME_MODULE_TYPE.LEGACY;
             else
-                bcInfo.VolumeModuleType = obviro.mm.avt.FeaturePluginHost.VOLUME_MODULE_TYPE.NONE;
+                bcInfo.VolumeModuleType = obviro.mm.avt.FeaturePluginHost.VOLUME_MODULE_TYPE.VMT_NONE;
 
 
             uint pid;

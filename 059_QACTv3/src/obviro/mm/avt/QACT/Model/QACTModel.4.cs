@@ -17,6 +17,7 @@ using QACT_v3.CodecPluginHost;
 using obviro.mm.avt.QACT.Controller;
 using obviro.mm.avt.FeaturePluginHost;
 using ResourcesLibrary;
+using VOLUME_MODULE_TYPE = obviro.mm.avt.FeaturePluginHost.VOLUME_MODULE_TYPE;
 
 namespace obviro.mm.avt.QACT.Model
 {

@@ -424,7 +424,7 @@ namespace obviro.mm.avt.QACT.Model
             while (metaInfoEnumerator.MoveNext())
             {
                 var metaInfo = metaInfoEnumerator.Current;
-                if (metaInfo.ModificationStatus.Equals(MetaInfo.MODIFICATION_STATUS.ADD))
+                if (metaInfo.ModificationStatus.Equals(MetaInfo.MODIFICATION_STATUS.ADDED))
                 {
                     if (((IMetaInfoDataProcessor)m_qactSessionManager).AddMetaInfoData(metaInfo) != com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_RESULT.SUCCESS)
                     {
@@ -436,7 +436,7 @@ namespace obviro.mm.avt.QACT.Model
                         return qactResult;
                     }
                 }
-                else if (metaInfo.ModificationStatus.Equals(MetaInfo.MODIFICATION_STATUS.UPDATE))
+                else if (metaInfo.ModificationStatus.Equals(MetaInfo.MODIFICATION_STATUS.MODIFIED))
                 {
                     if (((IMetaInfoDataProcessor)m_qactSessionManager).SetMetaInfoData(metaInfo) != com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_RESULT.SUCCESS)
                     {
@@ -446,7 +446,7 @@ namespace obviro.mm.avt.QACT.Model
                         return qactResult;
                     }
                 }
-                else if (metaInfo.ModificationStatus.Equals(MetaInfo.MODIFICATION_STATUS.DELETE))
+                else if (metaInfo.ModificationStatus.Equals(MetaInfo.MODIFICATION_STATUS.DELETED))
                 {
                     if (((IMetaInfoDataProcessor)m_qactSessionManager).DeleteMetaInfoData(metaInfo) != com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_RESULT.SUCCESS)
                     {

@@ -640,6 +640,29 @@ namespace obviro.mm.avt.QACT.Model
             return false;
         }
 
+        /// <summary>
+        /// Calibration views come from the controller's plugin view manager; a model that serves
+        /// the codec plugin host by itself has none.
+        /// </summary>
+        public virtual obviro.mm.avt.FeaturePlugin.FPResult GetCalibrationView(DSP_TYPE dspType,
+                            obviro.mm.avt.FeaturePluginHost.ICalViewDataContext calViewDataContext,
+                            Dictionary<obviro.mm.avt.FeaturePluginHost.CALTABLE_INDEX, uint> indices,
+                            obviro.mm.avt.FeaturePlugin.IModuleData moduleData,
+                            out obviro.mm.avt.FeaturePlugin.ICalViewControl calViewControl)
+        {
+            calViewControl = null;
+            return new obviro.mm.avt.FeaturePlugin.FPResult(obviro.mm.avt.FeaturePlugin.FPResult.RESULT_TYPE.ERROR,
+                obviro.mm.avt.FeaturePlugin.FPResult.ERROR_CODE.UNSUPPORTED_SERVICES,
+                "Calibration views are provided by the controller.");
+        }
+
+        /// <summary>
+        /// The model shows no calibration views, so there is none to refresh.
+        /// </summary>
+        public virtual void RefreshCalibrationViews(DSP_TYPE dspType, uint moduleId)
+        {
+        }
+
         #region Acdb file management ported interfaces
 
         public bool GetWHSAcdbFileBinaryData(out byte[] binData)

@@ -253,7 +253,7 @@ namespace obviro.mm.avt.ObteRa.DnDDesigners.Version1
                 topologyInfo.Visibility = Visibility.Visible;
             }
 
-            // AREA.NONE means no area filter. For any other area, a row is kept only when its
+            // AREA.UNKNOWN means no area filter. For any other area, a row is kept only when its
             // TopologyId appears in that area's TopologyDefList.
             if (this._selectedFilterAreaType != AREA.UNKNOWN)
             {

@@ -298,7 +298,7 @@ namespace obviro.mm.avt.ObteRa.DnDDesigners.Version1
                 _topologyDefinitionsList = topologyDefinitionsList;
                 foreach (ITopologyDefinition topologyDefinition in topologyDefinitionsList)
                 {
-                    // RX_TX topologies are never listed, only TX and RX ones, matching
+                    // UNKNOWN-direction topologies are never listed, only TX and RX ones, matching
                     // TopologyDirections. They still remain in _topologyDefinitionsList, which
                     // keeps the full list as returned.
                     if(topologyDefinition.TopologyDirection == TOPOLOGY_DIRECTION.UNKNOWN)
@@ -315,7 +315,7 @@ namespace obviro.mm.avt.ObteRa.DnDDesigners.Version1
             if (_topologyDesignerController.GetAllAreaDefintions(out areaDefinitionsList))
             {
                 _areaDefinitionsList = areaDefinitionsList;
-                // The "All Areas" entry uses AREA.MAX_AREAS in place of a real area and is always
+                // The "All Areas" entry uses AREA.UNKNOWN in place of a real area and is always
                 // first. It is added only when area definitions load.
                 _filterAreaInfoViewModels.Add(new AreaInfoViewModel("All Areas", AREA.UNKNOWN, true));
                 foreach (IAreaDefinition areaDefinition in areaDefinitionsList)
@@ -428,7 +428,7 @@ namespace obviro.mm.avt.ObteRa.DnDDesigners.Version1
             //update old topology definition in all areas if topology is global
             if (areaType != AREA.UNKNOWN && _selectedAreaInfoViewModel != null && _selectedAreaInfoViewModel.AreaType == areaType)
             {
-                // This branch runs only when the edit came for a real area, not the MAX_AREAS
+                // This branch runs only when the edit came for a real area, not the UNKNOWN
                 // value used for unused topologies, and that area is still the selected one. Every
                 // area's copy with the same ID then gets the new module order, not just the
                 // selected area's copy.
@@ -860,7 +860,7 @@ namespace obviro.mm.avt.ObteRa.DnDDesigners.Version1
             // unused branch below.
             if ((_selectedAreaInfoViewModel != null) && (OnEditTopologyRequested != null))
             {
-                // MAX_AREAS stands for no particular area here, matching the value EditTopology
+                // UNKNOWN stands for no particular area here, matching the value EditTopology
                 // checks for.
                 AREA areaType = AREA.UNKNOWN;
                 ITopologyDefinition selectedTopologyDefinitionToEdit = _selectedTopologyInfoViewModel.TopologyDefinition;
@@ -879,7 +879,7 @@ namespace obviro.mm.avt.ObteRa.DnDDesigners.Version1
             else if (_selectedAreaInfoViewModel == null && OnEditUnusedTopologyRequested != null)
             {
                 // An unused topology is edited as the global definition together with the
-                // MAX_AREAS value.
+                // UNKNOWN value.
                 OnEditUnusedTopologyRequested(this, new TopologyModifiedEventArgs(AREA.UNKNOWN, _selectedTopologyInfoViewModel.TopologyDefinition));
             }
         }

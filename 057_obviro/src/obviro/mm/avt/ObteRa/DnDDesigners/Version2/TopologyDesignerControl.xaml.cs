@@ -288,7 +288,7 @@ namespace obviro.mm.avt.ObteRa.DnDDesigners.Version2
                 //filter for areatype
                 IAreaDefinition tempAreaDef = _topologyDesignerCtrlViewModel.FilterAreaInfoViewModels.FirstOrDefault(item => item.AreaType == _selectedFilterAreaType).AreaDefinition;
                 // With an area chosen, a topology is hidden unless its ID appears in that area's
-                // TopologyDefList. AREA.NON means no area filter.
+                // TopologyDefList. AREA.UNKNOWN means no area filter.
                 foreach (TopologyInfoViewModel topologyInfoViewModel in _topologyDesignerCtrlViewModel.TopologyInfoViewModelsList)
                 {
                     if (tempAreaDef.TopologyDefList.Find(item => item.TopologyID == topologyInfoViewModel.TopologyId) == null)

@@ -340,7 +340,7 @@ namespace obviro.mm.avt.ObteRa.DnDDesigners.Version2
                     }
                 }
             }
-            // Only RX_TX and RX_ONLY are offered, which matches the DIR_UNKNOWN filter applied
+            // Only TX and RX are offered, which matches the UNKNOWN filter applied
             // when topologies are loaded.
             _topologyDirections = new List<TOPOLOGY_DIRECTION>()
                                       {
@@ -356,7 +356,7 @@ namespace obviro.mm.avt.ObteRa.DnDDesigners.Version2
                 _topologyDefinitionsList = topologyDefinitionsList;
                 foreach (var topologyDefinition in topologyDefinitionsList)
                 {
-                    // Topologies with DIR_UNKNOWN stay in _topologyDefinitionsList but are not
+                    // Topologies with UNKNOWN direction stay in _topologyDefinitionsList but are not
                     // listed in the view.
                     if (topologyDefinition.TopologyDirection == TOPOLOGY_DIRECTION.UNKNOWN)
                         continue;
@@ -428,7 +428,7 @@ namespace obviro.mm.avt.ObteRa.DnDDesigners.Version2
 
         /// <summary>
         /// Keeps the definition list and the view model list in step. Unlike the initial load, a
-        /// DIR_UNKNOWN direction is not filtered out here.
+        /// UNKNOWN direction is not filtered out here.
         /// </summary>
         public void AddTopologyToDefinitions(ITopologyDefinition topologyDefinition)
         {
@@ -619,12 +619,12 @@ namespace obviro.mm.avt.ObteRa.DnDDesigners.Version2
                 return;
             }
 
-            var dspType = DSP_TYPE.ADSP; // default DSP_ADSP
+            var dspType = DSP_TYPE.ADSP; // default ADSP
 
             if ((nodeTag.ModuleSeqInfo.ProcId != null))
             {
                 // When ProcId is present it is cast straight to DSP_TYPE, so proc ids must use the
-                // same numeric values as DSP_TYPE. Without a ProcId, DSP_ADSP is used.
+                // same numeric values as DSP_TYPE. Without a ProcId, ADSP is used.
                 dspType = (DSP_TYPE)(nodeTag.ModuleSeqInfo.ProcId);
             }
 
@@ -862,7 +862,7 @@ namespace obviro.mm.avt.ObteRa.DnDDesigners.Version2
 
         /// <summary>
         /// With an area selected, that area's type and its own copy of the topology are sent.
-        /// Without one, the master definition is sent with AREA_UNKNOWN. If the matching event has
+        /// Without one, the master definition is sent with AREA.UNKNOWN. If the matching event has
         /// no subscriber, nothing is raised, and the other event is never used in its place.
         /// </summary>
         private void StartEditingTopology()

@@ -880,7 +880,7 @@ namespace obviro.mm.avt.ObteRa.Designers.DeviceDesigners.WHSDeviceDesignerNS.Vie
         #region Helper Methods
 
         /// <summary>
-        /// Only entries whose file type is ADIE_FM_FILE are used. The direction and channel XML
+        /// Only entries whose file type is WHDB are used. The direction and channel XML
         /// lists come from that file's data, and each device gets its stored module list when the
         /// file has one.
         /// </summary>
@@ -888,7 +888,7 @@ namespace obviro.mm.avt.ObteRa.Designers.DeviceDesigners.WHSDeviceDesignerNS.Vie
         {
             foreach (IACDBFileInfo acdbFileInfo in acdbFileToDeviceDesignerDataMap.Keys)
             {
-                if (acdbFileInfo.FileType == FILE_CATEGORY.CODEC)
+                if (acdbFileInfo.FileType == FILE_CATEGORY.WHDB)
                 {
                     _deviceDesignerData = acdbFileToDeviceDesignerDataMap[acdbFileInfo];
                     _deviceDesignerData.GetAnyDefinition("DEV_DIRECTION_LIST", out _deviceDirectionsListNode);

@@ -1,0 +1,116 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Xml;
+using com.obviro.mm.avt.qact.QACTSessionManagerNS;
+using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
+using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS.ACDBV3FileNS;
+using com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS;
+using Xunit;
+
+namespace QACT.Tests.SessionManager
+{
+    // Needs <InternalsVisibleTo Include="QACT.Tests" /> in 060's project file.
+    public class ACDBV3FileTests
+    {
+        private static readonly PrimaryIndices Module = new PrimaryIndices(0x100u);
+        private static readonly SecondaryIndices Param = new SecondaryIndices(0x200u);
+
+        private static byte[] U(params uint[] v)
+        {
+            byte[] b = new byte[v.Length * 4];
+            Buffer.BlockCopy(v, 0, b, 0, b.Length);
+            return b;
+        }
+
+        // A global calibration file: version chunks, a data pool of three payloads (offsets 0, 8
+        // and 18), two global properties and one entry of the GLOBAL table.
+        internal static string WriteGlobalFile(uint major, bool compressed)
+        {
+            MemoryStream body = new MemoryStream();
+            BinaryWriter w = new BinaryWriter(body);
+            Action<ulong, byte[]> chunk = (id, data) => { w.Write(id); w.Write((uint)data.Length); w.Write(data); };
+            chunk(ACDBChunkIds.SWNAMECHUNKID, Encoding.ASCII.GetBytes("SWP1"));
+            chunk(ACDBChunkIds.SWVERSCHUNKID, U(1, 2, 3));
+            chunk(ACDBChunkIds.DATAPOOLCHUNKID, new byte[] { 4, 0, 0, 0, 1, 2, 3, 4, 6, 0, 0, 0, 5, 6, 7, 8, 9, 10, 4, 0, 0, 0, 11, 12, 13, 14 });
+            chunk(ACDBChunkIds.GLOBALPROPLUTCHUNKID, U(2, 78070, 0, 78156, 8));
+            chunk(ACDBChunkIds.GLOBALLUTCHUNKID, U(1, 0x100, 0x200, 18));
+            byte[] data = body.ToArray();
+            uint plainLength = (uint)data.Length;
+            if (compressed)
+            {
+                MemoryStream packed = new MemoryStream();
+                using (var deflate = new System.IO.Compression.DeflateStream(packed, System.IO.Compression.CompressionMode.Compress, true))
+                {
+                    deflate.Write(data, 0, data.Length);
+                }
+                data = packed.ToArray();
+            }
+            string path = Path.Combine(Path.GetTempPath(), "qact-acdb-" + Guid.NewGuid().ToString("N") + ".acdb");
+            using (BinaryWriter f = new BinaryWriter(File.Create(path)))
+            {
+                f.Write(ACDBChunkIds.FILEID); f.Write(major); f.Write(0u); f.Write(ACDBFileTypes.GLOBAL);
+                f.Write(compressed ? 1u : 0u); f.Write(plainLength); f.Write((uint)data.Length); f.Write(data);
+            }
+            return path;
+        }
+
+        private static ACDBMetaFile_Global Open(string path)
+        {
+            QSM_RESULT result = QSM_RESULT.ERROR_UNKNOWN;
+            ACDBMetaFile_Global meta = new ACDBMetaFile_Global(ACDBV3File.CreateInstance(path, ref result), new DefinitionsManager());
+            Assert.Equal(QSM_RESULT.SUCCESS, result);
+            Assert.Equal(QSM_RESULT.SUCCESS, meta.InitializeHeader());
+            Assert.Equal(QSM_RESULT.SUCCESS, meta.InitializeDataPool());
+            Assert.Equal(QSM_RESULT.SUCCESS, meta.InitializeProperties());
+            XmlDocument doc = new XmlDocument();
+            doc.LoadXml("<TABLE ID=\"0xC\" name=\"GLOBAL\" category=\"Global\"><INDEX name=\"module_id\" seq=\"0\" primaryIndex=\"true\"/><INDEX name=\"param_id\" seq=\"1\"/></TABLE>");
+            TableDefinitions defs = new TableDefinitions();
+            defs.AddTableDefinition(new TableDefinition(doc.DocumentElement));
+            Assert.Equal(QSM_RESULT.SUCCESS, meta.InitializeCalData(defs, PARSE_MODE.JIT));
+            return meta;
+        }
+
+        [Theory]
+        [InlineData(false, false)]
+        [InlineData(true, true)]
+        public void ASavedFileOpensAgainWithTheChangedAndTheKeptData(bool compressed, bool saveWordAligned)
+        {
+            string saved = Path.Combine(Path.GetTempPath(), "qact-acdb-" + Guid.NewGuid().ToString("N") + ".acdb");
+            using (ACDBMetaFile_Global meta = Open(WriteGlobalFile(2, compressed)))
+            {
+                Assert.Equal("SWP1", meta.VersionInfo.SWPName);
+                meta.SetGenericGlobalPropertyData(78156, new byte[] { 42, 43, 44, 45, 46 });
+                Assert.Equal(QSM_RESULT.SUCCESS, meta.SetCalData(0xC, Module, Param, new byte[] { 99, 98, 97 }, false));
+                Assert.Equal(QSM_RESULT.SUCCESS, meta.SaveFile(saved, saveWordAligned));
+            }
+
+            using (ACDBMetaFile_Global reopened = Open(saved))
+            {
+                byte[] changed, kept, cal;
+                reopened.GetGlobalPropertyData(78156, out changed);
+                reopened.GetGlobalPropertyData(78070, out kept);
+                Assert.Equal(QSM_RESULT.SUCCESS, reopened.GetCalData(0xC, Module, Param, out cal));
+                Assert.Equal(new byte[] { 42, 43, 44, 45, 46 }, changed);
+                Assert.Equal(new byte[] { 1, 2, 3, 4 }, kept);
+                Assert.Equal(new byte[] { 99, 98, 97 }, cal);
+                Assert.Equal(3u, reopened.VersionInfo.Revision);
+            }
+        }
+
+        [Fact]
+        public void OpenRefusesAnotherFormatVersionOrATruncatedFile()
+        {
+            QSM_RESULT result = QSM_RESULT.SUCCESS;
+            Assert.Null(ACDBV3File.CreateInstance(WriteGlobalFile(3, false), ref result));
+            Assert.Equal(QSM_RESULT.ERROR_INVALID_FILE_FORMAT, result);
+
+            string truncated = WriteGlobalFile(2, false);
+            byte[] bytes = File.ReadAllBytes(truncated);
+            File.WriteAllBytes(truncated, new ArraySegment<byte>(bytes, 0, bytes.Length - 3).ToArray());
+            Assert.Null(ACDBV3File.CreateInstance(truncated, ref result));
+            Assert.Equal(QSM_RESULT.ERROR_LENGTH_MISMATCH, result);
+        }
+    }
+}
