@@ -12,5 +12,6 @@ namespace obviro.mm.avt.DragNDropGraphControl.Interfaces
         IList<IConnection> ConnectionsList { get; }
         FlowDirection Direction { get; set; }
         LayoutMode DrawMode { get; set; }
+        string DisplayText { get; set; }
     }
 }

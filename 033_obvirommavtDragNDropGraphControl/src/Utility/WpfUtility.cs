@@ -3,7 +3,7 @@ using System.Windows.Media;
 
 namespace obviro.mm.avt.DragNDropGraphControl.Utility
 {
-    internal static class WpfUtility
+    public static class WpfUtility
     {
         /// <summary>
         /// Walks up the visual tree (the logical tree where an element has no visual parent) and

@@ -3,7 +3,7 @@ using obviro.mm.avt.Diagnostics.Logging;
 using obviro.mm.avt.FeaturePluginHost;
 using obviro.mm.avt.GenericControls;
 using obviro.mm.avt.GenericControls.ChannelConfigDlgView;
-using obviro.mm.avt.GenericControls.Utility.MVVM.ViewModel;
+using obviro.mm.avt.Diagnostics.Logging.LogViewControl;
 using obviro.mm.avt.MC_FIR_FeaturePlugin.CalibrationView;
 using obviro.mm.FpFramework.Framework;
 using System;

@@ -55,8 +55,8 @@ namespace obviro.mm.avt.VolumeViewFeaturePlugin.CalibrationView
             {
                 data = null;
                 return new FPResult
-                    (FPResult.RESULT_TYPE.FAILURE,
-                    FPResult.ERROR_CODE.GENERAL_ERROR,
+                    (FPResult.RESULT_TYPE.ERROR,
+                    FPResult.ERROR_CODE.UNKOWN,
                     "Unable to get payload from View");
             }
         }
@@ -65,7 +65,7 @@ namespace obviro.mm.avt.VolumeViewFeaturePlugin.CalibrationView
         {
             // Set before the call because an out argument must be assigned; the view call then
             // overwrites it.
-            viewStatus = CALVIEW_STATUS.INCOMPLETE;
+            viewStatus = CALVIEW_STATUS.CVS_INVALID_DATA;
             if (specview.GetCalibrationViewStatus(out viewStatus))
             {
                 return new FPResult();
@@ -73,8 +73,8 @@ namespace obviro.mm.avt.VolumeViewFeaturePlugin.CalibrationView
             else
             {
                 return new FPResult
-                    (FPResult.RESULT_TYPE.FAILURE,
-                    FPResult.ERROR_CODE.GENERAL_ERROR,
+                    (FPResult.RESULT_TYPE.ERROR,
+                    FPResult.ERROR_CODE.UNKOWN,
                     "Unable to get Calibration View Status from View");
             }
         }
@@ -88,8 +88,8 @@ namespace obviro.mm.avt.VolumeViewFeaturePlugin.CalibrationView
         {
             selectedIndice = 0;
             return new FPResult
-                (FPResult.RESULT_TYPE.FAILURE,
-                FPResult.ERROR_CODE.GENERAL_ERROR,
+                (FPResult.RESULT_TYPE.ERROR,
+                FPResult.ERROR_CODE.UNKOWN,
                 "Selected Indice Info is not supported");
         }
 

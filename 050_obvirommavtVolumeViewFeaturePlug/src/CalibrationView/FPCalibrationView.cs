@@ -7,8 +7,6 @@ using obviro.mm.avt.BaseFeaturePluginNS.CalibrationView;
 using obviro.mm.avt.Diagnostics.Logging;
 using obviro.mm.avt.FeaturePlugin;
 using obviro.mm.avt.FeaturePluginHost;
-using obviro.mm.avt.SDKUtility;
-using obviro.mm.avt.Util;
 
 namespace obviro.mm.avt.VolumeViewFeaturePlugin.CalibrationView
 {
@@ -40,7 +38,7 @@ namespace obviro.mm.avt.VolumeViewFeaturePlugin.CalibrationView
                 {
                     _logger.Log(LogMsgTypes.Error, GetType().Name, "Could Not Find Index for Type Module in indices Dictionary");
                     CalViewControl = null;
-                    return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.USER_ERROR_CALIBRATION,
+                    return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.INVALID_INPUT_DATA,
                         "Could Not Find Index for Type Module in indices Dictionary");
                 }
 
@@ -83,7 +81,7 @@ namespace obviro.mm.avt.VolumeViewFeaturePlugin.CalibrationView
                     if (tempDict == null)
                     {
                         CalViewControl = null;
-                        return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.NO_DATA_FROM_DB,
+                        return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.UNSUPPORTED_MID,
                             "Could not find MID Definition in the FeaturePlugin");
                     }
 

@@ -53,7 +53,7 @@ namespace obviro.mm.avt.VolumeViewFeaturePlugin.CalibrationView
             _channelGainViewModelsList = new ObservableCollection<ChannelGainViewModel>();
             // The XAML binds directly to this control's own properties.
             this.DataContext = this;
-            _calViewStatus = CALVIEW_STATUS.INITIALIZED;
+            _calViewStatus = CALVIEW_STATUS.CVS_INITIALIZED;
             // Default format until a load finds V2 data.
             _currentParamID = MULTICHANNEL_GAIN_PARAM_ID;
         }
@@ -91,7 +91,7 @@ namespace obviro.mm.avt.VolumeViewFeaturePlugin.CalibrationView
                 }
                 else
                 {
-                    _calViewStatus = CALVIEW_STATUS.NO_DATA_PRESENT;
+                    _calViewStatus = CALVIEW_STATUS.CVS_UNINITIALIZED;
                     return false;
                 }
             }
@@ -120,7 +120,7 @@ namespace obviro.mm.avt.VolumeViewFeaturePlugin.CalibrationView
                 {
                     // Any channel type missing from the mapping rejects the whole load, leaving
                     // the channel list partly filled.
-                    _calViewStatus = CALVIEW_STATUS.NO_DATA_PRESENT;
+                    _calViewStatus = CALVIEW_STATUS.CVS_UNINITIALIZED;
                     return false;
                 }
             }
@@ -138,7 +138,7 @@ namespace obviro.mm.avt.VolumeViewFeaturePlugin.CalibrationView
                 SelectedChannelViewModel = ChannelViewModelsList[0];
             }
 
-            _calViewStatus = CALVIEW_STATUS.DATA_PRESENT;
+            _calViewStatus = CALVIEW_STATUS.CVS_INITIALIZED;
             return true;
 
         }
@@ -164,13 +164,13 @@ namespace obviro.mm.avt.VolumeViewFeaturePlugin.CalibrationView
         {
             if (isSetDataSuccess)
             {
-                _calViewStatus = CALVIEW_STATUS.DATA_PRESENT;
+                _calViewStatus = CALVIEW_STATUS.CVS_INITIALIZED;
             }
             else
             {
                 MessageBox.Show("Error", "MultiChannelSpecView", MessageBoxButton.OK, MessageBoxImage.Error);
                 // A failed write is reflected in CalViewStatus as well as the message box.
-                _calViewStatus = CALVIEW_STATUS.CALVIEW_ERROR;
+                _calViewStatus = CALVIEW_STATUS.CVS_UNKNOWN_ERROR;
             }
         }
 
@@ -250,7 +250,7 @@ namespace obviro.mm.avt.VolumeViewFeaturePlugin.CalibrationView
         /// </summary>
         private void channelGainViewModel_OnValueModified()
         {
-            _calViewStatus = CALVIEW_STATUS.DATA_CHANGED;
+            _calViewStatus = CALVIEW_STATUS.CVS_UNSAVED_DATA;
         }
 
         private void channelGainViewModel_OnInvalidDataPresent(bool isInvaliadDataPresent)
@@ -259,11 +259,11 @@ namespace obviro.mm.avt.VolumeViewFeaturePlugin.CalibrationView
             {
                 // Invalid input puts the view in an error status until a later valid edit reports
                 // false.
-                _calViewStatus = CALVIEW_STATUS.CALVIEW_ERROR;
+                _calViewStatus = CALVIEW_STATUS.CVS_UNKNOWN_ERROR;
             }
             else
             {
-                _calViewStatus = CALVIEW_STATUS.DATA_CHANGED;
+                _calViewStatus = CALVIEW_STATUS.CVS_UNSAVED_DATA;
             }
         }
 
@@ -477,7 +477,7 @@ namespace obviro.mm.avt.VolumeViewFeaturePlugin.CalibrationView
             {
                 // Uses the same value type and argument 13 as GetLinearValueStrFromDbValue, so
                 // both columns are converted consistently.
-                return XmlParser.Utils.GetStringdBValueFromLinearValue(DataValueType.UINT32, 13, linearValueStr);
+                return Utils.GetStringdBValueFromLinearValue(DataValueType.UINT32, 13, linearValueStr);
             }
             catch
             {
@@ -491,7 +491,7 @@ namespace obviro.mm.avt.VolumeViewFeaturePlugin.CalibrationView
         {
             try
             {
-                return XmlParser.Utils.GetStringLinearValueFromdBValue(DataValueType.UINT32, 13, dbValueStr);
+                return Utils.GetStringLinearValueFromdBValue(DataValueType.UINT32, 13, dbValueStr);
             }
             catch (Exception)
             {

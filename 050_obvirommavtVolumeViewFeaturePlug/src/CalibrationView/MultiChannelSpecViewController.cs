@@ -4,12 +4,10 @@ using System.Collections.Generic;
 using obviro.mm.avt.FeaturePlugin;
 using obviro.mm.avt.FeaturePluginHost;
 using obviro.mm.avt.BaseFeaturePluginNS.Utility;
-using obviro.mm.avt.Pluginbase;
 using obviro.mm.avt.UtilityLib.ModuleDefinitionNS;
 
 using obviro.mm.avt.UtilityLib.ParamDefinitionNS;
 using obviro.mm.avt.VolumeViewFeaturePlugin.Utility;
-using obviro.mm.avt.UtilityLib.Exceptions;
 using obviro.mm.avt.UtilityLib.ConverterUtility;
 
 
@@ -57,8 +55,8 @@ namespace obviro.mm.avt.VolumeViewFeaturePlugin.CalibrationView
             {
                 moduleData = null;
                 return new FPResult
-                    (FPResult.RESULT_TYPE.FAILURE,
-                    FPResult.ERROR_CODE.GENERAL_ERROR,
+                    (FPResult.RESULT_TYPE.ERROR,
+                    FPResult.ERROR_CODE.UNKOWN,
                     "Unable to Get Payload from MultiChannel Spec View");
             }
         }
@@ -69,8 +67,8 @@ namespace obviro.mm.avt.VolumeViewFeaturePlugin.CalibrationView
             if (volumeModuleData == null)
             {
                 return new FPResult
-                    (FPResult.RESULT_TYPE.FAILURE,
-                     FPResult.ERROR_CODE.GENERAL_ERROR,
+                    (FPResult.RESULT_TYPE.ERROR,
+                     FPResult.ERROR_CODE.UNKOWN,
                      "Need Data for all Steps at Once");
             }
             Dictionary<UInt32, Dictionary<UInt32, byte[]>> dGainStepPIDPayload = null;
@@ -86,7 +84,7 @@ namespace obviro.mm.avt.VolumeViewFeaturePlugin.CalibrationView
                     // The message always names the first ID, even when the V2 ID was also looked
                     // for.
                     return new FPResult
-                         (FPResult.RESULT_TYPE.FAILURE, FPResult.ERROR_CODE.GENERAL_ERROR,
+                         (FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.UNKOWN,
                          "Unable to find Data for PID = " + ConverterUtils.ConvertIDUInt32ToStr(MultiChannelSpecDataPID) +
                          " for Gain Step = " + gainStep);
                 }
@@ -98,8 +96,8 @@ namespace obviro.mm.avt.VolumeViewFeaturePlugin.CalibrationView
             else
             {
                 return new FPResult
-                    (FPResult.RESULT_TYPE.FAILURE,
-                     FPResult.ERROR_CODE.GENERAL_ERROR,
+                    (FPResult.RESULT_TYPE.ERROR,
+                     FPResult.ERROR_CODE.UNKOWN,
                      "Unable to Update View with the Input Payload");
             }
         }
@@ -120,8 +118,8 @@ namespace obviro.mm.avt.VolumeViewFeaturePlugin.CalibrationView
         {
             selectedIndice = 0;
             return new FPResult
-                (FPResult.RESULT_TYPE.FAILURE,
-                 FPResult.ERROR_CODE.GENERAL_ERROR,
+                (FPResult.RESULT_TYPE.ERROR,
+                 FPResult.ERROR_CODE.UNKOWN,
                  "Selected Indice Info is not supported");
         }
 

@@ -259,55 +259,55 @@ namespace obviro.mm.avt.VolumeViewFeaturePlugin.CalibrationView
         /// </summary>
         public static DataValueType GetDataType(string type)
         {
-            DataValueType valueType = DataValueType.Unknown;
+            DataValueType valueType = DataValueType.UNKNOWN;
             switch (type)
             {
                 case "uint8":
                 case "byte":
                 case "boolean":
                     {
-                        valueType = DataValueType.Byte;
+                        valueType = DataValueType.BOOLEAN;
                         break;
                     }
                 case "uint16":
                     {
-                        valueType = DataValueType.UInt16;
+                        valueType = DataValueType.UINT16;
                         break;
                     }
                 case "uint32":
                     {
-                        valueType = DataValueType.UInt32;
+                        valueType = DataValueType.UINT32;
                         break;
                     }
                 case "int8":
                     {
-                        valueType = DataValueType.SByte;
+                        valueType = DataValueType.INT8;
                         break;
                     }
                 case "int16":
                     {
-                        valueType = DataValueType.Int16;
+                        valueType = DataValueType.INT16;
                         break;
                     }
                 case "int32":
                 case "int":
                     {
-                        valueType = DataValueType.Int32;
+                        valueType = DataValueType.INT32;
                         break;
                     }
                 case "int64":
                     {
-                        valueType = DataValueType.Int64;
+                        valueType = DataValueType.INT64;
                         break;
                     }
                 case "float":
                     {
-                        valueType = DataValueType.Float;
+                        valueType = DataValueType.FLOAT;
                         break;
                     }
                 default:
                     {
-                        valueType = DataValueType.Unknown;
+                        valueType = DataValueType.UNKNOWN;
                         break;
                     }
             }
@@ -367,18 +367,18 @@ namespace obviro.mm.avt.VolumeViewFeaturePlugin.CalibrationView
         {
             if (!m_allDataValid)
             {
-                viewStatus = CALVIEW_STATUS.INVALID_DATA;
+                viewStatus = CALVIEW_STATUS.CVS_INVALID_DATA;
                 return true;
             }
             else
             {
                 if (dataIsModified)
                 {
-                    viewStatus =  CALVIEW_STATUS.MODIFIED;
+                    viewStatus =  CALVIEW_STATUS.CVS_UNSAVED_DATA;
                 }
                 else 
                 {
-                    viewStatus = CALVIEW_STATUS.UNMODIFIED;
+                    viewStatus = CALVIEW_STATUS.CVS_INITIALIZED;
                 }
                 return true;
             }

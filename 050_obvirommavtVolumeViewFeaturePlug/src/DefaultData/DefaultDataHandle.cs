@@ -70,7 +70,7 @@ namespace obviro.mm.avt.VolumeViewFeaturePlugin.DefaultData
                     uint channelIndex = 0;
                     // COLUMN_1 picks the gain step; if missing, step 0 is used. A step at or
                     // beyond AudioVolumeLevels throws.
-                    if (!indicesList.TryGetValue(CALTABLE_INDEX.COLUMN_1, out channelIndex))
+                    if (!indicesList.TryGetValue(CALTABLE_INDEX.AUD_VOL_STEP, out channelIndex))
                     {
                         channelIndex = 0;
                     }

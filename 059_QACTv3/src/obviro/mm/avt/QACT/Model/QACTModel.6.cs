@@ -541,6 +541,23 @@ namespace obviro.mm.avt.QACT.Model
             return result;
         }
 
+        /// <summary>
+        /// Turns a text log of sent and received packets into an RTC bin file through the WHS
+        /// simulation plugin, which replays the log into its communication logger and copies the
+        /// recording to binFileName.
+        /// </summary>
+        public QACTRESULT GenerateRtcBinFile(string logFileName, string binFileName)
+        {
+            QACTRESULT result = new QACTRESULT();
+            global::obviro.mm.avt.QACT.ConnectionManager.CPResult cpResult =
+                global::obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin.WHSConnectionPluginSim.GenerateRtcBinFile(logFileName, binFileName);
+            if (cpResult.Type == global::obviro.mm.avt.QACT.ConnectionManager.CPResult.CP_RESULT_TYPE.ERROR)
+            {
+                result.SetResult(RESULT.FAILURE, cpResult.Description);
+            }
+            return result;
+        }
+
         #endregion ACDB File Manager methods
 
         private void m_qactSessionManager_OnCDSPTableDefRequired(QACTSessionManagerNameSpace.OFCDSPDefinitionRequiredEventArgs eventArgs)
