@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Controls;
 using obviro.mm.avt.UtilityLib.ParamDefinitionNS;
-using obviro.mm.avt.UtilityLib.ProfileSettings;
 using obviro.mm.avt.FeaturePlugin;
 using System.ComponentModel.Composition;
 

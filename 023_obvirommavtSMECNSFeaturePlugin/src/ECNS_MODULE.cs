@@ -1,10 +1,5 @@
 using System.ComponentModel.Composition;
 using System.Windows;
-using FP_Framework.Framework.BaseObjects.DeviceModel;
-using FP_Framework.Framework.BaseObjects.FeaturePluginInterfaces;
-using FP_Framework.Framework.BaseObjects.Log;
-using FP_Framework.Framework.BaseObjects.DataAccess;
-using FP_Framework.Framework.BaseObjects.TestExecution;
 using obviro.mm.avt.SMECNSFeaturePlugin.CalibrationView;
 using obviro.mm.avt.SMECNSFeaturePlugin.TuningTool;
 

@@ -2,7 +2,6 @@ using System.ComponentModel.Composition;
 using obviro.mm.avt.BaseFeaturePluginNS;
 using obviro.mm.avt.FeaturePlugin;
 using obviro.mm.avt.SMECNSFeaturePlugin.CalibrationView;
-using obviro.mm.avt.FeaturePlugin.Module;
 using obviro.mm.avt.SMECNSFeaturePlugin.DiffMerge;
 using obviro.mm.avt.Diagnostics.Logging;
 using obviro.mm.avt.SMECNSFeaturePlugin.Properties;

@@ -1,13 +1,5 @@
-using FP_Framework;
-using FP_Framework.XMLProcessing.Control;
-using FP_Framework.XMLProcessing.FlowFile;
-using FP_Framework.XMLProcessing.SessionFile;
-using HelpWindowUtils;
 using Microsoft.Win32;
-using OBPM_Controls;
 using obviro.mm.avt.CVCSendFeaturePlugin.CalibrationView;
-using obviro.mm.avt.UtilityLib;
-using obviro.mpsys.qsee.AVTCalibration;
 using System.ComponentModel.Composition;
 using System.Windows;
 using System.Windows.Controls;

@@ -1,14 +1,9 @@
 using System.ComponentModel;
 using System.ComponentModel.Composition;
-using obviro.mm.avt.AVTDiagnostics;
-using obviro.mm.avt.FlexibleParameterDiff;
-using obviro.mm.avt.FlexibleParameterFramework;
 using obviro.mm.avt.BaseFeaturePluginNS;
 using obviro.mm.avt.FeaturePlugin;
-using obviro.mm.avt.OBPM.OBPMControl;
 using obviro.mm.avt.CVCSendFeaturePlugin.Properties;
 using obviro.mm.avt.CVCSendFeaturePlugin.CalibrationView;
-using obviro.mm.diagnostics.AVTDiagnotics.SCMDataTypes;
 
 namespace obviro.mm.avt.CVCSendFeaturePlugin
 {

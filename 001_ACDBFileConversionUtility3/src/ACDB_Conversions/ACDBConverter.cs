@@ -408,14 +408,14 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                 return false;
             }
 
-            // Keeps everything up to and including the last backslash; with no backslash this
-            // gives an empty directory, so files go to the working directory.
-            string outputDir = outputFile.Substring(0, outputFile.LastIndexOf('\\') + 1);
+            // The folder of outputFile; with no folder in the path the directory is empty, so
+            // files go to the working directory.
+            string outputDir = System.IO.Path.GetDirectoryName(outputFile);
             string newFilePath = "";
             foreach (IACDBFileInfo info in fileInfo)
             {
                 // Every ACDB file keeps its own file name but moves next to outputFile.
-                newFilePath = outputDir + info.FilePath.Substring(info.FilePath.LastIndexOf('\\') + 1);
+                newFilePath = System.IO.Path.Combine(outputDir, System.IO.Path.GetFileName(info.FilePath));
                 info.setFilePath(newFilePath);
             }
             sessionManager.setWorkspaceFilePath(outputFile);

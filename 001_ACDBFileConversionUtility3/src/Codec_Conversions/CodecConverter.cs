@@ -311,14 +311,13 @@ namespace ACDBFileConversionUtility3.Codec_Conversions
             if (qsmResult.Code != QSM_RESULT.SUCCESS || acdbFileInfoList.Count == 0)
                 return false;
 
-            // Keeps everything up to and including the last backslash. With no backslash,
-            // LastIndexOf gives -1 and the directory is empty, so files are saved by bare name.
-            string outputDir = outputFile.Substring(0, outputFile.LastIndexOf('\\') + 1);
+            // The folder of outputFile. With no folder in the path the directory is empty, so
+            // files are saved by bare name.
+            string outputDir = Path.GetDirectoryName(outputFile);
             foreach (IACDBFileInfo acdbFileInfo in acdbFileInfoList)
             {
-                string tmpFileName = outputDir;
-                string fileName = acdbFileInfo.FilePath.Substring(acdbFileInfo.FilePath.LastIndexOf('\\') + 1);
-                tmpFileName += fileName;
+                string fileName = Path.GetFileName(acdbFileInfo.FilePath);
+                string tmpFileName = Path.Combine(outputDir, fileName);
                 // Every ACDB file is moved beside the workspace file under its own name before
                 // SaveAllFiles writes them.
                 acdbFileInfo.setFilePath(tmpFileName);

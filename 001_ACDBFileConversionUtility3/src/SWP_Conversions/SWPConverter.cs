@@ -473,16 +473,16 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                 return false;
             }
 
-            // The folder keeps its trailing backslash. With "C:\out\ws.qwsp" it is "C:\out\". With
-            // no backslash at all it is empty and the files keep bare names.
-            string folder = outputFile.Substring(0, (outputFile.LastIndexOf('\\')) + 1);
+            // The folder of outputFile. With "C:\out\ws.qwsp" it is "C:\out". With no folder at
+            // all it is empty and the files keep bare names.
+            string folder = System.IO.Path.GetDirectoryName(outputFile);
 
             foreach (var item in fileInfoList)
             {
-                string fname = folder;
+                string fname;
                 // Only the file name is kept. Every converted file is redirected into the output
                 // file's folder.
-                fname += item.FilePath.Substring(item.FilePath.LastIndexOf('\\') + 1);//Get the file name
+                fname = System.IO.Path.Combine(folder, System.IO.Path.GetFileName(item.FilePath));//Get the file name
                 item.setFilePath(fname);//Create converted file name, e.g., PL file was originally here C:\\Pl.acdb and it resulted into C:\\PL_new.acdb. So change the path.
             }
 

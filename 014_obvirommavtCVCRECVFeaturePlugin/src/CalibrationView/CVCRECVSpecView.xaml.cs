@@ -64,7 +64,7 @@ namespace obviro.mm.avt.CVCRECVFeaturePlugin.CalibrationView
         /// <summary>
         /// Values are compared by enum order in GetCalibrationViewStatus, so later values win.
         /// </summary>
-        private CALVIEW_STATUS _calViewStatus = CALVIEW_STATUS.VIEW_INITIALIZED;
+        private CALVIEW_STATUS _calViewStatus = CALVIEW_STATUS.CVS_INITIALIZED;
 
         /// <summary>
         /// Variable to store PP ModuleId for algorithm.
@@ -213,12 +213,12 @@ namespace obviro.mm.avt.CVCRECVFeaturePlugin.CalibrationView
         {
 
             if (featurePluginHost.hDefinitionsManager.GetModuleDefinition(_moduleId, out _moduleDefinition).Code
-              == FPResult.ERROR_CODE.NO_ERROR)
+              == FPResult.ERROR_CODE.SUCCESS)
             {
                 if (_moduleDefinition != null)
                 {
                     _genericCalViewExController = new GenericCalViewExController(_moduleDefinition, 
-                        featurePluginHost.hDefinitionsManager, calMode, TREE_VIEW_TYPE.SM_MOD_SPEC);
+                        featurePluginHost.hDefinitionsManager, calMode, TREE_VIEW_TYPE.FLAT);
                     _genericCalViewExController.OnCalibrationDataModified += GenericCalView_OnCalibrationDataModified;
                 }
             }
@@ -245,7 +245,7 @@ namespace obviro.mm.avt.CVCRECVFeaturePlugin.CalibrationView
                     modeConfigParamElement = parmDefinition.ElementsList.FirstOrDefault(item => ((IConfigurableElement)item).Name.Contains(configelementName)) as IConfigElement;
                     if (modeConfigParamElement != null)
                     {
-                        modeConfigParamElement.GenerateXml(ref _dataViewXmlNode);
+                        modeConfigParamElement.GenerateXml(out _dataViewXmlNode);
                         string modeConfigDefaultValue = modeConfigParamElement.GetDefaultValueStr(null);
 
                         _modeControl.SetModeXmlElement(_dataViewXmlNode, modeConfigDefaultValue);
@@ -269,7 +269,7 @@ namespace obviro.mm.avt.CVCRECVFeaturePlugin.CalibrationView
 
             // Override controls are built only online, and only when the control reports them as
             // displayed. Terminal info below is read online or cached, never offline.
-            if (_calMode == CALIBRATION_MODE.ONLINE)
+            if (_calMode == CALIBRATION_MODE.CM_ONLINE)
             {
                 bool ret = _baseCVCControl.GetOverrideCtrlDisplayStatus();
 
@@ -283,7 +283,7 @@ namespace obviro.mm.avt.CVCRECVFeaturePlugin.CalibrationView
                 }
             }
 
-            if (_calMode == CALIBRATION_MODE.ONLINE || _calMode == CALIBRATION_MODE.CACHED)
+            if (_calMode == CALIBRATION_MODE.CM_ONLINE || _calMode == CALIBRATION_MODE.CM_OFFLINE)
             {
                 _ifph.hQCCDataEnumerator.ReadTerminalInfo(_moduleId, out terminalInputs, out terminalOutputs);
 
@@ -395,7 +395,7 @@ namespace obviro.mm.avt.CVCRECVFeaturePlugin.CalibrationView
         /// </summary>
         void RaiseCalibrationDataModifiedEvent()
         {
-            _calViewStatus = CALVIEW_STATUS.VIEW_MODIFIED;
+            _calViewStatus = CALVIEW_STATUS.CVS_UNSAVED_DATA;
             if (OnCalibrationDataModified != null)
             {
                 var tmp = new Dictionary<uint, byte[]>();
@@ -473,7 +473,7 @@ namespace obviro.mm.avt.CVCRECVFeaturePlugin.CalibrationView
             // notified before the tree groups are enabled or disabled.
             RaiseCalibrationDataModifiedEvent();
 
-            _calViewStatus = CALVIEW_STATUS.VIEW_MODIFIED;
+            _calViewStatus = CALVIEW_STATUS.CVS_UNSAVED_DATA;
             // The group is looked up by its mode config bit name. With no match, the default pair
             // has a null Key and the tree is left alone. When several groups map to the same bit,
             // only the first is updated.
@@ -668,7 +668,7 @@ namespace obviro.mm.avt.CVCRECVFeaturePlugin.CalibrationView
             // Without a host subscriber, nothing is reported or written and false is returned.
             if (OnCalibrationDataModified != null)
             {
-                _calViewStatus = CALVIEW_STATUS.VIEW_MODIFIED;
+                _calViewStatus = CALVIEW_STATUS.CVS_UNSAVED_DATA;
                 // right now we are not bothered about Return status
                 GenericCalView_OnCalibrationDataModified(this, pid_Map);
                
@@ -680,19 +680,19 @@ namespace obviro.mm.avt.CVCRECVFeaturePlugin.CalibrationView
                 // <moduleId,PIDinArray>
                 Dictionary<CALTABLE_INDEX, uint> Comid = new Dictionary<CALTABLE_INDEX, uint>()
                     {
-                     { CALTABLE_INDEX.SM_MODULE_INSTANCE_ID, _moduleId}
+                     { CALTABLE_INDEX.MODULE, _moduleId}
                     };
 
                 // The table is addressed by the module instance id only, with INVALID as the table
                 // id.
-                ACDB_CALTABLE tableId = ACDB_CALTABLE.INVALID;
+                ACDB_CALTABLE tableId = ACDB_CALTABLE.NONE;
 
                 fpResult = _ifph.hACDBDataEnumerator.SetCalData(tableId, Comid, pid_Map);
 
                 //send the data back
-                if (fpResult.Code == FPResult.ERROR_CODE.NO_ERROR)
+                if (fpResult.Code == FPResult.ERROR_CODE.SUCCESS)
                 {
-                    _calViewStatus = CALVIEW_STATUS.VIEW_DATA_COMPLETE;
+                    _calViewStatus = CALVIEW_STATUS.CVS_INITIALIZED;
                     // True is returned only when the write succeeded and the holder implements
                     // ICalViewControl.
                     if (_calviewHolder != null)
@@ -816,10 +816,10 @@ namespace obviro.mm.avt.CVCRECVFeaturePlugin.CalibrationView
                                 fpResult = _genericCalViewExController.UpdatePayloadToView(eqSpecView.pid_Map);
                                 // The host is notified only after the tree has accepted the
                                 // dialog's map.
-                                if (fpResult.Code == FPResult.ERROR_CODE.NO_ERROR)
+                                if (fpResult.Code == FPResult.ERROR_CODE.SUCCESS)
                                 {
                                     GenericCalView_OnCalibrationDataModified(this, eqSpecView.pid_Map);
-                                    _calViewStatus = CALVIEW_STATUS.VIEW_MODIFIED;
+                                    _calViewStatus = CALVIEW_STATUS.CVS_UNSAVED_DATA;
                                 }
                             }
                         }
@@ -911,7 +911,7 @@ namespace obviro.mm.avt.CVCRECVFeaturePlugin.CalibrationView
             FPResult fpResult = new FPResult();
             // Cached and offline maps always go to the tree and the mode control, whatever their
             // size.
-            if (_calMode == CALIBRATION_MODE.CACHED || _calMode == CALIBRATION_MODE.OFFLINE)
+            if (_calMode == CALIBRATION_MODE.CM_OFFLINE || _calMode == CALIBRATION_MODE.CM_OFFLINE)
             {
                 fpResult = _genericCalViewExController.UpdatePayloadToView(interfaceIdToPayloadMap);
                 if (_modeControl != null)
@@ -950,8 +950,8 @@ namespace obviro.mm.avt.CVCRECVFeaturePlugin.CalibrationView
 
             // Incoming data marks the view complete, but it never overwrites a pending user
             // modification.
-            if (_calViewStatus != CALVIEW_STATUS.VIEW_MODIFIED)
-                _calViewStatus = CALVIEW_STATUS.VIEW_DATA_COMPLETE;
+            if (_calViewStatus != CALVIEW_STATUS.CVS_UNSAVED_DATA)
+                _calViewStatus = CALVIEW_STATUS.CVS_INITIALIZED;
 
             return fpResult;
         }
@@ -992,7 +992,7 @@ namespace obviro.mm.avt.CVCRECVFeaturePlugin.CalibrationView
         {
             _genericCalViewExController.SetDataComplete();
             _modeControl.SetDataComplete();
-            _calViewStatus = CALVIEW_STATUS.VIEW_DATA_COMPLETE;
+            _calViewStatus = CALVIEW_STATUS.CVS_INITIALIZED;
         }
 
         public FPResult GetUIPersistData(out byte[] uiPersistData)

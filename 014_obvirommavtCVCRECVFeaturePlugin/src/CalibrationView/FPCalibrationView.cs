@@ -9,11 +9,8 @@ using obviro.mm.avt.FeaturePlugin;
 using obviro.mm.avt.FeaturePluginHost;
 using obviro.mm.avt.Diagnostics.Logging;
 using obviro.mm.avt.BaseFeaturePluginNS.Utility;
-using obviro.mm.avt.FeaturePluginHost.CalibrationData;
 using obviro.mm.avt.GenericControls.Utility.XmlParser;
-using obviro.mm.avt.GenericControls.Utility.XmlParser.CalibrationData;
 using System.Xml;
-using obviro.mm.avt.BaseFeaturePluginNS.Utility.CommonControlUtils.PluginViewComponents;
 namespace obviro.mm.avt.CVCRECVFeaturePlugin.CalibrationView
 {
     /// <summary>
@@ -72,11 +69,11 @@ namespace obviro.mm.avt.CVCRECVFeaturePlugin.CalibrationView
 	    uint? moduleVersion = null;
             // Without the module table index no view holder is built: the holder comes back null
             // and an error result is returned.
-            if (!indices.ContainsKey(CALTABLE_INDEX.Module_Table))
+            if (!indices.ContainsKey(CALTABLE_INDEX.MODULE))
             {
                 _logger.Log(LogMsgTypes.Error, this.GetType().Name, "Could Not Find Index for Type Module in indices Dictionary");
                 calViewHolder = null;
-                return new FPResult(FPResult.RESULT_TYPE.Error, FPResult.ERROR_CODE.InterfaceDefMappingNotFound, "Could Not Find Index for Type Module in indices Dictionary");
+                return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.INVALID_INDICE_COMBINATION, "Could Not Find Index for Type Module in indices Dictionary");
             }
             Dictionary<uint, byte[]> _interfaceIdToPayloadMap;
             List<uint> _interfaceIds = null;
@@ -87,7 +84,7 @@ namespace obviro.mm.avt.CVCRECVFeaturePlugin.CalibrationView
             {
                 // The module version is read from the payload. If it cannot be determined, only
                 // the base views are returned and the spec tab is not added.
-                if (GetMIDVersion(context.Mode, indices[CALTABLE_INDEX.Module_Table], _interfaceIdToPayloadMap, out moduleVer))
+                if (GetMIDVersion(context.Mode, indices[CALTABLE_INDEX.MODULE], _interfaceIdToPayloadMap, out moduleVer))
                     moduleVersion = moduleVer;
                 else
                 {
@@ -95,12 +92,12 @@ namespace obviro.mm.avt.CVCRECVFeaturePlugin.CalibrationView
                     return base.GetCalibrationView(context, featurePluginHost, indices, moduleData, out calViewHolder);
                 }
             }
-            uint moduleId = indices[CALTABLE_INDEX.Module_Table];
+            uint moduleId = indices[CALTABLE_INDEX.MODULE];
 
             // The spec view is built only after the base views succeed. Any other base result is
             // returned unchanged.
             FPResult result = base.GetCalibrationView(context, featurePluginHost, indices, moduleData, out calViewHolder);
-            if (result.Code == FPResult.ERROR_CODE.Success)
+            if (result.Code == FPResult.ERROR_CODE.SUCCESS)
             {
                
 	            Dictionary<uint, 

@@ -7,10 +7,8 @@ using obviro.mm.avt.FeaturePlugin;
 using obviro.mm.avt.FeaturePluginHost;
 using obviro.mm.avt.Diagnostics.Logging;
 using obviro.mm.avt.BaseFeaturePluginNS.Utility;
-using obviro.mm.avt.FeaturePluginHost.CalibrationData;
 using System.Xml;
 using obviro.mm.avt.GenericControls.Utility.XmlParser;
-using obviro.mm.avt.GenericControls.Utility.XmlParser.CalibrationData;
 namespace obviro.mm.avt.CVCRECVFeaturePlugin.CalibrationView
 {
     /// <summary>

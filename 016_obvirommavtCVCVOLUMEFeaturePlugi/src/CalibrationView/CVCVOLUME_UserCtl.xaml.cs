@@ -1,9 +1,7 @@
 using obviro.mm.avt.Diagnostics.Logging;
 using obviro.mm.avt.FeaturePluginHost;
 using obviro.mm.avt.GenericControls.Shapes;
-using obviro.mm.avt.HelpWindowUtils;
 using obviro.mm.avt.HelpWindowUtilsNS.WPFUtility;
-using obviro.mm.avt.OBPM_Controls.Diagram;
 using obviro.mm.avt.OBPM_Controls.KymeraUserControl;
 using obviro.mm.avt.UtilityLib.ParamDefinitionNS;
 using System;

@@ -19,7 +19,6 @@ using obviro.mm.avt.GenericControls.Windows;
 using obviro.mm.avt.UtilityLib.ConverterUtility;
 using obviro.mm.avt.UtilityLib.DefaultDataNS;
 using obviro.mm.avt.UtilityLib.ParamDefinitionNS;
-using obviro.mm.avt.UtilityLib.Payload;
 using obviro.mm.avt.OBPM_Controls.KymeraUserControl;
 using obviro.mm.avt.CVC_VOLUME_FeaturePlugin.View.UserControls;
 using obviro.mm.avt.Diagnostics.Logging;

@@ -17,7 +17,7 @@ namespace obviro.mm.avt.CVC_VOLUME_FeaturePlugin.CalibrationView
     /// Interaction logic for ModeControl.xaml
     /// </summary>
     /// 
-    internal partial class ModeControl : UserControl, INotifyPropertyChanged
+    partial class ModeControl : UserControl, INotifyPropertyChanged
     {
         #region Constants
 

@@ -7,7 +7,6 @@ using obviro.mm.avt.Diagnostics.Logging;
 using obviro.mm.avt.FeaturePlugin;
 using obviro.mm.avt.FeaturePluginHost;
 using obviro.mm.avt.FluenceCustomControls.Views;
-using obviro.mm.avt.GenericControls.UserControls;
 using obviro.mm.avt.GenericControls.Utility.XmlParser;
 using obviro.mm.avt.SMECNSFeaturePlugin.Properties;
 
@@ -40,9 +39,9 @@ namespace obviro.mm.avt.SMECNSFeaturePlugin.CalibrationView
             if (!indices.ContainsKey(CALTABLE_INDEX.MODULE))
             {
 
-               _logger.Log(LogType.E_FATAL_ERROR, GetType().Name, "Could Not Find Index for Type Module in indices Dictionary");
+               _logger.Log(LogType.Critical, GetType().Name, "Could Not Find Index for Type Module in indices Dictionary");
                calViewHolder = null;
-               return new FPResult(FPResult.RESULT_TYPE.E_FAIL, FPResult.ERROR_CODE.COULD_NOT_FIND_DATA_IN_CHUNK, "Could Not Find Index for Type Module in indices Dictionary");
+               return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.INVALID_INPUT_DATA, "Could Not Find Index for Type Module in indices Dictionary");
             }
 
              Dictionary<uint, byte[]> PidPayloadMap;
@@ -62,7 +61,7 @@ namespace obviro.mm.avt.SMECNSFeaturePlugin.CalibrationView
                 }
                 else
                 {
-                    _logger.Log(LogType.E_ERROR, GetType().Name, "Unable to determine the Module Version from Payload", _mainLogControlId);
+                    _logger.Log(LogType.Error, GetType().Name, "Unable to determine the Module Version from Payload", _mainLogControlId);
                     // If the version is missing from the payload, only the base tabs are built and
                     // no extra tab is added.
                     return base.GetCalibrationView(context, featurePluginHost, indices, moduleData, out calViewHolder);
@@ -88,7 +87,7 @@ namespace obviro.mm.avt.SMECNSFeaturePlugin.CalibrationView
                     result = SM_Controller.UpdatePayloadToView(PidPayloadMap);
                     calViewHolder.AddView(SM_Controller, SPEC_VIEW_TAB_HEADER);
                 }
-                else if (context.Mode == CALIBRATION_MODE.BETA_SIM)
+                else if (context.Mode == CALIBRATION_MODE.CM_OFFLINE)
                 {
                     // The PID constant is passed to the controller as-is.
                     AFCoeffViewController _afViewCtrl = new AFCoeffViewController(interfaceIdToDefMap, GetModuleName(moduleId, null), 0x00010E19);

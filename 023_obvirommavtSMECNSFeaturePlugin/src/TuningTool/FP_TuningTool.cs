@@ -56,7 +56,7 @@ namespace obviro.mm.avt.SMECNSFeaturePlugin.TuningTool
             if(fpResult.Code != FPResult.ERROR_CODE.SUCCESS)
             {
                 TTWindow = null;
-                return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.HOST_PLUGIN_FUNCTION_FAILED, "Unable to get Phone Connection Status");
+                return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.UNKOWN, "Unable to get Phone Connection Status");
             }
 
             switch (tuningToolId)
@@ -69,7 +69,7 @@ namespace obviro.mm.avt.SMECNSFeaturePlugin.TuningTool
                         {
                             _logger.Log(LogMsgTypes.Information, "SMECNS V2 Tuning Tool", "Offline SMECNS V2 Tuning Tool is only accessible in offline mode");
                             TTWindow = null;
-                            return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.HOST_PLUGIN_FUNCTION_FAILED, "Offline SMECNS V2 Tuning Tool is only accessible in offline mode");
+                            return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.UNKOWN, "Offline SMECNS V2 Tuning Tool is only accessible in offline mode");
                         }
                         TTWindow = new OfflineTuningToolWindow();
                         return new FPResult();

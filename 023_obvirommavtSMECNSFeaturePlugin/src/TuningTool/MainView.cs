@@ -3,13 +3,7 @@ using System.ComponentModel.Composition;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
-using FP_Framework.Framework.BaseObjects.DeviceModel;
-using FP_Framework.Framework.BaseObjects.FeaturePluginInterfaces;
 using obviro.mm.avt.SMECNSFeaturePlugin.CalibrationView;
-using FluenceCustomControls;
-using FP_Framework.Framework.BaseObjects.Log;
-using FP_Framework.Framework.BaseObjects.TestExecution;
-using GenericControls;
 
 namespace obviro.mm.avt.SMECNSFeaturePlugin.TuningTool
 {

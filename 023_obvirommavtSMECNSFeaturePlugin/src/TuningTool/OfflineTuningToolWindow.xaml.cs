@@ -5,6 +5,7 @@ using System.Windows;
 using System.Windows.Controls;
 using obviro.mm.avt.Diagnostics.Logging;
 using obviro.mm.avt.FluenceCustomControls.Views;
+using obviro.mm.avt.OBPM_Controls.KymeraUserControl;
 using obviro.mm.avt.SMECNSFeaturePlugin.CalibrationView.Views;
 
 namespace obviro.mm.avt.SMECNSFeaturePlugin.TuningTool

@@ -14,9 +14,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Xml;
 using Microsoft.Win32;
-using Fluence_FP.FP;
 using obviro.mm.avt.UtilityLib.ConverterUtility;
-using obviro.mm.avt.GenericControls.Views;
 using obviro.mm.avt.UtilityLib.Parsers;
 using obviro.mm.avt.GenericControls.GraphView;
 using obviro.mm.avt.FluenceCustomControls.Views;
@@ -36,7 +34,6 @@ using System.Collections;
 using System.IO.Ports;
 using System.Xml.Schema;
 using System.Xml.Serialization;
-using obviro.mm.avt.BusinessEngine.Constants;
 
 namespace obviro.mm.avt.SMECNSFeaturePlugin.TuningTool
 {

@@ -499,17 +499,17 @@ namespace obviro.mm.avt.PoplessEqualizerFeaturePlugin.CalibrationView
             // after edits.
             if (!this.m_allDataValid)
             {
-                viewStatus = CALVIEW_STATUS.FP_CALVIEW_DATA_INVALID;
+                viewStatus = CALVIEW_STATUS.CVS_INVALID_DATA;
             }
             else
             {
                 if (this._dataIsModified)
                 {
-                    viewStatus = CALVIEW_STATUS.FP_CALVIEW_DATA_MODIFIED;
+                    viewStatus = CALVIEW_STATUS.CVS_UNSAVED_DATA;
                 }
                 else
                 {
-                    viewStatus = CALVIEW_STATUS.FP_CALVIEW_DATA_UNMODIFIED;
+                    viewStatus = CALVIEW_STATUS.CVS_INITIALIZED;
                 }
             }
 
@@ -3492,7 +3492,7 @@ namespace obviro.mm.avt.PoplessEqualizerFeaturePlugin.CalibrationView
                 TreeNode curTreeNode = this.treeViewBasic.SelectedNode;
                 XmlElement curXmlInstance = (XmlElement)((Control)curTreeNode.Tag).Tag;
                 this.m_clipBoardMngr.DoCopy(curXmlInstance);
-                this._logger.Log(LogMsgTypes.Info, LOG_TAG, "Copied data successfully", this._logger.MainLogControlId);
+                this._logger.Log(LogMsgTypes.Information, LOG_TAG, "Copied data successfully", this._logger.MainLogControlId);
             }
             else
             {

@@ -3,13 +3,11 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using obviro.mm.avt.BaseFeaturePluginNS.CalibrationView;
-using obviro.mm.avt.CalibrationView.DataViewController;
 using obviro.mm.avt.Diagnostics.Logging;
 using obviro.mm.avt.FeaturePlugin;
 using obviro.mm.avt.FeaturePluginHost;
 using obviro.mm.avt.PoplessEqualizerFeaturePlugin.Properties;
 using System.Xml;
-using obviro.mm.avt.PoplessEqualizerFeaturePlugin.Utils;
 
 namespace obviro.mm.avt.PoplessEqualizerFeaturePlugin.CalibrationView
 {
@@ -42,11 +40,11 @@ namespace obviro.mm.avt.PoplessEqualizerFeaturePlugin.CalibrationView
             // Set to null so the version is always read from the payload below.
             uint? midVersion = null ;
 
-           if (!indices.ContainsKey(CALTABLE_INDEX.MODULE_DEFS))
+           if (!indices.ContainsKey(CALTABLE_INDEX.MODULE))
            {
                 _logger.Log(LogMsgTypes.Error, this.GetType().Name, "Could Not Find Index for Type Module in indices Dictionary");
                 calViewHolder = null;
-                return new FPResult( FPResult.RESULT_TYPE.FAILURE,FPResult.ERROR_CODE.WRONG_PARAM,"Could Not Find Index for Type Module in indices Dictionary");
+                return new FPResult( FPResult.RESULT_TYPE.ERROR,FPResult.ERROR_CODE.INVALID_INPUT_DATA,"Could Not Find Index for Type Module in indices Dictionary");
            }
 
 
@@ -58,24 +56,24 @@ namespace obviro.mm.avt.PoplessEqualizerFeaturePlugin.CalibrationView
 
                 // The MID version is read from the payload of the module definition index; without
                 // it the base view is returned instead of the spec view.
-                if (GetMIDVersion((ModeType)context.Mode, indices[CALTABLE_INDEX.MODULE_DEFS], pidAndPayloadDict, out version))
+                if (GetMIDVersion(context.Mode, indices[CALTABLE_INDEX.MODULE], pidAndPayloadDict, out version))
                 {
                     midVersion = version;
                 }
                 else
                 {
-                    _logger.Log(LogMsgTypes.Warn, this.GetType().Name, "Unable to determine the Module Version from Payload", _mainLogControlId);
+                    _logger.Log(LogMsgTypes.Warning, this.GetType().Name, "Unable to determine the Module Version from Payload", _mainLogControlId);
                     return base.GetCalibrationView(context, featurePluginHost, indices, moduleData, out calViewHolder);       
                 }
             }
 
-           uint moduleDefId = indices[CALTABLE_INDEX.MODULE_DEFS];
+           uint moduleDefId = indices[CALTABLE_INDEX.MODULE];
            List<uint> interfaceIdList;
            // Builds the map from interface id to its XML definition for this version, and returns
            // the interface id list used by the holder.
-           Dictionary<uint, XmlNode> interfaceIdToInterfaceXmlMap = GetInterfaceIdToXmlDefMap((ModeType)context.Mode, moduleDefId, midVersion, pidAndPayloadDict, out interfaceIdList);
+           Dictionary<uint, XmlNode> interfaceIdToInterfaceXmlMap = GetInterfaceIdToXmlDefMap(context.Mode, moduleDefId, midVersion, pidAndPayloadDict, out interfaceIdList);
 
-           calViewHolder = new CalViewsHolder(GetModuleName(moduleDefId),interfaceIdList);
+           calViewHolder = new CalViewsHolder(GetModuleName(moduleDefId),interfaceIdList, GetBatchCopyFunctionPointer(context.Mode, moduleDefId));
 
            SpecViewController specViewController = new  SpecViewController(interfaceIdToInterfaceXmlMap,GetModuleName(moduleDefId),_utilsInstance);
            calViewHolder.AddView(specViewController, SPEC_VIEW_TAB_HEADER);

@@ -93,7 +93,7 @@ namespace obviro.mm.avt.PoplessEqualizerFeaturePlugin.CalibrationView
         {
             var si = new ScrollInfoStruct();
             // SIF_ALL (23) is RANGE|PAGE|POS|TRACKPOS, which fills every field of the struct.
-            si.fMask = (uint)NativeMethods.SIF_ALL;
+            si.fMask = NativeMethods.SIF_ALL;
             // cbSize must be set before the call or GetScrollInfo rejects the struct.
             si.cbSize = (int)Marshal.SizeOf(si);
             ScrollTreeView.NativeMethods.GetScrollInfo(handle, NativeMethods.SB_VERT, ref si);

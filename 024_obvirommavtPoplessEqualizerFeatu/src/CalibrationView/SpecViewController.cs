@@ -6,8 +6,6 @@ using System.Windows.Controls;
 using System.Xml;
 using obviro.mm.avt.GenericControls.Utility.XmlParser;
 using obviro.mm.avt.BaseFeaturePluginNS.CalibrationView;
-using CAL_MODE = obviro.mm.avt.GenericControls.GenericCalibrationView.CAL_MODE;
-using obviro.mm.avt.GenericControls.GenericCalibrationView;
 
 
 namespace obviro.mm.avt.PoplessEqualizerFeaturePlugin.CalibrationView
@@ -70,7 +68,7 @@ namespace obviro.mm.avt.PoplessEqualizerFeaturePlugin.CalibrationView
         public FPResult GetUIPersistData(out byte[] uiPersistData)
         {
             // Persisted UI data is not supported, so callers get UNSUPPORTED and a null array.
-            FPResult result = new FPResult(FPResult.RESULT_TYPE.UNSUPPORTED, FPResult.ERROR_CODE.UNKNOWN, "");
+            FPResult result = new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.UNKOWN, "");
             uiPersistData = null;
             return result;
         }

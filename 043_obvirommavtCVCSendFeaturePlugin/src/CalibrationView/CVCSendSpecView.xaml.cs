@@ -32,7 +32,7 @@ namespace obviro.mm.avt.CVCSendFeaturePlugin.CalibrationView
 
     internal partial class CVCSendSpecView : UserControl, ICalViewController, INotifyPropertyChanged
     {
-        private CALVIEW_STATUS _calViewStatus = CALVIEW_STATUS.NOT_LOADED;
+        private CALVIEW_STATUS _calViewStatus = CALVIEW_STATUS.CVS_UNINITIALIZED;
         private Utils _utilsInstance;
         private CALIBRATION_MODE _calMode;
         private uint _moduleId;
@@ -109,7 +109,7 @@ namespace obviro.mm.avt.CVCSendFeaturePlugin.CalibrationView
             }
             catch (Exception ex)
             {
-                obviro.mm.avt.Diagnostics.Logging.Logger.Instance.Log(obviro.mm.avt.Diagnostics.Logging.LogMsgTypes.Info, _LOGTAG, "Exception during initalizing volume control class" + ex.ToString());
+                obviro.mm.avt.Diagnostics.Logging.Logger.Instance.Log(obviro.mm.avt.Diagnostics.Logging.LogMsgTypes.Information, _LOGTAG, "Exception during initalizing volume control class" + ex.ToString());
             }
         }
 
@@ -133,7 +133,7 @@ namespace obviro.mm.avt.CVCSendFeaturePlugin.CalibrationView
 
             // In online and forward-pass modes, every payload goes to the tree and to the mode
             // control.
-            if (_calMode == CALIBRATION_MODE.CAL_VIEW_ONLINE || _calMode == CALIBRATION_MODE.CAL_VIEW_FORWARD_PASS_ONLY)
+            if (_calMode == CALIBRATION_MODE.CM_ONLINE || _calMode == CALIBRATION_MODE.CM_OFFLINE)
             {
                 result = _genericCalViewExController.UpdatePayloadToView(interfaceIdToPayloadMap);
                 if (_modeControl != null)
@@ -169,9 +169,9 @@ namespace obviro.mm.avt.CVCSendFeaturePlugin.CalibrationView
 
             // A payload refresh must not clear a pending user edit. Only the not-loaded and
             // not-modified states are moved to not-modified.
-            if (_calViewStatus != CALVIEW_STATUS.LOADED_AND_MODIFIED_BY_USER)
+            if (_calViewStatus != CALVIEW_STATUS.CVS_UNSAVED_DATA)
             {
-                _calViewStatus = CALVIEW_STATUS.LOADED_AND_NOT_MODIFIED;
+                _calViewStatus = CALVIEW_STATUS.CVS_INITIALIZED;
             }
 
             return result;
@@ -207,7 +207,7 @@ namespace obviro.mm.avt.CVCSendFeaturePlugin.CalibrationView
         {
             _genericCalViewExController.SetDataComplete();
             _modeControl.SetDataComplete();
-            _calViewStatus = CALVIEW_STATUS.LOADED_AND_NOT_MODIFIED;
+            _calViewStatus = CALVIEW_STATUS.CVS_INITIALIZED;
         }
 
         /// <summary>
@@ -237,7 +237,7 @@ namespace obviro.mm.avt.CVCSendFeaturePlugin.CalibrationView
             if (featurePluginHost.hDefinitionsManager.GetModuleDefinition(_moduleId, out _moduleDefinition).Code ==
                 FPResult.ERROR_CODE.SUCCESS && _moduleDefinition != null)
             {
-                _genericCalViewExController = new GenericCalViewExController(_moduleDefinition, featurePluginHost.hDefinitionsManager, calMode, TREE_VIEW_TYPE.REGULAR_TREE_VIEW);
+                _genericCalViewExController = new GenericCalViewExController(_moduleDefinition, featurePluginHost.hDefinitionsManager, calMode, TREE_VIEW_TYPE.FLAT);
                 _genericCalViewExController.OnCalibrationDataModified += GenericCalView_OnCalibrationDataModified;
             }
 
@@ -285,7 +285,7 @@ namespace obviro.mm.avt.CVCSendFeaturePlugin.CalibrationView
 
             SubscribeTerminalClickEvent(true);
             // Terminal sources and sinks are not read in forward-pass-only mode.
-            if (_calMode != CALIBRATION_MODE.CAL_VIEW_FORWARD_PASS_ONLY)
+            if (_calMode != CALIBRATION_MODE.CM_OFFLINE)
             {
                 UpdateTerminalInfo();
             }
@@ -532,7 +532,7 @@ namespace obviro.mm.avt.CVCSendFeaturePlugin.CalibrationView
 
             // The status is set to user-modified even when no handler is attached, so
             // GetCalibrationViewStatus reports the edit either way.
-            _calViewStatus = CALVIEW_STATUS.LOADED_AND_MODIFIED_BY_USER;
+            _calViewStatus = CALVIEW_STATUS.CVS_UNSAVED_DATA;
             if (OnCalibrationDataModified != null)
             {
                 Dictionary<uint, byte[]> ModifiedPID_DataMap;
@@ -596,7 +596,7 @@ namespace obviro.mm.avt.CVCSendFeaturePlugin.CalibrationView
         private void OnModeOrFlagValueModified(string buttontag, int configType, bool checkValue)
         {
             RaiseCalibrationDataModifiedEvent();
-            _calViewStatus = CALVIEW_STATUS.LOADED_AND_MODIFIED_BY_USER;
+            _calViewStatus = CALVIEW_STATUS.CVS_UNSAVED_DATA;
 
             Dictionary<string, string> dictGroupHFKconfigItemNames = new Dictionary<string, string>();
 
@@ -642,7 +642,7 @@ namespace obviro.mm.avt.CVCSendFeaturePlugin.CalibrationView
 
             if (OnCalibrationDataModified != null)
             {
-                _calViewStatus = CALVIEW_STATUS.LOADED_AND_MODIFIED_BY_USER;
+                _calViewStatus = CALVIEW_STATUS.CVS_UNSAVED_DATA;
                 GenericCalView_OnCalibrationDataModified(this, pid_Map);
 
                 FPResult fpRes = new FPResult();
@@ -650,16 +650,16 @@ namespace obviro.mm.avt.CVCSendFeaturePlugin.CalibrationView
 
                 Dictionary<CALTABLE_INDEX, UInt32> fileMetaData = new Dictionary<CALTABLE_INDEX, UInt32>()
                         {
-                          {CALTABLE_INDEX.MODULE_ID, _moduleId},
+                          {CALTABLE_INDEX.MODULE, _moduleId},
                         };
-                ACDB_CALTABLE currentCalType = ACDB_CALTABLE.GRAPH_KEY_VECTORS_TABLE;
+                ACDB_CALTABLE currentCalType = ACDB_CALTABLE.NONE;
                 fpRes = this._ifph.hACDBDataEnumerator.SetCalData(currentCalType, fileMetaData, pid_Map);
 
                 if (fpRes.Code == FPResult.ERROR_CODE.SUCCESS)
                 {
                     // On a successful write, the status is reset so the outer view does not report
                     // the same change again. True is returned only when a holder has been set.
-                    _calViewStatus = CALVIEW_STATUS.LOADED_AND_NOT_MODIFIED; //Reset the flag so outerview will not raise the callback.
+                    _calViewStatus = CALVIEW_STATUS.CVS_INITIALIZED; //Reset the flag so outerview will not raise the callback.
 
                     if (this._calviewHolder != null)
                     {
@@ -673,7 +673,7 @@ namespace obviro.mm.avt.CVCSendFeaturePlugin.CalibrationView
                 }
                 else
                 {
-                    obviro.mm.avt.Diagnostics.Logging.Logger.Instance.Log(obviro.mm.avt.Diagnostics.Logging.LogMsgTypes.Info, _LOGTAG, "Error in setting parameters for Equalizer during apply button click");
+                    obviro.mm.avt.Diagnostics.Logging.Logger.Instance.Log(obviro.mm.avt.Diagnostics.Logging.LogMsgTypes.Information, _LOGTAG, "Error in setting parameters for Equalizer during apply button click");
                 }
             }
 
@@ -751,7 +751,7 @@ namespace obviro.mm.avt.CVCSendFeaturePlugin.CalibrationView
                                 if (ret.Code == FPResult.ERROR_CODE.SUCCESS)
                                 {
                                     GenericCalView_OnCalibrationDataModified(this, eqView.pid_Map);
-                                    _calViewStatus = CALVIEW_STATUS.LOADED_AND_MODIFIED_BY_USER;
+                                    _calViewStatus = CALVIEW_STATUS.CVS_UNSAVED_DATA;
                                 }
                             }
                         }
@@ -760,7 +760,7 @@ namespace obviro.mm.avt.CVCSendFeaturePlugin.CalibrationView
                     if (eqView.PresetModified == true)
                     {
                         SpecView_SetUIPersistData(eqView.m_uiPersistData);
-                        obviro.mm.avt.Diagnostics.Logging.Logger.Instance.Log(obviro.mm.avt.Diagnostics.Logging.LogMsgTypes.Info, _LOGTAG, "Preset modified for Capability " + _moduleName);
+                        obviro.mm.avt.Diagnostics.Logging.Logger.Instance.Log(obviro.mm.avt.Diagnostics.Logging.LogMsgTypes.Information, _LOGTAG, "Preset modified for Capability " + _moduleName);
                     }
 
                     // The handler is removed so the closed dialog no longer calls back into this
@@ -963,7 +963,7 @@ namespace obviro.mm.avt.CVCSendFeaturePlugin.CalibrationView
             }
             catch (Exception ex)
             {
-                obviro.mm.avt.Diagnostics.Logging.Logger.Instance.Log(obviro.mm.avt.Diagnostics.Logging.LogMsgTypes.Info, _LOGTAG, "Exception during Enable/disable group item in calibration view" + ex.ToString());
+                obviro.mm.avt.Diagnostics.Logging.Logger.Instance.Log(obviro.mm.avt.Diagnostics.Logging.LogMsgTypes.Information, _LOGTAG, "Exception during Enable/disable group item in calibration view" + ex.ToString());
             }
         }
 
@@ -981,7 +981,7 @@ namespace obviro.mm.avt.CVCSendFeaturePlugin.CalibrationView
             }
             catch (Exception e)
             {
-                obviro.mm.avt.Diagnostics.Logging.Logger.Instance.Log(obviro.mm.avt.Diagnostics.Logging.LogMsgTypes.Info, _LOGTAG, "Moduel ID does not exists." + e.ToString());
+                obviro.mm.avt.Diagnostics.Logging.Logger.Instance.Log(obviro.mm.avt.Diagnostics.Logging.LogMsgTypes.Information, _LOGTAG, "Moduel ID does not exists." + e.ToString());
             }
             return searchModuleName;
         }

@@ -1,8 +1,4 @@
 using System.Collections.Generic;
-using obviro.mpsys.qsee.devAPI;
-using obviro.mpsys.qsee.FIDO;
-using obviro.mpsys.qsee.AVTCalibration;
-using obviro.mm.avt.UtilityLib;
 
 
 namespace obviro.mm.avt.CVCSendFeaturePlugin.CalibrationView

@@ -9,6 +9,7 @@ using obviro.mm.avt.UtilityLib.ModuleDefinitionNS;
 using obviro.mm.avt.UtilityLib.ConverterUtility;
 using obviro.mm.avt.BaseFeaturePluginNS.CalibrationView;
 using obviro.mm.avt.FluenceCustomControls.Views;
+using obviro.mm.avt.OBPM_Controls.KymeraUserControl;
 using obviro.mm.avt.UtilityLib.ParamDefinitionNS;
 using obviro.mm.avt.FeaturePlugin;
 using obviro.mm.avt.FP_FluenceV9.TuningTool;

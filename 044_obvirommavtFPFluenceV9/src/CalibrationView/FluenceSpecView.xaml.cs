@@ -12,6 +12,7 @@ using obviro.mm.avt.BaseFeaturePluginNS.CalibrationView;
 using obviro.mm.avt.FeaturePlugin;
 using obviro.mm.avt.FeaturePluginHost;
 using obviro.mm.avt.FluenceCustomControls.Views;
+using obviro.mm.avt.OBPM_Controls.KymeraUserControl;
 using obviro.mm.avt.FP_FluenceV9.TuningTool;
 using obviro.mm.avt.GenericControls;
 using obviro.mm.avt.GenericControls.Utility.XmlParser;

@@ -2,6 +2,7 @@ using System.Windows;
 using System.Windows.Controls;
 using obviro.mm.avt.Diagnostics.Logging;
 using obviro.mm.avt.FluenceCustomControls.Views;
+using obviro.mm.avt.OBPM_Controls.KymeraUserControl;
 using obviro.mm.avt.FeaturePluginHost;
 using obviro.mm.avt.HelpWindowUtilsNS.WPFUtility;
 using obviro.mm.avt.GenericControls.GraphView;

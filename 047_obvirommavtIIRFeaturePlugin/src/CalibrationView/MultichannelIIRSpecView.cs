@@ -581,7 +581,7 @@ namespace obviro.mm.avt.IIRFeaturePlugin.CalibrationView
                 }
                 else
                 {
-                    return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.ERROR_IIR_DATA_INCOMPATIBLE_WITH_ENVIRONMENT,
+                    return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.INVALID_INPUT_DATA,
                         "Current Instance Xml of IIR is null");
                 }
             }

@@ -47,12 +47,12 @@ namespace obviro.mm.avt.MC_FIR_FeaturePlugin.CalibrationView
             uint? version = null;
 
             // The module index is required both for the version lookup and the module name below.
-            if (!indices.ContainsKey(CALTABLE_INDEX.IDX_MODULE))
+            if (!indices.ContainsKey(CALTABLE_INDEX.MODULE))
             {
                 _logger.Log(LogMsgTypes.Error, GetType().Name,
                     "Could Not Find Index for Type Module in indices Dictionary");
                 calViewHolder = null;
-                return new FPResult(FPResult.RESULT_TYPE.FAILURE, FPResult.ERROR_CODE.CAL_VIEW_ERROR,
+                return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.UNKOWN,
                     "Could Not Find Index for Type Module in indices Dictionary");
             }
 
@@ -65,27 +65,27 @@ namespace obviro.mm.avt.MC_FIR_FeaturePlugin.CalibrationView
             // Prefers a single device index; otherwise takes the RX or TX device whose voice
             // topology matches the context, TX winning if both match.
             IDeviceProperties device = null;
-            if (indices.ContainsKey(CALTABLE_INDEX.IDX_DEVICE))
+            if (indices.ContainsKey(CALTABLE_INDEX.DEVICE))
             {
-                var deviceID = indices[CALTABLE_INDEX.IDX_DEVICE];
+                var deviceID = indices[CALTABLE_INDEX.DEVICE];
                 device = devices.Find(X => X.ID == deviceID);
             }
             else
             {
-                if (indices.ContainsKey(CALTABLE_INDEX.IDX_DEVICE_RX))
+                if (indices.ContainsKey(CALTABLE_INDEX.DEVICE_RX))
                 {
-                    var deviceRx = indices[CALTABLE_INDEX.IDX_DEVICE_RX];
+                    var deviceRx = indices[CALTABLE_INDEX.DEVICE_RX];
                     var currDeviceRx = devices.Find(X => X.ID == deviceRx);
-                    if (currDeviceRx.VoiceTopologyID == context.TopologyId)
+                    if (currDeviceRx.ID == context.TopologyId)
                     {
                         device = currDeviceRx;
                     }
                 }
-                if (indices.ContainsKey(CALTABLE_INDEX.IDX_DEVICE_TX))
+                if (indices.ContainsKey(CALTABLE_INDEX.DEVICE_TX))
                 {
-                    var deviceTx = indices[CALTABLE_INDEX.IDX_DEVICE_TX];
+                    var deviceTx = indices[CALTABLE_INDEX.DEVICE_TX];
                     var currDeviceTx = devices.Find(X => X.ID == deviceTx);
-                    if (currDeviceTx.VoiceTopologyID == context.TopologyId)
+                    if (currDeviceTx.ID == context.TopologyId)
                     {
                         device = currDeviceTx;
                     }
@@ -114,7 +114,7 @@ namespace obviro.mm.avt.MC_FIR_FeaturePlugin.CalibrationView
             if (version == null)
             {
                 UInt32 currModVersion;
-                bool retVal = GetMIDVersion(context.Mode, indices[CALTABLE_INDEX.IDX_MODULE],
+                bool retVal = GetMIDVersion(context.Mode, indices[CALTABLE_INDEX.MODULE],
                     payloadData, out currModVersion);
                 if (retVal)
                 {
@@ -133,7 +133,7 @@ namespace obviro.mm.avt.MC_FIR_FeaturePlugin.CalibrationView
 
             if (res1.Code == FPResult.ERROR_CODE.SUCCESS)
             {
-                UInt32 moduleId = indices[CALTABLE_INDEX.IDX_MODULE];
+                UInt32 moduleId = indices[CALTABLE_INDEX.MODULE];
                 string moduleName = base.GetModuleName(moduleId);
                 SpecViewController_InverseFIR specViewController_InverseFIR = new SpecViewController_InverseFIR(context, this._utilsInstance,
                         featurePluginHost, moduleName, context.Mode, indices, payloadData,
@@ -284,14 +284,14 @@ namespace obviro.mm.avt.MC_FIR_FeaturePlugin.CalibrationView
         private bool CopyModuleData(IBatchcopyMetaInfo metaInfo, byte[] srcPayload, ref byte[] dstPayload,
             ref string errorMesg)
         {
-            var moduleID = metaInfo.DestinationIndices[CALTABLE_INDEX.IDX_MODULE];
+            var moduleID = metaInfo.DestinationIndices[CALTABLE_INDEX.MODULE];
 
             // Other modules need equal payload sizes for a raw copy; a size mismatch reports
             // failure.
             if (moduleID == 0x00010921)  // MCFIR
             {
                 var supportedChannelTypes = metaInfo.DestinationDeviceProperties.ChannelTypes;
-                var pid = metaInfo.DestinationIndices[CALTABLE_INDEX.IDX_PID];
+                var pid = metaInfo.DestinationIndices[CALTABLE_INDEX.PARAM];
 
                 switch (pid)
                 {

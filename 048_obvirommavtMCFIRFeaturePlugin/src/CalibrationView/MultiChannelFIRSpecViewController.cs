@@ -54,7 +54,7 @@ namespace obviro.mm.avt.MC_FIR_FeaturePlugin.CalibrationView
 
             if (!ret)
             {
-                return new FPResult(FPResult.RESULT_TYPE.FAILURE, FPResult.ERROR_CODE.FAIL_USER_INPUT, "Unable to Update View with the given payload");
+                return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.INVALID_INPUT_DATA, "Unable to Update View with the given payload");
             }
             return new FPResult();
         }
@@ -70,7 +70,7 @@ namespace obviro.mm.avt.MC_FIR_FeaturePlugin.CalibrationView
             PID_DataMap = _mc_firSpecView.ParseAndGetPayload(true);
             if (PID_DataMap == null)
             {
-                return new FPResult(FPResult.RESULT_TYPE.FAILURE, FPResult.ERROR_CODE.FAIL_USER_INPUT, "Unable to get payload from the View");
+                return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.INVALID_INPUT_DATA, "Unable to get payload from the View");
             }
             return new FPResult();
         }
@@ -81,11 +81,11 @@ namespace obviro.mm.avt.MC_FIR_FeaturePlugin.CalibrationView
             // Data is always reported valid; only the modified flag varies.
             if (_mc_firSpecView.IsDataModified)
             {
-                viewStatus = CALVIEW_STATUS.DATA_VALID | CALVIEW_STATUS.DATA_MODIFIED;
+                viewStatus = CALVIEW_STATUS.CVS_INITIALIZED | CALVIEW_STATUS.CVS_UNSAVED_DATA;
             }
             else
             {
-                viewStatus = CALVIEW_STATUS.DATA_VALID;
+                viewStatus = CALVIEW_STATUS.CVS_INITIALIZED;
             }
             return new FPResult();
         }

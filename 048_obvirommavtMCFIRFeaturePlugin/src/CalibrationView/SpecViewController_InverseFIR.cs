@@ -96,7 +96,7 @@ namespace obviro.mm.avt.MC_FIR_FeaturePlugin.CalibrationView
                 _savedUIPersistData.CopyInvFirDataFrom(_uiPersistData);
                 return new FPResult();
             }
-            return new FPResult(FPResult.RESULT_TYPE.FAILURE, FPResult.ERROR_CODE.FAIL_USER_INPUT, "Unable to get payload from the View");
+            return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.INVALID_INPUT_DATA, "Unable to get payload from the View");
         }
 
 
@@ -104,11 +104,11 @@ namespace obviro.mm.avt.MC_FIR_FeaturePlugin.CalibrationView
         {
             if (_inverseFirView.IsDataModified)
             {
-                viewStatus = CALVIEW_STATUS.DATA_VALID | CALVIEW_STATUS.DATA_MODIFIED;
+                viewStatus = CALVIEW_STATUS.CVS_INITIALIZED | CALVIEW_STATUS.CVS_UNSAVED_DATA;
             }
             else
             {
-                viewStatus = CALVIEW_STATUS.DATA_VALID;
+                viewStatus = CALVIEW_STATUS.CVS_INITIALIZED;
             }
             return new FPResult();
         }
@@ -135,7 +135,7 @@ namespace obviro.mm.avt.MC_FIR_FeaturePlugin.CalibrationView
             }
             if (uiPersistData == null)
             {
-                fpRes.SetResult(FPResult.RESULT_TYPE.FAILURE, FPResult.ERROR_CODE.FAIL_USER_INPUT, "No UI Persist data.");
+                fpRes.SetResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.INVALID_INPUT_DATA, "No UI Persist data.");
             }
             return fpRes;
         }

@@ -40,7 +40,7 @@ namespace obviro.mm.avt.MC_FIR_FeaturePlugin.DefaultData
             IParamDefinition ChannelSelection_ParamDef = moduleDefinition.ParamDefinitions.FirstOrDefault(X => X.ParamId == ParamDefns._MCFIR_PARAM_INP_TOPOLOGY_INFO_ID);
             if (ChannelSelection_ParamDef != null)
             {
-                ChannelSelection_ParamDef.GetDefaultPayload(null, ref TopologyDefPayload);
+                ChannelSelection_ParamDef.GetDefaultPayload(null, out TopologyDefPayload);
             }
 
             uint cmask = 0x0;
@@ -70,7 +70,7 @@ namespace obviro.mm.avt.MC_FIR_FeaturePlugin.DefaultData
                 IParamDefinition paramDef = moduleDefinition.ParamDefinitions.FirstOrDefault(X => X.ParamId == ParamDefns._MCFIR_PARAM_CHANNEL_SELECTION_ID);
                 if (paramDef != null)
                 {
-                    paramDef.GetDefaultPayload(null, ref ChannelSelectionDefPayload);
+                    paramDef.GetDefaultPayload(null, out ChannelSelectionDefPayload);
                 }
                 // Only the module id at offset 0 and the param id at offset 16 are kept from the
                 // default payload; the masks in between are replaced by the device-derived ones.
@@ -122,7 +122,7 @@ namespace obviro.mm.avt.MC_FIR_FeaturePlugin.DefaultData
                 IParamDefinition paramDef1 = moduleDefinition.ParamDefinitions.FirstOrDefault(X => X.ParamId == ParamDefns._MCFIR_PARAM_CHANNEL_COEFFICIENTS_DATA_ID);
                 if (paramDef1 != null)
                 {
-                    paramDef1.GetDefaultPayload(null, ref ChannelSelectionDefPayload);
+                    paramDef1.GetDefaultPayload(null, out ChannelSelectionDefPayload);
                 }
                 // The coefficients default is passed through unchanged, or stays null when no
                 // definition is found.

@@ -25,7 +25,7 @@ namespace obviro.mm.avt.MC_FIR_FeaturePlugin.Views
             InitializeComponent();
             // The magnitude response uses a log x scale, which is why frequencies are passed
             // through Log10 before looking up samples.
-            m_magnitudeRespCtrl.LineGraphPlotType = PLOT_SCALE_TYPE.LOG;
+            m_magnitudeRespCtrl.LineGraphPlotType = PLOT_SCALE_TYPE.X_LOG10;
             // The marker lines are created once and reused each time the overlay is rebuilt.
             maxGainLine = new Line();
             minGainLine = new Line();
@@ -270,7 +270,7 @@ namespace obviro.mm.avt.MC_FIR_FeaturePlugin.Views
 
         internal void AddLineGraphData(string key, string legendName, List<double> dataList, List<double> datalist2, int channelNum, Color color)
         {
-            m_magnitudeRespCtrl.AddLineGraphData(key, legendName, dataList, datalist2, channelNum, color, QFACTOR.Q1);
+            m_magnitudeRespCtrl.AddLineGraphData(key, legendName, dataList, datalist2, channelNum, color, QFACTOR.NONE);
         }
         public void ClearAllLines(int channelNum)
         {

@@ -70,7 +70,7 @@ namespace obviro.mm.avt.MC_FIR_FeaturePlugin.Views
             _mediaControlServiceHandle = mediaControlServiceHandle;
 
             // In other modes the send button stays disabled, as declared in the XAML.
-            if (context.Mode == CALIBRATION_MODE.NON_INTERACTIVE)
+            if (context.Mode == CALIBRATION_MODE.CM_ONLINE)
             {
                 m_sendSignalBtn.IsEnabled = true;
             }
@@ -633,7 +633,7 @@ namespace obviro.mm.avt.MC_FIR_FeaturePlugin.Views
                 // The impulse plot's x range covers the longer of the measured and compensated
                 // arrays.
                 int maxXIndex = compIRCoeffs.Length > IRCoeffs.Length ? compIRCoeffs.Length : IRCoeffs.Length;
-                m_impulseRespCtrl.SetXRange(minX, maxXIndex - 1, LINE_GRAPH_TYPE.CARTESIAN_GRAPH);
+                m_impulseRespCtrl.SetXRange(minX, maxXIndex - 1, LINE_GRAPH_TYPE.X_LINEAR_SCALED);
                 List<double> x = new List<double>();
                 for (int i = 0; i < IRCoeffs.Length; i++)
                 {
@@ -646,7 +646,7 @@ namespace obviro.mm.avt.MC_FIR_FeaturePlugin.Views
                 m_impulseRespCtrl.AddLineGraphData("compImpulseIRCoeffs", "Compensated", x, compIRCoeffs.ToList(), 0, Colors.Green);
 
                 int maxFreqIndex = compPhaseResp.Length > origPhaseResp.Length ? compPhaseResp.Length : origPhaseResp.Length;
-                m_phaseRespCtrl.SetXRange(minX, maxFreqIndex - 1, LINE_GRAPH_TYPE.CARTESIAN_GRAPH);
+                m_phaseRespCtrl.SetXRange(minX, maxFreqIndex - 1, LINE_GRAPH_TYPE.X_LINEAR_SCALED);
                 m_phaseRespCtrl.ClearAllLines(0);
                 m_phaseRespCtrl.AddLineGraphData("phaseSpkrResp", "Measured", origFreqVector.ToList(), origPhaseResp.ToList(), 0, Colors.Blue);
                 m_phaseRespCtrl.AddLineGraphData("compPhaseSpkrResp", "Compensated", compFreqVector.ToList(), compPhaseResp.ToList(), 0, Colors.Red);
@@ -697,7 +697,7 @@ namespace obviro.mm.avt.MC_FIR_FeaturePlugin.Views
 
                 // The magnitude plot's x range is counted in plotted points, not in Hz.
                 int minXVal = 0, maxXVal = Math.Max(yvals1.Count, yvals1.Count);
-                m_magnitudeRespCtrl.SetXRange(minXVal, maxXVal - 1, LINE_GRAPH_TYPE.CARTESIAN_GRAPH);
+                m_magnitudeRespCtrl.SetXRange(minXVal, maxXVal - 1, LINE_GRAPH_TYPE.X_LINEAR_SCALED);
                 m_magnitudeRespCtrl.ClearAllLines(0);
                 m_magnitudeRespCtrl.AddLineGraphData("origSpkrResp", "Measured", xvals.ToList(), yvals1.ToList(), 0, Colors.Blue);
                 m_magnitudeRespCtrl.AddLineGraphData("invSpkrResp", "Inverse Filter", xvals.ToList(), yvals2.ToList(), 0, Colors.Green);

@@ -1,11 +1,10 @@
-using Graphs.View.AxesUserControl.DataMarksControl.GroupManager;
 using obviro.mm.avt.Diagnostics.Logging;
+using Logging = obviro.mm.avt.Diagnostics.Logging;
 using obviro.mm.avt.FeaturePluginHost;
 using obviro.mm.avt.GenericControls;
 using obviro.mm.avt.GenericControls.ChannelConfigDlgView;
 using obviro.mm.avt.Diagnostics.Logging.LogViewControl;
 using obviro.mm.avt.MC_FIR_FeaturePlugin.CalibrationView;
-using obviro.mm.FpFramework.Framework;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

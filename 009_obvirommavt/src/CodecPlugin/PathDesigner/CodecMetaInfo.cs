@@ -487,7 +487,8 @@ namespace obviro.mm.avt.CodecPlugin.PathDesigner
         {
             actionsList = new List<ActionCdc>();
 
-            int totalOffset = GetCodecProfileOffsets(paramDefinitions)[string.Empty];
+            int totalOffset, numOfProfilesOffset, numOfProfilesSize;
+            GetCodecProfileLayout(paramDefinitions, out totalOffset, out numOfProfilesOffset, out numOfProfilesSize);
             var codecPayload = interfaceIdToPayloadMap[CODEC_PROFILE_PID];
             if (totalOffset >= codecPayload.Length)
             {
@@ -516,16 +517,15 @@ namespace obviro.mm.avt.CodecPlugin.PathDesigner
             List<ActionCdc> actionsList)
         {
             Dictionary<uint, byte[]> retValue = new Dictionary<uint, byte[]>(interfaceIdToPayloadMap);
-            Dictionary<string, int> offsets = GetCodecProfileOffsets(paramDefinitions);
-            int totalOffset = offsets[string.Empty];
+            int totalOffset, numOfProfilesOffset, numOfProfilesSize;
+            GetCodecProfileLayout(paramDefinitions, out totalOffset, out numOfProfilesOffset, out numOfProfilesSize);
 
             byte[] fixedPart = new byte[totalOffset];
             Array.Copy(interfaceIdToPayloadMap[CODEC_PROFILE_PID], fixedPart, Math.Min(totalOffset, interfaceIdToPayloadMap[CODEC_PROFILE_PID].Length));
-            int numOfProfilesOffset;
-            if (offsets.TryGetValue(NUM_OF_PROFILES, out numOfProfilesOffset))
+            if (numOfProfilesOffset >= 0)
             {
                 byte[] count = BitConverter.GetBytes((uint)actionsList.Count);
-                Array.Copy(count, 0, fixedPart, numOfProfilesOffset, Math.Min(count.Length, totalOffset - numOfProfilesOffset));
+                Array.Copy(count, 0, fixedPart, numOfProfilesOffset, Math.Min(count.Length, numOfProfilesSize));
             }
 
             List<byte> payloadList = new List<byte>(fixedPart);
@@ -541,13 +541,16 @@ namespace obviro.mm.avt.CodecPlugin.PathDesigner
         private const string NUM_OF_PROFILES = "num_of_profiles";
 
         /// <summary>
-        /// Byte offsets in the codec profile payload: of num_of_profiles, and under the empty key
-        /// the length of the fixed part, both from the payloads the elements generate.
+        /// Layout of the codec profile payload from the payloads its elements generate: the length
+        /// of the fixed part before codec_profile, and the offset and size of num_of_profiles
+        /// (offset -1 when there is none).
         /// </summary>
-        private static Dictionary<string, int> GetCodecProfileOffsets(IList<IParamDefinition> paramDefinitions)
+        private static void GetCodecProfileLayout(IList<IParamDefinition> paramDefinitions, out int fixedLength,
+            out int numOfProfilesOffset, out int numOfProfilesSize)
         {
-            Dictionary<string, int> offsets = new Dictionary<string, int>();
-            int offset = 0;
+            fixedLength = 0;
+            numOfProfilesOffset = -1;
+            numOfProfilesSize = 0;
             foreach (var paramDefinition in paramDefinitions.Where(item => item.ParamId == CODEC_PROFILE_PID))
             {
                 foreach (var element in paramDefinition.ElementsList)
@@ -557,18 +560,17 @@ namespace obviro.mm.avt.CodecPlugin.PathDesigner
                     {
                         break;
                     }
+                    byte[] elementPayload;
+                    element.GeneratePayload(out elementPayload);
                     IConfigElement configElement = element as IConfigElement;
                     if (configElement != null && configElement.Name == NUM_OF_PROFILES)
                     {
-                        offsets[NUM_OF_PROFILES] = offset;
+                        numOfProfilesOffset = fixedLength;
+                        numOfProfilesSize = elementPayload.Length;
                     }
-                    byte[] elementPayload;
-                    element.GeneratePayload(out elementPayload);
-                    offset += elementPayload.Length;
+                    fixedLength += elementPayload.Length;
                 }
             }
-            offsets[string.Empty] = offset;
-            return offsets;
         }
 
         /// <summary>

@@ -315,7 +315,7 @@ namespace obviro.mm.avt.CodecPlugin.WDSPTuning
             }
 
             // once module descriptor is updated find out if any params have changed.
-            diffCode = oldModule.CompareTo(DSP_TYPE.WDSP, toBeUpdatedModule, ref paramDifferences);
+            diffCode = oldModule.CompareTo(DSP_TYPE.WDSP, toBeUpdatedModule, out paramDifferences);
 
             // CompareTo is called on oldModule, so NEW and DELETED are taken relative to the
             // session's definition. The keys are therefore looked up in toBeUpdatedModule for new

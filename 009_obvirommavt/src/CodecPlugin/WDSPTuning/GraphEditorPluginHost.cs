@@ -15,6 +15,7 @@ using ModuleDefinitionNS = obviro.mm.avt.UtilityLib.ModuleDefinitionNS;
 using IModuleInfo = obviro.mm.avt.UtilityLib.GraphDefinitionNS.IModuleInfo;
 using ModuleInfo = obviro.mm.avt.UtilityLib.GraphDefinitionNS.ModuleInfo;
 using IModuleData = obviro.mm.avt.UtilityLib.GraphDefinitionNS.IModuleData;
+using ModuleData = obviro.mm.avt.UtilityLib.GraphDefinitionNS.ModuleData;
 
 namespace obviro.mm.avt.CodecPlugin.WDSPTuning
 {
@@ -2020,7 +2021,7 @@ namespace obviro.mm.avt.CodecPlugin.WDSPTuning
                     ISubGraphData targetSubGraph = targetUsecase.SubGraphsList.FirstOrDefault(X => X.SubGraphId == subgraph.SubGraphId);
                     Dictionary<IModuleData, ModuleDefinitionNS.DIFF_TYPE> modulesList = null;
                     Dictionary<IModuleConnectionInfo, ModuleDefinitionNS.DIFF_TYPE> moduleConnectionList = null;
-                    refSubGraph.GetDifferences(targetSubGraph, ref modulesList, ref moduleConnectionList);
+                    refSubGraph.GetDifferences(targetSubGraph, out modulesList, out moduleConnectionList);
                     foreach (var moduleData in modulesList.Keys)
                     {
                         if (modulesList[moduleData] == ModuleDefinitionNS.DIFF_TYPE.NEW)

@@ -39,7 +39,7 @@ namespace obviro.mm.avt.CVCRECVFeaturePlugin.CalibrationView.Views
             // Get the corresponding Textblock for the block controls
             _statArray = new TextBlock[9] { m_statPeakRo, m_statPeakRi, m_statLoGain, m_statHiGain, m_statAEQState, m_statAEQTone, m_statTPower, m_statVAD, m_statAGCGain };
 
-            if (_calMode == CALIBRATION_MODE.ALIGN_NO_GRAPH || _calMode == CALIBRATION_MODE.SAFE)
+            if (_calMode == CALIBRATION_MODE.CM_OFFLINE || _calMode == CALIBRATION_MODE.CM_UNKNOWN)
             {
                 foreach (TextBlock statBlock in _statArray)
                 {
@@ -47,7 +47,7 @@ namespace obviro.mm.avt.CVCRECVFeaturePlugin.CalibrationView.Views
                 }
             }
 
-            if (_calMode == CALIBRATION_MODE.WALKTHROUGH)
+            if (_calMode == CALIBRATION_MODE.CM_RTCRTM)
             {
                 foreach (TextBlock statBlock in _statArray)
                 {
@@ -71,10 +71,10 @@ namespace obviro.mm.avt.CVCRECVFeaturePlugin.CalibrationView.Views
             // Define colors for the block modes.
             Dictionary<int, EMODECOLOR> mapModeToColor = new Dictionary<int, EMODECOLOR>();
 
-            mapModeToColor.Add(0, EMODECOLOR.GRAY);
-            mapModeToColor.Add(1, EMODECOLOR.GREEN);
-            mapModeToColor.Add(2, EMODECOLOR.LIGHTGREEN);
-            mapModeToColor.Add(3, EMODECOLOR.YELLOW);
+            mapModeToColor.Add(0, EMODECOLOR.MODE_MUTE_COLOR);
+            mapModeToColor.Add(1, EMODECOLOR.MODE_FULL_COLOR);
+            mapModeToColor.Add(2, EMODECOLOR.MODE_MONITOR_COLOR);
+            mapModeToColor.Add(3, EMODECOLOR.MODE_LOWVOLUME_COLOR);
 
 
             SetModeColorValues(mapModeToColor);
@@ -87,7 +87,7 @@ namespace obviro.mm.avt.CVCRECVFeaturePlugin.CalibrationView.Views
 
             m_txtBlockArrayCtrls = new TextBlock[2] { this.m_textSink, this.m_textSource };
 
-            if (!m_txtSrcSnkMouseSubribeEvent && _calMode != CALIBRATION_MODE.ALIGN_NO_GRAPH)
+            if (!m_txtSrcSnkMouseSubribeEvent && _calMode != CALIBRATION_MODE.CM_OFFLINE)
             {
                 foreach (TextBlock txtBlock in m_txtBlockArrayCtrls)
                 {
@@ -270,7 +270,7 @@ namespace obviro.mm.avt.CVCRECVFeaturePlugin.CalibrationView.Views
 
         public void Dispose()
         {
-            if (m_txtSrcSnkMouseSubribeEvent && _calMode != CALIBRATION_MODE.ALIGN_NO_GRAPH)
+            if (m_txtSrcSnkMouseSubribeEvent && _calMode != CALIBRATION_MODE.CM_OFFLINE)
             {
                 foreach (TextBlock txtBlock in m_txtBlockArrayCtrls)
                 {

@@ -8,6 +8,7 @@ using obviro.mm.avt.GenericControls.GenericTreeViewEx;
 using obviro.mm.avt.GenericControls.Utility.XmlParser;
 using obviro.mm.avt.MMEQFeaturePlugin.CalibrationView.Views;
 using obviro.mm.avt.OBPM_Controls.KymeraUserControl;
+using obviro.mm.avt.FluenceCustomControls.Views;
 using obviro.mm.avt.Diagnostics.Logging;
 using System.Windows;
 using System.Windows.Controls;
@@ -36,7 +37,7 @@ namespace obviro.mm.avt.MMEQFeaturePlugin.CalibrationView
         private GenericCalViewExController _genericCalViewExController;
         private Dictionary<uint, XmlNode> _interfaceIdToDefMap;
         private string _moduleName;
-        private CALVIEW_STATUS _calViewStatus = CALVIEW_STATUS.CALVIEW_NOTSTARTED;
+        private CALVIEW_STATUS _calViewStatus = CALVIEW_STATUS.CVS_UNINITIALIZED;
         private IFeaturePluginHost _ifph;
         private string _LOGTAG = "MM_EQ_SPECVIEW";
         private IModuleDefinition _moduleDefinition = null;
@@ -62,10 +63,10 @@ namespace obviro.mm.avt.MMEQFeaturePlugin.CalibrationView
             FPResult result = new FPResult();
             // In plain calibration modes every payload goes to the tree view and the view counts
             // as completed.
-            if (_calMode == CALIBRATION_MODE.CALIBRATION_MODE_CALIBRATION || _calMode == CALIBRATION_MODE.CALIBRATION_MODE_CALIBRATION_WITH_SERVICECALL)
+            if (_calMode == CALIBRATION_MODE.CM_OFFLINE || _calMode == CALIBRATION_MODE.CM_ONLINE)
             {
                 result = _genericCalViewExController.UpdatePayloadToView(interfaceIdToPayloadMap);
-                _calViewStatus = CALVIEW_STATUS.CALVIEW_COMPLETED;
+                _calViewStatus = CALVIEW_STATUS.CVS_INITIALIZED;
             }
             else
             {
@@ -75,7 +76,7 @@ namespace obviro.mm.avt.MMEQFeaturePlugin.CalibrationView
                 if (interfaceIdToPayloadMap.Count() > 1)
                 {
                     result = _genericCalViewExController.UpdatePayloadToView(interfaceIdToPayloadMap);
-                    _calViewStatus = CALVIEW_STATUS.CALVIEW_COMPLETED;
+                    _calViewStatus = CALVIEW_STATUS.CVS_INITIALIZED;
                 }
                 // Update the toggle switch and only if Current Mode has changed, update background
                 int prevModeValue = _baseKymeraUserCtrl.GetCurModeValue();
@@ -113,7 +114,7 @@ namespace obviro.mm.avt.MMEQFeaturePlugin.CalibrationView
         public void SetDataComplete()
         {
             _genericCalViewExController.SetDataComplete();
-            _calViewStatus = CALVIEW_STATUS.CALVIEW_COMPLETED;
+            _calViewStatus = CALVIEW_STATUS.CVS_INITIALIZED;
         }
 
         #endregion
@@ -152,11 +153,11 @@ namespace obviro.mm.avt.MMEQFeaturePlugin.CalibrationView
         {
             // The tree-view controller is created only when the lookup succeeds and returns a
             // non-null definition. The rest of this method and most public methods use it.
-            if (featurePluginHost.hDefinitionsManager.GetModuleDefinition(_moduleId, out _moduleDefinition).Code == FPResult.ERROR_CODE.FP_SUCCESS)
+            if (featurePluginHost.hDefinitionsManager.GetModuleDefinition(_moduleId, out _moduleDefinition).Code == FPResult.ERROR_CODE.SUCCESS)
             {
                 if (_moduleDefinition != null)
                 {
-                    _genericCalViewExController = new GenericCalViewExController(_moduleDefinition, featurePluginHost.hDefinitionsManager, calMode, TREE_VIEW_TYPE.TVT_NO_PID_DISPLAY);
+                    _genericCalViewExController = new GenericCalViewExController(_moduleDefinition, featurePluginHost.hDefinitionsManager, calMode, TREE_VIEW_TYPE.FLAT);
                     _genericCalViewExController.OnCalibrationDataModified += GenericCalView_OnCalibrationDataModified;
                 }
             }
@@ -172,7 +173,7 @@ namespace obviro.mm.avt.MMEQFeaturePlugin.CalibrationView
 
             // Override controls are built only in override mode, and only when the user control
             // says they should be displayed.
-            if (calMode == CALIBRATION_MODE.CALIBRATION_MODE_CALIBRATION_WITH_OVERRIDE)
+            if (calMode == CALIBRATION_MODE.CM_RTCRTM)
             {
                 bool bDisplay = _baseKymeraUserCtrl.GetOverrideCtrlDisplayStatus();
                 if (bDisplay == true)
@@ -185,8 +186,8 @@ namespace obviro.mm.avt.MMEQFeaturePlugin.CalibrationView
             }
             // Terminal names and their sources are read in both live modes so the diagram can
             // label and navigate terminals.
-            if (calMode == CALIBRATION_MODE.CALIBRATION_MODE_CALIBRATION_WITH_OVERRIDE
-               || calMode == CALIBRATION_MODE.CALIBRATION_MODE_CALIBRATION_WITH_SERVICECALL)
+            if (calMode == CALIBRATION_MODE.CM_RTCRTM
+               || calMode == CALIBRATION_MODE.CM_ONLINE)
             {
                 List<string> terminalNames;
                 List<string> fedFrom;
@@ -198,7 +199,7 @@ namespace obviro.mm.avt.MMEQFeaturePlugin.CalibrationView
             List<string> alwaysSeelctdBlocks = _baseKymeraUserCtrl.GetAlwaysSelectedBlocks(null);
             // During construction the status still holds its initial NOTSTARTED value, so the
             // always-selected blocks are added as tree groups here.
-            if (_calViewStatus == CALVIEW_STATUS.CALVIEW_NOTSTARTED)
+            if (_calViewStatus == CALVIEW_STATUS.CVS_UNINITIALIZED)
             {
                 alwaysSeelctdBlocks.ForEach(item => _genericCalViewExController.AddGroup(item));
             }
@@ -210,7 +211,7 @@ namespace obviro.mm.avt.MMEQFeaturePlugin.CalibrationView
         private void RaiseCalibrationDataModifiedEvent()
         {
             // Any local edit moves the view back to in progress until data is saved or reloaded.
-            _calViewStatus = CALVIEW_STATUS.CALVIEW_INPROGRESS;
+            _calViewStatus = CALVIEW_STATUS.CVS_UNSAVED_DATA;
             if (OnCalibrationDataModified != null)
             {
                 Dictionary<uint, byte[]> interfacedIdToPayloadMap;
@@ -293,18 +294,18 @@ namespace obviro.mm.avt.MMEQFeaturePlugin.CalibrationView
             bool result = false;
             if (OnCalibrationDataModified != null)
             {
-                _calViewStatus = CALVIEW_STATUS.CALVIEW_INPROGRESS;
+                _calViewStatus = CALVIEW_STATUS.CVS_UNSAVED_DATA;
                 GenericCalView_OnCalibrationDataModified(this, pid_Map);
                 FPResult fpResult = new FPResult();
                 fpResult = _genericCalViewExController.UpdatePayloadToView(pid_Map);
-                Dictionary<CALTABLE_INDEX, uint> indices = new Dictionary<CALTABLE_INDEX, uint> { { CALTABLE_INDEX.CALTABLE_INDEX_MODULEID, _moduleId } };
-                ACDB_CALTABLE dummy = ACDB_CALTABLE.CALTABLE_INVALID;
+                Dictionary<CALTABLE_INDEX, uint> indices = new Dictionary<CALTABLE_INDEX, uint> { { CALTABLE_INDEX.MODULE, _moduleId } };
+                ACDB_CALTABLE dummy = ACDB_CALTABLE.NONE;
                 fpResult = _ifph.hACDBDataEnumerator.SetCalData(dummy, indices, pid_Map);
                 // Only a successful database write marks the view completed and tells the holder
                 // the data is complete. Only then is true returned.
-                if (fpResult.Code == FPResult.ERROR_CODE.FP_SUCCESS)
+                if (fpResult.Code == FPResult.ERROR_CODE.SUCCESS)
                 {
-                    _calViewStatus = CALVIEW_STATUS.CALVIEW_COMPLETED;
+                    _calViewStatus = CALVIEW_STATUS.CVS_INITIALIZED;
                     if (_calviewHolder != null)
                     {
                         ICalViewControl tempCalviewHolder = _calviewHolder;
@@ -380,10 +381,10 @@ namespace obviro.mm.avt.MMEQFeaturePlugin.CalibrationView
                             if (dataModified && OnCalibrationDataModified != null)
                             {
                                 FPResult fpResultNew = _genericCalViewExController.UpdatePayloadToView(dlgEQView.pid_Map);
-                                if (fpResultNew.Code == FPResult.ERROR_CODE.FP_SUCCESS)
+                                if (fpResultNew.Code == FPResult.ERROR_CODE.SUCCESS)
                                 {
                                     GenericCalView_OnCalibrationDataModified(this, dlgEQView.pid_Map);
-                                    _calViewStatus = CALVIEW_STATUS.CALVIEW_INPROGRESS;
+                                    _calViewStatus = CALVIEW_STATUS.CVS_UNSAVED_DATA;
                                 }
                             }
                         }

@@ -2,8 +2,8 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using obviro.mm.avt.Diagnostics.Logging;
-using obviro.mm.avt.FluenceCustomControls.Controls.TopologyControls;
 using obviro.mm.avt.FluenceCustomControls.Views;
+using obviro.mm.avt.OBPM_Controls.KymeraUserControl;
 using obviro.mm.avt.HelpWindowUtilsNS.WPFUtility;
 
 namespace obviro.mm.avt.SMECNSFeaturePlugin.CalibrationView.Views

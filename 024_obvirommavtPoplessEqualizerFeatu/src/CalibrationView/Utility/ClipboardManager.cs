@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using obviro.mm.avt.Diagnostics.Logging;
-using obviro.mm.avt.PoplessEqualizerFeaturePlugin.Utils;
 using System.Xml;
 using System.Windows.Forms;
 using System.Text.RegularExpressions;
@@ -397,7 +396,7 @@ namespace obviro.mm.avt.PoplessEqualizerFeaturePlugin.CalibrationView.Utility
                     }
                     if (associatedSeqXmlNode != null)
                     {
-                        XmlInstancePro.UpdateOneAssociatedSeqNode(associatedSeqXmlNode, times, "");
+                        Utils.XmlInstancePro.UpdateOneAssociatedSeqNode(associatedSeqXmlNode, times, "");
                     }
                 }
 
@@ -448,7 +447,7 @@ namespace obviro.mm.avt.PoplessEqualizerFeaturePlugin.CalibrationView.Utility
             // Extra values only get an info log; too few values make the paste fail instead.
             if (offset < pValues.Length)
             {
-                _logger.Log(LogMsgTypes.Info, LOG_TAG, "The copied data contain more data than the structure. Only part of them are pasted.", _logger.MainLogControlId);
+                _logger.Log(LogMsgTypes.Information, LOG_TAG, "The copied data contain more data than the structure. Only part of them are pasted.", _logger.MainLogControlId);
             }
 
             return true;
@@ -638,11 +637,11 @@ namespace obviro.mm.avt.PoplessEqualizerFeaturePlugin.CalibrationView.Utility
                 // The value is written only when the check returns false, and then convError
                 // supplies what is stored: the converted text if set, otherwise the raw pasted
                 // value, with "0x" hex turned into decimal.
-                if (UtilityLib.Utils.CheckBaseTypeValue(type, pValues[offset], ref convError, value, minVal, maxVal) == false)
+                if (Utils.CheckBaseTypeValue(type, pValues[offset], ref convError, value, minVal, maxVal) == false)
                 {
                     if (curXmlNode.HasChildNodes)
                     {
-                        XmlInstancePro.UpdataSequenceNodesBasedOnSeqLenNode(convError, curXmlNode);
+                        Utils.XmlInstancePro.UpdataSequenceNodesBasedOnSeqLenNode(convError, curXmlNode);
                     }
 
                     if (convError == "")

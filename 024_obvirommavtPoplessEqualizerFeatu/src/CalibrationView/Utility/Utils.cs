@@ -7,12 +7,9 @@ using System.Windows;
 using System.Globalization;
 
 
-using obviro.mm.avt.UtilityLib.GenericProtocolAPI;
 using obviro.mm.avt.UtilityLib.ConverterUtility;
 using obviro.mm.avt.Diagnostics.Logging;
 using obviro.mm.avt.PoplessEqualizerFeaturePlugin.Properties;
-using ATMELib;
-using ATMELib.UtilityLib.WAN_iCAL;
 using System.Text.RegularExpressions;
 
 
@@ -1345,7 +1342,7 @@ namespace obviro.mm.avt.PoplessEqualizerFeaturePlugin.CalibrationView.Utility
                         // TargetSite can be null, for example when the exception was not thrown
                         // from managed code, so the name falls back to null in the log text.
                         string strErr = exp.TargetSite == null ? null : exp.TargetSite.Name;
-                        _Logger.Log(LogMsgTypes.Fatal, LOG_TAG, "[Internal] Exception in " + strErr + "." + exp.Message);
+                        _Logger.Log(LogMsgTypes.Critical, LOG_TAG, "[Internal] Exception in " + strErr + "." + exp.Message);
                     }
                     break;
                 case "uint16":
@@ -1378,7 +1375,7 @@ namespace obviro.mm.avt.PoplessEqualizerFeaturePlugin.CalibrationView.Utility
                     {
 
                         string strErr = exp.TargetSite == null ? null : exp.TargetSite.Name;
-                        _Logger.Log(LogMsgTypes.Fatal, LOG_TAG, "[Internal] Exception in " + strErr + "." + exp.Message);
+                        _Logger.Log(LogMsgTypes.Critical, LOG_TAG, "[Internal] Exception in " + strErr + "." + exp.Message);
                     }
                     break;
                 case "uint32":
@@ -1411,7 +1408,7 @@ namespace obviro.mm.avt.PoplessEqualizerFeaturePlugin.CalibrationView.Utility
                     {
 
                         string strErr = exp.TargetSite == null ? null : exp.TargetSite.Name;
-                        _Logger.Log(LogMsgTypes.Fatal, LOG_TAG, "[Internal] Exception in " + strErr + "." + exp.Message);
+                        _Logger.Log(LogMsgTypes.Critical, LOG_TAG, "[Internal] Exception in " + strErr + "." + exp.Message);
                     }
                     break;
                 case "int8":
@@ -1444,7 +1441,7 @@ namespace obviro.mm.avt.PoplessEqualizerFeaturePlugin.CalibrationView.Utility
                     {
 
                         string strErr = exp.TargetSite == null ? null : exp.TargetSite.Name;
-                        _Logger.Log(LogMsgTypes.Fatal, LOG_TAG, "[Internal] Exception in " + strErr + "." + exp.Message);
+                        _Logger.Log(LogMsgTypes.Critical, LOG_TAG, "[Internal] Exception in " + strErr + "." + exp.Message);
                     }
                     break;
                 case "int16":
@@ -1478,7 +1475,7 @@ namespace obviro.mm.avt.PoplessEqualizerFeaturePlugin.CalibrationView.Utility
                     {
 
                         string strErr = exp.TargetSite == null ? null : exp.TargetSite.Name;
-                        _Logger.Log(LogMsgTypes.Fatal, LOG_TAG, "[Internal] Exception in " + strErr + "." + exp.Message);
+                        _Logger.Log(LogMsgTypes.Critical, LOG_TAG, "[Internal] Exception in " + strErr + "." + exp.Message);
                     }
                     break;
                 case "int32":
@@ -1512,7 +1509,7 @@ namespace obviro.mm.avt.PoplessEqualizerFeaturePlugin.CalibrationView.Utility
                     {
 
                         string strErr = exp.TargetSite == null ? null : exp.TargetSite.Name;
-                        _Logger.Log(LogMsgTypes.Fatal, LOG_TAG, "[Internal] Exception in " + strErr + "." + exp.Message);
+                        _Logger.Log(LogMsgTypes.Critical, LOG_TAG, "[Internal] Exception in " + strErr + "." + exp.Message);
                     }
                     break;
                 case "int64":
@@ -1546,7 +1543,7 @@ namespace obviro.mm.avt.PoplessEqualizerFeaturePlugin.CalibrationView.Utility
                     {
 
                         string strErr = exp.TargetSite == null ? null : exp.TargetSite.Name;
-                        _Logger.Log(LogMsgTypes.Fatal, LOG_TAG, "[Internal] Exception in " + strErr + "." + exp.Message);
+                        _Logger.Log(LogMsgTypes.Critical, LOG_TAG, "[Internal] Exception in " + strErr + "." + exp.Message);
                     }
                     break;
             }

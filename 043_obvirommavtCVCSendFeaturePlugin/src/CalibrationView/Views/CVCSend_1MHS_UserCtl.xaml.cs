@@ -6,14 +6,11 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Media;
 
-using obviro.mm.avt.OBPM_Controls.BlockDiagramControl;
 
 using obviro.mm.avt.OBPM_Controls.KymeraUserControl;
 using System.Xml;
 using obviro.mm.avt.UtilityLib.ParamDefinitionNS;
 using obviro.mm.avt.FeaturePluginHost;
-using obviro.UtilityLib;
-using obviro.mm.avt.FeaturePluginHost.CalibrationView;
 
 namespace obviro.mm.avt.CVCSendFeaturePlugin.CalibrationView.Views
 {
@@ -55,7 +52,7 @@ namespace obviro.mm.avt.CVCSendFeaturePlugin.CalibrationView.Views
 
             // Internal-user and hardware calibration hide all statistics. Software calibration
             // shows them with empty text. Any other mode keeps the XAML defaults.
-            if (_calMode == CALIBRATION_MODE.CALIBRATION_MODE_INTERNAL_USER || _calMode == CALIBRATION_MODE.CALIBRATION_MODE_HARDWARE_CAL)
+            if (_calMode == CALIBRATION_MODE.CM_OFFLINE || _calMode == CALIBRATION_MODE.CM_UNKNOWN)
             {
                 foreach (TextBlock tb in _statArray)
                 {
@@ -63,7 +60,7 @@ namespace obviro.mm.avt.CVCSendFeaturePlugin.CalibrationView.Views
                 }
             }
 
-            if (_calMode == CALIBRATION_MODE.CALIBRATION_MODE_SOFTWARE_CAL)
+            if (_calMode == CALIBRATION_MODE.CM_RTCRTM)
             {
                 foreach (TextBlock tb in _statArray)
                 {
@@ -95,7 +92,7 @@ namespace obviro.mm.avt.CVCSendFeaturePlugin.CalibrationView.Views
                 // In internal-user mode the terminal labels get no mouse handlers, so clicking
                 // them never opens the operator view. Dispose tests the same condition, so
                 // removals always match what was added.
-                if (!m_txtSrcSnkMouseSubribeEvent && _calMode != CALIBRATION_MODE.CALIBRATION_MODE_INTERNAL_USER)
+                if (!m_txtSrcSnkMouseSubribeEvent && _calMode != CALIBRATION_MODE.CM_OFFLINE)
                 {
                     foreach (TextBlock tb in m_txtBlockArrayCtrls)
                     {
@@ -200,14 +197,14 @@ namespace obviro.mm.avt.CVCSendFeaturePlugin.CalibrationView.Views
             // The keys are the mode numbers used by UpdateIndividualBlock. For example, 3 maps to
             // light red and 4 to dark blue.
             Dictionary<int, EMODECOLOR> modeColorsdict = new Dictionary<int, EMODECOLOR>();
-            modeColorsdict.Add(0, EMODECOLOR.EBASE);
-            modeColorsdict.Add(1, EMODECOLOR.EINACTIVE);
-            modeColorsdict.Add(2, EMODECOLOR.ECONFIG);
-            modeColorsdict.Add(3, EMODECOLOR.ELIGHTRED);
-            modeColorsdict.Add(4, EMODECOLOR.EDARKBLUE);
-            modeColorsdict.Add(5, EMODECOLOR.ELIGHTGREEN);
-            modeColorsdict.Add(6, EMODECOLOR.EDARKGREEN);
-            modeColorsdict.Add(7, EMODECOLOR.EDARKYELLOW);
+            modeColorsdict.Add(0, EMODECOLOR.MODE_STANDBY_COLOR);
+            modeColorsdict.Add(1, EMODECOLOR.MODE_MUTE_COLOR);
+            modeColorsdict.Add(2, EMODECOLOR.MODE_LOWVOLUME_COLOR);
+            modeColorsdict.Add(3, EMODECOLOR.MODE_STATIC_COLOR);
+            modeColorsdict.Add(4, EMODECOLOR.MODE_MONITOR_COLOR);
+            modeColorsdict.Add(5, EMODECOLOR.MODE_FULL_COLOR);
+            modeColorsdict.Add(6, EMODECOLOR.MODE_FULL_COLOR);
+            modeColorsdict.Add(7, EMODECOLOR.MODE_LOWVOLUME_COLOR);
             base.SetModeColorValues(modeColorsdict);
             // The control starts in mode 0 and paints the buttons to match before any mode is
             // reported.
@@ -341,7 +338,7 @@ namespace obviro.mm.avt.CVCSendFeaturePlugin.CalibrationView.Views
         #region DISPOSE
         public void Dispose()
         {
-            if (m_txtSrcSnkMouseSubribeEvent && _calMode != CALIBRATION_MODE.CALIBRATION_MODE_INTERNAL_USER)
+            if (m_txtSrcSnkMouseSubribeEvent && _calMode != CALIBRATION_MODE.CM_OFFLINE)
             {
                 foreach (TextBlock tb in m_txtBlockArrayCtrls)
                 {

@@ -8,11 +8,8 @@ using System.Windows.Input;
 using System.Xml;
 using System.Windows.Media;
 using obviro.mm.avt.OBPM_Controls.KymeraUserControl;
-using obviro.mm.avt.OBPM_Controls.OverrideControl;
 using obviro.mm.avt.UtilityLib.ParamDefinitionNS;
-using obviro.mm.avt.UtilityLib.PluginLoggerNS;
 using obviro.mm.avt.FeaturePluginHost;
-using obviro.mm.avt.AVTDiagnosticsNS;
 
 
 namespace obviro.mm.avt.CVCSendFeaturePlugin.CalibrationView.Views
@@ -50,14 +47,14 @@ namespace obviro.mm.avt.CVCSendFeaturePlugin.CalibrationView.Views
 
             // In the calibration modes the statistics are hidden. In passive monitoring they are
             // shown and blanked until data arrives. Any other mode leaves the XAML default.
-            if (_calMode == FeaturePluginHost.CALIBRATION_MODE.ACTIVE_CALIBRATION || _calMode == FeaturePluginHost.CALIBRATION_MODE.PASSIVE_CALIBRATION)
+            if (_calMode == FeaturePluginHost.CALIBRATION_MODE.CM_OFFLINE || _calMode == FeaturePluginHost.CALIBRATION_MODE.CM_UNKNOWN)
             {
                 foreach (var stat in _statArray)
                 {
                     stat.Visibility = Visibility.Hidden;
                 }
             }
-            else if (_calMode == FeaturePluginHost.CALIBRATION_MODE.PASSIVE_MONITORING)
+            else if (_calMode == FeaturePluginHost.CALIBRATION_MODE.CM_RTCRTM)
             {
                 foreach (var stat in _statArray)
                 {
@@ -86,7 +83,7 @@ namespace obviro.mm.avt.CVCSendFeaturePlugin.CalibrationView.Views
             m_txtBlockArrayCtrls = new TextBlock[] { m_textSink0, m_textSink1, m_textSource0 };
             // m_txtSrcSnkMouseSubribeEvent is never set true in this class, so this guard always
             // passes in the constructor and Dispose never reaches its unsubscribe loop.
-            if (m_txtSrcSnkMouseSubribeEvent == false && _calMode != FeaturePluginHost.CALIBRATION_MODE.ACTIVE_CALIBRATION)
+            if (m_txtSrcSnkMouseSubribeEvent == false && _calMode != FeaturePluginHost.CALIBRATION_MODE.CM_OFFLINE)
             {
                 foreach (TextBlock tbName in m_txtBlockArrayCtrls)
                     {
@@ -206,14 +203,14 @@ namespace obviro.mm.avt.CVCSendFeaturePlugin.CalibrationView.Views
         private void SetModeColorInfo()
         {
             Dictionary<int, EMODECOLOR> mapModeColor = new Dictionary<int, EMODECOLOR>();
-            mapModeColor.Add(0, EMODECOLOR.ORANGE);
-            mapModeColor.Add(1, EMODECOLOR.AGREEN);
-            mapModeColor.Add(2, EMODECOLOR.BLUE);
-            mapModeColor.Add(3, EMODECOLOR.CYAN);
-            mapModeColor.Add(4, EMODECOLOR.ROYALBLUE);
-            mapModeColor.Add(5, EMODECOLOR.GRAY);
-            mapModeColor.Add(6, EMODECOLOR.YELLOW);
-            mapModeColor.Add(7, EMODECOLOR.PINK);
+            mapModeColor.Add(0, EMODECOLOR.MODE_LOWVOLUME_COLOR);
+            mapModeColor.Add(1, EMODECOLOR.MODE_FULL_COLOR);
+            mapModeColor.Add(2, EMODECOLOR.MODE_MONITOR_COLOR);
+            mapModeColor.Add(3, EMODECOLOR.MODE_MONITOR_COLOR);
+            mapModeColor.Add(4, EMODECOLOR.MODE_MONITOR_COLOR);
+            mapModeColor.Add(5, EMODECOLOR.MODE_MUTE_COLOR);
+            mapModeColor.Add(6, EMODECOLOR.MODE_LOWVOLUME_COLOR);
+            mapModeColor.Add(7, EMODECOLOR.MODE_STATIC_COLOR);
             SetModeColorValues(mapModeColor);
 
             SetCurModeValue(0);
@@ -361,7 +358,7 @@ namespace obviro.mm.avt.CVCSendFeaturePlugin.CalibrationView.Views
         {
             if (m_txtSrcSnkMouseSubribeEvent)
             {
-                if (_calMode != FeaturePluginHost.CALIBRATION_MODE.ACTIVE_CALIBRATION)
+                if (_calMode != FeaturePluginHost.CALIBRATION_MODE.CM_OFFLINE)
                 {
                     foreach (TextBlock tbName in m_txtBlockArrayCtrls)
                     {

@@ -42,14 +42,14 @@ namespace obviro.mm.avt.CVCSendFeaturePlugin.CalibrationView.Views
 
             // Hidden, not Collapsed, so the statistic fields keep their layout space in these
             // modes. Modes not tested here keep the visibility set in XAML.
-            if ((this._calMode == CALIBRATION_MODE.STREAM_BASED) || (this._calMode == CALIBRATION_MODE.COMMON_PARAM))
+            if ((this._calMode == CALIBRATION_MODE.CM_OFFLINE) || (this._calMode == CALIBRATION_MODE.CM_UNKNOWN))
             {
                 foreach (TextBlock textBlock in _statArray)
                 {
                     textBlock.Visibility = Visibility.Hidden;
                 }
             }
-            if (this._calMode == CALIBRATION_MODE.DISPLAY_PARAM)
+            if (this._calMode == CALIBRATION_MODE.CM_RTCRTM)
             {
                 foreach (TextBlock textBlock in _statArray)
                 {
@@ -79,7 +79,7 @@ namespace obviro.mm.avt.CVCSendFeaturePlugin.CalibrationView.Views
 
             // The handlers are attached only when this test passes. Dispose repeats the same test
             // so it detaches exactly what was attached.
-            if (!m_txtSrcSnkMouseSubribeEvent && _calMode != CALIBRATION_MODE.STREAM_BASED)
+            if (!m_txtSrcSnkMouseSubribeEvent && _calMode != CALIBRATION_MODE.CM_OFFLINE)
             {
                 foreach (TextBlock ctrl in this.m_txtBlockArrayCtrls)
                 {
@@ -175,14 +175,14 @@ namespace obviro.mm.avt.CVCSendFeaturePlugin.CalibrationView.Views
         private void SetModeColorInfo()
         {
             Dictionary<int, EMODECOLOR> dictModeColor = new Dictionary<int, EMODECOLOR>();
-            dictModeColor.Add(0, EMODECOLOR.Gray); //Default Color: Mode-0
-            dictModeColor.Add(1, EMODECOLOR.RoyalBlue); //Override Mode1-Color-Blue
-            dictModeColor.Add(2, EMODECOLOR.YellowGreen); //Override Mode2-Color-Green
-            dictModeColor.Add(3, EMODECOLOR.DarkOrange); //Override Mode3-Color-Orange(DarkOrage)
-            dictModeColor.Add(4, EMODECOLOR.DarkVoilet); //Override Mode4-Color-Purple(DarkViolet)
-            dictModeColor.Add(5, EMODECOLOR.Red); //Override Mode5-Color-Red
-            dictModeColor.Add(6, EMODECOLOR.DeepPink); //Override Mode6-Color-DeepPink
-            dictModeColor.Add(7, EMODECOLOR.SkyBlue); //Override Mode7-Color-Sky Blue
+            dictModeColor.Add(0, EMODECOLOR.MODE_MUTE_COLOR); //Default Color: Mode-0
+            dictModeColor.Add(1, EMODECOLOR.MODE_MONITOR_COLOR); //Override Mode1-Color-Blue
+            dictModeColor.Add(2, EMODECOLOR.MODE_FULL_COLOR); //Override Mode2-Color-Green
+            dictModeColor.Add(3, EMODECOLOR.MODE_LOWVOLUME_COLOR); //Override Mode3-Color-Orange(DarkOrage)
+            dictModeColor.Add(4, EMODECOLOR.MODE_PURGE_DATA_COLOR); //Override Mode4-Color-Purple(DarkViolet)
+            dictModeColor.Add(5, EMODECOLOR.MODE_STATIC_COLOR); //Override Mode5-Color-Red
+            dictModeColor.Add(6, EMODECOLOR.MODE_STATIC_COLOR); //Override Mode6-Color-DeepPink
+            dictModeColor.Add(7, EMODECOLOR.MODE_MONITOR_COLOR); //Override Mode7-Color-Sky Blue
             // The order matters. The colour table must be stored before the current mode is
             // chosen, and the repaint reads both.
             this.SetModeColorValues(dictModeColor); //1.Update the color details internally
@@ -340,7 +340,7 @@ namespace obviro.mm.avt.CVCSendFeaturePlugin.CalibrationView.Views
 
         public void Dispose()
         {
-            if (m_txtSrcSnkMouseSubribeEvent && this._calMode != CALIBRATION_MODE.STREAM_BASED)
+            if (m_txtSrcSnkMouseSubribeEvent && this._calMode != CALIBRATION_MODE.CM_OFFLINE)
             {
                 foreach (TextBlock ctrl in this.m_txtBlockArrayCtrls)
                 {

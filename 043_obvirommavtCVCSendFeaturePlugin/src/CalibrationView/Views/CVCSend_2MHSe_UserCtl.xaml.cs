@@ -10,16 +10,13 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows;
 using obviro.mm.avt.FeaturePluginHost;
-using obviro.mm.avt.UtilityLib.FeaturePluginHostNS;
 using obviro.mm.avt.HelpWindowUtilsNS.WPFUtility;
 using obviro.mm.avt.HelpWindowUtilsNS;
 using obviro.mm.avt.OBPM_Controls.KymeraUserControl;
-using obviro.mm.avt.CVCSendFeaturePlugin.CalibrationView.ViewModels;
-using obviro.mm.avt.CVCSendFeaturePlugin.Utilities;
 
 namespace obviro.mm.avt.CVCSendFeaturePlugin.CalibrationView.Views
 {
-    internal partial class CVCSend_2MHSe_UserCtl : BaseKymeraUserCtl
+    partial class CVCSend_2MHSe_UserCtl : BaseKymeraUserCtl
     {
         private const string STR_OPERATOR_ID = "OP:";      
 
@@ -45,7 +42,7 @@ namespace obviro.mm.avt.CVCSendFeaturePlugin.CalibrationView.Views
                                             m_statAGCGain, m_statAECCoup, m_statWNRFlag,
                                             m_statPeakRef, m_statFBCPwr};
 
-            if (_calMode == CALIBRATION_MODE.CAL_MODE_LIVE_TUNING || _calMode == CALIBRATION_MODE.CAL_MODE_LIVE_READ)
+            if (_calMode == CALIBRATION_MODE.CM_OFFLINE || _calMode == CALIBRATION_MODE.CM_UNKNOWN)
             {
                 foreach (TextBlock tb in _statArray)
                 {
@@ -53,7 +50,7 @@ namespace obviro.mm.avt.CVCSendFeaturePlugin.CalibrationView.Views
                 }
             }
 
-            if (_calMode == CALIBRATION_MODE.CAL_MODE_DUMP)
+            if (_calMode == CALIBRATION_MODE.CM_RTCRTM)
             {
                 foreach (TextBlock tb in _statArray)
                 {
@@ -80,7 +77,7 @@ namespace obviro.mm.avt.CVCSendFeaturePlugin.CalibrationView.Views
             m_txtBlockArrayCtrls = new TextBlock[]{m_textSink0, m_textSink1, m_textSink2, m_textSource0};
 
             // Assigning the events only once for views
-            if (!m_txtSrcSnkMouseSubribeEvent && _calMode != CALIBRATION_MODE.CAL_MODE_LIVE_TUNING)
+            if (!m_txtSrcSnkMouseSubribeEvent && _calMode != CALIBRATION_MODE.CM_OFFLINE)
             {
                 foreach (TextBlock tb in m_txtBlockArrayCtrls)
                 {
@@ -407,7 +404,7 @@ namespace obviro.mm.avt.CVCSendFeaturePlugin.CalibrationView.Views
         public void Dispose()
         {
             // Dispose the sub class events in the dispose function only in Calibaration Mode
-            if (m_txtSrcSnkMouseSubribeEvent && _calMode != CALIBRATION_MODE.CAL_MODE_LIVE_TUNING)
+            if (m_txtSrcSnkMouseSubribeEvent && _calMode != CALIBRATION_MODE.CM_OFFLINE)
             {
                 foreach (TextBlock tb in m_txtBlockArrayCtrls)
                 {

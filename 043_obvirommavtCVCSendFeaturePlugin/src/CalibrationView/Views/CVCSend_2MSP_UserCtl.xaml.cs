@@ -43,7 +43,7 @@ namespace obviro.mm.avt.CVCSendFeaturePlugin.CalibrationView.Views
             _statArray = new TextBlock[] { m_statPeakLi, m_statPeakRi, m_statPeako, m_statNDVCNoise, m_statNDVCVol, m_statAGCLvl, m_statAGCGain, m_statAECCoup,
             m_statWNRFlag, m_statPeakRef, m_statFBCPwr,m_statNLPTier};
             // VCE and MFG modes show no live statistics, so every statistic field is hidden.
-            if (_calMode == CALIBRATION_MODE.CALMODE_VCE || _calMode == CALIBRATION_MODE.CALMODE_MFG)
+            if (_calMode == CALIBRATION_MODE.CM_UNKNOWN || _calMode == CALIBRATION_MODE.CM_OFFLINE)
             {
                 foreach (TextBlock tempText in _statArray)
                 {
@@ -52,7 +52,7 @@ namespace obviro.mm.avt.CVCSendFeaturePlugin.CalibrationView.Views
             }
             // Overlay mode shows the statistics but starts them empty until the first update fills
             // them in.
-            if (_calMode == CALIBRATION_MODE.CALMODE_OVERLAY)
+            if (_calMode == CALIBRATION_MODE.CM_RTCRTM)
             {
                 foreach (TextBlock tempText in _statArray)
                 {
@@ -74,7 +74,7 @@ namespace obviro.mm.avt.CVCSendFeaturePlugin.CalibrationView.Views
             // In MFG mode the terminal labels are not clickable, so no mouse handlers are
             // attached. Dispose checks the same condition, so the two must stay in step.
             if (!m_txtSrcSnkMouseSubribeEvent
-                && _calMode != CALIBRATION_MODE.CALMODE_MFG)
+                && _calMode != CALIBRATION_MODE.CM_OFFLINE)
             {
                 foreach (TextBlock txtBlock in m_txtBlockArrayCtrls)
                 {
@@ -181,14 +181,14 @@ namespace obviro.mm.avt.CVCSendFeaturePlugin.CalibrationView.Views
         private void SetModeColorInfo()
         {
             Dictionary<int, OBPM_Controls.KymeraUserControl.EMODECOLOR> modeColorDict = new Dictionary<int, OBPM_Controls.KymeraUserControl.EMODECOLOR>();
-            modeColorDict.Add(0, OBPM_Controls.KymeraUserControl.EMODECOLOR.AMBER);
-            modeColorDict.Add(1, OBPM_Controls.KymeraUserControl.EMODECOLOR.GREEN);
-            modeColorDict.Add(2, OBPM_Controls.KymeraUserControl.EMODECOLOR.LIME_GREEN);
-            modeColorDict.Add(3, OBPM_Controls.KymeraUserControl.EMODECOLOR.SKY_BLUE);
-            modeColorDict.Add(4, OBPM_Controls.KymeraUserControl.EMODECOLOR.DARK_BLUE);
-            modeColorDict.Add(5, OBPM_Controls.KymeraUserControl.EMODECOLOR.INDIGO);
-            modeColorDict.Add(6, OBPM_Controls.KymeraUserControl.EMODECOLOR.VIOLET);
-            modeColorDict.Add(7, OBPM_Controls.KymeraUserControl.EMODECOLOR.BLACK);
+            modeColorDict.Add(0, OBPM_Controls.KymeraUserControl.EMODECOLOR.MODE_LOWVOLUME_COLOR);
+            modeColorDict.Add(1, OBPM_Controls.KymeraUserControl.EMODECOLOR.MODE_FULL_COLOR);
+            modeColorDict.Add(2, OBPM_Controls.KymeraUserControl.EMODECOLOR.MODE_FULL_COLOR);
+            modeColorDict.Add(3, OBPM_Controls.KymeraUserControl.EMODECOLOR.MODE_MONITOR_COLOR);
+            modeColorDict.Add(4, OBPM_Controls.KymeraUserControl.EMODECOLOR.MODE_MONITOR_COLOR);
+            modeColorDict.Add(5, OBPM_Controls.KymeraUserControl.EMODECOLOR.MODE_MONITOR_COLOR);
+            modeColorDict.Add(6, OBPM_Controls.KymeraUserControl.EMODECOLOR.MODE_PURGE_DATA_COLOR);
+            modeColorDict.Add(7, OBPM_Controls.KymeraUserControl.EMODECOLOR.MODE_PURGE_DATA_COLOR);
             this.SetModeColorValues(modeColorDict);
             this.SetCurModeValue(0);
             base.UpdateBtnBlockBackGround();
@@ -324,7 +324,7 @@ namespace obviro.mm.avt.CVCSendFeaturePlugin.CalibrationView.Views
         public void Dispose()
         {
             if (m_txtSrcSnkMouseSubribeEvent
-                && _calMode != CALIBRATION_MODE.CALMODE_MFG)
+                && _calMode != CALIBRATION_MODE.CM_OFFLINE)
             {
                 foreach (TextBlock txtBlock in m_txtBlockArrayCtrls)
                 {

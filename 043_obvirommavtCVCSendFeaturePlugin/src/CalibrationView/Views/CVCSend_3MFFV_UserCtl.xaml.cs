@@ -1,6 +1,5 @@
 #region using references
 using obviro.mm.avt.OBPM_Controls.KymeraUserControl;
-using obviro.mm.avt.UtilityLib;
 using System;
 using System.Collections.Generic;
 
@@ -25,7 +24,7 @@ namespace obviro.mm.avt.CVCSendFeaturePlugin.CalibrationView.Views
     /// <summary>
     /// CVCSend topo control user control
     /// </summary>
-    internal partial class CVCSend_3MFFV_UserCtl : KymeraUserControl.BaseKymeraUserCtl
+    internal partial class CVCSend_3MFFV_UserCtl : BaseKymeraUserCtl
     {       
         #region Private Data Member
         //Operator id identifier to display operator view
@@ -58,13 +57,13 @@ namespace obviro.mm.avt.CVCSendFeaturePlugin.CalibrationView.Views
             // in, so reordering it would put values into the wrong labels.
             _statArray = new TextBlock[] { this.m_statPeakLi, this.m_statPeakRi, this.m_statPeako, this.m_statNDVCNoise, this.m_statNDVCVol, this.m_statAECCoup, this.m_statPeak3i, this.m_statPeakRef };
 
-            if ((_calMode == CALIBRATION_MODE.BASIC_CALIBRATION) || (_calMode == CALIBRATION_MODE.ADVANCED_CALIBRATION))
+            if ((_calMode == CALIBRATION_MODE.CM_OFFLINE) || (_calMode == CALIBRATION_MODE.CM_UNKNOWN))
             {
                 foreach (TextBlock txtBlock in this._statArray)
                     txtBlock.Visibility = Visibility.Hidden;
             }
 
-            if (_calMode == CALIBRATION_MODE.PREVIEW)
+            if (_calMode == CALIBRATION_MODE.CM_RTCRTM)
             {
                 foreach (TextBlock txtBlock in this._statArray)
                 {
@@ -80,7 +79,7 @@ namespace obviro.mm.avt.CVCSendFeaturePlugin.CalibrationView.Views
             // In preview and advanced calibration the Src0 row is hidden and rows Src1 to Src3 are
             // moved to the same top offset as sink rows 1 to 3, so each output lines up with its
             // input; for example Src1 moves from 70 to 90.
-            if (_calMode == CALIBRATION_MODE.PREVIEW || (_calMode == CALIBRATION_MODE.ADVANCED_CALIBRATION))
+            if (_calMode == CALIBRATION_MODE.CM_RTCRTM || (_calMode == CALIBRATION_MODE.CM_UNKNOWN))
             {
 
                 // Src4 and connLine4 keep their original offset of 190 because there is no fourth
@@ -117,7 +116,7 @@ namespace obviro.mm.avt.CVCSendFeaturePlugin.CalibrationView.Views
                 {
                     // In basic calibration the terminal labels get no mouse handlers, so clicking
                     // an operator label does nothing there.
-                    if (_calMode != CALIBRATION_MODE.BASIC_CALIBRATION)
+                    if (_calMode != CALIBRATION_MODE.CM_OFFLINE)
                     {
                         foreach (TextBlock ctrls in m_txtBlockArrayCtrls)
                         {
@@ -192,7 +191,7 @@ namespace obviro.mm.avt.CVCSendFeaturePlugin.CalibrationView.Views
             // Keys are mode numbers and must match the values passed to SetCurModeValue and
             // UpdateIndividualBlock; adding a duplicate key throws.
             Dictionary<int, EMODECOLOR> modeColorMap = new Dictionary<int, EMODECOLOR>();
-            modeColorMap.Add(0, EMODECOLOR.STANDBY);
+            modeColorMap.Add(0, EMODECOLOR.MODE_STANDBY_COLOR);
             modeColorMap.Add(1, EMODECOLOR.SWB);
             modeColorMap.Add(2, EMODECOLOR.FB);
             modeColorMap.Add(3, EMODECOLOR.HSF);
@@ -405,7 +404,7 @@ namespace obviro.mm.avt.CVCSendFeaturePlugin.CalibrationView.Views
         {            
             // This mirrors the subscription condition in the constructor so that handlers are only
             // removed where they were added.
-            if (m_txtSrcSnkMouseSubribeEvent == true && (_calMode != CALIBRATION_MODE.BASIC_CALIBRATION)) 
+            if (m_txtSrcSnkMouseSubribeEvent == true && (_calMode != CALIBRATION_MODE.CM_OFFLINE)) 
             {
                 foreach (TextBlock ctrls in m_txtBlockArrayCtrls)
                 {

@@ -41,7 +41,7 @@ namespace obviro.mm.avt.CVCSendFeaturePlugin.CalibrationView.Views
 
             // Both screening modes hide every statistics field. The analyser shows them empty
             // until values arrive. Any other mode keeps the visibility set in the markup.
-            if (_calMode == CALIBRATION_MODE.OFFLINE_SCREENING_TEST || _calMode == CALIBRATION_MODE.ONLINE_SCREENING_TEST) //Stat panel not required in Screening test Dialog.
+            if (_calMode == CALIBRATION_MODE.CM_OFFLINE || _calMode == CALIBRATION_MODE.CM_UNKNOWN) //Stat panel not required in Screening test Dialog.
             {
                 foreach (TextBlock textblock in _statArray)
                 {
@@ -49,7 +49,7 @@ namespace obviro.mm.avt.CVCSendFeaturePlugin.CalibrationView.Views
                 }
             }
 			
-            if (_calMode == CALIBRATION_MODE.ANALYZER)
+            if (_calMode == CALIBRATION_MODE.CM_RTCRTM)
             {
                 foreach (TextBlock textblock in _statArray)
                 {
@@ -72,7 +72,7 @@ namespace obviro.mm.avt.CVCSendFeaturePlugin.CalibrationView.Views
                 // Offline screening gets no handlers, so its terminal labels never react to the
                 // mouse. Dispose tests the same mode, so the unsubscribe always matches what was
                 // subscribed here.
-                if (!m_txtSrcSnkMouseSubribeEvent && _calMode != CALIBRATION_MODE.OFFLINE_SCREENING_TEST)
+                if (!m_txtSrcSnkMouseSubribeEvent && _calMode != CALIBRATION_MODE.CM_OFFLINE)
                 {
                     foreach (TextBlock txtBlockCtrl in m_txtBlockArrayCtrls)
                     {
@@ -154,14 +154,14 @@ namespace obviro.mm.avt.CVCSendFeaturePlugin.CalibrationView.Views
             Dictionary<int,EMODECOLOR> modeColorMap = new Dictionary<int,EMODECOLOR>();
 
             //-- NOTE !!!!!! : CALIBRATION SPECIFIC
-            modeColorMap.Add((int)MODE.BYPASS, EMODECOLOR.YELLOW);
-            modeColorMap.Add((int)MODE.MODE1, EMODECOLOR.ORANGE);
-            modeColorMap.Add((int)MODE.MODE2, EMODECOLOR.RED);
-            modeColorMap.Add((int)MODE.MODE3, EMODECOLOR.GREEN);
-            modeColorMap.Add((int)MODE.MODE4, EMODECOLOR.SEAGREEN);
-            modeColorMap.Add((int)MODE.MODE5, EMODECOLOR.CYAN);
-            modeColorMap.Add((int)MODE.MODE6, EMODECOLOR.LIGHTBLUE);
-            modeColorMap.Add((int)MODE.MODE7, EMODECOLOR.LIGHTPINK);
+            modeColorMap.Add((int)MODE.BYPASS, EMODECOLOR.MODE_LOWVOLUME_COLOR);
+            modeColorMap.Add((int)MODE.MODE1, EMODECOLOR.MODE_LOWVOLUME_COLOR);
+            modeColorMap.Add((int)MODE.MODE2, EMODECOLOR.MODE_STATIC_COLOR);
+            modeColorMap.Add((int)MODE.MODE3, EMODECOLOR.MODE_FULL_COLOR);
+            modeColorMap.Add((int)MODE.MODE4, EMODECOLOR.MODE_FULL_COLOR);
+            modeColorMap.Add((int)MODE.MODE5, EMODECOLOR.MODE_MONITOR_COLOR);
+            modeColorMap.Add((int)MODE.MODE6, EMODECOLOR.MODE_MONITOR_COLOR);
+            modeColorMap.Add((int)MODE.MODE7, EMODECOLOR.MODE_STATIC_COLOR);
 
             SetModeColorValues(modeColorMap);
             // The control starts in bypass, and the button colours are applied only after the map
@@ -278,7 +278,7 @@ namespace obviro.mm.avt.CVCSendFeaturePlugin.CalibrationView.Views
         public void Dispose()
         {
             //un-subscribe the ws event handlers on dispose
-            if (m_txtSrcSnkMouseSubribeEvent && _calMode != CALIBRATION_MODE.OFFLINE_SCREENING_TEST)
+            if (m_txtSrcSnkMouseSubribeEvent && _calMode != CALIBRATION_MODE.CM_OFFLINE)
             {
                 foreach (TextBlock txtBlockCtrl in m_txtBlockArrayCtrls)
                 {

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Windows.Controls.Primitives;
 using obviro.mm.avt.HelpWindowUtilsNS.WPFUtility;
 using obviro.mm.avt.FluenceCustomControls.Views;
+using obviro.mm.avt.OBPM_Controls.KymeraUserControl;
 
 namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views
 {

@@ -12,7 +12,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views
     /// <summary>
     /// Interaction logic for FluenceSM_UserCtl.xaml
     /// </summary>
-    internal partial class FluenceSM_UserCtl : obviro.mm.avt.FluenceCustomControls.Views.BaseTopologyUserCtl
+    internal partial class FluenceSM_UserCtl : obviro.mm.avt.OBPM_Controls.KymeraUserControl.BaseTopologyUserCtl
     {
         public FluenceSM_UserCtl(IToolTipProvider toolTipProvider)
             : base (toolTipProvider)

@@ -12,7 +12,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views
     /// <summary>
     /// Interaction logic for Fluence_TMEF_UserCtl.xaml
     /// </summary>
-    internal partial class Fluence_TMEF_UserCtl : obviro.mm.avt.FluenceCustomControls.Views.BaseTopologyUserCtl
+    internal partial class Fluence_TMEF_UserCtl : obviro.mm.avt.OBPM_Controls.KymeraUserControl.BaseTopologyUserCtl
     {
         internal Fluence_TMEF_UserCtl(IToolTipProvider toolTipProvider) : base(toolTipProvider)
         {

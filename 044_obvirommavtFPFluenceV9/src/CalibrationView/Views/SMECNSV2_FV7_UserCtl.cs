@@ -12,7 +12,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views
     /// <summary>
     /// Interaction logic for SMECNSV2_FV7_UserCtl.xaml
     /// </summary>
-    internal partial class SMECNSV2_FV7_UserCtl : obviro.mm.avt.FluenceCustomControls.Views.BaseTopologyUserCtl
+    internal partial class SMECNSV2_FV7_UserCtl : obviro.mm.avt.OBPM_Controls.KymeraUserControl.BaseTopologyUserCtl
     {
         /// <summary>
         /// Built without a tooltip provider; null is passed to the base.

@@ -11,6 +11,7 @@ using obviro.mm.avt.UtilityLib;
 using System.Windows.Media;
 using obviro.mm.avt.GenericControls.GenericTreeViewEx;
 using obviro.mm.avt.FluenceCustomControls.Views;
+using obviro.mm.avt.OBPM_Controls.KymeraUserControl;
 using obviro.mm.avt.HelpWindowUtilsNS.WPFUtility;
 
 namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views

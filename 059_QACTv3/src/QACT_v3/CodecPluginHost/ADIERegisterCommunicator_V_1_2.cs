@@ -202,7 +202,7 @@ namespace QACT_v3.CodecPluginHost
         public bool GetRegister(ref RegisterData registerData)
         {
             RegisterInfo lregInfo = new RegisterInfo(registerData.RegisterAddress, registerData.RegisterMask);
-            CPResult lresult = ((IMSM_ConnectionPluginOnlineRTC)m_targetCommunicator).GetADIERegisterV2(registerData.I2CAddress, ref lregInfo);
+            CPResult lresult = ((IMSM_ConnectionPluginOnlineRTC)m_targetCommunicator).GetADIERegisterV2(registerData.CodecHandle, ref lregInfo);
             if (lresult.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 registerData.RegisterValue = lregInfo.Value;
@@ -223,7 +223,7 @@ namespace QACT_v3.CodecPluginHost
         public bool SetRegister(RegisterData registerData)
         {
             RegisterInfo lregInfo = new RegisterInfo(registerData.RegisterAddress, registerData.RegisterMask, registerData.RegisterValue);
-            CPResult lresult = ((IMSM_ConnectionPluginOnlineRTC)m_targetCommunicator).SetADIERegisterV2(registerData.I2CAddress, lregInfo);
+            CPResult lresult = ((IMSM_ConnectionPluginOnlineRTC)m_targetCommunicator).SetADIERegisterV2(registerData.CodecHandle, lregInfo);
             if (lresult.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 return true;
@@ -251,11 +251,11 @@ namespace QACT_v3.CodecPluginHost
                 // are written back by position.
                 foreach (RegisterData lregData in registerDataList)
                 {
-                    if (!MultipleRegisterDataToFroupBasedOnI2CAddress.ContainsKey(lregData.I2CAddress))
+                    if (!MultipleRegisterDataToFroupBasedOnI2CAddress.ContainsKey(lregData.CodecHandle))
                     {
-                        MultipleRegisterDataToFroupBasedOnI2CAddress.Add(lregData.I2CAddress, new List<RegisterData>());
+                        MultipleRegisterDataToFroupBasedOnI2CAddress.Add(lregData.CodecHandle, new List<RegisterData>());
                     }
-                    MultipleRegisterDataToFroupBasedOnI2CAddress[lregData.I2CAddress].Add(lregData);
+                    MultipleRegisterDataToFroupBasedOnI2CAddress[lregData.CodecHandle].Add(lregData);
                 }
                 bool lresult = true;
                 // One failed address does not stop the others. The result is false if any address
@@ -312,11 +312,11 @@ namespace QACT_v3.CodecPluginHost
                 Dictionary<uint, List<RegisterData>> MultipleRegisterDataToFroupBasedOnI2CAddress = new Dictionary<uint, List<RegisterData>>();
                 foreach (RegisterData lregData in registerDataList)
                 {
-                    if (!MultipleRegisterDataToFroupBasedOnI2CAddress.ContainsKey(lregData.I2CAddress))
+                    if (!MultipleRegisterDataToFroupBasedOnI2CAddress.ContainsKey(lregData.CodecHandle))
                     {
-                        MultipleRegisterDataToFroupBasedOnI2CAddress.Add(lregData.I2CAddress, new List<RegisterData>());
+                        MultipleRegisterDataToFroupBasedOnI2CAddress.Add(lregData.CodecHandle, new List<RegisterData>());
                     }
-                    MultipleRegisterDataToFroupBasedOnI2CAddress[lregData.I2CAddress].Add(lregData);
+                    MultipleRegisterDataToFroupBasedOnI2CAddress[lregData.CodecHandle].Add(lregData);
                 }
                 bool lresult = true;
                 foreach (uint lI2CAddress in MultipleRegisterDataToFroupBasedOnI2CAddress.Keys)

@@ -172,7 +172,7 @@ namespace QACT_v3.CodecPluginHost
         public bool GetRegister(ref RegisterData registerData)
         {
             RegisterInfo regInfo = new RegisterInfo(registerData.RegisterAddress,registerData.RegisterMask);
-            CPResult cpResult = m_targetCommunicator.GetRegisterValueV2(registerData.I2CAddress, ref regInfo);
+            CPResult cpResult = m_targetCommunicator.GetRegisterValueV2(registerData.CodecHandle, ref regInfo);
             if (cpResult.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 registerData.RegisterValue = regInfo.Value;
@@ -188,7 +188,7 @@ namespace QACT_v3.CodecPluginHost
         public bool SetRegister(RegisterData registerData)
         {
             RegisterInfo regInfo = new RegisterInfo(registerData.RegisterAddress, registerData.RegisterMask, registerData.RegisterValue);
-            CPResult cpResult = m_targetCommunicator.SetRegisterValueV2(registerData.I2CAddress, regInfo);
+            CPResult cpResult = m_targetCommunicator.SetRegisterValueV2(registerData.CodecHandle, regInfo);
             if (cpResult.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 return true;
@@ -209,7 +209,7 @@ namespace QACT_v3.CodecPluginHost
                 // address 0.
                 if (registerDataList.Count > 0)
                 {
-                    i2cAddress = registerDataList[0].I2CAddress;
+                    i2cAddress = registerDataList[0].CodecHandle;
                 }
                 bool flag = true; // flag used to return value to the calling function and to set whether some output registers are got correctly or not.
                 List<RegisterInfo> regInfoList = new List<RegisterInfo>();
@@ -254,7 +254,7 @@ namespace QACT_v3.CodecPluginHost
                 if (registerDataList.Count > 0)
                 {
                     // As with reads, every register is written to the first entry's I2C address.
-                    i2cAddress = registerDataList[0].I2CAddress;
+                    i2cAddress = registerDataList[0].CodecHandle;
                 }
                 bool flag = true;//flag used to return value to the calling function and to set whether all ouput register are set correctly or not.
                 List<RegisterInfo> regInfoList = new List<RegisterInfo>();

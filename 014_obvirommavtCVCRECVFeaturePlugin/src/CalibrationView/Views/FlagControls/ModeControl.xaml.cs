@@ -178,7 +178,7 @@ namespace obviro.mm.avt.CVCRECVFeaturePlugin.CalibrationView.Views.FlagControls
             }
             catch (Exception ex)
             {
-                Logger.Instance.Log(LogMsgTypes.Exception, _LOGTAG, "Exception during SetModeXmlElement" + ex.ToString());
+                Logger.Instance.Log(LogMsgTypes.Error, _LOGTAG, "Exception during SetModeXmlElement" + ex.ToString());
             }
         }
 

@@ -70,7 +70,7 @@ namespace obviro.mm.avt.MMEQFeaturePlugin.CalibrationView.Views
             _statArray = new TextBlock[] { m_statOvrCoeffMode };
 
             //Hide the diff merge controls in calibration mode
-            if (_calMode == CALIBRATION_MODE.CALIBRATION || _calMode == CALIBRATION_MODE.COMMAND_FLOW)
+            if (_calMode == CALIBRATION_MODE.CM_OFFLINE || _calMode == CALIBRATION_MODE.CM_UNKNOWN)
             {
                 // Hidden rather than collapsed, so the layout keeps the space of the statistic
                 // label.
@@ -106,10 +106,10 @@ namespace obviro.mm.avt.MMEQFeaturePlugin.CalibrationView.Views
                 // set later must have an entry here.
                 Dictionary<int, EMODECOLOR> dicAddOn = new Dictionary<int, EMODECOLOR>
                 {
-                    {0,     EMODECOLOR.EMODECOLOR_GREY},
-                    {1,     EMODECOLOR.EMODECOLOR_BLUE},
-                    {2,     EMODECOLOR.EMODECOLOR_RED},
-                    {3,  EMODECOLOR.EMODECOLOR_ORANGE},
+                    {0,     EMODECOLOR.MODE_MUTE_COLOR},
+                    {1,     EMODECOLOR.MODE_FULL_COLOR},
+                    {2,     EMODECOLOR.MODE_STATIC_COLOR},
+                    {3,  EMODECOLOR.MODE_OFFLINE_COLOR},
                 };
                 SetModeColorValues(dicAddOn);
                 // Mode 0 is grey, so the block starts grey until another mode is set.
@@ -118,7 +118,7 @@ namespace obviro.mm.avt.MMEQFeaturePlugin.CalibrationView.Views
 
                 // Calibration mode never gets click, enter or leave handlers, so labels there are
                 // not clickable.
-                if (!m_txtSrcSnkMouseSubribeEvent && _calMode != CALIBRATION_MODE.CALIBRATION)
+                if (!m_txtSrcSnkMouseSubribeEvent && _calMode != CALIBRATION_MODE.CM_OFFLINE)
                 {
                     //Subscribe to Source and Sink terminal texts
                     foreach (var exCtl in this.m_SourceTextArrayCtrls)
@@ -320,7 +320,7 @@ namespace obviro.mm.avt.MMEQFeaturePlugin.CalibrationView.Views
         {
             // The test mirrors the constructor's subscription condition, so only handlers that
             // were added are removed.
-            if (m_txtSrcSnkMouseSubribeEvent && (_calMode != CALIBRATION_MODE.CALIBRATION))
+            if (m_txtSrcSnkMouseSubribeEvent && (_calMode != CALIBRATION_MODE.CM_OFFLINE))
             {
                 //UnSubscribe Source and Sink terminal texts
                 foreach (var exCtl in this.m_SourceTextArrayCtrls)

@@ -654,14 +654,14 @@ namespace obviro.mm.avt
                 string modName = "";
                 ModuleType moduleType = ModuleType.UNKNOWN;
                 
-                bool isRTC = (calMode == CALIBRATION_MODE.REALTIME);
+                bool isRTC = (calMode == CALIBRATION_MODE.CM_RTCRTM);
                 
                 if (!isRTC)
                 {
                     // Only this path ID marks a receive voice module. Any other path leaves the
                     // type UNKNOWN and takes the rate from SAMPLE_RATE_ID, or the full list when
                     // that index is absent.
-                    if (ConverterUtils.ConvertIDInt32ToStr((int)indices[CALTABLE_INDEX.PATH_ID]) == "0x00010EEA")
+                    if (ConverterUtils.ConvertIDInt32ToStr((int)indices[CALTABLE_INDEX.MODULE]) == "0x00010EEA")
                     {
                         moduleType = ModuleType.RX;
                         modName = "RX_VOICE_FIR";
@@ -671,9 +671,9 @@ namespace obviro.mm.avt
                     {
                         UInt32 instanceID = 0;
                         if (moduleType == ModuleType.RX)
-                            indices.TryGetValue(CALTABLE_INDEX.PARAM_ID, out instanceID);
+                            indices.TryGetValue(CALTABLE_INDEX.VOICE_SAMPLERATE_RX, out instanceID);
                         else
-                            indices.TryGetValue(CALTABLE_INDEX.MODULE_ID, out instanceID);
+                            indices.TryGetValue(CALTABLE_INDEX.VOICE_SAMPLERATE_TX, out instanceID);
 
                         // A zero instance ID falls back to the voice rate derived from
                         // ACDB_ALG_PARAM_ID.
@@ -684,14 +684,14 @@ namespace obviro.mm.avt
                         else
                         {
                             UInt32 voiceSampleRateID = 0;
-                            indices.TryGetValue(CALTABLE_INDEX.ACDB_ALG_PARAM_ID, out voiceSampleRateID);
+                            indices.TryGetValue(CALTABLE_INDEX.VOICE_BANDWIDTH, out voiceSampleRateID);
                             sampleRate = UtilityFunctions.getVoiceSampleRate(ConverterUtils.ConvertIDUInt32ToStr(voiceSampleRateID));
                         }
                     }
                     else
                     {
                         UInt32 sampleRateID = 0;
-                        if (!indices.TryGetValue(CALTABLE_INDEX.SAMPLE_RATE_ID, out sampleRateID))
+                        if (!indices.TryGetValue(CALTABLE_INDEX.SAMPLERATE, out sampleRateID))
                             sampleRate = CollectAllSamplingRatesInRTC();
                         else
                             sampleRate = ConverterUtils.ConvertIDUInt32ToStr(sampleRateID);
@@ -1287,8 +1287,8 @@ namespace obviro.mm.avt
 
                 for (int i = 0; i < ((short)NoOfTaps); i++)
                 {
-                    Logger.Instance.Log(LogLevels.Warning, LogMsgTypes.Error, "No Of Taps = " + ((short)NoOfTaps).ToString(), "");
-                    Logger.Instance.Log(LogLevels.Warning, LogMsgTypes.Error, "FIR Coefficeint = " + FIRBuffer[i].ToString(), "");
+                    Logger.Instance.Log(LogLevels.Default, LogMsgTypes.Error, "No Of Taps = " + ((short)NoOfTaps).ToString(), "");
+                    Logger.Instance.Log(LogLevels.Default, LogMsgTypes.Error, "FIR Coefficeint = " + FIRBuffer[i].ToString(), "");
                     // NaN never compares equal to itself, so the test compares text forms instead.
                     // The first NaN aborts before the list or the channel data is touched.
                     if (FIRBuffer[i].ToString() == Double.NaN.ToString())
@@ -1635,14 +1635,14 @@ namespace obviro.mm.avt
                 dialog.Filter = "exp files|*.exp";
                 if (dialog.ShowDialog() == DialogResult.OK)
                 {
-                    StreamReader sr = new StreamReader(dialog.FileName);
+                    StreamReader reader = new StreamReader(dialog.FileName);
                     double[] freqArr = null;
                     double[] gainArr = null;
 
                     Audio_Analyzer_Format format = Audio_Analyzer_Format.NONE;
 
 
-                    if (!ExpParser.Parse(sr.ReadToEnd(), ref freqArr, ref gainArr, ref format))
+                    if (!ExpParser.Parse(reader.ReadToEnd(), ref freqArr, ref gainArr, ref format))
                     {
                         MessageBox.Show("Parsing Failed");
                         return;
@@ -2978,7 +2978,7 @@ namespace obviro.mm.avt
                 }
                 catch (Exception ex)
                 {
-                    Logger.Instance.Log(LogLevels.Warning, LogMsgTypes.Error, "Error in getting EQ points.\r\n", ex.Message, ex.StackTrace);
+                    Logger.Instance.Log(LogLevels.Default, LogMsgTypes.Error, "Error in getting EQ points.\r\n", ex.Message, ex.StackTrace);
                 }
             }
 
@@ -3218,7 +3218,7 @@ namespace obviro.mm.avt
                     uiPersistData = _uiPersistData.CollectAllUIPeristData();
 
                 if (uiPersistData == null)
-                    result.SetResult(FPResult.RESULT_TYPE.FAILURE, FPResult.ERROR_CODE.INTERNAL_ERROR,
+                    result.SetResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.UNKOWN,
                         "No UI Persist data.");
 
                 return result;

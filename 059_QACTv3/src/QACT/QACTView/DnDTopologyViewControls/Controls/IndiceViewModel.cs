@@ -48,5 +48,14 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
         {
             m_indexType = indexType;
         }
+
+        /// <summary>
+        /// An index list that reports no selection change, for panels that only show the
+        /// chosen entry.
+        /// </summary>
+        public IndiceViewModel(string headerText, TABLE_INDEX indexType, Visibility isVisible)
+            : this(headerText, indexType, isVisible, null)
+        {
+        }
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Security;
 
@@ -112,7 +113,11 @@ namespace obviro.mm.avt.OBPM.Controller
       {
         // Every failure of this call ends in a null result, so one broken or non-managed DLL in
         // the folder never aborts the scan.
-        return new AssemblyCatalog( assemblyFilePath );
+        AssemblyCatalog catalog = new AssemblyCatalog( assemblyFilePath );
+        // The catalog reads its types lazily; reading the parts here makes an assembly whose types
+        // fail to load end in a null result too, instead of failing the composition later.
+        catalog.Parts.Count();
+        return catalog;
       }
       // silently ignore bad/non-dll things
       catch ( FileNotFoundException ) { }
