@@ -3,7 +3,6 @@ using System.Xml;
 using obviro.mm.avt.CodecPluginHost;
 using obviro.mm.avt.CP_Framework.Utilities;
 using obviro.mm.avt.CodecPlugin.PluginBaseClasses.Definitions;
-using obviro.mm.avt.CodecPlugin.PluginBaseClasses.Definitions.RegisterDefinitions;
 
 namespace obviro.mm.avt.CodecPlugin.CodecPlugins.WHS9410
 {

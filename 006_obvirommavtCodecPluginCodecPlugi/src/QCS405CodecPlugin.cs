@@ -165,7 +165,7 @@ namespace obviro.mm.avt.CodecPlugin.CodecPlugins.QCS405
                 uint codecMajor = ConverterUtils.ConvertStringToUI32(xnode.Attributes["MajorRevision"].Value);
                 uint codecMinor = ConverterUtils.ConvertStringToUI32(xnode.Attributes["MinorRevision"].Value);
 
-                codecs.Add(new ADIECodecInfo(codecId, codecMajor, codecMinor));
+                codecs.Add(new ADIECodecInfo(0, codecId, codecMajor, codecMinor));
             }
             return codecs;
         }

@@ -1,7 +1,6 @@
 using System;
 using System.Xml;
 using obviro.mm.avt.CodecPlugin;
-using obviro.mm.avt.CodecPlugin.Utilities;
 using obviro.mm.avt.CodecPlugin.CodecPlugins.QCC1110.WDSPTuning;
 using obviro.mm.avt.CodecPluginHost;
 using obviro.mm.avt.CP_Framework.Utilities;
@@ -14,6 +13,8 @@ namespace obviro.mm.avt.CodecPlugin.CodecPlugins.QCC1110
     /// </summary>
     public class QCC1110CodecPlugin : BaseCodecPlugin
     {
+        private const string QCC1110_SUPPORTED_CODEC_FEATURES = "obviro.mm.avt.CodecPlugin.CodecPlugins.QCC1110.Resources.Supported_Codec_Features.xml";
+
         public QCC1110CodecPlugin()
         {
             m_CodecName = "QCC1110.1.0";

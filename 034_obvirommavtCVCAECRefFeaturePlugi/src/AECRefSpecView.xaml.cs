@@ -1,12 +1,10 @@
 using obviro.mm.avt.BaseFeaturePluginNS.CalibrationView;
-using obviro.mm.avt.CVCAECRefFeaturePlugin.ResourceStrings;
 using obviro.mm.avt.Diagnostics.Logging;
 using obviro.mm.avt.FeaturePlugin;
 using obviro.mm.avt.FeaturePluginHost;
 using obviro.mm.avt.GenericControls;
 using obviro.mm.avt.GenericControls.GenericTreeViewEx;
 using obviro.mm.avt.GenericControls.GenericTreeViewEx.ViewModels;
-using obviro.mm.avt.GenericControls.GenericTreeViewEx.ViewModels.ParamViewModels;
 using obviro.mm.avt.GenericControls.Utility.XmlParser;
 using obviro.mm.avt.OBPM_Controls.EQView;
 using obviro.mm.avt.OBPM_Controls.KymeraUserControl;
@@ -69,7 +67,7 @@ namespace obviro.mm.avt.CVCAECRefFeaturePlugin.CalibrationView
         /// </summary>
         private List<uint> _pids;
 
-        private CALVIEW_STATUS _calViewStatus = CALVIEW_STATUS.CALVIEW_STATUS_FRESH;
+        private CALVIEW_STATUS _calViewStatus = CALVIEW_STATUS.CVS_UNINITIALIZED;
 
         private BaseKymeraUserCtl _baseKymeraUserCtrl;
         private ModeControl _modeControl;
@@ -160,7 +158,7 @@ namespace obviro.mm.avt.CVCAECRefFeaturePlugin.CalibrationView
         public FPResult UpdatePayloadToView(Dictionary<uint, byte[]> interfaceIdToPayloadMap)
         {
             FPResult result = new FPResult();
-            if (_calMode == CALIBRATION_MODE.CALIBRATION_MODE_OFFLINE || _calMode == CALIBRATION_MODE.CALIBRATION_MODE_DATABASE)
+            if (_calMode == CALIBRATION_MODE.CM_OFFLINE || _calMode == CALIBRATION_MODE.CM_OFFLINE)
             {
                 result = _genericCalViewExController.UpdatePayloadToView(interfaceIdToPayloadMap);
                 if (_modeControl != null)
@@ -195,9 +193,9 @@ namespace obviro.mm.avt.CVCAECRefFeaturePlugin.CalibrationView
             }
 
             // An unsaved user edit (DIRTY) survives a payload push. FRESH or CLEAN becomes CLEAN.
-            if (_calViewStatus != CALVIEW_STATUS.CALVIEW_STATUS_DIRTY)
+            if (_calViewStatus != CALVIEW_STATUS.CVS_UNSAVED_DATA)
             {
-                _calViewStatus = CALVIEW_STATUS.CALVIEW_STATUS_CLEAN;
+                _calViewStatus = CALVIEW_STATUS.CVS_INITIALIZED;
             }
             return result;
         }
@@ -229,7 +227,7 @@ namespace obviro.mm.avt.CVCAECRefFeaturePlugin.CalibrationView
             // _modeControl is created during initialization. If the constructor's initialization
             // threw before that point, this line throws NullReferenceException.
             _modeControl.SetDataComplete();
-            _calViewStatus = CALVIEW_STATUS.CALVIEW_STATUS_CLEAN;
+            _calViewStatus = CALVIEW_STATUS.CVS_INITIALIZED;
         }
 
         public FPResult GetUIPersistData(out byte[] uiPersistData)
@@ -256,10 +254,10 @@ namespace obviro.mm.avt.CVCAECRefFeaturePlugin.CalibrationView
             Dictionary<uint, System.Xml.XmlNode> interfaceIdToDefMap, IXmlDefinitionsDatabase xmlDefinitionDatabase)
         {
             //Module definition
-            if (featurePluginHost.hDefinitionsManager.GetModuleDefinition(_moduleId, out _moduleDefinition).Code == FPResult.ERROR_CODE.S_OK && _moduleDefinition != null)
+            if (featurePluginHost.hDefinitionsManager.GetModuleDefinition(_moduleId, out _moduleDefinition).Code == FPResult.ERROR_CODE.SUCCESS && _moduleDefinition != null)
             {
                 //UI GEnerator
-                _genericCalViewExController = new GenericCalViewExController(_moduleDefinition, featurePluginHost.hDefinitionsManager, calMode, GenericTreeViewEx.TREE_VIEW_TYPE.GENERIC_TREE_VIEW_TYPE_GRID_VIEW);
+                _genericCalViewExController = new GenericCalViewExController(_moduleDefinition, featurePluginHost.hDefinitionsManager, calMode, TREE_VIEW_TYPE.FLAT);
                 _genericCalViewExController.OnCalibrationDataModified += GenericCalView_OnCalibrationDataModified;
             }
 
@@ -284,7 +282,7 @@ namespace obviro.mm.avt.CVCAECRefFeaturePlugin.CalibrationView
                     IConfigElement configElement = paramDefinition.ElementsList.FirstOrDefault(item => ((IConfigElement)item).Name.Contains("CONFIG")) as IConfigElement;
                     if (configElement != null)
                     {
-                        configElement.GenerateXml(ref _dataViewXmlElement);
+                        configElement.GenerateXml(out _dataViewXmlElement);
                         string defaultValue = configElement.GetDefaultValueStr(null);
                         _modeControl.SetModeXmlElement(_dataViewXmlElement, defaultValue);
 
@@ -298,12 +296,12 @@ namespace obviro.mm.avt.CVCAECRefFeaturePlugin.CalibrationView
 
 
             (_baseKymeraUserCtrl as AECRefUserControl).eventSourceSinkTerminalLabelClick += OnSourceSinkTerminalLabelClick;
-            if (_calMode == CALIBRATION_MODE.CALIBRATION_MODE_ONLINE)
+            if (_calMode == CALIBRATION_MODE.CM_ONLINE)
             {
                 _baseKymeraUserCtrl.GetOverrideCtrlDisplayStatus();
             }
             //To get terminal information
-            if ((_calMode == CALIBRATION_MODE.CALIBRATION_MODE_ONLINE) || (_calMode == CALIBRATION_MODE.CALIBRATION_MODE_OFFLINE))
+            if ((_calMode == CALIBRATION_MODE.CM_ONLINE) || (_calMode == CALIBRATION_MODE.CM_OFFLINE))
             {
                 List<string> areaDefinitionString = new List<string>();
                 List<string> areaDimensionInfo = new List<string>();
@@ -367,7 +365,7 @@ namespace obviro.mm.avt.CVCAECRefFeaturePlugin.CalibrationView
         {
             // Set before the listener check, so the view reports dirty even when nobody is
             // subscribed.
-            _calViewStatus = CALVIEW_STATUS.CALVIEW_STATUS_DIRTY;
+            _calViewStatus = CALVIEW_STATUS.CVS_UNSAVED_DATA;
             if (OnCalibrationDataModified != null)
             {
                 Dictionary<uint, byte[]> interfaceIdToDataMap;
@@ -429,7 +427,7 @@ namespace obviro.mm.avt.CVCAECRefFeaturePlugin.CalibrationView
             // Raises the payload first. The status is set again afterwards so it stays DIRTY after
             // the event handlers run.
             RaiseCalibrationDataModifiedEvent();
-            _calViewStatus = CALVIEW_STATUS.CALVIEW_STATUS_DIRTY;
+            _calViewStatus = CALVIEW_STATUS.CVS_UNSAVED_DATA;
             // Reverse lookup: finds the first block name whose bitmask string equals the tag. With
             // no match, the default pair has a null Key and the tree is left unchanged.
             var mapping = _mapBlockNameBitmask.FirstOrDefault(item => item.Value == buttontag);
@@ -484,7 +482,7 @@ namespace obviro.mm.avt.CVCAECRefFeaturePlugin.CalibrationView
             {
                 // Marked DIRTY before the device write and set back to CLEAN only if the write
                 // succeeds.
-                _calViewStatus = CALVIEW_STATUS.CALVIEW_STATUS_DIRTY;
+                _calViewStatus = CALVIEW_STATUS.CVS_UNSAVED_DATA;
                 GenericCalView_OnCalibrationDataModified(this, pid_Map);
                 /* update the data in generic view */
                 FPResult result = new FPResult();
@@ -492,14 +490,14 @@ namespace obviro.mm.avt.CVCAECRefFeaturePlugin.CalibrationView
 
                 /* Update the realtime calibration data */
                 Dictionary<CALTABLE_INDEX, uint> ktInfoDict = new Dictionary<CALTABLE_INDEX, uint>() { 
-                {CALTABLE_INDEX.CAL_TABLE_INDEX_KT_MODULE_ID, _moduleId }
+                {CALTABLE_INDEX.MODULE, _moduleId }
                 };
-                ACDB_CALTABLE cal_table = ACDB_CALTABLE.ACDB_CALTABLE_REALTIME_PARAM;
+                ACDB_CALTABLE cal_table = ACDB_CALTABLE.NONE;
                 // The realtime table is keyed by the module id alone.
                 result = _ifph.hACDBDataEnumerator.SetCalData(cal_table, ktInfoDict, pid_Map);
-                if (result.Code == FPResult.ERROR_CODE.S_OK)
+                if (result.Code == FPResult.ERROR_CODE.SUCCESS)
                 {
-                     _calViewStatus = CALVIEW_STATUS.CALVIEW_STATUS_CLEAN;
+                     _calViewStatus = CALVIEW_STATUS.CVS_INITIALIZED;
                     if (_calviewHolder != null)
                     {
                         ICalViewControl cvc = (ICalViewControl)_calviewHolder;
@@ -564,7 +562,7 @@ namespace obviro.mm.avt.CVCAECRefFeaturePlugin.CalibrationView
             // Sample rate comes from the statistics only online. Offline and database modes pass 0
             // to the equalizer view.
             int sampleRate = 0;
-            if (_calMode == CALIBRATION_MODE.CALIBRATION_MODE_ONLINE)
+            if (_calMode == CALIBRATION_MODE.CM_ONLINE)
             {
                 sampleRate = _baseKymeraUserCtrl.GetStatValue("IN_SAMPLERATE");
             }
@@ -609,10 +607,10 @@ namespace obviro.mm.avt.CVCAECRefFeaturePlugin.CalibrationView
                             {
                                 FPResult result = new FPResult();
                                 result = _genericCalViewExController.UpdatePayloadToView(_eqCtrl.pid_Map);
-                                if (result.Code == FPResult.ERROR_CODE.S_OK)
+                                if (result.Code == FPResult.ERROR_CODE.SUCCESS)
                                 {
                                     GenericCalView_OnCalibrationDataModified(this, _eqCtrl.pid_Map);
-                                    _calViewStatus = CALVIEW_STATUS.CALVIEW_STATUS_DIRTY;
+                                    _calViewStatus = CALVIEW_STATUS.CVS_UNSAVED_DATA;
                                 }
                             }
                         }

@@ -10,7 +10,6 @@ using System.Windows.Media;
 using System.Windows.Media.Animation;
 using System.Windows.Shapes;
 using obviro.mm.avt.UtilityLib.ParamDefinitionNS;
-using obviro.mm.avt.UtilityLib.ReflectionFactoryNS;
 using System.Windows.Media.Effects;
 using obviro.mm.avt.OBPM_Controls;
 using obviro.mm.avt.Diagnostics;
@@ -88,8 +87,8 @@ namespace obviro.mm.avt.CVCAECRefFeaturePlugin.CalibrationView
 
             // In these two modes the statistic labels are hidden, though they still take up layout
             // space.
-            if (_calMode == CALIBRATION_MODE.AEC_ADAPTIVE_MICGAIN ||
-                _calMode == CALIBRATION_MODE.AEC_SS)
+            if (_calMode == CALIBRATION_MODE.CM_OFFLINE ||
+                _calMode == CALIBRATION_MODE.CM_UNKNOWN)
             {
                 //disable all the stastic controls
                 foreach (TextBlock label in _statArray)
@@ -98,7 +97,7 @@ namespace obviro.mm.avt.CVCAECRefFeaturePlugin.CalibrationView
 
             // In SAC mode the labels are shown and cleared, so earlier text does not appear before
             // fresh statistics arrive.
-            if (_calMode == CALIBRATION_MODE.SAC)
+            if (_calMode == CALIBRATION_MODE.CM_RTCRTM)
             {
                 foreach (TextBlock label in _statArray)
                 {
@@ -126,8 +125,8 @@ namespace obviro.mm.avt.CVCAECRefFeaturePlugin.CalibrationView
             //the dictionary key is the mode value of the Block
             //please check with Block report for proper mode value
             Dictionary<int, EMODECOLOR> setParaMode = new Dictionary<int, EMODECOLOR>{
-                {0,EMODECOLOR.LIGHT_RED}, //Bypass . use default color
-                {1,EMODECOLOR.WHITE}
+                {0,EMODECOLOR.MODE_STATIC_COLOR}, //Bypass . use default color
+                {1,EMODECOLOR.MODE_STANDBY_COLOR}
              };
             SetModeColorValues(setParaMode);
 
@@ -139,7 +138,7 @@ namespace obviro.mm.avt.CVCAECRefFeaturePlugin.CalibrationView
 
             // Operator-view click and hover handling is not attached in adaptive mic gain mode.
             // Dispose checks the same condition so it detaches exactly what was attached.
-            if (!m_txtSrcSnkMouseSubribeEvent && _calMode != CALIBRATION_MODE.AEC_ADAPTIVE_MICGAIN)
+            if (!m_txtSrcSnkMouseSubribeEvent && _calMode != CALIBRATION_MODE.CM_OFFLINE)
             {
                 foreach (TextBlock src in m_SourceTextArrayCtrls)
                 {
@@ -495,7 +494,7 @@ namespace obviro.mm.avt.CVCAECRefFeaturePlugin.CalibrationView
 
         public void Dispose()
         {
-            if (m_txtSrcSnkMouseSubribeEvent && _calMode != CALIBRATION_MODE.AEC_ADAPTIVE_MICGAIN)
+            if (m_txtSrcSnkMouseSubribeEvent && _calMode != CALIBRATION_MODE.CM_OFFLINE)
             {
                 foreach (TextBlock src in m_SourceTextArrayCtrls)
                 {

@@ -1,4 +1,3 @@
-using FrameworkProxy;
 
 namespace obviro.mm.avt.CVCAECRefFeaturePlugin.CalibrationView
 {

@@ -5,6 +5,7 @@ using obviro.mm.avt.FeaturePlugin;
 using obviro.mm.avt.FeaturePluginHost;
 using obviro.mm.avt.MBDRCFeaturePlugin.Properties;
 using obviro.mm.avt.UtilityLib.ModuleDefinitionNS;
+using IModuleInfo = obviro.mm.avt.FeaturePluginHost.IModuleInfo;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -11,7 +11,7 @@ using System.ComponentModel.Composition;
 using obviro.mm.avt.UtilityLib.ModuleDefinitionNS;
 using System.Linq;
 using System.Text;
-using obviro.mm.avt.UtilityLib.Tokens;
+using static obviro.mm.avt.UtilityLib.Tokens;
 using obviro.mm.avt.MBDRCFeaturePlugin.Properties;
 
 namespace obviro.mm.avt.MBDRCFeaturePlugin.CalibrationView

@@ -47,7 +47,14 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
         VOICE_COPP,
         VOICE_POPP,
         AFE,
-        LSM
+        LSM,
+        /// <summary>
+        /// The groups of the RTC topology lookup (values follow on from LSM).
+        /// </summary>
+        CAPI_STREAM,
+        ADSP_VOCVOL,
+        ADSP_VOICE_PROCESSING,
+        UNKNOWN
     }
 }
 

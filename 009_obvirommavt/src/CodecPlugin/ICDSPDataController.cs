@@ -13,7 +13,9 @@ namespace obviro.mm.avt.CodecPlugin
         ID = 1,
         NAME,
         TOPOLOGY,
-        SAMPLERATE
+        SAMPLERATE,
+        VOCODER,
+        DEVICE_CONFIG
     }
 
     /// <summary>

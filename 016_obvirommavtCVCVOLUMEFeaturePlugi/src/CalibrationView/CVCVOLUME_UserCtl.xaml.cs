@@ -86,8 +86,8 @@ namespace obviro.mm.avt.CVC_VOLUME_FeaturePlugin.CalibrationView
 
             // In stat and read modes the statistic text and override volume button are hidden; in
             // normal mode they are shown empty until statistics arrive.
-            if (_calMode == CALIBRATION_MODE.CALMODE_STAT ||
-                _calMode == CALIBRATION_MODE.CALMODE_READ )
+            if (_calMode == CALIBRATION_MODE.CM_OFFLINE ||
+                _calMode == CALIBRATION_MODE.CM_UNKNOWN )
             {
                 foreach (TextBlock textBlock in _statArray)
                 {
@@ -95,7 +95,7 @@ namespace obviro.mm.avt.CVC_VOLUME_FeaturePlugin.CalibrationView
                 }
                 m_btnOverideVol.Visibility = Visibility.Hidden;
             }
-            if (_calMode == CALIBRATION_MODE.CALMODE_NORMAL)
+            if (_calMode == CALIBRATION_MODE.CM_RTCRTM)
             {
                 foreach (TextBlock textBlock in _statArray)
                 {
@@ -113,8 +113,8 @@ namespace obviro.mm.avt.CVC_VOLUME_FeaturePlugin.CalibrationView
             SetBlockBtnArray(blockBtnArray);
             // Mode 0 is coloured green and mode 1 cyan; the diagram starts in mode 0.
             var dictModeColor = new Dictionary<int, EMODECOLOR>();
-            dictModeColor.Add(0, EMODECOLOR.GREEN);
-            dictModeColor.Add(1, EMODECOLOR.CYAN);
+            dictModeColor.Add(0, EMODECOLOR.MODE_FULL_COLOR);
+            dictModeColor.Add(1, EMODECOLOR.MODE_MONITOR_COLOR);
             
             SetModeColorValues(dictModeColor);
             SetCurModeValue(0);
@@ -122,7 +122,7 @@ namespace obviro.mm.avt.CVC_VOLUME_FeaturePlugin.CalibrationView
             
             // Stat mode gets no click or hover handlers, so operator labels there cannot open an
             // operator. Dispose applies the same test so it removes exactly what was added.
-            if (m_txtSrcSnkMouseSubribeEvent == false && _calMode != CALIBRATION_MODE.CALMODE_STAT)
+            if (m_txtSrcSnkMouseSubribeEvent == false && _calMode != CALIBRATION_MODE.CM_OFFLINE)
             {
                 foreach (TextBlock textblock in m_SourceTextArrayCtrls)
                 {
@@ -268,7 +268,7 @@ namespace obviro.mm.avt.CVC_VOLUME_FeaturePlugin.CalibrationView
             {
                 // Any failure, including null lists or an empty label, is only logged; the diagram
                 // keeps whatever state it reached.
-                Logger.Instance.Log(LogLevels.ERROR, LogMsgTypes.EXCEPTION, "OBPM_VOLUME", "Error during setting terminal information " + ex.ToString(), new string[0]);
+                Logger.Instance.Log(LogLevels.Default, LogMsgTypes.Error, "OBPM_VOLUME", "Error during setting terminal information " + ex.ToString(), new string[0]);
             }
         }
 
@@ -424,7 +424,7 @@ namespace obviro.mm.avt.CVC_VOLUME_FeaturePlugin.CalibrationView
         public void Dispose()
         {
             if (m_txtSrcSnkMouseSubribeEvent == true
-                && _calMode != CALIBRATION_MODE.CALMODE_STAT)
+                && _calMode != CALIBRATION_MODE.CM_OFFLINE)
             {
                 foreach (TextBlock textblock in m_SourceTextArrayCtrls)
                 {

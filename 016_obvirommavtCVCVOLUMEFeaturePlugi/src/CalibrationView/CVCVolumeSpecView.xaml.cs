@@ -35,7 +35,7 @@ namespace obviro.mm.avt.CVC_VOLUME_FeaturePlugin.CalibrationView
         private GenericCalViewExController _genericCalViewExController;
 
         private Dictionary<uint, XmlNode> _interfaceIdToDefMap;
-        private CALVIEW_STATUS _calViewStatus = CALVIEW_STATUS.ERROR;
+        private CALVIEW_STATUS _calViewStatus = CALVIEW_STATUS.CVS_UNKNOWN_ERROR;
         private string _moduleName;
 
         private Utils _utilsInstance;
@@ -95,9 +95,9 @@ namespace obviro.mm.avt.CVC_VOLUME_FeaturePlugin.CalibrationView
         {
             // Everything below needs _moduleDefinition. If the lookup fails, the next steps throw,
             // and the constructor catches and logs the exception, leaving the view partly built.
-            if (featurePluginHost.hDefinitionsManager.GetModuleDefinition(_moduleId, out _moduleDefinition).Code == FPResult.ERROR_CODE.RNO_ERROR && (_moduleDefinition != null))
+            if (featurePluginHost.hDefinitionsManager.GetModuleDefinition(_moduleId, out _moduleDefinition).Code == FPResult.ERROR_CODE.SUCCESS && (_moduleDefinition != null))
             {
-                _genericCalViewExController = new GenericCalViewExController(_moduleDefinition, featurePluginHost.hDefinitionsManager, calMode, GenericControls.GenericTreeViewEx.TREE_VIEW_TYPE.TABCONTROLTREEVIEW);
+                _genericCalViewExController = new GenericCalViewExController(_moduleDefinition, featurePluginHost.hDefinitionsManager, calMode, GenericControls.GenericTreeViewEx.TREE_VIEW_TYPE.FLAT);
                 _genericCalViewExController.OnCalibrationDataModified += GenericCalView_OnCalibrationDataModified;
             }
 
@@ -127,7 +127,7 @@ namespace obviro.mm.avt.CVC_VOLUME_FeaturePlugin.CalibrationView
                     IConfigElement configElementItem = (elementsList.FirstOrDefault(item => ((IConfigurableElement)item).Name.Contains(configelementName))) as IConfigElement;
                     if (configElementItem != null)
                     {
-                        configElementItem.GenerateXml(ref _dataViewXmlNode);
+                        configElementItem.GenerateXml(out _dataViewXmlNode);
                         string defaultItem = configElementItem.GetDefaultValueStr(null);
                         _modeControl.SetModeXmlElement(_dataViewXmlNode, defaultItem);
                         // This is the element's position in the "Parameters" list, not an offset
@@ -139,7 +139,7 @@ namespace obviro.mm.avt.CVC_VOLUME_FeaturePlugin.CalibrationView
                 }
             }
 
-            if (_calMode == CALIBRATION_MODE.EXISTING_MODULE || _calMode == CALIBRATION_MODE.EXISTING_CTL_AND_PROV)
+            if (_calMode == CALIBRATION_MODE.CM_ONLINE || _calMode == CALIBRATION_MODE.CM_RTCRTM)
             {
                 // Terminal lists are only filled in the two existing-module modes. The Override
                 // Volume handler reads m_listOutputTerminals.Count.
@@ -148,14 +148,14 @@ namespace obviro.mm.avt.CVC_VOLUME_FeaturePlugin.CalibrationView
                 tmpCvcVol.UpdateTerminalInfos(m_listInputTerminals, m_listOutputTerminals);
             }
 
-            if (_calMode == CALIBRATION_MODE.EXISTING_MODULE || _calMode == CALIBRATION_MODE.EXISTING_CTL_AND_PROV)
+            if (_calMode == CALIBRATION_MODE.CM_ONLINE || _calMode == CALIBRATION_MODE.CM_RTCRTM)
             {
                 CVCVOLUME_UserCtl  tmpCvcVol = (CVCVOLUME_UserCtl)_cvcVolumeCtrl;
 
                 // Override Volume is shown only for EXISTING_MODULE and hidden for
                 // EXISTING_CTL_AND_PROV. In other modes ShowOverrideVolumeBlock is not called
                 // here.
-                if (_calMode == CALIBRATION_MODE.EXISTING_MODULE)
+                if (_calMode == CALIBRATION_MODE.CM_ONLINE)
                 {
                     tmpCvcVol.ShowOverrideVolumeBlock(true);
                 }
@@ -228,7 +228,7 @@ namespace obviro.mm.avt.CVC_VOLUME_FeaturePlugin.CalibrationView
         private void RaiseCalibrationDataModifiedEvent()
         {
             // Status is set before the subscriber check, so it changes even when nobody listens.
-            _calViewStatus = CALVIEW_STATUS.DATA_MODIFIED;
+            _calViewStatus = CALVIEW_STATUS.CVS_UNSAVED_DATA;
             if (OnCalibrationDataModified != null)
             {
                 Dictionary<uint, byte[]> pidToPayloadMap;
@@ -291,7 +291,7 @@ namespace obviro.mm.avt.CVC_VOLUME_FeaturePlugin.CalibrationView
             try
             {
                 // In these modes the whole map always goes to the tree and the mode selector.
-                if (_calMode == CALIBRATION_MODE.EXISTING_CTL_AND_PROV || _calMode == CALIBRATION_MODE.NEW_MODULE)
+                if (_calMode == CALIBRATION_MODE.CM_RTCRTM || _calMode == CALIBRATION_MODE.CM_OFFLINE)
                 {
                     fpresult = _genericCalViewExController.UpdatePayloadToView(interfaceIdToPayloadMap);
                     if(_modeControl!=null)
@@ -326,7 +326,7 @@ namespace obviro.mm.avt.CVC_VOLUME_FeaturePlugin.CalibrationView
                 }
                 // Reached only when nothing above throws. On an exception, the log entry is
                 // written and the status stays unchanged.
-                _calViewStatus = CALVIEW_STATUS.UPDATED_TO_CALVIEW;
+                _calViewStatus = CALVIEW_STATUS.CVS_INITIALIZED;
             }
             catch (Exception ex)
             {
@@ -362,7 +362,7 @@ namespace obviro.mm.avt.CVC_VOLUME_FeaturePlugin.CalibrationView
         {
             _genericCalViewExController.SetDataComplete();
             _modeControl.SetDataComplete();
-            _calViewStatus = CALVIEW_STATUS.UPDATED_TO_CALVIEW;
+            _calViewStatus = CALVIEW_STATUS.CVS_INITIALIZED;
         }
 
         /// <summary>
@@ -370,7 +370,7 @@ namespace obviro.mm.avt.CVC_VOLUME_FeaturePlugin.CalibrationView
         /// </summary>
         public FPResult GetUIPersistData(out byte[] uiPersistData)
         {
-            FPResult result = new FPResult(FPResult.RESULT_TYPE.RESULT_ERR, FPResult.ERROR_CODE.COMMON_ERROR, "");
+            FPResult result = new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.UNKOWN, "");
             uiPersistData = null;
 
             return result;
@@ -390,7 +390,7 @@ namespace obviro.mm.avt.CVC_VOLUME_FeaturePlugin.CalibrationView
             // Sets the status again after raising, because the status must be DATA_MODIFIED even
             // when there are no subscribers.
             RaiseCalibrationDataModifiedEvent();
-            _calViewStatus = CALVIEW_STATUS.DATA_MODIFIED;
+            _calViewStatus = CALVIEW_STATUS.CVS_UNSAVED_DATA;
             var valdic = _mapBlockNameBitmask;
 
             // Looks up the group by toggle tag (the map's value). If several groups share a tag,
@@ -451,7 +451,7 @@ namespace obviro.mm.avt.CVC_VOLUME_FeaturePlugin.CalibrationView
                         byte[] payloadData = null;
                         itemParmDef.GeneratePayload(out payloadData);
 
-                        _calViewStatus = CALVIEW_STATUS.DATA_MODIFIED;
+                        _calViewStatus = CALVIEW_STATUS.CVS_UNSAVED_DATA;
                         // The map is reused so that only the aux mix parameter is sent and written
                         // back.
                         pid_Map.Clear();
@@ -493,10 +493,10 @@ namespace obviro.mm.avt.CVC_VOLUME_FeaturePlugin.CalibrationView
                         if (OnCalibrationDataModified != null)
                         {
                             FPResult fpresult = _genericCalViewExController.UpdatePayloadToView(clipperDetails.pid_Map);
-                            if (fpresult.Code == FPResult.ERROR_CODE.RNO_ERROR)
+                            if (fpresult.Code == FPResult.ERROR_CODE.SUCCESS)
                             {
                                 GenericCalView_OnCalibrationDataModified(this, clipperDetails.pid_Map);
-                                _calViewStatus = CALVIEW_STATUS.DATA_MODIFIED;
+                                _calViewStatus = CALVIEW_STATUS.CVS_UNSAVED_DATA;
                             }
                         }
                         _cvcVolumeCtrl.ToggleBoostClipper(false);

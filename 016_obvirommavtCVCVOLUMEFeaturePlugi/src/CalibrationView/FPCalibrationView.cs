@@ -41,7 +41,7 @@ namespace obviro.mm.avt.CVC_VOLUME_FeaturePlugin.CalibrationView
             {
                 _logger.Log(LogMsgTypes.Error, this.GetType().Name, "Could Not Find Index for Type Module in indices Dictionary");
                 calViewHolder = null;
-                return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.CAL_VIEW_ERROR, "Could Not Find Index for Type Module in indices Dictionary");
+                return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.INVALID_INDICE_COMBINATION, "Could Not Find Index for Type Module in indices Dictionary");
             }
             else
             {

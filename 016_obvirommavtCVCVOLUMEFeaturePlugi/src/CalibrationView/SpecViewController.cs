@@ -76,7 +76,7 @@ namespace obviro.mm.avt.CVC_VOLUME_FeaturePlugin.CalibrationView
         /// </summary>
         public FPResult GetUIPersistData(out Byte[] uiPersistDataBytes)
         {
-            FPResult fpResult = new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.PERSIST_DATA_NOT_FOUND, "");
+            FPResult fpResult = new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.INVALID_INPUT_DATA, "");
             uiPersistDataBytes = null;
             return fpResult;
         }

@@ -2051,7 +2051,7 @@ namespace obviro.mm.avt.OBPM_Controls.EQView
                     String strErom = String.Empty;
                     // A parse error is only logged. The controls still load whatever the
                     // definition now holds.
-                    if (!m_paramPidDef.ParsePayload(interfaceIdToPayloadMap[m_paramPidDef.ParamId], ref strErom))
+                    if (!m_paramPidDef.ParsePayload(interfaceIdToPayloadMap[m_paramPidDef.ParamId], out strErom))
                     {
                         Logger.Instance.Log(LogLevels.Debug, LogMsgTypes.Error, LOG_TAG, strErom);
                     }

@@ -127,9 +127,9 @@ namespace obviro.mm.avt.OBPM_Controls.KymeraUserControl
             string errMsg = string.Empty;
             // A parse failure is only logged. The elements are still read below, so they may keep
             // values from an earlier response.
-            if (!_statisticPidDef.ParsePayload(interfaceIdToPayloadMap[_statisticPidDef.ParamId], ref errMsg))
+            if (!_statisticPidDef.ParsePayload(interfaceIdToPayloadMap[_statisticPidDef.ParamId], out errMsg))
             {
-                Diagnostics.Logging.Logger.Instance.Log(Diagnostics.Logging.LogLevels.LOW, Diagnostics.Logging.LogMsgTypes.NONE, "BaseKymeraUserCtl", errMsg);
+                Diagnostics.Logging.Logger.Instance.Log(Diagnostics.Logging.LogLevels.Debug, Diagnostics.Logging.LogMsgTypes.Information, "BaseKymeraUserCtl", errMsg);
             }
 
             // retrieve the cmd message sent toggle button state.
@@ -283,7 +283,7 @@ namespace obviro.mm.avt.OBPM_Controls.KymeraUserControl
             // throws here rather than falling through to the default case.
             switch (((IConfigurableElement)configElem).DisplayType)
             {
-                case DISPLAY_TYPE.DISPLAY_TYPE_DB:
+                case DISPLAY_TYPE.DB_TEXTBOX:
 
                     double refValue = configElem.GetDbValue();
                     // "F" uses the current culture and two decimals, so -3.5 dB shows as "-3.50
@@ -291,7 +291,7 @@ namespace obviro.mm.avt.OBPM_Controls.KymeraUserControl
                     valueStr = refValue.ToString("F");
                     valueStr = valueStr + " " + configElem.GetUnitString();
                     break;
-                case DISPLAY_TYPE.DISPLAY_TYPE_BITFIELD_ENUM:
+                case DISPLAY_TYPE.BITFIELD:
                     if (((IConfigurableElement)element).Children != null)
                     {
                         var bitfield = ((IConfigurableElement)element).Children.FirstOrDefault(item => item.Name == "BITFIELD");
@@ -368,8 +368,7 @@ namespace obviro.mm.avt.OBPM_Controls.KymeraUserControl
                     }
 
                     break;
-                case DISPLAY_TYPE.DISPLAY_TYPE_Q:
-                case DISPLAY_TYPE.DISPLAY_TYPE_Q_HEX:
+                case DISPLAY_TYPE.QFORMATTED_VALUE:
                     double value;
                     if (configElem.GetQFormattedValue(out value))
                     {
@@ -379,7 +378,7 @@ namespace obviro.mm.avt.OBPM_Controls.KymeraUserControl
                     }
 
                     break;
-                case DISPLAY_TYPE.DISPLAY_TYPE_FORMULAConversion:
+                case DISPLAY_TYPE.FORMULA:
                     valueStr = configElem.GetForumlaConvertedValue().ToString("F");
                     valueStr = valueStr + " " + configElem.GetUnitString();
                     break;                    

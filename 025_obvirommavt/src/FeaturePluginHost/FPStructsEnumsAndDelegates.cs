@@ -364,6 +364,13 @@ namespace obviro.mm.avt.FeaturePluginHost
             get;
         }
         /// <summary>
+        /// The voice topology of the device
+        /// </summary>
+        uint VoiceTopologyID
+        {
+            get;
+        }
+        /// <summary>
         /// These are the audio channel types in an array
         /// </summary>
         uint[] ChannelTypes

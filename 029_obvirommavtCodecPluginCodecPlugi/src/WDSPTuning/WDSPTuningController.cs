@@ -1,5 +1,4 @@
 using obviro.mm.avt.CodecPlugin;
-using obviro.mm.avt.CodecPlugin.Utilities;
 using obviro.mm.avt.CodecPluginHost;
 using obviro.mm.avt.CP_Framework.Utilities;
 

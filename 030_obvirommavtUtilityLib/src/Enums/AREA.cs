@@ -47,6 +47,26 @@ namespace obviro.mm.avt.UtilityLib.Enums
         AREA_SGEN = 38,
         AREA_NO_CAL = 39,
         AREA_STREAM_PP_TX = 40,
-        AREA_STREAM_PP_RX = 41
+        AREA_STREAM_PP_RX = 41,
+        // Areas named by the main application (059); values chosen here, after the ones above.
+        AVTAREA_ADM = 42,
+        AVTAREA_ASM = 43,
+        AVTAREA_VPM = 44,
+        AVTAREA_VSM = 45,
+        AVTAREA_AFE_V2 = 46,
+        AVTAREA_AFE_V3 = 47,
+        DEVICE_RX_LIST = 48,
+        DEVICE_TX_LIST = 49,
+        ITRANS_AREA = 50,
+        QTRANS_AREA = 51,
+        CAPI_V2_STREAM_RX = 52,
+        CAPI_V2_STREAM_TX = 53,
+        VOC_VOLUME_CONTROL = 54,
+        VOC_VOLUME_TIMING = 55,
+        VOCVOICE_VP3 = 56,
+        CALIBRATION_RX = 57,
+        CALIBRATION_TX = 58,
+        VOICE_TOP = 59,
+        CALIB_VOLATILE_VOICE_TX = 60
     };
 }

@@ -23,5 +23,8 @@ namespace obviro.mm.avt.UtilityLib.Enums
         TALVAVAN = 16,
         COMMON = 17,
         DSP_MODULE_DEFINITION = 18,
+        // Processor kinds named by the main application (059); values chosen here.
+        GDSP = 19,
+        ADSP_AVT = 20,
     }
 }

@@ -33,7 +33,16 @@ namespace obviro.mm.avt.UtilityLib.ModuleDefinitionNS
         EXPOSE_NEW_FOR_REAL_TIME_TUNING = 17,
         HIDE_FROM_TOOL = 18,
         HIDE_FROM_TOOL_FOR_REAL_TIME_TUNING = 19,
-        NOT_CONFIGURED = 20
+        NOT_CONFIGURED = 20,
+        // Policies named by the main application (059); values chosen here, after the ones above.
+        CAL_ACDB = 21,
+        CAL_CMN = 22,
+        RTC_ACDB = 23,
+        RTC_CMN = 24,
+        RTC_WRITEONLY = 25,
+        PROTECTED_ANC = 26,
+        PROTECTED_QDART = 27,
+        NOT_PROTECTED_VALIDATION_NONE = 28
     }
 
     /// <summary>
@@ -65,7 +74,13 @@ namespace obviro.mm.avt.UtilityLib.ModuleDefinitionNS
         VOCODER = 12,
         VOICE = 13,
         VOICE_RX_PATH = 14,
-        VOCODER_MODULE_ANY = 15
+        VOCODER_MODULE_ANY = 15,
+        // Vocoder module kinds named by the main application (059); values chosen here.
+        VOC_ENCODER_DECODER = 16,
+        VOCODER_ENCDEC_MODULE_IN_CHAIN = 17,
+        NOT_VOCODER_MODULE = 18,
+        VENC = 19,
+        VDEC = 20
     }
 
     /// <summary>

@@ -10,6 +10,10 @@ namespace obviro.mm.avt.DragNDropGraphControl.Enums
         LEFT_TO_RIGHT,
         RIGHT_TO_LEFT,
         TOP_TO_BOTTOM,
-        BOTTOM_TO_TOP
+        BOTTOM_TO_TOP,
+        /// <summary>
+        /// Both ways at once, as in a sidetone path that runs from TX back to RX.
+        /// </summary>
+        Bidirection
     }
 }

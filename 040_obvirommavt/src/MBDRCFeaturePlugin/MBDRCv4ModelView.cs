@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
-using obviro.mm.avt.GenericControls.Utility.MVVM.ViewModel;
+using obviro.mm.avt.Diagnostics.Logging.LogViewControl;
 using System.Windows.Controls;
 using System.Windows.Input;
 using obviro.mm.avt.GenericControls;
@@ -11,6 +11,7 @@ using obviro.mm.avt.FeaturePlugin;
 using obviro.mm.avt.UtilityLib.ModuleDefinitionNS;
 using obviro.mm.avt.UtilityLib.ConverterUtility;
 using obviro.mm.avt.UtilityLib.ParamDefinitionNS;
+using obviro.mm.avt.GenericControls.ChannelConfigDlgView;
 
 namespace obviro.mm.avt.MBDRCFeaturePlugin
 {

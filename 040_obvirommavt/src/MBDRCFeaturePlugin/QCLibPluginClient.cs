@@ -77,7 +77,7 @@ namespace obviro.mm.avt.MBDRCFeaturePlugin
                 {
                     // The enum cast only names known commands; an undefined ID prints as its
                     // number.
-                    Logger.Instance.Log(LogLevels.ERR, LogMsgTypes.Warning, LOGTAG, "Error executing the following command: " + ((MBDRC_COMMANDS)(int)cmdID).ToString());
+                    Logger.Instance.Log(LogLevels.Default, LogMsgTypes.Warning, LOGTAG, "Error executing the following command: " + ((MBDRC_COMMANDS)(int)cmdID).ToString());
                     return false;
                 }
 
@@ -85,7 +85,7 @@ namespace obviro.mm.avt.MBDRCFeaturePlugin
             }
             catch (Exception)
             {
-                Logger.Instance.Log(LogLevels.ERR, LogMsgTypes.Warning, LOGTAG, "Error executing the following command: " + ((MBDRC_COMMANDS)(int)cmdID).ToString());
+                Logger.Instance.Log(LogLevels.Default, LogMsgTypes.Warning, LOGTAG, "Error executing the following command: " + ((MBDRC_COMMANDS)(int)cmdID).ToString());
                 return false;
             }
         }

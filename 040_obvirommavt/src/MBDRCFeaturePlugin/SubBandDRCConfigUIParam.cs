@@ -5,6 +5,7 @@ using System.Windows.Controls;
 using System.Collections.ObjectModel;
 using obviro.mm.avt.UtilityLib.ModuleDefinitionNS;
 using System.ComponentModel;
+using obviro.mm.avt.GenericControls.ChannelConfigDlgView;
 
 
 namespace obviro.mm.avt.MBDRCFeaturePlugin

@@ -5,13 +5,13 @@ using obviro.mm.avt.Diagnostics.Logging;
 using obviro.mm.avt.UtilityLib.ConverterUtility;
 using obviro.mm.avt.UtilityLib.ModuleDefinitionNS;
 using obviro.mm.avt.UtilityLib.ParamDefinitionNS;
-using obviro.mm.avt.UtilityLib.ParamDescriptionNS;
 using System.Security.Cryptography;
 using obviro.mm.avt.UtilityLib.DefaultDataNS;
 using System.Xml.Linq;
 using obviro.mm.avt.FeaturePluginHost;
 using obviro.mm.avt.UtilityLib;
 using obviro.mm.avt.FeaturePlugin;
+using obviro.mm.avt.GenericControls.ChannelConfigDlgView;
 
 namespace obviro.mm.avt.MBDRCFeaturePlugin
 {

@@ -4,6 +4,7 @@ using System.Linq;
 using System.ComponentModel;
 using System.Collections.ObjectModel;
 using obviro.mm.avt.UtilityLib.ModuleDefinitionNS;
+using obviro.mm.avt.GenericControls.ChannelConfigDlgView;
 
 namespace obviro.mm.avt.MBDRCFeaturePlugin
 {

@@ -216,7 +216,7 @@ namespace obviro.mm.avt.FluenceCustomControls.Views
                         qFormatValue = ConverterUtils.ConvertStringToUI32(configEle.QFormatValue);
                     }
 
-                    bool isWidget = configEle.Policy == ELEMENT_POLICY.EP_WIDGET;
+                    bool isWidget = configEle.Policy == ELEMENT_POLICY.BASIC;
                     FLUENCE_RTM_PLOT_TYPE plotType = FLUENCE_RTM_PLOT_TYPE.NONE;
 
                     // An unknown or missing plot type falls back to NONE, which is counted on the

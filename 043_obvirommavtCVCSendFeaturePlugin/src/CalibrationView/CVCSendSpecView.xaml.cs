@@ -259,7 +259,7 @@ namespace obviro.mm.avt.CVCSendFeaturePlugin.CalibrationView
                     IConfigElement pDMMSSConfig = configParam.ElementsList.FirstOrDefault(item => ((IConfigurableElement)(IConfigElement)item).Name.Contains(DMSSConfig)) as IConfigElement;
                     if (pHFKConfig != null)
                     {
-                        pHFKConfig.GenerateXml(ref this._hkgConfigElement);
+                        pHFKConfig.GenerateXml(out this._hkgConfigElement);
                         if (_hkgConfigElement != null)
                         {
                             _modeControl.SetModeXmlElement(_hkgConfigElement, 0);
@@ -268,7 +268,7 @@ namespace obviro.mm.avt.CVCSendFeaturePlugin.CalibrationView
 
                     if (pDMMSSConfig != null)
                     {
-                        pDMMSSConfig.GenerateXml(ref this._DMMSSConfigElement);
+                        pDMMSSConfig.GenerateXml(out this._DMMSSConfigElement);
                         if (_DMMSSConfigElement != null)
                         {
                             _modeControl.SetModeXmlElement(_DMMSSConfigElement, 1);

@@ -17,7 +17,6 @@ using obviro.mm.avt.FP_FluenceV9.CalibrationView.Views;
 using obviro.mm.avt.HelpWindowUtilsNS.WPFUtility;
 using System.Xml.Linq;
 using System;
-using obviro.mm.avt.FluenceCustomControls.Controls;
 
 namespace obviro.mm.avt.FP_FluenceV9.CalibrationView
 {

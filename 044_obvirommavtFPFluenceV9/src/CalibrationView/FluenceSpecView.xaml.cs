@@ -21,7 +21,6 @@ using obviro.mm.avt.UtilityLib;
 using obviro.mm.avt.UtilityLib.ConverterUtility;
 using obviro.mm.avt.UtilityLib.ModuleDefinitionNS;
 using obviro.mm.avt.UtilityLib.ParamDefinitionNS;
-using obviro.mm.avt.UtilityLib.WPFUIElementUtility;
 
 namespace obviro.mm.avt.FP_FluenceV9.CalibrationView
 {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using obviro.mm.avt.Diagnostics.Logging;
-using obviro.mm.avt.Utility;
 using obviro.mm.avt.FP_FluenceV9;
 using System;
 namespace obviro.mm.avt.FP_FluenceV9.QCLibHost

@@ -76,7 +76,7 @@ namespace obviro.mm.avt.MC_FIR_FeaturePlugin.CalibrationView
                 {
                     var deviceRx = indices[CALTABLE_INDEX.DEVICE_RX];
                     var currDeviceRx = devices.Find(X => X.ID == deviceRx);
-                    if (currDeviceRx.ID == context.TopologyId)
+                    if (currDeviceRx.VoiceTopologyID == context.TopologyId)
                     {
                         device = currDeviceRx;
                     }
@@ -85,7 +85,7 @@ namespace obviro.mm.avt.MC_FIR_FeaturePlugin.CalibrationView
                 {
                     var deviceTx = indices[CALTABLE_INDEX.DEVICE_TX];
                     var currDeviceTx = devices.Find(X => X.ID == deviceTx);
-                    if (currDeviceTx.ID == context.TopologyId)
+                    if (currDeviceTx.VoiceTopologyID == context.TopologyId)
                     {
                         device = currDeviceTx;
                     }

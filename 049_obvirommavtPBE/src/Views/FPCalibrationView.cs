@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Text;
 using obviro.mm.avt.BaseFeaturePluginNS.CalibrationView;
-using obviro.mm.avt.BaseFeaturePluginUIComponents;
 using obviro.mm.avt.Diagnostics.Logging;
 using obviro.mm.avt.FeaturePlugin;
 using obviro.mm.avt.FeaturePluginHost;
@@ -31,14 +30,14 @@ namespace obviro.mm.avt.PBE.Views
 
             // In partial offline mode the full list of supported rates is returned and no index is
             // consulted.
-            if (calMode != CALIBRATION_MODE.PartialOfflineCal)
+            if (calMode != CALIBRATION_MODE.CM_OFFLINE)
             {
-                if (indices[CALTABLE_INDEX.MIND] == ConverterUtils.ConvertIDStrToUInt32("0x00010EE5"))
+                if (indices[CALTABLE_INDEX.MODULE] == ConverterUtils.ConvertIDStrToUInt32("0x00010EE5"))
                 {
                     UInt32 samplingRateId;
                     // A missing SAMPLING_RATE key leaves the id at 0, so the voice bandwidth
                     // fallback covers both a missing key and an explicit zero.
-                    indices.TryGetValue(CALTABLE_INDEX.SAMPLING_RATE, out samplingRateId);
+                    indices.TryGetValue(CALTABLE_INDEX.SAMPLERATE, out samplingRateId);
 
                     if (samplingRateId != 0)
                     {
@@ -49,7 +48,7 @@ namespace obviro.mm.avt.PBE.Views
                         UInt32 vocBandWidth;
                         // A missing VOC_BAND_WIDTH key leaves the value at 0, which falls to the
                         // default case and yields 8000.
-                        indices.TryGetValue(CALTABLE_INDEX.VOC_BAND_WIDTH, out vocBandWidth);
+                        indices.TryGetValue(CALTABLE_INDEX.VOICE_BANDWIDTH, out vocBandWidth);
                         strRetVal = getVoiceSampleRate(ConverterUtils.ConvertIDUInt32ToStr(vocBandWidth));
                     }
                 }
@@ -58,7 +57,7 @@ namespace obviro.mm.avt.PBE.Views
                     UInt32 samplingRateId;
                     // Without a port sampling rate the view gets every supported rate as one pipe
                     // separated string.
-                    if (!indices.TryGetValue(CALTABLE_INDEX.PORT_SAMPLING_RATE, out samplingRateId))
+                    if (!indices.TryGetValue(CALTABLE_INDEX.AFE_SAMPLERATE_RX, out samplingRateId))
                     {
                         strRetVal = CollectAllSamplingRatesInRTC();
                     }
@@ -181,14 +180,14 @@ namespace obviro.mm.avt.PBE.Views
             midVersion = (uint?)null;
             // MIND is checked up front because the sample rate lookup and the version lookup both
             // index it directly and would throw without it.
-            if (!indices.ContainsKey(CALTABLE_INDEX.MIND))
+            if (!indices.ContainsKey(CALTABLE_INDEX.MODULE))
             {
                 _logger.Log(LogMsgTypes.Error, GetType().Name, "Could Not Find Index for Type Module in indices Dictionary");
                 calViewHolder = null;
-                return new FPResult(FPResult.RESULT_TYPE.FAILURE, FPResult.ERROR_CODE.INPUT_DATA_ERROR, "Could Not Find Index for Type Module in indices Dictionary");
+                return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.INVALID_INPUT_DATA, "Could Not Find Index for Type Module in indices Dictionary");
             }
 
-            UInt32 moduleId = indices[CALTABLE_INDEX.MIND];
+            UInt32 moduleId = indices[CALTABLE_INDEX.MODULE];
             string instanceName = GetModuleName(moduleId);
 
             Dictionary<uint, byte[]> itemPayload;
@@ -199,12 +198,12 @@ namespace obviro.mm.avt.PBE.Views
                 UInt32 midVer;
                 // If the version cannot be read, the base class builds the view and none of the
                 // spec view setup below runs.
-                bool ret = GetMIDVersion(context.Mode, indices[CALTABLE_INDEX.MIND], itemPayload, out midVer);
+                bool ret = GetMIDVersion(context.Mode, indices[CALTABLE_INDEX.MODULE], itemPayload, out midVer);
                 if (ret)
                     midVersion = midVer;
                 else
                 {
-                    _logger.Log(LogMsgTypes.CommunicationError, GetType().Name, "Unable to determine the Module Version from Payload", _mainLogControlId);
+                    _logger.Log(LogMsgTypes.Error, GetType().Name, "Unable to determine the Module Version from Payload", _mainLogControlId);
                     return base.GetCalibrationView(context, featurePluginHost, indices, moduleData, out calViewHolder);
                 }
             }
@@ -224,7 +223,7 @@ namespace obviro.mm.avt.PBE.Views
 
             // The view holder carries the supported parameter list filled in by the definition
             // lookup above.
-            calViewHolder = new CalViewsHolder(GetModuleName(moduleId), supportedPidsList);
+            calViewHolder = new CalViewsHolder(GetModuleName(moduleId), supportedPidsList, GetBatchCopyFunctionPointer(context.Mode, moduleId));
             calViewHolder.AddView(parameterBuilder, SPEC_VIEW_TAB_HEADER);
             // The result of the payload update is returned even when it reports a problem, and the
             // holder is still filled.

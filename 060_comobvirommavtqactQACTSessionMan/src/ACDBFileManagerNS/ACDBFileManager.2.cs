@@ -483,7 +483,10 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS
         GLOBAL,                      /// Global ACDB containing only CLIC data
         CODEC,
         AMDB,                        /// AMDB file containing afe calibration data
-        WHDB
+        WHDB,
+        ACDB_TARGET,                 /// File that stays on the target
+        UNIFIED_QDSP,                /// Unified QDSP file
+        CUSTOM                       /// Custom file holding its own tables
     };
 
     /// <summary>

@@ -185,7 +185,8 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS
         VOICE,
         AFE,
         CODEC,
-        GLOBAL
+        GLOBAL,
+        SUBSYSTEM_CATEGORY_CAL       //Tables of the CAL subsystem
     };
 
     /// <summary>
@@ -254,6 +255,58 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS
         AFE_VOICE_PORT_ID_TX,
         AFE_VOICE_PORT_ID_RX,
         ADIE_HANDLE_ID,
+        /// <summary>
+        /// Index types of the main application's views, batch copy and RTC screens. Their values
+        /// are chosen here (nothing in the tree gives them): they start at 49 because 43 to 48 are
+        /// taken by CALTABLE_INDEX's RTM members, so a cast between the two enums keeps its meaning.
+        /// </summary>
+        ACDB_ABSTRACT_MODULE_INDEX = 49,
+        ACDB_ABSTRACT_PATH_PERSISTENT_INDEX,
+        ACDB_ABSTRACT_PATH_PROPERTY_INDEX,
+        ACDB_ATTRIBUTE_SUB_GRAPH_INDEX,
+        ACDS_ABSTRACT_DEVICE_MANUFACTURER_INDEX,
+        ACDS_ABSTRACT_DEVICE_PAIR_INDEX,
+        ACDS_ABSTRACT_DEVICE_PATH_INDEX,
+        ASM_ID,
+        AUDIO_ACDB_CAL_ID_IDX,
+        BLOCK_ID,
+        CALIDX_PKEY_2,
+        CALIDX_PKEY_3,
+        CALIDX_PKEY_7,
+        CAL_ID,
+        COPP_ID,
+        Custom_Indice1,
+        DSP_ID,
+        ENTIRE_TABLE,
+        FREQ_TYPE,
+        Handset_RF_Mode,
+        Handset_RF_Path,
+        MODE_TYPE,
+        PASM_ID,
+        POPP_ID,
+        PRIMARY_INDEX,
+        PRIMARY_INDEX_CONCATENATION,
+        Persist_ID,
+        RTC_RSYNC_ID,
+        RTC_TSYNC_ID,
+        SECONDARY_INDEX_1,
+        SECONDARY_INDEX_2,
+        SECONDARY_INDEX_3,
+        SECONDARY_INDEX_4,
+        SECONDARY_INDEX_5,
+        SECONDARY_INDEX_CONCATENATION,
+        SYS_PATH_10_CAPABILITY_INDEX,
+        SYS_PATH_11_CAPABILITY_INDEX,
+        TABLE_INDEX_BT_ID,
+        TABLE_INDEX_CAL_PERSIST,
+        TABLE_INDEX_RTC_TX_RX_PORTID,
+        TI_CKV_INDEX,
+        TI_COPP_MATCHING_MEDIAFMT_INDEX,
+        TI_COPP_MODE,
+        TI_MATCHING_MEDIAFMT_INDEX,
+        TI_VOCPROC_INTERNAL_MODULE_ID,
+        Upsell_Feature_Option,
+        VOL_SYSTEM_VOLUME_INDEX,
     };
     #endregion
 }

@@ -70,7 +70,7 @@ namespace obviro.mm.avt.CVC_VOLUME_FeaturePlugin.View.UserControls
             }
             catch (Exception e)
             {
-                Logger.Instance.Log(LogMsgTypes.ERROR, LOG_TAG, e.ToString());
+                Logger.Instance.Log(LogMsgTypes.Error, LOG_TAG, e.ToString());
             }
         }
 
@@ -102,16 +102,16 @@ namespace obviro.mm.avt.CVC_VOLUME_FeaturePlugin.View.UserControls
 
                     if (!m_pidParamDef.ParsePayload(interfaceIdToPayloadMap[m_pidParamDef.ParamId], out strErr))
                     {
-                        Logger.Instance.Log(obviro.mm.avt.Diagnostics.Logging.LogLevels.WARNING,
-                            LogMsgTypes.ERROR, LOG_TAG, strErr);
+                        Logger.Instance.Log(obviro.mm.avt.Diagnostics.Logging.LogLevels.Default,
+                            LogMsgTypes.Error, LOG_TAG, strErr);
                     }
                 }
                 UpdateUIValuesFromXmlInstance();
             }
             catch (Exception e)
             {
-                Logger.Instance.Log(obviro.mm.avt.Diagnostics.Logging.LogLevels.WARNING,
-                    LogMsgTypes.ERROR, LOG_TAG, e.ToString());
+                Logger.Instance.Log(obviro.mm.avt.Diagnostics.Logging.LogLevels.Default,
+                    LogMsgTypes.Error, LOG_TAG, e.ToString());
             }
             return true;
         }

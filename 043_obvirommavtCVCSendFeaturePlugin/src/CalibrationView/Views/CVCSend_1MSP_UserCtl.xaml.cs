@@ -35,7 +35,7 @@ namespace obviro.mm.avt.CVCSendFeaturePlugin.CalibrationView.Views
 
         #region Constructor
 
-        internal CVCSend_1MSP_UserCtl(FeaturePluginHost.CALIBRATION_MODE calMode, Dictionary<uint, XmlNode> _interfaceIdToDefMap, uint cap_id, IParamDefinition statisticPidDef)
+        internal CVCSend_1MSP_UserCtl(FeaturePluginHost.CALIBRATION_MODE calMode, Dictionary<uint, XmlNode> _interfaceIdToDefMap, uint cap_id, IParamDefinition statisticPidDef) : base(null)
         {
             InitializeComponent();
             _calMode = calMode;

@@ -205,14 +205,14 @@ namespace obviro.mm.avt.CVCSendFeaturePlugin.CalibrationView.Views
         private void SetModeColorInfo()
         {
             Dictionary<int, EMODECOLOR> modecolors = new Dictionary<int, EMODECOLOR>();
-            modecolors.Add(0, EMODECOLOR.EMODECOLOR_NB);
-            modecolors.Add(1, EMODECOLOR.EMODECOLOR_NS);
-            modecolors.Add(2, EMODECOLOR.EMODECOLOR_WB);
-            modecolors.Add(3, EMODECOLOR.EMODECOLOR_WNS);
-            modecolors.Add(4, EMODECOLOR.EMODECOLOR_FNS);
-            modecolors.Add(5, EMODECOLOR.EMODECOLOR_CSPK);
-            modecolors.Add(6, EMODECOLOR.EMODECOLOR_VACT);
-            modecolors.Add(7, EMODECOLOR.EMODECOLOR_UWB);
+            modecolors.Add(0, EMODECOLOR.MODE_STATIC_COLOR);
+            modecolors.Add(1, EMODECOLOR.MODE_OFFLINE_COLOR);
+            modecolors.Add(2, EMODECOLOR.MODE_MUTE_COLOR);
+            modecolors.Add(3, EMODECOLOR.MODE_STANDBY_COLOR);
+            modecolors.Add(4, EMODECOLOR.MODE_FULL_COLOR);
+            modecolors.Add(5, EMODECOLOR.MODE_MONITOR_COLOR);
+            modecolors.Add(6, EMODECOLOR.MODE_LOWVOLUME_COLOR);
+            modecolors.Add(7, EMODECOLOR.MODE_PASSTHRU_COLOR);
 
             SetModeColorValues(modecolors);
             // The panel starts in mode 0 (NB) before any mode update arrives.

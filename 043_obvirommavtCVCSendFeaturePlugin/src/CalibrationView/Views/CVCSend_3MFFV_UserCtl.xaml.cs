@@ -192,13 +192,13 @@ namespace obviro.mm.avt.CVCSendFeaturePlugin.CalibrationView.Views
             // UpdateIndividualBlock; adding a duplicate key throws.
             Dictionary<int, EMODECOLOR> modeColorMap = new Dictionary<int, EMODECOLOR>();
             modeColorMap.Add(0, EMODECOLOR.MODE_STANDBY_COLOR);
-            modeColorMap.Add(1, EMODECOLOR.SWB);
-            modeColorMap.Add(2, EMODECOLOR.FB);
-            modeColorMap.Add(3, EMODECOLOR.HSF);
-            modeColorMap.Add(4, EMODECOLOR.WB);
-            modeColorMap.Add(5, EMODECOLOR.ThreemicSpk);
-            modeColorMap.Add(6, EMODECOLOR.ThreemicHdst);
-            modeColorMap.Add(7, EMODECOLOR.TwomicHdst);
+            modeColorMap.Add(1, EMODECOLOR.MODE_OFFLINE_COLOR);
+            modeColorMap.Add(2, EMODECOLOR.MODE_MUTE_COLOR);
+            modeColorMap.Add(3, EMODECOLOR.MODE_STANDBY_COLOR);
+            modeColorMap.Add(4, EMODECOLOR.MODE_FULL_COLOR);
+            modeColorMap.Add(5, EMODECOLOR.MODE_MONITOR_COLOR);
+            modeColorMap.Add(6, EMODECOLOR.MODE_LOWVOLUME_COLOR);
+            modeColorMap.Add(7, EMODECOLOR.MODE_PASSTHRU_COLOR);
 
             base.SetModeColorValues(modeColorMap);
             // Start in mode 0, which is standby, before the first background refresh.

@@ -12,7 +12,6 @@ using System.Xml;
 using System.ComponentModel;
 using obviro.mm.avt.HelpWindowUtilsNS;
 using obviro.mm.avt.HelpWindowUtilsNS.WPFUtility;
-using FluenceCustomControls.Views.Controls;
 
 namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views
 {

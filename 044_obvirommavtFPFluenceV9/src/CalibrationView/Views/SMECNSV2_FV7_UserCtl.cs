@@ -6,7 +6,6 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views
     using System.Windows.Documents;
     using System.Windows.Input;
     using System.Collections.Generic;
-    using obviro.mm.avt.FP_Framework;
     using obviro.mm.avt.HelpWindowUtilsNS.WPFUtility;
 
     /// <summary>

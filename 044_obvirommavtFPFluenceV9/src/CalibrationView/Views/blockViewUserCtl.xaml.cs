@@ -6,7 +6,6 @@ using System.Windows;
 using System.Windows.Input;
 using obviro.mm.avt.UtilityLib.ModuleDefinitionNS;
 using obviro.mm.avt.UtilityLib.ParamDefinitionNS;
-using obviro.mm.avt.UtilityLib.PackUnpackIntoByteArray;
 using obviro.mm.avt.UtilityLib;
 using System.Windows.Media;
 using obviro.mm.avt.GenericControls.GenericTreeViewEx;

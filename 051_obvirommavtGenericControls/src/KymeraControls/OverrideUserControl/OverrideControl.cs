@@ -27,16 +27,10 @@ namespace obviro.mm.avt.GenericControls.KymeraControls.OverrideUserControl
         public event Action<uint, string, string> SendControlEvent;
 
         /// <summary>
-        /// Statistics symbol index of the control, or -1 when it has none.
-        /// </summary>
-        public int SymbolIndex { get; private set; }
-
-        /// <summary>
         /// Constructor
         /// </summary>
         public OverrideControl()
         {
-            SymbolIndex = -1;
             m_comboBox = new ComboBox();
             m_comboBox.DropDownOpened += (sender, e) => m_selectionAtOpen = m_comboBox.SelectedIndex;
             m_comboBox.DropDownClosed += ComboBox_DropDownClosed;
@@ -44,13 +38,13 @@ namespace obviro.mm.avt.GenericControls.KymeraControls.OverrideUserControl
         }
 
         /// <summary>
-        /// Fills the drop-down with the control's values and selects the first one.
+        /// Fills the drop-down with the control's values and selects the first one. The statistics
+        /// symbol index (-1 for none) is kept by the caller.
         /// </summary>
         public void InitializeOverrideViewControl(uint moduleID, string controlName, List<string> values, int symbolIndex)
         {
             m_moduleID = moduleID;
             m_controlName = controlName;
-            SymbolIndex = symbolIndex;
             m_comboBox.Items.Clear();
             foreach (string value in values)
             {

@@ -89,6 +89,25 @@ namespace obviro.mm.avt.GenericControls.PanelView.ViewModels
             this.m_parentIndiceViewModel = parentIndiceViewModel;
         }
         #endregion
+        #region public methods
+
+        /// <summary>
+        /// Called when this entry has been chosen outside the click command (for example in a
+        /// combo box): it becomes the parent indice's only selected entry, and the parent reports
+        /// the change. An entry with no parent only flags itself.
+        /// </summary>
+        public virtual void OnSelectionChanged()
+        {
+            if (m_parentIndiceViewModel != null)
+            {
+                m_parentIndiceViewModel.ChangeSelectedIndiceEntry(this);
+            }
+            else
+            {
+                IsSelected = true;
+            }
+        }
+        #endregion
         #region public properties
 
         /// <summary>

@@ -40,6 +40,29 @@ namespace obviro.mm.avt.GenericControls.PanelView.ViewModels
             m_readOnlyIndiceViewModelsList = new ReadOnlyObservableCollection<IIndiceViewModel>(m_indiceViewModelsList);
         }
 
+        /// <summary>
+        /// Removes the indices shown after the given level (0 is the first indice), keeping the
+        /// indice at that level and those before it.
+        /// </summary>
+        /// <param name="level">Position of the last indice to keep</param>
+        protected virtual void RemoveIndicesAfter(int level)
+        {
+            while (m_indiceViewModelsList.Count > level + 1)
+            {
+                m_indiceViewModelsList.RemoveAt(m_indiceViewModelsList.Count - 1);
+            }
+        }
+
+        /// <summary>
+        /// Tells the bindings that the selection changed at the given level and so the indices
+        /// shown from there on; the whole indice list is reported as changed.
+        /// </summary>
+        /// <param name="level">Position of the indice whose selection changed</param>
+        protected virtual void RaiseSelectedIndicesChanged(int level)
+        {
+            RaisePropertyChanged("IndiceViewModelsList");
+        }
+
         #endregion
         #region public properties
 

@@ -638,7 +638,7 @@ namespace QACT.QACTView
                         // key never changes the other entries. For example, three key children
                         // give three dictionaries that differ only in SEARCH_KEY_INDEXER_ENTRY.
                         Dictionary<TABLE_INDEX, UInt32> temp = new Dictionary<TABLE_INDEX, uint>(m_selectedIndices);
-                        temp.Add(TABLE_INDEX.SEARCH_KEY_INDEXER_ENTRY, searchId);
+                        temp.Add(TABLE_INDEX.PARAM, searchId);
                         retVal.Add(temp);
                     }
                 }
@@ -690,8 +690,8 @@ namespace QACT.QACTView
                     // Set Command AFE table using this information
                     if (isSetCommand == true)
                     {
-                        m_selectedIndices.Add(TABLE_INDEX.RTC_AFE_RSYNC_ID, ConverterUtils.ConvertIDStrToUInt32(rxId));
-                        m_selectedIndices.Add(TABLE_INDEX.RTC_AFE_TSYNC_ID, ConverterUtils.ConvertIDStrToUInt32(txId));
+                        m_selectedIndices.Add(TABLE_INDEX.AFE_VOICE_PORT_ID_RX, ConverterUtils.ConvertIDStrToUInt32(rxId));
+                        m_selectedIndices.Add(TABLE_INDEX.AFE_VOICE_PORT_ID_TX, ConverterUtils.ConvertIDStrToUInt32(txId));
                     }
                     // Get command AFE table using this information
                     else if (isAfeOrCodec_PID == true)
@@ -710,20 +710,20 @@ namespace QACT.QACTView
                                 // ID.
                                 if (dspAreaMask == "RX")
                                 {
-                                    m_selectedIndices.Add(TABLE_INDEX.RTC_AFE_TSYNC_ID, ConverterUtils.ConvertIDStrToUInt32(txId));
+                                    m_selectedIndices.Add(TABLE_INDEX.AFE_VOICE_PORT_ID_TX, ConverterUtils.ConvertIDStrToUInt32(txId));
                                 }
                                 else if (dspAreaMask == "TX")
                                 {
-                                    m_selectedIndices.Add(TABLE_INDEX.RTC_AFE_RSYNC_ID, ConverterUtils.ConvertIDStrToUInt32(rxId));
+                                    m_selectedIndices.Add(TABLE_INDEX.AFE_VOICE_PORT_ID_RX, ConverterUtils.ConvertIDStrToUInt32(rxId));
                                 }
                                 else
                                 {
-                                    m_selectedIndices.Add(TABLE_INDEX.RTC_AFE_RSYNC_ID, ConverterUtils.ConvertIDStrToUInt32(rxId));
+                                    m_selectedIndices.Add(TABLE_INDEX.AFE_VOICE_PORT_ID_RX, ConverterUtils.ConvertIDStrToUInt32(rxId));
                                 }
                             }
                             else
                             {
-                                m_selectedIndices.Add(TABLE_INDEX.RTC_AFE_RSYNC_ID, ConverterUtils.ConvertIDStrToUInt32(rxId));
+                                m_selectedIndices.Add(TABLE_INDEX.AFE_VOICE_PORT_ID_RX, ConverterUtils.ConvertIDStrToUInt32(rxId));
                             }
                         }
                     }
@@ -770,7 +770,7 @@ namespace QACT.QACTView
                 {
                     UInt32 searchId = ConverterUtils.ConvertIDStrToUInt32(key.Attributes["I_id"].Value);
                     Dictionary<TABLE_INDEX, UInt32> temp = new Dictionary<TABLE_INDEX, uint>(m_selectedIndices);
-                    temp.Add(TABLE_INDEX.SEARCH_KEY_INDEXER_ENTRY, searchId);
+                    temp.Add(TABLE_INDEX.PARAM, searchId);
                     retVal.Add(temp);
                 }
             }
@@ -831,7 +831,7 @@ namespace QACT.QACTView
                 m_IDsForSelectingModuleRTC = CollectAllIDsForCurSelectedModuleInRTCForAfeOrCodec(infoNode, isAfeorCodecPId);
                 foreach (Dictionary<TABLE_INDEX, uint> Ids in m_IDsForSelectingModuleRTC)
                 {
-                    UInt32 pidValue = Ids[TABLE_INDEX.SEARCH_KEY_INDEXER_ENTRY];
+                    UInt32 pidValue = Ids[TABLE_INDEX.PARAM];
                     Byte[] byteBuffer = null;
 
                     QACTRESULT result;
@@ -870,7 +870,7 @@ namespace QACT.QACTView
                 m_IDsForSelectingModuleRTC = CollectAllIDsForCurSelectedModuleInRTC();
                 foreach (Dictionary<TABLE_INDEX, uint> Ids in m_IDsForSelectingModuleRTC)
                 {
-                    UInt32 pidValue = Ids[TABLE_INDEX.SEARCH_KEY_INDEXER_ENTRY];
+                    UInt32 pidValue = Ids[TABLE_INDEX.PARAM];
                     Byte[] byteBuffer = null;
 
                     QACTRESULT result;
@@ -1036,7 +1036,7 @@ namespace QACT.QACTView
                             m_IDsForSelectingModuleRTC = CollectAllIDsForCurSelectedModuleInRTCForAfeOrCodec(tag, isAfeOrCodecPID);
                             foreach (Dictionary<TABLE_INDEX, uint> Ids in m_IDsForSelectingModuleRTC)
                             {
-                                UInt32 pidValue = Ids[TABLE_INDEX.SEARCH_KEY_INDEXER_ENTRY];
+                                UInt32 pidValue = Ids[TABLE_INDEX.PARAM];
                                 Byte[] byteBuffer = null;
 
                                 // PIDs with no modified payload in the module data are skipped and
@@ -1071,7 +1071,7 @@ namespace QACT.QACTView
                                 {
                                     Ids.Remove(TABLE_INDEX.AV_HANDLE_ID);
                                 }
-                                UInt32 pidValue = Ids[TABLE_INDEX.SEARCH_KEY_INDEXER_ENTRY];
+                                UInt32 pidValue = Ids[TABLE_INDEX.PARAM];
                                 Byte[] byteBuffer = null;
 
                                 if (pidValPairs.TryGetValue(pidValue, out byteBuffer) == true)

@@ -887,7 +887,7 @@ namespace QACT.QACTView
                                 case "Device Designer":
                                     // The warp host side DSP selects the WHS designer for removal;
                                     // ADSP or MDSP select the standard device designer.
-                                    if (dspType.Contains(DSP_TYPE.DSP_WARP_HOST_SIDE))
+                                    if (dspType.Contains(DSP_TYPE.WHS))
                                     {
                                         m_ToolsMenu.Items.Remove(m_whsDeviceDesignerMenuItem);
                                     }
@@ -3162,7 +3162,7 @@ namespace QACT.QACTView
             m_controller.GetCodecPluginHost(out codecHost);
 
             UserControl tplgyControl;
-            if (!codecHost.GetTopologyDesignerWindow(obviro.mm.avt.CodecPlugin.CodecBlocks.AudioPath, out tplgyControl))
+            if (!codecHost.GetTopologyDesignerWindow(obviro.mm.avt.CodecPlugin.CodecBlocks.CB_CDSP, out tplgyControl))
             {
                 MessageBox.Show("This file does not support Codec Topology Designer since it does not reference for Workspace file.", "Warning! " + DateTime.Now.ToString("[MM\\/dd\\/yyyy HH:mm]"),
                     MessageBoxButton.OK, MessageBoxImage.Asterisk);

@@ -304,7 +304,7 @@ namespace QACT.QACTView
                         usecaseList.Add(AUDIO_PLAYBACK_USECASE);
                     }
                 }
-                else if (tbl.TableDefinition.Type == TABLE_TYPE.TABLE_TYPE_MANY_TO_MANY && tbl.PrimaryIndicesList.Count > 0)
+                else if (tbl.TableDefinition.Type == TABLE_TYPE.DEVICE_PAIR_BASED && tbl.PrimaryIndicesList.Count > 0)
                 {
                     if (!usecaseList.Contains(VOICE_USECASE))
                     {
@@ -492,8 +492,8 @@ namespace QACT.QACTView
                                     {
                                         string pairName = string.Format("{0} ({1}) & {2} ({3})", intf_device.GetDeviceName(), intf_device.DeviceId, rx_port.GetDeviceName(), rx_port.DeviceId);
                                         Dictionary<TABLE_INDEX, uint> selectedIndices = new Dictionary<TABLE_INDEX, uint>();
-                                        selectedIndices.Add(TABLE_INDEX.INDEX_2, intf_device.DeviceId);
-                                        selectedIndices.Add(TABLE_INDEX.INDEX_3, rx_port.DeviceId);
+                                        selectedIndices.Add(TABLE_INDEX.DEVICE_TX, intf_device.DeviceId);
+                                        selectedIndices.Add(TABLE_INDEX.DEVICE_RX, rx_port.DeviceId);
                                         ComboBoxItemVal pairVal = new ComboBoxItemVal(pairName, selectedIndices);
                                         devicecomboboxlist.Add(pairName, pairVal);
 

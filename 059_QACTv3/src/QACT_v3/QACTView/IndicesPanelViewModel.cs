@@ -99,7 +99,7 @@ namespace QACT_v3.QACTView
                 {
                     IndexLayoutInfo curChildIndexLayoutInfo = indicesLayoutInfo.IndicesViewIndicesInfoList[i];
 
-                    if (isVolumeModule && (curChildIndexLayoutInfo.Type == TABLE_INDEX.Volume_level || curChildIndexLayoutInfo.Type == TABLE_INDEX.DEVICE))
+                    if (isVolumeModule && (curChildIndexLayoutInfo.Type == TABLE_INDEX.AUD_VOL_STEP || curChildIndexLayoutInfo.Type == TABLE_INDEX.DEVICE))
                     {
                         continue;
                     }
@@ -134,7 +134,7 @@ namespace QACT_v3.QACTView
 
                             if (isVolumeModule)
                             {
-                                if (indicesLayoutInfo.IndicesViewIndicesInfoList[i + 1].Type == TABLE_INDEX.Volume_level ||
+                                if (indicesLayoutInfo.IndicesViewIndicesInfoList[i + 1].Type == TABLE_INDEX.AUD_VOL_STEP ||
                                     indicesLayoutInfo.IndicesViewIndicesInfoList[i + 1].Type == TABLE_INDEX.DEVICE)
                                 {
                                     // When the next level is skipped, the level after it is used.

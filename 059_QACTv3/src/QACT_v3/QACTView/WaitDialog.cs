@@ -114,14 +114,14 @@ namespace QACT_v3.QACTView
             BatchCopyProgressEventArgs evdata = e.UserState as BatchCopyProgressEventArgs;
             switch (evdata.status) {
 
-                    case BatchCopyProgressEventArgs.PROGRESS_STATUS.PROGRESS_START:
+                    case BatchCopyProgressEventArgs.PROGRESS_STATUS.PROGRESS_STAT_STARTED:
                     BeginProgress(((QSMProgressEventArgs)evdata).ProgressMin, ((QSMProgressEventArgs)evdata).ProgressMax);
                     // The worker learns of a Cancel click only through this flag on the START and
                     // UPDATE events. TEXT events do not carry it back.
                     evdata.CancelProgress = IsAborting;
                     SetLabelText(((QSMProgressEventArgs)evdata).ProgressText);
                     break;
-                    case BatchCopyProgressEventArgs.PROGRESS_STATUS.PROGRESS_UPDATE:
+                    case BatchCopyProgressEventArgs.PROGRESS_STATUS.PROGRESS_STAT_IN_PROGRESS:
                         // Setting ProgressBar.Value outside Minimum..Maximum throws, so such
                         // values are dropped. This early return also skips handing back the cancel
                         // flag and the Refresh below.
@@ -131,10 +131,10 @@ namespace QACT_v3.QACTView
                         SetProgress(((QSMProgressEventArgs)evdata).ProgressCurrent);
                         evdata.CancelProgress = IsAborting;
                     break;
-                    case BatchCopyProgressEventArgs.PROGRESS_STATUS.PROGRESS_TEXT:
+                    case BatchCopyProgressEventArgs.PROGRESS_STATUS.PROGRESS_STAT_COMPLETE:
                     SetLabelText(((QSMProgressEventArgs)evdata).ProgressText);
                     break;
-                case BatchCopyProgressEventArgs.PROGRESS_STATUS.PROGRESS_ABORT:
+                case BatchCopyProgressEventArgs.PROGRESS_STATUS.PROGRESS_STAT_CANCELLED:
                     // CancelAsync throws if the worker does not support cancellation.
                     bgworker.CancelAsync();
                     m_IsAborted = true;

@@ -251,7 +251,7 @@ namespace obviro.mm.avt.CVCSendFeaturePlugin.CalibrationView.Views.FlagControls
             }
             catch (Exception ex)
             {
-                Logger.Instance.Log(LogMsgTypes.kError, _LOGTAG, "Exception during SetModeXmlElement" + ex.ToString());
+                Logger.Instance.Log(LogMsgTypes.Error, _LOGTAG, "Exception during SetModeXmlElement" + ex.ToString());
             }
         }
         /// <summary>

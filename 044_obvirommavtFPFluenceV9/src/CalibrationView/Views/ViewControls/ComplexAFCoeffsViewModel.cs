@@ -10,7 +10,7 @@ using obviro.mm.avt.FeaturePluginHost;
 using obviro.mm.avt.FeaturePlugin;
 using obviro.mm.avt.FluenceCustomControls.Views.AFCoeff;
 using obviro.mm.avt.GenericControls.GraphViewV2;
-using obviro.mm.avt.GenericControls.Utility.MVVM.ViewModel;
+using obviro.mm.avt.Diagnostics.Logging.LogViewControl;
 using obviro.mm.avt.UtilityLib.ConverterUtility;
 
 using obviro.mm.avt.UtilityLib.ModuleDefinitionNS;

@@ -20,7 +20,6 @@ using obviro.mm.avt.UtilityLib.ModuleDefinitionNS;
 using obviro.mm.avt.UtilityLib.ParamDefinitionNS;
 using System.Xml;
 using obviro.mm.avt.FP_FluenceV9.Properties;
-using obviro.mm.avt.UtilityLib.CommonUtilityNS;
 using System.Xml.Linq;
 using System.Windows.Threading;
 using obviro.mm.avt.Diagnostics.Logging;

@@ -4,8 +4,6 @@ using obviro.mm.avt.FP_FluenceV9.QCLibHost;
 using obviro.mm.avt.UtilityLib;
 using obviro.mm.avt.UtilityLib.ModuleDefinitionNS;
 using obviro.mm.avt.UtilityLib.ParamDefinitionNS;
-using obviro.mm.avt.UtilityLib.ParamDefinitionNS.ParameterDefinitions;
-using QCLibPluginHost;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

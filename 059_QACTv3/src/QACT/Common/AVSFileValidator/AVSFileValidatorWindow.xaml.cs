@@ -238,7 +238,7 @@ namespace QACT.Common.AVSFileValidator
                 {
                     foreach (var pid in module.ParamDefinitions)
                     {
-                        if (pid.ToolPolicy == TOOL_POLICY.CAL || pid.ToolPolicy == TOOL_POLICY.CAL_ACDB || pid.ToolPolicy == TOOL_POLICY.CAL_CMN)
+                        if (pid.ToolPolicy == TOOL_POLICY.CALIBRATION || pid.ToolPolicy == TOOL_POLICY.CAL_ACDB || pid.ToolPolicy == TOOL_POLICY.CAL_CMN)
                         {
                             // Session IDs are strings, so they are converted before comparison
                             // with the numeric ParamId from the XML.

@@ -9,5 +9,6 @@ namespace obviro.mm.avt.DiffMergeEngineNS
         DSP_INSTANCE_IDS_SUPPORTED,
         DSP_INSTANCE_IDS_NOT_SUPPORTED,
         WHS_NOT_SUPPORTED,
+        USECASE,
     };      
 }

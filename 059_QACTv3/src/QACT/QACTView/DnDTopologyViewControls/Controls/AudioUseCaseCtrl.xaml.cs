@@ -44,7 +44,7 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
         /// Tells what are all indices to be refreshed 
         /// when copp or popp is changed
         /// </summary>
-        private List<TABLE_INDEX> INDICES_PANEL_INDICES = new List<TABLE_INDEX> { TABLE_INDEX.TABLE_INDEX_APPI_ID };
+        private List<TABLE_INDEX> INDICES_PANEL_INDICES = new List<TABLE_INDEX> { TABLE_INDEX.APPTYPE };
 
         private List<TABLE_INDEX> SAMPLING_RATE_PANEL_INDICES = new List<TABLE_INDEX> { TABLE_INDEX.SAMPLERATE };
         private ComboBoxItemVal m_currenntComboBox = null;
@@ -371,12 +371,12 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
         private void UpdatePoppHandleDataInUi(uint? appTypeId)
         {
             string displayName = appTypeId.ToString();
-            m_controller.GetIndexName(TABLE_INDEX.TABLE_INDEX_APPI_ID, appTypeId.Value, out displayName);
+            m_controller.GetIndexName(TABLE_INDEX.APPTYPE, appTypeId.Value, out displayName);
 
             IndicesPanelViewModel viewModel = new IndicesPanelViewModel(m_layoutInfo, Orientation.Horizontal);
             viewModel.GetIndexName += new GETINDEXNAME(NavigationPanelModel_GetIndexName);
             
-            IndiceViewModel indiceViewModel = new IndiceViewModel(POPP_APPTYPE, TABLE_INDEX.TABLE_INDEX_APPI_ID, Visibility.Visible);
+            IndiceViewModel indiceViewModel = new IndiceViewModel(POPP_APPTYPE, TABLE_INDEX.APPTYPE, Visibility.Visible);
             IndiceEntryViewModel indiceEntryViewModel = new IndiceEntryViewModel(displayName, (int)appTypeId.Value);
             indiceViewModel.AddIndiceEntry(indiceEntryViewModel);
             indiceViewModel.SelectedIndiceEntry = indiceEntryViewModel;
@@ -411,12 +411,12 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
         private void UpdateCoppHandleAppTypeInUi(uint appTypeId)
         {
             string displayName = appTypeId.ToString();
-            m_controller.GetIndexName(TABLE_INDEX.TABLE_INDEX_APPI_ID, appTypeId, out displayName);
+            m_controller.GetIndexName(TABLE_INDEX.APPTYPE, appTypeId, out displayName);
 
             IndicesPanelViewModel viewModel = new IndicesPanelViewModel(m_layoutInfo, Orientation.Horizontal);
             viewModel.GetIndexName += new GETINDEXNAME(NavigationPanelModel_GetIndexName);
 
-            IndiceViewModel indiceViewModel = new IndiceViewModel(COPP_APPTYPE, TABLE_INDEX.TABLE_INDEX_APPI_ID, Visibility.Visible);
+            IndiceViewModel indiceViewModel = new IndiceViewModel(COPP_APPTYPE, TABLE_INDEX.APPTYPE, Visibility.Visible);
             IndiceEntryViewModel indiceEntryViewModel = new IndiceEntryViewModel(displayName, (int)appTypeId);
             indiceViewModel.AddIndiceEntry(indiceEntryViewModel);
             indiceViewModel.SelectedIndiceEntry = indiceEntryViewModel;
@@ -739,7 +739,7 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
         private bool InitializeAudioCoppData(List<CalDataTable> allTableListData, ref IndicesPanelViewModel audProcViewModel, ref IndicesPanelViewModel audProcGainDepViewModel)
         {
             Dictionary<TABLE_INDEX, string> appType = new Dictionary<TABLE_INDEX, string>();
-            appType.Add(TABLE_INDEX.TABLE_INDEX_APPI_ID, COPP_APPTYPE);
+            appType.Add(TABLE_INDEX.APPTYPE, COPP_APPTYPE);
 
             audProcViewModel.ClearIndices();
             audProcGainDepViewModel.ClearIndices();
@@ -858,7 +858,7 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
         private bool InitializeAudioPoppData(List<CalDataTable> allTableListData, ref IndicesPanelViewModel audStrmPanelViewModel)
         {
             Dictionary<TABLE_INDEX, string> appType = new Dictionary<TABLE_INDEX, string>();
-            appType.Add(TABLE_INDEX.TABLE_INDEX_APPI_ID, POPP_APPTYPE);
+            appType.Add(TABLE_INDEX.APPTYPE, POPP_APPTYPE);
 
             audStrmPanelViewModel.ClearIndices();
             uint audProcTblId = 0;
@@ -943,7 +943,7 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
                     tbl.TableDefinition.MergePrimaryAndSecondaryToIndices(p, s, out idx);
                     // This assumes every merged index set contains an app type key; the indexer
                     // throws otherwise.
-                    uint appTypeId = idx.IndicesList[TABLE_INDEX.TABLE_INDEX_APPI_ID];
+                    uint appTypeId = idx.IndicesList[TABLE_INDEX.APPTYPE];
 
                     if (appTypeList.Contains(appTypeId))
                     {
@@ -1299,7 +1299,7 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
             // The local names are swapped relative to their contents: apptypId holds the device ID
             // from the primary indices and devId holds the selected app type. The call passes them
             // in the order the callee expects, which is device then app type.
-            uint devId = m_selectedAudProcIndices[TABLE_INDEX.TABLE_INDEX_APPI_ID];
+            uint devId = m_selectedAudProcIndices[TABLE_INDEX.APPTYPE];
             bool sucess = InitializeAudioCoppTopologyDefinition(apptypId, devId);
             if (!sucess)
             {
@@ -1316,7 +1316,7 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
                 return sucess;
             }
             
-            uint topid = m_selectedAudStrmIndices[TABLE_INDEX.TABLE_INDEX_APPI_ID];
+            uint topid = m_selectedAudStrmIndices[TABLE_INDEX.APPTYPE];
             sucess = InitializeAudioPoppTopologyDefinition(topid);
             if (!sucess)
             {
@@ -1837,7 +1837,7 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
             CollectSelectedIndices();
 
             // The value is the selected POPP app type, even though the local is named topid.
-            uint topid = m_selectedAudStrmIndices[TABLE_INDEX.TABLE_INDEX_APPI_ID];
+            uint topid = m_selectedAudStrmIndices[TABLE_INDEX.APPTYPE];
             bool sucess = InitializeAudioPoppTopologyDefinition(topid);
             if (!sucess)
             {
@@ -1867,7 +1867,7 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
             // This is the same swap as in InitializeTopologyDefinitions. The first argument is the
             // device ID and the second is the app type, which matches
             // InitializeAudioCoppTopologyDefinition(devId, apptypid).
-            uint devId = m_selectedAudProcIndices[TABLE_INDEX.TABLE_INDEX_APPI_ID];
+            uint devId = m_selectedAudProcIndices[TABLE_INDEX.APPTYPE];
             bool sucess = InitializeAudioCoppTopologyDefinition(apptypId, devId);
             if (!sucess)
             {

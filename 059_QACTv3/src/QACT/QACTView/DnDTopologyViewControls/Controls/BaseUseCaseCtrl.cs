@@ -422,11 +422,11 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
             }
 
             // POPP record graphs flow left to right and POPP playback graphs flow right to left.
-            if (area == AREA.AVTAREA_AUDIO_POPPSREC)
+            if (area == AREA.AUDIO_POPP_TX)
             {
                 graphDef.Direction = obviro.mm.avt.DragNDropGraphControl.Enums.FlowDirection.LEFT_TO_RIGHT;
             }
-            else if (area == AREA.AVTAREA_AUDIO_POPPSPLAY)
+            else if (area == AREA.AUDIO_POPP_RX)
             {
                 graphDef.Direction = obviro.mm.avt.DragNDropGraphControl.Enums.FlowDirection.RIGHT_TO_LEFT;
             }

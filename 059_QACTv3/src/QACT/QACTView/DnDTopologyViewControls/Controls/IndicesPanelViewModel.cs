@@ -622,11 +622,11 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
             IndiceViewModel tmpIndiceViewModel = null;
             if (type == VIEW_TYPE.VOICE)
             {
-                tmpIndiceViewModel = new IndiceViewModel("vol_step", TABLE_INDEX.VOL_STEP, System.Windows.Visibility.Visible, null);
+                tmpIndiceViewModel = new IndiceViewModel("vol_step", TABLE_INDEX.VOC_VOL_STEP, System.Windows.Visibility.Visible, null);
             }
             else if (type == VIEW_TYPE.AUDIO)
             {
-                tmpIndiceViewModel = new IndiceViewModel("vol_step", TABLE_INDEX.VOLUME_LEVEL, System.Windows.Visibility.Visible, null);
+                tmpIndiceViewModel = new IndiceViewModel("vol_step", TABLE_INDEX.AUD_VOL_STEP, System.Windows.Visibility.Visible, null);
             }
 
             String entiryName = "NA";

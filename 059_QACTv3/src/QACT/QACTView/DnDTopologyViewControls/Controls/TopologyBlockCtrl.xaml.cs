@@ -96,19 +96,19 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
             {
                 switch (type)
                 {
-                    case VOCODER_MODULE_TYPE.DYNAMIC_VOLUME_AND_BANDWIDTH_BASED:
+                    case VOCODER_MODULE_TYPE.DYNAMIC:
                         m_imageSrc.Source = m_dynamicEnabledBitmap;
                         m_imageSrc.Visibility = Visibility.Visible;
                         m_imageSrc.ToolTip = "Vocoder + Bandwidth Extension Dependent Module";
                         break;
-                    case VOCODER_MODULE_TYPE.VOLUME_BASED_GROUPING:
+                    case VOCODER_MODULE_TYPE.VOLUME:
                         m_imageSrc.Source = m_volumeEnabledBitmap;
                         m_imageSrc.Visibility = Visibility.Visible;
                         m_imageSrc.ToolTip = "Volume Dependent Module";
                         break;
                     // Non-groupable and unknown types leave the XAML icon collapsed, so no
                     // grouping icon shows.
-                    case VOCODER_MODULE_TYPE.NONGROUPABLE:
+                    case VOCODER_MODULE_TYPE.STATIC:
                         break;
                     default:
                         break;
@@ -133,15 +133,15 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
             {
                 switch (type)
                 {
-                    case VOCODER_MODULE_TYPE.DYNAMIC_VOLUME_AND_BANDWIDTH_BASED:
+                    case VOCODER_MODULE_TYPE.DYNAMIC:
                         m_imageSrc.Source = m_dynamicDisabledBitmap;
                         m_imageSrc.Visibility = Visibility.Visible;
                         break;
-                    case VOCODER_MODULE_TYPE.VOLUME_BASED_GROUPING:
+                    case VOCODER_MODULE_TYPE.VOLUME:
                         m_imageSrc.Source = m_volumeDisabledBitmap;
                         m_imageSrc.Visibility = Visibility.Visible;
                         break;   
-                    case VOCODER_MODULE_TYPE.NONGROUPABLE:
+                    case VOCODER_MODULE_TYPE.STATIC:
                         break;
                     default:
                         break;

@@ -1288,12 +1288,12 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
 
             ITopologyDefinition txTopologyDefinition = null;
             ITopologyDefinition rxTopologyDefinition = null;
-            bool status = GetTopologyDefinition(txDevId, AREA.TX_AUDIO_PP, out txTopologyDefinition);
+            bool status = GetTopologyDefinition(txDevId, AREA.AUDIO_COPP_TX, out txTopologyDefinition);
             if (!status || txTopologyDefinition == null)
             {
                 return status;
             }
-            status = GetTopologyDefinition(rxDevId, AREA.RX_AUDIO_PP, out rxTopologyDefinition);
+            status = GetTopologyDefinition(rxDevId, AREA.AUDIO_COPP_RX, out rxTopologyDefinition);
 
             if (!status || rxTopologyDefinition == null)
             {
@@ -1392,8 +1392,8 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
                     }
                     else
                     {
-                        this.GetAdspTopologyGraphDefinition(AREA.TX_AUDIO_PP, rtcInfo.ActiveDevPair.TX_ID, out txGraphInfo);
-                        this.GetAdspTopologyGraphDefinition(AREA.RX_AUDIO_PP, rtcInfo.ActiveDevPair.RX_ID, out rxGraphInfo);
+                        this.GetAdspTopologyGraphDefinition(AREA.AUDIO_COPP_TX, rtcInfo.ActiveDevPair.TX_ID, out txGraphInfo);
+                        this.GetAdspTopologyGraphDefinition(AREA.AUDIO_COPP_RX, rtcInfo.ActiveDevPair.RX_ID, out rxGraphInfo);
 
                         // These dereference the graph info without a check, so an unknown topology
                         // ID throws here.
@@ -1681,11 +1681,11 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
             IGraphInfo rxGraphInfo = null;
 
             UInt32 topIdTx = 0;
-            status = GetGraphDefinition(txDevId, AREA.TX_AUDIO_PP, out topIdTx,  out txGraphInfo);
+            status = GetGraphDefinition(txDevId, AREA.AUDIO_COPP_TX, out topIdTx,  out txGraphInfo);
 
             //Disabled the button if the topology is not custom:
             ITopologyDefinition topologyDefinitionTx;
-            m_controller.GetTopologyDefinition(AREA.TX_AUDIO_PP, topIdTx, out topologyDefinitionTx);
+            m_controller.GetTopologyDefinition(AREA.AUDIO_COPP_TX, topIdTx, out topologyDefinitionTx);
             // The edit button is updated before the graph is checked. A custom topology can
             // therefore show its button even when the graph fails to load.
             if (topologyDefinitionTx != null && m_viewContext.CalibrationMode == CALMODE.CM_OFFLINE)
@@ -1727,11 +1727,11 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
             txGraphControl.Refresh();
 
             UInt32 topIdRx = 0;
-            status = GetGraphDefinition(rxDevId, AREA.RX_AUDIO_PP, out topIdRx, out rxGraphInfo);
+            status = GetGraphDefinition(rxDevId, AREA.AUDIO_COPP_RX, out topIdRx, out rxGraphInfo);
 
             //Disabled the button if the topology is not Custom:
             ITopologyDefinition topologyDefinitionRx;
-            m_controller.GetTopologyDefinition(AREA.RX_AUDIO_PP, topIdRx, out topologyDefinitionRx);
+            m_controller.GetTopologyDefinition(AREA.AUDIO_COPP_RX, topIdRx, out topologyDefinitionRx);
             if (topologyDefinitionRx != null && m_viewContext.CalibrationMode == CALMODE.CM_OFFLINE)
             {
                 if (topologyDefinitionRx.IsCustomTopology == false)
@@ -2791,12 +2791,12 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
 
             if (adieSidetonGraphInfo != null) 
             {
-                adieSidetonGraphInfo.Direction = FlowDirection.Bidirection;
+                adieSidetonGraphInfo.Direction = obviro.mm.avt.DragNDropGraphControl.Enums.FlowDirection.Bidirection;
             }
 
             if (afeSidetoneGraphInfo != null) 
             {
-                afeSidetoneGraphInfo.Direction = FlowDirection.Bidirection;
+                afeSidetoneGraphInfo.Direction = obviro.mm.avt.DragNDropGraphControl.Enums.FlowDirection.Bidirection;
             }
 
 
@@ -2947,12 +2947,12 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
 
         private void m_voiceCoppTxEditTopBtn_Click(object sender, RoutedEventArgs e)
         {
-            EditTopology(AREA.TX_AUDIO_PP, m_voiceCoppTxTextBlock);
+            EditTopology(AREA.AUDIO_COPP_TX, m_voiceCoppTxTextBlock);
         }
 
         private void m_voiceCoppRxEditTopBtn_Click(object sender, RoutedEventArgs e)
         {
-            EditTopology(AREA.RX_AUDIO_PP, m_voiceCoppRxTextBlock);
+            EditTopology(AREA.AUDIO_COPP_RX, m_voiceCoppRxTextBlock);
         }
 
 

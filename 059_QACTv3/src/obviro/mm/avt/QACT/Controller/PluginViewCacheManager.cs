@@ -180,7 +180,7 @@ namespace obviro.mm.avt.QACT.Controller
             {
                 if (pluginViewCache.DspType == dspType)
                 {
-                    if (pluginViewCache.CalibratioinMode == CALIBRATION_MODE.ACTIVATE)
+                    if (pluginViewCache.CalibratioinMode == CALIBRATION_MODE.CM_UNKNOWN)
                     {
                         if (pluginViewCache.ViewIndices.ContainsKey(CALTABLE_INDEX.MODULE))
                         {
@@ -204,7 +204,7 @@ namespace obviro.mm.avt.QACT.Controller
             {
                 if (pluginViewCache.DspType == dspType)
                 {
-                    if (pluginViewCache.CalibratioinMode == CALIBRATION_MODE.ACTIVATE)
+                    if (pluginViewCache.CalibratioinMode == CALIBRATION_MODE.CM_UNKNOWN)
                     {
                         if (pluginViewCache.ViewIndices.ContainsKey(CALTABLE_INDEX.MODULE))
                         {

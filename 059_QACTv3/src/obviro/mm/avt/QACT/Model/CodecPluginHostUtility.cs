@@ -289,7 +289,7 @@ namespace obviro.mm.avt.QACT.Model
             {
                 return (obviro.mm.avt.CodecPlugin.MODULE_TYPE_PIN_INFO)objMdlType;
             }
-            return obviro.mm.avt.CodecPlugin.MODULE_TYPE_PIN_INFO.NORMAL_DM_MODULE;
+            return obviro.mm.avt.CodecPlugin.MODULE_TYPE_PIN_INFO.UNKNOWN;
         }
 
         /// <summary>
@@ -302,12 +302,12 @@ namespace obviro.mm.avt.QACT.Model
             foreach (QACTSessionManagerNS.ACDBFileManagerNS.WDSPBlockInfo qsmModuleInfo in qsmModuleInfoList)
             {
                 // Direction sets the module type. TX and RX map to their own types, and any other
-                // direction stays DM_MODULE.
-                FeaturePluginHost.MODULE_TYPE type = FeaturePluginHost.MODULE_TYPE.DM_MODULE;
+                // direction stays BOTH.
+                FeaturePluginHost.MODULE_TYPE type = FeaturePluginHost.MODULE_TYPE.BOTH;
                 if (qsmModuleInfo.Direction == ResourcesLibrary.DIRECTION.TX)
-                    type = FeaturePluginHost.MODULE_TYPE.TX_MODULE;
+                    type = FeaturePluginHost.MODULE_TYPE.TX;
                 else if (qsmModuleInfo.Direction == ResourcesLibrary.DIRECTION.RX)
-                    type = FeaturePluginHost.MODULE_TYPE.RX_MODULE;
+                    type = FeaturePluginHost.MODULE_TYPE.RX;
                 mdlList.Add(new WDSPBlockInfo(qsmModuleInfo.Id, qsmModuleInfo.Name, qsmModuleInfo.Description,
                     type, GetCodecPluginModuleType(qsmModuleInfo.Type), qsmModuleInfo.PID_FWK, qsmModuleInfo.Metadata,
                     qsmModuleInfo.PidList, qsmModuleInfo.MaxInputPorts, qsmModuleInfo.InputPinIdSize, qsmModuleInfo.InputPorts,

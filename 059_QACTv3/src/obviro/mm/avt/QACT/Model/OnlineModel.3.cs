@@ -374,17 +374,17 @@ namespace obviro.mm.avt.QACT.Model
             // Any area group not listed here leaves lstAreas null.
             switch (areaGroup)
             {
-                case AREA_GROUP.ADSP_STREAM:
-                    lstAreas = new List<AREA>() { AREA.STREAM_RX, AREA.STREAM_TX };
+                case AREA_GROUP.AUDIO_POPP:
+                    lstAreas = new List<AREA>() { AREA.AUDIO_POPP_RX, AREA.AUDIO_POPP_TX };
                     break;
                 case AREA_GROUP.CAPI_STREAM:
                     lstAreas = new List<AREA>() { AREA.CAPI_V2_STREAM_RX, AREA.CAPI_V2_STREAM_TX };
                     break;
-                case AREA_GROUP.ADSP_VOCPROC:
-                    lstAreas = new List<AREA>() { AREA.VOCPROC_RX, AREA.VOCPROC_TX };
+                case AREA_GROUP.VOICE_COPP:
+                    lstAreas = new List<AREA>() { AREA.VOICE_COPP_RX, AREA.VOICE_COPP_TX };
                     break;
-                case AREA_GROUP.ADSP_VOCSTRM:
-                    lstAreas = new List<AREA>() { AREA.VOCSTREAM };
+                case AREA_GROUP.VOICE_POPP:
+                    lstAreas = new List<AREA>() { AREA.VOICE_POPP };
                     break;
                 case AREA_GROUP.ADSP_VOCVOL:
                     lstAreas = new List<AREA>() { AREA.VOC_VOLUME_CONTROL, AREA.VOC_VOLUME_TIMING };
@@ -445,7 +445,7 @@ namespace obviro.mm.avt.QACT.Model
             {
                 XmlNode topoNode = null;
                 GetTopologyDefinitionRTC(null,
-                        isAudio ? AREA_GROUP.ADSP_VOCPROC : AREA_GROUP.ADSP_VOCSTRM,
+                        isAudio ? AREA_GROUP.VOICE_COPP : AREA_GROUP.VOICE_POPP,
                         defTopologyId, out topoNode);
 
                 // Only audio has a second topology to fall back on; voice has none.
@@ -454,7 +454,7 @@ namespace obviro.mm.avt.QACT.Model
                     if (isAudio)
                     {
                         defTopologyId = 0x10C68;
-                        GetTopologyDefinitionRTC(null, AREA_GROUP.ADSP_VOCPROC, defTopologyId, out topoNode);
+                        GetTopologyDefinitionRTC(null, AREA_GROUP.VOICE_COPP, defTopologyId, out topoNode);
                     }
                 }
 

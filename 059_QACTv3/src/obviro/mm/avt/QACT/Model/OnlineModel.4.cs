@@ -40,7 +40,7 @@ namespace obviro.mm.avt.QACT.Model
                     if ((poppXmlNode as XmlElement).HasAttribute("appTypeID"))
                     {
                         string outputAppTypeName = "";
-                        this.m_qactSessionManager.GetIndexName(TABLE_INDEX.TID_APPTYPE_KEY, ConverterUtils.ConvertStringToUI32(poppXmlNode.Attributes["appTypeID"].Value), out outputAppTypeName, false);
+                        this.m_qactSessionManager.GetIndexName(TABLE_INDEX.APPTYPE, ConverterUtils.ConvertStringToUI32(poppXmlNode.Attributes["appTypeID"].Value), out outputAppTypeName, false);
                         // An empty lookup result means the app type has no known name, so the raw
                         // appTypeID is shown instead.
                         if (outputAppTypeName == "")
@@ -66,7 +66,7 @@ namespace obviro.mm.avt.QACT.Model
                 {
                     XmlNode topologyXmlNode = null;
                     uint topoUIDValue = ConverterUtils.ConvertStringToUI32(TopologyID);
-                    GetTopologyDefinitionRTC(null, AREA_GROUP.POPP, topoUIDValue, out topologyXmlNode);
+                    GetTopologyDefinitionRTC(null, AREA_GROUP.AUDIO_POPP, topoUIDValue, out topologyXmlNode);
 
                     // A topology the device does not report returns the node unchanged, with the
                     // result still counted as a success.
@@ -233,7 +233,7 @@ namespace obviro.mm.avt.QACT.Model
                             topoid = ConverterUtils.ConvertIDUInt32ToStr(voiceTopologyId);
 
                             XmlNode topologyXmlNode = null;
-                            GetTopologyDefinitionRTC(null, AREA_GROUP.VOICE, voiceTopologyId, out topologyXmlNode);
+                            GetTopologyDefinitionRTC(null, AREA_GROUP.VOICE_COPP, voiceTopologyId, out topologyXmlNode);
 
                             //get algorithm configuration.
                             if (topologyXmlNode != null)
@@ -354,7 +354,7 @@ namespace obviro.mm.avt.QACT.Model
                         {
                             //use this code to fetch data using rt
                             XmlNode topologyXmlNode = null;
-                            GetTopologyDefinitionRTC(null, AREA_GROUP.VOICE, ConverterUtils.ConvertIDStrToUInt32(topologyid), out topologyXmlNode);
+                            GetTopologyDefinitionRTC(null, AREA_GROUP.VOICE_COPP, ConverterUtils.ConvertIDStrToUInt32(topologyid), out topologyXmlNode);
                             // No null check here, unlike the non-topology branch: a topology
                             // unknown to the device makes the Attributes lookup throw, which the
                             // catch logs, dropping all later IDs and leaving the name, TopID and

@@ -657,7 +657,7 @@ namespace obviro.mm.avt.QACT.Model
                     }
                     else
                     {
-                        GetTopologyDefinitionRTC(null, AREA_GROUP.AFE_Adie_Codec, ConverterUtils.ConvertStringToUI32(topId),
+                        GetTopologyDefinitionRTC(null, AREA_GROUP.AFE, ConverterUtils.ConvertStringToUI32(topId),
                                                  out nodesInfo);
                     }
 

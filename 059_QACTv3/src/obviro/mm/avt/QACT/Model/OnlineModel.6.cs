@@ -461,7 +461,7 @@ namespace obviro.mm.avt.QACT.Model
             UInt32 idValue = 0;
             // Presence of the instance ID key, not its value, turns on the instance variant. A
             // stored value of 0 still counts as present.
-            isInstanceIdSupported = idsMap.TryGetValue(TABLE_INDEX.TABLE_INDEX_AFE_COMMON_INSTANCE_ID, out idValue);
+            isInstanceIdSupported = idsMap.TryGetValue(TABLE_INDEX.INSTANCE, out idValue);
             List<uint> idsList = new List<uint>();
             if (moduleType == RTC_MODULE_TYPE.AV)
             {
@@ -471,7 +471,7 @@ namespace obviro.mm.avt.QACT.Model
                     throw new Exception("No SERVICE_ID received to query AudioVoice data from DSP");
                 }
                 UInt32 poppOrCoppValue;
-                if (!idsMap.TryGetValue(TABLE_INDEX.TABLE_INDEX_RTC_COPP_POPP_ID, out poppOrCoppValue))
+                if (!idsMap.TryGetValue(TABLE_INDEX.AV_HANDLE_ID, out poppOrCoppValue))
                 {
                     throw new Exception("No COPP/POPP handle received to query AudioVoice data from DSP");
                 }

@@ -84,7 +84,7 @@ namespace obviro.mm.avt.QACT.Model
                 eventargs.ProgressCurrent = 0;
                 eventargs.ProgressText = "Performing batchcopy to local session and phone ACDB...";
 
-                eventargs.status = BatchCopyProgressEventArgs.PROGRESS_STATUS.DATA_RECEIVED;
+                eventargs.status = BatchCopyProgressEventArgs.PROGRESS_STATUS.PROGRESS_STAT_STARTED;
                 le(eventargs);
             }
 
@@ -342,7 +342,7 @@ namespace obviro.mm.avt.QACT.Model
                 if (le != null)
                 {
                     eventargs.ProgressCurrent += 1;
-                    eventargs.status = BatchCopyProgressEventArgs.PROGRESS_STATUS.WRITE_TO_PHONE;
+                    eventargs.status = BatchCopyProgressEventArgs.PROGRESS_STATUS.PROGRESS_STAT_IN_PROGRESS;
                     if (BlockIDErrString != "")
                     {
                         eventargs.error = BlockIDErrString;
@@ -355,7 +355,7 @@ namespace obviro.mm.avt.QACT.Model
             if (le != null)
             {
                 eventargs.ProgressText = "Completed batchcopy to local session and phone ACDB.";
-                eventargs.status = BatchCopyProgressEventArgs.PROGRESS_STATUS.RX_COMPLETE;
+                eventargs.status = BatchCopyProgressEventArgs.PROGRESS_STATUS.PROGRESS_STAT_COMPLETE;
                 le(eventargs);
             }
 
@@ -442,7 +442,7 @@ namespace obviro.mm.avt.QACT.Model
                 eventargs.ProgressMax = targetIndices.Count * srcBCPayload.SourcePID_PayLoadMap.Count;
                 eventargs.ProgressMin = 0;
                 eventargs.ProgressCurrent = 0;
-                eventargs.status = BatchCopyProgressEventArgs.PROGRESS_STATUS.DATA_RECEIVED;
+                eventargs.status = BatchCopyProgressEventArgs.PROGRESS_STATUS.PROGRESS_STAT_STARTED;
                 eventargs.ProgressText = "Performing batchcopy to phone ACDB...";
                 le(eventargs);
             }
@@ -604,7 +604,7 @@ namespace obviro.mm.avt.QACT.Model
                         // The progress value is an estimate: packetCount times the number of
                         // entries visited so far during this PID pass.
                         eventargs.ProgressCurrent = packetCount * (newTargetIndices.Count - idx);
-                        eventargs.status = BatchCopyProgressEventArgs.PROGRESS_STATUS.WRITE_TO_PHONE;
+                        eventargs.status = BatchCopyProgressEventArgs.PROGRESS_STATUS.PROGRESS_STAT_IN_PROGRESS;
                         le(eventargs);
                     }
                 }
@@ -636,7 +636,7 @@ namespace obviro.mm.avt.QACT.Model
             {
                 BatchCopyProgressEventArgs eventargs = new BatchCopyProgressEventArgs();
                 eventargs.ProgressText = "Completed batchcopy to phone ACDB.";
-                eventargs.status = BatchCopyProgressEventArgs.PROGRESS_STATUS.RX_COMPLETE;
+                eventargs.status = BatchCopyProgressEventArgs.PROGRESS_STATUS.PROGRESS_STAT_COMPLETE;
                 le(eventargs);
             }
 

@@ -50,7 +50,7 @@ namespace obviro.mm.avt.QACT.Model
                 batchCopyProgress.ProgressMax = srcBCPayload.SourcePID_VolumeStep_PayLoadMap.Count * nModuleTotalPids;
                 batchCopyProgress.ProgressMin = 0;
                 batchCopyProgress.ProgressCurrent = 0;
-                batchCopyProgress.status = BatchCopyProgressEventArgs.PROGRESS_STATUS.IN_PROGRESS;
+                batchCopyProgress.status = BatchCopyProgressEventArgs.PROGRESS_STATUS.PROGRESS_STAT_STARTED;
                 batchCopyProgress.ProgressText = "Performing batchcopy to phone ACDB...";
                 le(batchCopyProgress);
             }
@@ -242,7 +242,7 @@ namespace obviro.mm.avt.QACT.Model
                         // Reports the PID count within the module times the module count. This is
                         // not a running total across modules.
                         batchCopyProgress.ProgressCurrent = pidNum * moduleIdx;
-                        batchCopyProgress.status = BatchCopyProgressEventArgs.PROGRESS_STATUS.PID_COMPLETED;
+                        batchCopyProgress.status = BatchCopyProgressEventArgs.PROGRESS_STATUS.PROGRESS_STAT_IN_PROGRESS;
                         le(batchCopyProgress);
                     }
                     #endregion
@@ -255,7 +255,7 @@ namespace obviro.mm.avt.QACT.Model
             {
                 batchCopyProgress = new BatchCopyProgressEventArgs();
                 batchCopyProgress.ProgressText = "Completed batchcopy to phone ACDB.";
-                batchCopyProgress.status = BatchCopyProgressEventArgs.PROGRESS_STATUS.COMPLETED;
+                batchCopyProgress.status = BatchCopyProgressEventArgs.PROGRESS_STATUS.PROGRESS_STAT_COMPLETE;
                 le(batchCopyProgress);
             }
             #endregion

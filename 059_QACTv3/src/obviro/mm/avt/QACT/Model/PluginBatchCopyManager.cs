@@ -88,12 +88,12 @@ namespace obviro.mm.avt.QACT.Model
             bcInfo.SourceIndices = srcIndices;
             bcInfo.DestinationDeviceProperties = deviceProperties;
             bcInfo.DestinationIndices = dstIndices;
-            // The session enum and the plugin host enum are separate types, so values are mapped
-            // by name; any value other than VPM or LEGACY becomes NONE.
-            if (bcHeader.volModuleType == com.obviro.mm.avt.qact.QACTSessionManagerNS.VOLUME_MODULE_TYPE.VPM)
-                bcInfo.VolumeModuleType = obviro.mm.avt.FeaturePluginHost.VOLUME_MODULE_TYPE.VPM;
-            else if (bcHeader.volModuleType == com.obviro.mm.avt.qact.QACTSessionManagerNS.VOLUME_MODULE_TYPE.LEGACY)
-                bcInfo.VolumeModuleType = obviro.mm.avt.FeaturePluginHost.VOLUME_MODULE_TYPE.LEGACY;
+            // The header and the plugin host use one enum; a voice or audio volume type is passed
+            // on, and any other value becomes NONE.
+            if (bcHeader.volModuleType == obviro.mm.avt.FeaturePluginHost.VOLUME_MODULE_TYPE.VMT_VOICE)
+                bcInfo.VolumeModuleType = obviro.mm.avt.FeaturePluginHost.VOLUME_MODULE_TYPE.VMT_VOICE;
+            else if (bcHeader.volModuleType == obviro.mm.avt.FeaturePluginHost.VOLUME_MODULE_TYPE.VMT_AUDIO)
+                bcInfo.VolumeModuleType = obviro.mm.avt.FeaturePluginHost.VOLUME_MODULE_TYPE.VMT_AUDIO;
             else
                 bcInfo.VolumeModuleType = obviro.mm.avt.FeaturePluginHost.VOLUME_MODULE_TYPE.VMT_NONE;
 

@@ -50,7 +50,7 @@ namespace obviro.mm.avt.QACT.Model
                     bcPE.ProgressMax = targetIndices.Count;
                     bcPE.ProgressCurrent = 0;
                     bcPE.ProgressText = "Performing batchcopy to local session...";
-                    bcPE.status = BatchCopyProgressEventArgs.PROGRESS_STATUS.REPORTPCT;
+                    bcPE.status = BatchCopyProgressEventArgs.PROGRESS_STATUS.PROGRESS_STAT_STARTED;
                     BatchCopyProgressEvent(bcPE);
                 }
 
@@ -108,7 +108,7 @@ namespace obviro.mm.avt.QACT.Model
 
                         bool found;
                         int idx;
-                        curTable.GetIndexSequence(TABLE_INDEX.SCREENVOLUME_RX_DEVICE_ID, out found, out idx);
+                        curTable.GetIndexSequence(TABLE_INDEX.DEVICE_RX, out found, out idx);
                         uint rxDeviceId = bcIndices.PrimiaryIdx.IdxValueList[idx];
                         rxDev = usecaseDevList.Find(delegate(DeviceProperties p) { return p.DeviceId == rxDeviceId; });
                         uint rxTopologyId = rxDev.GetVoiceTopology().TopologyId;
@@ -128,7 +128,7 @@ namespace obviro.mm.avt.QACT.Model
                             }
                         }
 
-                        curTable.GetIndexSequence(TABLE_INDEX.SCREENVOLUME_TX_DEVICE_ID, out found, out idx);
+                        curTable.GetIndexSequence(TABLE_INDEX.DEVICE_TX, out found, out idx);
                         uint txDeviceId = bcIndices.PrimiaryIdx.IdxValueList[idx];
                         txDev = usecaseDevList.Find(delegate(DeviceProperties p) { return p.DeviceId == txDeviceId; });
                         uint txTopologyId = txDev.GetVoiceTopology().TopologyId;
@@ -154,18 +154,18 @@ namespace obviro.mm.avt.QACT.Model
                         uint mid = usecaseIdx.IndicesList[TABLE_INDEX.MODULE];
                         byte[] sourcePayload = null;
                         Dictionary<uint, byte[]> sourcePayloadVol = null;
-                        // Payload lookup depends on the volume type from the header. For OTHER the
-                        // source map is keyed by module ID. For master or step volume, one payload
+                        // Payload lookup depends on the volume type from the header. For VMT_NONE the
+                        // source map is keyed by module ID. For audio or voice volume, one payload
                         // is picked per device further down. A module with no source entry is
                         // skipped.
-                        if (bcHeader.volModuleType == VOLUME_MODULE_TYPE.OTHER)
+                        if (bcHeader.volModuleType == VOLUME_MODULE_TYPE.VMT_NONE)
                         {
                             if (false == srcBCPayload.SourcePID_PayLoadMap.TryGetValue(mid, out sourcePayload))
                             {
                                 continue;
                             }
                         }
-                        else if (bcHeader.volModuleType == VOLUME_MODULE_TYPE.MASTERVOL || bcHeader.volModuleType == VOLUME_MODULE_TYPE.STEPVOL)
+                        else if (bcHeader.volModuleType == VOLUME_MODULE_TYPE.VMT_AUDIO || bcHeader.volModuleType == VOLUME_MODULE_TYPE.VMT_VOICE)
                         {
                             if (false == srcBCPayload.SourcePID_VolumeStep_PayLoadMap.TryGetValue(mid, out sourcePayloadVol))
                             {
@@ -178,12 +178,12 @@ namespace obviro.mm.avt.QACT.Model
                         TABLE_INDEX topologyIndicesType = TABLE_INDEX.UNKNOWN;
                         if (curTable.SubSystem == SUBSYSTEM_CATEGORY.AFE)
                         {
-                            topologyIndicesType = TABLE_INDEX.SCREEN_DEVICE_ID;
+                            topologyIndicesType = TABLE_INDEX.DEVICE;
                             activeDevDef = usecaseDev;
                         }
                         else if (curTable.SubSystem == SUBSYSTEM_CATEGORY.VOICE)
                         {
-                            topologyIndicesType = TABLE_INDEX.SCREENVOLUME_DEVICE_ID;
+                            topologyIndicesType = TABLE_INDEX.DEVICE;
 
                             // A voice block is matched to the RX device's topology first, then to
                             // the TX device's. A block in neither list leaves activeDevDef null,
@@ -207,7 +207,7 @@ namespace obviro.mm.avt.QACT.Model
                         retVal = GetData(curTableID, usecaseIdx, out targetPayload, false);
                         if (retVal.Result == RESULT.SUCCESS && targetPayload != null)
                         {
-                            if (bcHeader.volModuleType == VOLUME_MODULE_TYPE.MASTERVOL || bcHeader.volModuleType == VOLUME_MODULE_TYPE.STEPVOL)
+                            if (bcHeader.volModuleType == VOLUME_MODULE_TYPE.VMT_AUDIO || bcHeader.volModuleType == VOLUME_MODULE_TYPE.VMT_VOICE)
                             {
                                 // For master or step volume the source map is keyed by module,
                                 // then by the value of the device index this table uses. A target
@@ -246,7 +246,7 @@ namespace obviro.mm.avt.QACT.Model
                         // Progress moves on once per target index set, not once per module, so it
                         // reaches ProgressMax exactly when every target has been handled.
                         bcPE.ProgressCurrent += 1;
-                        bcPE.status = BatchCopyProgressEventArgs.PROGRESS_STATUS.PARAMID;
+                        bcPE.status = BatchCopyProgressEventArgs.PROGRESS_STATUS.PROGRESS_STAT_IN_PROGRESS;
                         if (hookResultReprt != "")
                         {
                             // bcPE is reused across targets and error is never cleared, so a
@@ -260,7 +260,7 @@ namespace obviro.mm.avt.QACT.Model
                 if (null != BatchCopyProgressEvent)
                 {
                     bcPE.ProgressText = "Completed batchcopy to local session.";
-                    bcPE.status = BatchCopyProgressEventArgs.PROGRESS_STATUS.COMPLETE;
+                    bcPE.status = BatchCopyProgressEventArgs.PROGRESS_STATUS.PROGRESS_STAT_COMPLETE;
                     BatchCopyProgressEvent(bcPE);
                 }
             }
@@ -373,9 +373,9 @@ namespace obviro.mm.avt.QACT.Model
             #region public QSMResult GetVolumeModuleType(uint MID, uint TableID, ref VOLUME_MODULE_TYPE volumeModuleType)
         public QSMResult GetVolumeModuleType(uint MID, uint TableID, ref VOLUME_MODULE_TYPE volumeModuleType)
         {
-            // volumeModuleType defaults to OTHER before the call, so the caller has a defined
+            // volumeModuleType defaults to VMT_NONE before the call, so the caller has a defined
             // value even if the session manager's out value is not meaningful on failure.
-            volumeModuleType = VOLUME_MODULE_TYPE.OTHER;
+            volumeModuleType = VOLUME_MODULE_TYPE.VMT_NONE;
             // this method dosen't have codec specifc handeling. thus directrely called with
             // QACTSession manager.
             QSMResult retVal = m_qactSessionManager.GetVolumeModuleType(MID, TableID, out volumeModuleType);

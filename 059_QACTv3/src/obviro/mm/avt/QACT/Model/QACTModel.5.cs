@@ -326,11 +326,11 @@ namespace obviro.mm.avt.QACT.Model
                 // Only these two result types change the outcome. A missing table is a warning, a
                 // partial configuration failure is a failure, and every other type, whatever its
                 // code, is returned as success.
-                if (result.Type == QSMResult.QSM_RESULT_TYPE.SUCCESS_BUT_TABLE_NOT_FOUND)
+                if (result.Type == QSMResult.QSM_RESULT_TYPE.WARNING)
                 {
                     qactResult.SetResult(obviro.mm.avt.QACT.Controller.RESULT.SUCCESS_WITH_WARNING, ERROR_CODE.FAILED_TO_IMPORT_ACDB, result.LogMessage);
                 }
-                else if(result.Type == QSMResult.QSM_RESULT_TYPE.PARTIAL_CONIG_FAILURE)
+                else if(result.Type == QSMResult.QSM_RESULT_TYPE.ERROR)
                 {
                     qactResult.SetResult(obviro.mm.avt.QACT.Controller.RESULT.FAILURE, result.LogMessage);
                 }

@@ -166,7 +166,7 @@ namespace obviro.mm.avt.QACT.Model
 
             // The properties are read before any diff is applied; if this read fails, the diff is
             // skipped and that failure result is returned.
-            result = GetWdspPropertiesInfo(out wdsp_uc_name, out wdsp_uc_data, out wdsp_sgt_name, out wdsp_hwep_name);
+            result = GetWdspPropertiesInfo(out wdsp_hwep_name, out wdsp_uc_data, out wdsp_uc_name, out wdsp_sgt_name);
 
             Dictionary<uint, string> ref_wdsp_uc_name;
             Dictionary<uint, string> ref_wdsp_sgt_name;
@@ -285,7 +285,7 @@ namespace obviro.mm.avt.QACT.Model
 
                 // The device-level definitions are pushed to the codec plugin host only after the
                 // properties store succeeds, so a failure here leaves the host unchanged.
-                result = SetWdspPropertiesInfo(wdsp_uc_name, wdsp_uc_data, ref_wdsp_sgt_name, ref_wdsp_uc_name, wdsp_hwep_name);
+                result = SetWdspPropertiesInfo(wdsp_hwep_name, wdsp_uc_data, wdsp_uc_name, wdsp_sgt_name, null);
 
                 if (result.Result == RESULT.SUCCESS)
                 {

@@ -412,7 +412,7 @@ namespace obviro.mm.avt.QACT.Model
             {
                 // Only the first GENERAL file is used, and the loop stops there. With no GENERAL
                 // file, qsmPrimaryIndicesList stays null and the caller gets an empty list.
-                if (info.FileType == FILE_CATEGORY.GENERAL)
+                if (info.FileType == FILE_CATEGORY.AUDIOVOICE)
                 {
                     m_qactSessionManager.GetPrimaryIndicesList(info, tblId, out qsmPrimaryIndicesList);
                     break;

@@ -470,12 +470,12 @@ namespace obviro.mm.avt.QACT.Model
                 uint PID;
 
                 // AV get data
-                if (idsMap.TryGetValue(TABLE_INDEX.HANDLE_1, out ServiceID) == false)
+                if (idsMap.TryGetValue(TABLE_INDEX.AV_SERVICE_ID, out ServiceID) == false)
                 {
                     throw new Exception("No SERVICE_ID received to query AudioVoice data from DSP");
                 }
 
-                if (idsMap.TryGetValue(TABLE_INDEX.HANDLE_2, out ClusterIDorPortID) == false)
+                if (idsMap.TryGetValue(TABLE_INDEX.AV_HANDLE_ID, out ClusterIDorPortID) == false)
                 {
                     throw new Exception("No COPP/POPP handle received to query AudioVoice data from DSP");
                 }
@@ -511,24 +511,24 @@ namespace obviro.mm.avt.QACT.Model
                 uint PID;
 
                 // AFE get data
-                if (idsMap.TryGetValue(TABLE_INDEX.HANDLE_3, out portTX) == false)
+                if (idsMap.TryGetValue(TABLE_INDEX.AFE_AUDIO_PORT_ID, out portTX) == false)
                 {
                     isReadCmd = false; // its set command
 
                     // for that make sure 4 and 5 appear in request
                     if (isSetCommand == true)
                     {
-                        if (idsMap.TryGetValue(TABLE_INDEX.HANDLE_4, out portTX_forSetCMD) == false)
+                        if (idsMap.TryGetValue(TABLE_INDEX.AFE_VOICE_PORT_ID_TX, out portTX_forSetCMD) == false)
                         {
                             throw new Exception("No PortIDTX received to query AFE data from DSP");
                         }
 
-                        if (idsMap.TryGetValue(TABLE_INDEX.HANDLE_5, out portRX_forSetCMD) == false)
+                        if (idsMap.TryGetValue(TABLE_INDEX.AFE_VOICE_PORT_ID_RX, out portRX_forSetCMD) == false)
                         {
                             throw new Exception("No PortIDRX received to query AFE data from DSP");
                         }
                     }
-                    else if (idsMap.TryGetValue(TABLE_INDEX.HANDLE_4, out portRX) == false && idsMap.TryGetValue(TABLE_INDEX.HANDLE_5, out portTX) == false)
+                    else if (idsMap.TryGetValue(TABLE_INDEX.AFE_VOICE_PORT_ID_TX, out portRX) == false && idsMap.TryGetValue(TABLE_INDEX.AFE_VOICE_PORT_ID_RX, out portTX) == false)
                     {
                         throw new Exception("No PortIDRX received to query AFE data from DSP");
                     }
@@ -587,7 +587,7 @@ namespace obviro.mm.avt.QACT.Model
             {
                 // ADIE Sidetone SET/GET
                 uint AdieHandle;
-                if (idsMap.TryGetValue(TABLE_INDEX.HANDLE_6, out AdieHandle) == false)
+                if (idsMap.TryGetValue(TABLE_INDEX.ADIE_HANDLE_ID, out AdieHandle) == false)
                 {
                     throw new Exception("No ADIE Handle received to query ADIE Sidetone data from DSP");
                 }

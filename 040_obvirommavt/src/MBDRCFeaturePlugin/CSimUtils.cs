@@ -1,0 +1,212 @@
+using System;
+using System.IO;
+
+namespace obviro.mm.avt.MBDRCFeaturePlugin
+{
+    /// <summary>
+    /// Conversions of the sub-band DRC values between the UI units (ms, dB, ratios) and the DSP
+    /// words. Each one is a command to the MBDRC C-sim QC library loaded through QCLibPluginClient:
+    /// the set opcode turns a UI value into a DSP word, the get opcode turns a DSP word back into
+    /// the UI value. A conversion returns false when the library fails or its answer does not fit
+    /// the DSP word's type.
+    /// </summary>
+    internal static class CSimUtils
+    {
+        private static readonly QCLibPluginClient s_qcLibClient = new QCLibPluginClient();
+
+        #region UI to DSP
+
+        public static bool ConvertUItoDSP_Delay(double delayMs, double samplingRate, ref short dspValue)
+        {
+            return SetShort(QCLibPluginClient.MBDRC_PARAMETER_IDS.MBDRC_PARAM_DELAY, ref dspValue, delayMs, samplingRate);
+        }
+
+        public static bool ConvertUItoDSP_RMSTav(double rmsTavMs, double samplingRate, ref ushort dspValue)
+        {
+            return SetUShort(QCLibPluginClient.MBDRC_PARAMETER_IDS.MBDRC_PARAM_RMSTAV, ref dspValue, rmsTavMs, samplingRate);
+        }
+
+        public static bool ConvertUItoDSP_hysterisis(double hysterisisDb, ref ushort dspValue)
+        {
+            return SetUShort(QCLibPluginClient.MBDRC_PARAMETER_IDS.MBDRC_PARAM_HYSTERISIS, ref dspValue, hysterisisDb);
+        }
+
+        public static bool ConvertUItoDSP_MakeupGain(double makeupGainDb, ref ushort dspValue)
+        {
+            return SetUShort(QCLibPluginClient.MBDRC_PARAMETER_IDS.MBDRC_PARAM_MAKEUP_GAIN, ref dspValue, makeupGainDb);
+        }
+
+        public static bool ConvertUItoDSP_expa_min_gain(double minGainDb, ref int dspValue)
+        {
+            long value;
+            if (!Set(QCLibPluginClient.MBDRC_PARAMETER_IDS.MBDRC_PARAM_EXPA_MIN_GAIN, out value, minGainDb))
+            {
+                return false;
+            }
+            dspValue = (int)value;
+            return true;
+        }
+
+        public static bool ConvertUItoDSP_threshold(double thresholdDb, ref short dspValue)
+        {
+            return SetShort(QCLibPluginClient.MBDRC_PARAMETER_IDS.MBDRC_PARAM_THRESHOLD, ref dspValue, thresholdDb);
+        }
+
+        public static bool ConvertUItoDSP_expa_ratio(double ratio, ref short dspValue)
+        {
+            return SetShort(QCLibPluginClient.MBDRC_PARAMETER_IDS.MBDRC_PARAM_EXPA_RATIO, ref dspValue, ratio);
+        }
+
+        public static bool ConvertUItoDSP_comp_ratio(double ratio, ref ushort dspValue)
+        {
+            return SetUShort(QCLibPluginClient.MBDRC_PARAMETER_IDS.MBDRC_PARAM_COMP_RATIO, ref dspValue, ratio);
+        }
+
+        public static bool ConvertUItoDSP_at_rt(double timeMs, double samplingRate, short downSampleLevel, ref uint dspValue)
+        {
+            long value;
+            if (!Set(QCLibPluginClient.MBDRC_PARAMETER_IDS.MBDRC_PARAM_AT_RT, out value, timeMs, samplingRate, downSampleLevel)
+                || value < uint.MinValue || value > uint.MaxValue)
+            {
+                return false;
+            }
+            dspValue = (uint)value;
+            return true;
+        }
+
+        #endregion
+
+        #region DSP to UI
+
+        public static bool ConvertDSPtoUI_Delay(short dspValue, double samplingRate, ref double uiValue)
+        {
+            return Get(QCLibPluginClient.MBDRC_PARAMETER_IDS.MBDRC_PARAM_DELAY, ref uiValue, dspValue, samplingRate);
+        }
+
+        public static bool ConvertDSPtoUI_RMSTav(ushort dspValue, double samplingRate, ref double uiValue)
+        {
+            return Get(QCLibPluginClient.MBDRC_PARAMETER_IDS.MBDRC_PARAM_RMSTAV, ref uiValue, dspValue, samplingRate);
+        }
+
+        public static bool ConvertDSPtoUI_hysterisis(ushort dspValue, ref double uiValue)
+        {
+            return Get(QCLibPluginClient.MBDRC_PARAMETER_IDS.MBDRC_PARAM_HYSTERISIS, ref uiValue, dspValue);
+        }
+
+        public static bool ConvertDSPtoUI_MakeupGain(ushort dspValue, ref double uiValue)
+        {
+            return Get(QCLibPluginClient.MBDRC_PARAMETER_IDS.MBDRC_PARAM_MAKEUP_GAIN, ref uiValue, dspValue);
+        }
+
+        public static bool ConvertDSPtoUI_expa_min_gain(int dspValue, ref double uiValue)
+        {
+            return Get(QCLibPluginClient.MBDRC_PARAMETER_IDS.MBDRC_PARAM_EXPA_MIN_GAIN, ref uiValue, dspValue);
+        }
+
+        public static bool ConvertDSPtoUI_threshold(short dspValue, ref double uiValue)
+        {
+            return Get(QCLibPluginClient.MBDRC_PARAMETER_IDS.MBDRC_PARAM_THRESHOLD, ref uiValue, dspValue);
+        }
+
+        public static bool ConvertDSPtoUI_expa_ratio(short dspValue, ref double uiValue)
+        {
+            return Get(QCLibPluginClient.MBDRC_PARAMETER_IDS.MBDRC_PARAM_EXPA_RATIO, ref uiValue, dspValue);
+        }
+
+        public static bool ConvertDSPtoUI_comp_ratio(ushort dspValue, ref double uiValue)
+        {
+            return Get(QCLibPluginClient.MBDRC_PARAMETER_IDS.MBDRC_PARAM_COMP_RATIO, ref uiValue, dspValue);
+        }
+
+        public static bool ConvertDSPtoUI_at_rt(uint dspValue, double samplingRate, short downSampleLevel, ref double uiValue)
+        {
+            return Get(QCLibPluginClient.MBDRC_PARAMETER_IDS.MBDRC_PARAM_AT_RT, ref uiValue, dspValue, samplingRate, downSampleLevel);
+        }
+
+        #endregion
+
+        #region Library commands
+
+        private static bool SetShort(QCLibPluginClient.MBDRC_PARAMETER_IDS paramId, ref short dspValue, params double[] arguments)
+        {
+            long value;
+            if (!Set(paramId, out value, arguments) || value < short.MinValue || value > short.MaxValue)
+            {
+                return false;
+            }
+            dspValue = (short)value;
+            return true;
+        }
+
+        private static bool SetUShort(QCLibPluginClient.MBDRC_PARAMETER_IDS paramId, ref ushort dspValue, params double[] arguments)
+        {
+            long value;
+            if (!Set(paramId, out value, arguments) || value < ushort.MinValue || value > ushort.MaxValue)
+            {
+                return false;
+            }
+            dspValue = (ushort)value;
+            return true;
+        }
+
+        /// <summary>
+        /// Sends the UI value (and the rates it depends on) with the set opcode. The library answers
+        /// with the DSP word as a 4-byte integer; attack and release words are unsigned.
+        /// </summary>
+        private static bool Set(QCLibPluginClient.MBDRC_PARAMETER_IDS paramId, out long dspValue, params double[] arguments)
+        {
+            dspValue = 0;
+            byte[] response;
+            if (!Execute(QCLibPluginClient.MBDRC_OPCODES.MCIIR_MBDRC_SET_OPCODE, paramId, arguments, out response) || response.Length < 4)
+            {
+                return false;
+            }
+            dspValue = paramId == QCLibPluginClient.MBDRC_PARAMETER_IDS.MBDRC_PARAM_AT_RT
+                ? (long)BitConverter.ToUInt32(response, 0)
+                : BitConverter.ToInt32(response, 0);
+            return true;
+        }
+
+        /// <summary>
+        /// Sends the DSP word (and the rates it depends on) with the get opcode. The library answers
+        /// with the UI value as an 8-byte double.
+        /// </summary>
+        private static bool Get(QCLibPluginClient.MBDRC_PARAMETER_IDS paramId, ref double uiValue, params double[] arguments)
+        {
+            byte[] response;
+            if (!Execute(QCLibPluginClient.MBDRC_OPCODES.MCIIR_MBDRC_GET_OPCODE, paramId, arguments, out response) || response.Length < 8)
+            {
+                return false;
+            }
+            double value = BitConverter.ToDouble(response, 0);
+            if (double.IsNaN(value) || double.IsInfinity(value))
+            {
+                return false;
+            }
+            uiValue = value;
+            return true;
+        }
+
+        private static bool Execute(QCLibPluginClient.MBDRC_OPCODES opcode, QCLibPluginClient.MBDRC_PARAMETER_IDS paramId, double[] arguments, out byte[] response)
+        {
+            byte[] command;
+            using (MemoryStream stream = new MemoryStream())
+            using (BinaryWriter writer = new BinaryWriter(stream))
+            {
+                foreach (double argument in arguments)
+                {
+                    writer.Write(argument);
+                }
+                writer.Flush();
+                command = stream.ToArray();
+            }
+            response = null;
+            uint responseLength = 0;
+            uint[] ids = new uint[] { (uint)opcode, (uint)paramId };
+            return s_qcLibClient.Execute((uint)QCLibPluginClient.MBDRC_COMMANDS.MC_IIR_MBDRC_CMD_ID, ids, command, (uint)command.Length, ref response, ref responseLength)
+                && response != null;
+        }
+
+        #endregion
+    }
+}
