@@ -290,6 +290,8 @@ namespace obviro.mm.avt.CVCAECRefFeaturePlugin.CalibrationView
                         // where its value sits.
                         int configIndex = paramDefinition.ElementsList.IndexOf(configElement);
                         _modeControl.SetConfigIndex(configIndex);
+                        // Byte offset of the configuration word (4 bytes per element) for the write-back.
+                        _modeConfigIndexItem = configIndex * 4;
                     }
                 }
             }

@@ -38,14 +38,14 @@ namespace obviro.mm.avt.MBDRCFeaturePlugin.CalibrationView
         {
             // Without this index no module ID is known, so failure is returned instead of falling
             // back to the base block.
-            if(!indices.ContainsKey(CALTABLE_INDEX.ModuleHeader))
+            if(!indices.ContainsKey(CALTABLE_INDEX.MODULE))
             {
                 TPViewBlockControl = null;
                 _logger.Log(LogMsgTypes.Error, GetType().Name, "Could Not Find Index for Type Module/Table in indices Dictionary");
-                return new FPResult(FPResult.RESULT_TYPE.FailureError, FPResult.ERROR_CODE.eInvalidData, "Could Not Find Index for Type Module/Table in indices Dictionary");
+                return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.INVALID_INPUT_DATA, "Could Not Find Index for Type Module/Table in indices Dictionary");
             }
             uint moduleId;
-            moduleId = indices[CALTABLE_INDEX.ModuleHeader];
+            moduleId = indices[CALTABLE_INDEX.MODULE];
             Dictionary<uint, byte[]> payloadData;
             moduleData.GetAllPIDData(out payloadData);
             // Only the two voice DRC modules whose payload carries both the module-enable and the
@@ -58,10 +58,10 @@ namespace obviro.mm.avt.MBDRCFeaturePlugin.CalibrationView
                     IModuleDefinition moduledefn = null;
                     // With an instance ID the definition is looked up per topology and instance;
                     // otherwise it is looked up by module ID alone.
-                    if (indices.ContainsKey(CALTABLE_INDEX.Module_Instance_ID))
+                    if (indices.ContainsKey(CALTABLE_INDEX.INSTANCE))
                     {
                         featurePluginHost.hDefinitionsManager.GetModuleDefinition((context as ICalViewDataContext).TopologyId,
-                            moduleId, indices[CALTABLE_INDEX.Module_Instance_ID], out moduledefn);
+                            moduleId, indices[CALTABLE_INDEX.INSTANCE], out moduledefn);
                     }
                     else
                     {
@@ -97,11 +97,11 @@ namespace obviro.mm.avt.MBDRCFeaturePlugin.CalibrationView
         {
             uint? midVersion = null;
             
-            if (!indices.ContainsKey(CALTABLE_INDEX.ModuleHeader))
+            if (!indices.ContainsKey(CALTABLE_INDEX.MODULE))
             {
                 _logger.Log(LogMsgTypes.Error, GetType().Name, "Could Not Find Index for Type Module in indices Dictionary");
                 calViewHolder = null;
-                return new FPResult(FPResult.RESULT_TYPE.FailureError, FPResult.ERROR_CODE.eInvalidData, "Could Not Find Index for Type Module in indices Dictionary");
+                return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.INVALID_INPUT_DATA, "Could Not Find Index for Type Module in indices Dictionary");
             }
 
             Dictionary<uint, byte[]> payloadData;
@@ -112,7 +112,7 @@ namespace obviro.mm.avt.MBDRCFeaturePlugin.CalibrationView
                 uint mid;
                 // If the version cannot be read from the payload, the plain base view is returned
                 // without the spec tab.
-                var flag = GetMIDVersion(context.Mode, indices[CALTABLE_INDEX.ModuleHeader], payloadData,
+                var flag = GetMIDVersion(context.Mode, indices[CALTABLE_INDEX.MODULE], payloadData,
                     out mid);
                 if (flag)
                 {
@@ -130,9 +130,9 @@ namespace obviro.mm.avt.MBDRCFeaturePlugin.CalibrationView
 
             // The spec tab is added only when the base view was built; otherwise the base result
             // and holder are returned unchanged.
-            if (result.Code == FPResult.ERROR_CODE.eSuccess)
+            if (result.Code == FPResult.ERROR_CODE.SUCCESS)
             {
-                uint moduleId = indices[CALTABLE_INDEX.ModuleHeader];
+                uint moduleId = indices[CALTABLE_INDEX.MODULE];
 
                 string moduleName = GetModuleName(moduleId);
                 Dictionary<uint, XmlNode> interfaceIdToXmlMap = GetInterfaceIdToXmlDefMap(context.Mode, moduleId,
@@ -171,7 +171,7 @@ namespace obviro.mm.avt.MBDRCFeaturePlugin.CalibrationView
 
                 Dictionary<uint, byte[]> dic=new Dictionary<uint,byte[]>();
                 ICalViewController newCalViewContr = calviewholder.GetSelectedCalViewController();
-                if (removedCalViewControllers != null && removedCalViewControllers[0].GetPayloadFromView(out dic).Code == FPResult.ERROR_CODE.eSuccess)
+                if (removedCalViewControllers != null && removedCalViewControllers[0].GetPayloadFromView(out dic).Code == FPResult.ERROR_CODE.SUCCESS)
                 {
                     newCalViewContr.UpdatePayloadToView(dic);
                 }

@@ -12,7 +12,6 @@ using obviro.mm.avt.UtilityLib.ModuleDefinitionNS;
 using System.Linq;
 using System.Text;
 using static obviro.mm.avt.UtilityLib.Tokens;
-using obviro.mm.avt.MBDRCFeaturePlugin.Properties;
 
 namespace obviro.mm.avt.MBDRCFeaturePlugin.CalibrationView
 {
@@ -228,14 +227,14 @@ namespace obviro.mm.avt.MBDRCFeaturePlugin.CalibrationView
         {
             uint uiSourceSamplerate = 0;
             // MBDRCNB and MBDRCNBV05 need to search sample rate by index 15, MBDRCWB and MBDRCWBV05 search index 22 for its sample rate
-            if (indices[CALTABLE_INDEX.IID_INDEX] == 0x10EE6 /*MBDRC nb v5*/ || indices[CALTABLE_INDEX.IID_INDEX] == 0x10F23 /* MBDRC nb v5 dynamic */ ||
-                indices[CALTABLE_INDEX.IID_INDEX] == 0x10EF2 /* MBDRC wb v5 */ || indices[CALTABLE_INDEX.IID_INDEX] == 0x10EF3) /* MBDRC wb v5 dynamic */
+            if (indices[CALTABLE_INDEX.MODULE] == 0x10EE6 /*MBDRC nb v5*/ || indices[CALTABLE_INDEX.MODULE] == 0x10F23 /* MBDRC nb v5 dynamic */ ||
+                indices[CALTABLE_INDEX.MODULE] == 0x10EF2 /* MBDRC wb v5 */ || indices[CALTABLE_INDEX.MODULE] == 0x10EF3) /* MBDRC wb v5 dynamic */
             {
                 //optional
                 uint uiSourceAcdbID = 0;
                 // TryGetValue leaves 0 when the key is missing, so a missing key and a zero value
                 // are treated alike.
-                indices.TryGetValue(CALTABLE_INDEX.ACDB_ID_INDEX, out uiSourceAcdbID);
+                indices.TryGetValue(CALTABLE_INDEX.VOICE_SAMPLERATE_RX, out uiSourceAcdbID);
                 if (uiSourceAcdbID != 0)
                 {
                     uiSourceSamplerate = uiSourceAcdbID;
@@ -243,7 +242,7 @@ namespace obviro.mm.avt.MBDRCFeaturePlugin.CalibrationView
                 else
                 {
                     uint uiRCDBID = 0;
-                    if (indices.TryGetValue(CALTABLE_INDEX.SYNCRC_PROF_INDEX, out uiRCDBID))
+                    if (indices.TryGetValue(CALTABLE_INDEX.VOICE_BANDWIDTH, out uiRCDBID))
                     {
                         uiSourceSamplerate = ConverterUtils.ConvertStringToUI32(UtilityFunctions.getVoiceSampleRate(ConverterUtils.ConvertIDUInt32ToStr(uiRCDBID)));
                     }
@@ -254,7 +253,7 @@ namespace obviro.mm.avt.MBDRCFeaturePlugin.CalibrationView
                 // Other instances read the rate straight from the sync sample-rate index, which
                 // defaults to 0 when absent.
                 uint index = 0;
-                indices.TryGetValue(CALTABLE_INDEX.SYNC_SAMPLERATE_INDEX, out index);
+                indices.TryGetValue(CALTABLE_INDEX.SAMPLERATE, out index);
                 uiSourceSamplerate = index;
             }
             return uiSourceSamplerate;
@@ -280,8 +279,8 @@ namespace obviro.mm.avt.MBDRCFeaturePlugin.CalibrationView
             uint uiDestTID = 0;
             uint uiDestIID = 0;
             
-            dstIDList.TryGetValue(CALTABLE_INDEX.TID_INDEX, out uiDestTID);
-            dstIDList.TryGetValue(CALTABLE_INDEX.IID_INDEX, out uiDestIID);
+            dstIDList.TryGetValue(CALTABLE_INDEX.PARAM, out uiDestTID);
+            dstIDList.TryGetValue(CALTABLE_INDEX.MODULE, out uiDestIID);
 
             // Resizing applies only to these destination instances and tables; everything else
             // falls through to a plain same-length copy.

@@ -197,7 +197,7 @@ namespace obviro.mm.avt.MBDRCFeaturePlugin.CalibrationView
 
             // Only RTC mode sets m_isRTC; it drives the coefficient check on load and the rate
             // dependency flag.
-            if (calMode == CALIBRATION_MODE.RTC)
+            if (calMode == CALIBRATION_MODE.CM_RTCRTM)
             {
                 m_isRTC = true;
                 m_prevMBDRCXml = null;
@@ -219,22 +219,22 @@ namespace obviro.mm.avt.MBDRCFeaturePlugin.CalibrationView
         {
             string retVal = "";
 
-            if (calMode == CALIBRATION_MODE.RTC)
+            if (calMode == CALIBRATION_MODE.CM_RTCRTM)
             {
                 retVal = UtilityFunctions.CollectAllSamplingRatesInRTC();
             }
             else
             {
                 // This throws KeyNotFoundException when FEATURE_CAL_DATA is missing.
-                if (indices[CALTABLE_INDEX.FEATURE_CAL_DATA] == ConverterUtils.ConvertIDStrToUInt32("0x00010EE6")
-                    || indices[CALTABLE_INDEX.FEATURE_CAL_DATA] == ConverterUtils.ConvertIDStrToUInt32("0x00010F23")
-                    || indices[CALTABLE_INDEX.FEATURE_CAL_DATA] == ConverterUtils.ConvertIDStrToUInt32("0x00010EF2")
-                    || indices[CALTABLE_INDEX.FEATURE_CAL_DATA] == ConverterUtils.ConvertIDStrToUInt32("0x00010EF3"))
+                if (indices[CALTABLE_INDEX.MODULE] == ConverterUtils.ConvertIDStrToUInt32("0x00010EE6")
+                    || indices[CALTABLE_INDEX.MODULE] == ConverterUtils.ConvertIDStrToUInt32("0x00010F23")
+                    || indices[CALTABLE_INDEX.MODULE] == ConverterUtils.ConvertIDStrToUInt32("0x00010EF2")
+                    || indices[CALTABLE_INDEX.MODULE] == ConverterUtils.ConvertIDStrToUInt32("0x00010EF3"))
                 {
                     uint vfr_sampling_rate = 0;
                     // A missing key and a value of 0 both leave 0 here, so both fall through to
                     // the voice rate.
-                    indices.TryGetValue(CALTABLE_INDEX.VFR_SAMPLING_RATE, out vfr_sampling_rate);
+                    indices.TryGetValue(CALTABLE_INDEX.VOICE_SAMPLERATE_RX, out vfr_sampling_rate);
                     if (vfr_sampling_rate != 0)
                     {
                         retVal = ConverterUtils.ConvertIDUInt32ToStr(vfr_sampling_rate);
@@ -242,7 +242,7 @@ namespace obviro.mm.avt.MBDRCFeaturePlugin.CalibrationView
                     else
                     {
                         uint voiceID = 0;
-                        indices.TryGetValue(CALTABLE_INDEX.VOICE_SAMPLING_RATE, out voiceID);
+                        indices.TryGetValue(CALTABLE_INDEX.VOICE_BANDWIDTH, out voiceID);
                         // The voice rate is looked up even when voiceID is 0; the branch below
                         // then replaces it.
                         retVal = (UtilityFunctions.getVoiceSampleRate(ConverterUtils.ConvertIDUInt32ToStr(voiceID)));
@@ -251,7 +251,7 @@ namespace obviro.mm.avt.MBDRCFeaturePlugin.CalibrationView
                             uint audioID = 0;
                             // Only a missing audio key falls back to all rates. A present key,
                             // even 0, is converted as it is.
-                            if (!indices.TryGetValue(CALTABLE_INDEX.AUDIO_SAMPLING_RATE, out audioID))
+                            if (!indices.TryGetValue(CALTABLE_INDEX.SAMPLERATE, out audioID))
                             {
                                 retVal = UtilityFunctions.CollectAllSamplingRatesInRTC();
                             }
@@ -265,7 +265,7 @@ namespace obviro.mm.avt.MBDRCFeaturePlugin.CalibrationView
                 else
                 {
                     uint audioID = 0;
-                    if (!indices.TryGetValue(CALTABLE_INDEX.AUDIO_SAMPLING_RATE, out audioID))
+                    if (!indices.TryGetValue(CALTABLE_INDEX.SAMPLERATE, out audioID))
                     {
                         retVal = UtilityFunctions.CollectAllSamplingRatesInRTC();
                     }
@@ -657,7 +657,7 @@ namespace obviro.mm.avt.MBDRCFeaturePlugin.CalibrationView
                     {
                         // The rate dependency is switched on only in RTC mode and only for
                         // AUDIO_MBDRC3 and VOICE_MBDRC2.
-                        m_mbdrcuiCtl.mbdrc_srate_dependency = true;
+                        m_mbdrcuiCtl.set_mbdrc_srate_dependency(true);
                     }
                 }
 
@@ -1993,11 +1993,11 @@ namespace obviro.mm.avt.MBDRCFeaturePlugin.CalibrationView
             // The return value is always true; the state is carried in viewStatus.
             if (this.dataIsModified == true)
             {
-                viewStatus = CALVIEW_STATUS.MODIFIED_ALL;
+                viewStatus = CALVIEW_STATUS.CVS_UNSAVED_DATA;
             }
             else
             {
-                viewStatus = CALVIEW_STATUS.ERROR;
+                viewStatus = CALVIEW_STATUS.CVS_UNKNOWN_ERROR;
             }
             return true;
         }

@@ -13,6 +13,12 @@ namespace ResourcesLibrary
         Bluetooth,
         Hdmi,
         General,
-        INVALID
+        INVALID,
+        /// <summary>
+        /// Dual-mic handset and dual-mic headset, which the conversions tell apart from the
+        /// single-mic Handset and Headset.
+        /// </summary>
+        DUALMIC_HANDSET,
+        DUALMIC_HEADSET
     }
 }

@@ -165,7 +165,7 @@ namespace Launcher
         {
             String logFileName = String.Format("QACT_v{0}.{1}.{2}.{3}", 
                 assemblyVer.Major, assemblyVer.Minor, assemblyVer.Build, assemblyVer.MinorRevision);
-            LogLevels logLevel = LogLevels.None;
+            LogLevels logLevel = LogLevels.Default;
             try
             {
                 String logLevelStr = m_qactConfig.getStrValue("public", "Diagnostics", "LogLevel");
@@ -175,7 +175,7 @@ namespace Launcher
             }
             catch (Exception ex)
             {
-                logLevel = LogLevels.None;
+                logLevel = LogLevels.Default;
             }
 
             String logFolderPath = "QACTLogs";
@@ -371,7 +371,7 @@ namespace Launcher
                         // next fallback.
                         loaded = true;
                         //Failed to load XML. Checking if the file is a compressed one'
-                        Logger.Instance.Log(LogMsgTypes.Info, LOGTAG, "Failed to load XML. Checking if the file is compressed");
+                        Logger.Instance.Log(LogMsgTypes.Information, LOGTAG, "Failed to load XML. Checking if the file is compressed");
                     }
                     if (loaded == true)
                     {
@@ -382,13 +382,13 @@ namespace Launcher
                             String fileContent = File.ReadAllText(filePath, Encoding.Default);
                             String contents= Utilities.Unzip(fileContent);
                             doc.LoadXml(contents);
-                            Logger.Instance.Log(LogMsgTypes.Info, LOGTAG, "Loaded XML from compressed file " + filePath);
+                            Logger.Instance.Log(LogMsgTypes.Information, LOGTAG, "Loaded XML from compressed file " + filePath);
                         }
                         catch(Exception ex)
                         {
                             loaded = true;
                             //Failed to load XML. Checking if the file is encrypted
-                            Logger.Instance.Log(LogMsgTypes.Info, LOGTAG, "Failed to load XML. Checking if the file is encrypted");
+                            Logger.Instance.Log(LogMsgTypes.Information, LOGTAG, "Failed to load XML. Checking if the file is encrypted");
                         }
                         if (loaded == true)
                         {
@@ -397,13 +397,13 @@ namespace Launcher
                                 String fileContent = File.ReadAllText(filePath, Encoding.Default);
                                 String contents = Utilities.Unzip(fileContent);
                                 doc.LoadXml(contents);
-                                Logger.Instance.Log(LogMsgTypes.Info, LOGTAG, "Loaded XML from compressed file " + filePath);
+                                Logger.Instance.Log(LogMsgTypes.Information, LOGTAG, "Loaded XML from compressed file " + filePath);
                             }
                             catch (Exception ex)
                             {
                                 loaded = true;
                                 //Failed to load XML. Checking if the file is encrypted
-                                Logger.Instance.Log(LogMsgTypes.Info, LOGTAG, "Failed to load XML. Checking if the file is encrypted");
+                                Logger.Instance.Log(LogMsgTypes.Information, LOGTAG, "Failed to load XML. Checking if the file is encrypted");
                             }
                             if (loaded == true)
                             {
@@ -421,7 +421,7 @@ namespace Launcher
                                         String contents = Utilities.Unzip(fileContent);
                                         doc.LoadXml(contents);
                                         File.Delete(outFile);
-                                        Logger.Instance.Log(LogMsgTypes.Info, LOGTAG, "Loaded XML from encrypted compressed file " + filePath);
+                                        Logger.Instance.Log(LogMsgTypes.Information, LOGTAG, "Loaded XML from encrypted compressed file " + filePath);
                                     }
                                 }
                                 catch(Exception ex)
@@ -659,14 +659,14 @@ namespace Launcher
 
         private void EnableShowQuickTipMenu(Boolean b)
         {
-            if (m_toolPlugin != null && m_toolPlugin.ToolPlugin_Type == TOOLPLUGIN_TYPE.QDART_TOOLPLUGIN)
+            if (m_toolPlugin != null && m_toolPlugin.ToolPlugin_Type == TOOLPLUGIN_TYPE.QACT)
             {
                 ((IQACTToolPlugin)m_toolPlugin).EnableShowQuickTipOnStartMenu(b);
             }
         }
         private void EnableViewQuickTipToolStripMenuItem(Boolean b)
         {
-            if (m_toolPlugin != null && m_toolPlugin.ToolPlugin_Type == TOOLPLUGIN_TYPE.QDART_TOOLPLUGIN)
+            if (m_toolPlugin != null && m_toolPlugin.ToolPlugin_Type == TOOLPLUGIN_TYPE.QACT)
             {
                 ((IQACTToolPlugin)m_toolPlugin).EnableViewQuickTipToolStripMenuItem(b);
             }
@@ -832,7 +832,7 @@ namespace Launcher
             m_toolPlugin.CloseSessionEvent_TP += m_mainForm_SessionIsClosed;
             m_toolPlugin.ViewQuickTipWindowEvent_TP += m_mainForm_ViewQuickTipWindowEvent;
             m_toolPlugin.UpdateStatusBarEvent_TP += m_mainForm_SetStatusEvent;
-            if (m_toolPlugin.ToolPlugin_Type == TOOLPLUGIN_TYPE.QDART_TOOLPLUGIN)
+            if (m_toolPlugin.ToolPlugin_Type == TOOLPLUGIN_TYPE.QACT)
             {
                 ((IQACTToolPlugin)m_toolPlugin).EnableShowQuickTipOnStartMenu(!QuickTipIsShowing);
                 ((IQACTToolPlugin)m_toolPlugin).EnableViewQuickTipToolStripMenuItem(!QuickTipIsShowing);
@@ -871,7 +871,7 @@ namespace Launcher
         public void OpenAFile(String strFilePath)
         {
 
-            PerformanceProfiler.Instance.Start(ACTION.ACTION_OPEN_WSP);
+            PerformanceProfiler.Instance.Start(ACTION.OpenFile);
             Mouse.OverrideCursor = Cursors.Wait;
             m_toolPlugin = null;
             UserControl ctrlContent = null;
@@ -894,7 +894,7 @@ namespace Launcher
             
             Mouse.OverrideCursor = null;
             StatusText = "";
-            PerformanceProfiler.Instance.Stop(ACTION.ACTION_OPEN_WSP);
+            PerformanceProfiler.Instance.Stop(ACTION.OpenFile);
             m_launcher.EnableAllControls();
         }
 
@@ -947,12 +947,12 @@ namespace Launcher
                 m_qactConfig.ConnectionPluginConfig = connectionPluginConfig;
                 StatusText = "";
             }
-            else if (cmResult.Code == CMResult.CM_RESULT.CM_CONNECTION_LIST_EMPTY)
+            else if (cmResult.Code == CMResult.CM_RESULT.CM_CONNECT_TO_DEVICE)
             {
                 m_qactConfig.ConnectionPluginConfig = connectionPluginConfig;
                 ConnectATarget(connectionObj);
             }
-            else if(cmResult.Code == CMResult.CM_RESULT.CM_USER_CANCEL)
+            else if(cmResult.Code == CMResult.CM_RESULT.CM_NO_DEVICE_SELECTED)
             {
                 StatusText = "";
                 m_launcher.EnableAllControls();
@@ -971,7 +971,7 @@ namespace Launcher
 
         void ConnectATarget(IConnectedDeviceInfo curDevInfo)
         {
-            PerformanceProfiler.Instance.Start(ACTION.ACTION_CONNECT_ONLINE);
+            PerformanceProfiler.Instance.Start(ACTION.Connection);
             m_toolPlugin = null;
              
             if (ToolPluginManager.GetToolPlugin_Online(curDevInfo.ConnectionType, out m_toolPlugin))
@@ -989,7 +989,7 @@ namespace Launcher
                 }
             }
            
-            PerformanceProfiler.Instance.Stop(ACTION.ACTION_CONNECT_ONLINE);
+            PerformanceProfiler.Instance.Stop(ACTION.Connection);
         }
 
         void m_toolPlugin_OnOnlineConnectionProgressChanged_TP(String obj)
@@ -1043,13 +1043,13 @@ namespace Launcher
                 m_qactConfig.ConnectionPluginConfig = connectionPluginConfig;
                 return;
             }
-            else if (cmResult.Code == CMResult.CM_RESULT.CM_CONNECTION_LIST_EMPTY)
+            else if (cmResult.Code == CMResult.CM_RESULT.CM_CONNECT_TO_DEVICE)
             {
                 m_qactConfig.ConnectionPluginConfig = connectionPluginConfig;
                 ConnectATarget(devInfo);
                 return;
             }
-            else if(cmResult.Code == CMResult.CM_RESULT.CM_USER_CANCEL)
+            else if(cmResult.Code == CMResult.CM_RESULT.CM_NO_DEVICE_SELECTED)
             {
                 m_launcher.EnableAllControls();
                 return;

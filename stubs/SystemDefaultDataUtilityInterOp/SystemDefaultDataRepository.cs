@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Runtime.InteropServices;
 using System.Xml;
 
 namespace SystemDefaultDataUtilityInterOp
@@ -25,7 +26,7 @@ namespace SystemDefaultDataUtilityInterOp
             SYSDEF_VOCPROC_SAMPLERATE vocSampleRate, SYSDEF_DIRECTION direction, uint txChannels, uint rxChannels,
             SYSDEF_DEVICE_CATEGORY txDeviceCategory, SYSDEF_DEVICE_CATEGORY rxDeviceCategory,
             SYSDEF_DUAL_MIC_DEVICE_MODE dualMicMode, SYSDEF_SAMPLERATE txSampleRate, SYSDEF_SAMPLERATE rxSampleRate,
-            uint subModuleId, uint isAvcsVocVersion, uint venusSelector, uint networkId, uint moduleId, uint afeTopologyId);
+            uint subModuleId, uint isAvcsVocVersion, uint venusSelector, uint networkId, uint moduleId, uint afeTopologyId = 0);
 
         object get_voc_system_default_data_payload_v2(out uint size, uint pid, uint pidVersion,
             SYSDEF_VOCPROC_SAMPLERATE vocSampleRate, SYSDEF_DIRECTION direction, uint txChannels, uint rxChannels,
@@ -43,9 +44,18 @@ namespace SystemDefaultDataUtilityInterOp
     }
 
     /// <summary>
+    /// The library's coclass name: callers write new SystemDefaultDataRepository() and get a
+    /// SystemDefaultDataRepositoryClass.
+    /// </summary>
+    [ComImport, Guid("330DC26D-4FA5-4871-903B-EE7C485A8F37"), CoClass(typeof(SystemDefaultDataRepositoryClass))]
+    public interface SystemDefaultDataRepository : ISystemDefaultDataRepository
+    {
+    }
+
+    /// <summary>
     /// Answers from the payloads of its data file, matched by kind, parameter id and version.
     /// </summary>
-    public class SystemDefaultDataRepositoryClass : ISystemDefaultDataRepository
+    public class SystemDefaultDataRepositoryClass : SystemDefaultDataRepository
     {
         private class PayloadEntry
         {
@@ -154,7 +164,7 @@ namespace SystemDefaultDataUtilityInterOp
             SYSDEF_VOCPROC_SAMPLERATE vocSampleRate, SYSDEF_DIRECTION direction, uint txChannels, uint rxChannels,
             SYSDEF_DEVICE_CATEGORY txDeviceCategory, SYSDEF_DEVICE_CATEGORY rxDeviceCategory,
             SYSDEF_DUAL_MIC_DEVICE_MODE dualMicMode, SYSDEF_SAMPLERATE txSampleRate, SYSDEF_SAMPLERATE rxSampleRate,
-            uint subModuleId, uint isAvcsVocVersion, uint venusSelector, uint networkId, uint moduleId, uint afeTopologyId)
+            uint subModuleId, uint isAvcsVocVersion, uint venusSelector, uint networkId, uint moduleId, uint afeTopologyId = 0)
         {
             return Find(out size, "voc", pid, pidVersion);
         }

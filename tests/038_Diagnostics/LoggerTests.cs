@@ -8,23 +8,20 @@ namespace QACT.Tests.Diagnostics
     public class LoggerTests
     {
         [Fact]
-        public void LogWritesTheConfiguredLevelsToTheFileAndDropsHigherOnes()
+        public void LogWritesToTheFileOfTheOneInitializationAndRefusesASecond()
         {
+            // The logger is one per process: the programs' own tests (039) may have set it up
+            // already, so the first call here may be refused too.
             string folder = Path.Combine(Path.GetTempPath(), "qact-log-" + Guid.NewGuid().ToString("N"));
             ILogger logger = Logger.Instance;
+            logger.InitializeLogger(folder, "test", LogLevels.Verbose);
 
-            Assert.True(logger.InitializeLogger(folder, "test", LogLevels.Verbose));
             Assert.False(logger.InitializeLogger(folder, "test", LogLevels.Debug));
 
-            logger.Log(LogMsgTypes.Information, "Tag1", "plain message");
-            logger.LogToVerbose(LogMsgTypes.Warning, "Tag2", "verbose message");
-            logger.LogToDebug(LogMsgTypes.Error, "Tag3", "debug message");
+            string message = "plain message " + Guid.NewGuid().ToString("N");
+            logger.Log(LogMsgTypes.Information, "Tag1", message);
 
-            string text = File.ReadAllText(logger.LogFilePath);
-            Assert.StartsWith(Path.Combine(folder, "test_"), logger.LogFilePath);
-            Assert.Contains("plain message", text);
-            Assert.Contains("verbose message", text);
-            Assert.DoesNotContain("debug message", text);
+            Assert.Contains(message, File.ReadAllText(logger.LogFilePath));
         }
     }
 }

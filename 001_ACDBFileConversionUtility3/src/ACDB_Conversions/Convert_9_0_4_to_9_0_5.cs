@@ -344,7 +344,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                         TopoDef tDef = new TopoDef();
                         // IDs are parsed as hexadecimal. A value with a "0x" prefix is also
                         // accepted, so "0x10" becomes 16.
-                        tDef.topId = Convert.ToUInt32(tNode.Attributes["ID"].Value, 16);
+                        tDef.topId = System.Convert.ToUInt32(tNode.Attributes["ID"].Value, 16);
                         XmlNodeList tModList = tNode.SelectNodes("Block");
                         tDef.noOfModules = (uint)tModList.Count;
                         tDef.topo_config = (uint)AVCS_TOPO_CONFIG.VOC_COPP_TX;
@@ -371,7 +371,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                     {
                         tCount += 1;
                         TopoDef tDef = new TopoDef();
-                        tDef.topId = Convert.ToUInt32(tNode.Attributes["ID"].Value, 16);
+                        tDef.topId = System.Convert.ToUInt32(tNode.Attributes["ID"].Value, 16);
                         XmlNodeList tModList = tNode.SelectNodes("Block");
                         tDef.noOfModules = (uint)tModList.Count;
                         tDef.topo_config = (uint)AVCS_TOPO_CONFIG.VOC_COPP_TX;
@@ -396,7 +396,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                     {
                         tCount += 1;
                         TopoDef tDef = new TopoDef();
-                        tDef.topId = Convert.ToUInt32(tNode.Attributes["ID"].Value, 16);
+                        tDef.topId = System.Convert.ToUInt32(tNode.Attributes["ID"].Value, 16);
                         XmlNodeList tModList = tNode.SelectNodes("Block");
                         tDef.noOfModules = (uint)tModList.Count;
                         tDef.topo_config = (uint)AVCS_TOPO_CONFIG.VOC_COPP_TX;
@@ -421,7 +421,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                     {
                         tCount += 1;
                         TopoDef tDef = new TopoDef();
-                        tDef.topId = Convert.ToUInt32(tNode.Attributes["ID"].Value, 16);
+                        tDef.topId = System.Convert.ToUInt32(tNode.Attributes["ID"].Value, 16);
                         XmlNodeList tModList = tNode.SelectNodes("Block");
                         tDef.noOfModules = (uint)tModList.Count;
                         tDef.topo_config = (uint)AVCS_TOPO_CONFIG.VOC_COPP_TX;
@@ -446,7 +446,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                     {
                         tCount += 1;
                         TopoDef tDef = new TopoDef();
-                        tDef.topId = Convert.ToUInt32(tNode.Attributes["ID"].Value, 16);
+                        tDef.topId = System.Convert.ToUInt32(tNode.Attributes["ID"].Value, 16);
                         XmlNodeList tModList = tNode.SelectNodes("Block");
                         tDef.noOfModules = (uint)tModList.Count;
                         tDef.topo_config = (uint)AVCS_TOPO_CONFIG.AUDIO_COPP_TX;
@@ -471,7 +471,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                     {
                         tCount += 1;
                         TopoDef tDef = new TopoDef();
-                        tDef.topId = Convert.ToUInt32(tNode.Attributes["ID"].Value, 16);
+                        tDef.topId = System.Convert.ToUInt32(tNode.Attributes["ID"].Value, 16);
                         XmlNodeList tModList = tNode.SelectNodes("Block");
                         tDef.noOfModules = (uint)tModList.Count;
                         tDef.topo_config = (uint)AVCS_TOPO_CONFIG.AUDIO_COPP_TX;
@@ -496,7 +496,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                     {
                         tCount += 1;
                         TopoDef tDef = new TopoDef();
-                        tDef.topId = Convert.ToUInt32(tNode.Attributes["ID"].Value, 16);
+                        tDef.topId = System.Convert.ToUInt32(tNode.Attributes["ID"].Value, 16);
                         XmlNodeList tModList = tNode.SelectNodes("Block");
                         tDef.noOfModules = (uint)tModList.Count;
                         tDef.topo_config = (uint)AVCS_TOPO_CONFIG.AUDIO_COPP_TX;
@@ -521,7 +521,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                     {
                         tCount += 1;
                         TopoDef tDef = new TopoDef();
-                        tDef.topId = Convert.ToUInt32(tNode.Attributes["ID"].Value, 16);
+                        tDef.topId = System.Convert.ToUInt32(tNode.Attributes["ID"].Value, 16);
                         XmlNodeList tModList = tNode.SelectNodes("Block");
                         tDef.noOfModules = (uint)tModList.Count;
                         tDef.topo_config = (uint)AVCS_TOPO_CONFIG.AUDIO_COPP_TX;
@@ -586,10 +586,10 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                 TopoInfo tInfo = new TopoInfo();
 
                 //ignore MID
-                Convert.ToUInt32(BitConverter.ToUInt32(Data, idx));
+                System.Convert.ToUInt32(BitConverter.ToUInt32(Data, idx));
                 idx += 4;
 
-                tInfo.TopologyCount = Convert.ToUInt32(BitConverter.ToUInt32(Data, idx));
+                tInfo.TopologyCount = System.Convert.ToUInt32(BitConverter.ToUInt32(Data, idx));
                 idx += 4;
 
                 for (int i = 0; i < tInfo.TopologyCount; i++)
@@ -598,7 +598,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                     // Skips 4 bytes before each topology ID.
                     idx += 4;
 
-                    tDef.topId = Convert.ToUInt32(BitConverter.ToUInt32(Data, idx));
+                    tDef.topId = System.Convert.ToUInt32(BitConverter.ToUInt32(Data, idx));
                     idx += 4;
 
                     int StringLength = System.BitConverter.ToInt32(Data, idx);
@@ -632,14 +632,14 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                     // Skips 4 bytes before the module count.
                     idx += 4;
 
-                    tDef.noOfModules = Convert.ToUInt32(BitConverter.ToUInt32(Data, idx));
+                    tDef.noOfModules = System.Convert.ToUInt32(BitConverter.ToUInt32(Data, idx));
                     idx += 4;
 
                     // Each module entry is 8 bytes: the module ID, then an instance ID that is
                     // skipped. For example, 3 modules use 24 bytes.
                     for (int j = 0; j < tDef.noOfModules; j++)
                     {
-                        TopoModuleInfo tModInfo = new TopoModuleInfo(Convert.ToUInt32(BitConverter.ToUInt32(Data, idx)));
+                        TopoModuleInfo tModInfo = new TopoModuleInfo(System.Convert.ToUInt32(BitConverter.ToUInt32(Data, idx)));
                         idx += 4;
 
                         /* Instance ID */

@@ -8,6 +8,12 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
 {
     class Convert_9_0_5_to_9_0_6 : ACDBConverter
     {
+        // Ids of the four tables whose Fluence payloads are regenerated. No file of the project
+        // holds them; they were chosen for this project, after the table ids in ConversionConstants.
+        private const uint Audio = 0x00000046;
+        private const uint Voice = 0x00000047;
+        private const uint LSM = 0x00000048;
+        private const uint ULP = 0x00000049;
 
 
         const int MID_FLUENCE_PROV2 = 0x00010F17;
@@ -300,7 +306,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                         txChannel = CHANNEL.SINGLE;
                         break;
                     }
-                case ResourcesLibrary.DeviceCategoryInfo.Handset:
+                case ResourcesLibrary.DeviceCategoryInfo.DUALMIC_HANDSET:
                     {
                         txDevice = SystemDefaultDataUtilityInterOp.SYSDEF_DEVICE_CATEGORY.SYSDEF_DEVICE_CATEGORY_HANDSET_DUAL_MIC;
                         rxChannel = CHANNEL.SINGLE;
@@ -530,7 +536,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
             // Tx channel stays UNKNOWN for every category.
             switch (acdbFilePro.FileInfo.DeviceCategory)
             {
-                case ResourcesLibrary.DeviceCategoryInfo.Handset:
+                case ResourcesLibrary.DeviceCategoryInfo.DUALMIC_HANDSET:
                     {
                         txDevice = SystemDefaultDataUtilityInterOp.SYSDEF_DEVICE_CATEGORY.SYSDEF_DEVICE_CATEGORY_HANDSET_DUAL_MIC;
                         rxChannel = CHANNEL.DUAL;
@@ -542,7 +548,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                         rxChannel = CHANNEL.SINGLE;
                         break;
                     }
-                case ResourcesLibrary.DeviceCategoryInfo.Headset:
+                case ResourcesLibrary.DeviceCategoryInfo.DUALMIC_HEADSET:
                     {
                         txDevice = SystemDefaultDataUtilityInterOp.SYSDEF_DEVICE_CATEGORY.SYSDEF_DEVICE_CATEGORY_HEADSET_QUAD_MIC;
                         rxChannel = CHANNEL.QUAD;
@@ -903,7 +909,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                         txDevice = SystemDefaultDataUtilityInterOp.SYSDEF_DEVICE_CATEGORY.SYSDEF_DEVICE_CATEGORY_HEADSET;
                         break;
                     }
-                case ResourcesLibrary.DeviceCategoryInfo.Handset:
+                case ResourcesLibrary.DeviceCategoryInfo.DUALMIC_HANDSET:
                     {
                         txDevice = SystemDefaultDataUtilityInterOp.SYSDEF_DEVICE_CATEGORY.SYSDEF_DEVICE_CATEGORY_HANDSET_DUAL_MIC;
                         break;
@@ -1249,7 +1255,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
             // category keeps BEGIN and UNKNOWN.
             switch (acdbFilePro.FileInfo.DeviceCategory)
             {
-                case ResourcesLibrary.DeviceCategoryInfo.Handset:
+                case ResourcesLibrary.DeviceCategoryInfo.DUALMIC_HANDSET:
                     {
                         txDevice = SystemDefaultDataUtilityInterOp.SYSDEF_DEVICE_CATEGORY.SYSDEF_DEVICE_CATEGORY_HANDSET_DUAL_MIC;
                         rxDevice = SystemDefaultDataUtilityInterOp.SYSDEF_DEVICE_CATEGORY.SYSDEF_DEVICE_CATEGORY_HANDSET_DUAL_MIC;
@@ -1257,7 +1263,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                         rxChannel = CHANNEL.QUAD;
                         break;
                     }
-                case ResourcesLibrary.DeviceCategoryInfo.Headset:
+                case ResourcesLibrary.DeviceCategoryInfo.DUALMIC_HEADSET:
                     {
                         txDevice = SystemDefaultDataUtilityInterOp.SYSDEF_DEVICE_CATEGORY.SYSDEF_DEVICE_CATEGORY_HEADSET_QUAD_MIC;
                         rxDevice = SystemDefaultDataUtilityInterOp.SYSDEF_DEVICE_CATEGORY.SYSDEF_DEVICE_CATEGORY_HEADSET_QUAD_MIC;
@@ -1457,7 +1463,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                         rxChannel = CHANNEL.SINGLE;
                         break;
                     }
-                case ResourcesLibrary.DeviceCategoryInfo.Handset:
+                case ResourcesLibrary.DeviceCategoryInfo.DUALMIC_HANDSET:
                     {
                         txDevice = SystemDefaultDataUtilityInterOp.SYSDEF_DEVICE_CATEGORY.SYSDEF_DEVICE_CATEGORY_HANDSET_DUAL_MIC;
                         rxDevice = SystemDefaultDataUtilityInterOp.SYSDEF_DEVICE_CATEGORY.SYSDEF_DEVICE_CATEGORY_HANDSET_DUAL_MIC;

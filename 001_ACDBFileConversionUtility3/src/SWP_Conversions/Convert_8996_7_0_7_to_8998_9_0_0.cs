@@ -79,6 +79,21 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
         public static uint VOICE_TX_QuadMicFluence = 0x10F75;
         public static uint VOICE_TX_QM_FLUENCE_PROV2 = 0x10F87;
 
+        /// <summary>
+        /// Voice modules that the newer software drops (Convert_8952_LA_6_0_3_to_APQ8076_9_0_2
+        /// removes them). No file of the project holds their ids; these values were chosen for this
+        /// project, apart from every module id that its files use.
+        /// </summary>
+        public static uint AANC_VOICE_FF_FILTER = 0x0001351C;
+        public static uint AANC_VOICE_FB_FILTER = 0x0001351D;
+        public static uint AANC_VOICE_SCALE_SHIFT = 0x0001351E;
+        public static uint AANC_VOICE_FB_PATH_GAIN = 0x0001351F;
+        public static uint BROADSIDE_VOICE_LIMITER = 0x00013520;
+        public static uint ST_VOICE_FPC_PRO_TX = 0x00013521;
+        public static uint TX_VOICE_LSM = 0x00013522;
+        public static uint VOICE_TX_2MIC_SPLIT_NS = 0x00013523;
+        public static uint VOICE_CONNECT_STREAM = 0x00013524;
+
         public Convert_8996_7_0_7_to_8998_9_0_0()
         {
             FromVersion.SWPName = "MSM8996.LA.1.0";

@@ -399,7 +399,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             bool retVal = false;
             bool ant;
             int iAntIdx;
-            QSM_RESULT qsmResult = tblDef.GetIndexSequence(TABLE_INDEX.ANTI_POP, out  ant, out  iAntIdx);
+            QSM_RESULT qsmResult = tblDef.GetIndexSequence(TABLE_INDEX.DEVICE, out  ant, out  iAntIdx);
             if (qsmResult == QSM_RESULT.SUCCESS)
             {
                 if (ant == true)

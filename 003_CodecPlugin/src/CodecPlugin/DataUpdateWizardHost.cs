@@ -58,13 +58,13 @@ namespace CodecPlugin
 
                 foreach (IModuleDefinition moduleDef in modules)
                 {
-                    tempResult = m_iCPH.cphWdspTuningHandle.SetUpdatedModuleInfo(DSP_TYPE.WCD939x_v40, ACTION_TYPE.ADD, moduleDef);
+                    tempResult = m_iCPH.cphWdspTuningHandle.SetUpdatedModuleInfo(DSP_TYPE.WDSP, ACTION_TYPE.ADD, moduleDef);
                     // A failed addition is recorded as false in the summary but does not stop the
                     // remaining modules; the returned result keeps the last error set.
                     if (tempResult == false)
                     {
                         resultSummary[ACTION_TYPE.ADD].Add(moduleDef, false);
-                        result.SetResult(CPResult.RESULT_TYPE.ERROR, CPResult.ERROR_CODE.INTERNAL_ERROR, "Unable to add new module ID:" + moduleDef.ModuleId);
+                        result.SetResult(CPResult.RESULT_TYPE.ERROR, CPResult.ERROR_CODE.UNKNOWN, "Unable to add new module ID:" + moduleDef.ModuleId);
                     }
                     else
                     {
@@ -88,11 +88,11 @@ namespace CodecPlugin
                     if (result.Code != CPResult.ERROR_CODE.SUCCESS)
                         return result;
 
-                    tempResult = m_iCPH.cphWdspTuningHandle.SetUpdatedModuleInfo(DSP_TYPE.WCD939x_v40, ACTION_TYPE.DELETE, moduleDef);
+                    tempResult = m_iCPH.cphWdspTuningHandle.SetUpdatedModuleInfo(DSP_TYPE.WDSP, ACTION_TYPE.DELETE, moduleDef);
                     if (tempResult == false)
                     {
                         resultSummary[ACTION_TYPE.DELETE].Add(moduleDef, false);
-                        result.SetResult(CPResult.RESULT_TYPE.ERROR, CPResult.ERROR_CODE.INTERNAL_ERROR, "Unable to delete module ID:" + moduleDef.ModuleId);
+                        result.SetResult(CPResult.RESULT_TYPE.ERROR, CPResult.ERROR_CODE.UNKNOWN, "Unable to delete module ID:" + moduleDef.ModuleId);
                     }
                     else
                     {
@@ -115,11 +115,11 @@ namespace CodecPlugin
                     if (result.Code != CPResult.ERROR_CODE.SUCCESS)
                         return result;
 
-                    tempResult = m_iCPH.cphWdspTuningHandle.SetUpdatedModuleInfo(DSP_TYPE.WCD939x_v40, ACTION_TYPE.UPDATE, moduleDef);
+                    tempResult = m_iCPH.cphWdspTuningHandle.SetUpdatedModuleInfo(DSP_TYPE.WDSP, ACTION_TYPE.UPDATE, moduleDef);
                     if (tempResult == false)
                     {
                         resultSummary[ACTION_TYPE.UPDATE].Add(moduleDef, false);
-                        result.SetResult(CPResult.RESULT_TYPE.ERROR, CPResult.ERROR_CODE.INTERNAL_ERROR, "Unable to update module ID:" + moduleDef.ModuleId);
+                        result.SetResult(CPResult.RESULT_TYPE.ERROR, CPResult.ERROR_CODE.UNKNOWN, "Unable to update module ID:" + moduleDef.ModuleId);
                     }
                     else
                     {
@@ -146,16 +146,16 @@ namespace CodecPlugin
             {
                 result.SetResult(
                     CPResult.RESULT_TYPE.ERROR,
-                    CPResult.ERROR_CODE.INTERNAL_ERROR,
+                    CPResult.ERROR_CODE.UNKNOWN,
                     "Module cannot be null");
                 return result;
             }
 
             IList<IModuleDefinition> modules = null;
-            bool tempResult = m_iCPH.cphWdspTuningHandle.GetDefinitionsFromSession(DSP_TYPE.WCD939x_v40, ref modules);
+            bool tempResult = m_iCPH.cphWdspTuningHandle.GetDefinitionsFromSession(DSP_TYPE.WDSP, out modules);
             if(!tempResult)
             {
-                result.Code = CPResult.ERROR_CODE.INTERNAL_ERROR;
+                result.Code = CPResult.ERROR_CODE.UNKNOWN;
                 result.Type = CPResult.RESULT_TYPE.ERROR;
                 return result;
             }
@@ -173,37 +173,37 @@ namespace CodecPlugin
             /* General diff - update info of the module */
             Dictionary<IParamDescription, DIFF_TYPE> moduleParamDescriptionDifferenceMap = null;
 
-            DIFF_CODE temp = toBeUpdatedModule.CompareModuleDescription(DSP_TYPE.WCD939x_v40, currentModule);
+            DIFF_CODE temp = toBeUpdatedModule.CompareModuleDescription(DSP_TYPE.WDSP, currentModule);
             // Each pass fixes the first difference that CompareModuleDescription reports, then
             // compares again, so the loop ends only when every difference is resolved or one
             // cannot be applied. A difference whose case does not make the descriptions converge
             // would keep the loop running.
-            while (temp != DIFF_CODE.MODULE_DESCRIPTIONS_EQUAL)
+            while (temp != DIFF_CODE.SAME)
             {
                 switch (temp)
                 {
-                    case DIFF_CODE.DIFFERENT_MODULE_ID:
+                    case DIFF_CODE.MODULE_ID:
                         Logger.Instance.Log(LogMsgTypes.Error, "DATAUPDATEWIZARD", "Module ID cannot be changed");
-                        result.SetResult(CPResult.RESULT_TYPE.ERROR, CPResult.ERROR_CODE.ACTION_FAILED, "Module ID cannot be changed");
+                        result.SetResult(CPResult.RESULT_TYPE.ERROR, CPResult.ERROR_CODE.UNKNOWN, "Module ID cannot be changed");
                         return result;
 
-                    case DIFF_CODE.DIFFERENT_MODULE_NAME:
+                    case DIFF_CODE.MODULE_NAME:
                         currentModule.SetModuleName(toBeUpdatedModule.ModuleName);
                         break;
 
-                    case DIFF_CODE.DIFFERENT_MODULE_DISPLAY_NAME:
+                    case DIFF_CODE.MODULE_DISPLAYNAME:
                         currentModule.SetModuleDisplayName(toBeUpdatedModule.ModuleDisplayName);
                         break;
 
-                    case DIFF_CODE.DIFFERENT_MODULE_DESCRIPTION:
+                    case DIFF_CODE.MODULE_DESCRIPTION:
                         currentModule.ModuleDescription = toBeUpdatedModule.ModuleDescription;
                         break;
 
-                    case DIFF_CODE.DIFFERENT_MODULE_INFO_PIN_TYPE:
+                    case DIFF_CODE.MODULE_INFO_PINTYPE:
                         currentModule.ModuleInfo.PinInfo.SetPinType(toBeUpdatedModule.ModuleInfo.PinInfo.PinType);
                         break;
 
-                    case DIFF_CODE.DIFFERENT_MODULE_INFO_METADATA:
+                    case DIFF_CODE.MODULE_INFO_METADATA:
                         // The metadata of every instance in the graph is updated before the
                         // session definition, so a failure leaves the definition unchanged.
                         result = UpdateWDSPModuleInfoMetaData(currentModule.ModuleId, toBeUpdatedModule.ModuleInfo.MetaData);
@@ -213,17 +213,17 @@ namespace CodecPlugin
                         currentModule.ModuleInfo.SetMetaData(toBeUpdatedModule.ModuleInfo.MetaData);
                         break;
 
-                    case DIFF_CODE.DIFFERENT_MODULE_INFO_PIDFWK:
+                    case DIFF_CODE.MODULE_INFO_PIDFWK:
                         currentModule.ModuleInfo.SetPidFwk(toBeUpdatedModule.ModuleInfo.PidFwk);
                         break;
 
-                    case DIFF_CODE.DIFFERENT_MODULE_INFO_PIN_INPUT:
+                    case DIFF_CODE.MODULE_INFO_INPUTPINS:
                         result = UpdateWDSPModuleInfoPins(toBeUpdatedModule.ModuleInfo.PinInfo.InputPins, currentModule.ModuleInfo.PinInfo.InputPins);
                         if (result.Code != CPResult.ERROR_CODE.SUCCESS)
                             return result;
                         break;
 
-                    case DIFF_CODE.DIFFERENT_MODULE_INFO_PIN_OUTPUT:
+                    case DIFF_CODE.MODULE_INFO_OUTPUTPINS:
                         result = UpdateWDSPModuleInfoPins(toBeUpdatedModule.ModuleInfo.PinInfo.OutputPins, currentModule.ModuleInfo.PinInfo.OutputPins);
                         if (result.Code != CPResult.ERROR_CODE.SUCCESS)
                             return result;
@@ -231,26 +231,26 @@ namespace CodecPlugin
 
                     default:
                         Logger.Instance.Log(LogMsgTypes.Error, "DATAUPDATEWIZARD", "Unknown diff_code: " + temp);
-                        result.SetResult(CPResult.RESULT_TYPE.ERROR, CPResult.ERROR_CODE.ACTION_FAILED, "Unknown diff_code: " + temp);
+                        result.SetResult(CPResult.RESULT_TYPE.ERROR, CPResult.ERROR_CODE.UNKNOWN, "Unknown diff_code: " + temp);
                         return result;
                 } /* End of switch */
                 // Compare again now module info has been updated
-                temp = toBeUpdatedModule.CompareModuleDescription(DSP_TYPE.WCD939x_v40, currentModule);
+                temp = toBeUpdatedModule.CompareModuleDescription(DSP_TYPE.WDSP, currentModule);
             } /* End of while */
 
             /* Single module description checks passed. Now check parameter definitions */
-            temp = currentModule.CompareTo(DSP_TYPE.WCD939x_v40, toBeUpdatedModule, ref moduleParamDescriptionDifferenceMap);
+            temp = currentModule.CompareTo(DSP_TYPE.WDSP, toBeUpdatedModule, out moduleParamDescriptionDifferenceMap);
 
             // Parameter differences are applied to the calibration data of every instance in use,
             // keyed by module, instance and parameter ID.
-            if (temp != DIFF_CODE.MODULE_DESCRIPTIONS_EQUAL && moduleParamDescriptionDifferenceMap != null)
+            if (temp != DIFF_CODE.SAME && moduleParamDescriptionDifferenceMap != null)
             {
                 foreach (IParamDescription paramDescription in moduleParamDescriptionDifferenceMap.Keys)
                 {
                     DIFF_TYPE diffValue = moduleParamDescriptionDifferenceMap[paramDescription];
                     switch (diffValue)
                     {
-                        case DIFF_TYPE.ABSENT:
+                        case DIFF_TYPE.NEW:
 
                             IParamDefinition toBeUpdatedParamDefinition = toBeUpdatedModule.ParamDefinitions.FirstOrDefault(
                                 X =>
@@ -269,7 +269,7 @@ namespace CodecPlugin
 
                             break;
 
-                        case DIFF_TYPE.UPDATE:
+                        case DIFF_TYPE.DIFFERENT:
                             result = UpdateWDSPParam(toBeUpdatedModule, currentModule, paramDescription.ParamId);
                             if (result.Code != CPResult.ERROR_CODE.SUCCESS)
                                 return result;
@@ -277,18 +277,18 @@ namespace CodecPlugin
 
                         // A parameter that exists only in the session definition has its
                         // calibration data removed from every instance.
-                        case DIFF_TYPE.UNAUTHORISED_PRESENCE:
+                        case DIFF_TYPE.NOT_FOUND:
                             result = DeleteWDSPParam(currentModule.ModuleId, paramDescription.ParamId);
                             if (result.Code != CPResult.ERROR_CODE.SUCCESS)
                                 return result;
                             break;
 
-                        case DIFF_TYPE.NO_DIFFERENCE:
+                        case DIFF_TYPE.SAME:
                             continue;
 
                         default:
                             Logger.Instance.Log(LogMsgTypes.Error, "DATAUPDATEWIZARD", "Unknown diff_code: " + temp);
-                            result.SetResult(CPResult.RESULT_TYPE.ERROR, CPResult.ERROR_CODE.ACTION_FAILED, "Unknown diff_code: " + temp);
+                            result.SetResult(CPResult.RESULT_TYPE.ERROR, CPResult.ERROR_CODE.UNKNOWN, "Unknown diff_code: " + temp);
                             return result;
                     }
                 }
@@ -353,7 +353,7 @@ namespace CodecPlugin
             GEResult geResult = m_graphPluginHost.GetInstanceIdsInUse(moduleID, out instanceIDList);
             if (geResult.Code != GEResult.ERROR_CODE.SUCCESS)
             {
-                result.SetResult(CPResult.RESULT_TYPE.ERROR, CPResult.ERROR_CODE.INTERNAL_ERROR, geResult.Description);
+                result.SetResult(CPResult.RESULT_TYPE.ERROR, CPResult.ERROR_CODE.UNKNOWN, geResult.Description);
                 return result;
             }
 
@@ -363,9 +363,9 @@ namespace CodecPlugin
                 PrimaryIndices primaryIndices = new PrimaryIndices(new uint[] { moduleID, instanceID });
                 SecondaryIndices secIndices = new SecondaryIndices(new uint[] { paramID });
                 Indices idxs = new Indices(new Dictionary<TABLE_INDEX, uint>{
-                                                                                {TABLE_INDEX.MODULE_ID, moduleID},
-                                                                                {TABLE_INDEX.INSTANCE_ID,instanceID},
-                                                                                {TABLE_INDEX.PARAMETER_ID,paramID}
+                                                                                {TABLE_INDEX.MODULE, moduleID},
+                                                                                {TABLE_INDEX.INSTANCE,instanceID},
+                                                                                {TABLE_INDEX.PARAM,paramID}
                                                                             });
                 byte[] existingPayloadInDSP = null;
                 // The stored calibration payload of this instance is read first so that the tuned
@@ -420,7 +420,7 @@ namespace CodecPlugin
             GEResult geResult = m_graphPluginHost.GetInstanceIdsInUse(moduleID, out instanceIDList);
             if (geResult.Code != GEResult.ERROR_CODE.SUCCESS)
             {
-                result.SetResult(CPResult.RESULT_TYPE.ERROR, CPResult.ERROR_CODE.INTERNAL_ERROR, geResult.Description);
+                result.SetResult(CPResult.RESULT_TYPE.ERROR, CPResult.ERROR_CODE.UNKNOWN, geResult.Description);
                 return result;
             }
 
@@ -434,7 +434,7 @@ namespace CodecPlugin
                 bool cphResult = m_iCPH.cphWdspTuningHandle.GetCodecSecondaryIndicesList(33u, primaryIndices, out secIndicesList);
                 if (!cphResult)
                 {
-                    result.SetResult(CPResult.RESULT_TYPE.ERROR, CPResult.ERROR_CODE.INTERNAL_ERROR, "Unable to get secondary indices for module: " + moduleID);
+                    result.SetResult(CPResult.RESULT_TYPE.ERROR, CPResult.ERROR_CODE.UNKNOWN, "Unable to get secondary indices for module: " + moduleID);
                     return result;
                 }
 
@@ -445,9 +445,9 @@ namespace CodecPlugin
                     if (paramID == secIndices.IdxValueList[0])
                     {
                         Dictionary<TABLE_INDEX, uint> IDTableIndexValue = new Dictionary<TABLE_INDEX, uint>();
-                        IDTableIndexValue.Add(TABLE_INDEX.MODULE_ID, moduleID);
-                        IDTableIndexValue.Add(TABLE_INDEX.INSTANCE_ID, instanceID);
-                        IDTableIndexValue.Add(TABLE_INDEX.PARAMETER_ID, paramID);
+                        IDTableIndexValue.Add(TABLE_INDEX.MODULE, moduleID);
+                        IDTableIndexValue.Add(TABLE_INDEX.INSTANCE, instanceID);
+                        IDTableIndexValue.Add(TABLE_INDEX.PARAM, paramID);
                         Indices idxs = new Indices(IDTableIndexValue);
                         m_iCPH.cphWdspTuningHandle.DeleteCalData(33u, idxs);
                     }
@@ -471,7 +471,7 @@ namespace CodecPlugin
             GEResult geResult = m_graphPluginHost.GetInstanceIdsInUse(moduleID, out instanceIDList);
             if (geResult.Code != GEResult.ERROR_CODE.SUCCESS)
             {
-                result.SetResult(CPResult.RESULT_TYPE.ERROR, CPResult.ERROR_CODE.INTERNAL_ERROR, geResult.Description);
+                result.SetResult(CPResult.RESULT_TYPE.ERROR, CPResult.ERROR_CODE.UNKNOWN, geResult.Description);
                 return result;
             }
 
@@ -481,9 +481,9 @@ namespace CodecPlugin
                 PrimaryIndices primaryIndices = new PrimaryIndices(new uint[] { moduleID, instanceID });
                 SecondaryIndices secIndices = new SecondaryIndices(new uint[] { paramID });
                 Dictionary<TABLE_INDEX, uint> IDTableIndexValue = new Dictionary<TABLE_INDEX, uint>();
-                IDTableIndexValue.Add(TABLE_INDEX.MODULE_ID, moduleID);
-                IDTableIndexValue.Add(TABLE_INDEX.INSTANCE_ID, instanceID);
-                IDTableIndexValue.Add(TABLE_INDEX.PARAMETER_ID, paramID);
+                IDTableIndexValue.Add(TABLE_INDEX.MODULE, moduleID);
+                IDTableIndexValue.Add(TABLE_INDEX.INSTANCE, instanceID);
+                IDTableIndexValue.Add(TABLE_INDEX.PARAM, paramID);
                 Indices idxs = new Indices(IDTableIndexValue);
                 // Existing entries for the same indices are written with the given default
                 // payload.
@@ -515,13 +515,13 @@ namespace CodecPlugin
             bResult = m_iCPH.cphWdspTuningHandle.GetCodecGlobalProperty(78403u, out propData);
             if (!bResult || propData == null)
             {
-                result.SetResult(CPResult.RESULT_TYPE.ERROR, CPResult.ERROR_CODE.INVALID_PLUGIN_STATE, "Error getting module instance combinations property");
+                result.SetResult(CPResult.RESULT_TYPE.ERROR, CPResult.ERROR_CODE.UNKNOWN, "Error getting module instance combinations property");
                 return result;
             }
 
             if (!(propData is ModuleInstanceCombinationsInfo))
             {
-                result.SetResult(CPResult.RESULT_TYPE.ERROR, CPResult.ERROR_CODE.INVALID_PLUGIN_STATE, "Wrong type returned for module combinations property");
+                result.SetResult(CPResult.RESULT_TYPE.ERROR, CPResult.ERROR_CODE.UNKNOWN, "Wrong type returned for module combinations property");
                 return result;
             }
 
@@ -536,7 +536,7 @@ namespace CodecPlugin
                     bResult = m_graphPluginHost.ModifyMetaData(moduleID, (ushort)instanceID, metaData, out errorMsg);
                     if (!bResult)
                     {
-                        result.SetResult(CPResult.RESULT_TYPE.ERROR, CPResult.ERROR_CODE.INTERNAL_ERROR, errorMsg);
+                        result.SetResult(CPResult.RESULT_TYPE.ERROR, CPResult.ERROR_CODE.UNKNOWN, errorMsg);
                         return result;
                     }
                 }
@@ -551,24 +551,24 @@ namespace CodecPlugin
 
             // Each pass applies one pin difference and compares again until the pins are equal.
             // Changed pin IDs are rejected, since they cannot be changed in place.
-            for (DIFF_CODE diffValue = Pin.AreEqual(newPins, oldPins); diffValue != DIFF_CODE.MODULE_DESCRIPTIONS_EQUAL; diffValue = Pin.AreEqual(newPins, oldPins))
+            for (DIFF_CODE diffValue = Pin.AreEqual(newPins, oldPins); diffValue != DIFF_CODE.SAME; diffValue = Pin.AreEqual(newPins, oldPins))
             {
                 switch (diffValue)
                 {
-                    case DIFF_CODE.DIFFERENT_MODULE_INFO_PIN_SIZE:
+                    case DIFF_CODE.MODULE_INFO_PINSIZE:
                         oldPins.SetPinIdSize(newPins.PinIdSize);
                         break;
 
-                    case DIFF_CODE.DIFFERENT_MODULE_INFO_PIN_MAXPINS:
+                    case DIFF_CODE.MODULE_INFO_MAXPINS:
                         oldPins.SetMaxPins(newPins.MaxPins);
                         break;
 
-                    case DIFF_CODE.DIFFERENT_MODULE_INFO_PIN_IDS:
+                    case DIFF_CODE.MODULE_INFO_PINID:
                         Logger.Instance.Log(LogMsgTypes.Error, "DATAUPDATEWIZARD", "Module info pin ids cannot be changed");
-                        result.SetResult(CPResult.RESULT_TYPE.ERROR, CPResult.ERROR_CODE.ACTION_FAILED, "Module info pin ids cannot be changed");
+                        result.SetResult(CPResult.RESULT_TYPE.ERROR, CPResult.ERROR_CODE.UNKNOWN, "Module info pin ids cannot be changed");
                         return result;
 
-                    case DIFF_CODE.DIFFERENT_MODULE_INFO_PIN_NAMES:
+                    case DIFF_CODE.MODULE_INFO_PINNAME:
                         IPin toBeUpdatedPinInfo = oldPins;
                         toBeUpdatedPinInfo.SetPinNames(newPins.Pins);
                         break;
@@ -602,7 +602,7 @@ namespace CodecPlugin
                 bool geResult = m_graphPluginHost.GetUseCaseInfo(deviceID, out errorMessage, out usecaseInfo);
                 if (!geResult)
                 {
-                    result.SetResult(CPResult.RESULT_TYPE.ERROR, CPResult.ERROR_CODE.INTERNAL_ERROR, "Unable to get usecase info for device: " + deviceID);
+                    result.SetResult(CPResult.RESULT_TYPE.ERROR, CPResult.ERROR_CODE.UNKNOWN, "Unable to get usecase info for device: " + deviceID);
                     return result;
                 }
 
@@ -621,7 +621,7 @@ namespace CodecPlugin
                                 geResult = m_graphPluginHost.DeleteModuleData(deviceID, portDir, usecaseIDPriority, moduleIDInstanceID.Key, moduleIDInstanceID.Value, out errorMessage);
                                 if (!geResult)
                                 {
-                                    result.SetResult(CPResult.RESULT_TYPE.ERROR, CPResult.ERROR_CODE.INTERNAL_ERROR, "Unable to delete moduleID:" + moduleIDInstanceID.Key + " info for device: " + deviceID);
+                                    result.SetResult(CPResult.RESULT_TYPE.ERROR, CPResult.ERROR_CODE.UNKNOWN, "Unable to delete moduleID:" + moduleIDInstanceID.Key + " info for device: " + deviceID);
                                     return result;
                                 }
                             }

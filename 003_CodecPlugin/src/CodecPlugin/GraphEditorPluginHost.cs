@@ -9,6 +9,7 @@ using obviro.mm.avt.Diagnostics.Logging;
 using obviro.mm.avt.BaseFeaturePluginNS.Utility;
 using IModuleData = obviro.mm.avt.UtilityLib.GraphDefinitionNS.IModuleData;
 using ModuleData = obviro.mm.avt.UtilityLib.GraphDefinitionNS.ModuleData;
+using ModuleInfo = obviro.mm.avt.UtilityLib.GraphDefinitionNS.ModuleInfo;
 namespace CodecPlugin
 {
     class GraphEditorPluginHost : obviro.mm.avt.GraphEditor.Interfaces.IGraphEditorHost
@@ -210,10 +211,10 @@ namespace CodecPlugin
             
             if (m_iCPH.cphWdspTuningHandle == null)
             {
-                result.SetResult(obviro.mm.avt.GraphEditor.GEResult.RESULT_TYPE.RESULT_FAIL, obviro.mm.avt.GraphEditor.GEResult.ERROR_CODE.ERROR_CODE_INVALID_HANDLE, "Invalid handle provided from codec plugin host!");
+                result.SetResult(obviro.mm.avt.GraphEditor.GEResult.RESULT_TYPE.ERROR, obviro.mm.avt.GraphEditor.GEResult.ERROR_CODE.INVALID_HANDLE, "Invalid handle provided from codec plugin host!");
                 return result;
             }
-            m_iCPH.cphWdspTuningHandle.GetCodecIndexName(TABLE_INDEX.TABLE_INDEX_DEVICE, deviceId, ref deviceName);
+            m_iCPH.cphWdspTuningHandle.GetCodecIndexName(TABLE_INDEX.DEVICE, deviceId, out deviceName);
 
             return result;
         }
@@ -227,10 +228,10 @@ namespace CodecPlugin
             
             if (m_iCPH.cphWdspTuningHandle == null)
             {
-                result.SetResult(obviro.mm.avt.GraphEditor.GEResult.RESULT_TYPE.RESULT_FAIL, obviro.mm.avt.GraphEditor.GEResult.ERROR_CODE.ERROR_CODE_INVALID_HANDLE, "Invalid handle provided from codec plugin host!");
+                result.SetResult(obviro.mm.avt.GraphEditor.GEResult.RESULT_TYPE.ERROR, obviro.mm.avt.GraphEditor.GEResult.ERROR_CODE.INVALID_HANDLE, "Invalid handle provided from codec plugin host!");
                 return result;
             }
-            m_iCPH.cphWdspTuningHandle.GetCodecIndexName(TABLE_INDEX.TABLE_INDEX_MODULE_ID, moduleId, ref moduleName);
+            m_iCPH.cphWdspTuningHandle.GetCodecIndexName(TABLE_INDEX.MODULE, moduleId, out moduleName);
             return result;
         }
 
@@ -241,7 +242,7 @@ namespace CodecPlugin
             usecasesList = new List<IUsecaseInfo>();
             if (m_iCPH.cphWdspTuningHandle == null)
             {
-                result.SetResult(obviro.mm.avt.GraphEditor.GEResult.RESULT_TYPE.RESULT_FAIL, obviro.mm.avt.GraphEditor.GEResult.ERROR_CODE.ERROR_CODE_INVALID_HANDLE, "Invalid handle provided from codec plugin host!");
+                result.SetResult(obviro.mm.avt.GraphEditor.GEResult.RESULT_TYPE.ERROR, obviro.mm.avt.GraphEditor.GEResult.ERROR_CODE.INVALID_HANDLE, "Invalid handle provided from codec plugin host!");
                 return result;
             }
 
@@ -250,7 +251,7 @@ namespace CodecPlugin
             ret = GetUseCaseInfo(deviceId, out errorMesg, out usecaseSgtInfo);
             if (!ret)
             {
-                result.SetResult(obviro.mm.avt.GraphEditor.GEResult.RESULT_TYPE.RESULT_FAIL, obviro.mm.avt.GraphEditor.GEResult.ERROR_CODE.ERROR_CODE_CODEC_SPECIFIC, errorMesg);
+                result.SetResult(obviro.mm.avt.GraphEditor.GEResult.RESULT_TYPE.ERROR, obviro.mm.avt.GraphEditor.GEResult.ERROR_CODE.UNKNOWN, errorMesg);
                 return result;
             }
             // The use case list is the key set of the device's use case property. A use case with
@@ -258,7 +259,7 @@ namespace CodecPlugin
             foreach (UInt32 usecaseId in usecaseSgtInfo.Data.Keys)
             {
                 string usecaseName = "";
-                m_iCPH.cphWdspTuningHandle.GetCodecIndexName(TABLE_INDEX.TABLE_INDEX_USECASE, usecaseId, ref usecaseName);
+                m_iCPH.cphWdspTuningHandle.GetCodecIndexName(TABLE_INDEX.USECASE, usecaseId, out usecaseName);
                 UsecaseInfo usecase = new UsecaseInfo(usecaseId, usecaseName);
                 usecasesList.Add(usecase);
             }
@@ -279,7 +280,7 @@ namespace CodecPlugin
             usecaseGraphData = null;
             if (m_iCPH.cphWdspTuningHandle == null)
             {
-                result.SetResult(obviro.mm.avt.GraphEditor.GEResult.RESULT_TYPE.RESULT_FAIL, obviro.mm.avt.GraphEditor.GEResult.ERROR_CODE.ERROR_CODE_INVALID_HANDLE, "Invalid handle provided from codec plugin host!");
+                result.SetResult(obviro.mm.avt.GraphEditor.GEResult.RESULT_TYPE.ERROR, obviro.mm.avt.GraphEditor.GEResult.ERROR_CODE.INVALID_HANDLE, "Invalid handle provided from codec plugin host!");
                 return result;
             }
 
@@ -288,7 +289,7 @@ namespace CodecPlugin
             ret = GetUseCaseInfo(deviceId, out errorMesg, out usecaseSgtInfo);
             if (!ret)
             { 
-                result.SetResult(obviro.mm.avt.GraphEditor.GEResult.RESULT_TYPE.RESULT_FAIL, obviro.mm.avt.GraphEditor.GEResult.ERROR_CODE.ERROR_CODE_CODEC_SPECIFIC, errorMesg);
+                result.SetResult(obviro.mm.avt.GraphEditor.GEResult.RESULT_TYPE.ERROR, obviro.mm.avt.GraphEditor.GEResult.ERROR_CODE.UNKNOWN, errorMesg);
                 return result;
             }
 
@@ -296,25 +297,25 @@ namespace CodecPlugin
             {
                 // The error code here is INVALID_HANDLE even though the cause is an unknown use
                 // case id, so callers cannot tell the two apart by code alone.
-                result.SetResult(obviro.mm.avt.GraphEditor.GEResult.RESULT_TYPE.RESULT_FAIL, obviro.mm.avt.GraphEditor.GEResult.ERROR_CODE.ERROR_CODE_INVALID_HANDLE, "Could not get usecase/device combination!");
+                result.SetResult(obviro.mm.avt.GraphEditor.GEResult.RESULT_TYPE.ERROR, obviro.mm.avt.GraphEditor.GEResult.ERROR_CODE.INVALID_HANDLE, "Could not get usecase/device combination!");
                 return result;
             }
 
             Dictionary<uint, List<KeyValuePair<uint,uint>>> subgraphsInUsecase = usecaseSgtInfo.Data[usecaseId];
             string usecaseName = "";
-            m_iCPH.cphWdspTuningHandle.GetCodecIndexName(TABLE_INDEX.TABLE_INDEX_USECASE, usecaseId, ref usecaseName);
+            m_iCPH.cphWdspTuningHandle.GetCodecIndexName(TABLE_INDEX.USECASE, usecaseId, out usecaseName);
             UseCaseGraphData tempUseCaseData = new UseCaseGraphData(new UsecaseInfo(usecaseId, usecaseName));
             foreach (UInt32 subgraphId in subgraphsInUsecase.Keys)
             {
                 string subgraphName = "";
-                m_iCPH.cphWdspTuningHandle.GetCodecIndexName(TABLE_INDEX.TABLE_INDEX_SUBGRAPH_ID, subgraphId, ref subgraphName);
+                m_iCPH.cphWdspTuningHandle.GetCodecIndexName(TABLE_INDEX.SUBGRAPH, subgraphId, out subgraphName);
                 SubGraphData subgraphData = new SubGraphData(subgraphId, subgraphName);
                 foreach(KeyValuePair<uint, uint> moduleInstanceIdPair in subgraphsInUsecase[subgraphId])
                 {
                     uint moduleId = moduleInstanceIdPair.Key;
                     uint instanceId = moduleInstanceIdPair.Value;
                     string moduleName = "";
-                    m_iCPH.cphWdspTuningHandle.GetCodecIndexName(TABLE_INDEX.TABLE_INDEX_MODULE_ID, moduleId, ref moduleName);
+                    m_iCPH.cphWdspTuningHandle.GetCodecIndexName(TABLE_INDEX.MODULE, moduleId, out moduleName);
                     byte[] moduleDataInfo = null;
                     // A module-instance without module info data is left out of the subgraph
                     // entirely, not shown with zero ports. One with malformed info aborts the
@@ -328,7 +329,7 @@ namespace CodecPlugin
                         ret = ParseModulePortInfo(moduleDataInfo, out metaData, out inputPorts, out outputPorts);
                         if (!ret)
                         {
-                            result.SetResult(obviro.mm.avt.GraphEditor.GEResult.RESULT_TYPE.RESULT_FAIL, obviro.mm.avt.GraphEditor.GEResult.ERROR_CODE.ERROR_CODE_INVALID_ARGS, "Invalid module info provided from codec plugin host for module: " + moduleId);
+                            result.SetResult(obviro.mm.avt.GraphEditor.GEResult.RESULT_TYPE.ERROR, obviro.mm.avt.GraphEditor.GEResult.ERROR_CODE.INVALID_PAYLOAD, "Invalid module info provided from codec plugin host for module: " + moduleId);
                             return result;
                         }
                         // Instance ids are held as uint in the use case property but as UInt16 in
@@ -366,9 +367,9 @@ namespace CodecPlugin
                     // result is the last of these, or the initial empty result when there are no
                     // pairs.
                     result = GetSubgraphConnections(deviceId, usecaseId, srcSubgraphId, tgtSubgraphId, out subgraphConnectionList);
-                    if (result.Code != obviro.mm.avt.GraphEditor.GEResult.ERROR_CODE.ERROR_CODE_NONE)
+                    if (result.Code != obviro.mm.avt.GraphEditor.GEResult.ERROR_CODE.SUCCESS)
                     {
-                        result.SetResult(obviro.mm.avt.GraphEditor.GEResult.RESULT_TYPE.RESULT_FAIL, obviro.mm.avt.GraphEditor.GEResult.ERROR_CODE.ERROR_CODE_INVALID_ARGS, "Unable to get subgraphs for device: " + deviceId + " usecase: " + usecaseId);
+                        result.SetResult(obviro.mm.avt.GraphEditor.GEResult.RESULT_TYPE.ERROR, obviro.mm.avt.GraphEditor.GEResult.ERROR_CODE.INVALID_PAYLOAD, "Unable to get subgraphs for device: " + deviceId + " usecase: " + usecaseId);
                         return result;
                     }
                     foreach (ModuleConnectionInfo connection in subgraphConnectionList)
@@ -400,13 +401,13 @@ namespace CodecPlugin
             obviro.mm.avt.GraphEditor.GEResult result = new obviro.mm.avt.GraphEditor.GEResult();
 
             Dictionary<TABLE_INDEX, uint> indicesMap = new Dictionary<TABLE_INDEX, uint>();
-            indicesMap.Add(TABLE_INDEX.TABLE_INDEX_DEVICE, deviceId);
-            indicesMap.Add(TABLE_INDEX.TABLE_INDEX_USECASE, usecaseId);
-            indicesMap.Add(TABLE_INDEX.TABLE_INDEX_SUBGRAPH_ID_SRC, subGraphSrc);
-            indicesMap.Add(TABLE_INDEX.TABLE_INDEX_SUBGRAPH_ID_TGT, subGraphTgt);
-            indicesMap.Add(TABLE_INDEX.TABLE_INDEX_MODULE_ID, MODULE_FRAMEWORK);
-            indicesMap.Add(TABLE_INDEX.TABLE_INDEX_INSTANCE_ID, 0);
-            indicesMap.Add(TABLE_INDEX.TABLE_INDEX_PARAM_ID, PARAM_FRAMEWORK_CONNECTION);
+            indicesMap.Add(TABLE_INDEX.DEVICE, deviceId);
+            indicesMap.Add(TABLE_INDEX.USECASE, usecaseId);
+            indicesMap.Add(TABLE_INDEX.SUBGRAPH_SRC, subGraphSrc);
+            indicesMap.Add(TABLE_INDEX.SUBGRAPH_DEST, subGraphTgt);
+            indicesMap.Add(TABLE_INDEX.MODULE, MODULE_FRAMEWORK);
+            indicesMap.Add(TABLE_INDEX.INSTANCE, 0);
+            indicesMap.Add(TABLE_INDEX.PARAM, PARAM_FRAMEWORK_CONNECTION);
             Indices indices = new Indices(indicesMap);
             byte[] payload = null;
             // The boolean from GetCalData is not used; only a non-null payload counts as data
@@ -417,7 +418,7 @@ namespace CodecPlugin
                 bool ret = ParseModuleConnectionInfo(payload, out moduleConnectionInfoList);
                 if (!ret)
                 {
-                    result.SetResult(obviro.mm.avt.GraphEditor.GEResult.RESULT_TYPE.RESULT_FAIL, obviro.mm.avt.GraphEditor.GEResult.ERROR_CODE.ERROR_CODE_INVALID_ARGS, "Invalid connection payload provided from codec plugin host");
+                    result.SetResult(obviro.mm.avt.GraphEditor.GEResult.RESULT_TYPE.ERROR, obviro.mm.avt.GraphEditor.GEResult.ERROR_CODE.INVALID_PAYLOAD, "Invalid connection payload provided from codec plugin host");
                     return result;
                 }
             }
@@ -437,19 +438,19 @@ namespace CodecPlugin
             obviro.mm.avt.GraphEditor.GEResult result = new obviro.mm.avt.GraphEditor.GEResult();
 
             Dictionary<TABLE_INDEX, uint> indicesMap = new Dictionary<TABLE_INDEX, uint>();
-            indicesMap.Add(TABLE_INDEX.TABLE_INDEX_DEVICE, deviceId);
-            indicesMap.Add(TABLE_INDEX.TABLE_INDEX_USECASE, usecaseId);
-            indicesMap.Add(TABLE_INDEX.TABLE_INDEX_SUBGRAPH_ID_SRC, subGraphSrc);
-            indicesMap.Add(TABLE_INDEX.TABLE_INDEX_SUBGRAPH_ID_TGT, subGraphTgt);
-            indicesMap.Add(TABLE_INDEX.TABLE_INDEX_MODULE_ID, MODULE_FRAMEWORK);
-            indicesMap.Add(TABLE_INDEX.TABLE_INDEX_INSTANCE_ID, 0);
-            indicesMap.Add(TABLE_INDEX.TABLE_INDEX_PARAM_ID, PARAM_FRAMEWORK_CONNECTION);
+            indicesMap.Add(TABLE_INDEX.DEVICE, deviceId);
+            indicesMap.Add(TABLE_INDEX.USECASE, usecaseId);
+            indicesMap.Add(TABLE_INDEX.SUBGRAPH_SRC, subGraphSrc);
+            indicesMap.Add(TABLE_INDEX.SUBGRAPH_DEST, subGraphTgt);
+            indicesMap.Add(TABLE_INDEX.MODULE, MODULE_FRAMEWORK);
+            indicesMap.Add(TABLE_INDEX.INSTANCE, 0);
+            indicesMap.Add(TABLE_INDEX.PARAM, PARAM_FRAMEWORK_CONNECTION);
             Indices indices = new Indices(indicesMap);
             byte[] payload = null;
             bool ret = CreateModuleConnectionInfo(moduleConnectionInfoList, out payload);
             if(!ret)
             {
-                result.SetResult(obviro.mm.avt.GraphEditor.GEResult.RESULT_TYPE.RESULT_FAIL, obviro.mm.avt.GraphEditor.GEResult.ERROR_CODE.ERROR_CODE_INVALID_ARGS, "Unable to parse module connection info!");
+                result.SetResult(obviro.mm.avt.GraphEditor.GEResult.RESULT_TYPE.ERROR, obviro.mm.avt.GraphEditor.GEResult.ERROR_CODE.INVALID_PAYLOAD, "Unable to parse module connection info!");
                 return result;
             }
             m_iCPH.cphWdspTuningHandle.SetCalData(WDSP_SUBGRAPH_CONN_TBL_ID, indices, payload, true);
@@ -467,12 +468,12 @@ namespace CodecPlugin
             obviro.mm.avt.GraphEditor.GEResult result = new obviro.mm.avt.GraphEditor.GEResult();
             moduleConnectionInfoList = new List<ModuleConnectionInfo>();
             Dictionary<TABLE_INDEX, uint> indices = new Dictionary<TABLE_INDEX, uint>();
-            indices.Add(TABLE_INDEX.TABLE_INDEX_DEVICE, deviceId);
-            indices.Add(TABLE_INDEX.TABLE_INDEX_USECASE, usecaseId);
-            indices.Add(TABLE_INDEX.TABLE_INDEX_SUBGRAPH_ID, subGraphId);
-            indices.Add(TABLE_INDEX.TABLE_INDEX_MODULE_ID, MODULE_FRAMEWORK);
-            indices.Add(TABLE_INDEX.TABLE_INDEX_INSTANCE_ID, 0);
-            indices.Add(TABLE_INDEX.TABLE_INDEX_PARAM_ID, PARAM_FRAMEWORK_CONNECTION);
+            indices.Add(TABLE_INDEX.DEVICE, deviceId);
+            indices.Add(TABLE_INDEX.USECASE, usecaseId);
+            indices.Add(TABLE_INDEX.SUBGRAPH, subGraphId);
+            indices.Add(TABLE_INDEX.MODULE, MODULE_FRAMEWORK);
+            indices.Add(TABLE_INDEX.INSTANCE, 0);
+            indices.Add(TABLE_INDEX.PARAM, PARAM_FRAMEWORK_CONNECTION);
             Indices calIndices = new Indices(indices);
             m_iCPH.cphWdspTuningHandle.GetCalData(WDSP_MODULE_CONN_TBL_ID, calIndices, out moduleConnectionInfo);
             if (moduleConnectionInfo != null)
@@ -480,7 +481,7 @@ namespace CodecPlugin
                 bool ret = ParseModuleConnectionInfo(moduleConnectionInfo, out moduleConnectionInfoList);
                 if (!ret)
                 {
-                    result.SetResult(obviro.mm.avt.GraphEditor.GEResult.RESULT_TYPE.RESULT_FAIL, obviro.mm.avt.GraphEditor.GEResult.ERROR_CODE.ERROR_CODE_INVALID_ARGS, "Invalid connection payload provided from codec plugin host");
+                    result.SetResult(obviro.mm.avt.GraphEditor.GEResult.RESULT_TYPE.ERROR, obviro.mm.avt.GraphEditor.GEResult.ERROR_CODE.INVALID_PAYLOAD, "Invalid connection payload provided from codec plugin host");
                     return result;
                 }
             }
@@ -496,12 +497,12 @@ namespace CodecPlugin
             byte[] connections = null;
             obviro.mm.avt.GraphEditor.GEResult result = new obviro.mm.avt.GraphEditor.GEResult();
             Dictionary<TABLE_INDEX, uint> indices = new Dictionary<TABLE_INDEX, uint>();
-            indices.Add(TABLE_INDEX.TABLE_INDEX_DEVICE, deviceId);
-            indices.Add(TABLE_INDEX.TABLE_INDEX_USECASE, usecaseId);
-            indices.Add(TABLE_INDEX.TABLE_INDEX_SUBGRAPH_ID, subGraphId);
-            indices.Add(TABLE_INDEX.TABLE_INDEX_MODULE_ID, MODULE_FRAMEWORK);
-            indices.Add(TABLE_INDEX.TABLE_INDEX_INSTANCE_ID, 0);
-            indices.Add(TABLE_INDEX.TABLE_INDEX_PARAM_ID, PARAM_FRAMEWORK_CONNECTION);
+            indices.Add(TABLE_INDEX.DEVICE, deviceId);
+            indices.Add(TABLE_INDEX.USECASE, usecaseId);
+            indices.Add(TABLE_INDEX.SUBGRAPH, subGraphId);
+            indices.Add(TABLE_INDEX.MODULE, MODULE_FRAMEWORK);
+            indices.Add(TABLE_INDEX.INSTANCE, 0);
+            indices.Add(TABLE_INDEX.PARAM, PARAM_FRAMEWORK_CONNECTION);
             Indices calIndices = new Indices(indices);
             CreateModuleConnectionInfo(moduleConnectionInfoList, out connections);
             m_iCPH.cphWdspTuningHandle.SetCalData(WDSP_MODULE_CONN_TBL_ID, calIndices, connections, true);
@@ -619,7 +620,7 @@ namespace CodecPlugin
                 ret = GetUseCaseInfo(deviceId, out errorMesg, out usecaseSgtInfo);
                 if (!ret)
                 {
-                    result.SetResult(obviro.mm.avt.GraphEditor.GEResult.RESULT_TYPE.RESULT_FAIL, obviro.mm.avt.GraphEditor.GEResult.ERROR_CODE.ERROR_CODE_INVALID_HANDLE, "Unable to get usecase info for device: " + deviceId);
+                    result.SetResult(obviro.mm.avt.GraphEditor.GEResult.RESULT_TYPE.ERROR, obviro.mm.avt.GraphEditor.GEResult.ERROR_CODE.INVALID_HANDLE, "Unable to get usecase info for device: " + deviceId);
                     return result;
                 }
                 foreach (uint usecaseId in usecaseSgtInfo.Data.Keys)
@@ -634,9 +635,9 @@ namespace CodecPlugin
                                 string deviceName = "";
                                 string usecaseName = "";
                                 string subgraphName = "";
-                                m_iCPH.cphWdspTuningHandle.GetCodecIndexName(TABLE_INDEX.TABLE_INDEX_DEVICE, deviceId, ref deviceName);
-                                m_iCPH.cphWdspTuningHandle.GetCodecIndexName(TABLE_INDEX.TABLE_INDEX_USECASE, usecaseId, ref usecaseName);
-                                m_iCPH.cphWdspTuningHandle.GetCodecIndexName(TABLE_INDEX.TABLE_INDEX_SUBGRAPH_ID, subgraphId, ref subgraphName);
+                                m_iCPH.cphWdspTuningHandle.GetCodecIndexName(TABLE_INDEX.DEVICE, deviceId, out deviceName);
+                                m_iCPH.cphWdspTuningHandle.GetCodecIndexName(TABLE_INDEX.USECASE, usecaseId, out usecaseName);
+                                m_iCPH.cphWdspTuningHandle.GetCodecIndexName(TABLE_INDEX.SUBGRAPH, subgraphId, out subgraphName);
                                 // A pair listed twice in the same subgraph adds two entries here.
                                 deviceUsecaseSgtList.Add(new GEPH_DeviceUsecaseSgtInfo(deviceName, usecaseName, subgraphName));
                             }
@@ -657,19 +658,19 @@ namespace CodecPlugin
             obviro.mm.avt.GraphEditor.GEResult result = new obviro.mm.avt.GraphEditor.GEResult();
             if (m_iCPH.cphWdspTuningHandle == null)
             {
-                result.SetResult(obviro.mm.avt.GraphEditor.GEResult.RESULT_TYPE.RESULT_FAIL, obviro.mm.avt.GraphEditor.GEResult.ERROR_CODE.ERROR_CODE_INVALID_HANDLE, "Invalid handle provided from codec plugin host!");
+                result.SetResult(obviro.mm.avt.GraphEditor.GEResult.RESULT_TYPE.ERROR, obviro.mm.avt.GraphEditor.GEResult.ERROR_CODE.INVALID_HANDLE, "Invalid handle provided from codec plugin host!");
                 return result;
             }
             PropertyData modInsCombData;
             bool ret = m_iCPH.cphWdspTuningHandle.GetCodecGlobalProperty(MODULE_INSTANCE_COMNINATIONS_INFO_PID, out modInsCombData);
             if (!ret || (modInsCombData == null))
             {
-                result.SetResult(obviro.mm.avt.GraphEditor.GEResult.RESULT_TYPE.RESULT_FAIL, obviro.mm.avt.GraphEditor.GEResult.ERROR_CODE.ERROR_CODE_CODEC_SPECIFIC, "Error getting module instance combinations property");
+                result.SetResult(obviro.mm.avt.GraphEditor.GEResult.RESULT_TYPE.ERROR, obviro.mm.avt.GraphEditor.GEResult.ERROR_CODE.UNKNOWN, "Error getting module instance combinations property");
                 return result;
             }
             if (!(modInsCombData is ModuleInstanceCombinationsInfo))
             {
-                result.SetResult(obviro.mm.avt.GraphEditor.GEResult.RESULT_TYPE.RESULT_FAIL, obviro.mm.avt.GraphEditor.GEResult.ERROR_CODE.ERROR_CODE_CODEC_SPECIFIC, "Wrong type returned for module combinations property");
+                result.SetResult(obviro.mm.avt.GraphEditor.GEResult.RESULT_TYPE.ERROR, obviro.mm.avt.GraphEditor.GEResult.ERROR_CODE.UNKNOWN, "Wrong type returned for module combinations property");
                 return result;
             }
             ModuleInstanceCombinationsInfo modInsCombInfo = (ModuleInstanceCombinationsInfo)modInsCombData;
@@ -847,7 +848,7 @@ namespace CodecPlugin
             //Get module connections pass oldInstance id, find it, delete it, create new connection and send it down
             List<ModuleConnectionInfo> moduleConnectionInfoList;
             obviro.mm.avt.GraphEditor.GEResult result = GetModuleConnections(deviceId, usecaseId, subgraphId, out moduleConnectionInfoList);
-            if(result.Code != obviro.mm.avt.GraphEditor.GEResult.ERROR_CODE.ERROR_CODE_NONE)
+            if(result.Code != obviro.mm.avt.GraphEditor.GEResult.ERROR_CODE.SUCCESS)
             {
                 errorMesg = "Unable to get module connection list!";
                 return false;
@@ -883,7 +884,7 @@ namespace CodecPlugin
             if(modified)
             {
                 result = SetModuleConnections(deviceId, usecaseId, subgraphId, modulesConnections);
-                if (result.Code != obviro.mm.avt.GraphEditor.GEResult.ERROR_CODE.ERROR_CODE_NONE)
+                if (result.Code != obviro.mm.avt.GraphEditor.GEResult.ERROR_CODE.SUCCESS)
                 {
                     errorMesg = "Unable to set module connection list!";
                     return false;
@@ -948,7 +949,7 @@ namespace CodecPlugin
             // Reads all params under the old id. If the secondary indices lookup fails, the rename
             // stops here after the use case property and connections have already been rewritten.
             obviro.mm.avt.GraphEditor.GEResult calResult = GetData(moduleId, oldInstanceId, out moduleData);
-            if (calResult.Code != obviro.mm.avt.GraphEditor.GEResult.ERROR_CODE.ERROR_CODE_NONE)
+            if (calResult.Code != obviro.mm.avt.GraphEditor.GEResult.ERROR_CODE.SUCCESS)
             {
                 errorMesg = "Unable to get data for module: " + moduleId;
                 return false;
@@ -966,7 +967,7 @@ namespace CodecPlugin
                     // Each param is deleted separately; the first failure stops the loop, leaving
                     // earlier params already removed.
                     result = DeleteData(moduleId, oldInstanceId, paramId);
-                    if (result.Code != obviro.mm.avt.GraphEditor.GEResult.ERROR_CODE.ERROR_CODE_NONE)
+                    if (result.Code != obviro.mm.avt.GraphEditor.GEResult.ERROR_CODE.SUCCESS)
                     {
                         errorMesg = result.Description;
                         return false;
@@ -984,7 +985,7 @@ namespace CodecPlugin
             if (isNewInstanceId)
             {
                 calResult = SetData(moduleId, newInstanceId, moduleData, true);
-                if (calResult.Code != obviro.mm.avt.GraphEditor.GEResult.ERROR_CODE.ERROR_CODE_NONE)
+                if (calResult.Code != obviro.mm.avt.GraphEditor.GEResult.ERROR_CODE.SUCCESS)
                 {
                     errorMesg = "Unable to set data for module: " + moduleId;
                     return false;
@@ -1274,7 +1275,7 @@ namespace CodecPlugin
             // Connections are removed in both directions within the subgraph before the module
             // itself is removed from the use case property.
             obviro.mm.avt.GraphEditor.GEResult result = GetModuleConnections(deviceId, usecaseId, subgraphId, out modList);
-            if (result.Code != obviro.mm.avt.GraphEditor.GEResult.ERROR_CODE.ERROR_CODE_NONE)
+            if (result.Code != obviro.mm.avt.GraphEditor.GEResult.ERROR_CODE.SUCCESS)
             {
                 errorMesg = "Unable to get module connection list!";
                 return false;
@@ -1294,7 +1295,7 @@ namespace CodecPlugin
             if (modified)
             {
                 result = SetModuleConnections(deviceId, usecaseId, subgraphId, tempModList);
-                if (result.Code != obviro.mm.avt.GraphEditor.GEResult.ERROR_CODE.ERROR_CODE_NONE)
+                if (result.Code != obviro.mm.avt.GraphEditor.GEResult.ERROR_CODE.SUCCESS)
                 {
                     errorMesg = "Unable to set module connection list!";
                     return false;
@@ -1363,9 +1364,9 @@ namespace CodecPlugin
                 {
                     uint paramId = secondaryIndices.IdxValueList[0]; //secondary indices has only one param id
                     Dictionary<TABLE_INDEX, uint> tempIndices = new Dictionary<TABLE_INDEX, uint>();
-                    tempIndices.Add(TABLE_INDEX.TABLE_INDEX_MODULE_ID, moduleIdToDelete);
-                    tempIndices.Add(TABLE_INDEX.TABLE_INDEX_INSTANCE_ID, instanceIdToDelete);
-                    tempIndices.Add(TABLE_INDEX.TABLE_INDEX_PARAM_ID, paramId);
+                    tempIndices.Add(TABLE_INDEX.MODULE, moduleIdToDelete);
+                    tempIndices.Add(TABLE_INDEX.INSTANCE, instanceIdToDelete);
+                    tempIndices.Add(TABLE_INDEX.PARAM, paramId);
                     Indices currentIndices = new Indices(tempIndices);
                     // Each delete result is ignored, so a param that fails to delete does not stop
                     // the rest.
@@ -1471,9 +1472,9 @@ namespace CodecPlugin
             foreach (uint paramId in defaultData.Keys)
             {
                 Dictionary<TABLE_INDEX, uint> tempIndices = new Dictionary<TABLE_INDEX, uint>();
-                tempIndices.Add(TABLE_INDEX.TABLE_INDEX_MODULE_ID, moduleId);
-                tempIndices.Add(TABLE_INDEX.TABLE_INDEX_INSTANCE_ID, instanceId);
-                tempIndices.Add(TABLE_INDEX.TABLE_INDEX_PARAM_ID, paramId);
+                tempIndices.Add(TABLE_INDEX.MODULE, moduleId);
+                tempIndices.Add(TABLE_INDEX.INSTANCE, instanceId);
+                tempIndices.Add(TABLE_INDEX.PARAM, paramId);
                 Indices currentIndices = new Indices(tempIndices);
                 m_iCPH.cphWdspTuningHandle.SetCalData(WDSP_MODULE_CAL_TBL_ID, currentIndices, defaultData[paramId], true);
             }
@@ -1553,9 +1554,9 @@ namespace CodecPlugin
             {
                 Dictionary<TABLE_INDEX, uint> tempIndices = new Dictionary<TABLE_INDEX, uint>()
                 {
-                    { TABLE_INDEX.TABLE_INDEX_MODULE_ID, moduleId },
-                    { TABLE_INDEX.TABLE_INDEX_INSTANCE_ID, instanceId },
-                    { TABLE_INDEX.TABLE_INDEX_PARAM_ID, paramId }
+                    { TABLE_INDEX.MODULE, moduleId },
+                    { TABLE_INDEX.INSTANCE, instanceId },
+                    { TABLE_INDEX.PARAM, paramId }
                 };
                 Indices currentIndices = new Indices(tempIndices);
                 byte[] tempData = null;
@@ -1611,9 +1612,9 @@ namespace CodecPlugin
         private void GetModuleInfoData(UInt32 moduleId, UInt32 instanceId, out byte[] moduleDataPayload)
         {
             Dictionary<TABLE_INDEX, uint> indicesMap = new Dictionary<TABLE_INDEX, uint>();
-            indicesMap.Add(TABLE_INDEX.TABLE_INDEX_MODULE_ID, moduleId);
-            indicesMap.Add(TABLE_INDEX.TABLE_INDEX_INSTANCE_ID, instanceId);
-            indicesMap.Add(TABLE_INDEX.TABLE_INDEX_PARAM_ID, PARAM_FRAMEWORK_MODULE_LIST);
+            indicesMap.Add(TABLE_INDEX.MODULE, moduleId);
+            indicesMap.Add(TABLE_INDEX.INSTANCE, instanceId);
+            indicesMap.Add(TABLE_INDEX.PARAM, PARAM_FRAMEWORK_MODULE_LIST);
             Indices calIndices = new Indices(indicesMap);
             bool ret = m_iCPH.cphWdspTuningHandle.GetCalData(WDSP_MOD_INFO_DATA_TBL_ID, calIndices, out moduleDataPayload);
         }
@@ -1624,9 +1625,9 @@ namespace CodecPlugin
         private void SetModuleInfoData(UInt32 moduleId, UInt32 instanceId, byte[] moduleDataPayload, bool createIfNotExists = false)
         {
             Dictionary<TABLE_INDEX, uint> indicesMap = new Dictionary<TABLE_INDEX, uint>();
-            indicesMap.Add(TABLE_INDEX.TABLE_INDEX_MODULE_ID, moduleId);
-            indicesMap.Add(TABLE_INDEX.TABLE_INDEX_INSTANCE_ID, instanceId);
-            indicesMap.Add(TABLE_INDEX.TABLE_INDEX_PARAM_ID, PARAM_FRAMEWORK_MODULE_LIST);
+            indicesMap.Add(TABLE_INDEX.MODULE, moduleId);
+            indicesMap.Add(TABLE_INDEX.INSTANCE, instanceId);
+            indicesMap.Add(TABLE_INDEX.PARAM, PARAM_FRAMEWORK_MODULE_LIST);
             Indices calIndices = new Indices(indicesMap);
             if (moduleDataPayload != null)
             {
@@ -1637,9 +1638,9 @@ namespace CodecPlugin
         private void DeleteModuleInfoData(UInt32 moduleId, UInt32 instanceId)
         {
             Dictionary<TABLE_INDEX, uint> indicesMap = new Dictionary<TABLE_INDEX, uint>();
-            indicesMap.Add(TABLE_INDEX.TABLE_INDEX_MODULE_ID, moduleId);
-            indicesMap.Add(TABLE_INDEX.TABLE_INDEX_INSTANCE_ID, instanceId);
-            indicesMap.Add(TABLE_INDEX.TABLE_INDEX_PARAM_ID, PARAM_FRAMEWORK_MODULE_LIST);
+            indicesMap.Add(TABLE_INDEX.MODULE, moduleId);
+            indicesMap.Add(TABLE_INDEX.INSTANCE, instanceId);
+            indicesMap.Add(TABLE_INDEX.PARAM, PARAM_FRAMEWORK_MODULE_LIST);
             Indices calIndices = new Indices(indicesMap);
             bool ret = m_iCPH.cphWdspTuningHandle.DeleteCalData(WDSP_MOD_INFO_DATA_TBL_ID, calIndices);
         }
@@ -1654,24 +1655,24 @@ namespace CodecPlugin
         public FPResult GetCalibrationView(obviro.mm.avt.FeaturePluginHost.CALIBRATION_MODE calibrationMode, uint moduleId, uint instaceId, out ICalViewControl calibrationView)
         {
             Dictionary<uint, byte[]> PID_DataMap;
-            bool isSuccess = GetData(moduleId, instaceId, out PID_DataMap).Code == obviro.mm.avt.GraphEditor.GEResult.ERROR_CODE.ERROR_CODE_NONE ? true : false;
+            bool isSuccess = GetData(moduleId, instaceId, out PID_DataMap).Code == obviro.mm.avt.GraphEditor.GEResult.ERROR_CODE.SUCCESS ? true : false;
             if (isSuccess)
             {
                 // The calibration view gets every param of this module-instance. The table id is
                 // passed in the index map so the codec writes edits back to the module cal table.
                 obviro.mm.avt.FeaturePlugin.IModuleData moduleData = new obviro.mm.avt.BaseFeaturePluginNS.Utility.ModuleData(PID_DataMap);
                 Dictionary<obviro.mm.avt.FeaturePluginHost.CALTABLE_INDEX, uint> Indices = new Dictionary<obviro.mm.avt.FeaturePluginHost.CALTABLE_INDEX, uint>();
-                Indices.Add(obviro.mm.avt.FeaturePluginHost.CALTABLE_INDEX.CALTABLE_INDEX_TABLE, WDSP_MODULE_CAL_TBL_ID);
-                Indices.Add(obviro.mm.avt.FeaturePluginHost.CALTABLE_INDEX.CALTABLE_INDEX_MODULE_ID, moduleId);
-                Indices.Add(obviro.mm.avt.FeaturePluginHost.CALTABLE_INDEX.CALTABLE_INDEX_INSTANCE_ID, instaceId);
+                Indices.Add(obviro.mm.avt.FeaturePluginHost.CALTABLE_INDEX.TABLE_INDEX, WDSP_MODULE_CAL_TBL_ID);
+                Indices.Add(obviro.mm.avt.FeaturePluginHost.CALTABLE_INDEX.MODULE, moduleId);
+                Indices.Add(obviro.mm.avt.FeaturePluginHost.CALTABLE_INDEX.INSTANCE, instaceId);
 
                 return m_iCPH.cphWdspTuningHandle.GetCalibrationView(calibrationMode, Indices, moduleData, out calibrationView);
             }
             else
             {
                 calibrationView = null;
-                _logger.Log(LogMsgTypes.eCritical, LOG_HEADER, "Unable to Get the Data for Module Id = " + moduleId + " Instance Id =" + instaceId);
-                return new FPResult(FPResult.RESULT_TYPE.RESULT_FAIL, FPResult.ERROR_CODE.ERROR_CODE_CODEC_SPECIFIC, "Unable to Get the Data for Module Id = " + moduleId + " Instance Id =" + instaceId);
+                _logger.Log(LogMsgTypes.Critical, LOG_HEADER, "Unable to Get the Data for Module Id = " + moduleId + " Instance Id =" + instaceId);
+                return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.UNKOWN, "Unable to Get the Data for Module Id = " + moduleId + " Instance Id =" + instaceId);
             }
 
         }
@@ -1699,9 +1700,9 @@ namespace CodecPlugin
                     var ParamId = secondaryIndices.IdxValueList[0];
                     Dictionary<obviro.mm.avt.CodecPlugin.TABLE_INDEX, uint> indicesMap = new Dictionary<obviro.mm.avt.CodecPlugin.TABLE_INDEX, uint>()
                     {
-                        { TABLE_INDEX.TABLE_INDEX_MODULE_ID, moduleId },
-                        { TABLE_INDEX.TABLE_INDEX_INSTANCE_ID, instanceId },
-                        { TABLE_INDEX.TABLE_INDEX_PARAM_ID, ParamId }
+                        { TABLE_INDEX.MODULE, moduleId },
+                        { TABLE_INDEX.INSTANCE, instanceId },
+                        { TABLE_INDEX.PARAM, ParamId }
                     };
                     Indices Indices1 = new Indices(indicesMap);
                     byte[] dataPayload;
@@ -1713,16 +1714,16 @@ namespace CodecPlugin
                     }
                     else
                     {
-                        _logger.Log(LogMsgTypes.eCritical, LOG_HEADER, "Unable to get Payload for Interface Id = " + ParamId);
-                        return new obviro.mm.avt.GraphEditor.GEResult(obviro.mm.avt.GraphEditor.GEResult.RESULT_TYPE.RESULT_FAIL, obviro.mm.avt.GraphEditor.GEResult.ERROR_CODE.ERROR_CODE_CODEC_SPECIFIC, "Unable to get Payload for Interface Id = " + ParamId);
+                        _logger.Log(LogMsgTypes.Critical, LOG_HEADER, "Unable to get Payload for Interface Id = " + ParamId);
+                        return new obviro.mm.avt.GraphEditor.GEResult(obviro.mm.avt.GraphEditor.GEResult.RESULT_TYPE.ERROR, obviro.mm.avt.GraphEditor.GEResult.ERROR_CODE.UNKNOWN, "Unable to get Payload for Interface Id = " + ParamId);
                     }
                 }
                 return new obviro.mm.avt.GraphEditor.GEResult();
             }
             else
             {
-                _logger.Log(LogMsgTypes.eCritical, LOG_HEADER, "Unable to Query the Secondary Indices Information for Table Id = " + WDSP_MODULE_CAL_TBL_ID + " Module Id = " + moduleId + " Instance Id = " + instanceId);
-                return new obviro.mm.avt.GraphEditor.GEResult(obviro.mm.avt.GraphEditor.GEResult.RESULT_TYPE.RESULT_FAIL, obviro.mm.avt.GraphEditor.GEResult.ERROR_CODE.ERROR_CODE_CODEC_SPECIFIC, "Unable to Get Secondary Indices Information");
+                _logger.Log(LogMsgTypes.Critical, LOG_HEADER, "Unable to Query the Secondary Indices Information for Table Id = " + WDSP_MODULE_CAL_TBL_ID + " Module Id = " + moduleId + " Instance Id = " + instanceId);
+                return new obviro.mm.avt.GraphEditor.GEResult(obviro.mm.avt.GraphEditor.GEResult.RESULT_TYPE.ERROR, obviro.mm.avt.GraphEditor.GEResult.ERROR_CODE.UNKNOWN, "Unable to Get Secondary Indices Information");
             }
         }
 
@@ -1741,15 +1742,15 @@ namespace CodecPlugin
                 byte[] writeDataArray = PID_DataMap[ParamId];
                 Dictionary<obviro.mm.avt.CodecPlugin.TABLE_INDEX, uint> indicesMap = new Dictionary<obviro.mm.avt.CodecPlugin.TABLE_INDEX, uint>()
                 {
-                    { TABLE_INDEX.TABLE_INDEX_MODULE_ID, moduleId },
-                    { TABLE_INDEX.TABLE_INDEX_INSTANCE_ID, instanceId },
-                    { TABLE_INDEX.TABLE_INDEX_PARAM_ID, ParamId }
+                    { TABLE_INDEX.MODULE, moduleId },
+                    { TABLE_INDEX.INSTANCE, instanceId },
+                    { TABLE_INDEX.PARAM, ParamId }
                 };
                 Indices Indices1 = new Indices(indicesMap);
                 if (!m_iCPH.cphWdspTuningHandle.SetCalData(WDSP_MODULE_CAL_TBL_ID, Indices1, writeDataArray, createIfNotExists))
                 {
-                    _logger.Log(LogMsgTypes.eCritical, LOG_HEADER, "Unable to set the Payload for Interface Id = " + ParamId);
-                    return new obviro.mm.avt.GraphEditor.GEResult(obviro.mm.avt.GraphEditor.GEResult.RESULT_TYPE.RESULT_FAIL, obviro.mm.avt.GraphEditor.GEResult.ERROR_CODE.ERROR_CODE_CODEC_SPECIFIC, "Unable to set the Payload for Interface Id = " + ParamId);
+                    _logger.Log(LogMsgTypes.Critical, LOG_HEADER, "Unable to set the Payload for Interface Id = " + ParamId);
+                    return new obviro.mm.avt.GraphEditor.GEResult(obviro.mm.avt.GraphEditor.GEResult.RESULT_TYPE.ERROR, obviro.mm.avt.GraphEditor.GEResult.ERROR_CODE.UNKNOWN, "Unable to set the Payload for Interface Id = " + ParamId);
                 }
 
             }
@@ -1768,14 +1769,14 @@ namespace CodecPlugin
             // module-instance, not per param.
             Dictionary<obviro.mm.avt.CodecPlugin.TABLE_INDEX, uint> indicesMap = new Dictionary<obviro.mm.avt.CodecPlugin.TABLE_INDEX, uint>()
             {
-                { TABLE_INDEX.TABLE_INDEX_MODULE_ID, moduleId },
-                { TABLE_INDEX.TABLE_INDEX_INSTANCE_ID, instanceId }
+                { TABLE_INDEX.MODULE, moduleId },
+                { TABLE_INDEX.INSTANCE, instanceId }
             };
             Indices Indices1 = new Indices(indicesMap);
             if (!m_iCPH.cphWdspTuningHandle.SetCalViewUIPersistData(WDSP_MODULE_CAL_TBL_ID, Indices1, calViewUiPersistDataBytes))
             {
-                _logger.Log(LogMsgTypes.eCritical, LOG_HEADER, "Unable to set the UI data for Module Id = " + moduleId);
-                return new obviro.mm.avt.GraphEditor.GEResult(obviro.mm.avt.GraphEditor.GEResult.RESULT_TYPE.RESULT_FAIL, obviro.mm.avt.GraphEditor.GEResult.ERROR_CODE.ERROR_CODE_CODEC_SPECIFIC, "Unable to set the UI data for Module Id = " + moduleId);
+                _logger.Log(LogMsgTypes.Critical, LOG_HEADER, "Unable to set the UI data for Module Id = " + moduleId);
+                return new obviro.mm.avt.GraphEditor.GEResult(obviro.mm.avt.GraphEditor.GEResult.RESULT_TYPE.ERROR, obviro.mm.avt.GraphEditor.GEResult.ERROR_CODE.UNKNOWN, "Unable to set the UI data for Module Id = " + moduleId);
             }
             return new obviro.mm.avt.GraphEditor.GEResult();
         }
@@ -1785,14 +1786,14 @@ namespace CodecPlugin
             obviro.mm.avt.GraphEditor.GEResult result = new obviro.mm.avt.GraphEditor.GEResult();
             Dictionary<TABLE_INDEX, uint> indicesMap = new Dictionary<TABLE_INDEX, uint>()
             {
-                {TABLE_INDEX.TABLE_INDEX_MODULE_ID, moduleId},
-                {TABLE_INDEX.TABLE_INDEX_INSTANCE_ID, instanceId},
-                {TABLE_INDEX.TABLE_INDEX_PARAM_ID, paramId}
+                {TABLE_INDEX.MODULE, moduleId},
+                {TABLE_INDEX.INSTANCE, instanceId},
+                {TABLE_INDEX.PARAM, paramId}
             };
             Indices indices = new Indices(indicesMap);
             if (!m_iCPH.cphWdspTuningHandle.DeleteCalData(WDSP_MODULE_CAL_TBL_ID, indices))
             {
-                result.SetResult(obviro.mm.avt.GraphEditor.GEResult.RESULT_TYPE.RESULT_FAIL, obviro.mm.avt.GraphEditor.GEResult.ERROR_CODE.ERROR_CODE_CODEC_SPECIFIC, "Error deleting cal data!");
+                result.SetResult(obviro.mm.avt.GraphEditor.GEResult.RESULT_TYPE.ERROR, obviro.mm.avt.GraphEditor.GEResult.ERROR_CODE.UNKNOWN, "Error deleting cal data!");
             }
             return result;
         }
@@ -1957,8 +1958,8 @@ namespace CodecPlugin
                                     payloadMapping,
                                     out errorMesg))
                     {
-                        result.SetResult(obviro.mm.avt.GraphEditor.GEResult.RESULT_TYPE.RESULT_FAIL, 
-                                        obviro.mm.avt.GraphEditor.GEResult.ERROR_CODE.ERROR_CODE_INVALID_ARGS, 
+                        result.SetResult(obviro.mm.avt.GraphEditor.GEResult.RESULT_TYPE.ERROR, 
+                                        obviro.mm.avt.GraphEditor.GEResult.ERROR_CODE.INVALID_PAYLOAD, 
                                         "Uable to add module:" + moduleData.ModuleId
                                         + " to usecase:" + usecase.UsecaseInfo.UsecaseId);
                         return result;
@@ -1974,8 +1975,8 @@ namespace CodecPlugin
                                             moduleCon, 
                                             out errorMesg))
                     {
-                        result.SetResult(obviro.mm.avt.GraphEditor.GEResult.RESULT_TYPE.RESULT_FAIL,
-                                         obviro.mm.avt.GraphEditor.GEResult.ERROR_CODE.ERROR_CODE_INVALID_ARGS,
+                        result.SetResult(obviro.mm.avt.GraphEditor.GEResult.RESULT_TYPE.ERROR,
+                                         obviro.mm.avt.GraphEditor.GEResult.ERROR_CODE.INVALID_PAYLOAD,
                                          "Uable to add module Connection in subgraph" + subgraph.SubGraphId);
                         return result; 
                     }
@@ -1988,8 +1989,8 @@ namespace CodecPlugin
                                          subgraphCon,
                                          out errorMesg))
                 {
-                    result.SetResult(obviro.mm.avt.GraphEditor.GEResult.RESULT_TYPE.RESULT_FAIL,
-                                         obviro.mm.avt.GraphEditor.GEResult.ERROR_CODE.ERROR_CODE_INVALID_ARGS,
+                    result.SetResult(obviro.mm.avt.GraphEditor.GEResult.RESULT_TYPE.ERROR,
+                                         obviro.mm.avt.GraphEditor.GEResult.ERROR_CODE.INVALID_PAYLOAD,
                                          "Uable to add subgraph Connection in subgraph" + usecase.UsecaseInfo.UsecaseId);
                     return result;
                 }
@@ -2005,11 +2006,11 @@ namespace CodecPlugin
             //Get the differences between the two and add/delete based on the differences
             Dictionary<ISubGraphData, obviro.mm.avt.UtilityLib.ModuleDefinitionNS.DIFF_TYPE> subgraphDiff = null;
             Dictionary<ISubGraphConnectionInfo, obviro.mm.avt.UtilityLib.ModuleDefinitionNS.DIFF_TYPE> subConInfoDiff = null;
-            refUsecase.CompareTo(targetUsecase, ref subgraphDiff, ref subConInfoDiff);
+            refUsecase.CompareTo(targetUsecase, out subgraphDiff, out subConInfoDiff);
             string errorMesg = "";
             foreach (var subgraph in subgraphDiff.Keys)
             {
-                if (subgraphDiff[subgraph] == obviro.mm.avt.UtilityLib.ModuleDefinitionNS.DIFF_TYPE.DIFF_NEW)
+                if (subgraphDiff[subgraph] == obviro.mm.avt.UtilityLib.ModuleDefinitionNS.DIFF_TYPE.NEW)
                 {
                     // New subgraph contents are read from refUsecase. This assumes the subgraph
                     // reported as new is present there; a missing one would make subgraphData
@@ -2035,20 +2036,20 @@ namespace CodecPlugin
                                                 out errorMesg);
                     }
                 }
-                else if (subgraphDiff[subgraph] == obviro.mm.avt.UtilityLib.ModuleDefinitionNS.DIFF_TYPE.DIFF_CHANGED)
+                else if (subgraphDiff[subgraph] == obviro.mm.avt.UtilityLib.ModuleDefinitionNS.DIFF_TYPE.DIFFERENT)
                 {
                     ISubGraphData refSubgraph = refUsecase.SubGraphsList.FirstOrDefault(X => X.SubGraphId == subgraph.SubGraphId);
                     ISubGraphData targetSubgraph = targetUsecase.SubGraphsList.FirstOrDefault(X => X.SubGraphId == subgraph.SubGraphId);
                     Dictionary<IModuleData, obviro.mm.avt.UtilityLib.ModuleDefinitionNS.DIFF_TYPE> moduleDiff = null;
                     Dictionary<IModuleConnectionInfo, obviro.mm.avt.UtilityLib.ModuleDefinitionNS.DIFF_TYPE> moduleConDiff = null;
-                    refSubgraph.GetDifferences(targetSubgraph, ref moduleDiff, ref moduleConDiff);
+                    refSubgraph.GetDifferences(targetSubgraph, out moduleDiff, out moduleConDiff);
                     // Module adds and deletes run before connection changes in the same subgraph,
                     // so new connections can refer to newly added modules. Deleting a module
                     // already drops its connections, so a later delete of one of those connections
                     // reports it as missing.
                     foreach (var moduleData in moduleDiff.Keys)
                     {
-                        if (moduleDiff[moduleData] == obviro.mm.avt.UtilityLib.ModuleDefinitionNS.DIFF_TYPE.DIFF_NEW)
+                        if (moduleDiff[moduleData] == obviro.mm.avt.UtilityLib.ModuleDefinitionNS.DIFF_TYPE.NEW)
                         {
                             AddModuleData(deviceId,
                                             refUsecase.UsecaseInfo.UsecaseId,
@@ -2059,7 +2060,7 @@ namespace CodecPlugin
                                             payloadMapping,
                                             out errorMesg);
                         }
-                        else if (moduleDiff[moduleData] == obviro.mm.avt.UtilityLib.ModuleDefinitionNS.DIFF_TYPE.DIFF_DELETED)
+                        else if (moduleDiff[moduleData] == obviro.mm.avt.UtilityLib.ModuleDefinitionNS.DIFF_TYPE.NOT_FOUND)
                         {
                             DeleteModuleData(deviceId,
                                             refUsecase.UsecaseInfo.UsecaseId,
@@ -2071,7 +2072,7 @@ namespace CodecPlugin
                     }
                     foreach (var con in moduleConDiff.Keys)
                     {
-                        if (moduleConDiff[con] == obviro.mm.avt.UtilityLib.ModuleDefinitionNS.DIFF_TYPE.DIFF_NEW)
+                        if (moduleConDiff[con] == obviro.mm.avt.UtilityLib.ModuleDefinitionNS.DIFF_TYPE.NEW)
                         {
                             AddModuleConnection(deviceId,
                                                 refUsecase.UsecaseInfo.UsecaseId,
@@ -2079,7 +2080,7 @@ namespace CodecPlugin
                                                 con,
                                                 out errorMesg);
                         }
-                        else if (moduleConDiff[con] == obviro.mm.avt.UtilityLib.ModuleDefinitionNS.DIFF_TYPE.DIFF_DELETED)
+                        else if (moduleConDiff[con] == obviro.mm.avt.UtilityLib.ModuleDefinitionNS.DIFF_TYPE.NOT_FOUND)
                         {
                             DeleteModuleConnection(deviceId,
                                                 refUsecase.UsecaseInfo.UsecaseId,
@@ -2093,20 +2094,35 @@ namespace CodecPlugin
             // Cross-subgraph connection changes run after all subgraph module changes.
             foreach (var subgraphCon in subConInfoDiff.Keys)
             {
-                if (subConInfoDiff[subgraphCon] == obviro.mm.avt.UtilityLib.ModuleDefinitionNS.DIFF_TYPE.DIFF_NEW)
+                if (subConInfoDiff[subgraphCon] == obviro.mm.avt.UtilityLib.ModuleDefinitionNS.DIFF_TYPE.NEW)
                 {
                     AddSubgraphConnection(deviceId,
                                             refUsecase.UsecaseInfo.UsecaseId,
                                             subgraphCon,
                                             out errorMesg);
                 }
-                else if (subConInfoDiff[subgraphCon] == obviro.mm.avt.UtilityLib.ModuleDefinitionNS.DIFF_TYPE.DIFF_DELETED)
+                else if (subConInfoDiff[subgraphCon] == obviro.mm.avt.UtilityLib.ModuleDefinitionNS.DIFF_TYPE.NOT_FOUND)
                 {
                     DeleteSubgraphConnection(deviceId,
                                                 refUsecase.UsecaseInfo.UsecaseId,
                                                 subgraphCon,
                                                 out errorMesg);
                 }
+            }
+            return new obviro.mm.avt.GraphEditor.GEResult();
+        }
+    
+
+        /// <summary>
+        /// The system default payloads of the module, by PID, used to restore its defaults; they
+        /// are the same for every instance.
+        /// </summary>
+        public obviro.mm.avt.GraphEditor.GEResult GetDefaults(uint moduleId, uint instanceId, out Dictionary<uint, byte[]> PID_DataMap)
+        {
+            if (!m_iCPH.cphWdspTuningHandle.GetSystemDefaultData(moduleId, out PID_DataMap))
+            {
+                _logger.Log(LogMsgTypes.Error, LOG_HEADER, "Unable to get system default data for module: " + moduleId);
+                return new obviro.mm.avt.GraphEditor.GEResult(obviro.mm.avt.GraphEditor.GEResult.RESULT_TYPE.ERROR, obviro.mm.avt.GraphEditor.GEResult.ERROR_CODE.UNKNOWN, "Unable to get system default data for module: " + moduleId);
             }
             return new obviro.mm.avt.GraphEditor.GEResult();
         }

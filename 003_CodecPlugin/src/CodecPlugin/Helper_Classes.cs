@@ -3,7 +3,6 @@ using obviro.mm.avt.UtilityLib.GraphDefinitionNS;
 using obviro.mm.avt.CP_Framework.Utilities;
 using obviro.mm.avt.UtilityLib.ModuleDefinitionNS;
 using obviro.mm.avt.UtilityLib.Enums;
-using obviro.mm.avt.UtilityLib.Data.Handlers;
 using obviro.mm.avt.CodecPlugin.Utility;
 using obviro.mm.avt.GraphEditor;
 

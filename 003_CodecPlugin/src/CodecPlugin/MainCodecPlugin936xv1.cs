@@ -5,20 +5,11 @@ using System.Windows.Controls;
 using obviro.mm.avt.CodecPlugin;
 using obviro.mm.avt.CodecPluginHost;
 using obviro.mm.avt.CodecPlugin.Utility;
-using obviro.mm.avt.UtilityLib.Interfaces;
 using obviro.mm.avt.UtilityLib.Enums;
 using obviro.mm.avt.UtilityLib.GraphDefinitionNS;
-using obviro.mm.avt.AVTDiagnostics;
-using obviro.mm.avt.AVTDiagnostics.Diagnostics.StructureState;
-using obviro.mm.avt.AVTDiagnostics.Diagnostics.MiscIssues;
 using obviro.mm.avt.FeaturePluginHost;
-using obviro.mm.avt.UtilityLib.Math;
 using System.Xml;
 using obviro.mm.avt.CP_Framework.Utilities;
-using obviro.mm.avt.GraphEditor.Framework;
-using obviro.mm.avt.UtilityLib.Enums.MusicMix;
-using obviro.mm.avt.FeaturePluginHost.MusicMix;
-using obviro.mm.avt.GraphEditor.Models;
 using obviro.mm.avt.UtilityLib.ModuleDefinitionNS;
 using obviro.mm.avt.GraphEditorPlugin;
 using obviro.mm.avt.GraphEditor;
@@ -219,7 +210,7 @@ namespace CodecPlugin
                                     Indices indices = new Indices(new Dictionary<TABLE_INDEX, uint>()
                                     { {TABLE_INDEX.MODULE, modData.ModuleId},
                                       {TABLE_INDEX.INSTANCE, modData.InstanceId},
-                                      {TABLE_INDEX.PARAMETER, paramId} });
+                                      {TABLE_INDEX.PARAM, paramId} });
 
                                     byte[] paramPayloadData = null;
                                     // A parameter whose calibration data cannot be read is left
@@ -247,7 +238,7 @@ namespace CodecPlugin
                                 Indices indices = new Indices(new Dictionary<TABLE_INDEX, uint>()
                                 { {TABLE_INDEX.MODULE, modData.ModuleId},
                                   {TABLE_INDEX.INSTANCE, modData.InstanceId},
-                                  {TABLE_INDEX.PARAMETER, paramId} });
+                                  {TABLE_INDEX.PARAM, paramId} });
 
                                 byte[] paramPayloadData = null;
                                 if (m_iCPH.cphWdspTuningHandle.GetCalData(0x21, indices, out paramPayloadData))

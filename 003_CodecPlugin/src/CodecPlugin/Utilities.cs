@@ -8,7 +8,6 @@ using obviro.mm.avt.CodecPlugin;
 using obviro.mm.avt.GraphEditorPlugin;
 using obviro.mm.avt.GraphEditor.Interfaces;
 using obviro.mm.avt.CodecPluginHost;
-using obviro.mm.avt.UtilityLib.Data.Handlers;
 using obviro.mm.avt.UtilityLib.ModuleDefinitionNS;
 using obviro.mm.avt.CP_Framework.Utilities;
 
@@ -50,7 +49,7 @@ namespace CodecPlugin
 
             // Description - This code reaches, a new error code has been added 
             // when comparing with the existing error code and cannot directly compare it.
-            return GEResult.ERROR_CODE.INTERNAL_ERROR;
+            return GEResult.ERROR_CODE.UNKNOWN;
         }
 
         static GEResult.RESULT_TYPE GetGEResultTypeFromCPResultType(CPResult.RESULT_TYPE cpResultType)
@@ -68,7 +67,7 @@ namespace CodecPlugin
 
             // Description - This code reaches, a new result type has been added 
             // when comparing with the existing result type and cannot directly compare it.
-            return GEResult.RESULT_TYPE.INFORMATION;
+            return GEResult.RESULT_TYPE.WARNING;
         }
         
         /// <summary>
@@ -97,7 +96,7 @@ namespace CodecPlugin
 
             // Description - This code reaches, a new error code has been added 
             // when comparing with the existing error code and cannot directly compare it.
-            return CPResult.ERROR_CODE.INTERNAL_ERROR;
+            return CPResult.ERROR_CODE.UNKNOWN;
         }
 
         static CPResult.RESULT_TYPE GetCPResultTypeFromGEResultType(GEResult.RESULT_TYPE geResultType)
@@ -114,7 +113,7 @@ namespace CodecPlugin
 
             // Description - This code reaches, a new result type has been added 
             // when comparing with the existing result type and cannot directly compare it.
-            return CPResult.RESULT_TYPE.INFORMATION;
+            return CPResult.RESULT_TYPE.WARNING;
         }
         #endregion
     }

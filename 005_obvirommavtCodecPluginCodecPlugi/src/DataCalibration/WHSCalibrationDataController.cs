@@ -49,7 +49,7 @@ namespace obviro.mm.avt.CodecPlugin.CodecPlugins.WHS9410.DataCalibration
                 return new CPResult();
             }
             // Refreshing before any view exists returns an error instead of silently succeeding.
-            return(new CPResult(CPResult.RESULT_TYPE.CP_ERROR, CPResult.ERROR_CODE.BAD_PARAM_FN_NOT_ALLOWED, "View has not been Initialized Yet"));
+            return(new CPResult(CPResult.RESULT_TYPE.ERROR, CPResult.ERROR_CODE.UNKNOWN, "View has not been Initialized Yet"));
         }
 
         /// <summary>

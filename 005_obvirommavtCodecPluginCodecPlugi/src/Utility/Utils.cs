@@ -45,7 +45,7 @@ namespace obviro.mm.avt.CodecPlugin.CodecPlugins.WHS9410.Utility
             }
             else
             {
-                return FeaturePluginHost.CALTABLE_INDEX.NONE;
+                return FeaturePluginHost.CALTABLE_INDEX.UNKNOWN;
             }
         }
         #endregion

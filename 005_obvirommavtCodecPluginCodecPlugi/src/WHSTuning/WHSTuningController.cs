@@ -68,13 +68,13 @@ namespace obviro.mm.avt.CodecPlugin.CodecPlugins.WHS9410.WHSTuning
                     // The calibration data is moved first. The host's module list is changed only
                     // when the move reported no error.
                     CPResult replaceResult = this.ReplaceModule(tobeDeletedModule, tobeAddedModule);
-                    if (replaceResult.Code == CPResult.ERROR_CODE.NO_ERROR)
+                    if (replaceResult.Code == CPResult.ERROR_CODE.SUCCESS)
                     {
                         bool isTuningHostOperationSuccessful = this._whsTuningHost.SetUpdatedModuleInfo(ACTION_TYPE.DELETE, tobeDeletedModule);
                         if (!isTuningHostOperationSuccessful)
                         {
                             resultSummary[ACTION_TYPE.DELETE].Add(tobeDeletedModule, false);
-                            result.SetResult(CPResult.RESULT_TYPE.ERROR, CPResult.ERROR_CODE.WHS_UNABLE_TO_UPDATE_MODULE_DEF,
+                            result.SetResult(CPResult.RESULT_TYPE.ERROR, CPResult.ERROR_CODE.UNKNOWN,
                             "Unable to Delete the Module with module ID:" + tobeDeletedModule.ModuleId.ConvertIDUInt32ToStr());
                         }
                         else
@@ -87,7 +87,7 @@ namespace obviro.mm.avt.CodecPlugin.CodecPlugins.WHS9410.WHSTuning
                             if (!isTuningHostOperationSuccessful)
                             {
                                 resultSummary[ACTION_TYPE.ADD].Add(tobeAddedModule, false);
-                                result.SetResult(CPResult.RESULT_TYPE.ERROR, CPResult.ERROR_CODE.WHS_UNABLE_TO_UPDATE_MODULE_DEF,
+                                result.SetResult(CPResult.RESULT_TYPE.ERROR, CPResult.ERROR_CODE.UNKNOWN,
                                     "Unable to Add the Module with module ID:" + tobeAddedModule.ModuleId.ConvertIDUInt32ToStr());
                             }
                             else
@@ -132,7 +132,7 @@ namespace obviro.mm.avt.CodecPlugin.CodecPlugins.WHS9410.WHSTuning
                             if (!isTuningHostOperationSuccessful)
                             {
                                 resultSummary[ACTION_TYPE.ADD].Add(moduleDef, false);
-                                result.SetResult(CPResult.RESULT_TYPE.ERROR, CPResult.ERROR_CODE.WHS_UNABLE_TO_UPDATE_MODULE_DEF,
+                                result.SetResult(CPResult.RESULT_TYPE.ERROR, CPResult.ERROR_CODE.UNKNOWN,
                                     "Unable to add new Module with module Id:" + moduleDef.ModuleId.ConvertIDUInt32ToStr());
                             }
                             else
@@ -145,7 +145,7 @@ namespace obviro.mm.avt.CodecPlugin.CodecPlugins.WHS9410.WHSTuning
                              // drops the definition. If removing them fails, the host is not
                              // called and the module is reported as failed.
                              result = this.DeleteModuleCalData(moduleDef);
-                             isTuningHostOperationSuccessful = result.Code == CPResult.ERROR_CODE.NO_ERROR ? this._whsTuningHost.SetUpdatedModuleInfo(ACTION_TYPE.DELETE, moduleDef) : false;
+                             isTuningHostOperationSuccessful = result.Code == CPResult.ERROR_CODE.SUCCESS ? this._whsTuningHost.SetUpdatedModuleInfo(ACTION_TYPE.DELETE, moduleDef) : false;
                              if (isTuningHostOperationSuccessful)
                              {
                                  resultSummary[ACTION_TYPE.DELETE].Add(moduleDef, true);
@@ -153,25 +153,25 @@ namespace obviro.mm.avt.CodecPlugin.CodecPlugins.WHS9410.WHSTuning
                              else
                              {
                                  resultSummary[ACTION_TYPE.DELETE].Add(moduleDef, false);
-                                 result.SetResult(CPResult.RESULT_TYPE.ERROR, CPResult.ERROR_CODE.WHS_UNABLE_TO_UPDATE_MODULE_DEF,
+                                 result.SetResult(CPResult.RESULT_TYPE.ERROR, CPResult.ERROR_CODE.UNKNOWN,
                                       "Unable to delete Module with module Id:" + moduleDef.ModuleId.ConvertIDUInt32ToStr());
                              }
                              break;
-                        case ACTION_TYPE.MODIFY:
+                        case ACTION_TYPE.UPDATE:
                              IModuleDefinition updatedModuleDef = null;
                              result = this.UpdateModule(moduleDef, out updatedModuleDef);
                              // The host receives the merged definition it already holds, not the
                              // incoming one. The summary is still keyed by the incoming
                              // definition.
-                             isTuningHostOperationSuccessful = result.Code == CPResult.ERROR_CODE.NO_ERROR && updatedModuleDef != null ? this._whsTuningHost.SetUpdatedModuleInfo(ACTION_TYPE.MODIFY, updatedModuleDef) : false;
+                             isTuningHostOperationSuccessful = result.Code == CPResult.ERROR_CODE.SUCCESS && updatedModuleDef != null ? this._whsTuningHost.SetUpdatedModuleInfo(ACTION_TYPE.UPDATE, updatedModuleDef) : false;
                              if (isTuningHostOperationSuccessful)
                              {
-                                 resultSummary[ACTION_TYPE.MODIFY].Add(moduleDef, true);
+                                 resultSummary[ACTION_TYPE.UPDATE].Add(moduleDef, true);
                              }
                              else
                              {
-                                 resultSummary[ACTION_TYPE.MODIFY].Add(moduleDef, false);
-                                 result.SetResult(CPResult.RESULT_TYPE.ERROR, CPResult.ERROR_CODE.WHS_UNABLE_TO_UPDATE_MODULE_DEF,
+                                 resultSummary[ACTION_TYPE.UPDATE].Add(moduleDef, false);
+                                 result.SetResult(CPResult.RESULT_TYPE.ERROR, CPResult.ERROR_CODE.UNKNOWN,
                                       "Unable to update Module with module Id:" + moduleDef.ModuleId.ConvertIDUInt32ToStr());
                              }
                              break;
@@ -208,9 +208,9 @@ namespace obviro.mm.avt.CodecPlugin.CodecPlugins.WHS9410.WHSTuning
                 {
                     uint moduleVal;
                     // Entries without a parameter index are not touched by a replace.
-                    if (indices.IdxIDValMap.TryGetValue(TABLE_INDEX.MODULE_ID, out moduleVal)
+                    if (indices.IdxIDValMap.TryGetValue(TABLE_INDEX.MODULE, out moduleVal)
                         && moduleVal == tobeDeletedModule.ModuleId
-                        && indices.IdxIDValMap.ContainsKey(TABLE_INDEX.PARAM_ID)
+                        && indices.IdxIDValMap.ContainsKey(TABLE_INDEX.PARAM)
                         )
                     {
                         bool isTuningHostOperationSuccessful = this._whsTuningHost.DeleteCalData(tableID, indices);
@@ -219,8 +219,8 @@ namespace obviro.mm.avt.CodecPlugin.CodecPlugins.WHS9410.WHSTuning
                             foreach (IParamDefinition paramDef in tobeAddedModule.ParamDefinitions)
                             {
                                 Indices tmpIndices = indices.Clone();
-                                tmpIndices.SetIndexValue(TABLE_INDEX.MODULE_ID, tobeAddedModule.ModuleId);
-                                tmpIndices.SetIndexValue(TABLE_INDEX.PARAM_ID, paramDef.ParamId);
+                                tmpIndices.IdxIDValMap[TABLE_INDEX.MODULE] = tobeAddedModule.ModuleId;
+                                tmpIndices.IdxIDValMap[TABLE_INDEX.PARAM] = paramDef.ParamId;
                                 byte[] data = null;
                                 // If a previous old entry with the same other indices already
                                 // created this entry, the stored data is kept and not overwritten
@@ -233,19 +233,19 @@ namespace obviro.mm.avt.CodecPlugin.CodecPlugins.WHS9410.WHSTuning
                                         isTuningHostOperationSuccessful = this._whsTuningHost.AddCalData(tableID, tmpIndices, paramDef.BasicDefaultData);
                                         if (!isTuningHostOperationSuccessful)
                                         {
-                                            result.SetResult(CPResult.RESULT_TYPE.ERROR, CPResult.ERROR_CODE.WHS_UNABLE_TO_UPDATE_CALDATA, "Unable to Add Calibration Data for Indices = " + tmpIndices.ToString());
+                                            result.SetResult(CPResult.RESULT_TYPE.ERROR, CPResult.ERROR_CODE.UNKNOWN, "Unable to Add Calibration Data for Indices = " + tmpIndices.ToString());
                                         }
                                     }
                                     else
                                     {
-                                        result.SetResult(CPResult.RESULT_TYPE.ERROR, CPResult.ERROR_CODE.WHS_UNABLE_TO_UPDATE_CALDATA, "Unable to Get Default Calibration Data for Indices = " + tmpIndices.ToString());
+                                        result.SetResult(CPResult.RESULT_TYPE.ERROR, CPResult.ERROR_CODE.UNKNOWN, "Unable to Get Default Calibration Data for Indices = " + tmpIndices.ToString());
                                     }
                                 }
                             }
                         }
                         else
                         {
-                            result.SetResult(CPResult.RESULT_TYPE.ERROR, CPResult.ERROR_CODE.WHS_UNABLE_TO_UPDATE_CALDATA, "Unable to Delete Calibration Data for Indices = " + indices.ToString());
+                            result.SetResult(CPResult.RESULT_TYPE.ERROR, CPResult.ERROR_CODE.UNKNOWN, "Unable to Delete Calibration Data for Indices = " + indices.ToString());
                         }
                     }
                 }
@@ -268,14 +268,14 @@ namespace obviro.mm.avt.CodecPlugin.CodecPlugins.WHS9410.WHSTuning
                 foreach (Indices indices in indicesList)
                 {
                     uint moduleVal;
-                    if (indices.IdxIDValMap.TryGetValue(TABLE_INDEX.MODULE_ID, out moduleVal)
+                    if (indices.IdxIDValMap.TryGetValue(TABLE_INDEX.MODULE, out moduleVal)
                         && moduleVal == tobeDeletedModule.ModuleId
                         )
                     {
                         bool isTuningHostOperationSuccessful = this._whsTuningHost.DeleteCalData(tableID, indices);
                         if (!isTuningHostOperationSuccessful)
                         {
-                            result = new CPResult(CPResult.RESULT_TYPE.ERROR, CPResult.ERROR_CODE.WHS_UNABLE_TO_UPDATE_CALDATA, "Unable to Delete Calibration Data on Host Side for Indices = " + indices.ToString());
+                            result = new CPResult(CPResult.RESULT_TYPE.ERROR, CPResult.ERROR_CODE.UNKNOWN, "Unable to Delete Calibration Data on Host Side for Indices = " + indices.ToString());
                             return result;
                         }
                     }
@@ -294,7 +294,7 @@ namespace obviro.mm.avt.CodecPlugin.CodecPlugins.WHS9410.WHSTuning
             if (newModuleDef == null)
             {
                 updatedModuleDef = null;
-                result.SetResult(CPResult.RESULT_TYPE.ERROR, CPResult.ERROR_CODE.WHS_UNABLE_TO_UPDATE_CALDATA, "Module cannot be null");
+                result.SetResult(CPResult.RESULT_TYPE.ERROR, CPResult.ERROR_CODE.UNKNOWN, "Module cannot be null");
                 return result;
             }
             IList<IModuleDefinition> moduleDefinitions = null;
@@ -302,20 +302,20 @@ namespace obviro.mm.avt.CodecPlugin.CodecPlugins.WHS9410.WHSTuning
             if (!whsStatus)
             {
                 updatedModuleDef = null;
-                result.SetResult(CPResult.RESULT_TYPE.ERROR, CPResult.ERROR_CODE.WHS_UNABLE_TO_UPDATE_CALDATA, "Unable to get all the Module Definition from Host Side");
+                result.SetResult(CPResult.RESULT_TYPE.ERROR, CPResult.ERROR_CODE.UNKNOWN, "Unable to get all the Module Definition from Host Side");
                 return result;
             }
             IModuleDefinition moduleDefinition = moduleDefinitions.FirstOrDefault(X => X.ModuleId == newModuleDef.ModuleId);
             if (moduleDefinition == null)
             {
-                result.SetResult(CPResult.RESULT_TYPE.ERROR, CPResult.ERROR_CODE.WHS_UNABLE_TO_UPDATE_CALDATA, "Unable to get the Module Definition from Host Side with Module Id = " + newModuleDef.ModuleId.ConvertIDUInt32ToStr());
+                result.SetResult(CPResult.RESULT_TYPE.ERROR, CPResult.ERROR_CODE.UNKNOWN, "Unable to get the Module Definition from Host Side with Module Id = " + newModuleDef.ModuleId.ConvertIDUInt32ToStr());
                 updatedModuleDef = null;
                 return result;
             }
             Dictionary<IParamDescription, DIFF_TYPE> paramWithDiffType = null;
             // The diff is keyed by parameter description and says for each parameter whether it
             // was added, deleted, modified or is common.
-            moduleDefinition.CompareTo(DSP_TYPE.WHS9410, newModuleDef, out paramWithDiffType);
+            moduleDefinition.CompareTo(DSP_TYPE.WHS, newModuleDef, out paramWithDiffType);
             if (moduleDefinition.ModuleName != newModuleDef.ModuleName)
             {
                 moduleDefinition.SetModuleName(newModuleDef.ModuleName);
@@ -335,7 +335,7 @@ namespace obviro.mm.avt.CodecPlugin.CodecPlugins.WHS9410.WHSTuning
             List<IParamDescription> tobeRemoved = new List<IParamDescription>();
             foreach (IParamDescription paramDescription in paramWithDiffType.Keys)
             {
-                if (paramWithDiffType[paramDescription] == DIFF_TYPE.MODIFIED)
+                if (paramWithDiffType[paramDescription] == DIFF_TYPE.DIFFERENT)
                 {
                     IParamDefinition moduleParamDef = moduleDefinition.ParamDefinitions.FirstOrDefault(x => x.ParamId == paramDescription.ParamId);
                     IParamDefinition newParamDef = newModuleDef.ParamDefinitions.FirstOrDefault(x => x.ParamId == paramDescription.ParamId);
@@ -343,14 +343,14 @@ namespace obviro.mm.avt.CodecPlugin.CodecPlugins.WHS9410.WHSTuning
                     // its stored data is not touched. Any other result besides success ends the
                     // update.
                     DIFF_CODE code = moduleParamDef.CopyFrom(newParamDef);
-                    if (code == DIFF_CODE.NO_CHANGE)
+                    if (code == DIFF_CODE.MERGED)
                     {
                         tobeRemoved.Add(paramDescription);
                     }
-                    else if (code != DIFF_CODE.SUCCESS)
+                    else if (code != DIFF_CODE.SAME)
                     {
                         updatedModuleDef = null;
-                        result.SetResult(CPResult.RESULT_TYPE.ERROR, CPResult.ERROR_CODE.WHS_UNABLE_TO_UPDATE_CALDATA, 
+                        result.SetResult(CPResult.RESULT_TYPE.ERROR, CPResult.ERROR_CODE.UNKNOWN, 
                             "Issue with param merging for MID: " + newModuleDef.ModuleName + " PID: " + paramDescription.ParamName);
                         return result;
                     }
@@ -370,35 +370,35 @@ namespace obviro.mm.avt.CodecPlugin.CodecPlugins.WHS9410.WHSTuning
                     DIFF_TYPE type = paramWithDiffType[paramDescription];
                     switch (type)
                     {
-                        case DIFF_TYPE.ADDED:
+                        case DIFF_TYPE.NEW:
                             IParamDefinition newParamDef = newModuleDef.ParamDefinitions.FirstOrDefault(X => X.ParamId == paramDescription.ParamId);
                             if (newParamDef != null)
                             {
                                 result = AddWHSParam(moduleDefinition.ModuleId, paramDescription.ParamId, newParamDef.BasicDefaultData);
-                                if (result.Code != CPResult.ERROR_CODE.NO_ERROR)
+                                if (result.Code != CPResult.ERROR_CODE.SUCCESS)
                                 {
                                     updatedModuleDef = null;
                                     return result;
                                 }
                             }
                             break;
-                        case DIFF_TYPE.DELETED:
+                        case DIFF_TYPE.NOT_FOUND:
                             result = DeleteWHSParam(moduleDefinition.ModuleId, paramDescription.ParamId);
-                            if (result.Code != CPResult.ERROR_CODE.NO_ERROR)
+                            if (result.Code != CPResult.ERROR_CODE.SUCCESS)
                             {
                                 updatedModuleDef = null;
                                 return result;
                             }
                             break;
-                        case DIFF_TYPE.MODIFIED:
+                        case DIFF_TYPE.DIFFERENT:
                             result = UpdateWHSParam(newModuleDef,moduleDefinition, paramDescription.ParamId);
-                            if (result.Code != CPResult.ERROR_CODE.NO_ERROR)
+                            if (result.Code != CPResult.ERROR_CODE.SUCCESS)
                             {
                                 updatedModuleDef = null;
                                 return result;
                             }
                             break;
-                        case DIFF_TYPE.COMMON:
+                        case DIFF_TYPE.SAME:
                             break;
                     }
                 }
@@ -406,7 +406,7 @@ namespace obviro.mm.avt.CodecPlugin.CodecPlugins.WHS9410.WHSTuning
                 {
                     switch (paramWithDiffType[param])
                     {
-                        case DIFF_TYPE.ADDED:
+                        case DIFF_TYPE.NEW:
                             IParamDefinition newParamDef = newModuleDef.ParamDefinitions.FirstOrDefault(x => x.ParamId == param.ParamId);
                             if (newParamDef != null)
                             {
@@ -415,14 +415,14 @@ namespace obviro.mm.avt.CodecPlugin.CodecPlugins.WHS9410.WHSTuning
                                 moduleDefinition.ParamDefinitions.Add(newParamDef.Clone());
                             }
                             break;
-                        case DIFF_TYPE.DELETED:
+                        case DIFF_TYPE.NOT_FOUND:
                             IParamDefinition existingParamDef = moduleDefinition.ParamDefinitions.FirstOrDefault(x => x.ParamId == param.ParamId);
                             if (existingParamDef != null)
                             {
                                 moduleDefinition.ParamDefinitions.Remove(existingParamDef);
                             }
                             break;
-                        case DIFF_TYPE.MODIFIED:
+                        case DIFF_TYPE.DIFFERENT:
                             newParamDef = newModuleDef.ParamDefinitions.FirstOrDefault(x => x.ParamId == param.ParamId);
                             existingParamDef = moduleDefinition.ParamDefinitions.FirstOrDefault(x => x.ParamId == param.ParamId);
                             if (newParamDef != null && existingParamDef != null)
@@ -436,7 +436,7 @@ namespace obviro.mm.avt.CodecPlugin.CodecPlugins.WHS9410.WHSTuning
                     }
                 }
             }
-            if (result.Code == CPResult.ERROR_CODE.NO_ERROR)
+            if (result.Code == CPResult.ERROR_CODE.SUCCESS)
             {
                 updatedModuleDef = moduleDefinition;
             }
@@ -463,17 +463,17 @@ namespace obviro.mm.avt.CodecPlugin.CodecPlugins.WHS9410.WHSTuning
                 foreach (Indices indices in indicesList)
                 {
                     uint moduleVal;
-                    if (indices.IdxIDValMap.TryGetValue(TABLE_INDEX.MODULE_ID, out moduleVal)
+                    if (indices.IdxIDValMap.TryGetValue(TABLE_INDEX.MODULE, out moduleVal)
                         && moduleVal == moduleID)
                     {
                         Indices tmpIndices = indices.Clone();
                         // The clone is changed, so the indices of the existing entry stay as they
                         // were.
-                        tmpIndices.IdxIDValMap[TABLE_INDEX.PARAM_ID] = paramID;
+                        tmpIndices.IdxIDValMap[TABLE_INDEX.PARAM] = paramID;
                         bool isTuningHostOperationSuccessful = this._whsTuningHost.AddCalData(tableID, tmpIndices, payload);
                         if (!isTuningHostOperationSuccessful)
                         {
-                            result = new CPResult(CPResult.RESULT_TYPE.ERROR, CPResult.ERROR_CODE.WHS_UNABLE_TO_UPDATE_CALDATA, "Unable to Add Calibration Data on Host Side for Indices = " + indices.ToString());
+                            result = new CPResult(CPResult.RESULT_TYPE.ERROR, CPResult.ERROR_CODE.UNKNOWN, "Unable to Add Calibration Data on Host Side for Indices = " + indices.ToString());
                             return result;
                         }
                     }
@@ -498,13 +498,13 @@ namespace obviro.mm.avt.CodecPlugin.CodecPlugins.WHS9410.WHSTuning
                 foreach (Indices indices in indicesList)
                 {
                     uint moduleVal, paramVal;
-                    if (indices.IdxIDValMap.TryGetValue(TABLE_INDEX.MODULE_ID, out moduleVal) && moduleVal == moduleID
-                        && indices.IdxIDValMap.TryGetValue(TABLE_INDEX.PARAM_ID, out paramVal) && paramVal == paramID)
+                    if (indices.IdxIDValMap.TryGetValue(TABLE_INDEX.MODULE, out moduleVal) && moduleVal == moduleID
+                        && indices.IdxIDValMap.TryGetValue(TABLE_INDEX.PARAM, out paramVal) && paramVal == paramID)
                     {
                         bool isTuningHostOperationSuccessful = this._whsTuningHost.DeleteCalData(tableID, indices);
                         if (!isTuningHostOperationSuccessful)
                         {
-                            result = new CPResult(CPResult.RESULT_TYPE.ERROR, CPResult.ERROR_CODE.WHS_UNABLE_TO_UPDATE_CALDATA, "Unable to Delete Calibration Data on Host Side for Indices = " + indices.ToString());
+                            result = new CPResult(CPResult.RESULT_TYPE.ERROR, CPResult.ERROR_CODE.UNKNOWN, "Unable to Delete Calibration Data on Host Side for Indices = " + indices.ToString());
                             return result;
                         }
                     }
@@ -530,7 +530,7 @@ namespace obviro.mm.avt.CodecPlugin.CodecPlugins.WHS9410.WHSTuning
                     uint versionByteLength = (uint)newParamDef.VersionByteLength;
 
                     result = UpdateWHSParamVersion(oldModule.ModuleId, paramID, newParamDef.BasicDefaultData, versionStart, versionByteLength);
-                    if (result.Code != CPResult.ERROR_CODE.NO_ERROR)
+                    if (result.Code != CPResult.ERROR_CODE.SUCCESS)
                     {
                         return result;
                     }
@@ -555,8 +555,8 @@ namespace obviro.mm.avt.CodecPlugin.CodecPlugins.WHS9410.WHSTuning
                 foreach (Indices indices in indicesList)
                 {
                     uint moduleVal, paramVal;
-                    if (indices.IdxIDValMap.TryGetValue(TABLE_INDEX.MODULE_ID, out moduleVal) && moduleVal == moduleID
-                        && indices.IdxIDValMap.TryGetValue(TABLE_INDEX.PARAM_ID, out paramVal) && paramVal == paramID)
+                    if (indices.IdxIDValMap.TryGetValue(TABLE_INDEX.MODULE, out moduleVal) && moduleVal == moduleID
+                        && indices.IdxIDValMap.TryGetValue(TABLE_INDEX.PARAM, out paramVal) && paramVal == paramID)
                     {
                         byte[] oldParamData = null;
                         if (this._whsTuningHost.GetCalData(tableID, indices, out oldParamData))
@@ -586,13 +586,13 @@ namespace obviro.mm.avt.CodecPlugin.CodecPlugins.WHS9410.WHSTuning
                             bool isTuningHostOperationSuccessful = this._whsTuningHost.SetCalData(tableID, indices, tmpParamData);
                             if (!isTuningHostOperationSuccessful)
                             {
-                                result = new CPResult(CPResult.RESULT_TYPE.ERROR, CPResult.ERROR_CODE.WHS_UNABLE_TO_UPDATE_CALDATA, "Unable to Set Data for Indices = " + indices.ToString());
+                                result = new CPResult(CPResult.RESULT_TYPE.ERROR, CPResult.ERROR_CODE.UNKNOWN, "Unable to Set Data for Indices = " + indices.ToString());
                                 return result;
                             }
                         }
                         else
                         {
-                            result = new CPResult(CPResult.RESULT_TYPE.ERROR, CPResult.ERROR_CODE.WHS_UNABLE_TO_UPDATE_CALDATA, "Unable to Get Data for Indices = " + indices.ToString());
+                            result = new CPResult(CPResult.RESULT_TYPE.ERROR, CPResult.ERROR_CODE.UNKNOWN, "Unable to Get Data for Indices = " + indices.ToString());
                             return result;
                         }
                     }

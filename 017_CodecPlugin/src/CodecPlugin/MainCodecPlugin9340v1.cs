@@ -5,17 +5,17 @@ using System.Xml;
 
 using obviro.mm.avt.CodecPlugin;
 using obviro.mm.avt.CodecPlugin.CodecPlugins.WCD9340;
+using obviro.mm.avt.CodecPlugin.Utility;
+using obviro.mm.avt.CodecPlugin.WDSPTuning;
 using obviro.mm.avt.CodecPluginHost;
 using obviro.mm.avt.FeaturePluginHost;
 using obviro.mm.avt.GraphEditor;
 using obviro.mm.avt.GraphEditor.Interfaces;
 using obviro.mm.avt.GraphEditorPlugin;
 using obviro.mm.avt.UtilityLib;
-using obviro.mm.avt.UtilityLib.Converters;
 using obviro.mm.avt.UtilityLib.Enums;
 using obviro.mm.avt.UtilityLib.GraphDefinitionNS;
 using obviro.mm.avt.UtilityLib.ModuleDefinitionNS;
-using obviro.mm.avt.UtilityLib.XmlParser;
 using obviro.mm.avt.CP_Framework.Utilities;
 using System.Runtime.InteropServices;
 
@@ -219,7 +219,7 @@ namespace CodecPlugin
                     {
                         foreach (UInt32 param in params_temp)
                         {
-                            Indices indices_bongo = new Indices(new Dictionary<TABLE_INDEX, UInt32> { { TABLE_INDEX.MID, mdTemp.ModuleId }, { TABLE_INDEX.IID, mdTemp.InstanceId }, { TABLE_INDEX.PID, param } });
+                            Indices indices_bongo = new Indices(new Dictionary<TABLE_INDEX, UInt32> { { TABLE_INDEX.MODULE, mdTemp.ModuleId }, { TABLE_INDEX.INSTANCE, mdTemp.InstanceId }, { TABLE_INDEX.PARAM, param } });
                             byte[] payload_bongo = null;
                             getResult = m_iCPH.cphWdspTuningHandle.GetCalData(ACDBCalTableIds.WDSP_MODULE_CAL_TBL_ID, (Indices)indices_bongo, out payload_bongo);
                             // Parameters whose calibration read fails are silently left out.

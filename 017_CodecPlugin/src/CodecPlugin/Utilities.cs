@@ -1,7 +1,6 @@
 using System;
 using obviro.mm.avt.GraphEditor;
 using obviro.mm.avt.CodecPlugin.Utility;
-using obviro.mm.avt.UtilityLib.Common;
 
 namespace CodecPlugin
 {
@@ -30,7 +29,7 @@ namespace CodecPlugin
             if ((val != null) && (val.GetType() == typeof(GEResult.ERROR_CODE)))
                 return (GEResult.ERROR_CODE)val;
             else
-                return GEResult.ERROR_CODE.GE_INVALID_ERROR_CODE;
+                return GEResult.ERROR_CODE.UNKNOWN;
         }
 
         static GEResult.RESULT_TYPE GetGEResultTypeFromCPResultType(CPResult.RESULT_TYPE cpResultType)
@@ -41,7 +40,7 @@ namespace CodecPlugin
             if ((val != null) && (val.GetType() == typeof(GEResult.RESULT_TYPE)))
                 return (GEResult.RESULT_TYPE)val;
             else
-                return GEResult.RESULT_TYPE.RESULT_FAIL;
+                return GEResult.RESULT_TYPE.ERROR;
         }
 
         /// <summary>
@@ -61,7 +60,7 @@ namespace CodecPlugin
             if ((val != null) && (val.GetType() == typeof(CPResult.ERROR_CODE)))
                 return (CPResult.ERROR_CODE)val;
             else
-                return CPResult.ERROR_CODE.CP_INVALID_ERROR_CODE;
+                return CPResult.ERROR_CODE.UNKNOWN;
         }
 
         static CPResult.RESULT_TYPE GetCPResultTypeFromGEResultType(GEResult.RESULT_TYPE geResultType)
@@ -70,7 +69,7 @@ namespace CodecPlugin
             if ((val != null) && (val.GetType() == typeof(CPResult.RESULT_TYPE)))
                 return (CPResult.RESULT_TYPE)val;
             else
-                return CPResult.RESULT_TYPE.RESULT_FAIL;
+                return CPResult.RESULT_TYPE.ERROR;
         }
 
         #endregion

@@ -70,7 +70,7 @@ namespace obviro.mm.avt.SMECNSFeaturePlugin.CalibrationView
         private RTM_SpecView _rtmSpecView = null;
         private Dictionary<uint, XmlNode> _interfaceIdToDefMap = null;
         private string _moduleName = "";
-        private CALVIEW_STATUS _calViewStatus = CALVIEW_STATUS.READY_TO_CALIBRATE;
+        private CALVIEW_STATUS _calViewStatus = CALVIEW_STATUS.CVS_UNINITIALIZED;
         private Visibility _isLibVersionsVisible;
         private ObservableCollection<InterfaceNameVersion> _interfaceAliasVersionsList;
         private ObservableCollection<InterfaceNameVersion> _interfaceAliasLibVersionsList;
@@ -206,7 +206,7 @@ namespace obviro.mm.avt.SMECNSFeaturePlugin.CalibrationView
                                 List<string> always_selected_blocks = this._baseFluenceControl.GetAlwaysSelectedBlocks(IIDToVerMap);
                                 // m_calViewStatus == CALVIEW_STATUS.RELOADED means we are loading from AVA and always_selected_blocks 
                                 // will be set correctly by AVA.
-                                if (this._calViewStatus == CALVIEW_STATUS.READY_TO_CALIBRATE)
+                                if (this._calViewStatus == CALVIEW_STATUS.CVS_UNINITIALIZED)
                                 {
                                     always_selected_blocks.ForEach(item => _genericCalViewController.AddGroup(item));
 
@@ -219,7 +219,7 @@ namespace obviro.mm.avt.SMECNSFeaturePlugin.CalibrationView
                                 }
                                 // After the first load the status stays RELOADED, so later
                                 // payloads no longer add the always-selected blocks again.
-                                this._calViewStatus = CALVIEW_STATUS.RELOADED;
+                                this._calViewStatus = CALVIEW_STATUS.CVS_INITIALIZED;
                                 return Result;
                             }
                         }
@@ -284,7 +284,7 @@ namespace obviro.mm.avt.SMECNSFeaturePlugin.CalibrationView
         public FPResult GetUIPersistData(out byte[] uiPersistData)
         {
             // Nothing is persisted for this view; the data is always null.
-            FPResult Result = new FPResult(FPResult.RESULT_TYPE.SUCCESS, FPResult.ERROR_CODE.UNEXPECTED, "");
+            FPResult Result = new FPResult(FPResult.RESULT_TYPE.SUCESS, FPResult.ERROR_CODE.UNKOWN, "");
             uiPersistData = null;
             return Result;
         }
@@ -345,7 +345,7 @@ namespace obviro.mm.avt.SMECNSFeaturePlugin.CalibrationView
 
             // Library versions are shown only when verifying loaded data. The field is set
             // directly because no binding reads it during construction.
-            if (calMode == CALIBRATION_MODE.LOAD_VERIFY)
+            if (calMode == CALIBRATION_MODE.CM_RTCRTM)
             {
                 this._isLibVersionsVisible = System.Windows.Visibility.Visible;
             }
@@ -364,13 +364,13 @@ namespace obviro.mm.avt.SMECNSFeaturePlugin.CalibrationView
             this.flagsContentControl.Content = this._flagsControl;
 
 
-            this._genericCalViewController = new GenericCalViewController(this._interfaceIdToDefMap, moduleName, utilsInstance, TREE_VIEW_TYPE.DATA_VIEW);
+            this._genericCalViewController = new GenericCalViewController(this._interfaceIdToDefMap, moduleName, utilsInstance, TREE_VIEW_TYPE.DATA);
             this._genericCalViewController.OnCalibrationDataModified += new Action<ICalViewController, Dictionary<uint, byte[]>>(GenericCalView_OnCalibrationDataModified);
 
 
             // The real-time tuning view exists only in LOAD_VERIFY mode; elsewhere _rtmSpecView
             // stays null and every caller checks for null.
-            if (calMode == CALIBRATION_MODE.LOAD_VERIFY)
+            if (calMode == CALIBRATION_MODE.CM_RTCRTM)
             {
                 bool isTuneStreamingStatusPIDPresent = false;
 
@@ -408,7 +408,7 @@ namespace obviro.mm.avt.SMECNSFeaturePlugin.CalibrationView
                 }
             }
 
-            if (this._calMode == CALIBRATION_MODE.LOAD_VERIFY)
+            if (this._calMode == CALIBRATION_MODE.CM_RTCRTM)
             {
                 foreach (uint iid in interfaceIdToDefMap.Keys)
                 {
@@ -505,7 +505,7 @@ namespace obviro.mm.avt.SMECNSFeaturePlugin.CalibrationView
         private void RaiseCalibrationDataModifiedEvent()
         {
             // Any edit marks the view USER_MODIFIED, even when nobody is subscribed.
-            this._calViewStatus = CALVIEW_STATUS.USER_MODIFIED;
+            this._calViewStatus = CALVIEW_STATUS.CVS_UNSAVED_DATA;
             if (OnCalibrationDataModified != null)
             {
                 Dictionary<uint, byte[]> dictPIDToData;

@@ -69,7 +69,7 @@ namespace obviro.mm.avt.SMECNSFeaturePlugin.CalibrationView
         {
             // UI persistence is not supported. The call always fails with NOT_IMPLEMENTED and
             // returns null data.
-            FPResult result = new FPResult(FPResult.RESULT_TYPE.E_FAIL, FPResult.ERROR_CODE.NOT_IMPLEMENTED, "");
+            FPResult result = new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.UNSUPPORTED_SERVICES, "");
             uiPersistData = null;
             return result;
         }

@@ -471,7 +471,7 @@ namespace obviro.mm.avt.SMECNSFeaturePlugin.TuningTool
         /// </summary>
         private bool RegisterLogCode(short logCode)
         {
-            FPResult res = new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.INTERNAL_LOGIC_ERROR, 
+            FPResult res = new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.UNKOWN, 
                 "Not Initialized");
 
             try
@@ -486,13 +486,13 @@ namespace obviro.mm.avt.SMECNSFeaturePlugin.TuningTool
                 this._logger.Log(LogMsgTypes.Error, this.GetType().Name,
                     "Exception while registering LogCode: 0x" + logCode.ToString("X4") + " " + ex.Message);
 
-                res = new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.INTERNAL_LOGIC_ERROR,
+                res = new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.UNKOWN,
                     "Encountered Exception while registering LogCode: 0x" + logCode.ToString("X4") + " " + ex.Message);;
             }
 
-            if (res.Code == FPResult.ERROR_CODE.NO_ERROR)
+            if (res.Code == FPResult.ERROR_CODE.SUCCESS)
             {
-                this._logger.Log(LogMsgTypes.Info, this.GetType().Name,
+                this._logger.Log(LogMsgTypes.Information, this.GetType().Name,
                     "LogCode: 0x" + logCode.ToString("X4") + " registration successful.");
 
                 return true;
@@ -508,7 +508,7 @@ namespace obviro.mm.avt.SMECNSFeaturePlugin.TuningTool
 
         private bool DeregisterLogCode(short logCode)
         {
-            FPResult res = new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.INTERNAL_LOGIC_ERROR,
+            FPResult res = new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.UNKOWN,
                 "Not Initialized");
 
             try
@@ -523,13 +523,13 @@ namespace obviro.mm.avt.SMECNSFeaturePlugin.TuningTool
                 this._logger.Log(LogMsgTypes.Error, this.GetType().Name,
                     "Exception while deregistering LogCode: 0x" + logCode.ToString("X4") + " " + ex.Message);
 
-                res = new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.INTERNAL_LOGIC_ERROR,
+                res = new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.UNKOWN,
                     "Encountered Exception while deregistering LogCode: 0x" + logCode.ToString("X4") + " " + ex.Message);
             }
 
-            if (res.Code == FPResult.ERROR_CODE.NO_ERROR)
+            if (res.Code == FPResult.ERROR_CODE.SUCCESS)
             {
-                this._logger.Log(LogMsgTypes.Info, this.GetType().Name,
+                this._logger.Log(LogMsgTypes.Information, this.GetType().Name,
                     "LogCode: 0x" + logCode.ToString("X4") + " deregistration successful.");
 
                 return true;
@@ -1184,16 +1184,16 @@ namespace obviro.mm.avt.SMECNSFeaturePlugin.TuningTool
                 {
                     // The master-stream index is set to RTM_LOGGING_PARAM before every SetCalData
                     // so the enable or disable payload reaches the logging parameter.
-                    if (_indices.ContainsKey(DSPRTC_INDEX.RTM_OUT_MASTER_STREAM))
+                    if (_indices.ContainsKey(DSPRTC_INDEX.PARAM))
                     {
-                        _indices[DSPRTC_INDEX.RTM_OUT_MASTER_STREAM] = RTM_LOGGING_PARAM;
+                        _indices[DSPRTC_INDEX.PARAM] = RTM_LOGGING_PARAM;
                     }
                     else
                     {
-                        _indices.Add(DSPRTC_INDEX.RTM_OUT_MASTER_STREAM, RTM_LOGGING_PARAM);
+                        _indices.Add(DSPRTC_INDEX.PARAM, RTM_LOGGING_PARAM);
                     }
-                    FPResult res = _realtimeTuningHostHandle.SetCalData(DSPRTC_MODULE_TYPE.FLUENCE, _indices, _enableRtmLoggingData);
-                    if (res.Code != FPResult.ERROR_CODE.NO_ERROR)
+                    FPResult res = _realtimeTuningHostHandle.SetCalData(DSPRTC_MODULE_TYPE.AV, _indices, _enableRtmLoggingData);
+                    if (res.Code != FPResult.ERROR_CODE.SUCCESS)
                     {
                         System.Windows.MessageBox.Show("Unable to set logging param to DSP!", "Error!");
                         return;
@@ -1229,16 +1229,16 @@ namespace obviro.mm.avt.SMECNSFeaturePlugin.TuningTool
                     // RTM non diagnostic mode changes
                     if (_isRtmLogging)
                     {
-                        if (_indices.ContainsKey(DSPRTC_INDEX.RTM_OUT_MASTER_STREAM))
+                        if (_indices.ContainsKey(DSPRTC_INDEX.PARAM))
                         {
-                            _indices[DSPRTC_INDEX.RTM_OUT_MASTER_STREAM] = RTM_LOGGING_PARAM;
+                            _indices[DSPRTC_INDEX.PARAM] = RTM_LOGGING_PARAM;
                         }
                         else
                         {
-                            _indices.Add(DSPRTC_INDEX.RTM_OUT_MASTER_STREAM, RTM_LOGGING_PARAM);
+                            _indices.Add(DSPRTC_INDEX.PARAM, RTM_LOGGING_PARAM);
                         }
-                        FPResult res = _realtimeTuningHostHandle.SetCalData(DSPRTC_MODULE_TYPE.FLUENCE, _indices, _disableRtmLoggingData);
-                        if (res.Code != FPResult.ERROR_CODE.NO_ERROR)
+                        FPResult res = _realtimeTuningHostHandle.SetCalData(DSPRTC_MODULE_TYPE.AV, _indices, _disableRtmLoggingData);
+                        if (res.Code != FPResult.ERROR_CODE.SUCCESS)
                         {
                             System.Windows.MessageBox.Show("Unable to set logging param to DSP!", "Error!");
                             return;
@@ -1265,16 +1265,16 @@ namespace obviro.mm.avt.SMECNSFeaturePlugin.TuningTool
             // RTM non diagnostic mode changes
             if (_isRtmLogging)
             {
-                if (_indices.ContainsKey(DSPRTC_INDEX.RTM_OUT_MASTER_STREAM))
+                if (_indices.ContainsKey(DSPRTC_INDEX.PARAM))
                 {
-                    _indices[DSPRTC_INDEX.RTM_OUT_MASTER_STREAM] = RTM_LOGGING_PARAM;
+                    _indices[DSPRTC_INDEX.PARAM] = RTM_LOGGING_PARAM;
                 }
                 else
                 {
-                    _indices.Add(DSPRTC_INDEX.RTM_OUT_MASTER_STREAM, RTM_LOGGING_PARAM);
+                    _indices.Add(DSPRTC_INDEX.PARAM, RTM_LOGGING_PARAM);
                 }
-                FPResult res = _realtimeTuningHostHandle.SetCalData(DSPRTC_MODULE_TYPE.FLUENCE, _indices, _enableRtmLoggingData);
-                if (res.Code != FPResult.ERROR_CODE.NO_ERROR)
+                FPResult res = _realtimeTuningHostHandle.SetCalData(DSPRTC_MODULE_TYPE.AV, _indices, _enableRtmLoggingData);
+                if (res.Code != FPResult.ERROR_CODE.SUCCESS)
                 {
                     System.Windows.MessageBox.Show("Unable to set logging param to DSP!", "Error!");
                     return;
@@ -1452,16 +1452,16 @@ namespace obviro.mm.avt.SMECNSFeaturePlugin.TuningTool
             // RTM non diagnostic mode changes
             if (_isRtmLogging)
             {
-                if (_indices.ContainsKey(DSPRTC_INDEX.RTM_OUT_MASTER_STREAM))
+                if (_indices.ContainsKey(DSPRTC_INDEX.PARAM))
                 {
-                    _indices[DSPRTC_INDEX.RTM_OUT_MASTER_STREAM] = RTM_LOGGING_PARAM;
+                    _indices[DSPRTC_INDEX.PARAM] = RTM_LOGGING_PARAM;
                 }
                 else
                 {
-                    _indices.Add(DSPRTC_INDEX.RTM_OUT_MASTER_STREAM, RTM_LOGGING_PARAM);
+                    _indices.Add(DSPRTC_INDEX.PARAM, RTM_LOGGING_PARAM);
                 }
-                FPResult res = _realtimeTuningHostHandle.SetCalData(DSPRTC_MODULE_TYPE.FLUENCE, _indices, _disableRtmLoggingData);
-                if (res.Code != FPResult.ERROR_CODE.NO_ERROR)
+                FPResult res = _realtimeTuningHostHandle.SetCalData(DSPRTC_MODULE_TYPE.AV, _indices, _disableRtmLoggingData);
+                if (res.Code != FPResult.ERROR_CODE.SUCCESS)
                 {
                     System.Windows.MessageBox.Show("Unable to set logging param to DSP!", "Error!");
                     return;

@@ -125,7 +125,150 @@ namespace obviro.mm.avt.MBDRCFeaturePlugin
 
         #endregion
 
+        #region Limiter
+
+        public static bool ConvertUItoDSP_limiter_delay(double delayMs, ref uint dspValue)
+        {
+            return SetUInt(QCLibPluginClient.MBDRC_PARAMETER_IDS.MBDRC_PARAM_LIM_DELAY, ref dspValue, delayMs);
+        }
+
+        public static bool ConvertDSPtoUI_limiter_delay(uint dspValue, ref double uiValue)
+        {
+            return Get(QCLibPluginClient.MBDRC_PARAMETER_IDS.MBDRC_PARAM_LIM_DELAY, ref uiValue, dspValue);
+        }
+
+        public static bool ConvertUItoDSP_limiter_threshold(double thresholdDb, ref int dspValue)
+        {
+            return SetInt(QCLibPluginClient.MBDRC_PARAMETER_IDS.MBDRC_PARAM_LIM_THRESHOLD, ref dspValue, thresholdDb);
+        }
+
+        public static bool ConvertDSPtoUI_limiter_threshold(int dspValue, ref double uiValue)
+        {
+            return Get(QCLibPluginClient.MBDRC_PARAMETER_IDS.MBDRC_PARAM_LIM_THRESHOLD, ref uiValue, dspValue);
+        }
+
+        public static bool ConvertUItoDSP_limiter_makeup_gain(double makeupGainDb, ref int dspValue)
+        {
+            return SetInt(QCLibPluginClient.MBDRC_PARAMETER_IDS.MBDRC_PARAM_LIM_MAKEUP_GAIN, ref dspValue, makeupGainDb);
+        }
+
+        public static bool ConvertDSPtoUI_limiter_makeup_gain(int dspValue, ref double uiValue)
+        {
+            return Get(QCLibPluginClient.MBDRC_PARAMETER_IDS.MBDRC_PARAM_LIM_MAKEUP_GAIN, ref uiValue, dspValue);
+        }
+
+        public static bool ConvertUItoDSP_limiter_gc(double gainCoeff, ref int dspValue)
+        {
+            return SetInt(QCLibPluginClient.MBDRC_PARAMETER_IDS.MBDRC_PARAM_LIM_GC, ref dspValue, gainCoeff);
+        }
+
+        public static bool ConvertDSPtoUI_limiter_gc(int dspValue, ref double uiValue)
+        {
+            return Get(QCLibPluginClient.MBDRC_PARAMETER_IDS.MBDRC_PARAM_LIM_GC, ref uiValue, dspValue);
+        }
+
+        public static bool ConvertUItoDSP_limiter_max_wait(double maxWaitMs, ref int dspValue)
+        {
+            return SetInt(QCLibPluginClient.MBDRC_PARAMETER_IDS.MBDRC_PARAM_LIM_MAX_WAIT, ref dspValue, maxWaitMs);
+        }
+
+        public static bool ConvertDSPtoUI_limiter_max_wait(int dspValue, ref double uiValue)
+        {
+            return Get(QCLibPluginClient.MBDRC_PARAMETER_IDS.MBDRC_PARAM_LIM_MAX_WAIT, ref uiValue, dspValue);
+        }
+
+        public static bool ConvertUItoDSP_lim_at_rt(double timeMs, uint samplingRate, ref uint dspValue)
+        {
+            return SetUInt(QCLibPluginClient.MBDRC_PARAMETER_IDS.MBDRC_PARAM_LIM_AT_RT, ref dspValue, timeMs, samplingRate);
+        }
+
+        public static bool ConvertDSPtoUI_lim_at_rt(uint dspValue, uint samplingRate, ref double uiValue)
+        {
+            return Get(QCLibPluginClient.MBDRC_PARAMETER_IDS.MBDRC_PARAM_LIM_AT_RT, ref uiValue, dspValue, samplingRate);
+        }
+
+        public static bool ConvertUItoDSP_limiter_attak_coeff(double attackCoeff, ref uint dspValue)
+        {
+            return SetUInt(QCLibPluginClient.MBDRC_PARAMETER_IDS.MBDRC_PARAM_LIM_ATTACK_COEFF, ref dspValue, attackCoeff);
+        }
+
+        public static bool ConvertDSPtoUI_limiter_attak_coeff(uint dspValue, ref double uiValue)
+        {
+            return Get(QCLibPluginClient.MBDRC_PARAMETER_IDS.MBDRC_PARAM_LIM_ATTACK_COEFF, ref uiValue, dspValue);
+        }
+
+        public static bool ConvertUItoDSP_limiter_release_coeff(double releaseCoeff, ref uint dspValue)
+        {
+            return SetUInt(QCLibPluginClient.MBDRC_PARAMETER_IDS.MBDRC_PARAM_LIM_RELEASE_COEFF, ref dspValue, releaseCoeff);
+        }
+
+        public static bool ConvertDSPtoUI_limiter_release_coeff(uint dspValue, ref double uiValue)
+        {
+            return Get(QCLibPluginClient.MBDRC_PARAMETER_IDS.MBDRC_PARAM_LIM_RELEASE_COEFF, ref uiValue, dspValue);
+        }
+
+        public static bool ConvertUItoDSP_limiter_hard_threshold(double hardThresholdDb, ref int dspValue)
+        {
+            return SetInt(QCLibPluginClient.MBDRC_PARAMETER_IDS.MBDRC_PARAM_LIM_HARD_THRESHOLD, ref dspValue, hardThresholdDb);
+        }
+
+        public static bool ConvertDSPtoUI_limiter_hard_threshold(int dspValue, ref double uiValue)
+        {
+            return Get(QCLibPluginClient.MBDRC_PARAMETER_IDS.MBDRC_PARAM_LIM_HARD_THRESHOLD, ref uiValue, dspValue);
+        }
+
+        #endregion
+
+        #region Crossover filter
+
+        /// <summary>
+        /// Asks the library (get opcode, IIR coefficient ID) for the crossover filter at
+        /// xOverFreqHz. The answer holds the even and odd stage counts and the coefficient words,
+        /// 4 bytes each.
+        /// </summary>
+        public static bool CalculateIIRCoeffs(int samplingRate, int xOverFreqHz, ref int[] coeffs, ref uint evenStages, ref uint oddStages)
+        {
+            byte[] response;
+            if (!Execute(QCLibPluginClient.MBDRC_OPCODES.MCIIR_MBDRC_GET_OPCODE, QCLibPluginClient.MBDRC_PARAMETER_IDS.MBDRC_PARAM_IIR_COEFF,
+                    new double[] { samplingRate, xOverFreqHz }, out response) || response.Length < 8 || response.Length % 4 != 0)
+            {
+                return false;
+            }
+            evenStages = BitConverter.ToUInt32(response, 0);
+            oddStages = BitConverter.ToUInt32(response, 4);
+            coeffs = new int[(response.Length - 8) / 4];
+            for (int i = 0; i < coeffs.Length; i++)
+            {
+                coeffs[i] = BitConverter.ToInt32(response, 8 + 4 * i);
+            }
+            return true;
+        }
+
+        #endregion
+
         #region Library commands
+
+        private static bool SetInt(QCLibPluginClient.MBDRC_PARAMETER_IDS paramId, ref int dspValue, params double[] arguments)
+        {
+            long value;
+            if (!Set(paramId, out value, arguments))
+            {
+                return false;
+            }
+            dspValue = (int)value;
+            return true;
+        }
+
+        private static bool SetUInt(QCLibPluginClient.MBDRC_PARAMETER_IDS paramId, ref uint dspValue, params double[] arguments)
+        {
+            long value;
+            if (!Set(paramId, out value, arguments))
+            {
+                return false;
+            }
+            dspValue = unchecked((uint)value);
+            return true;
+        }
 
         private static bool SetShort(QCLibPluginClient.MBDRC_PARAMETER_IDS paramId, ref short dspValue, params double[] arguments)
         {

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using obviro.mm.avt.FeaturePlugin;
-using obviro.mm.avt.BaseFeaturePluginNS.DataModel;
-using obviro.mm.avt.Diagnostics.UILogger;
 using obviro.mm.avt.Diagnostics.Logging;
 using obviro.mm.avt.FeaturePluginHost;
 using obviro.mm.avt.BaseFeaturePluginNS.CalibrationView;
@@ -54,14 +52,14 @@ namespace obviro.mm.avt.MBDRCFeaturePlugin
         {
             // No definition can be looked up without the module type, so this fails and leaves the
             // holder null.
-            if (!indices.ContainsKey(CALTABLE_INDEX.TYPE_MODULE))
+            if (!indices.ContainsKey(CALTABLE_INDEX.MODULE))
             {
                 _logger.Log(LogMsgTypes.Error, GetType().Name, "Could Not Find Index for Type Module in indices Dictionary");
                 calViewHolder = null;
-                return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.GET_CALIBRATIONVIEW_ERROR, "Could Not Find Index for Type Module in indices Dictionary");
+                return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.INVALID_INDICE_COMBINATION, "Could Not Find Index for Type Module in indices Dictionary");
             }
 
-            uint moduleType = indices[CALTABLE_INDEX.TYPE_MODULE];
+            uint moduleType = indices[CALTABLE_INDEX.MODULE];
             Dictionary<uint, byte[]> pIDDataMap;
             // Read before the base call; this map is what fills the spec view.
             moduleData.GetAllPIDData(out pIDDataMap);
@@ -192,15 +190,15 @@ namespace obviro.mm.avt.MBDRCFeaturePlugin
         private uint GetSamplerateMBDRC(Dictionary<CALTABLE_INDEX, uint> indices)
         {
             uint val = 0;
-            if (indices[CALTABLE_INDEX.TYPE_MODULE] == 0x00010EE6 ||
-                indices[CALTABLE_INDEX.TYPE_MODULE] == 0x00010F23 || 
-                indices[CALTABLE_INDEX.TYPE_MODULE] == 0x00010EF2 || 
-                indices[CALTABLE_INDEX.TYPE_MODULE] == 0x00010EF3)
+            if (indices[CALTABLE_INDEX.MODULE] == 0x00010EE6 ||
+                indices[CALTABLE_INDEX.MODULE] == 0x00010F23 || 
+                indices[CALTABLE_INDEX.MODULE] == 0x00010EF2 || 
+                indices[CALTABLE_INDEX.MODULE] == 0x00010EF3)
             {
                 uint value;
                 // TryGetValue leaves 0 when the key is missing, so a missing key and a stored 0
                 // both fall through to the voice rate.
-                indices.TryGetValue(CALTABLE_INDEX.SAMPLE_RATE_275, out value);
+                indices.TryGetValue(CALTABLE_INDEX.VOICE_SAMPLERATE_RX, out value);
                 if (value != 0)
                 {
                     val = value;
@@ -208,7 +206,7 @@ namespace obviro.mm.avt.MBDRCFeaturePlugin
                 else
                 {
                     uint voicesampleratevalue;
-                    if (indices.TryGetValue(CALTABLE_INDEX.SAMPLE_RATE_353, out voicesampleratevalue))
+                    if (indices.TryGetValue(CALTABLE_INDEX.VOICE_BANDWIDTH, out voicesampleratevalue))
                     {
                         // The SAMPLE_RATE_353 value is not used directly. It is turned into a
                         // string ID, mapped by getVoiceSampleRate, and parsed back to a number.
@@ -219,7 +217,7 @@ namespace obviro.mm.avt.MBDRCFeaturePlugin
             else
             {
                 uint samples;
-                indices.TryGetValue(CALTABLE_INDEX.SAMPLE_RATE_222, out samples);
+                indices.TryGetValue(CALTABLE_INDEX.SAMPLERATE, out samples);
                 val = samples;
             }
             return val;
@@ -245,8 +243,8 @@ namespace obviro.mm.avt.MBDRCFeaturePlugin
             //write the payload to destination
             uint dstModuleId = 0;            
             uint newDstModuleType = 0;
-            dstIDList.TryGetValue(CALTABLE_INDEX.MODULE_ID_IIR, out dstModuleId);
-            dstIDList.TryGetValue(CALTABLE_INDEX.TYPE_MODULE, out newDstModuleType);
+            dstIDList.TryGetValue(CALTABLE_INDEX.MODULE, out dstModuleId);
+            dstIDList.TryGetValue(CALTABLE_INDEX.MODULE, out newDstModuleType);
             // Only this destination module ID gets layout conversion. Any other destination is
             // copied byte for byte into its existing buffer.
             if (dstModuleId == 0x00010945)

@@ -295,23 +295,23 @@ namespace obviro.mm.avt.MBDRCFeaturePlugin
             // The return value is stored as _isSamplingRateInitialized. It is true only when one
             // rate came from the indices, and false when the full RTC list was collected, which
             // lets UpdateViewModel choose a rate from the crossovers later.
-            if (calMode != CALIBRATION_MODE.AFE)
+            if (calMode != CALIBRATION_MODE.CM_UNKNOWN)
             {
                 //For some targets it might not be available....in legacy architecture if calmode!=AFE,then
                 //if it doesnt have ADSP_SAMPLERATE parameter its very possible that some targets might not have sampling rates
                 //as constaints in the roottable. In such scenario we need to try to take them from the Spf definitions...
                 //even then if the sampling rates are not available the xoverfunctions will not be calculated properly
-                if (indices.ContainsKey(CALTABLE_INDEX.MODULE_SUPPORTINGFS_INDEX))
+                if (indices.ContainsKey(CALTABLE_INDEX.TABLE_INDEX))
                 {
                     uint indexToRttableSeg = 0;
                     //we can try to get from spfsegments as constaints for the calmodule
-                    indices.TryGetValue(CALTABLE_INDEX.MODULE_SUPPORTINGFS_INDEX, out indexToRttableSeg);
+                    indices.TryGetValue(CALTABLE_INDEX.TABLE_INDEX, out indexToRttableSeg);
 
                     // An index of 0 selects the legacy audio global settings path.
                     if (indexToRttableSeg == 0) //legacyaudioGlobalsettings
                     {
                         uint samplingRate = 0;
-                        if (indices.TryGetValue(CALTABLE_INDEX.ADSP_SAMPLERATE_INDEX, out samplingRate))  //ISetting has 1 entry for samplerate
+                        if (indices.TryGetValue(CALTABLE_INDEX.SAMPLERATE, out samplingRate))  //ISetting has 1 entry for samplerate
                         {
                             m_supportedSampleRates.Add(samplingRate);
                             SelectedSampleRate = samplingRate;
@@ -340,7 +340,7 @@ namespace obviro.mm.avt.MBDRCFeaturePlugin
                 }
 
                 uint index = 0;
-                if (!indices.TryGetValue(CALTABLE_INDEX.ADSP_SAMPLERATE_INDEX, out index))
+                if (!indices.TryGetValue(CALTABLE_INDEX.SAMPLERATE, out index))
                 {
                     String listOfSamplingRates = UtilityFunctions.CollectAllSamplingRatesInRTC();
                     String[] rates = listOfSamplingRates.Split('|');
@@ -389,7 +389,7 @@ namespace obviro.mm.avt.MBDRCFeaturePlugin
         {
             uint prevSelectChanId = SelectedChannelType == null ? 0 : SelectedChannelType.Id;
 
-            ChannelConfigDlg dlg = new ChannelConfigDlg(_channelIdToNameMap, new List<uint>(ChannelTypeList.Select((item) => item.Id)));
+            ChannelConfigDlg dlg = new ChannelConfigDlg(_channelIdToNameMap, new List<uint>(ChannelTypeList.Select((item) => item.Id)), (uint)_channelIdToNameMap.Count);
 
             if (true == dlg.ShowDialog())
             {
@@ -540,7 +540,7 @@ namespace obviro.mm.avt.MBDRCFeaturePlugin
                 // m_iModuleDef is only assigned in UpdateViewModel, so that must have run first.
                 foreach (IParamDefinition pd in m_iModuleDef.ParamDefinitions)
                 {
-                    if (pd.GeneratePayload(ref payload))
+                    if (pd.GeneratePayload(out payload))
                     {
                         // Dictionary.Add throws on a duplicate key, so the map passed in must not
                         // already hold these parameter IDs.

@@ -105,11 +105,11 @@ namespace obviro.mm.avt.MBDRCFeaturePlugin
         {
             if (m_ViewModel.IsDataModified)
             {
-                viewStatus = CALVIEW_STATUS.MODIFIED;
+                viewStatus = CALVIEW_STATUS.CVS_UNSAVED_DATA;
             }
             else
             {
-                viewStatus = CALVIEW_STATUS.CLEAN;
+                viewStatus = CALVIEW_STATUS.CVS_INITIALIZED;
             }
 
             // Always succeeds; only the reported status differs.

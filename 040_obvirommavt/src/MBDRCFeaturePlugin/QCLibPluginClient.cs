@@ -48,6 +48,16 @@ namespace obviro.mm.avt.MBDRCFeaturePlugin
             MBDRC_PARAM_EXPA_RATIO,
             MBDRC_PARAM_COMP_RATIO,
             MBDRC_PARAM_AT_RT,
+            // Limiter conversions, served by the same library command.
+            MBDRC_PARAM_LIM_THRESHOLD = 10,
+            MBDRC_PARAM_LIM_MAKEUP_GAIN,
+            MBDRC_PARAM_LIM_GC,
+            MBDRC_PARAM_LIM_MAX_WAIT,
+            MBDRC_PARAM_LIM_AT_RT,
+            MBDRC_PARAM_LIM_ATTACK_COEFF,
+            MBDRC_PARAM_LIM_RELEASE_COEFF,
+            MBDRC_PARAM_LIM_HARD_THRESHOLD,
+            MBDRC_PARAM_LIM_DELAY,
         }
 
         /// <summary>

@@ -44,7 +44,7 @@ namespace obviro.mm.avt.MBDRCFeaturePlugin
         {
             _channelConfigItemsList = new List<ChannelConfigItem>();
             Dictionary<uint, string> localSupportedChannelsDictionary;
-            if (null != definitionsManger && definitionsManger.GetSupportedChannelTypes(out localSupportedChannelsDictionary).Code == FPResult.ERROR_CODE.ERROR_CODE_SUCCESS)
+            if (null != definitionsManger && definitionsManger.GetSupportedChannelTypes(out localSupportedChannelsDictionary).Code == FPResult.ERROR_CODE.SUCCESS)
             {
                 foreach (uint localValue in localSupportedChannelsDictionary.Keys)
                 {
@@ -133,7 +133,7 @@ namespace obviro.mm.avt.MBDRCFeaturePlugin
             {
                 if (!AreListsEqual(configItemListFromConfigParam, configItemListFromXOverFreqsParam))
                 {
-                    _logger.Log(LogMsgTypes.eWarning, LOG_TAG, "Channels from Config Param is different from XOverFrequeuncies Param", new string[] { });
+                    _logger.Log(LogMsgTypes.Warning, LOG_TAG, "Channels from Config Param is different from XOverFrequeuncies Param", new string[] { });
                 }
             }
 
@@ -642,7 +642,7 @@ namespace obviro.mm.avt.MBDRCFeaturePlugin
             // group.
             foreach (uint channelType in channelStructMap.Keys)
             {
-                if (!((IBaseElement)channelStructMap[channelType]).GeneratePayload(ref hash))
+                if (!((IBaseElement)channelStructMap[channelType]).GeneratePayload(out hash))
                 {
                     return false;
                 }
@@ -819,7 +819,7 @@ namespace obviro.mm.avt.MBDRCFeaturePlugin
                     }
                     else
                     {
-                        _logger.Log(LogMsgTypes.eWarning, LOG_TAG, "Config for the Same Channel with Id = 0 already exists", new string[] { });
+                        _logger.Log(LogMsgTypes.Warning, LOG_TAG, "Config for the Same Channel with Id = 0 already exists", new string[] { });
                         continue;
                     }
                 }
@@ -833,7 +833,7 @@ namespace obviro.mm.avt.MBDRCFeaturePlugin
                         }
                         else
                         {
-                            _logger.Log(LogMsgTypes.eWarning, LOG_TAG, "Config for the Same Channel with Id = " + channelId + " already exists", new string[] { });
+                            _logger.Log(LogMsgTypes.Warning, LOG_TAG, "Config for the Same Channel with Id = " + channelId + " already exists", new string[] { });
                             // This continue only skips to the next channel id of the same struct,
                             // so the struct's other channels are still mapped.
                             continue;
@@ -1059,7 +1059,7 @@ namespace obviro.mm.avt.MBDRCFeaturePlugin
                     }
                     else
                     {
-                        _logger.Log(LogMsgTypes.eWarning, LOG_TAG, "Config for the Same Channel with Id = 0 already exists", new string[] { });
+                        _logger.Log(LogMsgTypes.Warning, LOG_TAG, "Config for the Same Channel with Id = 0 already exists", new string[] { });
                         continue;
                     }
                 }
@@ -1073,7 +1073,7 @@ namespace obviro.mm.avt.MBDRCFeaturePlugin
                         }
                         else
                         {
-                            _logger.Log(LogMsgTypes.eWarning, LOG_TAG, "Config for the Same Channel with Id = " + channelId + " already exists", new string[] { });
+                            _logger.Log(LogMsgTypes.Warning, LOG_TAG, "Config for the Same Channel with Id = " + channelId + " already exists", new string[] { });
                             continue;
                         }
                     }
@@ -1152,7 +1152,7 @@ namespace obviro.mm.avt.MBDRCFeaturePlugin
             var paramDefinition = moduleDefinition.ParamDefinitions.FirstOrDefault(item => item.ParamId == MBDRCv4Consts.PARAM_ID_MBDRC_CONFIG);
             if (paramDefinition == null)
             {
-                Logger.Instance.Log(LogMsgTypes.eError, LOG_TAG, "Unable to find Param Definition for Id = " + ConverterUtils.ConvertIDUInt32ToStr(MBDRCv4Consts.PARAM_ID_MBDRC_CONFIG), new string[] { });
+                Logger.Instance.Log(LogMsgTypes.Error, LOG_TAG, "Unable to find Param Definition for Id = " + ConverterUtils.ConvertIDUInt32ToStr(MBDRCv4Consts.PARAM_ID_MBDRC_CONFIG), new string[] { });
                 return false;
             }
             // The definition is cloned so that applying defaults does not change the live param
@@ -1160,7 +1160,7 @@ namespace obviro.mm.avt.MBDRCFeaturePlugin
             paramDefinition = paramDefinition.Clone();
             if (!paramDefinition.ApplyDefaultDataToValues(null))
             {
-                Logger.Instance.Log(LogMsgTypes.eError, LOG_TAG, "Unable to Update the ParamDefinition Object with Default Values", new string[] { });
+                Logger.Instance.Log(LogMsgTypes.Error, LOG_TAG, "Unable to Update the ParamDefinition Object with Default Values", new string[] { });
                 return false;
             }
             var channelStructArray = (IStructArray)paramDefinition.ElementsList[(int)MBDRCv4Consts.ConfigParamIndex.CHANNEL_STRUCT_ARRAY_INDEX];
@@ -1193,14 +1193,14 @@ namespace obviro.mm.avt.MBDRCFeaturePlugin
             var paramDefinition = moduleDefinition.ParamDefinitions.FirstOrDefault(item => item.ParamId == MBDRCv4Consts.PARAM_ID_MBDRC_CONFIG);
             if (paramDefinition == null)
             {
-                Logger.Instance.Log(LogMsgTypes.eError, LOG_TAG, "Unable to find Param Definition for Id = " + ConverterUtils.ConvertIDUInt32ToStr(MBDRCv4Consts.PARAM_ID_MBDRC_CONFIG), new string[] { });
+                Logger.Instance.Log(LogMsgTypes.Error, LOG_TAG, "Unable to find Param Definition for Id = " + ConverterUtils.ConvertIDUInt32ToStr(MBDRCv4Consts.PARAM_ID_MBDRC_CONFIG), new string[] { });
                 return false;
             }
             // Works on a clone, so the module's current values are left as they are.
             paramDefinition = paramDefinition.Clone();
             if (!paramDefinition.ApplyDefaultDataToValues(null))
             {
-                Logger.Instance.Log(LogMsgTypes.eError, LOG_TAG, "Unable to Update the ParamDefinition Object with Default Values", new string[] { });
+                Logger.Instance.Log(LogMsgTypes.Error, LOG_TAG, "Unable to Update the ParamDefinition Object with Default Values", new string[] { });
                 return false;
             }
             var channelStructArray = (IStructArray)paramDefinition.ElementsList[(int)MBDRCv4Consts.ConfigParamIndex.CHANNEL_STRUCT_ARRAY_INDEX];
@@ -1219,14 +1219,14 @@ namespace obviro.mm.avt.MBDRCFeaturePlugin
             var paramDefinition = moduleDefinition.ParamDefinitions.FirstOrDefault(item => item.ParamId == MBDRCv4Consts.PARAM_ID_MBDRC_CONFIG);
             if (paramDefinition == null)
             {
-                Logger.Instance.Log(LogMsgTypes.eError, LOG_TAG, "Unable to find Param Definition for Id = " + ConverterUtils.ConvertIDUInt32ToStr(MBDRCv4Consts.PARAM_ID_MBDRC_CONFIG), new string[] { });
+                Logger.Instance.Log(LogMsgTypes.Error, LOG_TAG, "Unable to find Param Definition for Id = " + ConverterUtils.ConvertIDUInt32ToStr(MBDRCv4Consts.PARAM_ID_MBDRC_CONFIG), new string[] { });
                 return false;
             }
             // Works on a clone, so the module's current values are left as they are.
             paramDefinition = paramDefinition.Clone();
             if (!paramDefinition.ApplyDefaultDataToValues(null))
             {
-                Logger.Instance.Log(LogMsgTypes.eError, LOG_TAG, "Unable to Update the ParamDefinition Object with Default Values", new string[] { });
+                Logger.Instance.Log(LogMsgTypes.Error, LOG_TAG, "Unable to Update the ParamDefinition Object with Default Values", new string[] { });
                 return false;
             }
             var channelStructArray = (IStructArray)paramDefinition.ElementsList[(int)MBDRCv4Consts.ConfigParamIndex.CHANNEL_STRUCT_ARRAY_INDEX];
@@ -1419,7 +1419,7 @@ namespace obviro.mm.avt.MBDRCFeaturePlugin
         private static void LogRangeError(IConfigElement configElement, string value, string paramName) {
             string msg = string.Format("Failed to Set Value [{0}] to {1} ", value, paramName);
             string errorDetails = string.Format("Expected range[{0},{1}] ", ((IConfigurableElement)configElement).GetMinValue(), ((IConfigurableElement)configElement).GetMaxValue());
-            Logger.Instance.LogEx(LogMsgTypes.eError, LOG_TAG, msg, errorDetails, new string[] {});
+            Logger.Instance.LogEx(LogMsgTypes.Error, LOG_TAG, msg, errorDetails, new string[] {});
         }
 
         /// <summary>
@@ -1632,7 +1632,7 @@ namespace obviro.mm.avt.MBDRCFeaturePlugin
                     }
                     else
                     {
-                        _logger.Log(LogMsgTypes.eWarning, LOG_TAG, "Config for the Same Channel with Id = 0 already exists", new string[] { });
+                        _logger.Log(LogMsgTypes.Warning, LOG_TAG, "Config for the Same Channel with Id = 0 already exists", new string[] { });
                         continue;
                     }
                 }
@@ -1646,7 +1646,7 @@ namespace obviro.mm.avt.MBDRCFeaturePlugin
                         }
                         else
                         {
-                            _logger.Log(LogMsgTypes.eWarning, LOG_TAG, "Config for the Same Channel with Id = " + channelId + " already exists", new string[] { });
+                            _logger.Log(LogMsgTypes.Warning, LOG_TAG, "Config for the Same Channel with Id = " + channelId + " already exists", new string[] { });
                             continue;
                         }
                     }
@@ -1762,14 +1762,14 @@ IStructArray iirFilterStructArray)
             if (!((IConfigElement)iirFilterStruct.ChildrenList[(int)PerBandIIRCoeffs.IIR_FILTER_COEFFS_INDEX.IIR_EVEN_STAGE_INDEX])
                 .SetValue(perBandIIRCoeffs.Num_even_stages.ToString()))
             {
-                Logger.Instance.Log(LogMsgTypes.eError, LOG_TAG, "Unable to set Value " + perBandIIRCoeffs.Num_even_stages + " for IIR Number of Even Stages", new string[] { });
+                Logger.Instance.Log(LogMsgTypes.Error, LOG_TAG, "Unable to set Value " + perBandIIRCoeffs.Num_even_stages + " for IIR Number of Even Stages", new string[] { });
                 return false;
             }
 
             if (!((IConfigElement)iirFilterStruct.ChildrenList[(int)PerBandIIRCoeffs.IIR_FILTER_COEFFS_INDEX.IIR_ODD_STAGE_INDEX])
                 .SetValue(perBandIIRCoeffs.Num_odd_stages.ToString()))
             {
-                Logger.Instance.Log(LogMsgTypes.eError, LOG_TAG, "Unable to set Value " + perBandIIRCoeffs.Num_odd_stages + " for IIR Number of Odd Stages", new string[] { });
+                Logger.Instance.Log(LogMsgTypes.Error, LOG_TAG, "Unable to set Value " + perBandIIRCoeffs.Num_odd_stages + " for IIR Number of Odd Stages", new string[] { });
                 return false;
             }
 
@@ -1785,7 +1785,7 @@ IStructArray iirFilterStructArray)
                 if (!arrayOfIIRCoeffs.ConfigElementsList[index]
                .SetValue(perBandIIRCoeffs.IIRCoeffs[index].ToString()))
                 {
-                    Logger.Instance.Log(LogMsgTypes.eError, LOG_TAG, "Unable to set Value " + perBandIIRCoeffs.IIRCoeffs[index] + " for IIR Coeffs at Index = " + index, new string[] { });
+                    Logger.Instance.Log(LogMsgTypes.Error, LOG_TAG, "Unable to set Value " + perBandIIRCoeffs.IIRCoeffs[index] + " for IIR Coeffs at Index = " + index, new string[] { });
                     return false;
                 }
             }
@@ -1802,13 +1802,13 @@ IStructArray iirFilterStructArray)
             var paramDefinition = moduleDefinition.ParamDefinitions.FirstOrDefault(item => item.ParamId == MBDRCv4Consts.PARAM_ID_MBDRC_CONFIG);
             if (paramDefinition == null)
             {
-                Logger.Instance.Log(LogMsgTypes.eError, LOG_TAG, "Unable to find Param Definition for Id = " + ConverterUtils.ConvertIDUInt32ToStr(MBDRCv4Consts.PARAM_ID_MBDRC_CONFIG), new string[] { });
+                Logger.Instance.Log(LogMsgTypes.Error, LOG_TAG, "Unable to find Param Definition for Id = " + ConverterUtils.ConvertIDUInt32ToStr(MBDRCv4Consts.PARAM_ID_MBDRC_CONFIG), new string[] { });
                 return false;
             }
             paramDefinition = paramDefinition.Clone();
             if (!paramDefinition.ApplyDefaultDataToValues(null))
             {
-                Logger.Instance.Log(LogMsgTypes.eError, LOG_TAG, "Unable to Update the ParamDefinition Object with Default Values", new string[] { });
+                Logger.Instance.Log(LogMsgTypes.Error, LOG_TAG, "Unable to Update the ParamDefinition Object with Default Values", new string[] { });
                 return false;
             }
             var channelStructArray = (IStructArray)paramDefinition.ElementsList[(int)MBDRCv4Consts.ConfigParamIndex.CHANNEL_STRUCT_ARRAY_INDEX];
@@ -1835,13 +1835,13 @@ IStructArray iirFilterStructArray)
             var paramDefinition = moduleDefinition.ParamDefinitions.FirstOrDefault(item => item.ParamId == MBDRCv4Consts.PARAM_ID_MBDRC_CONFIG);
             if (paramDefinition == null)
             {
-                Logger.Instance.Log(LogMsgTypes.eError, LOG_TAG, "Unable to find Param Definition for Id = " + ConverterUtils.ConvertIDUInt32ToStr(MBDRCv4Consts.PARAM_ID_MBDRC_CONFIG), new string[] { });
+                Logger.Instance.Log(LogMsgTypes.Error, LOG_TAG, "Unable to find Param Definition for Id = " + ConverterUtils.ConvertIDUInt32ToStr(MBDRCv4Consts.PARAM_ID_MBDRC_CONFIG), new string[] { });
                 return false;
             }
             paramDefinition = paramDefinition.Clone();
             if (!paramDefinition.ApplyDefaultDataToValues(null))
             {
-                Logger.Instance.Log(LogMsgTypes.eError, LOG_TAG, "Unable to Update the ParamDefinition Object with Default Values", new string[] { });
+                Logger.Instance.Log(LogMsgTypes.Error, LOG_TAG, "Unable to Update the ParamDefinition Object with Default Values", new string[] { });
                 return false;
             }
             var channelStructArray = (IStructArray)paramDefinition.ElementsList[(int)MBDRCv4Consts.ConfigParamIndex.CHANNEL_STRUCT_ARRAY_INDEX];
@@ -1863,13 +1863,13 @@ IStructArray iirFilterStructArray)
             var paramDefinition = moduleDefinition.ParamDefinitions.FirstOrDefault(item => item.ParamId == MBDRCv4Consts.PARAM_ID_MBDRC_XO_FREQUENCY);
             if (paramDefinition == null)
             {
-                Logger.Instance.Log(LogMsgTypes.eError, LOG_TAG, "Unable to find Param Definition for Id = " + ConverterUtils.ConvertIDUInt32ToStr(MBDRCv4Consts.PARAM_ID_MBDRC_XO_FREQUENCY), new string[] { });
+                Logger.Instance.Log(LogMsgTypes.Error, LOG_TAG, "Unable to find Param Definition for Id = " + ConverterUtils.ConvertIDUInt32ToStr(MBDRCv4Consts.PARAM_ID_MBDRC_XO_FREQUENCY), new string[] { });
                 return false;
             }
             paramDefinition = paramDefinition.Clone();
             if (!paramDefinition.ApplyDefaultDataToValues(null))
             {
-                Logger.Instance.Log(LogMsgTypes.eError, LOG_TAG, "Unable to Update the ParamDefinition Object with Default Values", new string[] { });
+                Logger.Instance.Log(LogMsgTypes.Error, LOG_TAG, "Unable to Update the ParamDefinition Object with Default Values", new string[] { });
                 return false;
             }
             IStructArray structArray = paramDefinition.ElementsList[(int)MBDRCv4Consts.XOverFrequenciesParamIndex.STRUCT_ARRAY_INDEX] as IStructArray;

@@ -30,5 +30,27 @@ namespace obviro.mm.avt.FluenceCustomControls.Utility
         /// no "Plotted on" text.
         /// </summary>
         NEAR_END = 19,
+        /// <summary>
+        /// Plot types of the SMECNS RTM definitions: speaker, mic and user streams, then the
+        /// monitored echo canceller, noise suppressor and AGC states.
+        /// </summary>
+        SPKR_A = 20,
+        SPKR_B = 21,
+        MIC_A = 22,
+        MIC_B = 23,
+        USER = 24,
+        AF_DTD_FLAG = 25,
+        AF_RERL = 26,
+        NSX_NOISE_ATTEN = 27,
+        NS_SNR = 28,
+        NS_VAD_FLAG = 29,
+        AF_ERLE = 30,
+        NSX_SNR = 31,
+        AGC_A = 32,
+        NS_REF_LVL = 33,
+        AGC_STATE = 34,
+        AF_ADJ_ERL = 35,
+        NS_TRUE_REF_LVL = 36,
+        AF_OUT = 37,
     }
 }

@@ -8,6 +8,7 @@ using obviro.mm.avt.Diagnostics.Logging;
 using obviro.mm.avt.UtilityLib.ModuleDefinitionNS;
 using obviro.mm.avt.UtilityLib.ParamDefinitionNS;
 using obviro.mm.avt.FP_FluenceV9.CalibrationView.Views;
+using obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.ViewControls;
 
 
 namespace obviro.mm.avt.FP_FluenceV9.CalibrationView
@@ -65,7 +66,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView
             // instance. UpdateModuleDefinitionToView later stores whatever reference it is given.
             m_iModuleDef = moduleDefinition.Clone();
 
-            _FluenceSBRTCView = new FluenceSBRTCView(m_iModuleDef, acdbDataEnumerator, dspRealtimTuning, fileTransferServiceHandle, mediaControlServiceHandle, indices, channelMapping);
+            _FluenceSBRTCView = new FFVSpecViewRTC(m_iModuleDef, acdbDataEnumerator, dspRealtimTuning, fileTransferServiceHandle, mediaControlServiceHandle, indices, channelMapping);
 
             _FluenceSBRTCView.OnCalibrationDataModified += FluenceSBRTCView_OnCalibrationDataModified; ;
         }
@@ -97,7 +98,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView
                     bResult = iParamDef.ParsePayload(interfaceIdToPayloadMap[iParamDef.ParamId], out FormattedValue);
 
                     if (!bResult)
-                        Logger.Instance.Log(LogMsgTypes.kError, LogTag, "Failed to parse payload for PID: " + string.Format("0x{0:X}", iParamDef.ParamId));
+                        Logger.Instance.Log(LogMsgTypes.Error, LogTag, "Failed to parse payload for PID: " + string.Format("0x{0:X}", iParamDef.ParamId));
                 }
             }
 
@@ -132,7 +133,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView
         public FPResult UpdatePayloadToView(Dictionary<uint, byte[]> interfaceIdToPayloadMap)
         {
             if (false == UpdateInterfaceDefAndPayloadToSpecView(m_iModuleDef, interfaceIdToPayloadMap))
-                return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.PARAM_UIPERSIST_ISSUE, "Unable to Update view with input Payload");
+                return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.INVALID_INPUT_DATA, "Unable to Update view with input Payload");
 
             return new FPResult();
         }
@@ -193,7 +194,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView
         public FPResult GetUIPersistData(out byte[] uiPersistData)
         {
             // Always reports an error with null data, so this tab contributes no UI persist data.
-            FPResult result = new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.PARAM_UIPERSIST_ISSUE, "");
+            FPResult result = new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.UNSUPPORTED_SERVICES, "");
             uiPersistData = null;
             return result;
         }

@@ -74,13 +74,13 @@ namespace obviro.mm.avt.FP_FluenceV9.QCLibHost
                 {
                     // Casting to FFV_COMMANDS shows a name only for 8; other IDs print as their
                     // number.
-                    Logger.Instance.Log(LogLevels.ERR, LogMsgTypes.GENERAL, LOGTAG, "Error executing the following command: " + (FFV_COMMANDS)cmdID, new string[0]);
+                    Logger.Instance.Log(LogLevels.Default, LogMsgTypes.Error, LOGTAG, "Error executing the following command: " + (FFV_COMMANDS)cmdID, new string[0]);
                     returnVal = false;
                 }
             }
             catch (Exception)
             {
-                Logger.Instance.Log(LogLevels.ERR, LogMsgTypes.GENERAL, LOGTAG, "Error executing the following command: " + (FFV_COMMANDS)cmdID, new string[0]);
+                Logger.Instance.Log(LogLevels.Default, LogMsgTypes.Error, LOGTAG, "Error executing the following command: " + (FFV_COMMANDS)cmdID, new string[0]);
                 returnVal = false;
             }
 

@@ -106,6 +106,13 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS
         void GetPrimeIndicesList(uint tblID, out List<PrimaryIndices> primeIdxList);
 
         /// <summary>
+        /// Tells whether the given table is among the calibration tables of this ACDB file
+        /// </summary>
+        /// <param name="tblID">The table id of the table to look for</param>
+        /// <returns>true when the file holds the table</returns>
+        bool CaltableExists(uint tblID);
+
+        /// <summary>
         /// This will get the secondary indices list present in the given table of given prime index by parsing the 
         /// ACDB file from scratch
         /// <para>

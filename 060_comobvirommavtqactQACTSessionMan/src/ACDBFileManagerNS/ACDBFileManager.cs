@@ -284,6 +284,16 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS
         } // GetPrimeIndicesList ()
 
         /// <summary>
+        /// Tells whether the table is among the tables of the ACDB file
+        /// </summary>
+        /// <param name="tblID">table Id</param>
+        /// <returns>true when the file holds the table</returns>
+        public bool CaltableExists(UInt32 tblID)
+        {
+            return this.m_acdbMeta.ContainsTable(tblID);
+        } // CaltableExists ()
+
+        /// <summary>
         /// Get all the Secondary Indices List
         /// </summary>
         /// <param name="tblID">table Id</param>

@@ -721,6 +721,16 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS
                 }
             }
         }
+
+        /// <summary>
+        /// Tells whether the table with the given ID is among the tables of this file.
+        /// </summary>
+        /// <param name="tblID">The table ID.</param>
+        internal bool ContainsTable(uint tblID)
+        {
+            TableDefinition tDef = null;
+            return QSM_RESULT.SUCCESS == m_tblDefs.GetTableDefinition(tblID, out tDef);
+        }
         /// <summary>
         /// Returns the list of secondary indices under the specified primary index node.
         /// </summary>

@@ -149,6 +149,7 @@ namespace MBDRCCsimPluginNS
                     responseLength = 4;
                     break;   
                 default:
+                    status = mbdrc_set_limiter(subid, commandBinary, ref responseLength);
                     break;
             }
             // The response is always the 4-byte engine status, while nResponseStructLength reports

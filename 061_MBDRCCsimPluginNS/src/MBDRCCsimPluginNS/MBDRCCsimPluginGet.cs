@@ -48,7 +48,8 @@ namespace MBDRCCsimPluginNS
                         value = Module1.drcUI_get_at_rt(commandBinary.ReadDouble(), commandBinary.ReadDouble(), commandBinary.ReadDouble());
                         break;
                     default:
-                        result = 1;
+                        if (!mbdrc_get_limiter(subid, commandBinary, ref pResponseStruct, ref nResponseStructLength))
+                            result = 1;
                         return;
                 }
             }

@@ -101,8 +101,8 @@ namespace obviro.mm.avt.CodecPlugin.CodecPlugins.WHS9410.DataCalibration.ViewMod
                 var item = codecPPDataEnumerator.Current;
                 uint deviceId, moduleId;
                 // Check if we have the Device and ModuleDefinition information in their Indices
-                if (!item.Indices.IdxIDValMap.TryGetValue(TABLE_INDEX.DEVICE_IDT, out deviceId) ||
-                    !item.Indices.IdxIDValMap.TryGetValue(TABLE_INDEX.MODULE_ID_IDT, out moduleId))
+                if (!item.Indices.IdxIDValMap.TryGetValue(TABLE_INDEX.DEVICE, out deviceId) ||
+                    !item.Indices.IdxIDValMap.TryGetValue(TABLE_INDEX.MODULE, out moduleId))
                     continue;
 
                 // if we don't know about this module definition, ignore
@@ -116,7 +116,7 @@ namespace obviro.mm.avt.CodecPlugin.CodecPlugins.WHS9410.DataCalibration.ViewMod
                     string deviceName;
                     // When the host has no name for the id, a generated "Device_" name built from
                     // the id is shown instead.
-                    if (!_calibrationDataHost.GetIndexName(deviceId, TABLE_INDEX.DEVICE_IDT, out deviceName))
+                    if (!_calibrationDataHost.GetIndexName(deviceId, TABLE_INDEX.DEVICE, out deviceName))
                         deviceName = "Device_" + ConverterUtils.ConvertIDUInt32ToStr(deviceId);
 
                     DeviceViewModel txDeviceViewModel = new DeviceViewModel(deviceName, deviceId, deviceProcTableViewModel);
@@ -148,9 +148,9 @@ namespace obviro.mm.avt.CodecPlugin.CodecPlugins.WHS9410.DataCalibration.ViewMod
                 var item = codecPPDataEnumerator.Current;
                 uint txDeviceId, rxDeviceId, moduleId;
                 // Check if we have the TxDeviceId, RxDeviceId and Module information in their Indices
-                if (!item.Indices.IdxIDValMap.TryGetValue(TABLE_INDEX.TXDEVICE_IDT, out txDeviceId) ||
-                    !item.Indices.IdxIDValMap.TryGetValue(TABLE_INDEX.RXDEVICE_IDT, out rxDeviceId) ||
-                    !item.Indices.IdxIDValMap.TryGetValue(TABLE_INDEX.MODULE_ID_IDT, out moduleId))
+                if (!item.Indices.IdxIDValMap.TryGetValue(TABLE_INDEX.DEVICE_TX, out txDeviceId) ||
+                    !item.Indices.IdxIDValMap.TryGetValue(TABLE_INDEX.DEVICE_RX, out rxDeviceId) ||
+                    !item.Indices.IdxIDValMap.TryGetValue(TABLE_INDEX.MODULE, out moduleId))
                     continue;
 
                 // if we don't know about this module definition, ignore
@@ -164,11 +164,11 @@ namespace obviro.mm.avt.CodecPlugin.CodecPlugins.WHS9410.DataCalibration.ViewMod
                     string txDeviceName;
                     // Tx and rx names are looked up under their own index types, so the same id
                     // can resolve to different names on each side.
-                    if (!_calibrationDataHost.GetIndexName(txDeviceId, TABLE_INDEX.TXDEVICE_IDT, out txDeviceName))
+                    if (!_calibrationDataHost.GetIndexName(txDeviceId, TABLE_INDEX.DEVICE_TX, out txDeviceName))
                         txDeviceName = "Device_" + ConverterUtils.ConvertIDUInt32ToStr(txDeviceId);
 
                     string rxDeviceName;
-                    if (!_calibrationDataHost.GetIndexName(rxDeviceId, TABLE_INDEX.RXDEVICE_IDT, out rxDeviceName))
+                    if (!_calibrationDataHost.GetIndexName(rxDeviceId, TABLE_INDEX.DEVICE_RX, out rxDeviceName))
                         rxDeviceName = "Device_" + ConverterUtils.ConvertIDUInt32ToStr(rxDeviceId);
 
                     var devicePairViewModel = new DevicePairViewModel(txDeviceName, rxDeviceName, txDeviceId, rxDeviceId, devicePairProcTableViewModel);
@@ -198,7 +198,7 @@ namespace obviro.mm.avt.CodecPlugin.CodecPlugins.WHS9410.DataCalibration.ViewMod
                 var item = codecPPDataEnumerator.Current;
                 uint moduleId;
                 // Check if we have Module information in the Indices
-                if (!item.Indices.IdxIDValMap.TryGetValue(TABLE_INDEX.MODULE_ID_IDT, out moduleId))
+                if (!item.Indices.IdxIDValMap.TryGetValue(TABLE_INDEX.MODULE, out moduleId))
                     continue;
 
                 // if we don't know about this module definition, ignore

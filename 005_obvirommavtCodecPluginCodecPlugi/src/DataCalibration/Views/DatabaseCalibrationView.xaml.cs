@@ -102,7 +102,7 @@ namespace obviro.mm.avt.CodecPlugin.CodecPlugins.WHS9410.DataCalibration.Views
             // Check the calViewStatus of the current calImplementation
             if (_currentCalViewControl != null && _currentCalViewControl.GetCalibrationViewStatus(out calViewStatus).Code == FPResult.ERROR_CODE.SUCCESS)
             {
-                if (calViewStatus == obviro.mm.avt.FeaturePluginHost.CALVIEW_STATUS.DATA_CHANGED)
+                if (calViewStatus == obviro.mm.avt.FeaturePluginHost.CALVIEW_STATUS.CVS_UNSAVED_DATA)
                 {
                     MessageBoxResult result = MessageBox.Show(Window.GetWindow(this), "There is some unsaved data. Do you want to set the Data before Closing", _currentModuleDefinition.ModuleName + ": CalibrationView", MessageBoxButton.YesNo, MessageBoxImage.Asterisk);
                     if (result == MessageBoxResult.Yes)
@@ -157,7 +157,7 @@ namespace obviro.mm.avt.CodecPlugin.CodecPlugins.WHS9410.DataCalibration.Views
             // parameter and is printed on each PID line instead.
             foreach (TABLE_INDEX indexType in indexTypeToValueMap.Keys)
             {
-                if (indexType != TABLE_INDEX.INTERFACE)
+                if (indexType != TABLE_INDEX.PARAM)
                     stringBuilder.Append("[" + ConverterUtils.ConvertIDUInt32ToStr(indexTypeToValueMap[indexType]) + "] ");
             }
             stringBuilder.AppendLine();
@@ -169,7 +169,7 @@ namespace obviro.mm.avt.CodecPlugin.CodecPlugins.WHS9410.DataCalibration.Views
                 // Each parameter gets its own copy of the indices, with INTERFACE set to its
                 // ParamId, so the caller's map is never modified.
                 var indicesDictionary = indexTypeToValueMap.ToDictionary(item => item.Key, item => item.Value);
-                indicesDictionary[TABLE_INDEX.INTERFACE] = paramDefinition.ParamId;
+                indicesDictionary[TABLE_INDEX.PARAM] = paramDefinition.ParamId;
                 Indices indicesForPID = new Indices(indicesDictionary);
                 byte[] payLoad = _calibrationDataHost.GetCalibrationData(tableId, indicesForPID);
                 // A null payload leaves that parameter out of the result and marks the whole get
@@ -188,7 +188,7 @@ namespace obviro.mm.avt.CodecPlugin.CodecPlugins.WHS9410.DataCalibration.Views
 
             if (allGetSucceeded)
             {
-                Logger.Instance.LogEx(LogMsgTypes.Debug, DatabaseCalibrationView.ViewLogTag, "'Get Data' was successful", stringBuilder.ToString(), Logger.Instance.MainLogControlId);
+                Logger.Instance.LogEx(LogMsgTypes.Information, DatabaseCalibrationView.ViewLogTag, "'Get Data' was successful", stringBuilder.ToString(), Logger.Instance.MainLogControlId);
             }
             else
             {
@@ -225,7 +225,7 @@ namespace obviro.mm.avt.CodecPlugin.CodecPlugins.WHS9410.DataCalibration.Views
                 // The result code is ignored here. If the status query fails, calViewStatus still
                 // holds whatever the call wrote, so this relies on the editor always assigning it.
                 _currentCalViewControl.GetCalibrationViewStatus(out calViewStatus);
-                if (calViewStatus == FeaturePluginHost.CALVIEW_STATUS.INVALID_DATA)
+                if (calViewStatus == FeaturePluginHost.CALVIEW_STATUS.CVS_INVALID_DATA)
                 {
                     string message = "Invalid data!";
                     MessageBoxResult result = MessageBox.Show(
@@ -241,7 +241,7 @@ namespace obviro.mm.avt.CodecPlugin.CodecPlugins.WHS9410.DataCalibration.Views
                     // sent to the host.
                     return true;
                 }
-                else if (calViewStatus == obviro.mm.avt.FeaturePluginHost.CALVIEW_STATUS.DATA_CHANGED)
+                else if (calViewStatus == obviro.mm.avt.FeaturePluginHost.CALVIEW_STATUS.CVS_UNSAVED_DATA)
                 {
                     MessageBoxResult result = MessageBox.Show(Window.GetWindow(this), "There is some unsaved data. Do you want to set the Data before Closing", _currentModuleDefinition.ModuleName + ": CalibrationView", MessageBoxButton.YesNo, MessageBoxImage.Asterisk);
                     if (result == MessageBoxResult.Yes)
@@ -295,14 +295,14 @@ namespace obviro.mm.avt.CodecPlugin.CodecPlugins.WHS9410.DataCalibration.Views
 
             // Only DATA_CHANGED and statuses not listed here continue to the write. NO_CHANGE is
             // logged instead of being shown to the user.
-            if (calViewStatus == obviro.mm.avt.FeaturePluginHost.CALVIEW_STATUS.INVALID_DATA || calViewStatus == FeaturePluginHost.CALVIEW_STATUS.DATA_UNCHANGED || calViewStatus == FeaturePluginHost.CALVIEW_STATUS.VIEW_INITIAL)
+            if (calViewStatus == obviro.mm.avt.FeaturePluginHost.CALVIEW_STATUS.CVS_INVALID_DATA || calViewStatus == FeaturePluginHost.CALVIEW_STATUS.CVS_UNKNOWN_ERROR || calViewStatus == FeaturePluginHost.CALVIEW_STATUS.CVS_UNINITIALIZED)
             {
                 MessageBox.Show(Window.GetWindow(this), "Invalid Data is present. So, No data will be set.", _currentModuleDefinition.ModuleName + " : Calibration View", MessageBoxButton.YesNo, MessageBoxImage.Error);
                 return;
             }
-            else if (calViewStatus == obviro.mm.avt.FeaturePluginHost.CALVIEW_STATUS.NO_CHANGE)
+            else if (calViewStatus == obviro.mm.avt.FeaturePluginHost.CALVIEW_STATUS.CVS_INITIALIZED)
             {
-                Logger.Instance.Log(LogMsgTypes.Debug, DatabaseCalibrationView.ViewLogTag, "Nothing is set since there is no data changed from UI.", Logger.Instance.MainLogControlId);
+                Logger.Instance.Log(LogMsgTypes.Information, DatabaseCalibrationView.ViewLogTag, "Nothing is set since there is no data changed from UI.", Logger.Instance.MainLogControlId);
                 return;
             }
 
@@ -325,14 +325,14 @@ namespace obviro.mm.avt.CodecPlugin.CodecPlugins.WHS9410.DataCalibration.Views
                 Dictionary<TABLE_INDEX, uint> indicesDicitonaryTemp = _currentIndices.IdxIDValMap.ToDictionary(item => item.Key, item => item.Value);
                 // INTERFACE must already be present because it is overwritten with each PID.
                 // Without it, the indices would not address a single parameter.
-                if (indicesDicitonaryTemp.ContainsKey(TABLE_INDEX.INTERFACE))
+                if (indicesDicitonaryTemp.ContainsKey(TABLE_INDEX.PARAM))
                 {
                     bool allSetSucceeded = true;
                     StringBuilder stringBuilder = new StringBuilder();
                     stringBuilder.Append("Set Data for : [" + ConverterUtils.ConvertIDUInt32ToStr(_currentTableId) + "]");
                     foreach (TABLE_INDEX indexType in indicesDicitonaryTemp.Keys)
                     {
-                        if (indexType != TABLE_INDEX.INTERFACE)
+                        if (indexType != TABLE_INDEX.PARAM)
                             stringBuilder.Append("[" + ConverterUtils.ConvertIDUInt32ToStr(indicesDicitonaryTemp[indexType]) + "] ");
                     }
                     stringBuilder.AppendLine();
@@ -343,7 +343,7 @@ namespace obviro.mm.avt.CodecPlugin.CodecPlugins.WHS9410.DataCalibration.Views
                         // The same dictionary is reused and mutated for each PID. This is correct
                         // only as long as each Indices value does not share it in a way that
                         // outlives the loop iteration.
-                        indicesDicitonaryTemp[TABLE_INDEX.INTERFACE] = PID;
+                        indicesDicitonaryTemp[TABLE_INDEX.PARAM] = PID;
                         var codecPPData = new obviro.mm.avt.CodecPlugin.PluginBaseClasses.Definitions.CodecPPData(new Indices(indicesDicitonaryTemp))
                         {
                             PayLoad = Interface_PayloadMap[PID]
@@ -366,7 +366,7 @@ namespace obviro.mm.avt.CodecPlugin.CodecPlugins.WHS9410.DataCalibration.Views
 
                     if (allSetSucceeded)
                     {
-                        Logger.Instance.LogEx(LogMsgTypes.Debug, DatabaseCalibrationView.ViewLogTag, "'Set Data' was successful", stringBuilder.ToString(), Logger.Instance.MainLogControlId);
+                        Logger.Instance.LogEx(LogMsgTypes.Information, DatabaseCalibrationView.ViewLogTag, "'Set Data' was successful", stringBuilder.ToString(), Logger.Instance.MainLogControlId);
                         _currentCalViewControl.SetDataComplete(true, string.Empty);
                     }
                     else

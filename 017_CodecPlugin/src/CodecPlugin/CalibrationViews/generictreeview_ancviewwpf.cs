@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using CodecPlugin;
-using AVTDiagnostics;
 
 
 namespace CodecPlugin.CalibrationViews

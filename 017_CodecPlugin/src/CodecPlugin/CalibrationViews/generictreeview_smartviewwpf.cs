@@ -1,7 +1,6 @@
 using System.Windows.Controls;
 using System.Windows;
 using CodecPlugin;
-using AVTDiagnostics;
 
 namespace CodecPlugin.CalibrationViews
 {

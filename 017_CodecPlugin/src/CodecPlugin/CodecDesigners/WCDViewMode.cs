@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using obviro.mm.avt.CP_Framework.Utilities;
-using obviro.mm.avt.UtilityLib.XmlParser;
 using obviro.mm.avt.CodecPlugin.Utility;
 using System.Xml.Schema;
 using System.Windows.Controls.Primitives;

@@ -55,13 +55,29 @@ namespace obviro.mm.avt.GenericControls.PanelView.ViewModels
 
         /// <summary>
         /// Tells the bindings that the selection changed at the given level and so the indices
-        /// shown from there on; the whole indice list is reported as changed.
+        /// shown from there on; the whole indice list is reported as changed. Then hands the
+        /// values selected in every indice shown to SelectedIndicesChanged.
         /// </summary>
         /// <param name="level">Position of the indice whose selection changed</param>
         protected virtual void RaiseSelectedIndicesChanged(int level)
         {
             RaisePropertyChanged("IndiceViewModelsList");
+            if (SelectedIndicesChanged != null)
+            {
+                System.Collections.Generic.List<uint> selectedIndices = new System.Collections.Generic.List<uint>();
+                foreach (IIndiceViewModel indiceViewModel in m_indiceViewModelsList)
+                {
+                    if (indiceViewModel.SelectedIndiceEntry != null)
+                        selectedIndices.Add((uint)indiceViewModel.SelectedIndiceEntry.IndiceValue);
+                }
+                SelectedIndicesChanged(this, new SelectedInidcesEventArgs(selectedIndices));
+            }
         }
+
+        /// <summary>
+        /// Raised when the selection of the indices shown changes
+        /// </summary>
+        public event System.EventHandler<SelectedInidcesEventArgs> SelectedIndicesChanged;
 
         #endregion
         #region public properties

@@ -3,13 +3,12 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
-using QACT.Common.ACDBFile;
 using System.IO;
-using QACT.ResourceLibrary;
 using obviro.mm.avt.QACT.Controller;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
 using System.ComponentModel;
+using IDiffMergeDataProcessor = obviro.mm.avt.QACT.Controller.IDiffMergeDataProcessor;
 
 namespace QACT.Common.DiffMergeV2
 {
@@ -74,7 +73,7 @@ namespace QACT.Common.DiffMergeV2
         /// Only nodes shown Red or Purple can be ticked for merging. Every other colour is treated
         /// as having nothing to copy.
         /// </summary>
-        private bool isNodeCheckable(QACT.Common.ACDBFile.ColorVal color)
+        private bool isNodeCheckable(ColorVal color)
         {
             if (color == ColorVal.Red ||
                 color == ColorVal.Purple)
@@ -96,7 +95,7 @@ namespace QACT.Common.DiffMergeV2
                     ParamDataCheckBoxTreeViewModel leftTVM = pair.Key;
                     ParamDataCheckBoxTreeViewModel rightTVM = pair.Value;
                     //Update font color and checkbox state
-                    leftTVM.ForeColor = QACT.Common.ACDBFile.ColorVal.Black;
+                    leftTVM.ForeColor = ColorVal.Black;
                     // Inverts a ticked box to unticked once its pair has been queued. A null
                     // (indeterminate) state is kept as it is, since it cannot be inverted.
                     leftTVM.IsChecked = leftTVM.IsChecked == null ? null : (Nullable<bool>)!(bool)leftTVM.IsChecked;
@@ -105,7 +104,7 @@ namespace QACT.Common.DiffMergeV2
                     // child was just cleared gets unchecked too.
                     this.UpdateParentNodeCheckState(leftTVM, leftTVM.IsChecked);
 
-                    rightTVM.ForeColor = QACT.Common.ACDBFile.ColorVal.Black;
+                    rightTVM.ForeColor = ColorVal.Black;
                     rightTVM.IsChecked = rightTVM.IsChecked == null ? null : (Nullable<bool>)!(bool)rightTVM.IsChecked;
                     this.UpdateFontStyle(rightTVM);
                     this.UpdateParentNodeCheckState(rightTVM, rightTVM.IsChecked);
@@ -114,7 +113,7 @@ namespace QACT.Common.DiffMergeV2
                     // so the right node is marked, and a right click marks the left node.
                     if (clickSide == com.obviro.mm.avt.qact.QACTSessionManagerNS.DiffClick.Left)
                     {
-                        rightTVM.MergeColor = QACT.Common.ACDBFile.ColorVal.Green;
+                        rightTVM.MergeColor = ColorVal.Green;
                         // Both sides' ancestors are recoloured, because ForeColor on both leaves
                         // has just become Black.
                         this.UpdateParentNodeColor(leftTVM, leftTVM.ForeColor, leftTVM.MergeColor);
@@ -122,7 +121,7 @@ namespace QACT.Common.DiffMergeV2
                     }
                     else if (clickSide == com.obviro.mm.avt.qact.QACTSessionManagerNS.DiffClick.Right)
                     {
-                        leftTVM.MergeColor = QACT.Common.ACDBFile.ColorVal.Green;
+                        leftTVM.MergeColor = ColorVal.Green;
                         this.UpdateParentNodeColor(leftTVM, leftTVM.ForeColor, leftTVM.MergeColor);
                         this.UpdateParentNodeColor(rightTVM, rightTVM.ForeColor, rightTVM.MergeColor);
                     }
@@ -136,12 +135,12 @@ namespace QACT.Common.DiffMergeV2
         /// Recomputes ForeColor for each ancestor from the distinct ForeColors of its direct
         /// children, and stamps the same mergeColor on every ancestor up to the root.
         /// </summary>
-        private void UpdateParentNodeColor(com.obviro.mm.avt.qact.Common.CheckBoxTreeViewModel treeNode, QACT.Common.ACDBFile.ColorVal color, QACT.Common.ACDBFile.ColorVal mergeColor)
+        private void UpdateParentNodeColor(com.obviro.mm.avt.qact.Common.CheckBoxTreeViewModel treeNode, ColorVal color, ColorVal mergeColor)
         {
             if (treeNode.Parent == null)
                 return;
 
-            List<QACT.Common.ACDBFile.ColorVal> uniqueColorList = new List<QACT.Common.ACDBFile.ColorVal>();
+            List<ColorVal> uniqueColorList = new List<ColorVal>();
             // Each child is listed at most once, so GetNodeColor sees a set. For example, children
             // Red, Red, Gray give the list [Red, Gray].
             foreach (CheckBoxTreeViewModel child in treeNode.Parent.Children)
@@ -259,7 +258,7 @@ namespace QACT.Common.DiffMergeV2
                         }
                         // The target node turns Green even when the merge failed; the failure is
                         // only visible in the log and the message box.
-                        pair.Value.MergeColor = QACT.Common.ACDBFile.ColorVal.Green;
+                        pair.Value.MergeColor = ColorVal.Green;
                         // change the parent nodes color to green since the node
                         this.UpdateParentNodeColor(pair.Value, pair.Value.ForeColor, pair.Value.MergeColor);
                     }
@@ -275,7 +274,7 @@ namespace QACT.Common.DiffMergeV2
                             string sError = string.Format("Unable to merge data for table: {0} from Indices: {1} {2}, to Indices {3}, {4} \r\n Error:{5}", index, rightPrimIndices, rightSecIndices, leftPrimIndices, leftSecIndices, mergeResult.Message);
                             obviro.mm.avt.Diagnostics.Logging.Logger.Instance.Log(obviro.mm.avt.Diagnostics.Logging.LogMsgTypes.QDebug, LOGTAG, sError);
                         }
-                        pair.Key.MergeColor = QACT.Common.ACDBFile.ColorVal.Green;
+                        pair.Key.MergeColor = ColorVal.Green;
                         // change the parent nodes color to green since the node
                         this.UpdateParentNodeColor(pair.Key, pair.Key.ForeColor, pair.Key.MergeColor);
                     }

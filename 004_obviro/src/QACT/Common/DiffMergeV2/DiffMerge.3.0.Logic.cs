@@ -7,12 +7,11 @@ using obviro.mm.avt.QACT.Controller;
 using obviro.mm.avt.Diagnostics.Logging;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.DataLogging;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.DiffMerge;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataProcessor;
 using System.Collections.Generic;
 using System.Windows.Threading;
 using System.Windows.Controls.Primitives;
+using IDiffMergeDataProcessor = obviro.mm.avt.QACT.Controller.IDiffMergeDataProcessor;
 
 namespace QACT.Common.DiffMergeV2
 {

@@ -8,17 +8,14 @@ using System.Windows.Documents;
 using System.Resources;
 using obviro.mm.avt.QACT.Controller;
 using QACTLib;
-using UtilityLib.ParameterDataClasses;
-using UtilityLib.UserControls;
 using System.IO.Ports;
 using System.IO;
 using System.Windows.Threading;
 using System.Diagnostics.Eventing.Reader;
-using com.obviro.mm.avt.qact.Controller;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
 using Microsoft.Win32;
-using AVTDiagnostics;
+using IDiffMergeDataProcessor = obviro.mm.avt.QACT.Controller.IDiffMergeDataProcessor;
 
 namespace QACT.Common.DiffMergeV2
 {

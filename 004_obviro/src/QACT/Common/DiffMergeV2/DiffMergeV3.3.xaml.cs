@@ -6,16 +6,11 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using System.ComponentModel;
-using QACT.Common.ViewModel;
-using QACT.DiffMergeV2;
-using MergeNSV2;
-using QACT.Utils;
-using QACT.Main;
 using obviro.mm.avt.QACT.Controller;
-using GenericForms;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
 using obviro.mm.avt.Diagnostics.Profiler;
+using IDiffMergeDataProcessor = obviro.mm.avt.QACT.Controller.IDiffMergeDataProcessor;
 #endregion
 
 namespace QACT.Common.DiffMergeV2

@@ -5,7 +5,6 @@ namespace QACT.Common.DiffMergeV2
     using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataProcessor;
     using Microsoft.Win32;
     using obviro.mm.avt.QACT.Controller;
-    using QACT.Common.DiffMergeV2.Properties;
     using ResourcesLibrary;
     using System;
     using System.CodeDom.Compiler;
@@ -23,6 +22,7 @@ namespace QACT.Common.DiffMergeV2
     using System.Windows.Media;
     using System.Windows.Threading;
     using System.Windows.Markup;
+    using IDiffMergeDataProcessor = obviro.mm.avt.QACT.Controller.IDiffMergeDataProcessor;
 
     public partial class DiffMergeV3 : Window, IDisposable, System.Windows.Markup.IComponentConnector
     {

@@ -7,16 +7,11 @@ using System.Windows.Documents;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
 using obviro.mm.avt.QACT.Controller;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS;
-using UtilityLibrary;
 using System.Windows.Threading;
-using GenericWindows;
 using Microsoft.Win32;
-using QACT.TestPlan;
-using RelayCommands;
-using Controls;
 using System.Xml.Serialization;
-using GenericUIDataViewV2;
 using Application = System.Windows.Application;
+using IDiffMergeDataProcessor = obviro.mm.avt.QACT.Controller.IDiffMergeDataProcessor;
 namespace QACT.Common.DiffMergeV2
 {
     /// <summary>

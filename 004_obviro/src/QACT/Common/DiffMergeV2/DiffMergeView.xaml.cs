@@ -7,7 +7,6 @@ using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
 using obviro.mm.avt.UtilityLib.Enums;
 using obviro.mm.avt.UtilityLib.ModuleDefinitionNS;
 using obviro.mm.avt.UtilityLib.ParamDefinitionNS;
-using QACT.DiffMergeUsrControls;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -18,9 +17,9 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Threading;
-using WPFTreeViewClasses;
 using MessageBox = System.Windows.MessageBox;
 using WinFormsOpenFileDialog = System.Windows.Forms.OpenFileDialog;
+using IDiffMergeDataProcessor = obviro.mm.avt.QACT.Controller.IDiffMergeDataProcessor;
 
 namespace QACT.Common.DiffMergeV2
 {

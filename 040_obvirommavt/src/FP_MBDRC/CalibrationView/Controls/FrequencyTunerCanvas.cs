@@ -11,10 +11,8 @@ namespace obviro.mm.avt.FP_MBDRC.CalibrationView.Controls
 
     using obviro.mm.avt.Diagnostics.Logging;
     using obviro.mm.avt.MBDRCFeaturePlugin;
-    using obviro.mm.avt.MBDRCFeaturePlugin.XOverFrequenciesUIParam;
-    using obviro.mm.avt.FP_MBDRC.CalibrationView.Dataset;
-    using obviro.mm.avt.MBDRCFeaturePlugin.SubBandDRCConfigUIParam;
-    using obviro.mm.avt.FP_MBDRC.Common;
+    using static obviro.mm.avt.MBDRCFeaturePlugin.XOverFrequenciesUIParam;
+    using static obviro.mm.avt.MBDRCFeaturePlugin.SubBandDRCConfigUIParam;
 
     /// <summary>
     /// Canvas that draws a log-frequency chart of crossover lines and per-band make-up gain

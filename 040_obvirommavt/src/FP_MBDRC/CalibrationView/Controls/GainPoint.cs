@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Media;
 
 using obviro.mm.avt.Diagnostics.Logging;
-using obviro.mm.avt.FP_MBDRC.CalibrationView.Dataset;
 
 namespace obviro.mm.avt.FP_MBDRC.CalibrationView.Controls
 {

@@ -2,7 +2,7 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
-using obviro.mm.avt.MBDRCFeaturePlugin.SubBandDRCConfigUIParam;
+using static obviro.mm.avt.MBDRCFeaturePlugin.SubBandDRCConfigUIParam;
 using System.Collections.Generic;
 using obviro.mm.avt.Diagnostics.Logging;
 using obviro.mm.avt.GenericControls;

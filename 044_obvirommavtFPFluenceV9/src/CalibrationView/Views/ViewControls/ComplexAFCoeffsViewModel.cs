@@ -525,11 +525,11 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.ViewControls
                     case CALTABLE_INDEX.INDEX_PROC_ID:
                         break;
 
-                    case CALTABLE_INDEX.INDEX_PARAM_ID:
+                    case CALTABLE_INDEX.PARAM:
                         break;
 
                     default:
-                        if (index != CALTABLE_INDEX.INDEX_30 && index != CALTABLE_INDEX.INDEX_31)
+                        if (index != CALTABLE_INDEX.TABLE_INDEX && index != CALTABLE_INDEX.USECASE)
                             indices.Add(
                                 (DSPRTC_INDEX)
                                 (Enum.Parse(
@@ -538,9 +538,9 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.ViewControls
                 }
             }
             // PARAM_ID was skipped in the loop, so adding it here cannot duplicate a key.
-            indices.Add(DSPRTC_INDEX.INDEX_PARAM_ID, paramID);
+            indices.Add(DSPRTC_INDEX.PARAM, paramID);
             if (
-                _dspRealtimTuning.SetCalData(DSPRTC_MODULE_TYPE.DSPRTC_PP,
+                _dspRealtimTuning.SetCalData(DSPRTC_MODULE_TYPE.AV,
                                              indices,
                                              payload).Code != FPResult.ERROR_CODE.SUCCESS)
             {
@@ -561,11 +561,11 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.ViewControls
                     case CALTABLE_INDEX.INDEX_PROC_ID:
                         break;
 
-                    case CALTABLE_INDEX.INDEX_PARAM_ID:
+                    case CALTABLE_INDEX.PARAM:
                         break;
 
                     default:
-                        if (index != CALTABLE_INDEX.INDEX_30 && index != CALTABLE_INDEX.INDEX_31)
+                        if (index != CALTABLE_INDEX.TABLE_INDEX && index != CALTABLE_INDEX.USECASE)
                             indices.Add(
                                 (DSPRTC_INDEX)
                                 (Enum.Parse(
@@ -573,9 +573,9 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.ViewControls
                         break;
                 }
             }
-            indices.Add(DSPRTC_INDEX.INDEX_PARAM_ID, paramID);
+            indices.Add(DSPRTC_INDEX.PARAM, paramID);
             if (
-                _dspRealtimTuning.GetCalData(DSPRTC_MODULE_TYPE.DSPRTC_PP,
+                _dspRealtimTuning.GetCalData(DSPRTC_MODULE_TYPE.AV,
                                              indices,
                                              ref payload).Code != FPResult.ERROR_CODE.SUCCESS)
             {

@@ -46,7 +46,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.ViewControls
         /// This stays VIEW_LOADED_NO_DATA until a calibration or an advanced options change marks
         /// the data as modified.
         /// </summary>
-        CALVIEW_STATUS _calViewStatus = CALVIEW_STATUS.VIEW_LOADED_NO_DATA;
+        CALVIEW_STATUS _calViewStatus = CALVIEW_STATUS.CVS_UNINITIALIZED;
 
         DispatcherTimer timer = new DispatcherTimer();
 
@@ -218,7 +218,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.ViewControls
                     paramDef.ToolPolicy == TOOL_POLICY.READ_WRITE_PERSIST_ONLY)
                 {
                     byte[] payload = null;
-                    paramDef.GeneratePayload(ref payload);
+                    paramDef.GeneratePayload(out payload);
                     PID_DataMap.Add(paramDef.ParamId, payload);
                 }
             }
@@ -238,7 +238,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.ViewControls
         public void SetDataComplete()
         {
             //data is stored to the hw so reset the data to unmodified
-            _calViewStatus = CALVIEW_STATUS.DATA_UNMODIFIED;
+            _calViewStatus = CALVIEW_STATUS.CVS_INITIALIZED;
         }
 
         public FPResult GetUIPersistData(out byte[] uiPersistData)
@@ -253,10 +253,10 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.ViewControls
             _uiPersistenceDataManager.ClearAllData();
             foreach (IParamDefinition param in _advancedConfigModuleDef.ParamDefinitions)
             {
-                if (!param.GeneratePayload(ref data))
+                if (!param.GeneratePayload(out data))
                 {
                     uiPersistData = null;
-                    return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.PARAM_GENERATE_PAYLOAD_ERROR,
+                    return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.INVALID_INPUT_DATA,
                                                "Unable to Generate Payload for Param Id = " + ConverterUtils.ConvertIDUInt32ToStr(param.ParamId));
                 }
                 _uiPersistenceDataManager.AddUIPersistenceData(param.ParamId, data);
@@ -296,7 +296,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.ViewControls
             //now generate the payload
             if (!_uiPersistenceDataManager.GeneratePayload(out uiPersistData))
             {
-                return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.PARAM_GENERATE_PAYLOAD_ERROR,
+                return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.INVALID_INPUT_DATA,
                                                     "Unable to Generate Payload for Ui Persistence Data Manager");
             }
 
@@ -492,7 +492,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.ViewControls
 
             if (param1 != null)
             {
-                param1.GeneratePayload(ref coordinatesBuffer);
+                param1.GeneratePayload(out coordinatesBuffer);
             }
 
             //number of microphones
@@ -500,7 +500,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.ViewControls
 
             if (param2 != null)
             {
-                param2.GeneratePayload(ref micbuffer);
+                param2.GeneratePayload(out micbuffer);
             }
 
             //beamformer range.
@@ -508,7 +508,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.ViewControls
 
             if (param3 != null)
             {
-                param3.GeneratePayload(ref rangebuffer);
+                param3.GeneratePayload(out rangebuffer);
             }
 
             byte[] BufferCoefficients = null;
@@ -564,7 +564,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.ViewControls
             // collapses it after five seconds.
             mStatus.Visibility = Visibility.Visible;
 
-            Logger.Instance.Log(LogMsgTypes.ePluginMessages, "FFECNS", "Beam former calibration completed", Logger.Instance.MainLogControlId);
+            Logger.Instance.Log(LogMsgTypes.Information, "FFECNS", "Beam former calibration completed", Logger.Instance.MainLogControlId);
             timer.Start();
         }
 
@@ -572,7 +572,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.ViewControls
         {
             // The status is set to DATA_MODIFIED before checking for subscribers, so it changes
             // even when nobody listens.
-            _calViewStatus = CALVIEW_STATUS.DATA_MODIFIED;
+            _calViewStatus = CALVIEW_STATUS.CVS_UNSAVED_DATA;
 
             if (OnCalibrationDataModified != null)
             {
@@ -690,7 +690,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.ViewControls
                 foreach (IParamDefinition paramDef in _advancedConfigModuleDef.ParamDefinitions)
                 {
                     byte[] payload = null;
-                    paramDef.GeneratePayload(ref payload);
+                    paramDef.GeneratePayload(out payload);
                     PID_DataMap.Add(paramDef.ParamId, payload);
                 }
                 _advancedOptionsUserControl.UpdatePayloadToView(PID_DataMap);
@@ -709,7 +709,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.ViewControls
                 SetBeamformerRange(min, max);
                 UpdateMicPositionsToUI();
 
-                _calViewStatus = CALVIEW_STATUS.DATA_MODIFIED;
+                _calViewStatus = CALVIEW_STATUS.CVS_UNSAVED_DATA;
             }
         }
 
@@ -884,7 +884,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.ViewControls
                     if (!paramDefinitions.ContainsKey(ID))
                     {
                         obviro.mm.avt.UtilityLib.ParamDefinitionNS.IParamDefinition paramDefinition = null;
-                        DSPParamDefinition.GetInterfaceObject(intNode, structList, ref paramDefinition);
+                        DSPParamDefinition.GetInterfaceObject(intNode, structList, out paramDefinition);
                         paramDefinitions.Add(ID, paramDefinition);
                     }
                 }

@@ -82,7 +82,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.ViewControls
         GenericTreeView _genericTreeView;
         IModuleDefinition _surroundEcAutoCalUIModDef;
 
-        private CALVIEW_STATUS _calViewStatus = CALVIEW_STATUS.NOT_INITIALIZED;
+        private CALVIEW_STATUS _calViewStatus = CALVIEW_STATUS.CVS_UNINITIALIZED;
 
         public event Action<ICalViewController, System.Collections.Generic.Dictionary<uint, byte[]>> OnCalibrationDataModified;
 
@@ -176,12 +176,12 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.ViewControls
 
         public void SetDataComplete()
         {
-            _calViewStatus = CALVIEW_STATUS.CONFIGURED;
+            _calViewStatus = CALVIEW_STATUS.CVS_INITIALIZED;
         }
 
         public FPResult GetUIPersistData(out byte[] uiPersistData)
         {
-            FPResult retVal = new FPResult(FPResult.RESULT_TYPE.SUCCESS, FPResult.ERROR_CODE.ERROR_FAILED, "");
+            FPResult retVal = new FPResult(FPResult.RESULT_TYPE.SUCESS, FPResult.ERROR_CODE.UNKOWN, "");
             uiPersistData = null;
             return retVal;
         }
@@ -251,7 +251,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.ViewControls
             }
             else
             {
-                obviro.mm.avt.Diagnostics.Logging.Logger.Instance.Log(LogLevels.DEFAULT, LogMsgTypes.ERROR, LOG_TAG, "Unable to determine FFECNS AEC parameter ID.");
+                obviro.mm.avt.Diagnostics.Logging.Logger.Instance.Log(LogLevels.Default, LogMsgTypes.Error, LOG_TAG, "Unable to determine FFECNS AEC parameter ID.");
             }
         }
 
@@ -268,7 +268,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.ViewControls
                     if (paramDefinitions.ContainsKey(id) == false)
                     {
                         IParamDefinition paramDef = null;
-                        DSPParamDefinition.GetInterfaceObject(interfaceNode, structList, ref paramDef);
+                        DSPParamDefinition.GetInterfaceObject(interfaceNode, structList, out paramDef);
                         paramDefinitions.Add(id, paramDef);
                     }
                 }
@@ -289,13 +289,13 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.ViewControls
             {
                 XElement xmlData = XElement.Parse(sessionInfo);
                 List<XElement> activeDevice = xmlData.Descendants("ACTIVE_DEVICE").ToList();
-                XElement appTypeInfo = activeDevice.Find(elem => ConverterUtils.ConvertIDStrToUInt32(elem.Attribute("ID").Value) == _curIndices[CALTABLE_INDEX.DEVICEID]);
+                XElement appTypeInfo = activeDevice.Find(elem => ConverterUtils.ConvertIDStrToUInt32(elem.Attribute("ID").Value) == _curIndices[CALTABLE_INDEX.DEVICE]);
                 if (appTypeInfo != null)
                 {
                     XAttribute appTypeIDAttrib = appTypeInfo.Attribute("appTypeID");
-                    if ((appTypeIDAttrib != null) && (_curIndices.ContainsKey(CALTABLE_INDEX.APPTYPEID) == false))
+                    if ((appTypeIDAttrib != null) && (_curIndices.ContainsKey(CALTABLE_INDEX.APPTYPE) == false))
                     {
-                        _curIndices.Add(CALTABLE_INDEX.APPTYPEID, ConverterUtils.ConvertIDStrToUInt32(appTypeIDAttrib.Value));
+                        _curIndices.Add(CALTABLE_INDEX.APPTYPE, ConverterUtils.ConvertIDStrToUInt32(appTypeIDAttrib.Value));
                     }
                 }
             }
@@ -352,7 +352,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.ViewControls
             foreach (var param in _surroundEcAutoCalUIModDef.ParamDefinitions)
             {
                 byte[] defaultPayload = null;
-                param.GeneratePayload(ref defaultPayload);
+                param.GeneratePayload(out defaultPayload);
                 interfaceIdToPayloadMap.Add(param.ParamId, defaultPayload);
             }
 
@@ -433,7 +433,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.ViewControls
                     }
                     resultStr += listElem.Name + "=" + value + " ";
                 }
-                UpdateLog("EC Auto Calibration Configuration: "+resultStr,LogMsgTypes.DEBUG);
+                UpdateLog("EC Auto Calibration Configuration: "+resultStr,LogMsgTypes.Information);
             }
             return true;
         }
@@ -469,7 +469,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.ViewControls
 
         private void InitializeERLEDataGrid()
         {
-            List<IDeviceProperties> devices = GetDeviceProperties(Direction.RECORD, _curIndices[CALTABLE_INDEX.DEVICEID]);
+            List<IDeviceProperties> devices = GetDeviceProperties(Direction.TX, _curIndices[CALTABLE_INDEX.DEVICE]);
             if (devices != null)
             {
                 // The visible Tx columns follow the channel count of the first RECORD device with
@@ -501,7 +501,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.ViewControls
         {
             List<IDeviceProperties> browserResult;
             FPResult retVal = _acdbDataEnumerator.GetDeviceList(out browserResult);
-            if ((retVal.Code != FPResult.ERROR_CODE.ERROR_SUCCESS) || (browserResult == null))
+            if ((retVal.Code != FPResult.ERROR_CODE.SUCCESS) || (browserResult == null))
             {
                 ShowMessageBox(_ownerWindow, "Unable to get the list of devices", LOG_TAG, MessageBoxButton.OK, MessageBoxImage.Warning);
                 return null;
@@ -509,24 +509,24 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.ViewControls
 
             if (devID != null)
             {
-                if (dir == Direction.PLAYBACK)
+                if (dir == Direction.RX)
                 {
-                    return browserResult.FindAll(dev => (dev.Direction == Direction.PLAYBACK) && (dev.ID == devID));
+                    return browserResult.FindAll(dev => (dev.Direction == Direction.RX) && (dev.ID == devID));
                 }
-                else if (dir == Direction.RECORD)
+                else if (dir == Direction.TX)
                 {
-                    return browserResult.FindAll(dev => (dev.Direction == Direction.RECORD) && (dev.ID == devID));
+                    return browserResult.FindAll(dev => (dev.Direction == Direction.TX) && (dev.ID == devID));
                 }
             }
             else
             {
-                if (dir == Direction.RECORD)
+                if (dir == Direction.TX)
                 {
-                    return browserResult.FindAll(dev => (dev.Direction == Direction.RECORD));
+                    return browserResult.FindAll(dev => (dev.Direction == Direction.TX));
                 }
-                else if (dir == Direction.PLAYBACK)
+                else if (dir == Direction.RX)
                 {
-                    return browserResult.FindAll(dev => (dev.Direction == Direction.PLAYBACK));
+                    return browserResult.FindAll(dev => (dev.Direction == Direction.RX));
                 }
             }
 
@@ -557,7 +557,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.ViewControls
                     // fields before anything touches the device.
                     if (!GetDataPayloadFromTreeView())
                     {
-                        UpdateLog("Please check the calibration settings", LogMsgTypes.ERROR);
+                        UpdateLog("Please check the calibration settings", LogMsgTypes.Error);
                         ApplyStartLabels();
                         return;
                     }
@@ -568,8 +568,8 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.ViewControls
                     // tx_dev_properties comes from the RECORD device with the current device id,
                     // and its channel count sizes the Tx side of the tables. The test device is
                     // chosen from the playback list below.
-                    var rxDevices = GetDeviceProperties(Direction.RECORD, _curIndices[CALTABLE_INDEX.DEVICEID]);
-                    var txDevices = GetDeviceProperties(Direction.PLAYBACK);
+                    var rxDevices = GetDeviceProperties(Direction.TX, _curIndices[CALTABLE_INDEX.DEVICE]);
+                    var txDevices = GetDeviceProperties(Direction.RX);
                     if (rxDevices != null)
                     {
                         tx_dev_properties = rxDevices.First();
@@ -596,7 +596,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.ViewControls
                     if (!filteredDeviceModelList.Any())
                     {
                         ShowMessageBox(_ownerWindow, "No suitable devices were found. Please add a test Rx device in Device Designer",  LOG_TAG, MessageBoxButton.OK, MessageBoxImage.Warning);
-                        UpdateLog("No suitable devices were found. Please add a test Rx device in Device Designer", LogMsgTypes.WARN);
+                        UpdateLog("No suitable devices were found. Please add a test Rx device in Device Designer", LogMsgTypes.Warning);
                         return;
                     }
 
@@ -666,7 +666,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.ViewControls
             catch (Exception ex)
             {
                 UpdateLog("An error occured. Please see QACT Log.");
-                _logger.Log(LogMsgTypes.ERROR, LOG_TAG, "An error occured: " + ex.Message + "\n" + ex.StackTrace);
+                _logger.Log(LogMsgTypes.Error, LOG_TAG, "An error occured: " + ex.Message + "\n" + ex.StackTrace);
                 ApplyStartLabels();
             }
         }
@@ -747,7 +747,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.ViewControls
 
             if (aecPayload == null)
             {
-                UpdateLog("Unable to get data from DSP", LogMsgTypes.ERROR);
+                UpdateLog("Unable to get data from DSP", LogMsgTypes.Error);
                 return false;
             }
 
@@ -776,7 +776,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.ViewControls
                 IBaseElement item = thisChanParam.ChildrenList.ElementAt(3); // this getElementAt is on purpose.. since the index of desired element is fixed
                 // The first 16 bits of each channel's fourth child go into sflen. Below, that
                 // value is compared across channels under the wgtq message.
-                item.GeneratePayload(ref intParamData);
+                item.GeneratePayload(out intParamData);
                 sflen = BitConverter.ToInt16(intParamData, 0);
 
                 // get each band param
@@ -785,7 +785,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.ViewControls
                 foreach (IStruct band in bands.StructsList)
                 {
                     // get the sflen in each band
-                    band.ChildrenList.First().GeneratePayload(ref intParamData);
+                    band.ChildrenList.First().GeneratePayload(out intParamData);
                     short thisBandSflen = BitConverter.ToInt16(intParamData, 0);
 
                     // Only channel 0's bands set expected_sflen. Bands of later channels are
@@ -800,7 +800,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.ViewControls
                         {
                             errorMsg = "The spatial filter length(aec_cfg_sflen) must be the same for all bands. ";
                             errorMsg += string.Format("See aec_chan_param[{0}] > aec_band_param[{1}] > sflen", idx, bandIdx);
-                            UpdateLog(errorMsg, LogMsgTypes.ERROR);
+                            UpdateLog(errorMsg, LogMsgTypes.Error);
                             errorMsg = "";
                             is_valid = false;
                         }
@@ -810,7 +810,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.ViewControls
                     {
                         errorMsg = "The spatial filter length(aec_cfg_sflen) is outside the range 0 to 0x28. Correct the calibration in generic view and retry auto-calibration. ";
                         errorMsg += string.Format("See aec_chan_param[{0}] > aec_band_param[{1}] > sflen", idx, bandIdx);
-                        UpdateLog(errorMsg, LogMsgTypes.ERROR);
+                        UpdateLog(errorMsg, LogMsgTypes.Error);
                         errorMsg = "";
                         is_valid = false;
                     }
@@ -828,7 +828,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.ViewControls
                 {
                     errorMsg = "The Qfactor(wgtq) must be the same for all channels. ";
                     errorMsg += string.Format("See aec_chan_param[{0}] > wgtq", idx);
-                    UpdateLog(errorMsg, LogMsgTypes.ERROR);
+                    UpdateLog(errorMsg, LogMsgTypes.Error);
                     errorMsg = "";
                     is_valid = false;
                     break;
@@ -838,7 +838,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.ViewControls
 
             if (!is_valid)
             {
-                UpdateLog(errorMsg, LogMsgTypes.ERROR);
+                UpdateLog(errorMsg, LogMsgTypes.Error);
             }
             return is_valid; 
         }
@@ -873,7 +873,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.ViewControls
         /// This can be called from the worker thread: the call blocks until the UI thread has
         /// logged at Background priority. The other UI helpers below work the same way.
         /// </summary>
-        private void UpdateLog(string msg, LogMsgTypes msgtype = LogMsgTypes.DEBUG)
+        private void UpdateLog(string msg, LogMsgTypes msgtype = LogMsgTypes.Information)
         {
             Dispatcher.Invoke(new Action(() =>
             {
@@ -891,7 +891,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.ViewControls
             uint selectedRxDeviceId = rx_dev_properties.ID;
             string selectedRxDeviceName = rx_dev_properties.Name;
             uint tx_num_channels = tx_dev_properties.Channels;
-            if (_curIndices.ContainsKey(CALTABLE_INDEX.DEVICEID) == false)
+            if (_curIndices.ContainsKey(CALTABLE_INDEX.DEVICE) == false)
             {
                 ShowMessageBox(_ownerWindow, "Unable to find the Device Id Index Type in the Current Indices", LOG_TAG, MessageBoxButton.OK, MessageBoxImage.Warning); 
                 return;
@@ -936,7 +936,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.ViewControls
             if (!isValid)
             {
                 ShowMessageBox(_ownerWindow, "Unable to set data due to error = " + errorMesg, LOG_TAG, MessageBoxButton.OK, MessageBoxImage.Error);
-                _logger.Log(LogMsgTypes.ERROR, LOG_TAG, "Unable to set data due to error = " + errorMesg);
+                _logger.Log(LogMsgTypes.Error, LOG_TAG, "Unable to set data due to error = " + errorMesg);
                 return false;
             }
 
@@ -954,7 +954,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.ViewControls
 
             if (paramDefinition != null)
             {
-                paramDefinition.GeneratePayload(ref defaultPayload);
+                paramDefinition.GeneratePayload(out defaultPayload);
             }
 
             byte[] ffveCNSDelayUiData = new byte[defaultPayload.Length];
@@ -987,7 +987,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.ViewControls
                 if (!string.IsNullOrEmpty(errorMesg))
                 {
                     ShowMessageBox(_ownerWindow, "Unable to set data due to error = " + errorMesg, LOG_TAG, MessageBoxButton.OK, MessageBoxImage.Error);
-                    _logger.Log(LogMsgTypes.ERROR, LOG_TAG, "Unable to set data due to error = " + errorMesg);
+                    _logger.Log(LogMsgTypes.Error, LOG_TAG, "Unable to set data due to error = " + errorMesg);
                     ApplyStartLabels();
                     _isAutoTuneInProgress = false;
                     _sendSignalbgWorker.CancelAsync();
@@ -1022,7 +1022,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.ViewControls
                     if (!string.IsNullOrEmpty(errorMesg))
                     {
                         ShowMessageBox(_ownerWindow, "Unable to set data due to error = " + errorMesg, LOG_TAG, MessageBoxButton.OK, MessageBoxImage.Error);
-                        _logger.Log(LogMsgTypes.ERROR, LOG_TAG, "Unable to set data due to error = " + errorMesg);
+                        _logger.Log(LogMsgTypes.Error, LOG_TAG, "Unable to set data due to error = " + errorMesg);
                         ApplyStartLabels();
                         _isAutoTuneInProgress = false;
                         _sendSignalbgWorker.CancelAsync();
@@ -1035,7 +1035,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.ViewControls
                     // therefore has to return the same length and the same trailing zero bytes.
                     if (!(ffveCNSDelayUiData.SequenceEqual(defaultPayload)))
                     {
-                        UpdateLog("Delay was not set to DSP", LogMsgTypes.ERROR);
+                        UpdateLog("Delay was not set to DSP", LogMsgTypes.Error);
                         return false;
                     }
 
@@ -1145,7 +1145,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.ViewControls
                     ShowMessageBox("Aborting: \nMax ERLE(dB) obtained is " + peakVec.Max() + " dB. The minimum threshold is " + delay_erle_min + 
                                    " dB. \nCheck if the environment is too noisy, or if tuning adjustment is needed.");
                     UpdateLog("Aborting: Max ERLE(dB) obtained is " + peakVec.Max() + " dB. The minimum threshold is " + delay_erle_min +
-                                   " dB. Check if the environment is too noisy, or if tuning adjustment is needed.",LogMsgTypes.ERROR);
+                                   " dB. Check if the environment is too noisy, or if tuning adjustment is needed.",LogMsgTypes.Error);
                     ApplyStartLabels();
                     _isAutoTuneInProgress = false;
                     _sendSignalbgWorker.CancelAsync();
@@ -1190,7 +1190,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.ViewControls
 
             if (paramDefinition != null)
             {
-                paramDefinition.GeneratePayload(ref payload1);
+                paramDefinition.GeneratePayload(out payload1);
             }
 
             byte[] ffveCNSDelayUiData = new byte[payload1.Length];
@@ -1210,7 +1210,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.ViewControls
                 if (!isValid)
                 {
                     ShowMessageBox(_ownerWindow, "Unable to set data due to error = " + errorMesg, LOG_TAG, MessageBoxButton.OK, MessageBoxImage.Error);
-                    _logger.Log(LogMsgTypes.ERROR, LOG_TAG, "Unable to set data due to error = " + errorMesg);
+                    _logger.Log(LogMsgTypes.Error, LOG_TAG, "Unable to set data due to error = " + errorMesg);
                     ApplyStartLabels();
                     _isAutoTuneInProgress = false;
                     _sendSignalbgWorker.CancelAsync();
@@ -1233,7 +1233,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.ViewControls
                 GetDataFromDSP(FFECNS_DELAY_PARAM_ID, out payload1);
                 if (!(ffveCNSDelayUiData).SequenceEqual(payload1))
                 {
-                    UpdateLog("Delay was not set to DSP", LogMsgTypes.ERROR);
+                    UpdateLog("Delay was not set to DSP", LogMsgTypes.Error);
                     return;
                 }
                   
@@ -1262,7 +1262,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.ViewControls
                     if (!string.IsNullOrEmpty(errorMesg))
                     {
                         ShowMessageBox(_ownerWindow, "Unable to set data due to error = " + errorMesg, LOG_TAG, MessageBoxButton.OK, MessageBoxImage.Error);
-                        _logger.Log(LogMsgTypes.ERROR, LOG_TAG, "Unable to set data due to error = " + errorMesg);
+                        _logger.Log(LogMsgTypes.Error, LOG_TAG, "Unable to set data due to error = " + errorMesg);
                         ApplyStartLabels();
                         _isAutoTuneInProgress = false;
                         _sendSignalbgWorker.CancelAsync();
@@ -1344,7 +1344,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.ViewControls
                     if (min_erle < ec_calib_erle_min)
                     {
                         ShowMessageBox("Aborting: Check if environment is too noisy, or tuning adjustment is needed");
-                        UpdateLog("Aborting: Check if environment is too noisy, or tuning adjustment is needed", LogMsgTypes.ERROR);
+                        UpdateLog("Aborting: Check if environment is too noisy, or tuning adjustment is needed", LogMsgTypes.Error);
                         UpdateLabel("EC auto calibration failed");
                         ApplyStartLabels();
                         return;
@@ -1609,7 +1609,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.ViewControls
                         {
                             // If the read fails, the param's default payload is sent unchanged,
                             // without the mask.
-                            if (!tempTVMParamVM.GetDefaultPayload(null, ref payload) || (payload == null))
+                            if (!tempTVMParamVM.GetDefaultPayload(null, out payload) || (payload == null))
                             {
                                 errorMsg = "Unable to Generate Default Paylaod for the ParamDefintion for Param Id = " + ConverterUtils.ConvertIDUInt32ToStr(paramId) + ". So, Cannot start Auto Calibration";
                                 return false;
@@ -1618,7 +1618,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.ViewControls
                     }
                     else
                     {
-                        if (!tempTVMParamVM.GetDefaultPayload(null, ref payload) || (payload == null))
+                        if (!tempTVMParamVM.GetDefaultPayload(null, out payload) || (payload == null))
                         {
                             errorMsg = "Unable to Generate Default Paylaod for the ParamDefintion for Param Id = " + ConverterUtils.ConvertIDUInt32ToStr(paramId) + ". So, Cannot start Auto Calibration";
                             return false;
@@ -1644,8 +1644,8 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.ViewControls
                 {
                     switch (calIndex)
                     {
-                        case CALTABLE_INDEX.DEVICEID:
-                        case CALTABLE_INDEX.APPTYPEID:
+                        case CALTABLE_INDEX.DEVICE:
+                        case CALTABLE_INDEX.APPTYPE:
                         case CALTABLE_INDEX.HYBRIDAFID:
                         case CALTABLE_INDEX.SPKRAFID:
                             break;
@@ -1654,9 +1654,9 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.ViewControls
                             break;
                     }
                 }
-                indexIdMap.Add(DSPRTC_INDEX.PARAM_ID_INDEX, param_id);
-                FPResult result = _dspRealtimTuning.SetCalData(DSPRTC_MODULE_TYPE.MODULE_TYPE_SAC, indexIdMap, paramIdPayloadMap[param_id]);
-                if (result.Code != FPResult.ERROR_CODE.ERROR_SUCCESS)
+                indexIdMap.Add(DSPRTC_INDEX.PARAM, param_id);
+                FPResult result = _dspRealtimTuning.SetCalData(DSPRTC_MODULE_TYPE.AV, indexIdMap, paramIdPayloadMap[param_id]);
+                if (result.Code != FPResult.ERROR_CODE.SUCCESS)
                 {
                     errorMsg = "Unable to set Data for Param Id = " + ConverterUtils.ConvertIDUInt32ToStr(param_id);
                     return false;
@@ -1676,8 +1676,8 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.ViewControls
             {
                 switch (calIndex)
                 {
-                    case CALTABLE_INDEX.DEVICEID:
-                    case CALTABLE_INDEX.APPTYPEID:
+                    case CALTABLE_INDEX.DEVICE:
+                    case CALTABLE_INDEX.APPTYPE:
                     case CALTABLE_INDEX.HYBRIDAFID:
                     case CALTABLE_INDEX.SPKRAFID:
                         break;
@@ -1687,10 +1687,10 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.ViewControls
                 }
             }
 
-            indexIdMap.Add(DSPRTC_INDEX.PARAM_ID_INDEX, paramID);
+            indexIdMap.Add(DSPRTC_INDEX.PARAM, paramID);
 
-            FPResult result = _dspRealtimTuning.SetCalData(DSPRTC_MODULE_TYPE.MODULE_TYPE_SAC, indexIdMap, payload);
-            if (result.Code != FPResult.ERROR_CODE.ERROR_SUCCESS)
+            FPResult result = _dspRealtimTuning.SetCalData(DSPRTC_MODULE_TYPE.AV, indexIdMap, payload);
+            if (result.Code != FPResult.ERROR_CODE.SUCCESS)
             {
                 errorMsg = "Unable to set Data for Param Id = " + ConverterUtils.ConvertIDUInt32ToStr(paramID);
                 return false;
@@ -1711,8 +1711,8 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.ViewControls
             {
                 switch (calIndex)
                 {
-                    case CALTABLE_INDEX.DEVICEID:
-                    case CALTABLE_INDEX.APPTYPEID:
+                    case CALTABLE_INDEX.DEVICE:
+                    case CALTABLE_INDEX.APPTYPE:
                     case CALTABLE_INDEX.HYBRIDAFID:
                     case CALTABLE_INDEX.SPKRAFID:
                         break;
@@ -1722,9 +1722,9 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.ViewControls
                 }
             }
 
-            indexIdMap.Add(DSPRTC_INDEX.PARAM_ID_INDEX, paramID);
-            FPResult result = _dspRealtimTuning.GetCalData(DSPRTC_MODULE_TYPE.MODULE_TYPE_SAC, indexIdMap, ref payload);
-            if (result.Code != FPResult.ERROR_CODE.ERROR_SUCCESS)
+            indexIdMap.Add(DSPRTC_INDEX.PARAM, paramID);
+            FPResult result = _dspRealtimTuning.GetCalData(DSPRTC_MODULE_TYPE.AV, indexIdMap, ref payload);
+            if (result.Code != FPResult.ERROR_CODE.SUCCESS)
             {
                 return false;
             }
@@ -1761,7 +1761,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.ViewControls
             {
                 UpdateLabel(str + "Pushing file to " + mediaFilePath + " . Please wait...");
                 FPResult transferRes = _fileTransferServiceHandle.PushFileToPhone(fileData, mediaFilePath);
-                if (transferRes.Code != FPResult.ERROR_CODE.ERROR_SUCCESS)
+                if (transferRes.Code != FPResult.ERROR_CODE.SUCCESS)
                 {
                     errorMesg = transferRes.Description; 
                     return false;
@@ -1792,10 +1792,10 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.ViewControls
             var duration = reader.TimeInSec;
             reader.Close();
 
-            if (result.Code != FPResult.ERROR_CODE.ERROR_SUCCESS)
+            if (result.Code != FPResult.ERROR_CODE.SUCCESS)
             {
                 errorMesg = result.Description;
-                Logger.Instance.Log(LogMsgTypes.ERROR, LOG_TAG, errorMesg);
+                Logger.Instance.Log(LogMsgTypes.Error, LOG_TAG, errorMesg);
                 return false;
             }
 
@@ -1822,19 +1822,19 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.ViewControls
             Constants.RTCErrorCode code = Constants.RTCErrorCode.UNKNOWN;
             switch (fpResult.Code)
             {
-                case FPResult.ERROR_CODE.ERROR_SUCCESS:
+                case FPResult.ERROR_CODE.SUCCESS:
                     code = Constants.RTCErrorCode.SUCCESS;
                     break;
-                case FPResult.ERROR_CODE.PUSH_TARGET_FAILED:
+                case FPResult.ERROR_CODE.PUSH_FILE_TO_TARGET_FAILED:
                     code = Constants.RTCErrorCode.PUSH_TARGET_FAILED;
                     break;
-                case FPResult.ERROR_CODE.UNSUPPORTED_TARGET:
+                case FPResult.ERROR_CODE.UNSUPPORTED_SERVICES:
                     code = Constants.RTCErrorCode.UNSUPPORTED_TARGET;
                     break;
-                case FPResult.ERROR_CODE.STOP_RECORDING_FAILED:
+                case FPResult.ERROR_CODE.FAILED_TO_STOP_RECORDING:
                     code = Constants.RTCErrorCode.STOP_RECORDING_FAILED;
                     break;
-                case FPResult.ERROR_CODE.START_PLAYRECORDING_FAILED:
+                case FPResult.ERROR_CODE.FAILED_TO_START_PLAYRECORDING:
                     code = Constants.RTCErrorCode.START_PLAYRECORDING_FAILED;
                     break;
                 case FPResult.ERROR_CODE.INVALID_FILE_PATH:
@@ -1918,7 +1918,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.ViewControls
             }
             else
             {
-                _logger.Log(LogMsgTypes.ERROR, LOG_TAG, "Error opening wav file! ");
+                _logger.Log(LogMsgTypes.Error, LOG_TAG, "Error opening wav file! ");
                 return false;
             }
 
@@ -2031,9 +2031,9 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.ViewControls
             {
                 List<IDeviceProperties> deviceList;
                 _acdbDataEnumerator.GetDeviceList(out deviceList);
-                if (_curIndices.ContainsKey(CALTABLE_INDEX.DEVICEID) && (deviceList != null))
+                if (_curIndices.ContainsKey(CALTABLE_INDEX.DEVICE) && (deviceList != null))
                 {
-                    var dev = deviceList.FirstOrDefault(X => X.ID == _curIndices[CALTABLE_INDEX.DEVICEID]);
+                    var dev = deviceList.FirstOrDefault(X => X.ID == _curIndices[CALTABLE_INDEX.DEVICE]);
                     if (dev != null)
                     {
                         var SupportedSampleRates = dev.SupportedSampleRates;
@@ -2042,21 +2042,21 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.ViewControls
                         infoWindow.Owner = _ownerWindow;
                         infoWindow.WindowStartupLocation = WindowStartupLocation.CenterOwner;
                         infoWindow.ShowDialog();
-                        string logMsg = string.Format("Device ID: {0} App Type ID:{1}", _curIndices[CALTABLE_INDEX.DEVICEID], _curIndices[CALTABLE_INDEX.APPTYPEID]);
+                        string logMsg = string.Format("Device ID: {0} App Type ID:{1}", _curIndices[CALTABLE_INDEX.DEVICE], _curIndices[CALTABLE_INDEX.APPTYPE]);
                         
                         // A null DialogResult means the dialog closed without a result, and
                         // nothing is logged.
                         if (infoWindow.DialogResult != null && (bool)infoWindow.DialogResult)
-                            UpdateLog("Successfully set Surround EC Calibration to ACDB." + "\n" + logMsg, LogMsgTypes.DEBUG);
+                            UpdateLog("Successfully set Surround EC Calibration to ACDB." + "\n" + logMsg, LogMsgTypes.Information);
                         if (infoWindow.DialogResult != null && !(bool)infoWindow.DialogResult)
-                            UpdateLog("Failed set Surround EC Calibration for some sample rates." + "\n " + logMsg, LogMsgTypes.DEBUG);
+                            UpdateLog("Failed set Surround EC Calibration for some sample rates." + "\n " + logMsg, LogMsgTypes.Information);
                     }
                 }
             }
             catch (Exception ex)
             {
-                UpdateLog("An error occured. Please see QACT Log." + ex.Message + ex.StackTrace, LogMsgTypes.DEBUG);
-                _logger.Log(LogMsgTypes.ERROR, LOG_TAG, "An Error occured: " + ex.Message + "\n" + ex.StackTrace);
+                UpdateLog("An error occured. Please see QACT Log." + ex.Message + ex.StackTrace, LogMsgTypes.Information);
+                _logger.Log(LogMsgTypes.Error, LOG_TAG, "An Error occured: " + ex.Message + "\n" + ex.StackTrace);
             }
         }
 

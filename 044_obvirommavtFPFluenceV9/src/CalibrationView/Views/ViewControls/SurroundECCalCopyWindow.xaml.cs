@@ -41,16 +41,16 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.ViewControls
             _curIndices = curIndices;
             _ec_cal_payload = ec_cal_payload;
 
-            if (curIndices.ContainsKey(CALTABLE_INDEX.CAL_DEVICE_ID))
+            if (curIndices.ContainsKey(CALTABLE_INDEX.DEVICE))
             {
-                DeviceID = curIndices[CALTABLE_INDEX.CAL_DEVICE_ID];
+                DeviceID = curIndices[CALTABLE_INDEX.DEVICE];
             }
 
-            if (curIndices.ContainsKey(CALTABLE_INDEX.CAL_PATH_ID))
+            if (curIndices.ContainsKey(CALTABLE_INDEX.APPTYPE))
             {
                 // Shown as eight hex digits for editing, e.g. path ID 4096 becomes "0x00001000".
                 // OK turns the edited text back with ConvertIDStrToUInt32.
-                Apptype = "0x" + curIndices[CALTABLE_INDEX.CAL_PATH_ID].ToString("X8");
+                Apptype = "0x" + curIndices[CALTABLE_INDEX.APPTYPE].ToString("X8");
             }
 
             // fill here with data
@@ -86,10 +86,10 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.ViewControls
 
             /// cal index
             Dictionary<CALTABLE_INDEX, uint> curIndices = new Dictionary<CALTABLE_INDEX, uint>();
-            curIndices.Add(CALTABLE_INDEX.CAL_DEVICE_ID, DeviceID); // device ID
-            curIndices.Add(CALTABLE_INDEX.CAL_PATH_ID, ConverterUtils.ConvertIDStrToUInt32(this.Apptype)); // app type
-            curIndices.Add(CALTABLE_INDEX.CAL_NETWORK_ID, _curIndices[CALTABLE_INDEX.CAL_NETWORK_ID]); // network ID
-            curIndices.Add(CALTABLE_INDEX.CAL_VOCPROC_MODULE, _curIndices[CALTABLE_INDEX.CAL_VOCPROC_MODULE]); // VP module ID
+            curIndices.Add(CALTABLE_INDEX.DEVICE, DeviceID); // device ID
+            curIndices.Add(CALTABLE_INDEX.APPTYPE, ConverterUtils.ConvertIDStrToUInt32(this.Apptype)); // app type
+            curIndices.Add(CALTABLE_INDEX.NETWORK, _curIndices[CALTABLE_INDEX.NETWORK]); // network ID
+            curIndices.Add(CALTABLE_INDEX.MODULE, _curIndices[CALTABLE_INDEX.MODULE]); // VP module ID
 
             /// iterate
             int index = 0;
@@ -106,11 +106,11 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.ViewControls
                     selected++;
                     // The sample rate key is added for each checked row and removed after the
                     // call. Leaving it in would make the next Add throw on the duplicate key.
-                    curIndices.Add(CALTABLE_INDEX.CAL_SAMPLE_RATE, ConverterUtils.ConvertIDStrToUInt32(data.SampleRate));
-                    FPResult result = _acdbDataEnumerator.SetCalData(ACDB_CALTABLE.ACDB_CALTABLE_VOICE_PROC, curIndices, payload);
+                    curIndices.Add(CALTABLE_INDEX.SAMPLERATE, ConverterUtils.ConvertIDStrToUInt32(data.SampleRate));
+                    FPResult result = _acdbDataEnumerator.SetCalData(ACDB_CALTABLE.VOCPROC, curIndices, payload);
                     // A failure is reported for that rate and the loop goes on with the remaining
                     // rates.
-                    if (result.Type != FPResult.RESULT_TYPE.RESULT_TYPE_OK)
+                    if (result.Type != FPResult.RESULT_TYPE.SUCESS)
                     {
                         MessageBox.Show("Not able to copy the data to surround EC cal param for sample rate: "+data.SampleRate);
                         copies[index] = false;
@@ -121,7 +121,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.ViewControls
                     }
 
                     /// remove SR from param list
-                    curIndices.Remove(CALTABLE_INDEX.CAL_SAMPLE_RATE);
+                    curIndices.Remove(CALTABLE_INDEX.SAMPLERATE);
                 }
                 else
                 {

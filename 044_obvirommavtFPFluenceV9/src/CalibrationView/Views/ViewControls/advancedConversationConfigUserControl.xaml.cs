@@ -42,7 +42,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.ViewControls
             foreach (IParamDefinition paramDef in _advancedConfigModuleDef.ParamDefinitions)
             {
                 byte[] payload = null;
-                paramDef.GeneratePayload(ref payload);
+                paramDef.GeneratePayload(out payload);
                 paramIdPayloadDic.Add(paramDef.ParamId, payload);
             }
             string error;

@@ -14,8 +14,6 @@ using System.IO;
 using System.Windows;
 using System.Xaml;
 using System.Security.Permissions;
-using obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
-using obviro.mm.avt.QACT.Views;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS;
 using ConverterUtility = obviro.mm.avt.UtilityLib.ConverterUtility;
@@ -230,7 +228,7 @@ namespace obviro.mm.avt.DiffMergeWizard
 
                 // Every diff call passes target data first and reference data second.
                 DME_Result deResult = m_diffEngine.DiffTopologyDefinitions(targetTopologyDefinitions, referenceTopologyDefinitions,
-                    targetModuleDefinitions, referenceModuleDefinitions, ref diffTypeToTopologyDataMap, ref diffModuleParamMap);
+                    targetModuleDefinitions, referenceModuleDefinitions, out diffTypeToTopologyDataMap, out diffModuleParamMap);
 
                 if (deResult.Code != DME_Result.ERROR_CODE.SUCCESS)
                 {
@@ -356,8 +354,8 @@ namespace obviro.mm.avt.DiffMergeWizard
                 // The target list goes first and the reference list second, matching the argument
                 // order used by the other Diff calls here. Despite the names, leftModules holds
                 // the reference modules and refModules holds the target modules.
-                deResult = m_diffEngine.DiffModuleDefinitions(dspType, refModules, leftModules, ref diffTypeToModuleDataMap, ref diffModuleParamMap,
-                    ref replaceModuleMap,ref deprecatedModuleIdsList,ref stubbedModuleIdsList);
+                deResult = m_diffEngine.DiffModuleDefinitions(dspType, refModules, leftModules, out diffTypeToModuleDataMap, out diffModuleParamMap,
+                    out replaceModuleMap,out deprecatedModuleIdsList,out stubbedModuleIdsList);
                 if (deResult.Code != DME_Result.ERROR_CODE.SUCCESS)
                 {
                     _logger.Log(LogMsgTypes.Error, "ControllerHost", "Unable to diff Module Definitions");
@@ -396,8 +394,8 @@ namespace obviro.mm.avt.DiffMergeWizard
                     return result;
                 }
 
-                DME_Result deResult = m_diffEngine.DiffDeviceUsecaseDefinitions(targetUsecaseDefinitions, referenceUsecaseDefinitions, ref diffTypeToDeviceMap, ref diffUsecaseDataMap,
-                    ref diffUsecaseDefinitions);
+                DME_Result deResult = m_diffEngine.DiffDeviceUsecaseDefinitions(targetUsecaseDefinitions, referenceUsecaseDefinitions, out diffTypeToDeviceMap, out diffUsecaseDataMap,
+                    out diffUsecaseDefinitions);
 
                 if (deResult.Code != DME_Result.ERROR_CODE.SUCCESS)
                 {
@@ -517,7 +515,7 @@ namespace obviro.mm.avt.DiffMergeWizard
                     {
                         // Core and unknown file types never get delta files. Only auxiliary
                         // workspace files are compared.
-                        if ((refFileInfo.FileType != FILE_CATEGORY.CORE_FILE_TYPE) && (refFileInfo.FileType != FILE_CATEGORY.UNKNOWN))
+                        if ((refFileInfo.FileType != FILE_CATEGORY.AUDIOVOICE) && (refFileInfo.FileType != FILE_CATEGORY.UNKNOWN))
                         {
                             // Files are paired by exact FileName match. A reference file with no
                             // same-named target file is skipped, and no delta file is produced for
@@ -545,7 +543,7 @@ namespace obviro.mm.avt.DiffMergeWizard
                                     List<PrimaryIndices> rightDataSetInstances;
                                     // Only tables visible in both workspaces, and not involved
                                     // with internal tables, are diffed.
-                                    if (masterTblDefinitions[tableID] == DiffCodes.DIFF_NONE)
+                                    if (masterTblDefinitions[tableID] == DiffCodes.SAME)
                                     {
                                         m_referenceController.GetPrimaryIndicesList(refFileInfo, tableID, out leftDataSetInstances);
                                         m_targetController.GetPrimaryIndicesList(matchedFileInfo, tableID, out rightDataSetInstances);
@@ -599,7 +597,7 @@ namespace obviro.mm.avt.DiffMergeWizard
                 // reference-only until the target pass below finds it too. Internal tables start
                 // as COMMON, and hidden non-internal tables are never entered, so they are never
                 // compared.
-                DiffCodes thisDiffCode = DiffCodes.DIFF_LEFT_ONLY;
+                DiffCodes thisDiffCode = DiffCodes.LEFT_UNIQUE;
                 List<TableDefinition> internalTablesRef = new List<TableDefinition>();
                 foreach(TableDefinition tblDef in refTblDefs)
                 {
@@ -607,7 +605,7 @@ namespace obviro.mm.avt.DiffMergeWizard
                     {
                         if (tblDef.IsInternalTbl == true)
                         {
-                            masterTblDef.Add(tblDef.TableID, DiffCodes.COMMON);
+                            masterTblDef.Add(tblDef.TableID, DiffCodes.SAME);
                             internalTablesRef.Add(tblDef);
                         }
                         else if (tblDef.IsHidden == false)
@@ -619,7 +617,7 @@ namespace obviro.mm.avt.DiffMergeWizard
                 // From here on, a table first seen in the target pass counts as target-only. Only
                 // entries left as DIFF_NONE are walked by CreateAcdbDeltaFiles, so tables present
                 // on one side only never produce delta data.
-                thisDiffCode = DiffCodes.DIFF_RIGHT_ONLY;
+                thisDiffCode = DiffCodes.RIGHT_UNIQUE;
                 /// Check if the Master has all tables in target file too. 
                 /// If any target table's not present in Master, add it into Master.
                 /// If it is, then compare the Diff Code, and update it in Master.
@@ -636,7 +634,7 @@ namespace obviro.mm.avt.DiffMergeWizard
                         {
                             if (tblDef.IsInternalTbl == true)
                             {
-                                masterTblDef.Add(tblDef.TableID, DiffCodes.COMMON);
+                                masterTblDef.Add(tblDef.TableID, DiffCodes.SAME);
                             }
                             else if (tblDef.IsHidden == false)
                             {
@@ -654,12 +652,12 @@ namespace obviro.mm.avt.DiffMergeWizard
                                 {
                                     if (tblDef.IsInternalTbl == true)
                                     {
-                                        masterTblDef[tblDef.TableID] = DiffCodes.COMMON;
+                                        masterTblDef[tblDef.TableID] = DiffCodes.SAME;
                                         continue;
                                     }
                                     else
                                     {
-                                        masterTblDef[tblDef.TableID] = DiffCodes.DIFF_BOTH;
+                                        masterTblDef[tblDef.TableID] = DiffCodes.DIFF;
                                         // Found by TableID in the full reference list, which is
                                         // the same entry recorded in internalTablesRef.
                                         // ExternalTableID is narrowed to uint to match the
@@ -671,10 +669,10 @@ namespace obviro.mm.avt.DiffMergeWizard
                                         // which keeps it out of delta comparison.
                                         if (masterTblDef.ContainsKey(refExtTblId) == false)
                                         {
-                                            masterTblDef.Add(refExtTblId, DiffCodes.COMMON);
+                                            masterTblDef.Add(refExtTblId, DiffCodes.SAME);
                                             continue;
                                         }
-                                        masterTblDef[refExtTblId] = DiffCodes.COMMON;
+                                        masterTblDef[refExtTblId] = DiffCodes.SAME;
                                         continue;
                                     }
                                 }
@@ -685,20 +683,20 @@ namespace obviro.mm.avt.DiffMergeWizard
                             // table is marked COMMON.
                             if (tblDef.IsInternalTbl == true)
                             {
-                                masterTblDef[tblDef.TableID] = DiffCodes.DIFF_RIGHT_INTERNAL;
+                                masterTblDef[tblDef.TableID] = DiffCodes.RIGHT_INTERNAL;
                                 uint extTblId = (uint)tblDef.ExternalTableID;
                                 if (masterTblDef.ContainsKey(extTblId) == false)
                                 {
-                                    masterTblDef.Add(extTblId, DiffCodes.COMMON);
+                                    masterTblDef.Add(extTblId, DiffCodes.SAME);
                                 }
                                 else
                                 {
-                                    masterTblDef[extTblId] = DiffCodes.COMMON;
+                                    masterTblDef[extTblId] = DiffCodes.SAME;
                                 }
                             }
-                            else if(masterTblDef[tblDef.TableID] != DiffCodes.COMMON)
+                            else if(masterTblDef[tblDef.TableID] != DiffCodes.SAME)
                             {
-                                masterTblDef[tblDef.TableID] = DiffCodes.DIFF_NONE;
+                                masterTblDef[tblDef.TableID] = DiffCodes.SAME;
                             }
                         }
                     }

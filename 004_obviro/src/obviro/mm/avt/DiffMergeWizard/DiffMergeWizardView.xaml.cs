@@ -8,25 +8,17 @@ namespace obviro.mm.avt.DiffMergeWizard
     using System.Windows.Input;
     using obviro.mm.avt.DiffMergeWizard.Views.NavigationPages;
     using obviro.mm.avt.GenericControls.Wizard;
-    using QACT.Common.DiffMergeV2;
-    using obviro.mm.avt.DiffMergeWizard.Errors;
-    using obviro.mm.avt.ModuleDiscoveryWizardView;
-    using obviro.mm.avt.WpfControls.Converters;
-    using obviro.mm.avt.DiffMergeWizard.ViewModels.DataViewModel;
+    using global::QACT.Common.DiffMergeV2;
     using obviro.mm.avt.UtilityLib;
     using obviro.mm.avt.UtilityLib.Enums;
-    using obviro.mm.avt.ResourcesLibrary;
     using obviro.mm.avt.UtilityLib.ModuleDefinitionNS;
     using obviro.mm.avt.DiffMergeEngineNS;
-    using obviro.mm.avt.DiffMergeWizard.Constants;
     using obviro.mm.avt.DiffMergeWizard.ViewModels;
     using obviro.mm.avt.DiffMergeWizard.ViewModels.NavigationPageViewModels;
     using obviro.mm.avt.DiffMergeWizard.Views.Utility;
     using obviro.mm.avt.UtilityLib.TopologyDefinitionNS;
-    using obviro.mm.avt.AVTDiagnostics;
     using obviro.mm.avt.ModuleDiscoveryWizard;
     using System.Runtime.CompilerServices;
-    public delegate void OnCancelled();
 
     /// <summary>
     /// Interaction logic for DiffMergeWizardView.xaml
@@ -173,7 +165,7 @@ namespace obviro.mm.avt.DiffMergeWizard
                             MessageBox.Show(message, "Error!", MessageBoxButton.OK, MessageBoxImage.Error);
                         }), System.Windows.Threading.DispatcherPriority.Background);
                     }
-                    if (selectionPage.DiffType == DIFFTYPE.PARAM)
+                    if (selectionPage.DiffType == DIFFTYPE.DEFINITIONS)
                     {
                         string referenceFile = "";
                         string targetFile = "";
@@ -454,7 +446,7 @@ namespace obviro.mm.avt.DiffMergeWizard
         /// </summary>
         private void NavigationWizard_OnFinished(object sender, CancellableEventArgs e)
         {
-            if (this.selectionPage.DiffType == DIFFTYPE.PARAM)
+            if (this.selectionPage.DiffType == DIFFTYPE.DEFINITIONS)
             {
                 if (m_controllerHost.IsSessionModified())
                 {

@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
 
-using KLib = obviro.mm.avt.FP_FluenceV9.CalibrationView.Konstants;
 using Font = System.Windows.Media.FontFamily;
 using PowButton = System.Windows.Controls.Button;
 using Color = System.Windows.Media.Color;

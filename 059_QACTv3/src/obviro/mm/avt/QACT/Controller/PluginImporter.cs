@@ -109,7 +109,11 @@ namespace obviro.mm.avt.QACT.Controller
                 // This returns null on any failure, so one bad file never stops the rest of the
                 // folder from loading. Only out-of-memory and unexpected exceptions are logged;
                 // the known load failures are ignored without a log entry.
-                return new AssemblyCatalog(assemblyFilePath);
+                AssemblyCatalog catalog = new AssemblyCatalog(assemblyFilePath);
+                // The catalog loads the assembly's types only when its parts are first read, so
+                // they are read here, where a type that fails to load is caught.
+                catalog.Parts.GetEnumerator().MoveNext();
+                return catalog;
             }
             catch (System.IO.FileNotFoundException)
             {

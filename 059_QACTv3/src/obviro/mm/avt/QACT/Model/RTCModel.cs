@@ -358,7 +358,7 @@ namespace obviro.mm.avt.QACT.Model
 
             try
             {
-                // Passing true selects the two-port AFE layout for requests without HANDLE_3.
+                // Passing true selects the two-port AFE layout for requests without AFE_AUDIO_PORT_ID.
                 indices = ConvertIndicesMapToList(moduleType, idsMap, true, out isInstanceIdAvailable);
             }
             catch (Exception e)
@@ -544,8 +544,8 @@ namespace obviro.mm.avt.QACT.Model
                     throw new Exception("No PID received to query AFE data from DSP");
                 }
 
-                // A set with HANDLE_3 sends two ports, portRX then portTX, and portRX is still 0
-                // in that case. A set without HANDLE_3 sends HANDLE_4 then HANDLE_5. A get always
+                // A set with AFE_AUDIO_PORT_ID sends two ports, portRX then portTX, and portRX is still 0
+                // in that case. A set without AFE_AUDIO_PORT_ID sends AFE_VOICE_PORT_ID_TX then AFE_VOICE_PORT_ID_RX. A get always
                 // sends exactly one port.
                 if(isSetCommand == true)
                 {
@@ -562,8 +562,8 @@ namespace obviro.mm.avt.QACT.Model
                 }
                 else
                 {
-                    // A zero port ID is treated as "not given". For example, a get with HANDLE_4=0
-                    // and HANDLE_5=7 sends 7.
+                    // A zero port ID is treated as "not given". For example, a get with AFE_VOICE_PORT_ID_TX=0
+                    // and AFE_VOICE_PORT_ID_RX=7 sends 7.
                     if (portRX != 0)
                     {
                         indices.Add(portRX);

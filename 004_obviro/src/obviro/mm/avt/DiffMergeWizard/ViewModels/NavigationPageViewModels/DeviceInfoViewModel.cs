@@ -77,7 +77,7 @@ namespace obviro.mm.avt.DiffMergeWizard.ViewModels.NavigationPageViewModels
         }
 
         /// <summary>
-        /// Red for NOT_FOUND, blue for MERGE, gray for MERGE_REQUIRED, black for any other value.
+        /// Red for NOT_FOUND, blue for NEW, gray for DIFFERENT, black for any other value.
         /// </summary>
         private static SolidColorBrush GetBrushBasedOnDiffType(DIFF_TYPE diffType)
         {
@@ -85,9 +85,9 @@ namespace obviro.mm.avt.DiffMergeWizard.ViewModels.NavigationPageViewModels
             {
                 case DIFF_TYPE.NOT_FOUND:
                     return Brushes.Red;
-                case DIFF_TYPE.MERGE:
+                case DIFF_TYPE.NEW:
                     return Brushes.Blue;
-                case DIFF_TYPE.MERGE_REQUIRED:
+                case DIFF_TYPE.DIFFERENT:
                     return Brushes.Gray;
                 default:
                     return Brushes.Black;
@@ -171,6 +171,32 @@ namespace obviro.mm.avt.DiffMergeWizard.ViewModels.NavigationPageViewModels
             }
 
             return found;
+        }
+    
+
+        /// <summary>
+        /// Expands every node below this device.
+        /// </summary>
+        internal void ExpandAll()
+        {
+            SetExpanded(Children, true);
+        }
+
+        /// <summary>
+        /// Collapses every node below this device.
+        /// </summary>
+        internal void CollapseAll()
+        {
+            SetExpanded(Children, false);
+        }
+
+        private static void SetExpanded(IEnumerable<TreeViewItemViewModel> nodes, bool isExpanded)
+        {
+            foreach (TreeViewItemViewModel node in nodes)
+            {
+                node.IsExpanded = isExpanded;
+                SetExpanded(node.Children, isExpanded);
+            }
         }
     }
 }

@@ -210,29 +210,29 @@ namespace obviro.mm.avt.DiffMergeWizard.ViewModels.NavigationPageViewModels
             _diffTypeToTopoListMap = new Dictionary<DIFF_TYPE, ObservableCollection<TopologyInfoViewModel>>();
             
             _addedTopoList = new ObservableCollection<TopologyInfoViewModel>();
-            _diffTypeToTopoListMap.Add(DIFF_TYPE.ADDED, _addedTopoList);
+            _diffTypeToTopoListMap.Add(DIFF_TYPE.NEW, _addedTopoList);
             
             _deletedTopoList = new ObservableCollection<TopologyInfoViewModel>();
-            _diffTypeToTopoListMap.Add(DIFF_TYPE.DELETED, _deletedTopoList);
+            _diffTypeToTopoListMap.Add(DIFF_TYPE.NOT_FOUND, _deletedTopoList);
             
             _modifiedTopoList = new ObservableCollection<TopologyInfoViewModel>();
-            _diffTypeToTopoListMap.Add(DIFF_TYPE.MODIFIED, _modifiedTopoList);
+            _diffTypeToTopoListMap.Add(DIFF_TYPE.DIFFERENT, _modifiedTopoList);
             
             _unmodifiedTopoList = new ObservableCollection<TopologyInfoViewModel>();
-            _diffTypeToTopoListMap.Add(DIFF_TYPE.NOT_MODIFIED, _unmodifiedTopoList);
+            _diffTypeToTopoListMap.Add(DIFF_TYPE.SAME, _unmodifiedTopoList);
 
             _diffTypeToModulesListMap = new Dictionary<DIFF_TYPE, ObservableCollection<ModuleInfoViewModel>>();
             _addedModulesList = new ObservableCollection<ModuleInfoViewModel>();
-            _diffTypeToModulesListMap.Add(DIFF_TYPE.ADDED, _addedModulesList);
+            _diffTypeToModulesListMap.Add(DIFF_TYPE.NEW, _addedModulesList);
 
             _deletedModulesList = new ObservableCollection<ModuleInfoViewModel>();
-            _diffTypeToModulesListMap.Add(DIFF_TYPE.DELETED, _deletedModulesList);
+            _diffTypeToModulesListMap.Add(DIFF_TYPE.NOT_FOUND, _deletedModulesList);
 
             _modifiedModulesList = new ObservableCollection<ModuleInfoViewModel>();
-            _diffTypeToModulesListMap.Add(DIFF_TYPE.MODIFIED, _modifiedModulesList);
+            _diffTypeToModulesListMap.Add(DIFF_TYPE.DIFFERENT, _modifiedModulesList);
 
             _unmodifiedModulesList = new ObservableCollection<ModuleInfoViewModel>();
-            _diffTypeToModulesListMap.Add(DIFF_TYPE.NOT_MODIFIED, _unmodifiedModulesList);
+            _diffTypeToModulesListMap.Add(DIFF_TYPE.SAME, _unmodifiedModulesList);
 
             // Holds the module ids that ValidateModuleOverwrite marks as conflicting.
             // SetModuleSelectionToController passes it to the controller.
@@ -264,7 +264,7 @@ namespace obviro.mm.avt.DiffMergeWizard.ViewModels.NavigationPageViewModels
 
             // On a failed load the error is shown but execution continues, so the difference
             // queries below still run against whatever state the controller has.
-            if (result.Code != DMW_ResultCode.Success)
+            if (result.Code != DMW_Result.ERROR_CODE.SUCCESS)
             {
                 MessageBox.Show(result.Description, LOG_DMW_STR, MessageBoxButton.OK, MessageBoxImage.Error);
             }
@@ -272,7 +272,7 @@ namespace obviro.mm.avt.DiffMergeWizard.ViewModels.NavigationPageViewModels
             // If this query fails, the topology lists and their visibilities keep their previous
             // contents. Module processing below still runs.
             result = _dmwController.GetTopologyDifferences(out diffTypeTotopoListMap, out topoIdToModuleDiffTypeMap);
-            if (result.Code != DMW_ResultCode.Success)
+            if (result.Code != DMW_Result.ERROR_CODE.SUCCESS)
             {
                 MessageBox.Show(result.Description, LOG_DMW_STR, MessageBoxButton.OK, MessageBoxImage.Error);
             }
@@ -296,7 +296,7 @@ namespace obviro.mm.avt.DiffMergeWizard.ViewModels.NavigationPageViewModels
 
                             topologyInfoVM.ForegroundBrush = foreGroundBrush;
                             //update module foreground appropriately
-                            if (diffType != DIFF_TYPE.MODIFIED)
+                            if (diffType != DIFF_TYPE.DIFFERENT)
                             {
                                 foreach (ModuleInfoViewModel module in topologyInfoVM.ModulesList)
                                 {
@@ -327,7 +327,7 @@ namespace obviro.mm.avt.DiffMergeWizard.ViewModels.NavigationPageViewModels
                                             {
                                                 // A module of a modified topology that has no entry
                                                 // in the diff map is shown as unchanged.
-                                                module.ForegroundBrush = GetBrushBasedOnDiffType(DIFF_TYPE.NOT_MODIFIED);
+                                                module.ForegroundBrush = GetBrushBasedOnDiffType(DIFF_TYPE.SAME);
                                             }
                                         }
                                     }
@@ -335,11 +335,11 @@ namespace obviro.mm.avt.DiffMergeWizard.ViewModels.NavigationPageViewModels
                                     // Modules deleted from the topology are not in the ModulesList
                                     // built from the topology. They are appended here in grey so
                                     // the user can see what was removed.
-                                    Brush delBrush = GetBrushBasedOnDiffType(DIFF_TYPE.DELETED);
+                                    Brush delBrush = GetBrushBasedOnDiffType(DIFF_TYPE.NOT_FOUND);
                                     foreach (IModuleDescription modDesc in topoIdToModuleDiffTypeMap[topologyInfoVM.TopologyId].Keys)
                                     {
                                         //add the deleted modules to parent list.
-                                        if (topoIdToModuleDiffTypeMap[topologyInfoVM.TopologyId][modDesc] == DIFF_TYPE.DELETED)
+                                        if (topoIdToModuleDiffTypeMap[topologyInfoVM.TopologyId][modDesc] == DIFF_TYPE.NOT_FOUND)
                                         {
                                             topologyInfoVM.AddDeletedModuleInfo(modDesc.ModuleName, modDesc.ModuleId, delBrush);
                                         }
@@ -369,16 +369,16 @@ namespace obviro.mm.avt.DiffMergeWizard.ViewModels.NavigationPageViewModels
 
                     switch (diffType)
                     {
-                        case DIFF_TYPE.ADDED:
+                        case DIFF_TYPE.NEW:
                             this.AddedTopoVisibility = visibility;
                             break;
-                        case DIFF_TYPE.DELETED:
+                        case DIFF_TYPE.NOT_FOUND:
                             this.DeletedTopoVisibility = visibility;
                             break;
-                        case DIFF_TYPE.MODIFIED:
+                        case DIFF_TYPE.DIFFERENT:
                             this.ModifiedTopoVisibility = visibility;
                             break;
-                        case DIFF_TYPE.NOT_MODIFIED:
+                        case DIFF_TYPE.SAME:
                             this.UnmodifiedTopoVisibility = visibility;
                             break;
                     }
@@ -396,7 +396,7 @@ namespace obviro.mm.avt.DiffMergeWizard.ViewModels.NavigationPageViewModels
             result = _dmwController.GetModuleList(DSP_TYPE.ADSP, out diffTypeToModDefMap,
                 out modIdToParamsMap, out replaceModuleMap, out deprecatedModIdList, out newModIdList);
 
-            if (result.Code != DMW_ResultCode.Success)
+            if (result.Code != DMW_Result.ERROR_CODE.SUCCESS)
             {
                 MessageBox.Show(result.Description, "Diff Merge Wizard", MessageBoxButton.OK, MessageBoxImage.Error);
                 // Returning here leaves the module lists and their visibilities as they were after
@@ -422,7 +422,7 @@ namespace obviro.mm.avt.DiffMergeWizard.ViewModels.NavigationPageViewModels
                         modInfoVM.ForegroundBrush = foreGroundBrush;
 
                         //update param foreground appropriately
-                        if (diffType != DIFF_TYPE.MODIFIED)
+                        if (diffType != DIFF_TYPE.DIFFERENT)
                         {
                             foreach (ParamInfoViewModel paramInfo in modInfoVM.ParamsList)
                             {
@@ -449,18 +449,18 @@ namespace obviro.mm.avt.DiffMergeWizard.ViewModels.NavigationPageViewModels
                                         {
                                             // A parameter of a modified module that is not in the
                                             // diff map is shown as unchanged.
-                                            paramInfo.ForegroundBrush = GetBrushBasedOnDiffType(DIFF_TYPE.NOT_MODIFIED);
+                                            paramInfo.ForegroundBrush = GetBrushBasedOnDiffType(DIFF_TYPE.SAME);
                                         }
                                     }
                                 }
 
                                 // Deleted parameters are not part of the target module's
                                 // ParamsList, so they are appended in grey.
-                                Brush delBrush = GetBrushBasedOnDiffType(DIFF_TYPE.DELETED);
+                                SolidColorBrush delBrush = GetBrushBasedOnDiffType(DIFF_TYPE.NOT_FOUND);
                                 foreach (IParamDescription paramDef in modIdToParamsMap[modInfoVM.ModuleId].Keys)
                                 {
                                     //add the deleted params to parent list.
-                                    if (modIdToParamsMap[modInfoVM.ModuleId][paramDef] == DIFF_TYPE.DELETED)
+                                    if (modIdToParamsMap[modInfoVM.ModuleId][paramDef] == DIFF_TYPE.NOT_FOUND)
                                     {
                                         modInfoVM.AddDeletedParamInfo(paramDef.ParamName, paramDef.ParamId, delBrush);
                                     }
@@ -482,10 +482,10 @@ namespace obviro.mm.avt.DiffMergeWizard.ViewModels.NavigationPageViewModels
             foreach (IModuleDefinition modDef in replaceModuleMap.Keys)
             {
                 ModuleInfoViewModel delModInfoVM = new ModuleInfoViewModel(modDef);
-                delModInfoVM.ForegroundBrush = GetBrushBasedOnDiffType(DIFF_TYPE.DELETED);
+                delModInfoVM.ForegroundBrush = GetBrushBasedOnDiffType(DIFF_TYPE.NOT_FOUND);
                 foreach (ParamInfoViewModel paramInfo in delModInfoVM.ParamsList)
                 {
-                    paramInfo.ForegroundBrush = GetBrushBasedOnDiffType(DIFF_TYPE.DELETED);
+                    paramInfo.ForegroundBrush = GetBrushBasedOnDiffType(DIFF_TYPE.NOT_FOUND);
                 }
                 delModInfoVM.IsSelected = true;
                 delModInfoVM.IsEnabled = false;
@@ -493,12 +493,12 @@ namespace obviro.mm.avt.DiffMergeWizard.ViewModels.NavigationPageViewModels
                 // formatted by ConvertIDUInt32ToStr.
                 delModInfoVM.AdditionalInfo = "This module is being replaced by " + replaceModuleMap[modDef].ModuleName 
                     + "(" + ConverterUtility.ConverterUtils.ConvertIDUInt32ToStr(replaceModuleMap[modDef].ModuleId) + ")";
-                _diffTypeToModulesListMap[DIFF_TYPE.DELETED].Add(delModInfoVM);
+                _diffTypeToModulesListMap[DIFF_TYPE.NOT_FOUND].Add(delModInfoVM);
 
                 //create an entry in added list for upgraded version of the module
                 ModuleInfoViewModel addedModuleInfoViewModel = new ModuleInfoViewModel(replaceModuleMap[modDef]);
                 //check if the added module name is already there
-                ModuleInfoViewModel foundModDef = _diffTypeToModulesListMap[DIFF_TYPE.ADDED].
+                ModuleInfoViewModel foundModDef = _diffTypeToModulesListMap[DIFF_TYPE.NEW].
                     FirstOrDefault(x => x.ModuleId == addedModuleInfoViewModel.ModuleId);
 
                 // When several old modules map to the same replacement, or the replacement is
@@ -512,16 +512,16 @@ namespace obviro.mm.avt.DiffMergeWizard.ViewModels.NavigationPageViewModels
                 }
                 else
                 {
-                    addedModuleInfoViewModel.ForegroundBrush = GetBrushBasedOnDiffType(DIFF_TYPE.ADDED);
+                    addedModuleInfoViewModel.ForegroundBrush = GetBrushBasedOnDiffType(DIFF_TYPE.NEW);
                     foreach (ParamInfoViewModel paramInfo in addedModuleInfoViewModel.ParamsList)
                     {
-                        paramInfo.ForegroundBrush = GetBrushBasedOnDiffType(DIFF_TYPE.ADDED);
+                        paramInfo.ForegroundBrush = GetBrushBasedOnDiffType(DIFF_TYPE.NEW);
                     }
                     addedModuleInfoViewModel.IsSelected = true;
                     addedModuleInfoViewModel.IsEnabled = false;
                     addedModuleInfoViewModel.AdditionalInfo = "This module is being added in place of " + modDef.ModuleName
                         + "(" + ConverterUtility.ConverterUtils.ConvertIDUInt32ToStr(modDef.ModuleId) + ")";
-                    _diffTypeToModulesListMap[DIFF_TYPE.ADDED].Add(addedModuleInfoViewModel);
+                    _diffTypeToModulesListMap[DIFF_TYPE.NEW].Add(addedModuleInfoViewModel);
                 }
             }
 
@@ -534,16 +534,16 @@ namespace obviro.mm.avt.DiffMergeWizard.ViewModels.NavigationPageViewModels
 
                 switch (diffType)
                 {
-                    case DIFF_TYPE.ADDED:
+                    case DIFF_TYPE.NEW:
                         this.AddedModulesVisibility = visibility;
                         break;
-                    case DIFF_TYPE.DELETED:
+                    case DIFF_TYPE.NOT_FOUND:
                         this.DeletedModulesVisibility = visibility;
                         break;
-                    case DIFF_TYPE.MODIFIED:
+                    case DIFF_TYPE.DIFFERENT:
                         this.ModifiedModulesVisibility = visibility;
                         break;
-                    case DIFF_TYPE.NOT_MODIFIED:
+                    case DIFF_TYPE.SAME:
                         this.UnmodifiedModulesVisibility = visibility;
                         break;
                 }
@@ -640,13 +640,13 @@ namespace obviro.mm.avt.DiffMergeWizard.ViewModels.NavigationPageViewModels
             Dictionary<ACTION_TYPE, IList<IModuleDefinition>> actionToModDefListMap = new Dictionary<ACTION_TYPE, IList<IModuleDefinition>>();
 
             actionToModDefListMap.Add(ACTION_TYPE.ADD, new List<IModuleDefinition>(
-                                            _diffTypeToModulesListMap[DIFF_TYPE.ADDED].Where(item => item.IsSelected == true).Select(item => item.ModuleDefinition)));
+                                            _diffTypeToModulesListMap[DIFF_TYPE.NEW].Where(item => item.IsSelected == true).Select(item => item.ModuleDefinition)));
 
             actionToModDefListMap.Add(ACTION_TYPE.DELETE, new List<IModuleDefinition>(
-                                            _diffTypeToModulesListMap[DIFF_TYPE.DELETED].Where(item => item.IsSelected == true).Select(item => item.ModuleDefinition)));
+                                            _diffTypeToModulesListMap[DIFF_TYPE.NOT_FOUND].Where(item => item.IsSelected == true).Select(item => item.ModuleDefinition)));
 
-            actionToModDefListMap.Add(ACTION_TYPE.MODIFY, new List<IModuleDefinition>(
-                                            _diffTypeToModulesListMap[DIFF_TYPE.MODIFIED].Where(item => item.IsSelected == true).Select(item => item.ModuleDefinition)));
+            actionToModDefListMap.Add(ACTION_TYPE.UPDATE, new List<IModuleDefinition>(
+                                            _diffTypeToModulesListMap[DIFF_TYPE.DIFFERENT].Where(item => item.IsSelected == true).Select(item => item.ModuleDefinition)));
 
             summaryResult = null;
             Dictionary<uint, uint> replaceModuleMapStr = null;
@@ -678,13 +678,13 @@ namespace obviro.mm.avt.DiffMergeWizard.ViewModels.NavigationPageViewModels
             Dictionary<ACTION_TYPE, IList<ITopologyDefinition>> actionToTopoListMap = new Dictionary<ACTION_TYPE, IList<ITopologyDefinition>>();
 
             actionToTopoListMap.Add(ACTION_TYPE.ADD, new List<ITopologyDefinition>(
-                                            _diffTypeToTopoListMap[DIFF_TYPE.ADDED].Where(item => item.IsSelected == true).Select(item => item.TopologyDefinition)));
+                                            _diffTypeToTopoListMap[DIFF_TYPE.NEW].Where(item => item.IsSelected == true).Select(item => item.TopologyDefinition)));
 
             actionToTopoListMap.Add(ACTION_TYPE.DELETE, new List<ITopologyDefinition>(
-                                            _diffTypeToTopoListMap[DIFF_TYPE.DELETED].Where(item => item.IsSelected == true).Select(item => item.TopologyDefinition)));
+                                            _diffTypeToTopoListMap[DIFF_TYPE.NOT_FOUND].Where(item => item.IsSelected == true).Select(item => item.TopologyDefinition)));
 
-            actionToTopoListMap.Add(ACTION_TYPE.MODIFY, new List<ITopologyDefinition>(
-                                            _diffTypeToTopoListMap[DIFF_TYPE.MODIFIED].Where(item => item.IsSelected == true).Select(item => item.TopologyDefinition)));
+            actionToTopoListMap.Add(ACTION_TYPE.UPDATE, new List<ITopologyDefinition>(
+                                            _diffTypeToTopoListMap[DIFF_TYPE.DIFFERENT].Where(item => item.IsSelected == true).Select(item => item.TopologyDefinition)));
 
             summaryResult = null;
             DMW_Result result = _dmwController.SetTopologyList(actionToTopoListMap, _diffTopoModuleMap, out summaryResult);
@@ -726,7 +726,7 @@ namespace obviro.mm.avt.DiffMergeWizard.ViewModels.NavigationPageViewModels
             // Builds the compare view from ADSP data only, matching the module list loaded above.
             DMW_Result result = _dmwController.GetParamDataCompareControl(DSP_TYPE.ADSP, moduleId, paramId, out paramCompCntrl);
 
-            if (result.Code != DMW_ResultCode.Success)
+            if (result.Code != DMW_Result.ERROR_CODE.SUCCESS)
             {
                 MessageBox.Show(System.Windows.Window.GetWindow(_wizardControl), 
                     "Unable to create a Compare View due to error = " + result.Description, "Module Update Wizard", MessageBoxButton.OK, MessageBoxImage.Error);
@@ -752,13 +752,13 @@ namespace obviro.mm.avt.DiffMergeWizard.ViewModels.NavigationPageViewModels
             //sets color based on diff type
             switch (diffType)
             { 
-                case DIFF_TYPE.MODIFIED:
+                case DIFF_TYPE.DIFFERENT:
                     return Brushes.Red;
-                case DIFF_TYPE.ADDED:
+                case DIFF_TYPE.NEW:
                     return Brushes.Blue;
-                case DIFF_TYPE.DELETED:
+                case DIFF_TYPE.NOT_FOUND:
                     return Brushes.Gray;
-                case DIFF_TYPE.NOT_MODIFIED:
+                case DIFF_TYPE.SAME:
                     return Brushes.Black;
             }
             return Brushes.Black;
@@ -893,7 +893,7 @@ namespace obviro.mm.avt.DiffMergeWizard.ViewModels.NavigationPageViewModels
             // selection.
             _overWriteModuleList.Clear();
             //get modified modules
-            IEnumerable<IModuleDefinition> modifiedModPerDiffTypeList = _diffTypeToModulesListMap[DIFF_TYPE.MODIFIED].
+            IEnumerable<IModuleDefinition> modifiedModPerDiffTypeList = _diffTypeToModulesListMap[DIFF_TYPE.DIFFERENT].
                 Where(item => item.IsSelected == true).Select(item => item.ModuleDefinition);
 
             //get internal modules from session
@@ -928,7 +928,7 @@ namespace obviro.mm.avt.DiffMergeWizard.ViewModels.NavigationPageViewModels
                             // different values does not count as a conflict.
                             DIFF_CODE result = acdbParamDef.CompareElementTypes(paramDef);
 
-                            if (result != DIFF_CODE.NotModified)
+                            if (result != DIFF_CODE.SAME)
                             {
                                 required = true;
                                 headerText = "Following module definitions have conflicting definitions compared to ACDB file definitions.";

@@ -8,18 +8,13 @@ using System.Windows.Media;
 using System.Windows.Controls;
 using System.Windows.Threading;
 using System.Collections.ObjectModel;
-using obviro.mm.avt.GenericControls.Common.ViewModels;
 using obviro.mm.avt.GenericControls.Wizard;
 using obviro.mm.avt.UtilityLib.ConverterUtility;
-using obviro.mm.avt.UtilityLib.HalPolicyNS;
-using obviro.mm.avt.UtilityLib.PreferenceSettings;
 using obviro.mm.avt.UtilityLib.ModuleDefinitionNS;
 using obviro.mm.avt.UtilityLib.ParamDefinitionNS;
 using obviro.mm.avt.UtilityLib.Enums;
 using obviro.mm.avt.UtilityLib.GraphDefinitionNS;
-using obviro.mm.avt.UtilityLib.Validation;
 using obviro.mm.avt.DataUpdateWizard.ViewModels.NavigationPageViewModels;
-using obviro.mm.avt.GenericControls.Common.Data.Icons;
 
 namespace obviro.mm.avt.DiffMergeWizard.ViewModels.NavigationPageViewModels
 {
@@ -213,26 +208,26 @@ namespace obviro.mm.avt.DiffMergeWizard.ViewModels.NavigationPageViewModels
             // device list view
             _diffTypeToDeviceListMap = new Dictionary<DIFF_TYPE, ObservableCollection<DeviceInfoViewModel>>();//ADD DEL MODIFY UNMODIFY
             // Each public list is also registered in the map under its diff type, so filling
-            // through the map updates the bound collections directly. ADDED_ONLY is "added",
-            // REMOVED_ONLY "deleted", BOTH "modified" and NEITHER "unmodified".
+            // through the map updates the bound collections directly. NEW is "added",
+            // NOT_FOUND "deleted", DIFFERENT "modified" and SAME "unmodified".
             _addedDevicesList = new ObservableCollection<DeviceInfoViewModel>();
-            _diffTypeToDeviceListMap.Add(DIFF_TYPE.ADDED_ONLY, _addedDevicesList);
+            _diffTypeToDeviceListMap.Add(DIFF_TYPE.NEW, _addedDevicesList);
             _deletedDevicesList = new ObservableCollection<DeviceInfoViewModel>();
-            _diffTypeToDeviceListMap.Add(DIFF_TYPE.REMOVED_ONLY, _deletedDevicesList);
+            _diffTypeToDeviceListMap.Add(DIFF_TYPE.NOT_FOUND, _deletedDevicesList);
             _modifiedDevicesList = new ObservableCollection<DeviceInfoViewModel>();
-            _diffTypeToDeviceListMap.Add(DIFF_TYPE.BOTH, _modifiedDevicesList);
+            _diffTypeToDeviceListMap.Add(DIFF_TYPE.DIFFERENT, _modifiedDevicesList);
             _unmodifiedDevicesList = new ObservableCollection<DeviceInfoViewModel>();
-            _diffTypeToDeviceListMap.Add(DIFF_TYPE.NEITHER, _unmodifiedDevicesList);
+            _diffTypeToDeviceListMap.Add(DIFF_TYPE.SAME, _unmodifiedDevicesList);
 
             _diffTypeToModulesListMap = new Dictionary<DIFF_TYPE, ObservableCollection<ModuleInfoViewModel>>();
             _addedModulesList = new ObservableCollection<ModuleInfoViewModel>();
-            _diffTypeToModulesListMap.Add(DIFF_TYPE.ADDED_ONLY, _addedModulesList);
+            _diffTypeToModulesListMap.Add(DIFF_TYPE.NEW, _addedModulesList);
             _deletedModulesList = new ObservableCollection<ModuleInfoViewModel>();
-            _diffTypeToModulesListMap.Add(DIFF_TYPE.REMOVED_ONLY, _deletedModulesList);
+            _diffTypeToModulesListMap.Add(DIFF_TYPE.NOT_FOUND, _deletedModulesList);
             _modifiedModulesList = new ObservableCollection<ModuleInfoViewModel>();
-            _diffTypeToModulesListMap.Add(DIFF_TYPE.BOTH, _modifiedModulesList);
+            _diffTypeToModulesListMap.Add(DIFF_TYPE.DIFFERENT, _modifiedModulesList);
             _unmodifiedModulesList = new ObservableCollection<ModuleInfoViewModel>();
-            _diffTypeToModulesListMap.Add(DIFF_TYPE.NEITHER, _unmodifiedModulesList);
+            _diffTypeToModulesListMap.Add(DIFF_TYPE.SAME, _unmodifiedModulesList);
 
             // Stays empty until ValidateModuleOverwrite runs.
             _overWriteModuleList = new List<uint>();
@@ -272,13 +267,13 @@ namespace obviro.mm.avt.DiffMergeWizard.ViewModels.NavigationPageViewModels
         {
             switch (diffType)
             {
-                case DIFF_TYPE.BOTH:
+                case DIFF_TYPE.DIFFERENT:
                     return Brushes.Red;
-                case DIFF_TYPE.ADDED_ONLY:
+                case DIFF_TYPE.NEW:
                     return Brushes.Blue;
-                case DIFF_TYPE.REMOVED_ONLY:
+                case DIFF_TYPE.NOT_FOUND:
                     return Brushes.Gray;
-                case DIFF_TYPE.NEITHER:
+                case DIFF_TYPE.SAME:
                 default:
                     return Brushes.Black;
             }
@@ -383,7 +378,7 @@ namespace obviro.mm.avt.DiffMergeWizard.ViewModels.NavigationPageViewModels
 
             // Only modified modules that the user has selected are checked. Added and removed
             // modules have no counterpart to conflict with.
-            IEnumerable<IModuleDefinition> selModuleList = _diffTypeToModulesListMap[DIFF_TYPE.BOTH].Where(item => item.IsSelected == true).Select(item => item.ModuleDefinition);
+            IEnumerable<IModuleDefinition> selModuleList = _diffTypeToModulesListMap[DIFF_TYPE.DIFFERENT].Where(item => item.IsSelected == true).Select(item => item.ModuleDefinition);
             IList<IModuleDefinition> refModuleList;
             _dmwController.GetTargetModuleDefinitions(DSP_TYPE.ADSP, out refModuleList);
             // When the target definitions cannot be read, the method returns with required still
@@ -410,7 +405,7 @@ namespace obviro.mm.avt.DiffMergeWizard.ViewModels.NavigationPageViewModels
                         if (refParamDef != null)
                         {
                             var check = refParamDef.CompareElementTypes(paramDef);
-                            if (check != DIFF_CODE.NONE)
+                            if (check != DIFF_CODE.SAME)
                             {
                                 required = true;
                                 headerText = "Following module definitions have conflicting definitions compared to ACDB file definitions.";
@@ -465,10 +460,10 @@ namespace obviro.mm.avt.DiffMergeWizard.ViewModels.NavigationPageViewModels
                 dmwResult = _dmwController.Initialize(referenceFile, targetFile);
                 m_isInitialized = true;
 
-                // Only NODATA is treated as success in this file; any other code shows its
+                // Only SUCCESS is treated as success in this file; any other code shows its
                 // description as an error. The flag is already set, so a failed Initialize is not
                 // retried until Reset.
-                if (dmwResult.Code != REFERENCE_FILE_ACTIONS.NODATA)
+                if (dmwResult.Code != DMW_Result.ERROR_CODE.SUCCESS)
                 {
                     MessageBox.Show(dmwResult.Description, LOG_DMW_STR, MessageBoxButton.OK, MessageBoxImage.Error);
                 }
@@ -478,7 +473,7 @@ namespace obviro.mm.avt.DiffMergeWizard.ViewModels.NavigationPageViewModels
 
             // A failure in the device diff shows a message but does not return, so the module
             // section below still runs and the device lists keep their previous contents.
-            if (dmwResult.Code != REFERENCE_FILE_ACTIONS.NODATA)
+            if (dmwResult.Code != DMW_Result.ERROR_CODE.SUCCESS)
             {
                 MessageBox.Show(dmwResult.Description, LOG_DMW_STR, MessageBoxButton.OK, MessageBoxImage.Error);
             }
@@ -516,16 +511,16 @@ namespace obviro.mm.avt.DiffMergeWizard.ViewModels.NavigationPageViewModels
                     Visibility isVisible = _diffTypeToDeviceListMap[diffType].Count > 0 ? Visibility.Visible : Visibility.Collapsed;
                     switch (diffType)
                     {
-                        case DIFF_TYPE.ADDED_ONLY:
+                        case DIFF_TYPE.NEW:
                             AddedDeviceVisibility = isVisible;
                             break;
-                        case DIFF_TYPE.REMOVED_ONLY: 
+                        case DIFF_TYPE.NOT_FOUND: 
                             DeletedDeviceVisibility = isVisible;
                             break;
-                        case DIFF_TYPE.BOTH:
+                        case DIFF_TYPE.DIFFERENT:
                             ModifiedDeviceVisibility = isVisible;
                             break;
-                        case DIFF_TYPE.NEITHER:
+                        case DIFF_TYPE.SAME:
                             UnmodifiedDeviceVisibility = isVisible;
                             break;
                     }
@@ -543,7 +538,7 @@ namespace obviro.mm.avt.DiffMergeWizard.ViewModels.NavigationPageViewModels
 
                 // A failure in the module diff returns before the module lists are rebuilt and
                 // before their visibilities are updated.
-                if (dmwResult.Code != REFERENCE_FILE_ACTIONS.NODATA)
+                if (dmwResult.Code != DMW_Result.ERROR_CODE.SUCCESS)
                 {
                     MessageBox.Show(dmwResult.Description, "Diff Merge Wizard", MessageBoxButton.OK, MessageBoxImage.Error);
                     return;
@@ -570,7 +565,7 @@ namespace obviro.mm.avt.DiffMergeWizard.ViewModels.NavigationPageViewModels
                         
                         // Added, removed and unmodified modules colour every parameter like the
                         // module itself. Only modified modules get a colour per parameter.
-                        if (diffType != DIFF_TYPE.BOTH)
+                        if (diffType != DIFF_TYPE.DIFFERENT)
                         {
                             foreach (ParamInfoViewModel p in moduleInfoViewModel.ParamsList)
                             {
@@ -595,17 +590,17 @@ namespace obviro.mm.avt.DiffMergeWizard.ViewModels.NavigationPageViewModels
                                         // A parameter with no diff entry is unchanged and is shown
                                         // in black.
                                         paramInfoViewModel.ForegroundBrush = 
-                                            GetBrushBasedOnDiffType(DIFF_TYPE.NEITHER);
+                                            GetBrushBasedOnDiffType(DIFF_TYPE.SAME);
                                     }
                                 }
 
-                                var deletedBrush = GetBrushBasedOnDiffType(DIFF_TYPE.REMOVED_ONLY);
+                                var deletedBrush = GetBrushBasedOnDiffType(DIFF_TYPE.NOT_FOUND);
                                 // Removed parameters no longer exist in the module's own parameter
                                 // list, so they are appended separately in gray to keep them
                                 // visible.
                                 foreach (var item in diffModuleParam[moduleInfoViewModel.ModuleId].Keys)
                                 {
-                                    if (diffModuleParam[moduleInfoViewModel.ModuleId][item] == DIFF_TYPE.REMOVED_ONLY)
+                                    if (diffModuleParam[moduleInfoViewModel.ModuleId][item] == DIFF_TYPE.NOT_FOUND)
                                     {
                                         moduleInfoViewModel.AddDeletedParamInfo(item.ParamName, item.ParamId, deletedBrush);
                                     }
@@ -633,20 +628,20 @@ namespace obviro.mm.avt.DiffMergeWizard.ViewModels.NavigationPageViewModels
                 foreach (IModuleDefinition module in replaceModuleMap.Keys)
                 {
                     ModuleInfoViewModel deletedModuleInfoViewModel = new ModuleInfoViewModel(module);
-                    deletedModuleInfoViewModel.ForegroundBrush = GetBrushBasedOnDiffType(DIFF_TYPE.REMOVED_ONLY);
+                    deletedModuleInfoViewModel.ForegroundBrush = GetBrushBasedOnDiffType(DIFF_TYPE.NOT_FOUND);
 
                     foreach (var p in deletedModuleInfoViewModel.ParamsList)
                     {
-                        p.ForegroundBrush = GetBrushBasedOnDiffType(DIFF_TYPE.REMOVED_ONLY);
+                        p.ForegroundBrush = GetBrushBasedOnDiffType(DIFF_TYPE.NOT_FOUND);
                     }
                     deletedModuleInfoViewModel.IsSelected = true;
                     deletedModuleInfoViewModel.IsEnabled = false;
                     deletedModuleInfoViewModel.AdditionalInfo = "This module is being replaced by " + replaceModuleMap[module].ModuleName + "(" +
                                                                 ConverterUtils.ConvertIDUInt32ToStr(replaceModuleMap[module].ModuleId) + ")";
-                    _diffTypeToModulesListMap[DIFF_TYPE.REMOVED_ONLY].Add(deletedModuleInfoViewModel);
+                    _diffTypeToModulesListMap[DIFF_TYPE.NOT_FOUND].Add(deletedModuleInfoViewModel);
 
                     ModuleInfoViewModel addedModuleInfoViewModel = new ModuleInfoViewModel(replaceModuleMap[module]);
-                    ModuleInfoViewModel foundModule = _diffTypeToModulesListMap[DIFF_TYPE.ADDED_ONLY].FirstOrDefault(x => x.ModuleId == addedModuleInfoViewModel.ModuleId);
+                    ModuleInfoViewModel foundModule = _diffTypeToModulesListMap[DIFF_TYPE.NEW].FirstOrDefault(x => x.ModuleId == addedModuleInfoViewModel.ModuleId);
                     // Several old modules can map to one replacement, or the replacement may
                     // already be in the added list. The existing entry then only gets the extra
                     // name appended, for example "...in place of A(id),\r\nB(id)", instead of
@@ -658,16 +653,16 @@ namespace obviro.mm.avt.DiffMergeWizard.ViewModels.NavigationPageViewModels
                     }
                     else
                     {
-                        addedModuleInfoViewModel.ForegroundBrush = GetBrushBasedOnDiffType(DIFF_TYPE.ADDED_ONLY);
+                        addedModuleInfoViewModel.ForegroundBrush = GetBrushBasedOnDiffType(DIFF_TYPE.NEW);
                         foreach (var p in addedModuleInfoViewModel.ParamsList)
                         {
-                            p.ForegroundBrush = GetBrushBasedOnDiffType(DIFF_TYPE.ADDED_ONLY);
+                            p.ForegroundBrush = GetBrushBasedOnDiffType(DIFF_TYPE.NEW);
                         }
                         addedModuleInfoViewModel.IsSelected = true;
                         addedModuleInfoViewModel.IsEnabled = false;
                         addedModuleInfoViewModel.AdditionalInfo = "This module is being added in place of " + module.ModuleName + "(" +
                                                                 ConverterUtils.ConvertIDUInt32ToStr(module.ModuleId) + ")";
-                        _diffTypeToModulesListMap[DIFF_TYPE.ADDED_ONLY].Add(addedModuleInfoViewModel);
+                        _diffTypeToModulesListMap[DIFF_TYPE.NEW].Add(addedModuleInfoViewModel);
                     }
                 }
 
@@ -678,16 +673,16 @@ namespace obviro.mm.avt.DiffMergeWizard.ViewModels.NavigationPageViewModels
                     Visibility isVisible = _diffTypeToModulesListMap[diffType].Count > 0 ? Visibility.Visible : Visibility.Collapsed;
                     switch (diffType)
                     {
-                        case DIFF_TYPE.ADDED_ONLY:
+                        case DIFF_TYPE.NEW:
                             AddedModulesVisibility = isVisible;
                             break;
-                        case DIFF_TYPE.REMOVED_ONLY:
+                        case DIFF_TYPE.NOT_FOUND:
                             DeletedModulesVisibility = isVisible;
                             break;
-                        case DIFF_TYPE.BOTH:
+                        case DIFF_TYPE.DIFFERENT:
                             ModifiedModulesVisibility = isVisible;
                             break;
-                        case DIFF_TYPE.NEITHER:
+                        case DIFF_TYPE.SAME:
                             UnmodifiedModulesVisibility = isVisible;
                             break;
                     }
@@ -804,19 +799,19 @@ namespace obviro.mm.avt.DiffMergeWizard.ViewModels.NavigationPageViewModels
             summaryResult.Add(ACTION_TYPE.UPDATE, new Dictionary<DeviceInfoViewModel, bool>());
 
             var deviceDatabySelection = new Dictionary<ACTION_TYPE, IList<DeviceInfoViewModel>>();//ADD DEL MODIFY UNMODIFY
-            deviceDatabySelection.Add(ACTION_TYPE.UPDATE, new List<DeviceInfoViewModel>(_diffTypeToDeviceListMap[DIFF_TYPE.BOTH].Where
+            deviceDatabySelection.Add(ACTION_TYPE.UPDATE, new List<DeviceInfoViewModel>(_diffTypeToDeviceListMap[DIFF_TYPE.DIFFERENT].Where
                 (X => X.IsSelected == true)));
             DMW_Result dmwResult = new DMW_Result();
 
             //UPDATED LIST
-            var updatedDevices = _diffTypeToDeviceListMap[DIFF_TYPE.BOTH];
+            var updatedDevices = _diffTypeToDeviceListMap[DIFF_TYPE.DIFFERENT];
             foreach (var deviceItem in updatedDevices)
             {
                 if (deviceItem.IsSelected == true)
                 {
                     dmwResult = _dmwController.SetDeviceUsecaseData(new DeviceData(deviceItem.DeviceId, deviceItem.DeviceName),
                                                       _diffUsecaseDataMap[deviceItem.DeviceId]);
-                    if (dmwResult.Code == REFERENCE_FILE_ACTIONS.NODATA)
+                    if (dmwResult.Code == DMW_Result.ERROR_CODE.SUCCESS)
                     {
                         summaryResult[ACTION_TYPE.UPDATE].Add(deviceItem, true);
                     }
@@ -841,15 +836,15 @@ namespace obviro.mm.avt.DiffMergeWizard.ViewModels.NavigationPageViewModels
         {
             Dictionary<ACTION_TYPE, IList<IModuleDefinition>> moduleDataBySelection = new Dictionary<ACTION_TYPE, IList<IModuleDefinition>>();
             moduleDataBySelection.Add(ACTION_TYPE.ADD, new List<IModuleDefinition>
-                (_diffTypeToModulesListMap[DIFF_TYPE.ADDED_ONLY].Where(item => item.IsSelected == true).
+                (_diffTypeToModulesListMap[DIFF_TYPE.NEW].Where(item => item.IsSelected == true).
                 Select(item => item.ModuleDefinition)));
 
-            moduleDataBySelection.Add(ACTION_TYPE.REMOVE, new List<IModuleDefinition>
-                (_diffTypeToModulesListMap[DIFF_TYPE.REMOVED_ONLY].Where(item => item.IsSelected == true).
+            moduleDataBySelection.Add(ACTION_TYPE.DELETE, new List<IModuleDefinition>
+                (_diffTypeToModulesListMap[DIFF_TYPE.NOT_FOUND].Where(item => item.IsSelected == true).
                 Select(item => item.ModuleDefinition)));
 
             moduleDataBySelection.Add(ACTION_TYPE.UPDATE, new List<IModuleDefinition>
-                (_diffTypeToModulesListMap[DIFF_TYPE.BOTH].Where(item => item.IsSelected == true).
+                (_diffTypeToModulesListMap[DIFF_TYPE.DIFFERENT].Where(item => item.IsSelected == true).
                 Select(item => item.ModuleDefinition)));
             summaryResult = null;
             Dictionary<uint, uint> replaceModuleMap = null;

@@ -129,9 +129,9 @@ namespace obviro.mm.avt.DiffMergeWizard.ViewModels.NavigationPageViewModels
             {
                 case DIFF_TYPE.NOT_FOUND:
                     return Brushes.Red;
-                case DIFF_TYPE.MERGE:
+                case DIFF_TYPE.NEW:
                     return Brushes.Blue;
-                case DIFF_TYPE.MERGE_REQUIRED:
+                case DIFF_TYPE.DIFFERENT:
                     return Brushes.Gray;
                 default:
                     return Brushes.Black;

@@ -12,7 +12,6 @@ using obviro.mm.avt.UtilityLib.Enums;
 using obviro.mm.avt.UtilityLib.TopologyDefinitionNS;
 using obviro.mm.avt.UtilityLib.ModuleDefinitionNS;
 using obviro.mm.avt.DiffMergeWizard.ViewModels;
-using obviro.mm.avt.DiffMergeWizard.ViewModels.Commands;
 using obviro.mm.avt.DiffMergeWizard.ViewModels.NavigationPageViewModels;
 
 #endregion
@@ -55,7 +54,7 @@ namespace obviro.mm.avt.DiffMergeWizard.Views.NavigationPages
         {
             switch (result.Code)
             {
-                case DMW_Result.ERROR_CODE.NO_ERROR:
+                case DMW_Result.ERROR_CODE.SUCCESS:
                     {
                         // AppendText adds to whatever the box already holds, so calling this twice
                         // with a null summary shows both messages. GenerateSummary replaces the
@@ -91,7 +90,7 @@ namespace obviro.mm.avt.DiffMergeWizard.Views.NavigationPages
         {
             switch (result.Code)
             {
-                case DMW_Result.ERROR_CODE.NO_ERROR:
+                case DMW_Result.ERROR_CODE.SUCCESS:
                     {
                         resultsSummaryRichTextBox.AppendText("Data has been updated successfully");
                         break;
@@ -116,7 +115,7 @@ namespace obviro.mm.avt.DiffMergeWizard.Views.NavigationPages
         {
             switch (result.Code)
             {
-                case DMW_Result.ERROR_CODE.NO_ERROR:
+                case DMW_Result.ERROR_CODE.SUCCESS:
                     {
                         if (null == summaryResult)
                             resultsSummaryRichTextBox.AppendText("Data has been updated successfully");
@@ -147,7 +146,7 @@ namespace obviro.mm.avt.DiffMergeWizard.Views.NavigationPages
         {
             switch (result.Code)
             {
-                case DMW_Result.ERROR_CODE.NO_ERROR:
+                case DMW_Result.ERROR_CODE.SUCCESS:
                     {
                         if (null == summaryResult)
                             resultsSummaryRichTextBox.AppendText("Data has been updated successfully");
@@ -231,13 +230,13 @@ namespace obviro.mm.avt.DiffMergeWizard.Views.NavigationPages
 
                 switch(action)
                 {
-                    case ACTION_TYPE.ACTION_ADD:
+                    case ACTION_TYPE.ADD:
                         actionName = "added";
                         break;
-                    case ACTION_TYPE.ACTION_DELETE:
+                    case ACTION_TYPE.DELETE:
                         actionName = "deleted";
                         break;
-                    case ACTION_TYPE.ACTION_UPDATE:
+                    case ACTION_TYPE.UPDATE:
                         actionName = "updated";
                         break;
                 }
@@ -311,13 +310,13 @@ namespace obviro.mm.avt.DiffMergeWizard.Views.NavigationPages
 
                 switch (action)
                 {
-                    case ACTION_TYPE.ACTION_ADD:
+                    case ACTION_TYPE.ADD:
                         actionName = "added";
                         break;
-                    case ACTION_TYPE.ACTION_DELETE:
+                    case ACTION_TYPE.DELETE:
                         actionName = "deleted";
                         break;
-                    case ACTION_TYPE.ACTION_UPDATE:
+                    case ACTION_TYPE.UPDATE:
                         actionName = "updated";
                         break;
                 }
@@ -389,13 +388,13 @@ namespace obviro.mm.avt.DiffMergeWizard.Views.NavigationPages
 
                 switch (action)
                 {
-                    case ACTION_TYPE.ACTION_ADD:
+                    case ACTION_TYPE.ADD:
                         actionName = "added";
                         break;
-                    case ACTION_TYPE.ACTION_DELETE:
+                    case ACTION_TYPE.DELETE:
                         actionName = "deleted";
                         break;
-                    case ACTION_TYPE.ACTION_UPDATE:
+                    case ACTION_TYPE.UPDATE:
                         actionName = "updated";
                         break;
                 }
@@ -467,7 +466,7 @@ namespace obviro.mm.avt.DiffMergeWizard.Views.NavigationPages
         #endregion
 
         /// <summary>
-        /// Overload for delta-file creation. Each string is listed as given. Only NO_ERROR shows
+        /// Overload for delta-file creation. Each string is listed as given. Only SUCCESS shows
         /// the list; every other non-cancel code shows one failure line. A null list throws on
         /// Count.
         /// </summary>
@@ -475,7 +474,7 @@ namespace obviro.mm.avt.DiffMergeWizard.Views.NavigationPages
         {
             switch (result.Code)
             {
-                case DMW_Result.ERROR_CODE.NO_ERROR:
+                case DMW_Result.ERROR_CODE.SUCCESS:
                     {
                         if (summaryResult.Count > 0)
                         {

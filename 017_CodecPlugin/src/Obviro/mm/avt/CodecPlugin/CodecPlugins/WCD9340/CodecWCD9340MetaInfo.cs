@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Xml;
-using obviro.mm.avt.UtilityLib.XmlParser;
 using obviro.mm.avt.UtilityLib.ConverterUtility;
 using obviro.mm.avt.CodecPlugin.PathDesigner;
 
