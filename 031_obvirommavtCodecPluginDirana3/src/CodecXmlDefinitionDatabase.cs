@@ -66,16 +66,16 @@ namespace obviro.mm.avt.CodecPlugin.Dirana3
         #region Codec Area Definitions
         public XmlNodeList GetStaticAreaListInXml(CodecBlocks codecBlockType)
         {
-            // The enum value is spliced into the XPath as its name, so this matches only when the
-            // ID attribute holds that name, e.g. ID=RX becomes [@ID=RX].
-            XmlNodeList nodes = this.staticDefinitionsXml.SelectNodes("DEFINITIONS/DEFINITION_DB/CODEC_BLOCK_LIST/CODEC_BLOCK[@ID=" + codecBlockType + "]/AREA_LIST/AREA");
+            // The enum value is spliced into the XPath as a quoted name, so this matches only when
+            // the ID attribute holds that name, e.g. RX becomes [@ID='RX'].
+            XmlNodeList nodes = this.staticDefinitionsXml.SelectNodes("DEFINITIONS/DEFINITION_DB/CODEC_BLOCK_LIST/CODEC_BLOCK[@ID='" + codecBlockType + "']/AREA_LIST/AREA");
             return nodes;
         }
 
         public XmlNodeList GetAreaListInXml(CodecBlocks codecBlockType)
         {
             // Returns an empty list, not null, when the block or its areas are absent.
-            XmlNodeList nodes = this.definitionsXml.SelectNodes("CodecOpenDSP/CODEC_BLOCK_LIST/CODEC_BLOCK[@ID=" + codecBlockType + "]/AREA_LIST/AREA");
+            XmlNodeList nodes = this.definitionsXml.SelectNodes("CodecOpenDSP/CODEC_BLOCK_LIST/CODEC_BLOCK[@ID='" + codecBlockType + "']/AREA_LIST/AREA");
             return nodes;
         }
         #endregion Codec Area Definitions
@@ -83,13 +83,13 @@ namespace obviro.mm.avt.CodecPlugin.Dirana3
         #region Codec Topology Definitions
         public XmlNodeList GetStaticTopologyListInXml(CodecBlocks codecBlockType)
         {
-            XmlNodeList nodes = this.staticDefinitionsXml.SelectNodes("DEFINITIONS/DEFINITION_DB/CODEC_BLOCK_LIST/CODEC_BLOCK[@ID=" + codecBlockType + "]/TOPOLOGY_LIST/TOPOLOGY");
+            XmlNodeList nodes = this.staticDefinitionsXml.SelectNodes("DEFINITIONS/DEFINITION_DB/CODEC_BLOCK_LIST/CODEC_BLOCK[@ID='" + codecBlockType + "']/TOPOLOGY_LIST/TOPOLOGY");
             return nodes;
         }
 
         public XmlNodeList GetTopologyListInXml(CodecBlocks codecBlockType)
         {
-            XmlNodeList nodes = this.definitionsXml.SelectNodes("CodecOpenDSP/CODEC_BLOCK_LIST/CODEC_BLOCK[@ID=" + codecBlockType + "]/TOPOLOGY_LIST/TOPOLOGY");
+            XmlNodeList nodes = this.definitionsXml.SelectNodes("CodecOpenDSP/CODEC_BLOCK_LIST/CODEC_BLOCK[@ID='" + codecBlockType + "']/TOPOLOGY_LIST/TOPOLOGY");
             return nodes;
         }
         #endregion Codec Area Definitions

@@ -13,17 +13,20 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
         LEFT_INTERNAL,
         RIGHT_INTERNAL,
         IGNORE,
-        BLACKLIST
+        BLACKLIST,
+        eDiffCalVerifyModify
     };
 
     /// <summary>
-    /// NONE is the last member, with the value 2.
+    /// NONE has the value 2.
     /// </summary>
     public enum DiffShowType
     {
         ALL,
         DIFFERENCES,
-        NONE
+        NONE,
+        DiffShowTypeSecondaryOnly,
+        DiffShowTypePrimaryOnly
     }
 
 

@@ -68,6 +68,11 @@ namespace QACT.Tests.UtilityLib
             Assert.Equal(new[] { 2.5, 0.0 },
                          RtmFileParser.ParseRtmData(file, 0, null, 0, QFACTOR.NONE, new List<int> { 0, 2 },
                                                     new List<Type> { typeof(Int16), typeof(Int16) }, OPERATOR.DIVIDE_2VAR));
+            Assert.Equal(new[] { 40.0, 0.0 },
+                         RtmFileParser.ParseRtmData(file, 0, null, 0, QFACTOR.NONE, new List<int> { 0, 2 },
+                                                    new List<Type> { typeof(Int16), typeof(Int16) }, OPERATOR.MUL));
+            Assert.Equal(new[] { 10.0, 7.0 },
+                         RtmFileParser.ParseRtmData(file, 0, typeof(Int16), 0, QFACTOR.NONE, null, null, OPERATOR.MUL));
         }
 
         [Fact]

@@ -26,5 +26,7 @@ namespace obviro.mm.avt.UtilityLib.Enums
         // Processor kinds named by the main application (059); values chosen here.
         GDSP = 19,
         ADSP_AVT = 20,
+        // Processor kind named by the diff/merge window (004); value chosen here.
+        COHO = 21,
     }
 }

@@ -42,7 +42,10 @@ namespace obviro.mm.avt.UtilityLib.ModuleDefinitionNS
         RTC_WRITEONLY = 25,
         PROTECTED_ANC = 26,
         PROTECTED_QDART = 27,
-        NOT_PROTECTED_VALIDATION_NONE = 28
+        NOT_PROTECTED_VALIDATION_NONE = 28,
+        // Writable policies named by the Fluence feature plugin (044); values chosen here.
+        READ_WRITE_FACTORY_MODE = 29,
+        READ_WRITE_PERSIST_ONLY = 30
     }
 
     /// <summary>

@@ -99,7 +99,14 @@ namespace obviro.mm.avt.UtilityLib.Parsers
         Q15,
         Q24,
         Q30,
-        Q31
+        Q31,
+        // Levels in dB (RTM plots of 023); the graph applies no fixed-point scaling to them.
+        AF_ERLE_DB,
+        DB,
+        NSX_ATTEN_DB,
+        NS_SNR_DB,
+        AGC_DB,
+        NS_REF_LVL_DB
     }
 
     /// <summary>
@@ -108,6 +115,7 @@ namespace obviro.mm.avt.UtilityLib.Parsers
     /// </summary>
     public enum OPERATOR {
         NONE,
-        DIVIDE_2VAR
+        DIVIDE_2VAR,
+        MUL
     }
 }

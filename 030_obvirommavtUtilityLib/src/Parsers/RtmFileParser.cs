@@ -61,7 +61,8 @@ namespace obviro.mm.avt.UtilityLib.Parsers
                     fileReadOffset += payloadSize;
 
                     /***********operations do not require dependent variables!***********/
-                    if ( operation == OPERATOR.NONE )
+                    // MUL with no dependent fields is the product of the one value at offset.
+                    if ( operation == OPERATOR.NONE || (operation == OPERATOR.MUL && dependentOffset == null) )
                     {
                         // An offset too close to the payload end throws. Int32 needs offset+4 <=
                         // payloadSize.
@@ -134,8 +135,7 @@ namespace obviro.mm.avt.UtilityLib.Parsers
                         }
                     }
 
-                    // Any operator other than NONE or DIVIDE_2VAR parses the fields but adds
-                    // nothing, so the result can hold fewer values than there are records.
+                    // DIVIDE_2VAR and MUL each add one value per record.
                     if ( operation == OPERATOR.DIVIDE_2VAR )
                     {
                         // Needs at least two dependent values. A zero divisor yields 0 instead of
@@ -149,6 +149,15 @@ namespace obviro.mm.avt.UtilityLib.Parsers
                                 Convert.ToDouble(dependentVal[1])
                             );
                         }
+                    }
+                    else if ( operation == OPERATOR.MUL )
+                    {
+                        // The product of all dependent values, e.g. 3 and 4 give 12.
+                        double product = 1.0;
+                        foreach ( object val in dependentVal ) {
+                            product *= Convert.ToDouble(val);
+                        }
+                        retVal.Add(product);
                     }
                 }
             }

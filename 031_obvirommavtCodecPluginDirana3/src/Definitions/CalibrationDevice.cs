@@ -606,7 +606,7 @@ namespace obviro.mm.avt.CodecPlugin.Dirana3.Definitions
                     {
                         if (!m_topologyDataHostHandle.DeleteCodecPPData(calibrationTable.TableDef.TableID, data.Indices))
                         {
-                            Logger.Instance.Log(LogMsgTypes.LOG_ERROR, LOGTAG, "Unable to delete Combination with Indices: " + data.Indices.ToString());
+                            Logger.Instance.Log(LogMsgTypes.Error, LOGTAG, "Unable to delete Combination with Indices: " + data.Indices.ToString());
                             returnVal = true;
                         }   
                     }
@@ -709,7 +709,7 @@ namespace obviro.mm.avt.CodecPlugin.Dirana3.Definitions
                 {
                     if (!m_topologyDataHostHandle.DeleteCodecPPData(caltable.TableDef.TableID, data.Indices))
                     {
-                        Logger.Instance.Log(LogMsgTypes.LOG_ERROR, LOGTAG, "Unable to delete data for Indices: " + data.Indices.ToString());
+                        Logger.Instance.Log(LogMsgTypes.Error, LOGTAG, "Unable to delete data for Indices: " + data.Indices.ToString());
                         isSuccessfull = false;
                     }
                 }
@@ -736,13 +736,13 @@ namespace obviro.mm.avt.CodecPlugin.Dirana3.Definitions
                             if (!m_topologyDataHostHandle.AddCodecPPData(caltable.TableDef.TableID, data) || (!caltable.AddCodecPPdata(data)))
                             {
                                 isSuccessfull = false;
-                                Logger.Instance.Log(LogMsgTypes.LOG_ERROR, LOGTAG, "Unable to Add Data to Host or to Calibration Table for Indices: " + data.Indices.ToString());
+                                Logger.Instance.Log(LogMsgTypes.Error, LOGTAG, "Unable to Add Data to Host or to Calibration Table for Indices: " + data.Indices.ToString());
                             }
                         }
                         else
                         {
                             isSuccessfull = false;
-                            Logger.Instance.Log(LogMsgTypes.LOG_ERROR,LOGTAG,"Unable to fetch Default Data for Indices: " + data.Indices.ToString());
+                            Logger.Instance.Log(LogMsgTypes.Error,LOGTAG,"Unable to fetch Default Data for Indices: " + data.Indices.ToString());
                         }
                     }
                 }
@@ -793,19 +793,19 @@ namespace obviro.mm.avt.CodecPlugin.Dirana3.Definitions
                             {
                                 if (!table.AddCodecPPdata(ppdata))
                                 {
-                                    Logger.Instance.Log(LogMsgTypes.LOG_ERROR, LOGTAG, "Unable to Add Codec Data on Plugin Side for Indices: " + ppdata.Indices.ToString());
+                                    Logger.Instance.Log(LogMsgTypes.Error, LOGTAG, "Unable to Add Codec Data on Plugin Side for Indices: " + ppdata.Indices.ToString());
                                     isSuccess = false;
                                 }
                             }
                             else
                             {
-                                Logger.Instance.Log(LogMsgTypes.LOG_ERROR, LOGTAG, "Unable to Add Codec Data on Host Side for Indices: " + ppdata.Indices.ToString());
+                                Logger.Instance.Log(LogMsgTypes.Error, LOGTAG, "Unable to Add Codec Data on Host Side for Indices: " + ppdata.Indices.ToString());
                                 isSuccess = false;
                             }
                         }
                         else
                         {
-                            Logger.Instance.Log(LogMsgTypes.LOG_ERROR, LOGTAG, "Unable to Fetch Default Data for Indices: " + ppdata.Indices.ToString());
+                            Logger.Instance.Log(LogMsgTypes.Error, LOGTAG, "Unable to Fetch Default Data for Indices: " + ppdata.Indices.ToString());
                             isSuccess = false;
                         }
                     }
@@ -817,7 +817,7 @@ namespace obviro.mm.avt.CodecPlugin.Dirana3.Definitions
                 {
                     if (!caltable.DeleteDataMatchingIndiceValues(TABLE_INDEX.IDX_SAMPLE_RATE, sr, m_topologyDataHostHandle))
                     {
-                        Logger.Instance.Log(LogMsgTypes.LOG_ERROR, LOGTAG, "Unable to delete Data matching Sample Rates");
+                        Logger.Instance.Log(LogMsgTypes.Error, LOGTAG, "Unable to delete Data matching Sample Rates");
                         isSuccess = false;
                     }
                 }
@@ -916,7 +916,7 @@ namespace obviro.mm.avt.CodecPlugin.Dirana3.Definitions
             byte[] defaultValue = DefaultDataManager.GetDefaultCalData(tableid, indices.IdxIDValMap, (uint)0, deviceDefinition);
             if (defaultValue == null)
             {
-                Logger.Instance.Log(LogMsgTypes.LOG_ERROR, LOGTAG, "Unable to fetch Default Data for the Indice: " + indices.ToString());
+                Logger.Instance.Log(LogMsgTypes.Error, LOGTAG, "Unable to fetch Default Data for the Indice: " + indices.ToString());
             }
             return defaultValue;
         }

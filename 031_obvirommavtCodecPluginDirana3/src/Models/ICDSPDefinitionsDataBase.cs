@@ -1,5 +1,4 @@
 using System;
-using obviro.mm.avt.CodecPlugin.Dirana3.Dirana2Data;
 
 namespace obviro.mm.avt.CodecPlugin.Dirana3.Models
 {

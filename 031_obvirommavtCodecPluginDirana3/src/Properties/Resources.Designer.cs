@@ -46,5 +46,17 @@ namespace obviro.mm.avt.CodecPlugin.Dirana3.Properties {
                 return ResourceManager.GetString("Definitions_IDs", resourceCulture);
             }
         }
+
+        internal static string TableDefinitions {
+            get {
+                return ResourceManager.GetString("TableDefinitions", resourceCulture);
+            }
+        }
+        
+        internal static string Supported_Codec_Features {
+            get {
+                return ResourceManager.GetString("Supported_Codec_Features", resourceCulture);
+            }
+        }
     }
 }

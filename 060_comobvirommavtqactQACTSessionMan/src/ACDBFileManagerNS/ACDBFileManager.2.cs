@@ -493,7 +493,10 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS
         WHDB,
         ACDB_TARGET,                 /// File that stays on the target
         UNIFIED_QDSP,                /// Unified QDSP file
-        CUSTOM                       /// Custom file holding its own tables
+        CUSTOM,                      /// Custom file holding its own tables
+        DB_DELTA_SOFTWARE_BASE,      /// Delta file of the software base
+        ACDB_COHO_FILE,              /// ACDB file of the COHO processor
+        ACDB_SOC_COMBINED            /// ACDB file combining the SoC's processors
     };
 
     /// <summary>

@@ -307,6 +307,8 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS
         TI_VOCPROC_INTERNAL_MODULE_ID,
         Upsell_Feature_Option,
         VOL_SYSTEM_VOLUME_INDEX,
+        // Named by the diff/merge window (004).
+        eSFTWR_MT,
     };
     #endregion
 }

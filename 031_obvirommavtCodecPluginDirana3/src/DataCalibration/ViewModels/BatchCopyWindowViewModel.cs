@@ -1,3 +1,4 @@
+using obviro.mm.avt.Diagnostics.Logging.LogViewControl;
 namespace obviro.mm.avt.CodecPlugin.Dirana3.DataCalibration.ViewModels
 {
     using System;

@@ -1,3 +1,4 @@
+using obviro.mm.avt.Diagnostics.Logging.LogViewControl;
 using System;
 using System.Xml;
 using System.Linq;

@@ -69,7 +69,7 @@ namespace obviro.mm.avt.CodecPlugin.Dirana3.DataCalibration.ViewModels
                     {
                         if (indiceEntry.IndiceValue == indexValue)
                         {
-                            selectedIndiceEntry = indiceEntry;
+                            selectedIndiceEntry = (IndiceEntryViewModel)indiceEntry;
                         }
                     }
 

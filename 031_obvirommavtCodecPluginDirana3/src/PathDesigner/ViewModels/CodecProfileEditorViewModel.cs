@@ -1,3 +1,4 @@
+using obviro.mm.avt.Diagnostics.Logging.LogViewControl;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows;

@@ -1,3 +1,4 @@
+using obviro.mm.avt.Diagnostics.Logging.LogViewControl;
 #region
 
 using System.Collections.Generic;

@@ -1,3 +1,4 @@
+using obviro.mm.avt.Diagnostics.Logging.LogViewControl;
 using System;
 using System.Windows;
 using System.ComponentModel;
@@ -5,6 +6,7 @@ using System.Xml;
 using System.Collections.ObjectModel;
 using System.Windows.Input;
 using obviro.mm.avt.CodecPlugin.Dirana3.Calibration.Models;
+using obviro.mm.avt.CodecPlugin.Dirana3.Definitions;
 
 namespace obviro.mm.avt.CodecPlugin.Dirana3.TopologyDesigner.ViewModels
 {

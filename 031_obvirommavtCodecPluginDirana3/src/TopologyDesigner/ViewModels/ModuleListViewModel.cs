@@ -16,7 +16,7 @@ namespace obviro.mm.avt.CodecPlugin.Dirana3.TopologyDesigner.ViewModels
     /// DependencyObject, this instance belongs to the thread that created it, so GetValue and
     /// SetValue must be called on that thread.
     /// </summary>
-    public class ModuleListViewModel : Utility, INotifyPropertyChanged
+    public class ModuleListViewModel : DependencyObject, INotifyPropertyChanged
     {
         // Private Members
 

@@ -1,6 +1,6 @@
+using obviro.mm.avt.Diagnostics.Logging.LogViewControl;
 using obviro.mm.avt.CodecPlugin.Dirana3.Definitions;
 using obviro.mm.avt.CodecPlugin.Dirana3.Models;
-using obviro.mm.avt.CodecPlugin.Dirana3.TopologyDesigner.Commands;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -15,7 +15,7 @@ namespace obviro.mm.avt.CodecPlugin.Dirana3.TopologyDesigner.ViewModels
     /// selection changes arrive here and go to whichever page is current. So while the editor is
     /// shown, picking a list entry loads that entry into the editor.
     /// </summary>
-    public class PIDDesignerViewModel : Utility, INotifyPropertyChanged, IPIDModifier
+    public class PIDDesignerViewModel : DependencyObject, INotifyPropertyChanged, IPIDModifier
     {
         /// <summary>
         /// Caption used for every message box this view model shows.

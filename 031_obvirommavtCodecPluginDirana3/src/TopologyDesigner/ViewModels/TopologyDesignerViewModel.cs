@@ -1,3 +1,4 @@
+using obviro.mm.avt.Diagnostics.Logging.LogViewControl;
 using System;
 using System.ComponentModel;
 using obviro.mm.avt.CodecPlugin.Dirana3.Models;

@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Windows;
 using obviro.mm.avt.CodecPlugin.Dirana3.Definitions;
 using obviro.mm.avt.CodecPlugin.Dirana3.Models;
-using obviro.mm.avt.CodecPlugin.Dirana3.TopologyDesigner.ViewModels.Commands;
 
 namespace obviro.mm.avt.CodecPlugin.Dirana3.TopologyDesigner.ViewModels
 {

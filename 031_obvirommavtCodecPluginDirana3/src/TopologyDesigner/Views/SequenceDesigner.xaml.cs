@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using obviro.mm.avt.CodecPlugin.Dirana3.Dirana2Data;
 using obviro.mm.avt.CodecPlugin.Dirana3.Models;
 using obviro.mm.avt.CodecPlugin.Dirana3.MVVMUtility.ViewModel;
 using obviro.mm.avt.CodecPlugin.Dirana3.TopologyDesigner.ViewModels;

@@ -8,6 +8,7 @@ using obviro.mm.avt.QACT.Controller;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
 using System.ComponentModel;
+using com.obviro.mm.avt.qact.Common;
 using IDiffMergeDataProcessor = obviro.mm.avt.QACT.Controller.IDiffMergeDataProcessor;
 
 namespace QACT.Common.DiffMergeV2
@@ -111,7 +112,7 @@ namespace QACT.Common.DiffMergeV2
 
                     // Only the receiving side is marked Green. A left click copies left to right,
                     // so the right node is marked, and a right click marks the left node.
-                    if (clickSide == com.obviro.mm.avt.qact.QACTSessionManagerNS.DiffClick.Left)
+                    if (clickSide == com.obviro.mm.avt.qact.QACTSessionManagerNS.DiffClick.ON_LEFT)
                     {
                         rightTVM.MergeColor = ColorVal.Green;
                         // Both sides' ancestors are recoloured, because ForeColor on both leaves
@@ -119,7 +120,7 @@ namespace QACT.Common.DiffMergeV2
                         this.UpdateParentNodeColor(leftTVM, leftTVM.ForeColor, leftTVM.MergeColor);
                         this.UpdateParentNodeColor(rightTVM, rightTVM.ForeColor, rightTVM.MergeColor);
                     }
-                    else if (clickSide == com.obviro.mm.avt.qact.QACTSessionManagerNS.DiffClick.Right)
+                    else if (clickSide == com.obviro.mm.avt.qact.QACTSessionManagerNS.DiffClick.ON_RIGHT)
                     {
                         leftTVM.MergeColor = ColorVal.Green;
                         this.UpdateParentNodeColor(leftTVM, leftTVM.ForeColor, leftTVM.MergeColor);
@@ -247,14 +248,14 @@ namespace QACT.Common.DiffMergeV2
                     // secondary indices are stored on the leaf itself.
                     PrimaryIndices leftPrimIndices = pair.Key.GetPrimeNodeVal();
                     PrimaryIndices rightPrimIndices = pair.Value.GetPrimeNodeVal();
-                    if (clickSide == DiffClick.Left)
+                    if (clickSide == DiffClick.ON_LEFT)
                     {
                         QACTRESULT mergeResult = m_leftACDBFile.MergeIndicesData(index, leftPrimIndices, leftSecIndices, m_rightACDBFile, index, rightPrimIndices, rightSecIndices);
-                        if (mergeResult.Result != RESULT.QACT_SUCCESS)
+                        if (mergeResult.Result != RESULT.SUCCESS)
                         {
                             mergeError = true;
                             string sError = string.Format("Unable to merge data for table: {0} from Indices: {1} {2}, to Indices {3}, {4} \r\n Error: {5}", index, leftPrimIndices, leftSecIndices, rightPrimIndices, rightSecIndices, mergeResult.Message);
-                            obviro.mm.avt.Diagnostics.Logging.Logger.Instance.Log(obviro.mm.avt.Diagnostics.Logging.LogMsgTypes.QDebug, LOGTAG, sError);
+                            obviro.mm.avt.Diagnostics.Logging.Logger.Instance.Log(obviro.mm.avt.Diagnostics.Logging.LogMsgTypes.Information, LOGTAG, sError);
                         }
                         // The target node turns Green even when the merge failed; the failure is
                         // only visible in the log and the message box.
@@ -262,17 +263,17 @@ namespace QACT.Common.DiffMergeV2
                         // change the parent nodes color to green since the node
                         this.UpdateParentNodeColor(pair.Value, pair.Value.ForeColor, pair.Value.MergeColor);
                     }
-                    else if (clickSide == DiffClick.Right)
+                    else if (clickSide == DiffClick.ON_RIGHT)
                     {
                         // This is the mirror of the left-click branch: the right file is the
                         // receiver of MergeIndicesData, and the left file is passed as the other
                         // side.
                         QACTRESULT mergeResult = m_rightACDBFile.MergeIndicesData(index, rightPrimIndices, rightSecIndices, m_leftACDBFile, index, leftPrimIndices, leftSecIndices);
-                        if (mergeResult.Result != RESULT.QACT_SUCCESS)
+                        if (mergeResult.Result != RESULT.SUCCESS)
                         {
                             mergeError = true;
                             string sError = string.Format("Unable to merge data for table: {0} from Indices: {1} {2}, to Indices {3}, {4} \r\n Error:{5}", index, rightPrimIndices, rightSecIndices, leftPrimIndices, leftSecIndices, mergeResult.Message);
-                            obviro.mm.avt.Diagnostics.Logging.Logger.Instance.Log(obviro.mm.avt.Diagnostics.Logging.LogMsgTypes.QDebug, LOGTAG, sError);
+                            obviro.mm.avt.Diagnostics.Logging.Logger.Instance.Log(obviro.mm.avt.Diagnostics.Logging.LogMsgTypes.Information, LOGTAG, sError);
                         }
                         pair.Key.MergeColor = ColorVal.Green;
                         // change the parent nodes color to green since the node
@@ -368,7 +369,7 @@ namespace QACT.Common.DiffMergeV2
         /// </summary>
         private DiffClick GetClickSideBasedOnName(string treeViewName)
         {
-            DiffClick clickSide = DiffClick.Left;
+            DiffClick clickSide = DiffClick.ON_LEFT;
 
             switch (treeViewName)
             {
@@ -376,13 +377,13 @@ namespace QACT.Common.DiffMergeV2
                 case DEV_LEFT_TREEVIEW_NAME:
                 case DEVPAIR_LEFT_TREEVIEW_NAME:
                 case QWSP_LEFT_TREEVIEW_NAME:
-                    clickSide = DiffClick.Left;
+                    clickSide = DiffClick.ON_LEFT;
                     break;
                 case ACDB_RIGHT_TREEVIEW_NAME:
                 case DEV_RIGHT_TREEVIEW_NAME:
                 case DEVPAIR_RIGHT_TREEVIEW_NAME:
                 case QWSP_RIGHT_TREEVIEW_NAME:
-                    clickSide = DiffClick.Right;
+                    clickSide = DiffClick.ON_RIGHT;
                     break;
             }
             return clickSide;
@@ -478,7 +479,7 @@ namespace QACT.Common.DiffMergeV2
 
             this.EnableWaitCursor();
 
-            DiffClick clickSide = DiffClick.Left;
+            DiffClick clickSide = DiffClick.ON_LEFT;
 
             if(dataToMerge.ContainsKey(clickSide))
             {
@@ -544,7 +545,7 @@ namespace QACT.Common.DiffMergeV2
 
             this.EnableWaitCursor();
 
-            DiffClick clickSide = DiffClick.Right;
+            DiffClick clickSide = DiffClick.ON_RIGHT;
             if(dataToMerge.ContainsKey(clickSide))
             {
                 foreach (uint index in indexHash.Keys)

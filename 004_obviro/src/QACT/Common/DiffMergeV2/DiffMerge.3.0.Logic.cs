@@ -11,6 +11,7 @@ using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataProcess
 using System.Collections.Generic;
 using System.Windows.Threading;
 using System.Windows.Controls.Primitives;
+using com.obviro.mm.avt.qact.Common;
 using IDiffMergeDataProcessor = obviro.mm.avt.QACT.Controller.IDiffMergeDataProcessor;
 
 namespace QACT.Common.DiffMergeV2
@@ -56,9 +57,9 @@ namespace QACT.Common.DiffMergeV2
 
                     string txDevName = "";
                     // The TX name always comes from the file's index-name lookup with
-                    // TABLE_INDEX.INVALID, not from DeviceProperties.
+                    // TABLE_INDEX.UNKNOWN, not from DeviceProperties.
                     acdbFile.GetIndexName(
-                        TABLE_INDEX.INVALID,
+                        TABLE_INDEX.UNKNOWN,
                         deviceProperties.DeviceId,
                         out txDevName,
                         true);
@@ -76,7 +77,7 @@ namespace QACT.Common.DiffMergeV2
                     {
                         string rxDevName = "";
                         acdbFile.GetIndexName(
-                            TABLE_INDEX.INVALID,
+                            TABLE_INDEX.UNKNOWN,
                             rxDevId,
                             out rxDevName,
                             true);
@@ -209,7 +210,7 @@ namespace QACT.Common.DiffMergeV2
 
             // Unknown Module/Topology IDs are only a warning. The result is set to SUCCESS whether
             // or not a workspace is imported.
-            if (result == RESULT.FILE_UNKNOWN_IDS)
+            if (result == RESULT.SUCCESS_REQUIRE_WSP_FOR_OPENDSP)
             {
                 MessageBoxResult res =
                 MessageBox.Show("This file contains a unknown Module/Topology IDs. Please import its workspace file. Otherwise Diff/Merge may not work properly.\r\nDo you want to import a workspace file?",
@@ -373,7 +374,7 @@ namespace QACT.Common.DiffMergeV2
         {
             if (fileName == "")
             {
-                return RESULT.INVALID_ERROR;
+                return RESULT.FAILURE;
             }
 
             QACTRESULT result = new QACTRESULT();
@@ -388,7 +389,7 @@ namespace QACT.Common.DiffMergeV2
                 // These four results count as "loaded", so fileLoaded becomes true even for
                 // not-found or parse errors. The caller decides from the returned code.
                 if (result.Result == RESULT.SUCCESS
-                    || result.Result == RESULT.FILE_UNKNOWN_IDS
+                    || result.Result == RESULT.SUCCESS_REQUIRE_WSP_FOR_OPENDSP
                     || result.Result == RESULT.FILE_NOT_FOUND_ERROR
                     || result.Result == RESULT.FILE_PARSE_ERROR)
                 {
@@ -401,13 +402,13 @@ namespace QACT.Common.DiffMergeV2
                 // 3.14.
                 double sec = Math.Round(ts.TotalSeconds, 2);
                 SetStatusLabel("Loading complete in " + sec.ToString() + " sec");
-                Logger.Instance.Log(LogMsgTypes.INFO, LOGTAG, "Loading " + fileName + " complete in " + sec.ToString() + " sec");
+                Logger.Instance.Log(LogMsgTypes.Information, LOGTAG, "Loading " + fileName + " complete in " + sec.ToString() + " sec");
             }
             catch (Exception e)
             {
                 DisableWaitCursor();
                 MessageBox.Show(e.Message);
-                return RESULT.INVALID_ERROR;
+                return RESULT.FAILURE;
             }
 
             DisableWaitCursor();
@@ -490,7 +491,7 @@ namespace QACT.Common.DiffMergeV2
                     stopWatch.Start();
                     // Null section filters mean every primary index is compared, not just one
                     // device or device pair.
-                    CompareAndGeneratePrimaryIndicesTrees(DiffCompareType.OVERALL_COMPARISON,
+                    CompareAndGeneratePrimaryIndicesTrees(DiffCompareType.ALL,
                                                           m_leftTreeView,
                                                           ref m_leftRoot,
                                                           m_rightTreeView,
@@ -516,7 +517,7 @@ namespace QACT.Common.DiffMergeV2
                     stopWatch.Stop();
                     
                     SetStatusLabel("Comparison complete in " + Math.Round(stopWatch.Elapsed.TotalSeconds, 2).ToString() + " sec");
-                    Logger.Instance.Log(LogMsgTypes.INFO, LOGTAG, "Comparison complete in " + Math.Round(stopWatch.Elapsed.TotalSeconds, 2).ToString() + " sec");
+                    Logger.Instance.Log(LogMsgTypes.Information, LOGTAG, "Comparison complete in " + Math.Round(stopWatch.Elapsed.TotalSeconds, 2).ToString() + " sec");
                 }
                 catch (OutOfMemoryException)
                 {
@@ -529,7 +530,7 @@ namespace QACT.Common.DiffMergeV2
                         result = MessageBox.Show("Ran out of memory while trying to show all calibration data. Would you like to compare data which are different? \r\n\r\n Tip: You can use Device and Device pair comparison to compare individual devices and device pairs.", "Warning!", MessageBoxButton.YesNo);
 
                     }
-                    else if (m_showWhatData == DiffShowType.ONLY_DIFFERENT)
+                    else if (m_showWhatData == DiffShowType.DIFFERENCES)
                     {
                         result = MessageBoxResult.Yes;
                     }
@@ -551,10 +552,10 @@ namespace QACT.Common.DiffMergeV2
 
                         if (m_showWhatData == DiffShowType.ALL)
                         {
-                            m_showWhatData = DiffShowType.ONLY_DIFFERENT;
+                            m_showWhatData = DiffShowType.DIFFERENCES;
                             this.Dispatcher.Invoke(new Action(() => { m_diffStatusLabel.Text = DISPLAY_MODE_SHOW_DIFFERENCES; }), DispatcherPriority.Background);
                         }
-                        else if (m_showWhatData == DiffShowType.ONLY_DIFFERENT)
+                        else if (m_showWhatData == DiffShowType.DIFFERENCES)
                         {
                             this.Dispatcher.Invoke(new Action(() => { m_diffStatusLabel.Text = DISPLAY_MODE_SHOW_NONE; }), DispatcherPriority.Background);
                             m_showWhatData = DiffShowType.NONE;
@@ -662,7 +663,7 @@ namespace QACT.Common.DiffMergeV2
             {
                 // Errors are shown to the user but do not close the window, unlike the overall
                 // comparison.
-                CompareAndGeneratePrimaryIndicesTrees(DiffCompareType.DEVICE_COMPARISON, m_leftDevTreeView, ref m_leftDevRoot, m_rightDevTreeView, ref m_rightDevRoot, xSect, ySect);
+                CompareAndGeneratePrimaryIndicesTrees(DiffCompareType.IGNORE_DEVICE, m_leftDevTreeView, ref m_leftDevRoot, m_rightDevTreeView, ref m_rightDevRoot, xSect, ySect);
 
                 this.Dispatcher.Invoke(new Action(() =>
                                                     {
@@ -697,7 +698,7 @@ namespace QACT.Common.DiffMergeV2
 
             try
             {
-                CompareAndGeneratePrimaryIndicesTrees(DiffCompareType.DEVICE_PAIR_COMPARISON, m_leftDevPairTreeView, ref m_leftDevPairRoot, m_rightDevPairTreeView, ref m_rightDevPairRoot, xSect, ySect);
+                CompareAndGeneratePrimaryIndicesTrees(DiffCompareType.IGNORE_DEVICE_PAIR, m_leftDevPairTreeView, ref m_leftDevPairRoot, m_rightDevPairTreeView, ref m_rightDevPairRoot, xSect, ySect);
 
                 this.Dispatcher.Invoke(new Action(() =>
                                                     {

@@ -15,6 +15,7 @@ using System.Diagnostics.Eventing.Reader;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
 using Microsoft.Win32;
+using com.obviro.mm.avt.qact.Common;
 using IDiffMergeDataProcessor = obviro.mm.avt.QACT.Controller.IDiffMergeDataProcessor;
 
 namespace QACT.Common.DiffMergeV2
@@ -42,19 +43,19 @@ namespace QACT.Common.DiffMergeV2
             // Primary-index nodes are not built for a primary comparison in either the
             // secondary-only or the primary-only mode. Both checks return before any node is
             // added.
-            if ((m_showWhatData == DiffShowType.DiffShowTypeSecondaryOnly) && (compareType == DiffCompareType.DiffTypePrimary))
+            if ((m_showWhatData == DiffShowType.DiffShowTypeSecondaryOnly) && (compareType == DiffCompareType.ALL))
             {
                 return;
             }
 
-            if ((m_showWhatData == DiffShowType.DiffShowTypePrimaryOnly) && (compareType == DiffCompareType.DiffTypePrimary))
+            if ((m_showWhatData == DiffShowType.DiffShowTypePrimaryOnly) && (compareType == DiffCompareType.ALL))
             {
                 return;
             }
             switch (nodeDiff)
             {
-                case DiffCodes.eDiffCommon:
-                case DiffCodes.eDiffToModify:
+                case DiffCodes.SAME:
+                case DiffCodes.DIFF:
                     leftStrIndex = ConvertPrimaryIndexToPrintableForm(compareType, m_leftACDBFile, leftTblDef, leftPrimaryIds);
                     rightStrIndex = ConvertPrimaryIndexToPrintableForm(compareType, m_rightACDBFile, rightTblDef, rightPrimaryIds);
                     GenerateAndColorNodesForPrimaryIndices(nodeDiff, leftTblRoot, rightTblRoot, leftStrIndex, rightStrIndex, 
@@ -64,16 +65,16 @@ namespace QACT.Common.DiffMergeV2
                 // device-pair comparisons it is labelled with the device or pair currently
                 // selected in the right combo box; otherwise it copies the left text so both trees
                 // get matching nodes.
-                case DiffCodes.eDiffLeftAdditional:
+                case DiffCodes.LEFT_UNIQUE:
                     leftStrIndex = ConvertPrimaryIndexToPrintableForm(compareType, m_leftACDBFile, leftTblDef, leftPrimaryIds);
 
-                    if (compareType == DiffCompareType.DiffTypeDevice)
+                    if (compareType == DiffCompareType.IGNORE_DEVICE)
                     {
                         DevComboBoxItem selectedComboBoxItem = (DevComboBoxItem)m_devComboBoxRight.SelectedItem;
                         string devName = selectedComboBoxItem.Name;
                         rightStrIndex = devName;
                     }
-                    else if (compareType == DiffCompareType.DiffTypeDevicePair)
+                    else if (compareType == DiffCompareType.IGNORE_DEVICE_PAIR)
                     {
                         DevPairComboBoxItem selectedComboBoxItem = (DevPairComboBoxItem)m_devPairComboBoxRight.SelectedItem;
                         string devPairName = selectedComboBoxItem.TX_Name + " & " + selectedComboBoxItem.RX_Name;
@@ -89,16 +90,16 @@ namespace QACT.Common.DiffMergeV2
                     break;
                 // The mirror of the case above, labelling the absent left side from the left combo
                 // box or from the right text.
-                case DiffCodes.eDiffRightAdditional:
+                case DiffCodes.RIGHT_UNIQUE:
                     rightStrIndex = ConvertPrimaryIndexToPrintableForm(compareType, m_rightACDBFile, rightTblDef, rightPrimaryIds);
 
-                    if (compareType == DiffCompareType.DiffTypeDevice)
+                    if (compareType == DiffCompareType.IGNORE_DEVICE)
                     {
                         DevComboBoxItem selectedComboBoxItem = (DevComboBoxItem)m_devComboBoxLeft.SelectedItem;
                         string devName = selectedComboBoxItem.Name;
                         leftStrIndex = devName;
                     }
-                    else if (compareType == DiffCompareType.DiffTypeDevicePair)
+                    else if (compareType == DiffCompareType.IGNORE_DEVICE_PAIR)
                     {
                         DevPairComboBoxItem selectedComboBoxItem = (DevPairComboBoxItem)m_devPairComboBoxLeft.SelectedItem;
                         string devPairName = selectedComboBoxItem.TX_Name + " & " + selectedComboBoxItem.RX_Name;
@@ -133,16 +134,16 @@ namespace QACT.Common.DiffMergeV2
             // Secondary indices are not drawn for a primary comparison in secondary-only mode.
             // Entries that match on both sides are also skipped while the tree is collapsed, which
             // keeps unchanged data out of the tree until it is expanded.
-            if ((((m_showWhatData == DiffShowType.DiffShowTypeSecondaryOnly) && (compareType == DiffCompareType.DiffTypePrimary))) ||
-                ((!isTreeExpanded) && (nodeDiff == DiffCodes.eDiffCommon)))
+            if ((((m_showWhatData == DiffShowType.DiffShowTypeSecondaryOnly) && (compareType == DiffCompareType.ALL))) ||
+                ((!isTreeExpanded) && (nodeDiff == DiffCodes.SAME)))
             {
                 return;
             }
 
             switch (nodeDiff)
             {
-                case DiffCodes.eDiffCommon:
-                case DiffCodes.eDiffToModify:
+                case DiffCodes.SAME:
+                case DiffCodes.DIFF:
                 case DiffCodes.eDiffCalVerifyModify:
                     leftSecIdStr = ConvertSecondaryIndexToPrintableForm(compareType, m_leftACDBFile, leftTblDef, leftSecIds, ref leftPrioritizedSecIdList);
                     rightSecIdStr = ConvertSecondaryIndexToPrintableForm(compareType, m_rightACDBFile, rightTblDef, rightSecIds, ref rightPrioritizedSecIdList);
@@ -154,7 +155,7 @@ namespace QACT.Common.DiffMergeV2
                 // When an entry exists only on the left, the right side reuses the left strings
                 // and index values. This lets a placeholder path of the same shape be built in the
                 // right tree and matched against the left one.
-                case DiffCodes.eDiffLeftAdditional:
+                case DiffCodes.LEFT_UNIQUE:
                     leftSecIdStr = ConvertSecondaryIndexToPrintableForm(compareType, m_leftACDBFile, leftTblDef, leftSecIds, ref leftPrioritizedSecIdList);
                     rightSecIdStr = leftSecIdStr;
                     rightPrioritizedSecIdList = leftPrioritizedSecIdList;
@@ -166,7 +167,7 @@ namespace QACT.Common.DiffMergeV2
                     break;
                 // When an entry exists only on the right, the same mirroring is done from right to
                 // left.
-                case DiffCodes.eDiffRightAdditional:
+                case DiffCodes.RIGHT_UNIQUE:
                     rightSecIdStr = ConvertSecondaryIndexToPrintableForm(compareType, m_rightACDBFile, rightTblDef, rightSecIds, ref rightPrioritizedSecIdList);
                     leftSecIdStr = rightSecIdStr;
                     leftPrioritizedSecIdList = rightPrioritizedSecIdList;
@@ -189,19 +190,19 @@ namespace QACT.Common.DiffMergeV2
         {
             switch(nodeDiff)
             {
-                case DiffCodes.eDiffCommon:
+                case DiffCodes.SAME:
                     leftColor = m_blackBrush;
                     rightColor = m_blackBrush;
                     break;
-                case DiffCodes.eDiffToModify:
+                case DiffCodes.DIFF:
                     leftColor = m_redBrush;
                     rightColor = m_redBrush;
                     break;
-                case DiffCodes.eDiffLeftAdditional:
+                case DiffCodes.LEFT_UNIQUE:
                     leftColor = m_blueBrush;
                     rightColor = m_GrayBrush;
                     break;
-                case DiffCodes.eDiffRightAdditional:
+                case DiffCodes.RIGHT_UNIQUE:
                     leftColor = m_GrayBrush;
                     rightColor = m_blueBrush;
                     break;
@@ -459,7 +460,7 @@ namespace QACT.Common.DiffMergeV2
                 // Only entries present on both sides carry their SecondaryIndices into the leaf. A
                 // leaf for an entry found on one side only gets null, so there is no data behind
                 // the placeholder shown on the absent side.
-                if ((nodeDiff == DiffCodes.eDiffToModify) || (nodeDiff == DiffCodes.eDiffCommon) || 
+                if ((nodeDiff == DiffCodes.DIFF) || (nodeDiff == DiffCodes.SAME) || 
                     (nodeDiff == DiffCodes.eDiffCalVerifyModify))
                 {
                     newNode = new ParamDataCheckBoxTreeViewModel(tblNode, strIndexList[count], secIdx);
@@ -603,35 +604,35 @@ namespace QACT.Common.DiffMergeV2
             CleanTreeView(treeView, root);
             string treeViewName = "";
 
-            if (compareType == DiffCompareType.DiffTypePrimary)
+            if (compareType == DiffCompareType.ALL)
             {
-                if (clickSide == DiffClick.DiffClickLeft)
+                if (clickSide == DiffClick.ON_LEFT)
                 {
                     treeViewName = ACDB_LEFT_TREEVIEW_NAME;
                 }
-                else if (clickSide == DiffClick.DiffClickRight)
+                else if (clickSide == DiffClick.ON_RIGHT)
                 {
                     treeViewName = ACDB_RIGHT_TREEVIEW_NAME;
                 }
             }
-            else if (compareType == DiffCompareType.DiffTypeDevice)
+            else if (compareType == DiffCompareType.IGNORE_DEVICE)
             {
-                if (clickSide == DiffClick.DiffClickLeft)
+                if (clickSide == DiffClick.ON_LEFT)
                 {
                     treeViewName = DEV_LEFT_TREEVIEW_NAME;
                 }
-                else if (clickSide == DiffClick.DiffClickRight)
+                else if (clickSide == DiffClick.ON_RIGHT)
                 {
                     treeViewName = DEV_RIGHT_TREEVIEW_NAME;
                 }
             }
-            else if (compareType == DiffCompareType.DiffTypeDevicePair)
+            else if (compareType == DiffCompareType.IGNORE_DEVICE_PAIR)
             {
-                if (clickSide == DiffClick.DiffClickLeft)
+                if (clickSide == DiffClick.ON_LEFT)
                 {
                     treeViewName = DEVPAIR_LEFT_TREEVIEW_NAME;
                 }
-                else if (clickSide == DiffClick.DiffClickRight)
+                else if (clickSide == DiffClick.ON_RIGHT)
                 {
                     treeViewName = DEVPAIR_RIGHT_TREEVIEW_NAME;
                 }
@@ -762,11 +763,11 @@ namespace QACT.Common.DiffMergeV2
                 {
                     // Pairs are always stored as (left node, right node), whichever tree was
                     // clicked, so a click on the right tree swaps the arguments.
-                    if (clickSide == DiffClick.DiffClickLeft)
+                    if (clickSide == DiffClick.ON_LEFT)
                     {
                         TryUpdateIndexHash(indexHashToMerge, (ParamDataCheckBoxTreeViewModel)treeNode, (ParamDataCheckBoxTreeViewModel)otherNode, treeNode.IsChecked);
                     }
-                    else if (clickSide == DiffClick.DiffClickRight)
+                    else if (clickSide == DiffClick.ON_RIGHT)
                     {
                         TryUpdateIndexHash(indexHashToMerge, (ParamDataCheckBoxTreeViewModel)otherNode, (ParamDataCheckBoxTreeViewModel)treeNode, treeNode.IsChecked);
                     }

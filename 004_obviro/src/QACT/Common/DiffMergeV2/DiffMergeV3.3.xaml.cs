@@ -10,6 +10,7 @@ using obviro.mm.avt.QACT.Controller;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
 using obviro.mm.avt.Diagnostics.Profiler;
+using com.obviro.mm.avt.qact.Common;
 using IDiffMergeDataProcessor = obviro.mm.avt.QACT.Controller.IDiffMergeDataProcessor;
 #endregion
 
@@ -104,12 +105,12 @@ namespace QACT.Common.DiffMergeV2
 
     void qwspBgWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
     {
-      PerformanceProfiler.Instance.Stop(ACTION.QWSP_COMPARISON);
+      PerformanceProfiler.Instance.Stop(ACTION.CompareACDBFiles);
     }
 
     void qwspBgWorker_DoWork(object sender, DoWorkEventArgs e)
     {
-      PerformanceProfiler.Instance.Start(ACTION.QWSP_COMPARISON);
+      PerformanceProfiler.Instance.Start(ACTION.CompareACDBFiles);
       // Set on the worker thread while loading; the flag is cleared only when both files have
       // loaded and the open buttons are disabled.
       m_isBackgroundProcessRunning = true;
@@ -230,7 +231,7 @@ namespace QACT.Common.DiffMergeV2
             DiffClick curNodeClickSide = GetClickSideBasedOnName(curRootTreeViewModel.Name);
             // The compare routine always takes the left model first, so the pair is reordered when
             // the click came from the right tree.
-            if (curNodeClickSide == DiffClick.LEFT)
+            if (curNodeClickSide == DiffClick.ON_LEFT)
             {
               curPrimaryModel = (PrimaryIndicesCheckBoxTreeViewModel)curTreeViewModel;
               otherPrimaryModel = (PrimaryIndicesCheckBoxTreeViewModel)otherTreeModel;
@@ -374,7 +375,7 @@ namespace QACT.Common.DiffMergeV2
       else if (model is PrimaryIndicesCheckBoxTreeViewModel && !model.IsParsed)
       {
         PrimaryIndicesCheckBoxTreeViewModel primaryModel, otherPrimaryModel;
-        if (clickSide == DiffClick.LEFT)
+        if (clickSide == DiffClick.ON_LEFT)
         {
           primaryModel = (PrimaryIndicesCheckBoxTreeViewModel)model;
           otherPrimaryModel = (PrimaryIndicesCheckBoxTreeViewModel)otherModel;
@@ -468,7 +469,7 @@ namespace QACT.Common.DiffMergeV2
             m_leftTreeView.Visibility = Visibility.Collapsed;
           }), System.Windows.Threading.DispatcherPriority.Background);
           // Merges flowing into the left file come from the right, so RIGHT is passed here.
-          MergeUpdatedData(DiffClick.RIGHT);
+          MergeUpdatedData(DiffClick.ON_RIGHT);
 
           // The file keeps its FileID under the new name, and the workspace entry is retagged so a
           // later comparison loads the saved copy.
@@ -520,7 +521,7 @@ namespace QACT.Common.DiffMergeV2
             m_rightTreeView.Visibility = Visibility.Collapsed;
           }), System.Windows.Threading.DispatcherPriority.Background);
           // Merges flowing into the right file come from the left, so LEFT is passed here.
-          MergeUpdatedData(DiffClick.LEFT);
+          MergeUpdatedData(DiffClick.ON_LEFT);
 
           // The file keeps its FileID under the new name, and the workspace entry is retagged so a
           // later comparison loads the saved copy.

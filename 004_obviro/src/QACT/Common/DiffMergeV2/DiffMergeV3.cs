@@ -22,6 +22,7 @@ namespace QACT.Common.DiffMergeV2
     using System.Windows.Media;
     using System.Windows.Threading;
     using System.Windows.Markup;
+    using com.obviro.mm.avt.qact.Common;
     using IDiffMergeDataProcessor = obviro.mm.avt.QACT.Controller.IDiffMergeDataProcessor;
 
     public partial class DiffMergeV3 : Window, IDisposable, System.Windows.Markup.IComponentConnector
@@ -86,46 +87,6 @@ namespace QACT.Common.DiffMergeV2
         private const string DEFAULT_PANEL_TEXT = "Load .acdb/.qwsp files to start comparison.";
 
         #region Controls
-        internal TabControl m_tabControl;
-        internal TabItem m_QWSPComparison;
-        internal TextBox m_leftQwspTextBox;
-        internal TreeView m_treeViewQwspLeft;
-        internal TextBox m_rightQwspTextBox;
-        internal TreeView m_treeViewQwspRight;
-        internal TabItem m_ACDBComparison;
-        internal TextBox m_leftTextBox;
-        internal Button m_leftOpenBtn;
-        internal Button m_leftSaveBtn;
-        internal TreeView m_leftTreeView;
-        internal Border m_leftPanelStatusBorder;
-        internal TextBlock m_labelLeftPanel;
-        internal TextBox m_rightTextBox;
-        internal Button m_rightOpenBtn;
-        internal Button m_rightSaveBtn;
-        internal TreeView m_rightTreeView;
-        internal Border m_rightPanelStatusBorder;
-        internal TextBlock m_labelRightPanel;
-        internal TabItem m_DeviceComparison;
-        internal ComboBox m_devComboBoxLeft;
-        internal TreeView m_leftDevTreeView;
-        internal ComboBox m_devComboBoxRight;
-        internal TreeView m_rightDevTreeView;
-        internal TabItem m_DevicePairComparison;
-        internal ComboBox m_devPairComboBoxLeft;
-        internal TreeView m_leftDevPairTreeView;
-        internal ComboBox m_devPairComboBoxRight;
-        internal TreeView m_rightDevPairTreeView;
-        internal Button m_leftToRightMergeBtn;
-        internal Button m_rightToLeftMergeBtn;
-        internal Button m_compareBtn;
-        internal Button m_okBtn;
-        internal Button m_closeBtn;
-        internal Button m_cancelBtn;
-        internal Button m_applyBtn;
-        internal TextBlock m_statusTxtBlock;
-        internal TextBlock m_diffLabel;
-        internal ProgressBar m_toolStripProgressBar;
-        internal TextBlock m_diffStatusLabel;
         #endregion
 
         #region Constructor Related
@@ -367,7 +328,7 @@ namespace QACT.Common.DiffMergeV2
             // An unresolved reference is only a warning. The result is forced to SUCCESS whether
             // or not the user imports a workspace, so loading continues with possibly incomplete
             // names.
-            if (result == RESULT.ERROR_UNRESOLVED_REFERENCE)
+            if (result == RESULT.SUCCESS_REQUIRE_WSP_FOR_OPENDSP)
             {
                 MessageBoxResult ask = MessageBox.Show("This file contains a unknown Module/Topology IDs. Please import its workspace file. Otherwise Diff/Merge may not work properly.\r\nDo you want to import a workspace file?", "Warning!", MessageBoxButton.YesNo);
                 if (ask == MessageBoxResult.Yes)
@@ -525,7 +486,7 @@ namespace QACT.Common.DiffMergeV2
             // The root's Tag holds the workspace path string, while each child's Tag holds its
             // QSMFileTypeInfo. Code that reads Tag must tell the two apart.
             root.Tag = fileName;
-            root.ForeColor = Colors.Black;
+            root.ForeColor = ColorVal.Black;
 
             // Initialize tree view
             base.Dispatcher.Invoke((System.Delegate)new Action(() =>
@@ -612,7 +573,7 @@ namespace QACT.Common.DiffMergeV2
             {
                 DevComboBoxItem newItem = new DevComboBoxItem();
                 string devName = "";
-                acdbFile.GetIndexName(com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS.TABLE_INDEX.DEVICE_DEFINITION, dp.DeviceId, out devName, true);
+                acdbFile.GetIndexName(com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS.TABLE_INDEX.DEVICE, dp.DeviceId, out devName, true);
                 newItem.Name = devName;
                 newItem.ID = dp.DeviceId;
                 // Each item is added in its own synchronous dispatcher call, so the combo order

@@ -11,6 +11,7 @@ using System.Windows.Threading;
 using Microsoft.Win32;
 using System.Xml.Serialization;
 using Application = System.Windows.Application;
+using com.obviro.mm.avt.qact.Common;
 using IDiffMergeDataProcessor = obviro.mm.avt.QACT.Controller.IDiffMergeDataProcessor;
 namespace QACT.Common.DiffMergeV2
 {
@@ -29,8 +30,8 @@ namespace QACT.Common.DiffMergeV2
             masterTblDef = new Dictionary<uint, DiffCodes>();
             // Until the right side is scanned, every visible left table is presumed missing from
             // the right; the second loop turns matches into COMMON.
-            var leftTableExclusive = DiffCodes.ABSENT_IN_RIGHT;
-            var rightCommonOrSingle = DiffCodes.ABSENT_IN_LEFT;
+            var leftTableExclusive = DiffCodes.LEFT_UNIQUE;
+            var rightCommonOrSingle = DiffCodes.RIGHT_UNIQUE;
             // Remembers left tables flagged internal, so the right pass can tell when an ID is
             // internal on the left but external on the right.
             List<TableDefinition> internalExternalTables = new List<TableDefinition>();
@@ -42,7 +43,7 @@ namespace QACT.Common.DiffMergeV2
                 {
                     // Dictionary.Add throws on a duplicate ID, so each file's definition list must
                     // not repeat a TableID.
-                    masterTblDef.Add(lTbl.TableID, DiffCodes.INTERNAL_ONLY);
+                    masterTblDef.Add(lTbl.TableID, DiffCodes.IGNORE);
                     internalExternalTables.Add(lTbl);
                 }
                 else if (!lTbl.IsHidden)
@@ -59,7 +60,7 @@ namespace QACT.Common.DiffMergeV2
                 if (!masterTblDef.ContainsKey(rTbl.TableID))
                 {
                     if (rTbl.IsInternalTbl)
-                        masterTblDef.Add(rTbl.TableID, DiffCodes.INTERNAL_ONLY);
+                        masterTblDef.Add(rTbl.TableID, DiffCodes.IGNORE);
                     else if (!rTbl.IsHidden)
                         masterTblDef.Add(rTbl.TableID, rightCommonOrSingle);
                 }
@@ -73,21 +74,21 @@ namespace QACT.Common.DiffMergeV2
                         // Both External and internal table
                         if (rTbl.IsInternalTbl)
                         {
-                            masterTblDef[rTbl.TableID] = DiffCodes.INTERNAL_ONLY;
+                            masterTblDef[rTbl.TableID] = DiffCodes.IGNORE;
                             continue;
                         }
                         else
                         {
-                            masterTblDef[rTbl.TableID] = DiffCodes.EXTERNAL_ONLY;
+                            masterTblDef[rTbl.TableID] = DiffCodes.LEFT_INTERNAL;
                             // External table is shared between External and Internal tables
                             var lExtTbl = leftTblDef.Find(t => t.TableID == rTbl.TableID);
                             // Reads ExternalTableID from the left definition of the same ID;
                             // .Value throws if that nullable is empty.
                             var internalId = lExtTbl.ExternalTableID.Value;
                             if (!masterTblDef.ContainsKey(internalId))
-                                masterTblDef.Add(internalId, DiffCodes.INTERNAL_ONLY);
+                                masterTblDef.Add(internalId, DiffCodes.IGNORE);
                             else
-                                masterTblDef[internalId] = DiffCodes.INTERNAL_ONLY;
+                                masterTblDef[internalId] = DiffCodes.IGNORE;
 
                             // Skips the generic handling below, which would otherwise overwrite
                             // the code just set.
@@ -99,21 +100,21 @@ namespace QACT.Common.DiffMergeV2
                     // not it was already in the map.
                     if (rTbl.IsInternalTbl)
                     {
-                        masterTblDef[rTbl.TableID] = DiffCodes.EXTERNAL_INTERNAL;
+                        masterTblDef[rTbl.TableID] = DiffCodes.RIGHT_INTERNAL;
 
                         // External table is shared between External and Internal tables
                         var externalId = rTbl.ExternalTableID.Value;
                         if (!masterTblDef.ContainsKey(externalId))
-                            masterTblDef.Add(externalId, DiffCodes.INTERNAL_ONLY);
+                            masterTblDef.Add(externalId, DiffCodes.IGNORE);
                         else
-                            masterTblDef[externalId] = DiffCodes.INTERNAL_ONLY;
+                            masterTblDef[externalId] = DiffCodes.IGNORE;
                     }
                     else
                     {
                         // Keeps an INTERNAL_ONLY code set earlier by a referencing table from
                         // being downgraded to COMMON.
-                        if (masterTblDef[rTbl.TableID] != DiffCodes.INTERNAL_ONLY) // Do not overwrite internal table
-                            masterTblDef[rTbl.TableID] = DiffCodes.COMMON; // Common table
+                        if (masterTblDef[rTbl.TableID] != DiffCodes.IGNORE) // Do not overwrite internal table
+                            masterTblDef[rTbl.TableID] = DiffCodes.SAME; // Common table
                     }
                 }
             }
@@ -141,8 +142,8 @@ namespace QACT.Common.DiffMergeV2
 
             GetMasterTblDefinitions(leftTblDef, rightTblDef, out masterTblDef);
 
-            InitializeTreeViews(compareType, DiffClick.LHS, m_curLeftLoadedFile, m_leftACDBFile, leftTreeView, ref leftRoot);
-            InitializeTreeViews(compareType, DiffClick.RHS, m_curRightLoadedFile, m_rightACDBFile, rightTreeView, ref rightRoot);
+            InitializeTreeViews(compareType, DiffClick.ON_LEFT, m_curLeftLoadedFile, m_leftACDBFile, leftTreeView, ref leftRoot);
+            InitializeTreeViews(compareType, DiffClick.ON_RIGHT, m_curRightLoadedFile, m_rightACDBFile, rightTreeView, ref rightRoot);
             int tblIndex = 0;
 
             // Dictionary key order follows insertion order only while nothing has been removed,
@@ -191,7 +192,7 @@ namespace QACT.Common.DiffMergeV2
                 // not added.
                 if (compareType == DiffCompareType.ALL)
                 {
-                    if (masterTblDef[tblId] == DiffCodes.COMMON) // Common in both inside the tables
+                    if (masterTblDef[tblId] == DiffCodes.SAME) // Common in both inside the tables
                     {
                         List<PrimaryIndices> common = new List<PrimaryIndices>();
 
@@ -203,20 +204,20 @@ namespace QACT.Common.DiffMergeV2
                         SetMinMaxForProgressBar(0, leftPrimaryIndices.Count + rightPrimaryIndices.Count);
                         foreach (var leftDataSetInstance in leftPrimaryIndices)
                         {
-                            DiffCodes diffCodeData = DiffCodes.ABSENT_IN_RIGHT;
+                            DiffCodes diffCodeData = DiffCodes.LEFT_UNIQUE;
                             // Uses the == operator of PrimaryIndices. A match is remembered in
                             // common, so the right pass can skip it.
                             var rightDataSetInstance = rightPrimaryIndices.Find(x => x == leftDataSetInstance);
                             if (rightDataSetInstance != null) // There is match between left and right sets
                             {
-                                diffCodeData = DiffCodes.COMMON;
+                                diffCodeData = DiffCodes.SAME;
                                 common.Add(rightDataSetInstance);
 
                                 leftRowIndex += 2;
                             }
                             else
                             {
-                                diffCodeData = DiffCodes.ABSENT_IN_RIGHT;
+                                diffCodeData = DiffCodes.LEFT_UNIQUE;
                                 leftRowIndex++;
                                 
                             }
@@ -228,7 +229,7 @@ namespace QACT.Common.DiffMergeV2
                         // Their left counterpart is null.
                         foreach (var rightDataSetInstance in rightPrimaryIndices)
                         {
-                            DiffCodes diffCodeData = DiffCodes.ABSENT_IN_LEFT;
+                            DiffCodes diffCodeData = DiffCodes.RIGHT_UNIQUE;
                             PrimaryIndices leftDataSetInstance = null;
 
                             bool isFound = false;
@@ -245,7 +246,7 @@ namespace QACT.Common.DiffMergeV2
 
                             if (isFound == false)
                             {
-                                diffCodeData = DiffCodes.ABSENT_IN_LEFT;
+                                diffCodeData = DiffCodes.RIGHT_UNIQUE;
                                 leftRowIndex++;
                                 SetStatusLabel("Comparing table: " + leftTblName + " (" + tblIndex + "/" + masterTblDef.Keys.Count + ")");
                                 CreateTreeListForPrimaryIndices(compareType, masterTblDef[tblId], lTmpTis, rTmpTis,
@@ -256,13 +257,13 @@ namespace QACT.Common.DiffMergeV2
                         }
 
                     }
-                    else if (masterTblDef[tblId] == DiffCodes.ABSENT_IN_RIGHT) // Present in Left table only
+                    else if (masterTblDef[tblId] == DiffCodes.LEFT_UNIQUE) // Present in Left table only
                     {
                         int rowIndex = 0;
                         SetMinMaxForProgressBar(0, leftPrimaryIndices.Count);
                         foreach (var leftDataSetInstance in leftPrimaryIndices)
                         {
-                            DiffCodes diffCodeData = DiffCodes.ABSENT_IN_RIGHT;
+                            DiffCodes diffCodeData = DiffCodes.LEFT_UNIQUE;
                             PrimaryIndices rightDataSetInstance = null;
                             rowIndex++;
                             CreateTreeListForPrimaryIndices(compareType, masterTblDef[tblId], lTmpTis, rTmpTis,
@@ -270,13 +271,13 @@ namespace QACT.Common.DiffMergeV2
                             UpdateProgressBar(rowIndex);
                         }
                     }
-                    else if (masterTblDef[tblId] == DiffCodes.ABSENT_IN_LEFT) // Present in Right table only
+                    else if (masterTblDef[tblId] == DiffCodes.RIGHT_UNIQUE) // Present in Right table only
                     {
                         int rowIndex = 0;
                         SetMinMaxForProgressBar(0, rightPrimaryIndices.Count);
                         foreach (var rightDataSetInstance in rightPrimaryIndices)
                         {
-                            DiffCodes diffCodeData = DiffCodes.ABSENT_IN_LEFT;
+                            DiffCodes diffCodeData = DiffCodes.RIGHT_UNIQUE;
                             PrimaryIndices leftDataSetInstance = null;
                             rowIndex++;
                             CreateTreeListForPrimaryIndices(compareType, masterTblDef[tblId], lTmpTis, rTmpTis,
@@ -285,25 +286,25 @@ namespace QACT.Common.DiffMergeV2
                         }
                     }
                 }
-                else if (compareType == DiffCompareType.PARAMETERS || compareType == DiffCompareType.PKEYS)
+                else if (compareType == DiffCompareType.IGNORE_DEVICE || compareType == DiffCompareType.IGNORE_DEVICE_PAIR)
                 {
 
                     // Only tables present on at least one side as plain tables are considered. The
                     // type filter uses the left definition when it exists, else the right one.
-                    if (masterTblDef[tblId] == DiffCodes.COMMON || masterTblDef[tblId] == DiffCodes.ABSENT_IN_RIGHT || masterTblDef[tblId] == DiffCodes.ABSENT_IN_LEFT)
+                    if (masterTblDef[tblId] == DiffCodes.SAME || masterTblDef[tblId] == DiffCodes.LEFT_UNIQUE || masterTblDef[tblId] == DiffCodes.RIGHT_UNIQUE)
                     {
                         TableDefinition singleTable = null;
                         singleTable = lTmpTis == null ? rTmpTis : lTmpTis;
                         if (singleTable != null)
                         {
-                            if (compareType == DiffCompareType.PARAMETERS)
+                            if (compareType == DiffCompareType.IGNORE_DEVICE)
                             {
-                                if (singleTable.Type != TABLE_TYPE.SECONDARY_SINGLE)
+                                if (singleTable.Type != TABLE_TYPE.DEVICE_BASED)
                                     continue;
                             }
-                            else if (compareType == DiffCompareType.PKEYS)
+                            else if (compareType == DiffCompareType.IGNORE_DEVICE_PAIR)
                             {
-                                if (singleTable.Type != TABLE_TYPE.MULTIPLE_PRIMARY)
+                                if (singleTable.Type != TABLE_TYPE.DEVICE_PAIR_BASED)
                                     continue;
                             }
                         }
@@ -312,15 +313,15 @@ namespace QACT.Common.DiffMergeV2
                         // table is skipped.
                         PrimaryIndices leftDataSetInstance = leftPrimaryIndices.Find(x => x == leftPrimaryIds);
                         PrimaryIndices rightDataSetInstance = rightPrimaryIndices.Find(x => x == rightPrimaryIds);
-                        DiffCodes diffCodeData = DiffCodes.ABSENT_IN_RIGHT;
+                        DiffCodes diffCodeData = DiffCodes.LEFT_UNIQUE;
                         if (leftDataSetInstance == null && rightDataSetInstance == null)
                             continue;
                         else if (leftDataSetInstance != null && rightDataSetInstance == null)
-                            diffCodeData = DiffCodes.ABSENT_IN_RIGHT;
+                            diffCodeData = DiffCodes.LEFT_UNIQUE;
                         else if (leftDataSetInstance == null && rightDataSetInstance != null)
-                            diffCodeData = DiffCodes.ABSENT_IN_LEFT;
+                            diffCodeData = DiffCodes.RIGHT_UNIQUE;
                         else
-                            diffCodeData = DiffCodes.COMMON;
+                            diffCodeData = DiffCodes.SAME;
 
                         SetStatusLabel("Comparing table: " + leftTblName + " (" + tblIndex + "/" + masterTblDef.Keys.Count + ")");
                         CreateTreeListForPrimaryIndices(compareType, masterTblDef[tblId], lTmpTis, rTmpTis,

@@ -19,6 +19,7 @@ using System.Windows.Input;
 using System.Windows.Threading;
 using MessageBox = System.Windows.MessageBox;
 using WinFormsOpenFileDialog = System.Windows.Forms.OpenFileDialog;
+using com.obviro.mm.avt.qact.Common;
 using IDiffMergeDataProcessor = obviro.mm.avt.QACT.Controller.IDiffMergeDataProcessor;
 
 namespace QACT.Common.DiffMergeV2
@@ -58,7 +59,7 @@ namespace QACT.Common.DiffMergeV2
                 {
                     // Pending merges recorded for RIGHT_CLICK are applied to the data before the
                     // left file is written, so the saved file includes them.
-                    MergeUpdatedData(DiffClick.RIGHT_CLICK);
+                    MergeUpdatedData(DiffClick.ON_RIGHT);
                     EnableWaitCursor();
                     SetStatusLabel("Saving: " + m_curLeftLoadedFile.FileName);
                     Dispatcher.Invoke((Action)(() =>
@@ -75,7 +76,7 @@ namespace QACT.Common.DiffMergeV2
                     m_leftACDBFile.SaveFileAs(new List<QSMFileTypeInfo>() { m_curLeftLoadedFile });
                     stopWatch.Stop();
                     double timeTaken = stopWatch.Elapsed.TotalSeconds;
-                    Logger.Instance.Log(LogMsgTypes.Info, LOGTAG, "Saving " + m_curLeftLoadedFile.FileName + " complete in " + timeTaken.ToString() + " sec");
+                    Logger.Instance.Log(LogMsgTypes.Information, LOGTAG, "Saving " + m_curLeftLoadedFile.FileName + " complete in " + timeTaken.ToString() + " sec");
                     SetStatusLabel("Save complete.");
                     Dispatcher.Invoke((Action)(() =>
                                                 {
@@ -94,7 +95,7 @@ namespace QACT.Common.DiffMergeV2
                 {
                     // Same sequence as the left side, with LEFT_CLICK merges applied before the
                     // right file is written.
-                    MergeUpdatedData(DiffClick.LEFT_CLICK);
+                    MergeUpdatedData(DiffClick.ON_LEFT);
                     EnableWaitCursor();
                     SetStatusLabel("Saving: " + m_curRightLoadedFile.FileName);
                     Dispatcher.Invoke((Action)(() =>
@@ -109,7 +110,7 @@ namespace QACT.Common.DiffMergeV2
                     m_rightACDBFile.SaveFileAs(new List<QSMFileTypeInfo>() { m_curRightLoadedFile });
                     stopWatch.Stop();
                     double timeTaken = stopWatch.Elapsed.TotalSeconds;
-                    Logger.Instance.Log(LogMsgTypes.Info, LOGTAG, "Saving " + m_curRightLoadedFile.FileName + " complete in " + timeTaken.ToString() + " sec");
+                    Logger.Instance.Log(LogMsgTypes.Information, LOGTAG, "Saving " + m_curRightLoadedFile.FileName + " complete in " + timeTaken.ToString() + " sec");
                     SetStatusLabel("Save complete.");
                     Dispatcher.Invoke((Action)(() =>
                                                 {
@@ -407,11 +408,11 @@ namespace QACT.Common.DiffMergeV2
                     // takes priority when both are.
                     if (m_leftFileModified)
                     {
-                        MergeUpdatedData(DiffClick.RIGHT_CLICK);
+                        MergeUpdatedData(DiffClick.ON_RIGHT);
                     }
                     else
                     {
-                        MergeUpdatedData(DiffClick.LEFT_CLICK);
+                        MergeUpdatedData(DiffClick.ON_LEFT);
                     }
                 }
                 else if (res == MessageBoxResult.No)
@@ -482,11 +483,11 @@ namespace QACT.Common.DiffMergeV2
                 {
                     if (m_leftFileModified)
                     {
-                        MergeUpdatedData(DiffClick.RIGHT_CLICK);
+                        MergeUpdatedData(DiffClick.ON_RIGHT);
                     }
                     else
                     {
-                        MergeUpdatedData(DiffClick.LEFT_CLICK);
+                        MergeUpdatedData(DiffClick.ON_LEFT);
                     }
                 }
                 else if (res == MessageBoxResult.No)
@@ -591,8 +592,8 @@ namespace QACT.Common.DiffMergeV2
             // module ID for them.
             if (tblID != (uint)AcdbTables.ADSP_CAL)
             {
-                resRet = acdbFile.GetIndexValue(tblID, primeIds, secIds, TABLE_INDEX.MID, out mid);
-                if (resRet.Result != RESULT.Success)
+                resRet = acdbFile.GetIndexValue(tblID, primeIds, secIds, TABLE_INDEX.MODULE, out mid);
+                if (resRet.Result != RESULT.SUCCESS)
                 {
                     return false;
                 }
@@ -604,14 +605,14 @@ namespace QACT.Common.DiffMergeV2
 
             // Fails as a whole if the PID lookup or the payload read fails. The mid may already be
             // filled in at that point.
-            resRet = acdbFile.GetIndexValue(tblID, primeIds, secIds, TABLE_INDEX.PID, out paramID);
-            if (resRet.Result != RESULT.Success)
+            resRet = acdbFile.GetIndexValue(tblID, primeIds, secIds, TABLE_INDEX.PARAM, out paramID);
+            if (resRet.Result != RESULT.SUCCESS)
             {
                 return false;
             }
 
             resRet = acdbFile.GetData(tblID, primeIds, secIds, out payload);
-            if (resRet.Result != RESULT.Success)
+            if (resRet.Result != RESULT.SUCCESS)
             {
                 return false;
             }
@@ -662,7 +663,7 @@ namespace QACT.Common.DiffMergeV2
                 IModuleDefinition def;
                 // If the lookup fails for COHO or ADSP, the CDSP definitions are tried as a second
                 // chance. A CDSP lookup is never retried.
-                if (acdbFile.GetModuleDefinition(dspType, mid, out def).Result != RESULT.Success &&
+                if (acdbFile.GetModuleDefinition(dspType, mid, out def).Result != RESULT.SUCCESS &&
                     dspType != DSP_TYPE.CDSP)
                 {
                     acdbFile.GetModuleDefinition(DSP_TYPE.CDSP, mid, out def);
@@ -742,7 +743,7 @@ namespace QACT.Common.DiffMergeV2
                     PrimaryIndices leftPrimeIds = null, rightPrimeIds = null;
 
                     bool bFetchLeftData = false, bFetchRightData = false;
-                    if (clickSide == DiffClick.LEFT_CLICK)
+                    if (clickSide == DiffClick.ON_LEFT)
                     {
                         leftTblID = par.GetTblNodeVal();
                         leftPrimeIds = par.GetPrimeNodeVal();
@@ -826,7 +827,7 @@ namespace QACT.Common.DiffMergeV2
 
                             Control view;
                             QACTRESULT qRet = m_leftACDBFile.GetComparisionView(leftMid, leftParamID, leftPayload, leftParamDef, rightPayload, rightParamDef, out view);
-                            if (qRet.Result == RESULT.Success)
+                            if (qRet.Result == RESULT.SUCCESS)
                             {
                                 TabItem newTab = new TabItem();
                                 newTab.Content = view;
@@ -856,7 +857,7 @@ namespace QACT.Common.DiffMergeV2
                             // The view is always built through the left file's processor, with
                             // payloads from both sides.
                             QACTRESULT qRet = m_leftACDBFile.GetComparisionView(leftMid, leftParamID, leftPayload, rightPayload, out view);
-                            if (qRet.Result == RESULT.Success)
+                            if (qRet.Result == RESULT.SUCCESS)
                             {
                                 TabItem newTab = new TabItem();
                                 newTab.Content = view;

@@ -74,6 +74,8 @@ namespace obviro.mm.avt.QACT.Controller
         SUCCESS_ADIE_RTC_UNSUPPORTED,
         WARNING,
         OPERATION_CANCLED,
+        FILE_NOT_FOUND_ERROR,
+        FILE_PARSE_ERROR,
     }
     //========================
     public enum STATUS
