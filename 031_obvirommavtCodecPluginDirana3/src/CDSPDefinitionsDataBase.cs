@@ -90,7 +90,7 @@ namespace obviro.mm.avt.CodecPlugin.Dirana3
         {
             // Only the RX codec block is checked, so use in any other block does not stop a
             // delete.
-            CodecBlockDefinition codecBlock = m_codecBlockDatabase.GetCodecBlockbyType(CodecBlocks.RX);
+            CodecBlockDefinition codecBlock = m_codecBlockDatabase.GetCodecBlockbyType(CodecBlocks.CB_CDSP);
             if (codecBlock.IsModuleInUse(moduleId))
             {
                 return false;
@@ -102,7 +102,7 @@ namespace obviro.mm.avt.CodecPlugin.Dirana3
         public bool CanDeleteTopologyDefinition(uint topologyId)
         {
             // As with modules, topology use is checked in the RX block only.
-            CodecBlockDefinition codecBlock = m_codecBlockDatabase.GetCodecBlockbyType(CodecBlocks.RX);
+            CodecBlockDefinition codecBlock = m_codecBlockDatabase.GetCodecBlockbyType(CodecBlocks.CB_CDSP);
             if (codecBlock.IsTopologyInUse(topologyId))
             {
                 return false;

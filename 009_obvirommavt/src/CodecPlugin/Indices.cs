@@ -32,6 +32,30 @@ namespace obviro.mm.avt.CodecPlugin
         }
 
         /// <summary>
+        /// Adds the value of a table index that the map does not hold yet.
+        /// </summary>
+        public void AddIndex(TABLE_INDEX tableIndex, uint value)
+        {
+            m_idxIDValMap.Add(tableIndex, value);
+        }
+
+        /// <summary>
+        /// Sets the value of a table index, adding it when the map does not hold it.
+        /// </summary>
+        public void SetIndexValue(TABLE_INDEX tableIndex, uint value)
+        {
+            m_idxIDValMap[tableIndex] = value;
+        }
+
+        /// <summary>
+        /// Returns the values of the given table indices, in the order of that list.
+        /// </summary>
+        public IEnumerable<uint> GetRawIndiceValues(IEnumerable<TABLE_INDEX> tableIndicesList)
+        {
+            return tableIndicesList.Select(tableIndex => m_idxIDValMap[tableIndex]).ToList();
+        }
+
+        /// <summary>
         /// Returns a new instance holding a copy of the map.
         /// </summary>
         public Indices Clone()

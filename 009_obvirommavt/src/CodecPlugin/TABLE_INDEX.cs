@@ -56,7 +56,9 @@ namespace obviro.mm.avt.CodecPlugin
         AFE_AUDIO_PORT_ID,
         AFE_VOICE_PORT_ID_TX,
         AFE_VOICE_PORT_ID_RX,
-        ADIE_HANDLE_ID
+        ADIE_HANDLE_ID,
+        TOPOLOGY,
+        DATAINDEX
     }
 
 }

@@ -102,8 +102,8 @@ namespace obviro.mm.avt.CodecPlugin.Dirana3.Definitions
         public bool InitializeDeviceProperties(ICDSPDefinitionsDataBase defDatabase)
         {
             
-            CodecBlocks codecblock = CodecBlocks.NONE;
-            codecblock = CodecBlocks.NONE;
+            CodecBlocks codecblock = CodecBlocks.CB_CDSP;
+            codecblock = CodecBlocks.CB_CDSP;
             bool GainDependantTableRequired = false;
             defDatabase.GetTopologyDataBase(codecblock);
             TopologyDataBase topDB = defDatabase.GetTopologyDataBase(codecblock);
@@ -183,11 +183,11 @@ namespace obviro.mm.avt.CodecPlugin.Dirana3.Definitions
                 tempIndicesList.Clear();
                 switch (tabIndex)
                 {
-                    case TABLE_INDEX.IDX_DEVICE_ID:
+                    case TABLE_INDEX.DEVICE:
                         if (indicesList.Count == 0)
                         {
                             Indices index = new Indices(new Dictionary<TABLE_INDEX, uint>());
-                            index.AddIndex(TABLE_INDEX.IDX_DEVICE_ID, m_DeviceDef.DeviceID);
+                            index.AddIndex(TABLE_INDEX.DEVICE, m_DeviceDef.DeviceID);
                             tempIndicesList.Add(index);
                         }
                         else
@@ -197,19 +197,19 @@ namespace obviro.mm.avt.CodecPlugin.Dirana3.Definitions
                             // ID value.
                             foreach (Indices indice in indicesList)
                             {
-                                indice.AddIndex(TABLE_INDEX.IDX_DEVICE_ID, m_DeviceDef.DeviceID);
+                                indice.AddIndex(TABLE_INDEX.DEVICE, m_DeviceDef.DeviceID);
                                 tempIndicesList.Add(indice);
                             }
                         }
                         
                         break;
-                    case TABLE_INDEX.IDX_SAMPLE_RATE:
+                    case TABLE_INDEX.SAMPLERATE:
                         if (indicesList.Count == 0)
                         {
                             foreach (uint samplerate in supportedSampleRates)
                             {   
                                 Indices index = new Indices(new Dictionary<TABLE_INDEX, uint>());
-                                index.AddIndex(TABLE_INDEX.IDX_SAMPLE_RATE, samplerate);
+                                index.AddIndex(TABLE_INDEX.SAMPLERATE, samplerate);
                                 tempIndicesList.Add(index);
                             }
                         }
@@ -223,13 +223,13 @@ namespace obviro.mm.avt.CodecPlugin.Dirana3.Definitions
                                 foreach (Indices indices in indicesList)
                                 {
                                     Indices indice = indices.Clone();
-                                    indice.AddIndex(TABLE_INDEX.IDX_SAMPLE_RATE, samplerate);
+                                    indice.AddIndex(TABLE_INDEX.SAMPLERATE, samplerate);
                                     tempIndicesList.Add(indice);
                                 }
                             }
                         }
                         break;
-                    case TABLE_INDEX.IDX_MODULE_ID:
+                    case TABLE_INDEX.MODULE:
                         if (indicesList.Count == 0)
                         {
                             IEnumerable<uint> moduledefForuids = null;
@@ -246,7 +246,7 @@ namespace obviro.mm.avt.CodecPlugin.Dirana3.Definitions
                             foreach (uint muduleDefForUid in moduledefForuids)
                             {
                                 Indices index = new Indices(new Dictionary<TABLE_INDEX, uint>());
-                                index.AddIndex(TABLE_INDEX.IDX_MODULE_ID, muduleDefForUid); 
+                                index.AddIndex(TABLE_INDEX.MODULE, muduleDefForUid); 
                                 tempIndicesList.Add(index);// Adding ModuleID Indice
                             }
                         }
@@ -257,14 +257,14 @@ namespace obviro.mm.avt.CodecPlugin.Dirana3.Definitions
                                 foreach (Indices oldIndice in indicesList)
                                 {
                                     // Check if gaintype indice already exists and only then query for these modules
-                                    if (oldIndice.IdxIDValMap.ContainsKey(TABLE_INDEX.IDX_GAINTYPE))
+                                    if (oldIndice.IdxIDValMap.ContainsKey(TABLE_INDEX.CDSP_GAIN_TYPE))
                                     {
                                         // This reverse lookup finds the GAIN_TYPE whose id equals
                                         // the stored gain-type index. First() throws if no entry
                                         // in m_gainTypeToIdValueMap has that value. If two gain
                                         // types share an id, it picks whichever comes first in
                                         // enumeration.
-                                        GAIN_TYPE gaintype = m_gainTypeToIdValueMap.Where(item => item.Value == oldIndice.IdxIDValMap[TABLE_INDEX.IDX_GAINTYPE]).First().Key;
+                                        GAIN_TYPE gaintype = m_gainTypeToIdValueMap.Where(item => item.Value == oldIndice.IdxIDValMap[TABLE_INDEX.CDSP_GAIN_TYPE]).First().Key;
                                         // A module can appear twice here if it is listed both in
                                         // the module-level gain type map and in the per-PID map
                                         // for the same gain type. In that case its combinations
@@ -273,7 +273,7 @@ namespace obviro.mm.avt.CodecPlugin.Dirana3.Definitions
                                         foreach (uint mutableIndice in mutableIndices)
                                         {
                                             Indices index = oldIndice.Clone();
-                                            index.AddIndex(TABLE_INDEX.IDX_MODULE_ID, mutableIndice);//Adding ModuleID Indice
+                                            index.AddIndex(TABLE_INDEX.MODULE, mutableIndice);//Adding ModuleID Indice
                                             tempIndicesList.Add(index); //Adding the Index to the List
                                         }
                                     }
@@ -286,7 +286,7 @@ namespace obviro.mm.avt.CodecPlugin.Dirana3.Definitions
                                         foreach (uint module in moduleList)
                                         {
                                             Indices index = oldIndice.Clone();
-                                            index.AddIndex(TABLE_INDEX.IDX_MODULE_ID, module);
+                                            index.AddIndex(TABLE_INDEX.MODULE, module);
                                             tempIndicesList.Add(index);
                                         }
                                     }
@@ -300,14 +300,14 @@ namespace obviro.mm.avt.CodecPlugin.Dirana3.Definitions
                                     foreach (Indices oldIndice in indicesList)
                                     {
                                         Indices index = oldIndice.Clone();
-                                        index.AddIndex(TABLE_INDEX.IDX_MODULE_ID, module);//Adding ModuleID Indice
+                                        index.AddIndex(TABLE_INDEX.MODULE, module);//Adding ModuleID Indice
                                         tempIndicesList.Add(index); //Adding the Index to the List
                                     }
                                 }
                             }
                         }
                         break;
-                    case TABLE_INDEX.IDX_PARAMETER_ID:
+                    case TABLE_INDEX.PARAM:
                         if (indicesList.Count == 0)
                         {
                             throw new InvalidOperationException("Cannot Add PIDs where there are no MIDs");
@@ -321,17 +321,17 @@ namespace obviro.mm.avt.CodecPlugin.Dirana3.Definitions
                             {
                                 foreach (Indices oldIndice in indicesList)
                                 {
-                                    if (oldIndice.IdxIDValMap.ContainsKey(TABLE_INDEX.IDX_GAINTYPE))
+                                    if (oldIndice.IdxIDValMap.ContainsKey(TABLE_INDEX.CDSP_GAIN_TYPE))
                                     {
-                                        GAIN_TYPE gaintype = m_gainTypeToIdValueMap.Where(item => item.Value == oldIndice.IdxIDValMap[TABLE_INDEX.IDX_GAINTYPE]).First().Key;
+                                        GAIN_TYPE gaintype = m_gainTypeToIdValueMap.Where(item => item.Value == oldIndice.IdxIDValMap[TABLE_INDEX.CDSP_GAIN_TYPE]).First().Key;
                                         uint moduleId;
-                                        if (oldIndice.IdxIDValMap.TryGetValue(TABLE_INDEX.IDX_MODULE_ID, out moduleId))
+                                        if (oldIndice.IdxIDValMap.TryGetValue(TABLE_INDEX.MODULE, out moduleId))
                                         {
                                             var pids = GetGainDependantParams(moduleId, gaintype);
                                             foreach (uint pid in pids)
                                             {
                                                 Indices index = oldIndice.Clone();
-                                                index.AddIndex(TABLE_INDEX.IDX_PARAMETER_ID, pid);
+                                                index.AddIndex(TABLE_INDEX.PARAM, pid);
                                                 tempIndicesList.Add(index);
                                             }
                                         }
@@ -354,13 +354,13 @@ namespace obviro.mm.avt.CodecPlugin.Dirana3.Definitions
                                 foreach (Indices oldIndice in indicesList)
                                 {
                                     uint moduleId;
-                                    if (oldIndice.IdxIDValMap.TryGetValue(TABLE_INDEX.IDX_MODULE_ID, out moduleId))
+                                    if (oldIndice.IdxIDValMap.TryGetValue(TABLE_INDEX.MODULE, out moduleId))
                                     {
                                         var pidIndicesList = GetGainIndependantParams(moduleId);
                                         foreach (uint pid in pidIndicesList)
                                         {
                                             Indices index = oldIndice.Clone();
-                                            index.AddIndex(TABLE_INDEX.IDX_PARAMETER_ID, pid);
+                                            index.AddIndex(TABLE_INDEX.PARAM, pid);
                                             tempIndicesList.Add(index);
                                         }
                                     }
@@ -372,7 +372,7 @@ namespace obviro.mm.avt.CodecPlugin.Dirana3.Definitions
                             }
                         }
                         break;
-                    case TABLE_INDEX.IDX_GAINTYPE:
+                    case TABLE_INDEX.CDSP_GAIN_TYPE:
                         // The gain types come from the union of module-level types and per-PID
                         // types, with duplicates removed. GAIN_TYPE.NONE is included if any PID
                         // map holds it. Every listed type must have an entry in
@@ -385,7 +385,7 @@ namespace obviro.mm.avt.CodecPlugin.Dirana3.Definitions
                             foreach (GAIN_TYPE gainType in gainTypes)
                             {
                                 Indices index = new Indices(new Dictionary<TABLE_INDEX, uint>());
-                                index.AddIndex(TABLE_INDEX.IDX_GAINTYPE, m_gainTypeToIdValueMap[gainType]);
+                                index.AddIndex(TABLE_INDEX.CDSP_GAIN_TYPE, m_gainTypeToIdValueMap[gainType]);
                                 tempIndicesList.Add(index);
                             }
                         }
@@ -396,13 +396,13 @@ namespace obviro.mm.avt.CodecPlugin.Dirana3.Definitions
                                 foreach (GAIN_TYPE gainType in gainTypes)
                                 {
                                     Indices index = oldIndice.Clone();
-                                    index.AddIndex(TABLE_INDEX.IDX_GAINTYPE, m_gainTypeToIdValueMap[gainType]);
+                                    index.AddIndex(TABLE_INDEX.CDSP_GAIN_TYPE, m_gainTypeToIdValueMap[gainType]);
                                     tempIndicesList.Add(index);
                                 }
                             }
                         }
                         break;
-                    case TABLE_INDEX.IDX_GAINSTEP:
+                    case TABLE_INDEX.CDSP_GAIN_STEP:
                         if (indicesList.Count == 0)
                         {
                             throw new InvalidOperationException("Cannot Add Gain Steps where there are no Gain Types");
@@ -412,7 +412,7 @@ namespace obviro.mm.avt.CodecPlugin.Dirana3.Definitions
                             foreach (Indices oldIndice in indicesList)
                             {
                                 uint gainid;
-                                if (oldIndice.IdxIDValMap.TryGetValue(TABLE_INDEX.IDX_GAINTYPE, out gainid))
+                                if (oldIndice.IdxIDValMap.TryGetValue(TABLE_INDEX.CDSP_GAIN_TYPE, out gainid))
                                 {
                                     // The gain-type index value is used directly as the key into
                                     // the gain range map. The two maps must therefore share the
@@ -426,7 +426,7 @@ namespace obviro.mm.avt.CodecPlugin.Dirana3.Definitions
                                         Indices index = oldIndice.Clone();
                                         // A negative step is cast to uint, so -1 is stored as
                                         // 4294967295.
-                                        index.AddIndex(TABLE_INDEX.IDX_GAINSTEP, (uint)gainStep);
+                                        index.AddIndex(TABLE_INDEX.CDSP_GAIN_STEP, (uint)gainStep);
                                         tempIndicesList.Add(index);
                                     }
                                 }
@@ -439,7 +439,7 @@ namespace obviro.mm.avt.CodecPlugin.Dirana3.Definitions
                         break;
                     // Data-index entries add nothing. Leaving tempIndicesList empty here, however,
                     // turns indicesList into an empty list at the end of the iteration.
-                    case TABLE_INDEX.IDX_DATAINDEX:
+                    case TABLE_INDEX.DATAINDEX:
 
                         break;
                 }
@@ -638,19 +638,19 @@ namespace obviro.mm.avt.CodecPlugin.Dirana3.Definitions
             {
                 switch (property)
                 {
-                    case DEVICE_PROPERTY.TOPOLOGY_ID:
+                    case DEVICE_PROPERTY.TOPOLOGY:
                         if (!UpdateTablesWithTopologyUpdate(definitionsDataBase, deviceDefinition.TopID))
                         {
                             isSuccessfull = false;
                         }
                         break;
-                    case DEVICE_PROPERTY.DEVICE_NAME:
+                    case DEVICE_PROPERTY.NAME:
                         if (!UpdateTablesWithDeviceName(deviceDefinition.DeviceName))
                         {
                             isSuccessfull = false;
                         }
                         break;
-                    case DEVICE_PROPERTY.SUPPORTEDSAMPLERATES:
+                    case DEVICE_PROPERTY.SAMPLERATE:
                         // The old rates are read from DeviceDef before it is overwritten.
                         // Overwriting it first would leave no difference to apply.
                         if (!UpdateDataForEditingSR(definitionsDataBase, DeviceDef.SupportedSampleRates, deviceDefinition.SupportedSampleRates))
@@ -776,7 +776,7 @@ namespace obviro.mm.avt.CodecPlugin.Dirana3.Definitions
             bool isSuccess = true;
             // FindAll returns a snapshot list, so it is not affected by changes made to the
             // tables' data below.
-            IEnumerable<CalibrationTable> tablesUsingSR = m_TableList.FindAll(calibrationTable => calibrationTable.TableDef.TableIndicesList.Contains(TABLE_INDEX.IDX_SAMPLE_RATE));
+            IEnumerable<CalibrationTable> tablesUsingSR = m_TableList.FindAll(calibrationTable => calibrationTable.TableDef.TableIndicesList.Contains(TABLE_INDEX.SAMPLERATE));
             foreach(CalibrationTable table in tablesUsingSR)
             {   
                 if (SRToAdd.Count > 0)
@@ -815,7 +815,7 @@ namespace obviro.mm.avt.CodecPlugin.Dirana3.Definitions
             {
                 foreach (CalibrationTable caltable in tablesUsingSR)
                 {
-                    if (!caltable.DeleteDataMatchingIndiceValues(TABLE_INDEX.IDX_SAMPLE_RATE, sr, m_topologyDataHostHandle))
+                    if (!caltable.DeleteDataMatchingIndiceValues(TABLE_INDEX.SAMPLERATE, sr, m_topologyDataHostHandle))
                     {
                         Logger.Instance.Log(LogMsgTypes.Error, LOGTAG, "Unable to delete Data matching Sample Rates");
                         isSuccess = false;
@@ -840,7 +840,7 @@ namespace obviro.mm.avt.CodecPlugin.Dirana3.Definitions
             if (newRange.min < oldRange.min)
             {
                 Dictionary<TABLE_INDEX, uint> oldIndiceValMap = new Dictionary<TABLE_INDEX,uint>()
-                    {{TABLE_INDEX.IDX_GAINTYPE,gainid},{TABLE_INDEX.IDX_GAINSTEP,(uint)oldRange.min}};
+                    {{TABLE_INDEX.CDSP_GAIN_TYPE,gainid},{TABLE_INDEX.CDSP_GAIN_STEP,(uint)oldRange.min}};
                 var dataForOldIndice = table.GetDataMatchingIndiceValues(oldIndiceValMap);
                 foreach (CodecPPData ppdata in dataForOldIndice)
                 {
@@ -849,7 +849,7 @@ namespace obviro.mm.avt.CodecPlugin.Dirana3.Definitions
                     for (int i = oldRange.min - 1; i > newRange.min - 1; i--)
                     {
                         CodecPPData ppdataClone = new CodecPPData(ppdata.Indices.Clone());
-                        ppdataClone.Indices.SetIndexValue(TABLE_INDEX.IDX_GAINSTEP, (uint)i);
+                        ppdataClone.Indices.SetIndexValue(TABLE_INDEX.CDSP_GAIN_STEP, (uint)i);
                         // The payload is copied, so later edits to one step do not change the step
                         // it was copied from.
                         ppdataClone.PayLoad = new byte[ppdata.PayLoad.Length];
@@ -862,7 +862,7 @@ namespace obviro.mm.avt.CodecPlugin.Dirana3.Definitions
             if (newRange.max > oldRange.max)
             {
                 Dictionary<TABLE_INDEX, uint> oldIndiceValMap = new Dictionary<TABLE_INDEX, uint>()
-                    {{TABLE_INDEX.IDX_GAINTYPE,gainid},{TABLE_INDEX.IDX_GAINSTEP,(uint)oldRange.max}};
+                    {{TABLE_INDEX.CDSP_GAIN_TYPE,gainid},{TABLE_INDEX.CDSP_GAIN_STEP,(uint)oldRange.max}};
                 var dataForOldIndice = table.GetDataMatchingIndiceValues(oldIndiceValMap);
                 foreach (CodecPPData ppdata in dataForOldIndice)
                 {
@@ -871,7 +871,7 @@ namespace obviro.mm.avt.CodecPlugin.Dirana3.Definitions
                     for (int i = oldRange.max + 1; i < newRange.max + 1; i++)
                     {
                         CodecPPData ppdataClone = new CodecPPData(ppdata.Indices.Clone());
-                        ppdataClone.Indices.SetIndexValue(TABLE_INDEX.IDX_GAINSTEP, (uint)i);
+                        ppdataClone.Indices.SetIndexValue(TABLE_INDEX.CDSP_GAIN_STEP, (uint)i);
                         ppdataClone.PayLoad = new byte[ppdata.PayLoad.Length];
                         Array.Copy(ppdata.PayLoad, ppdataClone.PayLoad, ppdataClone.PayLoad.Length);
                         table.AddCodecPPdata(ppdataClone);
@@ -885,7 +885,7 @@ namespace obviro.mm.avt.CodecPlugin.Dirana3.Definitions
                 for (int i = oldRange.min; i < newRange.min; i++)
                 {
                     Dictionary<TABLE_INDEX, uint> oldIndiceValMap = new Dictionary<TABLE_INDEX, uint>()
-                        {{TABLE_INDEX.IDX_GAINTYPE,gainid},{TABLE_INDEX.IDX_GAINSTEP,(uint)i}};
+                        {{TABLE_INDEX.CDSP_GAIN_TYPE,gainid},{TABLE_INDEX.CDSP_GAIN_STEP,(uint)i}};
                     table.DeleteDataMatchingIndiceValues(oldIndiceValMap, m_topologyDataHostHandle);
                 }
             }
@@ -894,7 +894,7 @@ namespace obviro.mm.avt.CodecPlugin.Dirana3.Definitions
                 for (int i = newRange.max + 1; i < oldRange.max + 1; i++)
                 {
                     Dictionary<TABLE_INDEX, uint> oldIndiceValMap = new Dictionary<TABLE_INDEX, uint>()
-                        {{TABLE_INDEX.IDX_GAINTYPE,gainid},{TABLE_INDEX.IDX_GAINSTEP,(uint)i}};
+                        {{TABLE_INDEX.CDSP_GAIN_TYPE,gainid},{TABLE_INDEX.CDSP_GAIN_STEP,(uint)i}};
                     table.DeleteDataMatchingIndiceValues(oldIndiceValMap, m_topologyDataHostHandle);
                 }
             }
@@ -904,7 +904,7 @@ namespace obviro.mm.avt.CodecPlugin.Dirana3.Definitions
         private byte[] GetDefaultData(uint tableid, Indices indices, DeviceDefinition deviceDefinition, PIDDataBase pIdDatabase)
         {
             // The parameter-ID index is required here, and the indexer throws when it is absent.
-            uint modUId = indices.IdxIDValMap[TABLE_INDEX.IDX_PARAMETER_ID];
+            uint modUId = indices.IdxIDValMap[TABLE_INDEX.PARAM];
             PIDDefinition pidDef = pIdDatabase.GetPIDByID(modUId);
             if (pidDef.IsCustomPIDDefinition)
             {
@@ -929,7 +929,7 @@ namespace obviro.mm.avt.CodecPlugin.Dirana3.Definitions
         /// </summary>
         public bool UpdateTablesWithPropertyUpdate(ICDSPDefinitionsDataBase definitionsDataBase, Dictionary<uint, Range> newRange)
         {
-            var calTables = m_TableList.FindAll(calibrationTable => calibrationTable.TableDef.TableIndicesList.Contains(TABLE_INDEX.IDX_GAINTYPE));
+            var calTables = m_TableList.FindAll(calibrationTable => calibrationTable.TableDef.TableIndicesList.Contains(TABLE_INDEX.CDSP_GAIN_TYPE));
             foreach (CalibrationTable calTable in calTables)
             {
                 // The same two maps are used for every table. The stored ranges must not be

@@ -206,9 +206,9 @@ namespace obviro.mm.avt.CodecPlugin.Dirana3.Definitions
       {
         // Only entries that already carry a DEVICE_ID index are changed. The index is never added
         // to entries without one.
-        if (codecPPData.Indices.IdxIDValMap.ContainsKey(TABLE_INDEX.DEVICE_ID))
+        if (codecPPData.Indices.IdxIDValMap.ContainsKey(TABLE_INDEX.DEVICE))
         {
-          codecPPData.Indices.SetIndexValue(TABLE_INDEX.DEVICE_ID, newDeviceID);
+          codecPPData.Indices.SetIndexValue(TABLE_INDEX.DEVICE, newDeviceID);
         }
       }
     }

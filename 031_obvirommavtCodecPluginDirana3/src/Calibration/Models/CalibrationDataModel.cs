@@ -247,7 +247,7 @@ namespace obviro.mm.avt.CodecPlugin.Dirana3.Calibration.Models
                     {
                         //Finding the Device Based on Device ID Index
                         //Since we are setting the device index as mandatory, It should find only one Device.
-                        uint deviceId = allTableDataEnumerator.Current.Indices.IdxIDValMap[TABLE_INDEX.TABLE_INDEX_DEVICE];
+                        uint deviceId = allTableDataEnumerator.Current.Indices.IdxIDValMap[TABLE_INDEX.DEVICE];
                         CalibrationDevice device = GetDeviceDefinition(deviceId);
                         // Rows whose device was skipped or is unknown are only logged, not loaded.
                         if(device != null)
@@ -306,7 +306,7 @@ namespace obviro.mm.avt.CodecPlugin.Dirana3.Calibration.Models
         {
             Indices indices = CPData.Indices;
 
-            uint deviceId = indices.IdxIDValMap[TABLE_INDEX.TABLE_INDEX_DEVICE];
+            uint deviceId = indices.IdxIDValMap[TABLE_INDEX.DEVICE];
 
             //Finds the Device Definition for the Device ID In the Indices.
             CalibrationDevice calibrationDevice = GetDeviceDefinition(deviceId);
@@ -443,7 +443,7 @@ namespace obviro.mm.avt.CodecPlugin.Dirana3.Calibration.Models
                     string strcookie = null;
                     // Only user parameter rows trigger the IOCTL round trip, and the CDC rows read
                     // back overwrite the matching entries in the device.
-                    if (IsUserParam(CPData.Indices.IdxIDValMap[TABLE_INDEX.TABLE_INDEX_INTERFACE_ID]))
+                    if (IsUserParam(CPData.Indices.IdxIDValMap[TABLE_INDEX.PARAM]))
                     {
                         List<CodecPPData> allCodecPPData = GetCDCCodecPPDataBasedOnUserParamData(tableDefinition, ref strcookie, CPData);
                         foreach (CodecPPData codecPPData in allCodecPPData)
@@ -469,7 +469,7 @@ namespace obviro.mm.avt.CodecPlugin.Dirana3.Calibration.Models
             // sequence entry.
             if (m_topologySequencesInfo.IsTopologyExists(topologyId) == false)
             {
-                TopologyDefinition topologyDefinition = m_definitionsDataBase.GetTopologyDataBase(CodecBlocks.CODEC_BLOCK_INPUT_STREAM).GetTopologyByID(topologyId);
+                TopologyDefinition topologyDefinition = m_definitionsDataBase.GetTopologyDataBase(CodecBlocks.CB_CDSP).GetTopologyByID(topologyId);
                 if (topologyDefinition == null)
                 {
                     return false;
@@ -494,7 +494,7 @@ namespace obviro.mm.avt.CodecPlugin.Dirana3.Calibration.Models
         /// <returns>Byte Array equivalent to Calibration data</returns>
         private byte[] GetDefaultData(uint tableid, Indices indices, DeviceDefinition deviceDefinition)
         {
-            uint interfaceId = indices.IdxIDValMap[TABLE_INDEX.TABLE_INDEX_INTERFACE_ID];
+            uint interfaceId = indices.IdxIDValMap[TABLE_INDEX.PARAM];
             PIDDefinition PIDDef = m_definitionsDataBase.GetPIDDataBase().GetPIDByID(interfaceId);
             // Custom PIDs take their default from the hex string in the definition, without
             // consulting DefaultDataManager.
@@ -568,7 +568,7 @@ namespace obviro.mm.avt.CodecPlugin.Dirana3.Calibration.Models
                     if (DataCalibrationViewModel.QCPluginIOCTL(nIoctl, ref strcookie, rawIndices, null, (uint)iResponse.Length, ref iResponse, ref respSize) == 0)
                     {
                         CodecPPData cdcCodecPPData = new CodecPPData(indices);
-                        cdcCodecPPData.Indices.SetIndexValue(TABLE_INDEX.TABLE_INDEX_INTERFACE_ID, trackId);
+                        cdcCodecPPData.Indices.SetIndexValue(TABLE_INDEX.PARAM, trackId);
                         cdcCodecPPData.PayLoad = iResponse;
                         resultantCDCCodecPPData.Add(cdcCodecPPData);
                     }
@@ -592,7 +592,7 @@ namespace obviro.mm.avt.CodecPlugin.Dirana3.Calibration.Models
                 bool retVal = false;
                 // Setting the topology to none is handled as a delete that also clears the
                 // combinations on the host.
-                if ((updateDeviceProperties.Contains(DEVICE_PROPERTY.DEVICE_PROPERTY_TOPOLOGY) == true) &&
+                if ((updateDeviceProperties.Contains(DEVICE_PROPERTY.TOPOLOGY) == true) &&
                     (deviceDefinition.TopID == NONE_TOPOLOGY_ID)
                    )
                 {
@@ -604,7 +604,7 @@ namespace obviro.mm.avt.CodecPlugin.Dirana3.Calibration.Models
                 retVal = calibrationDevice.UpdateDeviceProperties(m_definitionsDataBase, deviceDefinition, updateDeviceProperties);
                 if (retVal == true)
                 {
-                    if (updateDeviceProperties.Contains(DEVICE_PROPERTY.DEVICE_PROPERTY_TOPOLOGY) == true)
+                    if (updateDeviceProperties.Contains(DEVICE_PROPERTY.TOPOLOGY) == true)
                     {
                         //Remove the Old Topology from the Module Sequence List
                         DeleteModuleSequenceFromGlobalProperty(oldTopID);
@@ -867,7 +867,7 @@ namespace obviro.mm.avt.CodecPlugin.Dirana3.Calibration.Models
                                             if (retVal == 0)
                                             {
                                                 CodecPPData cdcCodecPPData = new CodecPPData(indices);                                                
-                                                cdcCodecPPData.Indices.SetIndexValue(TABLE_INDEX.TABLE_INDEX_INTERFACE_ID, trackId);
+                                                cdcCodecPPData.Indices.SetIndexValue(TABLE_INDEX.PARAM, trackId);
                                                 cdcCodecPPData.PayLoad = iResponse;
                                                 UpdateCalibrationData(tableDefinition.TableID, cdcCodecPPData);
                                             }

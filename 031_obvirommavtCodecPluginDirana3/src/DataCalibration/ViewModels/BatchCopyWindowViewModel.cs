@@ -229,7 +229,7 @@ namespace obviro.mm.avt.CodecPlugin.Dirana3.DataCalibration.ViewModels
                 {
                     // A device is listed only if at least one of its entries carries a PID that is
                     // being copied.
-                    if (interfacePayloadDictionary.ContainsKey(codecPPData.Indices.IdxIDValMap[TABLE_INDEX.PID]))
+                    if (interfacePayloadDictionary.ContainsKey(codecPPData.Indices.IdxIDValMap[TABLE_INDEX.PARAM]))
                     {
                         isPayloadPresent = true;
                         break;
@@ -242,7 +242,7 @@ namespace obviro.mm.avt.CodecPlugin.Dirana3.DataCalibration.ViewModels
 
                     foreach (obviro.mm.avt.CodecPlugin.PluginBaseClasses.Definitions.CodecPPData codecPPData in codecPPDataList)
                     {
-                        if (interfacePayloadDictionary.ContainsKey(codecPPData.Indices.IdxIDValMap[TABLE_INDEX.PID]))
+                        if (interfacePayloadDictionary.ContainsKey(codecPPData.Indices.IdxIDValMap[TABLE_INDEX.PARAM]))
                         {
                             // Both the columns and indiceNodes come from the same child list, so
                             // one index addresses the XML level and its column together.
@@ -296,10 +296,10 @@ namespace obviro.mm.avt.CodecPlugin.Dirana3.DataCalibration.ViewModels
             bool isPayloadPresent = false;
             foreach (obviro.mm.avt.CodecPlugin.PluginBaseClasses.Definitions.CodecPPData codecPPData in codecPPDataList)
             {
-                if (interfacePayloadDictionary.ContainsKey(codecPPData.Indices.IdxIDValMap[TABLE_INDEX.PID]))
+                if (interfacePayloadDictionary.ContainsKey(codecPPData.Indices.IdxIDValMap[TABLE_INDEX.PARAM]))
                 {
                     isPayloadPresent = true;
-                    uint moduleId = codecPPData.Indices.IdxIDValMap[TABLE_INDEX.Block];
+                    uint moduleId = codecPPData.Indices.IdxIDValMap[TABLE_INDEX.MODULE];
 
                     ModuleDefinition moduleDefinition = moduleDataBase.GetModuleByID(moduleId);
 
@@ -345,7 +345,7 @@ namespace obviro.mm.avt.CodecPlugin.Dirana3.DataCalibration.ViewModels
                             // data yet. A second entry on the same path and PID therefore does not
                             // replace the first. Param children that are never bound keep
                             // CodecPPDataInstance null.
-                            if (interfaceIndiceNodeViewModel.IndiceValue == codecPPData.Indices.IdxIDValMap[TABLE_INDEX.PID]
+                            if (interfaceIndiceNodeViewModel.IndiceValue == codecPPData.Indices.IdxIDValMap[TABLE_INDEX.PARAM]
                                 && interfaceIndiceNodeViewModel.CodecPPDataInstance == null)
                             {
                                 interfaceIndiceNodeViewModel.SetCodecPPData(codecPPData);

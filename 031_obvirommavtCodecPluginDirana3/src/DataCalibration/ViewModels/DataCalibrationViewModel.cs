@@ -209,7 +209,7 @@ namespace obviro.mm.avt.CodecPlugin.Dirana3.DataCalibration.ViewModels
         private void UpdateDataFromModelToView(object obj)
         {
             m_genericViewInstance.ClearTreeView();
-            m_genericViewInstance.ParseAndUpdateGenericView(m_codecPPDataMap, "Data", TREE_VIEW_TYPE.Codec_Params_Except_User);
+            m_genericViewInstance.ParseAndUpdateGenericView(m_codecPPDataMap, "Data", TREE_VIEW_TYPE.DATA);
 
             m_UserParamViewInstance.ParseAndUpdateGenericView_WithTrackBarSupport(m_codecUserPPDataMap, "Data");
             
@@ -226,7 +226,7 @@ namespace obviro.mm.avt.CodecPlugin.Dirana3.DataCalibration.ViewModels
             var UserRefParamMap = m_UserParamViewInstance.ParseAndGetPayload();
             foreach (var codecPPData in m_dataListVisible)
             {
-                uint paramValue = codecPPData.Indices.IdxIDValMap[TABLE_INDEX.BLK_PARAM_ID];
+                uint paramValue = codecPPData.Indices.IdxIDValMap[TABLE_INDEX.PARAM];
                 if (!m_calibrationDataModel.IsUserParam(paramValue))
                 {
                     codecPPData.PayLoad = dataRefinementMap[paramValue];
@@ -344,13 +344,13 @@ namespace obviro.mm.avt.CodecPlugin.Dirana3.DataCalibration.ViewModels
             }
 
             m_currentDataList.Clear();
-            // The device is chosen by module id. Only table entries whose STATIC_PARAM_EAAMODULEID
+            // The device is chosen by module id. Only table entries whose INSTANCE index
             // equals the instance id are kept.
             CalibrationDevice calibrationDevice = m_calibrationDataModel.GetDeviceDefinition(module_id);
             CalibrationTable calibrationTable = calibrationDevice.GetTableDefinition(tableId);
             foreach (var codecppData in calibrationTable.PPData.CodecPPDataList)
             {
-                if (codecppData.Indices.IdxIDValMap[TABLE_INDEX.STATIC_PARAM_EAAMODULEID] == instance_id)
+                if (codecppData.Indices.IdxIDValMap[TABLE_INDEX.INSTANCE] == instance_id)
                 {
                     m_currentDataList.Add(codecppData);
                 }
@@ -404,7 +404,7 @@ namespace obviro.mm.avt.CodecPlugin.Dirana3.DataCalibration.ViewModels
 
                     if (matchedCodecPPData)
                     {
-                        uint paramValue = codecPPData.Indices.IdxIDValMap[TABLE_INDEX.BLK_PARAM_ID];
+                        uint paramValue = codecPPData.Indices.IdxIDValMap[TABLE_INDEX.PARAM];
                         XmlNode codecPPDataNode = m_definitionsDataBase.GetPIDDataBase().GetPIDByID(paramValue).Generate();
 
                         m_dataListVisible.Add(codecPPData);

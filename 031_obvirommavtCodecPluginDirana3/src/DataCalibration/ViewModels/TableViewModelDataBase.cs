@@ -95,7 +95,7 @@ namespace obviro.mm.avt.CodecPlugin.Dirana3.DataCalibration.ViewModels
                     {
                         // Takes the module ID from each parameter pack and drops repeats, keeping
                         // first-seen order. For example, packs with modules 5, 5, 9 give [5, 9].
-                        uint currentModuleId = ppData.Indices.IdxIDValMap[TABLE_INDEX.IDX_MODULE_ENUM];
+                        uint currentModuleId = ppData.Indices.IdxIDValMap[TABLE_INDEX.MODULE];
                         if (!moduleIdsList.Contains(currentModuleId))
                         {
                             moduleIdsList.Add(currentModuleId);
