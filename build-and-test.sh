@@ -7,4 +7,8 @@ export MONO_IOMAP=all
 export LD_LIBRARY_PATH="$PWD/tests/bin/Release${LD_LIBRARY_PATH:+:$LD_LIBRARY_PATH}"
 dotnet build QACT.sln -c Release -m -nologo -clp:ErrorsOnly
 runner=$(ls "${NUGET_PACKAGES:-$HOME/.nuget/packages}"/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe)
-xvfb-run -a mono "$runner" tests/bin/Release/QACT.Tests.dll -parallel none -appdomains denied
+out=$(mktemp)
+xvfb-run -a mono "$runner" tests/bin/Release/QACT.Tests.dll -parallel none -appdomains denied | tee "$out"
+# The runner's summary as the plain closing line: passed, failed, skipped.
+sed -n 's/.*Total: \([0-9]*\), Errors: \([0-9]*\), Failed: \([0-9]*\), Skipped: \([0-9]*\).*/\1 \2 \3 \4/p' "$out" |
+  awk '{ print "Tests: " ($1 - $2 - $3 - $4) " passed, " ($2 + $3) " failed, " $4 " skipped" }'
