@@ -18,6 +18,7 @@ using System.Windows.Documents;
 using System.Windows.Media;
 using System.Xml;
 using System.Xml.Linq;
+using FileInfo = obviro.mm.avt.DataUpdateWizard.FileInfo;
 
 namespace QACT.Common.AVSFileValidator
 {
