@@ -111,7 +111,11 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.PluginManager
         {
             try
             {
-                return new AssemblyCatalog(assemblyFilePath);
+                AssemblyCatalog catalog = new AssemblyCatalog(assemblyFilePath);
+                // The catalog loads the assembly's types only when its parts are first read, so
+                // they are read here, where a type that fails to load is caught.
+                catalog.Parts.GetEnumerator().MoveNext();
+                return catalog;
             }
             catch (FileNotFoundException)
             {
