@@ -73,6 +73,8 @@ namespace QACT.Tests.UtilityLib
                                                     new List<Type> { typeof(Int16), typeof(Int16) }, OPERATOR.MUL));
             Assert.Equal(new[] { 10.0, 7.0 },
                          RtmFileParser.ParseRtmData(file, 0, typeof(Int16), 0, QFACTOR.NONE, null, null, OPERATOR.MUL));
+            Assert.Equal(new[] { 1.0, Math.Log10(7) },
+                         RtmFileParser.ParseRtmData(file, 0, typeof(Int16), 0, QFACTOR.NONE, null, null, OPERATOR.LOG10));
         }
 
         [Fact]

@@ -228,7 +228,14 @@ namespace obviro.mm.avt.FeaturePluginHost
         IDX_SPKR_A_IID,
         IDX_SPKR_B_IID,
         IDX_FLUENCE_SERVICE_CFG_IID,
-        IDX_FLUENCE_MIC_IID
+        IDX_FLUENCE_MIC_IID,
+        /// <summary>
+        /// Indices of the Fluence tables that a real-time call leaves out of its DSP index map:
+        /// the hybrid and speaker adaptive filter IDs and the processor ID.
+        /// </summary>
+        HYBRIDAFID,
+        SPKRAFID,
+        INDEX_PROC_ID
     };
 
     public enum DSPRTC_INDEX

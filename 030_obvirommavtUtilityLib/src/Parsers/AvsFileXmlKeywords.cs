@@ -116,6 +116,10 @@ namespace obviro.mm.avt.UtilityLib.Parsers
     public enum OPERATOR {
         NONE,
         DIVIDE_2VAR,
-        MUL
+        MUL,
+        /// <summary>
+        /// The base-10 logarithm of the one value at the offset.
+        /// </summary>
+        LOG10
     }
 }

@@ -62,7 +62,7 @@ namespace obviro.mm.avt.UtilityLib.Parsers
 
                     /***********operations do not require dependent variables!***********/
                     // MUL with no dependent fields is the product of the one value at offset.
-                    if ( operation == OPERATOR.NONE || (operation == OPERATOR.MUL && dependentOffset == null) )
+                    if ( operation == OPERATOR.NONE || operation == OPERATOR.LOG10 || (operation == OPERATOR.MUL && dependentOffset == null) )
                     {
                         // An offset too close to the payload end throws. Int32 needs offset+4 <=
                         // payloadSize.
@@ -90,6 +90,10 @@ namespace obviro.mm.avt.UtilityLib.Parsers
                                 Logger.Instance.Log( LogMsgTypes.Error, _TAG,  "Unable to parse data of type: " + t);
                             }
                             return null;
+                        }
+
+                        if ( operation == OPERATOR.LOG10 ) {
+                            retVal[retVal.Count - 1] = Math.Log10(retVal[retVal.Count - 1]);
                         }
 
                         // Skips the dependent-variable path. Each record yields exactly one value.

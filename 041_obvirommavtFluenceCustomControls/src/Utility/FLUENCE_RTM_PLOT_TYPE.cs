@@ -52,5 +52,15 @@ namespace obviro.mm.avt.FluenceCustomControls.Utility
         AF_ADJ_ERL = 35,
         NS_TRUE_REF_LVL = 36,
         AF_OUT = 37,
+        /// <summary>
+        /// Plot types of the Fluence RTM definitions: near-end time-domain input and output,
+        /// channel quality, gain and the near-end spectrum (drawn in log scale).
+        /// </summary>
+        NE_TIME_INPUT = 38,
+        NE_TIME_OUTPUT = 39,
+        NE_CH_QUALITY = 40,
+        NE_CHQUALITY_2 = 41,
+        GAIN_PLOT = 42,
+        NE_FFT_PLOT = 43,
     }
 }

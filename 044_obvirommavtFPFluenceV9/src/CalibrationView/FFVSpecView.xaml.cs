@@ -151,7 +151,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView
           {
             // Returns on the first parse failure. The tree is not updated and the status stays as
             // it was.
-            return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.PAYLOAD_PARSE_FAILED, "Failed to parse payload for PID: " + string.Format("0x{0:X}", paramDef.ParamId));
+            return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.INVALID_INPUT_DATA, "Failed to parse payload for PID: " + string.Format("0x{0:X}", paramDef.ParamId));
           }
 
           // Only CALIBRATION-policy payloads go to the tree. Other matching params are parsed but
@@ -169,13 +169,13 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView
 
       FPResult result = _genericCalViewController.UpdatePayloadToView(calibrationPayloadMap);
       // The always-selected blocks are added only on the first payload load after construction.
-      // The status then becomes DATA_COMPLETE, so later loads skip this step.
-      if (_calViewStatus == CALVIEW_STATUS.CONSTRUCTED)
+      // The status then becomes CVS_INITIALIZED, so later loads skip this step.
+      if (_calViewStatus == CALVIEW_STATUS.CVS_UNINITIALIZED)
       {
         List<string> alwaysSelectedBlocks = _baseFluenceControl.GetAlwaysSelectedBlocks(interfaceIdToVersionMap);
         alwaysSelectedBlocks.ForEach(item => _genericCalViewController.AddGroup(item));
       }
-      _calViewStatus = CALVIEW_STATUS.DATA_COMPLETE;
+      _calViewStatus = CALVIEW_STATUS.CVS_INITIALIZED;
       return result;
     }
 
@@ -194,11 +194,11 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView
       FPResult result = _genericCalViewController.GetPayloadFromView(out PID_DataMap);
       foreach (IParamDefinition paramDef in _moduledefinition.ParamDefinitions)
       {
-        // Only PIDs with an RTC, CALIBRATION or RTC_CALIBRATION tool policy stay in the returned
+        // Only PIDs with an RTC, CALIBRATION or CALIBRATION_AND_RTC tool policy stay in the returned
         // map; every other PID the tree produced is dropped.
         if (paramDef.ToolPolicy != TOOL_POLICY.RTC
           && paramDef.ToolPolicy != TOOL_POLICY.CALIBRATION
-          && paramDef.ToolPolicy != TOOL_POLICY.RTC_CALIBRATION)
+          && paramDef.ToolPolicy != TOOL_POLICY.CALIBRATION_AND_RTC)
         {
           PID_DataMap.Remove(paramDef.ParamId);
         }
@@ -233,14 +233,14 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView
 
     public void SetDataComplete()
     {
-      _calViewStatus = CALVIEW_STATUS.DATA_COMPLETE;
+      _calViewStatus = CALVIEW_STATUS.CVS_INITIALIZED;
       _genericCalViewController.SetDataComplete();
     }
 
     public FPResult GetUIPersistData(out byte[] uiPersistData)
     {
       // UI persist data is not supported; the caller always gets an error result and null data.
-      FPResult result = new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.NOT_SUPPORTED, "");
+      FPResult result = new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.UNSUPPORTED_SERVICES, "");
       uiPersistData = null;
       return result;
     }
@@ -276,9 +276,9 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView
       bool isRTMSupported
       )
     {
-      // CONSTRUCTED marks that the always-selected blocks have not been added yet; see
+      // CVS_UNINITIALIZED marks that the always-selected blocks have not been added yet; see
       // UpdatePayloadToView.
-      _calViewStatus = CALVIEW_STATUS.CONSTRUCTED;
+      _calViewStatus = CALVIEW_STATUS.CVS_UNINITIALIZED;
       InitializeComponent();
       // XAML bindings such as IsLibVersionsVisible resolve against this control.
       this.DataContext = this;
@@ -333,12 +333,12 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView
       _genericCalViewController = new GenericCalViewExController(_moduledefinition,
                                                                     _definitionsManagerHandle,
                                                                     calMode,
-                                                                    TREE_VIEW_TYPE.TYPE_2);
+                                                                    TREE_VIEW_TYPE.GROUP);
       _genericCalViewController.OnCalibrationDataModified += GenericCalView_OnCalibrationDataModified;
 
       // The RTM view exists only in RTM mode with RTM support; otherwise _rtmSpecView stays null,
       // which is why its users check for null.
-      if (calMode == CALIBRATION_MODE.RTM && _isRTMSupported)
+      if (calMode == CALIBRATION_MODE.CM_RTCRTM && _isRTMSupported)
       {
         _rtmSpecView = new RTM_SpecView(_moduledefinition.ModuleId, featurePluginHost.hDSPRealtimeTuning, _definitionsManagerHandle, false, _indices, true);
         tuningContentControl.Content = _rtmSpecView;
@@ -406,7 +406,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView
     private void RaiseCalibrationDataModifiedEvent()
     {
       // Marked dirty before the payload is built and sent.
-      _calViewStatus = CALVIEW_STATUS.VIEW_DIRTY;
+      _calViewStatus = CALVIEW_STATUS.CVS_UNSAVED_DATA;
       if (null != OnCalibrationDataModified)
       {
         Dictionary<uint, byte[]> interfaceIdToPayloadMap;
@@ -529,17 +529,17 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView
       pidList = new List<uint>();
       XElement parsedModuleDefXml = XElement.Parse(_moduleDefXml);
       XElement configNodeList = null; int i_id;
-      // TUNING_VERIFY yields an empty list; the tuning modes read DATA_VIEW and RTM reads RT_VIEW.
+      // CM_UNKNOWN yields an empty list; the tuning modes read DATA_VIEW and RTM reads RT_VIEW.
       switch (_calMode)
       {
-        case CALIBRATION_MODE.TUNING_STANDALONE:
-        case CALIBRATION_MODE.TUNING_ATTACHED:
+        case CALIBRATION_MODE.CM_OFFLINE:
+        case CALIBRATION_MODE.CM_ONLINE:
           configNodeList = parsedModuleDefXml.Element("DATA_VIEW");
           break;
-        case CALIBRATION_MODE.RTM:
+        case CALIBRATION_MODE.CM_RTCRTM:
           configNodeList = parsedModuleDefXml.Element("RT_VIEW");
           break;
-        case CALIBRATION_MODE.TUNING_VERIFY:
+        case CALIBRATION_MODE.CM_UNKNOWN:
           pidList = new List<uint>();
           return;
       }

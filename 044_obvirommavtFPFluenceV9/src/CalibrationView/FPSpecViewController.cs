@@ -46,16 +46,16 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView
             // The caller's definition is cloned, so removals here leave the caller's copy
             // untouched.
             this.m_iModuleDef = moduledefinition.Clone();
-            // Parameters with ROP, Calibration, CalSim or ToolOnlyType policy are dropped only in
-            // ADVANCED mode.
-            if (calmode == CALIBRATION_MODE.ADVANCED)
+            // Parameters with READ_ONLY, CALIBRATION, EXPOSE_FOR_STATIC_TUNING or
+            // READ_WRITE_PERSIST_ONLY policy are dropped only in RTC/RTM mode.
+            if (calmode == CALIBRATION_MODE.CM_RTCRTM)
             {
                 // The source definition is enumerated while removals go to the clone, so the
                 // enumerated collection is not modified.
                 foreach (IParamDefinition paramDef in moduledefinition.ParamDefinitions)
                 {
-                    if (paramDef.ToolPolicy == TOOL_POLICY.ROP || paramDef.ToolPolicy == TOOL_POLICY.Calibration
-                        || paramDef.ToolPolicy == TOOL_POLICY.CalSim || paramDef.ToolPolicy == TOOL_POLICY.ToolOnlyType)
+                    if (paramDef.ToolPolicy == TOOL_POLICY.READ_ONLY || paramDef.ToolPolicy == TOOL_POLICY.CALIBRATION
+                        || paramDef.ToolPolicy == TOOL_POLICY.EXPOSE_FOR_STATIC_TUNING || paramDef.ToolPolicy == TOOL_POLICY.READ_WRITE_PERSIST_ONLY)
                     {
                         this.m_iModuleDef.RemoveParamDefiniton(paramDef);
                     }
@@ -128,7 +128,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView
 
         /// <summary>
         /// The definition is swapped before the payloads are pushed, so parsing uses the new one.
-        /// The constructor's ADVANCED-mode filtering is not reapplied to it.
+        /// The constructor's RTC/RTM-mode filtering is not reapplied to it.
         /// </summary>
         public FPResult UpdatePayloadToView(IModuleDefinition moduleDefinition, Dictionary<uint, byte[]> interfaceIdToPayloadMap)
         {
@@ -147,7 +147,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView
         {
             if (!UpdateInterfaceDefAndPayloadToSpecView(this.m_iModuleDef, interfaceIdToPayloadMap))
             {
-                return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.GENERIC, "Unable to Update view with input Payload");
+                return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.UNKOWN, "Unable to Update view with input Payload");
             }
             return new FPResult();
         }
@@ -205,7 +205,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView
         /// </summary>
         public FPResult GetUIPersistData(out byte[] uiPersistData)
         {
-            FPResult result = new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.GENERIC, "");
+            FPResult result = new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.UNKOWN, "");
             uiPersistData = null;
             return result;
         }

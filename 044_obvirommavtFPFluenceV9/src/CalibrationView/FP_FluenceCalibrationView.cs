@@ -148,8 +148,8 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView
         }
 
         /// <summary>
-        /// Clones the module definition and, in single calibration mode, removes the
-        /// param definitions whose tool policy is read-only, verify-only or none.
+        /// Clones the module definition and, in online mode, removes the
+        /// param definitions whose tool policy is read-only, read-only-defaults, RTC read-only or none.
         /// </summary>
         private void InitializeParamDefs(IModuleDefinition moduledefinition, CALIBRATION_MODE calmode)
         {
@@ -158,15 +158,15 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView
             m_iModuleDef = moduledefinition.Clone();
 
             // In any other calibration mode, the clone keeps every param definition.
-            if (calmode == CALIBRATION_MODE.CALIBRATION_MODE_SINGLE)
+            if (calmode == CALIBRATION_MODE.CM_ONLINE)
             {
                 //remove all params with a restricted tool policy
                 foreach (IParamDefinition paramdef in moduledefinition.ParamDefinitions)
                 {
-                    if (((paramdef.ToolPolicy == (TOOL_POLICY.TOOL_POLICY_UI_RESTRICTED_READ_ONLY)) ||
-                         (paramdef.ToolPolicy == (TOOL_POLICY.TOOL_POLICY_SYS_READ_ONLY)) ||
-                         (paramdef.ToolPolicy == (TOOL_POLICY.TOOL_POLICY_VERIFY_ONLY)) ||
-                         (paramdef.ToolPolicy == (TOOL_POLICY.TOOL_POLICY_NONE))
+                    if (((paramdef.ToolPolicy == (TOOL_POLICY.READ_ONLY_DEFAULTS)) ||
+                         (paramdef.ToolPolicy == (TOOL_POLICY.READ_ONLY)) ||
+                         (paramdef.ToolPolicy == (TOOL_POLICY.RTC_READONLY)) ||
+                         (paramdef.ToolPolicy == (TOOL_POLICY.NO_SUPPORT))
                         ))
                         m_iModuleDef.RemoveParamDefiniton(paramdef);
                 }
@@ -312,7 +312,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView
         {
             if (!UpdateInterfaceDefAndPayloadToSpecView(m_iModuleDef, interfaceIdToPayloadMap))
             {
-                return (new FPResult(FPResult.RESULT_TYPE.FAILED, FPResult.ERROR_CODE.UNKNOWN, "Unable to Update view with input Payload"));
+                return (new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.UNKOWN, "Unable to Update view with input Payload"));
             }
 
             return new FPResult();
@@ -361,7 +361,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView
         /// </summary>
         public FPResult GetUIPersistData(out byte[] uiPersistData)
         {
-            FPResult res = new FPResult(FPResult.RESULT_TYPE.FAILED, FPResult.ERROR_CODE.UNKNOWN, "");
+            FPResult res = new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.UNKOWN, "");
             uiPersistData = null;
             return res;
         }

@@ -51,14 +51,14 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView
         protected override FPResult GetCalibrationView(ICalViewDataContext context, IFeaturePluginHost featurePluginHost, Dictionary<CALTABLE_INDEX, uint> indices, IModuleData moduleData,
                                                             out ICalViewsHolder calViewHolder)
         {
-            // Index block 5 is required because its value is the channel count for the definition
+            // The module index is required because its value is the module ID for the definition
             // lookup. Without it the method returns an error with a null holder before calling the
             // base.
-            if (!indices.ContainsKey(CALTABLE_INDEX.INDEX_BLOCK5))
+            if (!indices.ContainsKey(CALTABLE_INDEX.MODULE))
             {
-                _logger.Log(LogMsgTypes.kError, GetType().Name, "Could Not Find Index for Type Module in indices Dictionary");
+                _logger.Log(LogMsgTypes.Error, GetType().Name, "Could Not Find Index for Type Module in indices Dictionary");
                 calViewHolder = null;
-                return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.PARAM_CACAL_CALTABLE_INDEX_ISSUE, "Could Not Find Index for Type Module in indices Dictionary");
+                return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.INVALID_INDICE_COMBINATION, "Could Not Find Index for Type Module in indices Dictionary");
             }
 
             // mainview will create the calview holder controls, all we need to do is to create the viewholder item controls
@@ -67,9 +67,9 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView
             // second fetch below is used only to parse payloads into the definition.
             moduleData.GetAllPIDData(out PID_DataMap);
 
-            // This count only picks the module definition. The System View and Beamformer Design
+            // This value only picks the module definition. The System View and Beamformer Design
             // controllers take theirs from GetNumChannels, which reads the device list instead.
-            uint numChannels = indices[CALTABLE_INDEX.INDEX_BLOCK5];
+            uint numChannels = indices[CALTABLE_INDEX.MODULE];
             FPResult result = base.GetCalibrationView(context, featurePluginHost, indices, moduleData, out calViewHolder);
 
             // Get module defintion
@@ -77,9 +77,9 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView
             bool ret;
 
             // Block 35, when present, selects the lookup that also takes the topology ID.
-            if (indices.ContainsKey(CALTABLE_INDEX.INDEX_BLOCK35))
+            if (indices.ContainsKey(CALTABLE_INDEX.INSTANCE))
             {
-                ret = GetModuleDefinition(context.TopologyId, numChannels, indices[CALTABLE_INDEX.INDEX_BLOCK35], featurePluginHost.hDefinitionsManager, out iModuleDefinition);
+                ret = GetModuleDefinition(context.TopologyId, numChannels, indices[CALTABLE_INDEX.INSTANCE], featurePluginHost.hDefinitionsManager, out iModuleDefinition);
             }
             else
             {
@@ -88,7 +88,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView
 
             // The module definition is looked up even when the base call failed, but it is used
             // only when the base call succeeded. On failure the base result is returned as is.
-            if (result.Code == FPResult.ERROR_CODE.NONE)
+            if (result.Code == FPResult.ERROR_CODE.SUCCESS)
             {
                 // When the definition lookup fails, no views are added here and the base result is
                 // still returned, so the caller sees success.
@@ -149,7 +149,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView
                         // An exception ends the loop. Views already added stay in the holder,
                         // later ones are not added, and the result of the last finished update is
                         // returned instead of an error.
-                        _logger.LogEx(LogMsgTypes.kError, GetType().Name, "Encountered Exception = " + ex.Message, ex.StackTrace);
+                        _logger.LogEx(LogMsgTypes.Error, GetType().Name, "Encountered Exception = " + ex.Message, ex.StackTrace);
                     }
                 }
             }
@@ -159,8 +159,8 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView
 
         /// <summary>
         /// Returns (tab header, controller) pairs in the order the views are added. Only
-        /// diagnostic, calibration and RTM modes yield entries. The AFE module, any module ID not
-        /// listed, and any other mode yield an empty list.
+        /// offline, online and RTM modes yield entries. Any module ID not listed, and any other mode,
+        /// yield an empty list.
         /// </summary>
         private IList<KeyValuePair<string, ICalViewController>> GetSpecViewControllers(IFPH_DefinitionsManager definitionsManagerHandle, IModuleDefinition moduleDef,
                                                           CALIBRATION_MODE calMode,
@@ -175,23 +175,20 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView
             featurePluginHost.hDefinitionsManager.GetSupportedChannelTypes(out channelMapping);
 
 
-            if (calMode == CALIBRATION_MODE.CALIBRATION_MODE_DIAGNOSTIC
-                || calMode == CALIBRATION_MODE.CALIBRATION_MODE_CALIBRATION
+            if (calMode == CALIBRATION_MODE.CM_OFFLINE
+                || calMode == CALIBRATION_MODE.CM_ONLINE
                 )
             {
                 switch (moduleDef.ModuleId)
                 {
-                    // AFE gets no tabs in either mode.
-                    case (uint)FluenceModuleId.kModuleIDFluence_AFE:
-                        break;
-                    case (uint)FluenceModuleId.kModuleIDFluence_NS:
-                    case (uint)FluenceModuleId.kModuleIDFluence_NS_NonRec:
-                    case (uint)FluenceModuleId.kModuleIDFluence_DualMic_NS:
-                    case (uint)FluenceModuleId.kModuleIDFluence_DualMic_NS_NonRec:
-                    case (uint)FluenceModuleId.kModuleIDSVA_Fluence_NS:
-                    case (uint)FluenceModuleId.kModuleIDSVA_Fluence_NS_NonRec:
-                    case (uint)FluenceModuleId.kModuleIDFluence_NS_V2_4Mic_NS_NonRec:
-                    case (uint)FluenceModuleId.kModuleIDFluence_NS_3Mic:
+                    case Constants.MODULE_ID_FLUENCE_SM:
+                    case Constants.MODULE_ID_FLUENCE_SM_V2:
+                    case Constants.MODULE_ID_FLUENCE_EF:
+                    case Constants.MODULE_ID_FLUENCE_BS:
+                    case Constants.MODULE_ID_SM_FLUENCE_SB:
+                    case Constants.MODULE_ID_MM_FLUENCE_SB:
+                    case Constants.MODULE_ID_FLUENCE_PRO_VC:
+                    case Constants.MODULE_ID_FLUENCE_PRO_VR:
                         {
                             // Fluence NS Payload spec view
                             FluenceSpecViewController controller = new FluenceSpecViewController(definitionsManagerHandle,
@@ -206,8 +203,8 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView
                             calViewItemSpecViewControllers.Add(new KeyValuePair<string, ICalViewController>(SPEC_VIEW_TAB_HEADER, controller));
                             break;
                         }
-                    case (uint)FluenceModuleId.kModuleIDFluence_VSP:
-                    case (uint)FluenceModuleId.kModuleIDFluence_ECNS:
+                    case Constants.MODULE_ID_FFNS:
+                    case Constants.MODULE_ID_FFECNS:
                         {
                             // The channel count comes from the device matching index block 1 or 2,
                             // not from index block 5.
@@ -236,7 +233,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView
                         break;
                 }
             }
-            else if (calMode == CALIBRATION_MODE.CALIBRATION_MODE_RTM)
+            else if (calMode == CALIBRATION_MODE.CM_RTCRTM)
             {
                 // RTM support is probed by subscribing to the log code. A failed probe only turns
                 // the flag off; the controllers are still created.
@@ -263,16 +260,14 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView
 
                 switch (moduleDef.ModuleId)
                 {
-                    case (uint)FluenceModuleId.kModuleIDFluence_AFE:
-                        break;
-                    case (uint)FluenceModuleId.kModuleIDFluence_NS:
-                    case (uint)FluenceModuleId.kModuleIDFluence_NS_NonRec:
-                    case (uint)FluenceModuleId.kModuleIDFluence_DualMic_NS:
-                    case (uint)FluenceModuleId.kModuleIDFluence_DualMic_NS_NonRec:
-                    case (uint)FluenceModuleId.kModuleIDSVA_Fluence_NS:
-                    case (uint)FluenceModuleId.kModuleIDSVA_Fluence_NS_NonRec:
-                    case (uint)FluenceModuleId.kModuleIDFluence_NS_V2_4Mic_NS_NonRec:
-                    case (uint)FluenceModuleId.kModuleIDFluence_NS_3Mic:
+                    case Constants.MODULE_ID_FLUENCE_SM:
+                    case Constants.MODULE_ID_FLUENCE_SM_V2:
+                    case Constants.MODULE_ID_FLUENCE_EF:
+                    case Constants.MODULE_ID_FLUENCE_BS:
+                    case Constants.MODULE_ID_SM_FLUENCE_SB:
+                    case Constants.MODULE_ID_MM_FLUENCE_SB:
+                    case Constants.MODULE_ID_FLUENCE_PRO_VC:
+                    case Constants.MODULE_ID_FLUENCE_PRO_VR:
                             { 
                             // Fluence NS Payload spec view
                             FluenceSpecViewController controller = new FluenceSpecViewController(definitionsManagerHandle,
@@ -284,9 +279,9 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView
                                                                                                  bIsLogCodeSupported);
                                 calViewItemSpecViewControllers.Add(new KeyValuePair<string, ICalViewController>(SPEC_VIEW_TAB_HEADER, controller));
 
-                                // Only the two SVA variants get the extra Delay Auto-Cal tab,
+                                // Only the two sub-band variants get the extra Delay Auto-Cal tab,
                                 // placed after the spec view, and only in RTM mode.
-                                if (moduleDef.ModuleId == (uint)FluenceModuleId.kModuleIDSVA_Fluence_NS || moduleDef.ModuleId == (uint)FluenceModuleId.kModuleIDSVA_Fluence_NS_NonRec)
+                                if (moduleDef.ModuleId == Constants.MODULE_ID_SM_FLUENCE_SB || moduleDef.ModuleId == Constants.MODULE_ID_MM_FLUENCE_SB)
                                 {
                                     FluenceSBRTMViewController fluenceSBRTView = new FluenceSBRTMViewController(moduleDef,
                                                                                                 featurePluginHost.hACDBDataEnumerator,
@@ -297,8 +292,8 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView
                                 }
                                 break;
                             }
-                    case (uint)FluenceModuleId.kModuleIDFluence_VSP:
-                    case (uint)FluenceModuleId.kModuleIDFluence_ECNS:
+                    case Constants.MODULE_ID_FFNS:
+                    case Constants.MODULE_ID_FFECNS:
                             {
                                     uint numChannels = GetNumChannels(featurePluginHost, indices );
                                     FPSpecViewController specViewController = new FPSpecViewController(featurePluginHost.hDefinitionsManager,
@@ -340,10 +335,10 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView
             // Block 1 wins over block 2. With neither, 0 is used as the device ID to match.
             uint caltableValue = 0;
 
-            if (indices.ContainsKey(CALTABLE_INDEX.INDEX_BLOCK1))
-                caltableValue = indices[CALTABLE_INDEX.INDEX_BLOCK1];
-            else if(indices.ContainsKey(CALTABLE_INDEX.INDEX_BLOCK2))
-                caltableValue = indices[CALTABLE_INDEX.INDEX_BLOCK2];
+            if (indices.ContainsKey(CALTABLE_INDEX.DEVICE))
+                caltableValue = indices[CALTABLE_INDEX.DEVICE];
+            else if(indices.ContainsKey(CALTABLE_INDEX.DEVICE_TX))
+                caltableValue = indices[CALTABLE_INDEX.DEVICE_TX];
            
             var acdbData = featurePluginHost.hACDBDataEnumerator;
 
@@ -372,7 +367,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView
         {
             FPResult result = dspRealtimeTuning.SubscribeRTMData(logcode);
 
-            if (result.Code == FPResult.ERROR_CODE.NONE)
+            if (result.Code == FPResult.ERROR_CODE.SUCCESS)
             {
                 dspRealtimeTuning.UnsubscribeRTMData(logcode); // Unsubscribe LogCode here
                 return true;

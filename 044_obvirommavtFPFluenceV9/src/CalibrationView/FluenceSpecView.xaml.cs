@@ -55,7 +55,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView
         private Dictionary<uint, XmlNode> _interfaceIdToDefMap = null; 
 
         // Current status of the calibration view
-        private CALVIEW_STATUS _calViewStatus = CALVIEW_STATUS.CALVIEW_STATUS_NO_DATA_FILLED;
+        private CALVIEW_STATUS _calViewStatus = CALVIEW_STATUS.CVS_UNINITIALIZED;
 
         // handle for Generic Cal View
         private GenericCalViewExController _genericCalViewController;
@@ -182,7 +182,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView
                     result = iParamDef.ParsePayload(interfaceIdToPayloadMap[iParamDef.ParamId], out parsedOut);
                     if (false == result)
                     {
-                        paramParseError = new FPResult(FPResult.RESULT_TYPE.RESULT_FAIL, FPResult.ERROR_CODE.COMMON_HANDLE_PAYLOAD_PARSE_FAIL, "Failed to parse payload for PID: " + String.Format("0x{0:X}", iParamDef.ParamId));
+                        paramParseError = new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.INVALID_INPUT_DATA, "Failed to parse payload for PID: " + String.Format("0x{0:X}", iParamDef.ParamId));
                         // Returning here skips every later parameter, the version list and the
                         // generic view update. None of the payload is applied when one parameter
                         // fails to parse.
@@ -191,7 +191,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView
 
                     // Only parameters with this policy reach the generic tree view. Others are
                     // parsed for validation but not shown.
-                    if (iParamDef.ToolPolicy == TOOL_POLICY.TOOL_POLICY_HANDLE_BY_UPDATE_PAYLOAD_TO_VIEW)
+                    if (iParamDef.ToolPolicy == TOOL_POLICY.CALIBRATION)
                     {
                         genericControlMap.Add(iParamDef.ParamId, interfaceIdToPayloadMap[iParamDef.ParamId]);
 
@@ -239,10 +239,10 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView
 
             var result2 = _genericCalViewController.UpdatePayloadToView(genericControlMap);
 
-            // Always-selected blocks are added only while the status is still DATA_FILLING, which
+            // Always-selected blocks are added only while the status is still CVS_UNINITIALIZED, which
             // only the constructor sets. So this runs on the first fill after construction and is
             // skipped once SetDataComplete or an edit has changed the status.
-            if (_calViewStatus == CALVIEW_STATUS.CALVIEW_STATUS_DATA_FILLING)
+            if (_calViewStatus == CALVIEW_STATUS.CVS_UNINITIALIZED)
             {
                 // now add the always selected blocks
                 var alwaysDefaultedToModeToAdd = new Dictionary<uint, uint?>();
@@ -259,7 +259,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView
 
             // This is set on every successful pass, even after an edit had marked the view
             // DATA_MODIFIED. A parse failure returns earlier and leaves the status unchanged.
-            _calViewStatus = CALVIEW_STATUS.CALVIEW_STATUS_DATA_FILLED;
+            _calViewStatus = CALVIEW_STATUS.CVS_INITIALIZED;
             return result2;
         }
 
@@ -320,7 +320,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView
             {
                 if (false == GetPayloadFromSpecView(ref PID_DataMap))
                 {
-                    result2.SetResult(FPResult.RESULT_TYPE.RESULT_FAIL, FPResult.ERROR_CODE.COMMON_HANDLE_PAYLOAD_PARSE_FAIL, "Unable to get mode/flag parameters.");
+                    result2.SetResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.INVALID_INPUT_DATA, "Unable to get mode/flag parameters.");
                 }
             }
 
@@ -336,7 +336,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView
             {
                 if (iParamDef.ParamId == 0x10E00)
                 {
-                    if (iParamDef.GeneratePayload(ref Payload))
+                    if (iParamDef.GeneratePayload(out Payload))
                     {
                         // The indexer overwrites any entry the generic controller already produced
                         // for this ID.
@@ -375,13 +375,13 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView
 
         public void SetDataComplete()
         {
-            _calViewStatus = CALVIEW_STATUS.CALVIEW_STATUS_DATA_FILLED;
+            _calViewStatus = CALVIEW_STATUS.CVS_INITIALIZED;
             _genericCalViewController.SetDataComplete();
         }
 
         public FPResult GetUIPersistData(out Byte[] uiPersistData)
         {
-            var result = new FPResult(FPResult.RESULT_TYPE.RESULT_FAIL, FPResult.ERROR_CODE.GENERAL_SUCCESS, "");
+            var result = new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.SUCCESS, "");
             uiPersistData = null;
             return result;
         }
@@ -408,7 +408,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView
         {
             // The status is set before anything else so that the first UpdatePayloadToView call
             // adds the always-selected blocks.
-            _calViewStatus = CALVIEW_STATUS.CALVIEW_STATUS_DATA_FILLING;
+            _calViewStatus = CALVIEW_STATUS.CVS_UNINITIALIZED;
             // Initialize the xaml components
             InitializeComponent();
             DataContext = this;
@@ -461,7 +461,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView
 
             #endregion Fluence Topology view
 
-            if (calMode == CALIBRATION_MODE.CALIBRATION_N_TUNING_MODE)
+            if (calMode == CALIBRATION_MODE.CM_RTCRTM)
             {
                 // This writes the field directly, raising no PropertyChanged, during construction.
                 // Hidden keeps the version list's layout space while invisible.
@@ -493,13 +493,13 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView
 
 
             _genericCalViewController = new GenericCalViewExController(_moduledefinition, 
-            _definitionsManagerHandle, calMode, GenericControls.GenericTreeViewEx.TREE_VIEW_TYPE.TREE_VIEW_TYPE_GENERIC);
+            _definitionsManagerHandle, calMode, GenericControls.GenericTreeViewEx.TREE_VIEW_TYPE.FLAT);
             
             _genericCalViewController.OnCalibrationDataModified += GenericCalView_OnCalibrationDataModified;
 
             // The tuning view exists only in calibration-and-tuning mode with RTM support. Every
             // other use of _rtmSpecView checks it for null.
-            if (CALIBRATION_MODE.CALIBRATION_N_TUNING_MODE == calMode && _isRTMSupported)
+            if (CALIBRATION_MODE.CM_RTCRTM == calMode && _isRTMSupported)
             {
                 bool rtmLoggingSupport = false;
                 // Logging in the tuning view is turned on only when the interface map holds the
@@ -546,7 +546,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView
         private void RaiseCalibrationDataModifiedEvent()
         {
             // The status becomes DATA_MODIFIED even when no one is subscribed to the event.
-            _calViewStatus = CALVIEW_STATUS.CALVIEW_STATUS_DATA_MODIFIED;
+            _calViewStatus = CALVIEW_STATUS.CVS_UNSAVED_DATA;
 
             if (OnCalibrationDataModified != null)
             {
@@ -585,7 +585,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView
                     (paramDef.ElementsList[0] as IConfigElement).SetValue(_modeControl.ModeValueText);
                 }
                 byte[] PayLoad = null;
-                paramDef.GeneratePayload(ref PayLoad);
+                paramDef.GeneratePayload(out PayLoad);
 
                 var dataMap = new Dictionary<uint, byte[]>();
                 dataMap.Add(paramDef.ParamId, PayLoad);

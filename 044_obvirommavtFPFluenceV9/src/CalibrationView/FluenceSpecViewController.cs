@@ -46,16 +46,16 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView
             // The caller's definition is cloned, so removing parameters below leaves the caller's
             // copy unchanged.
             this.m_iModuleDef = moduledefinition.Clone();
-            // Only ADVANCED mode drops ROP, Calibration, CalSim and ToolOnlyType parameters. Every
-            // other mode keeps the full set.
-            if (calmode == CALIBRATION_MODE.ADVANCED)
+            // Only RTC/RTM mode drops READ_ONLY, CALIBRATION, EXPOSE_FOR_STATIC_TUNING and
+            // READ_WRITE_PERSIST_ONLY parameters. Every other mode keeps the full set.
+            if (calmode == CALIBRATION_MODE.CM_RTCRTM)
             {
                 // This loop enumerates the source definition while removing from the clone, so the
                 // collection being enumerated is not the one being changed.
                 foreach (IParamDefinition paramDef in moduledefinition.ParamDefinitions)
                 {
-                    if (paramDef.ToolPolicy == TOOL_POLICY.ROP || paramDef.ToolPolicy == TOOL_POLICY.Calibration
-                        || paramDef.ToolPolicy == TOOL_POLICY.CalSim || paramDef.ToolPolicy == TOOL_POLICY.ToolOnlyType)
+                    if (paramDef.ToolPolicy == TOOL_POLICY.READ_ONLY || paramDef.ToolPolicy == TOOL_POLICY.CALIBRATION
+                        || paramDef.ToolPolicy == TOOL_POLICY.EXPOSE_FOR_STATIC_TUNING || paramDef.ToolPolicy == TOOL_POLICY.READ_WRITE_PERSIST_ONLY)
                     {
                         this.m_iModuleDef.RemoveParamDefiniton(paramDef);
                     }
@@ -134,7 +134,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView
 
         /// <summary>
         /// The definition is replaced first so that the payloads are parsed against the new
-        /// definition. The new definition is used as given, without the ADVANCED-mode filtering
+        /// definition. The new definition is used as given, without the RTC/RTM-mode filtering
         /// from the constructor.
         /// </summary>
         public FPResult UpdatePayloadToView(IModuleDefinition moduleDefinition, Dictionary<uint, byte[]> interfaceIdToPayloadMap)
@@ -154,7 +154,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView
         {
             if (!UpdateInterfaceDefAndPayloadToSpecView(this.m_iModuleDef, interfaceIdToPayloadMap))
             {
-                return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.GENERIC, "Unable to Update view with input Payload");
+                return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.UNKOWN, "Unable to Update view with input Payload");
             }
             return new FPResult();
         }
@@ -211,7 +211,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView
         /// </summary>
         public FPResult GetUIPersistData(out byte[] uiPersistData)
         {
-            FPResult result = new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.GENERIC, "");
+            FPResult result = new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.UNKOWN, "");
             uiPersistData = null;
             return result;
         }

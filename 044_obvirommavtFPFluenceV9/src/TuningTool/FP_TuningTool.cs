@@ -31,15 +31,15 @@ namespace obviro.mm.avt.FP_FluenceV9.TuningTool
 
         public FPResult GetTuningToolWindow(uint tuningToolId, IFeaturePluginHost iFPHRefrence, out Window TTWindow)
         {
-            // The id is checked against the list first, so an unknown id fails with eParamError
+            // The id is checked against the list first, so an unknown id fails with INVALID_INPUT_DATA
             // without querying the phone.
             ITuningToolInfo requestedToolInfo = _tuningToolInfoList.Find(item => item.TuningToolId == tuningToolId);
 
             if (requestedToolInfo == null)
             {
-                _logger.Log(LogMsgTypes.eError, "Fluence Tuning Tool", "Unable to find a Tuning Tool with Tuning Tool Id = " + tuningToolId);
+                _logger.Log(LogMsgTypes.Error, "Fluence Tuning Tool", "Unable to find a Tuning Tool with Tuning Tool Id = " + tuningToolId);
                 TTWindow = null;
-                return new FPResult(FPResult.RESULT_TYPE.eGeneralError, FPResult.ERROR_CODE.eParamError, "Unexpected tuning tool ID: " + tuningToolId);
+                return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.INVALID_INPUT_DATA, "Unexpected tuning tool ID: " + tuningToolId);
             }
             else
             {
@@ -49,21 +49,21 @@ namespace obviro.mm.avt.FP_FluenceV9.TuningTool
                 // applied.
                 FPResult result = iFPHRefrence.IsPhoneConnected(out isPhoneConnected, out phoneName);
 
-                if (result.Code != FPResult.ERROR_CODE.eSuccess)
+                if (result.Code != FPResult.ERROR_CODE.SUCCESS)
                 {
                     TTWindow = null;
-                    return new FPResult(FPResult.RESULT_TYPE.eGeneralError, FPResult.ERROR_CODE.ePhoneCommunicationError, "Unable to get Phone Connection Status");
+                    return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.NO_PHONE_CONNECTED, "Unable to get Phone Connection Status");
                 }
 
                 if (tuningToolId == OFFLINE_FLUENCE_TT)
                 {
                     // The offline tool opens only when no phone is connected; a connected phone
-                    // gives ePhoneCommunicationError, not eParamError.
+                    // gives NO_PHONE_CONNECTED, not INVALID_INPUT_DATA.
                     if (isPhoneConnected)
                     {
-                        _logger.Log(LogMsgTypes.eWarning, "Fluence Tuning Tool", "Offline Fluence Tuning Tool is only accessible in offline mode");
+                        _logger.Log(LogMsgTypes.Warning, "Fluence Tuning Tool", "Offline Fluence Tuning Tool is only accessible in offline mode");
                         TTWindow = null;
-                        return new FPResult(FPResult.RESULT_TYPE.eGeneralError, FPResult.ERROR_CODE.ePhoneCommunicationError, "Offline Fluence Tuning Tool is only accessible in offline mode");
+                        return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.NO_PHONE_CONNECTED, "Offline Fluence Tuning Tool is only accessible in offline mode");
                     }
                     else
                     {
@@ -74,9 +74,9 @@ namespace obviro.mm.avt.FP_FluenceV9.TuningTool
                 {
                     // Reached only for listed ids other than OFFLINE_FLUENCE_TT; the constructor
                     // adds none, so this needs another entry in _tuningToolInfoList.
-                    _logger.Log(LogMsgTypes.eError, "Fluence Tuning Tool", "Unable to find a Tuning Tool with Tuning Tool Id = " + tuningToolId);
+                    _logger.Log(LogMsgTypes.Error, "Fluence Tuning Tool", "Unable to find a Tuning Tool with Tuning Tool Id = " + tuningToolId);
                     TTWindow = null;
-                    return new FPResult(FPResult.RESULT_TYPE.eGeneralError, FPResult.ERROR_CODE.eParamError, "Unexpected tuning tool ID: " + tuningToolId);
+                    return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.INVALID_INPUT_DATA, "Unexpected tuning tool ID: " + tuningToolId);
                 }
 
                 return new FPResult();

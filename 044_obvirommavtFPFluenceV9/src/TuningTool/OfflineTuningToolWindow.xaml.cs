@@ -184,7 +184,7 @@ namespace obviro.mm.avt.FP_FluenceV9.TuningTool
         {
             // The key is prefix plus keyword, e.g. FFECNS with keyword "Gain" gives "FFECNS.Gain";
             // before any load, _loadedModuleType holds the enum's default value.
-            return HelpWindowUtils.GetInstance().GetToolTipText(UI_TYPE.eFeature, GetModuleName(_loadedModuleType) + "." + keyword);
+            return HelpWindowUtils.GetInstance().GetToolTipText(UI_TYPE.DSP_CALVIEW_UI, GetModuleName(_loadedModuleType) + "." + keyword);
         }
 
         #endregion

@@ -20,6 +20,7 @@ using obviro.mm.avt.FluenceCustomControls.Views;
 using obviro.mm.avt.FluenceCustomControls.Views.AFCoeff;
 using obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.ViewControls;
 using obviro.mm.avt.FP_FluenceV9.Properties;
+using obviro.mm.avt.GenericControls.GraphView;
 using obviro.mm.avt.GenericControls.GraphViewV3;
 using obviro.mm.avt.UtilityLib;
 using obviro.mm.avt.UtilityLib.ModuleDefinitionNS;
@@ -37,7 +38,7 @@ namespace obviro.mm.avt.FP_FluenceV9.TuningTool
     {
         /// <summary>
         /// Every SetCalData that turns logging on or off first writes this value under
-        /// M_DSP_RTC_TUNINGPARAM_INDEX in _indices. The 4-byte enable or disable payload is sent
+        /// PARAM in _indices. The 4-byte enable or disable payload is sent
         /// against that index.
         /// </summary>
         private const uint RTM_LOGGING_PARAM = 0x00010EB1;
@@ -122,12 +123,12 @@ namespace obviro.mm.avt.FP_FluenceV9.TuningTool
             BitConverter.GetBytes(enableVal).CopyTo(_enableRtmLoggingData, 0);
             BitConverter.GetBytes(disableVal).CopyTo(_disableRtmLoggingData, 0);
             if (indices != null && indices.ContainsKey(CALTABLE_INDEX.RTM_SAMPLINGSIZE_DBG_PARAM)
-                && indices.ContainsKey(CALTABLE_INDEX.RTM_INTERFACE_ID_DBG_PARAM)
-                && indices.ContainsKey(CALTABLE_INDEX.MODULE_INSTANCE_ID))
+                && indices.ContainsKey(CALTABLE_INDEX.PARAM)
+                && indices.ContainsKey(CALTABLE_INDEX.INSTANCE))
             {
                 _indices.Add(DSPRTC_INDEX.M_DSP_RTC_PARAM_SAMPL_SIZE, indices[CALTABLE_INDEX.RTM_SAMPLINGSIZE_DBG_PARAM]);
-                _indices.Add(DSPRTC_INDEX.M_DSP_RTC_PARAM_INTERFACE_ID, indices[CALTABLE_INDEX.RTM_INTERFACE_ID_DBG_PARAM]);
-                _indices.Add(DSPRTC_INDEX.M_DSP_RTC_PARAM_MODULE_INSTANCE_ID, indices[CALTABLE_INDEX.MODULE_INSTANCE_ID]);
+                _indices.Add(DSPRTC_INDEX.PARAM, indices[CALTABLE_INDEX.PARAM]);
+                _indices.Add(DSPRTC_INDEX.INSTANCE, indices[CALTABLE_INDEX.INSTANCE]);
                 if (indices.ContainsKey(CALTABLE_INDEX.RTM_DATA_SET))
                 {
                     _indices.Add(DSPRTC_INDEX.M_DSP_RTC_PARAM_DATASET, indices[CALTABLE_INDEX.RTM_DATA_SET]);
@@ -331,21 +332,21 @@ namespace obviro.mm.avt.FP_FluenceV9.TuningTool
 
             // _indices is shared by every logging toggle, so the tuning-param entry is rewritten
             // before each SetCalData call.
-            if (_indices.ContainsKey(DSPRTC_INDEX.M_DSP_RTC_TUNINGPARAM_INDEX))
+            if (_indices.ContainsKey(DSPRTC_INDEX.PARAM))
             {
-                _indices[DSPRTC_INDEX.M_DSP_RTC_TUNINGPARAM_INDEX] = RTM_LOGGING_PARAM;
+                _indices[DSPRTC_INDEX.PARAM] = RTM_LOGGING_PARAM;
             }
             else
             {
-                _indices.Add(DSPRTC_INDEX.M_DSP_RTC_TUNINGPARAM_INDEX, RTM_LOGGING_PARAM);
+                _indices.Add(DSPRTC_INDEX.PARAM, RTM_LOGGING_PARAM);
             }
 
-            FPResult setCalDataHandle = _realtimeTuningHostHandle.SetCalData(DSPRTC_MODULE_TYPE.RTM_DSP_MODULE,
+            FPResult setCalDataHandle = _realtimeTuningHostHandle.SetCalData(DSPRTC_MODULE_TYPE.AV,
                 _indices, _disableRtmLoggingData);
 
             // On failure the method returns with 0x184B still registered and still listed in
             // m_registeredLogCodes, so a later call tries again.
-            if (setCalDataHandle.Code != FPResult.ERROR_CODE.FP_SUCCESS)
+            if (setCalDataHandle.Code != FPResult.ERROR_CODE.SUCCESS)
             {
                 MessageBox.Show("Unable to set logging param to DSP!", "Error!");
                 return;
@@ -393,7 +394,7 @@ namespace obviro.mm.avt.FP_FluenceV9.TuningTool
 
             foreach (IParamDefinition paramDef in m_iModuleDef.ParamDefinitions)
             {
-                if (paramDef.ToolPolicy == TOOL_POLICY.POLICY_RTM)
+                if (paramDef.ToolPolicy == TOOL_POLICY.RTM)
                 {
                     m_rtmPIDs.Add(paramDef.ParamId);
                 }
@@ -623,7 +624,7 @@ namespace obviro.mm.avt.FP_FluenceV9.TuningTool
         private bool RegisterLogCode(short logCode)
         {
             FPResult res = new FPResult(FPResult.RESULT_TYPE.ERROR,
-                FPResult.ERROR_CODE.COM_ERROR_PORT_CLOSED,
+                FPResult.ERROR_CODE.NO_PHONE_CONNECTED,
                 "Not Initialized");
             try
             {
@@ -636,14 +637,14 @@ namespace obviro.mm.avt.FP_FluenceV9.TuningTool
             {
                 _logger.Log(LogMsgTypes.Error, GetType().Name,
                             "Exception while registering LogCode: 0x" + logCode.ToString("X4") + " " + ex.Message);
-                res = new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.COM_ERROR_PORT_CLOSED,
+                res = new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.NO_PHONE_CONNECTED,
                                    "Encountered Exception while registering LogCode: 0x" + logCode.ToString("X4") + " " +
                                    ex.Message);
             }
 
-            if (res.Code == FPResult.ERROR_CODE.FP_SUCCESS)
+            if (res.Code == FPResult.ERROR_CODE.SUCCESS)
             {
-                _logger.Log(LogMsgTypes.Initialization, GetType().Name, "LogCode: 0x" + logCode.ToString("X4") + " registration successful.");
+                _logger.Log(LogMsgTypes.Information, GetType().Name, "LogCode: 0x" + logCode.ToString("X4") + " registration successful.");
                 return true;
             }
 
@@ -658,7 +659,7 @@ namespace obviro.mm.avt.FP_FluenceV9.TuningTool
         private bool DeregisterLogCode(short logCode)
         {
             FPResult res = new FPResult(FPResult.RESULT_TYPE.ERROR,
-                FPResult.ERROR_CODE.COM_ERROR_PORT_CLOSED,
+                FPResult.ERROR_CODE.NO_PHONE_CONNECTED,
                 "Not Initialized");
             try
             {
@@ -671,14 +672,14 @@ namespace obviro.mm.avt.FP_FluenceV9.TuningTool
             {
                 _logger.Log(LogMsgTypes.Error, GetType().Name,
                             "Exception while deregistering LogCode: 0x" + logCode.ToString("X4") + " " + ex.Message);
-                res = new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.COM_ERROR_PORT_CLOSED,
+                res = new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.NO_PHONE_CONNECTED,
                                    "Encountered Exception while deregistering LogCode: 0x" + logCode.ToString("X4") + " " +
                                    ex.Message);
             }
 
-            if (res.Code == FPResult.ERROR_CODE.FP_SUCCESS)
+            if (res.Code == FPResult.ERROR_CODE.SUCCESS)
             {
-                _logger.Log(LogMsgTypes.Initialization, GetType().Name, "LogCode: 0x" + logCode.ToString("X4") + " deregistration successful.");
+                _logger.Log(LogMsgTypes.Information, GetType().Name, "LogCode: 0x" + logCode.ToString("X4") + " deregistration successful.");
                 return true;
             }
 
@@ -1021,7 +1022,7 @@ namespace obviro.mm.avt.FP_FluenceV9.TuningTool
             Type t, FLUENCE_RTM_PLOT_TYPE plotType, string rtmParamName, Color clr,
             List<int> dependentOffsetsList, List<Type> dependentTypesList)
         {
-            QFACTOR q = QFACTOR.Q0;
+            QFACTOR q = QFACTOR.NONE;
             OPERATOR inpOperator = OPERATOR.NONE;
 
             // Example: pid 0x10EB2 with offset 16 gives "00010EB2_00000010".
@@ -1046,7 +1047,7 @@ namespace obviro.mm.avt.FP_FluenceV9.TuningTool
                         // instead of being added twice.
                         chosenControl.RemoveLineGraphData(displayName, rtmParamName);
                     }
-                    // The parser always receives Q0 from q. The caller's qfactor goes only to
+                    // The parser always receives NONE from q. The caller's qfactor goes only to
                     // AddLineGraphData.
                     List<double> yPoints = RtmFileParser.ParseRtmData(fileName, pid,
                         t, offset, q, dependentOffsetsList, dependentTypesList, inpOperator);
@@ -1198,19 +1199,19 @@ namespace obviro.mm.avt.FP_FluenceV9.TuningTool
                 m_activeTab = TAB_NAME.AF_COEFFS;
                 if (!m_registeredLogCodes.Contains(0x184B))
                 {
-                    if (_indices.ContainsKey(DSPRTC_INDEX.M_DSP_RTC_TUNINGPARAM_INDEX))
+                    if (_indices.ContainsKey(DSPRTC_INDEX.PARAM))
                     {
-                        _indices[DSPRTC_INDEX.M_DSP_RTC_TUNINGPARAM_INDEX] = RTM_LOGGING_PARAM;
+                        _indices[DSPRTC_INDEX.PARAM] = RTM_LOGGING_PARAM;
                     }
                     else
                     {
-                        _indices.Add(DSPRTC_INDEX.M_DSP_RTC_TUNINGPARAM_INDEX, RTM_LOGGING_PARAM);
+                        _indices.Add(DSPRTC_INDEX.PARAM, RTM_LOGGING_PARAM);
                     }
 
-                    FPResult setCalDataHandle = _realtimeTuningHostHandle.SetCalData(DSPRTC_MODULE_TYPE.RTM_DSP_MODULE,
+                    FPResult setCalDataHandle = _realtimeTuningHostHandle.SetCalData(DSPRTC_MODULE_TYPE.AV,
                         _indices, _enableRtmLoggingData);
 
-                    if (setCalDataHandle.Code != FPResult.ERROR_CODE.FP_SUCCESS)
+                    if (setCalDataHandle.Code != FPResult.ERROR_CODE.SUCCESS)
                     {
                         MessageBox.Show("Unable to set logging param to DSP!", "Error!");
                         return;
@@ -1235,19 +1236,19 @@ namespace obviro.mm.avt.FP_FluenceV9.TuningTool
                 m_activeTab = TAB_NAME.ANALYZE;
                 if (!m_recordingInProgress && m_registeredLogCodes.Contains(0x184B))
                 {
-                    if (_indices.ContainsKey(DSPRTC_INDEX.M_DSP_RTC_TUNINGPARAM_INDEX))
+                    if (_indices.ContainsKey(DSPRTC_INDEX.PARAM))
                     {
-                        _indices[DSPRTC_INDEX.M_DSP_RTC_TUNINGPARAM_INDEX] = RTM_LOGGING_PARAM;
+                        _indices[DSPRTC_INDEX.PARAM] = RTM_LOGGING_PARAM;
                     }
                     else
                     {
-                        _indices.Add(DSPRTC_INDEX.M_DSP_RTC_TUNINGPARAM_INDEX, RTM_LOGGING_PARAM);
+                        _indices.Add(DSPRTC_INDEX.PARAM, RTM_LOGGING_PARAM);
                     }
 
-                    FPResult setCalDataHandle = _realtimeTuningHostHandle.SetCalData(DSPRTC_MODULE_TYPE.RTM_DSP_MODULE,
+                    FPResult setCalDataHandle = _realtimeTuningHostHandle.SetCalData(DSPRTC_MODULE_TYPE.AV,
                         _indices, _disableRtmLoggingData);
 
-                    if (setCalDataHandle.Code != FPResult.ERROR_CODE.FP_SUCCESS)
+                    if (setCalDataHandle.Code != FPResult.ERROR_CODE.SUCCESS)
                     {
                         MessageBox.Show("Unable to set logging param to DSP!", "Error!");
                         return;
@@ -1271,19 +1272,19 @@ namespace obviro.mm.avt.FP_FluenceV9.TuningTool
                     _polarActGui.StartPolarActDispatcher();
                 if (!m_registeredLogCodes.Contains(0x184B))
                 {
-                    if (_indices.ContainsKey(DSPRTC_INDEX.M_DSP_RTC_TUNINGPARAM_INDEX))
+                    if (_indices.ContainsKey(DSPRTC_INDEX.PARAM))
                     {
-                        _indices[DSPRTC_INDEX.M_DSP_RTC_TUNINGPARAM_INDEX] = RTM_LOGGING_PARAM;
+                        _indices[DSPRTC_INDEX.PARAM] = RTM_LOGGING_PARAM;
                     }
                     else
                     {
-                        _indices.Add(DSPRTC_INDEX.M_DSP_RTC_TUNINGPARAM_INDEX, RTM_LOGGING_PARAM);
+                        _indices.Add(DSPRTC_INDEX.PARAM, RTM_LOGGING_PARAM);
                     }
 
-                    FPResult setCalDataHandle = _realtimeTuningHostHandle.SetCalData(DSPRTC_MODULE_TYPE.RTM_DSP_MODULE,
+                    FPResult setCalDataHandle = _realtimeTuningHostHandle.SetCalData(DSPRTC_MODULE_TYPE.AV,
                         _indices, _enableRtmLoggingData);
 
-                    if (setCalDataHandle.Code != FPResult.ERROR_CODE.FP_SUCCESS)
+                    if (setCalDataHandle.Code != FPResult.ERROR_CODE.SUCCESS)
                     {
                         MessageBox.Show("Unable to set logging param to DSP!", "Error!");
                         return;
@@ -1317,19 +1318,19 @@ namespace obviro.mm.avt.FP_FluenceV9.TuningTool
         {
             ColorsProvider.Instance.ResetColorsForGraph("PCM");
             ColorsProvider.Instance.ResetColorsForGraph("RTMState");
-            if (_indices.ContainsKey(DSPRTC_INDEX.M_DSP_RTC_TUNINGPARAM_INDEX))
+            if (_indices.ContainsKey(DSPRTC_INDEX.PARAM))
             {
-                _indices[DSPRTC_INDEX.M_DSP_RTC_TUNINGPARAM_INDEX] = RTM_LOGGING_PARAM;
+                _indices[DSPRTC_INDEX.PARAM] = RTM_LOGGING_PARAM;
             }
             else
             {
-                _indices.Add(DSPRTC_INDEX.M_DSP_RTC_TUNINGPARAM_INDEX, RTM_LOGGING_PARAM);
+                _indices.Add(DSPRTC_INDEX.PARAM, RTM_LOGGING_PARAM);
             }
 
-            FPResult setCalDataHandle = _realtimeTuningHostHandle.SetCalData(DSPRTC_MODULE_TYPE.RTM_DSP_MODULE,
+            FPResult setCalDataHandle = _realtimeTuningHostHandle.SetCalData(DSPRTC_MODULE_TYPE.AV,
                 _indices, _enableRtmLoggingData);
 
-            if (setCalDataHandle.Code != FPResult.ERROR_CODE.FP_SUCCESS)
+            if (setCalDataHandle.Code != FPResult.ERROR_CODE.SUCCESS)
             {
                 MessageBox.Show("Unable to set logging param to DSP!", "Error!");
                 return;
@@ -1478,19 +1479,19 @@ namespace obviro.mm.avt.FP_FluenceV9.TuningTool
 
             // DSP logging is switched off only after the recorded data has been parsed and
             // rendered.
-            if (_indices.ContainsKey(DSPRTC_INDEX.M_DSP_RTC_TUNINGPARAM_INDEX))
+            if (_indices.ContainsKey(DSPRTC_INDEX.PARAM))
             {
-                _indices[DSPRTC_INDEX.M_DSP_RTC_TUNINGPARAM_INDEX] = RTM_LOGGING_PARAM;
+                _indices[DSPRTC_INDEX.PARAM] = RTM_LOGGING_PARAM;
             }
             else
             {
-                _indices.Add(DSPRTC_INDEX.M_DSP_RTC_TUNINGPARAM_INDEX, RTM_LOGGING_PARAM);
+                _indices.Add(DSPRTC_INDEX.PARAM, RTM_LOGGING_PARAM);
             }
 
-            FPResult setCalDataHandle = _realtimeTuningHostHandle.SetCalData(DSPRTC_MODULE_TYPE.RTM_DSP_MODULE,
+            FPResult setCalDataHandle = _realtimeTuningHostHandle.SetCalData(DSPRTC_MODULE_TYPE.AV,
                 _indices, _disableRtmLoggingData);
 
-            if (setCalDataHandle.Code != FPResult.ERROR_CODE.FP_SUCCESS)
+            if (setCalDataHandle.Code != FPResult.ERROR_CODE.SUCCESS)
             {
                 MessageBox.Show("Unable to set logging param to DSP!", "Error!");
                 return;
