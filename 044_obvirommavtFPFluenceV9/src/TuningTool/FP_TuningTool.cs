@@ -52,18 +52,18 @@ namespace obviro.mm.avt.FP_FluenceV9.TuningTool
                 if (result.Code != FPResult.ERROR_CODE.SUCCESS)
                 {
                     TTWindow = null;
-                    return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.NO_PHONE_CONNECTED, "Unable to get Phone Connection Status");
+                    return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.UNKOWN, "Unable to get Phone Connection Status");
                 }
 
                 if (tuningToolId == OFFLINE_FLUENCE_TT)
                 {
                     // The offline tool opens only when no phone is connected; a connected phone
-                    // gives NO_PHONE_CONNECTED, not INVALID_INPUT_DATA.
+                    // gives UNKOWN, not INVALID_INPUT_DATA.
                     if (isPhoneConnected)
                     {
                         _logger.Log(LogMsgTypes.Warning, "Fluence Tuning Tool", "Offline Fluence Tuning Tool is only accessible in offline mode");
                         TTWindow = null;
-                        return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.NO_PHONE_CONNECTED, "Offline Fluence Tuning Tool is only accessible in offline mode");
+                        return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.UNKOWN, "Offline Fluence Tuning Tool is only accessible in offline mode");
                     }
                     else
                     {
