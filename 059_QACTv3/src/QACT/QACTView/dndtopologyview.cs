@@ -1273,7 +1273,7 @@ namespace QACT.QACTView
                 //Check calibration view status every time set data clicked
                 this.m_controller.CalibrationViewManager.GetCalibrationViewStatus(this.m_viewContext.CalibrationMode, datacontext.SelectedIndicesWithoutPID, out curCalVwStatus);
 
-                if (curCalVwStatus == CALVIEW_STATUS.CVS_UNKNOWN_ERROR)
+                if (curCalVwStatus == CALVIEW_STATUS.CVS_INVALID_DATA)
                 {
                     string msgString = "Invalid data!";
                     MessageBoxResult msgDialogRes = MessageBox.Show(msgString + "\r\n -- Select 'Yes' to fix it.\r\n -- Select 'No' to ignore. No data will be set.",
@@ -1417,7 +1417,7 @@ namespace QACT.QACTView
                 //Check calibration view status every time set data clicked
                 this.m_controller.CalibrationViewManager.GetCalibrationViewStatus(this.m_viewContext.CalibrationMode, datacontext.SelectedIndicesWithoutPID, out curCalVwStatus);
 
-                if (curCalVwStatus == CALVIEW_STATUS.CVS_UNKNOWN_ERROR)
+                if (curCalVwStatus == CALVIEW_STATUS.CVS_INVALID_DATA)
                 {
                     string msgString = "Invalid data!";
                     MessageBoxResult msgDialogRes = MessageBox.Show(msgString + "\r\n -- Select 'Yes' to fix it.\r\n -- Select 'No' to ignore. No data will be set.",

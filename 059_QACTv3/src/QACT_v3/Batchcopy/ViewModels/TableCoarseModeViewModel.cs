@@ -74,7 +74,7 @@ namespace QACT_v3.Batchcopy.ViewModels
                 }
                 // Layer 0 of a device table with two primary index types gets the fixed header
                 // "DevicePair" instead of the joined prefixes.
-                if (layerID == 0 && sourceTableDef.Type == TABLE_TYPE.DEVICE_BASED && sourceTableDef.PrimaryIndicesType.Count == 2)
+                if (layerID == 0 && sourceTableDef.Type == TABLE_TYPE.DEVICE_PAIR_BASED && sourceTableDef.PrimaryIndicesType.Count == 2)
                     this.m_indiceGroupsList.Add(new IndiceGroupViewModel("DevicePair", seqList.ToArray()));
                 else
                     this.m_indiceGroupsList.Add(new IndiceGroupViewModel(indicesSeqText.ToString(), seqList.ToArray()));

@@ -851,7 +851,7 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
 
         /// <summary>
         /// This lists the stream-table index combinations whose app type appears in a POPP topology
-        /// that exists in this use case's area. The area is RX POPP for playback and TX COPP for
+        /// that exists in this use case's area. The area is RX POPP for playback and TX POPP for
         /// record. Entries with other app types are dropped, so the POPP panel only offers app
         /// types that have a graph.
         /// </summary>
@@ -892,7 +892,7 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
             }
             else if (m_usecase == AUDIO_USECASE.RECORD)
             {
-                areaDef = areaDefs.AreaDefs.Find(x => x.AreaType == AREA.AUDIO_COPP_TX);
+                areaDef = areaDefs.AreaDefs.Find(x => x.AreaType == AREA.AUDIO_POPP_TX);
             }
 
             if (areaDef == null)
@@ -1229,7 +1229,7 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
                         AREA area = AREA.AUDIO_POPP_RX;
                         if (m_usecase == AUDIO_USECASE.RECORD)
                         {
-                            area = AREA.AUDIO_COPP_TX;
+                            area = AREA.AUDIO_POPP_TX;
                         }
 
                         // Without an app type, the stream graph is drawn only for the older
@@ -1245,7 +1245,7 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
                                 return false;
                             }
 
-                            if (area == AREA.AUDIO_COPP_TX)
+                            if (area == AREA.AUDIO_POPP_TX)
                             {
                                 graphInfo.Direction = obviro.mm.avt.DragNDropGraphControl.Enums.FlowDirection.LEFT_TO_RIGHT;
                             }
@@ -1358,8 +1358,8 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
         }
 
         /// <summary>
-        /// This loads the device-processing stage for a device and app type. The area is voice RX
-        /// for playback and voice TX for record. The device icons are redrawn first, so they update
+        /// This loads the device-processing stage for a device and app type. The area is COPP RX
+        /// for playback and COPP TX for record. The device icons are redrawn first, so they update
         /// even when the graph lookup fails.
         /// </summary>
         private bool InitializeAudioCoppTopologyDefinition(uint devId, uint apptypid)
@@ -1481,7 +1481,7 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
             AREA area = AREA.AUDIO_POPP_RX;
             if (m_usecase == AUDIO_USECASE.RECORD)
             {
-                area = AREA.AUDIO_COPP_TX;
+                area = AREA.AUDIO_POPP_TX;
             }
 
             uint topologyId;
@@ -1947,7 +1947,7 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
             AREA area = AREA.AUDIO_POPP_RX;
             if (m_usecase == AUDIO_USECASE.RECORD)
             {
-                area = AREA.AUDIO_COPP_TX;
+                area = AREA.AUDIO_POPP_TX;
             }
 
             EditTopology(area, m_audioPoppTextBlock);

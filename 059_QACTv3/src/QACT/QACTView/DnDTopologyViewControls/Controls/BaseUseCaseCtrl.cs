@@ -163,7 +163,7 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
             // checked below against the modules actually drawn in the graph.
             foreach (TABLE_INDEX t in datacontext.SelectedIndicesWithoutPID.Keys)
             {
-                if (t == TABLE_INDEX.AV_SERVICE_ID ||
+                if (t == TABLE_INDEX.MODULE ||
                     t == TABLE_INDEX.INSTANCE)
                     continue;
 
@@ -187,7 +187,7 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
             {
                 // This read requires the module-service key to be present in the incoming context
                 // whenever the other indices match.
-                uint newModServiceId = datacontext.SelectedIndicesWithoutPID[TABLE_INDEX.AV_SERVICE_ID];
+                uint newModServiceId = datacontext.SelectedIndicesWithoutPID[TABLE_INDEX.MODULE];
                 //compare instanceid's too
                 ushort? newInstId = null;
                 if (datacontext.SelectedIndicesWithoutPID.ContainsKey(TABLE_INDEX.INSTANCE))
@@ -594,7 +594,7 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
                 // OnGetIDIndexSequenceBasedOnIndexType subscriber. If the position is unknown
                 // (negative), the method returns with graphInfo still null and no partial graph.
                 int mIndex = -1;
-                GetIDIndexSequenceBasedOnIndexType(tblId, TABLE_INDEX.AV_SERVICE_ID, false, out mIndex);
+                GetIDIndexSequenceBasedOnIndexType(tblId, TABLE_INDEX.MODULE, false, out mIndex);
                 if (mIndex < 0)
                 {
                     return;
@@ -668,18 +668,8 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
         /// <param name="allSelectedIndicesWithoutPID"></param>
         internal void TranlateSelectedIndices(Dictionary<CALTABLE_INDEX, uint> indicesList, out Dictionary<TABLE_INDEX, uint> allSelectedIndicesWithoutPID)
         {
-
-            // Populate "primary/selected" indices
-            allSelectedIndicesWithoutPID = new Dictionary<TABLE_INDEX, uint>();
-
-            TABLE_INDEX qct_index;
-            foreach (KeyValuePair<CALTABLE_INDEX, uint> kvp in indicesList)
-            {
-                qct_index = (TABLE_INDEX)Enum.Parse(typeof(TABLE_INDEX), kvp.Key.ToString());
-                // TABLE_INDEX values are matched to the CALTABLE_INDEX keys by name. Duplicate
-                // keys cannot occur because the source is itself a dictionary.
-                allSelectedIndicesWithoutPID.Add(qct_index, kvp.Value);
-            }
+            // TABLE_INDEX values are taken directly from CALTABLE_INDEX keys by the shared helper.
+            PluginViewManager.TranslateSelectedIndices(indicesList, out allSelectedIndicesWithoutPID);
         }
 
         /// <summary>
@@ -823,9 +813,9 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
                     // When the module-service key is absent, module ID 0 is checked against the
                     // disabled list.
                     uint moduleId = 0;
-                    if (tmpSelectedIndices.ContainsKey(TABLE_INDEX.AV_SERVICE_ID))
+                    if (tmpSelectedIndices.ContainsKey(TABLE_INDEX.MODULE))
                     {
-                        moduleId = tmpSelectedIndices[TABLE_INDEX.AV_SERVICE_ID];
+                        moduleId = tmpSelectedIndices[TABLE_INDEX.MODULE];
                     }
                     if(disabledModuleIdStringList.Contains(moduleId))
                     {
@@ -857,9 +847,9 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
                 if (disabledModuleIdStringList != null)
                 {
                     uint moduleId = 0;
-                    if (allSelectedIndicesWithoutPID.ContainsKey(TABLE_INDEX.AV_SERVICE_ID))
+                    if (allSelectedIndicesWithoutPID.ContainsKey(TABLE_INDEX.MODULE))
                     {
-                        moduleId = allSelectedIndicesWithoutPID[TABLE_INDEX.AV_SERVICE_ID];
+                        moduleId = allSelectedIndicesWithoutPID[TABLE_INDEX.MODULE];
                     }
                     if (disabledModuleIdStringList.Contains(moduleId))
                     {
@@ -1035,7 +1025,7 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
                 int mod_service_idx = -1, param_id_idx = -1, instance_id_idx = -1;
                 if (OnGetIDIndexSequenceBasedOnIndexType != null)
                 {
-                    OnGetIDIndexSequenceBasedOnIndexType(tableID, TABLE_INDEX.AV_SERVICE_ID, false, out mod_service_idx);
+                    OnGetIDIndexSequenceBasedOnIndexType(tableID, TABLE_INDEX.MODULE, false, out mod_service_idx);
                     OnGetIDIndexSequenceBasedOnIndexType(tableID, TABLE_INDEX.PARAM, false, out param_id_idx);
                     OnGetIDIndexSequenceBasedOnIndexType(tableID, TABLE_INDEX.INSTANCE, false, out instance_id_idx);
 
@@ -1080,7 +1070,7 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
                 {
                     // Both the module-service and the param-ID keys must be present in every
                     // entry, and the dictionary indexer throws otherwise.
-                    uint mid = currentIndices.IndicesList[TABLE_INDEX.AV_SERVICE_ID];
+                    uint mid = currentIndices.IndicesList[TABLE_INDEX.MODULE];
                     uint pid = currentIndices.IndicesList[TABLE_INDEX.PARAM];
                     uint? instanceId = null;
                     if(currentIndices.IndicesList.ContainsKey(TABLE_INDEX.INSTANCE))

@@ -104,7 +104,7 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
         };
          private List<TABLE_INDEX> VOLUME_STEP_PANEL_INDICES = new List<TABLE_INDEX>
         {
-            TABLE_INDEX.AUD_VOL_STEP
+            TABLE_INDEX.VOC_VOL_STEP
         };
          
          /// <summary>
@@ -415,9 +415,9 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
                     // The COPP handle is cast to VoiceRTCCOPPHandleInfo, so a handle of any other
                     // type throws here.
                     m_selectedCoppRtcIndices.Add(TABLE_INDEX.AV_HANDLE_ID, ((VoiceRTCCOPPHandleInfo)rtcInfo.COPPHandle).COPPID);
-                    // The COPP set uses PARAM 6 and the POPP set uses 5; both values are kept
-                    // as they stand.
-                    m_selectedCoppRtcIndices.Add(TABLE_INDEX.PARAM, 6);
+                    // The COPP set uses AV_SERVICE_ID 6 and the POPP set uses 5; both values are
+                    // kept as they stand.
+                    m_selectedCoppRtcIndices.Add(TABLE_INDEX.AV_SERVICE_ID, 6);
                     m_selectedCoppRtcIndices.Add(TABLE_INDEX.DEVICE_RX, rtcInfo.ActiveDevPair.RX_ID);
                     m_selectedCoppRtcIndices.Add(TABLE_INDEX.DEVICE_TX, rtcInfo.ActiveDevPair.TX_ID);
 
@@ -436,7 +436,7 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
                 if (rtcInfo.POPPHandle != null)
                 {
                     m_selectedPoppRtcIndices.Add(TABLE_INDEX.AV_HANDLE_ID, rtcInfo.POPPHandle.POPPID);
-                    m_selectedPoppRtcIndices.Add(TABLE_INDEX.PARAM, 5);   
+                    m_selectedPoppRtcIndices.Add(TABLE_INDEX.AV_SERVICE_ID, 5);   
                 }
 
                 // Module ID and instance ID start at 0 as placeholders.
@@ -1288,12 +1288,12 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
 
             ITopologyDefinition txTopologyDefinition = null;
             ITopologyDefinition rxTopologyDefinition = null;
-            bool status = GetTopologyDefinition(txDevId, AREA.AUDIO_COPP_TX, out txTopologyDefinition);
+            bool status = GetTopologyDefinition(txDevId, AREA.VOICE_COPP_TX, out txTopologyDefinition);
             if (!status || txTopologyDefinition == null)
             {
                 return status;
             }
-            status = GetTopologyDefinition(rxDevId, AREA.AUDIO_COPP_RX, out rxTopologyDefinition);
+            status = GetTopologyDefinition(rxDevId, AREA.VOICE_COPP_RX, out rxTopologyDefinition);
 
             if (!status || rxTopologyDefinition == null)
             {
@@ -1392,8 +1392,8 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
                     }
                     else
                     {
-                        this.GetAdspTopologyGraphDefinition(AREA.AUDIO_COPP_TX, rtcInfo.ActiveDevPair.TX_ID, out txGraphInfo);
-                        this.GetAdspTopologyGraphDefinition(AREA.AUDIO_COPP_RX, rtcInfo.ActiveDevPair.RX_ID, out rxGraphInfo);
+                        this.GetAdspTopologyGraphDefinition(AREA.VOICE_COPP_TX, rtcInfo.ActiveDevPair.TX_ID, out txGraphInfo);
+                        this.GetAdspTopologyGraphDefinition(AREA.VOICE_COPP_RX, rtcInfo.ActiveDevPair.RX_ID, out rxGraphInfo);
 
                         // These dereference the graph info without a check, so an unknown topology
                         // ID throws here.
@@ -1681,11 +1681,11 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
             IGraphInfo rxGraphInfo = null;
 
             UInt32 topIdTx = 0;
-            status = GetGraphDefinition(txDevId, AREA.AUDIO_COPP_TX, out topIdTx,  out txGraphInfo);
+            status = GetGraphDefinition(txDevId, AREA.VOICE_COPP_TX, out topIdTx,  out txGraphInfo);
 
             //Disabled the button if the topology is not custom:
             ITopologyDefinition topologyDefinitionTx;
-            m_controller.GetTopologyDefinition(AREA.AUDIO_COPP_TX, topIdTx, out topologyDefinitionTx);
+            m_controller.GetTopologyDefinition(AREA.VOICE_COPP_TX, topIdTx, out topologyDefinitionTx);
             // The edit button is updated before the graph is checked. A custom topology can
             // therefore show its button even when the graph fails to load.
             if (topologyDefinitionTx != null && m_viewContext.CalibrationMode == CALMODE.CM_OFFLINE)
@@ -1727,11 +1727,11 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
             txGraphControl.Refresh();
 
             UInt32 topIdRx = 0;
-            status = GetGraphDefinition(rxDevId, AREA.AUDIO_COPP_RX, out topIdRx, out rxGraphInfo);
+            status = GetGraphDefinition(rxDevId, AREA.VOICE_COPP_RX, out topIdRx, out rxGraphInfo);
 
             //Disabled the button if the topology is not Custom:
             ITopologyDefinition topologyDefinitionRx;
-            m_controller.GetTopologyDefinition(AREA.AUDIO_COPP_RX, topIdRx, out topologyDefinitionRx);
+            m_controller.GetTopologyDefinition(AREA.VOICE_COPP_RX, topIdRx, out topologyDefinitionRx);
             if (topologyDefinitionRx != null && m_viewContext.CalibrationMode == CALMODE.CM_OFFLINE)
             {
                 if (topologyDefinitionRx.IsCustomTopology == false)
@@ -2564,7 +2564,7 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
                 }
 
                 // Assigning the volume step index to 0xFFFFFFFF so that all graph elements conditions are true.
-                m_selectedVocProcDynamicIndices[TABLE_INDEX.AUD_VOL_STEP] = uint.MaxValue;
+                m_selectedVocProcDynamicIndices[TABLE_INDEX.VOC_VOL_STEP] = uint.MaxValue;
 
             }
             else
@@ -2947,12 +2947,12 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
 
         private void m_voiceCoppTxEditTopBtn_Click(object sender, RoutedEventArgs e)
         {
-            EditTopology(AREA.AUDIO_COPP_TX, m_voiceCoppTxTextBlock);
+            EditTopology(AREA.VOICE_COPP_TX, m_voiceCoppTxTextBlock);
         }
 
         private void m_voiceCoppRxEditTopBtn_Click(object sender, RoutedEventArgs e)
         {
-            EditTopology(AREA.AUDIO_COPP_RX, m_voiceCoppRxTextBlock);
+            EditTopology(AREA.VOICE_COPP_RX, m_voiceCoppRxTextBlock);
         }
 
 

@@ -100,8 +100,9 @@ namespace obviro.mm.avt.QACT.Controller
         #region Private Methods
 
         /// <summary>
-        /// Every non-success result becomes a FAILURE that carries the session message, paired with
-        /// the NON_ERROR code, so callers must read the message rather than the code for the cause.
+        /// Every non-success result becomes an ERROR that carries the session message, paired with
+        /// the generic UNKOWN code, so callers must read the message rather than the code for the
+        /// cause.
         /// </summary>
         private static MDW_Result GetDUWResultFromQACTResult(QACTRESULT result)
         {
@@ -113,7 +114,7 @@ namespace obviro.mm.avt.QACT.Controller
             }
             else
             {
-                return new MDW_Result(MDW_Result.RESULT_TYPE.ERROR, MDW_Result.ERROR_CODE.SUCCESS, result.Message);
+                return new MDW_Result(MDW_Result.RESULT_TYPE.ERROR, MDW_Result.ERROR_CODE.UNKOWN, result.Message);
             }
         }
 

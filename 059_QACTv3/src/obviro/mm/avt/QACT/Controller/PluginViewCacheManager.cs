@@ -170,8 +170,8 @@ namespace obviro.mm.avt.QACT.Controller
 
 
         /// <summary>
-        /// Returns only ACTIVATE-mode entries for the given DSP type whose MODULE_ID index equals
-        /// moduleId; entries without a MODULE_ID never match.
+        /// Returns only CM_UNKNOWN-mode entries for the given DSP type whose MODULE index equals
+        /// moduleId; entries without a MODULE index never match.
         /// </summary>
         public IList<PluginViewCache> GetAllPluginViewCaches(DSP_TYPE dspType, uint moduleId)
         {

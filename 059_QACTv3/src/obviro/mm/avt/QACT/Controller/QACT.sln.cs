@@ -1147,20 +1147,13 @@ namespace obviro.mm.avt.QACT.Controller
             QACTRESULT res = new QACTRESULT();
             try
             {
-                // For ETHERNET_WHS the write goes through the codec plugin path. The keys are
+                // For CT_HID_WHS the write goes through the codec plugin path. The keys are
                 // re-created in the codec plugin's Indices type, and createIfNotExists is false,
                 // so only existing entries can be updated. The model's bool result is mapped to a
                 // FAILURE QACTRESULT.
                 if (this.m_connectionType == CONNECTION_TYPE.CT_HID_WHS)
                 {
-                    Dictionary<obviro.mm.avt.CodecPlugin.TABLE_INDEX, uint> tnewI = new Dictionary<obviro.mm.avt.CodecPlugin.TABLE_INDEX, uint>();
-
-                    foreach (KeyValuePair<com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS.TABLE_INDEX, uint> idxPair in allIndices.IndicesList)
-                    {
-                        tnewI.Add((obviro.mm.avt.CodecPlugin.TABLE_INDEX)Enum.Parse(typeof(obviro.mm.avt.CodecPlugin.TABLE_INDEX), idxPair.Key.ToString()), idxPair.Value);
-                    }
-
-                    obviro.mm.avt.CodecPlugin.Indices newIds = new obviro.mm.avt.CodecPlugin.Indices(tnewI);
+                    obviro.mm.avt.CodecPlugin.Indices newIds = CodecPluginHostUtility.GetCodecPluginIndices(allIndices);
                     if (!m_qactModel.SetCalData(tblID, newIds, payload,false))
                     {
                         res.SetResult(RESULT.FAILURE, "Failed to set data");

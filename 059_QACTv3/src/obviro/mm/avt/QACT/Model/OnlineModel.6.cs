@@ -509,7 +509,7 @@ namespace obviro.mm.avt.QACT.Model
                 if (!idsMap.TryGetValue(TABLE_INDEX.TABLE_INDEX_RTC_TX_RX_PORTID, out portIdRValue))
                 {
                     isReadCommand = false;
-                    // A set without the combined port needs both the TX port ID and the plain port
+                    // A set without the combined port needs both the TX port ID and the RX port
                     // ID. Each missing one throws on its own.
                     if (isSetCommand)
                     {                       
@@ -518,7 +518,7 @@ namespace obviro.mm.avt.QACT.Model
                         {
                             throw new Exception("No PortIDTX received to query AFE data from DSP");
                         }
-                        if (!idsMap.TryGetValue(TABLE_INDEX.AFE_AUDIO_PORT_ID, out portIdTValue))
+                        if (!idsMap.TryGetValue(TABLE_INDEX.AFE_VOICE_PORT_ID_RX, out portIdTValue))
                         {
                             throw new Exception("No PortIDRX received to query AFE data from DSP");
                         }
@@ -555,7 +555,7 @@ namespace obviro.mm.avt.QACT.Model
                     }
                     else
                     {
-                        // Set order is the TX port ID, then the plain port ID.
+                        // Set order is the TX port ID, then the RX port ID.
                         idsList.Add(portIdTxValue);
                         idsList.Add(portIdTValue);
                     }

@@ -88,12 +88,11 @@ namespace obviro.mm.avt.QACT.Model
             bcInfo.SourceIndices = srcIndices;
             bcInfo.DestinationDeviceProperties = deviceProperties;
             bcInfo.DestinationIndices = dstIndices;
-            // The header and the plugin host use one enum; a voice or audio volume type is passed
-            // on, and any other value becomes NONE.
-            if (bcHeader.volModuleType == obviro.mm.avt.FeaturePluginHost.VOLUME_MODULE_TYPE.VMT_VOICE)
-                bcInfo.VolumeModuleType = obviro.mm.avt.FeaturePluginHost.VOLUME_MODULE_TYPE.VMT_VOICE;
-            else if (bcHeader.volModuleType == obviro.mm.avt.FeaturePluginHost.VOLUME_MODULE_TYPE.VMT_AUDIO)
-                bcInfo.VolumeModuleType = obviro.mm.avt.FeaturePluginHost.VOLUME_MODULE_TYPE.VMT_AUDIO;
+            // The header and the plugin host use one enum, so a voice or audio volume type is
+            // passed on as it is; any other value (VMT_UNKNOWN included) becomes VMT_NONE.
+            if (bcHeader.volModuleType == obviro.mm.avt.FeaturePluginHost.VOLUME_MODULE_TYPE.VMT_VOICE ||
+                bcHeader.volModuleType == obviro.mm.avt.FeaturePluginHost.VOLUME_MODULE_TYPE.VMT_AUDIO)
+                bcInfo.VolumeModuleType = bcHeader.volModuleType;
             else
                 bcInfo.VolumeModuleType = obviro.mm.avt.FeaturePluginHost.VOLUME_MODULE_TYPE.VMT_NONE;
 

@@ -168,12 +168,6 @@ namespace obviro.mm.avt.QACT.Model
             // skipped and that failure result is returned.
             result = GetWdspPropertiesInfo(out wdsp_hwep_name, out wdsp_uc_data, out wdsp_uc_name, out wdsp_sgt_name);
 
-            Dictionary<uint, string> ref_wdsp_uc_name;
-            Dictionary<uint, string> ref_wdsp_sgt_name;
-            // The reference name tables are rebuilt from refUsecaseData on every call and keep the
-            // first name seen for each subgraph ID.
-            GetReferenceWdspPropertiesInfo(refUsecaseData, out ref_wdsp_uc_name, out ref_wdsp_sgt_name);
-
             if (result.Result == RESULT.SUCCESS)
             {
                 foreach (IUseCaseGraphData ucKey in usecaseData.Keys)
@@ -298,28 +292,6 @@ namespace obviro.mm.avt.QACT.Model
 
 
             return result;
-        }
-
-        /// <summary>
-        /// Builds use case ID to name and subgraph ID to name maps from the reference definitions.
-        /// Both out maps are always new, and they are empty when refUsecaseData is empty.
-        /// </summary>
-        private void GetReferenceWdspPropertiesInfo(Dictionary<uint, IUseCaseGraphData> refUsecaseData, out Dictionary<uint, string> ref_wdsp_uc_name, out Dictionary<uint, string> ref_wdsp_sgt_name)
-        {
-            ref_wdsp_sgt_name = new Dictionary<uint, string>();
-            ref_wdsp_uc_name = new Dictionary<uint, string>();
-            foreach (uint key in refUsecaseData.Keys)
-            {
-                if (!ref_wdsp_uc_name.ContainsKey(key))
-                {
-                    ref_wdsp_uc_name.Add(key, refUsecaseData[key].UsecaseInfo.UsecaseName);
-                }
-                foreach (ISubGraphData sgtData in refUsecaseData[key].SubGraphsList)
-                {
-                    if (!ref_wdsp_sgt_name.ContainsKey(sgtData.SubGraphId))
-                        ref_wdsp_sgt_name.Add(sgtData.SubGraphId, sgtData.SubGraphName);
-                }
-            }
         }
 
         internal QACTRESULT IsSWPNameCodecConfigurable(out bool isSWPConfig, out bool isCodecConfig)
