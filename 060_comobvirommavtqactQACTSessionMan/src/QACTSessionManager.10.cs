@@ -112,15 +112,15 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                         }
                     }
 
-                    // CopyFrom merges the new definition into the stored one in place. MERGED
+                    // CopyFrom merges the new definition into the stored one in place. SAME
                     // means nothing more is needed, so the param is dropped from the diff.
-                    // MERGED_VERSION_CHANGED keeps it in the diff so its cal data is moved to the
+                    // PARAM_VERSION keeps it in the diff so its cal data is moved to the
                     // new version. Any other code stops the whole update, and params merged before
                     // it stay merged.
                     DIFF_CODE diffCode = modifyParamDef.CopyFrom(paramNewDef);
-                    if (diffCode == DIFF_CODE.MERGED)
+                    if (diffCode == DIFF_CODE.SAME)
                         removeParamDef.Add(param);
-                    else if (diffCode != DIFF_CODE.MERGED_VERSION_CHANGED)
+                    else if (diffCode != DIFF_CODE.PARAM_VERSION)
                     {
                         result.LogError(QSM_RESULT.ERROR_MDW_PARAM_MERGE, "Issue with param merging for MID: " + newModuleDef.ModuleName + " PID: "+ param.ParamName);
                         return result;

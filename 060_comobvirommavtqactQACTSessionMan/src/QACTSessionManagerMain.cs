@@ -56,8 +56,8 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
             VoiceTopology VTopology = null;
 
             // The property ID selects which topology the device supplies and which area it is
-            // looked up in. For example, an RX device with 0x113B0 or 0x13150 uses AFE_TOY_SND,
-            // while a TX device uses AFE_TOY_RCV.
+            // looked up in. For example, an RX device with 0x113B0 or 0x13150 uses AFE_RX,
+            // while a TX device uses AFE_TX.
             switch (propertyID)
             {
                 case 0x113AF:
@@ -81,10 +81,10 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                 case 0x113B0:
                     {
                         VTopology = deviceInfo.GetAfeTopology();
-                        area = AREA.AFE_RX;
+                        area = AREA.AFE_TX;
                         if (deviceInfo.GetDirection() == ResourcesLibrary.DIRECTION.RX)
                         {
-                            area = AREA.AFE_TX;
+                            area = AREA.AFE_RX;
                         }
                         break;
                     }
@@ -92,10 +92,10 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                 case 0x13150:
                     {
                         VTopology = deviceInfo.GetAfeTopologyV2();
-                        area = AREA.AFE_RX;
+                        area = AREA.AFE_TX;
                         if (deviceInfo.GetDirection() == ResourcesLibrary.DIRECTION.RX)
                         {
-                            area = AREA.AFE_TX;
+                            area = AREA.AFE_RX;
                         }
                         break;
                     }

@@ -219,8 +219,8 @@ namespace obviro.mm.avt.CodecPlugin.CodecPlugins.WHS9410.WHSTuning
                             foreach (IParamDefinition paramDef in tobeAddedModule.ParamDefinitions)
                             {
                                 Indices tmpIndices = indices.Clone();
-                                tmpIndices.IdxIDValMap[TABLE_INDEX.MODULE] = tobeAddedModule.ModuleId;
-                                tmpIndices.IdxIDValMap[TABLE_INDEX.PARAM] = paramDef.ParamId;
+                                tmpIndices.SetIndexValue(TABLE_INDEX.MODULE, tobeAddedModule.ModuleId);
+                                tmpIndices.SetIndexValue(TABLE_INDEX.PARAM, paramDef.ParamId);
                                 byte[] data = null;
                                 // If a previous old entry with the same other indices already
                                 // created this entry, the stored data is kept and not overwritten
@@ -339,15 +339,16 @@ namespace obviro.mm.avt.CodecPlugin.CodecPlugins.WHS9410.WHSTuning
                 {
                     IParamDefinition moduleParamDef = moduleDefinition.ParamDefinitions.FirstOrDefault(x => x.ParamId == paramDescription.ParamId);
                     IParamDefinition newParamDef = newModuleDef.ParamDefinitions.FirstOrDefault(x => x.ParamId == paramDescription.ParamId);
-                    // A parameter that turns out to be unchanged is taken out of the diff so that
-                    // its stored data is not touched. Any other result besides success ends the
+                    // A parameter merged with its version unchanged (SAME) is taken out of the
+                    // diff so that its stored data is not touched. PARAM_VERSION keeps it in the
+                    // diff so its stored data gets the new version. Any other result ends the
                     // update.
                     DIFF_CODE code = moduleParamDef.CopyFrom(newParamDef);
-                    if (code == DIFF_CODE.MERGED)
+                    if (code == DIFF_CODE.SAME)
                     {
                         tobeRemoved.Add(paramDescription);
                     }
-                    else if (code != DIFF_CODE.SAME)
+                    else if (code != DIFF_CODE.PARAM_VERSION)
                     {
                         updatedModuleDef = null;
                         result.SetResult(CPResult.RESULT_TYPE.ERROR, CPResult.ERROR_CODE.UNKNOWN, 

@@ -120,7 +120,5 @@ namespace obviro.mm.avt.UtilityLib.ModuleDefinitionNS
         STATISTIC_NAME,
         PORT_ID,
         PORT_NAME,
-        MERGED,
-        MERGED_VERSION_CHANGED,
     }
 }

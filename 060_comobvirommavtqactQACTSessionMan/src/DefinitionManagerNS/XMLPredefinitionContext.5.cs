@@ -396,7 +396,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                 // Add to areaList
                 foreach (IAreaDefinition area in AreaDefinitions.AreaDefs)
                 {
-                    if (area.AreaType == AREA.VP3_TOP_LIST || area.AreaType == AREA.VP3_TOP_LIST)
+                    if (area.AreaType == AREA.VP3_TOP_LIST)
                     {
                         // Vocproc list stored as a special area. Don't add into vocproc list.
                     }

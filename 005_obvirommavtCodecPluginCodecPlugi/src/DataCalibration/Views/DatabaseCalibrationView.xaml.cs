@@ -92,7 +92,7 @@ namespace obviro.mm.avt.CodecPlugin.CodecPlugins.WHS9410.DataCalibration.Views
         #region EventHandler
 
         /// <summary>
-        /// Before switching, a DATA_CHANGED status on the old editor offers a save, so the Set runs
+        /// Before switching, a CVS_UNSAVED_DATA status on the old editor offers a save, so the Set runs
         /// against the old indices before the fields below are overwritten. The order matters:
         /// assigning the new selection first would write the old payloads to the new table.
         /// </summary>
@@ -153,7 +153,7 @@ namespace obviro.mm.avt.CodecPlugin.CodecPlugins.WHS9410.DataCalibration.Views
             Dictionary<uint, byte[]> Interface_PayloadMap = new Dictionary<uint, byte[]>();
             StringBuilder stringBuilder = new StringBuilder();
             stringBuilder.Append("Data received for : [" + ConverterUtils.ConvertIDUInt32ToStr(tableId) + "]");
-            // The header line lists the non-INTERFACE index values, because INTERFACE changes per
+            // The header line lists the non-PARAM index values, because PARAM changes per
             // parameter and is printed on each PID line instead.
             foreach (TABLE_INDEX indexType in indexTypeToValueMap.Keys)
             {
@@ -166,7 +166,7 @@ namespace obviro.mm.avt.CodecPlugin.CodecPlugins.WHS9410.DataCalibration.Views
             foreach (IParamDefinition paramDefinition in moduleDefinition.ParamDefinitions)
             {
                 stringBuilder.Append("PID: [" + ConverterUtils.ConvertIDUInt32ToStr(paramDefinition.ParamId) + "]: ");
-                // Each parameter gets its own copy of the indices, with INTERFACE set to its
+                // Each parameter gets its own copy of the indices, with PARAM set to its
                 // ParamId, so the caller's map is never modified.
                 var indicesDictionary = indexTypeToValueMap.ToDictionary(item => item.Key, item => item.Value);
                 indicesDictionary[TABLE_INDEX.PARAM] = paramDefinition.ParamId;
@@ -293,7 +293,7 @@ namespace obviro.mm.avt.CodecPlugin.CodecPlugins.WHS9410.DataCalibration.Views
                 return;
             }
 
-            // Only DATA_CHANGED and statuses not listed here continue to the write. NO_CHANGE is
+            // Only CVS_UNSAVED_DATA and statuses not listed here continue to the write. CVS_INITIALIZED is
             // logged instead of being shown to the user.
             if (calViewStatus == obviro.mm.avt.FeaturePluginHost.CALVIEW_STATUS.CVS_INVALID_DATA || calViewStatus == FeaturePluginHost.CALVIEW_STATUS.CVS_UNKNOWN_ERROR || calViewStatus == FeaturePluginHost.CALVIEW_STATUS.CVS_UNINITIALIZED)
             {
@@ -323,7 +323,7 @@ namespace obviro.mm.avt.CodecPlugin.CodecPlugins.WHS9410.DataCalibration.Views
             {
                 //Set the Data from the DataMap
                 Dictionary<TABLE_INDEX, uint> indicesDicitonaryTemp = _currentIndices.IdxIDValMap.ToDictionary(item => item.Key, item => item.Value);
-                // INTERFACE must already be present because it is overwritten with each PID.
+                // PARAM must already be present because it is overwritten with each PID.
                 // Without it, the indices would not address a single parameter.
                 if (indicesDicitonaryTemp.ContainsKey(TABLE_INDEX.PARAM))
                 {

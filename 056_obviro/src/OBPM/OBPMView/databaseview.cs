@@ -716,7 +716,7 @@ namespace OBPM.OBPMView
                         Index_IDMap, m_operatorID, out calViewStatus);
                 }
 
-                if (calViewStatus == CALVIEW_STATUS.CVS_UNKNOWN_ERROR)
+                if (calViewStatus == CALVIEW_STATUS.CVS_INVALID_DATA)
                 {
                     string msgFixIt = "Invalid data!";
                     // The title carries the current time so repeated prompts can be told apart.

@@ -87,11 +87,6 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS.ACDBV3Fi
             get { return m_header; }
         }
 
-        public string FilePath
-        {
-            get { return m_filePath; }
-        }
-
         #endregion Public Attributes
 
         #region Construction
@@ -387,11 +382,6 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS.ACDBV3Fi
             return words;
         }
 
-        public bool IsChunkPresent(ulong chunkId)
-        {
-            return m_accessorMap.ContainsKey(chunkId);
-        }
-
         /// <summary>
         /// A codec file that carries the codec DSP (CDSP) tables needs their table definitions,
         /// which the definition files don't hold.
@@ -653,7 +643,8 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS.ACDBV3Fi
         private QSM_RESULT ReadPropertyChunk(ulong chunkId, DataPoolChunk dataPoolChunk, out uint[] words)
         {
             QSM_RESULT result;
-            words = ReadEntryChunk(chunkId, PropertyChunkEntryWords[chunkId], out result);
+            int entryWords = PropertyChunkEntryWords[chunkId];
+            words = ReadEntryChunk(chunkId, entryWords, out result);
             if (QSM_RESULT.SUCCESS != result)
             {
                 return result;
@@ -663,7 +654,6 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS.ACDBV3Fi
                 words = new uint[0];
                 return QSM_RESULT.SUCCESS;
             }
-            int entryWords = PropertyChunkEntryWords[chunkId];
             for (int i = entryWords - 1; i < words.Length; i += entryWords)
             {
                 if (dataPoolChunk != null)
@@ -724,46 +714,70 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS.ACDBV3Fi
             return QSM_RESULT.SUCCESS;
         }
 
-        public QSM_RESULT SaveDeviceProperties(DevicePropertyList deviceProperties, ref DataPoolChunk dataPoolChunk, ref Dictionary<ulong, byte[]> chunkData)
+        /// <summary>
+        /// Writes a property chunk of sets that each carry an id (device or codec id, property id
+        /// and data pool offset per entry).
+        /// </summary>
+        private static void SaveIdPropertyChunk<T>(ulong chunkId, IEnumerable<T> propertySets, Func<T, uint> getId, DataPoolChunk dataPoolChunk, ref Dictionary<ulong, byte[]> chunkData)
+            where T : BaseProperties
         {
             List<uint> words = new List<uint>();
-            foreach (DeviceProperties device in deviceProperties.AllDeviceProperties)
+            foreach (T propertySet in propertySets)
             {
-                foreach (KeyValuePair<uint, uint> prop in GetPropertyOffsets(device, dataPoolChunk))
+                foreach (KeyValuePair<uint, uint> prop in GetPropertyOffsets(propertySet, dataPoolChunk))
                 {
-                    words.Add(device.DeviceId);
+                    words.Add(getId(propertySet));
                     words.Add(prop.Key);
                     words.Add(prop.Value);
                 }
             }
-            SetChunk(ref chunkData, ACDBChunkIds.DEVPROPLUTCHUNKID, GetEntryChunkBytes(words, 3));
+            SetChunk(ref chunkData, chunkId, GetEntryChunkBytes(words, 3));
+        }
+
+        public QSM_RESULT SaveDeviceProperties(DevicePropertyList deviceProperties, ref DataPoolChunk dataPoolChunk, ref Dictionary<ulong, byte[]> chunkData)
+        {
+            SaveIdPropertyChunk(ACDBChunkIds.DEVPROPLUTCHUNKID, deviceProperties.AllDeviceProperties, device => device.DeviceId, dataPoolChunk, ref chunkData);
             return QSM_RESULT.SUCCESS;
         }
 
-        public QSM_RESULT InitGlobalProperties(DataPoolChunk dataPoolChunk, ref GlobalPropertyInfo globalProperties)
+        /// <summary>
+        /// Reads a global property chunk (property id and data pool offset per entry) into the
+        /// given set.
+        /// </summary>
+        private QSM_RESULT InitGlobalPropertyChunk(ulong chunkId, DataPoolChunk dataPoolChunk, BaseProperties properties)
         {
             uint[] words;
-            QSM_RESULT result = ReadPropertyChunk(ACDBChunkIds.GLOBALPROPLUTCHUNKID, dataPoolChunk, out words);
+            QSM_RESULT result = ReadPropertyChunk(chunkId, dataPoolChunk, out words);
             if (QSM_RESULT.SUCCESS != result)
             {
                 return result;
             }
             for (int i = 0; i < words.Length; i += 2)
             {
-                globalProperties.SetProperty(words[i], words[i + 1]);
+                properties.SetProperty(words[i], words[i + 1]);
             }
             return QSM_RESULT.SUCCESS;
         }
 
-        public QSM_RESULT SaveGlobalProperties(GlobalPropertyInfo globalProperties, ref DataPoolChunk dataPoolChunk, ref Dictionary<ulong, byte[]> chunkData)
+        private static void SaveGlobalPropertyChunk(ulong chunkId, BaseProperties properties, DataPoolChunk dataPoolChunk, ref Dictionary<ulong, byte[]> chunkData)
         {
             List<uint> words = new List<uint>();
-            foreach (KeyValuePair<uint, uint> prop in GetPropertyOffsets(globalProperties, dataPoolChunk))
+            foreach (KeyValuePair<uint, uint> prop in GetPropertyOffsets(properties, dataPoolChunk))
             {
                 words.Add(prop.Key);
                 words.Add(prop.Value);
             }
-            SetChunk(ref chunkData, ACDBChunkIds.GLOBALPROPLUTCHUNKID, GetEntryChunkBytes(words, 2));
+            SetChunk(ref chunkData, chunkId, GetEntryChunkBytes(words, 2));
+        }
+
+        public QSM_RESULT InitGlobalProperties(DataPoolChunk dataPoolChunk, ref GlobalPropertyInfo globalProperties)
+        {
+            return InitGlobalPropertyChunk(ACDBChunkIds.GLOBALPROPLUTCHUNKID, dataPoolChunk, globalProperties);
+        }
+
+        public QSM_RESULT SaveGlobalProperties(GlobalPropertyInfo globalProperties, ref DataPoolChunk dataPoolChunk, ref Dictionary<ulong, byte[]> chunkData)
+        {
+            SaveGlobalPropertyChunk(ACDBChunkIds.GLOBALPROPLUTCHUNKID, globalProperties, dataPoolChunk, ref chunkData);
             return QSM_RESULT.SUCCESS;
         }
 
@@ -784,17 +798,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS.ACDBV3Fi
 
         public QSM_RESULT SaveCodecProperties(CodecPropertyInfo codecProperties, ref DataPoolChunk dataPoolChunk, ref Dictionary<ulong, byte[]> chunkData)
         {
-            List<uint> words = new List<uint>();
-            foreach (CodecProperties codec in codecProperties.AllCodecInfoList)
-            {
-                foreach (KeyValuePair<uint, uint> prop in GetPropertyOffsets(codec, dataPoolChunk))
-                {
-                    words.Add(codec.CodecId);
-                    words.Add(prop.Key);
-                    words.Add(prop.Value);
-                }
-            }
-            SetChunk(ref chunkData, ACDBChunkIds.CODECPROPLUTCHUNKID, GetEntryChunkBytes(words, 3));
+            SaveIdPropertyChunk(ACDBChunkIds.CODECPROPLUTCHUNKID, codecProperties.AllCodecInfoList, codec => codec.CodecId, dataPoolChunk, ref chunkData);
             return QSM_RESULT.SUCCESS;
         }
 
@@ -815,44 +819,18 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS.ACDBV3Fi
 
         public QSM_RESULT SaveWDSPDeviceProperties(WDSPDevicePropertyList wdspDeviceProperties, ref DataPoolChunk dataPoolChunk, ref Dictionary<ulong, byte[]> chunkData)
         {
-            List<uint> words = new List<uint>();
-            foreach (WDSPDeviceProperties device in wdspDeviceProperties.AllWDSPDeviceProperties)
-            {
-                foreach (KeyValuePair<uint, uint> prop in GetPropertyOffsets(device, dataPoolChunk))
-                {
-                    words.Add(device.DeviceId);
-                    words.Add(prop.Key);
-                    words.Add(prop.Value);
-                }
-            }
-            SetChunk(ref chunkData, ACDBChunkIds.WDSPDEVPROPLUTCHUNKID, GetEntryChunkBytes(words, 3));
+            SaveIdPropertyChunk(ACDBChunkIds.WDSPDEVPROPLUTCHUNKID, wdspDeviceProperties.AllWDSPDeviceProperties, device => device.DeviceId, dataPoolChunk, ref chunkData);
             return QSM_RESULT.SUCCESS;
         }
 
         public QSM_RESULT InitWDSPGlobalProperties(DataPoolChunk dataPoolChunk, ref WDSPGlobalPropertyInfo wdspGlobalProperties)
         {
-            uint[] words;
-            QSM_RESULT result = ReadPropertyChunk(ACDBChunkIds.WDSPGLBPRPTLUTCHUNKID, dataPoolChunk, out words);
-            if (QSM_RESULT.SUCCESS != result)
-            {
-                return result;
-            }
-            for (int i = 0; i < words.Length; i += 2)
-            {
-                wdspGlobalProperties.SetProperty(words[i], words[i + 1]);
-            }
-            return QSM_RESULT.SUCCESS;
+            return InitGlobalPropertyChunk(ACDBChunkIds.WDSPGLBPRPTLUTCHUNKID, dataPoolChunk, wdspGlobalProperties);
         }
 
         public QSM_RESULT SaveWDSPGlobalProperties(WDSPGlobalPropertyInfo wdspGlobalProperties, ref DataPoolChunk dataPoolChunk, ref Dictionary<ulong, byte[]> chunkData)
         {
-            List<uint> words = new List<uint>();
-            foreach (KeyValuePair<uint, uint> prop in GetPropertyOffsets(wdspGlobalProperties, dataPoolChunk))
-            {
-                words.Add(prop.Key);
-                words.Add(prop.Value);
-            }
-            SetChunk(ref chunkData, ACDBChunkIds.WDSPGLBPRPTLUTCHUNKID, GetEntryChunkBytes(words, 2));
+            SaveGlobalPropertyChunk(ACDBChunkIds.WDSPGLBPRPTLUTCHUNKID, wdspGlobalProperties, dataPoolChunk, ref chunkData);
             return QSM_RESULT.SUCCESS;
         }
 
@@ -957,7 +935,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS.ACDBV3Fi
             ACDBTableChunkMappingDef profile;
             try
             {
-                profile = GetTableProfile(tblID);
+                profile = GetTableProfileWithChunks(tblID);
             }
             catch (TableNotFoundException e)
             {
@@ -966,10 +944,6 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS.ACDBV3Fi
             }
             foreach (ulong chunkId in GetTableChunks(profile))
             {
-                if (!m_accessorMap.ContainsKey(chunkId))
-                {
-                    m_accessorMap.Add(chunkId, new AccessorInfo());
-                }
                 if (!m_chunkOrder.Contains(chunkId))
                 {
                     m_chunkOrder.Add(chunkId);

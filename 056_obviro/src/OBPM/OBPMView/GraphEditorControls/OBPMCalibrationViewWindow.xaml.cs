@@ -95,8 +95,8 @@ namespace OBPM.OBPMView.GraphEditorControls
             FPResult fpResult;
             CALVIEW_STATUS calViewStatus;
 
-            // The status decides the action. Only MODIFIED writes to the host, while
-            // NO_MODIFICATIONS, INVALID_DATA and any other value just show a message.
+            // The status decides the action. Only CVS_UNSAVED_DATA writes to the host, while
+            // CVS_INITIALIZED, CVS_INVALID_DATA and any other value just show a message.
             fpResult = _calViewControl.GetCalibrationViewStatus(out calViewStatus);
 
             if (fpResult.Code != FPResult.ERROR_CODE.SUCCESS)
@@ -145,7 +145,7 @@ namespace OBPM.OBPMView.GraphEditorControls
             {
                 MessageBox.Show("No Data has been modified to set to Host", Title, MessageBoxButton.OK, MessageBoxImage.Information);
             }
-            else if (calViewStatus == CALVIEW_STATUS.CVS_UNKNOWN_ERROR)
+            else if (calViewStatus == CALVIEW_STATUS.CVS_INVALID_DATA)
             {
                 MessageBox.Show("Unable to Set the data as the data is invalid", Title, MessageBoxButton.OK, MessageBoxImage.Information);
             }
@@ -172,8 +172,8 @@ namespace OBPM.OBPMView.GraphEditorControls
             }
             else if (calViewStatus == CALVIEW_STATUS.CVS_UNSAVED_DATA)
             {
-                // Only a MODIFIED view triggers this prompt; any other status, including
-                // INVALID_DATA, lets the window close without asking.
+                // Only a CVS_UNSAVED_DATA view triggers this prompt; any other status, including
+                // CVS_INVALID_DATA, lets the window close without asking.
                 MessageBoxResult result = MessageBox.Show("There is some unsaved data. Do you want to set the Data before Closing", Title, MessageBoxButton.YesNoCancel, MessageBoxImage.Asterisk);
 
                 if (result == MessageBoxResult.Yes)

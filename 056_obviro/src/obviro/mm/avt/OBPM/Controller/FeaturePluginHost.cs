@@ -220,8 +220,8 @@ namespace obviro.mm.avt.OBPM.Controller
                 }
             }
 
-            // A failed write reports the READ_CALIBRATION_FAILED code, so callers cannot tell read
-            // and write failures apart by code.
+            // A failed write reports UNKOWN, as a failed read in GetCalData does, so callers cannot
+            // tell read and write failures apart by code.
             return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.UNKOWN, "Failed to set data");
         }
         #endregion
@@ -385,8 +385,8 @@ namespace obviro.mm.avt.OBPM.Controller
                     return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.UNKOWN, obpmResult.Message);
                 }
             }
-            // Offline read returns PERSITENCE_ACCESS_FAILED, unlike the offline write below, which
-            // returns READ_GENERIC_FAILED.
+            // Offline read returns UNSUPPORTED_SERVICES, unlike the offline write below, which
+            // returns UNKOWN.
             return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.UNSUPPORTED_SERVICES, "Access to Persistence only availabe in Online mode");
         }
 
