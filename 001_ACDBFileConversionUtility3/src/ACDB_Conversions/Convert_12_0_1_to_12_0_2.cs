@@ -1623,28 +1623,12 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
         }
 
         /// <summary>
-        /// The first column found wins, in the order below. It returns 0 when none is present.
+        /// Returns the sample-rate index value, or 0 when the indices have none.
         /// </summary>
         internal static uint GetSamplingRateFromIndices(Indices indices)
         {
             uint sampleRate = 0;
             if (indices.IndicesList.ContainsKey(TABLE_INDEX.SAMPLERATE))
-            {
-                sampleRate = indices.IndicesList[TABLE_INDEX.SAMPLERATE];
-            }
-            else if (indices.IndicesList.ContainsKey(TABLE_INDEX.SAMPLERATE))
-            {
-                sampleRate = indices.IndicesList[TABLE_INDEX.SAMPLERATE];
-            }
-            else if (indices.IndicesList.ContainsKey(TABLE_INDEX.SAMPLERATE))
-            {
-                sampleRate = indices.IndicesList[TABLE_INDEX.SAMPLERATE];
-            }
-            else if (indices.IndicesList.ContainsKey(TABLE_INDEX.SAMPLERATE))
-            {
-                sampleRate = indices.IndicesList[TABLE_INDEX.SAMPLERATE];
-            }
-            else if (indices.IndicesList.ContainsKey(TABLE_INDEX.SAMPLERATE))
             {
                 sampleRate = indices.IndicesList[TABLE_INDEX.SAMPLERATE];
             }

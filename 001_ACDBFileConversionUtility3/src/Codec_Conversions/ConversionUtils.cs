@@ -117,8 +117,8 @@ namespace ACDBFileConversionUtility3.Codec_Conversions
                         int epValue = 0;
                         PrimaryIndices pi = new PrimaryIndices(new uint[] { devPro.DeviceId });
                         // The sink endpoint property is rewritten only when the table-9 removal
-                        // succeeds. A TX device gets the headset endpoint, TX_HANDSET gets the
-                        // handset endpoint, and any other direction gets 0.
+                        // succeeds. A TX device gets the headset endpoint and any other direction
+                        // gets 0. DIRECTION has no handset member, so the handset branch never runs.
                         if (acdbFilePro.RemoveCalData(9, pi) == QSM_RESULT.SUCCESS)
                         {
                             if (dir == DIRECTION.TX)

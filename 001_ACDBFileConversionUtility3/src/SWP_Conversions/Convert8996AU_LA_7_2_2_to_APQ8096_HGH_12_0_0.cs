@@ -821,8 +821,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             #region ACDB Conversions - 1. add new tables, 2. update data to new tables, 3. remove old tables
             foreach (IACDBFileManager acdbFilePro in acdbFilePros)
             {
-                if ((acdbFilePro.FileInfo.FileType == FILE_CATEGORY.AUDIOVOICE) ||
-                    (acdbFilePro.FileInfo.FileType == FILE_CATEGORY.AUDIOVOICE))
+                if (acdbFilePro.FileInfo.FileType == FILE_CATEGORY.AUDIOVOICE)
                 {
                     if (acdbFilePro.FileInfo.FileType == FILE_CATEGORY.AUDIOVOICE)
                     {
@@ -918,8 +917,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             // update AVCS structure and software version of the ACDB files
             foreach (IACDBFileManager acdbFilePro in acdbFilePros)
             {
-                if ((acdbFilePro.FileInfo.FileType == FILE_CATEGORY.AUDIOVOICE) ||
-                        (acdbFilePro.FileInfo.FileType == FILE_CATEGORY.AUDIOVOICE))
+                if (acdbFilePro.FileInfo.FileType == FILE_CATEGORY.AUDIOVOICE)
                 {
                     // Only the global voice file carries the AVCS topology sequence that is
                     // rewritten here.
@@ -1375,7 +1373,6 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                     {
                         //Searching calibration PIDs
                         if ((pid.ToolPolicy == TOOL_POLICY.CALIBRATION) ||
-                            (pid.ToolPolicy == TOOL_POLICY.CALIBRATION_AND_RTC) ||
                             (pid.ToolPolicy == TOOL_POLICY.CALIBRATION_AND_RTC))
                         {
                             // Session versions are read with the same ID parser as the I_id, so a
@@ -1427,7 +1424,6 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                             }
                         }
                         else if ((pid.ToolPolicy == TOOL_POLICY.RTC) ||
-                            (pid.ToolPolicy == TOOL_POLICY.RTC) ||
                             (pid.ToolPolicy == TOOL_POLICY.RTC_READONLY))
                         {
                             if (rtcPidMaps == null)

@@ -116,13 +116,13 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             Dictionary<IModuleDefinition, IModuleDefinition> modifiedModuleList;
             IList<uint> modulesWithModifiedParams;
             IList<uint> obsoleteMIDs;
-            // The diff fills the keyed lists read below. ADDED_TO_SESSION_FILE holds modules only
-            // in the session, and ADDED_TO_FINAL holds modules only in the bundled XML.
+            // The diff fills the keyed lists read below. DIFFERENT holds modules in both whose
+            // definitions differ, and NOT_FOUND holds modules only in the session.
             dme.DiffModuleDefinitions(DSP_TYPE.ADSP, sessionNewModuleDefinitions, resourcesModuleDefinitions, out moduleDefDiffList, out paramDiffList, out modifiedModuleList, out obsoleteMIDs, out modulesWithModifiedParams);
 
             //From addedToSession module list find FIR module
             IModuleDefinition firModule = moduleDefDiffList[DIFF_TYPE.DIFFERENT].FirstOrDefault(x => x.ModuleId == 69349);
-            // Module 69349 is moved from the session-only list to the bundled-only list, so it is
+            // Module 69349 is moved from the DIFFERENT list to the NOT_FOUND list, so it is
             // later passed for deletion and removed from the supported list instead of being
             // blocked or deprecated.
             if (firModule != null)
@@ -254,7 +254,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                 Dictionary<ACTION_TYPE, IList<IModuleDefinition>> moduleDefsToSet = new Dictionary<ACTION_TYPE, IList<IModuleDefinition>>();
                 // The deprecated list is copied, so later changes to it do not reach the module
                 // processor.
-                moduleDefsToSet.Add(ACTION_TYPE.ADD, new List<IModuleDefinition>(deprecatedModDefList));
+                moduleDefsToSet.Add(ACTION_TYPE.UPDATE, new List<IModuleDefinition>(deprecatedModDefList));
                 // The deletion entry shares the same list instance as the bundled-only diff list,
                 // so the removals above also apply to the list passed here.
                 moduleDefsToSet.Add(ACTION_TYPE.DELETE, moduleDefDiffList[DIFF_TYPE.NOT_FOUND]);
@@ -282,7 +282,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                             }
 
                         }
-                        else if (act_type == ACTION_TYPE.ADD)
+                        else if (act_type == ACTION_TYPE.UPDATE)
                         {
                             summary += "Following module definitions have been updated: \n";
                             foreach (IModuleDefinition modDef in eventsOccurredDuringSetModuleList[act_type].Keys)
@@ -874,7 +874,6 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                             }
                         }
                         else if ((pid.ToolPolicy == TOOL_POLICY.RTC) ||
-                            (pid.ToolPolicy == TOOL_POLICY.RTC) ||
                             (pid.ToolPolicy == TOOL_POLICY.RTC_READONLY))
                         {
                             if (sessionRtcPids == null)

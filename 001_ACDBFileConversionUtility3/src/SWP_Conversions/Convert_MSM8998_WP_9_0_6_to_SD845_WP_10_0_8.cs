@@ -127,9 +127,9 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             foreach (IACDBFileManager mgr in acdbFileManagers)
             {
                 string summaryMsg = "";
-                // ANC data is refreshed only for QCS605 and MSM8998 files; a failure is written to
+                // ANC data is refreshed only for General-category files; a failure is written to
                 // the summary but does not stop the stamping.
-                if ((mgr.FileInfo.DeviceCategory == ResourcesLibrary.DeviceCategoryInfo.General) || (mgr.FileInfo.DeviceCategory == ResourcesLibrary.DeviceCategoryInfo.General))
+                if (mgr.FileInfo.DeviceCategory == ResourcesLibrary.DeviceCategoryInfo.General)
                 {
                     qsmRet = Convert_10_0_0_to_10_0_1.UpdateANCData(mgr, sessionManager, ref summaryMsg);
                     if (qsmRet.Code != QSM_RESULT.SUCCESS) { ConversionSummary += "Unable to update ANC structure."; }

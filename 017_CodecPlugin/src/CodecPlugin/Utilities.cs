@@ -23,7 +23,7 @@ namespace CodecPlugin
         static GEResult.ERROR_CODE GetGEErrorCodecFromCPErrorCode(CPResult.ERROR_CODE cpErrorCode)
         {
             // Enum.Parse ignores case here, but it throws ArgumentException when no member has the
-            // name. The GE_INVALID_ERROR_CODE fallback is reached only if Parse returns something
+            // name. The UNKNOWN fallback is reached only if Parse returns something
             // unexpected, not when a name is missing.
             object val = System.Enum.Parse(typeof(GEResult.ERROR_CODE), cpErrorCode.ToString(), true);
             if ((val != null) && (val.GetType() == typeof(GEResult.ERROR_CODE)))
@@ -35,7 +35,7 @@ namespace CodecPlugin
         static GEResult.RESULT_TYPE GetGEResultTypeFromCPResultType(CPResult.RESULT_TYPE cpResultType)
         {
             // Same name-based mapping as for error codes. A result type that exists on only one
-            // side throws rather than falling back to RESULT_FAIL.
+            // side throws rather than falling back to ERROR.
             object val = System.Enum.Parse(typeof(GEResult.RESULT_TYPE), cpResultType.ToString(), true);
             if ((val != null) && (val.GetType() == typeof(GEResult.RESULT_TYPE)))
                 return (GEResult.RESULT_TYPE)val;

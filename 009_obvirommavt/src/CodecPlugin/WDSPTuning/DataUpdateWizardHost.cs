@@ -210,7 +210,7 @@ namespace obviro.mm.avt.CodecPlugin.WDSPTuning
 
             // CompareModuleDescription reports one difference at a time. Each case must clear that
             // difference on oldModule, or the loop never ends, because the compare below repeats
-            // until NO_DIFFERENCE.
+            // until SAME.
             while (diffCode != DIFF_CODE.SAME)
             {
                 switch (diffCode)

@@ -26,7 +26,7 @@ namespace obviro.mm.avt.CodecPlugin.RealtimeTuning.ViewModels
         }
 
         /// <summary>
-        /// Highest bit of the field: mask 0x70 gives 6.
+        /// Highest bit of the field, counted from 1: mask 0x70 gives 7.
         /// </summary>
         public int StartBitPosition
         {
@@ -37,7 +37,7 @@ namespace obviro.mm.avt.CodecPlugin.RealtimeTuning.ViewModels
                 {
                     position--;
                 }
-                return position;
+                return position + 1;
             }
         }
 
@@ -46,7 +46,7 @@ namespace obviro.mm.avt.CodecPlugin.RealtimeTuning.ViewModels
         /// </summary>
         public int NumberOfBits
         {
-            get { return StartBitPosition - LowestBitPosition + 1; }
+            get { return StartBitPosition - LowestBitPosition; }
         }
 
         private int LowestBitPosition

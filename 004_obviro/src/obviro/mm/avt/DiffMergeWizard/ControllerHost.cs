@@ -593,9 +593,9 @@ namespace obviro.mm.avt.DiffMergeWizard
             {
                 /// Intialize the Master Definitions with Reference file's Parent Table
                 masterTblDef = new Dictionary<uint, DiffCodes>();
-                // Starts at DIFF_LEFT_ONLY: every visible, non-internal reference table counts as
+                // Starts at LEFT_UNIQUE: every visible, non-internal reference table counts as
                 // reference-only until the target pass below finds it too. Internal tables start
-                // as COMMON, and hidden non-internal tables are never entered, so they are never
+                // as IGNORE, and hidden non-internal tables are never entered, so they are never
                 // compared.
                 DiffCodes thisDiffCode = DiffCodes.LEFT_UNIQUE;
                 List<TableDefinition> internalTablesRef = new List<TableDefinition>();
@@ -605,7 +605,7 @@ namespace obviro.mm.avt.DiffMergeWizard
                     {
                         if (tblDef.IsInternalTbl == true)
                         {
-                            masterTblDef.Add(tblDef.TableID, DiffCodes.SAME);
+                            masterTblDef.Add(tblDef.TableID, DiffCodes.IGNORE);
                             internalTablesRef.Add(tblDef);
                         }
                         else if (tblDef.IsHidden == false)
@@ -615,7 +615,7 @@ namespace obviro.mm.avt.DiffMergeWizard
                     }
                 }
                 // From here on, a table first seen in the target pass counts as target-only. Only
-                // entries left as DIFF_NONE are walked by CreateAcdbDeltaFiles, so tables present
+                // entries left as SAME are walked by CreateAcdbDeltaFiles, so tables present
                 // on one side only never produce delta data.
                 thisDiffCode = DiffCodes.RIGHT_UNIQUE;
                 /// Check if the Master has all tables in target file too. 
@@ -634,7 +634,7 @@ namespace obviro.mm.avt.DiffMergeWizard
                         {
                             if (tblDef.IsInternalTbl == true)
                             {
-                                masterTblDef.Add(tblDef.TableID, DiffCodes.SAME);
+                                masterTblDef.Add(tblDef.TableID, DiffCodes.IGNORE);
                             }
                             else if (tblDef.IsHidden == false)
                             {
@@ -652,7 +652,7 @@ namespace obviro.mm.avt.DiffMergeWizard
                                 {
                                     if (tblDef.IsInternalTbl == true)
                                     {
-                                        masterTblDef[tblDef.TableID] = DiffCodes.SAME;
+                                        masterTblDef[tblDef.TableID] = DiffCodes.IGNORE;
                                         continue;
                                     }
                                     else
@@ -665,36 +665,36 @@ namespace obviro.mm.avt.DiffMergeWizard
                                         TableDefinition refExtTbl = refTblDefs.Find(t => t.TableID == tblDef.TableID);
                                         uint refExtTblId = (uint)refExtTbl.ExternalTableID;
                                         // The external table may already be present with any code,
-                                        // or absent. It is set or added as COMMON either way,
+                                        // or absent. It is set or added as IGNORE either way,
                                         // which keeps it out of delta comparison.
                                         if (masterTblDef.ContainsKey(refExtTblId) == false)
                                         {
-                                            masterTblDef.Add(refExtTblId, DiffCodes.SAME);
+                                            masterTblDef.Add(refExtTblId, DiffCodes.IGNORE);
                                             continue;
                                         }
-                                        masterTblDef[refExtTblId] = DiffCodes.SAME;
+                                        masterTblDef[refExtTblId] = DiffCodes.IGNORE;
                                         continue;
                                     }
                                 }
                             }
 
                             // Reached when the reference table was not internal. An internal
-                            // target table then becomes DIFF_RIGHT_INTERNAL, and its external
-                            // table is marked COMMON.
+                            // target table then becomes RIGHT_INTERNAL, and its external
+                            // table is marked IGNORE.
                             if (tblDef.IsInternalTbl == true)
                             {
                                 masterTblDef[tblDef.TableID] = DiffCodes.RIGHT_INTERNAL;
                                 uint extTblId = (uint)tblDef.ExternalTableID;
                                 if (masterTblDef.ContainsKey(extTblId) == false)
                                 {
-                                    masterTblDef.Add(extTblId, DiffCodes.SAME);
+                                    masterTblDef.Add(extTblId, DiffCodes.IGNORE);
                                 }
                                 else
                                 {
-                                    masterTblDef[extTblId] = DiffCodes.SAME;
+                                    masterTblDef[extTblId] = DiffCodes.IGNORE;
                                 }
                             }
-                            else if(masterTblDef[tblDef.TableID] != DiffCodes.SAME)
+                            else if(masterTblDef[tblDef.TableID] != DiffCodes.IGNORE)
                             {
                                 masterTblDef[tblDef.TableID] = DiffCodes.SAME;
                             }
