@@ -158,7 +158,7 @@ namespace obviro.mm.avt.CVCAECRefFeaturePlugin.CalibrationView
         public FPResult UpdatePayloadToView(Dictionary<uint, byte[]> interfaceIdToPayloadMap)
         {
             FPResult result = new FPResult();
-            if (_calMode == CALIBRATION_MODE.CM_OFFLINE || _calMode == CALIBRATION_MODE.CM_OFFLINE)
+            if (_calMode == CALIBRATION_MODE.CM_OFFLINE)
             {
                 result = _genericCalViewExController.UpdatePayloadToView(interfaceIdToPayloadMap);
                 if (_modeControl != null)

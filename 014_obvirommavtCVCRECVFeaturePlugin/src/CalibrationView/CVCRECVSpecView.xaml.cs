@@ -268,7 +268,7 @@ namespace obviro.mm.avt.CVCRECVFeaturePlugin.CalibrationView
             List<string> terminalOutputs;
 
             // Override controls are built only online, and only when the control reports them as
-            // displayed. Terminal info below is read online or cached, never offline.
+            // displayed. Terminal info below is read both online and offline.
             if (_calMode == CALIBRATION_MODE.CM_ONLINE)
             {
                 bool ret = _baseCVCControl.GetOverrideCtrlDisplayStatus();
@@ -911,7 +911,7 @@ namespace obviro.mm.avt.CVCRECVFeaturePlugin.CalibrationView
             FPResult fpResult = new FPResult();
             // Cached and offline maps always go to the tree and the mode control, whatever their
             // size.
-            if (_calMode == CALIBRATION_MODE.CM_OFFLINE || _calMode == CALIBRATION_MODE.CM_OFFLINE)
+            if (_calMode == CALIBRATION_MODE.CM_OFFLINE)
             {
                 fpResult = _genericCalViewExController.UpdatePayloadToView(interfaceIdToPayloadMap);
                 if (_modeControl != null)

@@ -221,7 +221,9 @@ namespace obviro.mm.avt.FeaturePluginHost
         /// <summary>
         /// Indices of the real-time monitoring tools, with no table index counterpart: the
         /// sampling size and data set of the RTM debug parameter, and the instance IDs of the
-        /// speaker, Fluence service configuration and Fluence microphone modules.
+        /// speaker, Fluence service configuration and Fluence microphone modules. The interface ID
+        /// of the RTM debug parameter, RTM_INTERFACE_ID_DBG_PARAM, comes after INDEX_PROC_ID at the
+        /// end, so the members before it keep their values.
         /// </summary>
         RTM_SAMPLINGSIZE_DBG_PARAM,
         RTM_DATA_SET,
@@ -235,7 +237,8 @@ namespace obviro.mm.avt.FeaturePluginHost
         /// </summary>
         HYBRIDAFID,
         SPKRAFID,
-        INDEX_PROC_ID
+        INDEX_PROC_ID,
+        RTM_INTERFACE_ID_DBG_PARAM
     };
 
     public enum DSPRTC_INDEX
@@ -254,14 +257,16 @@ namespace obviro.mm.avt.FeaturePluginHost
         ADIE_HANDLE_ID,
         INSTANCE,
         /// <summary>
-        /// Real-time monitoring indices matching the CALTABLE_INDEX members of the same meaning.
+        /// Real-time monitoring indices matching the CALTABLE_INDEX members of the same meaning;
+        /// M_DSP_RTC_PARAM_INTERFACE_ID matches RTM_INTERFACE_ID_DBG_PARAM.
         /// </summary>
         M_DSP_RTC_PARAM_SAMPL_SIZE,
         M_DSP_RTC_PARAM_DATASET,
         RTM_SPKR_A_IID,
         RTM_SPKR_B_IID,
         RTM_USER_IID,
-        RTM_MIC_IID
+        RTM_MIC_IID,
+        M_DSP_RTC_PARAM_INTERFACE_ID
     };
 
     public enum DSPRTC_MODULE_TYPE

@@ -243,10 +243,10 @@ namespace obviro.mm.avt.MBDRCFeaturePlugin
             //write the payload to destination
             uint dstModuleId = 0;            
             uint newDstModuleType = 0;
-            dstIDList.TryGetValue(CALTABLE_INDEX.MODULE, out dstModuleId);
+            dstIDList.TryGetValue(CALTABLE_INDEX.PARAM, out dstModuleId);
             dstIDList.TryGetValue(CALTABLE_INDEX.MODULE, out newDstModuleType);
-            // Only this destination module ID gets layout conversion. Any other destination is
-            // copied byte for byte into its existing buffer.
+            // Only this destination parameter ID, the MBDRC config, gets layout conversion. Any
+            // other destination is copied byte for byte into its existing buffer.
             if (dstModuleId == 0x00010945)
             {
                 uint dstSrate = GetSamplerateMBDRC(dstIDList);

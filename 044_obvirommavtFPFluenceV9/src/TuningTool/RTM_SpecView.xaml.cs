@@ -123,11 +123,11 @@ namespace obviro.mm.avt.FP_FluenceV9.TuningTool
             BitConverter.GetBytes(enableVal).CopyTo(_enableRtmLoggingData, 0);
             BitConverter.GetBytes(disableVal).CopyTo(_disableRtmLoggingData, 0);
             if (indices != null && indices.ContainsKey(CALTABLE_INDEX.RTM_SAMPLINGSIZE_DBG_PARAM)
-                && indices.ContainsKey(CALTABLE_INDEX.PARAM)
+                && indices.ContainsKey(CALTABLE_INDEX.RTM_INTERFACE_ID_DBG_PARAM)
                 && indices.ContainsKey(CALTABLE_INDEX.INSTANCE))
             {
                 _indices.Add(DSPRTC_INDEX.M_DSP_RTC_PARAM_SAMPL_SIZE, indices[CALTABLE_INDEX.RTM_SAMPLINGSIZE_DBG_PARAM]);
-                _indices.Add(DSPRTC_INDEX.PARAM, indices[CALTABLE_INDEX.PARAM]);
+                _indices.Add(DSPRTC_INDEX.M_DSP_RTC_PARAM_INTERFACE_ID, indices[CALTABLE_INDEX.RTM_INTERFACE_ID_DBG_PARAM]);
                 _indices.Add(DSPRTC_INDEX.INSTANCE, indices[CALTABLE_INDEX.INSTANCE]);
                 if (indices.ContainsKey(CALTABLE_INDEX.RTM_DATA_SET))
                 {

@@ -78,10 +78,11 @@ namespace obviro.mm.avt.MC_FIR_FeaturePlugin.CalibrationView
 
         public FPResult GetCalibrationViewStatus(out CALVIEW_STATUS viewStatus)
         {
-            // Data is always reported valid; only the modified flag varies.
+            // Data is never reported invalid: the view is initialized, or holds unsaved data once
+            // modified.
             if (_mc_firSpecView.IsDataModified)
             {
-                viewStatus = CALVIEW_STATUS.CVS_INITIALIZED | CALVIEW_STATUS.CVS_UNSAVED_DATA;
+                viewStatus = CALVIEW_STATUS.CVS_UNSAVED_DATA;
             }
             else
             {

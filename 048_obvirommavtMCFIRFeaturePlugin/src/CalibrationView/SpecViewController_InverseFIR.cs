@@ -104,7 +104,7 @@ namespace obviro.mm.avt.MC_FIR_FeaturePlugin.CalibrationView
         {
             if (_inverseFirView.IsDataModified)
             {
-                viewStatus = CALVIEW_STATUS.CVS_INITIALIZED | CALVIEW_STATUS.CVS_UNSAVED_DATA;
+                viewStatus = CALVIEW_STATUS.CVS_UNSAVED_DATA;
             }
             else
             {

@@ -25,9 +25,10 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.UiPersistence
         /// </summary>
         public Dictionary<uint, byte[]> ParamIdToPayloadMap
         {
-            // Only the constructor assigns this map, so it is never null after construction.
+            // Besides the constructor, only V2's SetData and the factory's copy of V1 data into a
+            // V2 assign this map, always a non-null one, so it is never null after construction.
             get;
-            private set;
+            internal set;
         }
 
         /// <summary>
@@ -147,7 +148,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.UiPersistence
         /// </summary>
         /// <param name="completePaylaod"></param>
         /// <returns></returns>
-        public bool GeneratePayload(out byte[] completePaylaod)
+        public virtual bool GeneratePayload(out byte[] completePaylaod)
         {
             // Integers are written in machine byte order. Each map entry is a 4-byte ID, a 4-byte
             // length, then the bytes. For example, one 3-byte entry, preset "AB" and two distances

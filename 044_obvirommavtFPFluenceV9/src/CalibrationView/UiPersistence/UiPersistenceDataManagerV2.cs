@@ -6,7 +6,8 @@ using System.Text;
 namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.UiPersistence
 {
     /// <summary>
-    /// Implements IUiPersistenceDataManager; the factory hands out only this version (V1 data is
+    /// Extends UiPersistenceDataManagerV1, whose map, preset, distance and custom mic members it
+    /// shares, with its own payload format; the factory hands out only this version (V1 data is
     /// copied into it). V2 comprises
     /// 4 bytes version number (2)
     /// 4 bytes count of param id/payload entries, each 4 bytes param id, 4 bytes length L and L bytes
@@ -15,70 +16,14 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.UiPersistence
     /// 4 bytes count M of custom mic coordinates (-1 for none), each x, y and z as doubles, then
     /// 4 bytes length L of the mic name (-1 for none) and L ASCII bytes
     /// </summary>
-    class UiPersistenceDataManagerV2 : IUiPersistenceDataManager
+    class UiPersistenceDataManagerV2 : UiPersistenceDataManagerV1
     {
         private const uint Version = 2;
 
         /// <summary>
-        /// Holds the Paramid/Payload information incase FlunceSpecView
-        /// is unable to handle it
-        /// </summary>
-        public Dictionary<uint, byte[]> ParamIdToPayloadMap { get; set; }
-
-        /// <summary>
-        /// Current Selected Preset Name
-        /// </summary>
-        public string CurrentPresetSelection { get; set; }
-
-        /// <summary>
-        /// Distance Array
-        /// </summary>
-        public double[] Distances { get; set; }
-
-        /// <summary>
-        /// Custom System Calibration Data. One per each Mic.
-        /// </summary>
-        public MicCoordinates[] CustomPresetData { get; set; }
-
-        public UiPersistenceDataManagerV2()
-        {
-            ParamIdToPayloadMap = new Dictionary<uint, byte[]>();
-        }
-
-        public bool AddUIPersistenceData(uint paramId, byte[] payload)
-        {
-            if (ParamIdToPayloadMap.ContainsKey(paramId))
-            {
-                return false;
-            }
-            ParamIdToPayloadMap.Add(paramId, payload);
-            return true;
-        }
-
-        public bool UpdateUIPersistenceData(uint paramId, byte[] payload)
-        {
-            if (!ParamIdToPayloadMap.ContainsKey(paramId))
-            {
-                return false;
-            }
-            ParamIdToPayloadMap[paramId] = payload;
-            return true;
-        }
-
-        public bool RemoveUIPersistenceData(uint paramId)
-        {
-            return ParamIdToPayloadMap.Remove(paramId);
-        }
-
-        public bool GetUIPersistenceData(uint paramId, out byte[] payload)
-        {
-            return ParamIdToPayloadMap.TryGetValue(paramId, out payload);
-        }
-
-        /// <summary>
         /// Serializes the data stored in this instance into a byte array
         /// </summary>
-        public bool GeneratePayload(out byte[] completePaylaod)
+        public override bool GeneratePayload(out byte[] completePaylaod)
         {
             using (MemoryStream stream = new MemoryStream())
             using (BinaryWriter writer = new BinaryWriter(stream))
@@ -174,33 +119,6 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.UiPersistence
                 // A short stream, a negative length or a repeated param id marks corrupt data.
                 return false;
             }
-        }
-
-        public void ClearAllData()
-        {
-            ParamIdToPayloadMap.Clear();
-        }
-
-        public bool SetCurrentSelectedPreset(string preset)
-        {
-            CurrentPresetSelection = preset;
-            return true;
-        }
-
-        public string GetCurrentSelectedPreset()
-        {
-            return CurrentPresetSelection;
-        }
-
-        public bool SetDistanceArray(double[] d)
-        {
-            Distances = d;
-            return true;
-        }
-
-        public double[] GetDistanceArray()
-        {
-            return Distances;
         }
 
         private static void WriteString(BinaryWriter writer, string value)
