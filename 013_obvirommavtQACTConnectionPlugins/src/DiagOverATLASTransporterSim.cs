@@ -107,8 +107,8 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
                 m_RTCSimFileMgr.InitRTCSimulation();
                 // Replayed log packets are forwarded through the same receive path as live
                 // packets, so subscribers cannot tell them apart.
-                m_RTCSimFileMgr.OnLogpacketReceived += (sender, logPkt) => m_RTCSimFileMgr_OnLogpacketReceived(sender,
-                    new CPLogPacketReceivedEventArg(logPkt.LogCode, logPkt.LogPktBuf == null ? 0 : logPkt.LogPktBuf.Length, logPkt.LogPktBuf ?? new byte[0]));
+                m_RTCSimFileMgr.OnLogpacketReceived += (sender, logPkt) => m_ACTPCOMObj_ReceiveLogPacketData(logPkt.LogCode,
+                    logPkt.LogPktBuf == null ? 0 : logPkt.LogPktBuf.Length, logPkt.LogPktBuf ?? new byte[0]);
                 return new CPResult(CPResult.CP_RESULT_TYPE.INFO, CPResult.CP_RESULT.TC_SUCCESS, "Connected to simulation dll: " + simDLLInfo.SimDLLDisplayName);
             }
             else

@@ -122,9 +122,9 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
 
             devInfoList = new List<IConnectedDeviceInfo>();
             Dictionary<int, string> connectedDevices;
-            // Goes through the singleton's transporter rather than this object's own, so a
-            // subclass instance still lists devices through the shared one.
-            CPResult result = GetInstance().m_Transporter.GetConnectedPhoneList(MSMSimPluginConfig, out connectedDevices);
+            // Goes through this object's own transporter, so the simulation subclass lists its
+            // simulation DLLs.
+            CPResult result = m_Transporter.GetConnectedPhoneList(MSMSimPluginConfig, out connectedDevices);
             if (result.Code == CPResult.CP_RESULT.TC_SUCCESS && connectedDevices != null)
             {
                 MSMConnectedDeviceInfo aDeviceInfo;

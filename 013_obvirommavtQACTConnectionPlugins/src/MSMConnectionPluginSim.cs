@@ -1,6 +1,3 @@
-using System.Collections.Generic;
-using obviro.mm.avt.QACT.ConnectionManager;
-
 namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
 {
     /// <summary>
@@ -42,35 +39,6 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
                 m_singletonSimInstance.Dispose();
                 m_singletonSimInstance = null;
             }
-        }
-
-        /// <summary>
-        /// Lists the simulation DLLs through this plugin's own simulation transporter, with the
-        /// first MSMSimPluginConfiguration of the list (or none).
-        /// </summary>
-        public override CPResult GetConnectedDeviceList(List<IPluginConfiguration> lstConPluginConfigs, out List<IConnectedDeviceInfo> devInfoList)
-        {
-            IPluginConfiguration MSMSimPluginConfig = null;
-            if (lstConPluginConfigs != null)
-            {
-                lstConPluginConfigs.RemoveAll(p => p == null);
-                MSMSimPluginConfig = lstConPluginConfigs.Find(p => p.GetType() == typeof(MSMSimPluginConfiguration));
-            }
-
-            devInfoList = new List<IConnectedDeviceInfo>();
-            Dictionary<int, string> connectedDevices;
-            CPResult result = m_Transporter.GetConnectedPhoneList(MSMSimPluginConfig, out connectedDevices);
-            if (result.Code == CPResult.CP_RESULT.TC_SUCCESS && connectedDevices != null)
-            {
-                foreach (KeyValuePair<int, string> pair in connectedDevices)
-                {
-                    MSMConnectedDeviceInfo aDeviceInfo = new MSMConnectedDeviceInfo(pair.Key, pair.Value);
-                    aDeviceInfo.ConnectionPluginRef = this;
-                    aDeviceInfo.PluginConfiguration = MSMSimPluginConfig;
-                    devInfoList.Add(aDeviceInfo);
-                }
-            }
-            return result;
         }
     }
 }

@@ -104,10 +104,11 @@ namespace IIRInterOp
         }
 
         /// <summary>
-        /// One parametric band as fixed-point coefficients: filterType 1 (or 0 in the raw index form)
-        /// is a low shelf (bass), 3 (or 1) a high shelf (treble), 5 (or 2) a peaking band; gain and
-        /// preGain in dB. num gets b0, b1, b2 scaled by 2^(32 - shift), den gets a1, a2 scaled by 2^30,
-        /// shift[0] the shift.
+        /// One parametric band as fixed-point coefficients: filterType 1 is a low shelf (bass), 3 a
+        /// high shelf (treble), 5 a peaking band. An even filterType is taken as the raw index, so 0
+        /// is a low shelf and 2 a peaking band; the raw high-shelf index 1 is odd and so gives a low
+        /// shelf. gain and preGain in dB. num gets b0, b1, b2 scaled by 2^(32 - shift), den gets a1,
+        /// a2 scaled by 2^30, shift[0] the shift.
         /// </summary>
         public void calccoefsPEQ(double gainDb, int freq, double sampleRate, short filterType, float qFactor,
             int preGainDb, ref int[] num, ref int[] den, ref short[] shift)

@@ -15,10 +15,9 @@ namespace inv_FIR_designer_COMInterOp
         private uint _maxWavDataLen;
         private int _numFreqPoints;
         private double _sampleRate;
-        private double[] _noise, _recorded;
         private double[] _origRe, _origIm;
         private double[] _invCoeffs;
-        private double _start, _stop, _maxGain, _minGain, _offset, _regularization;
+        private double _start, _stop, _maxGain, _minGain, _regularization;
         private ushort _invFirLen;
         private bool _designed;
 
@@ -37,7 +36,6 @@ namespace inv_FIR_designer_COMInterOp
             _maxWavDataLen = maxWavDataLen;
             _numFreqPoints = (int)numFreqPoints;
             _sampleRate = maxWavDataLen / 20.0;
-            _noise = _recorded = null;
             _origRe = _origIm = null;
             _designed = false;
             error = ERR_NONE;
@@ -62,8 +60,6 @@ namespace inv_FIR_designer_COMInterOp
                 error = ERR_INPUT;
                 return;
             }
-            _noise = noise;
-            _recorded = recorded;
             var sxyRe = new double[segment];
             var sxyIm = new double[segment];
             var sxx = new double[segment];
@@ -104,6 +100,7 @@ namespace inv_FIR_designer_COMInterOp
 
         /// <summary>
         /// Sets the design limits (band in Hz, gains and offset in dB) and designs the inverse FIR.
+        /// The offset is not used in the design; it is left to the caller.
         /// </summary>
         public void SetInvFIRConfigData(double start, double stop, double maxGain, double minGain, double offset,
             double regularizationStrength, ushort invFirLen, ref int error)
@@ -122,7 +119,6 @@ namespace inv_FIR_designer_COMInterOp
             _stop = stop;
             _maxGain = maxGain;
             _minGain = minGain;
-            _offset = offset;
             _regularization = regularizationStrength;
             _invFirLen = invFirLen;
             DesignInverse();
@@ -233,7 +229,6 @@ namespace inv_FIR_designer_COMInterOp
 
         public void Close()
         {
-            _noise = _recorded = null;
             _origRe = _origIm = null;
             _invCoeffs = null;
             _designed = false;
@@ -278,13 +273,16 @@ namespace inv_FIR_designer_COMInterOp
             int taps = _invFirLen;
             double centre = (taps - 1) / 2.0;
             int grid = segment / 2;
+            var targetMag = new double[grid + 1];
+            for (int k = 0; k <= grid; k++)
+                targetMag[k] = Math.Pow(10, targetDb[k] / 20.0);
             _invCoeffs = new double[taps];
             for (int n = 0; n < taps; n++)
             {
                 double sum = 0;
                 for (int k = 0; k <= grid; k++)
                 {
-                    double m = Math.Pow(10, targetDb[k] / 20.0);
+                    double m = targetMag[k];
                     double weight = (k == 0 || k == grid) ? 1 : 2;
                     sum += weight * m * Math.Cos(Math.PI * k * (n - centre) / grid);
                 }

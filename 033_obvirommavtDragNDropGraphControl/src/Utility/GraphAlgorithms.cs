@@ -20,7 +20,14 @@ namespace obviro.mm.avt.DragNDropGraphControl.Utility
             Dictionary<INode, List<INode>> successors;
             Dictionary<INode, int> inDegree;
             BuildAdjacency(nodes, connections, out successors, out inDegree);
+            topologicallySortedList = Sort(nodes, successors, inDegree);
+        }
 
+        /// <summary>
+        /// The ordering of TopologicalSort over the given adjacency. Counts inDegree down.
+        /// </summary>
+        private static List<INode> Sort(IList<INode> nodes, Dictionary<INode, List<INode>> successors, Dictionary<INode, int> inDegree)
+        {
             List<INode> sorted = new List<INode>(nodes.Count);
             HashSet<INode> done = new HashSet<INode>();
             bool progress = true;
@@ -50,7 +57,7 @@ namespace obviro.mm.avt.DragNDropGraphControl.Utility
                     done.Add(node);
                 }
             }
-            topologicallySortedList = sorted;
+            return sorted;
         }
 
         /// <summary>
@@ -64,8 +71,7 @@ namespace obviro.mm.avt.DragNDropGraphControl.Utility
             Dictionary<INode, int> inDegree;
             BuildAdjacency(nodes, connections, out successors, out inDegree);
 
-            IList<INode> sorted;
-            TopologicalSort(nodes, connections, out sorted);
+            List<INode> sorted = Sort(nodes, successors, inDegree);
             Dictionary<INode, int> position = new Dictionary<INode, int>();
             for (int i = 0; i < sorted.Count; i++)
             {

@@ -101,8 +101,8 @@ namespace obviro.mm.avt.GenericControls.GenericTreeViewEx
                 MaxElementPolicy = ELEMENT_POLICY.ADVANCED,
                 SearchText = string.Empty
             };
-            // The interface view uses the MAX policy, the same one the Advanced box selects. Its
-            // filter bar is collapsed below.
+            // The interface view uses the ADVANCED policy, the same one the Advanced box selects.
+            // Its filter bar is collapsed below.
             _baseTreeViewModel.UpdateVisibilityBasedOnFilterParams(filterConfiguration, "Data");
 
             ViewConfigGrid.Visibility = Visibility.Collapsed;

@@ -25,7 +25,8 @@ namespace obviro.mm.avt.GenericControls.GraphViewV3
         // Legend name to colour of the line graphs shown
         Dictionary<string, Color> m_lineGraphLegendList = new Dictionary<string, Color>();
 
-        // PCM channel name ("<key> Ch<n>") to its per-channel file
+        // PCM channel name ("<key> Ch<n>", or just "<key>" for a one-channel file) to its
+        // per-channel file
         Dictionary<string, PcmFileInfo> m_pcmChannelsAdded = new Dictionary<string, PcmFileInfo>();
 
         //User added samples count
@@ -72,7 +73,8 @@ namespace obviro.mm.avt.GenericControls.GraphViewV3
 
         /// <summary>
         /// Splits the file into its channels and draws each channel as one PCM graph named
-        /// "<key> Ch<n>". A WAV header takes precedence over the given rate and channel count.
+        /// "<key> Ch<n>", or just "<key>" when the file has one channel. A WAV header takes
+        /// precedence over the given rate and channel count.
         /// </summary>
         public void AddPcmData(string key, string fileName, uint samplingRate, uint numChannels)
         {

@@ -426,8 +426,8 @@ namespace obviro.mm.avt.GraphEditorPlugin.ViewModels.Controls
         {
             get
             {
-                // A source sub-graph draws inputs on the left, and a sink sub-graph draws outputs
-                // on the left. Any other direction gives null.
+                // Left to right draws inputs on the left, and right to left draws outputs on the
+                // left.
                 switch (_subGraphDataViewModel._streamDirection)
                 {
                     case STREAM_DIRECTION.LEFT_TO_RIGHT:
@@ -444,7 +444,7 @@ namespace obviro.mm.avt.GraphEditorPlugin.ViewModels.Controls
         {
             get
             {
-                // Mirror of LeftSidePorts. Any other direction gives null.
+                // Mirror of LeftSidePorts.
                 switch (_subGraphDataViewModel._streamDirection)
                 {
                     case STREAM_DIRECTION.LEFT_TO_RIGHT:

@@ -256,8 +256,7 @@ namespace obviro.mm.avt.GraphEditorPlugin.ViewModels.Controls
 
             foreach (ModuleViewModel module in ModuleViewModelsList)
             {
-                // For a sink, the sorted column order runs left to right. Otherwise it is
-                // mirrored.
+                // Left to right keeps the sorted column order. Right to left mirrors it.
                 if (_streamDirection == STREAM_DIRECTION.LEFT_TO_RIGHT)
                 {
                     columnIndex = module.ColumnNumber;
@@ -887,7 +886,7 @@ namespace obviro.mm.avt.GraphEditorPlugin.ViewModels.Controls
                 module.BlockingRect.AddRight();
                 module.BlockingRect.AddBottom();
 
-                // add extra blocking lines for source or sink side
+                // add extra blocking lines on the input side
                 if (_streamDirection == STREAM_DIRECTION.LEFT_TO_RIGHT)
                 {
                     module.BlockingRect.AddLeft();

@@ -47,7 +47,7 @@ namespace obviro.mm.avt.GenericControls.GenericTreeViewEx.ViewModels.CofigElemen
             {
                 case DISPLAY_TYPE.TEXTBOX:
                     {
-                        // A FILE element shown as a text box is opened in the binary file view.
+                        // A RAW_DATA element shown as a text box is opened in the binary file view.
                         if(configElement.ElementType == ELEMENT_TYPE.RAW_DATA)
                         {
                             childNodeToReturn = new BinaryFileViewTreeViewModel(configElement, parentNode);
