@@ -55,8 +55,7 @@ namespace CyneNex
         /// <summary>
         /// Each box with the array it edits and the event raised after an edit.
         /// </summary>
-        private Dictionary<DataTextControl, float[]> m_dicBoxArrays = new Dictionary<DataTextControl, float[]>();
-        private Dictionary<DataTextControl, Action<float[]>> m_dicBoxEvents = new Dictionary<DataTextControl, Action<float[]>>();
+        private Dictionary<DataTextControl, (float[] Values, Action<float[]> Raise)> m_dicBoxes = new Dictionary<DataTextControl, (float[] Values, Action<float[]> Raise)>();
 
         #region events
         public event BandSelectionChangedEvent BandSelectionChanged;
@@ -121,8 +120,7 @@ namespace CyneNex
 
         private void Bind(DataTextControl box, float[] values, Action<float[]> raise)
         {
-            m_dicBoxArrays.Add(box, values);
-            m_dicBoxEvents.Add(box, raise);
+            m_dicBoxes.Add(box, (values, raise));
             box.TextDataChanged += new DataChanged(FloatBox_TextDataChanged);
         }
 
@@ -287,8 +285,8 @@ namespace CyneNex
             m_chkSolo.Checked = m_blnSolo[band];
             m_chkSteoLinked.Checked = m_blnStereoLinked[band];
             m_txtDwSampLevel.Data = m_usDownSampleLevel[band];
-            foreach (KeyValuePair<DataTextControl, float[]> pair in m_dicBoxArrays)
-                pair.Key.Data = pair.Value[band];
+            foreach (KeyValuePair<DataTextControl, (float[] Values, Action<float[]> Raise)> pair in m_dicBoxes)
+                pair.Key.Data = pair.Value.Values[band];
             m_blnSetOperationInProgress = wasSetting;
         }
 
@@ -301,9 +299,9 @@ namespace CyneNex
             if (m_blnSetOperationInProgress)
                 return;
             DataTextControl box = (DataTextControl)sender;
-            float[] values = m_dicBoxArrays[box];
+            (float[] values, Action<float[]> raise) = m_dicBoxes[box];
             values[m_intCurrentBand] = (float)e.Value;
-            m_dicBoxEvents[box](values);
+            raise(values);
         }
 
         private void m_txtDwSampLevel_TextDataChanged(object sender, DataTextEventArgs e)

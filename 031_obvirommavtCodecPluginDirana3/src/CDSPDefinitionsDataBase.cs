@@ -88,7 +88,7 @@ namespace obviro.mm.avt.CodecPlugin.Dirana3
 
         public bool CanDeleteModuleDefinition(uint moduleId)
         {
-            // Only the RX codec block is checked, so use in any other block does not stop a
+            // Only the CDSP block is checked, so use in any other block does not stop a
             // delete.
             CodecBlockDefinition codecBlock = m_codecBlockDatabase.GetCodecBlockbyType(CodecBlocks.CB_CDSP);
             if (codecBlock.IsModuleInUse(moduleId))
@@ -101,7 +101,7 @@ namespace obviro.mm.avt.CodecPlugin.Dirana3
 
         public bool CanDeleteTopologyDefinition(uint topologyId)
         {
-            // As with modules, topology use is checked in the RX block only.
+            // As with modules, topology use is checked in the CDSP block only.
             CodecBlockDefinition codecBlock = m_codecBlockDatabase.GetCodecBlockbyType(CodecBlocks.CB_CDSP);
             if (codecBlock.IsTopologyInUse(topologyId))
             {

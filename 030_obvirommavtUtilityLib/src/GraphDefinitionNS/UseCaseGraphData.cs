@@ -70,16 +70,19 @@ namespace obviro.mm.avt.UtilityLib.GraphDefinitionNS
     {
       subgraphToDiffTypeMap = new Dictionary<ISubGraphData, ModuleDefinitionNS.DIFF_TYPE>();
       sgtConnToDIffTypeMap = new Dictionary<ISubGraphConnectionInfo, ModuleDefinitionNS.DIFF_TYPE>();
+      // Each read of the other's lists builds a new copy, so they are read once.
+      IList<ISubGraphData> otherSubGraphs = other.SubGraphsList;
+      IList<ISubGraphConnectionInfo> otherConnections = other.SubGraphConnectionList;
 
       var result = UsecaseInfo.CompareTo(other.UsecaseInfo);
-      if (result == ModuleDefinitionNS.DIFF_CODE.SAME && m_subGraphsList.Count != other.SubGraphsList.Count)
+      if (result == ModuleDefinitionNS.DIFF_CODE.SAME && m_subGraphsList.Count != otherSubGraphs.Count)
       {
         result = ModuleDefinitionNS.DIFF_CODE.USECASE_SUBGRAPH_COUNT;
       }
 
       foreach (ISubGraphData subGraph in m_subGraphsList)
       {
-        var otherSubGraph = other.SubGraphsList.FirstOrDefault(X => X.SubGraphId == subGraph.SubGraphId);
+        var otherSubGraph = otherSubGraphs.FirstOrDefault(X => X.SubGraphId == subGraph.SubGraphId);
         if (otherSubGraph == null)
         {
           subgraphToDiffTypeMap.Add(subGraph, ModuleDefinitionNS.DIFF_TYPE.NEW);
@@ -98,7 +101,7 @@ namespace obviro.mm.avt.UtilityLib.GraphDefinitionNS
           result = subGraphDiff;
         }
       }
-      foreach (ISubGraphData otherSubGraph in other.SubGraphsList)
+      foreach (ISubGraphData otherSubGraph in otherSubGraphs)
       {
         if (!m_subGraphsList.Any(X => X.SubGraphId == otherSubGraph.SubGraphId))
         {
@@ -106,13 +109,13 @@ namespace obviro.mm.avt.UtilityLib.GraphDefinitionNS
         }
       }
 
-      if (result == ModuleDefinitionNS.DIFF_CODE.SAME && m_subGraphConnectionList.Count != other.SubGraphConnectionList.Count)
+      if (result == ModuleDefinitionNS.DIFF_CODE.SAME && m_subGraphConnectionList.Count != otherConnections.Count)
       {
         result = ModuleDefinitionNS.DIFF_CODE.USECASE_SUBGRAPH_CONNECTION_COUNT;
       }
       foreach (ISubGraphConnectionInfo connection in m_subGraphConnectionList)
       {
-        var index = other.SubGraphConnectionList.IndexOf(connection);
+        var index = otherConnections.IndexOf(connection);
         if (index == -1)
         {
           sgtConnToDIffTypeMap.Add(connection, ModuleDefinitionNS.DIFF_TYPE.NEW);
@@ -122,7 +125,7 @@ namespace obviro.mm.avt.UtilityLib.GraphDefinitionNS
           }
           continue;
         }
-        var connectionDiff = connection.CompareTo(other.SubGraphConnectionList[index]);
+        var connectionDiff = connection.CompareTo(otherConnections[index]);
         sgtConnToDIffTypeMap.Add(connection, connectionDiff == ModuleDefinitionNS.DIFF_CODE.SAME
                                                ? ModuleDefinitionNS.DIFF_TYPE.SAME
                                                : ModuleDefinitionNS.DIFF_TYPE.DIFFERENT);
@@ -131,7 +134,7 @@ namespace obviro.mm.avt.UtilityLib.GraphDefinitionNS
           result = connectionDiff;
         }
       }
-      foreach (ISubGraphConnectionInfo otherConnection in other.SubGraphConnectionList)
+      foreach (ISubGraphConnectionInfo otherConnection in otherConnections)
       {
         if (!m_subGraphConnectionList.Contains(otherConnection))
         {

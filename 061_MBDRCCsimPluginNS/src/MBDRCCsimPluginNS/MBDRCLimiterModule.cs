@@ -23,12 +23,12 @@ namespace MBDRCCsimPluginNS
 
         public static int limUI_set_db_linear(double db)
         {
-            return (int)Clamp(Math.Round(Math.Pow(10, db / 20.0) * Q27), int.MinValue, int.MaxValue);
+            return (int)Module1.Clamp(Math.Round(Math.Pow(10, db / 20.0) * Q27), int.MinValue, int.MaxValue);
         }
 
         public static int limUI_set_q15(double value)
         {
-            return (int)Clamp(Math.Round(value * Q15), int.MinValue, int.MaxValue);
+            return (int)Module1.Clamp(Math.Round(value * Q15), int.MinValue, int.MaxValue);
         }
 
         public static int limUI_set_time_q15(double timeMs)
@@ -38,13 +38,12 @@ namespace MBDRCCsimPluginNS
 
         public static uint limUI_set_coeff(double coefficient)
         {
-            return (uint)Clamp(Math.Round(coefficient * Q31), 0, uint.MaxValue);
+            return (uint)Module1.Clamp(Math.Round(coefficient * Q31), 0, uint.MaxValue);
         }
 
         public static uint limUI_set_at_rt(double timeMs, double sampleRate)
         {
-            double coefficient = (timeMs <= 0 || sampleRate <= 0) ? 1.0 : 1.0 - Math.Exp(-1000.0 / (timeMs * sampleRate));
-            return (uint)Clamp(Math.Round(coefficient * Q31), 0, int.MaxValue);
+            return Module1.drcUI_set_at_rt(timeMs, sampleRate, 1);
         }
 
         #endregion
@@ -53,8 +52,7 @@ namespace MBDRCCsimPluginNS
 
         public static double limUI_get_db_linear(double linearL32Q27)
         {
-            double linear = linearL32Q27 / Q27;
-            return linear > 0 ? 20.0 * Math.Log10(linear) : double.NegativeInfinity;
+            return Module1.LinearToDb(linearL32Q27 / Q27);
         }
 
         public static double limUI_get_q15(double valueQ15)
@@ -74,10 +72,7 @@ namespace MBDRCCsimPluginNS
 
         public static double limUI_get_at_rt(double coefficientUL32Q31, double sampleRate)
         {
-            double coefficient = coefficientUL32Q31 / Q31;
-            if (coefficient >= 1.0 || coefficient <= 0 || sampleRate <= 0)
-                return 0;
-            return -1000.0 / (sampleRate * Math.Log(1.0 - coefficient));
+            return Module1.drcUI_get_at_rt(coefficientUL32Q31, sampleRate, 1);
         }
 
         #endregion
@@ -138,14 +133,9 @@ namespace MBDRCCsimPluginNS
 
         private static int ToQ30(double value)
         {
-            return (int)Clamp(Math.Round(value * Q30), int.MinValue, int.MaxValue);
+            return (int)Module1.Clamp(Math.Round(value * Q30), int.MinValue, int.MaxValue);
         }
 
         #endregion
-
-        private static double Clamp(double value, double min, double max)
-        {
-            return Math.Max(min, Math.Min(max, value));
-        }
     }
 }

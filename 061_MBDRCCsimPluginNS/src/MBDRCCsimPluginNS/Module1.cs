@@ -116,7 +116,7 @@ namespace MBDRCCsimPluginNS
 
         #region Helpers
 
-        private static double Clamp(double value, double min, double max)
+        internal static double Clamp(double value, double min, double max)
         {
             return Math.Max(min, Math.Min(max, value));
         }
@@ -148,7 +148,7 @@ namespace MBDRCCsimPluginNS
             return slope < 1.0 ? 1.0 / (1.0 - slope) : double.PositiveInfinity;
         }
 
-        private static double LinearToDb(double linear)
+        internal static double LinearToDb(double linear)
         {
             return linear > 0 ? 20.0 * Math.Log10(linear) : double.NegativeInfinity;
         }

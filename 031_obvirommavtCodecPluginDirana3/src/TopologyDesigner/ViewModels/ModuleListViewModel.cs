@@ -7,7 +7,6 @@ using System.ComponentModel;
 using System.Linq;
 using System.Reflection;
 using System.Windows;
-using Utility = System.Windows.DependencyObject;
 
 namespace obviro.mm.avt.CodecPlugin.Dirana3.TopologyDesigner.ViewModels
 {

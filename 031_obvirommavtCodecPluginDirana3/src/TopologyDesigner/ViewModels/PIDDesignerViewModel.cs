@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Input;
-using Utility = System.Windows.DependencyObject;
 
 namespace obviro.mm.avt.CodecPlugin.Dirana3.TopologyDesigner.ViewModels
 {

@@ -6,7 +6,6 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Linq;
 using System.Windows;
-using Utility = System.Windows.DependencyObject;
 
 namespace obviro.mm.avt.CodecPlugin.Dirana3.TopologyDesigner.ViewModels
 {

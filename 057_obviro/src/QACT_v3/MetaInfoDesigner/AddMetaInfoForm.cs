@@ -69,7 +69,7 @@ namespace QACT_v3.MetaInfoDesigner
                 keyTextBox.Focus();
                 return;
             }
-            string keyStr = "0x" + key.ToString("X8");
+            string keyStr = ConverterUtils.ConvertIDUInt32ToStr(key);
             if (m_keysPresent != null && m_keysPresent.Exists(item => string.Equals(item, keyStr, StringComparison.OrdinalIgnoreCase)))
             {
                 MessageBox.Show("This key has been already defined. Please use another one.", "Invalid Key!!!");

@@ -3,6 +3,7 @@ using System.Globalization;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using System.Xml;
+using obviro.mm.avt.UtilityLib.ConverterUtility;
 
 namespace QACT_v3.OpenDspDesigners
 {
@@ -88,7 +89,7 @@ namespace QACT_v3.OpenDspDesigners
                 paramIDTextBox.Focus();
                 return;
             }
-            paramID = "0x" + string.Format("{0:X8}", id);
+            paramID = ConverterUtils.ConvertIDUInt32ToStr(id);
             paramIDTextBox.Text = paramID;
 
             //Check if there is a parameter with the same ID

@@ -22,10 +22,8 @@ namespace QACT_v3.OpenDspDesigners
     {
         private IOpenDSPXmlDefinitions m_xmlPreDef; //predefinition xml which modules, topologies and areas are included
         private XmlNode m_curTopologyList; //working copy of the topology list of the definitions
-        private XmlNode m_curTopsXml = null; //topologies of the area the topologies are selected for
 
         private bool m_isSelectingTopologies = false; //are we selecting topologies for an area
-        private string m_areaName;
         private string m_areaType;
         private List<XmlNode> m_selectedTopologyList = null; //checked topologies, set on OK in selecting mode
 
@@ -43,7 +41,6 @@ namespace QACT_v3.OpenDspDesigners
         public TopologyDesignerForm(IOpenDSPXmlDefinitions xmlPreDef, XmlNode curTopsXml, bool selectingTopologies, string areaName, string areaType, bool isInstanceIDsupported, bool isProcIDsupported)
             : this(xmlPreDef, selectingTopologies, areaName, areaType, null, isInstanceIDsupported, isProcIDsupported)
         {
-            m_curTopsXml = curTopsXml;
         }
 
         /// <summary>
@@ -57,7 +54,6 @@ namespace QACT_v3.OpenDspDesigners
                 m_xmlPreDef = xmlPreDef;
                 m_curTopologyList = xmlPreDef.XmlTopologyList.Clone();
                 m_isSelectingTopologies = selectingTopologies;
-                m_areaName = areaName;
                 m_areaType = areaType;
                 m_isInstanceIDsupported = isInstanceIDsupported;
                 m_isProcIDsupported = isProcIDsupported;

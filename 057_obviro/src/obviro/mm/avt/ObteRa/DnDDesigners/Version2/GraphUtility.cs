@@ -36,8 +36,8 @@ namespace obviro.mm.avt.ObteRa.DnDDesigners.Version2
                 ModuleSequenceInfo modSeqInfo = topologyDefinition.ModuleSequenceList.FirstOrDefault(item => { return (item.ModuleId == modDesc.ModuleId && item.InstanceId == modDesc.InstanceId); });
                 DSP_TYPE procType = DSP_TYPE.UNKOWN;
 
-                // ProcId values other than ADSP, MDSP or SDSP leave the type at INVALID. The
-                // module is then kept only when the dictionary has an INVALID key.
+                // ProcId values other than ADSP, MDSP or SDSP leave the type at UNKOWN. The
+                // module is then kept only when the dictionary has an UNKOWN key.
                 if (modSeqInfo != null && modSeqInfo.ProcId != null)
                 {
                     if (modSeqInfo.ProcId == (byte)DSP_TYPE.ADSP)
