@@ -8,7 +8,10 @@ export LD_LIBRARY_PATH="$PWD/tests/bin/Release${LD_LIBRARY_PATH:+:$LD_LIBRARY_PA
 dotnet build QACT.sln -c Release -m -nologo -clp:ErrorsOnly
 runner=$(ls "${NUGET_PACKAGES:-$HOME/.nuget/packages}"/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe)
 out=$(mktemp)
-xvfb-run -a mono "$runner" tests/bin/Release/QACT.Tests.dll -parallel none -appdomains denied | tee "$out"
-# The runner's summary as the plain closing line: passed, failed, skipped.
+status=0
+xvfb-run -a mono "$runner" tests/bin/Release/QACT.Tests.dll -parallel none -appdomains denied | tee "$out" || status=$?
+# The runner's summary as the plain closing line: passed, failed, skipped (Errors are failures
+# outside the tests, not counted in Total).
 sed -n 's/.*Total: \([0-9]*\), Errors: \([0-9]*\), Failed: \([0-9]*\), Skipped: \([0-9]*\).*/\1 \2 \3 \4/p' "$out" |
-  awk '{ print "Tests: " ($1 - $2 - $3 - $4) " passed, " ($2 + $3) " failed, " $4 " skipped" }'
+  awk '{ print "Tests: " ($1 - $3 - $4) " passed, " $3 " failed, " $4 " skipped" ($2 ? ", " $2 " errors" : "") }'
+exit $status

@@ -1,4 +1,3 @@
-using System.IO;
 using System.Xml;
 using obviro.mm.avt.CodecPlugin;
 using obviro.mm.avt.CodecPlugin.Dirana3;
@@ -7,7 +6,7 @@ using Xunit;
 namespace QACT.Tests.Dirana3
 {
     /// <summary>
-    /// The DIRANA3 definition database on a topology definition XML that the test writes and reads back.
+    /// The DIRANA3 definition database on a topology definition XML text that the test gives.
     /// </summary>
     public class CodecXmlDefinitionDatabaseTests
     {
@@ -21,24 +20,10 @@ namespace QACT.Tests.Dirana3
             "  <INTERFACE_LIST><INTERFACE ID='0x100'/></INTERFACE_LIST>" +
             "</CodecOpenDSP>";
 
-        private static string WriteAndRead(string xml)
-        {
-            string path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".xml");
-            try
-            {
-                File.WriteAllText(path, xml);
-                return File.ReadAllText(path);
-            }
-            finally
-            {
-                File.Delete(path);
-            }
-        }
-
         [Fact]
         public void GivenDefinitionIsQueriedPerCodecBlock()
         {
-            CodecXmlDefinitionDatabase database = new CodecXmlDefinitionDatabase(WriteAndRead(TopologyXml));
+            CodecXmlDefinitionDatabase database = new CodecXmlDefinitionDatabase(TopologyXml);
 
             Assert.Equal(2, database.GetTopologyListInXml(CodecBlocks.CB_CDSP).Count);
             Assert.Equal("0x3", database.GetTopologyListInXml(CodecBlocks.CB_ANC).Item(0).Attributes["ID"].Value);

@@ -12,22 +12,10 @@ namespace QACT.Tests.QACTUtility
     // workspace that each test writes.
     public class QACTUtilityCommandTests
     {
-        private const string Definitions = "<DEFINITIONS><TABLE_LIST><TABLE ID=\"0xC\" name=\"GLOBAL\" category=\"Global\">"
-            + "<INDEX name=\"module_id\" seq=\"0\" primaryIndex=\"true\"/><INDEX name=\"param_id\" seq=\"1\"/></TABLE></TABLE_LIST>"
-            + "<INDEX_LIST/><DEVICE_PROPERTIES/><GLOBAL_PROPERTIES/><VOCODER_LIST/>"
-            + "<DEVICE_DESIGNER_DEFINITION_LIST><DEVICE_CODEC_PROPERTIES_LIST/></DEVICE_DESIGNER_DEFINITION_LIST></DEFINITIONS><ADSP MajorMinor=\"1_0\"/>";
-
         // A workspace holding one GLOBAL entry (module 0x100, param 0x200 = 11 12 13 14).
         private static string WriteWorkspace()
         {
-            string dir = Path.Combine(Path.GetTempPath(), "qact-util-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
-            string acdb = ACDBV3FileTests.WriteGlobalFile(2, false);
-            File.Copy(acdb, Path.Combine(dir, Path.GetFileName(acdb)));
-            string wsp = Path.Combine(dir, "test.qwsp");
-            File.WriteAllText(wsp, "<WorkSpace_Data WSVersID=\"7\"><ACDBFile_Paths><ACDBFile path=\"" + Path.GetFileName(acdb)
-                + "\"/></ACDBFile_Paths>" + Definitions + "</WorkSpace_Data>");
-            return wsp;
+            return WorkspaceOpenTests.WriteWorkspace(WorkspaceOpenTests.NewFolder(), "7", WorkspaceOpenTests.Definitions, ACDBV3FileTests.WriteGlobalFile(2, false));
         }
 
         private static int Run(out string output, params string[] args)

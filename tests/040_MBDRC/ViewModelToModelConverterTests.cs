@@ -14,7 +14,8 @@ namespace QACT.Tests.MBDRC
 {
     /// <summary>
     /// 040's ViewModelToModelConverter reading the plug-in's own MBDRC v4 definition; the DSP words
-    /// are turned into UI values by the C-sim library (061) that the build puts in plugin/QCPlugin.
+    /// are turned into UI values by the C-sim library (061), which the test copies itself into
+    /// Plugin\QCPlugin under a temporary working folder.
     /// </summary>
     public class ViewModelToModelConverterTests : IDisposable
     {

@@ -14,35 +14,14 @@ namespace QACT.Tests.QACTLib
     // feature plugins and opens workspaces through the session manager (060).
     public class QACTControllerTests
     {
-        // The definitions of a workspace from version 7 on: the GLOBAL table (module, param).
-        private const string Definitions = "<DEFINITIONS><TABLE_LIST><TABLE ID=\"0xC\" name=\"GLOBAL\" category=\"Global\">"
-            + "<INDEX name=\"module_id\" seq=\"0\" primaryIndex=\"true\"/><INDEX name=\"param_id\" seq=\"1\"/></TABLE></TABLE_LIST>"
-            + "<INDEX_LIST/><DEVICE_PROPERTIES/><GLOBAL_PROPERTIES/><VOCODER_LIST/>"
-            + "<DEVICE_DESIGNER_DEFINITION_LIST><DEVICE_CODEC_PROPERTIES_LIST/></DEVICE_DESIGNER_DEFINITION_LIST></DEFINITIONS><ADSP MajorMinor=\"1_0\"/>";
-
-        private static string WriteWorkspace(string dir, string acdb)
-        {
-            string name = Path.GetFileName(acdb);
-            if (!File.Exists(Path.Combine(dir, name)))
-                File.Copy(acdb, Path.Combine(dir, name));
-            string wsp = Path.Combine(dir, "test.qwsp");
-            File.WriteAllText(wsp, "<WorkSpace_Data WSVersID=\"7\"><ACDBFile_Paths><ACDBFile path=\"" + name + "\"/></ACDBFile_Paths>" + Definitions + "</WorkSpace_Data>");
-            return wsp;
-        }
-
         [Fact]
         public void AWorkspaceOpensReadsAndSavesTheChangedValue()
         {
             string dir = Path.Combine(Path.GetTempPath(), "qact-059-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
-            string acdb = ACDBV3FileTests.WriteGlobalFile(2, false);
-            // The offline open refuses software versions below 9: the version 1.2.3 becomes 9.2.3.
-            byte[] bytes = File.ReadAllBytes(acdb);
-            byte[] version = { 1, 0, 0, 0, 2, 0, 0, 0, 3, 0, 0, 0 };
-            int at = Enumerable.Range(0, bytes.Length - version.Length).First(i => bytes.Skip(i).Take(version.Length).SequenceEqual(version));
-            bytes[at] = 9;
-            File.WriteAllBytes(acdb, bytes);
-            string wsp = WriteWorkspace(dir, acdb);
+            // The offline open refuses software versions below 9: the file's version is 9.2.3.
+            string acdb = ACDBV3FileTests.WriteGlobalFile(2, false, 9);
+            string wsp = WorkspaceOpenTests.WriteWorkspace(dir, "7", WorkspaceOpenTests.Definitions, acdb);
             PrimaryIndices module = new PrimaryIndices(0x100u);
             SecondaryIndices param = new SecondaryIndices(0x200u);
             Indices both = new Indices(new Dictionary<TABLE_INDEX, uint> { { TABLE_INDEX.MODULE, 0x100u }, { TABLE_INDEX.PARAM, 0x200u } });
@@ -59,7 +38,7 @@ namespace QACT.Tests.QACTLib
 
             // The saved workspace is encrypted with a key this checkout does not hold, so the
             // workspace XML is written again and the saved .acdb file beside it is opened.
-            WriteWorkspace(dir, acdb);
+            WorkspaceOpenTests.WriteWorkspace(dir, "7", WorkspaceOpenTests.Definitions, acdb);
             OfflineController reopened = new OfflineController();
             reopened.OpenFile(wsp);
             Assert.Equal(RESULT.SUCCESS, reopened.GetData(0xC, module, param, out data).Result);

@@ -25,14 +25,15 @@ namespace QACT.Tests.SessionManager
         }
 
         // A global calibration file: version chunks, a data pool of three payloads (offsets 0, 8
-        // and 18), two global properties and one entry of the GLOBAL table.
-        internal static string WriteGlobalFile(uint major, bool compressed)
+        // and 18), two global properties and one entry of the GLOBAL table; the software version is
+        // swMajor.2.3.
+        internal static string WriteGlobalFile(uint major, bool compressed, uint swMajor = 1)
         {
             MemoryStream body = new MemoryStream();
             BinaryWriter w = new BinaryWriter(body);
             Action<ulong, byte[]> chunk = (id, data) => { w.Write(id); w.Write((uint)data.Length); w.Write(data); };
             chunk(ACDBChunkIds.SWNAMECHUNKID, Encoding.ASCII.GetBytes("SWP1"));
-            chunk(ACDBChunkIds.SWVERSCHUNKID, U(1, 2, 3));
+            chunk(ACDBChunkIds.SWVERSCHUNKID, U(swMajor, 2, 3));
             chunk(ACDBChunkIds.DATAPOOLCHUNKID, new byte[] { 4, 0, 0, 0, 1, 2, 3, 4, 6, 0, 0, 0, 5, 6, 7, 8, 9, 10, 4, 0, 0, 0, 11, 12, 13, 14 });
             chunk(ACDBChunkIds.GLOBALPROPLUTCHUNKID, U(2, 78070, 0, 78156, 8));
             chunk(ACDBChunkIds.GLOBALLUTCHUNKID, U(1, 0x100, 0x200, 18));
