@@ -123,6 +123,12 @@ namespace Launcher
                             ReleaseResoure();
                         }
                     }
+
+                    // Help alone opens no window, so nothing would end the application.
+                    if (this.Windows.Count == 0)
+                    {
+                        ReleaseResoure();
+                    }
                 }
                 else
                 {

@@ -1,0 +1,39 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Forms;
+using QACT_v3.OpenDspDesigners;
+using Xunit;
+
+namespace QACT.Tests.Resources
+{
+    public class DefinitionInterfacesTests
+    {
+        private static T Find<T>(Form form, string name) where T : Control
+        {
+            return (T)form.Controls.Find(name, true)[0];
+        }
+
+        [Fact]
+        public void ParameterDesignerAddsADataMemberOfABaseTypeFromTheInterfaceDefinitions()
+        {
+            ResourcesLibrary.Utils.InitializeUtils();
+            using (AddDataDialog dialog = new AddDataDialog(ResourcesLibrary.Utils.BaseDataTypeXmlDef, new List<DataStruct>()))
+            {
+                dialog.Show();
+                ComboBox types = Find<ComboBox>(dialog, "typeComboBox");
+                Assert.Equal(new[] { "int16", "uint16", "int32", "uint32" }, types.Items.Cast<string>().ToArray());
+
+                Find<TextBox>(dialog, "nameTxtBox").Text = "gain";
+                types.SelectedItem = "int16";
+                Find<TextBox>(dialog, "defaultValueTxtBox").Text = "-1";
+                Find<Button>(dialog, "OKButton").PerformClick();
+
+                Assert.True(dialog.AllDataValid);
+                DataStruct data = dialog.GetNewAddedDataInfo();
+                Assert.Equal(2, data.Size);
+                Assert.Equal("0x8000", data.Min);
+                Assert.Equal("0x7FFF", data.Max);
+            }
+        }
+    }
+}
