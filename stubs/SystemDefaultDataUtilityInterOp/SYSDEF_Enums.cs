@@ -1,8 +1,5 @@
 // Stand-in for the SystemDefaultDataUtilityInterOp COM library (the system default data
-// repository), which can't be had here. It keeps the callers' enums and repository calls and
-// answers each request from its own data: the embedded SystemDefaultData.xml, one <Payload> per
-// parameter id and version with the payload in hex. A request it holds no payload for gives a
-// null object and size 0, which the callers treat as "no system default".
+// repository), which can't be had here: the enums the callers name. See SystemDefaultDataRepository.cs.
 namespace SystemDefaultDataUtilityInterOp
 {
     /// <summary>Members as the callers name them. Where several names share one meaning they share one value.</summary>
@@ -88,9 +85,7 @@ namespace SystemDefaultDataUtilityInterOp
         DEVICE_CATEGORY_SPEAKER = 6,
         SPEAKER = 6,
         SYSDEF_DEVICE_CATEGORY_SPEAKER = 6,
-        DEVICE_CATEGORY_TTY = 7,
         DEVICE_CATEGORY_USB = 8,
-        EAR_PIECE = 9,
         HEANDSET = 10,
         SPEAKER_PHONE = 11,
         SYSDEF_DEVICE_CATEGORY_SPEAKER_PHONE = 11,
@@ -102,25 +97,19 @@ namespace SystemDefaultDataUtilityInterOp
         SYSDEF_DEFAULT_DEVICE = 16,
         SYSDEF_DEVICE_CATEGORY_BEGIN = 17,
         SYSDEF_DEVICE_CATEGORY_BTSCO = 18,
-        SYSDEF_DEVICE_CATEGORY_COMSPK = 19,
-        SYSDEF_DEVICE_CATEGORY_DUAL_MIC_HEADSET = 20,
-        SYSDEF_DEVICE_CATEGORY_FFMIC = 21,
         SYSDEF_DEVICE_CATEGORY_GENERALMIC = 22,
         SYSDEF_DEVICE_CATEGORY_GENERALNEARMIC = 23,
         SYSDEF_DEVICE_CATEGORY_GENERIC = 24,
         SYSDEF_DEVICE_CATEGORY_HANDSET_DUAL_MIC = 25,
         SYSDEF_DEVICE_CATEGORY_HDMI_RX = 26,
-        SYSDEF_DEVICE_CATEGORY_HEADPHONE = 27,
         SYSDEF_DEVICE_CATEGORY_HEADSET_QUAD_MIC = 28,
         SYSDEF_DEVICE_CATEGORY_HS = 29,
-        SYSDEF_DEVICE_CATEGORY_LINEIN = 30,
         SYSDEF_DEVICE_CATEGORY_NA = 31,
         SYSDEF_DEVICE_CATEGORY_NONE = 32,
         _SYSDEF_DEVICE_CATEGORY_NONE = 32,
         SYSDEF_DEVICE_CATEGORY_PLAYBACK_BT = 33,
         SYSDEF_DEVICE_CATEGORY_PLAYBACK_HANDSET = 34,
         SYSDEF_DEVICE_CATEGORY_PLAYBACK_HEADSET = 35,
-        SYSDEF_DEVICE_CATEGORY_PLAYBACK_HEARING_AID = 36,
         SYSDEF_DEVICE_CATEGORY_PLAYBACK_SPEAKER = 37,
         SYSDEF_DEVICE_CATEGORY_RCV = 38,
         SYSDEF_DEVICE_CATEGORY_SMBLUETOOTH = 39,
@@ -130,15 +119,12 @@ namespace SystemDefaultDataUtilityInterOp
         SYSDEF_REMOTE_MIX_HANDSET = 42,
         SYSDEF_RX_HANDSET = 43,
         SYSDEF_RX_HEADSET = 44,
-        SYSDEF_RX_LINEOUT = 45,
-        SYSDEF_RX_MIC_BUILTIN = 46,
         SYSDEF_RX_SPEAKER = 47,
         SYSDEF_TX_MIC_VOIP = 48,
         _SYSDEF_DEVICE_CATEGORY_APE = 49,
         _SYSDEF_DEVICE_CATEGORY_BLUETOOTH = 50,
         _SYSDEF_DEVICE_CATEGORY_CQD = 51,
         _SYSDEF_DEVICE_CATEGORY_SMARTSPEAKER = 52,
-        _SYSDEF_DEVICE_CATEGORY_TABLET = 53,
     }
 
     /// <summary>Members as the callers name them. Where several names share one meaning they share one value.</summary>

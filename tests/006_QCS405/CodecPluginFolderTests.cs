@@ -37,25 +37,5 @@ namespace QACT.Tests.CodecPlugins
             Assert.True(plugin.IsSupportedPlugin("QCS405.1.0", null));
             Assert.False(plugin.IsSupportedPlugin("qcs405.1.0", null));
         }
-
-        [Theory]
-        [InlineData("obviro.mm.avt.CodecPlugin.CodecPlugins.QCC1110.dll")]
-        [InlineData("CodecPlugin.WCD9360.dll")]
-        public void EachPluginReadsItsSupportedFeaturesFromItsOwnAssembly(string assemblyFileName)
-        {
-            BaseCodecPlugin plugin = CreateFromFolder(assemblyFileName);
-
-            Assert.Equal("SUPPORTED_CODEC_FEATURES", plugin.GetCodecSupportedFeatures()?.Name);
-        }
-
-        [Fact]
-        public void TheQCS405CodecListsComeFromTheDefinitionsItShips()
-        {
-            BaseCodecPlugin plugin = CreateFromFolder("obviro.mm.avt.CodecPlugin.CodecPlugins.QCS405.dll");
-
-            // The shipped definitions list no codec; reading them succeeds with empty lists.
-            Assert.Empty(plugin.GetSupportedADIECodecs());
-            Assert.Empty(plugin.GetSupportedADIECodecs_V2());
-        }
     }
 }

@@ -6,22 +6,17 @@ namespace QACT.Tests.CyneNexTests
     public class MBDRCTests
     {
         [Fact]
-        public void DownSampleLevelsOfAllFiveBandsAreStored()
-        {
-            MBDRCUIStruct drc = new MBDRCUIStruct();
-            drc.DownSampleLevel = new ushort[] { 1, 2, 3, 4, 8 };
-            Assert.Equal(new ushort[] { 1, 2, 3, 4, 8 }, drc.DownSampleLevel);
-        }
-
-        [Fact]
         public void DelaysAboveWhatTheRateAllowsAreLoweredAndHandedOn()
         {
             MBDRCUIStruct drc = new MBDRCUIStruct();
             drc.MBDRCDelay = new float[] { 300, 10, 10, 10, 10 };
+            drc.DownSampleLevel = new ushort[] { 1, 2, 3, 4, 8 };
             float[] handedOn = null;
             using (MBDRCDataPanel panel = new MBDRCDataPanel())
             {
                 panel.SetMBDRCData(drc);
+                // The struct takes the levels of all five bands, and the panel loads them.
+                Assert.Equal(new ushort[] { 1, 2, 3, 4, 8 }, panel.DownSampleLevel);
                 panel.DrcDelayValuesChanged += values => handedOn = values;
 
                 // At 48 kHz 300 ms fits in the target's 16-bit sample count.

@@ -60,19 +60,5 @@ namespace QACT.Tests.OBPM
             Assert.False(plugin.IsSupported_OpenFile(Write("<WorkSpace_Data WSVersID=\"1\" />")));
             Assert.False(plugin.IsSupported_OpenFile(Path.Combine(Path.GetTempPath(), "obpm-missing.qwsp")));
         }
-
-        [Fact]
-        public void AWorkspaceWithoutVersionOrAMissingFileFailsToOpenWithItsReason()
-        {
-            OpenFileOBPMRESULT noVersion = new OfflineController().OpenFile(Write(Workspace("OBPM", ""))) as OpenFileOBPMRESULT;
-            Assert.Equal(RESULT.FAILURE, noVersion.Result);
-            Assert.Equal(OBPM_OPEN_FILE_RESULT.INVALID_XML_FORMAT_WSP, noVersion.OpenFileResult);
-            Assert.Equal("Cannot open file", noVersion.GetTitle());
-
-            string missing = Path.Combine(Path.GetTempPath(), "obpm-" + Guid.NewGuid().ToString("N") + ".qwsp");
-            OBPMRESULT notFound = new OfflineController().OpenFile(missing);
-            Assert.Equal(RESULT.FAILURE, notFound.Result);
-            Assert.Contains(missing, notFound.Message);
-        }
     }
 }

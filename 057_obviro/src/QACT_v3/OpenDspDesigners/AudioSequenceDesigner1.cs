@@ -12,20 +12,18 @@ namespace QACT_v3.OpenDspDesigners
     /// </summary>
     public class AudioSequenceDesigner1 : Form
     {
-        private readonly bool m_isProcIdSupported;
         private readonly TextBox m_sequenceTextBox;
         private XmlNode m_sequenceXml;
 
         /// <summary>
-        /// topologySequence is the current sequence; it is copied, so Cancel leaves it as it was.
-        /// isProcIdSupported tells whether the sequence entries may carry a processor ID.
+        /// topologySequence is the current sequence; only its text is edited, so Cancel leaves it as
+        /// it was. isProcIdSupported is taken as the caller passes it; the text editor does not use it.
         /// </summary>
         public AudioSequenceDesigner1(XmlNode topologySequence, bool isProcIdSupported)
         {
-            m_isProcIdSupported = isProcIdSupported;
             m_sequenceXml = topologySequence;
 
-            Text = isProcIdSupported ? "Sequence Designer (processor IDs supported)" : "Sequence Designer";
+            Text = "Sequence Designer";
             Size = new Size(800, 600);
             StartPosition = FormStartPosition.CenterParent;
 
@@ -63,14 +61,6 @@ namespace QACT_v3.OpenDspDesigners
         public XmlNode AVCSSeqTopXmlInfo
         {
             get { return m_sequenceXml; }
-        }
-
-        /// <summary>
-        /// Whether the sequence entries may carry a processor ID.
-        /// </summary>
-        public bool IsProcIdSupported
-        {
-            get { return m_isProcIdSupported; }
         }
 
         private void okButton_Click(object sender, EventArgs e)

@@ -1,5 +1,4 @@
 using System;
-using System.Linq;
 
 namespace obviro.mm.avt.OBPM.Controller
 {
@@ -25,18 +24,12 @@ namespace obviro.mm.avt.OBPM.Controller
     }
 
     /// <summary>
-    /// The devices connected to this instance, each as the name the connection plugin gives.
+    /// What a connected-device query found; no caller reads the device list, so it keeps none.
     /// </summary>
     public class ConnectedTargetInfo
     {
-        public int NumConnectedDevices { get; private set; }
-
-        public string[] DevicesInfo { get; private set; }
-
         public ConnectedTargetInfo(System.Collections.Generic.Dictionary<int, string> devicesList)
         {
-            DevicesInfo = devicesList.Values.ToArray();
-            NumConnectedDevices = DevicesInfo.Length;
         }
     }
 
