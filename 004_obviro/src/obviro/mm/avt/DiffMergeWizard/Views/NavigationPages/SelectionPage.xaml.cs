@@ -68,12 +68,14 @@ namespace obviro.mm.avt.DiffMergeWizard.Views.NavigationPages
             leftReferenceRadioButton.Content = leftFile;
             rightReferenceRadioButton.Content = rightFile;
 
-            adspRadioButton.IsEnabled = diffCapabilities.Contains(DIFF_CAPABILITIES.ADSP_DEFINITIONS);
-            wdspRadioButton.IsEnabled = diffCapabilities.Contains(DIFF_CAPABILITIES.WDSP_DEFINITIONS);
+            bool adsp, wdsp, acdbDelta;
+            SelectionPageChoices.GetChoices(diffCapabilities, out adsp, out wdsp, out acdbDelta);
+            adspRadioButton.IsEnabled = adsp;
+            wdspRadioButton.IsEnabled = wdsp;
             adspRadioButton.IsChecked = adspRadioButton.IsEnabled;
             wdspRadioButton.IsChecked = !adspRadioButton.IsEnabled && wdspRadioButton.IsEnabled;
             definitionsRadioButton.IsEnabled = adspRadioButton.IsEnabled || wdspRadioButton.IsEnabled;
-            acdbDeltaRadioButton.IsEnabled = diffCapabilities.Contains(DIFF_CAPABILITIES.ACDBDELTA_FILES);
+            acdbDeltaRadioButton.IsEnabled = acdbDelta;
 
             definitionsRadioButton.IsChecked = definitionsRadioButton.IsEnabled;
             dataRadioButton.IsChecked = !definitionsRadioButton.IsEnabled;
@@ -129,6 +131,22 @@ namespace obviro.mm.avt.DiffMergeWizard.Views.NavigationPages
                     acdbDeltaPathTextBox.Text = dialog.SelectedPath;
                 }
             }
+        }
+    }
+
+    /// <summary>
+    /// The comparisons that the capabilities of a file pair allow, kept apart from the page so
+    /// that they are read without WPF. The session manager tells whether DSP instance ids are
+    /// supported only for workspaces with ADSP definitions; the codec plug-in host reports
+    /// USECASE when a codec plug-in has WDSP tuning. Nothing reports ACDBDELTA_FILES.
+    /// </summary>
+    internal static class SelectionPageChoices
+    {
+        internal static void GetChoices(IList<DIFF_CAPABILITIES> diffCapabilities, out bool adsp, out bool wdsp, out bool acdbDelta)
+        {
+            adsp = diffCapabilities.Contains(DIFF_CAPABILITIES.DSP_INSTANCE_IDS_SUPPORTED) || diffCapabilities.Contains(DIFF_CAPABILITIES.DSP_INSTANCE_IDS_NOT_SUPPORTED);
+            wdsp = diffCapabilities.Contains(DIFF_CAPABILITIES.USECASE);
+            acdbDelta = diffCapabilities.Contains(DIFF_CAPABILITIES.ACDBDELTA_FILES);
         }
     }
 }
