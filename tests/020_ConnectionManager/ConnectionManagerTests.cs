@@ -45,6 +45,18 @@ namespace QACT.Tests.ConnectionManagerParts
             return devices.Single(d => d.ConnectionType == type && d.DeviceName == name);
         }
 
+        /// <summary>
+        /// Lists the devices of the configuration, connects the named one and returns its plugin.
+        /// </summary>
+        private object Connect(ConnectionManager manager, CONNECTION_TYPE type, string name)
+        {
+            List<IConnectedDeviceInfo> devices;
+            manager.GetConnectedDeviceList(WriteConfiguration(), out devices);
+            IConnectedDeviceInfo device = Single(devices, type, name);
+            Assert.Equal(CMResult.CM_RESULT.CM_SUCCESS, manager.ConnectToDevice(ref device).Code);
+            return device.ConnectionPluginRef;
+        }
+
         [Fact]
         public void DeviceListHoldsTheStandInDevicesAndReportsTheMissingPhoneTransport()
         {
@@ -87,11 +99,7 @@ namespace QACT.Tests.ConnectionManagerParts
         {
             using (ConnectionManager manager = new ConnectionManager())
             {
-                List<IConnectedDeviceInfo> devices;
-                manager.GetConnectedDeviceList(WriteConfiguration(), out devices);
-                IConnectedDeviceInfo device = Single(devices, CONNECTION_TYPE.CT_THESYCON_WHS, "USB_Device_0");
-                Assert.Equal(CMResult.CM_RESULT.CM_SUCCESS, manager.ConnectToDevice(ref device).Code);
-                IWHS_ConnectionPlugin plugin = (IWHS_ConnectionPlugin)device.ConnectionPluginRef;
+                IWHS_ConnectionPlugin plugin = (IWHS_ConnectionPlugin)Connect(manager, CONNECTION_TYPE.CT_THESYCON_WHS, "USB_Device_0");
 
                 // More than two USB packages, so the image goes out and comes back in chunks.
                 byte[] image = Enumerable.Range(0, 130).Select(i => (byte)(i * 7)).ToArray();
@@ -110,11 +118,7 @@ namespace QACT.Tests.ConnectionManagerParts
         {
             using (ConnectionManager manager = new ConnectionManager())
             {
-                List<IConnectedDeviceInfo> devices;
-                manager.GetConnectedDeviceList(WriteConfiguration(), out devices);
-                IConnectedDeviceInfo device = Single(devices, CONNECTION_TYPE.CT_SPI_KYMERA, "Kymera_StandIn_0");
-                Assert.Equal(CMResult.CM_RESULT.CM_SUCCESS, manager.ConnectToDevice(ref device).Code);
-                IKymera_ConnectionPlugin plugin = (IKymera_ConnectionPlugin)device.ConnectionPluginRef;
+                IKymera_ConnectionPlugin plugin = (IKymera_ConnectionPlugin)Connect(manager, CONNECTION_TYPE.CT_SPI_KYMERA, "Kymera_StandIn_0");
 
                 Dictionary<uint, uint> operators;
                 Assert.Equal(CPResult.CP_RESULT.TC_SUCCESS, plugin.GetOperatorList(out operators).Code);
@@ -130,6 +134,37 @@ namespace QACT.Tests.ConnectionManagerParts
                 Assert.Equal(values, read);
 
                 Assert.Equal(CPResult.CP_RESULT.TC_CMD_FAILURE, plugin.ReadParam(0x7FFF, out read, 2, 0).Code);
+                manager.DisconnectFromDevice();
+            }
+        }
+
+        [Fact]
+        public void KymeraBuildIsReadBackAndEachMemoryUsageReadStartsFromClearedWatermarks()
+        {
+            using (ConnectionManager manager = new ConnectionManager())
+            {
+                IKymera_ConnectionPlugin plugin = (IKymera_ConnectionPlugin)Connect(manager, CONNECTION_TYPE.CT_SPI_KYMERA, "Kymera_StandIn_0");
+
+                string build, version;
+                Assert.Equal(CPResult.CP_RESULT.TC_SUCCESS, plugin.GetKymeraVersion(out build, out version).Code);
+                Assert.Equal("standin-kymera01", build);
+                Assert.Equal("1,0,0", version);
+
+                string usage;
+                int heapFree, heapSize, heapMin, poolFree, poolSize, poolMin;
+                Assert.Equal(CPResult.CP_RESULT.TC_SUCCESS, plugin.GetMemoryUsage(out usage, out heapFree, out heapSize, out heapMin, out poolFree, out poolSize, out poolMin).Code);
+                int before = heapFree;
+                // A persistence entry of 40 words, then 10 in its place: the heap's low point lies 40 words down.
+                List<uint> entry = Enumerable.Range(1, 10).Select(i => (uint)i).ToList();
+                Assert.Equal(CPResult.CP_RESULT.TC_SUCCESS, plugin.WritePersistent(0x77, 1, Enumerable.Repeat(9u, 40).ToList()).Code);
+                Assert.Equal(CPResult.CP_RESULT.TC_SUCCESS, plugin.WritePersistent(0x77, 1, new List<uint>(entry)).Code);
+                Assert.Equal(CPResult.CP_RESULT.TC_SUCCESS, plugin.GetMemoryUsage(out usage, out heapFree, out heapSize, out heapMin, out poolFree, out poolSize, out poolMin).Code);
+                Assert.Equal(before - 10, heapFree);
+                // The plug-in clears the watermarks before it reads, so the low point starts again here.
+                Assert.Equal(heapFree, heapMin);
+                List<uint> stored;
+                Assert.Equal(CPResult.CP_RESULT.TC_SUCCESS, plugin.ReadPersistent(0x77, 1, out stored).Code);
+                Assert.Equal(entry, stored);
                 manager.DisconnectFromDevice();
             }
         }
