@@ -474,9 +474,14 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
         private static partial class IndexNameResolver
         {
 
-            static Dictionary<TABLE_INDEX, IndexDisplayNames> m_IdxNameDisplayNameMap;
+            // Each index type that table definitions name, under the column name they give it
+            // (for PARAM "param_id"; table 15's "Feature_id" is applied per table), with the enum
+            // name as its readable name.
+            static Dictionary<TABLE_INDEX, IndexDisplayNames> m_IdxNameDisplayNameMap = TableDefinition.IndexTypes.ToDictionary(
+                idxType => idxType, idxType => new IndexDisplayNames(TableDefinition.GetDisplayNameForTableIndex(idxType), idxType.ToString()));
             static Dictionary<string, TABLE_INDEX> idxNameTypeReverseMap;
-            static Dictionary<TABLE_INDEX, Dictionary<uint, string>> indexTypeValueNameMap;
+            // Value names are looked up and cached by GetIndexName; none are known beforehand.
+            static Dictionary<TABLE_INDEX, Dictionary<uint, string>> indexTypeValueNameMap = new Dictionary<TABLE_INDEX, Dictionary<uint, string>>();
         }
     }
 }

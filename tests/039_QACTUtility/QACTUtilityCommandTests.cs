@@ -1,6 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
+using System.Text;
+using System.Xml.Linq;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
 using QACT.Tests.SessionManager;
@@ -16,6 +20,20 @@ namespace QACT.Tests.QACTUtility
         private static string WriteWorkspace()
         {
             return WorkspaceOpenTests.WriteWorkspace(WorkspaceOpenTests.NewFolder(), "7", WorkspaceOpenTests.Definitions, ACDBV3FileTests.WriteGlobalFile(2, false));
+        }
+
+        // The same workspace, its file of codec WCD9330 also holding the ANC table: device 0x1E
+        // with the param the utility reads for that codec (0x12A5C), an entry of 0xF8 bytes (long
+        // enough for the gains at 0x4C and 0xF4).
+        private static string WriteAncWorkspace()
+        {
+            byte[] entry = new byte[0xF8];
+            string acdb = ACDBV3FileTests.WriteGlobalFile(2, false, 1, BitConverter.GetBytes(entry.Length).Concat(entry).ToArray(),
+                new KeyValuePair<ulong, byte[]>(ACDBChunkIds.CODECNAMECHUNKID, Encoding.ASCII.GetBytes("WCD9330")),
+                new KeyValuePair<ulong, byte[]>(ACDBChunkIds.ADIEANCLUTCHUNKID, ACDBV3FileTests.U(1, 0x1E, 0x12A5C, 26)));
+            string definitions = WorkspaceOpenTests.Definitions.Replace("</TABLE_LIST>", "<TABLE ID=\"0xA\" name=\"ANC\" category=\"Codec\">"
+                + "<INDEX name=\"dev_id\" seq=\"0\" primaryIndex=\"true\"/><INDEX name=\"param_id\" seq=\"1\"/></TABLE></TABLE_LIST>");
+            return WorkspaceOpenTests.WriteWorkspace(WorkspaceOpenTests.NewFolder(), "7", definitions, acdb);
         }
 
         private static int Run(out string output, params string[] args)
@@ -37,12 +55,12 @@ namespace QACT.Tests.QACTUtility
             }
         }
 
-        private static byte[] ReadGlobal(string wsp)
+        private static byte[] Read(string wsp, uint table = 0xC, uint primary = 0x100, uint secondary = 0x200)
         {
             IACDBDataProcessor session = (IACDBDataProcessor)QACTSessionManagerUtility.CreateInstance();
             Assert.Equal(QSM_RESULT.SUCCESS, session.OpenFile(wsp, true).Code);
             byte[] data;
-            Assert.Equal(QSM_RESULT.SUCCESS, session.GetData(0xC, new PrimaryIndices(0x100u), new SecondaryIndices(0x200u), out data).Code);
+            Assert.Equal(QSM_RESULT.SUCCESS, session.GetData(table, new PrimaryIndices(primary), new SecondaryIndices(secondary), out data).Code);
             session.CloseFile(true);
             return data;
         }
@@ -73,7 +91,7 @@ namespace QACT.Tests.QACTUtility
             Assert.Contains("Module 0x000100 is not licensed", output);
             Assert.Equal(-1, Run(out output, "get_data", "file=" + wsp, "table=0xC", "device=0x0", "mid=0x100", "pid=0x200", "param=gain"));
             Assert.Contains("is not licensed", output);
-            Assert.Equal(new byte[] { 11, 12, 13, 14 }, ReadGlobal(wsp));
+            Assert.Equal(new byte[] { 11, 12, 13, 14 }, Read(wsp));
         }
 
         // The export lists the tables and leaves out the data of modules the licence does not
@@ -94,7 +112,41 @@ namespace QACT.Tests.QACTUtility
             // The saved workspace is written encrypted with the program's workspace key, which
             // this checkout does not hold; its XML is written again to open the saved .acdb file.
             File.WriteAllText(wsp, workspaceXml);
-            Assert.Equal(new byte[] { 11, 12, 13, 14 }, ReadGlobal(wsp));
+            Assert.Equal(new byte[] { 11, 12, 13, 14 }, Read(wsp));
+        }
+
+        // The export writes no row here (the ANC table has no module, and the licence covers
+        // none), so one ANC row is put into the exported file in the form the export writes rows.
+        [Fact]
+        public void ImportFromXmlSetsARowWrittenAsTheExportWritesIt()
+        {
+            string wsp = WriteAncWorkspace();
+            string workspaceXml = File.ReadAllText(wsp);
+            string xml = Path.Combine(Path.GetDirectoryName(wsp), "export.xml");
+            string output;
+            Assert.Equal(0, Run(out output, "export_to_xml", wsp, xml));
+            XDocument doc = XDocument.Load(xml);
+            byte[] entry = Enumerable.Range(0, 0xF8).Select(i => (byte)i).ToArray();
+            doc.Descendants("TABLE").Single(t => (string)t.Attribute("ID") == "0x0000000A").ReplaceNodes(
+                new XElement("UNIQUE_PARAM_DATA", new XElement("DATA_INSTACE", new XAttribute("name", "0x00012A5C_0"),
+                    new XAttribute("size", "0x000000F8"), new XAttribute("payload", "0x" + BitConverter.ToString(entry).Replace("-", ",0x")))),
+                new XElement("CAL_DATA_LIST", new XElement("CAL_DATA",
+                    new XElement("INDEX_IDs", new XAttribute("rx_ANC_Dev_id", "0x0000001E"), new XAttribute("param_id", "0x00012A5C")),
+                    new XElement("INDEX_NAMES"), new XElement("DATA", new XAttribute("data_instance_name", "0x00012A5C_0")))));
+            doc.Save(xml);
+
+            Assert.Equal(0, Run(out output, "import_from_xml", xml, wsp));
+            File.WriteAllText(wsp, workspaceXml);
+            Assert.Equal(entry, Read(wsp, 0xA, 0x1E, 0x12A5C));
+        }
+
+        [Fact]
+        public void GetAncGainFailsForADeviceNotInTheAncTable()
+        {
+            string output;
+            Assert.Equal(-1, Run(out output, "get_anc_gain", WriteAncWorkspace(), "0x55"));
+            Assert.Contains("Could not query caldata for Table ID: 0x0000000A", output);
+            Assert.DoesNotContain("left_gain", output);
         }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -17,7 +18,7 @@ namespace QACT.Tests.SessionManager
         private static readonly PrimaryIndices Module = new PrimaryIndices(0x100u);
         private static readonly SecondaryIndices Param = new SecondaryIndices(0x200u);
 
-        private static byte[] U(params uint[] v)
+        internal static byte[] U(params uint[] v)
         {
             byte[] b = new byte[v.Length * 4];
             Buffer.BlockCopy(v, 0, b, 0, b.Length);
@@ -25,18 +26,20 @@ namespace QACT.Tests.SessionManager
         }
 
         // A global calibration file: version chunks, a data pool of three payloads (offsets 0, 8
-        // and 18), two global properties and one entry of the GLOBAL table; the software version is
-        // swMajor.2.3.
-        internal static string WriteGlobalFile(uint major, bool compressed, uint swMajor = 1)
+        // and 18) followed by morePool (from offset 26), two global properties, one entry of the
+        // GLOBAL table, then moreChunks; the software version is swMajor.2.3.
+        internal static string WriteGlobalFile(uint major, bool compressed, uint swMajor = 1, byte[] morePool = null, params KeyValuePair<ulong, byte[]>[] moreChunks)
         {
             MemoryStream body = new MemoryStream();
             BinaryWriter w = new BinaryWriter(body);
             Action<ulong, byte[]> chunk = (id, data) => { w.Write(id); w.Write((uint)data.Length); w.Write(data); };
             chunk(ACDBChunkIds.SWNAMECHUNKID, Encoding.ASCII.GetBytes("SWP1"));
             chunk(ACDBChunkIds.SWVERSCHUNKID, U(swMajor, 2, 3));
-            chunk(ACDBChunkIds.DATAPOOLCHUNKID, new byte[] { 4, 0, 0, 0, 1, 2, 3, 4, 6, 0, 0, 0, 5, 6, 7, 8, 9, 10, 4, 0, 0, 0, 11, 12, 13, 14 });
+            chunk(ACDBChunkIds.DATAPOOLCHUNKID, new byte[] { 4, 0, 0, 0, 1, 2, 3, 4, 6, 0, 0, 0, 5, 6, 7, 8, 9, 10, 4, 0, 0, 0, 11, 12, 13, 14 }.Concat(morePool ?? new byte[0]).ToArray());
             chunk(ACDBChunkIds.GLOBALPROPLUTCHUNKID, U(2, 78070, 0, 78156, 8));
             chunk(ACDBChunkIds.GLOBALLUTCHUNKID, U(1, 0x100, 0x200, 18));
+            foreach (KeyValuePair<ulong, byte[]> more in moreChunks)
+                chunk(more.Key, more.Value);
             byte[] data = body.ToArray();
             uint plainLength = (uint)data.Length;
             if (compressed)

@@ -831,6 +831,14 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS
 
 
         /// <summary>
+        /// The index types that table definitions can name, each once.
+        /// </summary>
+        internal static IEnumerable<TABLE_INDEX> IndexTypes
+        {
+            get { return m_tableIdxName_ID_Map.Values.Distinct(); }
+        }
+
+        /// <summary>
         /// Converts the index type from XML file to the TABLE_INDEX enum
         /// </summary>
         /// <param name="name">The index type from the XML file&gt;</param>

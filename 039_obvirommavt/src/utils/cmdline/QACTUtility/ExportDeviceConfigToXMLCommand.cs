@@ -109,9 +109,8 @@ namespace obviro.mm.avt.utils.cmdline.QACTUtility
                 retVal = false;
             }
 
-            // True is passed regardless of the export result, so the returned value follows the
-            // save and close step only.
-            retVal = SaveAndCloseSession(true, ref errorMessage);
+            // The session closes without saving; a failed export or close returns false.
+            retVal = SaveAndCloseSession(true, ref errorMessage) && retVal;
             return retVal;
         }
 

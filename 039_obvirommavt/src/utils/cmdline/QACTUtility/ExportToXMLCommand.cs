@@ -109,10 +109,8 @@ namespace obviro.mm.avt.utils.cmdline.QACTUtility
                 retVal = false;
             }
 
-            // This passes true whatever the export result was, so the returned value reflects
-            // saving and closing rather than the export itself. errorMessage carries the export's
-            // outcome into that call.
-            retVal = SaveAndCloseSession(true, ref errorMessage);
+            // The session closes without saving; a failed export or close returns false.
+            retVal = SaveAndCloseSession(true, ref errorMessage) && retVal;
             return retVal;
         }
 

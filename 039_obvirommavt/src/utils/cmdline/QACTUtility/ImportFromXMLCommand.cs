@@ -116,9 +116,9 @@ namespace obviro.mm.avt.utils.cmdline.QACTUtility
                 retVal = false;
             }
 
-            // The flag passed here is the inverse of the import result, so success passes false
-            // and failure passes true. The meaning of the flag is defined by SaveAndCloseSession.
-            retVal = SaveAndCloseSession(!retVal, ref errorMessage);
+            // A failed import closes without saving and is reported as failure, as is a failed
+            // save or close.
+            retVal = SaveAndCloseSession(!retVal, ref errorMessage) && retVal;
             return retVal;
         }
 

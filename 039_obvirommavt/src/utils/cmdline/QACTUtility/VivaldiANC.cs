@@ -223,9 +223,9 @@ namespace obviro.mm.avt.utils.cmdline.QACTUtility
                 }
             }
 
-            // Passing !success tells the session to close without saving when a step failed. The
-            // result replaces success, so a failed save also returns false.
-            success = SaveAndCloseSession(!success, ref errorMessage);
+            // Passing !success tells the session to close without saving when a step failed. A
+            // failed step, save or close returns false.
+            success = SaveAndCloseSession(!success, ref errorMessage) && success;
 
             return success;
         }
@@ -386,7 +386,7 @@ namespace obviro.mm.avt.utils.cmdline.QACTUtility
                 }
             }
 
-            success = SaveAndCloseSession(!success, ref errorMessage);
+            success = SaveAndCloseSession(!success, ref errorMessage) && success;
             return success;
         }
 
@@ -394,8 +394,7 @@ namespace obviro.mm.avt.utils.cmdline.QACTUtility
         // for example -1 prints as 0xFFFFFFFF.
         public override bool PrintcommandOutput(ref string OutputMessage)
         {
-            // Uses the values stored by ExecuteCommand. If execution failed before reading, both
-            // print as 0x00000000.
+            // Uses the values stored by ExecuteCommand; printed only after it succeeded.
             OutputMessage = string.Format("left_gain: 0x{0:X8} right_gain: 0x{1:X8}",
                                           this.ANCGainLeft,
                                           this.ANCGainRight);

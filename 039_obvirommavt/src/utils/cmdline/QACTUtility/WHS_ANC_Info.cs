@@ -482,10 +482,9 @@ namespace obviro.mm.avt.utils.cmdline.QACTUtility
           ret = false;
         }
       }
-      // Any earlier failure makes ret false, so the session closes without saving. The close
-      // result then replaces ret, and a successful close can overwrite errorMessage only on its
-      // own failure.
-      ret = SaveAndCloseSession(!ret, ref errorMessage);
+      // Any earlier failure makes ret false, so the session closes without saving. A failed
+      // step, save or close returns false; only a failed save or close replaces errorMessage.
+      ret = SaveAndCloseSession(!ret, ref errorMessage) && ret;
 
       return ret;
 
