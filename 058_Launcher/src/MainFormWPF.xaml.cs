@@ -334,15 +334,15 @@ namespace Launcher
                     }
                     Byte[] fileSignatureBytes = br.ReadBytes(ACDB_FILE_SIGNATURE_LENGTH);
                     String sFileSignature = System.Text.Encoding.ASCII.GetString(fileSignatureBytes);
-                    // The first four bytes are read as ASCII. "RIFF" or "ACDB" map to V3 and
-                    // "QCMS" to OLD2. Anything else throws and falls into the INVALID_VER handler.
+                    // The first four bytes are read as ASCII. "RIFF" or "ACDB" map to OLD2 and
+                    // "QCMS" to V3. Anything else throws and falls into the INVALID_VER handler.
                     if (String.Equals(sFileSignature, @"RIFF") || String.Equals(sFileSignature, @"ACDB"))
                     {
-                        retVal = QACT.QACTView.QACT_VERSION.QACT_V3;
+                        retVal = QACT.QACTView.QACT_VERSION.QACT_OLD2;
                     }
                     else if (String.Equals(sFileSignature, @"QCMS"))
                     {
-                        retVal = QACT.QACTView.QACT_VERSION.QACT_OLD2;
+                        retVal = QACT.QACTView.QACT_VERSION.QACT_V3;
                     }
                     else
                     {
@@ -445,20 +445,19 @@ namespace Launcher
                         {
                             String versionVal = work_space_node.Attributes[versionAttrib].Value;
                             if (work_space_node.Attributes[versionAttrib].Value.StartsWith("Badger"))
-                                retVal = QACT.QACTView.QACT_VERSION.QACT_OLD2;
+                                retVal = QACT.QACTView.QACT_VERSION.QACT_V3;
                             else
                             {
                                 uint uintVal;
-                                // An unsigned integer version counts as the older format. For
-                                // example, "12345" gives OLD2, while "3.0" or "-1" fail to parse
-                                // and give V3.
+                                // An unsigned integer version counts as V3. For example, "12345"
+                                // gives V3, while "3.0" or "-1" fail to parse and give OLD2.
                                 if (uint.TryParse(versionVal, out uintVal))
                                 {
-                                    retVal = QACT.QACTView.QACT_VERSION.QACT_OLD2;
+                                    retVal = QACT.QACTView.QACT_VERSION.QACT_V3;
                                 }
                                 else
                                 {
-                                    retVal = QACT.QACTView.QACT_VERSION.QACT_V3;
+                                    retVal = QACT.QACTView.QACT_VERSION.QACT_OLD2;
                                 }
                             }
                         }

@@ -2,7 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text;
+using System.Windows.Forms;
 using ConversionWizardController;
 using Xunit;
 
@@ -110,6 +112,39 @@ namespace QACT.Tests.ConversionWizard
             chunks.AddRange(data);
         }
 
+        private static T Find<T>(Form form, string name) where T : Control
+        {
+            return (T)form.Controls.Find(name, true)[0];
+        }
+
+        // The launcher's Conversion Wizard button: 059's wizard asking 058 for the file's version.
+        [Fact]
+        public void TheWizardConvertsAWorkspaceThatTheLauncherClassesForTheSession()
+        {
+            string input = WriteWorkspace("SDM855.LA.1.0", 12, 0, 4, "WCD9340");
+            Directory.CreateDirectory(Path.Combine(m_dir, "out"));
+            AppDomain launcher = AppDomain.CreateDomain("launcher", null, new AppDomainSetup { ApplicationBase = Path.GetDirectoryName(typeof(LauncherVersionCheck).Assembly.Location), ShadowCopyFiles = "true", CachePath = m_dir, ApplicationName = "launcher" });
+            LauncherVersionCheck check = (LauncherVersionCheck)launcher.CreateInstanceAndUnwrap(typeof(LauncherVersionCheck).Assembly.FullName, typeof(LauncherVersionCheck).FullName);
+            using (QACT.ConversionWizard.ConversionWizardForm wizard = new QACT.ConversionWizard.ConversionWizardForm(false, null, null))
+            {
+                wizard.GetACDBVersion += check.GetQACTVersionOfFile;
+                wizard.Show();
+                Button next = Find<Button>(wizard, "m_buttonNext");
+                next.PerformClick();
+                Find<TextBox>(wizard, "m_textBoxFileName").Text = input;
+                next.PerformClick();
+                // Item 0 is the file's own version, item 1 the next one.
+                Find<ComboBox>(wizard, "m_wspComboBox").SelectedIndex = 1;
+                Find<TextBox>(wizard, "m_outputTextBox").Text = TempPath(Path.Combine("out", "in.qwsp"));
+                next.PerformClick();
+
+                Assert.Contains("Conversion successful", Find<RichTextBox>(wizard, "m_richTextBoxSummary").Text);
+            }
+            AppDomain.Unload(launcher);
+            Assert.Equal(new uint[] { 12, 0, 5 }, ReadVersion(TempPath(Path.Combine("out", "av.acdb"))));
+            Assert.Equal(new uint[] { 12, 0, 5 }, ReadVersion(TempPath(Path.Combine("out", "global.acdb"))));
+        }
+
         [Fact]
         public void AcdbConversionListWalksTheConverterChainFromTheFileVersion()
         {
@@ -172,6 +207,23 @@ namespace QACT.Tests.ConversionWizard
 
             Assert.False(converted);
             Assert.False(File.Exists(Path.Combine(m_dir, "out.qwsp")));
+        }
+    }
+
+    /// <summary>
+    /// The launcher's version handler, run in a domain of its own. The runner's domain binds Mono's
+    /// WindowsBase, with which the launcher's window class does not load; a domain based in the
+    /// test folder binds the WPF assemblies beside the tests, and shadow copies keep it from
+    /// reusing the bindings of the images already loaded.
+    /// </summary>
+    public class LauncherVersionCheck : MarshalByRefObject
+    {
+        public QACT.QACTView.QACT_VERSION GetQACTVersionOfFile(string filePath, ref string errorMsg)
+        {
+            // The method reads nothing of the window, which is not built here.
+            MethodInfo method = typeof(Launcher.MainFormWPF).GetMethod("GetQACTVersionOfFile", BindingFlags.NonPublic | BindingFlags.Instance);
+            return ((QACT.ConversionWizard.ConversionWizardForm.GetACDBVersionDelegate)Delegate.CreateDelegate(
+                typeof(QACT.ConversionWizard.ConversionWizardForm.GetACDBVersionDelegate), null, method))(filePath, ref errorMsg);
         }
     }
 }
