@@ -22,8 +22,8 @@ namespace obviro.mm.avt.MBDRCFeaturePlugin.CalibrationView
     /// </summary>
     class FPCalibrationView : BaseFPCalibrationView
     {
-        private const uint RX_VOICE_DRC_MODULE_ID = 69362;
-        private const uint TX_VOICE_DRC_MODULE_ID = 69363;
+        internal const uint RX_VOICE_DRC_MODULE_ID = 69362;
+        internal const uint TX_VOICE_DRC_MODULE_ID = 69363;
         private const string SPEC_VIEW_TAB_HEADER = "Spec View";
         internal FPCalibrationView(ReadOnlyCollection<IModuleInfo> moduleInfoList)
             : base(moduleInfoList, Resources.InterfaceDefinitions)

@@ -53,5 +53,14 @@ namespace obviro.mm.avt.MBDRCFeaturePlugin.Properties {
                 return ResourceManager.GetString("InterfaceDefinitions", resourceCulture);
             }
         }
+
+        /// <summary>
+        ///   Looks up the module definitions XML of the modules the plug-in serves.
+        /// </summary>
+        internal static string ModuleDefinitions {
+            get {
+                return ResourceManager.GetString("ModuleDefinitions", resourceCulture);
+            }
+        }
     }
 }

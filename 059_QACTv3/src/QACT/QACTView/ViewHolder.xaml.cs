@@ -3462,6 +3462,11 @@ namespace QACT.QACTView
 
         private void m_validateAVSXMLFilesDataMenuItem_Click(object sender, RoutedEventArgs e)
         {
+            OfflineController offlineController = (OfflineController)m_controller.OfflineControllerHandle;
+            Window validatorWindow = new QACT.Common.AVSFileValidator.AVSFileValidatorWindow(offlineController.SessionManager);
+            validatorWindow.Owner = Window.GetWindow(this);
+            validatorWindow.WindowStartupLocation = WindowStartupLocation.CenterOwner;
+            validatorWindow.ShowDialog();
         }
 
         private void m_parseDeltaFilesMenuItem_Click(object sender, RoutedEventArgs e)
