@@ -101,7 +101,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
                         {
                             foreach (KeyValuePair<int, string> deviceNameEntry in devIndex_NameMap)
                             {
-                                connectedDeviceInfo = new WHSConnectedDeviceInfo(deviceNameEntry.Key, deviceNameEntry.Value, CONNECTION_TYPE.CT_THESYCON_WHS);
+                                connectedDeviceInfo = new WHSConnectedDeviceInfo(deviceNameEntry.Key, deviceNameEntry.Value, CONNECTION_TYPE.CT_HID_WHS);
                                 connectedDeviceInfo.ConnectionPluginRef = this;
                                 connectedDeviceInfo.PluginConfiguration = pluginConfig;
                                 deviceInfoList.Add(connectedDeviceInfo);

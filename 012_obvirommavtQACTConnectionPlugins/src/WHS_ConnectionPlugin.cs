@@ -104,7 +104,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
                             //create phone info
                             foreach (KeyValuePair<int, string> entry in phoneList)
                             {
-                                WHSConnectedDeviceInfo devInfo = new WHSConnectedDeviceInfo(entry.Key, entry.Value, CONNECTION_TYPE.CT_THESYCON_WHS);
+                                WHSConnectedDeviceInfo devInfo = new WHSConnectedDeviceInfo(entry.Key, entry.Value, CONNECTION_TYPE.CT_HID_WHS);
                                 devInfo.ConnectionPluginRef = this;
                                 devInfo.PluginConfiguration = myPluginConfig;
                                 deviceInfoList.Add(devInfo);

@@ -182,7 +182,7 @@ unsigned char GetData(void *obj, uint16_t cmd, uint16_t size, uint8_t *buf, uint
     case CMD_QUERY_AUDIO_SVC_VERSION:
         if (size != 8) return (unsigned char)fail(err, ERR_BAD_LENGTH);
         wr32(buf, 1u);
-        wr32(buf + 4, cmd == CMD_QUERY_DRIVER_SVC_VERSION ? 2u : 0u);
+        wr32(buf + 4, cmd == CMD_QUERY_DRIVER_SVC_VERSION ? 1u : 0u);
         return (unsigned char)ok(err);
     case CMD_GET_DATA:
         if (!dev.read_pending) return (unsigned char)fail(err, ERR_NO_REQUEST);

@@ -54,7 +54,7 @@ namespace QACT.Tests.ConnectionManagerParts
                 CMResult result = manager.GetConnectedDeviceList(WriteConfiguration(), out devices);
 
                 Assert.Equal(2, devices.Count);
-                Assert.IsAssignableFrom<IWHS_ConnectionPlugin>(Single(devices, CONNECTION_TYPE.CT_THESYCON_WHS, "USB_Device_0").ConnectionPluginRef);
+                Assert.IsAssignableFrom<IWHS_ConnectionPlugin>(Single(devices, CONNECTION_TYPE.CT_HID_WHS, "USB_Device_0").ConnectionPluginRef);
                 Assert.IsAssignableFrom<IKymera_ConnectionPlugin>(Single(devices, CONNECTION_TYPE.CT_SPI_KYMERA, "Kymera_StandIn_0").ConnectionPluginRef);
                 // The MSM plugin finds no phone transport: a partial success that names it.
                 Assert.Equal(CMResult.CM_RESULT_TYPE.WARNING, result.Type);
@@ -70,7 +70,7 @@ namespace QACT.Tests.ConnectionManagerParts
                 List<IConnectedDeviceInfo> devices;
                 manager.GetConnectedDeviceList(WriteConfiguration("<PluginConfig name=\"OtherPlugin\" />", "Sim1.dll"), out devices);
                 // The WHS configuration keeps its simulation plugin, which lists the DLL.
-                Single(devices, CONNECTION_TYPE.CT_THESYCON_WHS, "Sim1 [./Sim1.dll]");
+                Single(devices, CONNECTION_TYPE.CT_HID_WHS, "Sim1 [./Sim1.dll]");
             }
             using (ConnectionManager manager = new ConnectionManager())
             {
@@ -78,7 +78,7 @@ namespace QACT.Tests.ConnectionManagerParts
                 manager.GetConnectedDeviceList(WriteConfiguration("<PluginConfig />", "Sim1.dll"), out devices);
                 // Without configuration the simulation plugins are removed, the rest still answer.
                 Assert.DoesNotContain(devices, d => d.DeviceName.StartsWith("Sim1"));
-                Single(devices, CONNECTION_TYPE.CT_THESYCON_WHS, "USB_Device_0");
+                Single(devices, CONNECTION_TYPE.CT_HID_WHS, "USB_Device_0");
             }
         }
 
@@ -89,10 +89,12 @@ namespace QACT.Tests.ConnectionManagerParts
             {
                 List<IConnectedDeviceInfo> devices;
                 manager.GetConnectedDeviceList(WriteConfiguration(), out devices);
-                IConnectedDeviceInfo device = Single(devices, CONNECTION_TYPE.CT_THESYCON_WHS, "USB_Device_0");
+                IConnectedDeviceInfo device = Single(devices, CONNECTION_TYPE.CT_HID_WHS, "USB_Device_0");
                 Assert.Equal(CMResult.CM_RESULT.CM_SUCCESS, manager.ConnectToDevice(ref device).Code);
                 IWHS_ConnectionPlugin plugin = (IWHS_ConnectionPlugin)device.ConnectionPluginRef;
 
+                // The one stand-in device is shared by the tests: what others wrote is erased first.
+                Assert.Equal(CPResult.CP_RESULT.TC_SUCCESS, plugin.EraseData(0, 0x100000, 0x1000).Code);
                 // More than two USB packages, so the image goes out and comes back in chunks.
                 byte[] image = Enumerable.Range(0, 130).Select(i => (byte)(i * 7)).ToArray();
                 Assert.Equal(CPResult.CP_RESULT.TC_SUCCESS, plugin.PushImageData(0x200, image).Code);

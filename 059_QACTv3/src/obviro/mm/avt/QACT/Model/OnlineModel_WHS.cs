@@ -735,6 +735,7 @@ namespace obviro.mm.avt.QACT.Model
 
         // A WHS device offers none of the real-time calibration, monitoring, recording and file
         // services of the MSM targets; these calls report that the device does not support them.
+        // Only the ADIE RTC version is answered: for a WHS device it is the driver service version.
 
         private const string NOT_SUPPORTED_BY_WHS = "Not supported by the connected WHS device.";
 
@@ -810,7 +811,13 @@ namespace obviro.mm.avt.QACT.Model
         public CPResult GetADIERTCVersionInfo(out TCVersionInfo ADIERTCVersion)
         {
             ADIERTCVersion = null;
-            return NotSupportedCPResult();
+            uint major, minor;
+            CPResult res = m_connectionPlugin.GetDriverServiceVersion(out major, out minor);
+            if (res.Code == CPResult.CP_RESULT.TC_SUCCESS)
+            {
+                ADIERTCVersion = new TCVersionInfo(major, minor);
+            }
+            return res;
         }
 
         public CPResult GetCodecType(ref string CodecType)

@@ -1,0 +1,66 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using obviro.mm.avt.QACT.ConnectionManager;
+using obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin;
+using obviro.mm.avt.QACT.Controller;
+using QACT.Tests.SessionManager;
+using Xunit;
+
+namespace QACT.Tests.QACTLib
+{
+    // The stand-in WHS device of stubs/ThesyconCom, found through the connection manager (020) and
+    // taken online by the main application's tool plugin and online controller.
+    public class WhsOnlineTests
+    {
+        private static IConnectedDeviceInfo WhsDevice(ConnectionManager manager)
+        {
+            List<IConnectedDeviceInfo> devices;
+            manager.GetConnectedDeviceList("<ConfigSection name=\"ConnectionPluginConfig\" />", out devices);
+            return devices.Single(d => d.DeviceName == "USB_Device_0");
+        }
+
+        [Fact]
+        public void TheToolPluginTakesTheWhsDeviceOnline()
+        {
+            using (ConnectionManager manager = new ConnectionManager())
+                Assert.True(new global::QACTLib.QACTToolPlugin().IsSupported_Connect(WhsDevice(manager).ConnectionType));
+        }
+
+        [Fact]
+        public void OnlineOnTheWhsDeviceTheCodecsAndTheAdieRtcVersionAreRead()
+        {
+            using (ConnectionManager manager = new ConnectionManager())
+            {
+                // The device holds an ACDB image (put there after erasing what other tests wrote);
+                // the workspace names it as the controller saves it on download.
+                string dir = WorkspaceOpenTests.NewFolder(), image = Path.Combine(dir, "WHS_ACDB.img");
+                File.Copy(ACDBV3FileTests.WriteGlobalFile(2, false, 9), image);
+                string wsp = WorkspaceOpenTests.WriteWorkspace(dir, "7", WorkspaceOpenTests.Definitions, image);
+                IConnectedDeviceInfo device = WhsDevice(manager);
+                manager.ConnectToDevice(ref device);
+                IWHS_ConnectionPlugin plugin = (IWHS_ConnectionPlugin)device.ConnectionPluginRef;
+                Assert.Equal(CPResult.CP_RESULT.TC_SUCCESS, plugin.EraseData(0, 0x100000, 0x1000).Code);
+                Assert.Equal(CPResult.CP_RESULT.TC_SUCCESS, plugin.PushImageData(0x400, File.ReadAllBytes(image)).Code);
+
+                OnlineController controller = new OnlineController(device.ConnectionType);
+                controller.OnOnlineRequestWorkspaceFile += (s, e) => { e.FileParams.FilePath = wsp; e.FileParams.FileOpenResult = new QACTRESULT(); };
+                ManualResetEvent done = new ManualResetEvent(false);
+                controller.OnOnlineConnectionComplete += (s, e) => done.Set();
+                Assert.Equal(RESULT.SUCCESS, controller.ConnectToPhoneAsync(device).Result);
+                Assert.True(done.WaitOne(60000));
+                // The session is named after the device only when the connection counts as made.
+                Assert.Equal("USB_Device_0", controller.SessionName);
+
+                List<ADIECodecInfoV2> codecs;
+                Assert.Equal(RESULT.SUCCESS, controller.GetCodecInfo_V2(out codecs).Result);
+                Assert.Equal(new uint[] { 0, 1 }, codecs.Select(c => c.CodecHandle));
+                uint major, minor;
+                Assert.Equal(RESULT.SUCCESS, controller.GetADIERTCVersions(out major, out minor).Result);
+                Assert.Equal(new uint[] { 1, 1 }, new[] { major, minor });
+                controller.DisconnectFromPhone();
+            }
+        }
+    }
+}
