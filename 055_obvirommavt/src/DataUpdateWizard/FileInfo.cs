@@ -4,10 +4,6 @@ using System.IO;
 
 namespace obviro.mm.avt.DataUpdateWizard
 {
-    /// <summary>
-    /// An AVS file picked for the wizard: its name, folder and DSP type, and whether it is ticked
-    /// in the list.
-    /// </summary>
     public class FileInfo : INotifyPropertyChanged, IEquatable<FileInfo>
     {
         private string _fileName;
