@@ -257,10 +257,11 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS
         ADIE_HANDLE_ID,
         /// <summary>
         /// Index types of the main application's views, batch copy and RTC screens. Their values
-        /// are chosen here (nothing in the tree gives them): they start at 49 because 43 to 48 are
-        /// taken by CALTABLE_INDEX's RTM members, so a cast between the two enums keeps its meaning.
+        /// are chosen here (nothing in the tree gives them): they start at 53 because 43 to 52 are
+        /// taken by CALTABLE_INDEX's RTM and Fluence members, so a cast between the two enums keeps
+        /// its meaning.
         /// </summary>
-        ACDB_ABSTRACT_MODULE_INDEX = 49,
+        ACDB_ABSTRACT_MODULE_INDEX = 53,
         ACDB_ABSTRACT_PATH_PERSISTENT_INDEX,
         ACDB_ABSTRACT_PATH_PROPERTY_INDEX,
         ACDB_ATTRIBUTE_SUB_GRAPH_INDEX,
@@ -299,7 +300,6 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS
         SYS_PATH_11_CAPABILITY_INDEX,
         TABLE_INDEX_BT_ID,
         TABLE_INDEX_CAL_PERSIST,
-        TABLE_INDEX_RTC_TX_RX_PORTID,
         TI_CKV_INDEX,
         TI_COPP_MATCHING_MEDIAFMT_INDEX,
         TI_COPP_MODE,

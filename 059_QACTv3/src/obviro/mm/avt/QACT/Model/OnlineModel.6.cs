@@ -504,9 +504,9 @@ namespace obviro.mm.avt.QACT.Model
                 UInt32 portIdTxValue = 0;
                 UInt32 portIdTValue = 0;
                 Boolean isReadCommand = true;
-                // isReadCommand is true only when the combined TX/RX port ID key is present,
-                // whatever isSetCommand is.
-                if (!idsMap.TryGetValue(TABLE_INDEX.TABLE_INDEX_RTC_TX_RX_PORTID, out portIdRValue))
+                // isReadCommand is true only when the combined TX/RX port ID key (the audio port
+                // ID) is present, whatever isSetCommand is.
+                if (!idsMap.TryGetValue(TABLE_INDEX.AFE_AUDIO_PORT_ID, out portIdRValue))
                 {
                     isReadCommand = false;
                     // A set without the combined port needs both the TX port ID and the RX port
@@ -526,9 +526,9 @@ namespace obviro.mm.avt.QACT.Model
                     else
                     {
                         // A get without the combined port accepts either key. The TX port ID is
-                        // tried first; when it is found, the plain port ID is not looked up.
+                        // tried first; when it is found, the RX port ID is not looked up.
                         if (!idsMap.TryGetValue(TABLE_INDEX.AFE_VOICE_PORT_ID_TX, out portIdRTxValue) &&
-                            !idsMap.TryGetValue(TABLE_INDEX.AFE_AUDIO_PORT_ID, out portIdRValue))
+                            !idsMap.TryGetValue(TABLE_INDEX.AFE_VOICE_PORT_ID_RX, out portIdRValue))
                         {
                             throw new Exception("No PortIDRX received to query AFE data from DSP");
                         }
@@ -562,7 +562,7 @@ namespace obviro.mm.avt.QACT.Model
                 }
                 else
                 {
-                    // On a get, a nonzero TX port ID wins. Zero falls back to the plain or
+                    // On a get, a nonzero TX port ID wins. Zero falls back to the RX or
                     // combined port ID, so a real TX port of 0 cannot be chosen here.
                     if (portIdRTxValue != 0)
                     {
