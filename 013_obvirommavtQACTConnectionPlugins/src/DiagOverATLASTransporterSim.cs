@@ -119,11 +119,6 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
             }
         }
 
-        void m_RTCSimFileMgr_OnLogpacketReceived(object sender, CPLogPacketReceivedEventArg e)
-        {
-            m_ACTPCOMObj_ReceiveLogPacketData(e.LogCode, e.LogDataLength, e.LogPacketData);
-        }
-
         void m_ACTPCOMObj_ReceiveLogPacketData(short logcode, Int32 length, byte[] data)
         {
             CPLogPacketReceivedEventArg eventArgs = new CPLogPacketReceivedEventArg(logcode, length, data);

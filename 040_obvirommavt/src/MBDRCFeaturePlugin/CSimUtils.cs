@@ -38,13 +38,7 @@ namespace obviro.mm.avt.MBDRCFeaturePlugin
 
         public static bool ConvertUItoDSP_expa_min_gain(double minGainDb, ref int dspValue)
         {
-            long value;
-            if (!Set(QCLibPluginClient.MBDRC_PARAMETER_IDS.MBDRC_PARAM_EXPA_MIN_GAIN, out value, minGainDb))
-            {
-                return false;
-            }
-            dspValue = (int)value;
-            return true;
+            return SetInt(QCLibPluginClient.MBDRC_PARAMETER_IDS.MBDRC_PARAM_EXPA_MIN_GAIN, ref dspValue, minGainDb);
         }
 
         public static bool ConvertUItoDSP_threshold(double thresholdDb, ref short dspValue)
@@ -64,14 +58,7 @@ namespace obviro.mm.avt.MBDRCFeaturePlugin
 
         public static bool ConvertUItoDSP_at_rt(double timeMs, double samplingRate, short downSampleLevel, ref uint dspValue)
         {
-            long value;
-            if (!Set(QCLibPluginClient.MBDRC_PARAMETER_IDS.MBDRC_PARAM_AT_RT, out value, timeMs, samplingRate, downSampleLevel)
-                || value < uint.MinValue || value > uint.MaxValue)
-            {
-                return false;
-            }
-            dspValue = (uint)value;
-            return true;
+            return SetUInt(QCLibPluginClient.MBDRC_PARAMETER_IDS.MBDRC_PARAM_AT_RT, ref dspValue, timeMs, samplingRate, downSampleLevel);
         }
 
         #endregion
@@ -294,7 +281,7 @@ namespace obviro.mm.avt.MBDRCFeaturePlugin
 
         /// <summary>
         /// Sends the UI value (and the rates it depends on) with the set opcode. The library answers
-        /// with the DSP word as a 4-byte integer; attack and release words are unsigned.
+        /// with the DSP word as a 4-byte integer; attack and release words are unsigned (SetUInt).
         /// </summary>
         private static bool Set(QCLibPluginClient.MBDRC_PARAMETER_IDS paramId, out long dspValue, params double[] arguments)
         {
@@ -304,9 +291,7 @@ namespace obviro.mm.avt.MBDRCFeaturePlugin
             {
                 return false;
             }
-            dspValue = paramId == QCLibPluginClient.MBDRC_PARAMETER_IDS.MBDRC_PARAM_AT_RT
-                ? (long)BitConverter.ToUInt32(response, 0)
-                : BitConverter.ToInt32(response, 0);
+            dspValue = BitConverter.ToInt32(response, 0);
             return true;
         }
 

@@ -8,14 +8,13 @@ using obviro.mm.avt.FeaturePlugin;
 using obviro.mm.avt.FeaturePluginHost;
 using obviro.mm.avt.GenericControls.Utility.XmlParser;
 using obviro.mm.avt.PBE.ViewModel;
-using obviro.mm.avt.UtilityLib.ConverterUtility;
 
 namespace obviro.mm.avt.PBE.Views
 {
     /// <summary>
     /// Spec view of the PBE module: the parameters are shown and edited through the generic
-    /// controller, and the PBE view model keeps the sampling rate of the view and the UI data that
-    /// the framework persists (the bass cutoff).
+    /// controller, and the PBE view model keeps the UI data that the framework persists (the bass
+    /// cutoff).
     /// </summary>
     internal class SpecViewController : ICalViewController
     {
@@ -25,17 +24,12 @@ namespace obviro.mm.avt.PBE.Views
         private PBEViewModel _viewModel;
 
         /// <summary>
-        /// samplingRate is an id string such as "0x0000BB80", or several joined by '|' when the
-        /// rate is not known; the first one is then taken.
+        /// samplingRate (an id string such as "0x0000BB80") is not read by the generic view.
         /// </summary>
         public SpecViewController(Utils utilsInstance, Dictionary<uint, XmlNode> interfaceIdToDefMap,
                                   string moduleName, string samplingRate)
         {
             _viewModel = new PBEViewModel();
-            if (!string.IsNullOrEmpty(samplingRate))
-            {
-                _viewModel.SampleRate = ConverterUtils.ConvertIDStrToUInt32(samplingRate.Split('|')[0]);
-            }
 
             _genericCalViewController = new GenericCalViewController(interfaceIdToDefMap, moduleName, utilsInstance);
             _genericCalViewController.OnCalibrationDataModified += _genericCalViewController_OnCalibrationDataModified;

@@ -18,10 +18,6 @@ namespace obviro.mm.avt.GenericControls.GraphViewV3
         // Colour group that the PCM channels take their colours from.
         private const string PCM_COLOR_GROUP = "PCM";
 
-        // Graph line type
-        PLOT_SCALE_TYPE m_XLineGraphPlotType = PLOT_SCALE_TYPE.X_LINEAR;
-        PLOT_SCALE_TYPE m_YLineGraphPlotType = PLOT_SCALE_TYPE.Y_LINEAR;
-
         // Legend name to colour of the line graphs shown
         Dictionary<string, Color> m_lineGraphLegendList = new Dictionary<string, Color>();
 
@@ -131,8 +127,6 @@ namespace obviro.mm.avt.GenericControls.GraphViewV3
         {
             if (data != null)
             {
-                m_graphCrtlCanvas.XLineGraphPlotScaleType = m_XLineGraphPlotType;
-                m_graphCrtlCanvas.YLineGraphPlotScaleType = m_YLineGraphPlotType;
                 m_graphCrtlCanvas.AddLineGraphData(key, data, clr, qfactor);
                 UpdateAxisText();
                 AddLegend(legendName, clr);
@@ -271,14 +265,11 @@ namespace obviro.mm.avt.GenericControls.GraphViewV3
         {
             switch (m_YScaleTypeComboBox.SelectedIndex)
             {
-                case 0: m_YLineGraphPlotType = PLOT_SCALE_TYPE.Y_MUL_10LOG10; break;
-                case 1: m_YLineGraphPlotType = PLOT_SCALE_TYPE.Y_MUL_20LOG10; break;
-                default: m_YLineGraphPlotType = PLOT_SCALE_TYPE.Y_LINEAR; break;
+                case 0: m_graphCrtlCanvas.YLineGraphPlotScaleType = PLOT_SCALE_TYPE.Y_MUL_10LOG10; break;
+                case 1: m_graphCrtlCanvas.YLineGraphPlotScaleType = PLOT_SCALE_TYPE.Y_MUL_20LOG10; break;
+                default: m_graphCrtlCanvas.YLineGraphPlotScaleType = PLOT_SCALE_TYPE.Y_LINEAR; break;
             }
-            m_XLineGraphPlotType = m_XScaleTypeComboBox.SelectedIndex == 1 ? PLOT_SCALE_TYPE.X_LOG10 : PLOT_SCALE_TYPE.X_LINEAR;
-
-            m_graphCrtlCanvas.XLineGraphPlotScaleType = m_XLineGraphPlotType;
-            m_graphCrtlCanvas.YLineGraphPlotScaleType = m_YLineGraphPlotType;
+            m_graphCrtlCanvas.XLineGraphPlotScaleType = m_XScaleTypeComboBox.SelectedIndex == 1 ? PLOT_SCALE_TYPE.X_LOG10 : PLOT_SCALE_TYPE.X_LINEAR;
             m_graphCrtlCanvas.RefreshLineGraphs();
             if (RangeModified != null)
             {

@@ -11,11 +11,6 @@ namespace obviro.mm.avt.FP_MBDRC.CalibrationView.Controls
     public delegate void NotifyGainValueChange(int index, float value);
 
     /// <summary>
-    /// Raised after a canvas has been resized and redrawn.
-    /// </summary>
-    public delegate void OnSizeChangedDelegate();
-
-    /// <summary>
     /// Raised when crossover index is set to value (Hz).
     /// </summary>
     public delegate void OnPropertyChangedDelegate(int index, uint value);

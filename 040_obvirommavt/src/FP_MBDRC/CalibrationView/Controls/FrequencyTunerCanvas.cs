@@ -10,6 +10,7 @@ namespace obviro.mm.avt.FP_MBDRC.CalibrationView.Controls
     using System.Globalization;
 
     using obviro.mm.avt.Diagnostics.Logging;
+    using obviro.mm.avt.GenericControls.GraphView;
     using obviro.mm.avt.MBDRCFeaturePlugin;
     using static obviro.mm.avt.MBDRCFeaturePlugin.XOverFrequenciesUIParam;
     using static obviro.mm.avt.MBDRCFeaturePlugin.SubBandDRCConfigUIParam;

@@ -6,6 +6,7 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Media;
 using System.Globalization;
+using obviro.mm.avt.GenericControls.GraphView;
 using obviro.mm.avt.MBDRCFeaturePlugin;
 
 namespace obviro.mm.avt.FP_MBDRC.CalibrationView.Controls
