@@ -6,19 +6,6 @@ namespace QACT.Tests.CVCVolume
     public class AuxRouteChannelTests
     {
         [Fact]
-        public void AChannelPacksBoostNdvcAndFiveBitsPerPrioritySlot()
-        {
-            Channel channel = new Channel(0);
-            channel.EnableBoostClipper = true;
-            channel.PriorityList[0].EnablAuxPriority = true;
-            channel.PriorityList[0].Channel = 2;
-            channel.PriorityList[1].MuteAuxPriority = true;
-            channel.PriorityList[1].Channel = 5;
-
-            Assert.Equal(0x2001B2u, channel.GetChannelValue());
-        }
-
-        [Fact]
         public void ParsingAChannelValueReadsEachSlotAndOpensASlotOnlyAfterAValidOne()
         {
             Channel channel = new Channel(0);
@@ -37,6 +24,11 @@ namespace QACT.Tests.CVCVolume
             Assert.True(channel.PriorityList[1].EnableEnablePriority);
             Assert.False(channel.PriorityList[2].EnableEnablePriority);
             Assert.Equal(0x1001B2u, channel.GetChannelValue());
+
+            // The same slots with boost on and NDVC off: five bits per slot, and the boost bit.
+            channel.EnableNDVC = false;
+            channel.EnableBoostClipper = true;
+            Assert.Equal(0x2001B2u, channel.GetChannelValue());
         }
     }
 }

@@ -5,7 +5,12 @@ using System.Linq;
 using System.Reflection;
 using System.Text;
 using System.Windows.Forms;
+using com.obviro.mm.avt.qact.QACTSessionManagerNS;
+using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
+using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS.ACDBV3FileNS;
 using ConversionWizardController;
+using QACT.Tests.ObteRaTests;
+using QACT.Tests.SessionManager;
 using Xunit;
 
 namespace QACT.Tests.ConversionWizard
@@ -16,8 +21,7 @@ namespace QACT.Tests.ConversionWizard
 
         public ConversionWizardTests()
         {
-            m_dir = Path.Combine(Path.GetTempPath(), "cw_" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(m_dir);
+            m_dir = WorkspaceOpenTests.NewFolder();
         }
 
         public void Dispose()
@@ -31,35 +35,19 @@ namespace QACT.Tests.ConversionWizard
         }
 
         /// <summary>
-        /// Writes an uncompressed audio/voice ACDB file holding only the software product name,
-        /// version and codec name chunks.
+        /// Writes an uncompressed ACDB file of the given type holding only the software product
+        /// name, version, codec name and device category chunks.
         /// </summary>
-        private string WriteAcdb(string name, string fileType, string swp, uint major, uint minor, uint revision, string codec)
+        private string WriteAcdb(string name, uint fileType, string swp, uint major, uint minor, uint revision, string codec)
         {
-            List<byte> chunks = new List<byte>();
-            AddChunk(chunks, "SWPNAME ", Encoding.ASCII.GetBytes(swp));
-            List<byte> vers = new List<byte>();
-            vers.AddRange(BitConverter.GetBytes(major));
-            vers.AddRange(BitConverter.GetBytes(minor));
-            vers.AddRange(BitConverter.GetBytes(revision));
-            AddChunk(chunks, "SWPVERS ", vers.ToArray());
-            AddChunk(chunks, "CDCNAME ", Encoding.ASCII.GetBytes(codec));
-            List<byte> category = new List<byte>(BitConverter.GetBytes(1u));
-            category.AddRange(Encoding.ASCII.GetBytes("Handset"));
-            AddChunk(chunks, "DEVCATIN", category.ToArray());
-
-            List<byte> file = new List<byte>();
-            file.AddRange(Encoding.ASCII.GetBytes("QCMSNDDB"));
-            file.AddRange(BitConverter.GetBytes(2u));
-            file.AddRange(BitConverter.GetBytes(0u));
-            file.AddRange(Encoding.ASCII.GetBytes(fileType));
-            file.AddRange(BitConverter.GetBytes(0u));
-            file.AddRange(BitConverter.GetBytes((uint)chunks.Count));
-            file.AddRange(BitConverter.GetBytes((uint)chunks.Count));
-            file.AddRange(chunks);
-
             string path = TempPath(name);
-            File.WriteAllBytes(path, file.ToArray());
+            File.Move(ACDBV3FileTests.WriteFile(2, fileType, false, chunk =>
+            {
+                chunk(ACDBChunkIds.SWNAMECHUNKID, Encoding.ASCII.GetBytes(swp));
+                chunk(ACDBChunkIds.SWVERSCHUNKID, ACDBV3FileTests.U(major, minor, revision));
+                chunk(ACDBChunkIds.CODECNAMECHUNKID, Encoding.ASCII.GetBytes(codec));
+                chunk(ACDBChunkIds.DEVCATCHUNKID, ACDBV3FileTests.U(1).Concat(Encoding.ASCII.GetBytes("Handset")).ToArray());
+            }), path);
             return path;
         }
 
@@ -69,11 +57,9 @@ namespace QACT.Tests.ConversionWizard
         /// </summary>
         private string WriteWorkspace(string swp, uint major, uint minor, uint revision, string codec)
         {
-            WriteAcdb("av.acdb", "AVDB", swp, major, minor, revision, codec);
-            WriteAcdb("global.acdb", "GCDB", swp, major, minor, revision, codec);
-            string path = TempPath("in.qwsp");
-            File.WriteAllText(path, "<WorkSpace_Data WSVersID=\"7\"><ACDBFile_Paths><ACDBFile path=\"av.acdb\"/><ACDBFile path=\"global.acdb\"/></ACDBFile_Paths><DEFINITIONS><TABLE_LIST /><INDEX_LIST /><DEVICE_PROPERTIES /><GLOBAL_PROPERTIES /><PROCID_LIST /><VOCODER_LIST /></DEFINITIONS><ADSP /></WorkSpace_Data>");
-            return path;
+            return WorkspaceOpenTests.WriteWorkspace(m_dir, "7", "<DEFINITIONS><TABLE_LIST /><INDEX_LIST /><DEVICE_PROPERTIES /><GLOBAL_PROPERTIES /><PROCID_LIST /><VOCODER_LIST /></DEFINITIONS><ADSP />",
+                WriteAcdb("av.acdb", ACDBFileTypes.AUDIOVOICE, swp, major, minor, revision, codec),
+                WriteAcdb("global.acdb", ACDBFileTypes.GLOBAL, swp, major, minor, revision, codec));
         }
 
         /// <summary>
@@ -81,40 +67,9 @@ namespace QACT.Tests.ConversionWizard
         /// </summary>
         private static uint[] ReadVersion(string path)
         {
-            byte[] file = File.ReadAllBytes(path);
-            byte[] data = new byte[BitConverter.ToUInt32(file, 24)];
-            if (BitConverter.ToUInt32(file, 20) == 1)
-            {
-                using (var inflate = new System.IO.Compression.DeflateStream(new MemoryStream(file, 32, file.Length - 32), System.IO.Compression.CompressionMode.Decompress))
-                {
-                    int read = 0, n;
-                    while (read < data.Length && (n = inflate.Read(data, read, data.Length - read)) > 0) read += n;
-                }
-            }
-            else
-            {
-                Buffer.BlockCopy(file, 32, data, 0, data.Length);
-            }
-            for (int pos = 0; pos + 12 <= data.Length; pos += 12 + (int)BitConverter.ToUInt32(data, pos + 8))
-            {
-                if (Encoding.ASCII.GetString(data, pos, 8) == "SWPVERS ")
-                {
-                    return new[] { BitConverter.ToUInt32(data, pos + 12), BitConverter.ToUInt32(data, pos + 16), BitConverter.ToUInt32(data, pos + 20) };
-                }
-            }
-            return null;
-        }
-
-        private static void AddChunk(List<byte> chunks, string id, byte[] data)
-        {
-            chunks.AddRange(Encoding.ASCII.GetBytes(id));
-            chunks.AddRange(BitConverter.GetBytes((uint)data.Length));
-            chunks.AddRange(data);
-        }
-
-        private static T Find<T>(Form form, string name) where T : Control
-        {
-            return (T)form.Controls.Find(name, true)[0];
+            AcdbVersionInfo version = null;
+            Assert.Equal(QSM_RESULT.SUCCESS, ACDBV3File.GetACDBVersionInfo(path, ref version));
+            return new[] { version.Major, version.Minor, version.Revision };
         }
 
         // The launcher's Conversion Wizard button: 059's wizard asking 058 for the file's version.
@@ -129,20 +84,21 @@ namespace QACT.Tests.ConversionWizard
             {
                 wizard.GetACDBVersion += check.GetQACTVersionOfFile;
                 wizard.Show();
-                Button next = Find<Button>(wizard, "m_buttonNext");
+                Button next = TopologyDesignerFormTests.Find<Button>(wizard, "m_buttonNext");
                 next.PerformClick();
-                Find<TextBox>(wizard, "m_textBoxFileName").Text = input;
+                TopologyDesignerFormTests.Find<TextBox>(wizard, "m_textBoxFileName").Text = input;
                 next.PerformClick();
                 // Item 0 is the file's own version, item 1 the next one.
-                Find<ComboBox>(wizard, "m_wspComboBox").SelectedIndex = 1;
-                Find<TextBox>(wizard, "m_outputTextBox").Text = TempPath(Path.Combine("out", "in.qwsp"));
+                TopologyDesignerFormTests.Find<ComboBox>(wizard, "m_wspComboBox").SelectedIndex = 1;
+                TopologyDesignerFormTests.Find<TextBox>(wizard, "m_outputTextBox").Text = TempPath(Path.Combine("out", "in.qwsp"));
                 next.PerformClick();
 
-                Assert.Contains("Conversion successful", Find<RichTextBox>(wizard, "m_richTextBoxSummary").Text);
+                Assert.Contains("Conversion successful", TopologyDesignerFormTests.Find<RichTextBox>(wizard, "m_richTextBoxSummary").Text);
             }
             AppDomain.Unload(launcher);
             Assert.Equal(new uint[] { 12, 0, 5 }, ReadVersion(TempPath(Path.Combine("out", "av.acdb"))));
             Assert.Equal(new uint[] { 12, 0, 5 }, ReadVersion(TempPath(Path.Combine("out", "global.acdb"))));
+            Assert.Equal(new uint[] { 12, 0, 4 }, ReadVersion(TempPath("av.acdb")));
         }
 
         [Fact]
@@ -164,30 +120,6 @@ namespace QACT.Tests.ConversionWizard
             Assert.Equal(new[] { "12.0.5", "12.0.6", "12.0.7", "12.0.8", "12.0.9", "12.0.10" },
                 targets.Select(t => t.Major + "." + t.Minor + "." + t.Revision));
             Assert.All(targets, t => Assert.Equal("WCD9340", t.Codec));
-        }
-
-        [Fact]
-        public void AcdbConversionWritesTheConvertedFileBesideTheOutput()
-        {
-            string input = WriteWorkspace("SDM855.LA.1.0", 12, 0, 4, "WCD9340");
-            Directory.CreateDirectory(Path.Combine(m_dir, "out"));
-            string output = TempPath(Path.Combine("out", "in.qwsp"));
-            ConversionWizardController.ConversionWizardController controller = new ConversionWizardController.ConversionWizardController();
-            string error = "";
-            List<FileInfo_CW> files;
-            List<AcdbVersion_CW> targets;
-            Assert.True(controller.OpenFile(input, ref error), error);
-            Assert.True(controller.GetConversionList(input, FileType_CW.QWSP, ConversionType_CW.ACDB, out files, out targets, ref error), error);
-
-            string summary = "";
-            bool converted = controller.Convert(ConversionType_CW.ACDB, output, targets.First(t => t.Revision == 5), ref summary);
-            controller.Close();
-
-            Assert.True(converted, summary);
-            Assert.Contains("Conversion successful", summary);
-            Assert.Equal(new uint[] { 12, 0, 5 }, ReadVersion(TempPath(Path.Combine("out", "av.acdb"))));
-            Assert.Equal(new uint[] { 12, 0, 5 }, ReadVersion(TempPath(Path.Combine("out", "global.acdb"))));
-            Assert.Equal(new uint[] { 12, 0, 4 }, ReadVersion(TempPath("av.acdb")));
         }
 
         [Fact]

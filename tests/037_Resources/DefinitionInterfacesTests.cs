@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
+using QACT.Tests.ObteRaTests;
 using QACT_v3.OpenDspDesigners;
 using Xunit;
 
@@ -8,11 +9,6 @@ namespace QACT.Tests.Resources
 {
     public class DefinitionInterfacesTests
     {
-        private static T Find<T>(Form form, string name) where T : Control
-        {
-            return (T)form.Controls.Find(name, true)[0];
-        }
-
         [Fact]
         public void ParameterDesignerAddsADataMemberOfABaseTypeFromTheInterfaceDefinitions()
         {
@@ -20,13 +16,13 @@ namespace QACT.Tests.Resources
             using (AddDataDialog dialog = new AddDataDialog(ResourcesLibrary.Utils.BaseDataTypeXmlDef, new List<DataStruct>()))
             {
                 dialog.Show();
-                ComboBox types = Find<ComboBox>(dialog, "typeComboBox");
+                ComboBox types = TopologyDesignerFormTests.Find<ComboBox>(dialog, "typeComboBox");
                 Assert.Equal(new[] { "int16", "uint16", "int32", "uint32" }, types.Items.Cast<string>().ToArray());
 
-                Find<TextBox>(dialog, "nameTxtBox").Text = "gain";
+                TopologyDesignerFormTests.Find<TextBox>(dialog, "nameTxtBox").Text = "gain";
                 types.SelectedItem = "int16";
-                Find<TextBox>(dialog, "defaultValueTxtBox").Text = "-1";
-                Find<Button>(dialog, "OKButton").PerformClick();
+                TopologyDesignerFormTests.Find<TextBox>(dialog, "defaultValueTxtBox").Text = "-1";
+                TopologyDesignerFormTests.Find<Button>(dialog, "OKButton").PerformClick();
 
                 Assert.True(dialog.AllDataValid);
                 DataStruct data = dialog.GetNewAddedDataInfo();

@@ -95,28 +95,9 @@ namespace QACT.Tests.QACTUtility
         }
 
         // The export lists the tables and leaves out the data of modules the licence does not
-        // cover; the import of that file succeeds and changes nothing.
-        [Fact]
-        public void ExportToXmlThenImportFromXmlKeepsTheData()
-        {
-            string wsp = WriteWorkspace();
-            string workspaceXml = File.ReadAllText(wsp);
-            string xml = Path.Combine(Path.GetDirectoryName(wsp), "export.xml");
-            string output;
-            Assert.Equal(0, Run(out output, "export_to_xml", wsp, xml));
-            string exported = File.ReadAllText(xml);
-            Assert.Contains("<TABLE ID=\"0x0000000C\" name=\"GLOBAL\">", exported);
-            Assert.DoesNotContain("<CAL_DATA ", exported);
-            Assert.Equal(0, Run(out output, "import_from_xml", xml, wsp));
-
-            // The saved workspace is written encrypted with the program's workspace key, which
-            // this checkout does not hold; its XML is written again to open the saved .acdb file.
-            File.WriteAllText(wsp, workspaceXml);
-            Assert.Equal(new byte[] { 11, 12, 13, 14 }, Read(wsp));
-        }
-
-        // The export writes no row here (the ANC table has no module, and the licence covers
-        // none), so one ANC row is put into the exported file in the form the export writes rows.
+        // cover, so it writes no row here (the ANC table has no module either); one ANC row is put
+        // into the exported file in the form the export writes rows. The import sets that row and
+        // keeps the GLOBAL data.
         [Fact]
         public void ImportFromXmlSetsARowWrittenAsTheExportWritesIt()
         {
@@ -125,6 +106,9 @@ namespace QACT.Tests.QACTUtility
             string xml = Path.Combine(Path.GetDirectoryName(wsp), "export.xml");
             string output;
             Assert.Equal(0, Run(out output, "export_to_xml", wsp, xml));
+            string exported = File.ReadAllText(xml);
+            Assert.Contains("<TABLE ID=\"0x0000000C\" name=\"GLOBAL\">", exported);
+            Assert.DoesNotContain("<CAL_DATA ", exported);
             XDocument doc = XDocument.Load(xml);
             byte[] entry = Enumerable.Range(0, 0xF8).Select(i => (byte)i).ToArray();
             doc.Descendants("TABLE").Single(t => (string)t.Attribute("ID") == "0x0000000A").ReplaceNodes(
@@ -136,8 +120,12 @@ namespace QACT.Tests.QACTUtility
             doc.Save(xml);
 
             Assert.Equal(0, Run(out output, "import_from_xml", xml, wsp));
+
+            // The saved workspace is written encrypted with the program's workspace key, which
+            // this checkout does not hold; its XML is written again to open the saved .acdb file.
             File.WriteAllText(wsp, workspaceXml);
             Assert.Equal(entry, Read(wsp, 0xA, 0x1E, 0x12A5C));
+            Assert.Equal(new byte[] { 11, 12, 13, 14 }, Read(wsp));
         }
 
         [Fact]

@@ -40,7 +40,7 @@ namespace QACT.Tests.ObteRaTests
             "<TOPOLOGY name='USER_BOTH' ID='0x10000003' type='BOTH'/>" +
             "</TOPOLOGY_LIST></DEFS>";
 
-        private static T Find<T>(Form form, string name) where T : Control
+        internal static T Find<T>(Form form, string name) where T : Control
         {
             return (T)form.Controls.Find(name, true)[0];
         }

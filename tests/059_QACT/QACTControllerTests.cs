@@ -17,8 +17,7 @@ namespace QACT.Tests.QACTLib
         [Fact]
         public void AWorkspaceOpensReadsAndSavesTheChangedValue()
         {
-            string dir = Path.Combine(Path.GetTempPath(), "qact-059-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
+            string dir = WorkspaceOpenTests.NewFolder();
             // The offline open refuses software versions below 9: the file's version is 9.2.3.
             string acdb = ACDBV3FileTests.WriteGlobalFile(2, false, 9);
             string wsp = WorkspaceOpenTests.WriteWorkspace(dir, "7", WorkspaceOpenTests.Definitions, acdb);
@@ -86,8 +85,7 @@ public abstract class TestPlugin : IFeaturePlugin, IFP_CalibrationView
         [Fact]
         public void APluginInTheFolderIsPickedForItsModuleAndTheDefaultPluginForAnyOther()
         {
-            string dir = Path.Combine(Path.GetTempPath(), "qact-059-plugins-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
+            string dir = WorkspaceOpenTests.NewFolder();
             var options = new System.CodeDom.Compiler.CompilerParameters(new[] { "System.dll", "System.Xml.dll", "System.ComponentModel.Composition.dll",
                 typeof(obviro.mm.avt.FeaturePlugin.IFeaturePlugin).Assembly.Location,
                 WpfReference("PresentationFramework.dll"), WpfReference("PresentationCore.dll"), WpfReference("WindowsBase.dll"), WpfReference("System.Xaml.dll") },

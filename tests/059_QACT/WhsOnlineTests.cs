@@ -22,13 +22,6 @@ namespace QACT.Tests.QACTLib
         }
 
         [Fact]
-        public void TheToolPluginTakesTheWhsDeviceOnline()
-        {
-            using (ConnectionManager manager = new ConnectionManager())
-                Assert.True(new global::QACTLib.QACTToolPlugin().IsSupported_Connect(WhsDevice(manager).ConnectionType));
-        }
-
-        [Fact]
         public void OnlineOnTheWhsDeviceTheCodecsAndTheAdieRtcVersionAreRead()
         {
             using (ConnectionManager manager = new ConnectionManager())
@@ -39,6 +32,8 @@ namespace QACT.Tests.QACTLib
                 File.Copy(ACDBV3FileTests.WriteGlobalFile(2, false, 9), image);
                 string wsp = WorkspaceOpenTests.WriteWorkspace(dir, "7", WorkspaceOpenTests.Definitions, image);
                 IConnectedDeviceInfo device = WhsDevice(manager);
+                // The tool plugin takes the WHS device online.
+                Assert.True(new global::QACTLib.QACTToolPlugin().IsSupported_Connect(device.ConnectionType));
                 manager.ConnectToDevice(ref device);
                 IWHS_ConnectionPlugin plugin = (IWHS_ConnectionPlugin)device.ConnectionPluginRef;
                 Assert.Equal(CPResult.CP_RESULT.TC_SUCCESS, plugin.EraseData(0, 0x100000, 0x1000).Code);

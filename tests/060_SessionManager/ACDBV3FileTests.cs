@@ -30,16 +30,25 @@ namespace QACT.Tests.SessionManager
         // GLOBAL table, then moreChunks; the software version is swMajor.2.3.
         internal static string WriteGlobalFile(uint major, bool compressed, uint swMajor = 1, byte[] morePool = null, params KeyValuePair<ulong, byte[]>[] moreChunks)
         {
+            return WriteFile(major, ACDBFileTypes.GLOBAL, compressed, chunk =>
+            {
+                chunk(ACDBChunkIds.SWNAMECHUNKID, Encoding.ASCII.GetBytes("SWP1"));
+                chunk(ACDBChunkIds.SWVERSCHUNKID, U(swMajor, 2, 3));
+                chunk(ACDBChunkIds.DATAPOOLCHUNKID, new byte[] { 4, 0, 0, 0, 1, 2, 3, 4, 6, 0, 0, 0, 5, 6, 7, 8, 9, 10, 4, 0, 0, 0, 11, 12, 13, 14 }.Concat(morePool ?? new byte[0]).ToArray());
+                chunk(ACDBChunkIds.GLOBALPROPLUTCHUNKID, U(2, 78070, 0, 78156, 8));
+                chunk(ACDBChunkIds.GLOBALLUTCHUNKID, U(1, 0x100, 0x200, 18));
+                foreach (KeyValuePair<ulong, byte[]> more in moreChunks)
+                    chunk(more.Key, more.Value);
+            });
+        }
+
+        // An ACDB file of the given format version and file type holding the chunks that
+        // writeChunks hands to its chunk writer (id, data).
+        internal static string WriteFile(uint major, uint fileType, bool compressed, Action<Action<ulong, byte[]>> writeChunks)
+        {
             MemoryStream body = new MemoryStream();
             BinaryWriter w = new BinaryWriter(body);
-            Action<ulong, byte[]> chunk = (id, data) => { w.Write(id); w.Write((uint)data.Length); w.Write(data); };
-            chunk(ACDBChunkIds.SWNAMECHUNKID, Encoding.ASCII.GetBytes("SWP1"));
-            chunk(ACDBChunkIds.SWVERSCHUNKID, U(swMajor, 2, 3));
-            chunk(ACDBChunkIds.DATAPOOLCHUNKID, new byte[] { 4, 0, 0, 0, 1, 2, 3, 4, 6, 0, 0, 0, 5, 6, 7, 8, 9, 10, 4, 0, 0, 0, 11, 12, 13, 14 }.Concat(morePool ?? new byte[0]).ToArray());
-            chunk(ACDBChunkIds.GLOBALPROPLUTCHUNKID, U(2, 78070, 0, 78156, 8));
-            chunk(ACDBChunkIds.GLOBALLUTCHUNKID, U(1, 0x100, 0x200, 18));
-            foreach (KeyValuePair<ulong, byte[]> more in moreChunks)
-                chunk(more.Key, more.Value);
+            writeChunks((id, chunk) => { w.Write(id); w.Write((uint)chunk.Length); w.Write(chunk); });
             byte[] data = body.ToArray();
             uint plainLength = (uint)data.Length;
             if (compressed)
@@ -54,7 +63,7 @@ namespace QACT.Tests.SessionManager
             string path = Path.Combine(Path.GetTempPath(), "qact-acdb-" + Guid.NewGuid().ToString("N") + ".acdb");
             using (BinaryWriter f = new BinaryWriter(File.Create(path)))
             {
-                f.Write(ACDBChunkIds.FILEID); f.Write(major); f.Write(0u); f.Write(ACDBFileTypes.GLOBAL);
+                f.Write(ACDBChunkIds.FILEID); f.Write(major); f.Write(0u); f.Write(fileType);
                 f.Write(compressed ? 1u : 0u); f.Write(plainLength); f.Write((uint)data.Length); f.Write(data);
             }
             return path;
