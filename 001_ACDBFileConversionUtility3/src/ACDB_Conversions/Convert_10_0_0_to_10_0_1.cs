@@ -54,8 +54,8 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
             }
 
             versionInfo = new AcdbVersionInfo(origVerInfo.SWPName, this.ToVersion.Major, this.ToVersion.Minor, this.ToVersion.Revision, origVerInfo.CodecName, origVerInfo.CplInfo);
-            // Every file is stamped with the new version even when its ANC update fails, and
-            // success stays true regardless.
+            // Every file is stamped with the new version even when its ANC update fails; a
+            // failed update makes the conversion return false.
             foreach (IACDBFileManager acdbFilePro in iFileProcessorList)
             {
                 string summary = "";
@@ -67,6 +67,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                     if (updateResult.Code != QSM_RESULT.SUCCESS)
                     {
                         ConversionSummary += "Unable to update ANC structure.";
+                        success = false;
                     }
                     else
                     {
@@ -96,9 +97,8 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
             List<PrimaryIndices> primaryIndexList;
             acdbFilePro.GetPrimeIndicesList((uint)ModuleIndex.LSM_v2_7_Module_Index, out primaryIndexList);
 
-            // A null list leaves hasPrimaryIndices true, so the foreach below would throw; only an
-            // empty list skips the work.
-            if (primaryIndexList != null && primaryIndexList.Count == 0)
+            // A null or empty list skips the work.
+            if (primaryIndexList == null || primaryIndexList.Count == 0)
             {
                 hasPrimaryIndices = false;
             }
@@ -126,8 +126,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                                 if (removeResult != QSM_RESULT.SUCCESS)
                                 {
                                     summary += "Unknown error ";
-                                    // result still holds its default code here, because no
-                                    // SetCalData call has changed it yet.
+                                    result.Code = removeResult;
                                     return result;
                                 }
                                 else
@@ -163,6 +162,8 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                     }
                 }
             }
+            // No remove or set failed.
+            result.Code = QSM_RESULT.SUCCESS;
             // A line break is added only when something was written to summary.
             if (summary != "")
             {

@@ -64,6 +64,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                     if (updateResult.Code != QSM_RESULT.SUCCESS)
                     {
                         ConversionSummary += "Unable to update ANC structure.";
+                        success = false;
                     }
                     else
                     {
