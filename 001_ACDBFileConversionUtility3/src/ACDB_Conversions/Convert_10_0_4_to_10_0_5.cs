@@ -34,7 +34,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
         }
 
         /// <summary>
-        /// Reuses the AudioSphere steps from the 9.0.4 to 9.0.5 converter and always returns true.
+        /// Reuses the AudioSphere steps from the 9.0.4 to 9.0.5 converter; returns false when there are no ACDB files.
         /// </summary>
         public override bool ConvertVers(IQACTSessionManager sessionManager)
         {
@@ -49,6 +49,10 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
             {
                 workingFileInfo = acdbFiles[0].FileInfo.VersionInfo;
                 workingSWP = workingFileInfo.SWPName;
+            }
+            else
+            {
+                return false;
             }
 
             // The workspace module version is bumped only for MSM8998 platforms.
