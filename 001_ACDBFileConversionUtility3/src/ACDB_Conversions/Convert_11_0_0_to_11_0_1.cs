@@ -129,11 +129,14 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
             AddModulesFromAVSXmls(sessionManager);
 
             sessionManager.UpdateWSPVersionID("6");
-            string summary;
+            string summary = "";
             string workspacePath = null;
             sessionManager.GetWorkspaceFilePath(out workspacePath);
             string openDSPSummary = "";
-            AddOpenDSPModulesFromQwsp(sessionManager, workspacePath, ref openDSPSummary);
+            if (!AddOpenDSPModulesFromQwsp(sessionManager, workspacePath, ref openDSPSummary))
+            {
+                summary += "ERROR: " + openDSPSummary + " \\par ";
+            }
             // This runs after both the embedded XML and the workspace modules have been validated.
             // Only modules that neither source validated are still in the map at this point.
             PrintModulesNotFound(sessionManager);
@@ -145,7 +148,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
             string xmlString = @"<AREA_LIST><AREA type=""BOTH"" name=""GLOBAL""><TOPOLOGY name=""GLOBAL"" ID=""0x0000ACDB"" type=""BOTH"" version=""0""><Block name=""AUDIO_PAUSE_RESUME_VOLUME_CONTROL"" ID=""0x0001127B"" /><Block name=""LINEAR_VOLUME_CONTROL"" ID=""0x000111F9"" /><Block name=""MBHC"" ID=""0x000112E5"" /><Block name=""VBAT_MONITOR"" ID=""0x000131D1"" /></TOPOLOGY></AREA></AREA_LIST>";
             modNameList.LoadXml(xmlString);
             (sessionManager as IConversionWizardDataProcessor).AddAreaDefinition(modNameList.DocumentElement);
-            summary = "--> Added support for Module discovery for ADSP modules.";
+            summary += "--> Added support for Module discovery for ADSP modules.";
 
             return summary;
         }
@@ -584,7 +587,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                     {
                         // The RTC list keeps only params that are missing from the calibration
                         // view. This way each param is matched against only one list.
-                        XmlNode found = m_sessionMidPidMap[mid][PID_TYPE.CALIBRATION].Find(x => x.Attributes["I_id"].Value == pid.Attributes["I_id"].Value);
+                        XmlNode found = m_sessionMidPidMap[mid].ContainsKey(PID_TYPE.CALIBRATION) ? m_sessionMidPidMap[mid][PID_TYPE.CALIBRATION].Find(x => x.Attributes["I_id"].Value == pid.Attributes["I_id"].Value) : null;
                         if (found == null)
                         {
                             //rtc params not present in cal
