@@ -1489,6 +1489,12 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
             string outTopInfo;
             // The topology is read back as XML. LoadXml throws when outTopInfo is not well-formed.
             sessionManager.GetTopologyDefinition(area, topologyID, out outTopInfo);
+            // A topology absent from this area has no cal data to append.
+            if (string.IsNullOrEmpty(outTopInfo))
+            {
+                result.LogSuccess();
+                return result;
+            }
 
             System.Xml.XmlDocument xDoc = new System.Xml.XmlDocument();
             xDoc.LoadXml(outTopInfo);
