@@ -71,8 +71,8 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
 
             foreach (IACDBFileManager fileMan in acdbFileManagers)
             {
-                // Only the last file's result is kept in res.
-                res = fileMan.SetSoftwareVersionInfo(newVersion);
+                // A failure on any file is kept in res.
+                res = fileMan.SetSoftwareVersionInfo(newVersion) && res;
             }
 
             //Update the definitions in sessionManager
