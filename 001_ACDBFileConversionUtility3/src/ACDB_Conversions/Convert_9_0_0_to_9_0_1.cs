@@ -657,9 +657,14 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                                     // the system-default payload, so the first four bytes always
                                     // come from the defaults. The copy takes acdbCalData.Length -
                                     // 4 bytes, which assumes the stored blob is at least 4 bytes
-                                    // and no longer than the default payload. A stored blob of 20
-                                    // bytes over a 16-byte default throws an ArgumentException
-                                    // here, and nothing catches it in this chain.
+                                    // and no longer than the default payload. A failed read or a
+                                    // blob outside that range is reported and the entry is left
+                                    // untouched.
+                                    if (retVal != QSM_RESULT.SUCCESS || acdbCalData == null || acdbCalData.Length < 4 || acdbCalData.Length > sysCalData.Length)
+                                    {
+                                        retStr = retStr + @"Failed to read calibration data. \par ";
+                                        continue;
+                                    }
                                     System.Array.Copy(acdbCalData, 4, sysCalData, 4, acdbCalData.Length - 4);
                                     
                                     // errorMessage is never assigned, so this test is always true.
@@ -1187,9 +1192,14 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                                     string errorMessage = null;
                                     byte[] acdbCalData = null;
                                     retVal = acdbFilePro.GetCalData(1, primaryIndicesLoop, secondaryIndicesLoop, out acdbCalData);
-                                    // Same overlay for the Audproc table. A stored blob longer
-                                    // than the default payload, or shorter than 4 bytes, throws
-                                    // here, and nothing in this method catches it.
+                                    // Same overlay for the Audproc table. A failed read, or a
+                                    // stored blob longer than the default payload or shorter than
+                                    // 4 bytes, is reported and the entry is left untouched.
+                                    if (retVal != QSM_RESULT.SUCCESS || acdbCalData == null || acdbCalData.Length < 4 || acdbCalData.Length > sysCalData.Length)
+                                    {
+                                        retStr = retStr + @"Failed to read calibration data. \par ";
+                                        continue;
+                                    }
                                     System.Array.Copy(acdbCalData, 4, sysCalData, 4, acdbCalData.Length - 4);
                                     if (errorMessage == null)
                                     {
