@@ -266,9 +266,9 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
 
             List<PrimaryIndices> PrimaryIndicesList;
             acdbFilePro.GetPrimeIndicesList((uint)ACDBCalTableIds.AUDPROC_TBL_ID, out PrimaryIndicesList);
-            // A null list is treated as a table with data and is then enumerated in the loop
-            // below.
-            if (PrimaryIndicesList != null && PrimaryIndicesList.Count == 0)
+            // A null or empty list is treated as a table without data and is not enumerated in
+            // the loop below.
+            if (PrimaryIndicesList == null || PrimaryIndicesList.Count == 0)
             {
                 isProcTbl = false;
             }
