@@ -106,6 +106,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
 
             foreach (IACDBFileManager acdbFilePro in acdbFiles)
             {
+                AcdbVersionInfo fileVer = toVer;
                 //audio device acdb specific
                 if ((acdbFilePro.FileInfo.FileType == FILE_CATEGORY.AUDIOVOICE) && workingSWP.Contains("MSM8998"))
                 {
@@ -139,9 +140,8 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                     if (acdbFilePro.FileInfo.FileType == FILE_CATEGORY.AMDB)
                     {
                         // AMDB files get their own version identity, "AMDB" 0.1.<revision>,
-                        // instead of the shared toVer. The reassignment persists, so files
-                        // processed later in the loop are stamped with it too.
-                        toVer = new AcdbVersionInfo("AMDB", 0, 1, ToVersion.Revision,
+                        // instead of the shared toVer. It applies to this file only.
+                        fileVer = new AcdbVersionInfo("AMDB", 0, 1, ToVersion.Revision,
                                                     workingFileInfo.CodecName, workingFileInfo.CplInfo);
                         ConversionSummary += Convert_9_0_1_to_9_0_2.RemoveAMDBmodules(sessionManager);
                     }
@@ -163,7 +163,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                 }
 
                 //Update ACDB version
-                acdbFilePro.SetSoftwareVersionInfo(toVer);
+                acdbFilePro.SetSoftwareVersionInfo(fileVer);
             }
             return okay;
         }
