@@ -64,9 +64,9 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                 }
             }
      
-            if(retStatus)
+            if(retStatus && acVInfo != null)
             {
-                // acVInfo is null when no files are loaded, which would fail here.
+                // acVInfo is null when no files are loaded; there is then nothing to stamp.
                 ACDBFileManagerNS.IACDBVersionInfo ToVersionInfo = new ACDBFileManagerNS.AcdbVersionInfo(
                     codecType,
                     ToVersion.Major,
