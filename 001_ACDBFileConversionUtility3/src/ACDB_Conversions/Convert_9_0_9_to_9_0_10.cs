@@ -138,10 +138,8 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                             if (tempValue == 1)
                             {
                                 Array.Copy(chnlCntData, 0, payLoad, iOffset, 4);
-                                // When the count was rewritten, iOffset becomes 4 and the topology
-                                // lands at offset 8. Otherwise it lands at offset 4, so the write
-                                // position depends on the old count.
-                                iOffset += 4;
+                                // The topology ID lands at offset 4 whether or not the count was
+                                // rewritten.
                             }
 
                             // update topology
@@ -149,9 +147,10 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                             iOffset += 4;
                             Array.Copy(tptlgy, 0, payLoad, iOffset, tptlgy.Length);
                         }
-                        // This runs for every device whose index 2 topology exists. payLoad stays
-                        // null when that topology does not match the target.
-                        acdbFilePro.SetDevicePropertyData(devProps.DeviceId, 0x130E0, payLoad);
+                        // This runs only for devices whose index 2 topology matches the target.
+                        // payLoad stays null otherwise.
+                        if (payLoad != null)
+                            acdbFilePro.SetDevicePropertyData(devProps.DeviceId, 0x130E0, payLoad);
 
                     }
                 }
