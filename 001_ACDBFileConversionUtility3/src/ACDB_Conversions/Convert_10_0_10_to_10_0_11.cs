@@ -71,8 +71,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
             return ret;
         }
        /// <summary>
-       /// Adds each Block node as an ADSP module. Only the last AddModule result is checked, so an
-       /// earlier failure followed by a success still returns true.
+       /// Adds each Block node as an ADSP module and returns false at the first failed AddModule.
        /// </summary>
        public static bool Add_RAS_FIR_DefinitionsToQWSPFile(IQACTSessionManager sessionManager, ref string msg)
         {
@@ -86,6 +85,10 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
             foreach (XmlNode node in xmlDoc.FirstChild.ChildNodes)
             {
                 result = (sessionManager as IConversionWizardDataProcessor).AddModule(DSP_TYPE.ADSP, node);
+                if (result.Code != QSM_RESULT.SUCCESS)
+                {
+                    break;
+                }
             }
             if (result.Code != QSM_RESULT.SUCCESS)
             {

@@ -164,8 +164,9 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                     xmlDoc = new XmlDocument();
                     xmlDoc.LoadXml(
                         @"<BLOCK_LIST><Block name=""AUDIO_COMPRESSED_LATENCY"" ID=""0x0001076E"" version=""0"" type=""RX"" /><Block name=""AUDIO_DELAY"" ID=""0x00010772"" version=""0"" type=""RX"" /><Block name=""AUDIO_DTS_HPX_POSTMIX"" ID=""0x0001077B"" version=""0"" type=""RX"" /><Block name=""AUDIO_DTS_HPX_PREMIX"" ID=""0x0001077C"" version=""0"" type=""RX"" /><Block name=""AUDIO_MFC"" ID=""0x00010912"" version=""0"" type=""BOTH"" /><Block name=""VBAT_MONITOR"" ID=""0x000131D1"" version=""0"" type=""BOTH"" /></BLOCK_LIST>");
-                    // Only the result of the last AddModuleDefinition reaches the check below, so
-                    // a failure on an earlier module is not reported.
+                    // A failure on any AddModuleDefinition is remembered and reported by the
+                    // check below.
+                    bool moduleAddFailed = false;
                     foreach (XmlNode moduleNode in xmlDoc.FirstChild)
                     {
                         // The document is cleared while it is being iterated. Removing the parent
@@ -173,9 +174,13 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                         // before relying on all six modules being added.
                         xmlDoc.RemoveAll();
                         QSMResult = dataProcessor.AddModuleDefinition(Enums.DSP_TYPE.ADSP, moduleNode);
+                        if (QSMResult.Code != QACTSessionManagerNS.QSM_RESULT.SUCCESS)
+                        {
+                            moduleAddFailed = true;
+                        }
                     }
 
-                    if (QSMResult.Code == QACTSessionManagerNS.QSM_RESULT.SUCCESS)
+                    if (!moduleAddFailed && QSMResult.Code == QACTSessionManagerNS.QSM_RESULT.SUCCESS)
                     {
                         summary = "Added support for AUDIO_COMPRESSED_LATENCY/MUTE, AUDIO_DELAY, DTS POSTMIX/PREMIX, AUDIO_MFC and VBAT.";
                         this.AddToConversionSummary(summary);

@@ -627,6 +627,10 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                 {
                     doc.RemoveAll();
                     qsmRes = ((IConversionWizardDataProcessor)sessionManager).AddModuleDefinition(DSP_TYPE.ADSP, moduleNode);
+                    if (qsmRes.Code != QSM_RESULT.SUCCESS)
+                    {
+                        break;
+                    }
                 }
 
                 if (qsmRes.Code == QSM_RESULT.SUCCESS)

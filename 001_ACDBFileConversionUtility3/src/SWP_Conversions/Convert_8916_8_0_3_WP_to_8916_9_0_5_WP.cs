@@ -233,10 +233,13 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                         // passed to AddModuleDefinition is never added.
                         curDoc.RemoveAll();
                         processorResult = ((IConversionWizardDataProcessor)sessionManager).AddModuleDefinition(DSP_TYPE.ADSP, module);
+                        if (processorResult.Code != QSM_RESULT.SUCCESS)
+                        {
+                            break;
+                        }
                     }
 
-                    // As with the version loop, only the result for the last module passed to
-                    // AddModuleDefinition decides success.
+                    // The first module that AddModuleDefinition fails to add decides failure.
                     if (processorResult.Code == QSM_RESULT.SUCCESS)
                     {
                         noteToAppend = "Added support for AUDIO_EANS_V2 and RX_VOICE_FNS_V2.";
