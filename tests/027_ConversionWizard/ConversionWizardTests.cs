@@ -140,6 +140,59 @@ namespace QACT.Tests.ConversionWizard
             Assert.False(converted);
             Assert.False(File.Exists(Path.Combine(m_dir, "out.qwsp")));
         }
+
+        [Fact]
+        public void AFailedSaveIsToldInTheSummary()
+        {
+            string input = WriteWorkspace("SDM855.LA.1.0", 12, 0, 4, "WCD9340");
+            ConversionWizardController.ConversionWizardController controller = new ConversionWizardController.ConversionWizardController();
+            string error = "";
+            List<FileInfo_CW> files;
+            List<AcdbVersion_CW> targets;
+            Assert.True(controller.OpenFile(input, ref error), error);
+            controller.GetConversionList(input, FileType_CW.QWSP, ConversionType_CW.ACDB, out files, out targets, ref error);
+
+            // The output folder does not exist, so the converted files can't be saved.
+            string summary = "";
+            bool converted = controller.Convert(ConversionType_CW.ACDB, TempPath(Path.Combine("missing", "out.qwsp")), targets[0], ref summary);
+            controller.Close();
+
+            Assert.False(converted);
+            Assert.Contains("Failed to save converted files.", summary);
+        }
+
+        // APQ8009 workspaces hold an AMDB file, which 9.0.4 to 9.0.5 stamps "AMDB" 0.1.5.
+        [Fact]
+        public void ConvertingTo905StampsTheFilesAfterTheAmdbFileWithTheTargetVersion()
+        {
+            string amdb = TempPath("amdb.acdb");
+            File.Move(ACDBV3FileTests.WriteFile(2, ACDBFileTypes.AMDB, false, chunk =>
+            {
+                chunk(ACDBChunkIds.SWNAMECHUNKID, Encoding.ASCII.GetBytes("AMDB"));
+                chunk(ACDBChunkIds.SWVERSCHUNKID, ACDBV3FileTests.U(0, 1, 4));
+                chunk(ACDBChunkIds.AMDBBUILTINCHUNKID, new byte[0]);
+                chunk(ACDBChunkIds.AMDBCUSTOMCHUNKID, new byte[0]);
+            }), amdb);
+            string input = WorkspaceOpenTests.WriteWorkspace(m_dir, "7", "<DEFINITIONS><TABLE_LIST /><INDEX_LIST /><DEVICE_PROPERTIES /><GLOBAL_PROPERTIES /><PROCID_LIST /><VOCODER_LIST /></DEFINITIONS><ADSP />",
+                WriteAcdb("av.acdb", ACDBFileTypes.AUDIOVOICE, "APQ8009.LA.1.0", 9, 0, 4, "WCD9340"),
+                amdb,
+                WriteAcdb("global.acdb", ACDBFileTypes.GLOBAL, "APQ8009.LA.1.0", 9, 0, 4, "WCD9340"));
+            Directory.CreateDirectory(Path.Combine(m_dir, "out"));
+            ConversionWizardController.ConversionWizardController controller = new ConversionWizardController.ConversionWizardController();
+            string error = "";
+            List<FileInfo_CW> files;
+            List<AcdbVersion_CW> targets;
+            Assert.True(controller.OpenFile(input, ref error), error);
+            Assert.True(controller.GetConversionList(input, FileType_CW.QWSP, ConversionType_CW.ACDB, out files, out targets, ref error), error);
+
+            string summary = "";
+            bool converted = controller.Convert(ConversionType_CW.ACDB, TempPath(Path.Combine("out", "in.qwsp")), targets.Single(t => t.Minor == 0 && t.Revision == 5), ref summary);
+            controller.Close();
+
+            Assert.True(converted, summary);
+            Assert.Equal(new uint[] { 0, 1, 5 }, ReadVersion(TempPath(Path.Combine("out", "amdb.acdb"))));
+            Assert.Equal(new uint[] { 9, 0, 5 }, ReadVersion(TempPath(Path.Combine("out", "global.acdb"))));
+        }
     }
 
     /// <summary>

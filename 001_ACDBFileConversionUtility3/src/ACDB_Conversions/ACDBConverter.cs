@@ -286,10 +286,10 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                 converter.ConversionSummary = "";
                 conversionCount++;
 
-                // On a failed step or save, msg is not added to the summary because the loop is
-                // left before UpdateSummary.
+                // On a failed step or save, msg is added to the summary before the loop is left.
                 if (!ret)
                 {
+                    ConverterUtils.UpdateSummary(msg, ref summaryInBytes);
                     break;
                 }
 
@@ -297,6 +297,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                 {
                     msg += "Failed to save converted files." + @"\par ";
                     ret = false;
+                    ConverterUtils.UpdateSummary(msg, ref summaryInBytes);
                     break;
                 }
 
@@ -308,6 +309,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                 {
                     msg += "Failed to reset QSM." + @"\par ";
                     ret = false;
+                    ConverterUtils.UpdateSummary(msg, ref summaryInBytes);
                     break;
                 }
                 #endregion

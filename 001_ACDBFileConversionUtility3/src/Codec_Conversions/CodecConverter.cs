@@ -254,6 +254,7 @@ namespace ACDBFileConversionUtility3.Codec_Conversions
 
                 if (retStatus == false)
                 {
+                    ConverterUtils.UpdateSummary(strResult, ref summaryInBytes);
                     break;
                 }
 
@@ -265,6 +266,7 @@ namespace ACDBFileConversionUtility3.Codec_Conversions
                     {
                         strResult += "Failed to save converted files.\\par ";
                         retStatus = false;
+                        ConverterUtils.UpdateSummary(strResult, ref summaryInBytes);
                         break;
                     }
                 }
@@ -276,11 +278,12 @@ namespace ACDBFileConversionUtility3.Codec_Conversions
                     {
                         strResult += "Failed to reset QSM.\\par ";
                         retStatus = false;
+                        ConverterUtils.UpdateSummary(strResult, ref summaryInBytes);
                         break;
                     }
                 }
-                // Skipped when a step breaks out of the loop, so that step's failure text never
-                // reaches summaryInBytes.
+                // A step that breaks out of the loop adds its summary to summaryInBytes before
+                // breaking.
                 ConverterUtils.UpdateSummary(strResult, ref summaryInBytes);
             }
 

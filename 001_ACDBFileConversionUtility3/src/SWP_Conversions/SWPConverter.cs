@@ -299,9 +299,10 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                 //Done updating current converter's summary, reset the m_sumamary variable for the next pass
                 swpobj.ConversionSummary = "";
 
-                // A failed step stops the route. Its status is not added to the summary.
+                // A failed step stops the route. Its status is added to the summary first.
                 if (retVal == false)
                 {
+                    ConverterUtils.UpdateSummary(status, ref summaryInBytes);
                     break;
                 }
 
@@ -309,6 +310,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                 {
                     status += @"Failed to save converted files.\par ";
                     retVal = false;
+                    ConverterUtils.UpdateSummary(status, ref summaryInBytes);
                     break;
                 }
 
@@ -318,10 +320,10 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                 {
                     status += @"Failed to reset QSM.\par ";
                     retVal = false;
+                    ConverterUtils.UpdateSummary(status, ref summaryInBytes);
                     break;
                 }
-                // The status is appended only after the convert, save and reopen steps have all
-                // succeeded.
+                // A step whose convert, save and reopen all succeeded adds its status here.
                 ConverterUtils.UpdateSummary(status, ref summaryInBytes);
             }
             return retVal;
