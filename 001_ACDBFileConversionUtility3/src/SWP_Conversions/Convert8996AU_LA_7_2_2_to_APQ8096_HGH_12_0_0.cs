@@ -502,8 +502,9 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                     18u
                     });
 
-                    retVal = ACDB_Conversions.Convert_9_0_1_to_9_0_2.RemoveOldVoiceTables(acdbFilePro, sessionManager, voiceTablesToBeDeleted);
-                    if (retVal)
+                    bool removed = ACDB_Conversions.Convert_9_0_1_to_9_0_2.RemoveOldVoiceTables(acdbFilePro, sessionManager, voiceTablesToBeDeleted);
+                    retVal &= removed;
+                    if (removed)
                     {
                         this.ConversionSummary += "--> Deleted data for old voice tables \\par";
                     }
@@ -522,15 +523,15 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                     {
                         if (acdbFilePro.FileInfo.FileType == FILE_CATEGORY.AUDIOVOICE)
                         {
-                            retVal = ACDB_Conversions.Convert_9_0_5_to_9_0_6.updateFluence_v6_to_v7(sessionManager, acdbFilePro, tableId);
+                            retVal &= ACDB_Conversions.Convert_9_0_5_to_9_0_6.updateFluence_v6_to_v7(sessionManager, acdbFilePro, tableId);
                         }
                     }
                     uint? moduleVer;
                     ((IDefinitionsProvider)sessionManager).GetModuleVersion(DS1AP_MODULE, out moduleVer);
                     List<uint> topologyIDList = ACDB_Conversions.Convert_9_0_6_to_9_0_7.GetTopologyListContainingModule(sessionManager, DS1AP_MODULE);
                     // DS1AP data updates run only when the session reports module version 0.
-                    // Reading .Value throws if no version was returned.
-                    if (moduleVer.Value == (uint)0)
+                    // Nothing is updated if no version was returned.
+                    if (moduleVer.HasValue && moduleVer.Value == (uint)0)
                     {
                         this.ConversionSummary += ACDB_Conversions.Convert_9_0_6_to_9_0_7.DS1AP_Updates(acdbFilePro, topologyIDList);
                     }
@@ -691,9 +692,9 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                 #endregion
 
                 #region Add new modules through XmlNodes
-                retVal = ACDB_Conversions.Convert_9_0_2_to_9_0_3.AddsupportforMEC_Module(sessionManager, ref modulesSummary);
+                retVal &= ACDB_Conversions.Convert_9_0_2_to_9_0_3.AddsupportforMEC_Module(sessionManager, ref modulesSummary);
                 this.ConversionSummary += modulesSummary;
-                retVal = ACDB_Conversions.Convert_9_0_3_to_9_0_4.AddsupportforLEC_Module(sessionManager, ref modulesSummary);
+                retVal &= ACDB_Conversions.Convert_9_0_3_to_9_0_4.AddsupportforLEC_Module(sessionManager, ref modulesSummary);
                 this.ConversionSummary += modulesSummary;
 
                 QSMResult qsmRes1 = new QSMResult();
@@ -754,13 +755,13 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
 
                 }
                 modulesSummary = "";
-                retVal = ACDB_Conversions.Convert_9_0_7_to_9_0_8.AddsupportforVRShoebox_Module(sessionManager, ref modulesSummary);
+                retVal &= ACDB_Conversions.Convert_9_0_7_to_9_0_8.AddsupportforVRShoebox_Module(sessionManager, ref modulesSummary);
                 this.ConversionSummary += modulesSummary;
                 modulesSummary = "";
-                retVal = ACDB_Conversions.Convert_9_0_8_to_9_0_9.AddSupportForAudioVolumeMultiChannel_Module(sessionManager, ref modulesSummary);
+                retVal &= ACDB_Conversions.Convert_9_0_8_to_9_0_9.AddSupportForAudioVolumeMultiChannel_Module(sessionManager, ref modulesSummary);
                 this.ConversionSummary += modulesSummary;
                 modulesSummary = "";
-                retVal = ACDB_Conversions.Convert_10_0_10_to_10_0_11.Add_RAS_FIR_DefinitionsToQWSPFile(sessionManager, ref modulesSummary);
+                retVal &= ACDB_Conversions.Convert_10_0_10_to_10_0_11.Add_RAS_FIR_DefinitionsToQWSPFile(sessionManager, ref modulesSummary);
                 this.ConversionSummary += modulesSummary;
                 this.ConversionSummary += "\\par ";
                 uint? LEC_version;
@@ -944,7 +945,10 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             string summary = "";
             string wsPath = null;
             sessionManager.GetWorkspaceFilePath(out wsPath);
-            AddOpenDSPModulesFromQwsp(sessionManager, wsPath, ref summary);
+            if (!AddOpenDSPModulesFromQwsp(sessionManager, wsPath, ref summary))
+            {
+                this.ConversionSummary += "ERROR: " + summary + " \\par ";
+            }
 
             return retVal;
         }
@@ -1107,7 +1111,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                     {
                         // The RTC list keeps only RT_VIEW parameters that have no DATA_VIEW entry
                         // with the same I_id, so the RTC list holds RTC-only parameters.
-                        XmlNode expectedCalPid = m_sessionMidPidMap[moduleID][PID_TYPE.CALIBRATION].Find(x => x.Attributes["I_id"].Value == rtcPidNode.Attributes["I_id"].Value);
+                        XmlNode expectedCalPid = m_sessionMidPidMap[moduleID].ContainsKey(PID_TYPE.CALIBRATION) ? m_sessionMidPidMap[moduleID][PID_TYPE.CALIBRATION].Find(x => x.Attributes["I_id"].Value == rtcPidNode.Attributes["I_id"].Value) : null;
                         if (expectedCalPid == null)
                         {
                             m_sessionMidPidMap[moduleID][PID_TYPE.RTC].Add(rtcPidNode);
