@@ -225,12 +225,12 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                         // GENERAL files drop tables 5, 6 and 18, while VOICE_CVD files drop only
                         // table 7.
                         voiceTableIDs = new List<uint> { 5, 6, 18 };
-                        // retVal is overwritten here, so a failed workspace module removal no
-                        // longer shows in the returned value; it holds the result of the last
-                        // voice-table removal.
-                        retVal = Convert_9_0_1_to_9_0_2.RemoveOldVoiceTables(file, sessionManager, voiceTableIDs);
+                        // retVal stays false once any earlier step or voice-table removal has
+                        // failed.
+                        bool tablesRemoved = Convert_9_0_1_to_9_0_2.RemoveOldVoiceTables(file, sessionManager, voiceTableIDs);
+                        retVal = retVal && tablesRemoved;
 
-                        if (retVal)
+                        if (tablesRemoved)
                         {
                             ConversionSummary += "--> Deleted data for old voice tables \\par";
                         }
@@ -242,9 +242,10 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                     else if (file.FileInfo.FileType == FILE_CATEGORY.AUDIOVOICE)
                     {
                         voiceTableIDs = new List<uint> { 7 };
-                        retVal = Convert_9_0_1_to_9_0_2.RemoveOldVoiceTables(file, sessionManager, voiceTableIDs);
+                        bool tablesRemoved = Convert_9_0_1_to_9_0_2.RemoveOldVoiceTables(file, sessionManager, voiceTableIDs);
+                        retVal = retVal && tablesRemoved;
 
-                        if (retVal)
+                        if (tablesRemoved)
                         {
                             ConversionSummary += "--> Deleted data for old voice tables \\par";
                         }
@@ -286,8 +287,9 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             catch (Exception e)
             {
                 // This replaces the whole summary built so far with the exception message, and
-                // retVal keeps whatever value it had when the exception was thrown.
+                // the conversion is reported as failed.
                 ConversionSummary = "-->Exception occured in conversion." + e.Message;
+                retVal = false;
             }
             return retVal;
         }
