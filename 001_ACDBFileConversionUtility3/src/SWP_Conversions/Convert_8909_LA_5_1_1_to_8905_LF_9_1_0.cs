@@ -128,7 +128,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                     {
                         if (acdbfilemanager.FileInfo.FileType == ACDBFileManagerNS.FILE_CATEGORY.GLOBAL)
                         {
-                            retVal = ACDB_Conversions.Convert_9_0_5_to_9_0_6.updateFluence_v6_to_v7(sessionManager, acdbfilemanager, TopologyID);
+                            retVal &= ACDB_Conversions.Convert_9_0_5_to_9_0_6.updateFluence_v6_to_v7(sessionManager, acdbfilemanager, TopologyID);
                         }
                     }
                     // The DS1AP version is read from the workspace definitions for each global
@@ -405,27 +405,29 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                     // Topology ids whose data is removed from the global tables. Voice files use
                     // their own list below.
                     List<uint> topologiesToDeleteDataFromGlobalTables = new List<uint>() { 5, 6, 18 };
-                    retVal = ACDB_Conversions.Convert_9_0_1_to_9_0_2.RemoveOldVoiceTables(acdbfilemanager, sessionManager, topologiesToDeleteDataFromGlobalTables);
-                    if (retVal)
+                    bool removed = ACDB_Conversions.Convert_9_0_1_to_9_0_2.RemoveOldVoiceTables(acdbfilemanager, sessionManager, topologiesToDeleteDataFromGlobalTables);
+                    if (removed)
                     {
                         this.ConversionSummary += "--> Deleted data for old voice tables \\par";
                     }
                     else
                     {
                         this.ConversionSummary += "-->Failed to delete data for old voice tables \\par";
+                        retVal = false;
                     }
                 }
                 else if (acdbfilemanager.FileInfo.FileType == ACDBFileManagerNS.FILE_CATEGORY.AUDIOVOICE)
                 {
                     List<uint> topologiesToDeleteDataFromVoiceTables = new List<uint>() { 7 };
-                    retVal = ACDB_Conversions.Convert_9_0_1_to_9_0_2.RemoveOldVoiceTables(acdbfilemanager, sessionManager, topologiesToDeleteDataFromVoiceTables);
-                    if (retVal)
+                    bool removed = ACDB_Conversions.Convert_9_0_1_to_9_0_2.RemoveOldVoiceTables(acdbfilemanager, sessionManager, topologiesToDeleteDataFromVoiceTables);
+                    if (removed)
                     {
                         this.ConversionSummary += "--> Deleted data for old voice tables \\par";
                     }
                     else
                     {
                         this.ConversionSummary += "-->Failed to delete data for old voice tables \\par";
+                        retVal = false;
                     }
                 }
                 // This line is added once per file, whatever the file category.
