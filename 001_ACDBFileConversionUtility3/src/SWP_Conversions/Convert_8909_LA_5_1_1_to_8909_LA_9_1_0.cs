@@ -62,10 +62,8 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
 
         #region ConvertVers Methodd
         /// <summary>
-        /// Returns false at once when no files are loaded. Otherwise the result comes from the last
-        /// step that assigned retVal: the Fluence v6-to-v7 loop, the DTMF add, or the voice table
-        /// removal for the last file. A failure in an earlier step can therefore be overwritten by
-        /// a later success.
+        /// Returns false at once when no files are loaded. Otherwise it is false when a Fluence
+        /// v6-to-v7 update, the DTMF add, or a voice table removal for any file failed.
         /// </summary>
         public override bool ConvertVers(IQACTSessionManager sessionManager)
         {
@@ -152,14 +150,14 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             //REL7.1.6 
             ConversionSummary += Convert_9_0_2_to_9_0_3.UpdateBASSBoost(sessionManager, filemanager);
             ConversionSummary += Convert_9_0_4_to_9_0_5.AudioSphereInterfaceUpdates(filemanager);
-            // The Fluence v6-to-v7 update runs once for each of these IDs. retVal keeps only the
-            // result of the last call.
+            // The Fluence v6-to-v7 update runs once for each of these IDs. A failed call sets
+            // retVal to false.
             List<uint> launchTopolyList = new List<uint>() { 1, 5, 23, 24 };
             foreach (uint top in launchTopolyList)
             {
                 if (filemanager.FileInfo.FileType == FILE_CATEGORY.AUDIOVOICE)
                 {
-                    retVal = Convert_9_0_5_to_9_0_6.updateFluence_v6_to_v7(sessionManager, filemanager, top);
+                    retVal &= Convert_9_0_5_to_9_0_6.updateFluence_v6_to_v7(sessionManager, filemanager, top);
                 }
             }
 
@@ -451,12 +449,13 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                 {
 
                     // Data files and the workspace file pass different table lists to
-                    // RemoveOldVoiceTables. Each call overwrites retVal.
+                    // RemoveOldVoiceTables. A failed call sets retVal to false.
                     List<uint> CtrlModule = new List<uint>() { 5, 6, 18 };
 
 
-                    retVal = ACDB_Conversions.Convert_9_0_1_to_9_0_2.RemoveOldVoiceTables(filemanager, sessionManager, CtrlModule);
-                    if (retVal)
+                    bool removed = ACDB_Conversions.Convert_9_0_1_to_9_0_2.RemoveOldVoiceTables(filemanager, sessionManager, CtrlModule);
+                    retVal = retVal && removed;
+                    if (removed)
                     {
                         ConversionSummary += "--> Deleted data for old voice tables \\par";
                     }
@@ -471,8 +470,9 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                     List<uint> CPModule = new List<uint>() { 7 };
 
 
-                    retVal = ACDB_Conversions.Convert_9_0_1_to_9_0_2.RemoveOldVoiceTables(filemanager, sessionManager, CPModule);
-                    if (retVal)
+                    bool removed = ACDB_Conversions.Convert_9_0_1_to_9_0_2.RemoveOldVoiceTables(filemanager, sessionManager, CPModule);
+                    retVal = retVal && removed;
+                    if (removed)
                     {
                         ConversionSummary += "--> Deleted data for old voice tables \\par";
                     }
