@@ -13,8 +13,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
     /// <summary>
     /// Converts MSM8909.LA.1.0 5.1.1 files and their workspace to APQ8009.LA.1.0.2 9.0.15, reusing
     /// update steps from other converters. ConvertVers returns false at once when there are no
-    /// files; otherwise it returns the last assigned Success value, so an earlier failed step can
-    /// be masked by a later successful one.
+    /// files; otherwise it returns false when any step that reports a result failed.
     /// </summary>
     class Convert_8909_LA_5_1_1_to_APQ8009_LA_1_0_2 : SWPConverter
     {
@@ -111,11 +110,11 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                     List<uint> cvds = new List<uint> { 1, 5, 23, 24 };
                     foreach (uint Value in cvds)
                     {
-                        // Always true inside this branch. Success is overwritten on each pass, so
-                        // only the result for CVD 24 survives this loop.
+                        // Always true inside this branch. A failed pass clears Success; a later
+                        // pass never sets it back to true.
                         if (fileManager.FileInfo.FileType == FILE_CATEGORY.GLOBAL)
                         {
-                            Success = ACDB_Conversions.Convert_9_0_5_to_9_0_6.updateFluence_v6_to_v7(sessionManager, fileManager, Value);
+                            Success &= ACDB_Conversions.Convert_9_0_5_to_9_0_6.updateFluence_v6_to_v7(sessionManager, fileManager, Value);
                         }
                     }
 
@@ -365,11 +364,12 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                 if (fileManager.FileInfo.FileType == FILE_CATEGORY.GLOBAL)
                 {
                     List<uint> TableIDs = new List<uint> { 5, 6, 18 };
-                    // Success is overwritten per file, so the value returned reflects the last
-                    // global or bus table file processed.
-                    Success = ACDB_Conversions.Convert_9_0_1_to_9_0_2.RemoveOldVoiceTables(fileManager, sessionManager, TableIDs);
+                    // A failed removal for any global or bus table file clears Success; it never
+                    // sets it back to true.
+                    bool removed = ACDB_Conversions.Convert_9_0_1_to_9_0_2.RemoveOldVoiceTables(fileManager, sessionManager, TableIDs);
+                    Success &= removed;
 
-                    if (Success == true)
+                    if (removed == true)
                     {
                         this.ConversionSummary += "--> Deleted data for old voice tables \\par";
                     }
@@ -381,9 +381,10 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                 else if (fileManager.FileInfo.FileType == FILE_CATEGORY.AUDIOVOICE)
                 {
                     List<uint> TableIDs = new List<uint> { 7 };
-                    Success = ACDB_Conversions.Convert_9_0_1_to_9_0_2.RemoveOldVoiceTables(fileManager, sessionManager, TableIDs);
+                    bool removed = ACDB_Conversions.Convert_9_0_1_to_9_0_2.RemoveOldVoiceTables(fileManager, sessionManager, TableIDs);
+                    Success &= removed;
 
-                    if (Success == true)
+                    if (removed == true)
                     {
                         this.ConversionSummary += "--> Deleted data for old voice tables \\par";
                     }
