@@ -180,6 +180,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
 
             foreach (uint isolatedIndex in AcdbFileIndicesList)
             {
+                ModuleExists = true;
                 try
                 {
                     List<PrimaryIndices> tempPrimeIdxList;
@@ -189,8 +190,6 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                     PrimeIdxList.AddRange(tempPrimeIdxList);
                     if (PrimeIdxList != null && PrimeIdxList.Count == 0)
                     {
-                        // Once cleared, ModuleExists stays false for every later table in the
-                        // list.
                         ModuleExists = false;
                     }
                 }
@@ -299,6 +298,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
 
             foreach (uint isolatedIndex in AcdbFileIndicesList)
             {
+                ModuleExists = true;
                 try
                 {
                     List<PrimaryIndices> tempPrimeIdxList = new List<PrimaryIndices>();
@@ -306,8 +306,6 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                     PrimeIdxList.AddRange(tempPrimeIdxList);
                     if (PrimeIdxList != null && PrimeIdxList.Count == 0)
                     {
-                        // Once cleared, ModuleExists stays false for every later table in the
-                        // list.
                         ModuleExists = false;
                     }
                 }

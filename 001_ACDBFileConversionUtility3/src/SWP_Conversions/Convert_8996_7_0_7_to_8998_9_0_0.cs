@@ -728,6 +728,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                 // Starts true, so the "Removed" line is added for every table scanned unless a
                 // removal fails, even if nothing matched.
                 bool isChanged = true;
+                retVal = true;
 
                 List<PrimaryIndices> primIndList;
                 acdbFilePro.GetPrimeIndicesList(tblID, out primIndList);
