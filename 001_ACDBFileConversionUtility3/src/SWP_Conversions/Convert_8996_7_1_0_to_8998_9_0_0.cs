@@ -59,9 +59,12 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                     toSWP = fromSWP.Replace("8996", "8998");
                 }
             }
-            // If no file managers exist, fromVersiondInfo is still null here and this line throws;
+            // If no file managers exist, fromVersiondInfo is still null here and toVersion is left null;
             // if the source name lacks "8996", toSWP stays empty.
-            toVersion = new AcdbVersionInfo(toSWP, ToVersion.Major, ToVersion.Minor, ToVersion.Revision, fromVersiondInfo.CodecName, fromVersiondInfo.CplInfo);
+            if (fromVersiondInfo != null)
+            {
+                toVersion = new AcdbVersionInfo(toSWP, ToVersion.Major, ToVersion.Minor, ToVersion.Revision, fromVersiondInfo.CodecName, fromVersiondInfo.CplInfo);
+            }
 
             // The same list is applied to the calibration files and to the workspace, so both drop
             // the same modules.
