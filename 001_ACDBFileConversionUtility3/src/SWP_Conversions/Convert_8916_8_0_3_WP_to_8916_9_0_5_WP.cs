@@ -363,12 +363,12 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                 string noteToAppend3 = "";
 
                 //Add support modules listed in 902 version
-                ret = ACDBFileConversionUtility3.ACDB_Conversions.Convert_9_0_2_to_9_0_3.AddsupportforMEC_Module(sessionManager, ref noteToAppend3);
+                ret &= ACDBFileConversionUtility3.ACDB_Conversions.Convert_9_0_2_to_9_0_3.AddsupportforMEC_Module(sessionManager, ref noteToAppend3);
                 this.ConversionSummary += noteToAppend3;
 
                 //Add new modules for support of  4.2.0 interface lec tables in 904
                 noteToAppend3 = "";
-                ret = ACDBFileConversionUtility3.ACDB_Conversions.Convert_9_0_3_to_9_0_4.AddsupportforLEC_Module(sessionManager, ref noteToAppend3);
+                ret &= ACDBFileConversionUtility3.ACDB_Conversions.Convert_9_0_3_to_9_0_4.AddsupportforLEC_Module(sessionManager, ref noteToAppend3);
                 this.ConversionSummary += noteToAppend3;
 
                 //Update 902 Modules "AudioSphere"

@@ -242,10 +242,10 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                         sessionManager.UpdateWSPVersionID("4");
                         ((IConversionWizardDataProcessor)sessionManager).RemoveABViewIDInTopologies();
                         string ConversionSummary1 = "";
-                        // This assignment replaces retVal. The MEC step's result alone decides the
-                        // return value, whatever failures were recorded above. Its summary goes
+                        // The MEC step's result is combined with retVal, so failures recorded
+                        // above are kept. Its summary goes
                         // through a local string because a property cannot be passed by ref.
-                        retVal = ACDBFileConversionUtility3.ACDB_Conversions.Convert_9_0_2_to_9_0_3.AddsupportforMEC_Module(sessionManager, ref ConversionSummary1);
+                        retVal &= ACDBFileConversionUtility3.ACDB_Conversions.Convert_9_0_2_to_9_0_3.AddsupportforMEC_Module(sessionManager, ref ConversionSummary1);
                         this.ConversionSummary += ConversionSummary1;
                     }
                     catch (Exception e)
