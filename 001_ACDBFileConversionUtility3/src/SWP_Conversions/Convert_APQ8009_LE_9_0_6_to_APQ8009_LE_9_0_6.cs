@@ -45,10 +45,11 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             }
 
             string ConversionSummary1 = "";
-            // The summary text is appended only on success; on failure its partial text is
-            // dropped. The return value is always true.
-            if (AddsupportforaACD_ModuleandTopo(sessionManager, ref ConversionSummary1))
-                this.ConversionSummary += ConversionSummary1;
+            // The summary text is appended on success and on failure. The return value
+            // reports whether the step succeeded.
+            if (!AddsupportforaACD_ModuleandTopo(sessionManager, ref ConversionSummary1))
+                retVal = false;
+            this.ConversionSummary += ConversionSummary1;
             return retVal;
             
         }
