@@ -324,7 +324,10 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                 string wspFilePath = null;
                 sessionManager.GetWorkspaceFilePath(out wspFilePath);
                 string tempSummary = "";
-                AddOpenDSPModulesFromQwsp(sessionManager, wspFilePath, ref tempSummary);
+                if (!AddOpenDSPModulesFromQwsp(sessionManager, wspFilePath, ref tempSummary))
+                {
+                    summary += "ERROR: " + tempSummary + " \\par ";
+                }
 
                 XmlDocument doc = new XmlDocument();
                 // Adds a GLOBAL area whose topology lists three blocks by ID. These blocks become

@@ -358,9 +358,12 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                 sessionManager.GetWorkspaceFilePath(out filepath1);
                 string errorMsg = "";
                                 
-                // The error text from the workspace import is not added to the summary, and a
-                // failed import does not stop the area definition from being added.
-                AddOpenDSPModulesFromQwsp(sessionManager, filepath1, ref errorMsg);
+                // The error text from a failed workspace import is added to the summary; the
+                // failure does not stop the area definition from being added.
+                if (!AddOpenDSPModulesFromQwsp(sessionManager, filepath1, ref errorMsg))
+                {
+                    summary += "ERROR: " + errorMsg + " \\par ";
+                }
             
                 XmlDocument doc = new XmlDocument();
 
