@@ -364,7 +364,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
 				 "<CONFIG_ELEMENT name=\"instance_id\" type=\"uint16\" min=\"0\" max=\"65535\" />" +
 				 "<CONFIG_ELEMENT name=\"reserved\" type=\"uint16\" min=\"0\" max=\"65535\" />" +
 				"</INTERFACE>" +
-				"<INTERFACE I_id=\"0x00012C25\" name=\"WCD_PING_PONG_DEVICE_CONFIG\" version=\"1\" maxSize=\"12\" versionBytesStart=\"0\" versionBytesLength=\"1\" hexStr=\"01011000803E000000000000A0000000\">" + 
+				"<INTERFACE I_id=\"0x00012C25\" name=\"WCD_PING_PONG_DEVICE_CONFIG\" version=\"1\" maxSize=\"16\" versionBytesStart=\"0\" versionBytesLength=\"1\" hexStr=\"01011000803E000000000000A0000000\">" + 
 				 "<CONFIG_ELEMENT name=\"version\" type=\"uint8\" min=\"1\" max=\"255\" readonly=\"true\" />" +
 				 "<CONFIG_ELEMENT name=\"num_channels\" type=\"uint8\" min=\"0\" max=\"255\" />" +
 				 "<CONFIG_ELEMENT name=\"bit_width\" type=\"uint8\" min=\"0\" max=\"255\" />" +
