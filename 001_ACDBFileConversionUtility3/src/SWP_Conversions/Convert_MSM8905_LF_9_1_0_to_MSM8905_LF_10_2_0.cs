@@ -204,14 +204,15 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                         "</BLOCK_LIST>");
 
             // Each node is passed to AddModuleDefinition while it still belongs to xml, and
-            // RemoveAll runs first on every pass. Only the ret of the last definition added is
-            // checked below, so an earlier failure is not reported.
+            // RemoveAll runs first on every pass. A failure on any definition is reported below.
+            bool allAdded = true;
             foreach (XmlNode module in xml.FirstChild)
             {
                 xml.RemoveAll();
                 ret = sessionManager.AddModuleDefinition(DSP_TYPE.ADSP, module);
+                allAdded &= ret.Code == QSM_RESULT.SUCCESS;
             }
-            if (ret.Code == QSM_RESULT.SUCCESS)
+            if (allAdded)
             {
                 result = "Added support for AUDIO_COMPRESSED_LATENCY/MUTE, AUDIO_DELAY, DTS POSTMIX/PREMIX, AUDIO_MFC and VBAT.";
                 ConversionSummary += "Input: Workspace file \\par ";
@@ -363,9 +364,8 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             List<PrimaryIndices> primaryIndices;
 
             acdbFilePro.GetPrimeIndicesList(VOC_STREAM_STATIC_TABLE, out primaryIndices);
-            // A null list leaves isKeyExist true and is then enumerated below. Only an empty list
-            // skips the scan.
-            if ((primaryIndices != null) && (primaryIndices.Count == 0))
+            // A null or empty list clears isKeyExist and skips the scan below.
+            if ((primaryIndices == null) || (primaryIndices.Count == 0))
             {
                 isKeyExist = false;
             }
