@@ -1260,26 +1260,22 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             foreach (DeviceProperties dProp in devProps)
             {
                 uint devId = dProp.DeviceId;
-                SampleRates sampleRates = new SampleRates();
                 List<uint> supportedSampleRates = dProp.GetSupportedSampleRates();
                 byte[] avSyncPayload = null;
                 byte[] correctedPayload = null;
                 PropertyData propData = (dProp as BaseProperties).GetPropertyData(77549);
                 avSyncPayload = propData.GeneratePayload();
-                // supportedSampleRates is passed by reference and trimmed inside, so its Count
-                // afterwards is the number of rates that had no entry.
-                bool corrected = GetCorrectedAVSyncData(acdbFilePro, dProp, devId, avSyncPayload, supportedSampleRates, out correctedPayload, ref errSummary);
+                // The call is given a copy, so supportedSampleRates still holds all of the
+                // device's supported rates afterwards.
+                bool corrected = GetCorrectedAVSyncData(acdbFilePro, dProp, devId, avSyncPayload, new List<uint>(supportedSampleRates), out correctedPayload, ref errSummary);
                 if (corrected)
                 {
                     AVSyncDelayList delayList = new AVSyncDelayList();
                     for (int iter = 0; iter < supportedSampleRates.Count; iter++)
                     {
-                        // The delay for each rate is read at iter*4, counting from the start of
-                        // correctedPayload.
-                        int offset = iter * 4;
-                        // Delays are paired by position with the default SampleRates list, not
-                        // with the rates stored in correctedPayload.
-                        AVSyncDelay delay = new AVSyncDelay(sampleRates.m_sampleRateList[iter], BitConverter.ToUInt32(correctedPayload, offset));
+                        // Each (rate, delay) pair of correctedPayload follows its 4-byte count.
+                        int offset = 4 + iter * 8;
+                        AVSyncDelay delay = new AVSyncDelay(BitConverter.ToUInt32(correctedPayload, offset), BitConverter.ToUInt32(correctedPayload, offset + 4));
                         delayList.Add(delay);
                     }
                     (dProp as BaseProperties).SetPropertyData(77549, delayList);
@@ -1335,9 +1331,8 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                 if (samplerateList.Contains(sampleRate))
                 {
                     payloadBytes.AddRange(BitConverter.GetBytes(sampleRate));
-                    // Matched rates are removed from the caller's list, so after this loop
-                    // samplerateList holds only the rates that had no entry. Callers see their
-                    // list shrink.
+                    // Matched rates are removed from the list passed in, so after this loop
+                    // samplerateList holds only the rates that had no entry.
                     samplerateList.Remove(sampleRate);
                     payloadBytes.AddRange(BitConverter.GetBytes(delay));
                 }

@@ -134,9 +134,9 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                     sessionManager.GetModuleVersion(DS1AP_MODULE, out ModVersion_DS1AP);
 
                     List<uint> DS1AP_TP_Ids = Convert_9_0_6_to_9_0_7.GetTopologyListContainingModule(sessionManager, DS1AP_MODULE);
-                    // .Value throws InvalidOperationException if the session returned no DS1AP
-                    // version. The DS1AP data update runs only when the version is 0.
-                    if (ModVersion_DS1AP.Value == 0)
+                    // A missing DS1AP version compares unequal to 0. The DS1AP data update runs
+                    // only when the version is 0.
+                    if (ModVersion_DS1AP == 0)
                     {
                         ConversionSummary += Convert_9_0_6_to_9_0_7.DS1AP_Updates(acdbFilePro, DS1AP_TP_Ids);
                     }
@@ -554,16 +554,16 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                             {
                                 acdbFilePro.GetCalData(24, farSideSampaleRateIndices, vp13volStepIndices, out calData);
 
-                                if (calData != null)
+                                List<uint> fsidlistForCurrentTxnRx = null;
+                                // The lookup uses the same two primary index values as the
+                                // DevPair key. A row whose pair has no entry from getFsidList
+                                // is left in table 24.
+                                if (calData != null && fsidlist.TryGetValue(new DevPair(farSideSampaleRateIndices.IdxValueList[0], farSideSampaleRateIndices.IdxValueList[1]), out fsidlistForCurrentTxnRx))
                                 {
                                     // The old table 24 row is removed before the new rows are
                                     // written. If SetCalData throws after this point, the data
                                     // survives only in calData.
                                     acdbFilePro.RemoveCalData(24, farSideSampaleRateIndices, vp13volStepIndices);
-                                    // The lookup uses the same two primary index values as the
-                                    // DevPair key. The indexer throws KeyNotFoundException if
-                                    // getFsidList produced no entry for that pair.
-                                    List<uint> fsidlistForCurrentTxnRx = fsidlist[new DevPair(farSideSampaleRateIndices.IdxValueList[0], farSideSampaleRateIndices.IdxValueList[1])];
                                     foreach (uint FSID in fsidlistForCurrentTxnRx)
                                     {
                                         List<uint> secondaryIndexList = new List<uint>(vp13volStepIndices.IdxValueList);
@@ -718,12 +718,11 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                 uint currentDevID = deviceProperty.DeviceId;
                 byte[] payloadGetSet = null;
                 PropertyData pop = deviceProperty.GetPropertyData(70582);
-                payloadGetSet = pop.GeneratePayload();
+                payloadGetSet = pop != null ? pop.GeneratePayload() : null;
                 if (payloadGetSet != null)
                 {
                     uint sr_mismatch_default_sr = BitConverter.ToUInt32(payloadGetSet, 4);
                 }
-                SampleRates sampleRateMapper = new SampleRates();
                 List<UInt32> samplerateList = deviceProperty.GetSupportedSampleRates();
 
                 byte[] newPayload = null;
@@ -732,20 +731,18 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                 PropertyData tempPropData = deviceProperty.GetPropertyData(77549);
 
                 AVSyncPayload = tempPropData.GeneratePayload();
-                // The call consumes entries of samplerateList, so the list is shorter afterwards
-                // than the device's supported rates.
-                bool status = GetCorrectedAVSyncData(acdbFilePro, deviceProperty, currentDevID, AVSyncPayload, samplerateList, out newPayload, ref summary);
+                // The call is given a copy, so samplerateList still holds all of the device's
+                // supported rates afterwards.
+                bool status = GetCorrectedAVSyncData(acdbFilePro, deviceProperty, currentDevID, AVSyncPayload, new List<UInt32>(samplerateList), out newPayload, ref summary);
 
                 if (status)
                 {
                     AVSyncDelayList sampleRateAVSyncList = new AVSyncDelayList();
                     for (int counter = 0; counter < samplerateList.Count; counter++)
                     {
-                        // Each delay is read as a 4-byte value at counter * 4 from the start of
-                        // newPayload. The rate comes from SampleRates.m_sampleRateList by
-                        // position, not from the payload.
-                        int payloadIndex = counter * 4;
-                        AVSyncDelay temp = new AVSyncDelay(sampleRateMapper.m_sampleRateList[counter], BitConverter.ToUInt32(newPayload, payloadIndex));
+                        // Each (rate, delay) pair of newPayload follows its 4-byte count.
+                        int payloadIndex = 4 + counter * 8;
+                        AVSyncDelay temp = new AVSyncDelay(BitConverter.ToUInt32(newPayload, payloadIndex), BitConverter.ToUInt32(newPayload, payloadIndex + 4));
                         sampleRateAVSyncList.Add(temp);
                     }
                     deviceProperty.SetPropertyData(77549, sampleRateAVSyncList);
@@ -805,7 +802,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                 if (samplerateList.Contains(oldsamplerate))
                 {
                     convertedList.AddRange(BitConverter.GetBytes((uint)oldsamplerate));
-                    // This removes the rate from the caller's list, not a copy. After the call,
+                    // This removes the rate from the list passed in. After the loop,
                     // samplerateList holds only the rates that had no old entry.
                     samplerateList.Remove(oldsamplerate);
                     convertedList.AddRange(BitConverter.GetBytes((uint)AVSyncdelay));
@@ -820,7 +817,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
 
                 byte[] sr_mismatch_only = null;
                 PropertyData pop = devprop.GetPropertyData(70582);
-                sr_mismatch_only = pop.GeneratePayload();
+                sr_mismatch_only = pop != null ? pop.GeneratePayload() : null;
                 if (sr_mismatch_only != null)
                 {
                     uint sr_mismatch_default_sr = BitConverter.ToUInt32(sr_mismatch_only, 4);
@@ -884,13 +881,15 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             QSMResult qsmResult = new QSMResult();
             XmlDocument moduleDefDoc = new XmlDocument();
             moduleDefDoc.LoadXml("<BLOCK_LIST><Block name=\"AUDIO_EANS_V2\" ID=\"0x0001091F\" type=\"BOTH\"/><Block name=\"RX_VOICE_FNS_V2\" ID=\"0x00010F24\" type=\"RX\" dynamicModule=\"true\"/><Block name=\"RX_GAIN\" ID=\"0x00010F20\" version=\"0\" type=\"RX\" /><Block name=\"RX_VOICE_MBDRC_V2\" ID=\"0x00010F23\" dynamicModule = \"true\"/><Block name=\"VSS_MODULE_CLOCK_CONTROL\" ID=\"0x0001319C\" version=\"0\" type=\"BOTH\" /></BLOCK_LIST>");
-            // The summary reports only the result of the last module added.
+            // Every module is tried; the summary reports a failure if any of them was not added.
+            bool allAdded = true;
             foreach (XmlNode n in moduleDefDoc.FirstChild)
             {
                 moduleDefDoc.RemoveAll();
                 qsmResult = sessionManager.AddModule(DSP_TYPE.ADSP, n);
+                allAdded &= qsmResult.Code == QSM_RESULT.SUCCESS;
             }
-            if (qsmResult.Code == QSM_RESULT.SUCCESS)
+            if (allAdded)
             {
                 s = "Added support for AUDIO_EANS_V2 and RX_VOICE_FNS_V2.";
                 updatelog += "Input: Workspace file \\par ";

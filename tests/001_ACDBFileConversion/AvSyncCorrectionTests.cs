@@ -1,0 +1,80 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Xml;
+using ACDBFileConversionUtility3.SWP_Conversions;
+using com.obviro.mm.avt.qact.QACTSessionManagerNS;
+using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
+using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS.ACDBV3FileNS;
+using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataProcessor;
+using QACT.Tests.SessionManager;
+using Xunit;
+
+namespace QACT.Tests.ACDBFileConversion
+{
+    // Needs <InternalsVisibleTo Include="QACT.Tests" /> in 001's project file.
+    public class AvSyncCorrectionTests
+    {
+        private const uint AVSyncDelayProperty = 77549;
+
+        // An MSM8953.LA.1.0 8.0.4 file of the given type holding only its version, codec name and
+        // device category.
+        private static string WriteAcdb(uint fileType)
+        {
+            return ACDBV3FileTests.WriteFile(2, fileType, false, chunk =>
+            {
+                chunk(ACDBChunkIds.SWNAMECHUNKID, Encoding.ASCII.GetBytes("MSM8953.LA.1.0"));
+                chunk(ACDBChunkIds.SWVERSCHUNKID, ACDBV3FileTests.U(8, 0, 4, 0));
+                chunk(ACDBChunkIds.CODECNAMECHUNKID, Encoding.ASCII.GetBytes("WCD9335"));
+                chunk(ACDBChunkIds.DEVCATCHUNKID, ACDBV3FileTests.U(1).Concat(Encoding.ASCII.GetBytes("Handset")).ToArray());
+            });
+        }
+
+        // Opens a workspace holding an audio/voice and a global file, and adds to the audio/voice
+        // file a device that supports 16 and 48 kHz (sample rate mask 0x108) and whose AV sync
+        // delays still list 44.1 kHz between them. Returns that file and the device.
+        private static IACDBFileManager OpenFileWithDevice(out DeviceProperties device)
+        {
+            string dir = WorkspaceOpenTests.NewFolder();
+            string wsp = WorkspaceOpenTests.WriteWorkspace(dir, "7", "<DEFINITIONS><TABLE_LIST /><INDEX_LIST /><DEVICE_PROPERTIES /><GLOBAL_PROPERTIES /><PROCID_LIST /><VOCODER_LIST /></DEFINITIONS><ADSP />",
+                WriteAcdb(ACDBFileTypes.AUDIOVOICE), WriteAcdb(ACDBFileTypes.GLOBAL));
+            IACDBDataProcessor session = (IACDBDataProcessor)QACTSessionManagerUtility.CreateInstance();
+            Assert.Equal(QSM_RESULT.SUCCESS, session.OpenFile(wsp, true).Code);
+            List<IACDBFileManager> files;
+            ((IQACTSessionManager)session).GetACDBFileManagers(out files);
+            IACDBFileManager file = files.Single(f => f.FileInfo.FileType == FILE_CATEGORY.AUDIOVOICE);
+
+            XmlDocument doc = new XmlDocument();
+            doc.LoadXml("<DEVICE_INFO><DEV_INFO name=\"SampleRateMask\" value=\"0x00000108\"/></DEVICE_INFO>");
+            AVSyncDelayList delays = new AVSyncDelayList();
+            delays.Add(new AVSyncDelay(48000, 5));
+            delays.Add(new AVSyncDelay(44100, 9));
+            delays.Add(new AVSyncDelay(16000, 7));
+            device = new DeviceProperties(0x20, 1);
+            device.AddPropertyData(0x113B7, new DeviceSpecificInfo(0, doc.DocumentElement));
+            device.AddPropertyData(AVSyncDelayProperty, delays);
+            Assert.Equal(QSM_RESULT.SUCCESS, file.AddDeviceProperties(device));
+            return file;
+        }
+
+        private static uint[][] Delays(DeviceProperties device)
+        {
+            return ((AVSyncDelayList)device.GetPropertyData(AVSyncDelayProperty)).AvSyncList.Select(d => new[] { d.SampleRate, d.Delay }).ToArray();
+        }
+
+        // The AV sync step of the 8.0.4 conversions (the shared one and MSM8937's own copy): the
+        // rate the device no longer supports is dropped, and each supported rate keeps its delay.
+        [Fact]
+        public void AvSyncCorrectionKeepsTheDelayOfEachSupportedRate()
+        {
+            DeviceProperties device;
+            Convert_8952_LA_6_0_3_to_APQ8076_9_0_2.CorrectAVSyncDelayData(OpenFileWithDevice(out device));
+            Assert.Equal(new[] { new uint[] { 48000, 5 }, new uint[] { 16000, 7 } }, Delays(device));
+
+            Convert_MSM8937_LA_8_0_4_to_SDM439_LA_11_0_1.CorrectAVSyncDelayData(OpenFileWithDevice(out device));
+            Assert.Equal(new[] { new uint[] { 48000, 5 }, new uint[] { 16000, 7 } }, Delays(device));
+        }
+    }
+}
