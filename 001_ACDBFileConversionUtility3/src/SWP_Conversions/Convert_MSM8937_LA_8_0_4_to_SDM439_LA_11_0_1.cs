@@ -106,8 +106,9 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                     // Voice tables of topologies 5, 6 and 18 are removed from the global file. The
                     // device-independent file below uses topology 7.
                     List<uint> topologyIds = new List<uint> { 5, 6, 18 }; // Tx- 5&6 , Rx - 18
-                    bRet = Convert_9_0_1_to_9_0_2.RemoveOldVoiceTables(acdbFilePro, sessionManager, topologyIds);
-                    if (bRet)
+                    bool removedOldTables = Convert_9_0_1_to_9_0_2.RemoveOldVoiceTables(acdbFilePro, sessionManager, topologyIds);
+                    bRet &= removedOldTables;
+                    if (removedOldTables)
                     {
                         ConversionSummary += "--> Deleted data for old voice tables \\par";
                     }
@@ -120,13 +121,13 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                     ConversionSummary += Convert_9_0_4_to_9_0_5.AudioSphereInterfaceUpdates(acdbFilePro);
                     UInt32[] filterFsList = { 0x0001, 0x0005, 0x0017, 0x0018 };
 
-                    // bRet keeps only the result of the last sample rate ID. The repeated GLOBAL
-                    // check is always true inside this branch.
+                    // A failure for any sample rate ID clears bRet. The repeated GLOBAL check is
+                    // always true inside this branch.
                     foreach (uint fsID in filterFsList)
                     {
                         if (acdbFilePro.FileInfo.FileType == FILE_CATEGORY.GLOBAL)
                         {
-                            bRet = Convert_9_0_5_to_9_0_6.updateFluence_v6_to_v7(sessionManager, acdbFilePro, fsID);
+                            bRet &= Convert_9_0_5_to_9_0_6.updateFluence_v6_to_v7(sessionManager, acdbFilePro, fsID);
                         }
                     }
 

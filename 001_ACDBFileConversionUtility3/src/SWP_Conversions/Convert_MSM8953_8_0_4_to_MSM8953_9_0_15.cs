@@ -62,8 +62,8 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
         /// <returns>Success or Failure</returns>
         public override bool ConvertVers(IQACTSessionManager sessionManager)
         {
-            // Steps further down reassign this flag, so its final value reflects the last step
-            // that set it, not every step that ran.
+            // Steps further down clear this flag when they fail, so it stays true only if every
+            // step that reports a result succeeded.
             bool Result = true;
 
             List<IACDBFileManager> CalibrationFiles;
@@ -172,10 +172,11 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
 	                            };
 
 
-                        // The result replaces any earlier value of Result, and only the summary
-                        // text records whether this step failed.
-                        Result = Convert_9_0_1_to_9_0_2.RemoveOldVoiceTables(calFile, sessionManager, Vocstrm_topologyIDs);
-                        if (Result)
+                        // A failure of this step clears Result, and the summary text records
+                        // whether this step failed.
+                        bool removedOldTables = Convert_9_0_1_to_9_0_2.RemoveOldVoiceTables(calFile, sessionManager, Vocstrm_topologyIDs);
+                        Result &= removedOldTables;
+                        if (removedOldTables)
                         {
                             ConversionSummary += "--> Deleted data for old voice tables \\par";
                         }
@@ -202,15 +203,15 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
 
                         #region Conversion 9_0_5
 
-                        // The Fluence update runs once for each listed version. Each call
-                        // overwrites Result, so only the last version's outcome is kept.
+                        // The Fluence update runs once for each listed version. A failure of
+                        // any call clears Result.
                         List<uint> fluence_versions = new List<uint> { 1, 5, 23, 24 };
                         foreach (uint versions in fluence_versions)
                         {
                             if (calFile.FileInfo.FileType == FILE_CATEGORY.AUDIOVOICE)
                             {
                                 //UpdateFluence
-                                Result = ACDB_Conversions.Convert_9_0_5_to_9_0_6.updateFluence_v6_to_v7(sessionManager, calFile, versions);
+                                Result &= ACDB_Conversions.Convert_9_0_5_to_9_0_6.updateFluence_v6_to_v7(sessionManager, calFile, versions);
                             }
                         }
 
@@ -220,9 +221,8 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
 
                         List<UInt32> TopologyList = Convert_9_0_6_to_9_0_7.GetTopologyListContainingModule(sessionManager, DS1AP_MODULE);
 
-                        // .Value throws if GetModuleVersion left tmpver null. The DS1AP updates
-                        // run only when the module reports version 0.
-                        if (tmpver.Value == 0)
+                        // The DS1AP updates run only when the module reports version 0.
+                        if (tmpver.HasValue && tmpver.Value == 0)
                         {
                             ConversionSummary += Convert_9_0_6_to_9_0_7.DS1AP_Updates(calFile, TopologyList);
                         }
@@ -250,8 +250,9 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                                 };
 
 
-                        Result = Convert_9_0_1_to_9_0_2.RemoveOldVoiceTables(calFile, sessionManager, Vocstrm_topologyIDs);
-                        if (Result)
+                        bool removedOldTables = Convert_9_0_1_to_9_0_2.RemoveOldVoiceTables(calFile, sessionManager, Vocstrm_topologyIDs);
+                        Result &= removedOldTables;
+                        if (removedOldTables)
                         {
                             ConversionSummary += "--> Deleted data for old voice tables \\par";
                         }
