@@ -1561,9 +1561,9 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                 {
                     case VOCODER_MAP_OPERATIONS.ADD:
                         {
-                            // ADD copies the direction of moduleID12, which must already be in the
-                            // map, otherwise the indexer throws KeyNotFoundException.
-                            if (!ModuleList.ContainsKey(moduleID1))
+                            // ADD copies the direction of moduleID12. Nothing is added when
+                            // moduleID12 is not in the map.
+                            if (!ModuleList.ContainsKey(moduleID1) && ModuleList.ContainsKey(moduleID12))
                             {
                                 VOCODER_MODULE_TYPE_DIRECTION modOp = ModuleList[moduleID12];
                                 ModuleList.Add(moduleID1, modOp);

@@ -1634,10 +1634,10 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                 switch (vcOp)
                 {
                     case VOCODER_MAP_OPERATIONS.ADD:
-                        if (!vrMap.ContainsKey(moduleID1))
+                        if (!vrMap.ContainsKey(moduleID1) && vrMap.ContainsKey(moduleID12))
                         {
-                            // ADD assumes moduleID12 is already in the map. If it is not, the
-                            // indexer throws KeyNotFoundException.
+                            // ADD copies the entry of moduleID12, so nothing is added when
+                            // moduleID12 is not in the map.
                             ioMode = vrMap[moduleID12]; // old module data
                             vrMap.Add(moduleID1, ioMode); // add new module data
                         }

@@ -1723,10 +1723,10 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                 switch (vcOp)
                 {
                     case VOCODER_MAP_OPERATIONS.ADD:
-                        if (!vocMap.ContainsKey(moduleID1))
+                        if (!vocMap.ContainsKey(moduleID1) && vocMap.ContainsKey(moduleID12))
                         {
-                            // ADD copies the map entry of moduleID12 under moduleID1. It throws
-                            // KeyNotFoundException if moduleID12 is not in the map.
+                            // ADD copies the map entry of moduleID12 under moduleID1. Nothing is
+                            // added when moduleID12 is not in the map.
                             temp_vocType = vocMap[moduleID12];
                             vocMap.Add(moduleID1, temp_vocType);
                         }
