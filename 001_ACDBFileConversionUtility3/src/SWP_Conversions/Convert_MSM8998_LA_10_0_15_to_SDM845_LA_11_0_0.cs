@@ -185,8 +185,8 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
 
                 // Only these parameter IDs are deprecated for the listed versions. All other
                 // parameters are deprecated with a null version map.
-                m_PIDVersionDeprecationMap.Add(0x00010216, new List<uint>() { 0x00000001 });
-                m_PIDVersionDeprecationMap.Add(0x00010217, new List<uint>() { 0x00000001, 0x00000002, 0x00000003 });
+                m_PIDVersionDeprecationMap[0x00010216] = new List<uint>() { 0x00000001 };
+                m_PIDVersionDeprecationMap[0x00010217] = new List<uint>() { 0x00000001, 0x00000002, 0x00000003 };
             }
 
             DSP_TYPE dsp = DSP_TYPE.ADSP;
@@ -1049,10 +1049,10 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                                         break;
                                     }
                                 }
-                                // A match ends the whole loop over this primary index's WV
-                                // entries, not just the current entry.
+                                // A match skips only the current entry; the other WV entries of
+                                // this primary index are still converted.
                                 if (skip)
-                                    break;
+                                    continue;
                                 List<uint> tmpidVlist = new List<uint>(indxs.IdxValueList);
                                 tmpidVlist[tmpidVlist.Count - 2] = RX_VOICE_WV_V2_MID;
                                 SecondaryIndices tmpIndex = null;
@@ -1264,6 +1264,13 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
 
                                     /*Merge the 2 payloads*/
                                     byte[] out_data_arr = (byte[])out_data_arr_out;
+                                    if (payLoadSize == 0 || out_data == null || out_data_arr == null)
+                                    {
+                                        tt = "Failed to get VOICE_PARAM_AVC_RVE calibration data";
+                                        msg_good = msg_good + "Error: " + tt + "\\par ";
+                                        success = false;
+                                        break;
+                                    }
                                     // The legacy AVC_RVE payload is laid over the system default
                                     // V2 payload starting at byte 4, so the first 4 bytes of the
                                     // V2 default are kept. The default payload must be at least

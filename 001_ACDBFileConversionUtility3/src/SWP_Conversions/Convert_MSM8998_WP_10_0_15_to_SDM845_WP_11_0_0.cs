@@ -262,8 +262,8 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
 
                 // Only these two AANC parameters are limited to specific versions; every other PID
                 // is deprecated at all versions.
-                m_PIDVersionDeprecationMap.Add(0x00010216, new List<uint>() { 1 });
-                m_PIDVersionDeprecationMap.Add(0x00010217, new List<uint>() { 1, 2, 3 });
+                m_PIDVersionDeprecationMap[0x00010216] = new List<uint>() { 1 };
+                m_PIDVersionDeprecationMap[0x00010217] = new List<uint>() { 1, 2, 3 };
                 #endregion
             }
 
@@ -1148,7 +1148,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                                 }
                                 if (isAnInstanceAlreadyMappedOnFile)
                                 {
-                                    break;
+                                    continue;
                                 }
                                 List<uint> destIndexValues = new List<uint>(deprecatedModuleIndex.IdxValueList);
                                 // Replace module id with new module id
@@ -1359,7 +1359,13 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                                 byte[] avcrveData = null;
                                 acdbFilePro.GetCalData(tableID, primeIndxs, avcrveIndx, out avcrveData);
                                 object obj = repos.get_voc_system_default_data_payload(out errcode, RX_AVC_RVE_V2_PID, 1, SYSDEF_VOCPROC_SAMPLERATE.SYSDEF_VOCPROC_SAMPLERATE_32KHZ, SYSDEF_DIRECTION.SYSDEF_DIRECTION_RX, 0, 1, 0, 0, 0, 0, 0, 0, 0, 0, RX_VOICE_AVC_RVE_MID, 0);
-                                byte[] defaultData = (byte[])obj;
+                                byte[] defaultData = obj as byte[];
+                                if (errcode == 0 || avcrveData == null || defaultData == null)
+                                {
+                                    operationSummaryMsg = operationSummaryMsg + "Error: Failed to get VOICE_PARAM_AVC_RVE calibration data" + "\\par ";
+                                    executedSuccessfully = false;
+                                    continue;
+                                }
                                 // Ignore enable bytes and assign only parameter bytes
                                 Array.Copy(avcrveData, 0, defaultData, 4, avcrveData.Length);
                                 List<uint> destIndexValues = new List<uint>(avcrveIndx.IdxValueList);

@@ -239,8 +239,8 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
 
                 // Only the listed versions of these PIDs are deprecated. PIDs not in this map are
                 // deprecated with no version restriction.
-                m_PIDVersionDeprecationMap.Add(0x00010216, new List<UInt32>() { 0x00000001 });
-                m_PIDVersionDeprecationMap.Add(0x00010217, new List<UInt32>() { 0x00000001, 0x00000002, 0x00000003 });
+                m_PIDVersionDeprecationMap[0x00010216] = new List<UInt32>() { 0x00000001 };
+                m_PIDVersionDeprecationMap[0x00010217] = new List<UInt32>() { 0x00000001, 0x00000002, 0x00000003 };
             }
 
             DSP_TYPE dspType = DSP_TYPE.ADSP;
@@ -1194,12 +1194,11 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                                     }
                                 }
 
-                                // This break ends the whole V1 loop for this primary index, not
-                                // only the current record. Once one use case already has WV V2
-                                // data, no further WV1 records in this index are converted.
+                                // A use case that already has WV V2 data skips only the current
+                                // record; the other WV1 records in this index are still converted.
                                 if (skipRecord)
                                 {
-                                    break;
+                                    continue;
                                 }
 
                                 List<uint> replaceIdxValues = new List<uint>(sIdx.IdxValueList);
