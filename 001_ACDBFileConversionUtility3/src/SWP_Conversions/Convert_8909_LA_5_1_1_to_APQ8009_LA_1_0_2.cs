@@ -249,6 +249,11 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                     this.ConversionSummary += summary;
                     this.ConversionSummary += "\\par ";
                 }
+                else
+                {
+                    this.ConversionSummary += "--> Unable to update version for DS1AP module!";
+                    Success = false;
+                }
             }
             //Adding VR_SHOEBOX module to AUDIO DSP
             summary = "";
@@ -302,7 +307,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                 resultTempo = sessionManager.AddModuleDefinition(DSP_TYPE.ADSP, module);
             }
 
-            // A failed DTMF add is the only workspace step that sets Success to false.
+            // A failed DTMF add sets Success to false.
             if (resultTempo.Code == QSM_RESULT.SUCCESS)
             {
                 //Factory version updation success

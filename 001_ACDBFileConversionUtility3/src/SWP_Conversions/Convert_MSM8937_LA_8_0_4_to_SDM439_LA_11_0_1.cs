@@ -294,6 +294,11 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                     ConversionSummary += s;
                     ConversionSummary += "\\par ";
                 }
+                else
+                {
+                    ConversionSummary += "--> Unable to update version for DS1AP module!";
+                    bRet = false;
+                }
             }
             else
             {

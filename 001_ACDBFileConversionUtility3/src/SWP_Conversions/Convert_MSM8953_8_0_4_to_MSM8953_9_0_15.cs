@@ -431,6 +431,11 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                             ConversionSummary += ctemp;
                             ConversionSummary += "\\par ";
                         }
+                        else
+                        {
+                            ConversionSummary += "--> Unable to update version for DS1AP module!";
+                            Result = false;
+                        }
                     }
 
 

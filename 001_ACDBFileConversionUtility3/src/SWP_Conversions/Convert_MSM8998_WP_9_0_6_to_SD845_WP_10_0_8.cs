@@ -110,14 +110,18 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                     qsmRet = sessionManager.UpdateModuleVersion(DSP_TYPE.ADSP,
                         ConverterUtils.ConvertIDStrToUInt32(blockNode.Attributes["ID"].Value), blockNode, false);
                 }
-                // When the update fails, nothing is added to the summary and the conversion still
-                // continues.
+                // When the update fails, the summary records it and the conversion stops.
                 if (qsmRet.Code == QSM_RESULT.SUCCESS)
                 {
                     string qwspSummary = "--> Updated DS1AP module version. \\par ";
                     ConversionSummary += "Input: Workspace file \\par ";
                     ConversionSummary += qwspSummary;
                     ConversionSummary += "\\par ";
+                }
+                else
+                {
+                    ConversionSummary += "--> Unable to update version for DS1AP module!";
+                    return false;
                 }
             }
             // Unlike the other steps, the platform name comes from ToVersion here, because this
@@ -128,17 +132,16 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             {
                 string summaryMsg = "";
                 // ANC data is refreshed only for General-category files; a failure is written to
-                // the summary but does not stop the stamping.
+                // the summary and makes the conversion return false, but does not stop the stamping.
                 if (mgr.FileInfo.DeviceCategory == ResourcesLibrary.DeviceCategoryInfo.General)
                 {
                     qsmRet = Convert_10_0_0_to_10_0_1.UpdateANCData(mgr, sessionManager, ref summaryMsg);
-                    if (qsmRet.Code != QSM_RESULT.SUCCESS) { ConversionSummary += "Unable to update ANC structure."; }
+                    if (qsmRet.Code != QSM_RESULT.SUCCESS) { ConversionSummary += "Unable to update ANC structure."; bRet = false; }
                     else { ConversionSummary += "Updated ANC structure successfully."; }
                     ConversionSummary += summaryMsg;
                 }
-                // bRet holds only the last file's stamping result, so an earlier file that failed
-                // to stamp is not reported in the return value.
-                bRet = mgr.SetSoftwareVersionInfo(toVersion);
+                // A failed stamping on any file is kept in bRet.
+                bRet = mgr.SetSoftwareVersionInfo(toVersion) && bRet;
             }
             return bRet;
         }
