@@ -38,7 +38,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             GenerateSummary();
         }
 
-        public Convert_SD845_WP_10_0_15_to_SDM845_WP_11_0_0(bool useNewDictionaries)
+        public Convert_SD845_WP_10_0_15_to_SDM845_WP_11_0_0(bool useNewDictionaries) : this()
         {
             m_useNewDictionaries = useNewDictionaries;
         }
@@ -1425,6 +1425,14 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                                                                    SYSDEF_SAMPLERATE.SYSDEF_SAMPLERATE_ANY,
                                                                    0, 0, 0, 0,
                                                                    RX_VOICE_AVC_RVE_MID, 0);
+
+                                    if (status == 0 || payloadData == null)
+                                    {
+                                        tempErrMsg = "Failed to get default VOICE_PARAM_AVC_RVE_V2 calibration data";
+                                        errMsg = errMsg + "Error: " + tempErrMsg + "\\par ";
+                                        modulesStatus = false;
+                                        break;
+                                    }
 
                                     // The V1 payload is copied into the V2 default starting at
                                     // byte 4, so the default's first 4 bytes stay as they are. The
