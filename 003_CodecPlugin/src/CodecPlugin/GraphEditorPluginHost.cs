@@ -840,8 +840,8 @@ namespace CodecPlugin
             bool isNewInstanceId;
             // isNewInstanceId is true only when the new id was not yet registered for the module.
             // In that case the cal data is copied to it below; otherwise the existing data under
-            // the new id is kept. If the module has no entry in the property, this returns false,
-            // which is not checked here, and isNewInstanceId stays false.
+            // the new id is kept. If the module has no entry in the property, one is created and
+            // isNewInstanceId is true.
             SetNewInstanceId(moduleId, newInstanceId, ref errorMesg, out isNewInstanceId);
 
             //Get the module connection info and modify it, commit it
@@ -960,7 +960,7 @@ namespace CodecPlugin
 
             //Only if this is the last MID-IID combo for the module, delete the module cal data because if not, 
             //this data will be duplicated
-            if (isSingleInstance)
+            if (isSingleInstance && oldInstanceId != newInstanceId)
             {
                 foreach (uint paramId in moduleData.Keys)
                 {
@@ -1591,9 +1591,8 @@ namespace CodecPlugin
                 errorMesg = "Unable to set subgraphs info!";
                 return ret;
             }
-            // The instance id is registered after the use case property is written. It fails when
-            // the module has no entry in the global property at all, leaving the pair placed but
-            // unregistered.
+            // The instance id is registered after the use case property is written. A module with
+            // no entry in the global property gets a new entry.
             if (!SetNewInstanceId(moduleId, instanceId, ref errorMesg, out bool isNewInstanceId))
             {
                 errorMesg = "Unable to add new instance to module for the property " + "MODULE_INSTANCE_COMNINATIONS_INFO_PID";
@@ -1851,7 +1850,7 @@ namespace CodecPlugin
         }
 
         /// <summary>
-        /// Registers a given instance id for a module that already has an entry. isNewInstanceId
+        /// Registers a given instance id for a module, creating its entry if absent. isNewInstanceId
         /// tells the caller whether it was newly added, so callers copy data only for a fresh id.
         /// An id already present returns true with no write.
         /// </summary>
@@ -1874,8 +1873,7 @@ namespace CodecPlugin
             updatedModInsCombinationsInfo = (ModuleInstanceCombinationsInfo)modInsCombData;
             if (!updatedModInsCombinationsInfo.Data.ContainsKey(moduleId))
             {
-                errMesg = "Unable to get module instance combination!";
-                return false;
+                updatedModInsCombinationsInfo.Data.Add(moduleId, new List<uint>());
             }
             List<uint> instanceIdList = updatedModInsCombinationsInfo.Data[moduleId];
             if (!instanceIdList.Contains(instanceId))

@@ -979,8 +979,8 @@ namespace obviro.mm.avt.CodecPlugin.WDSPTuning
 
             // Old calibration is removed only when no other subgraph on any device still uses the
             // old (module, instance) pair. Shared instances keep their data and their id
-            // registration.
-            if (isOldInstanceSingleInstance)
+            // registration. Renaming to the same id keeps them too.
+            if (isOldInstanceSingleInstance && oldInstanceId != newInstanceId)
             {
                 foreach (uint paramId in payloadMapping.Keys)
                 {
