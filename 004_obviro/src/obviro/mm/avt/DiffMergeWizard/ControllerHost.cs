@@ -408,11 +408,14 @@ namespace obviro.mm.avt.DiffMergeWizard
                 Dictionary<IUseCaseGraphData, DIFF_TYPE> usecaseData)
             {
                 DMW_Result result = new DMW_Result();
-                // Throws KeyNotFoundException if deviceData is missing from either cached map, for
-                // example a device that exists only on one side, or if GetUsecaseDifferences has
-                // not yet filled them.
-                Dictionary<uint, IUseCaseGraphData> referenceUsecases = referenceUsecaseDefinitions[deviceData];
-                Dictionary<uint, IUseCaseGraphData> targetUsecases = targetUsecaseDefinitions[deviceData];
+                // The diff pairs devices by DeviceId alone, so the target device is found by id
+                // (its name may differ); a device missing from a cached map gets an empty usecase
+                // map for that side. GetUsecaseDifferences must have filled the maps first.
+                Dictionary<uint, IUseCaseGraphData> referenceUsecases;
+                if (!referenceUsecaseDefinitions.TryGetValue(deviceData, out referenceUsecases))
+                    referenceUsecases = new Dictionary<uint, IUseCaseGraphData>();
+                Dictionary<uint, IUseCaseGraphData> targetUsecases = targetUsecaseDefinitions.FirstOrDefault(X => X.Key.DeviceId == deviceData.DeviceId).Value
+                    ?? new Dictionary<uint, IUseCaseGraphData>();
                 QACTRESULT qactResult = m_targetController.SetDeviceUsecaseData(m_referenceController, deviceData.DeviceId, usecaseData, referenceUsecases, targetUsecases);
 
                 if (qactResult.Result != RESULT.SUCCESS)
