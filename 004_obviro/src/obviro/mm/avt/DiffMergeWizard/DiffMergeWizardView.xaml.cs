@@ -155,8 +155,8 @@ namespace obviro.mm.avt.DiffMergeWizard
                        ),
                         System.Windows.Threading.DispatcherPriority.Background);
 
-                    // A failed validation cancels navigation, but the diff-type branches below
-                    // still run.
+                    // A failed validation cancels navigation and clears the cursor before
+                    // returning early.
                     if (result == false)
                     {
                         e.Cancelled = true;
@@ -164,6 +164,8 @@ namespace obviro.mm.avt.DiffMergeWizard
                         {
                             MessageBox.Show(message, "Error!", MessageBoxButton.OK, MessageBoxImage.Error);
                         }), System.Windows.Threading.DispatcherPriority.Background);
+                        Mouse.OverrideCursor = null;
+                        return;
                     }
                     if (selectionPage.DiffType == DIFFTYPE.DEFINITIONS)
                     {
