@@ -153,7 +153,7 @@ namespace obviro.mm.avt.DiffMergeWizard.ViewModels.NavigationPageViewModels
             }
 
             // No early exit after a hit, so every child gets its IsExpanded updated.
-            foreach (UsecaseInfoViewModel model in UsecaseDefinitionList)
+            foreach (UsecaseInfoViewModel model in UsecaseDefinitionList ?? Enumerable.Empty<UsecaseInfoViewModel>())
             {
                 if (true == model.FilterData(searchTextValLowerCase))
                 {
