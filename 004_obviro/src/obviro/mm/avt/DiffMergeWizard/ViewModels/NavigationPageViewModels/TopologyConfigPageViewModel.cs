@@ -336,6 +336,7 @@ namespace obviro.mm.avt.DiffMergeWizard.ViewModels.NavigationPageViewModels
                                     // built from the topology. They are appended here in grey so
                                     // the user can see what was removed.
                                     Brush delBrush = GetBrushBasedOnDiffType(DIFF_TYPE.NOT_FOUND);
+                                    if (modDescToDiffMap != null)
                                     foreach (IModuleDescription modDesc in topoIdToModuleDiffTypeMap[topologyInfoVM.TopologyId].Keys)
                                     {
                                         //add the deleted modules to parent list.
@@ -457,6 +458,7 @@ namespace obviro.mm.avt.DiffMergeWizard.ViewModels.NavigationPageViewModels
                                 // Deleted parameters are not part of the target module's
                                 // ParamsList, so they are appended in grey.
                                 SolidColorBrush delBrush = GetBrushBasedOnDiffType(DIFF_TYPE.NOT_FOUND);
+                                if (paramDescToDiffMap != null)
                                 foreach (IParamDescription paramDef in modIdToParamsMap[modInfoVM.ModuleId].Keys)
                                 {
                                     //add the deleted params to parent list.
@@ -505,10 +507,13 @@ namespace obviro.mm.avt.DiffMergeWizard.ViewModels.NavigationPageViewModels
                 // already listed as added, no duplicate row is created. The old module's name and
                 // id are appended to the existing entry's info on a new line, for example "...in
                 // place of A(<id>),\r\nB(<id>)". An entry that came from the normal added list
-                // keeps its own selection and enabled state.
+                // is preselected and locked like a new replacement entry.
                 if(foundModDef != null)
                 {
-                    foundModDef.AdditionalInfo += ",\r\n" + modDef.ModuleName + "(" + ConverterUtility.ConverterUtils.ConvertIDUInt32ToStr(modDef.ModuleId) + ")";
+                    foundModDef.AdditionalInfo = (foundModDef.AdditionalInfo != null && foundModDef.AdditionalInfo.StartsWith("This module is being added in place of ") ? foundModDef.AdditionalInfo + ",\r\n" : "This module is being added in place of ")
+                        + modDef.ModuleName + "(" + ConverterUtility.ConverterUtils.ConvertIDUInt32ToStr(modDef.ModuleId) + ")";
+                    foundModDef.IsSelected = true;
+                    foundModDef.IsEnabled = false;
                 }
                 else
                 {
@@ -579,13 +584,14 @@ namespace obviro.mm.avt.DiffMergeWizard.ViewModels.NavigationPageViewModels
                 }
 
                 // Selecting a modified topology forces each of its modules that appears in the
-                // added or modified module lists to be selected and locked. Deselecting the
+                // added (other than replacement entries) or modified module lists to be selected
+                // and locked. Deselecting the
                 // topology also deselects those modules and unlocks them, even if the user had
                 // selected them separately before.
                 foreach (ModuleInfoViewModel module in topology.ModulesList)
                 {
                     ModuleInfoViewModel foundAddedModule = AddedModulesList.FirstOrDefault(x => x.ModuleId == module.ModuleId);
-                    if (foundAddedModule != null)
+                    if (foundAddedModule != null && (_replaceModuleMap == null || !_replaceModuleMap.Values.Any(x => x.ModuleId == foundAddedModule.ModuleId)))
                     {
                         foundAddedModule.IsSelected = topology.IsSelected;
                         if( topology.IsSelected == true )
