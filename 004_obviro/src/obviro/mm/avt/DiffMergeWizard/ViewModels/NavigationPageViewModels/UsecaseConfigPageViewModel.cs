@@ -643,13 +643,23 @@ namespace obviro.mm.avt.DiffMergeWizard.ViewModels.NavigationPageViewModels
                     ModuleInfoViewModel addedModuleInfoViewModel = new ModuleInfoViewModel(replaceModuleMap[module]);
                     ModuleInfoViewModel foundModule = _diffTypeToModulesListMap[DIFF_TYPE.NEW].FirstOrDefault(x => x.ModuleId == addedModuleInfoViewModel.ModuleId);
                     // Several old modules can map to one replacement, or the replacement may
-                    // already be in the added list. The existing entry then only gets the extra
-                    // name appended, for example "...in place of A(id),\r\nB(id)", instead of
-                    // appearing twice.
+                    // already be in the added list. The existing entry is then preselected and
+                    // locked, and gets the extra name appended, for example
+                    // "...in place of A(id),\r\nB(id)", instead of appearing twice.
                     if (foundModule != null)
                     {
-                        foundModule.AdditionalInfo += ",\r\n" + module.ModuleName + "(" +
+                        if (foundModule.AdditionalInfo != null && foundModule.AdditionalInfo.StartsWith("This module is being added in place of "))
+                        {
+                            foundModule.AdditionalInfo += ",\r\n" + module.ModuleName + "(" +
                                                                 ConverterUtils.ConvertIDUInt32ToStr(module.ModuleId) + ")";
+                        }
+                        else
+                        {
+                            foundModule.AdditionalInfo = "This module is being added in place of " + module.ModuleName + "(" +
+                                                                ConverterUtils.ConvertIDUInt32ToStr(module.ModuleId) + ")";
+                        }
+                        foundModule.IsSelected = true;
+                        foundModule.IsEnabled = false;
                     }
                     else
                     {
@@ -700,8 +710,9 @@ namespace obviro.mm.avt.DiffMergeWizard.ViewModels.NavigationPageViewModels
 
         /// <summary>
         /// Selecting a device forces every added or modified module used by its usecases to be
-        /// selected and locks it. Deselecting unlocks it and clears its selection. Removed and
-        /// unmodified modules are never touched.
+        /// selected and locks it. Deselecting unlocks it and clears its selection, unless another
+        /// selected device or a replacement still needs it. Removed and unmodified modules are
+        /// never touched.
         /// </summary>
         void deviceViewModel_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
@@ -716,6 +727,10 @@ namespace obviro.mm.avt.DiffMergeWizard.ViewModels.NavigationPageViewModels
 	                    {
                             foreach (var module in key.ModuleList)
                             {
+                                if (updatedDevice.IsSelected != true && IsModuleStillRequired(module.ModuleId, updatedDevice))
+                                {
+                                    continue;
+                                }
                                 var addedModule = AddedModulesList.FirstOrDefault(x => x.ModuleId == module.ModuleId);
                                 if (addedModule != null)
                                 {
@@ -790,6 +805,38 @@ namespace obviro.mm.avt.DiffMergeWizard.ViewModels.NavigationPageViewModels
                     return;
                 }
             }
+        }
+
+        private bool IsModuleStillRequired(uint moduleId, DeviceInfoViewModel deselectedDevice)
+        {
+            if (_replaceModuleMap != null && _replaceModuleMap.Values.Any(x => x.ModuleId == moduleId))
+            {
+                return true;
+            }
+            foreach (var deviceList in _diffTypeToDeviceListMap.Values)
+            {
+                foreach (var device in deviceList)
+                {
+                    if (device == deselectedDevice || device.IsSelected != true)
+                    {
+                        continue;
+                    }
+                    foreach (var usecase in device.UsecaseDefinitionList)
+                    {
+                        foreach (var subgraph in usecase.SubgraphData)
+                        {
+                            foreach (var m in subgraph.ModuleList)
+                            {
+                                if (m.ModuleId == moduleId)
+                                {
+                                    return true;
+                                }
+                            }
+                        }
+                    }
+                }
+            }
+            return false;
         }
 
         // set the selected usecases/devices on the session to update
