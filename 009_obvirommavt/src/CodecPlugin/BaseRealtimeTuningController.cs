@@ -37,8 +37,12 @@ namespace obviro.mm.avt.CodecPlugin
                 string xpath = "DEFINITIONS/CODEC_DEF[@ID=" + ToXPathLiteral(codecId) + " and @Version=" + ToXPathLiteral(codecVersion) + " and (@internal='false' or not(@internal))]";
                 codecNode = m_registerDefinitionsDocument.SelectSingleNode(xpath);
             }
-            // Throws NullReferenceException when neither lookup finds a codec, or when the found
-            // node has no name attribute.
+            if (null == codecNode)
+            {
+                registerTuningControl = null;
+                return false;
+            }
+            // Throws NullReferenceException when the found node has no name attribute.
             var realtimeTuningViewModel = new RealtimeTuningViewModel(codecNode.Attributes["name"].Value, codecNode, 0x00, m_realtimeTuningHandle);
             var realtimeTuningView = new RealtimeTuningView();
             realtimeTuningView.DataContext = realtimeTuningViewModel;
