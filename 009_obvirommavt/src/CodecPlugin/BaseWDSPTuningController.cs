@@ -49,6 +49,11 @@ namespace obviro.mm.avt.CodecPlugin
             IGraphEditorPlugin graphPlugin = new GraphEditorPluginEx(m_graphPluginHost);
             IGraphControl graphControl;
             GEResult geResult = graphPlugin.GetGraphControl(deviceId, calibrationMode, out graphControl);
+            if (graphControl == null)
+            {
+                control = null;
+                return WDSPTuning.Utilities.GetCPResultFromGEResult(geResult);
+            }
 
             // register for OnGraphModified events here
             if (graphControl != null)
