@@ -98,12 +98,17 @@ namespace obviro.mm.avt.CodecPlugin.Dirana3.DataCalibration.ViewModels
 
             // Starts with the first entry selected at every level and the visible list holding
             // that path from the root down. An empty data list leaves the root without entries,
-            // and IndiceEntries[0] throws.
+            // and it is shown empty with nothing selected.
             this.m_indiceViewModelsList.Clear();
 
             indiceViewModel = rootIndiceViewModel;
             while (indiceViewModel != null)
             {
+                if (indiceViewModel.IndiceEntries.Count == 0)
+                {
+                    this.m_indiceViewModelsList.Add(indiceViewModel);
+                    break;
+                }
                 indiceViewModel.SelectedIndiceEntry = indiceViewModel.IndiceEntries[0];
                 indiceViewModel.IndiceEntries[0].IsSelected = true;
                 this.m_indiceViewModelsList.Add(indiceViewModel);

@@ -96,6 +96,11 @@ namespace obviro.mm.avt.CodecPlugin.DataCalibration.ViewModels
             currentIndiceViewModel = topLevelIndiceViewModel;
             while (currentIndiceViewModel != null)
             {
+                if (currentIndiceViewModel.IndiceEntries.Count == 0)
+                {
+                    m_indiceViewModelsList.Add(currentIndiceViewModel);
+                    break;
+                }
                 currentIndiceViewModel.SelectedIndiceEntry = currentIndiceViewModel.IndiceEntries[0];
                 (currentIndiceViewModel.IndiceEntries[0] as BaseIndiceEntryViewModel).IsSelected = true;
                 m_indiceViewModelsList.Add(currentIndiceViewModel);
