@@ -229,9 +229,9 @@ namespace obviro.mm.avt.CodecPlugin.PathDesigner.ViewModels
                 }
                 else if (this.SelectedCodecEvent.Paramtype == ParameterType.BOOLEAN)
                 {
-                    // BOOLEAN entries carry payload value 0 and leave Parameter unset, which
-                    // UpdateView tolerates through its null check.
-                    m_CurrentActionEntryInfo.Action = new ActionCdc(ActionType, 0);
+                    // BOOLEAN entries carry the chosen parameter, as DROPDOWN entries do.
+                    m_CurrentActionEntryInfo.Parameter = this.SelectedCodecParameter;
+                    m_CurrentActionEntryInfo.Action = new ActionCdc(ActionType, this.SelectedCodecParameter.Value);
                 }
                 else if (this.SelectedCodecEvent.Paramtype == ParameterType.INPUT)
                 {
@@ -274,12 +274,14 @@ namespace obviro.mm.avt.CodecPlugin.PathDesigner.ViewModels
                         {
                             MessageBox.Show("Please provide the Parameter Value between " + this.SelectedCodecEvent.Min + " and " + this.SelectedCodecEvent.Max, "Add / Edit Codec Profile Entry");
                             // Returning here leaves the window open so the value can be corrected.
+                            this.m_CurrentActionEntryInfo = null;
                             return;
                         }
                     }
                     catch (Exception)
                     {
                         MessageBox.Show("Please provide a valid Parameter Value", "Add / Edit Codec Profile Entry");
+                        this.m_CurrentActionEntryInfo = null;
                         return;
                     }
                 }
