@@ -202,6 +202,11 @@ namespace obviro.mm.avt.CodecPlugin.PathDesigner.ViewModels
         /// </summary>
         void AddCodecProfile(object obj)
         {
+            if (m_currentCodecProfile == null || SourceViewModelsList == null || SinkViewModelsList == null || ConnectionViewModelsList == null)
+            {
+                return;
+            }
+
             uint codecProfileId = 0;
             // Any parse failure shows a message and returns before anything on the profile is
             // changed.
