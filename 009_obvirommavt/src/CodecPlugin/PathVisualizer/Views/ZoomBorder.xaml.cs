@@ -14,7 +14,7 @@ namespace obviro.mm.avt.CodecPlugin.PathVisualizer.Views
     {
         /// <summary>
         /// Zoom step added to or subtracted from the scale; it is additive, so from 1.0 two
-        /// zoom-outs reach 0.2 and a third reaches -0.2, which mirrors the content.
+        /// zoom-outs reach 0.2, and a zoom-out that would bring the scale to zero or below is ignored.
         /// </summary>
         private const double ZOOM_FACTOR = 0.4;
 
@@ -141,10 +141,12 @@ namespace obviro.mm.avt.CodecPlugin.PathVisualizer.Views
                 var tt = GetTranslateTransform(child);
 
                 var zoom = zoomIn ? ZOOM_FACTOR : -ZOOM_FACTOR;
+                if (st.ScaleX + zoom <= 0 || st.ScaleY + zoom <= 0)
+                    return;
 
-                // Uses Width and Height, not ActualWidth and ActualHeight, so the border needs an
-                // explicit size or these values are NaN.
-                Point absolute = new Point(this.Width / 2, this.Height / 2);
+                // Uses ActualWidth and ActualHeight, so a border sized by layout zooms about its
+                // rendered centre.
+                Point absolute = new Point(this.ActualWidth / 2, this.ActualHeight / 2);
                 // The content region has been scaled by st.ScaleX and transformed by tt.X,tt.Y
                 double abs_x = absolute.X * st.ScaleX + tt.X;
                 double abs_y = absolute.Y * st.ScaleY + tt.Y;
