@@ -84,11 +84,13 @@ namespace obviro.mm.avt.CodecPlugin.PluginBaseClasses.Definitions
                 }
             }
 
-            // Adds one index per child node, in document order. An unrecognised or missing "def"
-            // adds UNKNOWN instead of being skipped, so each position still lines up with its
-            // child node.
+            // Adds one index per child element, in document order; comments and text nodes are
+            // skipped. An unrecognised or missing "def" adds UNKNOWN instead of being skipped, so
+            // each position still lines up with its child element.
             foreach (XmlNode childNode in tableDefXmlNode.ChildNodes)
             {
+                if (childNode.Attributes == null)
+                    continue;
                 if (childNode.Attributes["def"] != null && IndiceNamesToTableIndicesMap.ContainsKey(childNode.Attributes["def"].Value))
                 {
                     m_tableIndicesList.Add(IndiceNamesToTableIndicesMap[childNode.Attributes["def"].Value]);
