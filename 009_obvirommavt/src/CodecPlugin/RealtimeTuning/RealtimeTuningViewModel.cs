@@ -231,10 +231,11 @@ namespace obviro.mm.avt.CodecPlugin.RealtimeTuning
                  // Creating the writer overwrites an existing file at once. The snapshot is built
                  // fully in memory before the single write, so a failure while building leaves an
                  // empty file.
-                 StreamWriter sw = new StreamWriter(fileName);
+                 StreamWriter sw = null;
                  StringBuilder sb = new StringBuilder();
                  try
                  {
+                     sw = new StreamWriter(fileName);
                      m_codecRegistersViewModel.ExportRegisterSnapshot(ref sb);
                      sw.WriteLine(sb.ToString());
                      _logger.Log(LogMsgTypes.Information, ADIE_RTC_TAG, "Exported Register snapshot to file: " + fileName, "MainLogControl");
@@ -246,7 +247,8 @@ namespace obviro.mm.avt.CodecPlugin.RealtimeTuning
                  }
                  finally
                  {
-                     sw.Close();
+                     if (sw != null)
+                         sw.Close();
                  }
             }
         }
