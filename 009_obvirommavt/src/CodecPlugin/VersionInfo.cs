@@ -55,6 +55,8 @@ namespace obviro.mm.avt.CodecPlugin
 
         public static bool operator ==(VersionInfo x, VersionInfo y)
         {
+            if (object.ReferenceEquals(x, null) || object.ReferenceEquals(y, null))
+                return object.ReferenceEquals(x, y);
             if ((x.Major == y.Major) && (x.Minor == y.Minor) && (x.Revision == y.Revision))
             {
                 return true;
@@ -67,6 +69,8 @@ namespace obviro.mm.avt.CodecPlugin
 
         public static bool operator !=(VersionInfo x, VersionInfo y)
         {
+            if (object.ReferenceEquals(x, null) || object.ReferenceEquals(y, null))
+                return !object.ReferenceEquals(x, y);
             if ((x.Major != y.Major) || (x.Minor != y.Minor) || (x.Revision != y.Revision))
             {
                 return true;
