@@ -75,9 +75,8 @@ namespace obviro.mm.avt.CodecPlugin.WDSPTuning
                         ACTION_TYPE.UPDATE, module);
                     if (!status)
                     {
-                        // The result keeps the error from the last failed module. For DELETE and
-                        // NEW a later module can overwrite it, because the next deleteWDSPModules
-                        // or UpdateWDSPModules call replaces it.
+                        // The result keeps the error from the last failed module. A later
+                        // successful deleteWDSPModules or UpdateWDSPModules call does not replace it.
                         resultSummary[ACTION_TYPE.UPDATE].Add(module, false);
  
                         // The message says "add", although this branch handles UPDATE entries.
@@ -103,10 +102,10 @@ namespace obviro.mm.avt.CodecPlugin.WDSPTuning
                 foreach (var module in moduleList)
                 {
                     // Delete modules from each use case it is used inside
-                    result = deleteWDSPModules(module);
-                    if (result.Code != CPResult.ERROR_CODE.SUCCESS)
+                    CPResult deleteResult = deleteWDSPModules(module);
+                    if (deleteResult.Code != CPResult.ERROR_CODE.SUCCESS)
                     {
-                        return result;
+                        return deleteResult;
                     }
 
                     // Delete modules from all the lists
@@ -135,10 +134,10 @@ namespace obviro.mm.avt.CodecPlugin.WDSPTuning
                     // The definition in the session is changed first, then the module is
                     // registered as NEW. A module whose ID is not yet in the session passes
                     // through with SUCCESS.
-                    result = UpdateWDSPModules(module);
-                    if (result.Code != CPResult.ERROR_CODE.SUCCESS)
+                    CPResult updateResult = UpdateWDSPModules(module);
+                    if (updateResult.Code != CPResult.ERROR_CODE.SUCCESS)
                     {
-                        return result;
+                        return updateResult;
                     }
 
                     status = m_iCPH.cphWdspTuningHandle.SetUpdatedModuleInfo(DSP_TYPE.WDSP,
