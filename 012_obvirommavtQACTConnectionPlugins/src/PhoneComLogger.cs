@@ -74,6 +74,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
             m_StopLoggingEvent = new AutoResetEvent(false);
 
             Thread th = new Thread(new ThreadStart(this.QueueMonitorThreadFunc));
+            th.IsBackground = true;
             th.Start();
         }
 
@@ -117,6 +118,12 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
                 bw.Write(dt.ToBinary());
 
                 m_strLogFile = strLogFileName;
+            }
+            catch (UnauthorizedAccessException e)
+            {
+                Logger.Instance.LogEx(LogMsgTypes.Error, "PHCOM",
+                    "Failed to Create file.", e.Message, Logger.Instance.MainLogControlId);
+                return;
             }
             catch (IOException e)
             {
@@ -225,8 +232,13 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
         public void CopyToFile(string fileName)
         {
             // Overwrites fileName if it exists; it fails when the log file was never created,
-            // because m_strLogFile is then null.
-            File.Copy(m_strLogFile, fileName, true);
+            // because m_strLogFile is then null. FileShare.ReadWrite lets the copy read the file
+            // while the worker thread still holds it open for writing.
+            using (FileStream src = new FileStream(m_strLogFile, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+            using (FileStream dst = new FileStream(fileName, FileMode.Create, FileAccess.Write))
+            {
+                src.CopyTo(dst);
+            }
         }
     }
 }
