@@ -353,10 +353,13 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin.Simulation
                 return false;
 
             AutoResetEvent rtmSimStopEvent = new AutoResetEvent(false);
-            if (m_RTMSimThreadStopEventMap.ContainsKey(logCodeEx))
-                return true; // Done. don't add multiple thread for RTM sim for same log code...
-            else
-                m_RTMSimThreadStopEventMap.Add(logCodeEx, rtmSimStopEvent);
+            lock (m_RTMSimThreadStopEventMap)
+            {
+                if (m_RTMSimThreadStopEventMap.ContainsKey(logCodeEx))
+                    return true; // Done. don't add multiple thread for RTM sim for same log code...
+                else
+                    m_RTMSimThreadStopEventMap.Add(logCodeEx, rtmSimStopEvent);
+            }
 
             // The thread is not marked as background, so a running replay can keep the process
             // alive until it is stopped.
@@ -375,7 +378,12 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin.Simulation
             if (shortLogCode is Int16)
             {
                 Int16 logCodeEx = (Int16)shortLogCode;
-                AutoResetEvent stopEvent = m_RTMSimThreadStopEventMap[logCodeEx];
+                AutoResetEvent stopEvent;
+                lock (m_RTMSimThreadStopEventMap)
+                {
+                    if (!m_RTMSimThreadStopEventMap.TryGetValue(logCodeEx, out stopEvent))
+                        return;
+                }
                 var rtmPktList = m_RTMLogCodePktMap[logCodeEx];
                 var rtmPkts = rtmPktList.GetRTMPacketList();
                 var rtmPktsEnum = rtmPkts.GetEnumerator();
@@ -399,15 +407,17 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin.Simulation
         }
 
         /// <summary>
-        /// Signals the thread and removes its entry; the thread had already read the event before
-        /// the entry was removed.
+        /// Signals the thread and removes its entry; a thread that finds no entry ends at once.
         /// </summary>
         public bool StopRTMSimulation(Int16 logCodeEx)
         {
-            if (m_RTMSimThreadStopEventMap.ContainsKey(logCodeEx))
+            lock (m_RTMSimThreadStopEventMap)
             {
-                m_RTMSimThreadStopEventMap[logCodeEx].Set();
-                m_RTMSimThreadStopEventMap.Remove(logCodeEx);
+                if (m_RTMSimThreadStopEventMap.ContainsKey(logCodeEx))
+                {
+                    m_RTMSimThreadStopEventMap[logCodeEx].Set();
+                    m_RTMSimThreadStopEventMap.Remove(logCodeEx);
+                }
             }
             return true;
         }
@@ -416,9 +426,12 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin.Simulation
         {
             // Entries stay in the map, so StartRTMSimulation for these codes then returns true
             // without starting a new thread.
-            foreach (var item in m_RTMSimThreadStopEventMap)
+            lock (m_RTMSimThreadStopEventMap)
             {
-                item.Value.Set();
+                foreach (var item in m_RTMSimThreadStopEventMap)
+                {
+                    item.Value.Set();
+                }
             }
         }
 
