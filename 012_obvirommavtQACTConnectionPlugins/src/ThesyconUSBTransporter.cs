@@ -437,11 +437,12 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
             else
             {
                 // When the wait times out while CheckingConnection is set, SetData spins until the
-                // flag clears and then goes on without owning the event. Its final Set then
-                // signals the event even though this call never took it.
+                // flag clears and then waits to take the event. Its final Set then releases the
+                // event this call took.
                 if (CheckingConnection)
                 {
                     while (CheckingConnection);
+                    m_TransporterOccupiedEvent.WaitOne();
                 }
                 else
                 {
