@@ -79,11 +79,11 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
             }
             ThesyconUSBTransporterSim thesyconTransporter = (ThesyconUSBTransporterSim)m_transporter;
             WHSPluginConfiguration whsPluginConfig = (WHSPluginConfiguration)pluginConfig;
-            // whsPluginConfig is null when no matching configuration was passed in. Reading
-            // SimulationBaseFolder then throws, and this line is outside the try block.
-            thesyconTransporter.m_simDllInfo = new SimulationDLLInfo(whsPluginConfig.SimulationBaseFolder);
             try
             {
+                // whsPluginConfig is null when no matching configuration was passed in. Reading
+                // SimulationBaseFolder then throws, and the catch below reports it as a failure.
+                thesyconTransporter.m_simDllInfo = new SimulationDLLInfo(whsPluginConfig.SimulationBaseFolder);
                 Dictionary<int, string> devIndex_NameMap = null;
                 deviceInfoList = new List<IConnectedDeviceInfo>();
 
@@ -189,8 +189,10 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
             using (sr = File.OpenText(logFileName))
             {
                 string s = null;
-                while ((s = sr.ReadLine()) != null)
+                string pendingLine = null;
+                while ((s = pendingLine ?? sr.ReadLine()) != null)
                 {
+                    pendingLine = null;
                     // Only lines with exactly one colon give two parts; lines with more colons are
                     // skipped.
                     string[] kvp = regEx.Split(s);
@@ -203,15 +205,16 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
                             string sendData = kvp[1].Trim().Replace("-", "");
                             string receiveData = null;
                             byte[] sendDataByteArr, receiveDataByteArr;
-                            // The next line is consumed even when it is not a "Data received"
-                            // line, so that line is never checked as a "Data sent" line. At end of
-                            // file it is null, and the Split call then throws.
+                            // The next line is kept for the next loop pass when it is not a
+                            // "Data received" line, so it is still checked as a "Data sent" line.
                             string receiveDataLine = sr.ReadLine();
-                            string[] receiveKVP = regEx.Split(receiveDataLine);
+                            pendingLine = receiveDataLine;
+                            string[] receiveKVP = (receiveDataLine == null) ? new string[0] : regEx.Split(receiveDataLine);
                             if (receiveKVP.Length == 2)
                             {
                                 if (receiveKVP[0].Trim() == "Data received")
                                 {
+                                    pendingLine = null;
                                     receiveData = receiveKVP[1].Trim().Replace("-", "");
                                     sendDataByteArr = UtilityLib.ConverterUtility.ConverterUtils.ConvertHexStringToBytes(sendData);
                                     receiveDataByteArr = UtilityLib.ConverterUtility.ConverterUtils.ConvertHexStringToBytes(receiveData);
