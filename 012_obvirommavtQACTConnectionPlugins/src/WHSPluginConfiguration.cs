@@ -61,15 +61,15 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
             string xpath = String.Format("//{0}[@{1}='{2}']", CONFIG_SECTION, CONFIG_ELEMENT_ATTRIB_NAME, CONNECTION_PLUGIN_CONFIG);
             XmlElement configSectionElem = null;
             XmlNodeList docChildList = xmlDoc.SelectNodes(xpath);
-            // When no section exists, one is created and appended directly to the document. If the
-            // document already has a root element, AppendChild throws.
+            // When no section exists, one is created and appended to the root element, or to the
+            // document itself when it has no root element yet.
             if (docChildList.Count == 0)
             {
                 configSectionElem = xmlDoc.CreateElement(CONFIG_SECTION);
                 configSectionElem.SetAttribute(
                     CONFIG_ELEMENT_ATTRIB_NAME,
                     CONNECTION_PLUGIN_CONFIG);
-                xmlDoc.AppendChild(configSectionElem);
+                ((XmlNode)xmlDoc.DocumentElement ?? xmlDoc).AppendChild(configSectionElem);
             }
             else if (docChildList.Count > 1)
             {

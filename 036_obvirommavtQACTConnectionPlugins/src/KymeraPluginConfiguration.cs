@@ -45,8 +45,9 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.Kymera_ConnectionPlugin
         public virtual string PluginName { get; private set; }
 
         /// <summary>
-        /// Creates the ConnectionPluginConfig section at document level if absent, then adds or
-        /// overwrites this plugin's block. Returns false on a null document or any exception.
+        /// Creates the ConnectionPluginConfig section under the root (or as the root) if absent,
+        /// then adds or overwrites this plugin's block. Returns false on a null document or any
+        /// exception.
         /// </summary>
         public bool SerializeConfiguration(ref XmlDocument xmlDoc)
         {
@@ -66,12 +67,12 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.Kymera_ConnectionPlugin
                     XmlElement subRootElement = null;
                     XmlNodeList matchNodes = xmlDoc.SelectNodes(selectString);
                     // With no root element, appending here makes it the root; if the document
-                    // already has one, AppendChild throws and the catch returns false.
+                    // already has one, the section is appended under it.
                     if (matchNodes.Count == 0)
                     {
                         subRootElement = xmlDoc.CreateElement(CONFIG_SECTION);
                         subRootElement.SetAttribute(CONFIG_ELEMENT_ATTRIB_NAME, CONNECTION_PLUGIN_CONFIG);
-                        xmlDoc.AppendChild(subRootElement);
+                        ((XmlNode)xmlDoc.DocumentElement ?? xmlDoc).AppendChild(subRootElement);
                     }
                     else if (matchNodes.Count > 1)
                     {
