@@ -68,7 +68,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
 			{
 				logBuilder.AppendFormat("[Codec ID Count: {0}] ", NumOfCodecs);
 				logBuilder.AppendLine();
-				for (int index = 0; index < NumOfCodecs; index++)
+				for (int index = 0; index < NumOfCodecs && (4 * index) + 3 < CodecIDs.Count; index++)
 				{
 					logBuilder.AppendFormat(
 						"[codecHandle: 0x{0:X}] [codecId:0x{1:X}] [codecMajorRevision: {2}] [codecMinorRevision: {3}]",
