@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin;
 using Xunit;
@@ -48,6 +49,29 @@ namespace QACT.Tests.MSMConnectionPlugin
             Assert.False(BaseACPHCommand.ParseResponseBuffer(Frame(command.CommandID, 0, 23), ref baseCommand));
             Assert.False(command.CommandResult);
             Assert.Equal(23, command.ResultCode);
+        }
+
+        [Fact]
+        public void AfeParameterOf32KBytesIsRead()
+        {
+            byte[] data = new byte[0x8000];
+            data[0x7FFF] = 0x5A;
+            MemoryStream stream = new MemoryStream();
+            BinaryWriter writer = new BinaryWriter(stream);
+            writer.Write((short)TargetCommands.CMD_GET_DATA_AFE_RT);
+            writer.Write((uint)(1 + 12 + data.Length));
+            writer.Write((byte)1);
+            writer.Write(0x10001u);
+            writer.Write(0x10002u);
+            writer.Write((ushort)data.Length);
+            writer.Write((ushort)0);
+            writer.Write(data);
+
+            CMDGetDataFromAFE command = new CMDGetDataFromAFE(new List<uint> { 0x10001, 0x10002 });
+            BaseACPHCommand baseCommand = command;
+            Assert.True(BaseACPHCommand.ParseResponseBuffer(stream.ToArray(), ref baseCommand));
+            Assert.Equal(0x10002u, command.PID);
+            Assert.Equal(data, command.Payload);
         }
     }
 }
