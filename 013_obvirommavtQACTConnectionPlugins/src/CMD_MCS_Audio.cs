@@ -35,19 +35,9 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
             CmdBuffer.Write(RecordInputParams.Bitwidth);
             CmdBuffer.Write(RecordInputParams.RecordingDuration);
             CmdBuffer.Write(RecordInputParams.WriteToFile);
-            // This is the character count, not the byte count. It matches the bytes written next
-            // only when every character encodes to one byte in the writer's default UTF-8
-            // encoding.
-            CmdBuffer.Write(RecordInputParams.FileName.Length);
-            CmdBuffer.Write(RecordInputParams.FileName.ToCharArray());
-
-            // FileName buffer in ACPH is 256 bytes. So add NULL termination if not exists
-            if (RecordInputParams.FileName.Length < 256)
-            {
-                // Pads the name to 256 bytes in total. For example, a 10-character name gets 246
-                // zero bytes. A name of 256 or more characters gets no padding and no terminator.
-                CmdBuffer.Write(new byte[256 - RecordInputParams.FileName.Length]);
-            }
+            // FileName buffer in ACPH is 256 bytes: the UTF-8 byte count, then the name padded
+            // with zeros (or cut) to 256 bytes.
+            CMD_MCS_StartPlayback.WriteFileName(CmdBuffer, RecordInputParams.FileName);
 
             CmdBuffer.Flush();
             CmdBufferStream.Flush();
@@ -96,18 +86,10 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
             CmdBuffer.Write(RecordInputParams.Bitwidth);
             CmdBuffer.Write(RecordInputParams.RecordingDuration);
             CmdBuffer.Write(RecordInputParams.WriteToFile);
-            CmdBuffer.Write(RecordInputParams.FileName.Length);
-            CmdBuffer.Write(RecordInputParams.FileName.ToCharArray());
-
-            // FileName buffer in ACPH is 256 bytes. So add NULL termination if not exists
-            if (RecordInputParams.FileName.Length < 256)
-            {
-                CmdBuffer.Write(new byte[256 - RecordInputParams.FileName.Length]);
-            }
+            CMD_MCS_StartPlayback.WriteFileName(CmdBuffer, RecordInputParams.FileName);
 
 
-            // The playback block starts right after the padded record name, at a fixed offset only
-            // when the record name is under 256 characters.
+            // The playback block starts right after the 256-byte record name, at a fixed offset.
             CmdBuffer.Write(PlayInputParams.RXDeviceID);
             CmdBuffer.Write(PlayInputParams.Samplerate);
             CmdBuffer.Write(PlayInputParams.NumberOfChannels);
@@ -116,14 +98,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
             // have, so the two blocks are not interchangeable.
             CmdBuffer.Write(PlayInputParams.PlaybackMode);
             CmdBuffer.Write(PlayInputParams.PlaybackDuration);
-            CmdBuffer.Write(PlayInputParams.FileName.Length);
-            CmdBuffer.Write(PlayInputParams.FileName.ToCharArray());
-
-            // FileName buffer in ACPH is 256 bytes. So add NULL termination if not exists
-            if (PlayInputParams.FileName.Length < 256)
-            {
-                CmdBuffer.Write(new byte[256 - PlayInputParams.FileName.Length]);
-            }
+            CMD_MCS_StartPlayback.WriteFileName(CmdBuffer, PlayInputParams.FileName);
 
             CmdBuffer.Flush();
             CmdBufferStream.Flush();

@@ -1,4 +1,5 @@
 using System.IO;
+using System.Text;
 
 namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
 {
@@ -37,20 +38,31 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
 			writer.Write(InputParams.Bitwidth);
 			writer.Write(InputParams.PlaybackMode);
 			writer.Write(InputParams.PlaybackDuration);
-			// The length is the number of characters. BinaryWriter writes those chars as UTF-8, so
-			// a non-ASCII name puts more bytes on the wire than this count.
-			writer.Write(InputParams.FileName.Length);
-			writer.Write(InputParams.FileName.ToCharArray());
-			// The padding is based on the character count. A 10-character ASCII name takes 10
-			// bytes plus 246 zero bytes, filling 256. A name of 256 or more characters gets no
-			// padding, so the field grows past 256.
-			if (InputParams.FileName.Length < 256)
-				writer.Write(new byte[256 - InputParams.FileName.Length]);
+			WriteFileName(writer, InputParams.FileName);
 
 			writer.Flush();
 			stream.Flush();
 			CommandPayload = stream.ToArray();
 			return true;
+		}
+
+		/// <summary>
+		/// Writes a file name as its length and the fixed 256-byte name field (also used by the
+		/// record commands).
+		/// </summary>
+		internal static void WriteFileName(BinaryWriter writer, string fileName)
+		{
+			// The length is the number of UTF-8 bytes written, at most 256, cut on a character boundary.
+			byte[] fileNameBytes = Encoding.UTF8.GetBytes(fileName);
+			int fileNameLength = fileNameBytes.Length < 256 ? fileNameBytes.Length : 256;
+			while (fileNameLength < fileNameBytes.Length && fileNameLength > 0 && (fileNameBytes[fileNameLength] & 0xC0) == 0x80)
+				fileNameLength--;
+			writer.Write(fileNameLength);
+			writer.Write(fileNameBytes, 0, fileNameLength);
+			// The padding is based on the byte count. A 10-byte name takes 10 bytes plus 246
+			// zero bytes, filling 256.
+			if (fileNameLength < 256)
+				writer.Write(new byte[256 - fileNameLength]);
 		}
 	}
 }
