@@ -31,7 +31,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
 
             // The length includes the trailing zero byte written below. For example, "a.bin" is
             // sent with length 6 followed by 6 bytes.
-            CmdBuffer.Write(FileNameOnPhone.Length + 1);
+            CmdBuffer.Write(System.Text.Encoding.UTF8.GetByteCount(FileNameOnPhone) + 1);
             CmdBuffer.Write(FileNameOnPhone.ToCharArray());
             // Adds the terminator the phone-side name buffer expects. It is counted in the length
             // above.

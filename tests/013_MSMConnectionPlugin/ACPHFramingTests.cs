@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Text;
 using obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin;
 using Xunit;
 
@@ -49,6 +50,31 @@ namespace QACT.Tests.MSMConnectionPlugin
             Assert.False(BaseACPHCommand.ParseResponseBuffer(Frame(command.CommandID, 0, 23), ref baseCommand));
             Assert.False(command.CommandResult);
             Assert.Equal(23, command.ResultCode);
+        }
+
+        [Fact]
+        public void FileNamesAreSentWithTheirUtf8ByteCount()
+        {
+            // Playback: six 4-byte settings, the name length, then the 256-byte name field.
+            MCSStartPlaybackInput input = new MCSStartPlaybackInput();
+            input.FileName = "/sdcard/\u00e9t\u00e9.wav";
+            byte[] frame;
+            Assert.True(BaseACPHCommand.GenerateCmdBuffer(new CMD_MCS_StartPlayback(input), out frame));
+            BinaryReader reader = new BinaryReader(new MemoryStream(frame));
+            reader.ReadInt16();
+            Assert.Equal(24u + 4 + 256, reader.ReadUInt32());
+            reader.ReadBytes(24);
+            Assert.Equal(17, reader.ReadInt32());
+            Assert.Equal(input.FileName, Encoding.UTF8.GetString(reader.ReadBytes(17)));
+
+            // Open file on the phone: the length counts the name's bytes and the trailing zero.
+            Assert.True(BaseACPHCommand.GenerateCmdBuffer(new CMD_FTS_OpenFile("\u00e9t\u00e9.bin"), out frame));
+            reader = new BinaryReader(new MemoryStream(frame));
+            reader.ReadInt16();
+            reader.ReadUInt32();
+            Assert.Equal(10, reader.ReadInt32());
+            Assert.Equal(10, frame.Length - 10);
+            Assert.Equal(0, frame[frame.Length - 1]);
         }
 
         [Fact]
