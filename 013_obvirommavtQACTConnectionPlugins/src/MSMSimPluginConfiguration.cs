@@ -76,10 +76,10 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
 
             if(nodeListMain.Count == 0)
             {
-                //If the node does not exists then Create a new Root node
+                //If the node does not exists then Create it under the existing root, or as the root node
                 connectionPluginConfigNode = xmlDoc.CreateElement(CONFIG_SECTION);
                 connectionPluginConfigNode.SetAttribute(CONFIG_ELEMENT_ATTRIB_NAME, CONNECTION_PLUGIN_CONFIG);
-                xmlDoc.AppendChild(connectionPluginConfigNode);
+                ((XmlNode)xmlDoc.DocumentElement ?? xmlDoc).AppendChild(connectionPluginConfigNode);
             }
             else if(nodeListMain.Count > 1)
             {
