@@ -82,9 +82,10 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
             m_DataQueuedEvent = new AutoResetEvent(false);
             m_StopLoggingEvent = new AutoResetEvent(false);
 
-            // The writer thread is not a background thread, so it keeps the process alive until
-            // StopLogging is called.
+            // The writer thread is a background thread, so it does not keep the process alive
+            // when StopLogging is never called.
             Thread queueMonitoringThread = new Thread(QueueMonitorThreadFunc);
+            queueMonitoringThread.IsBackground = true;
             queueMonitoringThread.Start();
         }
 
@@ -126,7 +127,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
 
                 m_strLogFile = logFileName;
             }
-            catch (IOException fEx)
+            catch (Exception fEx)
             {
                 Logger.Instance.LogEx(
                     LogMsgTypes.Error,
@@ -238,9 +239,13 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
 
         public void CopyToFile(string fileName)
         {
-            // Copies the file while it may still be open for writing; FileShare.Read allows this,
+            // Copies the file while it may still be open for writing; FileShare.ReadWrite allows this,
             // but the copy can lack the footer.
-            File.Copy(m_strLogFile, fileName, true);
+            using (FileStream src = new FileStream(m_strLogFile, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+            using (FileStream dst = new FileStream(fileName, FileMode.Create, FileAccess.Write))
+            {
+                src.CopyTo(dst);
+            }
         }
     }
 }
