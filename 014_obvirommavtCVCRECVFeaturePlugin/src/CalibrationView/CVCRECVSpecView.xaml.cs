@@ -873,9 +873,9 @@ namespace obviro.mm.avt.CVCRECVFeaturePlugin.CalibrationView
             {                
                 _genericCalViewExController.RemoveGroup(blockName);
                 // The mode row is hidden once this count reaches zero.
-                _numBlockSelected--;
                 if (blockName != EqualizerCtl)
                 {              
+                    _numBlockSelected--;
 
                     _modeControl.RemoveModeConfigItem(blockName);
 
