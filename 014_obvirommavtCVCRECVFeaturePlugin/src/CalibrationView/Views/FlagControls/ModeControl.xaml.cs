@@ -146,7 +146,7 @@ namespace obviro.mm.avt.CVCRECVFeaturePlugin.CalibrationView.Views.FlagControls
                     XNode child_element = modechildElement.FirstNode;
                     for (uint i = 0; i < count_parameters; i++)
                     {
-                        if (child_element != null)
+                        if (child_element is XElement)
                         {
                             XElement child_XElement = child_element as XElement;
 
@@ -162,7 +162,7 @@ namespace obviro.mm.avt.CVCRECVFeaturePlugin.CalibrationView.Views.FlagControls
                             _mapBypassNameDescription.Add(bitName, description);
                             
                         }
-                        child_element = child_element.NextNode;
+                        child_element = (child_element != null) ? child_element.NextNode : null;
                         if (child_element == null)
                             break;
                     }
@@ -237,7 +237,7 @@ namespace obviro.mm.avt.CVCRECVFeaturePlugin.CalibrationView.Views.FlagControls
                 if (btnControl.Tag != null)
                 {
                     string currentConfigValue = ConfigUtilityFun.GetBitFieldValueString(ModeValueText, btnControl.Tag.ToString()); 
-                    string bitName = btnControl.Content.ToString();
+                    string bitName = Convert.ToString(btnControl.Content);
 					// Content holds the XML bit name, so the range list is looked up by that name.
 					if (_mapBitNameRangelist.ContainsKey (bitName))
 					{
@@ -439,7 +439,7 @@ namespace obviro.mm.avt.CVCRECVFeaturePlugin.CalibrationView.Views.FlagControls
                             _buttonArray[controlindex].Content = bitName;
 
                             _buttonArray[controlindex].Visibility = Visibility.Visible;
-                            if (_mapBypassNameDescription.ContainsKey(bitName))
+                            if (bitName != null && _mapBypassNameDescription.ContainsKey(bitName))
                             {
                                 _buttonArray[controlindex].ToolTip = _mapBypassNameDescription[bitName];
                             }
