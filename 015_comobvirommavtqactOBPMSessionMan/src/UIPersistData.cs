@@ -211,11 +211,11 @@ namespace com.obviro.mm.avt.qact.OBPMSessionManager
 
             // Create and fill Unique_Data node
             XElement uniqueDataNode = new XElement("Unique_Data");
-            // A blob is written once for each table pair that references it, so shared data
-            // produces duplicate Data nodes with the same guid. Blobs with no reference are not
-            // written.
+            // A blob is written once if at least one table pair references it, so shared data
+            // produces a single Data node. Blobs with no reference are not written.
             foreach (KeyValuePair<string, byte[]> uniqueDataItem in m_guid_uniqueData)
             {
+                bool written = false;
                 foreach (uint id in m_table_UIPersistDataMap.Keys)
                 {
                     foreach (KeyValuePair<string, string> tableDataItem in m_table_UIPersistDataMap[id])
@@ -227,7 +227,13 @@ namespace com.obviro.mm.avt.qact.OBPMSessionManager
                             string valueStr = ConverterUtils.ConvertBytesToHexString(uniqueDataItem.Value);
                             uniqueDataItemNode.SetAttributeValue("value", valueStr);
                             uniqueDataNode.Add(uniqueDataItemNode);
+                            written = true;
+                            break;
                         }
+                    }
+                    if (written)
+                    {
+                        break;
                     }
                 }
             }

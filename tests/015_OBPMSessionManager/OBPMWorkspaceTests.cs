@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Linq;
+using System.Xml.Linq;
 using com.obviro.mm.avt.qact.OBPMSessionManager;
 using obviro.mm.avt.UtilityLib;
 using Xunit;
@@ -38,6 +40,30 @@ namespace QACT.Tests.OBPMSessionManager
 
             Assert.Equal(data, read);
             Assert.Equal(zipped, !File.ReadAllText(path, System.Text.Encoding.Default).TrimStart().StartsWith("<"));
+        }
+
+        [Fact]
+        public void UIPersistDataSharedByTwoModulesIsStoredOnceAcrossSaves()
+        {
+            string path = TempPath(".qwsp");
+            File.WriteAllText(path, Workspace);
+            byte[] shared = new byte[] { 7, 7, 7 };
+            byte[] other = new byte[] { 9 };
+
+            IOBPMSessionManager session = OBPMSessionManagerUtility.CreateInstance();
+            Assert.Equal(OBPM_QSM_RESULT.SUCCESS, session.OpenFile(path).Code);
+            session.SetCalViewUIPersistData(0x10, shared);
+            session.SetCalViewUIPersistData(0x20, shared);
+            session.CloseFile();
+
+            IOBPMSessionManager reopened = OBPMSessionManagerUtility.CreateInstance();
+            Assert.Equal(OBPM_QSM_RESULT.SUCCESS, reopened.OpenFile(path).Code);
+            reopened.SetCalViewUIPersistData(0x30, other);
+            reopened.CloseFile();
+
+            // One Data node per distinct blob: the shared one and the other one.
+            XDocument doc = XDocument.Load(path);
+            Assert.Equal(2, doc.Descendants("Unique_Data").Elements("Data").Count());
         }
 
         [Fact]
