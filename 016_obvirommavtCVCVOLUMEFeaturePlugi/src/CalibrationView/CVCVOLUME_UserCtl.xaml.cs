@@ -37,6 +37,10 @@ namespace obviro.mm.avt.CVC_VOLUME_FeaturePlugin.CalibrationView
         public event Action<string>     eventSourceSinkTerminalLabelClick;
         //To subscribe to mouse up/down/Event only once during initialization.
         bool m_txtSrcSnkMouseSubribeEvent = false;
+        // Rows collapsed and heights taken off by the last SetControlHeight call.
+        Dictionary<int, GridLength> m_collapsedRowHeights = new Dictionary<int, GridLength>();
+        double m_dHeightReduced = 0;
+        double m_dVolumeReduced = 0;
 
         public CVCVOLUME_UserCtl(CALIBRATION_MODE calMode, IParamDefinition statisticPidDef)
             : base(null)
@@ -202,12 +206,11 @@ namespace obviro.mm.avt.CVC_VOLUME_FeaturePlugin.CalibrationView
                     {
                         if (char.IsNumber(strInstance[0]))
                         {
-                            // Only the first character of the label selects the row, so only
-                            // digits 0-9 are honoured; a label such as "12..." lands on row 1, and
-                            // a later label with the same leading digit overwrites an earlier one.
+                            // The leading number of the label (all its leading digits) selects
+                            // the row.
                             // An empty string throws on strInstance[0] and is caught below,
                             // leaving the rows shown so far.
-                            int index = (int)char.GetNumericValue( strInstance[ 0 ] );
+                            int index = strInstance.TakeWhile(char.IsNumber).Aggregate(0, (n, c) => n * 10 + (int)char.GetNumericValue(c));
                             if (index >= 0 && index < m_SourceTextArrayCtrls.Count())
                             {
                                 m_SourceTextArrayCtrls[index].Text = strInstance;
@@ -241,9 +244,8 @@ namespace obviro.mm.avt.CVC_VOLUME_FeaturePlugin.CalibrationView
                     { 
                         if (char.IsNumber( strInstance[ 0 ] ))
                         {
-                            // Same single-digit rule as for sources: sink rows 10 to 15 can never
-                            // be reached from a label, so they stay hidden.
-                            int index = (int)char.GetNumericValue( strInstance[ 0 ] );
+                            // Same leading-number rule as for sources.
+                            int index = strInstance.TakeWhile(char.IsNumber).Aggregate(0, (n, c) => n * 10 + (int)char.GetNumericValue(c));
                             if( index >= 0 && index < m_SinkTextArrayCtrls.Count())
                             {
                                 m_SinkTextArrayCtrls[index].Text = strInstance;
@@ -274,13 +276,22 @@ namespace obviro.mm.avt.CVC_VOLUME_FeaturePlugin.CalibrationView
 
         /// <summary>
         /// Collapses grid rows of hidden optional sink terminals and shrinks the control by 30 per
-        /// collapsed row. Rows are never restored and Height is reduced again on each call, so a
-        /// second call subtracts again, e.g. three hidden rows per call take off 90 each time.
+        /// collapsed row. Rows and heights from an earlier call are restored first, so each call
+        /// reflects only the currently hidden rows.
         /// </summary>
         void SetControlHeight()
         {
             int iOffset = 30;
             int iCtrlsHidden = 0;
+            foreach (var pair in m_collapsedRowHeights)
+            {
+                m_gridSpecView.RowDefinitions[pair.Key].Height = pair.Value;
+            }
+            m_collapsedRowHeights.Clear();
+            Height += m_dHeightReduced;
+            m_volumeBtn.Height += m_dVolumeReduced;
+            m_dHeightReduced = 0;
+            m_dVolumeReduced = 0;
             // m_textSink1 and m_textSink3 are taken to sit in consecutive grid rows starting at
             // row 1.
             int iStart = 1;
@@ -290,6 +301,7 @@ namespace obviro.mm.avt.CVC_VOLUME_FeaturePlugin.CalibrationView
             {
                 if (item.Visibility == Visibility.Hidden)
                 {
+                    m_collapsedRowHeights[iStart + iResultOffset] = m_gridSpecView.RowDefinitions[iStart + iResultOffset].Height;
                     m_gridSpecView.RowDefinitions[iStart + iResultOffset].Height = new GridLength( 0 );
                     iCtrlsHidden++;
                 }
@@ -297,6 +309,7 @@ namespace obviro.mm.avt.CVC_VOLUME_FeaturePlugin.CalibrationView
             }
 
             Height -= (iOffset * iCtrlsHidden);
+            m_dHeightReduced += (iOffset * iCtrlsHidden);
             {
                 // These five sinks are taken to occupy consecutive rows starting at m_textSink6's
                 // row, one row per entry in this array order.
@@ -308,6 +321,7 @@ namespace obviro.mm.avt.CVC_VOLUME_FeaturePlugin.CalibrationView
                 {
                     if (item.Visibility == Visibility.Hidden)
                     {
+                        m_collapsedRowHeights[iRow + iResultOffset] = m_gridSpecView.RowDefinitions[iRow + iResultOffset].Height;
                         m_gridSpecView.RowDefinitions[iRow + iResultOffset].Height = new GridLength( 0 );
                         iCtrlsHidden++;
                     }
@@ -317,6 +331,8 @@ namespace obviro.mm.avt.CVC_VOLUME_FeaturePlugin.CalibrationView
                 // The volume block spans these rows, so it shrinks by the same amount as the
                 // control; the first group is left out of this.
                 m_volumeBtn.Height -= (iOffset * iCtrlsHidden);
+                m_dHeightReduced += (iOffset * iCtrlsHidden);
+                m_dVolumeReduced = (iOffset * iCtrlsHidden);
             }
         }
 
