@@ -52,7 +52,7 @@ namespace CodecPlugin.CalibrationViews
 
         public AdieSequenceWCD9330SpecViewWPF()
         {
-
+            InitializeComponent();
         }
 
     }
