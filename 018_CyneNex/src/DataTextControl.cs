@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
+using System.Globalization;
 using System.Windows.Forms;
 
 namespace CyneNex
@@ -185,7 +186,7 @@ namespace CyneNex
                     {
                         prec += "0";
                     }
-                    m_txtData.Text = m_dblVal.ToString("0." + prec);
+                    m_txtData.Text = m_dblVal.ToString("0." + prec, CultureInfo.InvariantCulture);
                 }
                 else
                 {
@@ -297,7 +298,7 @@ namespace CyneNex
                 double newData = 0;
                 if (Type == DataType.DECIMAL)
                 {
-                    newData = Double.Parse(strVal);
+                    newData = Double.Parse(strVal, CultureInfo.InvariantCulture);
                     newData = Math.Round(newData, (Int32)m_intPrecision);
                 }
                 else
@@ -311,7 +312,7 @@ namespace CyneNex
             {
                 if (Type == DataType.DECIMAL)
                 {
-                    m_txtData.Text = Data.ToString("0.0");
+                    m_txtData.Text = Data.ToString("0." + new string('0', (Int32)m_intPrecision), CultureInfo.InvariantCulture);
                 }
                 else
                 {
