@@ -204,6 +204,7 @@ namespace CyneNex
                     if (value[i] >= -24.0f && value[i] <= 24.0f)
                     {
                         m_lstGain[i] = value[i];
+                        m_lstGraphPoints[i].MakeupGain = value[i];
                     }
                 }
 				this.Invalidate();
@@ -232,6 +233,7 @@ namespace CyneNex
 					if (value[i] >= -96.0f && value[i] <= 0.0f)
                     {
 						m_lstDnComThresh[i] = value[i];
+						m_lstGraphPoints[i].DnCompThreshhold = value[i];
                     }
                 }
 				this.Invalidate();
@@ -261,6 +263,7 @@ namespace CyneNex
                     if (value[i] >= 1.0f && value[i] <= 100f)
                     {
                         m_lstDnCompRatio[i] = value[i];
+                        m_lstGraphPoints[i].DnCompRatio = value[i];
                     }
                 }
 				this.Invalidate();
@@ -287,6 +290,7 @@ namespace CyneNex
                     if (value[i] >= -96.0f && value[i] <= 0.0f)
                     {
                         m_lstUpComThresh[i] = value[i];
+                        m_lstGraphPoints[i].UpCompThreshhold = value[i];
                     }
                 }
 				this.Invalidate();
@@ -313,6 +317,7 @@ namespace CyneNex
                     if (value[i] >= 1.0f && value[i] <= 100f)
                     {
                         m_lstUpCompRatio[i] = value[i];
+                        m_lstGraphPoints[i].UpCompRatio = value[i];
                     }
                 }
 				this.Invalidate();
@@ -339,6 +344,7 @@ namespace CyneNex
                     if (value[i] >= -96.0f && value[i] <= 0.0f)
                     {
                         m_lstExpThresh[i] = value[i];
+                        m_lstGraphPoints[i].ExpThreshhold = value[i];
                     }
                 }
 				this.Invalidate();
@@ -367,6 +373,7 @@ namespace CyneNex
                     if (value[i] >= 0.0078d && value[i] <= 1.0f)
                     {
                         m_lstExpRatio[i] = value[i];
+                        m_lstGraphPoints[i].ExpRatio = value[i];
                     }
                 }
 				this.Invalidate();
@@ -393,6 +400,7 @@ namespace CyneNex
                     if (value[i] >= -96.0f && value[i] <= 0.0f)
                     {
                         m_lstExpMinGain[i] = value[i];
+                        m_lstGraphPoints[i].ExpMinGain = value[i];
                     }
                 }
 				this.Invalidate();
