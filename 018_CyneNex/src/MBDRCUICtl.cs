@@ -263,6 +263,7 @@ namespace CyneNex
             // A non-empty string replaces the whole list of rates.
             if (sampleRate != "")
             {
+                m_cbSampleRate.SelectedIndexChanged -= new EventHandler(m_cbSampleRate_SelectedIndexChanged);
                 m_cbSampleRate.Items.Clear();
 
                 if (!sampleRate.Contains("|"))
