@@ -70,6 +70,10 @@ namespace obviro.mm.avt.GraphEditorPlugin
 			{
 				usecaseGraphData = new Dictionary<uint, IUseCaseGraphData>();
 			}
+			else
+			{
+				return result;
+			}
 
 			IUseCaseGraphData data;
 			foreach (IUsecaseInfo usecase in availableUsecases)
