@@ -19,7 +19,7 @@ namespace obviro.mm.avt.GraphEditorPlugin.ViewModels.Controls
     /// event, and it is applied only when a handler sets IsAdded or IsDeleted. With no handler
     /// attached, CreateModule, DeleteModule and DeleteConnection change nothing and show nothing.
     /// </summary>
-    public class SubGraphDataViewModel
+    public class SubGraphDataViewModel : INotifyPropertyChanged
     {
         #region Constants
         private const string MESSAGE_BOX_HEADER = "SubGraph Editor";
