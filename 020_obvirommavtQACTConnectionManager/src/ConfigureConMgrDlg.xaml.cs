@@ -171,14 +171,14 @@ namespace obviro.mm.avt.QACT.ConnectionManager
                 }
 
                 // A non-empty warning replaces whatever status was set above, including the
-                // failure text. Without a warning, the status always ends as green "refreshed",
-                // even after a null device list.
+                // failure text. Without a warning, the status ends as green "refreshed" only when
+                // a device list was returned.
                 if (strWarning != null && strWarning.Trim().Length > 0)
                 {
                     this.mTbStatus.Text = strWarning;
                     this.mTbStatus.Foreground = new SolidColorBrush(Colors.Red);
                 }
-                else
+                else if (connectedDeviceInfoList != null)
                 {
                     this.mTbStatus.Text = "Connection list refreshed!!";
                     this.mTbStatus.Foreground = new SolidColorBrush(Colors.Green);
@@ -422,6 +422,8 @@ namespace obviro.mm.avt.QACT.ConnectionManager
             {
                 MessageBox.Show("Failed to get image file address from device!\r\n" + res.Description, "Information", MessageBoxButton.OK);
                 whsPlugin.Dispose();
+                this.Cursor = Cursors.Arrow;
+                return;
             }
             else
             {
