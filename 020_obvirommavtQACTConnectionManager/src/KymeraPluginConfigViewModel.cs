@@ -66,7 +66,7 @@ namespace obviro.mm.avt.QACT.ConnectionManager
             set
             {
                 m_PluginConfig.ThekalaccessDLLPath = value;
-                RaisePropertyChanged("ThekalaccessDLLPath");
+                RaisePropertyChanged("TheKalAccessDLLPath");
             }
         }
 

@@ -59,7 +59,7 @@ namespace obviro.mm.avt.QACT.ConnectionManager
             set
             {
                 m_PluginConfig.ThesyconUSBDLLPath = value;
-                RaisePropertyChanged("ThesyconUSBDLLPath");
+                RaisePropertyChanged("TheSyconUSBDLLPath");
             }
         }
 
