@@ -160,6 +160,11 @@ namespace obviro.mm.avt.OBPM_Controls.EQView
         private bool m_bCmbFilTypeCloseEvtInProg;
 
         /// <summary>
+        /// Filter type a stage combo showed when its drop down opened
+        /// </summary>
+        private string m_strFilterTypeOnDropDown = string.Empty;
+
+        /// <summary>
         /// Raw coefficients have to be applied
         /// </summary>
         private bool m_bUseRawCoeff;
@@ -1586,6 +1591,17 @@ namespace obviro.mm.avt.OBPM_Controls.EQView
         }
 
         /// <summary>
+        /// Keeps the filter type shown when the drop down of a filter type combo opens
+        /// </summary>
+        /// <param name="sender">Combobox object</param>
+        /// <param name="e">Event object</param>
+        private void FilterTypeCombobox_DropDown(object sender, EventArgs e)
+        {
+            ComboBox cmb = (ComboBox)sender;
+            m_strFilterTypeOnDropDown = (cmb.SelectedItem != null) ? cmb.SelectedItem.ToString() : string.Empty;
+        }
+
+        /// <summary>
         /// This will be called when Equalizer stages are refreshed due to RAW and PEQ updates
         /// </summary>
         private void RefreshPEQ()
@@ -1760,8 +1776,13 @@ namespace obviro.mm.avt.OBPM_Controls.EQView
                 if(m_mapTextBoxCutoffFreq.ContainsKey(stageKey))
                 {
                     TextBox txtBox = m_mapTextBoxCutoffFreq[stageKey];
-                    // The text must be a whole number in UInt32 range, or Convert.ToUInt32 throws.
-                    UInt32 frequency = Convert.ToUInt32(txtBox.Text);
+                    // A text that is not a whole number in UInt32 range is ignored, and the band is
+                    // not recalculated in this call.
+                    UInt32 frequency;
+                    if (!UInt32.TryParse(txtBox.Text, out frequency))
+                    {
+                        return;
+                    }
                     //Ensure we are not zero
                     if(frequency == 0)
                     {
@@ -2160,7 +2181,7 @@ namespace obviro.mm.avt.OBPM_Controls.EQView
             PEQCtl.Invalidate();
             m_PEdata = null;
             // m_PEdata is rebuilt from the restored controls, not copied from the snapshot.
-            m_PEdata = new PEData(m_iirStage);
+            m_PEdata = new PEData((Int16)m_numStages);
             PEQCtl.GetFreGainDatafromControl(m_PEdata);
             //Disable Reset button
             buttonReset.Enabled = false;
@@ -2334,6 +2355,7 @@ namespace obviro.mm.avt.OBPM_Controls.EQView
                     // Handlers are detached before the map is cleared, so rebuilding never leaves
                     // a combo with two subscriptions.
                     entry.Value.DropDownClosed -= FilterTypeCombobox_DropDownClosed;
+                    entry.Value.DropDown -= FilterTypeCombobox_DropDown;
                 }
             }
 
@@ -2437,6 +2459,7 @@ namespace obviro.mm.avt.OBPM_Controls.EQView
                                                     {
                                                         // RAW handling is wired only in coefficient mode.
                                                         cmbBoxCtrl.DropDownClosed += FilterTypeCombobox_DropDownClosed;
+                                                        cmbBoxCtrl.DropDown += FilterTypeCombobox_DropDown;
                                                     }
                                                     m_mapStagFilterTypeCmbBox.Add(strCtrlKey, cmbBoxCtrl);
                                                     m_TextUserCtrlstoolTip.SetToolTip(cmbBoxCtrl, "Select the filter type.");
@@ -3677,7 +3700,7 @@ namespace obviro.mm.avt.OBPM_Controls.EQView
                 int stagesIndex = iCurStage - 1;
                 //Type selected is already the same as this combo box selection
                 ComboBox cmb = m_mapStagFilterTypeCmbBox[stage];
-                strPrevFilterType = cmb.SelectedText;
+                strPrevFilterType = m_strFilterTypeOnDropDown;
 
                 strCurFilterType = cmb.SelectedItem.ToString();
 
