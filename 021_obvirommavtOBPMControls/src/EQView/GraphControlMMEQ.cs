@@ -23,7 +23,7 @@ namespace obviro.mm.avt.OBPM_Controls.EQView
         int m_intCurSelectedEQPt = -1;
         /// <summary>
         /// Set once the left button moves while a point is selected; mouse-up reads it to decide
-        /// whether a drag ended. It is never cleared here.
+        /// whether a drag ended. Mouse-up clears it.
         /// </summary>
         bool m_bTracking = false;
         private IContainer components = null;
@@ -98,7 +98,10 @@ namespace obviro.mm.avt.OBPM_Controls.EQView
             // An empty list leaves the current points unchanged rather than clearing the graph.
             if (eqPoint.Count > 0)
             {
-                m_lstEQPoints.Clear();
+                if (!ReferenceEquals(m_lstEQPoints, eqPoint))
+                {
+                    m_lstEQPoints.Clear();
+                }
                 // The list is kept by reference, not copied, so later changes the caller makes to
                 // it show up on the next paint.
                 m_lstEQPoints = eqPoint;
@@ -180,6 +183,7 @@ namespace obviro.mm.avt.OBPM_Controls.EQView
 
                     FreqGainValueChanged?.Invoke(pointIndex, fc, gain);
                 }
+                m_bTracking = false;
             }
 
         }
