@@ -316,12 +316,10 @@ namespace obviro.mm.avt.OBPM_Controls.KymeraUserControl
                                             rvalue = range.Attribute("value").Value;
                                             int intValue = ConverterUtils.ConvertStringToI32(rvalue);
                                             var name = range.Attribute("name");
-                                            // The shift amount is (mask - 1) % 32, not the
-                                            // position of the mask's lowest set bit. For mask 0x1
-                                            // it is 0 and for mask 0x2 it is 1, but for mask 0x4
-                                            // it is 3. Results depend on the masks used in the
-                                            // XML.
-                                            if (intValue == ((integerElemValue & intbitMask) >> ((intbitMask - 1) % 32)) && name != null)
+                                            // The shift amount is the position of the mask's
+                                            // lowest set bit, so mask 0x4 shifts by 2 and mask
+                                            // 0xF0 shifts by 4.
+                                            if (intValue == ((integerElemValue & intbitMask) >> LowestSetBitPosition(intbitMask)) && name != null)
                                             {
                                                 if (valueStr == string.Empty)
                                                 {
@@ -389,6 +387,24 @@ namespace obviro.mm.avt.OBPM_Controls.KymeraUserControl
             }
 
             return valueStr;
+        }
+
+        /// <summary>
+        /// Returns the position of the lowest set bit of the mask, or 0 when the mask is 0.
+        /// </summary>
+        /// <param name="mask">mask</param>
+        /// <returns>Bit position.</returns>
+        private static int LowestSetBitPosition(int mask)
+        {
+            uint bits = unchecked((uint)mask);
+            int position = 0;
+            while (bits != 0 && (bits & 1) == 0)
+            {
+                bits >>= 1;
+                position++;
+            }
+
+            return position;
         }
 
         #endregion private inherited methods
