@@ -674,14 +674,17 @@ namespace obviro.mm.avt.SMECNSFeaturePlugin.TuningTool
         /// </summary>
         private bool Parse_PCM_Data(String fileName, ref string errorMesg)
         {
+            System.IO.BinaryWriter nearendWavWriter = null;
+            System.IO.BinaryWriter farendWavWriter = null;
+            System.IO.BinaryWriter outWavWriter = null;
             try
             {
                 this.m_statusText.Text = "Parsing PCM data...";
 
                 // create wav files
-                System.IO.BinaryWriter nearendWavWriter = new System.IO.BinaryWriter(File.Open(this.m_nearEndWavFileName, FileMode.Create));
-                System.IO.BinaryWriter farendWavWriter = new System.IO.BinaryWriter(File.Open(this.m_farEndWavFileName, FileMode.Create));
-                System.IO.BinaryWriter outWavWriter = new System.IO.BinaryWriter(File.Open(this.m_outWavFileName, FileMode.Create));
+                nearendWavWriter = new System.IO.BinaryWriter(File.Open(this.m_nearEndWavFileName, FileMode.Create));
+                farendWavWriter = new System.IO.BinaryWriter(File.Open(this.m_farEndWavFileName, FileMode.Create));
+                outWavWriter = new System.IO.BinaryWriter(File.Open(this.m_outWavFileName, FileMode.Create));
 
                 using (BinaryReader nelLogReader
                     = new BinaryReader(File.Open(fileName, FileMode.Open)))
@@ -767,6 +770,12 @@ namespace obviro.mm.avt.SMECNSFeaturePlugin.TuningTool
                 this._logger.Log(LogMsgTypes.Error, this.GetType().Name,
                     "Exception in parsing PCM data.", ex.Message, ex.StackTrace);
             }
+            finally
+            {
+                if (nearendWavWriter != null) nearendWavWriter.Close();
+                if (farendWavWriter != null) farendWavWriter.Close();
+                if (outWavWriter != null) outWavWriter.Close();
+            }
 
             return true;
         }
@@ -779,14 +788,17 @@ namespace obviro.mm.avt.SMECNSFeaturePlugin.TuningTool
         /// <returns></returns>
         private bool Parse_PCM_Data_V2(String fileName, ref string errorMesg)
         {
+            System.IO.BinaryWriter nearendWavWriter = null;
+            System.IO.BinaryWriter farendWavWriter = null;
+            System.IO.BinaryWriter outWavWriter = null;
             try
             {
                 this.m_statusText.Text = "Parsing PCM data...";
 
                 // create wav files
-                System.IO.BinaryWriter nearendWavWriter = new System.IO.BinaryWriter(File.Open(this.m_nearEndWavFileName, FileMode.Create));
-                System.IO.BinaryWriter farendWavWriter = new System.IO.BinaryWriter(File.Open(this.m_farEndWavFileName, FileMode.Create));
-                System.IO.BinaryWriter outWavWriter = new System.IO.BinaryWriter(File.Open(this.m_outWavFileName, FileMode.Create));
+                nearendWavWriter = new System.IO.BinaryWriter(File.Open(this.m_nearEndWavFileName, FileMode.Create));
+                farendWavWriter = new System.IO.BinaryWriter(File.Open(this.m_farEndWavFileName, FileMode.Create));
+                outWavWriter = new System.IO.BinaryWriter(File.Open(this.m_outWavFileName, FileMode.Create));
 
                 using (BinaryReader nelLogReader
                     = new BinaryReader(File.Open(fileName, FileMode.Open)))
@@ -887,6 +899,12 @@ namespace obviro.mm.avt.SMECNSFeaturePlugin.TuningTool
             {
                 this._logger.Log(LogMsgTypes.Error, this.GetType().Name,
                     "Exception in parsing PCM data.", ex.Message, ex.StackTrace);
+            }
+            finally
+            {
+                if (nearendWavWriter != null) nearendWavWriter.Close();
+                if (farendWavWriter != null) farendWavWriter.Close();
+                if (outWavWriter != null) outWavWriter.Close();
             }
 
             return true;

@@ -804,14 +804,17 @@ namespace obviro.mm.avt.FP_FluenceV9.TuningTool
 
             bool resultSuccess = true;
 
+            BinaryWriter writeNearEnd = null;
+            BinaryWriter writeFarEnd = null;
+            BinaryWriter writeOut = null;
             try
             {
                 m_statusText.Text = "Parsing PCM data...";
-                BinaryWriter writeNearEnd =
+                writeNearEnd =
                     new BinaryWriter(File.Open(m_nearEndWavFileName, FileMode.Create));
-                BinaryWriter writeFarEnd =
+                writeFarEnd =
                     new BinaryWriter(File.Open(m_farEndWavFileName, FileMode.Create));
-                BinaryWriter writeOut =
+                writeOut =
                     new BinaryWriter(File.Open(m_outWavFileName, FileMode.Create));
                 using (BinaryReader readPcm = new BinaryReader(File.Open(fileName, FileMode.Open)))
                 {
@@ -877,6 +880,12 @@ namespace obviro.mm.avt.FP_FluenceV9.TuningTool
                     "Exception in parsing PCM data.",
                     ex.Message, ex.StackTrace);
             }
+            finally
+            {
+                if (writeNearEnd != null) writeNearEnd.Close();
+                if (writeFarEnd != null) writeFarEnd.Close();
+                if (writeOut != null) writeOut.Close();
+            }
 
             return resultSuccess;
         }
@@ -890,14 +899,17 @@ namespace obviro.mm.avt.FP_FluenceV9.TuningTool
         {
             bool resultSuccess = true;
 
+            BinaryWriter writeNearEnd = null;
+            BinaryWriter writeFarEnd = null;
+            BinaryWriter writeOut = null;
             try
             {
                 m_statusText.Text = "Parsing PCM data...";
-                BinaryWriter writeNearEnd =
+                writeNearEnd =
                     new BinaryWriter(File.Open(m_nearEndWavFileName, FileMode.Create));
-                BinaryWriter writeFarEnd =
+                writeFarEnd =
                     new BinaryWriter(File.Open(m_farEndWavFileName, FileMode.Create));
-                BinaryWriter writeOut =
+                writeOut =
                     new BinaryWriter(File.Open(m_outWavFileName, FileMode.Create));
 
                 using (BinaryReader readPcm = new BinaryReader(File.Open(fileName, FileMode.Open)))
@@ -980,6 +992,12 @@ namespace obviro.mm.avt.FP_FluenceV9.TuningTool
                 _logger.Log(LogMsgTypes.Error, GetType().Name,
                     "Exception in parsing PCM data.",
                     ex.Message, ex.StackTrace);
+            }
+            finally
+            {
+                if (writeNearEnd != null) writeNearEnd.Close();
+                if (writeFarEnd != null) writeFarEnd.Close();
+                if (writeOut != null) writeOut.Close();
             }
 
             return resultSuccess;
