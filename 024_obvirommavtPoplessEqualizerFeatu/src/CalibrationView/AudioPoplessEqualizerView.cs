@@ -2719,7 +2719,7 @@ namespace obviro.mm.avt.PoplessEqualizerFeaturePlugin.CalibrationView
                         flagNodeChanged = true;
                     }
                 }
-                else if (sender.GetType() == typeof(TextBox))
+                else if (sender.GetType() == typeof(TextBox) || sender.GetType() == typeof(TextBoxLinkToDerivedTextBox))
                 {
                     // Now verify there are correct base enumerations within the range limits
                     TextBox txtBox = (TextBox)sender;
@@ -2822,7 +2822,7 @@ namespace obviro.mm.avt.PoplessEqualizerFeaturePlugin.CalibrationView
                 {
                     m_ErrorProvider.SetError((ComboBox)sender, ex.Message);
                 }
-                else if (sender.GetType() == typeof(TextBox))
+                else if (sender.GetType() == typeof(TextBox) || sender.GetType() == typeof(TextBoxLinkToDerivedTextBox))
                 {
                     m_ErrorProvider.SetError((TextBox)sender, ex.Message);
                 }
@@ -3355,12 +3355,12 @@ namespace obviro.mm.avt.PoplessEqualizerFeaturePlugin.CalibrationView
                 }
             }
 
-            // After a failed check, the preset rules are re-applied from the parent, which
-            // rebuilds the bands to fit the current preset.
+            // After a failed check, the preset rules are re-applied from the parent (or from the
+            // node itself when it has none), which rebuilds the bands to fit the current preset.
             if (!retVal)
             {
                 // Clear the modification
-                this.m_curDataNodeXml = this.GetXmlForAudPoplessEQ(curXmlNode.ParentNode);
+                this.m_curDataNodeXml = this.GetXmlForAudPoplessEQ(curXmlNode.ParentNode ?? curXmlNode);
             }
 
             return retVal;
