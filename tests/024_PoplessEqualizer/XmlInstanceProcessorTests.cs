@@ -1,5 +1,7 @@
 using System;
+using System.Globalization;
 using System.Linq;
+using System.Threading;
 using System.Xml;
 using obviro.mm.avt.PoplessEqualizerFeaturePlugin.CalibrationView.Utility;
 using Xunit;
@@ -60,6 +62,24 @@ namespace QACT.Tests.PoplessEqualizer
             XmlDocument doc = Instance("uint32");
             Assert.Throws<Exception>(() => new XmlInstanceProcessor().UpdataSequenceNodesBasedOnSeqLenNode("3", doc.SelectSingleNode("INTERFACE/CONFIG_ELEMENT")));
             Assert.Equal(2, Members(doc, "index").Length);
+        }
+
+        [Fact]
+        public void ADbValueShownOnACommaLocaleConvertsBackToTheSameGain()
+        {
+            CultureInfo saved = Thread.CurrentThread.CurrentCulture;
+            try
+            {
+                Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+                // The dB box shows this text, and an edit of it is converted back to the stored value.
+                string dB = Utils.GetStringdBValueFromLinearValue("int16", 14, "0x2000");
+                string linear = Utils.GetStringLinearValueFromdBValue("int16", 14, dB);
+                Assert.InRange(Convert.ToInt32(linear, 16), 0x2000 - 1, 0x2000 + 1);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = saved;
+            }
         }
     }
 }

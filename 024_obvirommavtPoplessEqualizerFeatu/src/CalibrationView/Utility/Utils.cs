@@ -1629,11 +1629,11 @@ namespace obviro.mm.avt.PoplessEqualizerFeaturePlugin.CalibrationView.Utility
                 }
 
                 // This rounds to two decimals, so -6.0206 is shown as -6.02. The string uses the
-                // current culture, so the decimal separator can differ from the invariant "." that
+                // invariant culture, so the decimal separator is the "." that
                 // GetStringLinearValueFromdBValue parses.
                 dbVal = Math.Round(dbVal, 2);
 
-                return dbVal.ToString();
+                return dbVal.ToString(CultureInfo.InvariantCulture);
             }
             catch (Exception)
             {

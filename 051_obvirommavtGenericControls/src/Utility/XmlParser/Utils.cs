@@ -2026,10 +2026,10 @@ namespace obviro.mm.avt.GenericControls.Utility.XmlParser
                     dBvalue = linear2dB(result, qfactor);
                 }
 
-                // Rounded to two decimals for display. ToString uses the current culture, so the
-                // decimal separator can be a comma.
+                // Rounded to two decimals for display. ToString uses the invariant culture, so the
+                // decimal separator is the "." that GetStringLinearValueFromdBValue parses.
                 dBvalue = Math.Round(dBvalue, 2);
-                return dBvalue.ToString();
+                return dBvalue.ToString(CultureInfo.InvariantCulture);
             }
             catch (Exception)
             {
