@@ -41,7 +41,7 @@ namespace obviro.mm.avt.BaseFeaturePluginNS
 
         public virtual ReadOnlyCollection<ISimilarModulesInfo> SimilarModulesList
         {
-            get { return _similarModulesList.AsReadOnly(); }
+            get { return (_similarModulesList ?? new List<ISimilarModulesInfo>()).AsReadOnly(); }
         }
 
 
@@ -294,7 +294,7 @@ namespace obviro.mm.avt.BaseFeaturePluginNS
             : this(moduleDefinitionsString, interfaceDefinitionsString)
         {
             // Without this constructor _similarModulesList stays null, so SimilarModulesList
-            // throws while GetBatchCopySimilarModules checks for null.
+            // returns an empty collection and GetBatchCopySimilarModules returns an empty map.
             this.BuildSimilarModulesList(similarModulesDefinitionsString);
         }
 

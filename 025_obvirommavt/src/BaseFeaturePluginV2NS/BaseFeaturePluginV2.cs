@@ -29,7 +29,7 @@ namespace obviro.mm.avt.BaseFeaturePluginV2NS
         protected ReadOnlyCollection<IModuleDefinition> _moduleDefinitionsReadOnlyList;
 
         /// <summary>
-        /// Nothing in this class assigns this list, so SimilarModulesList throws unless a subclass
+        /// Nothing in this class assigns this list, so SimilarModulesList is empty unless a subclass
         /// fills it first.
         /// </summary>
         protected List<ISimilarModulesInfo> _similarModulesList;
@@ -55,7 +55,7 @@ namespace obviro.mm.avt.BaseFeaturePluginV2NS
 
         public virtual ReadOnlyCollection<ISimilarModulesInfo> SimilarModulesList
         {
-            get { return _similarModulesList.AsReadOnly(); }
+            get { return (_similarModulesList ?? new List<ISimilarModulesInfo>()).AsReadOnly(); }
         }
 
         /// <summary>
