@@ -138,11 +138,14 @@ namespace obviro.mm.avt.BaseFeaturePluginNS.CalibrationView
     public void CopyTo(StackPanel target)
     {
       // The target's existing children are replaced, in the order the notifications were added.
+      // The images move to the target, which then shows this stack's notifications.
       target.Children.Clear();
       foreach (Notification addedNotifications in m_NotificationList)
       {
+        m_notificationStackPanel.Children.Remove(addedNotifications.NotificationImage);
         target.Children.Add(addedNotifications.NotificationImage);
       }
+      m_notificationStackPanel = target;
     }
   }
 }
