@@ -125,7 +125,7 @@ namespace obviro.mm.avt.BaseFeaturePluginNS.CalibrationView
     public ICalViewController GetSelectedCalView()
     {
       // With no selection, the first tab is used as the visible one.
-      if (this.tabControl.SelectedItem == null)
+      if (this.tabControl.SelectedItem == null && this.tabControl.Items.Count > 0)
       {
         CalViewTabItem firstCalViewTab = this.tabControl.Items[0] as CalViewTabItem;
         if(firstCalViewTab != null)
@@ -220,7 +220,8 @@ namespace obviro.mm.avt.BaseFeaturePluginNS.CalibrationView
         Point p = this.PointToScreen(e.GetPosition(this));
         int x = (int)p.X;
         int y = (int)p.Y;
-        String s = GetSelectedCalView().GetHelpKeywordAtPoint(x, y);
+        ICalViewController selectedCalView = GetSelectedCalView();
+        String s = selectedCalView != null ? selectedCalView.GetHelpKeywordAtPoint(x, y) : null;
         if (s != null && s != "")
         {
           HelpRequested(s);
