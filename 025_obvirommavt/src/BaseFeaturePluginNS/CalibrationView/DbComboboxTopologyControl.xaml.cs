@@ -111,6 +111,7 @@ namespace obviro.mm.avt.BaseFeaturePluginNS.CalibrationView
         {
             // Runs after the chained constructor and overrides the Visible set there.
             _isCheckBoxVisible = Visibility.Collapsed;
+            RaisePropertyChanged("IsCheckBoxVisible");
         }
 
         public DbComboboxTopologyControl(CALIBRATION_MODE calMode, Dictionary<CALTABLE_INDEX, uint> indices, IModuleData moduleData, string moduleName, DbComboBoxInfo dbComboBoxInfo, GenericControls.Utility.XmlParser.Utils utilsInstance,
