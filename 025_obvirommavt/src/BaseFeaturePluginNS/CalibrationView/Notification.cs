@@ -60,7 +60,7 @@ namespace obviro.mm.avt.BaseFeaturePluginNS.CalibrationView
                     }
                     break;
             }
-            img.Source = bi3;
+            img.Source = bi3.UriSource != null ? bi3 : null;
             m_NotificationImage = img;
         }
 
