@@ -137,8 +137,8 @@ namespace ConversionWizardController
             return out_value;
         }
         /// <summary>
-        /// Returns 0 only when Swp, Major, Minor and Revision all match. Any difference gives -1,
-        /// whichever version is larger.
+        /// Returns 0 only when Swp, Major, Minor and Revision all match. Otherwise orders by Major,
+        /// Minor and Revision, then by Swp.
         /// </summary>
         public int CompareTo(object obj)
         {
@@ -146,21 +146,13 @@ namespace ConversionWizardController
             // Casting fails for anything that is not an AcdbVersion.
             AcdbVersion T_obj = (AcdbVersion)obj;
 
-            // Swp is compared first as a string, so this instance must have a non-null Swp.
-            if ((Swp.CompareTo(T_obj.Swp)) == 0)
+            // Swp is compared last as a string, so this instance must have a non-null Swp.
+            int out_value = Compare(this, T_obj);
+            if (out_value == 0)
             {
-                if ((Major.CompareTo(T_obj.Major)) == 0)
-                {
-                    if ((Minor.CompareTo(T_obj.Minor)) == 0)
-                    {
-                        if ((Revision.CompareTo(T_obj.Revision)) == 0)
-                        {
-                            return 0;
-                        }
-                    }
-                }
+                out_value = Swp.CompareTo(T_obj.Swp);
             }
-            return -1;
+            return out_value;
 
         }
        
