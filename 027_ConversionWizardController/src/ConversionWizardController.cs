@@ -228,9 +228,8 @@ namespace ConversionWizardController
                 {
                     foreach (AcdbVersion_CW version in managerList)
                     {
-                        // Dictionary.Add throws if the same version is offered twice without the
-                        // mapping being cleared first.
-                        m_cwManagerMapping.Add(version, m_cwManager);
+                        // A version offered again replaces its earlier mapping.
+                        m_cwManagerMapping[version] = m_cwManager;
                     }
                     convList.AddRange(managerList);
 
