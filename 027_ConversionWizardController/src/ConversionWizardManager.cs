@@ -929,8 +929,8 @@ namespace ConversionWizardController
 
             List<IACDBVersionInfo> converList = new List<IACDBVersionInfo>();
             // The record layout is the flag byte, major, minor, revision, an optional cpl, an SWP
-            // length and name, and a codec length and name. Cpl is skipped when present and is not
-            // carried into the result.
+            // length and name, and a codec length and name. Cpl is carried into the result when
+            // present.
             for (int x = 0; x < conversionListInfo.Length; ) //set i at the end of loop based on bytesToRead
             {
                 byte[] boolByte = new byte[1];
@@ -976,10 +976,9 @@ namespace ConversionWizardController
 
                 string codecName = Encoding.Unicode.GetString(codecByteArray);
 
-                // The cpl value is read but CplInfo is always passed as null. Because of this,
-                // when the filtered list is written back by ParseConversionListToBytes, every
-                // record gets a flag of 0 and no cpl field.
-                converList.Add(new AcdbVersionInfo(swpname, major[0], minor[0], revision[0], codecName, null));
+                // CplInfo is set only when the flag is non-zero, so ParseConversionListToBytes
+                // writes the same flag and cpl field back.
+                converList.Add(new AcdbVersionInfo(swpname, major[0], minor[0], revision[0], codecName, boolByte[0] != 0 ? (uint?)cplInfo[0] : null));
             }
 
             return converList;
