@@ -1863,7 +1863,12 @@ namespace obviro.mm.avt.FIR
                     }
 
                 }
-                // An empty difference list throws here when no response point matched the mask.
+                // An empty difference list means no response point matched the mask.
+                if (difference.Count == 0)
+                {
+                    MessageBox.Show("No point of the response matches the mask frequencies.", "Error");
+                    return;
+                }
                 difference.Sort();
 
                 // The offset is the mean of the smallest and largest absolute deviations, e.g. 2
@@ -2208,6 +2213,11 @@ namespace obviro.mm.avt.FIR
                     }
                 }
 
+            }
+            if (difference.Count == 0)
+            {
+                MessageBox.Show("No point of the response matches the mask frequencies.", "Error");
+                return;
             }
             difference.Sort();
 
