@@ -637,9 +637,8 @@ namespace obviro.mm.avt.UtilityLib.ConverterUtility
         public static String ConvertUInt64ToString(UInt64 ID)
         {
             Byte[] idbytes = BitConverter.GetBytes(ID);
-            // Trim removes whitespace but not NUL characters, so short IDs keep their trailing
-            // '\0' bytes.
-            String idstr = Encoding.ASCII.GetString(idbytes).Trim();
+            // Trailing '\0' bytes of short IDs are removed first, then whitespace is trimmed.
+            String idstr = Encoding.ASCII.GetString(idbytes).TrimEnd('\0').Trim();
             return idstr;
         }
 
