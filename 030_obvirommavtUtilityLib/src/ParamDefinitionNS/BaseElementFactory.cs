@@ -149,7 +149,7 @@ namespace obviro.mm.avt.UtilityLib.ParamDefinitionNS
                         }
                         break;
                     case "CONFIG_ELEMENT":
-                        if (isBasicElementNode)
+                        if (isRawDataNode || isBasicElementNode)
                         {
                             resultElement = ConfigElementFactory.GetElementQwspXml(element);
                         }
