@@ -491,6 +491,7 @@ namespace obviro.mm.avt.UtilityLib.ParamDefinitionNS
             //clone the key, and create the array using the nw key
             configEleArray._keyConfigElement = (IConfigElement)_keyConfigElement.Clone();
             configEleArray._arrayLength = _arrayLength;
+            configEleArray._groupSet = _groupSet;
 
             for (int i = 0; i < configEleArray._arrayLength; ++i)
             {
@@ -503,6 +504,7 @@ namespace obviro.mm.avt.UtilityLib.ParamDefinitionNS
 
             configEleArray._name = _name;
             configEleArray._displayName = _displayName;
+            configEleArray._groupSet = _groupSet;
             return configEleArray;
         }
 
@@ -614,13 +616,12 @@ namespace obviro.mm.avt.UtilityLib.ParamDefinitionNS
                     }
                 }
                 string formula = _arrayLenFormulaStr;
-                // Each name is used as a regular expression and replaced everywhere it matches,
-                // including inside longer names. With keys "N" and "NUM", "NUM*2" first becomes
-                // "5UM*2" once N=5. Key order decides which replacement wins.
+                // Each name is matched literally and replaced only where it is not part of a
+                // longer word, so "N" does not match inside "NUM".
                 foreach (String name1 in paramDictionary.Keys)
                 {
                     String eleval1 = paramDictionary[name1].ToString();
-                    formula = Regex.Replace(formula, name1, eleval1);
+                    formula = Regex.Replace(formula, @"(?<!\w)" + Regex.Escape(name1) + @"(?!\w)", eleval1);
                 }
                 // Kept so the event can report the old and new lengths. The parse below writes
                 // straight into _arrayLength.
