@@ -679,9 +679,11 @@ namespace obviro.mm.avt.UtilityLib.ParamDefinitionNS
 
             _keyConfigElement.CopyFrom(((ConfigElementArrayStatic)other)._keyConfigElement);
 
-            // Every index is overwritten from the source's key element, not from its matching
-            // index, so the per-index values all become copies of that key.
-            _configElementsList.ForEach(item => item.CopyFrom(((ConfigElementArrayStatic)other)._keyConfigElement));
+            // Every index is overwritten from the source's matching index.
+            for (int i = 0; i < _configElementsList.Count; i++)
+            {
+                _configElementsList[i].CopyFrom(other.ConfigElementsList[i]);
+            }
 
             return DIFF_CODE.SAME;
         }
