@@ -577,9 +577,9 @@ namespace obviro.mm.avt.UtilityLib.ParamDefinitionNS.ConfigElements
                 node.Add(attribute);
             }
 
-            // A second inBasicView attribute would make XElement.Add throw when the policy is
-            // BASIC and BasicView is also true.
-            if (_inBasicView)
+            // When the policy is BASIC the inBasicView attribute has already been written above,
+            // so it is not added a second time.
+            if (_inBasicView && _elementPolicy != ELEMENT_POLICY.BASIC)
             {
                 attribute = new XAttribute("inBasicView", _inBasicView.ToString());
                 node.Add(attribute);
