@@ -374,6 +374,10 @@ namespace obviro.mm.avt.UtilityLib.ParamDefinitionNS
                     }
                     else
                     {
+                        if (_qFormatValue.Contains('.'))
+                        {
+                            return false;
+                        }
                         Int32 exponent = Convert.ToInt32(Math.Round(Convert.ToDouble(_qFormatValue)));
                         _value = Convert.ToUInt32((Math.Pow(10, d / 20)) * Math.Pow(2, exponent));
                     }

@@ -496,6 +496,10 @@ namespace obviro.mm.avt.UtilityLib.ParamDefinitionNS.ConfigElements
                 }
                 else
                 {
+                    if (_qFormatValue.Contains('.'))
+                    {
+                        return false;
+                    }
                     int QVal = Convert.ToInt32(Math.Round(Convert.ToDouble(this._qFormatValue)));
                     // This is the reverse of GetDbValue, and the result must fit in a 16-bit
                     // integer. For example, -6.02 dB with Q 15 gives about 16384, while 0 dB gives

@@ -437,6 +437,10 @@ namespace obviro.mm.avt.UtilityLib.ParamDefinitionNS.ConfigElements
                 }
                 else
                 {
+                    if (_qFormatValue.Contains('.'))
+                    {
+                        return false;
+                    }
                     int qFormatValue = Convert.ToInt32(Math.Round(Convert.ToDouble(_qFormatValue)));
                     // This inverts GetDbValue: value = 10^(dB/20) * 2^q. For example, 0 dB with q
                     // = 14 gives 16384, and -6.02 dB with q = 14 gives about 8192. No range check

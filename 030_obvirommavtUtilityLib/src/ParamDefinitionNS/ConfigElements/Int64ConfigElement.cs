@@ -350,6 +350,10 @@ namespace obviro.mm.avt.UtilityLib.ParamDefinitionNS.ConfigElements
                     _value = Convert.ToInt64(doubleValue);
                 else
                 {
+                    if (_qFormatValue.Contains('.'))
+                    {
+                        return false;
+                    }
                     int value = Convert.ToInt32(Math.Round(Convert.ToDouble(_qFormatValue)));
                     // This reverses GetDbValue: raw = 10^(dB/20) * 2^q, rounded to the nearest
                     // whole number. Example: 6.02 dB with q = 8 gives about 512. The result is not

@@ -330,6 +330,10 @@ namespace obviro.mm.avt.UtilityLib.ParamDefinitionNS.ConfigElements
                 }
                 else
                 {
+                    if (_qFormatValue.Contains('.'))
+                    {
+                        return false;
+                    }
                     int qFactor = Convert.ToInt32(Math.Round(Convert.ToDouble(_qFormatValue)));
                     // Example: 0 dB with Q 6 gives 1 * 64 = 64. Results outside the sbyte range
                     // throw and the method returns false. The min/max check and the linked-element

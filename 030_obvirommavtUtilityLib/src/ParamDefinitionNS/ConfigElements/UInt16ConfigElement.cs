@@ -378,6 +378,10 @@ namespace obviro.mm.avt.UtilityLib.ParamDefinitionNS.ConfigElements
                 }
                 else
                 {
+                    if (_qFormatValue.Contains('.'))
+                    {
+                        return false;
+                    }
                     int qFormat = Convert.ToInt32(Math.Round(Convert.ToDouble(_qFormatValue)));
                     // This is the inverse of GetDbValue: raw = 10^(dB/20) * 2^q. With q=14, 6.02
                     // dB gives about 32766. Convert.ToUInt16 rounds, and it throws if the result

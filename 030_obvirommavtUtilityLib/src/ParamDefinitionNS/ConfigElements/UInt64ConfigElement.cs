@@ -297,6 +297,10 @@ namespace obviro.mm.avt.UtilityLib.ParamDefinitionNS.ConfigElements
                 }
                 else
                 {
+                    if (_qFormatValue.Contains('.'))
+                    {
+                        return false;
+                    }
                     int qvalue = Convert.ToInt32(Math.Round(Convert.ToDouble(_qFormatValue)));
                     // This is the inverse of GetDbValue: 10^(dB/20)·2^q. For example, -6.02 dB
                     // with q = 8 gives about 128. Convert.ToUInt64 rounds to nearest, and it

@@ -379,6 +379,10 @@ namespace obviro.mm.avt.UtilityLib.ParamDefinitionNS.ConfigElements
                 }
                 else
                 {
+                    if (_qFormatValue.Contains('.'))
+                    {
+                        return false;
+                    }
                     int qFormat = Convert.ToInt32(Math.Round(Convert.ToDouble(_qFormatValue)));
                     // This is the inverse of GetDbValue: byte = 10^(dB/20) · 2^q. For example, 0
                     // dB with q = 6 gives 64, and 6.02 dB gives about 128. Convert.ToByte throws
