@@ -599,9 +599,8 @@ namespace obviro.mm.avt.UtilityLib.ParamDefinitionNS.ConfigElements
                 Int16 min = ConverterUtils.ConvertStrValToInt16(minValueStr);
                 Int16 max = ConverterUtils.ConvertStrValToInt16(maxValueStr);
                 Int16 valInInt = ConverterUtils.ConvertStringToI16(valueStr);
-                // The range check uses this element's own _min and _max, not the min and max
-                // parsed from the arguments.
-                return ((valInInt >= this._min) && (valInInt <= this._max));
+                // The range check uses the min and max parsed from the arguments.
+                return ((valInInt >= min) && (valInInt <= max));
             }
             catch
             {

@@ -432,12 +432,11 @@ namespace obviro.mm.avt.UtilityLib.ParamDefinitionNS.ConfigElements
             bool status = false;
             try
             {
-                // The min and max strings are only checked to see that they convert. The value is
-                // still tested against this element's own range.
-                ConverterUtils.ConvertStrValToSByte(minValueStr);
-                ConverterUtils.ConvertStrValToSByte(maxValueStr);
+                // The value is tested against the min and max parsed from the arguments.
+                sbyte min = ConverterUtils.ConvertStrValToSByte(minValueStr);
+                sbyte max = ConverterUtils.ConvertStrValToSByte(maxValueStr);
                 sbyte temp = ConverterUtils.ConvertStrValToSByte(valueStr);
-                if (temp >= _min && temp <= _max)
+                if (temp >= min && temp <= max)
                     return true;
                 else
                     return false;
