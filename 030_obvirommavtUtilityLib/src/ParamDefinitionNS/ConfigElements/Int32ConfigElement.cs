@@ -375,9 +375,11 @@ namespace obviro.mm.avt.UtilityLib.ParamDefinitionNS.ConfigElements
                 }
                 else
                 {
-                    // The format string is read as a number and rounded, so only the Qn form fits;
-                    // a "Z.Y" string such as "1.15" is read as 1.15 and becomes n = 1.
-                    int n = Convert.ToInt32(Math.Round(Convert.ToDouble(_qFormatValue)));
+                    // A Qn string is read as a number and rounded; for a "Z.Y" string only the part
+                    // after the dot is used, so "1.15" gives n = 15.
+                    int n = _qFormatValue.Contains('.')
+                        ? Convert.ToInt32(_qFormatValue.Split('.')[1])
+                        : Convert.ToInt32(Math.Round(Convert.ToDouble(_qFormatValue)));
                     // This inverts GetDbValue: value = 10^(dB/20) * 2^n. For example, with Q13,
                     // 6.02 dB gives about 2.0 * 8192, which rounds to 16384. There is no range
                     // check and no linked update here, and a result beyond Int32 throws and
