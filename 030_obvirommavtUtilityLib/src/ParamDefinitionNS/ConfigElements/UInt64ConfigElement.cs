@@ -460,8 +460,8 @@ namespace obviro.mm.avt.UtilityLib.ParamDefinitionNS.ConfigElements
                 ulong min = ConverterUtils.ConvertIDStrToUInt64(minValueStr);
                 ulong max = ConverterUtils.ConvertIDStrToUInt64(maxValueStr);
                 ulong value = ConverterUtils.ConvertIDStrToUInt64(valueStr);
-                // The range test uses _min and _max.
-                return (value >= _min && value <= _max);
+                // The range test uses the supplied min and max.
+                return (value >= min && value <= max);
             }
             catch
             {
