@@ -488,13 +488,13 @@ namespace obviro.mm.avt.UtilityLib.ParamDefinitionNS
             bool versionMismatch = false;
             if (this.Version != null)
             {
-              UInt32[] val = new UInt32[1];
+              UInt64[] val = new UInt64[1];
 
               // Copies VersionByteLength bytes from VersionByteStart into the low bytes of a
-              // UInt32. Bytes 02 00 at start 0 with length 2 read as 2 on a little-endian host.
-              // Length must be at most 4 to fit in val.
+              // UInt64. Bytes 02 00 at start 0 with length 2 read as 2 on a little-endian host.
+              // Length must be at most 8 to fit in val.
               Buffer.BlockCopy(payload, (int)VersionByteStart.Value, val, 0, (int)VersionByteLength.Value);
-              UInt32 actualVersion = val[0];
+              UInt64 actualVersion = val[0];
 
               if (Version != actualVersion)
                 versionMismatch = true;
