@@ -568,7 +568,7 @@ namespace obviro.mm.avt.UtilityLib.ParamDefinitionNS
                         {
                             generatedStruct._childrenList.Add(generatedElement);
                             //Track dynamic arrays inside this struct
-                            if (generatedElement is ConfigElementArrayDynamic)
+                            if (generatedElement is ConfigElementArrayDynamic || generatedElement is StructArrayDynamic)
                             {
                                 IDynamicArray dynArr = generatedElement as IDynamicArray;
                                 string arrayLenFomulaStr = dynArr.ArrayLenFormulaStr;
