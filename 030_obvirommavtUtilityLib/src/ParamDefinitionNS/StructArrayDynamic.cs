@@ -569,14 +569,12 @@ namespace obviro.mm.avt.UtilityLib.ParamDefinitionNS
                 }
 
                 string tempStr = _arrayLenFormulaStr;
-                foreach (string key in lenVariable.Keys)
+                foreach (string key in lenVariable.Keys.OrderByDescending(k => k.Length))
                 {
                     string strValue = lenVariable[key].ToString();                    
-                    // Each variable name is used as a regular expression pattern and replaced
-                    // wherever it matches, so a name that is a substring of another name also
-                    // rewrites part of the longer name. The order of the dictionary keys then
-                    // decides the result.
-                    tempStr = Regex.Replace(tempStr, key, strValue);
+                    // Each variable name is matched literally and only as a whole name, longest
+                    // names first, so a name inside a longer name is not rewritten.
+                    tempStr = Regex.Replace(tempStr, @"(?<!\w)" + Regex.Escape(key) + @"(?!\w)", strValue);
                 }
 
                 int oldArrayLen = _arrayLength;
@@ -858,8 +856,8 @@ namespace obviro.mm.avt.UtilityLib.ParamDefinitionNS
                     }
 
                     // A DEFAULTS entry is stored only when its bytes differ from the base
-                    // arrayDefault. When there is no base arrayDefault, _arrayDefaultData is null
-                    // and this store throws.
+                    // arrayDefault. When there is no base arrayDefault, the default data is
+                    // created from the first such entry.
                     XElement defaultsElement = element.Element(@"DEFAULTS");
 
                     if (null != defaultsElement)
@@ -882,6 +880,10 @@ namespace obviro.mm.avt.UtilityLib.ParamDefinitionNS
                                 if (bytes == null || cleanedBytes == null || !cleanedBytes.SequenceEqual(bytes))
                                 {
                                     DefaultDataDependencies dependency = new DefaultDataDependencies(defaultElement);
+                                    if (null == ret._arrayDefaultData)
+                                    {
+                                        ret._arrayDefaultData = new DefaultData(true, cleanedBytes);
+                                    }
                                     ret._arrayDefaultData.SetDefaultData(dependency, true, cleanedBytes);
                                 }
                             }
@@ -991,6 +993,10 @@ namespace obviro.mm.avt.UtilityLib.ParamDefinitionNS
                                 if (bytes == null || cleanedBytes == null || !cleanedBytes.SequenceEqual(bytes))
                                 {
                                     DefaultDataDependencies dependency = new DefaultDataDependencies(defaultElement);
+                                    if (null == ret._arrayDefaultData)
+                                    {
+                                        ret._arrayDefaultData = new DefaultData(true, cleanedBytes);
+                                    }
                                     ret._arrayDefaultData.SetDefaultData(dependency, true, cleanedBytes);
                                 }
                             }
