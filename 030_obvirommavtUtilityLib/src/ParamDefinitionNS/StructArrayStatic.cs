@@ -385,7 +385,7 @@ namespace obviro.mm.avt.UtilityLib.ParamDefinitionNS
 
             if (GroupSet != sArrayElement.GroupSet)
             {
-                GroupSet = sArrayElement.GroupSet;
+                _groupSet = sArrayElement.GroupSet;
             }
 
             _keyStruct.CopyFrom(((StructArrayStatic)sArrayElement)._keyStruct);
@@ -405,6 +405,11 @@ namespace obviro.mm.avt.UtilityLib.ParamDefinitionNS
             arrayElement._arrayLength = _arrayLength;
             arrayElement._groupSet = _groupSet;
             arrayElement._groupIndexBasedOn = _groupIndexBasedOn;
+            arrayElement._group = _group;
+            arrayElement._subGroup = _subGroup;
+            arrayElement._channel = _channel;
+            arrayElement._parentConfigElementNameToIndexMap =
+                _parentConfigElementNameToIndexMap.ToDictionary(entry => entry.Key, entry => entry.Value);
             arrayElement._description = _description;
             arrayElement._structureType = _structureType;
             arrayElement._keyStruct = (IStruct)_keyStruct.Clone();
@@ -504,7 +509,7 @@ namespace obviro.mm.avt.UtilityLib.ParamDefinitionNS
                     }
 
                     // set 'StructureType'
-                    XAttribute attr_SturctureType = element.Attribute("name");
+                    XAttribute attr_SturctureType = element.Attribute("type");
                     if (attr_SturctureType != null)
                     {
                         arrayElement._structureType = attr_SturctureType.Value;
@@ -541,12 +546,16 @@ namespace obviro.mm.avt.UtilityLib.ParamDefinitionNS
                                 var data = AvsFileParser.ClearCommentsInDescription(attr_dflt.Value);
                                 var payload = data.ConvertHexStringToBytes();
                                 // If no "arrayDefault" attribute was given, _arrayDefaultData is
-                                // still null when it is reached here.
+                                // created from the first such entry.
                                 if (defaultPayload == null ||
                                     payload == null ||
                                     !payload.SequenceEqual(defaultPayload))
                                 {
                                     DefaultDataDependencies deftDependency = new DefaultDataDependencies(node);
+                                    if (arrayElement._arrayDefaultData == null)
+                                    {
+                                        arrayElement._arrayDefaultData = new DefaultData(true, payload);
+                                    }
                                     arrayElement._arrayDefaultData.SetDefaultData(deftDependency, true, payload);
                                 }
                             }
@@ -615,8 +624,8 @@ namespace obviro.mm.avt.UtilityLib.ParamDefinitionNS
                         arrayElement._groupIndexBasedOn = at_GroupIndexBasedOn.Value;
                     }
                     // A length of zero or less gives an empty children list. The _structsList[0]
-                    // fallback below would then throw, but it is only reached when "name" is
-                    // missing, and this branch already required "name".
+                    // fallback below would then throw, but it is only reached when "type" is
+                    // missing, and this branch already required "type".
                     for (int i = 0; i < arrayLength; i++)
                     {
                         // Each entry is a clone of the key struct renamed "name[i]". This way
@@ -631,7 +640,7 @@ namespace obviro.mm.avt.UtilityLib.ParamDefinitionNS
                     }
 
                     // set 'StructureType'
-                    XAttribute attr_SturctureType = element.Attribute("name");
+                    XAttribute attr_SturctureType = element.Attribute("type");
                     if (attr_SturctureType != null)
                     {
                         arrayElement._structureType = attr_SturctureType.Value;
@@ -669,6 +678,10 @@ namespace obviro.mm.avt.UtilityLib.ParamDefinitionNS
                                     !payload.SequenceEqual(defaultPayload))
                                 {
                                     DefaultDataDependencies deftDependency = new DefaultDataDependencies(node);
+                                    if (arrayElement._arrayDefaultData == null)
+                                    {
+                                        arrayElement._arrayDefaultData = new DefaultData(true, payload);
+                                    }
                                     arrayElement._arrayDefaultData.SetDefaultData(deftDependency, true, payload);
                                 }
                             }
