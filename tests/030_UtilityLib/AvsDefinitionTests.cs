@@ -115,6 +115,72 @@ namespace QACT.Tests.UtilityLib
         }
 
         [Fact]
+        public void AModuleWithAMalformedIdIsSkippedAndTheOtherModulesAreStillRead()
+        {
+            ParseResult result;
+            List<IModuleDefinition> modules = Parse(WriteAvs("ProcID='1'", MuteModule("0xZZ"), MuteModule("0x30001")), out result);
+
+            Assert.Equal(ParseResult.ERROR_CODE.WARNING, result.Code);
+            Assert.Contains("MUTE_0xZZ", result.Description);
+            Assert.Equal(0x30001u, Assert.Single(modules).ModuleId);
+        }
+
+        [Fact]
+        public void StructArraysWithOnlySampleRateDefaultsAreReadAndGiveThoseDefaults()
+        {
+            string module =
+                "<MODULE name='EQ' id='0x10002'>" +
+                "  <MODULE_INFO><TOOL_POLICIES><POLICY name='calibration'/></TOOL_POLICIES></MODULE_INFO>" +
+                "  <PARAMETER_LIST>" +
+                "    <PARAMETER name='BAND' pid='0x20030' maxSize='4' isSubStruct='true'>" +
+                "      <CONFIG_ELEMENT name='gain' type='uint16_t' default='0'/>" +
+                "      <CONFIG_ELEMENT name='freq' type='uint16_t' default='0'/>" +
+                "    </PARAMETER>" +
+                "    <PARAMETER name='EQ_CFG' pid='0x20031' maxSize='8'>" +
+                "      <TOOL_POLICIES><POLICY name='calibration'/></TOOL_POLICIES>" +
+                "      <CONFIG_ELEMENT name='bands' type='BAND' arrayElements='2'>" +
+                "        <DEFAULTS><DEFAULT sampleRate='48000' arrayDefault='0102030405060708'/></DEFAULTS>" +
+                "      </CONFIG_ELEMENT>" +
+                "    </PARAMETER>" +
+                "    <PARAMETER name='EQ_VAR' pid='0x20032' maxSize='12'>" +
+                "      <TOOL_POLICIES><POLICY name='calibration'/></TOOL_POLICIES>" +
+                "      <CONFIG_ELEMENT name='num' type='uint32_t' default='2'/>" +
+                "      <CONFIG_ELEMENT name='vbands' type='BAND' variableArraySize='num'>" +
+                "        <DEFAULTS><DEFAULT sampleRate='48000' arrayDefault='1112131415161718'/></DEFAULTS>" +
+                "      </CONFIG_ELEMENT>" +
+                "    </PARAMETER>" +
+                "  </PARAMETER_LIST>" +
+                "</MODULE>";
+            ParseResult result;
+            IModuleDefinition eq = Assert.Single(Parse(WriteAvs("ProcID='1'", module), out result));
+            Assert.Equal(2, eq.ParamDefinitions.Count);
+
+            DefaultDataDependencies at48k = new DefaultDataDependencies(XElement.Parse("<DEPENDENCY sampleRate='48000'/>"));
+            byte[] payload;
+            eq.ParamDefinitions[0].GetDefaultPayload(at48k, out payload);
+            Assert.Equal(new byte[] { 1, 2, 3, 4, 5, 6, 7, 8 }, payload);
+            eq.ParamDefinitions[1].GetDefaultPayload(at48k, out payload);
+            Assert.Equal(new byte[] { 2, 0, 0, 0, 0x11, 0x12, 0x13, 0x14, 0x15, 0x16, 0x17, 0x18 }, payload);
+            // With no basic array default, another rate falls back to the listed one.
+            eq.ParamDefinitions[1].GetDefaultPayload(null, out payload);
+            Assert.Equal(12, payload.Length);
+        }
+
+        [Fact]
+        public void ABasicElementShownInTheBasicViewIsSavedToWorkspaceXmlAndReadBack()
+        {
+            string module = string.Format(GainModule, "0x2000").Replace("name='mode' type='uint16_t'", "name='mode' type='uint16_t' policy='basic' inBasicView='true'");
+            ParseResult result;
+            IModuleDefinition gain = Parse(WriteAvs("ProcID='1'", module), out result)[0];
+
+            XElement node;
+            Assert.True(gain.GenerateXml(out node));
+            IModuleDefinition reread = new DSPModuleDefinition(XElement.Parse(node.ToString()), null);
+            Dictionary<IParamDescription, DIFF_TYPE> paramDiffs;
+            Assert.Equal(DIFF_CODE.SAME, reread.CompareTo(DSP_TYPE.ADSP, gain, out paramDiffs));
+        }
+
+        [Fact]
         public void PayloadSetIntoAParamComesBackOutUnchanged()
         {
             ParseResult result;

@@ -183,9 +183,18 @@ namespace obviro.mm.avt.UtilityLib.Parsers
             }
             curErrorMsg.Append("Module: " + moduleName + "\r\n");
 
-            // Unlike replacedBy, a conversion failure for the module id is not caught here, so it
-            // leaves ParseFile instead of skipping the module.
-            uint moduleId = ConverterUtils.ConvertIDStrToUInt32(idAttribute.Value);
+            // As with replacedBy, a conversion failure for the module id skips the module.
+            uint moduleId;
+            try
+            {
+              moduleId = ConverterUtils.ConvertIDStrToUInt32(idAttribute.Value);
+            }
+            catch
+            {
+              curErrorMsg.Append("Exception while parsing 'id' attribute. Ignoring parsing for this module!\r\n");
+              errorMsg.Append(curErrorMsg);
+              continue;
+            }
             uint? replacedById = null;
             bool? isDeprecated = null;
             bool? isStubbed = null;
@@ -251,9 +260,9 @@ namespace obviro.mm.avt.UtilityLib.Parsers
             if (toolPolicies != null)
             {
               IEnumerable<XElement> policies = toolPolicies.Elements("POLICY");
-              // The result depends on POLICY order. Only NO_SUPPORT, RTC and CALIBRATION are ever
-              // upgraded, so "rtc" then "rtc_readonly" stays RTC, and "rtc_readonly" then
-              // "calibration" stays RTC_READONLY. "rtm" is not recognised at module level.
+              // The result depends on POLICY order. Only NO_SUPPORT, RTC, CALIBRATION and
+              // RTC_READONLY are ever upgraded, so "rtc" then "rtc_readonly" stays RTC. "rtm" is
+              // not recognised at module level.
               foreach (XElement policy in policies)
               {
                 XAttribute nameAttrib = policy.Attribute("name");
@@ -279,6 +288,10 @@ namespace obviro.mm.avt.UtilityLib.Parsers
                     else if (toolPolicyValue == TOOL_POLICY.NO_SUPPORT)
                     {
                       toolPolicyValue = TOOL_POLICY.CALIBRATION;
+                    }
+                    else if (toolPolicyValue == TOOL_POLICY.RTC_READONLY)
+                    {
+                      toolPolicyValue = TOOL_POLICY.CALIBRATION_AND_RTC_READONLY;
                     }
                   }
                   else if (nameAttrib.Value.ToLower() == "rtc_readonly")
@@ -807,8 +820,12 @@ namespace obviro.mm.avt.UtilityLib.Parsers
           return false;
         }
         ushort pinId = ConverterUtils.ConvertStringToUI16(idAttrib.Value);
-        // Dictionary.Add throws on a repeated pin id. Nothing in this parser catches it, so the
-        // exception leaves ParseFile.
+        // A repeated pin id fails the pin list, so the module is skipped.
+        if (pinList.ContainsKey(pinId))
+        {
+          Logger.Instance.Log(LogMsgTypes.Warning, LOGTAG, "Duplicate pin ID: " + pinId);
+          return false;
+        }
         pinList.Add(pinId, nameAttrib.Value);
       }
 
