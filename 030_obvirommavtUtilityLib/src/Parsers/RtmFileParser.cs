@@ -35,7 +35,7 @@ namespace obviro.mm.avt.UtilityLib.Parsers
         {
             // This stream is only disposed through the reader, so an exception before the using
             // block leaves it open.
-            FileStream fs = new FileStream(fileName, FileMode.Open);
+            FileStream fs = new FileStream(fileName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
             List<double> retVal = new List<double>();
 
             using (BinaryReader br = new BinaryReader(fs))
