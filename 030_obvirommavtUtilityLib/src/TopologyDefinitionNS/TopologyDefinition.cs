@@ -458,9 +458,10 @@ namespace obviro.mm.avt.UtilityLib.TopologyDefinitionNS
                 if (mod.ModuleId == tobeAddedModule.ModuleId)
                 {
                     ret = true;
-                    // .Value throws if a matching module has no instance ID, so callers need
-                    // instance IDs set first, for example by AddDefaultInstanceIds.
-                    allInstances.Add(mod.InstanceId.Value);
+                    // A matching module with no instance ID counts as present but adds no
+                    // instance to the list.
+                    if (mod.InstanceId != null)
+                        allInstances.Add(mod.InstanceId.Value);
                 }
             }
             if (allInstances.Count > 0)
@@ -650,6 +651,7 @@ namespace obviro.mm.avt.UtilityLib.TopologyDefinitionNS
             UInt32 mid = ConverterUtils.ConvertIDStrToUInt32(newModXmlDef.Attributes["ID"].Value);
             Int32 blockIndex = 0;
             bool isOldModuleExists = false;
+            Nullable<UInt16> oldInstanceId = null;
             // blockIndex counts the blocks before the match. When the loop breaks it holds the
             // index of the removed block, so Insert puts the new one back in the same slot.
             foreach (IModuleDescription mod in m_moduleList)
@@ -672,6 +674,7 @@ namespace obviro.mm.avt.UtilityLib.TopologyDefinitionNS
                             "dynamicModule", "true");
                     }
 
+                    oldInstanceId = mod.InstanceId;
                     m_moduleList.Remove(mod);
                     isOldModuleExists = true;
                     break;
@@ -681,6 +684,7 @@ namespace obviro.mm.avt.UtilityLib.TopologyDefinitionNS
             if (isOldModuleExists)
             {
                 newTmpModDef = new BlockInfo(newBlockNodeWithDVAttribs);
+                newTmpModDef.InstanceId = oldInstanceId;
                 // Reinserts at the removed block's old index so the block keeps its position in
                 // the processing order.
                 m_moduleList.Insert(blockIndex, newTmpModDef);
@@ -701,10 +705,10 @@ namespace obviro.mm.avt.UtilityLib.TopologyDefinitionNS
             }
             if (blockIndex >= 0)
             {
+                ModuleSequenceInfo oldSeq = m_moduleSequenceList[blockIndex];
                 m_moduleSequenceList.RemoveAt(blockIndex);
-                // The new sequence entry carries no instance ID and no ProcId, so GenerateXml will
-                // write neither a procID for it nor a match for an instance-tagged block.
-                m_moduleSequenceList.Insert(blockIndex, new ModuleSequenceInfo(mid, null, null));
+                // The new sequence entry keeps the old entry's instance ID and ProcId.
+                m_moduleSequenceList.Insert(blockIndex, new ModuleSequenceInfo(mid, oldSeq.InstanceId, oldSeq.ProcId));
             }
         }
 
@@ -731,6 +735,10 @@ namespace obviro.mm.avt.UtilityLib.TopologyDefinitionNS
                 // Every block gets instance 0, so a topology with the same module twice will then
                 // hold duplicate module ID and instance ID pairs.
                 mod.InstanceId = (UInt16)0;
+            }
+            for (Int32 i = 0; i < m_moduleSequenceList.Count; i++)
+            {
+                m_moduleSequenceList[i] = new ModuleSequenceInfo(m_moduleSequenceList[i].ModuleId, (UInt16)0, m_moduleSequenceList[i].ProcId);
             }
             
         }
