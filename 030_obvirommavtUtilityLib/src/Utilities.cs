@@ -79,7 +79,12 @@ namespace obviro.mm.avt.UtilityLib
 
             ms.Position = 0;
             GZipStream zip = new GZipStream(ms, CompressionMode.Decompress);
-            zip.Read(buffer, 0, buffer.Length);
+            int offset = 0;
+            int read;
+            while (offset < buffer.Length && (read = zip.Read(buffer, offset, buffer.Length - offset)) > 0)
+            {
+                offset += read;
+            }
             
             zip.Close();
             ms.Close();
@@ -592,11 +597,11 @@ namespace obviro.mm.avt.UtilityLib
 
                 if (strChunks != null)
                 {
-                    result = double.Parse(strChunks[0]);
+                    result = Calculator_Double(strChunks[0]);
 
                     for (int i = 1; i < strChunks.Length; i++)
                     {
-                        result /= double.Parse(RemoveDelimiters(strChunks[i]));
+                        result /= Calculator_Double(strChunks[i]);
                     }
                 }
             }
@@ -624,7 +629,7 @@ namespace obviro.mm.avt.UtilityLib
                 }
                 catch (Exception)
                 {
-
+                    throw;
                 }
             }
 
