@@ -253,6 +253,10 @@ namespace obviro.mm.avt.UtilityLib
             /// </summary>
             public void RefreshConfig(string strConfigFilePath)
             {
+                if (this.m_strConfigFilePath != strConfigFilePath)
+                {
+                    this.m_ConfigElementMap.Clear();
+                }
                 this.m_strConfigFilePath = strConfigFilePath;
                 this.RefreshConfig();
             }
