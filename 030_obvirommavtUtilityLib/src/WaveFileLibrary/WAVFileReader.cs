@@ -142,12 +142,22 @@ namespace WaveFileLibrary
 
                 ios.Read(initial4Bytes, 0, 4);
                 string dataChunkIDStr = System.Text.Encoding.ASCII.GetString(initial4Bytes);
-                if (!dataChunkIDStr.Equals(
+                while (!dataChunkIDStr.Equals(
                     WAVFileHeaderConstants.DATA_HEADER_CHUNK_ID_STR,
                     StringComparison.Ordinal))
                 {
-                    //Should always match
-                    return false;
+                    //Skip any other chunk that comes before the data chunk
+                    if (ios.Read(initial4Bytes, 0, 4) < 4)
+                    {
+                        return false;
+                    }
+                    uint otherChunkSize = BitConverter.ToUInt32(initial4Bytes, 0);
+                    ios.Seek((long)otherChunkSize + (otherChunkSize % 2), SeekOrigin.Current);
+                    if (ios.Read(initial4Bytes, 0, 4) < 4)
+                    {
+                        return false;
+                    }
+                    dataChunkIDStr = System.Text.Encoding.ASCII.GetString(initial4Bytes);
                 }
                 ios.Read(initial4Bytes, 0, 4);
                 uint dataChunkSize = BitConverter.ToUInt32(initial4Bytes, 0);
@@ -214,7 +224,7 @@ namespace WaveFileLibrary
                     }
                     else
                     {
-                        retVal.Add((double)currSample[0]);
+                        retVal.Add((currSample[0] - 128) / 128.0);
                     }
                     counter += bytesPerSample;
                 }
