@@ -99,7 +99,7 @@ namespace WaveFileLibrary
         public void Close()
         {
             _fileStream.Seek(4, SeekOrigin.Begin);
-            uint streamSize = (uint)(_fileStream.Length - 8);
+            uint streamSize = 4 + (8 + GetFmtChunkLength()) + (8 + GetPCMDataLength());
             byte[] streamSizeArray = BitConverter.GetBytes(streamSize);
             if (!BitConverter.IsLittleEndian)
             {
@@ -141,6 +141,7 @@ namespace WaveFileLibrary
             {
                 return false;
             }
+            _fileStream.Seek(44, SeekOrigin.Begin);
             _fileStream.Write(_pcmData.ToArray(), 0, _pcmData.Count);
             _fileStream.Flush();
             return true;
