@@ -158,8 +158,9 @@ namespace obviro.mm.avt.CodecPlugin.Dirana3.Calibration.Models
                 }
                 return true;
             }
-            // When the host has no module sequence property, m_topologySequencesInfo stays null
-            // and later sequence lookups depend on it being set.
+            // When the host has no module sequence property, an empty sequence list is used, as
+            // later sequence lookups depend on it being set.
+            m_topologySequencesInfo = new TopologySequencesInfo(null);
             return false;
         }
 
