@@ -524,11 +524,12 @@ namespace obviro.mm.avt.CodecPlugin.Dirana3.DataCalibration.ViewModels
             }
             catch (Exception ex)
             {
+                ret = -1;
                 string str = "Could not initialize QC Plugin.";
                 Logger.Instance.LogEx(LogMsgTypes.Error, LOGTAG, str, ex.Message + "\r\n" + ex.StackTrace);
             }
 
-            return lret;
+            return ret;
         }
         
 
