@@ -59,7 +59,7 @@ namespace obviro.mm.avt.CodecPlugin.Dirana3.Definitions
     {
       string elementName = configElementNode.Attributes["name"].Value;
       string elementType = configElementNode.Attributes["type"].Value;
-      object defaultValue = 0;
+      object defaultValue = ConfigElement.ParseValue(elementType.ToString(), "0");
       object minimumValue = null;
       object maximumValue = null;
       // Unlike ConfigElement.Parse, a missing min or max attribute is allowed here and falls back
@@ -85,8 +85,8 @@ namespace obviro.mm.avt.CodecPlugin.Dirana3.Definitions
       {
         maximumValue = ConfigElement.GetMaxValue(elementType);
       }
-      // Parsed with the element's type. When absent, the default stays boxed int 0, so each item
-      // becomes four zero bytes regardless of the type.
+      // Parsed with the element's type. When absent, the default is zero of the element's type,
+      // so each item has the size of that type.
       if (configElementNode.Attributes["defaultvalue"] != null)
       {
         defaultValue = ConfigElement.ParseValue(elementType.ToString(), configElementNode.Attributes["defaultvalue"].Value);

@@ -200,9 +200,9 @@ namespace obviro.mm.avt.CodecPlugin.Dirana3.Definitions
       // The name and type attributes are required. A missing one throws NullReferenceException.
       string elementName = configElementNode.Attributes["name"].Value;
       string elementType = configElementNode.Attributes["type"].Value;
-      // Parse always leaves the default as a boxed int 0, whatever the type.
-      // GenerateDefaultDataBytes therefore gives four zero bytes for a parsed element.
-      object defaultValue = 0;
+      // Parse always sets the default to zero of the element's type, so
+      // GenerateDefaultDataBytes gives the size of that type for a parsed element.
+      object defaultValue = ConfigElement.ParseValue(elementType, "0");
       object minimumValue = null;
       object maximumValue = null;
       bool isBasicElement = false;
