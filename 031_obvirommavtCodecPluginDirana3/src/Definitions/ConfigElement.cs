@@ -360,9 +360,9 @@ namespace obviro.mm.avt.CodecPlugin.Dirana3.Definitions
             return Convert.ToByte(objectValue);
         case "int8":
           if (objectValue.StartsWith("0x"))
-            return Convert.ToByte(objectValue, 16);
+            return Convert.ToSByte(objectValue, 16);
           else
-            return Convert.ToByte(objectValue);
+            return Convert.ToSByte(objectValue);
         case "byte":
           if (objectValue.StartsWith("0x"))
             return Convert.ToByte(objectValue, 16);
