@@ -1,6 +1,8 @@
+using System.Linq;
 using System.Xml;
 using obviro.mm.avt.CodecPlugin;
 using obviro.mm.avt.CodecPlugin.Dirana3;
+using obviro.mm.avt.CodecPlugin.Dirana3.Definitions;
 using Xunit;
 
 namespace QACT.Tests.Dirana3
@@ -42,6 +44,50 @@ namespace QACT.Tests.Dirana3
             Assert.NotNull(blocks);
             Assert.Equal(database.GetStaticCodecBlocksListNodeInXml().OuterXml, blocks.OuterXml);
             Assert.Empty(database.GetInterfacesListInXml());
+        }
+    }
+
+    /// <summary>
+    /// A PID definition of the designer's database, read from and written back to its XML.
+    /// </summary>
+    public class PIDDefinitionTests
+    {
+        private static PIDDefinition Parse(string xml)
+        {
+            XmlDocument document = new XmlDocument();
+            document.LoadXml(xml);
+            return PIDDefinition.Parse(document.DocumentElement, true);
+        }
+
+        [Fact]
+        public void ACommentAndASequenceWithoutLengthAreReadOnceAndWrittenBack()
+        {
+            PIDDefinition definition = Parse(
+                "<INTERFACE I_id='0x00010001' name='Gains' maxSize='8' hexStr='0000'>" +
+                "  <CONFIG_ELEMENT name='Mode' type='uint16' min='' max=''/>" +
+                "  <!-- the gain list follows -->" +
+                "  <CONFIG_ELEMENT_SEQUENCE name='Gains' type='int16'/>" +
+                "</INTERFACE>");
+
+            Assert.Equal(new[] { "Mode", "Gains" }, definition.ConfigElementsList.Select(e => e.ElementName).ToArray());
+
+            XmlNode written = definition.Generate();
+            Assert.Null(written.SelectSingleNode("descendant::SEQUENCE_LENGTH"));
+            Assert.Equal(new[] { "Mode", "Gains" }, Parse(written.OuterXml).ConfigElementsList.Select(e => e.ElementName).ToArray());
+        }
+
+        [Fact]
+        public void AnInt8ElementKeepsItsNegativeMinimum()
+        {
+            PIDDefinition definition = Parse(
+                "<INTERFACE I_id='0x00010002' name='Trim' maxSize='2' hexStr='0000'>" +
+                "  <CONFIG_ELEMENT name='Trim' type='int8' min='-128' max='0x7F'/>" +
+                "</INTERFACE>");
+
+            ConfigElement trim = definition.ConfigElementsList.Single();
+            Assert.Equal((sbyte)-128, trim.MinimumValue);
+            Assert.Equal((sbyte)127, trim.MaximumValue);
+            Assert.Equal("-128", definition.Generate().SelectSingleNode("CONFIG_ELEMENT").Attributes["min"].Value);
         }
     }
 }

@@ -186,12 +186,12 @@ namespace obviro.mm.avt.CodecPlugin.Dirana3.Definitions
                         }
                     }
                 }
-                else if(node.Name.Equals("CONFIG_ELEMENT_SEQUENCE"))
+                else if(node.Name.Equals("CONFIG_ELEMENT_SEQUENCE") && m_sequenceElementsLength.ContainsKey(configElement.ElementName))
                 {
                     //Add SEQUENCE_LENGTH Node to Sequence
                     sequenceLengthElement = (XmlElement)document.CreateElement("SEQUENCE_LENGTH");
-                    // Requires an entry for this sequence, otherwise the indexer throws
-                    // KeyNotFoundException. A length element named "Count" gives "CountLen".
+                    // Only a sequence with a linked length element gets one. A length element
+                    // named "Count" gives "CountLen".
                     sequenceLengthElement.SetAttribute("name", m_sequenceElementsLength[configElement.ElementName] + "Len");
 
                     tempConfigElement = null;
@@ -251,6 +251,7 @@ namespace obviro.mm.avt.CodecPlugin.Dirana3.Definitions
             //for loop to popolate the configelement
             foreach (XmlNode currentConfigElementXmlNode in paramDefinitionInXml.ChildNodes)
             {
+                configElementObj = null;
                 //first get the configelement of the parameter definition
                 if (currentConfigElementXmlNode.Name.Equals("CONFIG_ELEMENT"))
                 {
