@@ -180,10 +180,13 @@ namespace obviro.mm.avt.CodecPlugin.Dirana3.PathDesigner
         }
 
         /// <summary>
-        /// Needs a selected profile, because Clone is called on it directly.
+        /// Does nothing when no profile is selected, since the selected profile is cloned.
         /// </summary>
         void CloneCodecProfile(object obj)
         {
+            if (SelectedCodecProfile == null)
+                return;
+
             m_codecProfileEditorViewModel.SelectedCodecProfileChanged(SelectedCodecProfile.Clone());
             CurrentCodecProfileModifier = m_codecProfileEditorViewModel;
         }
