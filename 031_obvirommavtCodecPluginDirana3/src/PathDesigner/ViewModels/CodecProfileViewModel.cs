@@ -287,8 +287,14 @@ namespace obviro.mm.avt.CodecPlugin.Dirana3.PathDesigner.ViewModels
                 }
             }
 
-            this.InputConfigElements = ConfigElementStructureViewModel.GetViewModelsList(this.SelectedInputConnectionType.ConfigElements, inputConfigurationList);
-            this.OutputConfigElements = ConfigElementStructureViewModel.GetViewModelsList(this.SelectedOutputConnectionType.ConfigElements, outputConfigurationList);
+            if (this.SelectedInputConnectionType != null)
+            {
+                this.InputConfigElements = ConfigElementStructureViewModel.GetViewModelsList(this.SelectedInputConnectionType.ConfigElements, inputConfigurationList);
+            }
+            if (this.SelectedOutputConnectionType != null)
+            {
+                this.OutputConfigElements = ConfigElementStructureViewModel.GetViewModelsList(this.SelectedOutputConnectionType.ConfigElements, outputConfigurationList);
+            }
 
         }
 
