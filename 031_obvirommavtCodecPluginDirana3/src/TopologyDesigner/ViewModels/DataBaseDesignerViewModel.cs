@@ -321,7 +321,8 @@ namespace obviro.mm.avt.CodecPlugin.Dirana3.TopologyDesigner.ViewModels
 
         private void SelectedSelectableTopologyChanged(SelectableTopologyDefinition oldSelectableTopologyDefinition, SelectableTopologyDefinition newSelectableTopologyDefinition)
         {
-            m_TopologyDetailsBrowserViewModelInstance.SelectedTopologyChanged(SelectedSelectableTopologyDefinition.TopologyDefinitionInstance);
+            if (SelectedSelectableTopologyDefinition != null)
+                m_TopologyDetailsBrowserViewModelInstance.SelectedTopologyChanged(SelectedSelectableTopologyDefinition.TopologyDefinitionInstance);
         }
 
         private void SelectedTopologyChanged(TopologyDefinition oldTopologyDefinition, TopologyDefinition newTopologyDefinition)
