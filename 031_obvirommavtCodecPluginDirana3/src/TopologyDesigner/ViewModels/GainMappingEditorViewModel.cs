@@ -95,7 +95,7 @@ namespace obviro.mm.avt.CodecPlugin.Dirana3.TopologyDesigner.ViewModels
                 // The PID rows are rebuilt whenever the selected module changes, including the
                 // forced reselect in ModuleGainTypeChanged.
                 SelectedModuleGainDependentPIDs =
-                    GainDependentPIDViewModel.GetGainDependentPIDs(m_SelectedTopologyDefinition.ModulePIDGainTypesDictionary,
+                    GainDependentPIDViewModel.GetGainDependentPIDs(ModulePIDGainTypesDictionary,
                                                                    SelectedGainDependentModule, 
                                                                    m_pIdDataBase,
                                                                    new PIDGainTypeChanged(PIDGainTypeChanged));
@@ -163,7 +163,8 @@ namespace obviro.mm.avt.CodecPlugin.Dirana3.TopologyDesigner.ViewModels
                 foreach (GainDependentModuleViewModel selectedTopologyGainDependentModule in SelectedTopologyGainDependentModules)
                 {
                     // A module found in the stored dictionary counts as changed only if its type
-                    // differs. Any other module is checked only when it is now ADV_CONFIG.
+                    // differs. Any other module counts as changed if it now has a normal type,
+                    // and is checked per PID when it is now ADV_CONFIG.
                     if (moduleGainTypesDictionary.ContainsKey(selectedTopologyGainDependentModule.ModuleDefinitionInstance.ModuleID))
                     {
                         //If GAIN_TYPES are different
@@ -220,6 +221,10 @@ namespace obviro.mm.avt.CodecPlugin.Dirana3.TopologyDesigner.ViewModels
                             nullify = true;
                         }
 
+                    }
+                    else if (GAIN_TYPE.NONE != selectedTopologyGainDependentModule.GainType)
+                    {
+                        nullify = true;
                     }
                 }
                 if (nullify)
