@@ -190,13 +190,18 @@ namespace obviro.mm.avt.CodecPlugin.Dirana3.TopologyDesigner.ViewModels
 
         /// <summary>
         /// The designer calls this with a fresh definition on Add, and with the list selection
-        /// while this page is current. It requires a non-null definition. Its name, ID and element
-        /// list are loaded into the form, and it becomes the target for adder elements.
+        /// while this page is current. A null definition clears the target and leaves the form as it
+        /// is. Otherwise its name, ID and element list are loaded into the form, and it becomes the
+        /// target for adder elements.
         /// </summary>
         public void SelectedPIDChanged(PIDDefinition pIdDefinition)
         {
             // This is the actual selected PID definition
             m_selectedPIDDefinition = pIdDefinition;
+            if (pIdDefinition == null)
+            {
+                return;
+            }
 
             // Bind the fields in the UI to the corresponding properties of the new
             // PID Definition
