@@ -245,6 +245,7 @@ namespace obviro.mm.avt.CodecPlugin.Dirana3.TopologyDesigner.ViewModels
                 // This means one canceled this pid add operation. So changing the context
                 // to the pid details browser with the previously selected pid highlighted
                 CurrentPageViewModel = m_pIdDetailsBrowserViewModel;
+                m_pIdDetailsBrowserViewModel.SelectedPIDChanged(m_selectedPIDDefinition);
             }
         }
     }
