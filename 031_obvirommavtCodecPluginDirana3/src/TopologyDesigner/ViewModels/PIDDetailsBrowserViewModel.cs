@@ -166,6 +166,7 @@ namespace obviro.mm.avt.CodecPlugin.Dirana3.TopologyDesigner.ViewModels
                 // it is.
                 if (pIdDefinition != null)
                 {
+                    m_configElementAdderViewModel.ConfigElementsList.Clear();
                     foreach (ConfigElement configElement in pIdDefinition.ConfigElementsList)
                     {
                         // This is here only to make sure that no config elements derived from
