@@ -238,7 +238,7 @@ namespace obviro.mm.avt.CodecPlugin.Dirana3.TopologyDesigner.ViewModels
 
         private void UpdateTopology(object obj)
         {
-            if (m_OnTopologyUpdated != null)
+            if (m_OnTopologyUpdated != null && SelectedTopologyDefinition != null)
             {
                 // The selected topology object is changed in place before it is passed on, so it
                 // holds the new order as well.
