@@ -263,12 +263,12 @@ namespace obviro.mm.avt.CVCAECRefFeaturePlugin.CalibrationView
                 foreach (string terminal in lstOutputTerminal)
                 {
                     // Each terminal string must be non-empty, because its first character is read
-                    // here. That leading digit (0 to 9) is the index of the control slot the label
-                    // goes into.
+                    // here. The leading number (all leading digits) is the index of the control slot
+                    // the label goes into.
                     if (Char.IsNumber(terminal[0]))
                     {
-                        int t = (int)Char.GetNumericValue(terminal[0]);
-                        // Labels whose leading digit falls outside the slot array are skipped
+                        int t = terminal.TakeWhile(Char.IsNumber).Aggregate(0, (n, c) => n * 10 + (int)Char.GetNumericValue(c));
+                        // Labels whose leading number falls outside the slot array are skipped
                         // instead of throwing.
                         if (t >= 0 && t < m_SourceTextArrayCtrls.Count())
                         {
@@ -298,7 +298,7 @@ namespace obviro.mm.avt.CVCAECRefFeaturePlugin.CalibrationView
                 {
                     if (Char.IsNumber(terminal[0]))
                     {
-                        int t = (int)Char.GetNumericValue(terminal[0]);
+                        int t = terminal.TakeWhile(Char.IsNumber).Aggregate(0, (n, c) => n * 10 + (int)Char.GetNumericValue(c));
                         if (t >= 0 && t < m_SinkTextArrayCtrls.Count())
                         {
                             m_SinkTextArrayCtrls[t].Text = terminal;
