@@ -425,8 +425,8 @@ namespace obviro.mm.avt.MBDRCFeaturePlugin.CalibrationView
                     }
                     else if (uiDestTID == 0x1090C)
                     {
-                        // For this table the band count is the first 16-bit value of the payload.
-                        nBands = BitConverter.ToUInt16(srcPayload, 0);
+                        // For this table the band count is the second 4-byte header field, at byte offset 4.
+                        nBands = BitConverter.ToUInt16(srcPayload, 4);
                         if (nBands == 1)
                         {
                             dstPayload = srcPayload;
