@@ -332,8 +332,10 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.Kymera_ConnectionPlugin
                             break;
                         }
                     }
-                    // Throws KeyNotFoundException when the operator ID is not in the reply.
-                    uint OpMCPS = mapMIPS[m_OpID];
+                    // Returns false when the operator ID is not in the reply.
+                    uint OpMCPS;
+                    if (!mapMIPS.TryGetValue(m_OpID, out OpMCPS))
+                        return false;
                     
                     if (OpMCPS == 0xffff)
                     {
