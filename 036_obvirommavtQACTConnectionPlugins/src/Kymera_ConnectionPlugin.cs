@@ -227,8 +227,12 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.Kymera_ConnectionPlugin
         {
 
             // This reuses the last device that connected successfully, and startDSPRTC is not used
-            // here. If nothing has connected yet, m_ConnectedDeviceInfo is null and the cast in
-            // ConnectToDevice passes that null on.
+            // here. If nothing has connected yet, m_ConnectedDeviceInfo is null and a failure
+            // result is returned.
+            if (m_ConnectedDeviceInfo == null)
+            {
+                return new CPResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_NO_CONNECTION, strDeviceNotAvailable);
+            }
             return ConnectToDevice(ref m_ConnectedDeviceInfo);
         }
 
