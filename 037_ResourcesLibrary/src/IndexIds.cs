@@ -98,8 +98,8 @@ namespace ResourcesLibrary
         }
         public int CompareTo(IndexIds other)
         {
-            // Compares only up to the shorter length, so {1,2} and {1,2,3} compare as 0 even
-            // though Equals returns false for them.
+            // Compares up to the shorter length, then the shorter sequence sorts first, so {1,2}
+            // comes before {1,2,3}.
             int numSubElements = Math.Min(this.m_Ids.Length, other.m_Ids.Length);
             for (int i = 0; i < numSubElements; i++)
             {
@@ -109,7 +109,7 @@ namespace ResourcesLibrary
                     return result;
                 }
             }
-            return 0;
+            return this.m_Ids.Length.CompareTo(other.m_Ids.Length);
         }
         public byte[] RawData
         {
