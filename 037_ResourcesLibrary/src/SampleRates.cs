@@ -23,9 +23,9 @@ namespace ResourcesLibrary
                 // The mask must start with a two-character prefix such as "0x". The hex is parsed
                 // as a signed int, so a value above 0x7FFFFFFF throws an overflow error.
                 int sampleRateMaskVal = int.Parse(sampleRateMask.Substring(2), System.Globalization.NumberStyles.HexNumber);
-                // A mask of zero and the literal "0xFFFFFFFF" both add nothing. The string test is
-                // case-sensitive, so "0xffffffff" reaches Parse and throws there.
-                if (sampleRateMaskVal != 0 && sampleRateMask != "0xFFFFFFFF")
+                // A mask of zero and the all-ones value 0xFFFFFFFF both add nothing. The all-ones
+                // value is matched after parsing, so the letter case of its hex digits does not matter.
+                if (sampleRateMaskVal != 0 && sampleRateMaskVal != -1)
                 {
                     int result_and = 0;
                     // one bit indicates one sample rate

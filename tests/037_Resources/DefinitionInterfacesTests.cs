@@ -31,5 +31,14 @@ namespace QACT.Tests.Resources
                 Assert.Equal("0x7FFF", data.Max);
             }
         }
+
+        [Fact]
+        public void AnAllOnesSampleRateMaskInLowerCaseGivesNoRate()
+        {
+            List<uint> rates = new List<uint>();
+            new ResourcesLibrary.SampleRates().GetSampleRateList("0xffffffff", ref rates);
+
+            Assert.Empty(rates);
+        }
     }
 }

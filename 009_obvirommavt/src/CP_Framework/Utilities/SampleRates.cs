@@ -20,8 +20,8 @@ namespace obviro.mm.avt.CP_Framework.Utilities
                 int srMask = int.Parse(sampleRateMask.Substring(2),
                     System.Globalization.NumberStyles.HexNumber);
 
-                // A zero mask or the exact string "0xFFFFFFFF" adds nothing.
-                if ((srMask != 0) && (sampleRateMask != "0xFFFFFFFF"))
+                // A zero mask or the all-ones value 0xFFFFFFFF, in either letter case, adds nothing.
+                if ((srMask != 0) && (srMask != -1))
                 {
                     int res = 0;
                     // Bit i selects entry i, so 0xB (bits 0, 1 and 3) appends 8000, 11025 and

@@ -599,7 +599,7 @@ namespace QACT_v3.DeviceDesigners
 
             // A zero mask and the all-ones mask both leave the check boxes untouched, so they keep
             // whatever state they already had.
-            if (chanelMask != 0 && mask != "0xFFFFFFFF")
+            if (chanelMask != 0 && chanelMask != -1)
             {
                 int tmpMask;
                 for (var i = 0; i < chkBoxList.Count; i++)
@@ -635,7 +635,7 @@ namespace QACT_v3.DeviceDesigners
             // all-ones mask leaves the boxes as they are.
             var chanelMask = int.Parse(mask.Substring(2), System.Globalization.NumberStyles.HexNumber);
 
-            if (chanelMask != 0 && mask != "0xFFFFFFFF")
+            if (chanelMask != 0 && chanelMask != -1)
             {
                 for (var i = 0; i < chkBoxList.Count; i++)
                 {
