@@ -255,7 +255,8 @@ namespace obviro.mm.avt.Diagnostics.Logging
 
         public void LogToDebug(LogMsgTypes messageType, string tag, string message, string[] logControlIds, params object[] objs)
         {
-            _logLevelToTraceSourceMap[LogLevels.Debug].TraceEvent((TraceEventType)messageType, 0, message, objs);
+            string formatted = objs == null ? message : string.Format(System.Globalization.CultureInfo.InvariantCulture, message, objs);
+            Log(LogLevels.Debug, messageType, tag, formatted, logControlIds);
         }
         #endregion
 
