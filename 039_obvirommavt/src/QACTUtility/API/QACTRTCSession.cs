@@ -42,11 +42,17 @@ namespace obviro.mm.avt.QACTUtility.API
         /// <returns></returns>
         public QUResult CloseSession()
         {
-            // With a controller, the phone is disconnected and the method returns success straight
-            // away; the manager is only disposed on the branch below.
+            // With a controller, the phone is disconnected, the manager is disposed and the method
+            // returns success; without one, the manager is disposed on the branch below.
             if (m_RTCController != null)
             {
                 m_RTCController.DisconnectFromPhone();
+                m_RTCController = null;
+                if (m_ConMgr != null)
+                {
+                    m_ConMgr.Dispose();
+                    m_ConMgr = null;
+                }
                 return new QUResult(QUResult.QU_RESULT_TYPE.INFO, 
                     QUResult.QU_RESULT.QU_CMD_SUCCESS, 
                     "Closed RTC Session and Disconnected the device: " + m_MSMConDevInfo.DeviceName);
