@@ -67,6 +67,7 @@ namespace obviro.mm.avt.QACTUtility.API
                     }
                 }
             }
+            conMgr.Dispose();
             // Success depends only on finding at least one MSM name, not on the manager's result
             // code.
             if (lstDeviceNameList.Count > 0)
@@ -134,8 +135,9 @@ namespace obviro.mm.avt.QACTUtility.API
                                     // the session will not close it.
                                     conMgr.Dispose();
                                     conMgr = null;
+                                    return connectionResult;
                                 }
-                                // The session is returned whatever the connect outcome; the first
+                                // The session is returned once connected; the first
                                 // match wins and later devices are not checked.
                                 rtcSession = rtcSess;
                                 return new QUResult(QUResult.QU_RESULT_TYPE.INFO,
@@ -146,12 +148,14 @@ namespace obviro.mm.avt.QACTUtility.API
                     }
                 }
                 // Devices were found but none had this name.
+                conMgr.Dispose();
                 return new QUResult(QUResult.QU_RESULT_TYPE.ERROR,
                         QUResult.QU_RESULT.QU_NO_CONNECTION,
                         "No MSM device found with name: " + DeviceName);
             }
             else
             {
+                conMgr.Dispose();
                 return new QUResult(QUResult.QU_RESULT_TYPE.ERROR,
                     QUResult.QU_RESULT.QU_NO_CONNECTION,
                     "No MSM device types connected");
