@@ -370,9 +370,8 @@ namespace obviro.mm.avt.utils.cmdline.QACTUtility
             // unchanged and still returns true. Every value is formatted as eight hex digits.
             if (PID_Variable_Type == ELEMENT_TYPE.UINT8)
             {
-                // A Uint8 variable is read as a 4-byte Int32 here, so the three bytes that follow
-                // it appear in the output.
-                OutputMessage = string.Format("Value: 0x{0:X8}", BitConverter.ToInt32(PID_Payload, PID_Variable_Offset));
+                // A Uint8 variable is read as the single byte at its offset.
+                OutputMessage = string.Format("Value: 0x{0:X8}", PID_Payload[PID_Variable_Offset]);
             }
             else if (PID_Variable_Type == ELEMENT_TYPE.UINT32)
             {
