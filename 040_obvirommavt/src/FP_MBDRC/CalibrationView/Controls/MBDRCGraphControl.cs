@@ -328,7 +328,7 @@ namespace obviro.mm.avt.FP_MBDRC.CalibrationView.Controls
                     double lblStep = (m_fltXMin + ((m_fltXMax - m_fltXMin) / m_intNoOfXSteps) * iLoop);
                     string xAxisString = string.Format("{0:0.##}", lblStep);
                     // Labels are keyed by the pixel position of their grid line.
-                    m_xAxisData.Add(startPt.X, xAxisString);
+                    m_xAxisData[startPt.X] = xAxisString;
                 }
                 // Draw Horizontal lines
                 int intYStepHeight = (int)(this.ActualHeight / m_intNoOfYSteps);
@@ -344,7 +344,7 @@ namespace obviro.mm.avt.FP_MBDRC.CalibrationView.Controls
                     // yAxis Text
                     double lblStep = (m_fltYMin + ((m_fltYMax - m_fltYMin) / m_intNoOfYSteps) * iLoop);
                     string yAxisString = string.Format("{0:0.##}", lblStep);
-                    m_yAxisData.Add(startPt.Y, yAxisString);
+                    m_yAxisData[startPt.Y] = yAxisString;
                 }
             }
 
