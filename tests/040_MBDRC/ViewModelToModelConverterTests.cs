@@ -3,9 +3,13 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
+using obviro.mm.avt.FeaturePlugin;
+using obviro.mm.avt.FeaturePluginHost;
+using obviro.mm.avt.GenericControls.ChannelConfigDlgView;
 using obviro.mm.avt.MBDRCFeaturePlugin;
 using obviro.mm.avt.UtilityLib.Enums;
 using obviro.mm.avt.UtilityLib.ModuleDefinitionNS;
+using obviro.mm.avt.UtilityLib.ParamDefinitionNS;
 using obviro.mm.avt.UtilityLib.Parsers;
 using Xunit;
 using MBDRCResources = obviro.mm.avt.MBDRCFeaturePlugin.Resources;
@@ -57,6 +61,49 @@ namespace QACT.Tests.MBDRC
             Assert.Equal(2u, filter.Num_even_stages);
             Assert.Equal(1u, filter.Num_odd_stages);
             Assert.Equal(new int[10], filter.IIRCoeffs);
+        }
+
+        // The host's supported channel types: all channels (0), left (1) and right (2).
+        private class SupportedChannels : IFPH_DefinitionsManager
+        {
+            public FPResult GetSupportedChannelTypes(out Dictionary<uint, string> ChannelMappingDictionary)
+            {
+                ChannelMappingDictionary = new Dictionary<uint, string> { { 0, "All" }, { 1, "Left" }, { 2, "Right" } };
+                return new FPResult();
+            }
+            public FPResult GetModuleDefinition(uint moduleId, out string moduleDefXmlStr) { throw new NotSupportedException(); }
+            public FPResult GetModuleDefinition(uint moduleId, out IModuleDefinition moduleDefinition) { throw new NotSupportedException(); }
+            public FPResult GetModuleDefinition(uint topologyId, uint moduleId, uint instanceId, out IModuleDefinition moduleDefinition) { throw new NotSupportedException(); }
+            public FPResult GetInterfaceDefinition(uint interfaceId, out string interfaceDefXmlStr) { throw new NotSupportedException(); }
+            public FPResult SetModuleDefinition(IModuleDefinition moduleDefinition) { throw new NotSupportedException(); }
+        }
+
+        // A stored module whose crossover mask names left (1) and a channel the host does not
+        // support (6), its first crossover at 2000 Hz. The config param is left out (its values go
+        // through the C-sim library, which the plug-in host does not load here), so the view
+        // starts with no channels of its own.
+        [Fact]
+        public void LoadingSkipsACrossoverChannelTheHostDoesNotSupport()
+        {
+            XDocument doc = XDocument.Parse(MBDRCResources.MBDRCv4Definition);
+            doc.Descendants("PARAMETER").Where(p => (string)p.Attribute("name") == "MBDRC_CONFIG").Remove();
+            IModuleDefinition module = Parse(doc.ToString());
+            foreach (IParamDefinition param in module.ParamDefinitions)
+            {
+                Assert.True(param.ApplyDefaultDataToValues(null));
+            }
+            IParamDefinition xover = module.ParamDefinitions.Single(p => p.ParamId == MBDRCv4Consts.PARAM_ID_MBDRC_XO_FREQUENCY);
+            IStruct xoverChannel = ((IStructArray)xover.ElementsList[(int)MBDRCv4Consts.XOverFrequenciesParamIndex.STRUCT_ARRAY_INDEX]).StructsList[0];
+            ((IConfigElement)xoverChannel.ChildrenList[(int)MBDRCv4Consts.XOverFrequenciesParamIndex.VAL_1_INDEX]).SetValue("0x42");
+            ((IConfigElementArray)xoverChannel.ChildrenList[(int)MBDRCv4Consts.XOverFrequenciesParamIndex.XOVER_FREQ_IN_HZ_ARRAY]).ConfigElementsList[0].SetValue("2000");
+
+            MBDRCv4ModelView viewModel = new MBDRCv4ModelView(CALIBRATION_MODE.CM_OFFLINE,
+                new Dictionary<CALTABLE_INDEX, uint> { { CALTABLE_INDEX.TABLE_INDEX, 0 }, { CALTABLE_INDEX.SAMPLERATE, 48000 } }, new SupportedChannels());
+            viewModel.ChannelTypeList = new List<ChannelConfigItem>();
+            viewModel.UpdateViewModel(module);
+
+            Assert.Equal(new uint[] { 1 }, viewModel.XOverFrequencies.ChannelTypeList.Select(c => c.Id).ToArray());
+            Assert.Equal(2000u, viewModel.XOverFrequencies.ChannelData[1].XOverFrequencies[0].XOverFreq);
         }
 
         [Fact]

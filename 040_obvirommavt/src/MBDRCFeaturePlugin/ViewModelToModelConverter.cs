@@ -207,7 +207,7 @@ namespace obviro.mm.avt.MBDRCFeaturePlugin
 
         /// <summary>
         /// Builds the channel list from the crossover masks. Each set bit adds the supported
-        /// channel with that id, and null when none matches.
+        /// channel with that id, and ids with no supported channel are skipped.
         /// </summary>
         private List<ChannelConfigItem> GetChannelConfigsListFromXOverFreqsParam(IParamDefinition paramDefinition)
         {
@@ -225,12 +225,16 @@ namespace obviro.mm.avt.MBDRCFeaturePlugin
                 List<uint> channelTypes = GetSetBitsPositions(val64);
                 foreach (uint channelId in channelTypes)
                 {
-                    channelsList.Add(_channelConfigItemsList.FirstOrDefault(item => item.Id == channelId));
+                    ChannelConfigItem supportedItem = _channelConfigItemsList.FirstOrDefault(item => item.Id == channelId);
+                    if (supportedItem != null)
+                    {
+                        channelsList.Add(supportedItem);
+                    }
                 }
             }
             // No channel bits in any struct means one shared setting, so the first supported
             // channel stands in for it.
-            if (channelsList.Count == 0)
+            if (channelsList.Count == 0 && _channelConfigItemsList.Count > 0)
             {
                 channelsList.Add(_channelConfigItemsList.FirstOrDefault());
             }
@@ -1696,7 +1700,7 @@ namespace obviro.mm.avt.MBDRCFeaturePlugin
             {
                 PerBandIIRCoeffs perBandIIRCoeff = perChannelIIRCoeffs.IIRCoeffs[i];
                 IStruct iirFilterStructPerBand = iirFilterStructArray.StructsList[i];
-                if (!UpdatePerBandIIRCoeffs(perBandIIRCoeff, iirFilterStructPerBand))
+                if (!UpdatePerBandIIRCoeffsWithCurrentValues(perBandIIRCoeff, iirFilterStructPerBand))
                 {
                     return false;
                 }
@@ -1730,6 +1734,28 @@ namespace obviro.mm.avt.MBDRCFeaturePlugin
             }
             return true;
 
+        }
+
+        private static bool UpdatePerBandIIRCoeffsWithCurrentValues(PerBandIIRCoeffs perBandIIRCoeffs, IStruct iirFilterStruct)
+        {
+            perBandIIRCoeffs.Num_even_stages = ConverterUtils.ConvertIDStrToUInt32(((IConfigElement)iirFilterStruct.ChildrenList[(int)PerBandIIRCoeffs.IIR_FILTER_COEFFS_INDEX.IIR_EVEN_STAGE_INDEX])
+                .GetValue());
+
+            perBandIIRCoeffs.Num_odd_stages = ConverterUtils.ConvertIDStrToUInt32(((IConfigElement)iirFilterStruct.ChildrenList[(int)PerBandIIRCoeffs.IIR_FILTER_COEFFS_INDEX.IIR_ODD_STAGE_INDEX])
+                .GetValue());
+
+            IConfigElementArray arrayOfIIRCoeffs = (IConfigElementArray)iirFilterStruct.ChildrenList[(int)PerBandIIRCoeffs.IIR_FILTER_COEFFS_INDEX.IIR_COEFFS_INDEX];
+            if (arrayOfIIRCoeffs.ArrayLength != perBandIIRCoeffs.IIRCoeffs.Length)
+            {
+                return false;
+            }
+
+            for (int j = 0; j < arrayOfIIRCoeffs.ArrayLength; j++)
+            {
+                perBandIIRCoeffs.IIRCoeffs[j] = ConverterUtils.ConvertStringToI32(arrayOfIIRCoeffs.ConfigElementsList[j]
+                    .GetValue());
+            }
+            return true;
         }
 
         /// <summary>
@@ -1914,8 +1940,8 @@ IStructArray iirFilterStructArray)
                 }
             }
             // No channel found means a single shared configuration, so the first supported channel
-            // stands in. If the supported list is empty, null is added.
-            if (channelsList.Count == 0)
+            // stands in. If the supported list is empty, the list stays empty.
+            if (channelsList.Count == 0 && _channelConfigItemsList.Count > 0)
             {
                 channelsList.Add(_channelConfigItemsList.FirstOrDefault());
             }
