@@ -140,7 +140,7 @@ namespace obviro.mm.avt.MBDRCFeaturePlugin
             // example, 48000 to 44100 caps any point above 22050 at 22050.
             if (oldsamplingrate > newsamplingrate)
             {
-                for (int bandIndex = 0; bandIndex < _numOfBands - 1; bandIndex++)
+                for (int bandIndex = 0; bandIndex < (int)_numOfBands - 1; bandIndex++)
                 {
                     foreach (PerChannelFilterXOverFrequencies perChannelFilterXOverFrequencies in this.m_ChannelData.Values)
                     {
@@ -174,6 +174,9 @@ namespace obviro.mm.avt.MBDRCFeaturePlugin
             uint newNumBands = value;
 
             this._numOfBands = value;
+
+            if (this.ChannelData == null)
+                return;
 
             foreach (PerChannelFilterXOverFrequencies perChannelFilterXOverFrequencies in this.ChannelData.Values)
             {
