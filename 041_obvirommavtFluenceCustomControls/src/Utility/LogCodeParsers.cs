@@ -30,7 +30,7 @@ namespace obviro.mm.avt.FluenceCustomControls.Utility
             int curOffSet = 0;
             //Parse the groupsize
             Buffer.BlockCopy(data, curOffSet, groupSize, 0, 2);
-            curOffSet += groupSize[0];
+            curOffSet += 2;
             //Parse the Channel count
             Buffer.BlockCopy(data, curOffSet, chCount, 0, 2);
             curOffSet += 2;
