@@ -362,8 +362,8 @@ namespace obviro.mm.avt.FluenceCustomControls.Views
 
         /// <summary>
         /// On check, takes a colour from the stream's pool; a null colour means the pool is
-        /// exhausted, so the box is unchecked again. That uncheck calls back here and goes through
-        /// the release branch.
+        /// exhausted, so the box is unchecked again. That uncheck is made with this handler
+        /// detached, so nothing is released.
         /// </summary>
         private void child_PropertyChanged(Object sender, PropertyChangedEventArgs e)
         {
@@ -388,7 +388,9 @@ namespace obviro.mm.avt.FluenceCustomControls.Views
                     if (rectColor == null)
                     {
                         MessageBox.Show("Maximum number of parameters that can be plotted simultaneously has been reached", "Warning");
+                        item.PropertyChanged -= child_PropertyChanged;
                         item.IsChecked = false;
+                        item.PropertyChanged += child_PropertyChanged;
                     }
                     else
                     {
