@@ -215,10 +215,14 @@ namespace obviro.mm.avt.CodecFeaturePlugin.CalibrationView.ViewModels
         {
             m_actionEntryInfosList.Remove(SelectedActionEntryInfo);
             // After a delete the selection moves to the first entry. If the list is now empty, the
-            // selection is left as it was.
+            // selection is cleared.
             if (m_actionEntryInfosList.Count > 0)
             {
                 SelectedActionEntryInfo = m_actionEntryInfosList[0];
+            }
+            else
+            {
+                SelectedActionEntryInfo = null;
             }
             RaiseCalibrationDataModifiedEvent();
         }
