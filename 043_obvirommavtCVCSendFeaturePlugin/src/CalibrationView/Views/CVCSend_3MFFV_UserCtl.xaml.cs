@@ -224,13 +224,12 @@ namespace obviro.mm.avt.CVCSendFeaturePlugin.CalibrationView.Views
                 }
             }
             // Output labels start at index 4 because the first four entries of
-            // m_txtBlockArrayCtrls are the sink labels; with five outputs the fifth would index
-            // past the eight-entry array.
+            // m_txtBlockArrayCtrls are the sink labels.
             index = 4;
 
-            // The guard tests the input list count against the source limit, so an output list
-            // longer than four can still run past the end of m_txtBlockArrayCtrls and throw.
-            if (lstInputTerminal.Count <= m_iNumSourceTerminal)
+            // The guard tests the output list count against the source labels left in
+            // m_txtBlockArrayCtrls, so a longer output list is skipped entirely.
+            if (lstOutputTerminal.Count <= m_txtBlockArrayCtrls.Length - index)
             {
                 foreach (string terminalValue in lstOutputTerminal)
                 {
