@@ -782,7 +782,10 @@ namespace obviro.mm.avt.CVCSendFeaturePlugin.CalibrationView.Views.FlagControls
                     _listDMSSBlockNames.Remove(groupname);
                     ToggleButton[] dmssflagValueButtonArray = this._buttonArray[DMSS_CONFIG];
                     foreach (ToggleButton toggleBtn in dmssflagValueButtonArray)
+                    {
                         toggleBtn.Visibility = Visibility.Collapsed;
+                        toggleBtn.Tag = null;
+                    }
 
                     foreach (string strBlockName in _listDMSSBlockNames)
                     {
@@ -886,7 +889,7 @@ namespace obviro.mm.avt.CVCSendFeaturePlugin.CalibrationView.Views.FlagControls
                             toggleButtonsArr[nIndex].Tag = bitmask;
                             toggleButtonsArr[nIndex].Content = bypassName;
                             toggleButtonsArr[nIndex].Visibility = Visibility.Visible;
-                            if (_mapDMSSBypassNameDescription.ContainsKey(bypassName))
+                            if (bypassName != null && _mapDMSSBypassNameDescription.ContainsKey(bypassName))
                                 toggleButtonsArr[nIndex].ToolTip = _mapDMSSBypassNameDescription[bypassName];
                             // Unlike the HFK rebuild, the index advances for every known mask.
                             nIndex++;
