@@ -551,9 +551,12 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView
         // Reset each pass so an id from one node never carries into the next.
         i_id = 0;
         node = next;
-        ConverterUtils.ConvertToInt32((string)((XElement)node).Attribute("I_id"), ref i_id);
-        // A negative id wraps when cast, e.g. -1 becomes 0xFFFFFFFF.
-        pidList.Add((uint)i_id);
+        if (node is XElement)
+        {
+          ConverterUtils.ConvertToInt32((string)((XElement)node).Attribute("I_id"), ref i_id);
+          // A negative id wraps when cast, e.g. -1 becomes 0xFFFFFFFF.
+          pidList.Add((uint)i_id);
+        }
         next = node.NextNode;
       }
     }
