@@ -41,7 +41,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView
         {
             // Fills m_iModuleDef with a filtered clone before the user control is created.
             InitializeParamDefs(moduledefinition, calMode);
-            _FFVSpecView = new ECNSCalibrationUserControl(moduledefinition, calMode, numChannels);
+            _FFVSpecView = new ECNSCalibrationUserControl(m_iModuleDef, calMode, numChannels);
             // Dispose removes this subscription by creating an equal delegate.
             _FFVSpecView.OnCalibrationDataModified += new Action<Dictionary<uint, byte[]>>(FluenceSpecView_OnCalibrationDataModified);
         }
