@@ -134,6 +134,8 @@ namespace obviro.mm.avt.CVC_VOLUME_FeaturePlugin.CalibrationView
                         // into its payload.
                         int configIndex = configElement.ElementsList.IndexOf(configElementItem);
                         _modeControl.SetConfigIndex(configIndex);
+                        // Byte offset of the configuration word (4 bytes per element) for the write-back.
+                        _modeConfigIndexItem = configIndex * 4;
                     }
 
                 }
