@@ -233,10 +233,13 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                         // passed to AddModuleDefinition is never added.
                         curDoc.RemoveAll();
                         processorResult = ((IConversionWizardDataProcessor)sessionManager).AddModuleDefinition(DSP_TYPE.ADSP, module);
+                        if (processorResult.Code != QSM_RESULT.SUCCESS)
+                        {
+                            break;
+                        }
                     }
 
-                    // As with the version loop, only the result for the last module passed to
-                    // AddModuleDefinition decides success.
+                    // The first module that AddModuleDefinition fails to add decides failure.
                     if (processorResult.Code == QSM_RESULT.SUCCESS)
                     {
                         noteToAppend = "Added support for AUDIO_EANS_V2 and RX_VOICE_FNS_V2.";
@@ -360,12 +363,12 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                 string noteToAppend3 = "";
 
                 //Add support modules listed in 902 version
-                ret = ACDBFileConversionUtility3.ACDB_Conversions.Convert_9_0_2_to_9_0_3.AddsupportforMEC_Module(sessionManager, ref noteToAppend3);
+                ret &= ACDBFileConversionUtility3.ACDB_Conversions.Convert_9_0_2_to_9_0_3.AddsupportforMEC_Module(sessionManager, ref noteToAppend3);
                 this.ConversionSummary += noteToAppend3;
 
                 //Add new modules for support of  4.2.0 interface lec tables in 904
                 noteToAppend3 = "";
-                ret = ACDBFileConversionUtility3.ACDB_Conversions.Convert_9_0_3_to_9_0_4.AddsupportforLEC_Module(sessionManager, ref noteToAppend3);
+                ret &= ACDBFileConversionUtility3.ACDB_Conversions.Convert_9_0_3_to_9_0_4.AddsupportforLEC_Module(sessionManager, ref noteToAppend3);
                 this.ConversionSummary += noteToAppend3;
 
                 //Update 902 Modules "AudioSphere"

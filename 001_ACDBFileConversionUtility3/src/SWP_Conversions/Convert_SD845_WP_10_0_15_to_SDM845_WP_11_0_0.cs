@@ -38,7 +38,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             GenerateSummary();
         }
 
-        public Convert_SD845_WP_10_0_15_to_SDM845_WP_11_0_0(bool useNewDictionaries)
+        public Convert_SD845_WP_10_0_15_to_SDM845_WP_11_0_0(bool useNewDictionaries) : this()
         {
             m_useNewDictionaries = useNewDictionaries;
         }
@@ -239,8 +239,8 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
 
                 // Only the listed versions of these PIDs are deprecated. PIDs not in this map are
                 // deprecated with no version restriction.
-                m_PIDVersionDeprecationMap.Add(0x00010216, new List<UInt32>() { 0x00000001 });
-                m_PIDVersionDeprecationMap.Add(0x00010217, new List<UInt32>() { 0x00000001, 0x00000002, 0x00000003 });
+                m_PIDVersionDeprecationMap[0x00010216] = new List<UInt32>() { 0x00000001 };
+                m_PIDVersionDeprecationMap[0x00010217] = new List<UInt32>() { 0x00000001, 0x00000002, 0x00000003 };
             }
 
             DSP_TYPE dspType = DSP_TYPE.ADSP;
@@ -1194,12 +1194,11 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                                     }
                                 }
 
-                                // This break ends the whole V1 loop for this primary index, not
-                                // only the current record. Once one use case already has WV V2
-                                // data, no further WV1 records in this index are converted.
+                                // A use case that already has WV V2 data skips only the current
+                                // record; the other WV1 records in this index are still converted.
                                 if (skipRecord)
                                 {
-                                    break;
+                                    continue;
                                 }
 
                                 List<uint> replaceIdxValues = new List<uint>(sIdx.IdxValueList);
@@ -1426,6 +1425,14 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                                                                    SYSDEF_SAMPLERATE.SYSDEF_SAMPLERATE_ANY,
                                                                    0, 0, 0, 0,
                                                                    RX_VOICE_AVC_RVE_MID, 0);
+
+                                    if (status == 0 || payloadData == null)
+                                    {
+                                        tempErrMsg = "Failed to get default VOICE_PARAM_AVC_RVE_V2 calibration data";
+                                        errMsg = errMsg + "Error: " + tempErrMsg + "\\par ";
+                                        modulesStatus = false;
+                                        break;
+                                    }
 
                                     // The V1 payload is copied into the V2 default starting at
                                     // byte 4, so the default's first 4 bytes stay as they are. The
@@ -1723,10 +1730,10 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                 switch (vcOp)
                 {
                     case VOCODER_MAP_OPERATIONS.ADD:
-                        if (!vocMap.ContainsKey(moduleID1))
+                        if (!vocMap.ContainsKey(moduleID1) && vocMap.ContainsKey(moduleID12))
                         {
-                            // ADD copies the map entry of moduleID12 under moduleID1. It throws
-                            // KeyNotFoundException if moduleID12 is not in the map.
+                            // ADD copies the map entry of moduleID12 under moduleID1. Nothing is
+                            // added when moduleID12 is not in the map.
                             temp_vocType = vocMap[moduleID12];
                             vocMap.Add(moduleID1, temp_vocType);
                         }

@@ -200,9 +200,9 @@ namespace obviro.mm.avt.CodecPlugin.Dirana3.Definitions
       // The name and type attributes are required. A missing one throws NullReferenceException.
       string elementName = configElementNode.Attributes["name"].Value;
       string elementType = configElementNode.Attributes["type"].Value;
-      // Parse always leaves the default as a boxed int 0, whatever the type.
-      // GenerateDefaultDataBytes therefore gives four zero bytes for a parsed element.
-      object defaultValue = 0;
+      // Parse always sets the default to zero of the element's type, so
+      // GenerateDefaultDataBytes gives the size of that type for a parsed element.
+      object defaultValue = ConfigElement.ParseValue(elementType, "0");
       object minimumValue = null;
       object maximumValue = null;
       bool isBasicElement = false;
@@ -360,9 +360,9 @@ namespace obviro.mm.avt.CodecPlugin.Dirana3.Definitions
             return Convert.ToByte(objectValue);
         case "int8":
           if (objectValue.StartsWith("0x"))
-            return Convert.ToByte(objectValue, 16);
+            return Convert.ToSByte(objectValue, 16);
           else
-            return Convert.ToByte(objectValue);
+            return Convert.ToSByte(objectValue);
         case "byte":
           if (objectValue.StartsWith("0x"))
             return Convert.ToByte(objectValue, 16);

@@ -437,6 +437,10 @@ namespace obviro.mm.avt.UtilityLib.ParamDefinitionNS.ConfigElements
                 }
                 else
                 {
+                    if (_qFormatValue.Contains('.'))
+                    {
+                        return false;
+                    }
                     int qFormatValue = Convert.ToInt32(Math.Round(Convert.ToDouble(_qFormatValue)));
                     // This inverts GetDbValue: value = 10^(dB/20) * 2^q. For example, 0 dB with q
                     // = 14 gives 16384, and -6.02 dB with q = 14 gives about 8192. No range check
@@ -595,9 +599,8 @@ namespace obviro.mm.avt.UtilityLib.ParamDefinitionNS.ConfigElements
                 Int16 min = ConverterUtils.ConvertStrValToInt16(minValueStr);
                 Int16 max = ConverterUtils.ConvertStrValToInt16(maxValueStr);
                 Int16 valInInt = ConverterUtils.ConvertStringToI16(valueStr);
-                // The range check uses this element's own _min and _max, not the min and max
-                // parsed from the arguments.
-                return ((valInInt >= this._min) && (valInInt <= this._max));
+                // The range check uses the min and max parsed from the arguments.
+                return ((valInInt >= min) && (valInInt <= max));
             }
             catch
             {
