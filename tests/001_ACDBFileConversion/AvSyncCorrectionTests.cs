@@ -34,8 +34,9 @@ namespace QACT.Tests.ACDBFileConversion
 
         // Opens a workspace holding an audio/voice and a global file, and adds to the audio/voice
         // file a device that supports 16 and 48 kHz (sample rate mask 0x108) and whose AV sync
-        // delays still list 44.1 kHz between them. Returns that file and the device.
-        private static IACDBFileManager OpenFileWithDevice(out DeviceProperties device)
+        // delays still list 44.1 kHz between them (and, unless without16k, list 16 kHz). Returns
+        // that file and the device.
+        private static IACDBFileManager OpenFileWithDevice(out DeviceProperties device, bool without16k = false)
         {
             string dir = WorkspaceOpenTests.NewFolder();
             string wsp = WorkspaceOpenTests.WriteWorkspace(dir, "7", "<DEFINITIONS><TABLE_LIST /><INDEX_LIST /><DEVICE_PROPERTIES /><GLOBAL_PROPERTIES /><PROCID_LIST /><VOCODER_LIST /></DEFINITIONS><ADSP />",
@@ -51,7 +52,8 @@ namespace QACT.Tests.ACDBFileConversion
             AVSyncDelayList delays = new AVSyncDelayList();
             delays.Add(new AVSyncDelay(48000, 5));
             delays.Add(new AVSyncDelay(44100, 9));
-            delays.Add(new AVSyncDelay(16000, 7));
+            if (!without16k)
+                delays.Add(new AVSyncDelay(16000, 7));
             device = new DeviceProperties(0x20, 1);
             device.AddPropertyData(0x113B7, new DeviceSpecificInfo(0, doc.DocumentElement));
             device.AddPropertyData(AVSyncDelayProperty, delays);
@@ -66,6 +68,8 @@ namespace QACT.Tests.ACDBFileConversion
 
         // The AV sync step of the 8.0.4 conversions (the shared one and MSM8937's own copy): the
         // rate the device no longer supports is dropped, and each supported rate keeps its delay.
+        // A supported rate with no stored delay gets none when the file has no codec info (a
+        // device file never has), and the rebuild reads only the pairs written.
         [Fact]
         public void AvSyncCorrectionKeepsTheDelayOfEachSupportedRate()
         {
@@ -75,6 +79,12 @@ namespace QACT.Tests.ACDBFileConversion
 
             Convert_MSM8937_LA_8_0_4_to_SDM439_LA_11_0_1.CorrectAVSyncDelayData(OpenFileWithDevice(out device));
             Assert.Equal(new[] { new uint[] { 48000, 5 }, new uint[] { 16000, 7 } }, Delays(device));
+
+            Convert_8952_LA_6_0_3_to_APQ8076_9_0_2.CorrectAVSyncDelayData(OpenFileWithDevice(out device, true));
+            Assert.Equal(new[] { new uint[] { 48000, 5 } }, Delays(device));
+
+            Convert_MSM8937_LA_8_0_4_to_SDM439_LA_11_0_1.CorrectAVSyncDelayData(OpenFileWithDevice(out device, true));
+            Assert.Equal(new[] { new uint[] { 48000, 5 } }, Delays(device));
         }
     }
 }

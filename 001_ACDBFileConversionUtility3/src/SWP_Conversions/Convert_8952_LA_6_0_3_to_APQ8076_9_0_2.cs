@@ -1271,7 +1271,8 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                 if (corrected)
                 {
                     AVSyncDelayList delayList = new AVSyncDelayList();
-                    for (int iter = 0; iter < supportedSampleRates.Count; iter++)
+                    // Only the pairs written are read: a missing rate gets none without codec info.
+                    for (int iter = 0; iter < (correctedPayload.Length - 4) / 8; iter++)
                     {
                         // Each (rate, delay) pair of correctedPayload follows its 4-byte count.
                         int offset = 4 + iter * 8;

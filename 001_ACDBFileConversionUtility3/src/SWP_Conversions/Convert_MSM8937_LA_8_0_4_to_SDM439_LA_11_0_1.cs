@@ -744,7 +744,8 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                 if (status)
                 {
                     AVSyncDelayList sampleRateAVSyncList = new AVSyncDelayList();
-                    for (int counter = 0; counter < samplerateList.Count; counter++)
+                    // Only the pairs written are read: a missing rate gets none without codec info.
+                    for (int counter = 0; counter < (newPayload.Length - 4) / 8; counter++)
                     {
                         // Each (rate, delay) pair of newPayload follows its 4-byte count.
                         int payloadIndex = 4 + counter * 8;
