@@ -169,9 +169,8 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                         _foundTdmGroupProprty = false;
                     }
                 }
-                // The status from each file overwrites the last, so only the final file's stamp
-                // result reaches the caller. Later failures can still change it.
-                status = ifm.SetSoftwareVersionInfo(newVerInfo);
+                // A failure on any file is kept in status.
+                status = ifm.SetSoftwareVersionInfo(newVerInfo) && status;
             }
             // The three lists below are shared definitions, not per-file data, so they are each
             // updated once after the loop.
@@ -458,7 +457,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                     status = false;
                 }
             }
-            // The result combines the last file's stamp status with any failed definition write.
+            // The result combines every file's stamp status with any failed definition write.
             return status;
         }
     }

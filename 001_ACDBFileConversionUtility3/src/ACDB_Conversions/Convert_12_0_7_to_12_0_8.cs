@@ -136,8 +136,8 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                     }
                 }
 
-                // Only the final file's stamp result reaches the caller unless a later step fails.
-                status = ifm.SetSoftwareVersionInfo(newVerInfo);
+                // A failure on any file is kept in status.
+                status = ifm.SetSoftwareVersionInfo(newVerInfo) && status;
             }
 
             if (_foundTdmGroupProprty)

@@ -83,11 +83,10 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
             // file rather than taken from ToVersion.CplInfo.
             newVersion = new AcdbVersionInfo(curver.SWPName, ToVersion.Major, ToVersion.Minor, ToVersion.Revision, curver.CodecName, curver.CplInfo);
 
-            // Each assignment overwrites res, so only the result for the last file survives; an
-            // earlier failed stamp is not reflected in the return value.
             foreach (IACDBFileManager fileMan in acdbFileManagers)
             {
-                res = fileMan.SetSoftwareVersionInfo(newVersion);
+                // A failure on any file is kept in res.
+                res = fileMan.SetSoftwareVersionInfo(newVersion) && res;
             }
 
             // The new device info type is appended under DEVICE_PROPERTIES/SPECIFIC_DEVINFO; if

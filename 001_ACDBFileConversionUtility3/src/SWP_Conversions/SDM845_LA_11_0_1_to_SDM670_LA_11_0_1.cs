@@ -52,9 +52,8 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             newVer = new AcdbVersionInfo(ToVersion.SWPName, ToVersion.Major, ToVersion.Minor, ToVersion.Revision, swVerInfo.CodecName, ToVersion.CplInfo);
             foreach (IACDBFileManager acdbFilePro in acdbFileProList)
             {
-                // Each call overwrites bStat, so only the last file's result is returned and an
-                // earlier failure is lost.
-                bStat = acdbFilePro.SetSoftwareVersionInfo(newVer);
+                // A failure on any file is kept in bStat.
+                bStat = acdbFilePro.SetSoftwareVersionInfo(newVer) && bStat;
             }
 
             return bStat;
