@@ -84,22 +84,20 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                 }
             }
 
-            // This is built once, before the loop, and is shared by every file except those
-            // processed after an AMDB file.
+            // This is built once, before the loop, and is shared by every file except AMDB files.
             AcdbVersionInfo SWP = new AcdbVersionInfo(newSwpName, ToVersion.Major, ToVersion.Minor, ToVersion.Revision,
                         info.CodecName, info.CplInfo);
 
             // step 2.1 - remove AMDB APPI and CAPI support.
             foreach (IACDBFileManager acdbFilePro in fileManagerList)
             {
+                AcdbVersionInfo fileVer = SWP;
                 // APPI and CAPI removal from AMDB
                 if (acdbFilePro.FileInfo.FileType == FILE_CATEGORY.AMDB)
                 {
-                    // Once an AMDB file is found, SWP is replaced with an AMDB-specific version
-                    // record. Because SWP is declared outside the loop, every file processed after
-                    // it, of any type, receives this record instead of the converted platform
-                    // record.
-                    SWP = new AcdbVersionInfo("AMDB", 0, 1, (uint)ToVersion.Revision, info.CodecName, info.CplInfo);
+                    // An AMDB file gets an AMDB-specific version record instead of SWP. It applies
+                    // to this file only.
+                    fileVer = new AcdbVersionInfo("AMDB", 0, 1, (uint)ToVersion.Revision, info.CodecName, info.CplInfo);
 
                     // The AMDB modules are read and written through the session manager, not
                     // through this file manager. So this runs once for each AMDB-type file in the
@@ -146,7 +144,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                 }
 
                 // set new SWP.
-                acdbFilePro.SetSoftwareVersionInfo(SWP);
+                acdbFilePro.SetSoftwareVersionInfo(fileVer);
             }
 
             // delete the tables which are either not there initially or which have become obsolete in this version
