@@ -168,6 +168,11 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                     ConversionSummary += log_message;
                     ConversionSummary += "\\par ";
                 }
+                else
+                {
+                    ConversionSummary += "--> Unable to update version for DS1AP module!";
+                    retVal = false;
+                }
             }
             // Like DS1AP, AudioSphere is bumped to version 1 only after its file data was updated
             // under version 0.

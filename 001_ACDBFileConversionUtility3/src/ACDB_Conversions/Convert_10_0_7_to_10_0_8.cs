@@ -90,8 +90,8 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
             if (ds1apModuleVersion.Value == 0x00000000)
             {
                 xmlData.LoadXml("<BLOCK_LIST><Block name=\"AUDIO_DS1AP\" ID=\"0x00010775\" version=\"2\" type=\"RX\" /></BLOCK_LIST>");
-                // The result of the last node decides the summary. Failure here adds no message
-                // and still returns true.
+                // The result of the last node decides the summary. Failure here is told in the
+                // summary and returns false.
                 foreach (XmlNode node in xmlData.FirstChild)
                 {
                     result = (sessionManager as IConversionWizardDataProcessor).UpdateModuleVersion(Enums.DSP_TYPE.ADSP, ConverterUtils.ConvertIDStrToUInt32(node.Attributes["ID"].Value), node, false);
@@ -102,6 +102,11 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                     ConversionSummary += "Input: Workspace file \\par ";
                     ConversionSummary += summaryMessage;
                     ConversionSummary += "\\par ";
+                }
+                else
+                {
+                    this.ConversionSummary += "--> Unable to update version for DS1AP module!";
+                    rVal = false;
                 }
             }
             return rVal;

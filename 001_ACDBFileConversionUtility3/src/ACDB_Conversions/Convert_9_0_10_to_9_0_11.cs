@@ -229,6 +229,11 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                     ConversionSummary += Summary;
                     ConversionSummary += "\\par ";
                 }
+                else
+                {
+                    ConversionSummary += "--> Unable to update version for DS1AP module!";
+                    retVal = false;
+                }
             }
 
             if (AS_Ver.Value == 0)

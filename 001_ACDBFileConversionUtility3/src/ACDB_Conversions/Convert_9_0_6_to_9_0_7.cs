@@ -197,8 +197,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                     dataRes = sessionManager.UpdateModuleVersion(obviro.mm.avt.UtilityLib.Enums.DSP_TYPE.ADSP, ConverterUtils.ConvertIDStrToUInt32(block.Attributes["ID"].Value), block, false);
                 }
 
-                // A failed workspace update adds nothing to the summary and does not change the
-                // returned status.
+                // A failed workspace update is told in the summary and fails the step.
                 if (dataRes.Code == QSM_RESULT.SUCCESS)
                 {
                     string tData = "";
@@ -206,6 +205,11 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                     ConversionSummary += "Input: Workspace file \\par ";
                     ConversionSummary += tData;
                     ConversionSummary += "\\par ";
+                }
+                else
+                {
+                    ConversionSummary += "--> Unable to update version for DS1AP module!";
+                    retStatus = false;
                 }
             }
             return retStatus;

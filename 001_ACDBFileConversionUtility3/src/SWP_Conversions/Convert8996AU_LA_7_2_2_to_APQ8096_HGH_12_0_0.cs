@@ -752,6 +752,11 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                         this.ConversionSummary += modulesSummary;
                         this.ConversionSummary += "\\par ";
                     }
+                    else
+                    {
+                        this.ConversionSummary += "--> Unable to update version for DS1AP module!";
+                        retVal = false;
+                    }
 
                 }
                 modulesSummary = "";

@@ -287,6 +287,11 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                 ConversionSummary += retmsg;
                 ConversionSummary += "\\par ";
             }
+            else
+            {
+                this.ConversionSummary += "--> Unable to update version for DS1AP module!";
+                retVal = false;
+            }
 
                 }
 
@@ -329,8 +334,8 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                 "</BLOCK_LIST>");
             foreach (XmlNode currNode in xmlTempContents3.FirstChild)
             {
-                // This step adds a new module definition rather than updating a version, and it is
-                // the only workspace step whose failure sets the result to false.
+                // This step adds a new module definition rather than updating a version, and its
+                // failure sets the result to false.
                 xmlTempContents3.RemoveAll();
                 qsmRes3 = ((IConversionWizardDataProcessor)sessionManager).AddModuleDefinition(
                         obviro.mm.avt.UtilityLib.Enums.DSP_TYPE.ADSP, currNode);

@@ -318,6 +318,11 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                     ConversionSummary += logmsg;
                     ConversionSummary += "\\par ";
                 }
+                else
+                {
+                    this.ConversionSummary += "--> Unable to update version for DS1AP module!";
+                    retVal = false;
+                }
             }
 
 
@@ -370,7 +375,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                 // Clearing the document while iterating still leaves this node usable. The
                 // enumerator is over the BLOCK_LIST element, which is detached but keeps its
                 // children, and node remains a valid element for AddModuleDefinition. Failing to
-                // add DTMF is the only workspace step here that sets retVal to false.
+                // add DTMF sets retVal to false.
                 moduleInfo3.RemoveAll();
                 qr3 = sessionManager.AddModuleDefinition(obviro.mm.avt.UtilityLib.Enums.DSP_TYPE.ADSP,
                     node);
