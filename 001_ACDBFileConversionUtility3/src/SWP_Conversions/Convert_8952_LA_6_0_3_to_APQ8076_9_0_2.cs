@@ -1168,16 +1168,17 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                                         + "</BLOCK_LIST>");
 
             // Removing everything from the document while iterating over its child nodes can cut
-            // the loop short, so this is left as it is. Only the last AddModule result is checked
-            // below.
+            // the loop short, so this is left as it is. Every AddModule result counts; the summary
+            // reports a failure if any module was not added.
+            bool allAdded = true;
             foreach (XmlNode item in dummyDoc.FirstChild)
             {
                 dummyDoc.RemoveAll();
                 result = sessionManager.AddModule(DSP_TYPE.ADSP, item);
-
+                allAdded &= result.Code == QSM_RESULT.SUCCESS;
             }
 
-            if (result.Code == QSM_RESULT.SUCCESS)
+            if (allAdded)
             {
                 dispStr = "Added support for AUDIO_EANS_V2 and RX_VOICE_FNS_V2.";
 
