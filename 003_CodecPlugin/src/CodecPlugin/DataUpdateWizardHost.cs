@@ -84,9 +84,9 @@ namespace CodecPlugin
                     // definition is updated. The first failure stops the whole update and returns
                     // at once, leaving the rest of the list and the later action types
                     // unprocessed.
-                    result = deleteWDSPModules(moduleDef);
-                    if (result.Code != CPResult.ERROR_CODE.SUCCESS)
-                        return result;
+                    CPResult deleteResult = deleteWDSPModules(moduleDef);
+                    if (deleteResult.Code != CPResult.ERROR_CODE.SUCCESS)
+                        return deleteResult;
 
                     tempResult = m_iCPH.cphWdspTuningHandle.SetUpdatedModuleInfo(DSP_TYPE.WDSP, ACTION_TYPE.DELETE, moduleDef);
                     if (tempResult == false)
@@ -111,9 +111,9 @@ namespace CodecPlugin
                     // The session and calibration data are brought in line with the new definition
                     // before the definition itself is recorded; a failure here aborts the whole
                     // call.
-                    result = UpdateWDSPModules(moduleDef);
-                    if (result.Code != CPResult.ERROR_CODE.SUCCESS)
-                        return result;
+                    CPResult updateResult = UpdateWDSPModules(moduleDef);
+                    if (updateResult.Code != CPResult.ERROR_CODE.SUCCESS)
+                        return updateResult;
 
                     tempResult = m_iCPH.cphWdspTuningHandle.SetUpdatedModuleInfo(DSP_TYPE.WDSP, ACTION_TYPE.UPDATE, moduleDef);
                     if (tempResult == false)
