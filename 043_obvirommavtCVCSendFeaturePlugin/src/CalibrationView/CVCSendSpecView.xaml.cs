@@ -826,12 +826,12 @@ namespace obviro.mm.avt.CVCSendFeaturePlugin.CalibrationView
             }
             else
             {
-                // Every uncheck, PEQ included, removes the group and decrements the count. Only
-                // non-PEQ blocks carry mode items to remove.
+                // Every uncheck, PEQ included, removes the group. Only non-PEQ blocks are
+                // counted and carry mode items to remove.
                 _genericCalViewExController.RemoveGroup(blockName);
-                _numBlockSelected--;
                 if (blockName != eqModuleName)
                 {
+                    _numBlockSelected--;
                     _modeControl.RemoveModeConfigItem(blockName);
                     if (_numBlockSelected == 0 && gridColumn0.RowDefinitions.Count > gridmodeControlHeightIndex)
                     {
