@@ -130,7 +130,7 @@ namespace obviro.mm.avt.CVC_VOLUME_FeaturePlugin.CalibrationView
         }
 
         /// <summary>
-        /// Pairs the element's child nodes with the toggles in order; children beyond the two
+        /// Pairs the element's child elements with the toggles in order; children beyond the two
         /// toggles are ignored. Call this once per control, because a repeated bitName makes the
         /// Add on _mapBitNameRangelist throw.
         /// </summary>
@@ -142,7 +142,7 @@ namespace obviro.mm.avt.CVC_VOLUME_FeaturePlugin.CalibrationView
 
             if (modechildElement != null)
             {
-                XNode modechildNode = modechildElement.FirstNode;
+                XNode modechildNode = modechildElement.Elements().FirstOrDefault();
                 foreach (ToggleButton toggleButton in _buttonArray)
                 {
                     if (modechildNode != null)
@@ -162,7 +162,7 @@ namespace obviro.mm.avt.CVC_VOLUME_FeaturePlugin.CalibrationView
                         toggleButton.Visibility = Visibility.Collapsed;
                         continue;
                     }
-                    modechildNode = modechildNode.NextNode;
+                    modechildNode = ((XElement)modechildNode).ElementsAfterSelf().FirstOrDefault();
                     if (modechildNode == null)
                     {
                         break;

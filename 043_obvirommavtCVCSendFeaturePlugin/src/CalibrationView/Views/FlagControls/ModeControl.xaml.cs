@@ -211,7 +211,7 @@ namespace obviro.mm.avt.CVCSendFeaturePlugin.CalibrationView.Views.FlagControls
                         // buttons.
                         for (int index = 0; index < nSize; index++)
                         {
-                            if (node != null)
+                            if (node is XElement)
                             {
                                 XElement childNodeElement = node as XElement;
 
@@ -242,7 +242,7 @@ namespace obviro.mm.avt.CVCSendFeaturePlugin.CalibrationView.Views.FlagControls
                                 }
 
                             }
-                            node = node.NextNode;
+                            node = (node != null) ? node.NextNode : null;
                             if (node == null)
                                 break;
                         }
@@ -377,7 +377,7 @@ namespace obviro.mm.avt.CVCSendFeaturePlugin.CalibrationView.Views.FlagControls
                     if (btn.Tag != null)
                     {
                         string bitFieldValString = ConfigUtilityFun.GetBitFieldValueString(this._modeValueText[which], btn.Tag.ToString());
-                        string strbitName = btn.Content.ToString();
+                        string strbitName = Convert.ToString(btn.Content);
                         if (which == HKF_CONFIG)
                         {
                             if (_mapHFKBitNameRangelist.ContainsKey(strbitName))
