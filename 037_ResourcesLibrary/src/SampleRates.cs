@@ -21,7 +21,8 @@ namespace ResourcesLibrary
             if (sampleRateMask != null && sampleRateList != null)
             {
                 // The mask must start with a two-character prefix such as "0x". The hex is parsed
-                // as a signed int, so a value above 0x7FFFFFFF throws an overflow error.
+                // as a signed int, so a value above 0x7FFFFFFF comes out negative (0xFFFFFFFF
+                // gives -1); only a value wider than 32 bits throws an overflow error.
                 int sampleRateMaskVal = int.Parse(sampleRateMask.Substring(2), System.Globalization.NumberStyles.HexNumber);
                 // A mask of zero and the all-ones value 0xFFFFFFFF both add nothing. The all-ones
                 // value is matched after parsing, so the letter case of its hex digits does not matter.

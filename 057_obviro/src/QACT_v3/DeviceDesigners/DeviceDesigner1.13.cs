@@ -593,8 +593,9 @@ namespace QACT_v3.DeviceDesigners
         private void UpdateCheckBoxsBasedOnMaskValue(List<CheckBox> chkBoxList, string mask)
         {
             // The mask must start with a two-character prefix such as "0x"; Substring(2) strips it
-            // before hex parsing. A string shorter than two characters throws here, and a value
-            // above 0x7FFFFFFF overflows int and throws.
+            // before hex parsing. A string shorter than two characters throws here. A value
+            // above 0x7FFFFFFF comes out negative (0xFFFFFFFF gives -1); only a value wider than
+            // 32 bits overflows int and throws.
             var chanelMask = int.Parse(mask.Substring(2), System.Globalization.NumberStyles.HexNumber);
 
             // A zero mask and the all-ones mask both leave the check boxes untouched, so they keep
@@ -631,8 +632,8 @@ namespace QACT_v3.DeviceDesigners
             var tmpSrHandler = new SampleRates();
             tmpSrHandler.GetSampleRateList(mask, ref sampleRateIntValList);
 
-            // Same prefix and int range limits as in UpdateCheckBoxsBasedOnMaskValue; a zero or
-            // all-ones mask leaves the boxes as they are.
+            // Same prefix and hex parsing as in UpdateCheckBoxsBasedOnMaskValue; a zero or
+            // all-ones mask (parsed as -1) leaves the boxes as they are.
             var chanelMask = int.Parse(mask.Substring(2), System.Globalization.NumberStyles.HexNumber);
 
             if (chanelMask != 0 && chanelMask != -1)
