@@ -218,9 +218,12 @@ namespace obviro.mm.avt.CodecPlugin.PathDesigner.ViewModels
         {
             m_actionEntryInfosList.Remove(SelectedActionEntryInfo);
 
-            // If any entries remain after the delete, the first one becomes selected.
+            // If any entries remain after the delete, the first one becomes selected; otherwise
+            // the selection is cleared.
             if (m_actionEntryInfosList.Count > 0)
                 SelectedActionEntryInfo = m_actionEntryInfosList[0];
+            else
+                SelectedActionEntryInfo = null;
         }
 
         void ModifyEntry(object obj)
