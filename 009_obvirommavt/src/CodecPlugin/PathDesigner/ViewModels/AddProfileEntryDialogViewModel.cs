@@ -229,9 +229,9 @@ namespace obviro.mm.avt.CodecPlugin.PathDesigner.ViewModels
                 }
                 else if (this.SelectedCodecEvent.Paramtype == ParameterType.BOOLEAN)
                 {
-                    // BOOLEAN entries carry the chosen parameter, as DROPDOWN entries do.
-                    m_CurrentActionEntryInfo.Parameter = this.SelectedCodecParameter;
-                    m_CurrentActionEntryInfo.Action = new ActionCdc(ActionType, this.SelectedCodecParameter.Value);
+                    // BOOLEAN entries carry payload value 0 and leave Parameter unset, which
+                    // UpdateView tolerates through its null check.
+                    m_CurrentActionEntryInfo.Action = new ActionCdc(ActionType, 0);
                 }
                 else if (this.SelectedCodecEvent.Paramtype == ParameterType.INPUT)
                 {
