@@ -587,9 +587,14 @@ namespace obviro.mm.avt.DiffMergeWizard.ViewModels.NavigationPageViewModels
                 // added (other than replacement entries) or modified module lists to be selected
                 // and locked. Deselecting the
                 // topology also deselects those modules and unlocks them, even if the user had
-                // selected them separately before.
+                // selected them separately before, unless another selected modified topology
+                // still uses them.
                 foreach (ModuleInfoViewModel module in topology.ModulesList)
                 {
+                    if (topology.IsSelected != true && _modifiedTopoList.Any(x => x.TopologyId != topology.TopologyId && x.IsSelected == true && x.ModulesList.Any(m => m.ModuleId == module.ModuleId)))
+                    {
+                        continue;
+                    }
                     ModuleInfoViewModel foundAddedModule = AddedModulesList.FirstOrDefault(x => x.ModuleId == module.ModuleId);
                     if (foundAddedModule != null && (_replaceModuleMap == null || !_replaceModuleMap.Values.Any(x => x.ModuleId == foundAddedModule.ModuleId)))
                     {
