@@ -1863,17 +1863,12 @@ namespace obviro.mm.avt.FIR
                     }
 
                 }
-                // An empty difference list means no response point matched the mask.
-                if (difference.Count == 0)
-                {
-                    MessageBox.Show("No point of the response matches the mask frequencies.", "Error");
-                    return;
-                }
                 difference.Sort();
 
                 // The offset is the mean of the smallest and largest absolute deviations, e.g. 2
-                // dB and 6 dB give 4 dB.
-                float incFactor = (difference[0] + difference[difference.Count - 1]) / 2;
+                // dB and 6 dB give 4 dB. With no response point on a mask frequency the response
+                // is not shifted.
+                float incFactor = difference.Count == 0 ? 0 : (difference[0] + difference[difference.Count - 1]) / 2;
 
                 for (int i = 0; i < freqResp.GetLength(0); i++)
                 {
@@ -2214,14 +2209,9 @@ namespace obviro.mm.avt.FIR
                 }
 
             }
-            if (difference.Count == 0)
-            {
-                MessageBox.Show("No point of the response matches the mask frequencies.", "Error");
-                return;
-            }
             difference.Sort();
 
-            float incFactor = (difference[0] + difference[difference.Count - 1]) / 2;
+            float incFactor = difference.Count == 0 ? 0 : (difference[0] + difference[difference.Count - 1]) / 2;
 
             for (int i = 0; i < freqResp.GetLength(0); i++)
             {
