@@ -4,9 +4,8 @@ using System.Collections.Generic;
 namespace ConversionWizardController
 {
     /// <summary>
-    /// Holds an audio calibration database version. Ordering uses only Major, Minor and Revision;
-    /// equality in CompareTo also takes Swp into account. CplInfo and Codec never take part in
-    /// either.
+    /// Holds an audio calibration database version. Compare orders by Major, Minor and Revision;
+    /// CompareTo then orders equal numbers by Swp. CplInfo and Codec never take part in either.
     /// </summary>
     public class AcdbVersion : IComparable, IComparer<AcdbVersion>
     {
