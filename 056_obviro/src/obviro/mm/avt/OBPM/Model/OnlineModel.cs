@@ -565,7 +565,13 @@ namespace obviro.mm.avt.OBPM.Model
             {
                 try
                 {
-                    m_TargetCommunicator.ReconnectToDevice(true);
+                    CPResult res = m_TargetCommunicator.ReconnectToDevice(true);
+                    if (res.Code != CPResult.CP_RESULT.TC_SUCCESS)
+                    {
+                        description = "Cannot connect a target. " + res.Description;
+                        Logger.Instance.Log(LogMsgTypes.Warning, Model_Log_Tag, description);
+                        retRes.SetResult(RESULT.FAILURE, ERROR_CODE.FAILED_CONNECT_TARGET, description);
+                    }
                 }
                 catch (Exception e)
                 {
