@@ -463,8 +463,6 @@ namespace obviro.mm.avt.CodecPlugin.Dirana3.DataCalibration.ViewModels
         /// </summary>
         public static int QCPluginIOCTL(uint cmdID, ref string cookie, uint[] IDs, byte[] CommandStruct, uint nCommandStructLength, ref byte[] pResponseStruct, ref uint nResponseStructLength)
         {
-            int lret = 0;
-
             int ret = 0;
             try
             {
