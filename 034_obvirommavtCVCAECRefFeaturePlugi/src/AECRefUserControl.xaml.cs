@@ -267,7 +267,7 @@ namespace obviro.mm.avt.CVCAECRefFeaturePlugin.CalibrationView
                     // the label goes into.
                     if (Char.IsNumber(terminal[0]))
                     {
-                        int t = terminal.TakeWhile(Char.IsNumber).Aggregate(0, (n, c) => n * 10 + (int)Char.GetNumericValue(c));
+                        int t = GetTerminalIndex(terminal);
                         // Labels whose leading number falls outside the slot array are skipped
                         // instead of throwing.
                         if (t >= 0 && t < m_SourceTextArrayCtrls.Count())
@@ -298,7 +298,7 @@ namespace obviro.mm.avt.CVCAECRefFeaturePlugin.CalibrationView
                 {
                     if (Char.IsNumber(terminal[0]))
                     {
-                        int t = terminal.TakeWhile(Char.IsNumber).Aggregate(0, (n, c) => n * 10 + (int)Char.GetNumericValue(c));
+                        int t = GetTerminalIndex(terminal);
                         if (t >= 0 && t < m_SinkTextArrayCtrls.Count())
                         {
                             m_SinkTextArrayCtrls[t].Text = terminal;

@@ -210,7 +210,7 @@ namespace obviro.mm.avt.CVC_VOLUME_FeaturePlugin.CalibrationView
                             // the row.
                             // An empty string throws on strInstance[0] and is caught below,
                             // leaving the rows shown so far.
-                            int index = strInstance.TakeWhile(char.IsNumber).Aggregate(0, (n, c) => n * 10 + (int)char.GetNumericValue(c));
+                            int index = GetTerminalIndex(strInstance);
                             if (index >= 0 && index < m_SourceTextArrayCtrls.Count())
                             {
                                 m_SourceTextArrayCtrls[index].Text = strInstance;
@@ -245,7 +245,7 @@ namespace obviro.mm.avt.CVC_VOLUME_FeaturePlugin.CalibrationView
                         if (char.IsNumber( strInstance[ 0 ] ))
                         {
                             // Same leading-number rule as for sources.
-                            int index = strInstance.TakeWhile(char.IsNumber).Aggregate(0, (n, c) => n * 10 + (int)char.GetNumericValue(c));
+                            int index = GetTerminalIndex(strInstance);
                             if( index >= 0 && index < m_SinkTextArrayCtrls.Count())
                             {
                                 m_SinkTextArrayCtrls[index].Text = strInstance;

@@ -472,6 +472,14 @@ namespace obviro.mm.avt.OBPM_Controls.KymeraUserControl
         }
 
         /// <summary>
+        /// The leading number of a terminal label (all its leading digits): 12 for "12 OP:...".
+        /// </summary>
+        protected static int GetTerminalIndex(string terminal)
+        {
+            return terminal.TakeWhile(Char.IsNumber).Aggregate(0, (n, c) => n * 10 + (int)Char.GetNumericValue(c));
+        }
+
+        /// <summary>
         /// Gets the Block Button Array.
         /// </summary>
         /// <returns>the button array.</returns>
