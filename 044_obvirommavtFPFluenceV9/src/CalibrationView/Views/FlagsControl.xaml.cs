@@ -76,18 +76,22 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views
         /// </summary>
         public void UpdateFlagsViewModel(XmlNode dataViewNode, string flagValue)
         {
+            // An unknown module id gets an empty list, so nothing ever matches and the collection
+            // is left as it is.
+            List<string> flagList = GetFlagsList(_moduleId);
             //Remove previous event handler
+            bool nodeListed = dataViewNode != null
+                && dataViewNode.Attributes["name"] != null
+                && flagList.Contains(dataViewNode.Attributes["name"].Value);
             foreach (FlagViewModel flagViewModel in _flagViewModel)
             {
                 // Detaching before the clear below keeps replaced models from calling
                 // OnFlagValueModified after they leave the collection.
-                flagViewModel.OnDataModified -= OnFlagValueModified;
+                if (nodeListed)
+                    flagViewModel.OnDataModified -= OnFlagValueModified;
             }
             
             FlagViewModel flagViewModel2;
-            // An unknown module id gets an empty list, so nothing ever matches and the collection
-            // is left as it is.
-            List<string> flagList = GetFlagsList(_moduleId);
 
             foreach (string flag in flagList)
             {
@@ -296,8 +300,8 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views
             bool isPrevValueHex = false;
             Regex signNumberRegex = new Regex("^([-]|[0-9])[0-9]*$");
             Regex floatRegex = new Regex(@"^([-]|[.]|[-.]|[0-9])[0-9]*[.]*[0-9]+$");
-            Regex hexRegex = new Regex(@"0[xX][0-9a-fA-F]+");
-            Regex byteArrayRegex = new Regex(@"[0-9a-fA-F]+");
+            Regex hexRegex = new Regex(@"^0[xX][0-9a-fA-F]+\s*$");
+            Regex byteArrayRegex = new Regex(@"^[0-9a-fA-F]+$");
 
             valueChanged = false;
 
@@ -886,7 +890,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views
 
                         if (rangeMin.Contains("0x") || rangeMin.Contains("0X"))
                         {
-                            rangeMinValue = float.Parse(rangeMin.Substring(2), NumberStyles.HexNumber);
+                            rangeMinValue = Utils.ParseHexFloat(rangeMin.Substring(2));
                         }
                         else
                         {
@@ -895,7 +899,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views
 
                         if (rangeMax.Contains("0x") || rangeMax.Contains("0X"))
                         {
-                            rangeMaxValue = float.Parse(rangeMax.Substring(2), NumberStyles.HexNumber);
+                            rangeMaxValue = Utils.ParseHexFloat(rangeMax.Substring(2));
                         }
                         else
                         {

@@ -1239,14 +1239,13 @@ namespace obviro.mm.avt.GenericControls.Utility.XmlParser
       Regex intRegex = new Regex(@"^([-]|[0-9])[0-9]*$");
       Regex floatRegex = new Regex(@"^([-]|[.]|[-.]|[0-9])[0-9]*[.]*[0-9]+$");
 
-      Regex hexRegex = new Regex("0[xX][0-9a-fA-F]+");
+      Regex hexRegex = new Regex(@"^0[xX][0-9a-fA-F]+\s*$");
 
-      Regex binaryRegex = new Regex("[0-9a-fA-F]+");
+      Regex binaryRegex = new Regex("^[0-9a-fA-F]+$");
       valueChanged = false;
 
-            // A value is taken as hex if it contains "0x" anywhere, not only at the start.
-            // hexRegex is not anchored either, so text around a valid hex run gets past this check
-            // and fails later in Parse.
+            // A value is taken as hex if it contains "0x" anywhere, but hexRegex then accepts only
+            // "0x" at the start followed by hex digits (and trailing spaces).
             if (newValue.Contains("0x") || newValue.Contains("0X"))
             {
                 if (!hexRegex.IsMatch(newValue))
@@ -1267,8 +1266,6 @@ namespace obviro.mm.avt.GenericControls.Utility.XmlParser
             }
             else if (strType.Equals("byteArray"))
             {
-                // binaryRegex is not anchored, so any string with a single hex character passes
-                // this check.
                 if (!binaryRegex.IsMatch(newValue))
                 {
                     error = "Invalid Model Data";
@@ -1796,10 +1793,9 @@ namespace obviro.mm.avt.GenericControls.Utility.XmlParser
 
                         if (rangeMin.Contains("0x") || rangeMin.Contains("0X"))
                         {
-                            // Decimal parsing of float does not accept NumberStyles.HexNumber, so
-                            // a hex range bound throws, and the catch below turns that into a
-                            // validation error.
-                            minValue = float.Parse(rangeMin.Substring(2), NumberStyles.HexNumber);
+                            // A hex range bound is read as the raw bytes of a float, like a hex
+                            // value.
+                            minValue = ParseHexFloat(rangeMin.Substring(2));
                         }
                         else
                         {
@@ -1808,7 +1804,7 @@ namespace obviro.mm.avt.GenericControls.Utility.XmlParser
 
                         if (rangeMax.Contains("0x") || rangeMax.Contains("0X"))
                         {
-                            maxValue = float.Parse(rangeMax.Substring(2), NumberStyles.HexNumber);
+                            maxValue = ParseHexFloat(rangeMax.Substring(2));
                         }
                         else
                         {
@@ -1958,6 +1954,14 @@ namespace obviro.mm.avt.GenericControls.Utility.XmlParser
             error = string.Empty;
             return true;
     }
+
+        public static float ParseHexFloat(string hex)
+        {
+            byte[] hexval = ConverterUtils.ConvertHexStringToBytes(hex);
+            float[] fval = new float[(hexval.Length) / 4];
+            System.Buffer.BlockCopy(hexval, 0, fval, 0, hexval.Length);
+            return fval[0];
+        }
 
         #endregion check the input String format
 
