@@ -163,7 +163,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views
                 //Since EFPP is new more the previous, IsChecked flag was null.
                 if ((featureBits & EFPP_BIT) != 0)
                     m_efpp_ChkBox.IsChecked = true;
-                else if (m_efpp_ChkBox.IsChecked == false)
+                else if (m_efpp_ChkBox.IsChecked != null)
                     m_efpp_ChkBox.IsChecked = false;
 
                 if ((featureBits & ECCNI_BIT) != 0)
@@ -262,7 +262,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views
             // Since EFPP is new more the previous, IsChecked flag was null.
             if ((featureBits & EFPP_BIT) != 0)
                 m_efpp_ChkBox.IsChecked = true;
-            else if (m_efpp_ChkBox.IsChecked == false)
+            else if (m_efpp_ChkBox.IsChecked != null)
                 m_efpp_ChkBox.IsChecked = false;
 
             if ((featureBits & ECCNI_BIT) != 0)
