@@ -906,32 +906,34 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.ViewControls
 
             if (tb != null)
             {
+                double d;
+                uint u;
                 if (tb.Name.Equals("singleTB"))
                 {
                     var presetData = _offlineViewModel.SingleUnitPresetsCollection[0];
-                    presetData.Value = Double.Parse(tb.Text);
+                    if (Double.TryParse(tb.Text, out d)) presetData.Value = d;
                 }
                 else if (tb.Name.Equals("multiTB1"))
                 {
                     var presetData = _offlineViewModel.MultiUnitPresetsCollection[0];
-                    presetData.Value_1 = Double.Parse(tb.Text);
+                    if (Double.TryParse(tb.Text, out d)) presetData.Value_1 = d;
                 }
                 else if (tb.Name.Equals("multiTB2"))
                 {
                     var presetData = _offlineViewModel.MultiUnitPresetsCollection[0];
-                    presetData.Value_2 = Double.Parse(tb.Text);
+                    if (Double.TryParse(tb.Text, out d)) presetData.Value_2 = d;
                 }
                 else if (tb.Name.Equals("beamTB1"))
                 {
                     var presetData = _offlineViewModel.RangePresetsCollection[0];
                     // The range boxes accept only what UInt32.Parse accepts, which is whole
                     // non-negative numbers.
-                    presetData.MinVal = UInt32.Parse(tb.Text);
+                    if (UInt32.TryParse(tb.Text, out u)) presetData.MinVal = u;
                 }
                 else if (tb.Name.Equals("beamTB2"))
                 {
                     var presetData = _offlineViewModel.RangePresetsCollection[0];
-                    presetData.MaxVal = UInt32.Parse(tb.Text);
+                    if (UInt32.TryParse(tb.Text, out u)) presetData.MaxVal = u;
                 }
             }
 
@@ -957,17 +959,18 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.ViewControls
 
                 if (presetData != null)
                 {
+                    double d;
                     if (tb.Name.Equals("cutomTB1"))
                     {
-                        presetData.Value_1 = Double.Parse(tb.Text);
+                        if (Double.TryParse(tb.Text, out d)) presetData.Value_1 = d;
                     }
                     else if (tb.Name.Equals("cutomTB2"))
                     {
-                        presetData.Value_2 = Double.Parse(tb.Text);
+                        if (Double.TryParse(tb.Text, out d)) presetData.Value_2 = d;
                     }
                     else if (tb.Name.Equals("cutomTB3"))
                     {
-                        presetData.Value_3 = Double.Parse(tb.Text);
+                        if (Double.TryParse(tb.Text, out d)) presetData.Value_3 = d;
                     }
                 }
             }
