@@ -1045,6 +1045,19 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.ViewControls
                     bool ret = PlaySignalOnTarget(wavFilePath, playback_duration, sessionPath, selectedRxDeviceId, selectedRxDeviceName,
                                ref errorMesg, "Delay Calibration: ", _channelMappings[rxChannels[currentChannel]], is_first_delay);
                    is_first_delay = false;
+                    if (!ret)
+                    {
+                        if (_sendSignalbgWorker.CancellationPending == true)
+                        {
+                            break;
+                        }
+                        ShowMessageBox(_ownerWindow, "Unable to play signal on target due to error = " + errorMesg, LOG_TAG, MessageBoxButton.OK, MessageBoxImage.Error);
+                        _logger.Log(LogMsgTypes.Error, LOG_TAG, "Unable to play signal on target due to error = " + errorMesg);
+                        ApplyStartLabels();
+                        _isAutoTuneInProgress = false;
+                        _sendSignalbgWorker.CancelAsync();
+                        return false;
+                    }
                     byte[] erle_vector = null;
                     GetDataFromDSP(FFECNS_ERLE_RX_PARAM_ID, out erle_vector);
                     string delay_info = "ERLE(dB): ";
@@ -1271,8 +1284,20 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.ViewControls
 
                     UpdateLog("Setting EC Calibration Mode: " + BitConverter.ToString(payload.ToArray()));
 
-                    PlaySignalOnTarget(wavFilePath, playback_duration, sessionPath, selectedRxDeviceId, selectedRxDeviceName,
-                           ref errorMesg, "EC calibration: ", _channelMappings[rxChannels[currentChannel]], true);
+                    if (!PlaySignalOnTarget(wavFilePath, playback_duration, sessionPath, selectedRxDeviceId, selectedRxDeviceName,
+                           ref errorMesg, "EC calibration: ", _channelMappings[rxChannels[currentChannel]], true))
+                    {
+                        if (_sendSignalbgWorker.CancellationPending == true)
+                        {
+                            break;
+                        }
+                        ShowMessageBox(_ownerWindow, "Unable to play signal on target due to error = " + errorMesg, LOG_TAG, MessageBoxButton.OK, MessageBoxImage.Error);
+                        _logger.Log(LogMsgTypes.Error, LOG_TAG, "Unable to play signal on target due to error = " + errorMesg);
+                        ApplyStartLabels();
+                        _isAutoTuneInProgress = false;
+                        _sendSignalbgWorker.CancelAsync();
+                        return;
+                    }
 
                     // ==== dump ec_cal data AFTER PLAYBACK============
                     string filepath1 = @"C:\features\fluence_6_8_mic\dumps\ec-cal_during_AfterSettingEcCalModeAndWavPlayback_rx_" + currentChannel + ".txt";
@@ -1525,7 +1550,10 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.ViewControls
                 {
                     var col = mERLEgrid.Columns[i];
                     if (i < (tx_num_channels+1))
-                        mERLEgrid.Columns[i + 1].Header = "Tx Channel" + (i + 1);
+                    {
+                        if ((i + 1) < mERLEgrid.Columns.Count)
+                            mERLEgrid.Columns[i + 1].Header = "Tx Channel" + (i + 1);
+                    }
                     else
                     {
                         col.Visibility = Visibility.Collapsed;
