@@ -25,6 +25,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.ViewControls
         private byte[] _ec_cal_payload;
         private IFPH_ACDBDataEnumerator _acdbDataEnumerator;
         private Dictionary<CALTABLE_INDEX, uint> _curIndices;
+        private bool _resultSet;
 
         /// <summary>
         /// curIndices must hold CAL_NETWORK_ID and CAL_VOCPROC_MODULE, because OK reads them by
@@ -132,6 +133,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.ViewControls
 
             // DialogResult is null when nothing was checked, false if any copy failed, and true
             // only if every checked rate was copied.
+            _resultSet = true;
             if (selected > 0)
             {
                 ///check for any failure to copy and set results accordingly
@@ -167,7 +169,8 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.ViewControls
 
         private void OnWindowClosing(object sender, System.ComponentModel.CancelEventArgs e)
         {
-            DialogResult = null;
+            if (!_resultSet)
+                DialogResult = null;
         }
     }
 
