@@ -67,7 +67,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.ViewControls
             Dictionary<uint, byte[]> pid_payload_dic_updated = null;
 
             bool isSucessful = _genericTreeView.GetPayloadFromView(out pid_payload_dic_updated);
-            if (!isSucessful && pid_payload_dic_updated.Count != _advancedConfigModuleDef.ParamDefinitions.Count)
+            if (!isSucessful || pid_payload_dic_updated.Count != _advancedConfigModuleDef.ParamDefinitions.Count)
             {
                 MessageBox.Show("Invalid Data! Please fix it.");
                 return;
