@@ -434,8 +434,8 @@ namespace obviro.mm.avt.FP_FluenceV9
         public const string UI_NAME_CUSTOM = "Custom";
 
         public const string UI_PRESET_3MIC = "3Mics";
-        public const string UI_PRESET_4MIC = "3Mics";
-        public const string UI_PRESET_6MIC = "3Mics";
+        public const string UI_PRESET_4MIC = "4Mics";
+        public const string UI_PRESET_6MIC = "6Mics";
         public const string UI_PRESET_CUSTOM = "Custom";
 
         public const int mic_ch_map_l16_index = 4;  // index of mic_ch_map_l16 array in param within FLUENCE_ChMapCfg_t
