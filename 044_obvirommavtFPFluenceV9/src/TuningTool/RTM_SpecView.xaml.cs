@@ -302,7 +302,7 @@ namespace obviro.mm.avt.FP_FluenceV9.TuningTool
         /// </summary>
         private void StopProcessingRtmData()
         {
-            if (!m_registeredLogCodes.Contains(0x184B))
+            if (m_registeredLogCodes == null || !m_registeredLogCodes.Contains(0x184B))
             {
                 return;
             }
