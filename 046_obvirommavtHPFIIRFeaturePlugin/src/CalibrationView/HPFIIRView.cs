@@ -540,7 +540,7 @@ namespace obviro.mm.avt.HPF_IIR_FeaturePlugin.CalibrationView
                         m_srStatus = SAMPLERATE_STATUS.FOUND;
                         m_presetCoeffs_cur = VOICE_HPF_COEFFS.PresetCoeffs_48k;
                         m_SamplingRate = 48000;
-                        voiceSRCombobox.SelectedIndex = 2;
+                        voiceSRCombobox.SelectedItem = "48000";
                         bFindMatchingSR = true;
                         break;
                     }
