@@ -167,8 +167,8 @@ namespace obviro.mm.avt.IIRFeaturePlugin.CalibrationView
                         int SrcChunkSize = 8;
                         byte[] srcData = new byte[SrcChunkSize];
 
-                        // The destination chunks are read at the same offsets as the source
-                        // chunks, so both payloads are walked in one pass.
+                        // The destination is walked separately because it may hold a different
+                        // number of chunks than the source.
                         while (index < srcPayload.Length)
                         {
                             System.Buffer.BlockCopy(srcPayload, index, srcData, 0, SrcChunkSize);
@@ -178,6 +178,12 @@ namespace obviro.mm.avt.IIRFeaturePlugin.CalibrationView
                             System.Buffer.BlockCopy(srcData, sizeof(byte), filterParams, 0, SrcChunkSize - sizeof(byte));
                             srcChTypeParamListAvailable.Add(filterParams);
 
+                            index += SrcChunkSize;
+                        }
+
+                        index = sizeof(int);
+                        while (index < dstPayload.Length)
+                        {
                             System.Buffer.BlockCopy(dstPayload, index, srcData, 0, SrcChunkSize);
                             dstChTypeListAvailable.Add(srcData[0]);
 
