@@ -397,7 +397,7 @@ namespace obviro.mm.avt.IIRFeaturePlugin.CalibrationView
                 m_preMaskComboBox.SelectedIndexChanged -= m_preMaskComboBox_SelectedIndexChanged;
                 // A negative saved index, which would mean no selection, is shown as the first
                 // entry.
-                m_preMaskComboBox.SelectedIndex = (iirVariablesList[sel_channel].m_preMaskSelectedIndex < 0) ? 0 : iirVariablesList[sel_channel].m_preMaskSelectedIndex;
+                m_preMaskComboBox.SelectedIndex = (iirVariablesList[sel_channel].m_intPreMaskSelectedIndex < 0) ? 0 : iirVariablesList[sel_channel].m_intPreMaskSelectedIndex;
                 m_preMaskComboBox.SelectedIndexChanged += m_preMaskComboBox_SelectedIndexChanged;
                 if (m_blnIsInitialRespLoaded)
                 {
@@ -1160,7 +1160,6 @@ namespace obviro.mm.avt.IIRFeaturePlugin.CalibrationView
             public List<double> m_lstGainOfFilterResp;
 
             //non UI
-            public int m_preMaskSelectedIndex;
             public NTHORDER m_intNthOctaveOrder;
             public PEQStruct PEQdata;
             public PEData PEdata;
@@ -1189,7 +1188,6 @@ namespace obviro.mm.avt.IIRFeaturePlugin.CalibrationView
                 m_lstOrgInitialRespGainArr = new List<double>();
                 m_lstFreqOfFilterResp = new List<double>();
                 m_lstGainOfFilterResp = new List<double>();
-                m_preMaskSelectedIndex = 0;
                 PEQdata = new PEQStruct();
                 PEdata = null;
             }
