@@ -60,8 +60,7 @@ namespace obviro.mm.avt.IIRFeaturePlugin.DiffMerge
                     int singeStructSize = 0x08; // Payload Storage for one channel
 
                     byte[] srcBuffer = new byte[singeStructSize];
-                    // Source and destination are walked with the same offsets, so both payloads
-                    // are read as if they had the same length as the source.
+                    // Source and destination are walked separately, each over its own length.
                     while (dataOffset < srcPayload.Length)
                     {
                         // copy a structure
@@ -72,6 +71,12 @@ namespace obviro.mm.avt.IIRFeaturePlugin.DiffMerge
                         System.Buffer.BlockCopy(srcBuffer, 1, tempBuf, 0, singeStructSize - 1);
                         srcData.Add(tempBuf);
 
+                        dataOffset += singeStructSize;
+                    }
+
+                    dataOffset = 4;
+                    while (dataOffset < dstPayload.Length)
+                    {
                         // copy another structure
                         System.Buffer.BlockCopy(dstPayload, dataOffset, srcBuffer, 0, singeStructSize);
                         //add to list
