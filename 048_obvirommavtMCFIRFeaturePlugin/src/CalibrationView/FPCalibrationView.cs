@@ -76,7 +76,7 @@ namespace obviro.mm.avt.MC_FIR_FeaturePlugin.CalibrationView
                 {
                     var deviceRx = indices[CALTABLE_INDEX.DEVICE_RX];
                     var currDeviceRx = devices.Find(X => X.ID == deviceRx);
-                    if (currDeviceRx.VoiceTopologyID == context.TopologyId)
+                    if (currDeviceRx != null && currDeviceRx.VoiceTopologyID == context.TopologyId)
                     {
                         device = currDeviceRx;
                     }
@@ -85,11 +85,18 @@ namespace obviro.mm.avt.MC_FIR_FeaturePlugin.CalibrationView
                 {
                     var deviceTx = indices[CALTABLE_INDEX.DEVICE_TX];
                     var currDeviceTx = devices.Find(X => X.ID == deviceTx);
-                    if (currDeviceTx.VoiceTopologyID == context.TopologyId)
+                    if (currDeviceTx != null && currDeviceTx.VoiceTopologyID == context.TopologyId)
                     {
                         device = currDeviceTx;
                     }
                 }
+            }
+
+            if (device == null)
+            {
+                _logger.Log(LogMsgTypes.Error, GetType().Name,
+                    "Could Not Find Device matching the indices and topology");
+                return base.GetCalibrationView(context, featurePluginHost, indices, moduleData, out calViewHolder);
             }
 
             UInt32 channels = device.Channels;
@@ -307,7 +314,7 @@ namespace obviro.mm.avt.MC_FIR_FeaturePlugin.CalibrationView
                             Dictionary<UInt32, audproc_fir_max_tap_length_cfg_t> srcFir_Int_MaxTapLengthMap;
                             Utility.ExpandMaxTapLengthParam(srcPayload, out srcFir_Int_MaxTapLengthMap);
                             Dictionary<UInt32, audproc_fir_max_tap_length_cfg_t> dstFir_Int_MaxTapLengthMap;
-                            Utility.ExpandMaxTapLengthParam(srcPayload, out dstFir_Int_MaxTapLengthMap);
+                            Utility.ExpandMaxTapLengthParam(dstPayload, out dstFir_Int_MaxTapLengthMap);
 
                             // Only channel ids present in the destination map are overwritten;
                             // extra source channels are skipped.
@@ -335,7 +342,7 @@ namespace obviro.mm.avt.MC_FIR_FeaturePlugin.CalibrationView
                             Dictionary<UInt32, audproc_fir_filter_cfg_t> srcFirIntConfigMap;
                             Utility.ExpandFirFilterConfigParam(srcPayload, out srcFirIntConfigMap);
                             Dictionary<UInt32, audproc_fir_filter_cfg_t> dstFirIntConfigMap;
-                            Utility.ExpandFirFilterConfigParam(srcPayload, out dstFirIntConfigMap);
+                            Utility.ExpandFirFilterConfigParam(dstPayload, out dstFirIntConfigMap);
 
                             foreach (var channelId in srcFirIntConfigMap.Keys)
                             {
@@ -455,7 +462,7 @@ namespace obviro.mm.avt.MC_FIR_FeaturePlugin.CalibrationView
                     }
                     break;
             }
-            return persistData.ToArray();
+            return persistData != null ? persistData.ToArray() : null;
         }
 
         /// <summary>
