@@ -45,16 +45,16 @@ namespace obviro.mm.avt.MC_FIR_FeaturePlugin
 
                 for (int i = stringValueLSB.Length - 1, j = 0; i >= 0; i--, j++)
                 {
-                    if (stringValueLSB[i] == '1')
+                    if (stringValueLSB[i] == '1' && !max_tap_length_param_dataSource.ContainsKey((uint)j))
                     {
-                        // Each channel gets its own single-bit mask. A channel present in two
-                        // entries makes Add throw ArgumentException.
+                        // Each channel gets its own single-bit mask. When two entries name the
+                        // same channel, the first entry wins.
                         max_tap_length_param_dataSource.Add((uint)j, new audproc_fir_max_tap_length_cfg_t((uint)(Math.Pow(2, j)), 0, configData.fir_max_tap_length));
                     }
                 }
                 for (int i = stringValueMSB.Length - 1, j = 0; i >= 0; i--, j++)
                 {
-                    if (stringValueMSB[i] == '1')
+                    if (stringValueMSB[i] == '1' && !max_tap_length_param_dataSource.ContainsKey((uint)(j + 32)))
                     {
                         max_tap_length_param_dataSource.Add((uint)(j + 32), new audproc_fir_max_tap_length_cfg_t(0, (uint)(Math.Pow(2, j)), configData.fir_max_tap_length));
                     }

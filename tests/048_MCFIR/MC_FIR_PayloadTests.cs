@@ -88,5 +88,22 @@ namespace QACT.Tests.MCFIR
             Assert.Equal(expected, packed[Utility.AUDIO_FIR_FILTER_CONFIG_PID]);
             Assert.False(data.Filter_config_param_data.ContainsKey(9));
         }
+
+        [Fact]
+        public void ChannelNamedInTwoMaxTapEntriesKeepsTheFirstEntry()
+        {
+            Dictionary<uint, byte[]> pidData = new Dictionary<uint, byte[]>
+            {
+                { Utility.AUDIO_FIR_ENABLE_PID, Words(0u, 1u) },
+                // Channel 1 is set in both entries' LSB masks.
+                { Utility.AUDIO_FIR_FILTER_MAX_TAP_LENGTH_PID, Words(0u, 2u, 0x3u, 0u, 256u, 0x2u, 0u, 512u) },
+                { Utility.AUDIO_FIR_FILTER_CONFIG_PID, Words(0u, 0u) },
+            };
+
+            MC_FIR_Data data;
+            Utility.ParsePayload(pidData, out data);
+            Assert.Equal(new List<uint> { 0, 1 }, data.GetChannelIds());
+            Assert.Equal(256u, data.GetFirMaxTapLength(1));
+        }
     }
 }

@@ -74,8 +74,8 @@ namespace obviro.mm.avt.MC_FIR_FeaturePlugin.DiffMerge
                             srcTotChPtr += 4;
                             uint num_fir_configs_dst = BitConverter.ToUInt32(dstPayload, dstTotChPtr);
                             dstTotChPtr += 4;
-                            // A channel set in two entries of the same payload makes
-                            // Dictionary.Add throw ArgumentException.
+                            // A channel set in two entries of the same payload keeps the first
+                            // entry's max tap length.
                             Dictionary<int, uint> srcChDic = new Dictionary<int, uint>();
                             for (int configNum = 0; configNum < num_fir_configs_src; configNum++)
                             {
@@ -89,7 +89,8 @@ namespace obviro.mm.avt.MC_FIR_FeaturePlugin.DiffMerge
                                 List<int> channelVals = ParseChannelMaskValues(chanMaskLsb_src, chanMaskMsb_src);
                                 foreach (int chanVal in channelVals)
                                 {
-                                    srcChDic.Add(chanVal, fir_max_tap_length_src);
+                                    if (!srcChDic.ContainsKey(chanVal))
+                                        srcChDic.Add(chanVal, fir_max_tap_length_src);
                                 }
                             }
                             Dictionary<int, uint> dstChDic = new Dictionary<int, uint>();
@@ -105,7 +106,8 @@ namespace obviro.mm.avt.MC_FIR_FeaturePlugin.DiffMerge
                                 List<int> channelVals = ParseChannelMaskValues(chanMaskLsb_dst, chanMaskMsb_dst);
                                 foreach (int chanVal in channelVals)
                                 {
-                                    dstChDic.Add(chanVal, fir_max_tap_length_dst);
+                                    if (!dstChDic.ContainsKey(chanVal))
+                                        dstChDic.Add(chanVal, fir_max_tap_length_dst);
                                 }
                             }
                             //updating destination dictionary
