@@ -450,6 +450,13 @@ namespace obviro.mm.avt.MC_FIR_FeaturePlugin.Views
             int errorVal = -1;
 
             _csimObj.GetDspFIRConfig_32 (coeffWidth, qFactor, _firLen, ref tmpArray, ref errorVal);
+            if (errorVal != 0)
+            {
+                ret.SetResult(CSimResult.RESULT_TYPE.ERROR, (CSimResult.ERROR_CODE)errorVal,
+                            "Error getting 32-bit DSP FIR coeffs. Code: " + ((CSimResult.ERROR_CODE)errorVal));
+                _logger.Log(LogMsgTypes.Error, _TAG, "Error getting 32-bit DSP FIR coeffs. Code: " + (CSimResult.ERROR_CODE)errorVal);
+                return ret;
+            }
             firCoeffs = new Int32[_firLen];
             Array.Copy(tmpArray, firCoeffs, _firLen);
             
@@ -469,6 +476,13 @@ namespace obviro.mm.avt.MC_FIR_FeaturePlugin.Views
             int errorVal = -1;
 
             _csimObj.GetDspFIRConfig_16(coeffWidth, qFactor, _firLen, ref tmpArray, ref errorVal);
+            if (errorVal != 0)
+            {
+                ret.SetResult(CSimResult.RESULT_TYPE.ERROR, (CSimResult.ERROR_CODE)errorVal,
+                            "Error getting 16-bit DSP FIR coeffs. Code: " + ((CSimResult.ERROR_CODE)errorVal));
+                _logger.Log(LogMsgTypes.Error, _TAG, "Error getting 16-bit DSP FIR coeffs. Code: " + (CSimResult.ERROR_CODE)errorVal);
+                return ret;
+            }
             firCoeffs = new Int16[_firLen];
             Array.Copy(tmpArray, firCoeffs, _firLen);
 
