@@ -168,6 +168,10 @@ namespace obviro.mm.avt.MC_FIR_FeaturePlugin.Views
                         System.Windows.MessageBox.Show("Error stopping playback!", "Error!");
                     }
                 }
+                if (e.Error != null)
+                {
+                    System.Windows.MessageBox.Show(e.Error.Message, "Error!");
+                }
             }), System.Windows.Threading.DispatcherPriority.Background);
 
             ClearCanvasText();
@@ -535,9 +539,12 @@ namespace obviro.mm.avt.MC_FIR_FeaturePlugin.Views
             // channel.
             if (!m_viewModel.IsInitialized)
             {
-                m_impulseRespCtrl.ClearAllLines(0);
-                m_phaseRespCtrl.ClearAllLines(0);
-                m_magnitudeRespCtrl.ClearAllLines(0);
+                this.Dispatcher.Invoke(new Action(() =>
+                {
+                    m_impulseRespCtrl.ClearAllLines(0);
+                    m_phaseRespCtrl.ClearAllLines(0);
+                    m_magnitudeRespCtrl.ClearAllLines(0);
+                }), System.Windows.Threading.DispatcherPriority.Background);
                 return;
             }
             CSimResult result;
@@ -635,15 +642,15 @@ namespace obviro.mm.avt.MC_FIR_FeaturePlugin.Views
                 int maxXIndex = compIRCoeffs.Length > IRCoeffs.Length ? compIRCoeffs.Length : IRCoeffs.Length;
                 m_impulseRespCtrl.SetXRange(minX, maxXIndex - 1, LINE_GRAPH_TYPE.X_LINEAR_SCALED);
                 List<double> x = new List<double>();
-                for (int i = 0; i < IRCoeffs.Length; i++)
+                for (int i = 0; i < maxXIndex; i++)
                 {
                     // Time axis in milliseconds taken from the loaded file's sample rate. At 48000
                     // Hz, index 48 is 1 ms.
                     x.Add(i * 1000d / _loadedFileSamplingRate);
                 }
                 m_impulseRespCtrl.ClearAllLines(0);
-                m_impulseRespCtrl.AddLineGraphData("impulseIRCoeffs", "Measured", x, IRCoeffs.ToList(), 0, Colors.Blue);
-                m_impulseRespCtrl.AddLineGraphData("compImpulseIRCoeffs", "Compensated", x, compIRCoeffs.ToList(), 0, Colors.Green);
+                m_impulseRespCtrl.AddLineGraphData("impulseIRCoeffs", "Measured", x.Take(IRCoeffs.Length).ToList(), IRCoeffs.ToList(), 0, Colors.Blue);
+                m_impulseRespCtrl.AddLineGraphData("compImpulseIRCoeffs", "Compensated", x.Take(compIRCoeffs.Length).ToList(), compIRCoeffs.ToList(), 0, Colors.Green);
 
                 int maxFreqIndex = compPhaseResp.Length > origPhaseResp.Length ? compPhaseResp.Length : origPhaseResp.Length;
                 m_phaseRespCtrl.SetXRange(minX, maxFreqIndex - 1, LINE_GRAPH_TYPE.X_LINEAR_SCALED);
