@@ -460,7 +460,7 @@ namespace obviro.mm.avt
                     }
                     if (maxTaps < 3)
                     {
-                        maxTapsTextbox.Text = _mc_fir_data.Filter_config_param_data[selectedChannelID].num_taps.ToString();
+                        maxTapsTextbox.Text = _mc_fir_data.GetFirMaxTapLength(selectedChannelID).ToString();
                         return;
                     }
                     if (_mc_fir_data.Max_tap_length_param_data[selectedChannelID].fir_max_tap_length != maxTaps)
@@ -888,11 +888,11 @@ namespace obviro.mm.avt
                 qFactor = (UInt16)(qFactor % coeffWidth);
                 if (coeffWidth == 16)
                 {
-                    QUVal = (int)(dblVal * (1 << qFactor));
+                    QUVal = (int)(dblVal * (1L << qFactor));
                 }
                 else
                 {
-                    QUVal = (int)(dblVal * (1 << qFactor));
+                    QUVal = (int)(dblVal * (1L << qFactor));
                 }
                 return QUVal;
             }
@@ -908,11 +908,11 @@ namespace obviro.mm.avt
 
                 if (coeffWidth == 16)
                 {
-                    realVal = (double)((double)QFormat / (1 << qFactor));
+                    realVal = (double)((double)QFormat / (1L << qFactor));
                 }
                 else
                 {
-                    realVal = (double)((double)QFormat / (1 << qFactor));
+                    realVal = (double)((double)QFormat / (1L << qFactor));
                 }
                 return realVal;
             }
@@ -1357,10 +1357,9 @@ namespace obviro.mm.avt
 
                 m_lstEQGrainArr.AddRange(ampArray);
 
-                // The channel's persisted EQ point list is created on the first design, and new
-                // points are appended to it.
-                if (!_uiPersistData.Channel_EQPoints_Map.ContainsKey(selectedChannelID))
-                    _uiPersistData.Channel_EQPoints_Map.Add(selectedChannelID, new List<EQPoint>());
+                // The channel's persisted EQ point list is replaced on each design with the new
+                // points.
+                _uiPersistData.Channel_EQPoints_Map[selectedChannelID] = new List<EQPoint>();
 
                 for (int i = 0; i < freqArray.Length; i++)
                 {
@@ -2850,9 +2849,13 @@ namespace obviro.mm.avt
                     return false;
                 }
 
-                m_intDesignFIRCoeff.Clear();
-                m_intDesignFIRCoeff.AddRange(tempFirCoeff);
                 m_noOfTaps = noOfTaps;
+                if (m_noOfTaps > _mc_fir_data.GetFirMaxTapLength(selectedChannelID))
+                    m_noOfTaps = (int)_mc_fir_data.GetFirMaxTapLength(selectedChannelID);
+                m_intDesignFIRCoeff.Clear();
+                m_intDesignFIRCoeff.AddRange(tempFirCoeff.GetRange(0, m_noOfTaps));
+                _mc_fir_data.Filter_config_param_data[selectedChannelID].filter_coeffs = tempFirCoeff.GetRange(0, m_noOfTaps);
+                _mc_fir_data.Filter_config_param_data[selectedChannelID].num_taps = (ushort)m_noOfTaps;
                 m_txtNoOfPaths.Text = m_noOfTaps.ToString();
 
                 UpdateFilterRespGraph();
