@@ -322,11 +322,11 @@ namespace obviro.mm.avt.PBE.ViewModel
                 {
                     this.bassSwellDB = value;
                 }
-                // The new BassLevelDB minimum is computed from the value passed in, before
-                // clamping, as -72 + value. A swell of 27 gives a minimum of -45. The stored bass
+                // The new BassLevelDB minimum is computed from the clamped swell, as
+                // -72 + swell. A swell of 27 gives a minimum of -45. The stored bass
                 // level is not re-clamped here. Only later BassLevelDB writes are checked against
                 // the new minimum.
-                this.bassLevelDBMin = -72 + value;
+                this.bassLevelDBMin = -72 + this.bassSwellDB;
                 this.RaisePropertyChanged("BassSwell");
             }
         }
@@ -352,9 +352,9 @@ namespace obviro.mm.avt.PBE.ViewModel
                 {
                     this.highSwellDB = value;
                 }
-                // The HighLevelDB minimum follows the same rule, -72 + value. A swell of 6 gives
+                // The HighLevelDB minimum follows the same rule, -72 + swell. A swell of 6 gives
                 // -66. The current high level is left as it is until it is written again.
-                this.highLevelDBMin = -72 + value;
+                this.highLevelDBMin = -72 + this.highSwellDB;
                 this.RaisePropertyChanged("HighSwell");
             }
         }
