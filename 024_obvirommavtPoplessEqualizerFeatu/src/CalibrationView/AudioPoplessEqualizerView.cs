@@ -1303,8 +1303,10 @@ namespace obviro.mm.avt.PoplessEqualizerFeaturePlugin.CalibrationView
                     m_TreeRoot_Adv.Nodes.Clear();
                 }
 
-                // A rebuild drops every error mark, so the error count restarts at zero.
+                // A rebuild drops every error mark, so the error count restarts at zero and the
+                // data counts as valid again until the rebuild marks an error.
                 this.errorCounter = 0;
+                this.m_allDataValid = true;
                 this.controlUpdated = true;
                 this.curControlObj = null;
             }

@@ -498,6 +498,7 @@ namespace obviro.mm.avt.VolumeViewFeaturePlugin.CalibrationView
             m_dBGainList.Clear();
             m_linerGainList.Clear();
             errorCounter = 0;
+            m_allDataValid = true;
 
             // Rows are 30 px apart, and the first column starts at x=10.
             int row = 10, col = 10;
