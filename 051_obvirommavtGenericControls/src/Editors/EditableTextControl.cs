@@ -73,7 +73,7 @@ namespace obviro.mm.avt.GenericControls.Editors
                 }
                 else
                 {
-                    textBlockControl.Text = textBoxControl.Text;
+                    Text = textBoxControl.Text;
                 }
 
                 Content = textBlockControl;
@@ -98,7 +98,14 @@ namespace obviro.mm.avt.GenericControls.Editors
             _previousText = Text;
         }
 
-        public static readonly DependencyProperty TextProperty = DependencyProperty.Register("Text", typeof(string), typeof(EditableTextControl), new PropertyMetadata());
+        public static readonly DependencyProperty TextProperty = DependencyProperty.Register("Text", typeof(string), typeof(EditableTextControl), new PropertyMetadata(OnTextPropertyChanged));
+
+        private static void OnTextPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            EditableTextControl control = (EditableTextControl)d;
+            control.textBlockControl.Text = (string)e.NewValue;
+            control.textBoxControl.Text = (string)e.NewValue;
+        }
 
         private void TextBlock_MouseDoubleClick(object sender, MouseButtonEventArgs e)
         {
