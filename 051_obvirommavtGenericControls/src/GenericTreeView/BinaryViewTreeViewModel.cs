@@ -74,9 +74,18 @@ namespace obviro.mm.avt.GenericControls.GenericTreeView
             if (openFileDialog.ShowDialog() == true)
             {
                 path = openFileDialog.FileName;
-                // Read errors are not caught here. The bytes become a hex string with no
+                // Read errors are reported to the user. The bytes become a hex string with no
                 // separators, for example bytes 0A FF become "0AFF".
-                byte[] binaryBytes = File.ReadAllBytes(path);
+                byte[] binaryBytes;
+                try
+                {
+                    binaryBytes = File.ReadAllBytes(path);
+                }
+                catch (Exception ex)
+                {
+                    MessageBox.Show("Open failed!!" + ex.Message, "Open binary data");
+                    return;
+                }
                 string val = BitConverter.ToString(binaryBytes);
                 Value = val.Replace("-", "");
                 // Raised under a name that is not a property of this class; it is a signal to the
