@@ -137,7 +137,11 @@ namespace obviro.mm.avt.GenericControls.GenericTreeView
                         return false;
                     }
 
-                    MergePureData(model, pValues);
+                    if (!MergePureData(model, pValues))
+                    {
+                        msg = "Failed to paste data completely - The number of pasted values does not match this structure.";
+                        return false;
+                    }
                     return true;
                 }
 
@@ -210,7 +214,7 @@ namespace obviro.mm.avt.GenericControls.GenericTreeView
             return nvList;
         }
 
-        private void MergePureData(GenericTreeViewModel curModel, string[] pValues )
+        private bool MergePureData(GenericTreeViewModel curModel, string[] pValues )
         {
             // An interface model's children are pasted one after another, carrying one shared
             // offset across them.
@@ -218,12 +222,12 @@ namespace obviro.mm.avt.GenericControls.GenericTreeView
             {
                 //Common structure of a coldboot instance is that without module node, and the node directly after
                 //instance node is interface node.  
-                PasteValuesForInterfaceXmlNode(curModel, pValues, 0);
+                return PasteValuesForInterfaceXmlNode(curModel, pValues, 0);
             }
             else
             {
                 int offset = 0;
-                PasteValuesForXmlNode(curModel, pValues, ref offset);
+                return PasteValuesForXmlNode(curModel, pValues, ref offset);
             }
         }
 

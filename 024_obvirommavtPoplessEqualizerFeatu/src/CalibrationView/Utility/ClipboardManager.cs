@@ -285,7 +285,11 @@ namespace obviro.mm.avt.PoplessEqualizerFeaturePlugin.CalibrationView.Utility
                     }
 
                     // call process to set the pasted value to the current xml node and its children
-                    this.MergePureData(curXmlNode, pValuesOnly);
+                    if (!this.MergePureData(curXmlNode, pValuesOnly))
+                    {
+                        msg = "Failed to paste data completely - The number of pasted values does not match this structure.";
+                        return false;
+                    }
                     return true;
                 }
                 else
@@ -357,15 +361,14 @@ namespace obviro.mm.avt.PoplessEqualizerFeaturePlugin.CalibrationView.Utility
         /// </summary>
         /// <param name="curXmlNode">the current xml node</param>
         /// <param name="pValues">the pure pValues</param>
-        private void MergePureData(XmlElement curXmlNode, string[] pValues)
+        private bool MergePureData(XmlElement curXmlNode, string[] pValues)
         {
             string msg = pValues.Length.ToString();
 
             // if it is a interface node
             if (curXmlNode.Name == "INTERFACE")
             {
-                this.PasteValuesForInterfaceXmlNode(curXmlNode, pValues, 0);
-                return;
+                return this.PasteValuesForInterfaceXmlNode(curXmlNode, pValues, 0);
             }
 
             int realvalueStartPos = 0;
@@ -424,6 +427,7 @@ namespace obviro.mm.avt.PoplessEqualizerFeaturePlugin.CalibrationView.Utility
                 }
                 realvalueStartPos++;
             }
+            return true;
         }
 
         /// <summary>

@@ -144,9 +144,11 @@ namespace obviro.mm.avt.GenericControls.GenericTreeViewEx.InstanceDataMerger
                         msg = "The pasted values: \r\n" + origText + "\r\n are not in correct format. Only delimiters ',' ';' and new line are acceptable.";
                         return false;
                     }
-                    // Its success result is not checked; plain-value pastes report true even when
-                    // they stop part way, with the shortfall only logged.
-                    MergePureData(model, rawData);
+                    if (!MergePureData(model, rawData))
+                    {
+                        msg = "Failed to paste data completely - The number of pasted values does not match this structure.";
+                        return false;
+                    }
                     return true;
                 }
 
@@ -210,17 +212,16 @@ namespace obviro.mm.avt.GenericControls.GenericTreeViewEx.InstanceDataMerger
         /// </summary>
         /// <param name="curModel">The parent model that is to be pasted.</param>
         /// <param name="pValues">The raw data.</param>
-        private void MergePureData(BaseTreeViewModel curModel, string[] pValues)
+        private bool MergePureData(BaseTreeViewModel curModel, string[] pValues)
         {
             // The interface node's direct children are pasted one after another with a shared
             // offset. The remaining-values check below is not applied at this level.
             if (curModel is InterfaceTreeViewModel)   // handling the extra layer of the current InstanceTreeViewModel adding in an extra layer (See AddExpansionNode() of InterfaceTreeViewModel)!
             {   
-                PasteValuesForInterfaceXmlNode(curModel, pValues, 0);
-                return;
+                return PasteValuesForInterfaceXmlNode(curModel, pValues, 0);
             }
             int offset = 0;
-            PasteValuesForXmlNode(curModel, pValues, ref offset);
+            return PasteValuesForXmlNode(curModel, pValues, ref offset);
         }
 
         /// <summary>
