@@ -302,13 +302,13 @@ namespace obviro.mm.avt.GenericControls.GenericTreeView
         }
 
         /// <summary>
-        /// Extra rules for one container I_id from version 4 on. For any other I_id the value is
-        /// accepted. For that I_id with a version below 4, or with no version attribute, valid
-        /// stays false and error stays empty, so the edit is dropped without an error flag.
+        /// Extra rules for one container I_id from version 4 on. For any other I_id, for that I_id
+        /// with a version below 4 or no version attribute, or for a field without an extra rule,
+        /// the value is accepted.
         /// </summary>
         private bool ValidateSpecialData(string value, string curValue, XmlNode curNode, ref string error)
         {
-            bool valid = false;
+            bool valid = true;
             XmlNode nodeGetValidateData = curNode.ParentNode;
             var nType = curNode.Attributes["type"].Value;
 
@@ -335,6 +335,7 @@ namespace obviro.mm.avt.GenericControls.GenericTreeView
                                 }
                                 else
                                 {
+                                    valid = false;
                                     error = "The value: " + value + " must be multiples of 4";
                                 }
                                 
@@ -378,10 +379,6 @@ namespace obviro.mm.avt.GenericControls.GenericTreeView
                         }
                     }
                 }
-            }
-            else
-            {
-                valid = true;
             }
 
             return valid;
