@@ -914,6 +914,10 @@ namespace obviro.mm.avt.GenericControls.GenericTreeView
         private void TreeViewPreviewMouseRightButtonUpHandler(object sender, MouseButtonEventArgs e)
         {
             TreeViewItem treeViewItem = FindTreeViewParent(e.OriginalSource as DependencyObject);
+            if (treeViewItem == null)
+            {
+                return;
+            }
             GenericTreeViewModel info = (GenericTreeViewModel)treeViewItem.Header;
             if (info.IsCopyPasteNode == true)
             {

@@ -853,6 +853,8 @@ namespace obviro.mm.avt.GenericControls.GenericTreeViewEx
             // As in the down handler, OriginalSource picks the innermost item. The event is always
             // marked handled below, so inner items do not build a second menu.
             TreeViewItem item = FindTreeViewParent(e.OriginalSource as DependencyObject);
+            if (item == null)
+                return;
 
             BaseTreeViewModel baseTreeViewModel = (BaseTreeViewModel)(item.Header);
             string value;
