@@ -96,7 +96,7 @@ namespace obviro.mm.avt.GenericControls.GenericTreeView
             if (m_valType == "float")
             {                
                 SmallUpdate = 0.5f;
-                IsInterger = true;
+                IsInterger = false;
             }
             else
             {
