@@ -76,11 +76,11 @@ namespace obviro.mm.avt.GenericControls.GenericTreeViewEx.ConfigurableViews.View
                 if( _configElementPropertiesViewModel.CurrentConfigElementTreeViewModelsList.Count > 1 &&
                     !string.IsNullOrEmpty( _configElementPropertiesViewModel.QFormat ) )
                 {
-                    // Both branches assign the same value, so QFormat is always written, even when
-                    // empty.
+                    // A single element always takes the box value, even when empty; several
+                    // elements keep their own format when the box is empty.
                     configElementTreeViewModel.ConfigurableElement.QFormatValue = _configElementPropertiesViewModel.QFormat;
                 }
-                else
+                else if( _configElementPropertiesViewModel.CurrentConfigElementTreeViewModelsList.Count <= 1 )
                 {
                     configElementTreeViewModel.ConfigurableElement.QFormatValue = _configElementPropertiesViewModel.QFormat;
                 }
