@@ -322,7 +322,7 @@ namespace obviro.mm.avt.GenericControls.GenericTreeViewEx
                 ResetAllFilterControls();
 
                 /* Create the new Module Tree View Model */
-                _baseTreeViewModel = new ModuleTreeViewModel(moduleDefinition, null);
+                _baseTreeViewModel = new ModuleTreeViewModel(moduleDefinition, null, _treeViewType);
 
                 /* Set the Data Editable */
                 _baseTreeViewModel.SetReadOnly(false);
