@@ -52,9 +52,9 @@ namespace obviro.mm.avt.GenericControls.GenericTreeViewEx.InstanceDataMerger
             List<NameValuePair> removedItems = new List<NameValuePair>();
             foreach (NameValuePair key in NodeCandidates.Keys)
             {
-                // The test is on the matched data item's perfection; in every shown path it is set
-                // equal to the key's own value.
-                if (NodeCandidates[key].MatchPerfection == NameValuePair.MatchPerfectionType.Rouge)
+                // The test is on the node's own perfection, which is set for the pair it was
+                // mapped with.
+                if (key.MatchPerfection == NameValuePair.MatchPerfectionType.Rouge)
                 {
                     removedItems.Add(key);
                 }
