@@ -130,13 +130,14 @@ namespace obviro.mm.avt.GenericControls.GenericTreeViewEx.ViewModels
             if (true == dialog.ShowDialog())
             {
                 filePath = dialog.FileName;
-                // ReadAllBytes is called outside the try block, so a read failure here is not
+                // ReadAllBytes is called inside the try block, so a read failure here is
                 // caught by the message box below.
-                byte[] fileData = File.ReadAllBytes(filePath);
+                byte[] fileData;
                 string binaryString;
 
                 try
                 {
+                    fileData = File.ReadAllBytes(filePath);
                     binaryString = ConverterUtils.ConvertBytesToHexString(fileData);
                     // The size limit is the element's formula value times 4, so a value of 16
                     // allows 64 bytes. Larger files are rejected before anything is stored.
