@@ -218,9 +218,8 @@ namespace obviro.mm.avt.GenericControls.GenericTreeViewEx.ViewModels
             }
             else
             {
-                // _isReadOnly is the backing field of IsReadOnly, so after SetReadOnly(true) this
-                // keeps the field read-only and does not restore the element's setting.
-                IsReadOnly = _isReadOnly;
+                // Restores the element's own read-only setting.
+                IsReadOnly = _configElement.IsReadOnly;
             }
         }
 
