@@ -125,6 +125,8 @@ namespace obviro.mm.avt.GenericControls.GenericTreeViewEx.ViewModels
 
             if (_valuesToDisplayTextMap != null)
             {
+                _selectedDisplayText = null;
+                _selectedValueText = null;
                 foreach (string valueStrKey in _valuesToDisplayTextMap.Keys)
                 {
                     // AreValuesEqual compares by the element's own type rather than as text, so
@@ -135,10 +137,10 @@ namespace obviro.mm.avt.GenericControls.GenericTreeViewEx.ViewModels
                         // does not run the change handler or mark the field modified.
                         _selectedDisplayText = _valuesToDisplayTextMap[valueStrKey];
                         _selectedValueText = valueStr;
-                        RaisePropertyChanged("SelectedDisplayText");
                         break;
                     }
                 }
+                RaisePropertyChanged("SelectedDisplayText");
             }
 
             // Validity is taken from the whole parent element, not only this field's bits.
