@@ -143,7 +143,12 @@ namespace obviro.mm.avt.GenericControls.GenericTreeViewEx.ViewModels
                     {
                         // Elements added by parsing are always shown as text boxes. If an element
                         // is not an IConfigElement, the cast gives null to the constructor.
-                        AddChildNode(new TextBoxTreeViewModel(_paramDefinition.ElementsList[prevCount + index] as IConfigElement, this));
+                        var newChildNode = new TextBoxTreeViewModel(_paramDefinition.ElementsList[prevCount + index] as IConfigElement, this);
+                        if (_isReadOnlyInterface)
+                        {
+                            newChildNode.SetReadOnly(true);
+                        }
+                        AddChildNode(newChildNode);
                     }
                 }
                 else
