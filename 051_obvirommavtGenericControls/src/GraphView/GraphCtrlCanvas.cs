@@ -1288,7 +1288,7 @@ namespace obviro.mm.avt.GenericControls.GraphView
                 currIndexVal = m_lineGraphPlotIndexMap[key];
                 // This index is to be adjusted and it's greater than deleted index
                 // Decrease the value by 1
-                if (indexToDel < currIndexVal)
+                if (indexToDel >= 0 && indexToDel < currIndexVal)
                     currIndexVal--;
 
                 newIndexMap.Add(key, currIndexVal);

@@ -1467,7 +1467,7 @@ namespace obviro.mm.avt.GenericControls.GraphViewV2
             foreach (string key in m_lineGraphPlotIndexMap.Keys)
             {
                 int mapVal = m_lineGraphPlotIndexMap[key];
-                if (index < mapVal)
+                if (index >= 0 && index < mapVal)
                 {
                     mapVal--;
                 }
