@@ -94,7 +94,7 @@ namespace obviro.mm.avt.GenericControls.GraphView
             // A copy of the series is taken; the plot is redrawn from PolarLineSeries, not from
             // this copy.
             plt.PolarPointCollection = new ObservableCollection<PolarPoint>(plt.PolarLineSeries);
-            plt.PolarPointCollection.CollectionChanged += OnPolarPointCollectionChanged;
+            plt.PolarPointCollection.CollectionChanged += (s, args) => OnPolarPointCollectionChanged(plt, args);
             plt.Plot();
         }
         /// <summary>
@@ -104,8 +104,7 @@ namespace obviro.mm.avt.GenericControls.GraphView
         /// <param name="e"><see cref="NotifyCollectionChangedEventArgs"/></param>
         private static void OnPolarPointCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
-            // The sender of CollectionChanged is the collection, not the control, so this cast
-            // yields null and the next line then throws.
+            // The sender is the control, passed on by the handler attached in OnSeriesChanged.
             PolarPlot plt = sender as PolarPlot;
             plt.ClearGraph();
             if (plt.PolarLineSeries == null || plt.PolarLineSeries.Count() == 0) { return; }
@@ -273,14 +272,14 @@ namespace obviro.mm.avt.GenericControls.GraphView
             if (newGridCanvasSize == Size.Empty) 
             {
                 // A 50-unit margin on each side leaves room for axis labels; a canvas under 100
-                // units gives a negative size.
-                _plotCanvas.Height = _gridCanvas.ActualHeight - 100;
-                _plotCanvas.Width = _gridCanvas.ActualWidth - 100; 
+                // units gives a zero size.
+                _plotCanvas.Height = Math.Max(0, _gridCanvas.ActualHeight - 100);
+                _plotCanvas.Width = Math.Max(0, _gridCanvas.ActualWidth - 100); 
             }
             else
             {
-                _plotCanvas.Height = newGridCanvasSize.Height - 100;
-                _plotCanvas.Width = newGridCanvasSize.Width - 100;
+                _plotCanvas.Height = Math.Max(0, newGridCanvasSize.Height - 100);
+                _plotCanvas.Width = Math.Max(0, newGridCanvasSize.Width - 100);
             }
             // Ensure the plot canvas is positioned juuuust right.
             Canvas.SetLeft(_plotCanvas, 50);
@@ -288,11 +287,10 @@ namespace obviro.mm.avt.GenericControls.GraphView
             // the plot's centre.
             Canvas.SetTop(_plotCanvas, 50);
             // Compute _graphRadius.
-            _graphRadius = _plotCanvas.ActualHeight > _plotCanvas.ActualWidth ? _plotCanvas.ActualWidth / 2 : _plotCanvas.ActualHeight / 2;
+            _graphRadius = _plotCanvas.Height > _plotCanvas.Width ? _plotCanvas.Width / 2 : _plotCanvas.Height / 2;
             // Encircle the plot canvas to indicate region of plot (prolly temporary).
             Ellipse ellip = Encircle(_graphRadius, Colors.Black, false);
-            // The outer circle is sized from ActualWidth/ActualHeight, which may still hold the
-            // previous layout's values at this point.
+            // The outer circle is sized from the Width/Height just assigned above.
             _gridCanvas.Children.Add(ellip);
             Canvas.SetLeft(ellip, 50);
             Canvas.SetTop(ellip, 50);
