@@ -285,13 +285,14 @@ namespace obviro.mm.avt.GenericControls.GraphView
             m_xZoomInBtn.IsEnabled = false;
             this.Cursor = System.Windows.Input.Cursors.Wait;
 
-            zoomIn_X();
-            SyncXZoom();
+            bool zoomed = zoomIn_X();
+            if (zoomed)
+                SyncXZoom();
 
             m_xZoomInBtn.IsEnabled = true;
             this.Cursor = System.Windows.Input.Cursors.Arrow;
 
-            if (ZoomCompleted != null)
+            if (zoomed && ZoomCompleted != null)
                 ZoomCompleted(this, EventArgs.Empty);
         }
 
@@ -806,6 +807,12 @@ namespace obviro.mm.avt.GenericControls.GraphView
             catch (Exception ex)
             {
                 Logger.Instance.Log(LogMsgTypes.Error, GetType().Name, "Error parsing raw data for file: " + fileName, ex.Message, ex.StackTrace);
+                MessageBox.Show("Error parsing raw data for file: " + fileName, "Error!");
+                return;
+            }
+
+            if (channelDataListFileNames == null)
+            {
                 MessageBox.Show("Error parsing raw data for file: " + fileName, "Error!");
                 return;
             }

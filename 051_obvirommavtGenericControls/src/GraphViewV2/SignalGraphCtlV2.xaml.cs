@@ -329,10 +329,11 @@ namespace obviro.mm.avt.GenericControls.GraphViewV2
             this.Cursor = Cursors.Wait;
 
             //zoom in
-            zoomIn_X();
+            bool zoomed = zoomIn_X();
 
             //Remove zoom lines and redraw zoom lines
-            SyncXZoom();
+            if (zoomed)
+                SyncXZoom();
 
             //enable the button
             m_xZoomInBtn.IsEnabled = true;
@@ -341,7 +342,7 @@ namespace obviro.mm.avt.GenericControls.GraphViewV2
             this.Cursor = Cursors.Arrow;
 
             // notify external components
-            if (ZoomCompleted != null)
+            if (zoomed && ZoomCompleted != null)
             {
                 ZoomCompleted(this, EventArgs.Empty);
             }
