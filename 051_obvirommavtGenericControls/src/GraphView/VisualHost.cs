@@ -25,6 +25,7 @@ namespace obviro.mm.avt.GenericControls.GraphView
         public VisualHost(Visual visual)
         {
             _visual = visual;
+            AddVisualChild(_visual);
         }
     }
 }
