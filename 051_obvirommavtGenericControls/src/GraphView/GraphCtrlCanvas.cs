@@ -519,7 +519,7 @@ namespace obviro.mm.avt.GenericControls.GraphView
                     ActualHeight + " Actual Width: " + ActualWidth);
             }
             // There are 2 points in each entity list.
-            int filterPointsNum = (lastPoint - firstPoint) / (int)this.ActualWidth / 2;
+            int filterPointsNum = (lastPoint - firstPoint) / Math.Max((int)this.ActualWidth, 1) / 2;
 
             // With fewer points than twice the width the division gives 0, which would never
             // advance the loop, so at least one point per bucket is used.

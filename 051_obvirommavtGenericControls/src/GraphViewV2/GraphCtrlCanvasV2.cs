@@ -353,6 +353,7 @@ namespace obviro.mm.avt.GenericControls.GraphViewV2
             }
 
             m_lineGraphsVisual.Clear();
+            m_HiddenLineGraphVisuals.Clear();
             RemoveVerticalRectangles();
             m_lineGraphXYaxisSamples.Clear();
             m_LineGraphTypePerXYAxisSamples.Clear();
@@ -668,7 +669,7 @@ namespace obviro.mm.avt.GenericControls.GraphViewV2
             
             // Roughly two buckets per pixel column. For example, 100000 points on a width of 500
             // gives 100000 / 500 / 2 = 100 points per bucket.
-            int divisions = (lastPoint - firstPoint)/ (int)this.ActualWidth /2;
+            int divisions = (lastPoint - firstPoint)/ Math.Max((int)this.ActualWidth, 1) /2;
             if(divisions == 0)
             {
                 // We need to get both max and min
@@ -1461,6 +1462,16 @@ namespace obviro.mm.avt.GenericControls.GraphViewV2
                 DrawingVisual visual = m_lineGraphsVisual[index];
                 m_visualCollection.Remove(visual);
                 m_lineGraphsVisual.RemoveAt(index);
+                Dictionary<int, DrawingVisual> newHidden = new Dictionary<int, DrawingVisual>();
+                foreach (KeyValuePair<int, DrawingVisual> entry in m_HiddenLineGraphVisuals)
+                {
+                    if (entry.Key != index)
+                    {
+                        newHidden.Add(index < entry.Key ? entry.Key - 1 : entry.Key, entry.Value);
+                    }
+                }
+
+                m_HiddenLineGraphVisuals = newHidden;
             }
 
             Dictionary<string, int> newMap = new Dictionary<string, int>();

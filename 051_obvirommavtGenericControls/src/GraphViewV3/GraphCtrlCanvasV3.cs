@@ -1873,6 +1873,7 @@ namespace obviro.mm.avt.GenericControls.GraphViewV3
                 this.m_visualCollection.Remove(item);
             }
             this.m_lineGraphsVisual.Clear();
+            this.m_HiddenLineGraphVisuals.Clear();
             this.RemoveVerticalRectangles();
 
             this.m_lineGraphXYaxisSamples.Clear();
