@@ -56,6 +56,7 @@ namespace obviro.mm.avt.GenericControls.GraphViewV2
             double minScore = -2; // currently best score
             double scoreMax = 0; // best possible score using currently established candidate
             double span     = dmax - dmin;
+            if (span == 0) return bestLabel;
             double k_step; // k: packing factor; (k + 1) = number of labels
             double Qi;
 
@@ -132,13 +133,13 @@ namespace obviro.mm.avt.GenericControls.GraphViewV2
                                 tempVector[3] = Legibility(k, labelMin, labelMax, labelStep, nFormat);
                                 tempVector[2] = Density(k, labelCount, dmin, dmax, labelMin, labelMax);
 
-                                // The score comes from the upper-bound vector rather than
-                                // tempVector, and tempVector is then reset to all ones.
-                                double scoreTemp = ComputeScore(simplicityMaxVector, weights);
+                                // The score comes from tempVector, which is then reset to all
+                                // ones.
+                                double scoreTemp = ComputeScore(tempVector, weights);
                                 FillVector(1, ref tempVector);
-                                // In loose mode any labeling that encloses the whole data range
-                                // replaces the best, whatever its score.
-                                if ((scoreTemp > minScore && !loose) || (labelMin <= dmin && labelMax >= dmax))
+                                // In loose mode only a labeling that encloses the whole data range
+                                // may replace the best, and only with a better score.
+                                if (scoreTemp > minScore && (!loose || (labelMin <= dmin && labelMax >= dmax)))
                                 {
                                     minScore = scoreTemp;
                                     bestLabel.labelMax  = labelMax;
@@ -187,16 +188,16 @@ namespace obviro.mm.avt.GenericControls.GraphViewV2
         private double Simplicity(int qIndex, int j, List<double> Q, double labelMin, double labelMax, double labelstep)
         {
             double v = (labelMin <= 0 && 0 <= labelMax) ? 1 : 0;
-            // The qIndex and counts are ints, so (qIndex - 1) / (Q.Count - 1) uses integer
-            // division and truncates toward zero.
-            return 1 - (qIndex - 1) / (Q.Count - 1) - (j + v);
+            // The qIndex and counts are ints, so (qIndex - 1) / (Q.Count - 1) is taken in
+            // double to keep the fraction.
+            return 1 - (double)(qIndex - 1) / (Q.Count - 1) - j + v;
         }
 
         private double SimplicityMax(int qIndex, int j, List<double> Q)
         {
             double v = 1;
             // Upper bound of Simplicity, assuming the labeling contains zero (v = 1).
-            return 1 - (qIndex - 1) / (Q.Count - 1) - (j + v);
+            return 1 - (double)(qIndex - 1) / (Q.Count - 1) - j + v;
         }
 
         private double Coverage(double dmin, double dmax, double labelMin, double labelMax)
@@ -239,14 +240,14 @@ namespace obviro.mm.avt.GenericControls.GraphViewV2
             // A zero label span divides by zero here and yields infinite density.
             double cluster_density = (k - 1) / (labelMax - labelMin);
             double data_density   = (labelCount - 1) / (Math.Max(dmax, labelMax) - Math.Min(dmin, labelMin));
-            return 1 - Math.Max((cluster_density / data_density), (data_density / cluster_density));
+            return 2 - Math.Max((cluster_density / data_density), (data_density / cluster_density));
         }
 
         private double DensityMax(int k, int labelCount)
         {
-            // The ratio (k - 1) / (labelCount - 1) uses integer division; a labelCount of 1
-            // divides by zero when k >= 1.
-            return (k >= labelCount) ? 1 - (k - 1) / (labelCount - 1) : 1;
+            // The ratio (k - 1) / (labelCount - 1) is taken in double; a labelCount of 1
+            // gives an infinite ratio when k > 1.
+            return (k >= labelCount) ? 2 - (double)(k - 1) / (labelCount - 1) : 1;
         }
 
         private double Legibility(int k, double labelMin, double labelMax, double labelStep, NUMBER_FORMAT nFormat = NUMBER_FORMAT.DECIMAL)
