@@ -17,8 +17,8 @@ namespace obviro.mm.avt.GenericControls.GraphViewV2
         public delegate void NotifyDelegate(string msg);
         public delegate void NotifyVisibilityDelegate(string key, LineGraphProperties.LINE_VISIBILITY lineVisibility);
         /// <summary>
-        /// Raised with the toggle's Tag key when a row is checked or unchecked; it throws if no
-        /// handler is attached.
+        /// Raised with the toggle's Tag key when a row is checked or unchecked, if a handler is
+        /// attached.
         /// </summary>
         public event NotifyVisibilityDelegate OnLineGraphVisibilityModified;
 
@@ -41,7 +41,7 @@ namespace obviro.mm.avt.GenericControls.GraphViewV2
             string key = tb.Tag as string;
             // IsChecked is nullable; reading Value assumes the toggle is not three-state.
             LineGraphProperties.LINE_VISIBILITY lineVisibility = tb.IsChecked.Value ? LineGraphProperties.LINE_VISIBILITY.SHOW : LineGraphProperties.LINE_VISIBILITY.HIDE;
-            OnLineGraphVisibilityModified(key, lineVisibility);
+            if (OnLineGraphVisibilityModified != null) OnLineGraphVisibilityModified(key, lineVisibility);
         }
         #endregion
 
