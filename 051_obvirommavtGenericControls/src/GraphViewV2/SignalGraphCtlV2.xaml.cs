@@ -566,7 +566,7 @@ namespace obviro.mm.avt.GenericControls.GraphViewV2
                         if (col_value >= 1000)
                         {
                             col_value = col_value / 1000;
-                            formatString = "#K";
+                            formatString = precisionPoint != 0 ? "0." + zeroString + "K" : "#K";
                         }
 
                         if (precisionPoint != 0)
@@ -588,7 +588,7 @@ namespace obviro.mm.avt.GenericControls.GraphViewV2
                                 {
                                     parts = col_value.ToString().Split('.');
                                     zeroString = new string('#', (int)parts[1].Length);
-                                    formatString = "0." + zeroString + "K";
+                                    formatString = "0." + zeroString + (Convert.ToDouble(axisData[col]) >= 1000 ? "K" : "");
                                 }
                             }
 
@@ -1166,9 +1166,9 @@ namespace obviro.mm.avt.GenericControls.GraphViewV2
                             ColumnDefinition gridCol1 = new ColumnDefinition();
                             gridCol1.Width = new System.Windows.GridLength(1, GridUnitType.Star);
                             ColumnDefinition gridCol2 = new ColumnDefinition();
-                            // Both widths are set on gridCol1, so the second column stays at its
-                            // default star width.
-                            gridCol1.Width = new System.Windows.GridLength(5);
+                            // The first column takes the remaining width and the second holds
+                            // the 5 pixel tick canvas.
+                            gridCol2.Width = new System.Windows.GridLength(5);
                             yGrid.ColumnDefinitions.Add(gridCol1);
                             yGrid.ColumnDefinitions.Add(gridCol2);
 
