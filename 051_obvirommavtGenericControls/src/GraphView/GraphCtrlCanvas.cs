@@ -924,19 +924,24 @@ namespace obviro.mm.avt.GenericControls.GraphView
 
             // Signal visual is taking huge amount of memory when 
             // this file is used! Need to render it before hand, but it's risky. Hence Using (Breaking the convention)
-            RenderTargetBitmap bitmapSource = new RenderTargetBitmap(
+            RenderTargetBitmap bitmapSource = null;
+            if ((int)ActualWidth > 0 && (int)ActualHeight > 0)
+            {
+                bitmapSource = new RenderTargetBitmap(
                 (int)ActualWidth,
                         (int)ActualHeight,
                         96,
                         96,
                         PixelFormats.Pbgra32);
-            bitmapSource.Render(v);
+                bitmapSource.Render(v);
+            }
 
             DrawingVisual dvisual = new DrawingVisual();
             using (DrawingContext dc = dvisual.RenderOpen())
             {
                 Rect r = new Rect(0, 0, ActualWidth, ActualHeight);
-                dc.DrawImage(bitmapSource, r);
+                if (bitmapSource != null)
+                    dc.DrawImage(bitmapSource, r);
             }
 
             // Visuals are kept in the same order as the data lists so RemoveLineGraphData can find

@@ -1089,15 +1089,22 @@ namespace obviro.mm.avt.GenericControls.GraphViewV2
             }
 
             {
-                RenderTargetBitmap renderTarget = new RenderTargetBitmap((int)this.ActualWidth, (int)this.ActualHeight, 96.0, 96.0, PixelFormats.Pbgra32);
-                renderTarget.Render(visual);
+                RenderTargetBitmap renderTarget = null;
+                if ((int)this.ActualWidth > 0 && (int)this.ActualHeight > 0)
+                {
+                    renderTarget = new RenderTargetBitmap((int)this.ActualWidth, (int)this.ActualHeight, 96.0, 96.0, PixelFormats.Pbgra32);
+                    renderTarget.Render(visual);
+                }
                 {
                     // Create a DrawingVisual that contains a bitmap.
                     DrawingVisual dVisual = new DrawingVisual();
                     using (DrawingContext dContext = dVisual.RenderOpen())
                     {
                         Rect rect = new Rect(0, 0, this.ActualWidth, this.ActualHeight);
-                        dContext.DrawImage(renderTarget, rect);
+                        if (renderTarget != null)
+                        {
+                            dContext.DrawImage(renderTarget, rect);
+                        }
                     }
 
                     // Add the image to the original visual drawing

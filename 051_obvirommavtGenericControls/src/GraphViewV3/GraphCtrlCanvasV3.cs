@@ -287,8 +287,8 @@ namespace obviro.mm.avt.GenericControls.GraphViewV3
                     break;
 
                 case LINE_GRAPH_TYPE.X_LINE_TIME:
-                    startPixelValue = (m_curLineGraphXMinSample * FRAME_LENGTH_IN_MSEC) / 1000;
-                    endPixelValue = (m_curLineGraphXMaxSample * FRAME_LENGTH_IN_MSEC) / 1000;
+                    startPixelValue = (m_curLineGraphXMinSample * FRAME_LENGTH_IN_MSEC) / 1000.0;
+                    endPixelValue = (m_curLineGraphXMaxSample * FRAME_LENGTH_IN_MSEC) / 1000.0;
 
                     cursorVal_X = linmap(mousePosition.X, 0, this.ActualWidth, startPixelValue, endPixelValue);
                     break;
@@ -380,8 +380,8 @@ namespace obviro.mm.avt.GenericControls.GraphViewV3
                             }
                             else
                             {
-                                xMinSample = (m_curLineGraphXMinSample * FRAME_LENGTH_IN_MSEC) / 1000;
-                                xMaxSample = (m_curLineGraphXMaxSample * FRAME_LENGTH_IN_MSEC) / 1000;
+                                xMinSample = (m_curLineGraphXMinSample * FRAME_LENGTH_IN_MSEC) / 1000.0;
+                                xMaxSample = (m_curLineGraphXMaxSample * FRAME_LENGTH_IN_MSEC) / 1000.0;
                             }
                             break;
 
@@ -624,8 +624,8 @@ namespace obviro.mm.avt.GenericControls.GraphViewV3
                                 }
                                 else
                                 {
-                                    xMinSample = (m_curLineGraphXMinSample * FRAME_LENGTH_IN_MSEC) / 1000;
-                                    xMaxSample = (m_curLineGraphXMaxSample * FRAME_LENGTH_IN_MSEC) / 1000;
+                                    xMinSample = (m_curLineGraphXMinSample * FRAME_LENGTH_IN_MSEC) / 1000.0;
+                                    xMaxSample = (m_curLineGraphXMaxSample * FRAME_LENGTH_IN_MSEC) / 1000.0;
                                 }
                                 break;
 
@@ -985,6 +985,7 @@ namespace obviro.mm.avt.GenericControls.GraphViewV3
             Action action = () => ClearAllGraphs();
             // The graphs are cleared synchronously on the UI thread before the new file is added.
             this.Dispatcher.Invoke(action, null);
+            _setPcmForFirstTime = true;
             const string key = "Single Graph";
             AddPcmData(key, channelDataFileInfo, samplingRate, System.Windows.Media.Colors.Blue);
             UpdateWholeLayout();
@@ -1320,6 +1321,8 @@ namespace obviro.mm.avt.GenericControls.GraphViewV3
                 // stays drawn without being tracked.
                 m_visualCollection.Remove(visual);
                 m_lineGraphsVisual.RemoveAt(index);
+                m_HiddenLineGraphVisuals.Remove(index);
+                m_HiddenLineGraphVisuals = m_HiddenLineGraphVisuals.ToDictionary(p => p.Key > index ? p.Key - 1 : p.Key, p => p.Value);
             }
 
 
@@ -1334,7 +1337,7 @@ namespace obviro.mm.avt.GenericControls.GraphViewV3
                     // Series after the removed one move down by one position, so their stored
                     // indices are shifted to match. For example, indices 0, 2 and 3 become 0, 1
                     // and 2 after removing index 1.
-                    if (index < value)
+                    if (index >= 0 && index < value)
                     {
                         value--;
                     }
@@ -1388,8 +1391,11 @@ namespace obviro.mm.avt.GenericControls.GraphViewV3
             }
 
             Visual visual = graphInfo.Visual;
-            _hiddenPcmGraphsKeys.Remove(graphInfo.Key);
-            m_visualCollection.Add(visual);
+            _hiddenPcmGraphsKeys.RemoveAll(k => k == graphInfo.Key);
+            if (!m_visualCollection.Contains(visual))
+            {
+                m_visualCollection.Add(visual);
+            }
         }
 
         /// <summary>
@@ -1997,6 +2003,8 @@ namespace obviro.mm.avt.GenericControls.GraphViewV3
         {
             if (_pcmGraphsVisuals == null || _pcmGraphsVisuals.Count == 0)
             {
+                this._hiddenPcmGraphsKeys.Clear();
+                this._pcmGraphFileMapper.Clear();
                 return;
             }
 
@@ -2077,6 +2085,7 @@ namespace obviro.mm.avt.GenericControls.GraphViewV3
                 return;
             }
             this.pcmDataPointsCount = 0;
+            DeleteFiles(new[] { graphInfo.TempFileName });
             graphInfo.TempFileName = Path.GetTempFileName();
             var listOfPointsOnScreen = new List<Point>();
             try
@@ -2605,11 +2614,15 @@ namespace obviro.mm.avt.GenericControls.GraphViewV3
             // holds one image per series instead of a vector drawing with one segment per sample.
             // The bitmap must be re-rendered whenever the size or range changes.
             RenderTargetBitmap rtb = null;
-            rtb = new RenderTargetBitmap((int)this.ActualWidth, (int)this.ActualHeight, 96, 96, PixelFormats.Pbgra32);
-            rtb.Render(renderingVisual);
+            if ((int)this.ActualWidth > 0 && (int)this.ActualHeight > 0)
+            {
+                rtb = new RenderTargetBitmap((int)this.ActualWidth, (int)this.ActualHeight, 96, 96, PixelFormats.Pbgra32);
+                rtb.Render(renderingVisual);
+            }
             DrawingVisual final = new DrawingVisual();
             using (var thedc = final.RenderOpen())
             {
+                if (rtb != null)
                 {
                     var dirtyrect = new Rect(0, 0, this.ActualWidth, this.ActualHeight);
                     thedc.DrawImage(rtb, dirtyrect);
