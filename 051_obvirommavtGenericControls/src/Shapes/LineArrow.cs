@@ -306,7 +306,7 @@ namespace obviro.mm.avt.GenericControls.Shapes
             p3 = new Point(X2, Y1 + YStepLength);
             p4 = new Point(X2, Y2);
 
-            double theta = Math.Atan2((Y1 + YStepLength - Y2), (X1 - X2)); // Negative due to double negative(inverted y)
+            double theta = Math.Atan2((Y1 + YStepLength - Y2), (X2 - X2)); // Negative due to double negative(inverted y)
             double sint = Math.Sin(theta);
             double cost = Math.Cos(theta);
 
