@@ -22,6 +22,7 @@ namespace QACT.Tests.GenericControls
                     "<BASE_DATA_TYPE name='byte' sizeInBytes='1'/>" +
                     "<BASE_DATA_TYPE name='uint16' sizeInBytes='2'/>" +
                     "<BASE_DATA_TYPE name='uint32' sizeInBytes='4'/>" +
+                    "<BASE_DATA_TYPE name='int8' sizeInBytes='1'/>" +
                     "</BASE_DATA_TYPE_LIST>" +
                     "<ENUMS_LIST/><CONSTANT_LIST/><STRUCT_LIST/>" +
                     "</DEFINITIONS>");
@@ -58,6 +59,20 @@ namespace QACT.Tests.GenericControls
             level.SetAttribute("value", "300");
             Assert.Equal(new byte[] { 0x2C, 0x01, 0x05, 0x00, 0x00, 0x00 },
                          XmlParser.CollectBinPayloadForOnePID(utils, pid, false));
+        }
+
+        [Fact]
+        public void NegativeInt8ValueIsWrittenAsTwosComplement()
+        {
+            Utils utils = new Utils(new DefinitionsDatabase());
+            XmlDocument doc = new XmlDocument();
+            doc.LoadXml("<MODULE name='Volume'><INTERFACE name='Trim'><CONFIG_ELEMENT name='Offset' type='int8'/></INTERFACE></MODULE>");
+            XmlElement pid = (XmlElement)doc.DocumentElement.FirstChild;
+            XmlParser.GetXmlInOrgFormat(utils, pid, new byte[] { 0x05 });
+
+            ((XmlElement)pid.FirstChild).SetAttribute("value", "-1");
+
+            Assert.Equal(new byte[] { 0xFF }, XmlParser.CollectBinPayloadForOnePID(utils, pid, false));
         }
 
         [Fact]

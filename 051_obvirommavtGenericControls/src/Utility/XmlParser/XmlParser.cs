@@ -169,12 +169,15 @@ namespace obviro.mm.avt.GenericControls.Utility.XmlParser
                     value = ConvertBinToXml(utilsInstance, type, size, ref binString, hasVersCtrl);
                     // Enum values are compared against ENUM_ELEMENT values in decimal, so the hex
                     // result is converted. An unknown value throws.
-                    if (value.StartsWith("0x"))
+                    if (value != null && value.StartsWith("0x"))
                     {
                         value = value.Substring(2);
                         value = int.Parse(value, NumberStyles.HexNumber).ToString();
                     }
-                    CheckEnumValueRange(value, enumNode);
+                    if (value != null)
+                    {
+                        CheckEnumValueRange(value, enumNode);
+                    }
                     node.SetAttribute("value", value);
                     node.SetAttribute("size", size.ToString());
                     if (node.HasChildNodes && node.FirstChild.Name == "LINK_TO")
@@ -227,7 +230,7 @@ namespace obviro.mm.avt.GenericControls.Utility.XmlParser
                     // The struct's slice is cut off the shared string first, and its members are
                     // then parsed from their own copy, so a member that under-reads cannot shift
                     // the data of fields after the struct.
-                    string structString = binString.Substring(0, size);
+                    string structString = binString.Substring(0, hasVersCtrl ? Math.Min(size, binString.Length) : size);
                     if (binString.Length > size)
                     {
                         binString = binString.Substring(size);
@@ -1095,7 +1098,7 @@ namespace obviro.mm.avt.GenericControls.Utility.XmlParser
                             // path ("0x" prefix) bypasses type parsing entirely, so its width
                             // comes only from size. A negative signed value formats as two's
                             // complement, for example int16 -1 gives "FFFF".
-                            tmpString = String.Format("{0:X2}", Byte.Parse(value));
+                            tmpString = type == "int8" ? String.Format("{0:X2}", SByte.Parse(value)) : String.Format("{0:X2}", Byte.Parse(value));
                             break;
                         case "uint16":
                             tmpString = String.Format("{0:X4}", UInt16.Parse(value));
