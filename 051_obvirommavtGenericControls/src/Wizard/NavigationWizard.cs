@@ -4,7 +4,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Interop;
 using System.Windows.Input;
-using obviro.mm.avt.Diagnostics.Logging.LogViewControl;
 
 namespace obviro.mm.avt.GenericControls.Wizard
 {
@@ -246,25 +245,25 @@ namespace obviro.mm.avt.GenericControls.Wizard
       DefaultStyleKeyProperty.OverrideMetadata(typeof(NavigationWizard), new FrameworkPropertyMetadata(typeof(NavigationWizard)));
     }
     #region ICommand repository
-    public static ICommand HelpCommand;
-    public static ICommand CancelCommand;
-    public static ICommand BackCommand;
-    public static ICommand NextCommand;
-    public static ICommand FinishCommand;
+    public static ICommand HelpCommand = new RoutedCommand("Help", typeof(NavigationWizard));
+    public static ICommand CancelCommand = new RoutedCommand("Cancel", typeof(NavigationWizard));
+    public static ICommand BackCommand = new RoutedCommand("Back", typeof(NavigationWizard));
+    public static ICommand NextCommand = new RoutedCommand("Next", typeof(NavigationWizard));
+    public static ICommand FinishCommand = new RoutedCommand("Finish", typeof(NavigationWizard));
     #endregion
     public NavigationWizard()
     {
-      HelpCommand = new RelayCommand(HelpCommandAction, HelpCommandPredicate);
-      CancelCommand = new RelayCommand(CancelCommandAction, CancelCommandPredicate);
-      BackCommand = new RelayCommand(BackCommandAction, BackCommandPredicate);
-      NextCommand = new RelayCommand(NextCommandAction, NextCommandPredicate);
-      FinishCommand = new RelayCommand(FinishCommandAction, FinishCommandPredicate);
-
-      CommandBindings.Add(new CommandBinding(HelpCommand));
-      CommandBindings.Add(new CommandBinding(CancelCommand));
-      CommandBindings.Add(new CommandBinding(BackCommand));
-      CommandBindings.Add(new CommandBinding(NextCommand));
-      CommandBindings.Add(new CommandBinding(FinishCommand));
+      AddCommandBinding(HelpCommand, HelpCommandAction, HelpCommandPredicate);
+      AddCommandBinding(CancelCommand, CancelCommandAction, CancelCommandPredicate);
+      AddCommandBinding(BackCommand, BackCommandAction, BackCommandPredicate);
+      AddCommandBinding(NextCommand, NextCommandAction, NextCommandPredicate);
+      AddCommandBinding(FinishCommand, FinishCommandAction, FinishCommandPredicate);
+    }
+    private void AddCommandBinding(ICommand command, Action<object> action, Func<object, bool> predicate)
+    {
+      CommandBindings.Add(new CommandBinding(command,
+        (sender, e) => action(e.Parameter),
+        (sender, e) => { e.CanExecute = predicate(e.Parameter); e.Handled = true; }));
     }
 
     protected override DependencyObject GetContainerForItemOverride()
