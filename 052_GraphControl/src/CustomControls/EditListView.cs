@@ -143,7 +143,10 @@ namespace CustomControls
                     m_txtEditBox.Hide();
             }
             else if (e.KeyChar == Convert.ToChar(Keys.Escape))
+            {
+                FlagTxtChanged = false;
                 m_txtEditBox.Hide();
+            }
         }
 
         /// <summary>
@@ -167,10 +170,9 @@ namespace CustomControls
             if (clickedSubItem == null)
                 return;
             bool blnFirstColumn = false;
-            Rectangle r = clickedSubItem.Bounds;                        
-            // A left edge of 0 is taken to mean the first column. That cell is only editable when
+            // The sub item at index 0 is the first column. That cell is only editable when
             // EditAllColumns is true.
-            if (r.Left == 0)
+            if (clickedItem.SubItems.IndexOf(clickedSubItem) == 0)
             {
                 // not in edit mode
                 if (this.EditAllColumns == false)
@@ -235,8 +237,8 @@ namespace CustomControls
             {
                 // flag is only reset here, else unwanted changes go on
                 FlagTxtChanged = false;
-                // With no subscribers, the cell text is not written at all, even though the box is
-                // hidden below.
+                // With no subscribers, the cell text is written directly, without raising the
+                // event.
                 if (m_AfterSubItemModified != null)
                 {
                     // assign the item Id and sub item Id
@@ -262,6 +264,8 @@ namespace CustomControls
                         return false;
                     }
                 }
+                else
+                    m_selectedListViewSubItem.Text = m_txtEditBox.Text;
             }
             m_txtEditBox.Hide();
             return true;
