@@ -108,11 +108,11 @@ namespace GraphControl
             }
             else
             {
-                // Only an exact match with the cap triggers removal, so if the cap is lowered
-                // below the current count the list keeps growing.
-                if (m_pointsList.Count == m_max_samples)
+                // Reaching or exceeding the cap triggers removal of the oldest points, so a
+                // lowered cap trims the list back to it.
+                if (m_pointsList.Count >= m_max_samples)
                 {
-                    m_pointsList.RemoveAt(0);
+                    m_pointsList.RemoveRange(0, m_pointsList.Count - m_max_samples + 1);
                     m_pointsList.Add(point);
                 }
                 else
