@@ -373,7 +373,7 @@ namespace MonitoringGraphicControl
         {
             if (IsHeartBeatPlotStyle)
             {
-                if (index >= MAX_CURVES)
+                if (index >= MAX_CURVES || m_monitorGraphicCurves.Count >= MAX_CURVES)
                 {
                     MessageBox.Show("The number of curves in this graphic has reached the maximum value: " + MAX_CURVES.ToString() + ". Cannot add a new curve anymore.", "Warning", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                     return;
