@@ -40,9 +40,8 @@ namespace obviro.mm.avt.HelpWindowUtilsNS
             {
                 XmlDocument document = new XmlDocument();
                 document.XmlResolver = null;
-                // Relative path, so the file is looked up in the current working directory, which
-                // need not be the executable's folder.
-                document.Load("QuickTipCategory.xml");
+                // The category file is looked up in the executable's folder.
+                document.Load(System.IO.Path.Combine(System.IO.Path.GetDirectoryName(System.Windows.Forms.Application.ExecutablePath), "QuickTipCategory.xml"));
 
                 XmlNode root = document.DocumentElement;
                 if (root != null)
