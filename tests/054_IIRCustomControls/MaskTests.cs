@@ -28,5 +28,18 @@ namespace QACT.Tests.IIRCustomControlsTests
             Assert.Equal(MaskConsistencyFailType.LOWER_UPPER_OVERLAP, loaded.CheckSendParamConsistency());
             File.Delete(path);
         }
+
+        [Fact]
+        public void AChartRangeAboveTheDefaultMaximumLoadsBack()
+        {
+            Mask mask = new Mask(4000);
+            mask.SendGraphicParam.Maximum = 20;
+            mask.SendGraphicParam.Minimum = 15;
+
+            Mask loaded = new Mask(4000);
+            loaded.Parse(mask.ToString());
+            Assert.Equal(15, loaded.SendGraphicParam.Minimum);
+            Assert.Equal(20, loaded.SendGraphicParam.Maximum);
+        }
     }
 }

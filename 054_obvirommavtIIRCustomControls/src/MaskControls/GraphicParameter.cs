@@ -113,12 +113,16 @@ namespace obviro.mm.avt.IIRCustomControls.MaskControls
             else if (values[0].IndexOf("Maximum") >= 0)
             {
                 // Each line goes through the setters, so the order of lines in the file matters.
-                // From -20..10, "Minimum: 15" comes before "Maximum: 20" and is rejected, giving
-                // 20 as the maximum and -20 as the minimum.
+                // A "Minimum" line above the current maximum raises the maximum first, so
+                // "Minimum: 15" then "Maximum: 20" from -20..10 gives 15..20.
                 Maximum = val;
             }
             else if (values[0].IndexOf("Minimum") >= 0)
             {
+                if (val > mMaximum)
+                {
+                    mMaximum = val;
+                }
                 Minimum = val;
             }
         }
