@@ -41,5 +41,17 @@ namespace QACT.Tests.IIRCustomControlsTests
             Assert.Equal(15, loaded.SendGraphicParam.Minimum);
             Assert.Equal(20, loaded.SendGraphicParam.Maximum);
         }
+
+        [Fact]
+        public void AMultiLineDescriptionLoadsBackWhole()
+        {
+            Mask mask = new Mask(4000);
+            mask.Description = "handset mask\r\nwideband";
+
+            Mask loaded = new Mask(4000);
+            loaded.Parse(mask.ToString());
+            Assert.Equal("handset mask\r\nwideband", loaded.Description);
+            Assert.Equal(mask.send_upper_limit.Frequency, loaded.send_upper_limit.Frequency);
+        }
     }
 }

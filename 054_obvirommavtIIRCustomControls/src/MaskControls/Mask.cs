@@ -87,10 +87,12 @@ namespace obviro.mm.avt.IIRCustomControls.MaskControls
         {
             try
             {
-                StreamReader sr = new StreamReader(filepath);
-                // An unreadable file is swallowed, which leaves the fields from the constructor in
-                // place. When the file opens, Parse resets everything first.
-                Parse(sr.ReadToEnd());
+                using (StreamReader sr = new StreamReader(filepath))
+                {
+                    // An unreadable file is swallowed, which leaves the fields from the constructor in
+                    // place. When the file opens, Parse resets everything first.
+                    Parse(sr.ReadToEnd());
+                }
             }
             catch (Exception)
             {
@@ -122,9 +124,23 @@ namespace obviro.mm.avt.IIRCustomControls.MaskControls
                 String line;
                 MaskFileReaderState state = MaskFileReaderState.START;
                 StringReader sr = new StringReader(MaskSring);
-                // Only the first line is taken as the description. Everything after it is read by
-                // the state machine below.
+                // The description runs up to the first blank line or section header. Everything
+                // after it is read by the state machine below.
                 Description = sr.ReadLine();
+                while ((line = sr.ReadLine()) != null && line.Trim().Length >= 2)
+                {
+                    if (line.IndexOf(GRAPHIC_CONFIG_START) >= 0)
+                    {
+                        state = MaskFileReaderState.GRAPHIC_CONFIG;
+                        break;
+                    }
+                    if (line.IndexOf(MASK_CONFIG_START) >= 0)
+                    {
+                        state = MaskFileReaderState.MASK_CONFIG;
+                        break;
+                    }
+                    Description += "\r\n" + line;
+                }
 
                 GraphicParameter currGrpParam = null;
                 MaskParameter currMaskParam = null;
@@ -253,6 +269,7 @@ namespace obviro.mm.avt.IIRCustomControls.MaskControls
             // The limit has to be stored before loading, because DoInit passes it to every
             // MaskParameter it creates.
             m_maxFreqLimit = maxFreqLimit;   
+            DoInit(false);
             LoadFromFile(filepath);
         }
 
