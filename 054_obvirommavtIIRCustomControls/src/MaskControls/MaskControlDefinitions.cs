@@ -354,7 +354,7 @@ namespace obviro.mm.avt.IIRCustomControls.MaskControls
                 // Emits every whole frequency from frequency[i] up to but not including
                 // frequency[i + 1], so the last mask frequency is never emitted. For points 100
                 // and 103 this gives 100, 101 and 102.
-                while ((uint)frequency[i + 1] != frq) {
+                while (frq < (uint)frequency[i + 1]) {
                     freqList.Add(frq);
                     gainList.Add((float)line.YValueAt((double)frq));
                     frq++;
