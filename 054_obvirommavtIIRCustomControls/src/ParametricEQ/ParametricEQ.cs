@@ -172,15 +172,15 @@ namespace obviro.mm.avt.IIRCustomControls.ParametricEQ
             // so that resizing or editing the copy's arrays leaves this object unchanged.
             PEData myNewData = (PEData)this.MemberwiseClone();
 
-            myNewData.m_bEnable = m_bEnable.ToArray();
-            myNewData.m_MBGainPoints = m_MBGainPoints.ToArray();
-            myNewData.m_MBFrePoints = m_MBFrePoints.ToArray();
-            myNewData.m_PreGain = m_PreGain.ToArray();
-            myNewData.m_MBQFactor = m_MBQFactor.ToArray();
-            myNewData.m_FilterType = m_FilterType.ToArray();
-            myNewData.m_NumCoef = m_NumCoef.ToArray();
-            myNewData.m_DenCoef = m_DenCoef.ToArray();
-            myNewData.m_ShiftFactor = m_ShiftFactor.ToArray();
+            myNewData.m_bEnable = m_bEnable?.ToArray();
+            myNewData.m_MBGainPoints = m_MBGainPoints?.ToArray();
+            myNewData.m_MBFrePoints = m_MBFrePoints?.ToArray();
+            myNewData.m_PreGain = m_PreGain?.ToArray();
+            myNewData.m_MBQFactor = m_MBQFactor?.ToArray();
+            myNewData.m_FilterType = m_FilterType?.ToArray();
+            myNewData.m_NumCoef = m_NumCoef?.ToArray();
+            myNewData.m_DenCoef = m_DenCoef?.ToArray();
+            myNewData.m_ShiftFactor = m_ShiftFactor?.ToArray();
 
             return myNewData;
         }
