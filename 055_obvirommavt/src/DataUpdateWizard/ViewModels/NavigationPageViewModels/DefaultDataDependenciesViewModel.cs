@@ -145,7 +145,9 @@ namespace obviro.mm.avt.DataUpdateWizard.ViewModels.NavigationPageViewModels
 
             // The casts throw unless the matched definitions are DSPParamDefinition. When a module
             // definition is null or has no param with this id, the field stays null, and
-            // CompareDependencies treats it as an empty dependency list.
+            // CompareDependencies treats it as an empty dependency list. The callee's out
+            // parameters come in the order reference, session, so each local holds the other
+            // definition than its name says, and each field is filled from the other local.
             if (referenceModuleDefinition != null)
                 m_sessionParamDefinition = (DSPParamDefinition)referenceModuleDefinition.ParamDefinitions.FirstOrDefault(paramDef => paramDef.ParamId == paramId);
 
@@ -293,7 +295,8 @@ namespace obviro.mm.avt.DataUpdateWizard.ViewModels.NavigationPageViewModels
             else
             {
                 // Also taken when the counts are equal. Session entries found in the reference
-                // list get black or red, and the others get gray.
+                // list get black or red, and the others get gray. Reference entries missing from
+                // the session list then get blue.
                 foreach (DefaultDataDependencies dependency in sessionDependencyList)
                 {
                     if (referenceDependencyList.Contains(dependency))
@@ -321,6 +324,14 @@ namespace obviro.mm.avt.DataUpdateWizard.ViewModels.NavigationPageViewModels
                     {
                         m_DefaultDataDependenciesList.Add(new KeyValuePair<SolidColorBrush, DefaultDataDependencies>(Brushes.Gray, dependency));
 
+                    }
+                }
+
+                foreach (DefaultDataDependencies dependency in referenceDependencyList)
+                {
+                    if (!sessionDependencyList.Contains(dependency))
+                    {
+                        m_DefaultDataDependenciesList.Add(new KeyValuePair<SolidColorBrush, DefaultDataDependencies>(Brushes.Blue, dependency));
                     }
                 }
 
