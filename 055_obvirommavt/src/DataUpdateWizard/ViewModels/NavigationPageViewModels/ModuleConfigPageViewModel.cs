@@ -617,7 +617,8 @@ namespace obviro.mm.avt.DataUpdateWizard.ViewModels.NavigationPageViewModels
                             modulePara.Inlines.Add(new Run(string.Format("{0} [0x{1:X8}]",
                                 modDef.ModuleName, modDef.ModuleId)));
                             docList.ListItems.Add(new ListItem(modulePara));
-                            validationText.Blocks.Add(docList);
+                            if (docList.Parent == null)
+                                validationText.Blocks.Add(docList);
                             // One conflicting parameter is enough to flag the module, so the
                             // remaining parameters are not checked.
                             break;
