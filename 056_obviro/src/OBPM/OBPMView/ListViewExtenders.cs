@@ -10,6 +10,10 @@ namespace OBPM.OBPMView
             DependencyProperty.RegisterAttached("AutoScrollToTop", typeof(bool),
             typeof(ListViewExtenders), new UIPropertyMetadata(false, new PropertyChangedCallback(OnAutoScrollToTopChanged)));
 
+        private static readonly DependencyProperty AutoScrollToTopHandlerProperty =
+            DependencyProperty.RegisterAttached("AutoScrollToTopHandler", typeof(NotifyCollectionChangedEventHandler),
+            typeof(ListViewExtenders));
+
         public static bool GetAutoScrollToTop(DependencyObject obj)
         {
             return (bool)obj.GetValue(AutoScrollToTopProperty);
@@ -29,6 +33,10 @@ namespace OBPM.OBPMView
             // The items source must raise collection-change notifications for the handler to
             // attach.
             INotifyCollectionChanged observableData = items.SourceCollection as INotifyCollectionChanged;
+            if (observableData == null)
+            {
+                return;
+            }
 
             // Every collection change selects the first item as current and scrolls it into view.
             // An empty list is left as it is.
@@ -46,10 +54,17 @@ namespace OBPM.OBPMView
             if ((bool)e.NewValue == true)
             {
                 observableData.CollectionChanged += Handler;
+                autoScrollToTopListView.SetValue(AutoScrollToTopHandlerProperty, Handler);
             }
             else
             {
-                observableData.CollectionChanged -= Handler;
+                NotifyCollectionChangedEventHandler oldHandler =
+                    (NotifyCollectionChangedEventHandler)autoScrollToTopListView.GetValue(AutoScrollToTopHandlerProperty);
+                if (oldHandler != null)
+                {
+                    observableData.CollectionChanged -= oldHandler;
+                    autoScrollToTopListView.ClearValue(AutoScrollToTopHandlerProperty);
+                }
             }
         }
     }
