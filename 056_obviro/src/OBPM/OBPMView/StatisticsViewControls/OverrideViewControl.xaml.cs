@@ -528,12 +528,11 @@ namespace OBPM.OBPMView.StatisticsViewControls
                             int index = m_statSymbolIndexMap[cmbBox.Uid];
                             {
                                 uint value = retUintData[index];
-                                int SelectedIndex = cmbBox.SelectedIndex;
                                 // The raw device value is mapped to its string and then to the
                                 // item position. If that string is not in the box (for example a
                                 // removed "static"), IndexOf gives -1 and the selection is
                                 // cleared.
-                                if (SelectedIndex != value)
+                                if (cmbBox.SelectedItem == null || !m_ctrlIDStringsValueMap.ContainsKey(key) || !m_ctrlIDStringsValueMap[key].ContainsKey(cmbBox.SelectedItem.ToString()) || m_ctrlIDStringsValueMap[key][cmbBox.SelectedItem.ToString()] != value)
                                 {
                                     if (m_ctrlIDStringsValueMap.ContainsKey(key))
                                     {
