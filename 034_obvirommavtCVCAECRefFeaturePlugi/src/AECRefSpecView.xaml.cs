@@ -536,9 +536,8 @@ namespace obviro.mm.avt.CVCAECRefFeaturePlugin.CalibrationView
                     int position = terminalText.IndexOf(':');
                     // Takes the six characters after the first colon in the whole text. For
                     // example, "OP:0x00C8,..." gives "0x00C8". If fewer than six characters follow
-                    // the colon, Substring throws ArgumentOutOfRangeException, and this handler
-                    // does not catch it.
-                    string capability_Id = terminalText.Substring(position + 1, 6);                    
+                    // the colon, all of them are taken.
+                    string capability_Id = terminalText.Substring(position + 1, Math.Min(6, terminalText.Length - position - 1));                    
                     // Only an id that contains a hex prefix opens the capability view. Any other
                     // label text is ignored.
                     if (capability_Id.Contains("0x"))

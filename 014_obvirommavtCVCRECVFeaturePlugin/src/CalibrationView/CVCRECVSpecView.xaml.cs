@@ -362,7 +362,7 @@ namespace obviro.mm.avt.CVCRECVFeaturePlugin.CalibrationView
                         // This takes the six characters after the first colon. For example,
                         // "OP:0x0012,..." gives "0x0012". Only a value containing "0x" is passed
                         // on.
-                        string UPLId = terminalText.Substring(index + 1, 6);
+                        string UPLId = terminalText.Substring(index + 1, Math.Min(6, terminalText.Length - index - 1));
 
                         if (UPLId.Contains("0x"))
                         {

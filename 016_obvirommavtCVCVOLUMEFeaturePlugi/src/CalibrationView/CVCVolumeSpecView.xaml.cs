@@ -201,7 +201,7 @@ namespace obviro.mm.avt.CVC_VOLUME_FeaturePlugin.CalibrationView
         /// <summary>
         /// Only opens a capability view when the first comma-separated field contains "OP:". For
         /// example, "OP:0x00A5,..." takes the six characters after the first colon, "0x00A5".
-        /// Substring throws if fewer than six characters follow that colon.
+        /// If fewer than six characters follow that colon, all of them are taken.
         /// </summary>
         private void OnSourceSinkTerminalLabelClick(string terminalText)
         {
@@ -214,7 +214,7 @@ namespace obviro.mm.avt.CVC_VOLUME_FeaturePlugin.CalibrationView
                     if (starr[0].Contains(opTerminalInfoText))
                     {
                         int index = terminalText.IndexOf(':');
-                        string capabilityID = terminalText.Substring(index + 1, 6);
+                        string capabilityID = terminalText.Substring(index + 1, Math.Min(6, terminalText.Length - index - 1));
                         if (capabilityID.Contains("0x"))
                         {
                             featurePluginHost.hQCCDataEnumerator.ShowCapabilityView(capabilityID);

@@ -393,8 +393,8 @@ namespace obviro.mm.avt.CVCSendFeaturePlugin.CalibrationView
 
         /// <summary>
         /// Parses a label such as "OP:0x1234,...". The first ':' is at index 2, so Substring(3, 6)
-        /// gives "0x1234". At least six characters must follow the first colon, or Substring throws
-        /// ArgumentOutOfRangeException.
+        /// gives "0x1234". If fewer than six characters follow the first colon, all of them are
+        /// taken.
         /// </summary>
         private void OnSourceSinkTerminalLabelClick(string terminalText)
         {
@@ -406,7 +406,7 @@ namespace obviro.mm.avt.CVCSendFeaturePlugin.CalibrationView
                 if (fields.Count() > 0 && fields[0].Contains(opTerminalinfo))
                 {
                     int startOfStr = terminalText.IndexOf(':');
-                    string capId = terminalText.Substring(startOfStr + 1, 6);
+                    string capId = terminalText.Substring(startOfStr + 1, Math.Min(6, terminalText.Length - startOfStr - 1));
                     if (capId.Contains(hexpattern))
                     {
                         _ifph.hQCCDataEnumerator.ShowCapabilityView(capId);

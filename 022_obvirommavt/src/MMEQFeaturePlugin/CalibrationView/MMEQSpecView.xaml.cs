@@ -266,9 +266,9 @@ namespace obviro.mm.avt.MMEQFeaturePlugin.CalibrationView
                     //The first part will contain the OPREF_ID & Terminal Number
                     int nColonIndex = terminalText.IndexOf(':');
                     // Takes exactly six characters after the first colon. For example,
-                    // "OP:0x4001,3" gives "0x4001". The text must have at least six characters
-                    // after that colon.
-                    string strOPREF_IDString = terminalText.Substring(nColonIndex + 1, 6);
+                    // "OP:0x4001,3" gives "0x4001". If fewer than six characters follow that
+                    // colon, all of them are taken.
+                    string strOPREF_IDString = terminalText.Substring(nColonIndex + 1, Math.Min(6, terminalText.Length - nColonIndex - 1));
                     if (strOPREF_IDString.Contains("0x"))
                     {
                         _ifph.hQCCDataEnumerator.ShowCapabilityView(strOPREF_IDString);

@@ -89,15 +89,12 @@ namespace OBPM.OBPMView.StatisticsViewControls
                     TERMINAL_HEIGHT_DIS = 30;
                 }
 
-                // When the capability name is empty, no button is made, and CreateControls then
-                // reads m_btnCapability.Width and Height on a null field.
-                if (strCapabilityName != string.Empty)
-                {
-                    // Each space becomes a line break, so a multi-word name stacks inside the
-                    // narrow 55-unit-wide button; the tooltip puts the spaces back.
-                    string strButtonText = strCapabilityName.Replace(' ', '\n');
-                    CreateButton(strButtonText);
-                }
+                // When the capability name is empty, a button with no text is made, because
+                // CreateControls reads m_btnCapability.Width and Height.
+                // Each space becomes a line break, so a multi-word name stacks inside the
+                // narrow 55-unit-wide button; the tooltip puts the spaces back.
+                string strButtonText = strCapabilityName.Replace(' ', '\n');
+                CreateButton(strButtonText);
                 // This must run after CreateButton, because DrawControls and the final sizing use
                 // the button's height and width.
                 CreateControls();
@@ -582,9 +579,9 @@ namespace OBPM.OBPMView.StatisticsViewControls
                     {
                         int iOffset = text.IndexOf(':');
                         // Takes the six characters after the first ':' in the whole label, e.g.
-                        // "OP:0x1234,..." gives "0x1234". The label must hold at least six
-                        // characters after that colon, or Substring throws.
-                        string mid = text.Substring(iOffset + 1, 6);
+                        // "OP:0x1234,..." gives "0x1234". If fewer than six characters follow
+                        // that colon, all of them are taken.
+                        string mid = text.Substring(iOffset + 1, Math.Min(6, text.Length - iOffset - 1));
                         if (mid.Contains("0x"))
                         {
                             // The view is opened before the close notification is raised, so the
