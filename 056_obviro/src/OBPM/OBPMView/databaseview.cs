@@ -155,13 +155,13 @@ namespace OBPM.OBPMView
             ListSortDirection currentSortOrder = ListSortDirection.Ascending;
             GridViewColumnHeader headerClicked =
                           e.OriginalSource as GridViewColumnHeader;
-            if (headerClicked == null)
+            if (headerClicked == null || headerClicked.Column == null)
             {
                 return;
             }
             String gridHeaderName = headerClicked.Column.Header as String;
-            // The header text is also used as the sort property path, so it must match a property
-            // name. "OpID" also contains "ID", so that header takes this second branch and shares
+            // The header text also names the sort property on the item content, so it must match a
+            // property name. "OpID" also contains "ID", so that header takes this second branch and shares
             // the ID sort toggle.
             if (gridHeaderName.Contains("Name"))
             {
@@ -195,7 +195,7 @@ namespace OBPM.OBPMView
             {
                 m_ListViewModules.Items.SortDescriptions.Clear();
                 m_ListViewModules.Items.SortDescriptions.Add(
-                    new SortDescription(gridHeaderName, currentSortOrder));
+                    new SortDescription("Content." + gridHeaderName, currentSortOrder));
             }
         }
 
@@ -722,6 +722,7 @@ namespace OBPM.OBPMView
                     // The title carries the current time so repeated prompts can be told apart.
                     MessageBoxResult result = MessageBox.Show(msgFixIt + "\r\n -- Select 'Yes' to fix it.\r\n -- Select 'No' to ignore. No data will be set.",
                         "There is invalid data!!" + DateTime.Now.ToString("[MM\\/dd\\/yyyy HH:mm]"), MessageBoxButton.YesNo, MessageBoxImage.Hand);
+                    m_ObjLockCalibViewUpdate = true;
                     if (result == MessageBoxResult.Yes)
                     {
                         // "Yes" returns false, so the caller stops and the user can correct the
