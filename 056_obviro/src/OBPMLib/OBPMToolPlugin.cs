@@ -129,10 +129,11 @@ namespace OBPMLib
                     m_controller.OnlineControllerHandle.OnOnlineConnectionComplete -= OnlineControllerHandle_OnOnlineConnectionComplete;
 
                     MessageBox.Show(obpmResult.Message, "Error!");
+                    return false;
                 }
             }
 
-            // Always returns true; the real outcome is delivered through the completion event.
+            // Returns true once the connection has started; the real outcome is delivered through the completion event.
             return true;
         }
 
@@ -157,6 +158,8 @@ namespace OBPMLib
             {
                 MessageBox.Show("Cannot connect a device. The reason could be a workspace file needs to be imported. Or, please try following steps to connect again:\r\n" +
                                 "1. Make sure the target is connected.\r\n" + "2. Close QACT.\r\n" + "3. Restart QACT to connect.", "Error!");
+                // A null view tells the host the connection failed.
+                OnlineConnectionComplete(null);
             }
 
             // Stopped on both outcomes so the OPEN_FILE timing is always closed.
