@@ -454,9 +454,16 @@ namespace obviro.mm.avt.OBPM.Controller
         /// </summary>
         public FPResult ControlMessage(UInt32 moduleID, string ctrlSymbol, string ctrlCmd)
         {
-            // No null check and no result check: offline this throws, and a failed send still
-            // reports success.
-            m_baseController.OnlineControllerHandle.SendOverrideCtrlCommand(moduleID, ctrlSymbol, ctrlCmd);
+            // Online only; offline returns an error, and the send result decides success.
+            if (m_baseController.OnlineControllerHandle == null)
+            {
+                return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.NO_PHONE_CONNECTED, "No connected device");
+            }
+            OBPMRESULT result = m_baseController.OnlineControllerHandle.SendOverrideCtrlCommand(moduleID, ctrlSymbol, ctrlCmd);
+            if (result.Result != RESULT.SUCCESS)
+            {
+                return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.UNKOWN, "Failed to send control message");
+            }
             return new FPResult("Sent control message");
         }
 
@@ -502,7 +509,11 @@ namespace obviro.mm.avt.OBPM.Controller
         public FPResult SendCtrlMsgCommand(UInt32 moduleID, List<UInt32> listcmdData)
         {
             string strSendCtrlMessage = "Send Control Cmd Message ";
-            // Online only with no null check; offline this throws instead of returning an error.
+            // Online only; offline returns an error result.
+            if (m_baseController.OnlineControllerHandle == null)
+            {
+                return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.NO_PHONE_CONNECTED, "No connected device");
+            }
             OBPMRESULT result = m_baseController.OnlineControllerHandle.SendCtrlMsgCommand(moduleID, listcmdData);
             if (result.Result == RESULT.SUCCESS)
             {
@@ -547,8 +558,12 @@ namespace obviro.mm.avt.OBPM.Controller
         public FPResult GetStatistics(uint moduleID, out Dictionary<UInt32, byte[]> PID_StatDataMap)
         {
             string strReadStatistics = "Read Statistics information was ";
-            // Online only with no null check; offline this throws rather than returning an error
-            // result.
+            // Online only; offline returns an error result.
+            if (m_baseController.OnlineControllerHandle == null)
+            {
+                PID_StatDataMap = null;
+                return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.NO_PHONE_CONNECTED, "No connected device");
+            }
             OBPMRESULT result = m_baseController.OnlineControllerHandle.GetStatistics(moduleID, out PID_StatDataMap);
             if (result.Result == RESULT.SUCCESS)
             {
@@ -620,7 +635,12 @@ namespace obviro.mm.avt.OBPM.Controller
         public FPResult ReadMIPS(uint moduleID, out string strMIPS)
         {
             string strReadMIPSInfo = "Read MIPS information was ";
-            // Online only with no null check; offline this throws before any result is built.
+            // Online only; offline returns an error result.
+            if (m_baseController.OnlineControllerHandle == null)
+            {
+                strMIPS = String.Empty;
+                return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.NO_PHONE_CONNECTED, "No connected device");
+            }
             OBPMRESULT result = m_baseController.OnlineControllerHandle.GetMIPS(moduleID, out strMIPS);
             if (result.Result == RESULT.SUCCESS)
             {
@@ -639,7 +659,12 @@ namespace obviro.mm.avt.OBPM.Controller
         public FPResult ReadMemoryUsage(out string strMemoryUsage)
         {
             string strReadMemoryUsage = "Read memory usage information was ";
-            // Online only with no null check, like the other statistics queries.
+            // Online only, like the other statistics queries; offline returns an error result.
+            if (m_baseController.OnlineControllerHandle == null)
+            {
+                strMemoryUsage = String.Empty;
+                return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.NO_PHONE_CONNECTED, "No connected device");
+            }
             OBPMRESULT result = m_baseController.OnlineControllerHandle.ReadMemoryUsage(out strMemoryUsage);
             if (result.Result == RESULT.SUCCESS)
             {
@@ -659,7 +684,11 @@ namespace obviro.mm.avt.OBPM.Controller
         {
 
             string strShowCapabilityView = "Show Capability view was ";
-            // Online only with no null check; offline this throws.
+            // Online only; offline returns an error result.
+            if (m_baseController.OnlineControllerHandle == null)
+            {
+                return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.NO_PHONE_CONNECTED, "No connected device");
+            }
             OBPMRESULT result = m_baseController.OnlineControllerHandle.ShowCapabilityView(stroperatorID);
             if (result.Result == RESULT.SUCCESS)
             {
