@@ -122,7 +122,7 @@ namespace obviro.mm.avt.OBPM.Controller
             {
                 // Both handlers are attached on every call, before the model connects, so progress
                 // and completion raised during the connection are caught. The completion handler
-                // removes only the progress subscription.
+                // removes both subscriptions.
                 m_obpmModel.OnlineModelHandle.OnOnlineConnectionProgressChanged += new DelegateOnlineConnectionProgressMessage(OnlineModelHandle_OnOnlineConnectionProgressChanged);
                 m_obpmModel.OnlineModelHandle.OnOnlineConnectionComplete += new DelegateOnlineConnectionComplete(OnlineModelHandle_OnOnlineConnectionComplete);
                 res = m_obpmModel.OnlineModelHandle.ConnectToDevice(connectedDevInfo,out moduleIDs);
@@ -159,11 +159,10 @@ namespace obviro.mm.avt.OBPM.Controller
                     // return the name from an earlier session.
                     m_status = STATUS.NONE;
                 }
-                // Only the progress handler is detached here; the completion handler attached in
-                // ConnectToDevice stays subscribed, so each further ConnectToDevice call adds
-                // another completion subscription and the completion event is raised once per
-                // subscription.
+                // Both the progress and completion handlers attached in ConnectToDevice are
+                // detached here, so each ConnectToDevice call reports completion once.
                 m_obpmModel.OnlineModelHandle.OnOnlineConnectionProgressChanged -= new DelegateOnlineConnectionProgressMessage(OnlineModelHandle_OnOnlineConnectionProgressChanged);
+                m_obpmModel.OnlineModelHandle.OnOnlineConnectionComplete -= new DelegateOnlineConnectionComplete(OnlineModelHandle_OnOnlineConnectionComplete);
                 // OnOnlineConnectionComplete is raised without a null check, so if no listener is
                 // attached this throws and the catch below only logs it; listeners must subscribe
                 // before ConnectToDevice is called.
@@ -267,7 +266,7 @@ namespace obviro.mm.avt.OBPM.Controller
         /// <summary>
         /// Close detaches the handlers the constructor and connect steps attached before the base
         /// class closes. The MCPS and heap handlers attached in the constructor are not detached
-        /// here, and the connection-complete handler is not detached anywhere.
+        /// here; the connection-complete handler detaches itself when it runs.
         /// </summary>
         public override OBPMRESULT Close()
         {
