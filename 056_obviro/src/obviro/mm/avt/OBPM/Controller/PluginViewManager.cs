@@ -232,7 +232,10 @@ namespace obviro.mm.avt.OBPM.Controller
                     // The as cast yields null when the control does not implement
                     // IConfigurableCalViewControl, so REFRESH depends on that interface.
                     IConfigurableCalViewControl iConfigurableCalViewControl = calViewControl as IConfigurableCalViewControl;
-                    m_fpresult = iConfigurableCalViewControl.RefreshPayloadToView(moduleData);
+                    if (iConfigurableCalViewControl != null)
+                        m_fpresult = iConfigurableCalViewControl.RefreshPayloadToView(moduleData);
+                    else
+                        m_fpresult = new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.UNSUPPORTED_SERVICES, "View does not support refresh");
                 }
 
                 return m_fpresult;
