@@ -1286,7 +1286,7 @@ namespace obviro.mm.avt.OBPM.Model
         }
 
         /// <summary>
-        /// Operator format needs both bit 14 and bit 13 set. Bit 13 alone gives endpoint format,
+        /// Operator format needs bit 14 set. Bit 13 without bit 14 gives endpoint format,
         /// any other non-zero ID gives "UNK", and 0 gives an empty string.
         /// </summary>
         private void FormatTerminal(structTerminal stTerm, ref string strData)
@@ -1296,19 +1296,15 @@ namespace obviro.mm.avt.OBPM.Model
             UInt16 operatorAddress = 0;
             UInt16 terminalNum = 0;
             bool bIsOP = Convert.ToBoolean(termID & 0x4000);
-            bool bIsEP = Convert.ToBoolean(termID & 0x2000);
 
             if (bIsOP)
             {
-                if (bIsEP)
-                {
-                    operatorAddress = (UInt16)(termID & 0x1FC0);
-                    terminalNum = (UInt16)(termID & 0x3F);          // terminal number
-                    // The displayed operator address always has bit 14 set back, for example
-                    // 0x4000 | 0x0040 = 0x4040.
-                    strData = string.Format("{0}) OP:0x{1:X4},{2}\n{3}", stTerm.usTermNum, (operatorAddress | 0x4000), terminalNum, stTerm.szTermName);
-                    return;
-                }
+                operatorAddress = (UInt16)(termID & 0x1FC0);
+                terminalNum = (UInt16)(termID & 0x3F);          // terminal number
+                // The displayed operator address always has bit 14 set back, for example
+                // 0x4000 | 0x0040 = 0x4040.
+                strData = string.Format("{0}) OP:0x{1:X4},{2}\n{3}", stTerm.usTermNum, (operatorAddress | 0x4000), terminalNum, stTerm.szTermName);
+                return;
             }
 
 
