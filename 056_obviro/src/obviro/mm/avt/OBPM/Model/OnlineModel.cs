@@ -374,7 +374,7 @@ namespace obviro.mm.avt.OBPM.Model
                 // OpenExisting throws when no mutex of that name exists, so reaching the next line
                 // means another process already holds this device. A throw here leaves
                 // bIsConnected false and lets the connection proceed.
-                Mutex.OpenExisting(TARGET_CONNECT_SEMAPHORE_NAME);
+                Mutex.OpenExisting(TARGET_CONNECT_SEMAPHORE_NAME).Close();
                 bIsConnected = true;
             }
             catch
@@ -475,6 +475,8 @@ namespace obviro.mm.avt.OBPM.Model
                             {
                                 Logger.Instance.Log(LogMsgTypes.Warning, Model_Log_Tag, res.Description);
                                 retRes.SetResult(RESULT.FAILURE, ERROR_CODE.FAILED_GET_DATA_ONLINE, res.Description);
+                                m_connectParams.ConnectionResult = retRes;
+                                return;
                             }
                             else
                             {
@@ -513,6 +515,10 @@ namespace obviro.mm.avt.OBPM.Model
                         {
                             m_strChipName = strChipName;
                         }
+                    }
+                    else
+                    {
+                        m_connectParams.ConnectionResult = retRes;
                     }
                 }
                 else
@@ -2042,6 +2048,7 @@ namespace obviro.mm.avt.OBPM.Model
                         if (bDeviceDisconnect)
                         {
                             bDeviceDisconnect = false;
+                            m_bDeviceDisconnected = false;
                             OnOnlineModelEventTargetNotReady(isDeviceReady);
                         }
                     }

@@ -185,7 +185,7 @@ namespace obviro.mm.avt.QACT.Model
 				TARGET_CONNECT_SEMAPHORE_NAME = TARGET_CONNECT_STR + "_" + ((MSMConnectedDeviceInfo)m_ConnectedDevInfo).PhoneIndex;
 
 				// Attempt to open existing mutex.  If exists, don't connect to phone.
-				Mutex res = Mutex.OpenExisting(TARGET_CONNECT_SEMAPHORE_NAME);
+				Mutex.OpenExisting(TARGET_CONNECT_SEMAPHORE_NAME).Close();
 				isMutextExist = true;
 				Logger.Instance.Log(LogMsgTypes.Error, ModelLogTag, "Mutex for target connection alrady exists: " + TARGET_CONNECT_SEMAPHORE_NAME);
 			}

@@ -101,7 +101,7 @@ namespace obviro.mm.avt.QACT.Model
                 // lines.
                 TARGET_CONNECT_SEMAPHORE_NAME = TARGET_CONNECT_STR + "_" + ((WHSConnectedDeviceInfo)m_ConnectedDevInfo).DeviceIndex;
                 // check whether another instance of target connection exists
-                Mutex.OpenExisting(TARGET_CONNECT_SEMAPHORE_NAME);
+                Mutex.OpenExisting(TARGET_CONNECT_SEMAPHORE_NAME).Close();
                 // OpenExisting throws when no mutex of this name exists, so reaching this line
                 // means some holder already owns the name. The empty catch below treats any
                 // exception as "not connected elsewhere", including a failed cast of the device

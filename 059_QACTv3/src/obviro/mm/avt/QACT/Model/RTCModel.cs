@@ -97,9 +97,9 @@ namespace obviro.mm.avt.QACT.Model
                 // phones but not the same one. For example, phone 2 gives "QACT_TargetConnect_2".
                 TARGET_CONNECT_SEMAPHORE_NAME = TARGET_CONNECT_STR + "_" + ((MSMConnectedDeviceInfo)m_ConnectedDevInfo).PhoneIndex;
                 // OpenExisting succeeding means another process already holds this name. The
-                // handle it returns is not kept or closed here. Any exception, including "not
+                // handle it returns is closed at once. Any exception, including "not
                 // found", is treated as "free", so the catch is the normal path.
-                Mutex m = Mutex.OpenExisting(TARGET_CONNECT_SEMAPHORE_NAME);
+                Mutex.OpenExisting(TARGET_CONNECT_SEMAPHORE_NAME).Close();
                 useExistingFlag = true;
                 Logger.Instance.Log(LogMsgTypes.Error, ModelLogTag, "Mutex for target connection alrady exists: " + TARGET_CONNECT_SEMAPHORE_NAME);
             }
