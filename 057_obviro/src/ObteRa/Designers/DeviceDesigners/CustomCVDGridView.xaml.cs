@@ -105,8 +105,8 @@ namespace ObteRa.Designers.DeviceDesigners
             // their current contents.
             networkCombobox.SelectedIndex = 0;
 
-            // A true value disables the inner Add button through the DataTrigger in the XAML; that
-            // trigger is the only duplicate gate.
+            // A true value disables the inner Add button through the DataTrigger in the XAML; the
+            // Add handler checks again before adding.
             IsExistingEntry = CheckForCombinationExistence();
             return;
         }
@@ -195,8 +195,10 @@ namespace ObteRa.Designers.DeviceDesigners
 
         private void AddCombinationButton_Click(object sender, RoutedEventArgs e)
         {
-            // This handler adds the selected combination without checking the result above.
+            // A combination that already exists in the list is not added again.
             IsExistingEntry = CheckForCombinationExistence();
+            if (IsExistingEntry)
+                return;
             CVDCombinationViewModel CvdCombination = GetCurrentSelectedCombination();
             CvdCombinationViewModel.Add(CvdCombination);
             AddEntry.Visibility = Visibility.Hidden;
@@ -341,6 +343,13 @@ namespace ObteRa.Designers.DeviceDesigners
             IsExistingEntry = CheckForCombinationExistence();
         }
 
+        // Sample rate: the duplicate flag is recomputed once both rate lists have a selection.
+        private void VocSrCombobox_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            if (txVocSrCombobox.SelectedItem != null && rxVocSrCombobox.SelectedItem != null)
+                IsExistingEntry = CheckForCombinationExistence();
+        }
+
         //Cancel Button Click
         private void CancelButton_Click(object sender, RoutedEventArgs e)
         {
@@ -382,8 +391,8 @@ namespace ObteRa.Designers.DeviceDesigners
                     rxVocOpModeCombobox.SelectionChanged += VocOpModeCombobox_SelectionChanged;
                     rxVocOpModeCombobox.Items.Add("8KHz");
 
-                    // The rate lists have no SelectionChanged handler, so they are cleared without
-                    // detaching anything.
+                    // The rate lists' handler skips the duplicate check while a rate list has no
+                    // selection, so they are cleared without detaching anything.
                     txVocSrCombobox.Items.Clear();
                     txVocSrCombobox.Items.Add("16KHz");
                     txVocSrCombobox.Items.Add("32KHz");
@@ -641,6 +650,8 @@ namespace ObteRa.Designers.DeviceDesigners
             CVDCombinationViewModel compatSetting = CombinationsListView.SelectedItem as CVDCombinationViewModel;
             if (compatSetting != null)
             {
+                if (currentEditingViewModel != null)
+                    m_cvdCombination.Add(currentEditingViewModel);
                 currentEditingViewModel = compatSetting;
                 // The entry leaves the collection while it is being edited, so the duplicate check
                 // never matches it against itself. Add commits the new values and Cancel puts the
@@ -653,12 +664,13 @@ namespace ObteRa.Designers.DeviceDesigners
                 // 0.
                 networkCombobox.SelectedItem = compatSetting.Network;
 
-                // With the handler detached, the mode and rate lists are not rebuilt for this
-                // vocoder. The values set below must already be present in the lists the network
-                // cascade filled.
+                // The handler is detached while selecting and then called once directly, so the
+                // mode and rate lists are always rebuilt for this vocoder before the values below
+                // are set.
                 vocoderCombobox.SelectionChanged -= vocoderCombobox_SelectionChanged;
                 vocoderCombobox.SelectedItem = compatSetting.Vocoder;
                 vocoderCombobox.SelectionChanged += vocoderCombobox_SelectionChanged;
+                vocoderCombobox_SelectionChanged(vocoderCombobox, null);
 
                 // The op-mode handler stays detached so the rate lists are neither narrowed nor
                 // reset to index 0, which would overwrite the rates selected below.
