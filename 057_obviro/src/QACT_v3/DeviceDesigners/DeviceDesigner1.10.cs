@@ -530,15 +530,26 @@ namespace QACT_v3.DeviceDesigners
                 }
 
                 // append the paired device node
-
-                XmlElement pairedDevNode_new = txDevPairNodeParent.OwnerDocument.CreateElement(
-                    "PAIRED_DEVICE");
-                pairedDevNode_new.SetAttribute("ID", rxDevID);
-                txDevPairNodeParent.AppendChild(pairedDevNode_new);
-                pairedDevNode_new.SetAttribute("NewPair", "true");
-                ((XmlElement)txDevPairNodeParent).SetAttribute("PairEdited", "true");
-                ((XmlElement)txDevPairNodeParent).SetAttribute("Edited", "true");
-                ((XmlElement)txDevNode).SetAttribute("Edited", "true");
+                XmlNode pairedDevNode = txDevPairNodeParent.SelectSingleNode(
+                    ConverterUtils.GetXmlPath("PAIRED_DEVICE", "ID", rxDevID));
+                if (pairedDevNode != null)
+                {
+                    if (pairedDevNode.Attributes["DelPair"] != null)
+                    {
+                        ((XmlElement)pairedDevNode).RemoveAttribute("DelPair");
+                    }
+                }
+                else
+                {
+                    XmlElement pairedDevNode_new = txDevPairNodeParent.OwnerDocument.CreateElement(
+                        "PAIRED_DEVICE");
+                    pairedDevNode_new.SetAttribute("ID", rxDevID);
+                    txDevPairNodeParent.AppendChild(pairedDevNode_new);
+                    pairedDevNode_new.SetAttribute("NewPair", "true");
+                    ((XmlElement)txDevPairNodeParent).SetAttribute("PairEdited", "true");
+                    ((XmlElement)txDevPairNodeParent).SetAttribute("Edited", "true");
+                    ((XmlElement)txDevNode).SetAttribute("Edited", "true");
+                }
 
 
                 m_AudioECRecorddevPairList.Add(tagStr);
@@ -874,11 +885,11 @@ namespace QACT_v3.DeviceDesigners
             {
                 string nativeDevID = txDevNode.Attributes["ID"].Value;
 
-                // This is a substring test on the whole tag, not an exact ID match. It also
-                // matches when the ID appears inside another device's ID or inside a remote ID.
+                // The native ID is compared with the part of each tag before the '&', so only an
+                // exact native ID match counts as already paired.
                 foreach (string item in m_APQMDMdevPairList)
                 {
-                    if (item.Contains(nativeDevID))
+                    if (item.StartsWith(nativeDevID + "&", StringComparison.Ordinal))
                     {
                         MessageBox.Show("The device: " + nativeDev + " has already been paired, please select another one.", "Error!");
                         NativeDeviceCBox.Text = STR_SELECT_ONE;

@@ -80,15 +80,25 @@ namespace QACT_v3.DeviceDesigners
                     ((XmlElement)pairListNode).SetAttribute("paramID", "0x0001324F");
                     txNode.AppendChild(pairListNode);
                 }
-                XmlElement pairedDeviceNode = pairListNode.OwnerDocument.CreateElement("PAIRED_DEVICE");
-                pairedDeviceNode.SetAttribute("ID", rxID);
-                pairListNode.AppendChild(pairedDeviceNode);
-                // NewPair, PairEdited and Edited flags mark the new entry, its list and the TX
-                // device as changed.
-                pairedDeviceNode.SetAttribute("NewPair", "true");
-                ((XmlElement)pairListNode).SetAttribute("PairEdited", "true");
-                ((XmlElement)pairListNode).SetAttribute("Edited", "true");
-                ((XmlElement)txNode).SetAttribute("Edited", "true");
+                // A pair loaded from the file and deleted in this session is still there with
+                // DelPair; removing the flag brings it back without a second PAIRED_DEVICE.
+                XmlNode oldPairedDeviceNode = pairListNode.SelectSingleNode(ConverterUtils.GetXmlPath("PAIRED_DEVICE", "ID", rxID));
+                if (oldPairedDeviceNode != null)
+                {
+                    ((XmlElement)oldPairedDeviceNode).RemoveAttribute("DelPair");
+                }
+                else
+                {
+                    XmlElement pairedDeviceNode = pairListNode.OwnerDocument.CreateElement("PAIRED_DEVICE");
+                    pairedDeviceNode.SetAttribute("ID", rxID);
+                    pairListNode.AppendChild(pairedDeviceNode);
+                    // NewPair, PairEdited and Edited flags mark the new entry, its list and the TX
+                    // device as changed.
+                    pairedDeviceNode.SetAttribute("NewPair", "true");
+                    ((XmlElement)pairListNode).SetAttribute("PairEdited", "true");
+                    ((XmlElement)pairListNode).SetAttribute("Edited", "true");
+                    ((XmlElement)txNode).SetAttribute("Edited", "true");
+                }
                 m_AudioECRecorddevPairList_txtoany.Add(device);
 
                 //Remove device from tx device combo box if unique pair policy is on
