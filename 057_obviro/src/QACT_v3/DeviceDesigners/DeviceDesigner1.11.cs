@@ -493,10 +493,10 @@ namespace QACT_v3.DeviceDesigners
                 lsmTopNodeV2 = newNode.SelectSingleNode("LSM_TOPOLOGY_V2");
                 ((XmlElement)lsmTopNodeV2).SetAttribute("optional", "true");
 
-                XmlNode curr = lsmTopNodeV2.SelectSingleNode("LSMAPPTYPES");
+                XmlNode curr = lsmTopNodeV2.SelectSingleNode("LSMAPPTYPES|ITEM");
                 // On an existing V2 node, the app-type items are added only when it has no
-                // LSMAPPTYPES child. This check looks for that child element, not for the ITEM
-                // entries added above.
+                // LSMAPPTYPES child and no ITEM. This check looks for that child element and for
+                // the ITEM entries added above.
                 if (curr == null && m_glbPrptyXml != null)
                 {
                     XmlNode supportedlsmAppTypesNode = m_glbPrptyXml.SelectSingleNode("LSMAPPTYPES");
