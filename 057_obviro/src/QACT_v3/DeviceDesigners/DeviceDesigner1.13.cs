@@ -767,10 +767,11 @@ namespace QACT_v3.DeviceDesigners
                 if (nd.Attributes["category"] != null)
                 {
                     var cate = nd.Attributes["category"].Value;
-                    // Takes the first child that has a non-empty category attribute; the cateID
-                    // argument is not compared here, so every category gets the same file info ID.
-                    // If no child qualifies, the ID stays "0".
-                    if (cate == null || !cate.Equals(""))
+                    // Takes the first categorized child whose ID carries cateID in its upper 32
+                    // bits, read as InitializeDevCatergoryComboBox reads it (the category
+                    // attribute holds the name, not the ID). If no child qualifies, the ID stays "0".
+                    if ((cate == null || !cate.Equals("")) && ConverterUtils.ConvertIDUInt32ToStr(
+                        (uint)(ulong.Parse(nd.Attributes["ID"].Value) >> 32)).Equals(cateID))
                     {
                         fileInfoID = nd.Attributes["ID"].Value;
                         break;
