@@ -905,16 +905,22 @@ namespace QACT_v3.DeviceDesigners
                 };
                 topologyAppTypeIdPanel.Controls.Add(audioPoppIdLabel);
 
-                // This line reads Popp.Attributes and will throw if the item has no matching
-                // topology node.
+                // An item with no matching topology node shows an empty ID.
                 Label audPoppSelTopology =
                     new Label()
                     {
-                        Text = ((PoppAppTypeItemTag)item.Tag).Popp.Attributes["ID"].Value,
+                        Text = ((PoppAppTypeItemTag)item.Tag).Popp != null
+                            ? ((PoppAppTypeItemTag)item.Tag).Popp.Attributes["ID"].Value : "",
                         Location = new System.Drawing.Point(0, (currentPanelY + 5)),  // To Fix the Vertical Alignment
                         Width = 150
                     };
                 topologyComboBoxSelectedIdPanel.Controls.Add(audPoppSelTopology);
+                // Such an item has no topology to pick, so its row gets no combo box.
+                if (((PoppAppTypeItemTag)item.Tag).Popp == null)
+                {
+                    currentPanelY += 25;
+                    continue;
+                }
                 AudioPoppTopologyCombobox audPoppTopCmbBox =
                     new AudioPoppTopologyCombobox((PoppAppTypeItemTag)item.Tag, audPoppSelTopology);
                 audPoppTopCmbBox.Location = new System.Drawing.Point(0, currentPanelY);
