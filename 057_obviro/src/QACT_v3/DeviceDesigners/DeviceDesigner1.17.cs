@@ -243,12 +243,12 @@ namespace QACT_v3.DeviceDesigners
                 XmlNode _devinfosnode = _curdevptyxml.SelectSingleNode("DEV_INFOS");
                 XmlNode _devinfonode = _devinfosnode.SelectSingleNode(ConverterUtils.GetXmlPath("DEV_INFO", "name", "GroupTDMDeviceConfig"));
                 // This finds the global group entry whose group_ID matches the id chosen in the
-                // dialog. It is used below without a null check, so the chosen id must exist in
-                // the global list read at line 28.
-                XmlNode _grpdevconfig = m_glbGrpDevConfigListNode.SelectSingleNode(ConverterUtils.GetXmlPath("GROUP_TDM_DEVICE_CONFIG", "group_ID", _tdmconfig.GroupdevID));
+                // dialog. When the global list read at line 28 is missing, no entry is found and
+                // the device's group node is left as it is.
+                XmlNode _grpdevconfig = m_glbGrpDevConfigListNode == null ? null : m_glbGrpDevConfigListNode.SelectSingleNode(ConverterUtils.GetXmlPath("GROUP_TDM_DEVICE_CONFIG", "group_ID", _tdmconfig.GroupdevID));
                 // An existing group node is replaced in place. Otherwise the copy is appended to
                 // the device.
-                if (_groupdevconfignode != null)
+                if (_grpdevconfig != null && _groupdevconfignode != null)
                 {
                     // The global entry is cloned so that setting Edited on the copy leaves the
                     // shared list entry unchanged. A node from the same document can be attached
@@ -257,7 +257,7 @@ namespace QACT_v3.DeviceDesigners
                     _curdevptyxml.ReplaceChild(_tmpnode, _groupdevconfignode);
                     ((XmlElement)_tmpnode).SetAttribute("Edited", "true");
                 }
-                else
+                else if (_grpdevconfig != null)
                 {
                     XmlNode _tmpnode = _grpdevconfig.Clone();
                     _curdevptyxml.AppendChild(_tmpnode);
