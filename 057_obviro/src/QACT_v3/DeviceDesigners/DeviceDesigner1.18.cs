@@ -219,14 +219,15 @@ namespace QACT_v3.DeviceDesigners
             
             // Fills in four zero bytes for any enabled device that has no info entry yet, so both
             // dictionaries have the same keys when handed back.
-            foreach (uint devId in m_wdspDev_ID_name.Keys)
-            {
-                if (!m_wdspDev_ID_ucSgtInfo.ContainsKey(devId))
+            if (m_wdspDev_ID_name != null && m_wdspDev_ID_ucSgtInfo != null)
+                foreach (uint devId in m_wdspDev_ID_name.Keys)
                 {
-                    val = 0;
-                    m_wdspDev_ID_ucSgtInfo.Add(devId, BitConverter.GetBytes(val));
+                    if (!m_wdspDev_ID_ucSgtInfo.ContainsKey(devId))
+                    {
+                        val = 0;
+                        m_wdspDev_ID_ucSgtInfo.Add(devId, BitConverter.GetBytes(val));
+                    }
                 }
-            }
 
             wdspDev_ID_name = m_wdspDev_ID_name;
             wdspDev_ID_ucSgtInfo = m_wdspDev_ID_ucSgtInfo;
