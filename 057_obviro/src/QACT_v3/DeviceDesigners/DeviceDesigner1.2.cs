@@ -157,8 +157,7 @@ namespace QACT_v3.DeviceDesigners
                 }
             }
             // The first device entry acts as the template for new devices. With no devices the
-            // template stays null, and the inverse FIR check below passes that null to
-            // DoesNodeExist.
+            // template stays null, and the inverse FIR check below skips it.
             if (m_devPrptyListXml.FirstChild != null)
             {
                 m_devPrptyListXmlTemplat = m_devPrptyListXml.FirstChild.Clone();
@@ -335,7 +334,7 @@ namespace QACT_v3.DeviceDesigners
                 // With no definition the checkbox is only hidden. It stays in m_groupItemsList.
                 isInvFirTestDevCheckBox.Visible = false;
             }
-            else if (!DoesNodeExist(m_devPrptyListXmlTemplat, "IS_INVERSE_FIR_TEST_DEVICE"))
+            else if (m_devPrptyListXmlTemplat != null && !DoesNodeExist(m_devPrptyListXmlTemplat, "IS_INVERSE_FIR_TEST_DEVICE"))
             {
                 // Since only the nodes which are present (both missing and orphaned nodes)  in the XML will be replace it, but this node is missing in the XML hence explictly
                 // have to add it.
