@@ -547,10 +547,13 @@ namespace QACT_v3.DeviceDesigners
                 if (this.Text != DeviceDesigner1.STR_SELECT_ONE)
                 {
                     string topID = ((LsmTopologyComboboxItem)this.SelectedItem).TopologyId;
-                    this.LsmElement.SetAttribute("ID", topID);
+                    if (this.LsmElement != null)
+                    {
+                        this.LsmElement.SetAttribute("ID", topID);
+                    }
                     if (this.Initialized)
                     {
-                        if (!m_addingDevice)
+                        if (!m_addingDevice && this.LsmElement != null)
                         {
                             LsmElement.SetAttribute("TopEdited", "true");
                             ((XmlElement)(LsmElement.ParentNode)).SetAttribute("TopEdited", "true");            
