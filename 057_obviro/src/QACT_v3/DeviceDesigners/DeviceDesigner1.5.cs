@@ -497,14 +497,15 @@ namespace QACT_v3.DeviceDesigners
 
 
                 // afeTopDefNode is null when the direction is not TX, RX or AUXPGA, or when AUXPGA
-                // has no AFE_RX area. The foreach then throws.
-                foreach (XmlElement tmp in afeTopDefNode)
-                {
-                    if (tmp.Name == "TOPOLOGY")
+                // has no AFE_RX area. No topologies are listed then.
+                if (afeTopDefNode != null)
+                    foreach (XmlElement tmp in afeTopDefNode)
                     {
-                        afeTopComboBox.Items.Add(tmp.Attributes["name"].Value);
+                        if (tmp.Name == "TOPOLOGY")
+                        {
+                            afeTopComboBox.Items.Add(tmp.Attributes["name"].Value);
+                        }
                     }
-                }
                 afeTopComboBox.Enabled = true;
             }
         }
@@ -657,7 +658,7 @@ namespace QACT_v3.DeviceDesigners
             // returned to the Device Designer tab.
             if (this.UpdateDevicePropertiesXml() == false)
             {
-                bypassTabSwitch = true;
+                bypassTabSwitch = tabControl1.SelectedIndex != 0;
                 tabControl1.SelectedIndex = 0; //index 0 is Device Designer Tab
                 return;
             }
@@ -811,7 +812,9 @@ namespace QACT_v3.DeviceDesigners
                     break;
 
                 case "Config":
-                    // Unlike "Volume Levels", this case does not check m_glbPrptyXml for null.
+                    // Like "Volume Levels", this case checks m_glbPrptyXml for null.
+                    if (m_glbPrptyXml == null)
+                        return;
                     if (m_glbPrptyXml.SelectSingleNode("VFSID_INDEX_LIST") != null)
                     {
                         
