@@ -19,6 +19,8 @@ namespace QACT_v3.DeviceDesigners
             string name = ((System.Windows.Forms.ComboBox)sender).Name;
             System.Windows.Forms.Label idLabel = null;
             XmlNode devNode = (XmlNode)m_curDevTreeNode.Tag;
+            XmlElement editedInfosEle = null;
+            string prevInfosEdited = "", prevDevEdited = ((XmlElement)devNode).GetAttribute("Edited");
             // For designer version 4 the device record must hold a GATEWAY_TOPOLOGY; a copy of the
             // global template is made when it is missing. AppendChild on a node already in devNode
             // moves it to the end rather than duplicating it.
@@ -116,7 +118,9 @@ namespace QACT_v3.DeviceDesigners
                 {
                     if (diveform != null)
                     {
-                        ((XmlElement)diveform.ParentNode.ParentNode).SetAttribute("Edited", "true");
+                        editedInfosEle = (XmlElement)diveform.ParentNode.ParentNode;
+                        prevInfosEdited = editedInfosEle.GetAttribute("Edited");
+                        editedInfosEle.SetAttribute("Edited", "true");
                         ((XmlElement)devNode).SetAttribute("Edited", "true");
                     }
                 }
@@ -485,6 +489,12 @@ namespace QACT_v3.DeviceDesigners
                             return;
                         }
                         m_ChannelConfigcmbBox.SelectedIndex = m_DeviceSnapshot.channels;
+                        TargetSpecificDevInfoComboBox_SelectionChangeCommitted(sender, e);
+                        if (editedInfosEle != null)
+                        {
+                            if (prevInfosEdited == "") editedInfosEle.RemoveAttribute("Edited"); else editedInfosEle.SetAttribute("Edited", prevInfosEdited);
+                            if (prevDevEdited == "") ((XmlElement)devNode).RemoveAttribute("Edited"); else ((XmlElement)devNode).SetAttribute("Edited", prevDevEdited);
+                        }
                     }
                 }
             }
@@ -648,10 +658,11 @@ namespace QACT_v3.DeviceDesigners
                 if (channelTypeNode != null)
                 {
                     channelTypeGroupBox.Visible = true;
-                    // The channel lists are cleared but their controls stay in the group box; the
-                    // next DynamicBindingChannelTypes call adds more rows after them.
+                    // The channel lists and their controls in the group box are cleared, so the
+                    // next DynamicBindingChannelTypes call starts again from the first row.
                     if (m_ChanelTypeCmbBoxList != null && m_ChanelTypeCmbBoxList.Count > 0)
                     {
+                        channelTypeGroupBox.Controls.Clear();
                         m_ChanelTypeCmbBoxList.Clear();
                         m_ChanelTypeLabelList.Clear();
                     }
