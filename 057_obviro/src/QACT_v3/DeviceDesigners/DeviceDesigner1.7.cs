@@ -651,8 +651,13 @@ namespace QACT_v3.DeviceDesigners
                             XmlNode lsmTopNode2 = m_devPrptyListXmlTemplat.SelectSingleNode("LSM_TOPOLOGY_V2");
                             if (lsmTopNode2 != null)
                             {
-                                // Unlike the low-power path, any existing LSM_TOPOLOGY_V2 is not
+                                // As in the low-power path, any existing LSM_TOPOLOGY_V2 is
                                 // removed first.
+                                XmlNode oldLsmTopXmlDev2 = curDevNode.SelectSingleNode("LSM_TOPOLOGY_V2");
+                                if (oldLsmTopXmlDev2 != null)
+                                {
+                                    curDevNode.RemoveChild(oldLsmTopXmlDev2);
+                                }
                                 curDevNode.AppendChild(lsmTopNode2.Clone());
                                 // SUPPORT_HIGH_POWER_LISTEN is appended only when the template has
                                 // an LSM topology node. It is moved to the end if both template
