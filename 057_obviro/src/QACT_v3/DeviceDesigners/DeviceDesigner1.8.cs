@@ -376,24 +376,6 @@ namespace QACT_v3.DeviceDesigners
                 else
                     devID_int = ConverterUtils.ConvertIDStrToUInt32(devID);
                 
-                // Either map may be null. The entry is removed only when both the map and the key
-                // exist.
-                if (m_wdspDev_ID_name != null)
-                {
-                    if (m_wdspDev_ID_name.ContainsKey(devID_int))
-                    {
-                        m_wdspDev_ID_name.Remove(devID_int);
-                    }
-                }
-
-                if (m_wdspDev_ID_ucSgtInfo != null)
-                {
-                    if (m_wdspDev_ID_ucSgtInfo.ContainsKey(devID_int))
-                    {
-                        m_wdspDev_ID_ucSgtInfo.Remove(devID_int);
-                    }
-                }
-
                 if (m_addingDevice == false)
                 {
                     //If new device was generated but device designer canceled (without OK), 
@@ -414,15 +396,15 @@ namespace QACT_v3.DeviceDesigners
                         Boolean foundID = true;
                         foreach (string str in m_devPairList)
                         {
-                            if (!str.Contains(devID))
+                            if (Array.IndexOf(str.Split('&'), devID) < 0)
                                 foundID = false;
                         }
                         if (foundID == true)
                         {
                             System.Windows.Forms.MessageBox.Show("Cannot delete this device. Deleting this device will cause zero device pair in ACDBs. There should be at least one device pair.", "Warning",
                                 System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Information);
-                            // Returning here leaves the XML, the maps already trimmed above, and
-                            // the tree exactly as they are at this point.
+                            // Returning here leaves the XML, the maps and the tree exactly as
+                            // they are at this point.
                             return;
                         }
 
@@ -455,9 +437,9 @@ namespace QACT_v3.DeviceDesigners
                             //Find device pair with selected device, delete it.
                             for (int dPairIndex = m_devPairList.Count - 1; dPairIndex >= 0; dPairIndex--)
                             {
-                                // Any entry whose text contains devID is dropped whole, including
-                                // entries that contain it only as part of a longer ID.
-                                if ((m_devPairList[dPairIndex]).Contains(devID))
+                                // Any entry that holds devID as a whole '&'-separated token is
+                                // dropped whole.
+                                if (Array.IndexOf((m_devPairList[dPairIndex]).Split('&'), devID) >= 0)
                                 {
                                     m_devPairList.RemoveAt(dPairIndex);
                                 }
@@ -483,7 +465,7 @@ namespace QACT_v3.DeviceDesigners
                             //Find device pair with selected device, delete it.
                             for (int dPairIndex = m_ANCdevPairList.Count - 1; dPairIndex >= 0; dPairIndex--)
                             {
-                                if ((m_ANCdevPairList[dPairIndex]).Contains(devID))
+                                if (Array.IndexOf((m_ANCdevPairList[dPairIndex]).Split('&'), devID) >= 0)
                                 {
                                     m_ANCdevPairList.RemoveAt(dPairIndex);
                                 }
@@ -512,7 +494,7 @@ namespace QACT_v3.DeviceDesigners
                             //Find device pair with selected device, delete it.
                             for (int dPairIndex = m_AANCdevPairList.Count - 1; dPairIndex >= 0; dPairIndex--)
                             {
-                                if ((m_AANCdevPairList[dPairIndex]).Contains(devID))
+                                if (Array.IndexOf((m_AANCdevPairList[dPairIndex]).Split('&'), devID) >= 0)
                                 {
                                     m_AANCdevPairList.RemoveAt(dPairIndex);
                                 }
@@ -546,7 +528,7 @@ namespace QACT_v3.DeviceDesigners
                             //Find device pair with selected device, delete it.
                             for (int dPairIndex = m_AudioECRecorddevPairList.Count - 1; dPairIndex >= 0; dPairIndex--)
                             {
-                                if ((m_AudioECRecorddevPairList[dPairIndex]).Contains(devID))
+                                if (Array.IndexOf((m_AudioECRecorddevPairList[dPairIndex]).Split('&'), devID) >= 0)
                                 {
                                     m_AudioECRecorddevPairList.RemoveAt(dPairIndex);
                                 }
@@ -580,7 +562,7 @@ namespace QACT_v3.DeviceDesigners
                             //Find device pair with selected device, delete it.
                             for (int dPairIndex = m_AudioECRecorddevPairList_txtoany.Count - 1; dPairIndex >= 0; dPairIndex--)
                             {
-                                if ((m_AudioECRecorddevPairList_txtoany[dPairIndex]).Contains(devID))
+                                if (Array.IndexOf((m_AudioECRecorddevPairList_txtoany[dPairIndex]).Split('&'), devID) >= 0)
                                 {
                                     m_AudioECRecorddevPairList_txtoany.RemoveAt(dPairIndex);
                                 }
@@ -612,7 +594,7 @@ namespace QACT_v3.DeviceDesigners
                             //Find device pair with selected device, delete it.
                             for (int dPairIndex = m_APQMDMdevPairList.Count - 1; dPairIndex >= 0; dPairIndex--)
                             {
-                                if ((m_APQMDMdevPairList[dPairIndex]).Contains(devID))
+                                if (Array.IndexOf((m_APQMDMdevPairList[dPairIndex]).Split('&'), devID) >= 0)
                                 {
                                     m_APQMDMdevPairList.RemoveAt(dPairIndex);
                                 }
@@ -640,7 +622,7 @@ namespace QACT_v3.DeviceDesigners
                             //Find device pair with selected device, delete it.
                             for (int dPairIndex = m_spkrProtFbDevPairList.Count - 1; dPairIndex >= 0; dPairIndex--)
                             {
-                                if ((m_spkrProtFbDevPairList[dPairIndex]).Contains(devID))
+                                if (Array.IndexOf((m_spkrProtFbDevPairList[dPairIndex]).Split('&'), devID) >= 0)
                                 {
                                     m_spkrProtFbDevPairList.RemoveAt(dPairIndex);
                                 }
@@ -652,6 +634,24 @@ namespace QACT_v3.DeviceDesigners
                 else
                 {
                     m_addingDevice = false;
+                }
+
+                // Either map may be null. The entry is removed only when both the map and the key
+                // exist.
+                if (m_wdspDev_ID_name != null)
+                {
+                    if (m_wdspDev_ID_name.ContainsKey(devID_int))
+                    {
+                        m_wdspDev_ID_name.Remove(devID_int);
+                    }
+                }
+
+                if (m_wdspDev_ID_ucSgtInfo != null)
+                {
+                    if (m_wdspDev_ID_ucSgtInfo.ContainsKey(devID_int))
+                    {
+                        m_wdspDev_ID_ucSgtInfo.Remove(devID_int);
+                    }
                 }
 
                 // The adding flag is cleared on every path that reaches this point, so a later
