@@ -203,11 +203,11 @@ namespace QACT_v3.DeviceDesigners
 
 
 
-                        // The group node is appended exactly as it was selected from
-                        // m_glbGrpDevConfigListNode, not cloned, unlike the slot node above. If no
-                        // entry matches tdmstruct.GroupdevID, DevGroupNode is null and is passed
-                        // straight to AppendChild.
-                        curDevXmlNode.AppendChild(DevGroupNode);
+                        // A clone of the group node is appended, like the slot node above, so the
+                        // entry stays in m_glbGrpDevConfigListNode. If no entry matches
+                        // tdmstruct.GroupdevID, nothing is appended.
+                        if (DevGroupNode != null)
+                            curDevXmlNode.AppendChild(DevGroupNode.Clone());
                     }
                     
                     
