@@ -92,6 +92,7 @@ namespace QACT_v3.DeviceDesigners
             confg.numberofChannels = id;
             //tdm2BitWidthcmb
             str_disp = tdm2BitWidthcmb.Text;
+            id = "";
             foreach (string str_id in confg.bitwidthList.Keys)
             {
                 if (str_disp == confg.bitwidthList[str_id])
