@@ -16,6 +16,9 @@ namespace QACT_v3.DeviceDesigners
 
             description = LongDesc;
 
+            bt_AcceptButton.Text = AcceptButtonText;
+            bt_CancelButton.Text = CancelButtonText;
+
             this.StartPosition = FormStartPosition.CenterScreen;
             this.Refresh();
         }
