@@ -173,6 +173,15 @@ namespace QACT_v3.OpenDspDesigners
 
         private void OKButton_Click(object sender, EventArgs e)
         {
+            var oldName = m_curData.Name;
+            var oldType = m_curData.Type;
+            var oldIsArray = m_curData.IsArray;
+            var oldArraySize = m_curData.ArraySize;
+            var oldSize = m_curData.Size;
+            var oldMin = m_curData.Min;
+            var oldMax = m_curData.Max;
+            var oldDefault = m_curData.DefaultValue;
+            var oldSeqLength = m_curData.SeqLength;
             try
             {
                 if (nameTxtBox.Text == "")
@@ -209,7 +218,7 @@ namespace QACT_v3.OpenDspDesigners
                     }
                 }
                 // Each field is written to m_curData as soon as its check passes. In edit mode the
-                // caller's object already holds those values when a later check returns early.
+                // saved values are put back in the finally block when a later check returns early.
                 m_curData.Name = nameTxtBox.Text;
                 if (typeComboBox.Text == "")
                 {
@@ -756,14 +765,14 @@ namespace QACT_v3.OpenDspDesigners
                     isError = false;
                     if (thisLen.Type.Contains("16"))
                     {
-                        short val = 0;
+                        int val = 0;
                         if (thisLen.DefaultValue.Contains("0x"))
                         {
-                            val = Int16.Parse(thisLen.Max.Substring(2), System.Globalization.NumberStyles.HexNumber);
+                            val = Int32.Parse(thisLen.Max.Substring(2), System.Globalization.NumberStyles.HexNumber);
                         }
                         else
                         {
-                            val = Int16.Parse(thisLen.Max);
+                            val = Int32.Parse(thisLen.Max);
                         }
                         // The limit depends on the length field's own type: at most 2000 for a
                         // 16-bit length, 4000 for a 32-bit one.
@@ -774,14 +783,14 @@ namespace QACT_v3.OpenDspDesigners
                     }
                     else if (thisLen.Type.Contains("32"))
                     {
-                        int val = 0;
+                        long val = 0;
                         if (thisLen.DefaultValue.Contains("0x"))
                         {
-                            val = Int32.Parse(thisLen.Max.Substring(2), System.Globalization.NumberStyles.HexNumber);
+                            val = Int64.Parse(thisLen.Max.Substring(2), System.Globalization.NumberStyles.HexNumber);
                         }
                         else
                         {
-                            val = Int32.Parse(thisLen.Max);
+                            val = Int64.Parse(thisLen.Max);
                         }
                         if (val > 4000)
                         {
@@ -809,6 +818,21 @@ namespace QACT_v3.OpenDspDesigners
                 // Unexpected exceptions are logged only. The dialog stays open and AllDataValid
                 // stays false.
                 Logger.Instance.LogEx(LogMsgTypes.Error, GetType().Name, ex.Message, ex.StackTrace);
+            }
+            finally
+            {
+                if (!m_isAllDataValid)
+                {
+                    m_curData.Name = oldName;
+                    m_curData.Type = oldType;
+                    m_curData.IsArray = oldIsArray;
+                    m_curData.ArraySize = oldArraySize;
+                    m_curData.Size = oldSize;
+                    m_curData.Min = oldMin;
+                    m_curData.Max = oldMax;
+                    m_curData.DefaultValue = oldDefault;
+                    m_curData.SeqLength = oldSeqLength;
+                }
             }
         }
 
