@@ -344,9 +344,13 @@ namespace QACT_v3.OpenDspDesigners
 
         private void topTypeComboBox_SelectedIndexChanged(object sender, EventArgs e)
         {
-            // Instance IDs are formatted per topology type, so the shown list is cleared when the
-            // type changes.
+            // Instance IDs are formatted per topology type, so the shown and selected module lists
+            // are cleared when the type changes.
             m_moduleListView.Items.Clear();
+            m_selectedModuleList.Clear();
+            paramlistView.Items.Clear();
+            m_curModuleItem = null;
+            delModButton.Enabled = false;
         }
 
         private void delModButton_Click(object sender, EventArgs e)
