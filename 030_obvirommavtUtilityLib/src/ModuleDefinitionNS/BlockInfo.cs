@@ -84,9 +84,9 @@ namespace obviro.mm.avt.UtilityLib.ModuleDefinitionNS
                 m_newlyAdded = true;
             }
 
-            // Type precedence is gain_dependant, then dynamicModule, then STATIC, so a block
-            // carrying both attributes becomes VOLUME.
-            if (blockNode.Attributes["gain_dependant"] != null)
+            // Type precedence is gain_dependant (other than "No"), then dynamicModule, then
+            // STATIC, so a block carrying both attributes becomes VOLUME.
+            if (blockNode.Attributes["gain_dependant"] != null && blockNode.Attributes["gain_dependant"].Value != "No")
             {
                 m_vocoderModuleType = VOCODER_MODULE_TYPE.VOLUME;
             }

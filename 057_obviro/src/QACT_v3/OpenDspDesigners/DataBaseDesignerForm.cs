@@ -405,7 +405,7 @@ namespace QACT_v3.OpenDspDesigners
                             // A module that has only volumeModule is shown as Volume and is given
                             // gain_dependant="Yes". Just showing the list therefore changes the
                             // cloned XML, and that change is returned by GetAllOpenDSPItemLists.
-                            if (((XmlElement)node).HasAttribute("gain_dependant") || ((XmlElement)node).HasAttribute("volumeModule"))
+                            if ((node.Attributes["gain_dependant"] != null && node.Attributes["gain_dependant"].Value != "No") || ((XmlElement)node).HasAttribute("volumeModule"))
                             {
                                 m_moduleListView.Items[i].SubItems.Add("Volume");
                                 if (node.Attributes["gain_dependant"] == null)
@@ -1210,7 +1210,7 @@ namespace QACT_v3.OpenDspDesigners
                     else
                     {
                         // A module that refers to a view through dataView_ID gets that view's
-                        // DATA_VIEW moved into it, and the reference attribute is dropped. If the
+                        // DATA_VIEW copied into it, and the reference attribute is dropped. If the
                         // view is missing from AB_VIEW_LIST, the module is rejected. Export never
                         // writes AB_VIEW_LIST, so only modules that carry dataView_ID need one.
                         if (nodeMod.Attributes["dataView_ID"] != null && impModuleViewsList != null)
@@ -1228,7 +1228,7 @@ namespace QACT_v3.OpenDspDesigners
                             XmlNode dataView = abViewNode.SelectSingleNode("DATA_VIEW");
                             if (dataView != null)
                             {
-                                nodeMod.AppendChild(dataView);
+                                nodeMod.AppendChild(dataView.Clone());
                             }
                             ((XmlElement)nodeMod).RemoveAttribute("dataView_ID");
                         }
