@@ -205,6 +205,8 @@ namespace QACT_v3.OpenDspDesigners
                 {
                     InitialModuleListView("");
                 }
+
+                InitializeControlsForEditing(m_xmlPreDef.IsEditable);
             }
             catch (Exception e)
             {
@@ -707,10 +709,10 @@ namespace QACT_v3.OpenDspDesigners
                     m_addedModIDs.Remove(moduleID);
                     if (m_xmlPreDef.WorkspaceFileVers < 4)
                     {
-                        string dataviewId = moduleRef.Attributes["dataView_ID"].Value;
+                        string dataviewId = moduleRef.Attributes["dataView_ID"] != null ? moduleRef.Attributes["dataView_ID"].Value : null;
                         if (m_curDataViewList != null)
                         {
-                            XmlNode abViewRef = m_curDataViewList.SelectSingleNode("AB_VIEW[@dataView_ID='" + dataviewId + "']");
+                            XmlNode abViewRef = dataviewId == null ? null : m_curDataViewList.SelectSingleNode("AB_VIEW[@dataView_ID='" + dataviewId + "']");
                             if (abViewRef != null)
                             {
                                 m_curDataViewList.RemoveChild(abViewRef);
