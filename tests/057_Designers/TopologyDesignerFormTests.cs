@@ -11,7 +11,7 @@ namespace QACT.Tests.ObteRaTests
     public class TopologyDesignerFormTests
     {
         /// <summary> Open DSP definitions read from one XML document </summary>
-        private class Definitions : IOpenDSPXmlDefinitions
+        internal class Definitions : IOpenDSPXmlDefinitions
         {
             private readonly XmlDocument m_doc = new XmlDocument();
 

@@ -1386,8 +1386,8 @@ namespace QACT_v3.OpenDspDesigners
                         }
                         if (tmpData != null)
                         {
-                            lengthElement.SetAttribute("min", data.Min);
-                            lengthElement.SetAttribute("max", data.Max);
+                            lengthElement.SetAttribute("min", tmpData.Min);
+                            lengthElement.SetAttribute("max", tmpData.Max);
                         }
                         element.AppendChild(lengthElement);
                     }
@@ -1774,8 +1774,10 @@ namespace QACT_v3.OpenDspDesigners
                         foreach (System.Xml.XmlNode pNode in dataView)
                         {
                             // Here a module counts as using the parameter when one of its
-                            // DATA_VIEW children contains an INTERFACE element with this I_id.
-                            if (pNode.SelectSingleNode("INTERFACE[@I_id='" + pID + "']")!=null)
+                            // DATA_VIEW children has this I_id or contains an INTERFACE element
+                            // with it.
+                            if ((pNode is XmlElement && ((XmlElement)pNode).GetAttribute("I_id") == pID)
+                                || pNode.SelectSingleNode("INTERFACE[@I_id='" + pID + "']")!=null)
                             {
                                 modNames += node.Attributes["name"].Value + "\r\n";
                                 break;
