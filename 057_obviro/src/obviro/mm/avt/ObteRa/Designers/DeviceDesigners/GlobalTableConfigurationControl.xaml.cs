@@ -120,7 +120,7 @@ namespace obviro.mm.avt.ObteRa.Designers.DeviceDesigners
             newGlblTblModulesList = new List<IModuleDefinition>();
             foreach (var currentModule in glbldataViewModel.ModuleViewModelsList)
             {
-                var module = allModuleList.Find(x => x.ModuleId == currentModule.ModuleId);
+                var module = allModuleList != null ? allModuleList.Find(x => x.ModuleId == currentModule.ModuleId) : null;
                 if(module == null)
                     module = glblTblmoduleList.Find(x => x.ModuleId == currentModule.ModuleId);
 
