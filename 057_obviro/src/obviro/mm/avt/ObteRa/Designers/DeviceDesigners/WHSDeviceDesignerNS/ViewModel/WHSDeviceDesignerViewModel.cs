@@ -566,7 +566,6 @@ namespace obviro.mm.avt.ObteRa.Designers.DeviceDesigners.WHSDeviceDesignerNS.Vie
             foreach (DevicePairInfoViewModel devicePairInfoViewModel in _devicePairInfoViewModelsList)
             {
                 uint pairedDeviceId = devicePairInfoViewModel.DeviceId;
-                DevicePropertiesViewModel pairedDevicePropertiesViewModel = _devicePropertiesViewModelsList.FirstOrDefault(item => (item.DeviceId == pairedDeviceId));
 
                 //if pair is selected
                 if (devicePairInfoViewModel.IsSelected)
@@ -574,6 +573,84 @@ namespace obviro.mm.avt.ObteRa.Designers.DeviceDesigners.WHSDeviceDesignerNS.Vie
                     List<uint> associatedModuleIds = new List<uint>(devicePairInfoViewModel.ModuleInfoViewModelsList.Where(item => item.IsSelected).Select(item => item.ModuleNameIdViewModel.Id));
                     //Add the association to selected Pair Device
                     newDevicePropertiesViewModel.AddPairedDeviceId(pairedDeviceId, associatedModuleIds);
+                }
+            }
+
+            //Add or edit the device through the host, if success update the device list
+            DeviceProperties deviceProperties = newDevicePropertiesViewModel.GetDevicePropertiesObject();
+
+            // Nothing is sent to the session when the properties object cannot be built.
+            if (deviceProperties == null)
+            {
+                _designerControl.ShowWarningMessage("Unable to Generate Device Properties Object to Add/Set to Session");
+                return;
+            }
+
+            DevicePropertiesViewModel previousDevicePropertiesViewModel = _selectedDevicePropertiesViewModel;
+            if (_isDeviceBeingAdded)
+            {
+                string message;
+                if (_deviceDesignerHost.AddDevice(deviceProperties, out message))
+                {
+                    _devicePropertiesViewModelsList.Add(newDevicePropertiesViewModel);
+                    _devicePairInfoViewModelsList.Add(new DevicePairInfoViewModel(newDevicePropertiesViewModel.DeviceId, newDevicePropertiesViewModel.DeviceName, _devicePairModuleInfoViewModelsList));
+                    IsDeviceEditingInProgress = false;
+                    // The device is added to both the device list and the pair list, so other
+                    // devices can pair with it afterwards. Editing is ended before the selection
+                    // is set, and setting the selection reloads the editor from the saved view
+                    // model.
+                    SelectedDevicePropertiesViewModel = newDevicePropertiesViewModel;
+                }
+                else
+                {
+                    _designerControl.ShowWarningMessage("Unable to Add Device to Session due to the following Error = " + message);
+                    return;
+                }
+            }
+            else
+            {
+                string message;
+                if (_deviceDesignerHost.EditDevice(deviceProperties, out message))
+                {
+                    // The replacement goes in at the same index, so the list order does not change
+                    // after an edit.
+                    int index = _devicePropertiesViewModelsList.IndexOf(_selectedDevicePropertiesViewModel);
+                    _devicePropertiesViewModelsList.RemoveAt(index);
+                    _devicePropertiesViewModelsList.Insert(index, newDevicePropertiesViewModel);
+                    IsDeviceEditingInProgress = false;
+                    SelectedDevicePropertiesViewModel = newDevicePropertiesViewModel;
+                }
+                else
+                {
+                    _designerControl.ShowWarningMessage("Unable to Add Device to Session due to the following Error = " + message);
+                    return;
+                }
+            }
+
+            string strMessage;
+            // The device's own module list is written to the session here. It is written as an
+            // empty list when no module was ticked.
+            if (!_deviceDesignerHost.SetDeviceModuleAssocationInfo(deviceId, newDevicePropertiesViewModel.GetAssociatedModuleIdsList(), out strMessage))
+            {
+                _designerControl.ShowWarningMessage("Unable to Add Module Data to Session due to the following Error = " + strMessage);
+            }
+
+            //for all the pair-ids of this device, add the paired module data
+            List<uint> pairedDeviceIdsList = newDevicePropertiesViewModel.GetPairedDeviceIdsList();
+            // The tx/rx order for every pair call comes from this flag. Any direction not named
+            // "tx" is treated as the rx side.
+            bool isTxDevice = newDevicePropertiesViewModel.DeviceDirection.Name.ToLower().Equals("tx");
+
+            // The paired devices take this device's pairs only once it is saved.
+            foreach (DevicePairInfoViewModel devicePairInfoViewModel in _devicePairInfoViewModelsList)
+            {
+                uint pairedDeviceId = devicePairInfoViewModel.DeviceId;
+                DevicePropertiesViewModel pairedDevicePropertiesViewModel = _devicePropertiesViewModelsList.FirstOrDefault(item => (item.DeviceId == pairedDeviceId));
+
+                //if pair is selected
+                if (pairedDeviceIdsList.Contains(pairedDeviceId))
+                {
+                    IList<uint> associatedModuleIds = newDevicePropertiesViewModel.GetDevicePairAssociatedModuleIdsList(pairedDeviceId);
                     //add the association to the paired device
                     if (pairedDevicePropertiesViewModel != null)
                     {
@@ -599,74 +676,12 @@ namespace obviro.mm.avt.ObteRa.Designers.DeviceDesigners.WHSDeviceDesignerNS.Vie
                 }
             }
 
-            //Add or edit the device through the host, if success update the device list
-            DeviceProperties deviceProperties = newDevicePropertiesViewModel.GetDevicePropertiesObject();
-
-            // Nothing is sent to the session when the properties object cannot be built.
-            if (deviceProperties == null)
-            {
-                _designerControl.ShowWarningMessage("Unable to Generate Device Properties Object to Add/Set to Session");
-                return;
-            }
-
-            if (_isDeviceBeingAdded)
-            {
-                string message;
-                if (_deviceDesignerHost.AddDevice(deviceProperties, out message))
-                {
-                    _devicePropertiesViewModelsList.Add(newDevicePropertiesViewModel);
-                    _devicePairInfoViewModelsList.Add(new DevicePairInfoViewModel(newDevicePropertiesViewModel.DeviceId, newDevicePropertiesViewModel.DeviceName, _devicePairModuleInfoViewModelsList));
-                    IsDeviceEditingInProgress = false;
-                    // The device is added to both the device list and the pair list, so other
-                    // devices can pair with it afterwards. Editing is ended before the selection
-                    // is set, and setting the selection reloads the editor from the saved view
-                    // model.
-                    SelectedDevicePropertiesViewModel = newDevicePropertiesViewModel;
-                }
-                else
-                {
-                    _designerControl.ShowWarningMessage("Unable to Add Device to Session due to the following Error = " + message);
-                }
-            }
-            else
-            {
-                string message;
-                if (_deviceDesignerHost.EditDevice(deviceProperties, out message))
-                {
-                    // The replacement goes in at the same index, so the list order does not change
-                    // after an edit.
-                    int index = _devicePropertiesViewModelsList.IndexOf(_selectedDevicePropertiesViewModel);
-                    _devicePropertiesViewModelsList.RemoveAt(index);
-                    _devicePropertiesViewModelsList.Insert(index, newDevicePropertiesViewModel);
-                    IsDeviceEditingInProgress = false;
-                    SelectedDevicePropertiesViewModel = newDevicePropertiesViewModel;
-                }
-                else
-                {
-                    _designerControl.ShowWarningMessage("Unable to Add Device to Session due to the following Error = " + message);
-                }
-            }
-
-            string strMessage;
-            // The device's own module list is written to the session here. It is written as an
-            // empty list when no module was ticked.
-            if (!_deviceDesignerHost.SetDeviceModuleAssocationInfo(deviceId, newDevicePropertiesViewModel.GetAssociatedModuleIdsList(), out strMessage))
-            {
-                _designerControl.ShowWarningMessage("Unable to Add Module Data to Session due to the following Error = " + strMessage);
-            }
-
-            //for all the pair-ids of this device, add the paired module data
-            List<uint> pairedDeviceIdsList = newDevicePropertiesViewModel.GetPairedDeviceIdsList();
-            // The tx/rx order for every pair call comes from this flag. Any direction not named
-            // "tx" is treated as the rx side.
-            bool isTxDevice = newDevicePropertiesViewModel.DeviceDirection.Name.ToLower().Equals("tx");
-
             if (!_isDeviceBeingAdded)
             {
                 //for the currenly saved pairs
-                List<uint> oldPairDeviceIdsList = SelectedDevicePropertiesViewModel.GetPairedDeviceIdsList();
+                List<uint> oldPairDeviceIdsList = previousDevicePropertiesViewModel.GetPairedDeviceIdsList();
                 //if the device direction is changed
-                if (SelectedDevicePropertiesViewModel.DeviceDirection.Id != newDevicePropertiesViewModel.DeviceDirection.Id)
+                if (previousDevicePropertiesViewModel.DeviceDirection.Id != newDevicePropertiesViewModel.DeviceDirection.Id)
                 {
                     //delete all the paired association module data for all the old pairs
                     foreach (uint pairedDeviceId in oldPairDeviceIdsList)
@@ -854,6 +869,16 @@ namespace obviro.mm.avt.ObteRa.Designers.DeviceDesigners.WHSDeviceDesignerNS.Vie
                 _designerControl.ShowWarningMessage("Unable to Delete Properties from Session for Device Id = " +
                                                     ConverterUtils.ConvertIDUInt32ToStr(SelectedDevicePropertiesViewModel.DeviceId) +
                                                     " due to the following Error = " + strMessage);
+                return;
+            }
+            foreach (uint associatedDeviceId in associatedDeviceIdsList)
+            {
+                DevicePropertiesViewModel pairedDevicePropertiesViewModel = _devicePropertiesViewModelsList.FirstOrDefault(item => item.DeviceId == associatedDeviceId);
+                if (pairedDevicePropertiesViewModel != null)
+                {
+                    pairedDevicePropertiesViewModel.RemoveDevicePairAssociation(SelectedDevicePropertiesViewModel.DeviceId);
+                    _deviceDesignerHost.EditDevice(pairedDevicePropertiesViewModel.GetDevicePropertiesObject(), out strMessage);
+                }
             }
                 DevicePairInfoViewModel devicePairInfoViewModelToBeDeleted = _devicePairInfoViewModelsList.FirstOrDefault(item => item.DeviceId == SelectedDevicePropertiesViewModel.DeviceId);
                 if (devicePairInfoViewModelToBeDeleted != null)
