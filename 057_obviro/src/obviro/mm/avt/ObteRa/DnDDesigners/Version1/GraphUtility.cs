@@ -80,10 +80,14 @@ namespace obviro.mm.avt.ObteRa.DnDDesigners.Version1
                 ModuleSequenceInfo modseq1 = topologyDefinition.ModuleSequenceList[i];
                 ModuleSequenceInfo modseq2 = topologyDefinition.ModuleSequenceList[i + 1];
 
-                // This returns null when a sequence entry has no matching node, and the port
-                // access below would then throw.
+                // This returns null when a sequence entry has no matching node, and no connection
+                // is made for that pair.
                 INode srcNode = FindNode(modseq1, nodesList);
                 INode destNode = FindNode(modseq2, nodesList);
+                if (srcNode == null || destNode == null)
+                {
+                    continue;
+                }
 
                 // Every node is built with exactly one input port and one output port, so index 0
                 // is the only port on each side.
