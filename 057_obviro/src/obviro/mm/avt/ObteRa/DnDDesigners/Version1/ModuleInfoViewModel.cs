@@ -288,8 +288,11 @@ namespace obviro.mm.avt.ObteRa.DnDDesigners.Version1
             catch (Exception)
             {
                 // Any failure in comparing, parsing or notifying resets the displayed text to the
-                // stored id, so the panel never keeps showing a value that was not applied.
-                InstanceIdStr = ConverterUtils.ConvertIDUInt16ToStr(_moduleSequenceInfo.InstanceId.Value);
+                // stored id, or clears it when none is stored, so the panel never keeps showing a
+                // value that was not applied.
+                InstanceIdStr = _moduleSequenceInfo.InstanceId != null
+                    ? ConverterUtils.ConvertIDUInt16ToStr(_moduleSequenceInfo.InstanceId.Value)
+                    : null;
             }
         }
     }
