@@ -796,6 +796,9 @@ namespace obviro.mm.avt.ObteRa.DnDDesigners.Version1
             //Add New Unused Topology Definition
             if (!HostFunctionsUtility.AddTopologyDefinition(_topologyDesignerController, topologyDefinition))
             {
+                //Restore older Unused Topology Definition
+                HostFunctionsUtility.AddTopologyDefinition(_topologyDesignerController, _topologyBeingEdited);
+
                 MessageBox.Show(_ownerWindow, "Unable to Add Topology Definition to QACT Definitions. Please contact QACT team for more analysis.",
                     WINDOW_TITLE, MessageBoxButton.OK, MessageBoxImage.Error);
                 return;
