@@ -708,6 +708,11 @@ namespace obviro.mm.avt.ObteRa.DnDDesigners.Version1
         /// </summary>
         private void EditSelectedAreas()
         {
+            if (!IsTopologySelected())
+            {
+                return;
+            }
+
             IsEditingSelectedAreas = true;
             var selectedTopologyId = _selectedTopologyInfoViewModel.TopologyId;
             var topologyDirection = _selectedTopologyInfoViewModel.TopologyDirection;

@@ -740,12 +740,17 @@ namespace obviro.mm.avt.ObteRa.DnDDesigners.Version2
         #region Command methods
 
         /// <summary>
-        /// Expects a selected topology. Only areas valid for the topology's direction are listed.
-        /// The second AreaInfoViewModel argument is false where the host reports the topology in
-        /// use. Areas already holding the topology start out checked.
+        /// Does nothing without a selected topology. Only areas valid for the topology's direction
+        /// are listed. The second AreaInfoViewModel argument is false where the host reports the
+        /// topology in use. Areas already holding the topology start out checked.
         /// </summary>
         private void EditSelectedAreas()
         {
+            if (!IsTopologySelected())
+            {
+                return;
+            }
+
             IsEditingSelectedAreas = true;
             var selectedTopologyId = _selectedTopologyInfoViewModel.TopologyId;
             var topologyDirection = _selectedTopologyInfoViewModel.TopologyDirection;
