@@ -80,9 +80,11 @@ namespace obviro.mm.avt.ObteRa.DnDDesigners.Version2
                 // FindNode returning null.
                 INode modSource = FindNode(current, nodesList);
                 INode modDestination = FindNode(successor, nodesList);
+                if (modSource == null || modDestination == null)
+                    continue;
                 // Connections follow ModuleSequenceList order: entry i links to entry i + 1
                 // through the first output port and first input port, so a sequence of N modules
-                // yields N - 1 connections.
+                // that all have nodes yields N - 1 connections.
                 ConnectionListBoxItem connection = new ConnectionListBoxItem(modSource, modSource.OutputPorts[0], modDestination, modDestination.InputPorts[0]);
                 connectionsList.Add(connection);
             }
