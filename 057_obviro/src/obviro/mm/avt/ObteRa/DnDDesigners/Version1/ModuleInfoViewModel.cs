@@ -86,9 +86,9 @@ namespace obviro.mm.avt.ObteRa.DnDDesigners.Version1
 
         public void RefreshInstanceId()
         {
-            // Sets the field and raises the change itself, mirroring the setter; throws when the
-            // sequence info has no instance id.
-            _instanceIdStr = ConverterUtils.ConvertIDUInt16ToStr(_moduleSequenceInfo.InstanceId.Value);
+            // Sets the field and raises the change itself, mirroring the setter; the text is
+            // cleared when the sequence info has no instance id.
+            _instanceIdStr = _moduleSequenceInfo.InstanceId != null ? ConverterUtils.ConvertIDUInt16ToStr(_moduleSequenceInfo.InstanceId.Value) : null;
             RaisePropertyChanged("InstanceIdStr");
         }
 
