@@ -535,9 +535,13 @@ namespace obviro.mm.avt.ObteRa.DnDDesigners.Version2
                 return;
             }
 
-            // Requires the node to carry a ProcId. It is cast to DSP_TYPE to look up the module
-            // definitions.
-            var procId = (DSP_TYPE)nodeTag.ModuleSeqInfo.ProcId.Value;
+            // The ProcId is cast to DSP_TYPE to look up the module definitions. Nodes without a
+            // ProcId use ADSP.
+            var procId = DSP_TYPE.ADSP;
+            if (nodeTag.ModuleSeqInfo.ProcId != null)
+            {
+                procId = (DSP_TYPE)nodeTag.ModuleSeqInfo.ProcId.Value;
+            }
             var moduleId = nodeTag.ModuleDescription.ModuleId;
 
             if (_moduleDefinitionsList.ContainsKey(procId))
@@ -1089,6 +1093,8 @@ namespace obviro.mm.avt.ObteRa.DnDDesigners.Version2
                                             _topologyDesignerController,
                                             tempTopologyDefinition))
             {
+                // The older definition is written back so the topology is kept.
+                HostFunctionsUtility.AddTopologyDefinition(_topologyDesignerController, _topologyBeingEdited);
                 System.Windows.MessageBox.Show(
                                     _ownerWindow,
                                     "Unable to Add Topology Definition to QACT Definitions. Please contact QACT team for more analysis.",
@@ -1183,8 +1189,8 @@ namespace obviro.mm.avt.ObteRa.DnDDesigners.Version2
         /// </summary>
         private void OnProcIDChanged()
         {
-            // Reads SelectedProcID.Id, so it expects a selection whenever a controller is present.
-            if(_topologyDesignerController == null)
+            // Reads SelectedProcID.Id. With no selection, the palette is left as it is.
+            if(_topologyDesignerController == null || this.SelectedProcID == null)
             {
                 return;
             }

@@ -487,7 +487,7 @@ namespace obviro.mm.avt.ObteRa.DnDDesigners.Version2
                     return;
                 }
 
-                DSP_TYPE dspType = (DSP_TYPE)(uint)moduleNodeTag.ModuleSeqInfo.ProcId;
+                DSP_TYPE dspType = moduleNodeTag.ModuleSeqInfo.ProcId != null ? (DSP_TYPE)(uint)moduleNodeTag.ModuleSeqInfo.ProcId : DSP_TYPE.ADSP;
                 uint moduleId = moduleNodeTag.ModuleDescription.ModuleId;
                 if (_moduleDefinitionsList.ContainsKey(dspType) == true)
                 {
