@@ -806,9 +806,9 @@ namespace obviro.mm.avt.ObteRa.DnDDesigners.Version2
                         var topologyDefinition = _selectedTopologyInfoViewModel.TopologyDefinition.Clone();
                         if (!HostFunctionsUtility.AddTopologyToArea(_topologyDesignerController, areaDefinition.AreaType, topologyDefinition))
                         {
-                            MessageBox.Show(_ownerWindow, "Unable to Add " + topologyDefinition.TopologyName +
+                            _ownerWindow.Dispatcher.Invoke(new Action(() => MessageBox.Show(_ownerWindow, "Unable to Add " + topologyDefinition.TopologyName +
                                                           " Topology to " + areaDefinition.AreaName + " Area",
-                                WINDOW_TITLE, MessageBoxButton.OK, MessageBoxImage.Hand);
+                                WINDOW_TITLE, MessageBoxButton.OK, MessageBoxImage.Hand)), DispatcherPriority.Input);
                         }
                         else
                         {
@@ -829,9 +829,9 @@ namespace obviro.mm.avt.ObteRa.DnDDesigners.Version2
                         }
                         else
                         {
-                            MessageBox.Show(_ownerWindow, "Unable to Remove " + topologyDefinition.TopologyName +
+                            _ownerWindow.Dispatcher.Invoke(new Action(() => MessageBox.Show(_ownerWindow, "Unable to Remove " + topologyDefinition.TopologyName +
                                                           " Topology from " + areaDefinition.AreaName + " Area",
-                                WINDOW_TITLE, MessageBoxButton.OK, MessageBoxImage.Hand);
+                                WINDOW_TITLE, MessageBoxButton.OK, MessageBoxImage.Hand)), DispatcherPriority.Input);
                         }
                     }
                 }
