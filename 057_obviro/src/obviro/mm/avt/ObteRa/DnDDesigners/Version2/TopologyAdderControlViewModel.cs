@@ -445,7 +445,7 @@ namespace obviro.mm.avt.ObteRa.DnDDesigners.Version2
             // are shifted just before SetGraphData replaces the graph.
             this.SelectedTopologyDirection = TOPOLOGY_DIRECTION.TX;
             // Rebuilds the palette for the first processor, or null when the list is empty.
-            this.SelectedProcID = ProcIDsList.FirstOrDefault();
+            this.SelectedProcID = ProcIDsList == null ? null : ProcIDsList.FirstOrDefault();
 
             // An empty graph in Row layout.
             _graphControl.SetGraphData(
@@ -478,7 +478,7 @@ namespace obviro.mm.avt.ObteRa.DnDDesigners.Version2
             // This runs before SetGraphData, so the id shift applies to the graph that was on
             // screen. The loaded topology keeps the instance ids stored in its definition.
             this.SelectedTopologyDirection = topologyDefinition.TopologyDirection;
-            this.SelectedProcID = ProcIDsList.FirstOrDefault();
+            this.SelectedProcID = ProcIDsList == null ? null : ProcIDsList.FirstOrDefault();
 
             List<uint> disabledModulesList;
             // The return value is not checked. The disabled modules are passed to the graph

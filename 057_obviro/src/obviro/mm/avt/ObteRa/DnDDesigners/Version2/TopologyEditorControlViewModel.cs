@@ -437,7 +437,7 @@ namespace obviro.mm.avt.ObteRa.DnDDesigners.Version2
             SelectedTopologyDirection = _topologyBeingEdited.TopologyDirection;
             // Setting the proc runs OnProcIDChanged, which refills the draggable module list for
             // the first offered proc.
-            SelectedProcID = ProcIDsList.FirstOrDefault();
+            SelectedProcID = ProcIDsList == null ? null : ProcIDsList.FirstOrDefault();
             
             IGraphInfo topologyGraph;
             GraphUtility.GetGraphDefinitionFromTopologyDefinition(_topologyBeingEdited, _moduleDefinitionsList, disabledModuleIdsList, out topologyGraph);
