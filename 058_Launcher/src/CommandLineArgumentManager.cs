@@ -118,15 +118,14 @@ namespace Launcher
             Stack<string> cmdArgStack = new Stack<string>();
             foreach (string argument in args)
             {
-                // Removing empty pieces leaves one piece for both "-open" and "open", so
-                // bits.Length is 2 only for odd input such as "a-b". Usually every argument takes
-                // the plain branch and the whole line becomes one command whose name is the first
-                // argument.
+                // Removing empty pieces leaves one piece for both "-open" and "open", so a
+                // prefixed argument is recognised by matching the prefix itself. Arguments without
+                // a prefix are added to the current command.
                 string[] bits = rxCmdParser.Split(argument).Where(s => s != String.Empty).ToArray();
 
-                // A two-piece argument starts a new command: arguments gathered so far are built
+                // A prefixed argument starts a new command: arguments gathered so far are built
                 // into the previous command first.
-                if (bits.Length == 2)
+                if (rxCmdParser.IsMatch(argument) && bits.Length == 1)
                 {
                     if (cmdArgStack.Count > 0)
                     {
@@ -143,7 +142,7 @@ namespace Launcher
                             return result;
                         }
                     }
-                    cmdArgStack.Push(bits[1]);
+                    cmdArgStack.Push(bits[0]);
                 }
                 else
                 {

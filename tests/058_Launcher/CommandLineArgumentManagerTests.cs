@@ -26,6 +26,17 @@ namespace QACT.Tests.LauncherCommandLine
             Assert.IsType<HelpCommand>(Assert.Single(commands));
         }
 
+        [Fact]
+        public void APrefixedNameStartsItsOwnCommand()
+        {
+            List<BaseCommand> commands;
+            KeyValuePair<short, string>? error;
+
+            Assert.Equal(CLP_RESULT_CODE.SUCCESS, CommandLineArgumentManager.ParseCommandLineArguments(new[] { "-help", "open", "/h" }, out commands, out error));
+            Assert.Equal(2, commands.Count);
+            Assert.All(commands, c => Assert.IsType<HelpCommand>(c));
+        }
+
         // "open" builds the launcher's WPF main window while it parses, which Mono can't load, so
         // only the parsing that stops before a command is created is tried here.
         [Fact]
