@@ -164,13 +164,13 @@ namespace QACT.Common.AVSFileValidator
                     }
                     foreach (IModuleDefinition module in modules)
                     {
-                        // validationSummary is created once per file, so the text already appended
-                        // for earlier modules of the same file carries into the check and the
-                        // message below.
-                        validationSummary.Append(ValidateWithSessionModule(module));
-                        if(validationSummary.ToString() != "" )
+                        // validationSummary is created once per file and collects the text of all
+                        // its modules. The check and the message below use this module's text only.
+                        string moduleSummary = ValidateWithSessionModule(module);
+                        validationSummary.Append(moduleSummary);
+                        if(moduleSummary != "" )
                         {
-                            Dispatcher.Invoke(new Action(() => errorString.Inlines.Add(new Run("\nERROR in file: " + file.FileName + " module: " + module.ModuleName +  " (" + (String.Format("0x{0:X}", module.ModuleId)) + ")\n" + validationSummary.ToString()))), System.Windows.Threading.DispatcherPriority.Background);
+                            Dispatcher.Invoke(new Action(() => errorString.Inlines.Add(new Run("\nERROR in file: " + file.FileName + " module: " + module.ModuleName +  " (" + (String.Format("0x{0:X}", module.ModuleId)) + ")\n" + moduleSummary))), System.Windows.Threading.DispatcherPriority.Background);
                         }
                     }
                     // A file counts as successful only if no module in it produced any text.
@@ -184,11 +184,11 @@ namespace QACT.Common.AVSFileValidator
                     Dispatcher.Invoke(new Action(() => errorString.Inlines.Add(new Run(string.Format("\nERROR parsing AVS file: " + file.FileName + ex.Message)))), System.Windows.Threading.DispatcherPriority.Background);
                 }
                 Dispatcher.Invoke(new Action(() => {
-                    if (successString.Inlines.ToString() != "")
+                    if (successString.Inlines.ToString() != "" && !Summary.Document.Blocks.Contains(successString))
                     {
                         Summary.Document.Blocks.Add(successString);
                     }
-                    if (errorString.Inlines.ToString() != "")
+                    if (errorString.Inlines.ToString() != "" && !Summary.Document.Blocks.Contains(errorString))
                     {
                         Summary.Document.Blocks.Add(errorString);
                     }
