@@ -55,7 +55,14 @@ namespace QACT.Common.DeltaFileParser
             // that was picked is parsed, even if the result was not OK.
             if (!string.IsNullOrEmpty(f.FileName))
             {
-                ProcessFileOpenRequest(f.FileName);
+                try
+                {
+                    ProcessFileOpenRequest(f.FileName);
+                }
+                catch (Exception ex)
+                {
+                    System.Windows.MessageBox.Show(ex.Message);
+                }
             }
         }
 
