@@ -465,10 +465,9 @@ namespace QACT.ConversionWizard
                 case QACT_VERSION.QACT_V3:
                     OpenAndConfigureV3Conversion(configurePage);
                     break;
-                // Any version other than V3 sets the redirect flag, which stops the Next handler
-                // from advancing the page index.
+                // Any version other than V3 redirects to the Summary page, reporting failure.
                 default:
-                    m_redirectToSummary = true;
+                    RedirectToSummary(false, errorMsg);
                     break;
             }
 
