@@ -145,14 +145,14 @@ namespace QACT.QACTView
 
         /// <summary>
         /// Walks down from this node one path segment per level, starting at paths[depth]. It
-        /// returns the first node without children it reaches, or null when no child matches the
-        /// current segment.
+        /// returns the first node without children it reaches, the node reached when the segments
+        /// run out, or null when no child matches the current segment.
         /// </summary>
         internal GenericTreeViewModel FindPath(string[] paths, int depth)
         {
             GenericTreeViewModel matchedChild = null;
             // A leaf ends the search even if more segments remain in paths.
-            if (Children.Count == 0)
+            if (Children.Count == 0 || depth >= paths.Length)
             {
                 return this;
             }
