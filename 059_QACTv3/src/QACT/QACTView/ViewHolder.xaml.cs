@@ -537,7 +537,7 @@ namespace QACT.QACTView
                     toDo = TargetIsDisconnected();
 
                     // Loops until reconnection succeeds or the user chooses to exit; each failed
-                    // reconnect attempt goes round again with the same choice.
+                    // reconnect attempt asks the user again.
                     while (!retrySuccess)
                     {
                         if (ResourcesLibrary.Utils.DisconnectToDo.RETRY == toDo)
@@ -585,6 +585,10 @@ namespace QACT.QACTView
                                     // reconnect, so a later disconnect is reported once more.
                                     this.m_controller.OnlineControllerHandle.NotifyTargetDisconnect += new Action(OnlineControllerHandle_NotifyTargetDisconnect);
                                     RefreshView();
+                                }
+                                else
+                                {
+                                    toDo = TargetIsDisconnected();
                                 }
                             }
                             else
@@ -767,50 +771,50 @@ namespace QACT.QACTView
                         }
                     }
                 }
+            }
 
-                // Keyed first by plugin index, then by tool index within that plugin, with the
-                // tool name as the value.
-                Dictionary<uint, Dictionary<uint, string>> tuning_tool_list = null;
-                result = m_controller.TuningToolManager.GetTuningToolList(out tuning_tool_list);
+            // Keyed first by plugin index, then by tool index within that plugin, with the
+            // tool name as the value.
+            Dictionary<uint, Dictionary<uint, string>> tuning_tool_list = null;
+            result = m_controller.TuningToolManager.GetTuningToolList(out tuning_tool_list);
 
-                if (result.Result == RESULT.SUCCESS && tuning_tool_list != null)
+            if (result.Result == RESULT.SUCCESS && tuning_tool_list != null)
+            {
+                // With no tuning tools the Tuning item is hidden and the method returns;
+                // nothing follows in it.
+                if (tuning_tool_list.Count == 0)
                 {
-                    // With no tuning tools the Tuning item is hidden and the method returns;
-                    // nothing follows in it.
-                    if (tuning_tool_list.Count == 0)
-                    {
-                        m_tuningMenuItem.Visibility = Visibility.Collapsed;
-                        return;
-                    }
+                    m_tuningMenuItem.Visibility = Visibility.Collapsed;
+                    return;
+                }
 
-                    Style mMenuItemStyle = this.FindResource("MenuItemStyle") as Style;
-                    foreach (uint plugin_index in tuning_tool_list.Keys)
+                Style mMenuItemStyle = this.FindResource("MenuItemStyle") as Style;
+                foreach (uint plugin_index in tuning_tool_list.Keys)
+                {
+                    foreach (uint tuning_tool_index in tuning_tool_list[plugin_index].Keys)
                     {
-                        foreach (uint tuning_tool_index in tuning_tool_list[plugin_index].Keys)
+                        string xPath = "TOOLSET[@name=\"Tuning\"]";
+                        // Tools listed under the "Tuning" TOOLSET of the unavailable list are
+                        // not added to the menu.
+                        XmlNode tunningToolSetNode = (unavailableToolList != null) ? unavailableToolList.SelectSingleNode(xPath) : null;
+
+                        if (tunningToolSetNode != null)
                         {
-                            string xPath = "TOOLSET[@name=\"Tuning\"]";
-                            // Tools listed under the "Tuning" TOOLSET of the unavailable list are
-                            // not added to the menu.
-                            XmlNode tunningToolSetNode = unavailableToolList.SelectSingleNode(xPath);
-
-                            if (tunningToolSetNode != null)
+                            string tool_name = tuning_tool_list[plugin_index][tuning_tool_index];
+                            string toolPath = "TOOL[@name=\"" + tool_name + "\"]";
+                            if (tunningToolSetNode.SelectSingleNode(toolPath) != null)
                             {
-                                string tool_name = tuning_tool_list[plugin_index][tuning_tool_index];
-                                string toolPath = "TOOL[@name=\"" + tool_name + "\"]";
-                                if (tunningToolSetNode.SelectSingleNode(toolPath) != null)
-                                {
-                                    continue;
-                                }
+                                continue;
                             }
-
-                            TuningMenuItem menu_item = new TuningMenuItem(plugin_index, tuning_tool_index, tuning_tool_list[plugin_index][tuning_tool_index]);
-                            menu_item.Click += new RoutedEventHandler(tuningMenuItem_Click);
-                            if (mMenuItemStyle != null)
-                            {
-                                menu_item.Style = mMenuItemStyle;
-                            }
-                            m_tuningMenuItem.Items.Add(menu_item);
                         }
+
+                        TuningMenuItem menu_item = new TuningMenuItem(plugin_index, tuning_tool_index, tuning_tool_list[plugin_index][tuning_tool_index]);
+                        menu_item.Click += new RoutedEventHandler(tuningMenuItem_Click);
+                        if (mMenuItemStyle != null)
+                        {
+                            menu_item.Style = mMenuItemStyle;
+                        }
+                        m_tuningMenuItem.Items.Add(menu_item);
                     }
                 }
             }
@@ -1440,7 +1444,7 @@ namespace QACT.QACTView
 
         /// <summary>
         /// Passes the controller's disabled module IDs to both views and refreshes the selected
-        /// one. Both tab items must exist at this point.
+        /// one. Tab items that were not created are skipped.
         /// </summary>
         private void UpdateModuleUsageContent()
         {
@@ -1450,8 +1454,10 @@ namespace QACT.QACTView
 
             if (results.Result == RESULT.SUCCESS)
             {
-                m_databaseViewTabItem.View.UpdateDSPModuleInfo(ModulesID);
-                m_topologyViewTabItem.View.UpdateDSPModuleInfo(ModulesID);
+                if (m_databaseViewTabItem != null)
+                    m_databaseViewTabItem.View.UpdateDSPModuleInfo(ModulesID);
+                if (m_topologyViewTabItem != null)
+                    m_topologyViewTabItem.View.UpdateDSPModuleInfo(ModulesID);
                 RefreshView();
             }
         }
