@@ -401,9 +401,8 @@ namespace QACTLib
                     e.ConnectionStatus.ConnectionResult.SetResult(RESULT.SUCCESS, "");
 
                     InitializeView();
-                    // Successful branches report the view, but execution still falls through to
-                    // the call with null below. So the framework receives OnlineConnectionComplete
-                    // twice in that case.
+                    // Successful branches report the view. The call with null below is made only
+                    // for results that did not succeed.
                     this.OnlineConnectionComplete(m_mainForm);
                 }
                 else
@@ -432,9 +431,13 @@ namespace QACTLib
                 MessageBox.Show("Cannot connect a target from QPST.\n" + fmtString, "Error",
                     MessageBoxButton.OK, MessageBoxImage.Hand);
             }
-            // This runs on every path, including success, so that the framework always gets a
-            // completion signal and the profiler is stopped exactly once per event.
-            this.OnlineConnectionComplete(null);
+            // Paths that did not report a view send the completion signal with null here, so the
+            // framework gets exactly one signal and the profiler is stopped exactly once per event.
+            if (e.ConnectionStatus.ConnectionResult.Result != RESULT.SUCCESS
+                && e.ConnectionStatus.ConnectionResult.Result != RESULT.SUCCESS_ADIE_RTC_UNSUPPORTED)
+            {
+                this.OnlineConnectionComplete(null);
+            }
             PerformanceProfiler.Instance.Stop(ACTION.Connection);
         }
 
