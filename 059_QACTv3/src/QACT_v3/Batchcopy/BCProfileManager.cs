@@ -72,8 +72,8 @@ namespace QACT_v3.Batchcopy
             return bloaded;
         }
         /// <summary>
-        /// Always returns false, even when the write succeeds, and serialization errors are
-        /// swallowed. Callers cannot use the result to tell success from failure.
+        /// Returns true when the write succeeds. Serialization errors are swallowed and give
+        /// false.
         /// </summary>
         public bool SaveProfiles()
         {
@@ -95,6 +95,7 @@ namespace QACT_v3.Batchcopy
             {
                 XmlSerializer serializer = new XmlSerializer(typeof(BatchcopyProfileList));
                 serializer.Serialize(xmlWriter, m_bcProfile, ns);
+                bsaved = true;
             }
             catch (Exception ex)
             {
@@ -297,12 +298,13 @@ namespace QACT_v3.Batchcopy
 
                 var tblIDStr = ConverterUtils.ConvertIDUInt32ToStr(item.Key);
                 var existItem = m_bcProfile.TableList.Find(p => p.ID == tblIDStr);
-                // A table seen for the first time gets the profile only as its default, not in its
-                // custom list, so its name will not show up in GetProfileNames.
+                // A table seen for the first time gets the profile both as its default and in its
+                // custom list.
                 if (null == existItem)
                 {
                     BatchCopyProfileTable bcProfileTable = new BatchCopyProfileTable();
                     bcProfileTable.ID = ConverterUtils.ConvertIDUInt32ToStr(item.Key);
+                    bcProfileTable.CustomizedProfile.Add(bcProfile);
                     bcProfileTable.DefaultProfile.Add(bcProfile);
                     m_bcProfile.TableList.Add(bcProfileTable);
                 }
