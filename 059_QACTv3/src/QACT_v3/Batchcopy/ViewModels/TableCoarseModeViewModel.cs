@@ -56,6 +56,7 @@ namespace QACT_v3.Batchcopy.ViewModels
         public bool UpdateViewModel(ITableDefinition sourceTableDef, IList<BatchCopyIndices> targetIndices, bool isVolumeModule ,bool addSimilarModSecondaryIndices)
         {
             m_sourceTableDefinition = sourceTableDef;
+            this.m_indiceGroupsList.Clear();
             foreach (uint layerID in sourceTableDef.LayerSequence.Keys)
             {
                 List<uint> seqList = sourceTableDef.LayerSequence[layerID];
