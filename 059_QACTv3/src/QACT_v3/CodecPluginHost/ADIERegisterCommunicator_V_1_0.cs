@@ -260,7 +260,7 @@ namespace QACT_v3.CodecPluginHost
                 // The last entry is preselected. With no entries this sets the index to -1.
                 adieSelectionWindow.adieSelectionListBox.SelectedIndex = adieSelectionWindow.adieSelectionListBox.Items.Count - 1;
                 DialogResult result = adieSelectionWindow.ShowDialog();
-                if (result == DialogResult.OK)
+                if (result == DialogResult.OK && adieSelectionWindow.adieSelectionListBox.SelectedIndex >= 0)
                 {
                     // The index maps back into codecNames because the list box was filled from the
                     // same array in the same order.
