@@ -116,9 +116,13 @@ namespace QACT_v3.CodecPluginHost
 
         public ICodecPlugin GetSuitableCodecPlugin()
         {
-            // The return value is ignored. If reading codec info fails, m_adieCodecInfosList keeps
-            // its earlier value, which may still be null.
-            InitializeTargetInfo();
+            // If reading codec info fails, m_adieCodecInfosList is reset to an empty list and no
+            // plugin is returned.
+            if (!InitializeTargetInfo())
+            {
+                m_adieCodecInfosList = new List<ADIECodecInfo>();
+                return null;
+            }
             List<string> lCPList = QACTCodecPluginHost.GetAssemblyPathsList();
 
             foreach (string curCodecPluginPath in lCPList)
