@@ -94,15 +94,16 @@ namespace QACT_v3.CodecPluginHost
             return null;
         }
         /// <summary>
-        /// Instantiates every class implementing ICodecPlugin by full name. Each must have a public
-        /// parameterless constructor and derive from BaseCodecPlugin, or the exception propagates.
+        /// Instantiates every non-abstract class implementing ICodecPlugin by full name. Each must
+        /// have a public parameterless constructor, or the exception propagates; classes that do
+        /// not derive from BaseCodecPlugin are skipped.
         /// </summary>
         private static bool HasSuitableCodecPlugin(Assembly codecPluginAssembly, ICPH_RealtimeTuning realtimeTuningHost, Dictionary<string, ICodecPlugin> adieCodecsBCPSupportedMap, out ICodecPlugin baseCodecPlugin)
         {
             Type[] availableTypes = codecPluginAssembly.GetTypes();
             foreach (Type aType in availableTypes)
             {
-                if (aType.IsClass)
+                if (aType.IsClass && !aType.IsAbstract)
                 {
                     Type[] interfaces = aType.GetInterfaces();
                     foreach (Type type in interfaces)
@@ -111,7 +112,11 @@ namespace QACT_v3.CodecPluginHost
                         {
                             try
                             {
-                                BaseCodecPlugin bcp = (BaseCodecPlugin)Activator.CreateInstance(aType);
+                                BaseCodecPlugin bcp = Activator.CreateInstance(aType) as BaseCodecPlugin;
+                                if (bcp == null)
+                                {
+                                    continue;
+                                }
                                 // A supporting plugin is returned before its ADIE codecs are
                                 // recorded.
                                 if (bcp.IsSupportedPlugin(null, realtimeTuningHost))

@@ -146,7 +146,7 @@ namespace QACT_v3.CodecPluginHost
             Type[] TypesArr = codecPluginAssembly.GetTypes();
             foreach (Type t in TypesArr)
             {
-                if (t.IsClass)
+                if (t.IsClass && !t.IsAbstract)
                 {
                     Type[] interfaces = t.GetInterfaces();
                     foreach (Type interface_ in interfaces)
@@ -157,10 +157,13 @@ namespace QACT_v3.CodecPluginHost
                         {
                             try
                             {
-                                // Every class that implements the interface is cast to
-                                // BaseCodecPlugin. Any class that is not one makes the cast throw,
-                                // and the exception is logged and rethrown to the caller.
-                                BaseCodecPlugin bcp = (BaseCodecPlugin)(Activator.CreateInstance(t));
+                                // Classes that only implement ICodecPlugin without deriving from
+                                // BaseCodecPlugin are skipped.
+                                BaseCodecPlugin bcp = Activator.CreateInstance(t) as BaseCodecPlugin;
+                                if (bcp == null)
+                                {
+                                    continue;
+                                }
                                 if (bcp.IsSupportedPlugin((String)null, realtimeTuningHost))
                                 {
                                     baseCodecPlugin = bcp;
@@ -498,10 +501,9 @@ namespace QACT_v3.CodecPluginHost
                 // callers only accept scores above zero.
                 int lrevisionDiff = ((int)supportedCodecInfo.CodecMajorRevision * 10 + (int)supportedCodecInfo.CodecMinorRevision)
                     - ((int)targetCodecInfo.CodecMajorRevision * 10 + (int)targetCodecInfo.CodecMinorRevision);
-                // A difference above 100 steps makes the penalty exceed 1000, and the uint
-                // subtraction then wraps to a very large score instead of going negative.
+                // A difference of 100 steps or more scores 0.
                 uint lpenalty = (uint)(Math.Abs(lrevisionDiff) * 10);
-                lscore = 1000 - lpenalty;
+                lscore = lpenalty < 1000 ? 1000 - lpenalty : 0;
             }
             return lscore;
         }

@@ -82,9 +82,12 @@ namespace QACT_v3.CodecPluginHost
 
         public ICodecPlugin GetSuitableCodecPlugin()
         {
-            // Return value is ignored; on failure m_adieCodecInfosList keeps its previous value,
-            // which is null on first use.
-            InitializeTargetInfo();
+            // On failure m_adieCodecInfosList keeps its previous value, or an empty list on
+            // first use.
+            if (!InitializeTargetInfo() && m_adieCodecInfosList == null)
+            {
+                m_adieCodecInfosList = new List<ADIECodecInfo>();
+            }
             List<string> assemblyPathsList = QACTCodecPluginHost.GetAssemblyPathsList();
             foreach (string path in assemblyPathsList)
             {
@@ -105,7 +108,7 @@ namespace QACT_v3.CodecPluginHost
             Type[] types = codecPluginAssembly.GetTypes();
             foreach (Type type in types)
             {
-                if (type.IsClass)
+                if (type.IsClass && !type.IsAbstract)
                 {
                     Type[] interfaceTypes = type.GetInterfaces();
                     foreach (Type iType in interfaceTypes)
@@ -116,10 +119,13 @@ namespace QACT_v3.CodecPluginHost
                         {
                             try
                             {
-                                // The cast needs the class to derive from BaseCodecPlugin, not
-                                // only to implement ICodecPlugin; otherwise InvalidCastException
-                                // is thrown out.
-                                BaseCodecPlugin bcp = (BaseCodecPlugin)Activator.CreateInstance(type);
+                                // Classes that only implement ICodecPlugin without deriving from
+                                // BaseCodecPlugin are skipped.
+                                BaseCodecPlugin bcp = Activator.CreateInstance(type) as BaseCodecPlugin;
+                                if (bcp == null)
+                                {
+                                    continue;
+                                }
                                 // A plug-in that rejects the host is not dropped: its codec list
                                 // is kept in the map so GetSecondaryCodecPlugin can score it
                                 // later.
@@ -378,9 +384,8 @@ namespace QACT_v3.CodecPluginHost
                 int minorRevisionDifference = ((int)(supportedCodecInfo.CodecMajorRevision) * 10 + (int)supportedCodecInfo.CodecMinorRevision) - ((int)targetCodecInfo.CodecMajorRevision * 10 + (int)targetCodecInfo.CodecMinorRevision);
 
                 uint revisionDifference = (uint)(Math.Abs(minorRevisionDifference) * 10);
-                // Score is uint, so a revision gap of 100 or more folded units (difference above
-                // 1000) wraps to a huge value instead of going low.
-                matchingScore = 1000 - revisionDifference;
+                // A revision gap of 100 or more folded units (difference of 1000 or more) scores 0.
+                matchingScore = revisionDifference < 1000 ? 1000 - revisionDifference : 0;
             }
             return matchingScore;
 

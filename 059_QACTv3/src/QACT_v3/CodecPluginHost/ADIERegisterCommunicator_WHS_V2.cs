@@ -90,9 +90,12 @@ namespace QACT_v3.CodecPluginHost
         public ICodecPlugin GetSuitableCodecPlugin()
         {
             // This must run before any plugin is probed, because plugins can query the codec list
-            // through this host during IsSupportedPlugin. Its return value is ignored, so on
-            // failure the list stays as it was before (null if never set).
-            InitializeTargetInfo();
+            // through this host during IsSupportedPlugin. On failure the list stays as it was
+            // before, or an empty list on first use.
+            if (!InitializeTargetInfo() && m_adieCodecInfosList == null)
+            {
+                m_adieCodecInfosList = new List<ADIECodecInfo>();
+            }
 
             List<string> assemblyPathList = QACTCodecPluginHost.GetAssemblyPathsList();
             ICodecPlugin matchingCodecPlugin;
@@ -121,7 +124,7 @@ namespace QACT_v3.CodecPluginHost
 
             foreach (Type oneType in typeList)
             {
-                if (oneType.IsClass)
+                if (oneType.IsClass && !oneType.IsAbstract)
                 {
                     Type[] interfaceList = oneType.GetInterfaces();
 
@@ -134,9 +137,13 @@ namespace QACT_v3.CodecPluginHost
                         {
                             try
                             {
-                                // The class must also derive from BaseCodecPlugin; otherwise the
-                                // cast throws and the exception propagates to the caller.
-                                BaseCodecPlugin bcp = (BaseCodecPlugin)Activator.CreateInstance(oneType);
+                                // Classes that only implement ICodecPlugin without deriving from
+                                // BaseCodecPlugin are skipped.
+                                BaseCodecPlugin bcp = Activator.CreateInstance(oneType) as BaseCodecPlugin;
+                                if (bcp == null)
+                                {
+                                    continue;
+                                }
 
                                 if (bcp.IsSupportedPlugin(null, realtimeTuningHost))
                                 {
@@ -400,9 +407,8 @@ namespace QACT_v3.CodecPluginHost
                 // 1000.
                 int versionSimilarityScore = ((int)supportedCodecInfo.CodecMajorRevision * 10 + (int)supportedCodecInfo.CodecMinorRevision - ((int)targetCodecInfo.CodecMajorRevision * 10 + (int)targetCodecInfo.CodecMinorRevision));
                 uint tempValue = (uint)Math.Abs(versionSimilarityScore) * 10;
-                // This is uint arithmetic, so a version distance above 100 wraps around to a very
-                // large score instead of going negative.
-                matchingScore = 1000 - tempValue;
+                // A version distance of 100 or more scores 0.
+                matchingScore = tempValue < 1000 ? 1000 - tempValue : 0;
             }
 
             return matchingScore;

@@ -551,7 +551,7 @@ namespace obviro.mm.avt.CodecPluginHost
             Type[] types = codecPluginAssembly.GetTypes();
             foreach (Type type in types)
             {
-                if (!type.IsClass)
+                if (!type.IsClass || type.IsAbstract)
                     continue;
 
                 Type[] interfaces = type.GetInterfaces();
@@ -564,10 +564,12 @@ namespace obviro.mm.avt.CodecPluginHost
                     {
                         try
                         {
-                            // The type must have a public parameterless constructor and derive
-                            // from BaseCodecPlugin; otherwise the cast or the activation throws,
-                            // and the exception propagates to the caller.
-                            BaseCodecPlugin baseCodecPlugin = (BaseCodecPlugin)Activator.CreateInstance(type);
+                            // The type must have a public parameterless constructor, or the
+                            // activation throws and the exception propagates to the caller;
+                            // classes that do not derive from BaseCodecPlugin are skipped.
+                            BaseCodecPlugin baseCodecPlugin = Activator.CreateInstance(type) as BaseCodecPlugin;
+                            if (baseCodecPlugin == null)
+                                continue;
 
                             if (baseCodecPlugin.IsSupportedPlugin(strCodecName, null))
                                 return baseCodecPlugin;
@@ -629,7 +631,7 @@ namespace obviro.mm.avt.CodecPluginHost
                 Type[] types = codecPluginAssembly.GetTypes();
                 foreach (Type type in types)
                 {
-                    if (!type.IsClass)
+                    if (!type.IsClass || type.IsAbstract)
                         continue;
 
                     Type[] interfaces = type.GetInterfaces();
@@ -639,7 +641,9 @@ namespace obviro.mm.avt.CodecPluginHost
                         {
                             try
                             {
-                                BaseCodecPlugin baseCodecPlugin = (BaseCodecPlugin)Activator.CreateInstance(type);
+                                BaseCodecPlugin baseCodecPlugin = Activator.CreateInstance(type) as BaseCodecPlugin;
+                                if (baseCodecPlugin == null)
+                                    continue;
                                 if (baseCodecPlugin.IsSupportedPlugin(codecName, null))
                                     return baseCodecPlugin.GetCodecTableDefinitions();
                             }
