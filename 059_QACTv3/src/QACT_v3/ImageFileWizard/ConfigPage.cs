@@ -246,8 +246,8 @@ namespace QACT_v3.ImageFileWizard
                 
             }
             flavorIDTextBox.LostFocus += FlavorIDTextBox_LostFocus;
-            flavorIDLabel.Visible = false;
-            flavorIDTextBox.Visible = false;
+            flavorIDLabel.Visible = true;
+            flavorIDTextBox.Visible = true;
 
             acdbFileLabel.AutoSize = true;
             acdbFileLabel.Location = new System.Drawing.Point(flavorIDTextBox.Location.X + flavorIDTextBox.Width + 50, 30);
@@ -293,6 +293,11 @@ namespace QACT_v3.ImageFileWizard
         private void FlavorIDTextBox_LostFocus(object sender, EventArgs e)
         {
             System.Windows.Forms.TextBox flavorIDTextBox = (System.Windows.Forms.TextBox)sender;
+            // A read-only box (single workspace) shows the default ID, which the user can't change.
+            if (flavorIDTextBox.ReadOnly)
+            {
+                return;
+            }
             string wspPath = flavorIDTextBox.Name;
             string flavorIDText = flavorIDTextBox.Text;
             uint flavorID = 0;
@@ -314,7 +319,7 @@ namespace QACT_v3.ImageFileWizard
                 WSPInfo wspInfo = null;
                 if (m_wspInfoDic.TryGetValue(wspPath, out wspInfo))
                 {
-                    m_wspInfoDic.Remove(wspPath);
+                    wspInfo.Flavor_ID = Constants.DEFAULT_FLAVOR_ID;
                 }
                 return;
             }
