@@ -27,31 +27,33 @@ namespace QACT_v3.ImageFileWizard
             ImageFile imgFile = new ImageFile(imgFilePath);
             try
             {
-                FileStream fs = File.OpenRead(imgFilePath);
-                BinaryReader br = new BinaryReader(fs);
-                imgFile.Acdb_Tag = br.ReadUInt32();
-                imgFile.Major = br.ReadUInt16();
-                imgFile.Minor = br.ReadUInt16();
-                imgFile.NumOfFiles = br.ReadInt32();
-                int maxCnt = imgFile.NumOfFiles;
-
-                while (imgFile.ImgEntryList.Count < maxCnt)
+                using (FileStream fs = File.OpenRead(imgFilePath))
+                using (BinaryReader br = new BinaryReader(fs))
                 {
-                    ImgFileEntry imgEntry = new ImgFileEntry();
-                    imgEntry.FileNameLen = br.ReadInt32();
-                    imgEntry.FileNameBytes = br.ReadBytes(imgEntry.FileNameLen);
-                    br.ReadBytes(FILENAME_MAX_LEN - imgEntry.FileNameLen);
-                    imgEntry.Offset = br.ReadInt32();
-                    imgEntry.FileSize = br.ReadInt32();
-                    imgEntry.GroupID = br.ReadUInt32();
-                    imgEntry.FlavorID = br.ReadUInt32();
-                    imgFile.ImgEntryList.Add(imgEntry);
-                }
+                    imgFile.Acdb_Tag = br.ReadUInt32();
+                    imgFile.Major = br.ReadUInt16();
+                    imgFile.Minor = br.ReadUInt16();
+                    imgFile.NumOfFiles = br.ReadInt32();
+                    int maxCnt = imgFile.NumOfFiles;
 
-                foreach (ImgFileEntry imgEntry in imgFile.ImgEntryList)
-                {
-                    imgEntry.AcdbData = new byte[imgEntry.FileSize];
-                    br.Read(imgEntry.AcdbData, 0, imgEntry.FileSize);
+                    while (imgFile.ImgEntryList.Count < maxCnt)
+                    {
+                        ImgFileEntry imgEntry = new ImgFileEntry();
+                        imgEntry.FileNameLen = br.ReadInt32();
+                        imgEntry.FileNameBytes = br.ReadBytes(imgEntry.FileNameLen);
+                        br.ReadBytes(FILENAME_MAX_LEN - imgEntry.FileNameLen);
+                        imgEntry.Offset = br.ReadInt32();
+                        imgEntry.FileSize = br.ReadInt32();
+                        imgEntry.GroupID = br.ReadUInt32();
+                        imgEntry.FlavorID = br.ReadUInt32();
+                        imgFile.ImgEntryList.Add(imgEntry);
+                    }
+
+                    foreach (ImgFileEntry imgEntry in imgFile.ImgEntryList)
+                    {
+                        imgEntry.AcdbData = new byte[imgEntry.FileSize];
+                        br.Read(imgEntry.AcdbData, 0, imgEntry.FileSize);
+                    }
                 }
 
             }
@@ -93,7 +95,7 @@ namespace QACT_v3.ImageFileWizard
                                     int index = acdbName.LastIndexOf(".");
                                     acdbName = acdbName.Substring(0, index) + "_copy" + acdbName.Substring(index);
                                 }
-                                FileStream fs = File.OpenWrite(parentPath + acdbName);
+                                FileStream fs = File.Open(parentPath + acdbName, FileMode.Create);
                                 BinaryWriter bw = new BinaryWriter(fs);
                                 bw.Write(acdbBytes);
 
