@@ -83,15 +83,15 @@ namespace QACT_v3.OpenDspDesigner.ModuleManager.Views
         }
 
         /// <summary>
-        /// The finalizer empties both module lists of the shared ModuleManager instance, which
-        /// other dialogs using GetInstance will also see.
+        /// The finalizer does no work: clearing the field of a view being collected has no
+        /// effect, and the module lists of the shared ModuleManager instance stay intact for
+        /// other dialogs using GetInstance.
         /// </summary>
         ~MainView()
         {
             if (ModuleObject != null)
             {
-                ModuleObject.ModuleList_Custom.Clear();
-                ModuleObject.ModuleList_QC.Clear();
+                ModuleObject = null;
             }
         }
         private void On_OK(object sender, RoutedEventArgs e)
