@@ -538,6 +538,11 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                 while (iReadOffset < filecontent.Length)
                 {
                     uint[] uiRoundUpSize = new uint[1];
+                    uiLoadAreaTagSize[0] = 0;
+                    strFunctionArea = "";
+                    strFunctionName = "";
+                    strMemLoadName = "";
+                    strUIType = "";
                     #region Read AMDB_MODULE_INFO
                     System.Buffer.BlockCopy(filecontent, iReadOffset, uiRunTimeFlag, 0, 4);
                     iReadOffset += 4;
@@ -572,14 +577,13 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
 
                     uint[] chunkID = new uint[1];
                     System.Buffer.BlockCopy(filecontent, iReadOffset, chunkID, 0, 4);
-                    iReadOffset += 4;
                     // The load-info chunk is optional; when it is absent, the chunk ID just read
                     // is tested again as a UI-related chunk, so the two chunks must appear in this
                     // order.
                     if (chunkID[0] == AMDBDataHelper.AMDB_CFG_CHUNK_ID_LOAD_INFO)
                     {
-                        //chunk id 4 bytes + chunk size 4 bytes
-                        iReadOffset += 8;
+                        //chunk id 4 bytes + chunk size 4 bytes + chunk length 4 bytes
+                        iReadOffset += 12;
 
                         System.Buffer.BlockCopy(filecontent, iReadOffset, uiLoadAreaTagSize, 0, 4);
                         iReadOffset += 4;
@@ -619,15 +623,14 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                         // Reads the chunk ID that follows the load info, so the UI-related test
                         // below sees the next chunk rather than the load-info chunk.
                         System.Buffer.BlockCopy(filecontent, iReadOffset, chunkID, 0, 4);
-                        iReadOffset += 4;
 
                     }
                     #endregion
                     #region Read AMDB_CFG_CHUNK_ID_UI_RELATED_INFO
                     if (chunkID[0] == AMDBDataHelper.AMDB_CFG_CHUNK_ID_UI_RELATED_INFO)
                     {
-                        //chunk id 4 bytes + chunk size 4 bytes
-                        iReadOffset += 8;
+                        //chunk id 4 bytes + chunk size 4 bytes + chunk length 4 bytes
+                        iReadOffset += 12;
                         System.Buffer.BlockCopy(filecontent, iReadOffset, iStringSize, 0, 4);
                         iReadOffset += 4;
 
@@ -656,8 +659,6 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                         iReadOffset += 8;
                     }
                     #endregion
-                    // String and load-area fields are declared outside the loop, so a record
-                    // without a load-info or UI chunk reuses the values from the previous record.
                     AMDBModule amdbmodule = new AMDBModule(uiModuleID[0], uiRunTimeFlag[0],
                         uiMemoryLoaded[0], uiRoundUpSize[0],
                         uiLoadAreaTagSize[0], uiTopologyId[0],

@@ -209,6 +209,11 @@ namespace QACT_v3.OpenDspDesigner.ModuleManager.Views
                 while (offset < filecontent.Length)
                 {
                     uint[] TotalModuleSize = new uint[1];
+                    LoadProcID[0] = 0;
+                    HeaderContent = "";
+                    BuiltsubType = "";
+                    ImageFilename = "";
+                    DeviceType = "";
                     System.Buffer.BlockCopy(filecontent, offset, moduleID, 0, 4);
                     offset += 4;
                     System.Buffer.BlockCopy(filecontent, offset, Version, 0, 4);
@@ -241,13 +246,12 @@ namespace QACT_v3.OpenDspDesigner.ModuleManager.Views
                     // code. Each one is read only when the tag just read matches it.
                     uint[] unLoadInfo_ChunkId = new uint[1];
                     System.Buffer.BlockCopy(filecontent, offset, unLoadInfo_ChunkId, 0, 4);
-                    offset += 4;
                     if (unLoadInfo_ChunkId[0] == AMDB_CFG_CHUNK_ID_LOAD_INFO)
                     {
                         // The load-info chunk holds the load proc ID followed by three
                         // length-prefixed ASCII strings: header, built subtype and image file
                         // name.
-                        offset += 8; //reserved unLoadInfo_ChunkSize, unLoadInfo_Reserved
+                        offset += 12; //chunk ID, reserved unLoadInfo_ChunkSize, unLoadInfo_Reserved
                         System.Buffer.BlockCopy(filecontent, offset, LoadProcID, 0, 4);
                         offset += 4;
                         System.Buffer.BlockCopy(filecontent, offset, iStringsize, 0, 4);
@@ -291,11 +295,10 @@ namespace QACT_v3.OpenDspDesigner.ModuleManager.Views
                         // Reads the tag after the load-info chunk so that the UI-info check below
                         // sees the next chunk.
                         System.Buffer.BlockCopy(filecontent, offset, unLoadInfo_ChunkId, 0, 4);
-                        offset += 4;
                     }
                     if (unLoadInfo_ChunkId[0] == AMDB_CFG_CHUNK_ID_UI_RELATED_INFO)
                     {
-                        offset += 8; //reserved unLoadInfo_ChunkSize, unLoadInfo_Reserved
+                        offset += 12; //chunk ID, reserved unLoadInfo_ChunkSize, unLoadInfo_Reserved
                         System.Buffer.BlockCopy(filecontent, offset, iStringsize, 0, 4);
                         offset += 4;
                         if (!IsStringSizeInRange(filecontent, offset, iStringsize[0]))
@@ -717,6 +720,10 @@ namespace QACT_v3.OpenDspDesigner.ModuleManager.Views
             if (saveFileDialog.ShowDialog() == DialogResult.OK && saveFileDialog.FileName != "")
             {
                 saveFilePath = saveFileDialog.FileName;
+            }
+            else
+            {
+                return;
             }
             List<byte> AMDBQCDataBuffer;
             List<byte> AMDBCustDataBuffer;

@@ -1,0 +1,36 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using obviro.mm.avt.UtilityLib.ConverterUtility;
+using QACT_v3.OpenDspDesigner.ModuleManager.Views;
+using Xunit;
+
+namespace QACT.Tests.QACTLib
+{
+    // The DSP module manager reading the module records of an AMDB file.
+    public class ModuleManagerTests
+    {
+        private static List<AMDBModuleInfo> Parse(byte[] content)
+        {
+            return (List<AMDBModuleInfo>)typeof(ModuleManager).GetMethod("ParseModuleInfoContent", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(ModuleManager.GetInstance(), new object[] { content });
+        }
+
+        [Fact]
+        public void ARecordAfterOneWithLoadInfoAndNoUiChunkIsReadWithItsOwnValues()
+        {
+            // A custom module with its load-info chunk; its UI chunk (16 bytes and the name) is left out.
+            byte[] first = new AMDBModuleInfo(1, 1, 16, 0, 2, 0, 0x10001, 0, 1, 1, "a.so", "TAG1", "TAG2", "MODA").GetBytes(false);
+            first = first.Take(first.Length - 16 - ConverterUtils.ConvertASCIIStringToBytes_4BytesAligned("MODA").Length).ToArray();
+            // A built-in module: no load-info chunk, a UI chunk.
+            byte[] second = new AMDBModuleInfo(1, 1, 16, 0, 0, 0, 0x10002, 0, 1, 1, "", "", "", "MODB").GetBytes(true);
+
+            List<AMDBModuleInfo> modules = Parse(first.Concat(second).ToArray());
+
+            Assert.Equal(2, modules.Count);
+            Assert.Equal(new uint[] { 0x10001, 0x10002 }, modules.Select(m => m.m_ID1));
+            Assert.Equal(new[] { "a.so", "" }, modules.Select(m => m.m_FileName));
+            Assert.Equal(new[] { "", "MODB" }, modules.Select(m => m.m_Name));
+        }
+    }
+}
