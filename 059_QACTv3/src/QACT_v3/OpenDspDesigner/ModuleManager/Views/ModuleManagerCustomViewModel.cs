@@ -210,6 +210,10 @@ namespace QACT_v3.OpenDspDesigner.ModuleManager.Views
                 ViewTypeRTC = Visibility.Hidden;
                 ViewTypeOffline = Visibility.Visible;
             }
+            OnPropertyChanged("ViewType");
+            OnPropertyChanged("ViewTypeOnline");
+            OnPropertyChanged("ViewTypeRTC");
+            OnPropertyChanged("ViewTypeOffline");
 
 
         }

@@ -184,6 +184,9 @@ namespace QACT_v3.OpenDspDesigner.ModuleManager.Views
             {
                 ViewTypeRTC = Visibility.Hidden;
             }
+            OnPropertyChanged("ViewType");
+            OnPropertyChanged("ViewTypeOnline");
+            OnPropertyChanged("ViewTypeRTC");
         }
 
         public void DeleteAllData()
