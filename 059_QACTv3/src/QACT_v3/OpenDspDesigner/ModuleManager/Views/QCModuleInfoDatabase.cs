@@ -234,14 +234,12 @@ namespace QACT_v3.OpenDspDesigner.ModuleManager.Views
                         DeltaData.Add(Modinfo);
                     }
                 }
-                return DeltaData;
             }
             catch (Exception ex)
             {
                 System.Windows.MessageBox.Show("Invalid input xml " + ex.Message, "DSP Module Manager");
             }
-            // Reached only when an exception was caught. The success path returns above without
-            // setting IsModified.
+            // Reached after all modules were read, and also when an exception was caught.
             ModuleManager.IsModified = true;
             return DeltaData;
         }
