@@ -196,9 +196,9 @@ namespace QACT_v3
             }
             if (_fi == null)
             {
-                // With no FileInfo, this needs at least one existing contained file, because m_SWP
-                // only receives names from files found on disk.
-                var path = m_SWP[0].Split('.');
+                // With no FileInfo, the name comes from the first SWP name; m_SWP only receives
+                // names from files found on disk, and an empty list leaves the path empty.
+                var path = m_SWP.Count > 0 ? m_SWP[0].Split('.') : new string[0];
                 // Only the first two dot-separated parts are kept, joined with no separator:
                 // "ab.cd.ef" gives "abcd". A name without a dot leaves the path empty, so "Target"
                 // is shown.
