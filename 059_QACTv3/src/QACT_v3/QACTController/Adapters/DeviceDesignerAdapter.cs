@@ -177,7 +177,7 @@ namespace QACT_v3.QACTController.Adapters
 
                         // The definition element is cloned without its old content; the current
                         // file's definitions are appended to it below.
-                        XmlNode childDefinition = defnNode.Clone();
+                        XmlNode childDefinition = defnNode.CloneNode(false);
                         childDefinition = xmlDoc.ImportNode(childDefinition, true);
                         devDsgnrDefinitions.AppendChild(childDefinition);
 
