@@ -86,7 +86,7 @@ namespace QACT_v3.QACTView
 
             // When nothing was changed, the window closes without converting or writing a log
             // entry.
-            if ((this.txtSWP.Text == m_acdbVersionInfo.SWPName)&&(this.codecCombobox.SelectedIndex==0))
+            if ((this.txtSWP.Text == m_acdbVersionInfo.SWPName2)&&(this.codecCombobox.SelectedIndex==0))
             {
                 Close();
                 return;
@@ -123,7 +123,7 @@ namespace QACT_v3.QACTView
             
             // A rename failure happens after any codec conversion has already been applied, and
             // that conversion is not undone.
-            if (this.txtSWP.Text != m_acdbVersionInfo.SWPName)
+            if (this.txtSWP.Text != m_acdbVersionInfo.SWPName2)
             {
                 bIsSwpUpdateNeeded = UpdateSWPName();
                 if (bIsSwpUpdateNeeded == false)
