@@ -173,6 +173,7 @@ namespace QACT_v3.QACTView
             // The active path is rebuilt from the root. Each level takes the persisted value if it
             // is present in that level's entries, and otherwise its first entry.
             m_indiceViewModelsList.Clear();
+            m_curSelectedIndices_dic.Clear();
 
             curIndiceViewModel = firstIndiceViewModel;
             while (curIndiceViewModel != null)
