@@ -93,7 +93,16 @@ namespace QACT_v3.QACTView
         /// </summary>
         void m_bgWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            if (e.Result is QACTRESULT)
+            if (e.Error != null)
+            {
+                m_IsSuccess = false;
+                m_ErrorString = e.Error.Message;
+            }
+            else if (e.Cancelled)
+            {
+                m_IsSuccess = false;
+            }
+            else if (e.Result is QACTRESULT)
             {
                 QACTRESULT res = e.Result as QACTRESULT;
                 if (res != null && res.Result == RESULT.FAILURE)
