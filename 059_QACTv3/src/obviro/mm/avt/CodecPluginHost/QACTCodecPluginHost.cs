@@ -1065,8 +1065,8 @@ namespace obviro.mm.avt.CodecPluginHost
                         string wsVersionID = wsDataXML.Attributes["WSVersID"].Value;
                         try
                         {
-                            // The stored format depends on the version: below 4, the file is not
-                            // rewritten in this block; 4 to 6, compressed text is written directly
+                            // The stored format depends on the version: below 4, the file is saved
+                            // as plain XML; 4 to 6, compressed text is written directly
                             // to filePath; 7 and up, the compressed text goes to a temp file and
                             // is encrypted into filePath.
                             int wsVersion = UtilityLib.ConverterUtility.ConverterUtils.ConvertIDStrToInt32(wsVersionID);
@@ -1114,6 +1114,10 @@ namespace obviro.mm.avt.CodecPluginHost
                                         File.Delete(tempFileName);
                                     }
                                 }
+                            }
+                            else
+                            {
+                                xmlDoc.Save(filePath);
                             }
                         }
                         catch
