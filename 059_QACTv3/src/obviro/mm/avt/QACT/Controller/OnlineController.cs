@@ -216,9 +216,13 @@ namespace obviro.mm.avt.QACT.Controller
             //UnSubscribe the events once the connection is complete
             m_qactModel.OnlineModelHandle.OnOnlineConnectionProgressChanged -= new DelegateOnlineConnectionProgressMessage(OnlineModelHandle_OnOnlineConnectionProgressChanged);
             m_qactModel.OnlineModelHandle.OnOnlineConnectionRequestWorkspaceFile -= new DelegateOnlineConnectionRequestWorkspaceFile(OnlineModelHandle_OnOnlineConnectionRequestWorkspaceFile);
+            m_qactModel.OnlineModelHandle.OnOnlineConnectionComplete -= new DelegateOnlineConnectionComplete(OnlineModelHandle_OnOnlineConnectionComplete);
 
             //Bubble up the event to the remotes
-            OnOnlineConnectionComplete.Invoke(this, new ConnectionCompleteEventArgs(connectionParams));
+            if (OnOnlineConnectionComplete != null)
+            {
+                OnOnlineConnectionComplete(this, new ConnectionCompleteEventArgs(connectionParams));
+            }
         }
 
         /**
