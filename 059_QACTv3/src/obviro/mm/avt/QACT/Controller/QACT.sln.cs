@@ -644,7 +644,7 @@ namespace obviro.mm.avt.QACT.Controller
             // the lookup throw. In either case the level falls back to the enum default.
             try
             {
-                string logLevelNameStr = m_qactConfig.getStrValue(new string[] { "public", "Diagnostics", "LogLevel" });
+                string logLevelNameStr = ConfigManager.getStrValue(new string[] { "public", "Diagnostics", "LogLevel" });
                 logLevel = (LogLevels)Enum.Parse(typeof(LogLevels), logLevelNameStr);
             }
             catch
@@ -659,7 +659,7 @@ namespace obviro.mm.avt.QACT.Controller
             try
             {
                 //Get Log Folder path, defined by the user
-                logFileLocation = m_qactConfig.getStrValue(new string[] { "public", "Diagnostics", "LogFolder" });
+                logFileLocation = ConfigManager.getStrValue(new string[] { "public", "Diagnostics", "LogFolder" });
             }
             catch 
             {
