@@ -205,11 +205,12 @@ namespace obviro.mm.avt.QACT.Model
                                 throw new Exception();
                             }
                         }
-                        // A failure here does not update result, so if the rollback succeeds the
-                        // method returns whatever result held before, which may be SUCCESS.
+                        // A failure here sets result to FAILURE with the session manager's log
+                        // message before the rollback.
                         QSMResult qsmRes = m_qactSessionManager.AddOBVIROFeatureCalibData();
                         if(qsmRes.Code != QSM_RESULT.SUCCESS)
                         {
+                            result.SetResult(RESULT.FAILURE, qsmRes.LogMessage);
                             throw new Exception();
                         }
                     }
