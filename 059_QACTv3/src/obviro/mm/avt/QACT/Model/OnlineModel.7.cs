@@ -111,6 +111,10 @@ namespace obviro.mm.avt.QACT.Model
                     else
                     {
                         result.SetResult(RESULT.FAILURE, "Unexpected failure!!");
+                        if (mode == CALMODE.CM_RTCRTM)
+                        {
+                            ((MSMConnectionPlugin.IMSM_ConnectionPluginOnlineRTC)m_TargetCommunicator).ResumeDSPCalibration();
+                        }
                         return result;
                     }
                 }
@@ -185,7 +189,7 @@ namespace obviro.mm.avt.QACT.Model
                     txDevice = devices.Find(p => p.DeviceId == txDeviceId);
                     uint tid2 = txDevice.GetVoiceTopology().TopologyId;
                     string resultedXML2;
-                    m_qactSessionManager.GetTopologyDefinition(AREA.CALIB_VOLATILE_VOICE_TX, tid2, out resultedXML2);
+                    m_qactSessionManager.GetTopologyDefinition(AREA.VOICE_TOP, tid2, out resultedXML2);
                     txBlockIds = new List<UInt32>();
                     // The same XmlDocument is reloaded with the Tx topology, which replaces the Rx
                     // content.
@@ -328,11 +332,15 @@ namespace obviro.mm.avt.QACT.Model
 
                         // volume step
                         uint ivsVal = secIdx.IdxValueList[pos];
-                        // A volume step that has no source payload is skipped silently, and the
-                        // result of its SetData call is not checked.
+                        // A volume step that has no source payload is skipped silently. A failed
+                        // SetData call is kept in the result.
                         if (srcBCPayload.SourcePID_VolumeStep_PayLoadMap.ContainsKey(PID) && srcBCPayload.SourcePID_VolumeStep_PayLoadMap[PID].ContainsKey(ivsVal))
                         {
-                            SetData(tableObj.TableID, indices, srcBCPayload.SourcePID_VolumeStep_PayLoadMap[PID][ivsVal], true);
+                            QACTRESULT volResult = SetData(tableObj.TableID, indices, srcBCPayload.SourcePID_VolumeStep_PayLoadMap[PID][ivsVal], true);
+                            if (volResult.Result != RESULT.SUCCESS)
+                            {
+                                result = volResult;
+                            }
                         }
                     }
                     #endregion
