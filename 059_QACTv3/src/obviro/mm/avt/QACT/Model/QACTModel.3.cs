@@ -400,6 +400,7 @@ namespace obviro.mm.avt.QACT.Model
             }
             else
             {
+                result.SetResult(RESULT.FAILURE, "Error getting table definitions! " + qsmResult.LogMessage);
                 return result;
             }
         }
