@@ -193,7 +193,8 @@ namespace obviro.mm.avt.QACT.Model
         /// <summary>
         /// Writes the device configuration export in this order: the ACDB file versions, then
         /// device designer properties, then the sequence info folded into the global properties,
-        /// then the meta info tags. It stops early only if the file information cannot be read. The
+        /// then the meta info tags. It stops early if the file information or the device designer
+        /// data cannot be read. The
         /// file is written with the .NET Save call, so an existing file at fileName is overwritten.
         /// </summary>
         public QACTRESULT ExportXMLDeviceConfigurationData(string fileName)
@@ -249,6 +250,13 @@ namespace obviro.mm.avt.QACT.Model
             // 2. Device Designer Data
             XmlNode devDesignerInfo;
             GetDeviceDesignerInfo(out devDesignerInfo);
+            // A failed definitions lookup still returns the data section this export reads; only
+            // a missing node stops it.
+            if (devDesignerInfo == null)
+            {
+                qactResult.SetResult(RESULT.FAILURE, "Could not get the Device Designer Information");
+                return qactResult;
+            }
 
             // ImportNode deep-copies each node into xmlDoc. AppendChild accepts only nodes owned
             // by the same document, so the import is required before appending.
