@@ -113,6 +113,39 @@ namespace QACT.Tests.SessionManager
         }
 
         [Fact]
+        public void ACommonTableEntryAfterAnEmptyOneIsFound()
+        {
+            // Device 10 has an empty entry (no content, no data offsets); device 11 comes after it.
+            string path = WriteFile(2, ACDBFileTypes.AUDIOVOICE, false, chunk =>
+            {
+                chunk(ACDBChunkIds.SWNAMECHUNKID, Encoding.ASCII.GetBytes("SWP1"));
+                chunk(ACDBChunkIds.SWVERSCHUNKID, U(1, 2, 3));
+                chunk(ACDBChunkIds.DEVCATCHUNKID, U(1));
+                chunk(ACDBChunkIds.DATAPOOLCHUNKID, new byte[] { 4, 0, 0, 0, 1, 2, 3, 4 });
+                chunk(ACDBChunkIds.AUDPROCLUTCHUNKID, U(2, 10, 20, 48000, 12, 8, 11, 20, 48000, 0, 0));
+                chunk(ACDBChunkIds.AUDPROCDFTCHUNKID, U(1, 0x100, 0x200, 0));
+                chunk(ACDBChunkIds.AUDPROCDOTCHUNKID, U(1, 0, 0));
+            });
+            QSM_RESULT result = QSM_RESULT.ERROR_UNKNOWN;
+            using (ACDBMetaFile_AudioVoice meta = new ACDBMetaFile_AudioVoice(ACDBV3File.CreateInstance(path, ref result), new DefinitionsManager()))
+            {
+                Assert.Equal(QSM_RESULT.SUCCESS, meta.InitializeHeader());
+                Assert.Equal(QSM_RESULT.SUCCESS, meta.InitializeDataPool());
+                Assert.Equal(QSM_RESULT.SUCCESS, meta.InitializeProperties());
+                XmlDocument doc = new XmlDocument();
+                doc.LoadXml("<TABLE ID=\"0x1\" name=\"AUDPROC\" category=\"Audio\"><INDEX name=\"dev_id\" seq=\"0\" primaryIndex=\"true\"/><INDEX name=\"appType_id\" seq=\"1\"/>"
+                    + "<INDEX name=\"Samplerate\" seq=\"2\"/><INDEX name=\"module_id\" seq=\"3\"/><INDEX name=\"param_id\" seq=\"4\"/></TABLE>");
+                TableDefinitions defs = new TableDefinitions();
+                defs.AddTableDefinition(new TableDefinition(doc.DocumentElement));
+                Assert.Equal(QSM_RESULT.SUCCESS, meta.InitializeCalData(defs, PARSE_MODE.JIT));
+
+                byte[] data;
+                Assert.Equal(QSM_RESULT.SUCCESS, meta.GetCalData(0x1, new PrimaryIndices(11u), new SecondaryIndices(20u, 48000u, 0x100u, 0x200u), out data));
+                Assert.Equal(new byte[] { 1, 2, 3, 4 }, data);
+            }
+        }
+
+        [Fact]
         public void OpenRefusesAnotherFormatVersionOrATruncatedFile()
         {
             QSM_RESULT result = QSM_RESULT.SUCCESS;

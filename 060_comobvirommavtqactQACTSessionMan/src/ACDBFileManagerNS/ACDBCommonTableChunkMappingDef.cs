@@ -994,7 +994,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS
 
                     if (dpCount == 0)
                     {
-                        return;
+                        continue;
                     }
 
                     uint cdotLen = dataoffsetAccessorInfo.Length;
