@@ -242,9 +242,9 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS
                     foreach (FileData_0_0 data in this.m_baseFileData)
                     {
                         printer.Write(data.TableId);
-                        // The count written includes any index equal to the module or parameter
-                        // id, although those indices are dropped below.
-                        uint totalNumberOfIndices = Convert.ToUInt32(data.Indices.Count());
+                        // The count written excludes any index equal to the module or parameter
+                        // id, since those indices are dropped below.
+                        uint totalNumberOfIndices = Convert.ToUInt32(data.Indices.Count(i => (i != data.ModuleID) && (i != data.ParamID)));
 
                         
                         //Number of Indices in Indices List
