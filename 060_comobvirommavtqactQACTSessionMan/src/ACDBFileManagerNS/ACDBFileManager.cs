@@ -114,8 +114,15 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS
                 // would throw.
                 TableDefinitions TblDefMap;                
                 defMgr.GetTableDefinitions(out TblDefMap);
-                FileManagerObj.m_acdbMeta.InitializeCalData(TblDefMap, PARSE_MODE.JIT);
-                result.LogSuccess("Created Codec File object");
+                QSM_RESULT parseRetVal = FileManagerObj.m_acdbMeta.InitializeCalData(TblDefMap, PARSE_MODE.JIT);
+                if (parseRetVal == QSM_RESULT.SUCCESS)
+                {
+                    result.LogSuccess("Created Codec File object");
+                }
+                else
+                {
+                    result.LogError(parseRetVal, "Could not parse caltables successfully for file: " + acdbFilePath);
+                }
             }else
             {
                 result.LogError(retVal, "Failed to create Codec file object"); 
