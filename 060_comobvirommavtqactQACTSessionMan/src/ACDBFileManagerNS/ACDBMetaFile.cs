@@ -402,6 +402,10 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS
                         foreach (CalData calData in primaryIDxList)
                         {
                             TableData tableData = calData.GetTableData(tableID);
+                            if (null == tableData)
+                            {
+                                continue;
+                            }
                             PrimaryIndices primaryIdx = calData.PrimaryIndices;
                             List<SecondaryIndices> secondaryIndicesList = new List<SecondaryIndices>(tableData.SecondaryIndicesList);
                             // Dictionary.Add throws if two CalData entries share the same primary
@@ -428,9 +432,13 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS
 
                             DynamicVocoderLib dynVocLibObj = DynamicVocoderLib.GetInstance();
 
-                            // The result of the vocoder save is not checked here; it is
-                            // overwritten by the success assignment after the loop.
+                            // A failed vocoder save stops the save and its result is returned.
                             result = m_acdbFileV3.SaveVocoderTableIndices(tDef, vocoderLib, dynVocLibObj, pnrVocMap, primSecIdxMapping, ref calChunkData);
+                            if (QSM_RESULT.SUCCESS != result)
+                            {
+                                QSMResult.LogError("SaveCalData() failed", result);
+                                return result;
+                            }
                         }
                         else
                         {
@@ -1539,16 +1547,24 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS
             Dictionary<ulong, string> datapoolChunkTempFileList = new Dictionary<ulong, string>();
             // The data pool is optimized and saved before the cal tables and before any offset
             // reset, because OptimizeData produces the old-to-new offset map that the later reset
-            // steps depend on. The result of this call is overwritten by SaveCalData without being
-            // checked.
+            // steps depend on.
             result = this.SaveDataPool(saveWordAligned, ref oldNewOffsetList, ref datapoolChunkTempFileList);
+            if (QSM_RESULT.SUCCESS != result)
+            {
+                QSMResult.LogError("SaveDataPool() failed", result);
+                return result;
+            }
             #endregion Save datapool chunk and code data
 
             // Save cal data
             Dictionary<ulong, string> calChunkTempFileList = new Dictionary<ulong, string>();
-            // Only the result of ResetCdotData or, when no offsets moved, of SaveCalData reaches
-            // the check below; an earlier SaveDataPool failure is not seen there.
+            // A SaveCalData failure stops the save before any offset reset.
             result = this.SaveCalData(ref calChunkTempFileList);
+            if (QSM_RESULT.SUCCESS != result)
+            {
+                QSMResult.LogError("SaveCalData() failed", result);
+                return result;
+            }
 
             // Offsets are remapped only when SaveDataPool moved a payload; an empty old-to-new map
             // means the stored offsets in the properties and cal chunks are still valid and are
