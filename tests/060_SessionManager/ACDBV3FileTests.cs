@@ -113,6 +113,40 @@ namespace QACT.Tests.SessionManager
         }
 
         [Fact]
+        public void AWordAlignedFileKeepsItsOffsetsWhenAnAddedValueIsChangedAgain()
+        {
+            SecondaryIndices param2 = new SecondaryIndices(0x201u);
+            string aligned = WriteFile(2, ACDBFileTypes.GLOBAL, false, chunk =>
+            {
+                chunk(ACDBChunkIds.SWNAMECHUNKID, Encoding.ASCII.GetBytes("SWP1"));
+                chunk(ACDBChunkIds.SWVERSCHUNKID, U(1, 2, 3));
+                chunk(ACDBChunkIds.WORDALIGNEDCHUNKID, U(1));
+                chunk(ACDBChunkIds.DATAPOOLCHUNKID, new byte[] { 4, 0, 0, 0, 1, 2, 3, 4, 4, 0, 0, 0, 5, 6, 7, 8 });
+                chunk(ACDBChunkIds.GLOBALPROPLUTCHUNKID, U(1, 78070, 0));
+                chunk(ACDBChunkIds.GLOBALLUTCHUNKID, U(1, 0x100, 0x200, 8));
+            });
+            string saved = Path.Combine(Path.GetTempPath(), "qact-acdb-" + Guid.NewGuid().ToString("N") + ".acdb");
+            using (ACDBMetaFile_Global meta = Open(aligned))
+            {
+                // The first value is added to the pool, the second one after it, then the first
+                // is changed again in place (same length).
+                Assert.Equal(QSM_RESULT.SUCCESS, meta.SetCalData(0xC, Module, Param, new byte[] { 1, 1, 1 }, false));
+                Assert.Equal(QSM_RESULT.SUCCESS, meta.SetCalData(0xC, Module, param2, new byte[] { 9, 9, 9, 9 }, true));
+                Assert.Equal(QSM_RESULT.SUCCESS, meta.SetCalData(0xC, Module, Param, new byte[] { 2, 2, 2 }, false));
+                Assert.Equal(QSM_RESULT.SUCCESS, meta.SaveFile(saved, true));
+            }
+
+            using (ACDBMetaFile_Global reopened = Open(saved))
+            {
+                byte[] first, second;
+                Assert.Equal(QSM_RESULT.SUCCESS, reopened.GetCalData(0xC, Module, Param, out first));
+                Assert.Equal(QSM_RESULT.SUCCESS, reopened.GetCalData(0xC, Module, param2, out second));
+                Assert.Equal(new byte[] { 2, 2, 2 }, first);
+                Assert.Equal(new byte[] { 9, 9, 9, 9 }, second);
+            }
+        }
+
+        [Fact]
         public void ACommonTableEntryAfterAnEmptyOneIsFound()
         {
             // Device 10 has an empty entry (no content, no data offsets); device 11 comes after it.

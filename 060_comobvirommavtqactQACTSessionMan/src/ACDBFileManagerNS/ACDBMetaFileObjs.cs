@@ -326,7 +326,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS
         }
 
         /// <summary>
-        /// IsNewlyAdded stays false here, so clones treat every entry as data read from the file.
+        /// IsNewlyAdded stays false here; a clone copies it separately.
         /// </summary>
         public PayloadCount(System.Guid guid, uint refCount)
         {
@@ -530,7 +530,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS
                     m_GuidPayloadMap.Add(guid, payload);
 
                     // replace the entry of the old offset in the offsetMap
-                    PayloadCount pCount = new PayloadCount(guid, false);
+                    PayloadCount pCount = new PayloadCount(guid, m_offsetGuidMap[oldOffset].IsNewlyAdded);
                     m_offsetGuidMap[oldOffset] = pCount;
 
                     UpdateReferenceCount(oldOffset);
@@ -784,9 +784,10 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS
             PayloadCount payloadCount;
             foreach (uint offset in m_offsetGuidMap.Keys)
             {
-                // IsNewlyAdded is not copied, so in the clone every entry looks like data read
-                // from the file.
+                // IsNewlyAdded is copied, so the clone keeps which entries were read from the
+                // file.
                 payloadCount = new PayloadCount(m_offsetGuidMap[offset].PayloadGuid, m_offsetGuidMap[offset].ReferenceCount);
+                payloadCount.IsNewlyAdded = m_offsetGuidMap[offset].IsNewlyAdded;
                 newOffsetGuidMap.Add(offset, payloadCount);
             }
 
