@@ -52,15 +52,16 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS
         /// </summary>
         public override QSM_RESULT InitializeProperties()
         {
-            // Each parse overwrites result, so only the codec properties outcome is returned;
-            // earlier WDSP failures are not reported.
+            // The first failed parse is returned at once; otherwise the codec properties outcome is returned.
             QSM_RESULT result = QSM_RESULT.ERROR_UNKNOWN;
 
             //Parse the WSPD Device properties and init WDSPDeviceProperties list
             result = m_acdbFileV3.InitWDSPDeviceProperties(m_dataOffsetData, ref m_wdspDeviceProperties);
+            if (result != QSM_RESULT.SUCCESS) return result;
 
             //Parse the WSPD Global properties and init WDSPGlobalProperty list
             result = m_acdbFileV3.InitWDSPGlobalProperties(m_dataOffsetData, ref m_wdspGlobalProperties);
+            if (result != QSM_RESULT.SUCCESS) return result;
 
             //Parse the codec properties
             result = m_acdbFileV3.InitCodecProperties(m_dataOffsetData, ref m_codecProperties);
@@ -76,14 +77,14 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS
         /// <returns>QSM_RESULT.SUCCESS on success, else error code</returns>
         public override QSM_RESULT SaveProperties(ref Dictionary<UInt64, byte[]> chunkData)
         {
-            // Each save overwrites result and all modified flags are cleared regardless, so only
-            // the final WDSP global save outcome reaches the caller.
+            // A failed save is returned at once and leaves its modified flags set.
             QSM_RESULT result = QSM_RESULT.ERROR_UNKNOWN;
 
             // Codec, WDSP device, then WDSP global save in this order, each updating
             // m_dataOffsetData for the next.
             result = m_acdbFileV3.SaveCodecProperties(m_codecProperties,
             ref m_dataOffsetData, ref chunkData);
+            if (result != QSM_RESULT.SUCCESS) return result;
 
             //Reset these flags after BigBlob is created
             foreach (CodecProperties info in m_codecProperties.AllCodecInfoList)
@@ -94,6 +95,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS
 
             result = m_acdbFileV3.SaveWDSPDeviceProperties(m_wdspDeviceProperties,
             ref m_dataOffsetData, ref chunkData);
+            if (result != QSM_RESULT.SUCCESS) return result;
 
             foreach (WDSPDeviceProperties device in m_wdspDeviceProperties.AllWDSPDeviceProperties)
             {
@@ -103,6 +105,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS
 
             result = m_acdbFileV3.SaveWDSPGlobalProperties(m_wdspGlobalProperties,
             ref m_dataOffsetData, ref chunkData);
+            if (result != QSM_RESULT.SUCCESS) return result;
 
             m_wdspGlobalProperties.IsModified = false;
             
@@ -111,8 +114,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS
 
         internal override QSM_RESULT IsFileModified(out bool isModified)
         {
-            // Per-device WDSP flags are not checked here; only the list-level flag and the codec
-            // entries are inspected.
+            // The section-level flags, the codec entries and the per-device WDSP flags are inspected.
             if (m_codecProperties.IsModified ||
                 m_wdspDeviceProperties.IsModified ||
                 m_wdspGlobalProperties.IsModified)
@@ -124,6 +126,15 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS
             foreach (CodecProperties info in m_codecProperties.AllCodecInfoList)
             {
                 if (info.IsModified)
+                {
+                    isModified = true;
+                    return QSM_RESULT.SUCCESS;
+                }
+            }
+
+            foreach (WDSPDeviceProperties device in m_wdspDeviceProperties.AllWDSPDeviceProperties)
+            {
+                if (device.IsModified)
                 {
                     isModified = true;
                     return QSM_RESULT.SUCCESS;
@@ -242,8 +253,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS
             if (devProp != null &&
                 devProp.AddPropertyData(propertyId, new GenericPropertyData(devicePropertyData)))
             {
-                // The list-level flag is raised explicitly because IsFileModified does not look at
-                // single WDSP devices.
+                // The list-level flag is raised explicitly as well.
                 m_wdspDeviceProperties.IsModified = true;
                 result.LogSuccess(); return result;
             }

@@ -236,6 +236,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS
             }
 
             result = m_acdbFileV3.SaveDeviceProperties(m_deviceProperties, ref m_dataOffsetData, ref chunkData);
+            if (result != QSM_RESULT.SUCCESS) return result;
 
             // Clearing all modified flags..as save operation have been done..
             foreach (DeviceProperties devProp in m_deviceProperties.AllDeviceProperties)
