@@ -88,9 +88,12 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS
             result = m_acdbFileV3.SaveGlobalProperties(m_globalProperties,
             ref m_dataOffsetData, ref chunkData);
 
-            // The flag is cleared even when the save fails, so a failed save is no longer reported
+            // The flag is cleared only when the save succeeds, so a failed save is still reported
             // as unsaved.
-            m_globalProperties.IsModified = false;
+            if (result == QSM_RESULT.SUCCESS)
+            {
+                m_globalProperties.IsModified = false;
+            }
 
             return result;
         }//SaveProperties

@@ -244,9 +244,12 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS
             result = m_acdbFileV3.SaveGlobalProperties(
             m_globalProperties, ref m_dataOffsetData, ref chunkData);
 
-            // The global flag is cleared even when the global save fails, so such a failure is no
-            // longer reported by IsFileModified.
-            m_globalProperties.IsModified = false;
+            // The global flag is cleared only when the global save succeeds, so a failed save is
+            // still reported by IsFileModified.
+            if (result == QSM_RESULT.SUCCESS)
+            {
+                m_globalProperties.IsModified = false;
+            }
 
             return result;
         }//SaveProperties
