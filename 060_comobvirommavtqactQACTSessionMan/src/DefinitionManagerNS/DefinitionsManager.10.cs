@@ -128,8 +128,8 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
 
             //add Output Pins child
             {
-                // add Input_Pins Sub-Node
-                Xml.XElement inputPinsNode = new Xml.XElement("Input_Pins");
+                // add Output_Pins Sub-Node
+                Xml.XElement inputPinsNode = new Xml.XElement("Output_Pins");
 
                 // add Max attribute
                 Xml.XAttribute maxAttribute = new Xml.XAttribute("Max", currentModule.ModuleInfo.PinInfo.OutputPins.MaxPins);
