@@ -56,6 +56,10 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
             ResourcesLibrary.ResourceLibrary.ReadResource("ResourcesLibrary.XmlResources.DefinitionVersions.xml", ref XML_Doc);
 
             XmlNode swpNode = XML_Doc.SelectSingleNode("/VERSION_INFO/SWP/SOFTWARE_PRODUCT_LINE[@name='" + versionInfo.SWPName + "']");
+            if (swpNode == null)
+            {
+                return;
+            }
 
             XmlNode vocoderNode = swpNode.SelectSingleNode("GROUP/COMMON/VOCODER_LIST");
             if (vocoderNode != null)
