@@ -468,6 +468,11 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                     }
                 }
             }
+            if (newIndices.Count == 0)
+            {
+                oldIndices = new List<SecondaryIndices>();
+                return QSM_RESULT.SUCCESS;
+            }
             // Recurses with the widened tuples to fill the next secondary index position; the
             // early return at the top ends the recursion once tuple length equals the number of
             // secondary index types. oldIndices is replaced only on SUCCESS, so a failed deeper
