@@ -24,7 +24,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
         private QSM_RESULT GetSupportedVocoderIndicesList(IACDBFileManager acdbFileManger, DeviceProperties txDevInfo, DeviceProperties rxDevInfo, GlobalPropertyInfo glblProperties, TableDefinition tableDefinition, ref List<SecondaryIndices> oldIndices, out List<SecondaryIndices> newSecondaryIndices, ResourcesLibrary.DIRECTION direction, Dictionary<VOCODER_MODULE_TYPE, List<uint>> txModuleList, Dictionary<VOCODER_MODULE_TYPE, List<uint>> rxModuleList)
         {
             // Custom combinations count only when config data exists and is flagged enabled.
-            CustomCVDCombinationsList customCombList = glblProperties.GetCustomCVDConfigData();
+            CustomCVDCombinationsList customCombList = glblProperties != null ? glblProperties.GetCustomCVDConfigData() : null;
             bool customCombListEnabled = false;
             if (customCombList != null)
             {
