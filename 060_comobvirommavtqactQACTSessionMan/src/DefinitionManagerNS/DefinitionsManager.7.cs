@@ -629,13 +629,12 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                     }
                 }
 
-                // This reads as "version at least 7.0.3 or any major above 7". The Minor check is
-                // always true for a non-negative minor, so 7.5.1 fails because its revision is 1,
-                // while 8.0.0 passes.
+                // This reads as "version at least 7.0.3 or any major above 7". A minor above 0
+                // passes regardless of revision, so 7.5.1 and 8.0.0 both pass.
                 if ((acdbFileManger.FileInfo.VersionInfo.Major > 7) ||
-                    ((acdbFileManger.FileInfo.VersionInfo.Major >= 7) &&
-                    (acdbFileManger.FileInfo.VersionInfo.Minor >= 0) &&
-                    (acdbFileManger.FileInfo.VersionInfo.Revision >= 3)))
+                    ((acdbFileManger.FileInfo.VersionInfo.Major == 7) &&
+                    ((acdbFileManger.FileInfo.VersionInfo.Minor > 0) ||
+                    (acdbFileManger.FileInfo.VersionInfo.Revision >= 3))))
                 {
                     // The BWE FIR module is added only when its definition is known to the
                     // predefined context map.
@@ -680,8 +679,13 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
             else if (tableDefinition.TableID == (uint)ACDBID.ADSP_PP_TOPO_VOC_TICK2_TABLE_ID)
             {
                     // The device's voice topology ID is passed to GetModuleList as the topology
-                    // key. If the device has no voice topology, this dereference throws.
-                    uint vocTick2ModuleID = txDevInfo.GetVoiceTopology().TopologyId;
+                    // key. If the device has no voice topology, an error code is returned.
+                    VoiceTopology vocTick2Topology = txDevInfo.GetVoiceTopology();
+                    if (vocTick2Topology == null)
+                    {
+                        return QSM_RESULT.FAILED_SET_DEVDESIGNER_INFO;
+                    }
+                    uint vocTick2ModuleID = vocTick2Topology.TopologyId;
 
                     moduleList = null;
                     ret = GetModuleList(AREA.VOICE_PROCESSING_MODS, vocTick2ModuleID, false, out moduleList);
