@@ -703,7 +703,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
 
         public QSM_RESULT GetAnyTableDefinitions(AcdbVersionInfo versionInfo, out TableDefinitions tableDefList)
         {
-            QSM_RESULT result = QSM_RESULT.SUCCESS;
+            QSM_RESULT result = QSM_RESULT.ERROR_XML_DEFINITIONS_NOT_FOUND;
             tableDefList = null;
             if (m_XMLPredefContextMap != null)
             {
@@ -808,9 +808,15 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
         {
             if (m_XMLPredefContextMap != null)
             {
-                // If the named definition is absent and GetAnyXMLDefinition returns null, the
-                // Clone call throws NullReferenceException instead of returning an error code.
-                someDefinitionNode = m_XMLPredefContextMap.GetAnyXMLDefinition(strDefinitionName).Clone();
+                // If the named definition is absent and GetAnyXMLDefinition returns null, an
+                // error code is returned with a null node.
+                XmlNode foundNode = m_XMLPredefContextMap.GetAnyXMLDefinition(strDefinitionName);
+                if (foundNode == null)
+                {
+                    someDefinitionNode = null;
+                    return QSM_RESULT.ERROR_DATA_NOT_FOUND;
+                }
+                someDefinitionNode = foundNode.Clone();
                 return QSM_RESULT.SUCCESS;
             }
             else

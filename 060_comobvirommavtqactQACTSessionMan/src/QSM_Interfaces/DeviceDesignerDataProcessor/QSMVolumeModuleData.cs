@@ -352,10 +352,9 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.DeviceDesig
             }
 
             result = m_definitionManager.GetAnyDefinition(strDefinitionName, out someDefinitionNode);
-            if (strDefinitionName == "INDEX_LIST")
+            if (strDefinitionName == "INDEX_LIST" && result == QSM_RESULT.SUCCESS)
             {
-                // Assumes that the INDEX_LIST lookup returned a node. A failed lookup that leaves
-                // it null throws when enumerated.
+                // A failed lookup leaves the node null; its error code is returned as it is.
                 foreach (XmlNode childNode in someDefinitionNode)
                 {
                     // Entries without a name attribute are left as they are. Named entries are
