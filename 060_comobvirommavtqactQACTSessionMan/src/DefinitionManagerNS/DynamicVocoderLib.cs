@@ -175,6 +175,10 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                             cvdList.Add(uiComb.BWE_ID);
                             uiToCvdMapping.Add(uiGuid, new UIToCVDMapping(cvdList.ToArray(), new List<Guid>() { cvdGuid }));
                         }
+                        else
+                        {
+                            uiToCvdMapping[uiGuid].GuidList.Add(cvdGuid);
+                        }
 
                     }
                     if (RX_SAMPLING_RATE != 0)
@@ -215,8 +219,8 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                         else
                         {
                             // Here a use-case key that already exists gets this receive
-                            // combination appended to its list. The transmit branch above only
-                            // creates entries and never appends.
+                            // combination appended to its list. The transmit branch above does
+                            // the same for transmit combinations.
                             uiToCvdMapping[uiGuid].GuidList.Add(cvdGuid);
                         }
                     }
