@@ -322,7 +322,7 @@ namespace obviro.mm.avt.GenericControls.GenericTreeViewEx
                 ResetAllFilterControls();
 
                 /* Create the new Module Tree View Model */
-                _baseTreeViewModel = new ModuleTreeViewModel(moduleDefinition, null);
+                _baseTreeViewModel = new ModuleTreeViewModel(moduleDefinition, null, _treeViewType);
 
                 /* Set the Data Editable */
                 _baseTreeViewModel.SetReadOnly(false);
@@ -853,6 +853,8 @@ namespace obviro.mm.avt.GenericControls.GenericTreeViewEx
             // As in the down handler, OriginalSource picks the innermost item. The event is always
             // marked handled below, so inner items do not build a second menu.
             TreeViewItem item = FindTreeViewParent(e.OriginalSource as DependencyObject);
+            if (item == null)
+                return;
 
             BaseTreeViewModel baseTreeViewModel = (BaseTreeViewModel)(item.Header);
             string value;

@@ -519,7 +519,7 @@ namespace obviro.mm.avt.GenericControls.GraphView
                     ActualHeight + " Actual Width: " + ActualWidth);
             }
             // There are 2 points in each entity list.
-            int filterPointsNum = (lastPoint - firstPoint) / (int)this.ActualWidth / 2;
+            int filterPointsNum = (lastPoint - firstPoint) / Math.Max((int)this.ActualWidth, 1) / 2;
 
             // With fewer points than twice the width the division gives 0, which would never
             // advance the loop, so at least one point per bucket is used.
@@ -924,19 +924,24 @@ namespace obviro.mm.avt.GenericControls.GraphView
 
             // Signal visual is taking huge amount of memory when 
             // this file is used! Need to render it before hand, but it's risky. Hence Using (Breaking the convention)
-            RenderTargetBitmap bitmapSource = new RenderTargetBitmap(
+            RenderTargetBitmap bitmapSource = null;
+            if ((int)ActualWidth > 0 && (int)ActualHeight > 0)
+            {
+                bitmapSource = new RenderTargetBitmap(
                 (int)ActualWidth,
                         (int)ActualHeight,
                         96,
                         96,
                         PixelFormats.Pbgra32);
-            bitmapSource.Render(v);
+                bitmapSource.Render(v);
+            }
 
             DrawingVisual dvisual = new DrawingVisual();
             using (DrawingContext dc = dvisual.RenderOpen())
             {
                 Rect r = new Rect(0, 0, ActualWidth, ActualHeight);
-                dc.DrawImage(bitmapSource, r);
+                if (bitmapSource != null)
+                    dc.DrawImage(bitmapSource, r);
             }
 
             // Visuals are kept in the same order as the data lists so RemoveLineGraphData can find
@@ -1288,7 +1293,7 @@ namespace obviro.mm.avt.GenericControls.GraphView
                 currIndexVal = m_lineGraphPlotIndexMap[key];
                 // This index is to be adjusted and it's greater than deleted index
                 // Decrease the value by 1
-                if (indexToDel < currIndexVal)
+                if (indexToDel >= 0 && indexToDel < currIndexVal)
                     currIndexVal--;
 
                 newIndexMap.Add(key, currIndexVal);

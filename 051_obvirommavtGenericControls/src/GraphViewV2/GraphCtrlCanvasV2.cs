@@ -353,6 +353,7 @@ namespace obviro.mm.avt.GenericControls.GraphViewV2
             }
 
             m_lineGraphsVisual.Clear();
+            m_HiddenLineGraphVisuals.Clear();
             RemoveVerticalRectangles();
             m_lineGraphXYaxisSamples.Clear();
             m_LineGraphTypePerXYAxisSamples.Clear();
@@ -668,7 +669,7 @@ namespace obviro.mm.avt.GenericControls.GraphViewV2
             
             // Roughly two buckets per pixel column. For example, 100000 points on a width of 500
             // gives 100000 / 500 / 2 = 100 points per bucket.
-            int divisions = (lastPoint - firstPoint)/ (int)this.ActualWidth /2;
+            int divisions = (lastPoint - firstPoint)/ Math.Max((int)this.ActualWidth, 1) /2;
             if(divisions == 0)
             {
                 // We need to get both max and min
@@ -1088,15 +1089,22 @@ namespace obviro.mm.avt.GenericControls.GraphViewV2
             }
 
             {
-                RenderTargetBitmap renderTarget = new RenderTargetBitmap((int)this.ActualWidth, (int)this.ActualHeight, 96.0, 96.0, PixelFormats.Pbgra32);
-                renderTarget.Render(visual);
+                RenderTargetBitmap renderTarget = null;
+                if ((int)this.ActualWidth > 0 && (int)this.ActualHeight > 0)
+                {
+                    renderTarget = new RenderTargetBitmap((int)this.ActualWidth, (int)this.ActualHeight, 96.0, 96.0, PixelFormats.Pbgra32);
+                    renderTarget.Render(visual);
+                }
                 {
                     // Create a DrawingVisual that contains a bitmap.
                     DrawingVisual dVisual = new DrawingVisual();
                     using (DrawingContext dContext = dVisual.RenderOpen())
                     {
                         Rect rect = new Rect(0, 0, this.ActualWidth, this.ActualHeight);
-                        dContext.DrawImage(renderTarget, rect);
+                        if (renderTarget != null)
+                        {
+                            dContext.DrawImage(renderTarget, rect);
+                        }
                     }
 
                     // Add the image to the original visual drawing
@@ -1461,13 +1469,23 @@ namespace obviro.mm.avt.GenericControls.GraphViewV2
                 DrawingVisual visual = m_lineGraphsVisual[index];
                 m_visualCollection.Remove(visual);
                 m_lineGraphsVisual.RemoveAt(index);
+                Dictionary<int, DrawingVisual> newHidden = new Dictionary<int, DrawingVisual>();
+                foreach (KeyValuePair<int, DrawingVisual> entry in m_HiddenLineGraphVisuals)
+                {
+                    if (entry.Key != index)
+                    {
+                        newHidden.Add(index < entry.Key ? entry.Key - 1 : entry.Key, entry.Value);
+                    }
+                }
+
+                m_HiddenLineGraphVisuals = newHidden;
             }
 
             Dictionary<string, int> newMap = new Dictionary<string, int>();
             foreach (string key in m_lineGraphPlotIndexMap.Keys)
             {
                 int mapVal = m_lineGraphPlotIndexMap[key];
-                if (index < mapVal)
+                if (index >= 0 && index < mapVal)
                 {
                     mapVal--;
                 }

@@ -80,15 +80,25 @@ namespace QACT_v3.DeviceDesigners
                     ((XmlElement)pairListNode).SetAttribute("paramID", "0x0001324F");
                     txNode.AppendChild(pairListNode);
                 }
-                XmlElement pairedDeviceNode = pairListNode.OwnerDocument.CreateElement("PAIRED_DEVICE");
-                pairedDeviceNode.SetAttribute("ID", rxID);
-                pairListNode.AppendChild(pairedDeviceNode);
-                // NewPair, PairEdited and Edited flags mark the new entry, its list and the TX
-                // device as changed.
-                pairedDeviceNode.SetAttribute("NewPair", "true");
-                ((XmlElement)pairListNode).SetAttribute("PairEdited", "true");
-                ((XmlElement)pairListNode).SetAttribute("Edited", "true");
-                ((XmlElement)txNode).SetAttribute("Edited", "true");
+                // A pair loaded from the file and deleted in this session is still there with
+                // DelPair; removing the flag brings it back without a second PAIRED_DEVICE.
+                XmlNode oldPairedDeviceNode = pairListNode.SelectSingleNode(ConverterUtils.GetXmlPath("PAIRED_DEVICE", "ID", rxID));
+                if (oldPairedDeviceNode != null)
+                {
+                    ((XmlElement)oldPairedDeviceNode).RemoveAttribute("DelPair");
+                }
+                else
+                {
+                    XmlElement pairedDeviceNode = pairListNode.OwnerDocument.CreateElement("PAIRED_DEVICE");
+                    pairedDeviceNode.SetAttribute("ID", rxID);
+                    pairListNode.AppendChild(pairedDeviceNode);
+                    // NewPair, PairEdited and Edited flags mark the new entry, its list and the TX
+                    // device as changed.
+                    pairedDeviceNode.SetAttribute("NewPair", "true");
+                    ((XmlElement)pairListNode).SetAttribute("PairEdited", "true");
+                    ((XmlElement)pairListNode).SetAttribute("Edited", "true");
+                    ((XmlElement)txNode).SetAttribute("Edited", "true");
+                }
                 m_AudioECRecorddevPairList_txtoany.Add(device);
 
                 //Remove device from tx device combo box if unique pair policy is on
@@ -209,14 +219,15 @@ namespace QACT_v3.DeviceDesigners
             
             // Fills in four zero bytes for any enabled device that has no info entry yet, so both
             // dictionaries have the same keys when handed back.
-            foreach (uint devId in m_wdspDev_ID_name.Keys)
-            {
-                if (!m_wdspDev_ID_ucSgtInfo.ContainsKey(devId))
+            if (m_wdspDev_ID_name != null && m_wdspDev_ID_ucSgtInfo != null)
+                foreach (uint devId in m_wdspDev_ID_name.Keys)
                 {
-                    val = 0;
-                    m_wdspDev_ID_ucSgtInfo.Add(devId, BitConverter.GetBytes(val));
+                    if (!m_wdspDev_ID_ucSgtInfo.ContainsKey(devId))
+                    {
+                        val = 0;
+                        m_wdspDev_ID_ucSgtInfo.Add(devId, BitConverter.GetBytes(val));
+                    }
                 }
-            }
 
             wdspDev_ID_name = m_wdspDev_ID_name;
             wdspDev_ID_ucSgtInfo = m_wdspDev_ID_ucSgtInfo;

@@ -551,7 +551,7 @@ namespace obviro.mm.avt.CodecPluginHost
             Type[] types = codecPluginAssembly.GetTypes();
             foreach (Type type in types)
             {
-                if (!type.IsClass)
+                if (!type.IsClass || type.IsAbstract)
                     continue;
 
                 Type[] interfaces = type.GetInterfaces();
@@ -564,10 +564,12 @@ namespace obviro.mm.avt.CodecPluginHost
                     {
                         try
                         {
-                            // The type must have a public parameterless constructor and derive
-                            // from BaseCodecPlugin; otherwise the cast or the activation throws,
-                            // and the exception propagates to the caller.
-                            BaseCodecPlugin baseCodecPlugin = (BaseCodecPlugin)Activator.CreateInstance(type);
+                            // The type must have a public parameterless constructor, or the
+                            // activation throws and the exception propagates to the caller;
+                            // classes that do not derive from BaseCodecPlugin are skipped.
+                            BaseCodecPlugin baseCodecPlugin = Activator.CreateInstance(type) as BaseCodecPlugin;
+                            if (baseCodecPlugin == null)
+                                continue;
 
                             if (baseCodecPlugin.IsSupportedPlugin(strCodecName, null))
                                 return baseCodecPlugin;
@@ -629,7 +631,7 @@ namespace obviro.mm.avt.CodecPluginHost
                 Type[] types = codecPluginAssembly.GetTypes();
                 foreach (Type type in types)
                 {
-                    if (!type.IsClass)
+                    if (!type.IsClass || type.IsAbstract)
                         continue;
 
                     Type[] interfaces = type.GetInterfaces();
@@ -639,7 +641,9 @@ namespace obviro.mm.avt.CodecPluginHost
                         {
                             try
                             {
-                                BaseCodecPlugin baseCodecPlugin = (BaseCodecPlugin)Activator.CreateInstance(type);
+                                BaseCodecPlugin baseCodecPlugin = Activator.CreateInstance(type) as BaseCodecPlugin;
+                                if (baseCodecPlugin == null)
+                                    continue;
                                 if (baseCodecPlugin.IsSupportedPlugin(codecName, null))
                                     return baseCodecPlugin.GetCodecTableDefinitions();
                             }
@@ -1061,8 +1065,8 @@ namespace obviro.mm.avt.CodecPluginHost
                         string wsVersionID = wsDataXML.Attributes["WSVersID"].Value;
                         try
                         {
-                            // The stored format depends on the version: below 4, the file is not
-                            // rewritten in this block; 4 to 6, compressed text is written directly
+                            // The stored format depends on the version: below 4, the file is saved
+                            // as plain XML; 4 to 6, compressed text is written directly
                             // to filePath; 7 and up, the compressed text goes to a temp file and
                             // is encrypted into filePath.
                             int wsVersion = UtilityLib.ConverterUtility.ConverterUtils.ConvertIDStrToInt32(wsVersionID);
@@ -1110,6 +1114,10 @@ namespace obviro.mm.avt.CodecPluginHost
                                         File.Delete(tempFileName);
                                     }
                                 }
+                            }
+                            else
+                            {
+                                xmlDoc.Save(filePath);
                             }
                         }
                         catch

@@ -740,12 +740,17 @@ namespace obviro.mm.avt.ObteRa.DnDDesigners.Version2
         #region Command methods
 
         /// <summary>
-        /// Expects a selected topology. Only areas valid for the topology's direction are listed.
-        /// The second AreaInfoViewModel argument is false where the host reports the topology in
-        /// use. Areas already holding the topology start out checked.
+        /// Does nothing without a selected topology. Only areas valid for the topology's direction
+        /// are listed. The second AreaInfoViewModel argument is false where the host reports the
+        /// topology in use. Areas already holding the topology start out checked.
         /// </summary>
         private void EditSelectedAreas()
         {
+            if (!IsTopologySelected())
+            {
+                return;
+            }
+
             IsEditingSelectedAreas = true;
             var selectedTopologyId = _selectedTopologyInfoViewModel.TopologyId;
             var topologyDirection = _selectedTopologyInfoViewModel.TopologyDirection;
@@ -801,9 +806,9 @@ namespace obviro.mm.avt.ObteRa.DnDDesigners.Version2
                         var topologyDefinition = _selectedTopologyInfoViewModel.TopologyDefinition.Clone();
                         if (!HostFunctionsUtility.AddTopologyToArea(_topologyDesignerController, areaDefinition.AreaType, topologyDefinition))
                         {
-                            MessageBox.Show(_ownerWindow, "Unable to Add " + topologyDefinition.TopologyName +
+                            _ownerWindow.Dispatcher.Invoke(new Action(() => MessageBox.Show(_ownerWindow, "Unable to Add " + topologyDefinition.TopologyName +
                                                           " Topology to " + areaDefinition.AreaName + " Area",
-                                WINDOW_TITLE, MessageBoxButton.OK, MessageBoxImage.Hand);
+                                WINDOW_TITLE, MessageBoxButton.OK, MessageBoxImage.Hand)), DispatcherPriority.Input);
                         }
                         else
                         {
@@ -824,9 +829,9 @@ namespace obviro.mm.avt.ObteRa.DnDDesigners.Version2
                         }
                         else
                         {
-                            MessageBox.Show(_ownerWindow, "Unable to Remove " + topologyDefinition.TopologyName +
+                            _ownerWindow.Dispatcher.Invoke(new Action(() => MessageBox.Show(_ownerWindow, "Unable to Remove " + topologyDefinition.TopologyName +
                                                           " Topology from " + areaDefinition.AreaName + " Area",
-                                WINDOW_TITLE, MessageBoxButton.OK, MessageBoxImage.Hand);
+                                WINDOW_TITLE, MessageBoxButton.OK, MessageBoxImage.Hand)), DispatcherPriority.Input);
                         }
                     }
                 }

@@ -437,7 +437,7 @@ namespace obviro.mm.avt.ObteRa.DnDDesigners.Version2
             SelectedTopologyDirection = _topologyBeingEdited.TopologyDirection;
             // Setting the proc runs OnProcIDChanged, which refills the draggable module list for
             // the first offered proc.
-            SelectedProcID = ProcIDsList.FirstOrDefault();
+            SelectedProcID = ProcIDsList == null ? null : ProcIDsList.FirstOrDefault();
             
             IGraphInfo topologyGraph;
             GraphUtility.GetGraphDefinitionFromTopologyDefinition(_topologyBeingEdited, _moduleDefinitionsList, disabledModuleIdsList, out topologyGraph);
@@ -487,7 +487,7 @@ namespace obviro.mm.avt.ObteRa.DnDDesigners.Version2
                     return;
                 }
 
-                DSP_TYPE dspType = (DSP_TYPE)(uint)moduleNodeTag.ModuleSeqInfo.ProcId;
+                DSP_TYPE dspType = moduleNodeTag.ModuleSeqInfo.ProcId != null ? (DSP_TYPE)(uint)moduleNodeTag.ModuleSeqInfo.ProcId : DSP_TYPE.ADSP;
                 uint moduleId = moduleNodeTag.ModuleDescription.ModuleId;
                 if (_moduleDefinitionsList.ContainsKey(dspType) == true)
                 {
