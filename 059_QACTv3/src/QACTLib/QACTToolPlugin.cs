@@ -393,6 +393,8 @@ namespace QACTLib
         {
             // Only the workspace-import case is handled here for the combined codec status. The
             // online path does not ask whether to go on without the codec plug-in.
+            // Successful branches set the view to report; other paths report null.
+            QACT.QACTView.ViewHolder view = null;
             if (e.ConnectionStatus.ConnectionResult.Result == RESULT.SUCCESS_REQUIRE_WSP_FOR_OPENDSP
                 || e.ConnectionStatus.ConnectionResult.Result == RESULT.CODECPLUGIN_UNINITIALIZED_REQUIRE_WSP_FOR_OPENDSP)
             {
@@ -401,9 +403,7 @@ namespace QACTLib
                     e.ConnectionStatus.ConnectionResult.SetResult(RESULT.SUCCESS, "");
 
                     InitializeView();
-                    // Successful branches report the view. The call with null below is made only
-                    // for results that did not succeed.
-                    this.OnlineConnectionComplete(m_mainForm);
+                    view = m_mainForm;
                 }
                 else
                 {
@@ -414,12 +414,12 @@ namespace QACTLib
             {
                 InitializeView();
                 m_mainForm.DisableADIERTCView();                
-                this.OnlineConnectionComplete(m_mainForm);
+                view = m_mainForm;
             }
             else if (e.ConnectionStatus.ConnectionResult.Result == RESULT.SUCCESS)
             {//success
                 InitializeView();
-                this.OnlineConnectionComplete(m_mainForm);
+                view = m_mainForm;
             }
             else if (e.ConnectionStatus.ConnectionResult.Result != RESULT.OPERATION_CANCLED)
             {
@@ -431,13 +431,8 @@ namespace QACTLib
                 MessageBox.Show("Cannot connect a target from QPST.\n" + fmtString, "Error",
                     MessageBoxButton.OK, MessageBoxImage.Hand);
             }
-            // Paths that did not report a view send the completion signal with null here, so the
-            // framework gets exactly one signal and the profiler is stopped exactly once per event.
-            if (e.ConnectionStatus.ConnectionResult.Result != RESULT.SUCCESS
-                && e.ConnectionStatus.ConnectionResult.Result != RESULT.SUCCESS_ADIE_RTC_UNSUPPORTED)
-            {
-                this.OnlineConnectionComplete(null);
-            }
+            // One completion signal per event, and the profiler is stopped exactly once.
+            this.OnlineConnectionComplete(view);
             PerformanceProfiler.Instance.Stop(ACTION.Connection);
         }
 
