@@ -82,18 +82,6 @@ namespace QACT_v3.OpenDspDesigner.ModuleManager.Views
 
         }
 
-        /// <summary>
-        /// The finalizer does no work: clearing the field of a view being collected has no
-        /// effect, and the module lists of the shared ModuleManager instance stay intact for
-        /// other dialogs using GetInstance.
-        /// </summary>
-        ~MainView()
-        {
-            if (ModuleObject != null)
-            {
-                ModuleObject = null;
-            }
-        }
         private void On_OK(object sender, RoutedEventArgs e)
         {
             // Setting DialogResult closes the dialog before the cache is updated, so the update
