@@ -298,25 +298,20 @@ namespace QACT_v3.Batchcopy
 
                 var tblIDStr = ConverterUtils.ConvertIDUInt32ToStr(item.Key);
                 var existItem = m_bcProfile.TableList.Find(p => p.ID == tblIDStr);
-                // A table seen for the first time gets the profile both as its default and in its
-                // custom list.
+                // A table seen for the first time is created empty, so it too gets the profile both
+                // as its default and in its custom list.
                 if (null == existItem)
                 {
-                    BatchCopyProfileTable bcProfileTable = new BatchCopyProfileTable();
-                    bcProfileTable.ID = ConverterUtils.ConvertIDUInt32ToStr(item.Key);
-                    bcProfileTable.CustomizedProfile.Add(bcProfile);
-                    bcProfileTable.DefaultProfile.Add(bcProfile);
-                    m_bcProfile.TableList.Add(bcProfileTable);
+                    existItem = new BatchCopyProfileTable();
+                    existItem.ID = tblIDStr;
+                    m_bcProfile.TableList.Add(existItem);
                 }
-                else
-                {
-                    // Removing the old entry first stops a repeated save under the same name from
-                    // adding a duplicate.
-                    existItem.CustomizedProfile.RemoveAll(p => p.name == bcProfile.name);
-                    existItem.CustomizedProfile.Add(bcProfile);
-                    existItem.DefaultProfile.Clear();
-                    existItem.DefaultProfile.Add(bcProfile);
-                }
+                // Removing the old entry first stops a repeated save under the same name from
+                // adding a duplicate.
+                existItem.CustomizedProfile.RemoveAll(p => p.name == bcProfile.name);
+                existItem.CustomizedProfile.Add(bcProfile);
+                existItem.DefaultProfile.Clear();
+                existItem.DefaultProfile.Add(bcProfile);
             }
             return true;
         }
