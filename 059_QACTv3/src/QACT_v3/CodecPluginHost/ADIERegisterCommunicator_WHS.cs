@@ -17,7 +17,7 @@ namespace QACT_v3.CodecPluginHost
         #region Constants
 
         private string LogTag = "ADIERegisterCommunicator";
-        List<ADIECodecInfo> m_adieCodecInfosList = null;
+        List<ADIECodecInfo> m_adieCodecInfosList = new List<ADIECodecInfo>();
         private uint m_majorRevision;
         private uint m_minorRevision;
         #endregion
@@ -82,12 +82,9 @@ namespace QACT_v3.CodecPluginHost
 
         public ICodecPlugin GetSuitableCodecPlugin()
         {
-            // On failure m_adieCodecInfosList keeps its previous value, or an empty list on
-            // first use.
-            if (!InitializeTargetInfo() && m_adieCodecInfosList == null)
-            {
-                m_adieCodecInfosList = new List<ADIECodecInfo>();
-            }
+            // Return value is ignored; on failure m_adieCodecInfosList keeps its previous value,
+            // which is an empty list on first use.
+            InitializeTargetInfo();
             List<string> assemblyPathsList = QACTCodecPluginHost.GetAssemblyPathsList();
             foreach (string path in assemblyPathsList)
             {
@@ -288,8 +285,8 @@ namespace QACT_v3.CodecPluginHost
 
         public void GetCodecInfo_V2(out List<ADIECodecInfo> adieCodecInfoList)
         {
-            // Returns a copy so callers cannot change the stored list; it throws if target info
-            // was never initialized.
+            // Returns a copy so callers cannot change the stored list; it is empty until target
+            // info has been read.
             adieCodecInfoList = new List<ADIECodecInfo>(m_adieCodecInfosList);
         }
 

@@ -24,7 +24,7 @@ namespace QACT_v3.CodecPluginHost
         IWHS_ConnectionPlugin m_targetCommunicator;
         uint m_majorRevision;
         uint m_minorRevision;
-        List<ADIECodecInfo> m_adieCodecInfosList = null;
+        List<ADIECodecInfo> m_adieCodecInfosList = new List<ADIECodecInfo>();
         Dictionary<ICodecPlugin, List<ADIECodecInfo>> m_bCPToSupportedCodecsMap;
         private string LogTag = "ADIERegisterCommunicator";
         public uint MajorRevision
@@ -90,12 +90,9 @@ namespace QACT_v3.CodecPluginHost
         public ICodecPlugin GetSuitableCodecPlugin()
         {
             // This must run before any plugin is probed, because plugins can query the codec list
-            // through this host during IsSupportedPlugin. On failure the list stays as it was
-            // before, or an empty list on first use.
-            if (!InitializeTargetInfo() && m_adieCodecInfosList == null)
-            {
-                m_adieCodecInfosList = new List<ADIECodecInfo>();
-            }
+            // through this host during IsSupportedPlugin. Its return value is ignored, so on
+            // failure the list stays as it was before (empty on first use).
+            InitializeTargetInfo();
 
             List<string> assemblyPathList = QACTCodecPluginHost.GetAssemblyPathsList();
             ICodecPlugin matchingCodecPlugin;
