@@ -789,15 +789,14 @@ namespace QACT.QACTView
                 }
 
                 Style mMenuItemStyle = this.FindResource("MenuItemStyle") as Style;
+                string xPath = "TOOLSET[@name=\"Tuning\"]";
+                // Tools listed under the "Tuning" TOOLSET of the unavailable list are
+                // not added to the menu.
+                XmlNode tunningToolSetNode = (unavailableToolList != null) ? unavailableToolList.SelectSingleNode(xPath) : null;
                 foreach (uint plugin_index in tuning_tool_list.Keys)
                 {
                     foreach (uint tuning_tool_index in tuning_tool_list[plugin_index].Keys)
                     {
-                        string xPath = "TOOLSET[@name=\"Tuning\"]";
-                        // Tools listed under the "Tuning" TOOLSET of the unavailable list are
-                        // not added to the menu.
-                        XmlNode tunningToolSetNode = (unavailableToolList != null) ? unavailableToolList.SelectSingleNode(xPath) : null;
-
                         if (tunningToolSetNode != null)
                         {
                             string tool_name = tuning_tool_list[plugin_index][tuning_tool_index];
