@@ -191,12 +191,7 @@ namespace QACT_v3.OpenDspDesigner.ModuleManager.Views
                 uint[] Preload = new uint[1];
                 uint[] Version = new uint[1];
                 ushort[] ProcID = new ushort[1];
-                uint[] LoadProcID = new uint[1];
                 int[] iStringsize = new int[1];
-                string HeaderContent = "";
-                string BuiltsubType = "";
-                string ImageFilename = "";
-                string DeviceType = "";
                 int offset = 0;
                 // This clears this manager's own list. The caller's databases are filled from the
                 // returned list instead.
@@ -209,11 +204,11 @@ namespace QACT_v3.OpenDspDesigner.ModuleManager.Views
                 while (offset < filecontent.Length)
                 {
                     uint[] TotalModuleSize = new uint[1];
-                    LoadProcID[0] = 0;
-                    HeaderContent = "";
-                    BuiltsubType = "";
-                    ImageFilename = "";
-                    DeviceType = "";
+                    uint[] LoadProcID = new uint[1];
+                    string HeaderContent = "";
+                    string BuiltsubType = "";
+                    string ImageFilename = "";
+                    string DeviceType = "";
                     System.Buffer.BlockCopy(filecontent, offset, moduleID, 0, 4);
                     offset += 4;
                     System.Buffer.BlockCopy(filecontent, offset, Version, 0, 4);
