@@ -141,7 +141,7 @@ namespace QACT.Common.AVSFileValidator
             for (int i = 0; i < _avsFileInfosList.Count; i++)
             {
                 FileInfo file = _avsFileInfosList[i];
-                StringBuilder validationSummary = new StringBuilder();
+                bool anyModuleFailed = false;
                 // FileInfo stores directory and name separately, so the full path is joined here.
                 var reader = XmlReader.Create(file.FilePath + "\\" + file.FileName);
                 XDocument data = null;
@@ -164,17 +164,17 @@ namespace QACT.Common.AVSFileValidator
                     }
                     foreach (IModuleDefinition module in modules)
                     {
-                        // validationSummary is created once per file and collects the text of all
-                        // its modules. The check and the message below use this module's text only.
+                        // anyModuleFailed starts false for each file and is set when any of its
+                        // modules gives text. The message below uses this module's text only.
                         string moduleSummary = ValidateWithSessionModule(module);
-                        validationSummary.Append(moduleSummary);
                         if(moduleSummary != "" )
                         {
+                            anyModuleFailed = true;
                             Dispatcher.Invoke(new Action(() => errorString.Inlines.Add(new Run("\nERROR in file: " + file.FileName + " module: " + module.ModuleName +  " (" + (String.Format("0x{0:X}", module.ModuleId)) + ")\n" + moduleSummary))), System.Windows.Threading.DispatcherPriority.Background);
                         }
                     }
                     // A file counts as successful only if no module in it produced any text.
-                    if(validationSummary.ToString() == "")
+                    if(!anyModuleFailed)
                     {
                         Dispatcher.Invoke(new Action(() => successString.Inlines.Add(new Run("\n" + file.FileName + " validation successful!\n"))), System.Windows.Threading.DispatcherPriority.Background);
                     }
