@@ -95,12 +95,7 @@ namespace QACT_v3.ImageFileWizard
                                     int index = acdbName.LastIndexOf(".");
                                     acdbName = acdbName.Substring(0, index) + "_copy" + acdbName.Substring(index);
                                 }
-                                FileStream fs = File.Open(parentPath + acdbName, FileMode.Create);
-                                BinaryWriter bw = new BinaryWriter(fs);
-                                bw.Write(acdbBytes);
-
-                                bw.Close();
-                                fs.Close();
+                                File.WriteAllBytes(parentPath + acdbName, acdbBytes);
                                 acdbFileList.Add(acdbName);
                             }
                         }
