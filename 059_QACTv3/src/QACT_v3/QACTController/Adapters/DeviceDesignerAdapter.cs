@@ -177,8 +177,7 @@ namespace QACT_v3.QACTController.Adapters
 
                         // The definition element is cloned without its old content; the current
                         // file's definitions are appended to it below.
-                        XmlNode childDefinition = defnNode.CloneNode(false);
-                        childDefinition = xmlDoc.ImportNode(childDefinition, true);
+                        XmlNode childDefinition = xmlDoc.ImportNode(defnNode, false);
                         devDsgnrDefinitions.AppendChild(childDefinition);
 
                         foreach (XmlNode defNode in definitionList)
