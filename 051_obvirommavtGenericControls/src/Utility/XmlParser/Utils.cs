@@ -1773,14 +1773,11 @@ namespace obviro.mm.avt.GenericControls.Utility.XmlParser
                         {
                             newValue = newValue.Substring(2);
                         }
-                        byte[] hexval = ConverterUtils.ConvertHexStringToBytes(newValue);
                         // Each group of four bytes becomes one float in machine byte order, which
                         // is little-endian on the platforms this framework runs on, and only the
                         // first float is used. Fewer than four bytes gives an empty array, so
-                        // fval[0] throws and the catch reports the value as invalid.
-                        float[] fval = new float[(hexval.Length) / 4];
-                        System.Buffer.BlockCopy(hexval, 0, fval, 0, hexval.Length);
-                        result = fval[0];
+                        // ParseHexFloat throws and the catch reports the value as invalid.
+                        result = ParseHexFloat(newValue);
                     }
                     else
                     {
@@ -1825,10 +1822,7 @@ namespace obviro.mm.avt.GenericControls.Utility.XmlParser
                             // A hex old value is taken as the raw bytes of a float, the same way
                             // as the new value, so a change is judged on float values and not on
                             // the text.
-                            byte[] hexval = ConverterUtils.ConvertHexStringToBytes(oldValue);
-                            float[] fval = new float[(hexval.Length) / 4];
-                            System.Buffer.BlockCopy(hexval, 0, fval, 0, hexval.Length);
-                            oldResult = fval[0];
+                            oldResult = ParseHexFloat(oldValue);
                         }
                         else
                         {
