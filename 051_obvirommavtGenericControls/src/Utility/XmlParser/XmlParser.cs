@@ -1092,13 +1092,15 @@ namespace obviro.mm.avt.GenericControls.Utility.XmlParser
                     {
                         case "bool":
                         case "boolean":
-                        case "int8":
                         case "uint8":
                             // The decimal path formats each type at its natural width, and the hex
                             // path ("0x" prefix) bypasses type parsing entirely, so its width
                             // comes only from size. A negative signed value formats as two's
                             // complement, for example int16 -1 gives "FFFF".
-                            tmpString = type == "int8" ? String.Format("{0:X2}", SByte.Parse(value)) : String.Format("{0:X2}", Byte.Parse(value));
+                            tmpString = String.Format("{0:X2}", Byte.Parse(value));
+                            break;
+                        case "int8":
+                            tmpString = String.Format("{0:X2}", SByte.Parse(value));
                             break;
                         case "uint16":
                             tmpString = String.Format("{0:X4}", UInt16.Parse(value));
