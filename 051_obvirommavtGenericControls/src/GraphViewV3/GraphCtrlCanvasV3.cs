@@ -50,7 +50,7 @@ namespace obviro.mm.avt.GenericControls.GraphViewV3
         List<DrawingVisual> m_lineGraphsVisual;
         private readonly Dictionary<string, PcmGraphInfo> _pcmGraphFileMapper = new Dictionary<string, PcmGraphInfo>();
         private readonly HashSet<DrawingVisual> _pcmGraphsVisuals = new HashSet<DrawingVisual>();
-        private readonly List<string> _hiddenPcmGraphsKeys = new List<string>();
+        private readonly HashSet<string> _hiddenPcmGraphsKeys = new HashSet<string>();
         private bool _setPcmForFirstTime = true;
 
         Dictionary<string, int> m_lineGraphPlotIndexMap;
@@ -1391,7 +1391,7 @@ namespace obviro.mm.avt.GenericControls.GraphViewV3
             }
 
             Visual visual = graphInfo.Visual;
-            _hiddenPcmGraphsKeys.RemoveAll(k => k == graphInfo.Key);
+            _hiddenPcmGraphsKeys.Remove(graphInfo.Key);
             if (!m_visualCollection.Contains(visual))
             {
                 m_visualCollection.Add(visual);
