@@ -73,15 +73,11 @@ namespace obviro.mm.avt.GenericControls.GenericTreeViewEx.ConfigurableViews.View
 
 
                 //QFormat
-                if( _configElementPropertiesViewModel.CurrentConfigElementTreeViewModelsList.Count > 1 &&
+                if( _configElementPropertiesViewModel.CurrentConfigElementTreeViewModelsList.Count <= 1 ||
                     !string.IsNullOrEmpty( _configElementPropertiesViewModel.QFormat ) )
                 {
                     // A single element always takes the box value, even when empty; several
                     // elements keep their own format when the box is empty.
-                    configElementTreeViewModel.ConfigurableElement.QFormatValue = _configElementPropertiesViewModel.QFormat;
-                }
-                else if( _configElementPropertiesViewModel.CurrentConfigElementTreeViewModelsList.Count <= 1 )
-                {
                     configElementTreeViewModel.ConfigurableElement.QFormatValue = _configElementPropertiesViewModel.QFormat;
                 }
 
