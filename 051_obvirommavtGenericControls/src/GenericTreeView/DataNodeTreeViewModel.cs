@@ -329,11 +329,7 @@ namespace obviro.mm.avt.GenericControls.GenericTreeView
                                 curNode.Attributes["name"].Value.Equals("aec_cfg4_sflen_L16"))
                             {
                                 // The sflen fields must be multiples of 4: 8 passes, 6 fails.
-                                if (ConverterUtils.ConvertStringToI16(value) % 4 == 0)
-                                {
-                                    valid = true;
-                                }
-                                else
+                                if (ConverterUtils.ConvertStringToI16(value) % 4 != 0)
                                 {
                                     valid = false;
                                     error = "The value: " + value + " must be multiples of 4";
@@ -366,15 +362,6 @@ namespace obviro.mm.avt.GenericControls.GenericTreeView
                                     valid = ValidateData(value, curValue, nType, "700", "0x7FFF", ref error);
                                 }
                                 
-                            }
-                        }
-                        
-                        if (curNode.Attributes["name"] != null)
-                        {
-                            if (curNode.Attributes["name"].Value.Equals("mode"))
-                            {
-                                // Inside this I_id block a field named "mode" is always accepted.
-                                valid = true;
                             }
                         }
                     }
