@@ -242,9 +242,11 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS
                     foreach (FileData_0_0 data in this.m_baseFileData)
                     {
                         printer.Write(data.TableId);
-                        // The count written excludes any index equal to the module or parameter
-                        // id, since those indices are dropped below.
-                        uint totalNumberOfIndices = Convert.ToUInt32(data.Indices.Count(i => (i != data.ModuleID) && (i != data.ParamID)));
+                        // An index equal to the module or parameter id is dropped, from the list
+                        // and from the count written, since both ids are written separately after
+                        // the index list.
+                        uint[] keptIndices = data.Indices.Where(i => (i != data.ModuleID) && (i != data.ParamID)).ToArray();
+                        uint totalNumberOfIndices = Convert.ToUInt32(keptIndices.Length);
 
                         
                         //Number of Indices in Indices List
@@ -258,15 +260,10 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS
                         printer.Write(totalNumberOfIndices);
 
 
-                        foreach (uint indicies in data.Indices)
+                        foreach (uint indicies in keptIndices)
                         {
-                            // An index equal to the module or parameter id is skipped, since both
-                            // are written separately after the index list.
-                            if ((indicies != data.ModuleID) && (indicies != data.ParamID))
-                            {
-                                printer.Write(indicies);
-                                totalBytes += 4;
-                            }
+                            printer.Write(indicies);
+                            totalBytes += 4;
                         }
                         printer.Write(data.ModuleID);
                         printer.Write(data.ParamID);
