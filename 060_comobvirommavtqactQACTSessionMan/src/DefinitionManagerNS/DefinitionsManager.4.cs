@@ -247,8 +247,8 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                         {
                             // Volume steps are numbered 0 to VolumeLevel-1. With VolumeLevel 5,
                             // each tuple gets five children ending in 0..4. If levels is null,
-                            // newIndices stays empty and resultAdded is still set, so the
-                            // recursion continues with no tuples.
+                            // newIndices stays empty and resultAdded is still set, so the empty
+                            // check after the switch returns SUCCESS with no tuples.
                             for (uint i = 0; i < levels.VolumeLevel; i++)
                             {
                                 uint[] tempArray = new uint[secondaryIndices.IdxValueList.Count + 1];
@@ -287,16 +287,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                 case TABLE_INDEX.PARAM:
                     retVal = AddParamToCombinations(txDevInfo, rxDevInfo, tableDefinition, glblProperties, ref oldIndices, out newIndices);
                     if (retVal == QSM_RESULT.SUCCESS)
-                    {
                         resultAdded = true;
-                        // A SUCCESS with no parameter tuples (for example, every module had no
-                        // data view) is treated the same as "nothing to add".
-                        if (newIndices.Count == 0)
-                        {
-                            oldIndices = new List<SecondaryIndices>();
-                            return QSM_RESULT.SUCCESS;
-                        }
-                    }
                     else if (retVal == QSM_RESULT.INFO_NO_DATA_NEED_TO_BE_ADDED)
                     {
                         oldIndices = new List<SecondaryIndices>();
@@ -403,16 +394,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                 case TABLE_INDEX.INSTANCE:
                     retVal = AddInstanceToCombinations(txDevInfo, rxDevInfo, tableDefinition, ref oldIndices, out newIndices, direction);
                     if (retVal == QSM_RESULT.SUCCESS)
-                    {
                         resultAdded = true;
-                        // Treats an empty instance expansion the same as
-                        // INFO_NO_DATA_NEED_TO_BE_ADDED, so no partial tuples are added.
-                        if (newIndices.Count == 0)
-                        {
-                            oldIndices = new List<SecondaryIndices>();
-                            return QSM_RESULT.SUCCESS;
-                        }
-                    }
                     else if (retVal == QSM_RESULT.INFO_NO_DATA_NEED_TO_BE_ADDED)
                     {
                         oldIndices = new List<SecondaryIndices>();
@@ -468,6 +450,9 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                     }
                 }
             }
+            // A level that yields no tuples (for example, no parameter because every module had
+            // no data view, or an empty instance expansion) is treated the same as
+            // INFO_NO_DATA_NEED_TO_BE_ADDED, so no partial tuples are added.
             if (newIndices.Count == 0)
             {
                 oldIndices = new List<SecondaryIndices>();
