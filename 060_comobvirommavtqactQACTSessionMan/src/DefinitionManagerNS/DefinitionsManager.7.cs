@@ -629,12 +629,10 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                     }
                 }
 
-                // This reads as "version at least 7.0.3 or any major above 7". A minor above 0
-                // passes regardless of revision, so 7.5.1 and 8.0.0 both pass.
-                if ((acdbFileManger.FileInfo.VersionInfo.Major > 7) ||
-                    ((acdbFileManger.FileInfo.VersionInfo.Major == 7) &&
-                    ((acdbFileManger.FileInfo.VersionInfo.Minor > 0) ||
-                    (acdbFileManger.FileInfo.VersionInfo.Revision >= 3))))
+                // The file version must be at least 7.0.3, compared by major, then minor, then
+                // revision, so 7.5.1 and 8.0.0 both pass.
+                IACDBVersionInfo fileVersion = acdbFileManger.FileInfo.VersionInfo;
+                if (fileVersion.Compare(fileVersion, new AcdbVersionInfo(string.Empty, 7, 0, 3)) >= 0)
                 {
                     // The BWE FIR module is added only when its definition is known to the
                     // predefined context map.
