@@ -520,14 +520,9 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                 uint[] uiModuleID = new uint[1];
                 uint[] uiRunTimeFlag = new uint[1];
                 uint[] uiMemoryLoaded = new uint[1];
-                uint[] uiLoadAreaTagSize = new uint[1];
                 ushort[] usNeeded = new ushort[1];
                 ushort[] usDummy = new ushort[1];
                 Int32[] iStringSize = new Int32[1];
-                string strFunctionArea = "";
-                string strFunctionName = "";
-                string strMemLoadName = "";
-                string strUIType = "";
                 uint[] uiTopologyId = new uint[1];
                 uint[] uiParamsId = new uint[1];
                 uint[] uiReserved = new uint[1];
@@ -538,11 +533,11 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                 while (iReadOffset < filecontent.Length)
                 {
                     uint[] uiRoundUpSize = new uint[1];
-                    uiLoadAreaTagSize[0] = 0;
-                    strFunctionArea = "";
-                    strFunctionName = "";
-                    strMemLoadName = "";
-                    strUIType = "";
+                    uint[] uiLoadAreaTagSize = new uint[1];
+                    string strFunctionArea = "";
+                    string strFunctionName = "";
+                    string strMemLoadName = "";
+                    string strUIType = "";
                     #region Read AMDB_MODULE_INFO
                     System.Buffer.BlockCopy(filecontent, iReadOffset, uiRunTimeFlag, 0, 4);
                     iReadOffset += 4;
