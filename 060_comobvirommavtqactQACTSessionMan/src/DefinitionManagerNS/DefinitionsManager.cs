@@ -703,7 +703,6 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
 
         public QSM_RESULT GetAnyTableDefinitions(AcdbVersionInfo versionInfo, out TableDefinitions tableDefList)
         {
-            QSM_RESULT result = QSM_RESULT.ERROR_XML_DEFINITIONS_NOT_FOUND;
             tableDefList = null;
             if (m_XMLPredefContextMap != null)
             {
@@ -712,7 +711,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
             }
             else
             {
-                return result;
+                return QSM_RESULT.ERROR_XML_DEFINITIONS_NOT_FOUND;
             }
         }
 
