@@ -850,8 +850,9 @@ namespace obviro.mm.avt.GenericControls.GenericTreeViewEx
                 return;
             }
 
-            // As in the down handler, OriginalSource picks the innermost item. The event is always
-            // marked handled below, so inner items do not build a second menu.
+            // As in the down handler, OriginalSource picks the innermost item, and with no item
+            // the event is left unhandled. Otherwise it is marked handled below, so inner items
+            // do not build a second menu.
             TreeViewItem item = FindTreeViewParent(e.OriginalSource as DependencyObject);
             if (item == null)
                 return;
