@@ -250,12 +250,7 @@ namespace CustomControls
                     // returned.
                     m_AfterSubItemModified(this, myEvents);
                     // check the event for the caneclation
-                    if (myEvents.Cancel == false)
-                    {
-                        // Assign the value if the event was proceeded
-                        m_selectedListViewSubItem.Text = m_txtEditBox.Text;
-                    }
-                    else
+                    if (myEvents.Cancel)
                     {
                         // make a re-edit on the box enter the text
                         m_txtEditBox.SelectAll();
@@ -264,8 +259,8 @@ namespace CustomControls
                         return false;
                     }
                 }
-                else
-                    m_selectedListViewSubItem.Text = m_txtEditBox.Text;
+                // Assign the value unless a handler cancelled the edit
+                m_selectedListViewSubItem.Text = m_txtEditBox.Text;
             }
             m_txtEditBox.Hide();
             return true;
