@@ -532,11 +532,12 @@ namespace OBPM.OBPMView.StatisticsViewControls
                                 // item position. If that string is not in the box (for example a
                                 // removed "static"), IndexOf gives -1 and the selection is
                                 // cleared.
-                                if (cmbBox.SelectedItem == null || !m_ctrlIDStringsValueMap.ContainsKey(key) || !m_ctrlIDStringsValueMap[key].ContainsKey(cmbBox.SelectedItem.ToString()) || m_ctrlIDStringsValueMap[key][cmbBox.SelectedItem.ToString()] != value)
+                                Dictionary<string, ushort> map;
+                                if (m_ctrlIDStringsValueMap.TryGetValue(key, out map))
                                 {
-                                    if (m_ctrlIDStringsValueMap.ContainsKey(key))
+                                    ushort selectedValue;
+                                    if (cmbBox.SelectedItem == null || !map.TryGetValue(cmbBox.SelectedItem.ToString(), out selectedValue) || selectedValue != value)
                                     {
-                                        Dictionary<string, ushort> map = m_ctrlIDStringsValueMap[key];
                                         foreach (var data in map)
                                         {
                                             if (data.Value == value)
