@@ -102,24 +102,13 @@ namespace GraphControl
         public void AddPoint( PlotPoint point )
         {
             
-            if (m_max_samples == -1)
+            // A cap of -1 means no cap. Reaching or exceeding the cap triggers removal of the
+            // oldest points, so a lowered cap trims the list back to it.
+            if (m_max_samples != -1 && m_pointsList.Count >= m_max_samples)
             {
-                m_pointsList.Add(point);
+                m_pointsList.RemoveRange(0, m_pointsList.Count - m_max_samples + 1);
             }
-            else
-            {
-                // Reaching or exceeding the cap triggers removal of the oldest points, so a
-                // lowered cap trims the list back to it.
-                if (m_pointsList.Count >= m_max_samples)
-                {
-                    m_pointsList.RemoveRange(0, m_pointsList.Count - m_max_samples + 1);
-                    m_pointsList.Add(point);
-                }
-                else
-                {
-                    m_pointsList.Add(point);
-                }
-            }
+            m_pointsList.Add(point);
 			// The first point seeds all four bounds; otherwise they would be compared against
 			// stale or zero values.
 			if( m_pointsList.Count == 1)
