@@ -27,7 +27,8 @@ namespace obviro.mm.avt.HelpWindowUtilsNS
             tipFiles = new List<string>();
             // Tip pages are read from the Tips folder inside QACT.chm, next to the executable,
             // through the mk:@MSITStore protocol.
-            tipDir = "mk:@MSITStore:" + System.IO.Path.GetDirectoryName(System.Windows.Forms.Application.ExecutablePath) + "\\QACT.chm::/Tips\\";
+            string exeDir = System.IO.Path.GetDirectoryName(System.Windows.Forms.Application.ExecutablePath);
+            tipDir = "mk:@MSITStore:" + exeDir + "\\QACT.chm::/Tips\\";
             _helpWindowUtils = HelpWindowUtils.GetInstance();
 
             InitializeComponent();
@@ -41,7 +42,7 @@ namespace obviro.mm.avt.HelpWindowUtilsNS
                 XmlDocument document = new XmlDocument();
                 document.XmlResolver = null;
                 // The category file is looked up in the executable's folder.
-                document.Load(System.IO.Path.Combine(System.IO.Path.GetDirectoryName(System.Windows.Forms.Application.ExecutablePath), "QuickTipCategory.xml"));
+                document.Load(System.IO.Path.Combine(exeDir, "QuickTipCategory.xml"));
 
                 XmlNode root = document.DocumentElement;
                 if (root != null)
