@@ -2853,8 +2853,9 @@ namespace obviro.mm.avt
                 if (m_noOfTaps > _mc_fir_data.GetFirMaxTapLength(selectedChannelID))
                     m_noOfTaps = (int)_mc_fir_data.GetFirMaxTapLength(selectedChannelID);
                 m_intDesignFIRCoeff.Clear();
-                m_intDesignFIRCoeff.AddRange(tempFirCoeff.GetRange(0, m_noOfTaps));
-                _mc_fir_data.Filter_config_param_data[selectedChannelID].filter_coeffs = tempFirCoeff.GetRange(0, m_noOfTaps);
+                List<int> importedCoeffs = tempFirCoeff.GetRange(0, m_noOfTaps);
+                m_intDesignFIRCoeff.AddRange(importedCoeffs);
+                _mc_fir_data.Filter_config_param_data[selectedChannelID].filter_coeffs = importedCoeffs;
                 _mc_fir_data.Filter_config_param_data[selectedChannelID].num_taps = (ushort)m_noOfTaps;
                 m_txtNoOfPaths.Text = m_noOfTaps.ToString();
 
