@@ -617,8 +617,6 @@ namespace obviro.mm.avt.DataUpdateWizard.ViewModels.NavigationPageViewModels
                             modulePara.Inlines.Add(new Run(string.Format("{0} [0x{1:X8}]",
                                 modDef.ModuleName, modDef.ModuleId)));
                             docList.ListItems.Add(new ListItem(modulePara));
-                            if (docList.Parent == null)
-                                validationText.Blocks.Add(docList);
                             // One conflicting parameter is enough to flag the module, so the
                             // remaining parameters are not checked.
                             break;
@@ -626,6 +624,9 @@ namespace obviro.mm.avt.DataUpdateWizard.ViewModels.NavigationPageViewModels
                     }
                 }
             }
+
+            if (docList.ListItems.Count > 0)
+                validationText.Blocks.Add(docList);
         }
 
 
