@@ -290,9 +290,7 @@ namespace obviro.mm.avt.ObteRa.DnDDesigners.Version1
                 // Any failure in comparing, parsing or notifying resets the displayed text to the
                 // stored id, or clears it when none is stored, so the panel never keeps showing a
                 // value that was not applied.
-                InstanceIdStr = _moduleSequenceInfo.InstanceId != null
-                    ? ConverterUtils.ConvertIDUInt16ToStr(_moduleSequenceInfo.InstanceId.Value)
-                    : null;
+                RefreshInstanceId();
             }
         }
     }

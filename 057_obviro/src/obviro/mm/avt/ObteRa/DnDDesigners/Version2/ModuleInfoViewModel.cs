@@ -289,7 +289,7 @@ namespace obviro.mm.avt.ObteRa.DnDDesigners.Version2
             {
                 // An exception from reading the old ID, parsing the text or the handler also
                 // reverts the text to the stored ID.
-                InstanceIdStr = _moduleSequenceInfo.InstanceId != null ? ConverterUtils.ConvertIDUInt16ToStr(_moduleSequenceInfo.InstanceId.Value) : null;
+                RefreshInstanceId();
             }
         }
     }
