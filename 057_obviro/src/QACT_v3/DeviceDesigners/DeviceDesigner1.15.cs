@@ -905,24 +905,25 @@ namespace QACT_v3.DeviceDesigners
                 };
                 topologyAppTypeIdPanel.Controls.Add(audioPoppIdLabel);
 
+                PoppAppTypeItemTag itemTag = (PoppAppTypeItemTag)item.Tag;
                 // An item with no matching topology node shows an empty ID.
                 Label audPoppSelTopology =
                     new Label()
                     {
-                        Text = ((PoppAppTypeItemTag)item.Tag).Popp != null
-                            ? ((PoppAppTypeItemTag)item.Tag).Popp.Attributes["ID"].Value : "",
+                        Text = itemTag.Popp != null
+                            ? itemTag.Popp.Attributes["ID"].Value : "",
                         Location = new System.Drawing.Point(0, (currentPanelY + 5)),  // To Fix the Vertical Alignment
                         Width = 150
                     };
                 topologyComboBoxSelectedIdPanel.Controls.Add(audPoppSelTopology);
                 // Such an item has no topology to pick, so its row gets no combo box.
-                if (((PoppAppTypeItemTag)item.Tag).Popp == null)
+                if (itemTag.Popp == null)
                 {
                     currentPanelY += 25;
                     continue;
                 }
                 AudioPoppTopologyCombobox audPoppTopCmbBox =
-                    new AudioPoppTopologyCombobox((PoppAppTypeItemTag)item.Tag, audPoppSelTopology);
+                    new AudioPoppTopologyCombobox(itemTag, audPoppSelTopology);
                 audPoppTopCmbBox.Location = new System.Drawing.Point(0, currentPanelY);
                 audPoppTopCmbBox.Size = new System.Drawing.Size(200, this.Height);
                 SetupPoppTopologyCombobox(item, audioPoppID, audPoppTopCmbBox);
