@@ -762,6 +762,7 @@ namespace QACT_v3.DeviceDesigners
         private string GetFileTypeInfoIDBasedOnCategoryID(string cateID)
         {
             var fileInfoID = "0";
+            var cateID32 = ConverterUtils.ConvertIDStrToUInt32(cateID);
             foreach (XmlNode nd in m_devDsgnrDefXml.ChildNodes)
             {
                 if (nd.Attributes["category"] != null)
@@ -770,8 +771,7 @@ namespace QACT_v3.DeviceDesigners
                     // Takes the first categorized child whose ID carries cateID in its upper 32
                     // bits, read as InitializeDevCatergoryComboBox reads it (the category
                     // attribute holds the name, not the ID). If no child qualifies, the ID stays "0".
-                    if ((cate == null || !cate.Equals("")) && ConverterUtils.ConvertIDUInt32ToStr(
-                        (uint)(ulong.Parse(nd.Attributes["ID"].Value) >> 32)).Equals(cateID))
+                    if ((cate == null || !cate.Equals("")) && (uint)(ulong.Parse(nd.Attributes["ID"].Value) >> 32) == cateID32)
                     {
                         fileInfoID = nd.Attributes["ID"].Value;
                         break;
@@ -782,7 +782,6 @@ namespace QACT_v3.DeviceDesigners
             // ulong.Parse throws if the chosen node's ID attribute is not a plain decimal number,
             // or is missing.
             var fileInfoIDUll = ulong.Parse(fileInfoID);
-            var cateID32 = ConverterUtils.ConvertIDStrToUInt32(cateID);
             // Packs the two IDs into one 64-bit value: low 32 bits are the file info ID, high 32
             // bits the category ID. Example: file info ID 5 and category ID 0x00000003 give (3 <<
             // 32) | 5 = 12884901893. The mask drops any bits of the file info ID above 32 so they
