@@ -110,10 +110,11 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
 
                                 foreach (XmlNode indexInforNode in indexMetaNode.ChildNodes)
                                 {
-                                    // The ID and name attributes are read without null checks. A
-                                    // child node without them, such as an XML comment or
-                                    // whitespace node whose Attributes is null, throws here
-                                    // instead of being skipped.
+                                    // Child nodes that are not elements, such as XML comments or
+                                    // whitespace, are skipped. The ID and name attributes of
+                                    // element children are read without null checks.
+                                    if (indexInforNode.NodeType != XmlNodeType.Element)
+                                        continue;
                                     UInt32 indexValue = ConverterUtils.ConvertIDStrToUInt32(indexInforNode.Attributes["ID"].Value);
                                     string indexValueName = indexInforNode.Attributes["name"].Value;
                                     //The first appearance wins. E.g., Samplerate.7 is 8kHz for ACDB and 240Hz for AFE.
@@ -172,7 +173,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
             // InitFromXMLDefinition has to run first or this throws on a null map.
             foreach (XmlNode indexMetaNode in indiceListXmlNode)
             {
-                if (indexMetaNode.Attributes["name"] != null)
+                if (indexMetaNode.Attributes != null && indexMetaNode.Attributes["name"] != null)
                 {
                     string indexName = indexMetaNode.Attributes["name"].Value;
 
@@ -186,6 +187,8 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
 
                             foreach (XmlNode indexInforNode in indexMetaNode.ChildNodes)
                             {
+                                if (indexInforNode.NodeType != XmlNodeType.Element)
+                                    continue;
                                 UInt32 indexValue = ConverterUtils.ConvertIDStrToUInt32(indexInforNode.Attributes["ID"].Value);
                                 string indexValueName = indexInforNode.Attributes["name"].Value;
                                 //The first appearance wins. E.g., Samplerate.7 is 8kHz for ACDB and 240Hz for AFE.
@@ -524,8 +527,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                 m_TableIndexTypeIDNamemap[indexType].Add(i, stepName);
             }
             // The UInt32.MaxValue key named "NA" is added after the STEP_ entries. A max of 0
-            // still yields a table holding only this entry, and GetNextIndexID may wrap when it
-            // reads this key.
+            // still yields a table holding only this entry, and GetNextIndexID skips this key.
             m_TableIndexTypeIDNamemap[indexType].Add(UInt32.MaxValue, "NA");
 
         }
@@ -628,13 +630,11 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
             }
             if (m_TableIndexTypeIDNamemap.ContainsKey(indexType))
             {
-                // Keys.ToList() follows the dictionary's enumeration order, not sorted order, so
-                // the last entry is not guaranteed to be the largest ID. For volume step tables
-                // the last key added is UInt32.MaxValue, so adding 1U wraps to 0, which already
-                // exists. An empty table makes k.Count - 1 equal -1 and the indexer throws.
+                // The next ID is one past the largest key, ignoring the UInt32.MaxValue key that
+                // volume step tables use for NA. An empty table yields 0.
                 Dictionary<uint, string> indexValueNameMap = new Dictionary<uint, string>(m_TableIndexTypeIDNamemap[indexType]);
-                List<uint> k = indexValueNameMap.Keys.ToList();
-                newIndexID = k[k.Count - 1] + 1U;
+                List<uint> k = indexValueNameMap.Keys.Where(id => id != UInt32.MaxValue).ToList();
+                newIndexID = k.Count > 0 ? k.Max() + 1U : 0U;
                 return true;
             }
             else
