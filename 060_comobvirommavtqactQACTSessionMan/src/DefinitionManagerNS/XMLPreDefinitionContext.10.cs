@@ -767,13 +767,13 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
             dynamicTableDynamicModuleList = new List<List<UInt32>>();
             // Only use cases whose dynamic ID is 2, 3 or 4, or whose static ID is 5, 6, 11, 14 or
             // 17, are kept. The positions are counted from the end: the table ID is last, the
-            // dynamic ID is second to last, and the static ID is fourth from the end.
+            // dynamic ID is third from the end, and the static ID is fourth from the end.
             foreach (Guid subIDs in usecaseToCvdMapping.Keys)
             {
                 String[] indices = usecaseToCvdMapping[subIDs].list;
 
                 UInt32 tblId = ConverterUtils.ConvertIDStrToUInt32(indices[indices.Length - 1]);
-                UInt32 dynId = ConverterUtils.ConvertIDStrToUInt32(indices[indices.Length - 2]);
+                UInt32 dynId = ConverterUtils.ConvertIDStrToUInt32(indices[indices.Length - 3]);
                 UInt32 staticId = ConverterUtils.ConvertIDStrToUInt32(indices[indices.Length - 4]);
 
                 List<uint> table45 = new List<uint> { 2, 3, 4} ;
