@@ -300,6 +300,10 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                         if (null != rtPidList)
                         {
                             XElement rtViewElement = new XElement("RT_VIEW");
+                            if (null == pidList)
+                            {
+                                pidList = new List<uint>();
+                            }
                             foreach (uint pid in rtPidList)
                             {
                                 if (!pidList.Contains(pid))
