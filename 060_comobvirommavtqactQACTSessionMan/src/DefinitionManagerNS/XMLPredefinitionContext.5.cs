@@ -521,13 +521,12 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                 // Remove from areaList
                 foreach (IAreaDefinition area in m_areaDefinitions)
                 {
-                    foreach (ITopologyDefinition topology in area.TopologyDefList)
+                    foreach (ITopologyDefinition topology in area.TopologyDefList.ToList())
                     {
                         //if topology is present in the map
                         if (topID_version_map.ContainsKey(topology.TopologyID))
                         {
                             area.RemoveTopologies(topology);
-                            break;
                         }
                     }
                 }
