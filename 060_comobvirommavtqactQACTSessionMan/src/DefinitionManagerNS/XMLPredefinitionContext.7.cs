@@ -337,19 +337,15 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                                     // indexer throws KeyNotFoundException.
                                     if (!pidVersionDeprecationMap[interfaceID].Contains(paramVersion.Value))
                                     {
-                                        //we dont need to look elsewhere because we found a param that contains the info in ADSP
-                                        break;
+                                        //this version is not listed for deprecation, so look in the other ADSP modules
+                                        continue;
                                     }
-                                    // A found parameter whose version is in the list returns
-                                    // ERROR_UNKNOWN straight away and does not mark it; a version
-                                    // outside the list stops the search without marking.
-                                    return QSM_RESULT.ERROR_UNKNOWN;
                                 }
                             }
 
-                            // The parameter is marked only when no map is given or it has no
-                            // version; the search goes on to mark it in every ADSP module that
-                            // holds it.
+                            // The parameter is marked when no map is given, it has no version or
+                            // its version is in the list; the search goes on to mark it in every
+                            // ADSP module that holds it.
                             deprecatedSomething = true;
                             paramDef.Deprecated = true;
                             int index = m_ADSPMIDBlockObjectMap[mid].ParamDefinitions.IndexOf(paramDef);
@@ -390,13 +386,10 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                             {
                                 if (!pidVersionDeprecationMap[interfaceID].Contains(paramVersion.Value))
                                 {
-                                    // The interface entry is already marked by now, so stopping
-                                    // here still ends in SUCCESS.
-                                    break;
+                                    // The interface entry is already marked by now; this module's
+                                    // copy is skipped and the other modules are looked at.
+                                    continue;
                                 }
-                                // This returns after the interface entry has already been marked
-                                // deprecated, so that change is not undone.
-                                return QSM_RESULT.ERROR_UNKNOWN;
                             }
                         }
 
@@ -434,9 +427,8 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                             {
                                 if (!pidVersionDeprecationMap[interfaceID].Contains(paramVersion.Value))
                                 {
-                                    break;
+                                    continue;
                                 }
-                                return QSM_RESULT.ERROR_UNKNOWN;
                             }
                         }
 
