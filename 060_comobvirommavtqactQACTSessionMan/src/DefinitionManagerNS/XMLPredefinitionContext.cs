@@ -224,7 +224,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
 
         internal QSM_RESULT GetxDSPModuleDefinition(DSP_TYPE type, uint moduleId, bool shouldClone, out IModuleDefinition moduleDefinition)
         {
-            if ((_xDSPModuleIdToModuleDefMap == null) || (_xDSPModuleIdToModuleDefMap[type] == null))
+            if ((_xDSPModuleIdToModuleDefMap == null) || !_xDSPModuleIdToModuleDefMap.ContainsKey(type) || (_xDSPModuleIdToModuleDefMap[type] == null))
             {
                 moduleDefinition = null;
                 return QSM_RESULT.ERROR_DATA_NOT_FOUND;
@@ -249,7 +249,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
 
         internal QSM_RESULT GetxDSPModuleName(DSP_TYPE type, uint moduleId, out string moduleName)
         {
-            if ((_xDSPModuleIdToModuleDefMap == null) || (_xDSPModuleIdToModuleDefMap[type] == null))
+            if ((_xDSPModuleIdToModuleDefMap == null) || !_xDSPModuleIdToModuleDefMap.ContainsKey(type) || (_xDSPModuleIdToModuleDefMap[type] == null))
             {
                 // The fallback name is the id as eight hex digits. For example, 0x10BEF gives
                 // "0x00010BEF".
@@ -302,7 +302,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
 
         internal QSM_RESULT UpdatexDSPModuleDefinition(DSP_TYPE type, ACTION_TYPE actionType, IModuleDefinition moduleDefinition)
         {
-            if ((_xDSPModuleIdToModuleDefMap == null) || (_xDSPInterfaceDefinitions == null) || (_xDSPModuleIdToModuleDefMap[type] == null) || (_xDSPInterfaceDefinitions[type] == null))
+            if ((_xDSPModuleIdToModuleDefMap == null) || (_xDSPInterfaceDefinitions == null) || !_xDSPModuleIdToModuleDefMap.ContainsKey(type) || !_xDSPInterfaceDefinitions.ContainsKey(type) || (_xDSPModuleIdToModuleDefMap[type] == null) || (_xDSPInterfaceDefinitions[type] == null))
             {
                 return QSM_RESULT.ERROR_DATA_NOT_FOUND;
             }
