@@ -79,6 +79,17 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.ImageFileManagerNS {
         /// </summary>
         public QSMResult SaveCompleteImageFile()
         {
+            // Checks the total size before the existing image is touched.
+            long totalSize = GetACDBImageFileHeaderBytes().Count + (long)_acdbFileInfos.Length * FILE_INFO_HEADER_BYTES_LENGTH;
+            foreach (ACDBFileInfo acdbFileInfo in _acdbFileInfos)
+            {
+                totalSize += new FileInfo(acdbFileInfo.TempFilePath).Length;
+            }
+            if (totalSize >= FILE_SIZE_IN_BYTES)
+            {
+                return new QSMResult(QSMResult.QSM_RESULT_TYPE.ERROR, QSM_RESULT.ERROR_UNKNOWN, "Generate Image File is larger than the maximum permissible Image File Size = " + FILE_SIZE_IN_BYTES.ToString() + " Bytes");
+            }
+
             //Set Readonly to false for ImageFile, if created prior
             bool isImageFileReadOnly = false;
             FileInfo imageFile = new FileInfo(_imageFilePath);
@@ -130,10 +141,14 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.ImageFileManagerNS {
                     }
                 }
 
-                // Reaching this return leaves a partly written, oversized file, and the read-only
-                // flag is not restored.
+                // Only a temp file that grew after the check above reaches this return, which
+                // leaves a partly written, oversized file.
                 if (currentSize >= FILE_SIZE_IN_BYTES)
                 {
+                    if (isImageFileReadOnly && !imageFile.IsReadOnly)
+                    {
+                        imageFile.IsReadOnly = true;
+                    }
                     return new QSMResult(QSMResult.QSM_RESULT_TYPE.ERROR, QSM_RESULT.ERROR_UNKNOWN, "Generate Image File is larger than the maximum permissible Image File Size = " + FILE_SIZE_IN_BYTES.ToString() + " Bytes");
                 }
 
@@ -256,14 +271,18 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.ImageFileManagerNS {
         }
 
         /// <summary>
-        /// Deletes only the temp files, not the temp folder. It throws if _acdbFileInfos was never
-        /// assigned.
+        /// Deletes only the temp files, not the temp folder. It does nothing if _acdbFileInfos was
+        /// never assigned.
         /// </summary>
         public void Dispose()
         {
+            if (_acdbFileInfos == null)
+            {
+                return;
+            }
             for (int acdbFileIdx = 0; acdbFileIdx < _acdbFileInfos.Length; acdbFileIdx++)
             {
-                if (File.Exists(_acdbFileInfos[acdbFileIdx].TempFilePath))
+                if (_acdbFileInfos[acdbFileIdx] != null && File.Exists(_acdbFileInfos[acdbFileIdx].TempFilePath))
                 {
                     File.Delete(_acdbFileInfos[acdbFileIdx].TempFilePath);
                 }
