@@ -141,7 +141,10 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                             if (audioPoppTopologyList != null)
                             {
                                 var audioTopology = audioPoppTopologyList.GetAudioTopology(appTypeId);
-                                topologyId = audioTopology.TopologyId;
+                                if (audioTopology != null)
+                                {
+                                    topologyId = audioTopology.TopologyId;
+                                }
                             }
                         }
                         break;
@@ -163,7 +166,10 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                             if (lsmTopologyList != null)
                             {
                                 var audioTopology = lsmTopologyList.GetAudioTopology(lsmAppTypeId);
-                                topologyId = audioTopology.TopologyId;
+                                if (audioTopology != null)
+                                {
+                                    topologyId = audioTopology.TopologyId;
+                                }
                             }
                         }
                         break;
@@ -676,11 +682,12 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                         {
                             pairDevInfo = newDeviceInfo; //edited device goes as RX device id
                             // For a device-pair table edited from the RX side, the pair device ID
-                            // is read from the last primary index value. For example, with primary
-                            // index values {12, 34}, device 34 is looked up here and its
-                            // properties go in as the TX device, while the edited device goes in
-                            // as the RX device.
-                            pairDeviceId = primIdx.IdxValueList[primIdx.IdxValueList.Length - 1];
+                            // is read from the second-to-last primary index value. For example,
+                            // with primary index values {12, 34}, device 12 is looked up here and
+                            // its properties go in as the TX device, while the edited device goes
+                            // in as the RX device. The index list therefore needs at least two
+                            // values, or this line throws IndexOutOfRangeException.
+                            pairDeviceId = primIdx.IdxValueList[primIdx.IdxValueList.Length - 2];
                             qsmResult = GetDeviceInfo(pairDeviceId, out txDevInfo); //get the properties of TX device from Old indices
 
                             if (qsmResult.Code != QSM_RESULT.SUCCESS)
@@ -694,11 +701,9 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                         else
                         {
                             txDevInfo = newDeviceInfo; //edited device goes as TX device id
-                            // On the TX side the pair device ID is taken from the second-to-last
-                            // primary index value. With {12, 34} this is 12. The index list
-                            // therefore needs at least two values, or this line throws
-                            // IndexOutOfRangeException.
-                            pairDeviceId = primIdx.IdxValueList[primIdx.IdxValueList.Length - 2];
+                            // On the TX side the pair device ID is taken from the last primary
+                            // index value. With {12, 34} this is 34.
+                            pairDeviceId = primIdx.IdxValueList[primIdx.IdxValueList.Length - 1];
                             qsmResult = GetDeviceInfo(pairDeviceId, out pairDevInfo); //pair device is present in old list hence can't 
                                                                                       //be the one which got edited
 
@@ -760,7 +765,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                         // only the edited device.
                         if(tableDef.Type == TABLE_TYPE.DEVICE_PAIR_BASED)
                         {
-                            qsmResult = GetDefaultDataAndSetDataV2(pairACDBMgr, pairDevInfo, txDevInfo, null, tableDef.TableID, indices);
+                            qsmResult = GetDefaultDataAndSetDataV2(pairACDBMgr, txDevInfo, pairDevInfo, null, tableDef.TableID, indices);
                         }
                         else
                         {
