@@ -325,6 +325,10 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                                     voiceVolumeLevelList.Add(i);
                                 }
                             }
+                            if (paramList == null)
+                            {
+                                continue;
+                            }
                             foreach (uint param in paramList)
                             {
                                 foreach (uint vfsid in currentVfsidDeviceConfigData.VfsIdList)
@@ -539,6 +543,10 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                                 {
                                     voiceVolumeLevelList.Add(i);
                                 }
+                            }
+                            if (paramList == null)
+                            {
+                                continue;
                             }
                             foreach (uint param in paramList)
                             {
