@@ -85,7 +85,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                         QSM_RESULT indexSequence = tabDef.GetIndexSequence(volIndex, out success, out idxLevel);
                         if (indexSequence != QSM_RESULT.SUCCESS)
                         {
-                            res.Code = tableDefinition;
+                            res.Code = indexSequence;
                             return res;
                         }
                         // On shrink, entries whose step index is at or above the new count are
