@@ -330,11 +330,11 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                 if (!existingModuleIdList.Contains(moduleId))
                 {
                     IModuleDefinition module;
-                    retVal = m_definitionsManager.GetWHSModuleDefinition(moduleId, out module, false);
+                    QSMResult defResult = m_definitionsManager.GetWHSModuleDefinition(moduleId, out module, false);
 
-                    if (retVal.Code != QSM_RESULT.SUCCESS)
+                    if (defResult.Code != QSM_RESULT.SUCCESS)
                     {
-                        return retVal;
+                        return defResult;
                     }
 
                     {
@@ -368,11 +368,11 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                 if (!associatedModuleIdsList.Contains(moduleId))
                 {
                     IModuleDefinition module;
-                    retVal = m_definitionsManager.GetWHSModuleDefinition(moduleId, out module, false);
+                    QSMResult defResult = m_definitionsManager.GetWHSModuleDefinition(moduleId, out module, false);
 
-                    if (retVal.Code != QSM_RESULT.SUCCESS)
+                    if (defResult.Code != QSM_RESULT.SUCCESS)
                     {
-                        return retVal;
+                        return defResult;
                     }
 
                     {
@@ -418,11 +418,11 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                 if (!existingModuleIdList.Contains(moduleId))
                 {
                     IModuleDefinition module;
-                    retVal = m_definitionsManager.GetWHSModuleDefinition(moduleId, out module, false);
+                    QSMResult defResult = m_definitionsManager.GetWHSModuleDefinition(moduleId, out module, false);
 
-                    if (retVal.Code != QSM_RESULT.SUCCESS)
+                    if (defResult.Code != QSM_RESULT.SUCCESS)
                     {
-                        return retVal;
+                        return defResult;
                     }
 
                     {
@@ -451,11 +451,11 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                 if (!associatedModuleIdsList.Contains(moduleId))
                 {
                     IModuleDefinition module;
-                    retVal = m_definitionsManager.GetWHSModuleDefinition(moduleId, out module, false);
+                    QSMResult defResult = m_definitionsManager.GetWHSModuleDefinition(moduleId, out module, false);
 
-                    if (retVal.Code != QSM_RESULT.SUCCESS)
+                    if (defResult.Code != QSM_RESULT.SUCCESS)
                     {
-                        return retVal;
+                        return defResult;
                     }
 
                     {
@@ -502,11 +502,11 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                 if (!existingModuleIdList.Contains(moduleId))
                 {
                     IModuleDefinition module;
-                    retVal = m_definitionsManager.GetWHSModuleDefinition(moduleId, out module, false);
+                    QSMResult defResult = m_definitionsManager.GetWHSModuleDefinition(moduleId, out module, false);
 
-                    if (retVal.Code != QSM_RESULT.SUCCESS)
+                    if (defResult.Code != QSM_RESULT.SUCCESS)
                     {
-                        return retVal;
+                        return defResult;
                     }
 
                     {
@@ -535,11 +535,11 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                 if (!moduleIdsPresentInGlobalTable.Contains(moduleId))
                 {
                     IModuleDefinition module;
-                    retVal = m_definitionsManager.GetWHSModuleDefinition(moduleId, out module, false);
+                    QSMResult defResult = m_definitionsManager.GetWHSModuleDefinition(moduleId, out module, false);
 
-                    if (retVal.Code != QSM_RESULT.SUCCESS)
+                    if (defResult.Code != QSM_RESULT.SUCCESS)
                     {
-                        return retVal;
+                        return defResult;
                     }
 
                     {
