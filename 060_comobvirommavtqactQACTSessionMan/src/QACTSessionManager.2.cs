@@ -157,6 +157,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                 //write end of rootelement
                 xWriter.WriteEndElement();
                 xR.Close();
+                File.Delete(dataFile);
 
                 #endregion
             }
@@ -308,7 +309,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
             }
 
             //instream the XML
-            XmlReader xReader = XmlReader.Create(strXMLFileName);
+            XmlReader xReader = XmlReader.Create(new MemoryStream(File.ReadAllBytes(strXMLFileName)));
             bool bRead = xReader.ReadToFollowing("ACDB_FILES_INFO");
             if (!bRead)
             {
@@ -625,7 +626,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
 
                     if (count != tokens.Length)
                     {
-                        string err = "Payload size for " + strInstance + " in " + rootNode.Attributes["name"].Value + " does not match. Expected: " + count + " Received: " + tokens.Length;
+                        string err = "Payload size for " + strInstance + " in " + rootNode.Name + " does not match. Expected: " + count + " Received: " + tokens.Length;
                         ret.LogError(QSM_RESULT.ERROR_INVALID_FILE_CONTENT, err);
                         return ret;
                     }
