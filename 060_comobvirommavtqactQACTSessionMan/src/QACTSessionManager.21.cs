@@ -276,6 +276,10 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                 // the remaining argument. They are rebuilt for each table because each table has
                 // its own index layout.
                 result = ConstructPrimaryIndices(table, area, topologies, 0, out otherPrimaryIndices);
+                if (result.Code != QSM_RESULT.SUCCESS)
+                {
+                    return result;
+                }
                 // Every module from the diff is applied against the same index snapshot for this
                 // table, so the order of the modules does not change which indices they see.
                 foreach (var module in moduleDiffList.Keys)
