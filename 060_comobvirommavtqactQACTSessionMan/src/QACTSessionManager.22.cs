@@ -441,10 +441,13 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                 TableDefinition tableDef;
                 m_definitionsManager.GetTableDefinition(tableID, out tableDef);
 
-                // Primary indices are built for this table from the current topology only. The
-                // result is overwritten on each table and then replaced by success at the end, so
-                // errors here are not reported.
+                // Primary indices are built for this table from the current topology only. A
+                // failure here stops the call and is returned to the caller.
                 result = ConstructPrimaryIndices(tableID, area, topologyList, 0, out primaryIndicesMap);
+                if (result.Code != QSM_RESULT.SUCCESS)
+                {
+                    return result;
+                }
 
                 foreach (IModuleDescription module in moduleDiffList.Keys)
                 {
@@ -454,16 +457,24 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                     if (diffType == DIFF_TYPE.REPLACE)
                     {
                         // Old entries are deleted before new ones are added, so the defaults
-                        // written for the new module cannot be removed by the delete. Results of
-                        // both calls are ignored.
-                        DeleteCombinationsForAModule(tableID, primaryIndicesMap, module);
-                        AddNewCombinationForAModule(tableID, area, curTopologyDef, otherAreaTopologyDef, primaryIndicesMap, module);
+                        // written for the new module cannot be removed by the delete. A failure
+                        // in either call stops the call and is returned.
+                        result = DeleteCombinationsForAModule(tableID, primaryIndicesMap, module);
+                        if (result.Code != QSM_RESULT.SUCCESS)
+                        {
+                            return result;
+                        }
+                        result = AddNewCombinationForAModule(tableID, area, curTopologyDef, otherAreaTopologyDef, primaryIndicesMap, module);
+                        if (result.Code != QSM_RESULT.SUCCESS)
+                        {
+                            return result;
+                        }
                     }
                 }
             }
 
-            // The other topology is handed back as the replacement after all tables are processed,
-            // whatever the per-table results were.
+            // The other topology is handed back as the replacement after all tables are processed
+            // without error.
             newTopologyDef = otherTopologyDef;
 
             result.LogSuccess();
