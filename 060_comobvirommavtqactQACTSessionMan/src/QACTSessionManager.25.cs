@@ -378,11 +378,11 @@ using Microsoft.Win32;
                         if (res.Code != QSM_RESULT.SUCCESS)
                         {
                             Logger.Instance.Log(LogMsgTypes.Error, _OPENDSP_LOG, "Error deleting topology " + topToAdd.TopologyName + " in area: " + areaType + " Error: " + res.Code);
-                            resultSummary[actionType].Add(topToAdd, false);
+                            resultSummary[actionType][topToAdd] = false;
                             return res;
                         }
 
-                        resultSummary[actionType].Add(topToAdd, true);
+                        resultSummary[actionType][topToAdd] = true;
                     }
                 }
             }
@@ -418,11 +418,11 @@ using Microsoft.Win32;
                         if (res.Code != QSM_RESULT.SUCCESS)
                         {
                             Logger.Instance.Log(LogMsgTypes.Error, _OPENDSP_LOG, "Error deleting topology " + topToDelete.TopologyName + " in area: " + areaType + " Error: " + res.Code);
-                            resultSummary[actionType].Add(topToDelete, false);
+                            resultSummary[actionType][topToDelete] = false;
                             return res;
                         }
 
-                        resultSummary[actionType].Add(topToDelete, true);
+                        resultSummary[actionType][topToDelete] = true;
                     }
                 }
             }
@@ -482,11 +482,11 @@ using Microsoft.Win32;
                             if (res.Code != QSM_RESULT.SUCCESS)
                             {
                                 Logger.Instance.Log(LogMsgTypes.Error, _OPENDSP_LOG, "Error updating topology " + topToUpdate.TopologyName + " in area: " + areaType + " Error: " + res.Code);
-                                resultSummary[actionType].Add(topToUpdate, false);
+                                resultSummary[actionType][topToUpdate] = false;
                                 return res;
                             }
 
-                            resultSummary[actionType].Add(topToUpdate, true);
+                            resultSummary[actionType][topToUpdate] = true;
                         }
                         else
                         {
@@ -495,11 +495,11 @@ using Microsoft.Win32;
                             if (res.Code != QSM_RESULT.SUCCESS)
                             {
                                 Logger.Instance.Log(LogMsgTypes.Error, _OPENDSP_LOG, "Error updating topology " + topToUpdate.TopologyName + " in area: " + areaType + " Error: " + res.Code);
-                                resultSummary[actionType].Add(topToUpdate, false);
+                                resultSummary[actionType][topToUpdate] = false;
                                 return res;
                             }
 
-                            resultSummary[actionType].Add(topToUpdate, true);
+                            resultSummary[actionType][topToUpdate] = true;
                         }
                     }
                 }
