@@ -408,11 +408,16 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
 
         public QSMResult GetSystemDefaultData(AcdbTableDefaultDataInfo defltDataInfo, out byte[] payload)
         {
-            // Initialization is done lazily on first use. Its result is ignored, so if it fails
-            // the manager stays null and the call below throws.
+            // Initialization is done lazily on first use. If it fails the manager stays null and
+            // its error result is returned.
             if (this.m_systemDefaultDataManager == null)
             {
-                ((ISystemDefaultDataProcessor)this).InitSystemDefaultData();
+                QSMResult initResult = ((ISystemDefaultDataProcessor)this).InitSystemDefaultData();
+                if (this.m_systemDefaultDataManager == null)
+                {
+                    payload = null;
+                    return initResult;
+                }
             }
 
             return this.m_systemDefaultDataManager.GetSystemDefaultData(defltDataInfo, out payload);
@@ -422,7 +427,12 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
         {
             if (this.m_systemDefaultDataManager == null)
             {
-                ((ISystemDefaultDataProcessor)this).InitSystemDefaultData();
+                QSMResult initResult = ((ISystemDefaultDataProcessor)this).InitSystemDefaultData();
+                if (this.m_systemDefaultDataManager == null)
+                {
+                    payload = null;
+                    return initResult;
+                }
             }
             return this.m_systemDefaultDataManager.GetSystemDefaultData(defltDataInfo, out payload);
         }
@@ -431,7 +441,12 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
         {
             if (this.m_systemDefaultDataManager == null)
             {
-                ((ISystemDefaultDataProcessor)this).InitSystemDefaultData();
+                QSMResult initResult = ((ISystemDefaultDataProcessor)this).InitSystemDefaultData();
+                if (this.m_systemDefaultDataManager == null)
+                {
+                    payload = null;
+                    return initResult;
+                }
             }
             return this.m_systemDefaultDataManager.GetSystemDefaultDataForPID(PID, pidVers, out payload);
         }
