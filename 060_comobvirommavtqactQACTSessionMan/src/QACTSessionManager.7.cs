@@ -218,7 +218,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                                 // With no diff entry for this module, UpdateModule receives a null
                                 // map.
                                 Dictionary<IParamDescription, DIFF_TYPE> diffParamMap = null;
-                                if (diffModuleParamMap.ContainsKey(toProcessModule.ModuleId))
+                                if (diffModuleParamMap != null && diffModuleParamMap.ContainsKey(toProcessModule.ModuleId))
                                 {
                                     diffParamMap = diffModuleParamMap[toProcessModule.ModuleId];
                                 }
