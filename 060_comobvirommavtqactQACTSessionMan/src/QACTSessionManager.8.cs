@@ -130,23 +130,22 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                                     // If we don't need to append for Tx, assuming we need to append rx files, finding matching rx cal
                                     foreach (uint rxDevId in pairedRxDevIds)
                                     {
-                                        // Once dataToBeAppended becomes true, it stays true for
-                                        // the rest of this TX device's paired list. So every RX id
-                                        // after the first matching one is added without its own
-                                        // topology check.
-                                        if (!dataToBeAppended)
+                                        // When the TX topology does not match, each RX id is
+                                        // added only if its own topology matches.
+                                        bool rxToBeAppended = dataToBeAppended;
+                                        if (!rxToBeAppended)
                                         {
                                             DeviceProperties rxInfoList = deviceInfoList.Find(x => x.DeviceId == rxDevId);
-                                            VoiceTopology rxVoiceTop = rxInfoList.GetVoiceTopology();
-                                            List<uint> rxTopFoundIdInList = topologyListToSearch.FindAll(x => x == rxVoiceTop.TopologyId);
+                                            VoiceTopology rxVoiceTop = rxInfoList == null ? null : rxInfoList.GetVoiceTopology();
+                                            List<uint> rxTopFoundIdInList = rxVoiceTop == null ? null : topologyListToSearch.FindAll(x => x == rxVoiceTop.TopologyId);
 
                                             if (rxTopFoundIdInList != null && rxTopFoundIdInList.Count > 0)
                                             {
-                                                dataToBeAppended = true;
+                                                rxToBeAppended = true;
                                             }
                                         }
 
-                                        if (dataToBeAppended)
+                                        if (rxToBeAppended)
                                         {
                                             // The order is TX first, then RX.
                                             // AppendCalDataFromPrimaryIdx reads index 0 as the TX
@@ -183,6 +182,11 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                             if (afeTopology == null)
                             {
                                 afeTopology = devId.GetAfeTopology();
+                            }
+
+                            if (afeTopology == null)
+                            {
+                                continue;
                             }
 
                             List<uint> afeTopFoundIdInList = topologyListToSearch.FindAll(x => x == afeTopology.TopologyId);
