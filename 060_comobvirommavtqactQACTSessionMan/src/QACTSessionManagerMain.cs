@@ -331,8 +331,12 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                         return result;
                     }
                     indicesCollection = null;
-                    GenerateCombinationsToAddDevicePair(deviceInfo, rxDevProp,
+                    result = GenerateCombinationsToAddDevicePair(deviceInfo, rxDevProp,
                                   out indicesCollection);
+                    if (result.Code != QSM_RESULT.SUCCESS)
+                    {
+                        return result;
+                    }
 
                     foreach (uint tblId in indicesCollection.Keys)
                     {
@@ -480,7 +484,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
 
             byte[] defaultdata = null;
 
-            result = m_systemDefaultDataManager.GetSystemDefaultData((AcdbTableDefaultDataInfo)AcdbTblInfo, out defaultdata);
+            result = GetSystemDefaultData((AcdbTableDefaultDataInfo)AcdbTblInfo, out defaultdata);
 
             // Cal data is written only when a default payload was produced. Otherwise the lookup's
             // own result is returned unchanged.
@@ -545,7 +549,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
 
             byte[] defaultdata = null;
 
-            result = m_systemDefaultDataManager.GetSystemDefaultData((AcdbTableDefaultDataInfo)AcdbTblInfo, out defaultdata);
+            result = GetSystemDefaultData((AcdbTableDefaultDataInfo)AcdbTblInfo, out defaultdata);
 
             if (result.Code == QSM_RESULT.SUCCESS)
             {
