@@ -707,8 +707,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
 
         /// <summary>
         /// Adds the module definition for ADSP, then fills calibration entries for the module in
-        /// every table of the listed topologies. The loop results replace the result of adding the
-        /// definition.
+        /// every table of the listed topologies. A failed add of the definition returns at once.
         /// </summary>
         public QSMResult AppendCalDataForModule(Dictionary<AREA, List<TopologyDefinition>> topologyMap,
             IModuleDefinition toBeAppendedModule)
@@ -719,6 +718,10 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
             result = UpdateModuleDefinition(DSP_TYPE.ADSP,
                 ACTION_TYPE.ADD,
                 toBeAppendedModule);
+            if (result.Code != QSM_RESULT.SUCCESS)
+            {
+                return result;
+            }
 
             foreach (AREA area in topologyMap.Keys)
             {
