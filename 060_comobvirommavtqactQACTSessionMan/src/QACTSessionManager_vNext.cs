@@ -249,9 +249,17 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
             }
             else
             {
-                // secIdx is also returned as set by this call, and retVal is left as it was newly
-                // built, with no success or error logged.
+                // secIdx is also returned as set by this call, and retVal reports whether it was
+                // built.
                 chunkMap.GetSecondaryIndicesFromRawIds(tblDef, rawIds, ref secIdx);
+                if (secIdx == null)
+                {
+                    retVal.LogError(QSM_RESULT.ERROR_INDEX_ID_NOT_FOUND, "Error parsing GetSecondaryIndicesFromRawIds()");
+                }
+                else
+                {
+                    retVal.LogSuccess();
+                }
             }
             return retVal;
         }
