@@ -150,10 +150,9 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataPro
                 pData.ReduceReferenceCount((UInt32)datapoolOffset);
             }
             m_isModified = true;
-            // The && short-circuits, so if the property was never parsed, its PropertiesMap entry
-            // stays while the pool reference is already released and the object is marked
-            // modified.
-            return (ParsedPropertiesMap.Remove(propertyId) && PropertiesMap.Remove(propertyId)); 
+            // The | does not short-circuit, so the entry is removed from both maps even if the
+            // property was never parsed.
+            return (ParsedPropertiesMap.Remove(propertyId) | PropertiesMap.Remove(propertyId)); 
         }
 
         /// <summary>
@@ -176,7 +175,6 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataPro
 
             if (m_parsedPropertiesMap.ContainsKey(propertyId) || m_PropertiesMap.ContainsKey(propertyId))
             {
-                // A failed delete skips the add, leaving the property absent or partly removed.
                 return (DeletePropertyData(propertyId) && AddPropertyData(propertyId, propertyData));
             }
             return AddPropertyData(propertyId, propertyData);
