@@ -36,6 +36,8 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataPro
         {
             // The payload is 4 bytes per channel type with no count prefix. A constructor that got
             // null leaves m_channelTypes null.
+            if (m_channelTypes == null)
+                return new byte[0];
             var ret = new byte[4*m_channelTypes.Length];
 
             int count = 0;
