@@ -115,12 +115,13 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataPro
         }
 
         /// <summary>
-        /// Unlike AddATopology, this does not increase NumOfTops, so the count written by
-        /// GeneratePayload can fall behind the list.
+        /// Like AddATopology, this increases NumOfTops, so the count written by
+        /// GeneratePayload matches the list.
         /// </summary>
         public void ADD (TopologyMetaInfo top)
         {
             m_TopList.Add(top);
+            m_NumOfTops++;
         }
 
         public void RemoveTopologyById(UInt32 topologyId)
@@ -267,7 +268,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataPro
             m_areaNameSize = m_areaName.Length;
             m_totalSize += 0x04 + m_areaNameSize;
             // Any type other than "TX", or a missing one, is stored as 1.
-            m_type = topDef.Attributes["type"].Value == "TX" ? 0x00 : 0x01;
+            m_type = (topDef.Attributes["type"] != null && topDef.Attributes["type"].Value == "TX") ? 0x00 : 0x01;
             m_totalSize += 0x08;
             // Every child node is treated as a module and needs an ID attribute.
             // gain_dependant="true" gives type 1 and takes priority over dynamicModule, which
