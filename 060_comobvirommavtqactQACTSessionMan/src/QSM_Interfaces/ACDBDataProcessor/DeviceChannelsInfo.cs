@@ -22,7 +22,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataPro
         /// <param name="numberOfChannels">Total number of channels in packet, to be passed IF available from SignalDB, else pass 0</param>
         public DeviceChannelsInfo(uint numberOfChannels)
         {
-            _numberOfChannels = 0;
+            _numberOfChannels = numberOfChannels;
         }
 
         // implement abstract base class public method
