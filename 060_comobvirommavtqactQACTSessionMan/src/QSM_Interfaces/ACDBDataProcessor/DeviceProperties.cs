@@ -190,7 +190,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataPro
             }
             DIRECTION dev_dir = this.GetDirection();
             // Stays null for NONE or LOW_POWER, since only RECORD and PLAYBACK pick a list. The
-            // foreach below needs one of those two.
+            // check then gives false, as no area can be searched.
             List<IAreaDefinition> list = null;
             AreaDefinitions areaDefs;
             // Unlike the other checks, this one uses defManager without a null test. The caller
@@ -207,6 +207,10 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataPro
                 list = areaDefs.AreaDefs.FindAll(x => x.AreaName.Contains("AFE_RX"));
             }
 
+            if (list == null)
+            {
+                return result;
+            }
             bool tmpFlag = false;
             foreach (IAreaDefinition temp in list)
             {
