@@ -73,6 +73,8 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataPro
         bool IsQwspRequired_AVCSOpenDSPSeqInfo(DefinitionsManager defManager)
         {
             bool isQwspRequired = false;
+            if (defManager == null)
+                return isQwspRequired;
 
             AVCSTopoSeqWithProcIDInfo iAVCSTopInfo = GetAVCSTopInfoWithProcID();
             if (iAVCSTopInfo != null)
@@ -102,7 +104,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataPro
                     }
                 }
             }
-            else if (IsInstanceIDsupported())
+            else if (IsInstanceIDsupported() && GetAVCSTopInfoWithInstance() != null)
             {
                 AVCSTopoSeqWithInstanceInfo iAVCSTopoSeqInstance = GetAVCSTopInfoWithInstance();
 
