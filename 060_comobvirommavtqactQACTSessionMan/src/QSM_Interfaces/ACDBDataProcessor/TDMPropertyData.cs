@@ -119,8 +119,9 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataPro
         public override byte[] GeneratePayload()
         {
             List<byte> payLoad = new List<byte>();
-            // The stored count is written, not the list size, so both must agree for the payload
-            // to read back.
+            // The count is taken from the list size so the header matches the records written
+            // and the payload reads back.
+            m_noOfConfigurations = (uint)m_tdmGroupConfList.Count;
             payLoad.AddRange(BitConverter.GetBytes(m_noOfConfigurations));            
             foreach(Automotive_GroupTDMConfiguration tdmConf in m_tdmGroupConfList)
             {
