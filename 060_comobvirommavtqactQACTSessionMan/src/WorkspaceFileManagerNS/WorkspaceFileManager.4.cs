@@ -38,10 +38,18 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.WorkspaceFileManagerNS
                 }
                 catch (Exception)
                 {
-                    // May be the entire file is Zipped
-                    string strQWSPInfo = File.ReadAllText(strQWSPFilePath, Encoding.Default);
-                    string strQWSPUnZipped = Utilities.Unzip(strQWSPInfo);
-                    wspXmlDoc.LoadXml(strQWSPUnZipped);
+                    try
+                    {
+                        // May be the entire file is Zipped
+                        string strQWSPInfo = File.ReadAllText(strQWSPFilePath, Encoding.Default);
+                        string strQWSPUnZipped = Utilities.Unzip(strQWSPInfo);
+                        wspXmlDoc.LoadXml(strQWSPUnZipped);
+                    }
+                    catch (Exception)
+                    {
+                        resultQWMdl.LogError(QSM_RESULT.ERROR_INVALID_FILE_FORMAT, "Unable to parse workspace file: " + strQWSPFilePath);
+                        return;
+                    }
                 }
 
                 try
