@@ -101,12 +101,34 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.WorkspaceFileManagerNS
                 String msg = String.Format("Could not find device info for Device ID: 0x{0:X8}", devId);
                 result.LogError(QSM_RESULT.ERROR_UNKNOWN, msg);
             }
-            // Removal runs only on the first file that reported the device, not on every file.
+            // Removal runs on every file that reports the device.
             if (iFileManager == null)
             {
                 return result.Code;
             }
-            result.Code = iFileManager.RemoveAllDeviceProperties(devId);
+            QSM_RESULT removeRes = QSM_RESULT.SUCCESS;
+            foreach (IACDBFileManager fileManager in m_ACDBFileManagerMap.Values)
+            {
+                DeviceProperties fileDevProp = null;
+                try
+                {
+                    fileManager.GetDeviceInfo(devId, ref fileDevProp);
+                }
+                catch (Exception)
+                {
+                    continue;
+                }
+                if (fileDevProp == null)
+                {
+                    continue;
+                }
+                QSM_RESULT tmpRes = fileManager.RemoveAllDeviceProperties(devId);
+                if (tmpRes != QSM_RESULT.SUCCESS)
+                {
+                    removeRes = tmpRes;
+                }
+            }
+            result.Code = removeRes;
             return result.Code;
         }
         #endregion
@@ -716,8 +738,9 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.WorkspaceFileManagerNS
                 QSM_RESULT tmpRes = pair.Value.ExportCalData(out fileData);
                 if (tmpRes != QSM_RESULT.SUCCESS)
                 {
-                    // A failed file is logged and skipped. The overall result is still marked
-                    // success afterwards, and the list then holds only the files that exported.
+                    // A failed file is logged and skipped. The overall result stays an error,
+                    // as the LogSuccess below does not replace it, and the list holds only the
+                    // files that exported.
                     result.LogError(tmpRes, "Error while exporting data to XML from ACDB file: "+ pair.Value.FileInfo.FilePath);
                 }
                 else 
@@ -914,6 +937,10 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.WorkspaceFileManagerNS
             m_DefinitionsManager.GetDSPModuleDesignerInfo(tmpAcdbFileMgr.FileInfo, out devDes, out moduleDes);
             #endregion
             result = CreateAMDBFileInstance(ref amdbFileMgr);
+            if (result.Code != QSM_RESULT.SUCCESS)
+            {
+                return result;
+            }
 
             // The major and minor attribute strings are converted and stored as the new AMDB
             // file's version, with 0 as the third version field. This only happens when designer
