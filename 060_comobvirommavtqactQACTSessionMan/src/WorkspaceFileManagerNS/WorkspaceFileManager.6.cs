@@ -355,6 +355,10 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.WorkspaceFileManagerNS
             if (QSM_RESULT.SUCCESS == result.Code)
             {
                 result = _acdbImageFileManager.SaveCompleteImageFile();
+                if (result.Code != QSM_RESULT.SUCCESS)
+                {
+                    return result.Code;
+                }
                 // The image file is read back whole from disk once the complete image has been
                 // written.
                 binData = File.ReadAllBytes(_acdbImageFileManager.ImageFilePath);
@@ -378,7 +382,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.WorkspaceFileManagerNS
             acdbDeltaFileNames = null;
             IACDBVersionInfo acdbFileVersion = null;
             // The version comes from the open file whose name matches fileInfo.FileName. If none
-            // matches, acdbFileVersion stays null and the version checks below dereference it.
+            // matches, an error is returned.
             foreach (IACDBFileManager fileManager in m_ACDBFileManagerMap.Values)
             {
                 string fileName = Path.GetFileName(fileManager.FileInfo.FilePath);
@@ -387,6 +391,12 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.WorkspaceFileManagerNS
                     acdbFileVersion = fileManager.FileInfo.VersionInfo;
                     break;
                 }
+            }
+
+            if (acdbFileVersion == null)
+            {
+                result.LogError(QSM_RESULT.ERROR_DATA_NOT_FOUND, "No open file matches the given file name.");
+                return result;
             }
 
             ACDBDeltaFileManager acdbDeltaManager;
@@ -510,6 +520,11 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.WorkspaceFileManagerNS
             // this file's version would pick another.
             if (acdbDeltaFileManager == null)
             {
+                if (acdbFileVersion == null)
+                {
+                    result.LogError(QSM_RESULT.ERROR_DATA_NOT_FOUND, "No open file matches the given file name.");
+                    return result;
+                }
                 if (acdbFileVersion.Major >= 12)
                 {
                     acdbDeltaFileManager = new ACDBDeltaFileManager(1, 0);
