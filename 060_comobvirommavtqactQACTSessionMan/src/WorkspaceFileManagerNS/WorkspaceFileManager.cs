@@ -185,17 +185,16 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.WorkspaceFileManagerNS
                     acdbFilePaths = wspFileMgr.ParseWorkSpaceFile(filePath, ref result, out workspaceVersion,
                         out invalidAcdbFilePaths);
 
-                    // An image file manager is only requested when exactly one acdb path was
-                    // resolved. With several paths, each is loaded directly.
-                    if (acdbFilePaths.Count == 1)
+                    // An image file manager is only requested when the parse succeeded and exactly
+                    // one acdb path was resolved. With several paths, each is loaded directly.
+                    if (result.Code == QSM_RESULT.SUCCESS && acdbFilePaths.Count == 1)
                     {
                         wspFileMgr._acdbImageFileManager = ACDBImageFileManagerFactory.GetACDBImageFileManager(acdbFilePaths[0]);
                     }
 
                     if (wspFileMgr._acdbImageFileManager != null)
                     {
-                        // This overwrites result, so an earlier parse error is replaced by the
-                        // image header outcome.
+                        // This overwrites result with the image header outcome.
                         result = wspFileMgr._acdbImageFileManager.ParseAndInitializeHeaders();
 
                         if (result.Code != QSM_RESULT.SUCCESS)
