@@ -111,9 +111,9 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS
             // Header chunks and property chunks travel as separate dictionaries; the two null
             // arguments are passed for the other slots.
             result = m_acdbFileV3.SaveFile(acdbFilePath, isWordAligned, chunkData, null, propertyChunkData, null);
-            // The modified flag is cleared whatever SaveFile returned, so a failed write still
-            // reports the file as unmodified.
-            m_isModified = false;
+            // The modified flag is cleared only when SaveFile succeeded.
+            if (result == QSM_RESULT.SUCCESS)
+                m_isModified = false;
             return result;
         }
 
