@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS;
+using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS;
 using obviro.mm.avt.UtilityLib.Enums;
 using obviro.mm.avt.UtilityLib.ModuleDefinitionNS;
@@ -17,6 +18,17 @@ namespace QACT.Tests.SessionManager
             XmlDocument doc = new XmlDocument();
             doc.LoadXml(text);
             return doc.DocumentElement;
+        }
+
+        [Fact]
+        public void TheNextIndexIdIsPastTheLargestListedId()
+        {
+            NameDB names = new NameDB();
+            names.InitFromXMLDefinition(Xml("<INDEX_LIST><INDEX name=\"Dynamic\"><VOCODER ID=\"0x2\" name=\"B\"/><VOCODER ID=\"0x1\" name=\"A\"/></INDEX></INDEX_LIST>"), null);
+
+            uint next;
+            Assert.True(names.GetNextIndexID(TABLE_INDEX.VOCODER, out next));
+            Assert.Equal(3u, next);
         }
 
         [Fact]
