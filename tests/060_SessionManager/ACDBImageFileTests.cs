@@ -1,0 +1,47 @@
+using System;
+using System.IO;
+using System.Text;
+using com.obviro.mm.avt.qact.QACTSessionManagerNS;
+using com.obviro.mm.avt.qact.QACTSessionManagerNS.ImageFileManagerNS;
+using Xunit;
+
+namespace QACT.Tests.SessionManager
+{
+    // An ACDB image: one 28672-byte file holding the ACDB files of a workspace.
+    public class ACDBImageFileTests
+    {
+        [Fact]
+        public void SavingAnImageThatGrewPastItsSizeLeavesTheReadOnlyImageAsItWas()
+        {
+            // Header (magic, revision 1.0, count), one 140-byte entry for a.acdb, its data, zeros.
+            string image = Path.Combine(WorkspaceOpenTests.NewFolder(), "cal.img");
+            byte[] name = Encoding.Unicode.GetBytes("a.acdb");
+            using (BinaryWriter w = new BinaryWriter(File.Create(image)))
+            {
+                w.Write(ACDBImageFileManagerFactory.ACDBIMAGE_HEADER);
+                w.Write((ushort)1);
+                w.Write((ushort)0);
+                w.Write(1);
+                w.Write(name.Length);
+                w.Write(name);
+                w.Write(new byte[128 - name.Length]);
+                w.Write(16 + 140);
+                w.Write(3);
+                w.Write(new byte[] { 1, 2, 3 });
+                w.Write(new byte[28672 - 16 - 140 - 3]);
+            }
+            byte[] before = File.ReadAllBytes(image);
+            new FileInfo(image).IsReadOnly = true;
+
+            IACDBImageFileManager manager = ACDBImageFileManagerFactory.GetACDBImageFileManager(image);
+            Assert.Equal(QSM_RESULT.SUCCESS, manager.ParseAndInitializeHeaders().Code);
+            // The ACDB file of the image was saved larger than an image can hold.
+            File.WriteAllBytes(manager.GetACDBFilePaths()[0], new byte[30000]);
+
+            Assert.NotEqual(QSM_RESULT.SUCCESS, manager.SaveCompleteImageFile().Code);
+            Assert.Equal(before, File.ReadAllBytes(image));
+            Assert.True(new FileInfo(image).IsReadOnly);
+            manager.Dispose();
+        }
+    }
+}
