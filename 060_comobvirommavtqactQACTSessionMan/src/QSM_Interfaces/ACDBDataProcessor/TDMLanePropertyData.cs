@@ -69,8 +69,9 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataPro
         public override byte[] GeneratePayload()
         {
             List<byte> payLoad = new List<byte>();
-            // The stored count is written even when duplicates were dropped, so the payload can
-            // claim more entries than follow it.
+            // The count is taken from the entries kept, so duplicates dropped on reading or
+            // entries changed through TDMGroupLaneList still give a payload that reads back.
+            m_noOfConfigurations = (uint)m_tdmGroupLaneList.Count;
             payLoad.AddRange(BitConverter.GetBytes(m_noOfConfigurations));
             foreach (KeyValuePair<ushort, List<ushort>> laneConfig in m_tdmGroupLaneList)
             {
