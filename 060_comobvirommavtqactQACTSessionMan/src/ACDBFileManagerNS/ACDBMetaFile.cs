@@ -519,7 +519,6 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS
                }
 
             }
-            m_isModified = false;
             result = QSM_RESULT.SUCCESS;
             return result;
         }
@@ -1522,6 +1521,8 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS
         internal virtual QSM_RESULT SaveFile(string acdbFilePath, bool saveWordAligned)
         {
             QSM_RESULT result = QSM_RESULT.ERROR_UNKNOWN;
+            bool wasModified;
+            this.IsFileModified(out wasModified);
 
             Dictionary<ulong, byte[]> headerChunkData = new Dictionary<ulong, byte[]>();
             // Save header
@@ -1592,6 +1593,9 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS
                 headerChunkData,
                 datapoolChunkTempFileList, propChunkData,
                 calChunkTempFileList);
+            // A failed write leaves the file reported as modified, also where only properties
+            // were changed, whose own flags SaveProperties has already cleared.
+            m_isModified = QSM_RESULT.SUCCESS != result && wasModified;
 
             // Delete the temporary chunk files.
             try
