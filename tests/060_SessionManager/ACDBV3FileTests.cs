@@ -180,6 +180,31 @@ namespace QACT.Tests.SessionManager
         }
 
         [Fact]
+        public void AFileThatCouldNotBeWrittenStaysModified()
+        {
+            string unwritable = Path.Combine(Path.GetTempPath(), "qact-missing-" + Guid.NewGuid().ToString("N"), "saved.acdb");
+            bool isModified;
+            using (ACDBMetaFile_Global meta = Open(WriteGlobalFile(2, false)))
+            {
+                Assert.Equal(QSM_RESULT.SUCCESS, meta.SetCalData(0xC, Module, Param, new byte[] { 99, 98, 97 }, false));
+                Assert.NotEqual(QSM_RESULT.SUCCESS, meta.SaveFile(unwritable, false));
+                meta.IsFileModified(out isModified);
+                Assert.True(isModified);
+            }
+
+            QSM_RESULT result = QSM_RESULT.ERROR_UNKNOWN;
+            string amdb = WriteFile(2, ACDBFileTypes.AMDB, false, chunk => chunk(ACDBChunkIds.AMDBBUILTINCHUNKID, U(1)));
+            using (ACDBMetaFile_AMDB meta = new ACDBMetaFile_AMDB(ACDBV3File.CreateInstance(amdb, ref result), new DefinitionsManager()))
+            {
+                Assert.Equal(QSM_RESULT.SUCCESS, result);
+                meta.SetAMDBData(ACDBChunkIds.AMDBBUILTINCHUNKID, U(2));
+                Assert.NotEqual(QSM_RESULT.SUCCESS, meta.SaveFile(unwritable, false));
+                meta.IsFileModified(out isModified);
+                Assert.True(isModified);
+            }
+        }
+
+        [Fact]
         public void OpenRefusesAnotherFormatVersionOrATruncatedFile()
         {
             QSM_RESULT result = QSM_RESULT.SUCCESS;
