@@ -112,6 +112,10 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                                 }
                             }
 
+                            if (txParamList == null)
+                            {
+                                continue;
+                            }
                             foreach (uint txparam in txParamList)
                             {
                                 foreach (uint rxVfsid in rxVfsidConfigData.VfsIdList)
@@ -211,6 +215,10 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                             qsmRes = m_definitionsManager.GetParamList(DSP_TYPE.ADSP, txModule, out txParamList,
                                                                        DefinitionsManager.ABDefinitionInputType.MODULE);
 
+                            if (txParamList == null)
+                            {
+                                continue;
+                            }
                             foreach (uint txparam in txParamList)
                             {
                                 foreach (uint txSampleRate in tsampleRates)
