@@ -95,10 +95,10 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                 {
                     // Each update may hand back a rewritten definition through the out argument.
                     // The module-type step then works on that result, so the two steps run in this
-                    // order.
+                    // order, and it runs only when the step before it succeeded.
                     result = UpdateTopologyData(this, area, diffResult, oldDefinition, newDefinition, out newDefinition);
                 }
-                if (moduleTypeDifference != UtilityLib.ModuleDefinitionNS.DIFF_CODE.SAME)
+                if (moduleTypeDifference != UtilityLib.ModuleDefinitionNS.DIFF_CODE.SAME && (newTopologyDifference == UtilityLib.ModuleDefinitionNS.DIFF_CODE.SAME || result.Code == QSM_RESULT.SUCCESS))
                 {
                     result = UpdateTopologyModuleType(this, area, diffResultModule, oldDefinition, newDefinition, out newDefinition);
                 }
