@@ -146,10 +146,12 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                 if (!indexStr.Equals(""))
                 {
                     // Looks up the child list named for this index, e.g. "Samplerate", and adds
-                    // one ID per child, parsed from its "ID" attribute.
+                    // one ID per element child, parsed from its "ID" attribute.
                     XmlNode singleIndexListNode = indexListNode.SelectSingleNode(ConverterUtils.GetXmlPath("INDEX", "name", indexStr));
                     foreach (XmlNode indexNode in singleIndexListNode)
                     {
+                        if (indexNode.NodeType != XmlNodeType.Element)
+                            continue;
                         supportedIndicesList.Add(ConverterUtils.ConvertIDStrToUInt32(indexNode.Attributes["ID"].Value));
                     }
                     return supportedIndicesList;
