@@ -95,7 +95,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                 {
                     // Each update may hand back a rewritten definition through the out argument.
                     // The module-type step then works on that result, so the two steps run in this
-                    // order, and it runs only when the step before it succeeded.
+                    // order, and it is skipped when the data step ran and failed.
                     result = UpdateTopologyData(this, area, diffResult, oldDefinition, newDefinition, out newDefinition);
                 }
                 if (moduleTypeDifference != UtilityLib.ModuleDefinitionNS.DIFF_CODE.SAME && (newTopologyDifference == UtilityLib.ModuleDefinitionNS.DIFF_CODE.SAME || result.Code == QSM_RESULT.SUCCESS))
