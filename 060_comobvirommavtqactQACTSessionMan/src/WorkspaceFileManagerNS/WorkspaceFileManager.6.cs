@@ -516,15 +516,16 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.WorkspaceFileManagerNS
                 }
             }
 
+            if (acdbFileVersion == null)
+            {
+                result.LogError(QSM_RESULT.ERROR_DATA_NOT_FOUND, "No open file matches the given file name.");
+                return result;
+            }
+
             // A manager passed in from an earlier call keeps the format chosen back then, even if
             // this file's version would pick another.
             if (acdbDeltaFileManager == null)
             {
-                if (acdbFileVersion == null)
-                {
-                    result.LogError(QSM_RESULT.ERROR_DATA_NOT_FOUND, "No open file matches the given file name.");
-                    return result;
-                }
                 if (acdbFileVersion.Major >= 12)
                 {
                     acdbDeltaFileManager = new ACDBDeltaFileManager(1, 0);
@@ -623,6 +624,12 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.WorkspaceFileManagerNS
                     acdbFileVersion = fileManager.FileInfo.VersionInfo;
                     break;
                 }
+            }
+            if (acdbFileVersion == null)
+            {
+                acdbDeltaFileNames = null;
+                result.LogError(QSM_RESULT.ERROR_DATA_NOT_FOUND, "No open file matches the given file name.");
+                return result;
             }
             result = acdbDeltaFileManager.SaveDeltaDataFile(fileInfo, acdbDeltaFilePath, acdbFileVersion, out acdbDeltaFileNames);
             return result;
