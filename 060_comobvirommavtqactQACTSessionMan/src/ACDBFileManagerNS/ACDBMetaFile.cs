@@ -1521,8 +1521,9 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS
         internal virtual QSM_RESULT SaveFile(string acdbFilePath, bool saveWordAligned)
         {
             QSM_RESULT result = QSM_RESULT.ERROR_UNKNOWN;
-            bool wasModified;
-            this.IsFileModified(out wasModified);
+            // Property changes are carried into the file's own flag, because SaveProperties
+            // clears their flags before the file is written; a failed save leaves it modified.
+            this.IsFileModified(out m_isModified);
 
             Dictionary<ulong, byte[]> headerChunkData = new Dictionary<ulong, byte[]>();
             // Save header
@@ -1593,9 +1594,8 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS
                 headerChunkData,
                 datapoolChunkTempFileList, propChunkData,
                 calChunkTempFileList);
-            // A failed write leaves the file reported as modified, also where only properties
-            // were changed, whose own flags SaveProperties has already cleared.
-            m_isModified = QSM_RESULT.SUCCESS != result && wasModified;
+            if (QSM_RESULT.SUCCESS == result)
+                m_isModified = false;
 
             // Delete the temporary chunk files.
             try
