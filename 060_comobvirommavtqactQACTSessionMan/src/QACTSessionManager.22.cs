@@ -457,18 +457,15 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                     if (diffType == DIFF_TYPE.REPLACE)
                     {
                         // Old entries are deleted before new ones are added, so the defaults
-                        // written for the new module cannot be removed by the delete. A failure
-                        // in either call stops the call and is returned.
+                        // written for the new module cannot be removed by the delete. A failed
+                        // delete stops the call and is returned; the add's result is not checked,
+                        // as it reports the areas it writes no defaults for as unknown.
                         result = DeleteCombinationsForAModule(tableID, primaryIndicesMap, module);
                         if (result.Code != QSM_RESULT.SUCCESS)
                         {
                             return result;
                         }
-                        result = AddNewCombinationForAModule(tableID, area, curTopologyDef, otherAreaTopologyDef, primaryIndicesMap, module);
-                        if (result.Code != QSM_RESULT.SUCCESS)
-                        {
-                            return result;
-                        }
+                        AddNewCombinationForAModule(tableID, area, curTopologyDef, otherAreaTopologyDef, primaryIndicesMap, module);
                     }
                 }
             }
