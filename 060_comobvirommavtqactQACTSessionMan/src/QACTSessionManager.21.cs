@@ -293,7 +293,11 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                             }
                         case global::obviro.mm.avt.UtilityLib.ModuleDefinitionNS.DIFF_TYPE.NOT_FOUND:
                             {
-                                DeleteCombinationsForAModule(table, otherPrimaryIndices, module);
+                                result = DeleteCombinationsForAModule(table, otherPrimaryIndices, module);
+                                if (result.Code != QSM_RESULT.SUCCESS)
+                                {
+                                    return result;
+                                }
                                 break;
                             }
                     }
