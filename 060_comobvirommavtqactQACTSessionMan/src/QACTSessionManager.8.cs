@@ -117,7 +117,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
 
                                 if (pairedRxDevIds != null)
                                 {
-                                    List<uint> txTopFoundIdInList = topologyListToSearch.FindAll(x => x == voiceTop.TopologyId);
+                                    List<uint> txTopFoundIdInList = voiceTop == null ? null : topologyListToSearch.FindAll(x => x == voiceTop.TopologyId);
 
                                     bool dataToBeAppended = false;
                                     // If the TX voice topology matches, every paired RX device
