@@ -247,10 +247,10 @@ namespace com.obviro.mm.avt.qact
                 }
                 DIRECTION dir = deviceInfo.GetDirection();
                 List<uint> pairedtxdev = null;
-                // For an RX device, its own paired id list is used. For any other direction, every
+                // For a TX device, its own paired id list is used. For any other direction, every
                 // device that lists this one among its paired RX ids is collected, so pairedtxdev
                 // holds the partner devices in both cases.
-                if (dir == DIRECTION.RX)
+                if (dir == DIRECTION.TX)
                 {
                     pairedtxdev = deviceInfo.GetPairedRxDeviceIds();
                 }
@@ -281,7 +281,7 @@ namespace com.obviro.mm.avt.qact
                                 {
                                     return result;
                                 }
-                                if (dir == DIRECTION.RX)
+                                if (dir == DIRECTION.TX)
                                 {
                                     // The arguments are ordered TX first, then RX: an RX device
                                     // passes itself second, and any other device passes itself
