@@ -529,8 +529,8 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
         /// </summary>
         private void m_qwspFileManager_BatchCopyIndicesGenerationProgressEvent(BatchCopyProgressEventArgs eventArgs)
         {
-            if (lq != null)
-                lq.Invoke(eventArgs);
+            if (m_batchCopyIndicesGenerationProgress != null)
+                m_batchCopyIndicesGenerationProgress.Invoke(eventArgs);
         }
 
         /// <summary>

@@ -703,13 +703,13 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
 
         #region events
 
-        private QSMDelegateBatchCopyIndicesGenerationProgress lq;
+        private QSMDelegateBatchCopyIndicesGenerationProgress m_batchCopyIndicesGenerationProgress;
         private QSMDelegateBatchCopyProgress lr;
 
         public event QSMDelegateBatchCopyIndicesGenerationProgress BatchCopyIndicesGenerationProgressEvent
         {
-            add { lq += value; }
-            remove { lq -= value; }
+            add { m_batchCopyIndicesGenerationProgress += value; }
+            remove { m_batchCopyIndicesGenerationProgress -= value; }
         }
 
         public event QSMDelegateBatchCopyProgress BatchCopyProgressEvent
