@@ -170,13 +170,13 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
             // ProgressMax 5 and end at ProgressCurrent 5.
             BatchCopyProgressEventArgs bcpeArg = new BatchCopyProgressEventArgs();
 
-            if (lr != null)
+            if (m_batchCopyProgress != null)
             {
                 bcpeArg.ProgressMin = 0;
                 bcpeArg.ProgressMax = targetIndices.Count;
                 bcpeArg.status = BatchCopyProgressEventArgs.PROGRESS_STATUS.PROGRESS_STAT_STARTED;
                 bcpeArg.ProgressText = "Performing batchcopy to local session...";
-                lr.Invoke(bcpeArg);
+                m_batchCopyProgress.Invoke(bcpeArg);
             }
 
             // Sorting by table ID groups the targets so that the table definition and index
@@ -399,19 +399,19 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                 }
 
 
-                if (lr != null)
+                if (m_batchCopyProgress != null)
                 {
                     bcpeArg.ProgressCurrent++;
                     bcpeArg.status = BatchCopyProgressEventArgs.PROGRESS_STATUS.PROGRESS_STAT_IN_PROGRESS;
-                    lr.Invoke(bcpeArg);
+                    m_batchCopyProgress.Invoke(bcpeArg);
                 }
             }
 
-            if (lr != null)
+            if (m_batchCopyProgress != null)
             {
                 bcpeArg.ProgressText = "Completed batchcopy to local session.";
                 bcpeArg.status = BatchCopyProgressEventArgs.PROGRESS_STATUS.PROGRESS_STAT_COMPLETE;
-                lr.Invoke(bcpeArg);
+                m_batchCopyProgress.Invoke(bcpeArg);
             }
             return result;
         }

@@ -704,7 +704,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
         #region events
 
         private QSMDelegateBatchCopyIndicesGenerationProgress m_batchCopyIndicesGenerationProgress;
-        private QSMDelegateBatchCopyProgress lr;
+        private QSMDelegateBatchCopyProgress m_batchCopyProgress;
 
         public event QSMDelegateBatchCopyIndicesGenerationProgress BatchCopyIndicesGenerationProgressEvent
         {
@@ -714,8 +714,8 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
 
         public event QSMDelegateBatchCopyProgress BatchCopyProgressEvent
         {
-            add { lr += value; }
-            remove { lr -= value; }
+            add { m_batchCopyProgress += value; }
+            remove { m_batchCopyProgress -= value; }
         }
 
         #endregion
