@@ -265,12 +265,12 @@ namespace com.obviro.mm.avt.qact
                
                 foreach (var item in tableDefinitions)
                 {
-                    Dictionary<PrimaryIndices, List<SecondaryIndices>> resb = new Dictionary<PrimaryIndices, List<SecondaryIndices>>();
+                    Dictionary<PrimaryIndices, List<SecondaryIndices>> tableCombinations = new Dictionary<PrimaryIndices, List<SecondaryIndices>>();
                     // For pair-based tables, the combinations for every partner device are merged
                     // into one map. With no partners, the table still gets an empty map.
                     if (item.Type == TABLE_TYPE.DEVICE_PAIR_BASED)
                     {
-                        Dictionary<PrimaryIndices, List<SecondaryIndices>> resa = null;
+                        Dictionary<PrimaryIndices, List<SecondaryIndices>> pairCombinations = null;
                         if (pairedtxdev!=null && pairedtxdev.Count > 0)
                         {
                             foreach (var dev in pairedtxdev)
@@ -286,21 +286,21 @@ namespace com.obviro.mm.avt.qact
                                     // The arguments are ordered TX first, then RX: an RX device
                                     // passes itself second, and any other device passes itself
                                     // first.
-                                    result = GenerateCombinationsToAddDevicePair(deviceInfo, rcvDev, item, out resa);
+                                    result = GenerateCombinationsToAddDevicePair(deviceInfo, rcvDev, item, out pairCombinations);
                                 }
                                 else
                                 {
-                                    result = GenerateCombinationsToAddDevicePair(rcvDev, deviceInfo, item, out resa);
+                                    result = GenerateCombinationsToAddDevicePair(rcvDev, deviceInfo, item, out pairCombinations);
                                 }
                                 if (result.Code != QSM_RESULT.SUCCESS)
                                 {
                                     return result;
                                 }
-                                foreach (var deviceCombination in resa)
+                                foreach (var deviceCombination in pairCombinations)
                                 {
                                     // Dictionary.Add throws if two partner devices yield the same
                                     // PrimaryIndices key.
-                                    resb.Add(deviceCombination.Key, deviceCombination.Value);
+                                    tableCombinations.Add(deviceCombination.Key, deviceCombination.Value);
                                 }
 
                             }
@@ -308,14 +308,14 @@ namespace com.obviro.mm.avt.qact
                     }
                     else
                     {
-                        result = GenerateCombinationsToAddDevice(deviceInfo, item, out resb);
+                        result = GenerateCombinationsToAddDevice(deviceInfo, item, out tableCombinations);
                         if (result.Code != QSM_RESULT.SUCCESS)
                         {
                             return result;
                         }
                     }
                     // Add throws if two table definitions share a TableID.
-                    allCombinations.Add(item.TableID, resb);
+                    allCombinations.Add(item.TableID, tableCombinations);
                 }
                 return result;
             }
