@@ -67,9 +67,9 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                 settings.ConformanceLevel = ConformanceLevel.Fragment;
                 settings.CloseOutput = false;
                 settings.Indent = true;
-                XmlWriter ddxW = XmlWriter.Create(cdWriter, settings);
+                XmlWriter calDataListWriter = XmlWriter.Create(cdWriter, settings);
 
-                ddxW.WriteStartElement("CAL_DATA_LIST");
+                calDataListWriter.WriteStartElement("CAL_DATA_LIST");
                 #region Write Unique Param Data and CAL_DATA nodes
                 foreach (ExportPrimaryIndices priIdices in expTblData.m_primeIDXList)
                 {
@@ -139,15 +139,15 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                         }
 
                         //Write node to XML
-                        qRes = WriteCalDataNodeToXml(calDataNode, ref ddxW);
+                        qRes = WriteCalDataNodeToXml(calDataNode, ref calDataListWriter);
                     }
                 }
 
                 xWriter.WriteEndElement();
-                ddxW.WriteEndElement();
+                calDataListWriter.WriteEndElement();
 
                 //Do in cleanup
-                ddxW.Close();
+                calDataListWriter.Close();
                 cdWriter.Close();
 
                 //move to right place...
