@@ -434,14 +434,14 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
 
             // The parameter is matched by its numeric ID because the names can differ between the
             // source and the target definitions.
-            IParamDefinition samaParamDef = sourceModuleDefinition.ParamDefinitions.FirstOrDefault(item => item.ParamId == paramIndexToLookFor);// name does not match, so matching by value of ParamID
+            IParamDefinition sourceParamDef = sourceModuleDefinition.ParamDefinitions.FirstOrDefault(item => item.ParamId == paramIndexToLookFor);// name does not match, so matching by value of ParamID
 
             // Without a full version layout (value, start and length), there is no field to
             // preserve. In that case the source payload is written unchanged.
-            if (samaParamDef == null ||
-               samaParamDef.Version == null ||
-               samaParamDef.VersionByteLength == null ||
-               samaParamDef.VersionByteStart == null
+            if (sourceParamDef == null ||
+               sourceParamDef.Version == null ||
+               sourceParamDef.VersionByteLength == null ||
+               sourceParamDef.VersionByteStart == null
                )
             {
                 return SetData(dstTableDefinition.TableID, destinationIndices, sourcePaylaod, false); ;
@@ -457,8 +457,8 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                 return result;
             }
 
-            int versionByteStart = (int)samaParamDef.VersionByteStart.Value;
-            int versionByteLen = (int)samaParamDef.VersionByteLength.Value;
+            int versionByteStart = (int)sourceParamDef.VersionByteStart.Value;
+            int versionByteLen = (int)sourceParamDef.VersionByteLength.Value;
             //Copy header
             Buffer.BlockCopy(sourcePaylaod, 0, dstParamWithHeader, 0, versionByteStart);
 
