@@ -356,7 +356,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                         qfsObj.Close();
 
                         //1. Try to load as plain text XML file
-                        bool isPlainXml = false;
+                        bool isNotPlainXml = false;
                         XmlDocument xmlNode = new XmlDocument();
                         // Setting XmlResolver to null stops LoadXml from fetching external DTDs or
                         // entities named in the file.
@@ -370,12 +370,12 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                         {
                             // This flag means "not plain XML". It becomes true only when plain
                             // parsing fails, and that is what starts the compressed attempt.
-                            isPlainXml = true;
+                            isNotPlainXml = true;
                         }
                         //2. Try to load as compressed text XML file
-                        if (isPlainXml)
+                        if (isNotPlainXml)
                         {
-                            bool isComprWSP = false;
+                            bool isNotCompressedWsp = false;
                             string strWspCtt = null;
                             try
                             {
@@ -391,10 +391,10 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                             {
                                 // Set when decompressing or parsing fails, which moves on to the
                                 // encrypted attempt.
-                                isComprWSP = true;
+                                isNotCompressedWsp = true;
                             }
                             //3. Try to load as encrypted compressed text XML file
-                            if (isComprWSP)
+                            if (isNotCompressedWsp)
                             {
                                 try
                                 {
