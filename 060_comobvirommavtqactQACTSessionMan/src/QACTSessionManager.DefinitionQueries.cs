@@ -235,14 +235,14 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
             if (warningType == WarningType.APP_FRIENDLY_WARNINGS)
             {
                 Boolean ver5_0files = false;
-                IACDBFileInfo avts;
+                IACDBFileInfo acdbFileInfo;
                 foreach (uint key in m_qwspFileManager.ACDBFileInfoList.Keys)
                 {
-                    avts = m_qwspFileManager.ACDBFileInfoList[key];
+                    acdbFileInfo = m_qwspFileManager.ACDBFileInfoList[key];
                     // One workspace file at major 5, minor 0 is enough to warn, whatever its build
                     // number. For example, 5.0.3 warns, while 5.1.0 and 4.2.0 do not.
-                    if (avts.VersionInfo.Major == 5 &&
-                        avts.VersionInfo.Minor == 0)
+                    if (acdbFileInfo.VersionInfo.Major == 5 &&
+                        acdbFileInfo.VersionInfo.Minor == 0)
                     {
                         ver5_0files = true;
                         break;
