@@ -547,7 +547,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
 
             // Each global property record is read, stripped of the topology and written back. A
             // record that returns no buffer is left alone, so a missing record is not an error.
-            GetGlobalPropertyData(78247u, out buffer);
+            GetGlobalPropertyData(_AVCS_TOPO_SEQ_PROPERTY, out buffer);
             if (buffer != null)
             {
                 AVCSTopologySeqInfo avcsSeqInfo = new AVCSTopologySeqInfo(buffer);
@@ -556,7 +556,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                     avcsSeqInfo.RemoveTopologyById(topology.TopologyID);
                     // The rebuilt payload replaces the stored record, even when the topology id
                     // was not present in it.
-                    SetGlobalPropertyData(78247u, avcsSeqInfo.GeneratePayload());
+                    SetGlobalPropertyData(_AVCS_TOPO_SEQ_PROPERTY, avcsSeqInfo.GeneratePayload());
                 }
             }
 
@@ -573,26 +573,26 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
             }
 
             buffer = null;
-            GetGlobalPropertyData(78462u, out buffer);
+            GetGlobalPropertyData(_AVCS_TOPO_SEQ_WITH_INSTANCE_PROPERTY, out buffer);
             if (buffer != null)
             {
                 AVCSTopoSeqWithInstanceInfo avcsSeqInfoEx = new AVCSTopoSeqWithInstanceInfo(buffer);
                 if (avcsSeqInfoEx != null)
                 {
                     avcsSeqInfoEx.RemoveTopologyById(topology.TopologyID);
-                    SetGlobalPropertyData(78462u, avcsSeqInfoEx.GeneratePayload());
+                    SetGlobalPropertyData(_AVCS_TOPO_SEQ_WITH_INSTANCE_PROPERTY, avcsSeqInfoEx.GeneratePayload());
                 }
             }
 
             buffer = null;
-            GetGlobalPropertyData(78508u, out buffer);
+            GetGlobalPropertyData(_AVCS_TOPO_SEQ_WITH_PROC_ID_PROPERTY, out buffer);
             if (buffer != null)
             {
                 AVCSTopoSeqWithProcIDInfo avcsSeqInfoExProcId = new AVCSTopoSeqWithProcIDInfo(buffer);
                 if (avcsSeqInfoExProcId != null)
                 {
                     avcsSeqInfoExProcId.RemoveTopologyById(topology.TopologyID);
-                    SetGlobalPropertyData(78508u, avcsSeqInfoExProcId.GeneratePayload());
+                    SetGlobalPropertyData(_AVCS_TOPO_SEQ_WITH_PROC_ID_PROPERTY, avcsSeqInfoExProcId.GeneratePayload());
                 }
             }
 

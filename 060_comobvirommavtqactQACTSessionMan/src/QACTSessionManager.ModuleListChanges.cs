@@ -321,7 +321,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
 
             byte[] payloadList;
 
-            acdb.GetGlobalPropertyData(78247u, out payloadList);
+            acdb.GetGlobalPropertyData(_AVCS_TOPO_SEQ_PROPERTY, out payloadList);
 
             if(payloadList != null)
             {
@@ -343,11 +343,11 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                     topologyStruct.DeleteModules(toDeleteModuleInfoList);
                 }
 
-                acdb.SetGlobalPropertyData(78247u, originalSeqInfo);
+                acdb.SetGlobalPropertyData(_AVCS_TOPO_SEQ_PROPERTY, originalSeqInfo);
             }
 
 
-            acdb.GetGlobalPropertyData(78508u, out payloadList);
+            acdb.GetGlobalPropertyData(_AVCS_TOPO_SEQ_WITH_PROC_ID_PROPERTY, out payloadList);
 
             if (payloadList != null)
             {
@@ -366,7 +366,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                     topologyStruct.DeleteModules(toDeleteModuleInfoList);
                 }
 
-                acdb.SetGlobalPropertyData(78508u, originalSeqInfo);
+                acdb.SetGlobalPropertyData(_AVCS_TOPO_SEQ_WITH_PROC_ID_PROPERTY, originalSeqInfo);
             }
         }
 

@@ -242,7 +242,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
             QSMResult qresult = new QSMResult();
             XmlNode copptopnode, afetopnode;
             byte[] content;
-            GetGlobalPropertyData(78508u, out content);
+            GetGlobalPropertyData(_AVCS_TOPO_SEQ_WITH_PROC_ID_PROPERTY, out content);
             // Supplies per-topology processor IDs used to filter matches below.
             AVCSTopoSeqWithProcIDInfo cInfo = new AVCSTopoSeqWithProcIDInfo(content);
             List<uint> copptopidlist = new List<uint>();

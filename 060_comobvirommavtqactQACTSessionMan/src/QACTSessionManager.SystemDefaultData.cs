@@ -177,7 +177,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
         {
             QSMResult result = new QSMResult();
             byte[] topSeqIDInfo = null;
-            GetGlobalPropertyData(78247u, out topSeqIDInfo);
+            GetGlobalPropertyData(_AVCS_TOPO_SEQ_PROPERTY, out topSeqIDInfo);
             if (topSeqIDInfo != null)
             {
                 AVCSTopologySeqInfo topologySequenceInfo = new AVCSTopologySeqInfo(topSeqIDInfo);
@@ -201,7 +201,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                     topologySequenceInfo.RemoveTopologyById(existingTopology.TopID);
                     topologySequenceInfo.ADD(newTopology);
 
-                    SetGlobalPropertyData(78247u, topologySequenceInfo.GeneratePayload());
+                    SetGlobalPropertyData(_AVCS_TOPO_SEQ_PROPERTY, topologySequenceInfo.GeneratePayload());
                 }
                 else
                 {
@@ -217,12 +217,12 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
 
                     topologySequenceInfo.ADD(newTopology);
 
-                    SetGlobalPropertyData(78247u, topologySequenceInfo.GeneratePayload());
+                    SetGlobalPropertyData(_AVCS_TOPO_SEQ_PROPERTY, topologySequenceInfo.GeneratePayload());
                 }
             }
 
             byte[] topSeqWInstanceInfo = null;
-            GetGlobalPropertyData(78462u, out topSeqWInstanceInfo);
+            GetGlobalPropertyData(_AVCS_TOPO_SEQ_WITH_INSTANCE_PROPERTY, out topSeqWInstanceInfo);
             if (topSeqWInstanceInfo != null)
             {
                 AVCSTopoSeqWithInstanceInfo topSeqWithInstanceInfo = new AVCSTopoSeqWithInstanceInfo(topSeqWInstanceInfo);
@@ -244,7 +244,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                     topSeqWithInstanceInfo.RemoveTopologyById(existingTopologyInstanceSequence.TopID);
                     topSeqWithInstanceInfo.ADD(newTopologyInstanceSequence);
 
-                    SetGlobalPropertyData(78462u, topSeqWithInstanceInfo.GeneratePayload());
+                    SetGlobalPropertyData(_AVCS_TOPO_SEQ_WITH_INSTANCE_PROPERTY, topSeqWithInstanceInfo.GeneratePayload());
                 }
                 else
                 {
@@ -260,12 +260,12 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
 
                     topSeqWithInstanceInfo.ADD(newTopologyInstanceSequence);
 
-                    SetGlobalPropertyData(78462u, topSeqWithInstanceInfo.GeneratePayload());
+                    SetGlobalPropertyData(_AVCS_TOPO_SEQ_WITH_INSTANCE_PROPERTY, topSeqWithInstanceInfo.GeneratePayload());
                 }
             }
 
             byte[] topSeqWithProcIDInfo = null;
-            GetGlobalPropertyData(78508u, out topSeqWithProcIDInfo);
+            GetGlobalPropertyData(_AVCS_TOPO_SEQ_WITH_PROC_ID_PROPERTY, out topSeqWithProcIDInfo);
             if (topSeqWithProcIDInfo != null)
             {
                 AVCSTopoSeqWithProcIDInfo topSeqWithProcIDLibInfo = new AVCSTopoSeqWithProcIDInfo(topSeqWithProcIDInfo);
@@ -286,7 +286,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                     topSeqWithProcIDLibInfo.RemoveTopologyById(existingTopologyProcIDSequence.TopID);
                     topSeqWithProcIDLibInfo.ADD(newTopologyProcIDSequence);
 
-                    SetGlobalPropertyData(78508u, topSeqWithProcIDLibInfo.GeneratePayload());
+                    SetGlobalPropertyData(_AVCS_TOPO_SEQ_WITH_PROC_ID_PROPERTY, topSeqWithProcIDLibInfo.GeneratePayload());
                 }
                 else
                 {
@@ -300,7 +300,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
 
                     topSeqWithProcIDLibInfo.ADD(newTopologyProcIDSequence);
 
-                    SetGlobalPropertyData(78508u, topSeqWithProcIDLibInfo.GeneratePayload());
+                    SetGlobalPropertyData(_AVCS_TOPO_SEQ_WITH_PROC_ID_PROPERTY, topSeqWithProcIDLibInfo.GeneratePayload());
                 }
             }
 

@@ -144,8 +144,8 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                     byte[] OTtopSequence = null;
                     byte[] TtopSequence = null;
                     //Get Destination and Source Topology bytes for AVCSGlobalPropTopologyCalConfigTable
-                    GetGlobalPropertyData(78247u, out TtopSequence);
-                    otherSessionManager.GetGlobalPropertyData(78247u, out OTtopSequence);
+                    GetGlobalPropertyData(_AVCS_TOPO_SEQ_PROPERTY, out TtopSequence);
+                    otherSessionManager.GetGlobalPropertyData(_AVCS_TOPO_SEQ_PROPERTY, out OTtopSequence);
 
                     // Only the source bytes are checked here. The destination bytes are passed to
                     // the parser as they are, even when the current session returned none.
@@ -166,7 +166,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                             // The rebuilt payload is written back under the same property ID it
                             // was read from. Nothing is written when the source has no record for
                             // this topology, so the destination table stays as it was.
-                            SetGlobalPropertyData(78247u, destTopoSeqInfo.GeneratePayload());
+                            SetGlobalPropertyData(_AVCS_TOPO_SEQ_PROPERTY, destTopoSeqInfo.GeneratePayload());
                         }
                     }
 
@@ -197,8 +197,8 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                     //Get Destination and Source Topology bytes for AVCSGlobalPropTopologyCalConfigTable
                     byte[] OTtopSequenceWithIns = null;
                     byte[] TtopSequenceWithIns = null;
-                    GetGlobalPropertyData(78462u, out TtopSequenceWithIns);
-                    otherSessionManager.GetGlobalPropertyData(78462u, out OTtopSequenceWithIns);
+                    GetGlobalPropertyData(_AVCS_TOPO_SEQ_WITH_INSTANCE_PROPERTY, out TtopSequenceWithIns);
+                    otherSessionManager.GetGlobalPropertyData(_AVCS_TOPO_SEQ_WITH_INSTANCE_PROPERTY, out OTtopSequenceWithIns);
 
                     if (OTtopSequenceWithIns != null)
                     {
@@ -211,15 +211,15 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                         {
                             destTopoSeqWithInstanceInfo.RemoveTopologyById(topID.TopID);
                             destTopoSeqWithInstanceInfo.ADD(topID);
-                            SetGlobalPropertyData(78462u, destTopoSeqWithInstanceInfo.GeneratePayload());
+                            SetGlobalPropertyData(_AVCS_TOPO_SEQ_WITH_INSTANCE_PROPERTY, destTopoSeqWithInstanceInfo.GeneratePayload());
                         }
                     }
 
                     //Get Destination and Source Topology bytes for AVCSGlobalPropTopologyCalConfigTable
                     byte[] OTtopSequenceWithProcID = null;
                     byte[] TtopSequenceWithProcID = null;
-                    GetGlobalPropertyData(78508u, out TtopSequenceWithProcID);
-                    otherSessionManager.GetGlobalPropertyData(78508u, out OTtopSequenceWithProcID);
+                    GetGlobalPropertyData(_AVCS_TOPO_SEQ_WITH_PROC_ID_PROPERTY, out TtopSequenceWithProcID);
+                    otherSessionManager.GetGlobalPropertyData(_AVCS_TOPO_SEQ_WITH_PROC_ID_PROPERTY, out OTtopSequenceWithProcID);
 
                     if (OTtopSequenceWithProcID != null)
                     {
@@ -232,7 +232,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                         {
                             destTopoSeqWithInstanceInfo.RemoveTopologyById(topID.TopID);
                             destTopoSeqWithInstanceInfo.ADD(topID);
-                            SetGlobalPropertyData(78508u, destTopoSeqWithInstanceInfo.GeneratePayload());
+                            SetGlobalPropertyData(_AVCS_TOPO_SEQ_WITH_PROC_ID_PROPERTY, destTopoSeqWithInstanceInfo.GeneratePayload());
                         }
                     }
                 }
