@@ -561,14 +561,14 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
             }
 
             buffer = null;
-            GetGlobalPropertyData(77967u, out buffer);
+            GetGlobalPropertyData(ACDBV3GlobalPropertyPIDS.CUSTOMIZED_TOPOLOGY_META_DATA_GLOBAL_PROPERTY, out buffer);
             if (buffer != null)
             {
                 CustomizedTopologyMetaDataStruct meteInfo = new CustomizedTopologyMetaDataStruct(buffer);
                 if (meteInfo != null)
                 {
                     meteInfo.RemoveTopologyById(topology.TopologyID);
-                    SetGlobalPropertyData(77967u, meteInfo.GeneratePayload());
+                    SetGlobalPropertyData(ACDBV3GlobalPropertyPIDS.CUSTOMIZED_TOPOLOGY_META_DATA_GLOBAL_PROPERTY, meteInfo.GeneratePayload());
                 }
             }
 

@@ -173,8 +173,8 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                     //Get Destination and Source Topology bytes for AVCSGlobalPropCustomizedTopologyMetaDataTable
                     byte[] OTCustTopDef = null;
                     byte[] TCustTopDef = null;
-                    GetGlobalPropertyData(77967u, out TCustTopDef);
-                    otherSessionManager.GetGlobalPropertyData(77967u, out OTCustTopDef);
+                    GetGlobalPropertyData(ResourcesLibrary.ACDBV3GlobalPropertyPIDS.CUSTOMIZED_TOPOLOGY_META_DATA_GLOBAL_PROPERTY, out TCustTopDef);
+                    otherSessionManager.GetGlobalPropertyData(ResourcesLibrary.ACDBV3GlobalPropertyPIDS.CUSTOMIZED_TOPOLOGY_META_DATA_GLOBAL_PROPERTY, out OTCustTopDef);
 
                     // Unlike the sequence tables, this metadata table is merged only when both
                     // sessions return data. If either side is missing, the step is skipped without
@@ -190,7 +190,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                         {
                             destCustomizedTopologyMetaDataStruct.RemoveTopologyById(custID.TopID);
                             destCustomizedTopologyMetaDataStruct.ADD(custID);
-                            SetGlobalPropertyData(77967u, destCustomizedTopologyMetaDataStruct.GeneratePayload());
+                            SetGlobalPropertyData(ResourcesLibrary.ACDBV3GlobalPropertyPIDS.CUSTOMIZED_TOPOLOGY_META_DATA_GLOBAL_PROPERTY, destCustomizedTopologyMetaDataStruct.GeneratePayload());
                         }
                     }
 
