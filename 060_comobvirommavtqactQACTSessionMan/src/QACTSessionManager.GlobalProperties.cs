@@ -195,7 +195,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
             {
                 switch (pid)
                 {
-                    case 70570:
+                    case ACDBV3GlobalPropertyPIDS.AUD_VOL_STEPS:
                         {
                             VolumeLevels newVolLevels = newGlobalPropertyInfo.GetAudioVolumeLevels();
                             VolumeLevels oldVolLevels = oldGlobalPropertyInfo.GetAudioVolumeLevels();
@@ -214,7 +214,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                             }
                         }
                         break;
-                    case 70571:
+                    case ACDBV3GlobalPropertyPIDS.VOC_VOL_STEPS:
                         {
                             VolumeLevels newVolLevels = newGlobalPropertyInfo.GetVoiceVolumeLevels();
                             VolumeLevels oldVolLevels = oldGlobalPropertyInfo.GetVoiceVolumeLevels();
@@ -233,7 +233,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                             }
                         }
                         break;
-                    case 77516:
+                    case ACDBV3GlobalPropertyPIDS.VFSID_GLB_CONFIG:
                         {
                             VfsidGlobalConfigDataList vfsidDataList = null;
                             vfsidDataList = (VfsidGlobalConfigDataList)newGlobalPropertyInfo.GetPropertyData(pid);
@@ -245,7 +245,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                             }
                         }
                         break;
-                    case 77524:
+                    case ACDBV3GlobalPropertyPIDS.APPTYPE_INFO:
                         {
                             AppTypeInfoList newAppTypes = newGlobalPropertyInfo.GetAppTypeList();
                             AppTypeInfoList oldAppTypes = oldGlobalPropertyInfo.GetAppTypeList();
@@ -399,7 +399,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                             break;
 
                         }
-                    case 70574:
+                    case ACDBV3GlobalPropertyPIDS.AUDPROC_STRM_TOPID:
                         {
                             AudioTopologyList newTopologyList = newGlobalPropertyInfo.GetAudioPoppTopologyList();
 
@@ -437,7 +437,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                         }
                         break;
 
-                    case 78161:
+                    case ACDBV3GlobalPropertyPIDS.LSMAPPTYPE_GLOBAL_PROPERTY:
                         {
                             LsmAppTypeInfoList newLsmAppTypeInfoList = newGlobalPropertyInfo.GetLsmAppTypeList();
 
@@ -451,7 +451,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                         }
                         break;
 
-                    case 78240:
+                    case ACDBV3GlobalPropertyPIDS.TDM_SLOT_SYNC_CONFIG_GLOBAL_PROPERTY:
                         {
                             // Nothing to validate
                             byte[] pidData = newGlobalPropertyInfo.GetPropertyForPID(pid);
@@ -463,7 +463,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                         }
                         break;
 
-                    case 78070:
+                    case ACDBV3GlobalPropertyPIDS.GROUP_DEVICE_CONFIG_LIST_GLOBAL_PROPERTY:
                         {
                             // Nothing to validate
                             byte[] pidData = newGlobalPropertyInfo.GetPropertyForPID(pid);
@@ -473,7 +473,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                         }
                         break;
 
-                    case 78314:
+                    case ACDBV3GlobalPropertyPIDS.GROUP_TDM_GLB_PID:
                         {
                             // Nothing to validate
                             byte[] pidData = newGlobalPropertyInfo.GetPropertyForPID(pid);
@@ -483,7 +483,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                         }
                         break;
 
-                    case 78431:
+                    case ACDBV3GlobalPropertyPIDS.CUSTOM_CVD_COMBINATIONS_GLOBAL_PROPERTY:
                         {
                             CustomCVDCombinationsList cvdCombinationsList = newGlobalPropertyInfo.GetCustomCVDConfigData();
 

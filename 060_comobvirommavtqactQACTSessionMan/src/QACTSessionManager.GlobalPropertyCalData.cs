@@ -39,7 +39,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
             uint oldVolumeLevelN = 0;
             ACDBFileManagerNS.TABLE_INDEX volIndex = ACDBFileManagerNS.TABLE_INDEX.UNKNOWN;
             List<uint> tableIDs = new List<uint>();
-            if (pID == 0x113AA)
+            if (pID == ResourcesLibrary.ACDBV3GlobalPropertyPIDS.AUD_VOL_STEPS)
             {
                 tableIDs.Add(3);
                 tableIDs.Add(2);
@@ -55,7 +55,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                 }
                 this._defaultDataContext.AudioVolumeLevels = volumeLevel;
             }
-            else if (pID == 0x113AB)
+            else if (pID == ResourcesLibrary.ACDBV3GlobalPropertyPIDS.VOC_VOL_STEPS)
             {
                 tableIDs.Add(6);
                 tableIDs.Add(0x12);
