@@ -823,7 +823,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
 			   // The encoder ID is read from bytes 4 to 7 of the payload of property 70582, so
 			   // that payload must be at least 8 bytes long. A null payload leaves encoderId at 0,
 			   // and no reset happens.
-			   PropertyData ecnSetupInd = devProperties.GetPropertyData(70582);
+			   PropertyData ecnSetupInd = devProperties.GetPropertyData(ResourcesLibrary.ACDBV3DevicePropertyPIDS.DEVICE_CMN_INFO);
 			   EcnSetupIndPayload = ecnSetupInd.GeneratePayload();
 			   if (EcnSetupIndPayload != null)
 			   {
@@ -846,7 +846,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
 			   if (destAddress != -1)
 			   {
 				   byte[] EcnSetupOrigPayload = null;
-				   PropertyData ecnSetupOrig = devProperties.GetPropertyData(70583);
+				   PropertyData ecnSetupOrig = devProperties.GetPropertyData(ResourcesLibrary.ACDBV3DevicePropertyPIDS.DEVICE_SPEC_INFO);
 				   EcnSetupOrigPayload = ecnSetupOrig.GeneratePayload();
 				   if (EcnSetupOrigPayload != null)
 				   {
@@ -858,7 +858,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
 					   System.Buffer.BlockCopy(copyPayload, 0, EcnSetupOrigPayload, destAddress, copyPayload.Length);
 					   // The changed payload is stored back through SetPropertyData, which marks
 					   // the reset.
-					   devProperties.SetPropertyData(70583, new GenericPropertyData(EcnSetupOrigPayload));
+					   devProperties.SetPropertyData(ResourcesLibrary.ACDBV3DevicePropertyPIDS.DEVICE_SPEC_INFO, new GenericPropertyData(EcnSetupOrigPayload));
 					   isCodecProfileReset = true;
 				   }
 			   }

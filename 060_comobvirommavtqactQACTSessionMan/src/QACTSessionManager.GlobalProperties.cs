@@ -66,13 +66,13 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                 // Remove this device from paired devices list of rx
                 foreach (DeviceProperties dev in allDevices)
                 {
-                    currentDevicesList = dev.GetPropertyData(70569u) as PairedRxDevicesList;
+                    currentDevicesList = dev.GetPropertyData(ACDBV3DevicePropertyPIDS.DEVPAIR) as PairedRxDevicesList;
                     // Only lists that actually contain the ID are written back, so devices that
                     // were never paired with it keep their property untouched.
                     if (currentDevicesList != null && currentDevicesList.RxDeviceList.Contains(devID))
                     {
                         currentDevicesList.RxDeviceList.Remove(devID);
-                        dev.SetPropertyData(70569u, currentDevicesList);
+                        dev.SetPropertyData(ACDBV3DevicePropertyPIDS.DEVPAIR, currentDevicesList);
                     }
                 }
             }
@@ -80,28 +80,28 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
             {
                 foreach (DeviceProperties dev in allDevices)
                 {
-                    currentTxDevicesList = dev.GetPropertyData(70572u) as PairedRxDevicesList;
+                    currentTxDevicesList = dev.GetPropertyData(ACDBV3DevicePropertyPIDS.ANCDEVPAIR) as PairedRxDevicesList;
                     if (currentTxDevicesList != null && currentTxDevicesList.RxDeviceList.Contains(devID))
                     {
                         currentTxDevicesList.RxDeviceList.Remove(devID);
-                        dev.SetPropertyData(70572u, currentTxDevicesList);
+                        dev.SetPropertyData(ACDBV3DevicePropertyPIDS.ANCDEVPAIR, currentTxDevicesList);
                     }
 
                     // The same variable is reused for three separate list properties. Each is
                     // read, checked and written back on its own, so a missing list under one ID
                     // does not stop the others.
-                    currentTxDevicesList = dev.GetPropertyData(77396u) as PairedRxDevicesList;
+                    currentTxDevicesList = dev.GetPropertyData(ACDBV3DevicePropertyPIDS.AANC_DEVICEPAIR) as PairedRxDevicesList;
                     if (currentTxDevicesList != null && currentTxDevicesList.RxDeviceList.Contains(devID))
                     {
                         currentTxDevicesList.RxDeviceList.Remove(devID);
-                        dev.SetPropertyData(77396u, currentTxDevicesList);
+                        dev.SetPropertyData(ACDBV3DevicePropertyPIDS.AANC_DEVICEPAIR, currentTxDevicesList);
                     }
 
-                    currentTxDevicesList = dev.GetPropertyData(77328u) as PairedRxDevicesList;
+                    currentTxDevicesList = dev.GetPropertyData(ACDBV3DevicePropertyPIDS.SPKR_PROT_FB_DEVICEPAIR) as PairedRxDevicesList;
                     if (currentTxDevicesList != null && currentTxDevicesList.RxDeviceList.Contains(devID))
                     {
                         currentTxDevicesList.RxDeviceList.Remove(devID);
-                        dev.SetPropertyData(77328u, currentTxDevicesList);
+                        dev.SetPropertyData(ACDBV3DevicePropertyPIDS.SPKR_PROT_FB_DEVICEPAIR, currentTxDevicesList);
                     }
                 }
             }
@@ -389,7 +389,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
 
                                         // The adjusted list is written back for every visited
                                         // device, even when nothing changed for it.
-                                        dev.SetPropertyData(70573u, audioTopoList);
+                                        dev.SetPropertyData(ACDBV3DevicePropertyPIDS.AUDPROC_CMN_TOPID, audioTopoList);
                                     }
                                 }
                             }

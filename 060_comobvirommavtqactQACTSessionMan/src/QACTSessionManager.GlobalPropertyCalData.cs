@@ -313,7 +313,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                     }
                     // Storing the extended topology list makes the second combination pass include
                     // the added application types.
-                    updatedDeviceProperties.SetPropertyData(0x113AD, audioTopologyList);
+                    updatedDeviceProperties.SetPropertyData(ResourcesLibrary.ACDBV3DevicePropertyPIDS.AUDPROC_CMN_TOPID, audioTopologyList);
                     this.GenerateCombinationsToAddDevice(updatedDeviceProperties, tabDef, out newCombinations);
                     List<ACDBFileManagerNS.SecondaryIndices> addedIndices;
                     List<ACDBFileManagerNS.SecondaryIndices> removedIndices;

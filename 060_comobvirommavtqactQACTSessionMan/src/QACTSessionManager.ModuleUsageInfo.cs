@@ -147,7 +147,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                 }
                 else
                 {
-                    lsmAudtops = item.GetPropertyData(78048u) as AudioTopologyList;
+                    lsmAudtops = item.GetPropertyData(ResourcesLibrary.ACDBV3DevicePropertyPIDS.LSM_TOPID_V2) as AudioTopologyList;
                 }
 
                 // If any voice POPP topology holds the module, every device is reported as a voice
@@ -386,7 +386,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                 }
                 else
                 {
-                    lsmAudtops = item.GetPropertyData(78048u) as AudioTopologyList;
+                    lsmAudtops = item.GetPropertyData(ResourcesLibrary.ACDBV3DevicePropertyPIDS.LSM_TOPID_V2) as AudioTopologyList;
                 }
 
                 if (popptopidlist.Count > 0)//voice POPP

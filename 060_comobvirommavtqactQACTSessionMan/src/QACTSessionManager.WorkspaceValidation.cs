@@ -156,7 +156,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
             // sequence see this order; for example 24 comes before 23 and 47 before 46.
             switch (PID)
             {
-                case 70575:
+                case ResourcesLibrary.ACDBV3DevicePropertyPIDS.VOCPROC_CMN_TOPID:
                     if (tableDefList.Exists(X => X.TableID == 5u))
                     {
                         tableList.Add(5u);
@@ -186,8 +186,8 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                         tableList.Add(46u);
                     }
                     break;
-                case 70573:
-                case 77524:
+                case ResourcesLibrary.ACDBV3DevicePropertyPIDS.AUDPROC_CMN_TOPID:
+                case ResourcesLibrary.ACDBV3GlobalPropertyPIDS.APPTYPE_INFO:
                     if (tableDefList.Exists(X => X.TableID == 1u))
                     {
                         tableList.Add(1u);
@@ -205,8 +205,8 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                         tableList.Add(41u);
                     }
                     break;
-                case 77330:
-                case 78048:
+                case ResourcesLibrary.ACDBV3DevicePropertyPIDS.LSM_TOPID:
+                case ResourcesLibrary.ACDBV3DevicePropertyPIDS.LSM_TOPID_V2:
                     if (tableDefList.Exists(X => X.TableID == 14u))
                     {
                         tableList.Add(14u);
@@ -216,8 +216,8 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                         tableList.Add(44u);
                     }
                     break;
-                case 70576:
-                case 78160:
+                case ResourcesLibrary.ACDBV3DevicePropertyPIDS.AFE_CMN_TOPID:
+                case ResourcesLibrary.ACDBV3DevicePropertyPIDS.AFE_CMN_TOPID_V2:
                     if (tableDefList.Exists(X => X.TableID == 9u))
                     {
                         tableList.Add(9u);
@@ -227,7 +227,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                         tableList.Add(42u);
                     }
                     break;
-                case 70574:
+                case ResourcesLibrary.ACDBV3GlobalPropertyPIDS.AUDPROC_STRM_TOPID:
                     if (tableDefList.Exists(X => X.TableID == 4u))
                     {
                         tableList.Add(4u);
