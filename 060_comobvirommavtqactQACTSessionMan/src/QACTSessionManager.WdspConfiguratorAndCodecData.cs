@@ -148,7 +148,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
               RemoveConnectionDataForDeletedUcSgtCombinations(l_devID, l_oldDevList_ucSgtInfo[l_devID], l_newUcSgtInfo);
               // Stored only after the old and new use case and subgraph maps have been compared,
               // since the comparison needs the old map read from this device.
-              l_dev.SetPropertyData(78400u, l_newUcSgtInfo);
+              l_dev.SetPropertyData(ResourcesLibrary.WDSPDevicePropertyPIDs.USECASE_SGT_INFO, l_newUcSgtInfo);
               break;
             }
           }
@@ -165,7 +165,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
             return QSM_RESULT.ERROR_UNKNOWN;
           }
 
-          if (!l_wdspDevProp.AddPropertyData(78400u, l_newDevList_ucSgtInfo[l_devID]))
+          if (!l_wdspDevProp.AddPropertyData(ResourcesLibrary.WDSPDevicePropertyPIDs.USECASE_SGT_INFO, l_newDevList_ucSgtInfo[l_devID]))
           {
             return QSM_RESULT.ERROR_UNKNOWN;
           }
@@ -187,7 +187,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
             l_newDevSgtCombInfo = new DeviceSgtCombinationsInfo(new Dictionary<uint, List<KeyValuePair<uint, uint>>>());
           }
 
-          if (!l_wdspDevProp.AddPropertyData(78404u, l_newDevSgtCombInfo))
+          if (!l_wdspDevProp.AddPropertyData(ResourcesLibrary.WDSPDevicePropertyPIDs.DEVICE_SGT_COMBINATIONS_INFO, l_newDevSgtCombInfo))
           {
             return QSM_RESULT.ERROR_UNKNOWN;
           }
@@ -259,7 +259,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
       if (l_ucSgtCombToRemove.Count > 0)
       {
         PropertyData l_frameworkPropData;
-        GetCodecGlobalProperty(78401u, out l_frameworkPropData);
+        GetCodecGlobalProperty(ResourcesLibrary.WDSPGlobalPropertyPIDs.SUPPORTED_FWK_IDS, out l_frameworkPropData);
         // Without the framework IDs there are no module, instance and parameter indices to address
         // the rows, so nothing is removed.
         if (l_frameworkPropData != null)
