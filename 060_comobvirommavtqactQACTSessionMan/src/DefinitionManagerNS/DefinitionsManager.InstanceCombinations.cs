@@ -273,14 +273,14 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                 {
                     // The voiceproc pop-removed table passes true as the fourth argument to
                     // GetInstanceList and the VPCM table passes false.
-                    bool isGimmeKeys = false;
+                    bool isGainDependentTable = false;
                     if (tableDefinition.TableID == (uint)ADSP_QACT_TABLE_ID.ADSP_QACT_TABLE_ID_VOICEPROCMODULES_POPREMOVED)
                     {
-                        isGimmeKeys = true;
+                        isGainDependentTable = true;
                     }
                     else if (tableDefinition.TableID == (uint)ADSP_QACT_TABLE_ID.ADSP_QACT_TABLE_ID_VPCMMODULES)
                     {
-                        isGimmeKeys = false;
+                        isGainDependentTable = false;
                     }
 
                     int SampleRateTxIdxInSeq = 0;
@@ -317,12 +317,12 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                         // Both lists are fetched before filtering, so a missing topology on either
                         // side aborts the whole table regardless of the direction mask.
                         qsmResult = GetInstanceList(AREA.VOICE_COPP_TX, voiceTopTx.TopologyId,
-                                                                                    moduleType, isGimmeKeys, out instanceListTx);
+                                                                                    moduleType, isGainDependentTable, out instanceListTx);
                         if (qsmResult == QSM_RESULT.ERROR_TOPOLOGY_NOT_FOUND)
                             return qsmResult;
 
                         qsmResult = GetInstanceList(AREA.VOICE_COPP_RX, voiceTopRx.TopologyId,
-                                                                                    moduleType, isGimmeKeys, out instanceListRx);
+                                                                                    moduleType, isGainDependentTable, out instanceListRx);
                         if (qsmResult == QSM_RESULT.ERROR_TOPOLOGY_NOT_FOUND)
                             return qsmResult;
 
