@@ -683,10 +683,10 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                     {
                         return QSM_RESULT.FAILED_SET_DEVDESIGNER_INFO;
                     }
-                    uint vocTick2ModuleID = vocTick2Topology.TopologyId;
+                    uint vocTick2TopologyId = vocTick2Topology.TopologyId;
 
                     moduleList = null;
-                    ret = GetModuleList(AREA.VOICE_PROCESSING_MODS, vocTick2ModuleID, false, out moduleList);
+                    ret = GetModuleList(AREA.VOICE_PROCESSING_MODS, vocTick2TopologyId, false, out moduleList);
 
                     if (moduleList != null && moduleList.Count == 0)
                     {
