@@ -683,11 +683,11 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
 
                             XmlElement containerNode = topologyDoc.DocumentElement;
 
-                            foreach (XmlNode frGNode in containerNode)
+                            foreach (XmlNode moduleNode in containerNode)
                             {
                                 // Every child of the topology root must carry an ID attribute;
                                 // otherwise this dereference throws.
-                                string strModuleID = frGNode.Attributes["ID"].Value;
+                                string strModuleID = moduleNode.Attributes["ID"].Value;
                                 uint moduleID = ConverterUtils.ConvertIDStrToUInt32(strModuleID);
 
                                 AlgorithmBlockDefinition blkDef = null;
@@ -701,7 +701,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                                 {
                                     if (newModuleDef.ParamDefinitions == null || newModuleDef.ParamDefinitions.Count == 0)
                                     {
-                                        ((XmlElement)(frGNode)).SetAttribute("emptyModule", "true");
+                                        ((XmlElement)(moduleNode)).SetAttribute("emptyModule", "true");
                                     }
                                 }
                                 else if (m_ADSPMIDBlockDefMap.TryGetValue(moduleID, out blkDef))
@@ -713,13 +713,13 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                                     {
                                         if (supportedPIDList.Count == 0)
                                         {
-                                            ((XmlElement)(frGNode)).SetAttribute("emptyModule", "true");
+                                            ((XmlElement)(moduleNode)).SetAttribute("emptyModule", "true");
                                         }
                                     }
                                     else if (!blkDef.BlockXmlDefinition.Contains("dataView_ID")
                                         && !blkDef.BlockXmlDefinition.Contains("DATA_VIEW"))
                                     {
-                                        ((XmlElement)(frGNode)).SetAttribute("emptyModule", "true");
+                                        ((XmlElement)(moduleNode)).SetAttribute("emptyModule", "true");
                                     }
                                 }
                             }
@@ -806,9 +806,9 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
 
                     XmlElement containerNode = topologyDoc.DocumentElement;
 
-                    foreach (XmlNode frGNode in containerNode)
+                    foreach (XmlNode moduleNode in containerNode)
                     {
-                        string strModuleID = frGNode.Attributes["ID"].Value;
+                        string strModuleID = moduleNode.Attributes["ID"].Value;
                         uint moduleID = ConverterUtils.ConvertIDStrToUInt32(strModuleID);
 
                         AlgorithmBlockDefinition blkDef = null;
@@ -817,14 +817,14 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                         {
                             if (newModuleDef.ParamDefinitions == null || newModuleDef.ParamDefinitions.Count == 0)
                             {
-                                ((XmlElement)(frGNode)).SetAttribute("emptyModule", "true");
+                                ((XmlElement)(moduleNode)).SetAttribute("emptyModule", "true");
                             }
                         }
                         else if(m_ADSPMIDBlockDefMap.TryGetValue(moduleID, out blkDef))
                         {
                             if (!blkDef.BlockXmlDefinition.Contains("dataView_ID"))
                             {
-                                ((XmlElement)(frGNode)).SetAttribute("emptyModule", "true");
+                                ((XmlElement)(moduleNode)).SetAttribute("emptyModule", "true");
                             }
                         }
                     }
