@@ -172,7 +172,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.WorkspaceFileManagerNS
         /// </summary>
         private void SetAcdbDeltaDataV2ForVoiceStreamTBLs(IACDBVersionInfo acdbFileVersion, ACDBDeltaFileManager acdbDeltaManager, DeltaParamTableInfo tableInfo, Indices indicesList, byte[] payLoad, uint moduleId, uint paramId)
         {
-            Dictionary<uint, string> decSopRstChkTbls = new Dictionary<uint, string>()
+            Dictionary<uint, string> supportedModuleMap = new Dictionary<uint, string>()
             {
                 { 69347, "RX" },
                 { 69356, "RX" },
@@ -196,7 +196,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.WorkspaceFileManagerNS
                 NETWORK_ID_VOICE_BANDWIDTH[1] = indicesList.IndicesList[TABLE_INDEX.VOICE_BANDWIDTH];
             }
 
-            foreach (KeyValuePair<uint, string> entry in decSopRstChkTbls)
+            foreach (KeyValuePair<uint, string> entry in supportedModuleMap)
             {
                 if (entry.Key == moduleId)
                 {
