@@ -574,11 +574,10 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.WorkspaceFileManagerNS
 
                             if (primaryIndices != null)
                             {
-                                var primaryIdxList = primaryIndices;
                                 // This matches every primary index whose values contain the old ID
                                 // in any slot, not just the slot that the direction logic later
                                 // rewrites.
-                                List<PrimaryIndices> matchingIndices = primaryIdxList.FindAll(x => x.IdxValueList.Contains(oldDeviceID));
+                                List<PrimaryIndices> matchingIndices = primaryIndices.FindAll(x => x.IdxValueList.Contains(oldDeviceID));
 
                                 PrimaryIndices newPrimaryIdx = null;
                                 if (matchingIndices != null)
