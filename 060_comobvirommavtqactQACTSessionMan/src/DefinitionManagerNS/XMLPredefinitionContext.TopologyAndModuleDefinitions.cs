@@ -623,8 +623,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
 
                 foreach (IModuleDefinition modDef in glblTblModulesList)
                 {
-                    IModuleDescription tmpModDesc = modDef;
-                    commonArea.TopologyDefList[0].AddABlock(tmpModDesc, tmpModDesc.InstanceId);
+                    commonArea.TopologyDefList[0].AddABlock(modDef, modDef.InstanceId);
                 }   
             }
 
