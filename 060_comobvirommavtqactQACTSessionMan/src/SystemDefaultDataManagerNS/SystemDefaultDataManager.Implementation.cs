@@ -1697,8 +1697,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.SystemDefaultDataManagerNS
 
         private static uint translate_acdb_vol_level_to_c_db_vol_level(uint acdb_vol_level)
         {
-            uint c_vol_level = acdb_vol_level;
-            return c_vol_level;
+            return acdb_vol_level;
         }
 
         /// <summary>
