@@ -36,12 +36,12 @@ namespace QACT_v3.DeviceDesigners
             if (m_dic_trgtSpecDevInfoItem_idLabels.TryGetValue(name, out idLabel))
             {
                 // change the ID UI and xml
-                XmlNode diveform = null;
+                XmlNode devInfoNode = null;
 
                 XmlNode targetDevInfsNode = devNode.SelectSingleNode("DEV_INFOS/DEV_INFO[@name='DeviceType']");
                 if (targetDevInfsNode != null)
                 {
-                    diveform = targetDevInfsNode.SelectSingleNode("DEV_INFO[@name='" + name + "']");
+                    devInfoNode = targetDevInfsNode.SelectSingleNode("DEV_INFO[@name='" + name + "']");
                 }
 
                 // STR_SELECT_ONE and an empty text both mean no choice; that path clears the ID
@@ -51,9 +51,9 @@ namespace QACT_v3.DeviceDesigners
                     string id = FindAItemDefID(newValue, (XmlNode)((System.Windows.Forms.ComboBox)sender).Tag);
                     idLabel.Text = id;
                     idLabel.Refresh();
-                    if (diveform != null)
+                    if (devInfoNode != null)
                     {
-                        ((XmlElement)diveform).SetAttribute("value", id);
+                        ((XmlElement)devInfoNode).SetAttribute("value", id);
                     }
 
                     if (name == "DirectionMask" && (!topoplogy_groupBox.Enabled))
@@ -105,9 +105,9 @@ namespace QACT_v3.DeviceDesigners
                     {
                         channelTypeGroupBox.Visible = false;
                     }
-                    if (diveform != null)
+                    if (devInfoNode != null)
                     {
-                        ((XmlElement)diveform).SetAttribute("value", "");
+                        ((XmlElement)devInfoNode).SetAttribute("value", "");
                     }
                     return;
                 }
@@ -116,9 +116,9 @@ namespace QACT_v3.DeviceDesigners
                 // on the device.
                 if (!m_addingDevice)
                 {
-                    if (diveform != null)
+                    if (devInfoNode != null)
                     {
-                        editedInfosEle = (XmlElement)diveform.ParentNode.ParentNode;
+                        editedInfosEle = (XmlElement)devInfoNode.ParentNode.ParentNode;
                         prevInfosEdited = editedInfosEle.GetAttribute("Edited");
                         editedInfosEle.SetAttribute("Edited", "true");
                         ((XmlElement)devNode).SetAttribute("Edited", "true");
@@ -804,14 +804,14 @@ namespace QACT_v3.DeviceDesigners
                     XmlNode targetDevInfsNode = devNode.SelectSingleNode("DEV_INFOS/DEV_INFO[@name='DeviceType']");
                     if (targetDevInfsNode != null)
                     {
-                        XmlNode diveform = targetDevInfsNode.SelectSingleNode("DEV_INFO[@name='" + name + "']");
-                        if (diveform != null)
+                        XmlNode devInfoNode = targetDevInfsNode.SelectSingleNode("DEV_INFO[@name='" + name + "']");
+                        if (devInfoNode != null)
                         {
-                            ((XmlElement)diveform).SetAttribute("value", newValue);
+                            ((XmlElement)devInfoNode).SetAttribute("value", newValue);
 
                             if (!m_addingDevice) // update the data set
                             {
-                                ((XmlElement)diveform.ParentNode.ParentNode).SetAttribute("Edited", "true");
+                                ((XmlElement)devInfoNode.ParentNode.ParentNode).SetAttribute("Edited", "true");
                                 ((XmlElement)devNode).SetAttribute("Edited", "true");
                             }
 
