@@ -409,8 +409,8 @@ namespace QACT_v3.DeviceDesigners
                     if (devVoiceTopNode != null)
                     {
                         label_VocTopID.Text = "";
-                        string id1 = devVoiceTopNode.Attributes["ID"].Value;
-                        label_VocTopID.Text = id1;
+                        string vocTopID = devVoiceTopNode.Attributes["ID"].Value;
+                        label_VocTopID.Text = vocTopID;
                         try
                         {
                             // A missing AREA_LIST or area makes xmlTopDef null. The resulting
@@ -449,7 +449,7 @@ namespace QACT_v3.DeviceDesigners
                             vocTopComboBox.Items.Clear();
                             // The ID is matched exactly as a string, so "0x1" and "0x00000001" are
                             // different IDs.
-                            XmlNode curTopNode = xmlTopDef.SelectSingleNode("TOPOLOGY[@ID='" + id1 + "']");
+                            XmlNode curTopNode = xmlTopDef.SelectSingleNode("TOPOLOGY[@ID='" + vocTopID + "']");
                             string topName = "";
                             if (curTopNode != null)
                             {
@@ -459,7 +459,7 @@ namespace QACT_v3.DeviceDesigners
                             {
                                 // An unknown ID is shown as its raw value and added as an extra
                                 // combo item, so it stays visible and selectable.
-                                topName = id1;
+                                topName = vocTopID;
                                 vocTopComboBox.Items.Add(topName);
                                 warnStr += "VoiceTopologyID: '" + topName + "' is unknown.\r\n";
                             }
@@ -484,9 +484,9 @@ namespace QACT_v3.DeviceDesigners
                         catch (Exception)
                         {
                             // no topology list defined in well known input data
-                            vocTopComboBox.Items.Add(id1);
-                            vocTopComboBox.Text = id1;
-                            warnStr += "VoiceTopologyID: '" + id1 + "' is unknown.\r\n";
+                            vocTopComboBox.Items.Add(vocTopID);
+                            vocTopComboBox.Text = vocTopID;
+                            warnStr += "VoiceTopologyID: '" + vocTopID + "' is unknown.\r\n";
                         }
 
                     }
@@ -574,15 +574,15 @@ namespace QACT_v3.DeviceDesigners
                             audCOPPTopIDLabel.Text = "";
                             // Only the first child topology is shown in this mode. Any further
                             // children are not displayed.
-                            string id2 = devAudTopNode.FirstChild.Attributes["ID"].Value;
-                            audCOPPTopIDLabel.Text = id2;
+                            string audCoppTopID = devAudTopNode.FirstChild.Attributes["ID"].Value;
+                            audCOPPTopIDLabel.Text = audCoppTopID;
                             audCoppTopComboBox.Name = audCOPPTopIDLabel.Text;
 
 
                             try
                             { // get the defnition node
                                 audCoppTopComboBox.Items.Clear();
-                                XmlNode curTopNode = xmlTopDef.SelectSingleNode("TOPOLOGY[@ID='" + id2 + "']");
+                                XmlNode curTopNode = xmlTopDef.SelectSingleNode("TOPOLOGY[@ID='" + audCoppTopID + "']");
                                 string topName = "";
                                 if (curTopNode != null)
                                 {
@@ -605,7 +605,7 @@ namespace QACT_v3.DeviceDesigners
 
                                         if (topDef != null)
                                         {
-                                            curTopNode = topDef.SelectSingleNode("TOPOLOGY[@ID='" + id2 + "']");
+                                            curTopNode = topDef.SelectSingleNode("TOPOLOGY[@ID='" + audCoppTopID + "']");
                                         }
                                         if (curTopNode != null)
                                         {
@@ -613,13 +613,13 @@ namespace QACT_v3.DeviceDesigners
                                         }
                                         else
                                         {
-                                            topName = id2;
+                                            topName = audCoppTopID;
                                             warnStr += "AudioTopologyID: '" + topName + "' is unknown.\r\n";
                                         }
                                     }
                                     else
                                     {
-                                        topName = id2;
+                                        topName = audCoppTopID;
                                         warnStr += "AudioTopologyID: '" + topName + "' is unknown.\r\n";
                                     }
                                 }
@@ -642,9 +642,9 @@ namespace QACT_v3.DeviceDesigners
                             catch (Exception)
                             {
                                 // no topology list defined in well known input data
-                                audCoppTopComboBox.Items.Add(id2);
-                                audCoppTopComboBox.Text = id2;
-                                warnStr += "Audio COPP Topology ID: '" + id2 + "' is unknown.\r\n";
+                                audCoppTopComboBox.Items.Add(audCoppTopID);
+                                audCoppTopComboBox.Text = audCoppTopID;
+                                warnStr += "Audio COPP Topology ID: '" + audCoppTopID + "' is unknown.\r\n";
                             }
                         }
                         #endregion
@@ -669,8 +669,8 @@ namespace QACT_v3.DeviceDesigners
                     {
                         afeTopIDLabel.Text = "";
                         XmlNode afeArea = null;
-                        string id3 = afeTopNode.Attributes["ID"].Value;
-                        afeTopIDLabel.Text = id3;
+                        string afeTopID = afeTopNode.Attributes["ID"].Value;
+                        afeTopIDLabel.Text = afeTopID;
 
                         // get the defnition node
                         try
@@ -681,7 +681,7 @@ namespace QACT_v3.DeviceDesigners
                             m_curAfeCmnTopXmlDef = afeArea;
 
                             afeTopComboBox.Items.Clear();
-                            XmlNode curTopNode = afeArea.SelectSingleNode("TOPOLOGY[@ID='" + id3 + "']");
+                            XmlNode curTopNode = afeArea.SelectSingleNode("TOPOLOGY[@ID='" + afeTopID + "']");
                             string topName = "";
                             if (curTopNode != null)
                             {
@@ -689,7 +689,7 @@ namespace QACT_v3.DeviceDesigners
                             }
                             else
                             {
-                                topName = id3;
+                                topName = afeTopID;
                                 afeTopComboBox.Items.Add(topName);
                                 warnStr += "AFETopologyID: '" + topName + "' is unknown.\r\n";
                             }
@@ -715,9 +715,9 @@ namespace QACT_v3.DeviceDesigners
                         catch (Exception)
                         {
                             // no topology list defined in well known input data
-                            afeTopComboBox.Items.Add(id3);
-                            afeTopComboBox.Text = id3;
-                            warnStr += "AFETopologyID: '" + id3 + "' is unknown.\r\n";
+                            afeTopComboBox.Items.Add(afeTopID);
+                            afeTopComboBox.Text = afeTopID;
+                            warnStr += "AFETopologyID: '" + afeTopID + "' is unknown.\r\n";
                         }
 
                     }
