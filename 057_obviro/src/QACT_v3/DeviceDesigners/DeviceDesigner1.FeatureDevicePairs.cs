@@ -134,9 +134,9 @@ namespace QACT_v3.DeviceDesigners
             if (m_currentANCPairNode != null)
             {
                 string enCode = m_currentANCPairNode.Tag.ToString();
-                int moveNum = enCode.IndexOf("&");
-                string txDevID = enCode.Substring(0, moveNum);
-                string rxDevID = enCode.Substring(moveNum + 1);
+                int separatorIndex = enCode.IndexOf("&");
+                string txDevID = enCode.Substring(0, separatorIndex);
+                string rxDevID = enCode.Substring(separatorIndex + 1);
 
                 // Although the variable is named txDevNode, it is looked up by the RX ID, because
                 // the ANC pairing is stored under the RX device.
@@ -379,9 +379,9 @@ namespace QACT_v3.DeviceDesigners
             if (m_currentAANCPairNode != null)
             {
                 string enCode = m_currentAANCPairNode.Tag.ToString();
-                int moveNum = enCode.IndexOf("&");
-                string txDevID = enCode.Substring(0, moveNum);
-                string rxDevID = enCode.Substring(moveNum + 1);
+                int separatorIndex = enCode.IndexOf("&");
+                string txDevID = enCode.Substring(0, separatorIndex);
+                string rxDevID = enCode.Substring(separatorIndex + 1);
 
                 XmlNode txDevNode = m_devPrptyListXml.SelectSingleNode(
                     ConverterUtils.GetXmlPath("Device", "ID", rxDevID));
@@ -575,14 +575,14 @@ namespace QACT_v3.DeviceDesigners
                 // The text is "TXName&RXName" and is split on its first '&', so a TX device name
                 // that contains '&' would be cut short.
                 string keyName = m_currentAudECDevPairNode.Text;
-                int moveNum = keyName.IndexOf("&");
-                string txDevName = keyName.Substring(0, moveNum);
-                string rxDevName = keyName.Substring(moveNum + 1);
+                int separatorIndex = keyName.IndexOf("&");
+                string txDevName = keyName.Substring(0, separatorIndex);
+                string rxDevName = keyName.Substring(separatorIndex + 1);
 
                 string enCode = m_currentAudECDevPairNode.Tag.ToString();
-                moveNum = enCode.IndexOf("&");
-                string txDevID = enCode.Substring(0, moveNum);
-                string rxDevID = enCode.Substring(moveNum + 1);
+                separatorIndex = enCode.IndexOf("&");
+                string txDevID = enCode.Substring(0, separatorIndex);
+                string rxDevID = enCode.Substring(separatorIndex + 1);
 
                 XmlNode txDevNode = m_devPrptyListXml.SelectSingleNode(
                     ConverterUtils.GetXmlPath("Device", "ID", txDevID));
@@ -693,14 +693,14 @@ namespace QACT_v3.DeviceDesigners
             if (m_currentAudECDevPairNode_txtoany != null)
             {
                 string keyName = m_currentAudECDevPairNode_txtoany.Text;
-                int moveNum = keyName.IndexOf("&");
-                string txDevName = keyName.Substring(0, moveNum);
-                string rxDevName = keyName.Substring(moveNum + 1);
+                int separatorIndex = keyName.IndexOf("&");
+                string txDevName = keyName.Substring(0, separatorIndex);
+                string rxDevName = keyName.Substring(separatorIndex + 1);
 
                 string enCode = m_currentAudECDevPairNode_txtoany.Tag.ToString();
-                moveNum = enCode.IndexOf("&");
-                string txDevID = enCode.Substring(0, moveNum);
-                string rxDevID = enCode.Substring(moveNum + 1);
+                separatorIndex = enCode.IndexOf("&");
+                string txDevID = enCode.Substring(0, separatorIndex);
+                string rxDevID = enCode.Substring(separatorIndex + 1);
 
                 XmlNode txDevNode = m_devPrptyListXml.SelectSingleNode(
                     ConverterUtils.GetXmlPath("Device", "ID", txDevID));
@@ -941,9 +941,9 @@ namespace QACT_v3.DeviceDesigners
             if (m_currentAPQMDMPairNode != null)
             {
                 string enCode = m_currentAPQMDMPairNode.Tag.ToString();
-                int moveNum = enCode.IndexOf("&");
-                string nativeDevID = enCode.Substring(0, moveNum);
-                string remoteDevID = enCode.Substring(moveNum + 1);
+                int separatorIndex = enCode.IndexOf("&");
+                string nativeDevID = enCode.Substring(0, separatorIndex);
+                string remoteDevID = enCode.Substring(separatorIndex + 1);
 
                 XmlNode txDevNode = m_devPrptyListXml.SelectSingleNode(
                     ConverterUtils.GetXmlPath("Device", "ID", nativeDevID));
