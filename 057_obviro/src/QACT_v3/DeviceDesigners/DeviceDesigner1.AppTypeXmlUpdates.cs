@@ -728,8 +728,8 @@ namespace QACT_v3.DeviceDesigners
         bool CheckForTextInput(String text)
         {
             String newValue = "";
-            String minValue = ((uint)0).ToString();
-            String maxValue = ((uint)0xFFFFFFFF).ToString();
+            String minValue = UInt32.MinValue.ToString();
+            String maxValue = UInt32.MaxValue.ToString();
             bool ret = false;
             try
             {
