@@ -77,7 +77,7 @@ namespace obviro.mm.avt.QACT.Model
             BatchCopyProgressEventArgs eventargs = new BatchCopyProgressEventArgs();
             // The progress maximum counts tables, and the value goes up by one per table once all
             // of its secondary indices are written.
-            if (le != null)
+            if (m_batchCopyOnlineProgress != null)
             {
                 eventargs.ProgressMax = targetIndices.Count;
                 eventargs.ProgressMin = 0;
@@ -85,7 +85,7 @@ namespace obviro.mm.avt.QACT.Model
                 eventargs.ProgressText = "Performing batchcopy to local session and phone ACDB...";
 
                 eventargs.status = BatchCopyProgressEventArgs.PROGRESS_STATUS.PROGRESS_STAT_STARTED;
-                le(eventargs);
+                m_batchCopyOnlineProgress(eventargs);
             }
 
             TableDefinition tableObj = null;
@@ -347,7 +347,7 @@ namespace obviro.mm.avt.QACT.Model
                 }
 
                 // Send progress event update.
-                if (le != null)
+                if (m_batchCopyOnlineProgress != null)
                 {
                     eventargs.ProgressCurrent += 1;
                     eventargs.status = BatchCopyProgressEventArgs.PROGRESS_STATUS.PROGRESS_STAT_IN_PROGRESS;
@@ -355,16 +355,16 @@ namespace obviro.mm.avt.QACT.Model
                     {
                         eventargs.error = BlockIDErrString;
                     }
-                    le(eventargs);
+                    m_batchCopyOnlineProgress(eventargs);
                 }
 
             }
 
-            if (le != null)
+            if (m_batchCopyOnlineProgress != null)
             {
                 eventargs.ProgressText = "Completed batchcopy to local session and phone ACDB.";
                 eventargs.status = BatchCopyProgressEventArgs.PROGRESS_STATUS.PROGRESS_STAT_COMPLETE;
-                le(eventargs);
+                m_batchCopyOnlineProgress(eventargs);
             }
 
             if (mode == CALMODE.CM_RTCRTM)
@@ -440,7 +440,7 @@ namespace obviro.mm.avt.QACT.Model
                 return BatchSetVolumeModule(bcHeader, srcBCPayload, targetIndices);
             }
 
-            if (le != null)
+            if (m_batchCopyOnlineProgress != null)
             {
                 // Reset progress queue.
                 BatchCopyProgressEventArgs eventargs = new BatchCopyProgressEventArgs();
@@ -452,7 +452,7 @@ namespace obviro.mm.avt.QACT.Model
                 eventargs.ProgressCurrent = 0;
                 eventargs.status = BatchCopyProgressEventArgs.PROGRESS_STATUS.PROGRESS_STAT_STARTED;
                 eventargs.ProgressText = "Performing batchcopy to phone ACDB...";
-                le(eventargs);
+                m_batchCopyOnlineProgress(eventargs);
             }
 
             /* SORT THE INPUT TARGET_INDICIES INTO THEIR RESPECTIVE TABLES */
@@ -606,14 +606,14 @@ namespace obviro.mm.avt.QACT.Model
                     }
 
                     // Send progress event update.
-                    if (le != null)
+                    if (m_batchCopyOnlineProgress != null)
                     {
                         BatchCopyProgressEventArgs eventargs = new BatchCopyProgressEventArgs();
                         // The progress value is an estimate: packetCount times the number of
                         // entries visited so far during this PID pass.
                         eventargs.ProgressCurrent = packetCount * (newTargetIndices.Count - idx);
                         eventargs.status = BatchCopyProgressEventArgs.PROGRESS_STATUS.PROGRESS_STAT_IN_PROGRESS;
-                        le(eventargs);
+                        m_batchCopyOnlineProgress(eventargs);
                     }
                 }
 
@@ -640,12 +640,12 @@ namespace obviro.mm.avt.QACT.Model
             } // End: Iterate blocks.
 
             // Send progress event update.
-            if (le != null)
+            if (m_batchCopyOnlineProgress != null)
             {
                 BatchCopyProgressEventArgs eventargs = new BatchCopyProgressEventArgs();
                 eventargs.ProgressText = "Completed batchcopy to phone ACDB.";
                 eventargs.status = BatchCopyProgressEventArgs.PROGRESS_STATUS.PROGRESS_STAT_COMPLETE;
-                le(eventargs);
+                m_batchCopyOnlineProgress(eventargs);
             }
 
             return result;
@@ -656,9 +656,9 @@ namespace obviro.mm.avt.QACT.Model
         /// </summary>
         protected override void m_qactSessionManager_BatchCopyProgressEvent(BatchCopyProgressEventArgs eventArgs)
         {
-            if (le != null)
+            if (m_batchCopyOnlineProgress != null)
             {
-                le(eventArgs);
+                m_batchCopyOnlineProgress(eventArgs);
             }
         }
         #endregion

@@ -216,12 +216,12 @@ namespace obviro.mm.avt.QACT.Model
             return base.SaveFileAs(lstModifiedFiles, saveAsAligned, deletedFileList);
         }
 
-        private QSMDelegateBatchCopyProgress le;
+        private QSMDelegateBatchCopyProgress m_batchCopyOnlineProgress;
 
         public event QSMDelegateBatchCopyProgress BatchCopyOnlineProgressEvent
         {
-            add { le += value; }
-            remove { le -= value; }
+            add { m_batchCopyOnlineProgress += value; }
+            remove { m_batchCopyOnlineProgress -= value; }
         }
 
         public QACTRESULT InitRTMInfo()

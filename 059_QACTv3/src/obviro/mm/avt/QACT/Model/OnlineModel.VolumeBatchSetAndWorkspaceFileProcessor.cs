@@ -44,7 +44,7 @@ namespace obviro.mm.avt.QACT.Model
             
             BatchCopyProgressEventArgs batchCopyProgress;
             #region Report progress
-            if (le != null)
+            if (m_batchCopyOnlineProgress != null)
             {
                 batchCopyProgress = new BatchCopyProgressEventArgs();
                 batchCopyProgress.ProgressMax = srcBCPayload.SourcePID_VolumeStep_PayLoadMap.Count * nModuleTotalPids;
@@ -52,7 +52,7 @@ namespace obviro.mm.avt.QACT.Model
                 batchCopyProgress.ProgressCurrent = 0;
                 batchCopyProgress.status = BatchCopyProgressEventArgs.PROGRESS_STATUS.PROGRESS_STAT_STARTED;
                 batchCopyProgress.ProgressText = "Performing batchcopy to phone ACDB...";
-                le(batchCopyProgress);
+                m_batchCopyOnlineProgress(batchCopyProgress);
             }
             #endregion
 
@@ -236,14 +236,14 @@ namespace obviro.mm.avt.QACT.Model
                         cachedIndices.Clear();
                     }
                     #region Report progress
-                    if (le != null)
+                    if (m_batchCopyOnlineProgress != null)
                     {
                         batchCopyProgress = new BatchCopyProgressEventArgs();
                         // Reports the PID count within the module times the module count. This is
                         // not a running total across modules.
                         batchCopyProgress.ProgressCurrent = pidNum * moduleIdx;
                         batchCopyProgress.status = BatchCopyProgressEventArgs.PROGRESS_STATUS.PROGRESS_STAT_IN_PROGRESS;
-                        le(batchCopyProgress);
+                        m_batchCopyOnlineProgress(batchCopyProgress);
                     }
                     #endregion
 
@@ -251,12 +251,12 @@ namespace obviro.mm.avt.QACT.Model
             }
 
             #region Report progress
-            if (le != null)
+            if (m_batchCopyOnlineProgress != null)
             {
                 batchCopyProgress = new BatchCopyProgressEventArgs();
                 batchCopyProgress.ProgressText = "Completed batchcopy to phone ACDB.";
                 batchCopyProgress.status = BatchCopyProgressEventArgs.PROGRESS_STATUS.PROGRESS_STAT_COMPLETE;
-                le(batchCopyProgress);
+                m_batchCopyOnlineProgress(batchCopyProgress);
             }
             #endregion
             return result;
