@@ -149,14 +149,14 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
         {
             // Is_Topology is written as the opposite of HasDeviceIDs, while the text format picks
             // its label from HasDeviceIDs directly. Check both when changing either one.
-            string hasDevice = this.HasDeviceIDs ? "false" : "true";
+            string isTopology = this.HasDeviceIDs ? "false" : "true";
             string id = string.Format("0x{0:X8}&0x{1:X8}", this.TX_ID, this.RX_ID);
 
             devicePairNode = new XElement("ACTIVE_DEVICE",
                 new XAttribute("ID", id),
                 new XAttribute("DSP_ID", ConverterUtils.ConvertIDUInt32ToStr(voiceRTCCOPPHandleInfo.COPPID)),
                 new XAttribute("service_ID", "0x00000006"),
-                new XAttribute("Is_Topology", hasDevice));
+                new XAttribute("Is_Topology", isTopology));
         }
 
         #endregion
