@@ -27,11 +27,11 @@ namespace obviro.mm.avt.QACT.Model
         {
             // Instance and processor ID support are read once here. Per-instance block lookups
             // happen only when both are true and the module carries an instance_id.
-            bool inst;
-            m_qactSessionManager.IsInstanceIdsSupported(out inst);
+            bool instancesSupported;
+            m_qactSessionManager.IsInstanceIdsSupported(out instancesSupported);
 
-            bool procId;
-            m_qactSessionManager.ProcIDSupported(out procId);
+            bool procIdSupported;
+            m_qactSessionManager.ProcIDSupported(out procIdSupported);
 
             QACTRESULT retVal = new QACTRESULT();
 
@@ -289,7 +289,7 @@ namespace obviro.mm.avt.QACT.Model
                                     string mName = info.Attributes["ID"].Value;
 
                                     IList<uint> mInterfeaces;
-                                    if (inst && procId != false && info.Attributes["instance_id"] != null)
+                                    if (instancesSupported && procIdSupported != false && info.Attributes["instance_id"] != null)
                                     {
                                         ResourcesLibrary.DIRECTION dir;
                                         uint instId = ConverterUtils.ConvertIDStrToUInt32(info.Attributes["instance_id"].Value);
@@ -395,7 +395,7 @@ namespace obviro.mm.avt.QACT.Model
                                     string mName = TopInfo.Attributes["ID"].Value;
 
                                     IList<uint> mInterfeaces;
-                                    if (inst  && procId != false && TopInfo.Attributes["instance_id"] != null)
+                                    if (instancesSupported  && procIdSupported != false && TopInfo.Attributes["instance_id"] != null)
                                     {
                                         ResourcesLibrary.DIRECTION dir;
                                         uint instId = ConverterUtils.ConvertIDStrToUInt32(TopInfo.Attributes["instance_id"].Value);
@@ -480,7 +480,7 @@ namespace obviro.mm.avt.QACT.Model
                             string mName = TopInfo.Attributes["ID"].Value;
 
                             IList<uint> mInterfeaces;
-                            if (inst && procId != false && TopInfo.Attributes["instance_id"] != null)
+                            if (instancesSupported && procIdSupported != false && TopInfo.Attributes["instance_id"] != null)
                             {                               
                                 ResourcesLibrary.DIRECTION dir;
                                 uint instId = ConverterUtils.ConvertIDStrToUInt32(TopInfo.Attributes["instance_id"].Value);
@@ -550,11 +550,11 @@ namespace obviro.mm.avt.QACT.Model
         /// </summary>
         private void AppendModulesXmlForAfe(bool isAudio, string nodeName, ref XmlNode xmlNode)
         {
-            bool inst;
-            m_qactSessionManager.IsInstanceIdsSupported(out inst);
+            bool instancesSupported;
+            m_qactSessionManager.IsInstanceIdsSupported(out instancesSupported);
 
-            bool procId;
-            m_qactSessionManager.ProcIDSupported(out procId);
+            bool procIdSupported;
+            m_qactSessionManager.ProcIDSupported(out procIdSupported);
 
             // These fixed IDs pick out the sidetone and codec topologies. They are compared as
             // exact strings, so both the spelling and the case matter.
@@ -696,7 +696,7 @@ namespace obviro.mm.avt.QACT.Model
 
                             uint TopDevID = ConverterUtils.ConvertIDStrToUInt32(info.Attributes["ID"].Value);
                             IList<uint> mInterfeaces;
-                            if (inst && procId != false && info.Attributes["instance_id"] != null)
+                            if (instancesSupported && procIdSupported != false && info.Attributes["instance_id"] != null)
                             {
                                 ResourcesLibrary.DIRECTION dir;
                                 uint instId = ConverterUtils.ConvertIDStrToUInt32(info.Attributes["instance_id"].Value);
