@@ -173,25 +173,25 @@ namespace obviro.mm.avt.QACT.Model
                             }
                             string qactTopId = "";
                             string qactGoldenTopId = "";
-                            string preAppTypeID = "";
+                            string receivedTopId = "";
                             AudioTopologyList devTopIds = devinfo.GetAudioTopology();
 
                             //if appTypeID is available as the variable attribute in node then it should be favoured for sending it to the algorithm state generation file
                             if (((XmlElement)devXmlNode).HasAttribute("appTypeID"))
                             {
-                                preAppTypeID = devXmlNode.Attributes["TopID"].Value;
+                                receivedTopId = devXmlNode.Attributes["TopID"].Value;
                                 string appTypeID = devXmlNode.Attributes["appTypeID"].Value;
                                 AudioTopology returnedAudTopo = devTopIds.AudioTopologies.Find(x => x.AppTypeId == ConverterUtils.ConvertStringToUI32(appTypeID));
                                 if (returnedAudTopo != null)
                                 {
                                     qactGoldenTopId = ConverterUtils.ConvertIDUInt32ToStr(returnedAudTopo.TopologyId);
                                 }
-                                if (qactGoldenTopId != "" && !string.Equals(qactGoldenTopId, preAppTypeID))
+                                if (qactGoldenTopId != "" && !string.Equals(qactGoldenTopId, receivedTopId))
                                 {
-                                    string errorString = "Topology ID:" + preAppTypeID + " received from target does not match with expected topology ID:" + qactGoldenTopId + " for the App Type ID:" + appTypeID;
+                                    string errorString = "Topology ID:" + receivedTopId + " received from target does not match with expected topology ID:" + qactGoldenTopId + " for the App Type ID:" + appTypeID;
                                     Logger.Instance.Log(LogMsgTypes.Error, ModelLogTag, errorString, Logger.Instance.MainLogControlId);
                                 }
-                                qactTopId = preAppTypeID;
+                                qactTopId = receivedTopId;
                             }
                             else
                             {
