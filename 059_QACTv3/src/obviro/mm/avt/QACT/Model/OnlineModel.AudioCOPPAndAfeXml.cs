@@ -286,24 +286,24 @@ namespace obviro.mm.avt.QACT.Model
                                 // returned.
                                 foreach (XmlNode info in nodesInfo)
                                 {
-                                    string mName = info.Attributes["ID"].Value;
+                                    string moduleIdStr = info.Attributes["ID"].Value;
 
                                     IList<uint> mInterfeaces;
                                     if (instancesSupported && procIdSupported != false && info.Attributes["instance_id"] != null)
                                     {
                                         ResourcesLibrary.DIRECTION dir;
                                         uint instId = ConverterUtils.ConvertIDStrToUInt32(info.Attributes["instance_id"].Value);
-                                        GetAlgorithmBlockDefinitionRTC(ConverterUtils.ConvertIDStrToUInt32(mName), instId, ConverterUtils.ConvertIDStrToUInt32(qactTopId), out dir, out mInterfeaces);
+                                        GetAlgorithmBlockDefinitionRTC(ConverterUtils.ConvertIDStrToUInt32(moduleIdStr), instId, ConverterUtils.ConvertIDStrToUInt32(qactTopId), out dir, out mInterfeaces);
                                     }
                                     else
                                     {
                                         ResourcesLibrary.DIRECTION dir;
-                                        GetAlgorithmBlockDefinitionRTC(ConverterUtils.ConvertIDStrToUInt32(mName), out dir, out mInterfeaces);
+                                        GetAlgorithmBlockDefinitionRTC(ConverterUtils.ConvertIDStrToUInt32(moduleIdStr), out dir, out mInterfeaces);
                                     }
                                     if (mInterfeaces != null)
                                     {
                                         XmlElement node = doc.CreateElement(info.Name);
-                                        node.SetAttribute("ID", mName);
+                                        node.SetAttribute("ID", moduleIdStr);
                                         node.SetAttribute("name", info.Attributes["name"].Value);
                                         node.SetAttribute("type", topologyType);
                                         if (info.Attributes["gain_dependant"] != null)
@@ -392,23 +392,23 @@ namespace obviro.mm.avt.QACT.Model
                                 {
                                     XmlElement node = doc.CreateElement(TopInfo.Name);
 
-                                    string mName = TopInfo.Attributes["ID"].Value;
+                                    string moduleIdStr = TopInfo.Attributes["ID"].Value;
 
                                     IList<uint> mInterfeaces;
                                     if (instancesSupported  && procIdSupported != false && TopInfo.Attributes["instance_id"] != null)
                                     {
                                         ResourcesLibrary.DIRECTION dir;
                                         uint instId = ConverterUtils.ConvertIDStrToUInt32(TopInfo.Attributes["instance_id"].Value);
-                                        GetAlgorithmBlockDefinitionRTC(ConverterUtils.ConvertIDStrToUInt32(mName), instId, ConverterUtils.ConvertIDStrToUInt32(TopId), out dir, out mInterfeaces);
+                                        GetAlgorithmBlockDefinitionRTC(ConverterUtils.ConvertIDStrToUInt32(moduleIdStr), instId, ConverterUtils.ConvertIDStrToUInt32(TopId), out dir, out mInterfeaces);
                                     }
                                     else
                                     {
                                         ResourcesLibrary.DIRECTION dir;
-                                        GetAlgorithmBlockDefinitionRTC(ConverterUtils.ConvertIDStrToUInt32(mName), out dir, out mInterfeaces);
+                                        GetAlgorithmBlockDefinitionRTC(ConverterUtils.ConvertIDStrToUInt32(moduleIdStr), out dir, out mInterfeaces);
                                     }
                                     if (mInterfeaces != null)
                                     {
-                                        node.SetAttribute("ID", mName);
+                                        node.SetAttribute("ID", moduleIdStr);
                                         node.SetAttribute("name", TopInfo.Attributes["name"].Value);
                                         // Unlike the device path, each module's type here is the
                                         // "&"-joined type built so far. For a second topology that
@@ -477,23 +477,23 @@ namespace obviro.mm.avt.QACT.Model
                         {
                             XmlElement node = doc.CreateElement(TopInfo.Name);
 
-                            string mName = TopInfo.Attributes["ID"].Value;
+                            string moduleIdStr = TopInfo.Attributes["ID"].Value;
 
                             IList<uint> mInterfeaces;
                             if (instancesSupported && procIdSupported != false && TopInfo.Attributes["instance_id"] != null)
                             {                               
                                 ResourcesLibrary.DIRECTION dir;
                                 uint instId = ConverterUtils.ConvertIDStrToUInt32(TopInfo.Attributes["instance_id"].Value);
-                                GetAlgorithmBlockDefinitionRTC(ConverterUtils.ConvertIDStrToUInt32(mName), instId, ConverterUtils.ConvertIDStrToUInt32(TopId), out dir, out mInterfeaces);
+                                GetAlgorithmBlockDefinitionRTC(ConverterUtils.ConvertIDStrToUInt32(moduleIdStr), instId, ConverterUtils.ConvertIDStrToUInt32(TopId), out dir, out mInterfeaces);
                             }
                             else
                             {
                                 ResourcesLibrary.DIRECTION dir;
-                                GetAlgorithmBlockDefinitionRTC(ConverterUtils.ConvertIDStrToUInt32(mName), out dir, out mInterfeaces);
+                                GetAlgorithmBlockDefinitionRTC(ConverterUtils.ConvertIDStrToUInt32(moduleIdStr), out dir, out mInterfeaces);
                             }
                             if (mInterfeaces != null)
                             {
-                                node.SetAttribute("ID", mName);
+                                node.SetAttribute("ID", moduleIdStr);
                                 node.SetAttribute("name", TopInfo.Attributes["name"].Value);
                                 node.SetAttribute("type", topIDtype);
                                 if (TopInfo.Attributes["gain_dependant"] != null)
