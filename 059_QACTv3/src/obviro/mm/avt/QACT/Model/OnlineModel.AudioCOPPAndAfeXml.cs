@@ -155,10 +155,10 @@ namespace obviro.mm.avt.QACT.Model
                 if (!isTopology)
                 {
 
-                    foreach (string uintqactDevID in qactDevID)
+                    foreach (string qactDevIdStr in qactDevID)
                     {
                         DeviceProperties devinfo = null;
-                        m_qactSessionManager.GetDeviceInfo(ConverterUtils.ConvertStringToUI32(uintqactDevID), out devinfo);
+                        m_qactSessionManager.GetDeviceInfo(ConverterUtils.ConvertStringToUI32(qactDevIdStr), out devinfo);
                         if (devinfo != null)
                         {
                             // The name, TopID and type are built up as "&"-joined lists in the
