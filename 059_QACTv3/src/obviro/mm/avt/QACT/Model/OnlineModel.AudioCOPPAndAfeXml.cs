@@ -146,7 +146,7 @@ namespace obviro.mm.avt.QACT.Model
                 }
 
                 string newdevIDName = "";
-                string newdevIDstr = "";
+                string joinedTopIds = "";
                 string TopologyType = "";
                 string TopologyName = "";
                 Boolean bResult = false;
@@ -266,15 +266,15 @@ namespace obviro.mm.avt.QACT.Model
                                 // topologyType for each module is the type of its own topology.
                                 // The node-level TopologyType holds the joined "&" list.
                                 // TopologyName keeps only the last topology's name.
-                                if (newdevIDstr == "")
+                                if (joinedTopIds == "")
                                 {
-                                    newdevIDstr = qactTopId;
+                                    joinedTopIds = qactTopId;
                                     topologyType = nodesInfo.Attributes["type"].Value;
                                     TopologyType = topologyType;
                                 }
                                 else
                                 {
-                                    newdevIDstr = newdevIDstr + "&" + qactTopId;
+                                    joinedTopIds = joinedTopIds + "&" + qactTopId;
                                     topologyType = nodesInfo.Attributes["type"].Value;
                                     TopologyType = TopologyType + "&" + topologyType;
                                 }
@@ -360,7 +360,7 @@ namespace obviro.mm.avt.QACT.Model
                     if (!bResult)
                     {
                         ((XmlElement)devXmlNode).SetAttribute("name", newdevIDName);
-                        ((XmlElement)devXmlNode).SetAttribute("TopID", newdevIDstr);
+                        ((XmlElement)devXmlNode).SetAttribute("TopID", joinedTopIds);
                         ((XmlElement)devXmlNode).SetAttribute("type", TopologyType);
                         ((XmlElement)devXmlNode).SetAttribute("Topology_Name", TopologyName);
                     }
