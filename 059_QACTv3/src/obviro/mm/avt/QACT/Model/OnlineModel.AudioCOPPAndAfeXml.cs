@@ -149,7 +149,7 @@ namespace obviro.mm.avt.QACT.Model
                 string joinedTopIds = "";
                 string TopologyType = "";
                 string TopologyName = "";
-                Boolean bResult = false;
+                Boolean isIdBasedTopology = false;
                 // Device path: each ID is looked up as a device. The first ID that is not a known
                 // device stops the loop, and the node is then treated as an ID-based topology.
                 if (!isTopology)
@@ -351,13 +351,13 @@ namespace obviro.mm.avt.QACT.Model
                         else
                         {
                             //COPP is ID based Topology.Hence consider ID as Topology ID.
-                            bResult = true;
+                            isIdBasedTopology = true;
                             break;
                         }
                     }
                     // If an ID was not a device, the partial device names are not written. Any
                     // modules already appended for earlier devices in the loop stay.
-                    if (!bResult)
+                    if (!isIdBasedTopology)
                     {
                         ((XmlElement)devXmlNode).SetAttribute("name", newdevIDName);
                         ((XmlElement)devXmlNode).SetAttribute("TopID", joinedTopIds);
