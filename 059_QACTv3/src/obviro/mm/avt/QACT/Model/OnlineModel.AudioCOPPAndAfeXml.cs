@@ -694,18 +694,18 @@ namespace obviro.mm.avt.QACT.Model
                                 subNode.SetAttribute("paraentTopologyId", topId);
                             }
 
-                            uint TopDevID = ConverterUtils.ConvertIDStrToUInt32(info.Attributes["ID"].Value);
+                            uint moduleId = ConverterUtils.ConvertIDStrToUInt32(info.Attributes["ID"].Value);
                             IList<uint> mInterfeaces;
                             if (instancesSupported && procIdSupported != false && info.Attributes["instance_id"] != null)
                             {
                                 ResourcesLibrary.DIRECTION dir;
                                 uint instId = ConverterUtils.ConvertIDStrToUInt32(info.Attributes["instance_id"].Value);
-                                GetAlgorithmBlockDefinitionRTC(TopDevID, instId, ConverterUtils.ConvertIDStrToUInt32(topId), out dir, out mInterfeaces);
+                                GetAlgorithmBlockDefinitionRTC(moduleId, instId, ConverterUtils.ConvertIDStrToUInt32(topId), out dir, out mInterfeaces);
                             }
                             else
                             {
                                 ResourcesLibrary.DIRECTION dir;
-                                GetAlgorithmBlockDefinitionRTC(TopDevID, out dir, out mInterfeaces);
+                                GetAlgorithmBlockDefinitionRTC(moduleId, out dir, out mInterfeaces);
                             }
                             if (mInterfeaces != null)
                             {
