@@ -651,7 +651,7 @@ namespace obviro.mm.avt.QACT.Model
                     XmlNode nodesInfo = null;
                     // The sidetone topology is fetched through the non-RTC definition, while every
                     // other topology here goes through the RTC lookup.
-                    if (topId == "0xAFE00000")
+                    if (topId == SideToneId)
                     {
                         GetTopologyDefinition(ConverterUtils.ConvertStringToUI32(topId), out nodesInfo);
                     }
