@@ -46,17 +46,17 @@ namespace obviro.mm.avt.QACT.Model
             if (codecId.Contains("&"))
             {
                 // An ID such as "5&7" becomes "CODEC_TX_5&CODEC_RX_7": the first part gets the TX
-                // prefix and the second gets the RX prefix, whatever the local names say. Empty
+                // prefix and the second gets the RX prefix. Empty
                 // parts are dropped before counting.
                 string[] codecIdStrs = codecId.Split(new char[] { '&' }, StringSplitOptions.RemoveEmptyEntries);
                 // Only an exact two-part split fills the list. Any other count leaves it empty, so
                 // the name attribute below is set to an empty string.
                 if (codecIdStrs.Length == 2)
                 {
-                    string codecIdRx = codecIdStrs[0];
-                    string codecIdTx = codecIdStrs[1];
-                    codecIdList.Add(codecIdRx);
+                    string codecIdTx = codecIdStrs[0];
+                    string codecIdRx = codecIdStrs[1];
                     codecIdList.Add(codecIdTx);
+                    codecIdList.Add(codecIdRx);
                 }
 
                 foreach (string codecIdStr in codecIdList)
