@@ -105,11 +105,11 @@ namespace obviro.mm.avt.QACT.Model
 
                                 {
                                     String algorithm_Id_Str = rtcDefine.Attributes["ID"].Value;
-                                    ResourcesLibrary.DIRECTION ut;
+                                    ResourcesLibrary.DIRECTION direction;
                                     IList<UInt32> subBlocks;
 
                                     this.GetAlgorithmBlockDefinitionRTC(ConverterUtils.ConvertIDStrToUInt32(algorithm_Id_Str),
-                                        out ut, out subBlocks);
+                                        out direction, out subBlocks);
 
                                     // AB_VIEW/DATA_VIEW is added only when the block definition
                                     // lists sub-blocks. It then holds one Interface element per
