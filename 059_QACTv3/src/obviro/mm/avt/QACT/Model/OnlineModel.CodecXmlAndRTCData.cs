@@ -677,9 +677,9 @@ namespace obviro.mm.avt.QACT.Model
         {
             // Received log packets are forwarded with this model as the sender, so subscribers see
             // the model, not the plugin.
-            if (lf != null)
+            if (m_logPacketReceived != null)
             {
-                lf(this, e);
+                m_logPacketReceived(this, e);
             }
         }
 
@@ -704,37 +704,37 @@ namespace obviro.mm.avt.QACT.Model
         /// <summary>
         /// On Logpacket Received
         /// </summary>
-        private EventHandler<CPLogPacketReceivedEventArg> lf;
+        private EventHandler<CPLogPacketReceivedEventArg> m_logPacketReceived;
 
         public event EventHandler<CPLogPacketReceivedEventArg> OnLogpacketReceived
         {
             add
             {
                 // The subscription list is swapped with compare-and-exchange. If another thread
-                // changed lf between the read and the swap, the loop rebuilds the list from the
+                // changed m_logPacketReceived between the read and the swap, the loop rebuilds the list from the
                 // newer value and tries again, so no concurrent add is lost.
-                EventHandler<CPLogPacketReceivedEventArg> current = lf;
+                EventHandler<CPLogPacketReceivedEventArg> current = m_logPacketReceived;
                 EventHandler<CPLogPacketReceivedEventArg> previous;
                 do
                 {
                     previous = current;
                     EventHandler<CPLogPacketReceivedEventArg> combined =
                         (EventHandler<CPLogPacketReceivedEventArg>)Delegate.Combine(previous, value);
-                    current = System.Threading.Interlocked.CompareExchange(ref lf, combined, previous);
+                    current = System.Threading.Interlocked.CompareExchange(ref m_logPacketReceived, combined, previous);
                 } while (current != previous);
             }
             remove
             {
                 // Removal uses the same retry loop. Removing a handler that was never added leaves
                 // the list unchanged, and the loop ends after one pass.
-                EventHandler<CPLogPacketReceivedEventArg> current = lf;
+                EventHandler<CPLogPacketReceivedEventArg> current = m_logPacketReceived;
                 EventHandler<CPLogPacketReceivedEventArg> previous;
                 do
                 {
                     previous = current;
                     EventHandler<CPLogPacketReceivedEventArg> reduced =
                         (EventHandler<CPLogPacketReceivedEventArg>)Delegate.Remove(previous, value);
-                    current = System.Threading.Interlocked.CompareExchange(ref lf, reduced, previous);
+                    current = System.Threading.Interlocked.CompareExchange(ref m_logPacketReceived, reduced, previous);
                 } while (current != previous);
             }
         }
