@@ -458,10 +458,10 @@ namespace obviro.mm.avt.QACT.Model
             Boolean isSetCommand,
             out Boolean isInstanceIdSupported)
         {
-            UInt32 idValue = 0;
+            UInt32 instanceIdValue = 0;
             // Presence of the instance ID key, not its value, turns on the instance variant. A
             // stored value of 0 still counts as present.
-            isInstanceIdSupported = idsMap.TryGetValue(TABLE_INDEX.INSTANCE, out idValue);
+            isInstanceIdSupported = idsMap.TryGetValue(TABLE_INDEX.INSTANCE, out instanceIdValue);
             List<uint> idsList = new List<uint>();
             if (moduleType == RTC_MODULE_TYPE.AV)
             {
@@ -492,7 +492,7 @@ namespace obviro.mm.avt.QACT.Model
                 idsList.Add(mIdValue);
                 if (isInstanceIdSupported)
                 {
-                    idsList.Add(idValue);
+                    idsList.Add(instanceIdValue);
                 }
                 idsList.Add(pIdValue);
             }
@@ -581,7 +581,7 @@ namespace obviro.mm.avt.QACT.Model
                 idsList.Add(mIdValue);
                 if (isInstanceIdSupported)
                 {
-                    idsList.Add(idValue);
+                    idsList.Add(instanceIdValue);
                 }
                 idsList.Add(pIdValue);
             }
