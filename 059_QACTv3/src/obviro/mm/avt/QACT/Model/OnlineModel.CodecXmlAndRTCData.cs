@@ -502,7 +502,7 @@ namespace obviro.mm.avt.QACT.Model
                 UInt32 portIdRTxValue = 0;
                 UInt32 portIdRValue = 0;
                 UInt32 portIdTxValue = 0;
-                UInt32 portIdTValue = 0;
+                UInt32 portIdRxValue = 0;
                 Boolean isReadCommand = true;
                 // isReadCommand is true only when the combined TX/RX port ID key (the audio port
                 // ID) is present, whatever isSetCommand is.
@@ -518,7 +518,7 @@ namespace obviro.mm.avt.QACT.Model
                         {
                             throw new Exception("No PortIDTX received to query AFE data from DSP");
                         }
-                        if (!idsMap.TryGetValue(TABLE_INDEX.AFE_VOICE_PORT_ID_RX, out portIdTValue))
+                        if (!idsMap.TryGetValue(TABLE_INDEX.AFE_VOICE_PORT_ID_RX, out portIdRxValue))
                         {
                             throw new Exception("No PortIDRX received to query AFE data from DSP");
                         }
@@ -557,7 +557,7 @@ namespace obviro.mm.avt.QACT.Model
                     {
                         // Set order is the TX port ID, then the RX port ID.
                         idsList.Add(portIdTxValue);
-                        idsList.Add(portIdTValue);
+                        idsList.Add(portIdRxValue);
                     }
                 }
                 else
