@@ -301,9 +301,9 @@ namespace obviro.mm.avt.QACT.Model
                                 // The plugin can rewrite modData. When it returns true the
                                 // rewritten data is written, otherwise the original source payload
                                 // is written.
-                                bool t_updatesmps = m_pluginBatchCopyManager.HandleBatchCopySpecialCase(fpCopyModuleData, bcHeader, data, ref modData, ref errorString);
+                                bool modDataUpdated = m_pluginBatchCopyManager.HandleBatchCopySpecialCase(fpCopyModuleData, bcHeader, data, ref modData, ref errorString);
                                 
-                                if (t_updatesmps == true)
+                                if (modDataUpdated == true)
                                 {
                                     result = SetData(lastTableID, indices, modData, false);
                                 }
