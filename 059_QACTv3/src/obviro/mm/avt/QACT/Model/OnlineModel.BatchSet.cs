@@ -36,12 +36,12 @@ namespace obviro.mm.avt.QACT.Model
             {
                 // find non-codec files.
                 bool foundNCFile = false;
-                foreach (IACDBFileInfo en in listACDBInfo)
+                foreach (IACDBFileInfo acdbFileInfo in listACDBInfo)
                 {
-                    if (en.FileType != FILE_CATEGORY.CODEC)
+                    if (acdbFileInfo.FileType != FILE_CATEGORY.CODEC)
                     {
                         foundNCFile = true;
-                        string codecName = en.VersionInfo.CodecName;
+                        string codecName = acdbFileInfo.VersionInfo.CodecName;
                         return m_codecPluginHost.InitCodecPluginHost(codecName, m_TargetCommunicator, ref reslt);
                     }
                 }
