@@ -78,7 +78,7 @@ namespace obviro.mm.avt.QACT.Model
                     List<BatchCopyIndices> bcIndicesList = new List<BatchCopyIndices>(targetIndices); //A list of secondary indices clone from targetIndices
 
                     TableDefinition tableDef = null;
-                    uint tableIndicesOne = 0;
+                    uint bytesPerRow = 0;
                     // Budget left for raw index rows after the PID and payload (4 + payload
                     // length) and 4 bytes kept for a table ID change. Example: with a 4096 buffer
                     // and a 100-byte payload, 4096 - 104 - 4 = 3988. This is unsigned, so a
@@ -105,7 +105,7 @@ namespace obviro.mm.avt.QACT.Model
                             tableDef.GetNumberOfRawIndices(out rawIndCount); //How many indices value that a table has
                             // Each raw index is a 32-bit value, so one row of a table costs 4
                             // bytes per index. A table with 5 raw indices takes 20 bytes per row.
-                            tableIndicesOne = (uint)(rawIndCount * 4);
+                            bytesPerRow = (uint)(rawIndCount * 4);
 							QSM_RESULT volumeIndexSeqRes = tableDef.GetIndexSequence(TABLE_INDEX.AUD_VOL_STEP, out bVolStepIdFound, out volTableIdx);
 							if (volumeIndexSeqRes == QSM_RESULT.ERROR_DATA_NOT_FOUND)
 							{
@@ -173,7 +173,7 @@ namespace obviro.mm.avt.QACT.Model
                                 // one send never holds more index rows than restBufSizeAvail
                                 // allows. All rows of one match are added together after the
                                 // flush.
-                                if (restBufSizeAvail < tableIndicesOne * idNum)
+                                if (restBufSizeAvail < bytesPerRow * idNum)
                                 {
                                     //DCI commands and responses indices are all unsigned 32-bit Little Endian
                                     CPResult cpResult = m_TargetCommunicator.BatchSetOnline(tableDef.TableID, payload, cachedIndices.ToArray());
@@ -199,7 +199,7 @@ namespace obviro.mm.avt.QACT.Model
                                     cachedIndices.Add(ids);
                                     // Uses the current table's row size. A flush on a table change
                                     // runs before any row of the new table is cached.
-                                    restBufSizeAvail -= tableIndicesOne;
+                                    restBufSizeAvail -= bytesPerRow;
                                 }
 
                                 // The list is walked backwards, so this RemoveAt does not shift
