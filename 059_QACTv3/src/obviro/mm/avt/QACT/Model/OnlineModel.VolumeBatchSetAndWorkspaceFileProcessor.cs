@@ -415,8 +415,8 @@ namespace obviro.mm.avt.QACT.Model
                             bSucceed = obviro.mm.avt.UtilityLib.Utilities.DecryptFile(filePath, tempFile, WSP_PASSWORD);
                             if (bSucceed)
                             {
-                                string encrytedContent = System.IO.File.ReadAllText(tempFile, Encoding.Default);
-                                string compressedContent = obviro.mm.avt.UtilityLib.Utilities.Unzip(encrytedContent);
+                                string decryptedContent = System.IO.File.ReadAllText(tempFile, Encoding.Default);
+                                string compressedContent = obviro.mm.avt.UtilityLib.Utilities.Unzip(decryptedContent);
                                 m_xmlWorkspaceDoc.LoadXml(compressedContent);
 
                                 System.IO.File.Delete(tempFile);
