@@ -416,8 +416,8 @@ namespace obviro.mm.avt.QACT.Model
                             if (bSucceed)
                             {
                                 string decryptedContent = System.IO.File.ReadAllText(tempFile, Encoding.Default);
-                                string compressedContent = obviro.mm.avt.UtilityLib.Utilities.Unzip(decryptedContent);
-                                m_xmlWorkspaceDoc.LoadXml(compressedContent);
+                                string unzippedContent = obviro.mm.avt.UtilityLib.Utilities.Unzip(decryptedContent);
+                                m_xmlWorkspaceDoc.LoadXml(unzippedContent);
 
                                 System.IO.File.Delete(tempFile);
                                 Logger.Instance.Log(LogMsgTypes.Information, ModelLogTag, "Loaded XML from encrypted compressed file " + filePath);
