@@ -223,11 +223,11 @@ namespace obviro.mm.avt.QACT.Model
                             bcHeader.dstDevProperties = activeDevDef;
                             bcHeader.dstIndices = usecaseIdx.IndicesList;
                             string reportMsg = "";
-                            bool bRetval = m_pluginBatchCopyManager.HandleBatchCopySpecialCase(fpCopyModuleData, bcHeader, sourcePayload, ref targetPayload, ref reportMsg);
+                            bool targetPayloadUpdated = m_pluginBatchCopyManager.HandleBatchCopySpecialCase(fpCopyModuleData, bcHeader, sourcePayload, ref targetPayload, ref reportMsg);
                             // When the hook returns true, the write uses the target payload as the
                             // hook changed it. When it returns false, the source payload is
                             // written unchanged and overwrites the target.
-                            if (bRetval ? true : false)
+                            if (targetPayloadUpdated ? true : false)
                             {
                                 retVal = SetData(curTableID, usecaseIdx, targetPayload, false);
                             }
