@@ -41,7 +41,7 @@ namespace obviro.mm.avt.QACT.Model
 
             Dictionary<ACDBFileManagerNameSpace.IACDBFileInfo, DeviceDesignerData> acdbFileInfoBasedDevDesignerData = null;
             QACTSessionManagerNameSpace.QSMResult sessMngrRes = m_qactSessionManager.GetDeviceDesignerData(out acdbFileInfoBasedDevDesignerData);
-            if (sessMngrRes.Code != 0)
+            if (sessMngrRes.Code != QSM_RESULT.SUCCESS)
             {
                 res.SetResult(RESULT.FAILURE, sessMngrRes.LogMessage);
                 return res;
@@ -51,7 +51,7 @@ namespace obviro.mm.avt.QACT.Model
             Dictionary<EDITTYPE, List<ACDBDataProcessorNameSpace.DeviceProperties>> editDeviceWise = null;
             List<ModifiedDeviceInfo> modifiedDeviceInfo = null;
             sessMngrRes.Code = devDesAdapter.GetModifiedDevices(devInfo, out editDeviceWise, out modifiedDeviceInfo);
-            if (sessMngrRes.Code != 0)
+            if (sessMngrRes.Code != QSM_RESULT.SUCCESS)
             {
                 res.SetResult(RESULT.FAILURE, "Error getting modified device list");
                 return res;
@@ -63,7 +63,7 @@ namespace obviro.mm.avt.QACT.Model
             sessMngrRes.Code = devDesAdapter.GetGlobalPropertyInfo(devInfo, out globalPropertyInfo, out appTypeChanges);
             // A failure to read global property info is not an error: the global property step is
             // skipped and device edits still run.
-            if (sessMngrRes.Code == 0)
+            if (sessMngrRes.Code == QSM_RESULT.SUCCESS)
             {
                 // When the adapter returns no app type changes, the overload without a change map
                 // is used; appTypeChanges must be non-null whenever the adapter reports success.
@@ -76,7 +76,7 @@ namespace obviro.mm.avt.QACT.Model
                     sessMngrRes = m_qactSessionManager.SetGlobalProperty(globalPropertyInfo, appTypeChanges);
                 }
 
-                if (sessMngrRes.Code != 0)
+                if (sessMngrRes.Code != QSM_RESULT.SUCCESS)
                 {
                     res.SetResult(RESULT.FAILURE, sessMngrRes.LogMessage);
                     return res;
@@ -88,7 +88,7 @@ namespace obviro.mm.avt.QACT.Model
             {
                 //Change the AudIo Device IDs
                 sessMngrRes = m_qactSessionManager.EditDeviceID(mDevInfo.oldDeviceID, mDevInfo.newDeviceID);
-                if (sessMngrRes.Code != 0)
+                if (sessMngrRes.Code != QSM_RESULT.SUCCESS)
                 {
                     res.SetResult(RESULT.FAILURE, sessMngrRes.LogMessage);
                     return res;
@@ -113,7 +113,7 @@ namespace obviro.mm.avt.QACT.Model
                 for (Int32 index = 0; index < devProps.Count; index++)
                 {
                     sessMngrRes = m_qactSessionManager.DeleteDevice(devProps[index].DeviceId);
-                    if (sessMngrRes.Code != 0)
+                    if (sessMngrRes.Code != QSM_RESULT.SUCCESS)
                     {
                         res.SetResult(RESULT.FAILURE, sessMngrRes.LogMessage);
                         return res;
@@ -135,7 +135,7 @@ namespace obviro.mm.avt.QACT.Model
                 for (Int32 index = 0; index < devProps.Count; index++)
                 {
                     sessMngrRes = m_qactSessionManager.AddDevice(devProps[index].DeviceId, devProps[index]);
-                    if (sessMngrRes.Code != 0)
+                    if (sessMngrRes.Code != QSM_RESULT.SUCCESS)
                     {
                         res.SetResult(RESULT.FAILURE, sessMngrRes.LogMessage);
                         return res;
@@ -157,7 +157,7 @@ namespace obviro.mm.avt.QACT.Model
                 for (Int32 index = 0; index < devProps.Count; index++)
                 {
                     sessMngrRes = m_qactSessionManager.SetDeviceInfo(devProps[index].DeviceId, devProps[index]);
-                    if (sessMngrRes.Code != 0)
+                    if (sessMngrRes.Code != QSM_RESULT.SUCCESS)
                     {
                         res.SetResult(RESULT.FAILURE, sessMngrRes.LogMessage);
                         return res;
@@ -179,7 +179,7 @@ namespace obviro.mm.avt.QACT.Model
                 for (Int32 index = 0; index < devProps.Count; index++)
                 {
                     sessMngrRes = m_qactSessionManager.EditDeviceTopology(devProps[index].DeviceId, devProps[index]);
-                    if (sessMngrRes.Code != 0)
+                    if (sessMngrRes.Code != QSM_RESULT.SUCCESS)
                     {
                         res.SetResult(RESULT.FAILURE, sessMngrRes.LogMessage);
                         return res;
@@ -195,7 +195,7 @@ namespace obviro.mm.avt.QACT.Model
             // why the success paths below return it unchanged.
             var result = new QACTRESULT();
             var sessMngrRes = m_qactSessionManager.SetGlobalTblData(oldModuleList, newModuleList);
-            if (sessMngrRes.Code != 0)
+            if (sessMngrRes.Code != QSM_RESULT.SUCCESS)
             {
                 result.SetResult(RESULT.FAILURE, sessMngrRes.LogMessage);
                 return result;
@@ -212,7 +212,7 @@ namespace obviro.mm.avt.QACT.Model
         {
             QACTRESULT res = new QACTRESULT();
             QACTSessionManagerNameSpace.QSMResult sessMngrRes = m_qactSessionManager.GetQCAMDBData(ref data);
-            if (sessMngrRes.Code != 0)
+            if (sessMngrRes.Code != QSM_RESULT.SUCCESS)
             {
                 res.SetResult(RESULT.FAILURE, sessMngrRes.LogMessage);
                 return res;
@@ -224,7 +224,7 @@ namespace obviro.mm.avt.QACT.Model
         {
             QACTRESULT res = new QACTRESULT();
             QACTSessionManagerNameSpace.QSMResult sessMngrRes = m_qactSessionManager.GetCustomAMDBData(ref data);
-            if (sessMngrRes.Code != 0)
+            if (sessMngrRes.Code != QSM_RESULT.SUCCESS)
             {
                 res.SetResult(RESULT.FAILURE, sessMngrRes.LogMessage);
                 return res;
@@ -236,7 +236,7 @@ namespace obviro.mm.avt.QACT.Model
         {
             QACTRESULT res = new QACTRESULT();
             QACTSessionManagerNameSpace.QSMResult sessMngrRes = m_qactSessionManager.GetCustomAMDBData(filePath, ref data);
-            if (sessMngrRes.Code != 0)
+            if (sessMngrRes.Code != QSM_RESULT.SUCCESS)
             {
                 res.SetResult(RESULT.FAILURE, sessMngrRes.LogMessage);
                 return res;
@@ -251,7 +251,7 @@ namespace obviro.mm.avt.QACT.Model
             QACTSessionManagerNameSpace.QSMResult sessMngrRes = m_qactSessionManager.SetQCAMDBData(data);
 
 
-            if (sessMngrRes.Code != 0)
+            if (sessMngrRes.Code != QSM_RESULT.SUCCESS)
             {
                 res.SetResult(RESULT.FAILURE, sessMngrRes.LogMessage);
                 return res;
@@ -265,7 +265,7 @@ namespace obviro.mm.avt.QACT.Model
             QACTRESULT res = new QACTRESULT();
 
             QACTSessionManagerNameSpace.QSMResult sessMngrRes = m_qactSessionManager.SetCustomAMDBData(data);
-            if (sessMngrRes.Code != 0)
+            if (sessMngrRes.Code != QSM_RESULT.SUCCESS)
             {
                 res.SetResult(RESULT.FAILURE, sessMngrRes.LogMessage);
                 return res;
@@ -282,7 +282,7 @@ namespace obviro.mm.avt.QACT.Model
         {
             QACTRESULT res = new QACTRESULT();
             QACTSessionManagerNameSpace.QSMResult sessMngrRes = m_qactSessionManager.ProcIDSupported(out isSupported);
-            if (sessMngrRes.Code != 0)
+            if (sessMngrRes.Code != QSM_RESULT.SUCCESS)
             {
                 res.SetResult(RESULT.FAILURE, sessMngrRes.LogMessage);
                 return res;
@@ -294,7 +294,7 @@ namespace obviro.mm.avt.QACT.Model
         {
             QACTRESULT res = new QACTRESULT();
             QACTSessionManagerNameSpace.QSMResult sessMngrRes = ((IDefinitionsProvider)m_qactSessionManager).GetProcIDDefinitions(out map);
-            if (sessMngrRes.Code != 0)
+            if (sessMngrRes.Code != QSM_RESULT.SUCCESS)
             {
                 res.SetResult(RESULT.FAILURE, sessMngrRes.LogMessage);
                 return res;
@@ -311,7 +311,7 @@ namespace obviro.mm.avt.QACT.Model
             QACTRESULT res = new QACTRESULT();
             // The false flag and null argument are passed as-is to SaveFileAs.
             QACTSessionManagerNameSpace.QSMResult sessMngrRes = m_qactSessionManager.SaveFileAs(fileTypeInfo, false, null);
-            if (sessMngrRes.Code != 0)
+            if (sessMngrRes.Code != QSM_RESULT.SUCCESS)
             {
                 res.SetResult(RESULT.FAILURE, sessMngrRes.LogMessage);
                 return res;
@@ -330,7 +330,7 @@ namespace obviro.mm.avt.QACT.Model
             // it.
             dspDesignerInfoNode = null;
             QACTSessionManagerNameSpace.QSMResult sessMngrRes = m_qactSessionManager.GetDSPModuleDesignerInfo(acdbFileInfo, out dspDesignerVersionInfoNode, out dspDesignerInfoNode);
-            if (sessMngrRes.Code != 0)
+            if (sessMngrRes.Code != QSM_RESULT.SUCCESS)
             {
                 res.SetResult(RESULT.FAILURE, sessMngrRes.LogMessage);
                 return res;
@@ -342,7 +342,7 @@ namespace obviro.mm.avt.QACT.Model
         {
             QACTRESULT res = new QACTRESULT();
             QACTSessionManagerNameSpace.QSMResult sessMngrRes = m_qactSessionManager.IsAMDBSupported(out amdbSupported);
-            if (sessMngrRes.Code != 0)
+            if (sessMngrRes.Code != QSM_RESULT.SUCCESS)
             {
                 res.SetResult(RESULT.FAILURE, sessMngrRes.LogMessage);
                 return res;
@@ -355,7 +355,7 @@ namespace obviro.mm.avt.QACT.Model
             QACTRESULT res = new QACTRESULT();
 
             QACTSessionManagerNameSpace.QSMResult sessMngrRes = m_qactSessionManager.GetModuleUsageInfo(moduleID, ref moduleUsageinfo);
-            if (sessMngrRes.Code != 0)
+            if (sessMngrRes.Code != QSM_RESULT.SUCCESS)
             {
                 res.SetResult(RESULT.FAILURE, sessMngrRes.LogMessage);
                 return res;
@@ -368,7 +368,7 @@ namespace obviro.mm.avt.QACT.Model
             QACTRESULT res = new QACTRESULT();
 
             QACTSessionManagerNameSpace.QSMResult sessMngrRes = m_qactSessionManager.GetModuleUsageInfo(moduleID, procID, ref moduleUsageinfo);
-            if (sessMngrRes.Code != 0)
+            if (sessMngrRes.Code != QSM_RESULT.SUCCESS)
             {
                 res.SetResult(RESULT.FAILURE, sessMngrRes.LogMessage);
                 return res;
@@ -485,7 +485,7 @@ namespace obviro.mm.avt.QACT.Model
             // Set to null first so the out parameter has a value on every path.
             Dlist = null;
             QACTSessionManagerNameSpace.QSMResult sessMngrRes = m_qactSessionManager.GetDisabledModuleContent(out Dlist);
-            if (sessMngrRes.Code != 0)
+            if (sessMngrRes.Code != QSM_RESULT.SUCCESS)
             {
                 res.SetResult(RESULT.FAILURE, sessMngrRes.LogMessage);
                 return res;
@@ -508,7 +508,7 @@ namespace obviro.mm.avt.QACT.Model
             wdspUsecase_ID_Name = null;
             wdspSgt_ID_Name = null;
             QACTSessionManagerNameSpace.QSMResult sessMngrRes = m_qactSessionManager.GetAllWdspConfiguratorData(out wdspDev_ID_name, out wdspDev_ID_ucSgtInfo, out wdspUsecase_ID_Name, out wdspSgt_ID_Name);
-            if (sessMngrRes.Code != 0)
+            if (sessMngrRes.Code != QSM_RESULT.SUCCESS)
             {
                 res.SetResult(RESULT.FAILURE, sessMngrRes.LogMessage);
                 return res;
@@ -582,7 +582,7 @@ namespace obviro.mm.avt.QACT.Model
         {
             var result = new QACTRESULT();
             var sessMngrRes = m_qactSessionManager.ModuleDiscoveryDataProcessorHandle.GetADSPTopologiesInfo(moduleId, out topNameMap);
-            if (sessMngrRes.Code != 0)
+            if (sessMngrRes.Code != QSM_RESULT.SUCCESS)
             {
                 // The session log message is not passed on; fixed messages are used for both
                 // outcomes.
@@ -611,7 +611,7 @@ namespace obviro.mm.avt.QACT.Model
                 case DSP_TYPE.MDSP:
                 case DSP_TYPE.SDSP:
                     var sessMngrRes = ((IDefinitionsProvider)m_qactSessionManager).GetDefinitionsFromSession(dspType, out moduleDefinitions);
-                    if (sessMngrRes.Code == 0)
+                    if (sessMngrRes.Code == QSM_RESULT.SUCCESS)
                     {
                         ret = true;
                     }
