@@ -243,18 +243,18 @@ namespace QACT.Common.DiffMergeV2
                                                             PrimaryIndicesCheckBoxTreeViewModel rightPrimaryNode,
                                                             List<string> leftStrIndex, List<List<uint>> leftConvertedIdxList,
                                                             List<string> rightStrIndex, List<List<uint>> rightConvertedIdxList,
-                                                            SecondaryIndices leftPrimeIds,
-                                                            SecondaryIndices rightPrimeIds)
+                                                            SecondaryIndices leftSecIds,
+                                                            SecondaryIndices rightSecIds)
         {
             ColorVal leftColor, rightColor;
             GetColorBasedOnDiffCode(nodeDiff, out leftColor, out rightColor);
 
             GenerateIndicesNodesForSecondaryIndices(nodeDiff, leftPrimaryNode, 
                                                     leftStrIndex, leftConvertedIdxList, 
-                                                    leftPrimeIds, 0, leftColor);
+                                                    leftSecIds, 0, leftColor);
             GenerateIndicesNodesForSecondaryIndices(nodeDiff, rightPrimaryNode, 
                                                     rightStrIndex, rightConvertedIdxList, 
-                                                    rightPrimeIds, 0, rightColor);
+                                                    rightSecIds, 0, rightColor);
 
             leftPrimaryNode.ForeColor = UpdateColor(leftPrimaryNode.ForeColor, leftColor);
             rightPrimaryNode.ForeColor = UpdateColor(rightPrimaryNode.ForeColor, rightColor);
