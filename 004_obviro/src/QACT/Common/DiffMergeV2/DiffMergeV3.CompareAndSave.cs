@@ -332,9 +332,9 @@ namespace QACT.Common.DiffMergeV2
       {
         // Every entry in the other tree is assumed to carry a QSMFileTypeInfo tag; an entry with a
         // null tag throws here.
-        UInt64 targetFileId = ((QSMFileTypeInfo)curItem.Tag).FileID;
-        UInt64 otherTargetFileId = ((QSMFileTypeInfo)model.Tag).FileID;
-        if (targetFileId == otherTargetFileId)
+        UInt64 otherFileId = ((QSMFileTypeInfo)curItem.Tag).FileID;
+        UInt64 checkedFileId = ((QSMFileTypeInfo)model.Tag).FileID;
+        if (otherFileId == checkedFileId)
         {
           curItem.IsChecked = checkState;
           break;
