@@ -1266,24 +1266,24 @@ namespace obviro.mm.avt
 
 
                 // The design input gets an extra leading point at 0 Hz with 0 dB, so initFreq and
-                // initGaims each hold one more entry than the EQ points after trimming.
+                // initGains each hold one more entry than the EQ points after trimming.
                 double[] initFreq = new double[freqArray.GetLength(0) + 1];
                 initFreq[0] = 0;
                 Array.Copy(freqArray, 0, initFreq, 1, freqArray.GetLength(0));
 
-                double[] initGaims = new double[ampArray.GetLength(0) + 1];
-                initGaims[0] = 0;
-                Array.Copy(ampArray, 0, initGaims, 1, ampArray.GetLength(0));
+                double[] initGains = new double[ampArray.GetLength(0) + 1];
+                initGains[0] = 0;
+                Array.Copy(ampArray, 0, initGains, 1, ampArray.GetLength(0));
 
                 // This overwrites the last copied EQ frequency with Nyquist but keeps its gain.
                 // For example, at 8000 Hz with EQ points 100, 1000 and 3000 Hz, initFreq becomes
-                // 0, 100, 1000, 4000 and initGaims becomes 0 dB followed by the three EQ gains.
+                // 0, 100, 1000, 4000 and initGains becomes 0 dB followed by the three EQ gains.
                 initFreq[freqArray.GetLength(0)] = m_SamplingRate / 2.0;
 
 
                 // FirDesign fills FIRBuffer with NoOfTaps coefficients, a scale in designGain and
                 // a status in fGain. This method treats any nonzero fGain as a failed design.
-                m_firFilter.FirDesign(NoOfTaps, (short)initFreq.Length, m_SamplingRate, ref initFreq, ref initGaims, ref FIRBuffer, ref designGain, ref fGain);
+                m_firFilter.FirDesign(NoOfTaps, (short)initFreq.Length, m_SamplingRate, ref initFreq, ref initGains, ref FIRBuffer, ref designGain, ref fGain);
 
                 for (int i = 0; i < ((short)NoOfTaps); i++)
                 {
