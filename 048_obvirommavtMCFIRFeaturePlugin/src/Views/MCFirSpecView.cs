@@ -1442,20 +1442,20 @@ namespace obviro.mm.avt
                 int samplingFrequency = m_SamplingRate;
                 short NoOfTaps = (short)m_noOfTaps;
                 double[] FIRBuffer = new double[m_intDesignFIRCoeff.Count];
-                int tempCounter = 0; 
+                int allCoeffBits = 0; 
                 for (int i = 0; i < m_intDesignFIRCoeff.Count; i++)
                 {
                     FIRBuffer[i] = ConvertQFormatToDouble(m_intDesignFIRCoeff[i], _mc_fir_data.Filter_config_param_data[selectedChannelID].coef_Q_Factor, _mc_fir_data.Filter_config_param_data[selectedChannelID].coef_width);
                     // OR-ing every coefficient gives zero only when all are zero. In that case the
                     // response is forced to a flat 0 dB below.
-                    tempCounter |= Convert.ToInt32(m_intDesignFIRCoeff[i]);
+                    allCoeffBits |= Convert.ToInt32(m_intDesignFIRCoeff[i]);
                 }
 
                 double[] opSimFreq = new double[samplingFrequency];
                 double[] opSimResp = new double[samplingFrequency];
 
                 m_firFilter.FirFreqencyResponse2(ref FIRBuffer, NoOfTaps, samplingFrequency, m_SamplingRate, ref opSimResp, ref opSimFreq);
-                if (tempCounter == 0)
+                if (allCoeffBits == 0)
                 {
                     for (int i = 0; i < opSimResp.Length; i++)
                         opSimResp[i] = 0;
