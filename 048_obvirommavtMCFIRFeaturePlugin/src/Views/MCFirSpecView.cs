@@ -1307,10 +1307,10 @@ namespace obviro.mm.avt
                 }
 
 
-                int[] r = new int[(short)NoOfTaps];
+                int[] shiftFactors = new int[(short)NoOfTaps];
                 short numberOfShift = 0;
                 short NoOfShifts = 0;
-                m_firFilter.GetFIRShiftFactor(ref FIRBuffer, (short)NoOfTaps, ref r, ref numberOfShift, ref NoOfShifts);
+                m_firFilter.GetFIRShiftFactor(ref FIRBuffer, (short)NoOfTaps, ref shiftFactors, ref numberOfShift, ref NoOfShifts);
 
                 // There is one response slot per hertz of sampling rate, so a 48000 Hz rate gives
                 // 48000 slots.
