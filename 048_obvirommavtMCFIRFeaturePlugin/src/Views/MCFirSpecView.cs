@@ -2614,7 +2614,7 @@ namespace obviro.mm.avt
             private void m_txtNoOfPaths_KeyDown(object sender, KeyEventArgs e)
             {
 
-                if (e.KeyValue == 13)
+                if (e.KeyCode == Keys.Enter)
                 {
                     string noOfTapsStr = m_txtNoOfPaths.Text;
                     int noOfTaps = 0;
