@@ -2953,10 +2953,10 @@ namespace obviro.mm.avt
 
                         for (int i = 0; i < inAmpBuffer.Length; i++)
                         {
-                            double mgVariance;
+                            double roundedGain;
                             // Gains are rounded to 6 decimal places before the native call.
-                            mgVariance = Math.Round((double)inAmpBuffer[i], 6);
-                            inAmpBuffer[i] = (float)mgVariance;
+                            roundedGain = Math.Round((double)inAmpBuffer[i], 6);
+                            inAmpBuffer[i] = (float)roundedGain;
                         }
 
                         int opSize = 0;
