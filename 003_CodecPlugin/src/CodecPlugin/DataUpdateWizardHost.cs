@@ -512,7 +512,7 @@ namespace CodecPlugin
             PropertyData propData;
             // This global property maps each module ID to its instance IDs; a module without an
             // entry has no instances to change and counts as success.
-            bResult = m_iCPH.cphWdspTuningHandle.GetCodecGlobalProperty(78403u, out propData);
+            bResult = m_iCPH.cphWdspTuningHandle.GetCodecGlobalProperty(GraphEditorPluginHost.MODULE_INSTANCE_COMNINATIONS_INFO_PID, out propData);
             if (!bResult || propData == null)
             {
                 result.SetResult(CPResult.RESULT_TYPE.ERROR, CPResult.ERROR_CODE.UNKNOWN, "Error getting module instance combinations property");
