@@ -228,7 +228,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                                     //Create a instance of SystemDefaultDataRepository
                                     defDataProvider = new SystemDefaultDataUtilityInterOp.SystemDefaultDataRepositoryClass();
 
-                                    uint[] moduleIDs = new uint[] { 0x00010916, 0x00000000 };
+                                    uint[] moduleIDs = new uint[] { AUDIOSPHERE_MODULE_ID, 0x00000000 };
                                     string errStr = "";
                                     foreach (uint id in paramIDs)
                                     {
