@@ -1132,7 +1132,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             // Each entry maps a topology id to the version number passed to UpdateTopologyVersion.
             topoLatencyLookup.Add(0x00010F77, 6);
             topoLatencyLookup.Add(0x00010F8A, 2);
-            topoLatencyLookup.Add(0x00010F8B, 2);
+            topoLatencyLookup.Add(VOICE_RX_Default_V3, 2);
             topoLatencyLookup.Add(0x00010F71, 2);
             topoLatencyLookup.Add(0x00010F72, 2);
             topoLatencyLookup.Add(0x00010F73, 5);
