@@ -271,7 +271,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             #endregion
             #region REL7.1.8
 
-            QACTSessionManagerNS.QSMResult qrcrp = new QACTSessionManagerNS.QSMResult();
+            QACTSessionManagerNS.QSMResult moduleUpdateResult = new QACTSessionManagerNS.QSMResult();
             XmlDocument moduleInfo = new XmlDocument();
             moduleInfo.LoadXml("<BLOCK_LIST><Block name=\"TX_VOICE_FV5ECNS_SM\" ID=\"0x00010F09\" version=\"8\" type=\"TX\" /><Block name=\"TX_VOICE_FV5ECNS_DM\" ID=\"0x00010F0A\" version=\"9\" type=\"TX\" /><Block name=\"TX_VOICE_FLUENCE_PROV2\" ID=\"0x00010F17\" version=\"6\" type=\"TX\" /><Block name=\"TX_VOICE_DM_FV5_BROADSIDE\" ID=\"0x00010F18\" version=\"5\" type=\"TX\" /><Block name=\"TX_VOICE_SMECNS_V2\" ID=\"0x00010F1F\" version=\"3\" type=\"TX\" /></BLOCK_LIST>");
             // Every Block is updated with the final flag set to true, unlike the single-block
@@ -279,11 +279,11 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             // written.
             foreach (XmlNode node in moduleInfo.FirstChild.ChildNodes)
             {
-                qrcrp = sessionManager.UpdateModuleVersion(obviro.mm.avt.UtilityLib.Enums.DSP_TYPE.ADSP,
+                moduleUpdateResult = sessionManager.UpdateModuleVersion(obviro.mm.avt.UtilityLib.Enums.DSP_TYPE.ADSP,
                     ConverterUtils.ConvertIDStrToUInt32(node.Attributes["ID"].Value), node, true);
             }
 
-            if (qrcrp.Code == QACTSessionManagerNS.QSM_RESULT.SUCCESS)
+            if (moduleUpdateResult.Code == QACTSessionManagerNS.QSM_RESULT.SUCCESS)
             {
                 logmsg = "-->\\b Updated Fluence/Fluence Pro and SMECNS Modules \\b0 \\par ";
                 ConversionSummary += logmsg;
