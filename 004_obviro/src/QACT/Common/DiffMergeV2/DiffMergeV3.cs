@@ -466,8 +466,7 @@ namespace QACT.Common.DiffMergeV2
         /// </summary>
         private static int CompareFileNames(QSMFileTypeInfo x, QSMFileTypeInfo y)
         {
-            int n = String.Compare(x.FileName, y.FileName, true);
-            return n;
+            return String.Compare(x.FileName, y.FileName, true);
         }
 
         /// <summary>
