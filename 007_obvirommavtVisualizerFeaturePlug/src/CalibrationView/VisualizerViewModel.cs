@@ -122,9 +122,9 @@ namespace obviro.mm.avt.VisualizerFeaturePlugin.CalibrationView
 
         #endregion
 
-        internal void SetCalviewDataValidStatus(bool p)
+        internal void SetCalviewDataValidStatus(bool allDataValid)
         {
-            m_allDataValid = p;
+            m_allDataValid = allDataValid;
         }
     }
 
