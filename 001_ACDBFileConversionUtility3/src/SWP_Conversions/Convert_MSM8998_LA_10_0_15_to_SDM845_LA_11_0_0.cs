@@ -408,9 +408,8 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                     }
                     uint toVal = pair.Value;
                     uint fromVal = pair.Key;
-                    foreach (DeviceProperties deviceProperty in dev_info)
+                    foreach (DeviceProperties props in dev_info)
                     {
-                        var props = deviceProperty;
                         //set new topology
                         VoiceTopology vtop = props.GetVoiceTopology();
                         AudioTopologyList atop = props.GetAudioTopology();
