@@ -322,8 +322,8 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                             DeviceProperties deviceLoopModified = deviceLoop.Clone();
                             // The clone gets the V3 topology under property ID 0x000113AF.
                             // AddEditedProperty flags that property so the edit is applied.
-                            deviceLoopModified.SetPropertyData(0x000113AF, new VoiceTopology(newVoiceCoppTopologyIdV3));
-                            deviceLoopModified.AddEditedProperty(0x000113AF);
+                            deviceLoopModified.SetPropertyData(ACDBV3DevicePropertyPIDS.VOCPROC_CMN_TOPID, new VoiceTopology(newVoiceCoppTopologyIdV3));
+                            deviceLoopModified.AddEditedProperty(ACDBV3DevicePropertyPIDS.VOCPROC_CMN_TOPID);
                             // The topology edit goes to the session before the device info is
                             // rewritten. Both calls get the same modified clone, and a failure in
                             // one does not stop the other.

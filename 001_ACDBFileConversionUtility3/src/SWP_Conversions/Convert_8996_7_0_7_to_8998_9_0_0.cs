@@ -378,7 +378,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                     byte[] uintData = BitConverter.GetBytes(Convert_8996_7_0_7_to_8998_9_0_0.VOICE_TX_QM_FLUENCE_PROV2);
 
                     //2. Committing changes
-                    acdbFilePro.SetDevicePropertyData(devProp.DeviceId, 0x113AF, uintData);
+                    acdbFilePro.SetDevicePropertyData(devProp.DeviceId, ACDBV3DevicePropertyPIDS.VOCPROC_CMN_TOPID, uintData);
                     // One summary line is added per device whose voice topology was replaced.
                     retStr += "--> Replaced Voice COPP Topology : VOICE_TX_QuadMicFluence topology with VOICE_TX_QM_FLUENCE_PROV2 \\par ";
                     
@@ -413,7 +413,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                     {
                         // The whole rebuilt list replaces property 0x113AD, not only the changed
                         // entries.
-                        acdbFilePro.SetDevicePropertyData(devProp.DeviceId, 0x113AD, updatedAudTopology.GeneratePayload());
+                        acdbFilePro.SetDevicePropertyData(devProp.DeviceId, ACDBV3DevicePropertyPIDS.AUDPROC_CMN_TOPID, updatedAudTopology.GeneratePayload());
                         retStr += "--> Replaced Audio COPP Topology : VOICE_TX_QuadMicFluence topology with VOICE_TX_QM_FLUENCE_PROV2 \\par ";
                     }
                 }

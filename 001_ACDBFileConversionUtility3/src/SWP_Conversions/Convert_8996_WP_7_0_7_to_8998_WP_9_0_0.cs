@@ -275,7 +275,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                     byte[] voiceCoppPayload = BitConverter.GetBytes(VOICE_TX_QM_FLUENCE_PROV2);
                     // Device property 0x113AF holds the voice COPP topology ID as a 4-byte value,
                     // in the machine byte order given by BitConverter.
-                    acdbFilePro.SetDevicePropertyData(curDeviceProp.DeviceId, 0x113AF, voiceCoppPayload);
+                    acdbFilePro.SetDevicePropertyData(curDeviceProp.DeviceId, ACDBV3DevicePropertyPIDS.VOCPROC_CMN_TOPID, voiceCoppPayload);
                     strRetbox += "--> Replaced Voice COPP Topology : VOICE_TX_QuadMicFluence topology with VOICE_TX_QM_FLUENCE_PROV2 \\par ";
 
                 }
@@ -304,7 +304,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
 
                     if (isupdated)
                     {
-                        acdbFilePro.SetDevicePropertyData(curDeviceProp.DeviceId, 0x113AD, ((PropertyData)tmpList).GeneratePayload());
+                        acdbFilePro.SetDevicePropertyData(curDeviceProp.DeviceId, ACDBV3DevicePropertyPIDS.AUDPROC_CMN_TOPID, ((PropertyData)tmpList).GeneratePayload());
                         strRetbox += "--> Replaced Audio COPP Topology : VOICE_TX_QuadMicFluence topology with VOICE_TX_QM_FLUENCE_PROV2 \\par ";
 
                     }

@@ -417,7 +417,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                         {
                             // The voice topology is a single property, while audio topologies are
                             // a list keyed by app type. Each uses its own property ID.
-                            res = EditDeviceTopology(sessionManager, props, 0x000113AF, new VoiceTopology(toVal));
+                            res = EditDeviceTopology(sessionManager, props, ACDBV3DevicePropertyPIDS.VOCPROC_CMN_TOPID, new VoiceTopology(toVal));
                             if (res.Code == com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_RESULT.SUCCESS)
                             {
                                 flag = true;
@@ -453,7 +453,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                                 // matched.
                                 if (replaced)
                                 {
-                                    res = EditDeviceTopology(sessionManager, props, 0x000113AD, new_atop);
+                                    res = EditDeviceTopology(sessionManager, props, ACDBV3DevicePropertyPIDS.AUDPROC_CMN_TOPID, new_atop);
                                     if (res.Code == com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_RESULT.SUCCESS)
                                     {
                                         flag = true;

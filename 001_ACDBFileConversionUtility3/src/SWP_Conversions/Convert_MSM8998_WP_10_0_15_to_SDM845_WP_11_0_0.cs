@@ -517,7 +517,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                             // 0x000113AF is the property that holds the voice topology, and
                             // 0x000113AD holds the audio topology list, as the data passed for
                             // each shows.
-                            res = EditDeviceTopology(sessionManager, dp, 0x000113AF, new VoiceTopology(targetTID));
+                            res = EditDeviceTopology(sessionManager, dp, ACDBV3DevicePropertyPIDS.VOCPROC_CMN_TOPID, new VoiceTopology(targetTID));
                             if (res.Code == QSM_RESULT.SUCCESS)
                             {
                                 executedSuccessfully = true;
@@ -548,7 +548,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                             }
                             if (replacedTopologies == true)
                             {
-                                res = EditDeviceTopology(sessionManager, dp, 0x000113AD, newTopo);
+                                res = EditDeviceTopology(sessionManager, dp, ACDBV3DevicePropertyPIDS.AUDPROC_CMN_TOPID, newTopo);
                                 if (res.Code == QSM_RESULT.SUCCESS)
                                 {
                                     executedSuccessfully = true;

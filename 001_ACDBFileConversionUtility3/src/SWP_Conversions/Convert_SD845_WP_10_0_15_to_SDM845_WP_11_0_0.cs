@@ -507,7 +507,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                         if (vt != null && vt.TopologyId == oldTID)
                         {
                             // The new VoiceTopology is stored under property ID 0x000113AF.
-                            result = EditDeviceTopology(sessionManager, dev, 0x000113AF, new VoiceTopology(newTID));
+                            result = EditDeviceTopology(sessionManager, dev, ACDBV3DevicePropertyPIDS.VOCPROC_CMN_TOPID, new VoiceTopology(newTID));
 
                             if (result.Code == QSM_RESULT.SUCCESS)
                             {
@@ -542,7 +542,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                             {
                                 // The edited audio topology list is stored under property ID
                                 // 0x000113AD.
-                                result = EditDeviceTopology(sessionManager, dev, 0x000113AD, aTopListNew);
+                                result = EditDeviceTopology(sessionManager, dev, ACDBV3DevicePropertyPIDS.AUDPROC_CMN_TOPID, aTopListNew);
 
                                 if (result.Code == QSM_RESULT.SUCCESS)
                                 {
