@@ -5,6 +5,7 @@ using com.obviro.mm.avt.qact.QACTSessionManagerNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
 using obviro.mm.avt.UtilityLib.Enums;
 using obviro.mm.avt.UtilityLib.ConverterUtility;
+using ResourcesLibrary;
 
 namespace ACDBFileConversionUtility3.ACDB_Conversions
 {
@@ -68,7 +69,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                     CustomCVDCombinationsList custData = new CustomCVDCombinationsList(0);
                     custData.IsEnabled = false;
 
-                    fileManager.AddGlobalProperty(0x01325F, custData);
+                    fileManager.AddGlobalProperty(ACDBV3GlobalPropertyPIDS.CUSTOM_CVD_COMBINATIONS_GLOBAL_PROPERTY, custData);
                 }
 
                 fileManager.SetSoftwareVersionInfo(newVersion);

@@ -8,6 +8,7 @@ using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataProcess
 using obviro.mm.avt.UtilityLib.Enums;
 using obviro.mm.avt.UtilityLib.ModuleDefinitionNS;
 using obviro.mm.avt.UtilityLib.ConverterUtility;
+using ResourcesLibrary;
 
 namespace ACDBFileConversionUtility3.ACDB_Conversions
 {
@@ -99,7 +100,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                     byte[] payload;
                     //GET VALUE CORRESPONDING TO PROPERTY ID AND DEVICE ID AND GLOBAL PROPERTY
 
-                    currFile.GetGlobalPropertyData(0x000132AC, out payload);
+                    currFile.GetGlobalPropertyData(ACDBV3GlobalPropertyPIDS.AVCS_TOPOLOGY_INFO_GLOBAL_PROPERTY_V3, out payload);
 
                     if (payload != null)
                     {

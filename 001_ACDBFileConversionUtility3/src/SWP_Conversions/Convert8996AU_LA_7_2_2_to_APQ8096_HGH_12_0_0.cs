@@ -15,6 +15,7 @@ using obviro.mm.avt.UtilityLib.Parsers;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataProcessor;
 using obviro.mm.avt.UtilityLib.ConverterUtility;
+using ResourcesLibrary;
 
 namespace ACDBFileConversionUtility3.SWP_Conversions
 {
@@ -234,7 +235,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
 
                     PropertyData pdata = new AVCSTopoSeqWithProcIDInfo(AVCSGlobalData);
 
-                    qsmRes = acdbFilePro.SetGlobalPropertyData(0x000132AC, pdata);
+                    qsmRes = acdbFilePro.SetGlobalPropertyData(ACDBV3GlobalPropertyPIDS.AVCS_TOPOLOGY_INFO_GLOBAL_PROPERTY_V3, pdata);
                     if (qsmRes.Code == QSM_RESULT.SUCCESS)
                     {
                         retStr += "--> Updated AVCS structure with instance ID support. \\par ";
@@ -841,7 +842,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
 
                         // The summary reports this property as INSTANCE_ID_GLOBAL_PROPERTY_INFO,
                         // stored as a 4-byte value of 1.
-                        qsmRes.Code = acdbFilePro.AddGlobalProperty(0x0001327F, pdata);
+                        qsmRes.Code = acdbFilePro.AddGlobalProperty(ACDBV3GlobalPropertyPIDS.INSTANCE_ID_GLOBAL_PROPERTY_INFO, pdata);
 
                         if (qsmRes.Code == QSM_RESULT.SUCCESS)
                         {

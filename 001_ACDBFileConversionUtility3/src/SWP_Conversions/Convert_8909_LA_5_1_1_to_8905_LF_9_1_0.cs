@@ -5,6 +5,7 @@ using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataProcess
 using QACTSessionManagerNS = com.obviro.mm.avt.qact.QACTSessionManagerNS;
 using ACDBFileManagerNS = com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
 using obviro.mm.avt.UtilityLib.ConverterUtility;
+using ResourcesLibrary;
 
 namespace ACDBFileConversionUtility3.SWP_Conversions
 {
@@ -171,7 +172,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                     CustomCVDCombinationsList AVCSCustomInfo = new CustomCVDCombinationsList(0);
                     AVCSCustomInfo.IsEnabled = false;
                     acdbfilemanager.AddGlobalProperty(
-                        0x1325F, AVCSCustomInfo);
+                        ACDBV3GlobalPropertyPIDS.CUSTOM_CVD_COMBINATIONS_GLOBAL_PROPERTY, AVCSCustomInfo);
 
                 }
             }

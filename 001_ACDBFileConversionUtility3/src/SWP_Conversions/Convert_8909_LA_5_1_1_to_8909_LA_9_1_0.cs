@@ -11,6 +11,7 @@ using System.Xml;
 using ACDBFileConversionUtility3;
 using ACDBFileConversionUtility3.ACDB_Conversions;
 using obviro.mm.avt.UtilityLib.ConverterUtility;
+using ResourcesLibrary;
 using QACTSessionManagerNS = com.obviro.mm.avt.qact.QACTSessionManagerNS;
 #endregion
 
@@ -204,7 +205,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                             propertydata.IsEnabled = false;
                             // Adds property 0x0001325F with custom CVD combinations disabled. It
                             // is written to each workspace file.
-                            filemanager.AddGlobalProperty(0x0001325F, propertydata);
+                            filemanager.AddGlobalProperty(ACDBV3GlobalPropertyPIDS.CUSTOM_CVD_COMBINATIONS_GLOBAL_PROPERTY, propertydata);
                             #endregion
                             break;
                         }

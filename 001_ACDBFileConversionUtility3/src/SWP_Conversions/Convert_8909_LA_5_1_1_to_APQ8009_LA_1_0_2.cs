@@ -7,6 +7,7 @@ using obviro.mm.avt.UtilityLib.Enums;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataProcessor;
 using obviro.mm.avt.UtilityLib.ConverterUtility;
+using ResourcesLibrary;
 
 namespace ACDBFileConversionUtility3.SWP_Conversions
 {
@@ -149,7 +150,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                     disableCVDCombinationsList.IsEnabled = false;
                     // Writes a global property holding an empty, disabled custom CVD combination
                     // list into each bus table file.
-                    fileManager.AddGlobalProperty(0x0001325F, disableCVDCombinationsList);
+                    fileManager.AddGlobalProperty(ACDBV3GlobalPropertyPIDS.CUSTOM_CVD_COMBINATIONS_GLOBAL_PROPERTY, disableCVDCombinationsList);
                 }
             }
             //Update Voice table Topo Version

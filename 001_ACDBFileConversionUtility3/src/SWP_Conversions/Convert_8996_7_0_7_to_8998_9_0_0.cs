@@ -332,7 +332,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                         AVCSTopologySeqInfo asp_seq_info = new AVCSTopologySeqInfo(topInfo.GetAllBytes());
 
                         // Step 2. Committing changes 
-                        result = acdbFilePro.SetGlobalPropertyData(0x131A7, asp_seq_info);                        
+                        result = acdbFilePro.SetGlobalPropertyData(ACDBV3GlobalPropertyPIDS.AVCS_TOPOLOGY_INFO_GLOBAL_PROPERTY, asp_seq_info);                        
                         
                         if (result.Code == QSM_RESULT.SUCCESS)
                         {

@@ -183,7 +183,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                 byte[] retData = null;
                 // Global property 0x131A7 holds the custom topology definitions. If it cannot be
                 // read, nothing is changed and the method returns an empty string.
-                QSMResult QSMret = acdbFilePro.GetGlobalPropertyData(0x131A7, out retData);
+                QSMResult QSMret = acdbFilePro.GetGlobalPropertyData(ACDBV3GlobalPropertyPIDS.AVCS_TOPOLOGY_INFO_GLOBAL_PROPERTY, out retData);
 
                 if (QSMret.Code == QSM_RESULT.SUCCESS)
                 {
@@ -232,7 +232,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                     if (IsChanged)
                     {
                         AVCSTopologySeqInfo topoInfoData = new AVCSTopologySeqInfo(topInfo.GetAllBytes()); 
-                        QSMret = acdbFilePro.SetGlobalPropertyData(0x131A7, topoInfoData); 
+                        QSMret = acdbFilePro.SetGlobalPropertyData(ACDBV3GlobalPropertyPIDS.AVCS_TOPOLOGY_INFO_GLOBAL_PROPERTY, topoInfoData); 
                         if (QSMret.Code == QSM_RESULT.SUCCESS)
                         {
                             // The text is fixed. It names all five modules even if only some of

@@ -10,6 +10,7 @@ using ACDBFileConversionUtility3.ACDB_Conversions;
 using obviro.mm.avt.UtilityLib.Enums;
 using System.Xml;
 using obviro.mm.avt.UtilityLib.ConverterUtility;
+using ResourcesLibrary;
 
 #endregion
 
@@ -290,7 +291,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                         // The custom CVD combination list is added in disabled form, so the
                         // property exists in the workspace without taking effect.
                         custom_list.IsEnabled = false;
-                        calFile.AddGlobalProperty(0x0001325F, custom_list);
+                        calFile.AddGlobalProperty(ACDBV3GlobalPropertyPIDS.CUSTOM_CVD_COMBINATIONS_GLOBAL_PROPERTY, custom_list);
                         #endregion
                     }
 

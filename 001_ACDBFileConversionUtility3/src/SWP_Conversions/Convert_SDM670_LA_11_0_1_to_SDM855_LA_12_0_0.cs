@@ -6,6 +6,7 @@ using com.obviro.mm.avt.qact.QACTSessionManagerNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataProcessor;
 using System.IO;
+using ResourcesLibrary;
 
 namespace ACDBFileConversionUtility3.SWP_Conversions
 {
@@ -252,7 +253,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                         // The new payload is parsed back into a structure before it is stored, so
                         // the stored value has been through the structure's own parser.
                         AVCSTopoSeqWithProcIDInfo validateTop = new AVCSTopoSeqWithProcIDInfo(tmpTopoDef);
-                        qsmRes = acdbFilePro.SetGlobalPropertyData(0x132AC, validateTop);
+                        qsmRes = acdbFilePro.SetGlobalPropertyData(ACDBV3GlobalPropertyPIDS.AVCS_TOPOLOGY_INFO_GLOBAL_PROPERTY_V3, validateTop);
 
                         if (qsmRes.Code == QSM_RESULT.SUCCESS)
                         {
