@@ -11,6 +11,7 @@ using System.Xml.Linq;
 using System.IO;
 using System.Xml;
 using obviro.mm.avt.UtilityLib.ModuleDefinitionNS;
+using ResourcesLibrary;
 
 namespace ACDBFileConversionUtility3.SWP_Conversions
 {
@@ -86,7 +87,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                     {
                         foreach (DeviceProperties device in devicePropList)
                         {
-                            PropertyData oldPropData = device.GetPropertyData(0x1319F);
+                            PropertyData oldPropData = device.GetPropertyData(ACDBV3DevicePropertyPIDS.TDM_SLOT_CONFIG_PID);
 
                             if (oldPropData != null)
                             {
@@ -113,8 +114,8 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
 
                                 // The new property is written before the old one is removed, so
                                 // the device always holds at least one of the two.
-                                manager.SetDevicePropertyData(device.DeviceId, 0x13337, newPropPayload);
-                                manager.RemoveDeviceProperty(device.DeviceId, 0x1319F);
+                                manager.SetDevicePropertyData(device.DeviceId, ACDBV3DevicePropertyPIDS.TDM_SLOT_CONFIG_V2_PID, newPropPayload);
+                                manager.RemoveDeviceProperty(device.DeviceId, ACDBV3DevicePropertyPIDS.TDM_SLOT_CONFIG_PID);
                             }
                         }
                     }
