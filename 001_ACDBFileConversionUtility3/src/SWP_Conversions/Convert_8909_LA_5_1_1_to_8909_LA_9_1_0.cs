@@ -545,7 +545,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                     if (topo != null && topo.TopologyId == VOICE_TX_QuadMicFluence)
                     {
                         byte[] payload = BitConverter.GetBytes(VOICE_TX_QM_FLUENCE_PROV2);
-                        acdbFilePro.SetDevicePropertyData(device.DeviceId, 0x000113AF, payload);
+                        acdbFilePro.SetDevicePropertyData(device.DeviceId, ACDBV3DevicePropertyPIDS.VOCPROC_CMN_TOPID, payload);
                         returnval += "--> Replaced Voice COPP Topology : VOICE_TX_QuadMicFluence topology with VOICE_TX_QM_FLUENCE_PROV2 \\par ";
                     }
                     
@@ -573,7 +573,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                         }
                         if(isAudioTopologyUpdated)
                         {
-                            acdbFilePro.SetDevicePropertyData(device.DeviceId, 0x000113AD,newlist.GeneratePayload());
+                            acdbFilePro.SetDevicePropertyData(device.DeviceId, ACDBV3DevicePropertyPIDS.AUDPROC_CMN_TOPID,newlist.GeneratePayload());
                             returnval += "--> Replaced Audio COPP Topology : VOICE_TX_QuadMicFluence topology with VOICE_TX_QM_FLUENCE_PROV2 \\par ";
                         }
                     }
