@@ -21,11 +21,11 @@ namespace obviro.mm.avt.PoplessEqualizerFeaturePlugin.CalibrationView.Utility
 
         #region IComparable<HookWeightTableElement> Members
 
-        public int CompareTo(HookWeightTableElement list)
+        public int CompareTo(HookWeightTableElement other)
         {
-            if (list == null)
+            if (other == null)
                 return 1;
-            return distance.CompareTo(list.distance); 
+            return distance.CompareTo(other.distance); 
         }
 
         #endregion
