@@ -367,9 +367,9 @@ namespace com.obviro.mm.avt.qact.OBPMSessionManager.DefinitionManager
             }
 
             IModuleDefinition DefAlgoBlockModule = m_KymeraDSPModuleIDDefMap[moduleId];
-            IList<IParamDefinition> ddd = DefAlgoBlockModule.ParamDefinitions;
+            IList<IParamDefinition> paramDefinitions = DefAlgoBlockModule.ParamDefinitions;
 
-            foreach (IParamDefinition PIDDataDef in ddd)
+            foreach (IParamDefinition PIDDataDef in paramDefinitions)
             {
                 // CapabilityInfo entries are matched by substring, so any parameter name
                 // containing that text is left out of the default data.
