@@ -878,8 +878,8 @@ namespace obviro.mm.avt.UtilityLib.ParamDefinitionNS.ConfigElements
 
                     if (bCorrectDefaultFound)
                     {
-                        double daa = ConverterUtils.ConvertStrValToDouble(consolidatedValue);
-                        configElement._defaultValue = new DefaultData(false, BitConverter.GetBytes(daa));
+                        double bitFieldDefault = ConverterUtils.ConvertStrValToDouble(consolidatedValue);
+                        configElement._defaultValue = new DefaultData(false, BitConverter.GetBytes(bitFieldDefault));
                     }
                 }
                 catch (Exception ex)
