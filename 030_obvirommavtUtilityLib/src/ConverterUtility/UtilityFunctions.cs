@@ -21,7 +21,7 @@ namespace obviro.mm.avt.UtilityLib.ConverterUtility
         public static uint GetVoiceSampleRateBasedOnVoiceBandWidth(uint vocBandWidth)
         {
             // Any code not listed below, including 0, falls to 8000 Hz.
-            uint GetVoiceSamplingRate = 8000;
+            uint voiceSamplingRate = 8000;
             uint l_vocBandWidth = vocBandWidth;
             switch (l_vocBandWidth)
             {
@@ -30,7 +30,7 @@ namespace obviro.mm.avt.UtilityLib.ConverterUtility
                 case 0x0000000D:
                 case 0x0000000F:
                 case 0x00000014:
-                    GetVoiceSamplingRate = 8000;
+                    voiceSamplingRate = 8000;
                     break;
                 case 0x00000002:
                 case 0x00000005:
@@ -42,21 +42,21 @@ namespace obviro.mm.avt.UtilityLib.ConverterUtility
 
                 case 0x00000015:
                 case 0x00000018:
-                    GetVoiceSamplingRate = 16000;
+                    voiceSamplingRate = 16000;
                     break;
                 case 0x00000012:
                 case 0x00000016:
-                    GetVoiceSamplingRate = 32000;
+                    voiceSamplingRate = 32000;
                     break;
                 case 0x00000013:
                 case 0x00000017:
-                    GetVoiceSamplingRate = 48000;
+                    voiceSamplingRate = 48000;
                     break;
                 default:
-                    GetVoiceSamplingRate = 8000;
+                    voiceSamplingRate = 8000;
                     break;
             }
-            return GetVoiceSamplingRate;
+            return voiceSamplingRate;
         }
 
         public static string CollectAllSamplingRatesInRTC()
