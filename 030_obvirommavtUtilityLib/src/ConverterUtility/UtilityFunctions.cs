@@ -22,8 +22,7 @@ namespace obviro.mm.avt.UtilityLib.ConverterUtility
         {
             // Any code not listed below, including 0, falls to 8000 Hz.
             uint voiceSamplingRate = 8000;
-            uint l_vocBandWidth = vocBandWidth;
-            switch (l_vocBandWidth)
+            switch (vocBandWidth)
             {
                 case 0x00000001:
                 case 0x00000006:
