@@ -13,8 +13,8 @@ namespace obviro.mm.avt.UtilityLib.ConverterUtility
         {
             // The code is parsed with ConvertIDStrToUInt32 and the rate is turned back into a
             // string in the same ID format.
-            uint wV = GetVoiceSampleRateBasedOnVoiceBandWidth (ConverterUtils.ConvertIDStrToUInt32(vocBandWidth));
-            string wVoiceSamplingRate = ConverterUtils.ConvertIDUInt32ToStr(wV); 
+            uint sampleRate = GetVoiceSampleRateBasedOnVoiceBandWidth (ConverterUtils.ConvertIDStrToUInt32(vocBandWidth));
+            string wVoiceSamplingRate = ConverterUtils.ConvertIDUInt32ToStr(sampleRate); 
             return wVoiceSamplingRate;            
         }
 
