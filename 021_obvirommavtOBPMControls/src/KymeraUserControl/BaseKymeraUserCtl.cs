@@ -169,12 +169,12 @@ namespace obviro.mm.avt.OBPM_Controls.KymeraUserControl
             // enables it.
             if (m_bDisplayOverrideCtrl)
             {
-                int val10 = 0;
+                int controlIndex = 0;
                 if (_overrideArray != null)
                 {
                     foreach (var u in _overrideArray)
                     {
-                        val10 = 0;
+                        controlIndex = 0;
                         var element = _statisticPidDef.ElementsList.FirstOrDefault(item => (item as IConfigElement).Name == u.Uid);
                         if (element != null)
                         {
@@ -184,12 +184,12 @@ namespace obviro.mm.avt.OBPM_Controls.KymeraUserControl
                                 // The element value is read as hexadecimal text, so a value such
                                 // as "1A" gives 26. Text that is not hex throws a FormatException,
                                 // which this method does not catch.
-                                val10 = Convert.ToInt32(elemRes.GetValue(), 16);
+                                controlIndex = Convert.ToInt32(elemRes.GetValue(), 16);
                             }
 
                             // The index passed is the raw decoded value, or 0 when the element
                             // cannot be read as an IConfigElement.
-                            u.UpdateControlIndex(moduleID, u.Uid.ToString(CultureInfo.InvariantCulture), val10);
+                            u.UpdateControlIndex(moduleID, u.Uid.ToString(CultureInfo.InvariantCulture), controlIndex);
                         }
                     }
 
