@@ -136,12 +136,12 @@ namespace obviro.mm.avt.OBPM_Controls.KymeraUserControl
             var val = _statisticPidDef.ElementsList.FirstOrDefault(item => (item as IConfigElement).Name == "CUR_MODE_CTRL");
             if (val != null)
             {
-               var val1 = val as IConfigElement;
-               if (val1 != null)
+               var curModeElement = val as IConfigElement;
+               if (curModeElement != null)
                {
                    // CUR_MODE_CTRL is parsed as a 16-bit value. The colour map and
                    // UpdateBtnBlockBackGround then use it as the key.
-                   int newCurModeValue = ConverterUtils.ConvertStrValToInt16(val1.GetValue());
+                   int newCurModeValue = ConverterUtils.ConvertStrValToInt16(curModeElement.GetValue());
                    if (m_iCurMode != newCurModeValue)
                    {
                        m_iCurMode = newCurModeValue;
