@@ -230,8 +230,8 @@ namespace obviro.mm.avt.OBPM_Controls.KymeraUserControl
                 {
                     // The override control's Uid is the key into both maps. Controls with no entry
                     // are neither initialised nor subscribed.
-                    var val1 = ctrlStringsValueMap.FirstOrDefault(item => item.Key == viewcontrol.Uid.ToString(CultureInfo.InvariantCulture)).Value;
-                    if (val1 != null)
+                    var ctrlStringValues = ctrlStringsValueMap.FirstOrDefault(item => item.Key == viewcontrol.Uid.ToString(CultureInfo.InvariantCulture)).Value;
+                    if (ctrlStringValues != null)
                     {
                         var uid = viewcontrol.Uid.ToString(CultureInfo.InvariantCulture);
                         int symbolIndex = -1;
@@ -240,7 +240,7 @@ namespace obviro.mm.avt.OBPM_Controls.KymeraUserControl
                         {
                             symbolIndex = statsymBolIndexMap[uid];
                         }
-                        viewcontrol.InitializeOverrideViewControl(moduleID, uid, val1.Keys.ToList(), symbolIndex);
+                        viewcontrol.InitializeOverrideViewControl(moduleID, uid, ctrlStringValues.Keys.ToList(), symbolIndex);
                         // Calling this method again subscribes the handler again, so each control
                         // event would be forwarded once per subscription.
                         viewcontrol.SendControlEvent += OnOverrideControlMessage;
