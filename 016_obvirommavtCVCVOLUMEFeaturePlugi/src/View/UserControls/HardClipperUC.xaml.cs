@@ -140,22 +140,22 @@ namespace obviro.mm.avt.CVC_VOLUME_FeaturePlugin.View.UserControls
 
         private void OKButton_Click(object sender, RoutedEventArgs e)
         {
-            double val1 = 0;
+            double checkedValue = 0;
             // CheckValue returns true when a value is rejected. An out-of-range value is clamped
             // into its box, so pressing OK again accepts it. An unparsable value blocks OK until
             // it is corrected.
-            bool retValue = CheckValue(txtBoxBoost, BOOST_MIN, BOOST_MAX, out val1);
+            bool retValue = CheckValue(txtBoxBoost, BOOST_MIN, BOOST_MAX, out checkedValue);
             if (retValue)
             {
                 return;
             }
-            retValue = CheckValue(txtBoxBoostClip, CLIP_MIN, CLIP_MAX, out val1);
+            retValue = CheckValue(txtBoxBoostClip, CLIP_MIN, CLIP_MAX, out checkedValue);
             if (retValue)
             {
                 return;
             }
 
-            retValue = CheckValue(txtBoxClipSat, CLIP_MIN, CLIP_MAX, out val1);
+            retValue = CheckValue(txtBoxClipSat, CLIP_MIN, CLIP_MAX, out checkedValue);
             if (retValue)
             {
                 return;
@@ -195,10 +195,10 @@ namespace obviro.mm.avt.CVC_VOLUME_FeaturePlugin.View.UserControls
                 bool retValue = CheckValue(txtBoxControl, CLIP_MIN, CLIP_MAX, out doubleValue);
                 if (retValue == false)
                 {
-                    int val1 = Convert.ToInt32(doubleValue);
-                    if (sliderMixClip.Value != val1)
+                    int sliderValue = Convert.ToInt32(doubleValue);
+                    if (sliderMixClip.Value != sliderValue)
                     {
-                        sliderMixClip.Value = val1;
+                        sliderMixClip.Value = sliderValue;
                     }
                 }
             }
@@ -243,14 +243,14 @@ namespace obviro.mm.avt.CVC_VOLUME_FeaturePlugin.View.UserControls
             {
                 // The range test uses the rounded value, but the unrounded one is returned. With
                 // max 20, 20.4 passes as 20.4, while 20.6 rounds to 21 and is reset to 20.
-                int val1 = Convert.ToInt32(doubleValue);
-                if (val1 < minVal)
+                int roundedValue = Convert.ToInt32(doubleValue);
+                if (roundedValue < minVal)
                 {
                     // Writing Text raises the box's TextChanged handler again with the clamped
                     // value.
                     txtBox.Text = minVal.ToString();
                 }
-                else if (val1 > maxValue)
+                else if (roundedValue > maxValue)
                 {
                     txtBox.Text = maxValue.ToString();
                 }
