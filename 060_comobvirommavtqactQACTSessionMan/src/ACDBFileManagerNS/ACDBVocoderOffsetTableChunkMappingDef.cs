@@ -747,18 +747,18 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS
                 //Add new data to maps...
                 foreach (IndexIds lookupIds in statusMap.Keys)
                 {
-                    SortedDictionary<IndexIds, SortedDictionary<IndexIds, uint>> val1 = statusMap[lookupIds];
+                    SortedDictionary<IndexIds, SortedDictionary<IndexIds, uint>> cvdContentMap = statusMap[lookupIds];
 
                     // For each lookup entry the CVD list and the OFST list are built in the same
                     // key order, which keeps position j of both lists paired.
-                    List<IndexIds> newCvdIds = new List<IndexIds>(val1.Keys);
+                    List<IndexIds> newCvdIds = new List<IndexIds>(cvdContentMap.Keys);
                     List<IndexIds> ofstIds = new List<IndexIds>();
 
-                    foreach (IndexIds cvdIds in val1.Keys)
+                    foreach (IndexIds cvdIds in cvdContentMap.Keys)
                     {
-                        SortedDictionary<IndexIds, uint> val2 = val1[cvdIds];
-                        List<IndexIds> cdftIds = new List<IndexIds>(val2.Keys);
-                        List<uint> cdotIds = new List<uint>(val2.Values);
+                        SortedDictionary<IndexIds, uint> contentOffsetMap = cvdContentMap[cvdIds];
+                        List<IndexIds> cdftIds = new List<IndexIds>(contentOffsetMap.Keys);
+                        List<uint> cdotIds = new List<uint>(contentOffsetMap.Values);
 
                         byte[] cdftOffsetBytes = CdftOffsetMap.GetRawData(cdftIds);
                         byte[] cdotOffsetBytes = CdotOffsetMap.GetRawData(cdotIds);
