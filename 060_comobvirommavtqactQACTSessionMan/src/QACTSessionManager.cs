@@ -89,7 +89,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
         public QSMResult OpenFile(string strFilePath, bool ignoreAcdbVersion, out OpenFileResult openFileResult)
         {
             QSMResult qSMResult = new QSMResult();
-            uint num = 0u;
+            uint workspaceVersion = 0u;
             AcdbVersionInfo acdbVersionInfo = null;
             if (this.m_qwspFileManager == null)
             {
@@ -102,14 +102,14 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                     this.m_qwspFileManager = null;
                     return qSMResult;
                 }
-                // num receives the workspace file version; it picks the definition set further
+                // workspaceVersion receives the workspace file version; it picks the definition set further
                 // down and can be raised by update_wkspVer_for_online_connection.
-                this.m_qwspFileManager = WorkspaceFileManager.CreateInstance(strFilePath, ref qSMResult, out num, out openFileResult);
+                this.m_qwspFileManager = WorkspaceFileManager.CreateInstance(strFilePath, ref qSMResult, out workspaceVersion, out openFileResult);
                 // If creation fails or returns null, the result from CreateInstance is returned as
                 // is, and m_qwspFileManager may hold that null.
                 if (qSMResult.Code == QSM_RESULT.SUCCESS && this.m_qwspFileManager != null)
                 {
-                    this.m_definitionsManager.SetWorkspaceFileVersion((int)num);
+                    this.m_definitionsManager.SetWorkspaceFileVersion((int)workspaceVersion);
                     // Takes the version of the first file whose SWP name is not "AMDB". If every
                     // file is AMDB, acdbVersionInfo stays null, and the Major reads further down
                     // assume a non-AMDB file exists on those paths.
@@ -133,8 +133,8 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                             return qSMResult;
                         }
                         // Must run after stage 1 and before InitPredefinitions, because it can
-                        // raise num, and num selects the definition overload.
-                        this.update_wkspVer_for_online_connection(ref num, acdbVersionInfo);
+                        // raise workspaceVersion, and workspaceVersion selects the definition overload.
+                        this.update_wkspVer_for_online_connection(ref workspaceVersion, acdbVersionInfo);
                     }
                     else
                     {
@@ -156,15 +156,15 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                         QSM_RESULT qSM_RESULT = QSM_RESULT.SUCCESS;
                         // Version 7 and up load definitions by ACDB version and workspace version,
                         // versions 4 to 6 by ACDB version alone, and versions 0 to 3 from the file
-                        // info list. For example, num = 5 goes to the single-argument ACDB version
+                        // info list. For example, workspaceVersion = 5 goes to the single-argument ACDB version
                         // overload.
-                        if (num >= 7u)
+                        if (workspaceVersion >= 7u)
                         {
-                            qSM_RESULT = this.m_definitionsManager.InitPredefinitions(acdbVersionInfo, num);
+                            qSM_RESULT = this.m_definitionsManager.InitPredefinitions(acdbVersionInfo, workspaceVersion);
                         }
                         else
                         {
-                            if (num > 3u)
+                            if (workspaceVersion > 3u)
                             {
                                 qSM_RESULT = this.m_definitionsManager.InitPredefinitions(acdbVersionInfo);
                             }
