@@ -586,15 +586,15 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
             xWriter.WriteStartElement("ACDB_FILES_INFO");
             foreach (ExportFileData current in calDataFileList)
             {
-                string text = current.fileInfo.DeviceCategory.ToString();
+                string category = current.fileInfo.DeviceCategory.ToString();
                 // An INVALID device category is written as an empty category attribute rather than
                 // as the enum name.
                 if (current.fileInfo.DeviceCategory == ResourcesLibrary.DeviceCategoryInfo.INVALID)
                 {
-                    text = "";
+                    category = "";
                 }
                 xWriter.WriteStartElement("ACDB_FILE_INFO");
-                xWriter.WriteAttributeString("category", text);
+                xWriter.WriteAttributeString("category", category);
                 xWriter.WriteAttributeString("SWP", current.fileInfo.VersionInfo.SWPName);
                 xWriter.WriteAttributeString("major", current.fileInfo.VersionInfo.Major.ToString());
                 xWriter.WriteAttributeString("minor", current.fileInfo.VersionInfo.Minor.ToString());
