@@ -153,29 +153,29 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                     // AMDB-only sessions skip predefinition loading.
                     if (!this.m_qwspFileManager.IsAMDBFile)
                     {
-                        QSM_RESULT qSM_RESULT = QSM_RESULT.SUCCESS;
+                        QSM_RESULT resultCode = QSM_RESULT.SUCCESS;
                         // Version 7 and up load definitions by ACDB version and workspace version,
                         // versions 4 to 6 by ACDB version alone, and versions 0 to 3 from the file
                         // info list. For example, workspaceVersion = 5 goes to the single-argument ACDB version
                         // overload.
                         if (workspaceVersion >= 7u)
                         {
-                            qSM_RESULT = this.m_definitionsManager.InitPredefinitions(acdbVersionInfo, workspaceVersion);
+                            resultCode = this.m_definitionsManager.InitPredefinitions(acdbVersionInfo, workspaceVersion);
                         }
                         else
                         {
                             if (workspaceVersion > 3u)
                             {
-                                qSM_RESULT = this.m_definitionsManager.InitPredefinitions(acdbVersionInfo);
+                                resultCode = this.m_definitionsManager.InitPredefinitions(acdbVersionInfo);
                             }
                             else
                             {
-                                qSM_RESULT = this.m_definitionsManager.InitPredefinitions(aCDBFileInfoList);
+                                resultCode = this.m_definitionsManager.InitPredefinitions(aCDBFileInfoList);
                             }
                         }
-                        if (qSM_RESULT != QSM_RESULT.SUCCESS)
+                        if (resultCode != QSM_RESULT.SUCCESS)
                         {
-                            qSMResult.LogError(qSM_RESULT, "Unable to initialize definitions. Cannot Open file: " + strFilePath);
+                            qSMResult.LogError(resultCode, "Unable to initialize definitions. Cannot Open file: " + strFilePath);
                             this.m_qwspFileManager = null;
                             openFileResult = new OpenFileResult(OPEN_FILE_RESULT.UNKNOWN, "Unable to initialize definitions. Cannot Open file: " + strFilePath);
                             return qSMResult;
@@ -320,8 +320,8 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
             QSMResult qSMResult = new QSMResult();
             lstCalDataTables = new List<CalDataTable>();
             List<TableDefinition> list;
-            QSM_RESULT qSM_RESULT = this.m_definitionsManager.GetAllTableDefinitions(out list);
-            if (qSM_RESULT == QSM_RESULT.SUCCESS)
+            QSM_RESULT resultCode = this.m_definitionsManager.GetAllTableDefinitions(out list);
+            if (resultCode == QSM_RESULT.SUCCESS)
             {
                 foreach (TableDefinition current in list)
                 {
@@ -381,20 +381,20 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
             baCalData = null;
             QSMResult qSMResult = new QSMResult();
             TableDefinition tableDefinition = null;
-            QSM_RESULT qSM_RESULT = this.m_definitionsManager.GetTableDefinition(tablID, out tableDefinition);
-            if (qSM_RESULT == QSM_RESULT.SUCCESS && tableDefinition != null)
+            QSM_RESULT resultCode = this.m_definitionsManager.GetTableDefinition(tablID, out tableDefinition);
+            if (resultCode == QSM_RESULT.SUCCESS && tableDefinition != null)
             {
                 Indices indices;
-                qSM_RESULT = tableDefinition.MergePrimaryAndSecondaryToIndices(primaryIndices, secondaryIndices, out indices);
-                if (qSM_RESULT == QSM_RESULT.SUCCESS)
+                resultCode = tableDefinition.MergePrimaryAndSecondaryToIndices(primaryIndices, secondaryIndices, out indices);
+                if (resultCode == QSM_RESULT.SUCCESS)
                 {
                     return this.GetData(tablID, indices, out baCalData);
                 }
-                qSMResult.LogError(qSM_RESULT, "Unable to understand the indices as per table definition. Table ID: " + tablID);
+                qSMResult.LogError(resultCode, "Unable to understand the indices as per table definition. Table ID: " + tablID);
             }
             else
             {
-                qSMResult.LogError(qSM_RESULT, "Could not get Table Definition for Table ID: " + tablID);
+                qSMResult.LogError(resultCode, "Could not get Table Definition for Table ID: " + tablID);
             }
             return qSMResult;
         }
@@ -412,20 +412,20 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
         {
             QSMResult qSMResult = new QSMResult();
             TableDefinition tableDefinition = null;
-            QSM_RESULT qSM_RESULT = this.m_definitionsManager.GetTableDefinition(tablID, out tableDefinition);
-            if (qSM_RESULT == QSM_RESULT.SUCCESS && tableDefinition != null)
+            QSM_RESULT resultCode = this.m_definitionsManager.GetTableDefinition(tablID, out tableDefinition);
+            if (resultCode == QSM_RESULT.SUCCESS && tableDefinition != null)
             {
                 Indices indices;
-                qSM_RESULT = tableDefinition.MergePrimaryAndSecondaryToIndices(primaryIndices, secondaryIndices, out indices);
-                if (qSM_RESULT == QSM_RESULT.SUCCESS)
+                resultCode = tableDefinition.MergePrimaryAndSecondaryToIndices(primaryIndices, secondaryIndices, out indices);
+                if (resultCode == QSM_RESULT.SUCCESS)
                 {
                     return this.SetData(tablID, indices, baCalData, false);
                 }
-                qSMResult.LogError(qSM_RESULT, "Unable to understand the indices as per table definition. Table ID: " + tablID);
+                qSMResult.LogError(resultCode, "Unable to understand the indices as per table definition. Table ID: " + tablID);
             }
             else
             {
-                qSMResult.LogError(qSM_RESULT, "Could not get Table Definition for Table ID: " + tablID);
+                qSMResult.LogError(resultCode, "Could not get Table Definition for Table ID: " + tablID);
             }
             return qSMResult;
         }
