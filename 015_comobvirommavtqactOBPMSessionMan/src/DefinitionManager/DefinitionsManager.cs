@@ -491,7 +491,7 @@ namespace com.obviro.mm.avt.qact.OBPMSessionManager.DefinitionManager
         /// <returns>OBPM_QSM_RESULT</returns>
         internal OBPM_QSM_RESULT ReadPinInfo(uint moduleID, out List<string> listInputTerminals, out List<string> listOutputTerminals)
         {
-            bool flag = false;
+            bool pinInfoRead = false;
             OBPMSMResult result = new OBPMSMResult();
             listInputTerminals = new List<string>();
             listOutputTerminals = new List<string>();
@@ -531,19 +531,19 @@ namespace com.obviro.mm.avt.qact.OBPMSessionManager.DefinitionManager
                     }
                     // The call succeeds even when a pin collection is null. In that case the
                     // matching list is returned empty.
-                    flag = true;
+                    pinInfoRead = true;
                 }
                 else
-                    flag = false;
+                    pinInfoRead = false;
 
             }
             catch (Exception ex)
             {
-                flag = false;
+                pinInfoRead = false;
                 result.LogError(OBPM_QSM_RESULT.ERROR_DATA_NOT_FOUND, "Unable to ReadPinInfo for the module ID: " + ConverterUtils.ConvertIDUInt32ToStr(moduleID) + ex.ToString());
             }
 
-            if (flag)
+            if (pinInfoRead)
             {
                 return OBPM_QSM_RESULT.SUCCESS;
             }
