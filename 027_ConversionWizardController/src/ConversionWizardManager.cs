@@ -446,7 +446,7 @@ namespace ConversionWizardController
                 }
 
                 //find VERSIONS with major minor and rev of the file
-                bool flag = false;
+                bool versionFound = false;
                 XmlNode supportedVersion = null;
                 // This iterates the child nodes of the product line, which are the groups. The
                 // VERSIONS of each group are searched.
@@ -467,10 +467,10 @@ namespace ConversionWizardController
                                 // accepted, including one that has a cplnum attribute.
                                 if (!plInfo.HasValue || version.Attributes["cplnum"].Value == plInfo.ToString()) //do null check if cplinfo is not in version list
                                 {
-                                    flag = true;
+                                    versionFound = true;
                                     supportedVersion = version;
                                     // This break leaves only the inner loop, so the outer loop
-                                    // keeps scanning groups. The flag is not reset, but a later
+                                    // keeps scanning groups. versionFound is not reset, but a later
                                     // match in another group would replace supportedVersion.
                                     break;
                                 }
@@ -479,7 +479,7 @@ namespace ConversionWizardController
                     }
                 }
 
-                if (!flag)
+                if (!versionFound)
                 {
                     throw new Exception("ACDB version: '" + acdbSuite + "_" + major + "_" + minor + "_" + revision + "' is not supported.");
                 }
