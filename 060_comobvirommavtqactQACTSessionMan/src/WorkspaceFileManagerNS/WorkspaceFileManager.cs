@@ -694,7 +694,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.WorkspaceFileManagerNS
                     if (loadWorkspace)
                     {
                         // don't encrypt SV CAL file during unzip (qwsp foramt has definitions and is encrypted in new version QACT)
-                        bool unencrypted = false;
+                        bool unzipFailed = false;
                         try
                         {
                             string text = File.ReadAllText(filePath, Encoding.Default);
@@ -709,11 +709,11 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.WorkspaceFileManagerNS
                         }
                         catch (Exception)
                         {
-                            unencrypted = true;
+                            unzipFailed = true;
                         }
 
                         // from encrypted cal file 
-                        if (unencrypted)
+                        if (unzipFailed)
                         {
                             try
                             {
