@@ -75,7 +75,7 @@ namespace obviro.mm.avt.CVC_VOLUME_FeaturePlugin.CalibrationView
                     Dictionary<uint, XmlNode> interfaceIdToDefMap = GetInterfaceIdToXmlDefMap(context.Mode, moduleInterfaceID, moduleVersion, dPIDData);
                     string moduleName = GetModuleName(moduleInterfaceID, null);
 
-                    if (moduleInterfaceID == 0x48 || moduleInterfaceID == 0x4054) //SpecView only for ModuleID 72 & 16468
+                    if (moduleInterfaceID == Constants.MODULE_ID_VOLUME || moduleInterfaceID == Constants.MODULE_ID_VOLUME_DOWNLOAD) //SpecView only for ModuleID 72 & 16468
                     {
                         SpecViewController pluginSpecView = new SpecViewController(_utilsInstance, context.Mode, featurePluginHost, interfaceIdToDefMap, moduleName, moduleInterfaceID,_interfaceDefDb);
                         // The returned result becomes the spec view's update result, replacing the
