@@ -78,7 +78,7 @@ namespace obviro.mm.avt.SMECNSFeaturePlugin.CalibrationView
                 //check whether we are processing SMECNS module.
                 //if yes, then add SPEC_VIEWController along with Base implemented tabs.
                 Dictionary<uint, XmlNode> interfaceIdToDefMap = GetInterfaceIdToXmlDefMap(context.Mode, moduleId, mid, PidPayloadMap);
-                if (moduleId == 0x00010F1F)//0x00010F1F => SMECNS
+                if (moduleId == Constants.MODULE_ID_SMECNS_V2)//0x00010F1F => SMECNS
                 {
                     SpecViewController SM_Controller = new SpecViewController(_utilsInstance, context.Mode, indices, featurePluginHost, interfaceIdToDefMap,
                                                                                 GetModuleName(moduleId, null), moduleId, allPIDs, _interfaceDefDb);

@@ -147,7 +147,7 @@ namespace obviro.mm.avt.SMECNSFeaturePlugin.CalibrationView.Views.FlagControls
                 m_ns_ChkBox.IsChecked = false;
             }
             //DMNS
-            if (_moduleId == 0x10F1F)
+            if (_moduleId == Constants.MODULE_ID_SMECNS_V2)
             {
                 if ((val & 0x1000000) != 0)
                 {
@@ -226,7 +226,7 @@ namespace obviro.mm.avt.SMECNSFeaturePlugin.CalibrationView.Views.FlagControls
 
             // The DMNS bit is only touched for module 0x10F1F. For other modules bit 0x1000000
             // passes through unchanged whatever the DMNS toggle shows.
-            if (_moduleId == 0x10F1F)
+            if (_moduleId == Constants.MODULE_ID_SMECNS_V2)
             {
                 if (m_dmns_ChkBox.IsChecked == true)
                 {
