@@ -841,7 +841,7 @@ namespace obviro.mm.avt.SMECNSFeaturePlugin.TuningTool
                             {
                                 isParsedRet = false;
 
-                                if (key == 0x10EB2)
+                                if (key == Constants.PCM_DATA_PID)
                                 {
                                     isParsedRet = LogCodeParsers.ParseLogCode_0x184B_PCMData(ret[key],
                                         out voicePath, out sampleRate, out numChannels, out data_only);
