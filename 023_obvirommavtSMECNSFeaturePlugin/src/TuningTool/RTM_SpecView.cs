@@ -400,7 +400,7 @@ namespace obviro.mm.avt.SMECNSFeaturePlugin.TuningTool
         {
             switch (logcode)
             {
-                case 0x158A:
+                case Constants.PCM_LOG_CODE:
                 {
                     if (this.m_recordingInProgress)
                     {
@@ -409,7 +409,7 @@ namespace obviro.mm.avt.SMECNSFeaturePlugin.TuningTool
                     }
                     return;
                 }
-                case 0x184B:
+                case Constants.RTM_STATE_LOG_CODE:
                 {
                     if (m_activeTab == TAB_NAME.AF_COEFFS)
                     {
@@ -1217,16 +1217,16 @@ namespace obviro.mm.avt.SMECNSFeaturePlugin.TuningTool
                         return;
                     }
                 }
-                if (!m_registeredLogCodes.Contains(0x184B))
+                if (!m_registeredLogCodes.Contains(Constants.RTM_STATE_LOG_CODE))
                 {
                     // The handler is attached before registering so that no early packet is
                     // missed, and it is detached again if registration fails.
                     this._realtimeTuningHostHandle.OnLogPacketReceived += new OnLogPacketReceivedDelegate(this.UpdateRTMData);
-                    bool success = RegisterLogCode(0x184B);
+                    bool success = RegisterLogCode(Constants.RTM_STATE_LOG_CODE);
 
                     if (success)
                     {
-                        m_registeredLogCodes.Add(0x184B);
+                        m_registeredLogCodes.Add(Constants.RTM_STATE_LOG_CODE);
                     }
                     else
                     {
@@ -1241,7 +1241,7 @@ namespace obviro.mm.avt.SMECNSFeaturePlugin.TuningTool
                 // A recording in progress also consumes 0x184B, so it is left subscribed until
                 // StopRecording.
                 if (!this.m_recordingInProgress
-                    && m_registeredLogCodes.Contains(0x184B))
+                    && m_registeredLogCodes.Contains(Constants.RTM_STATE_LOG_CODE))
                 {
 
                     // RTM non diagnostic mode changes
@@ -1264,14 +1264,14 @@ namespace obviro.mm.avt.SMECNSFeaturePlugin.TuningTool
                     }
 
                     // unregister logs
-                    bool success = DeregisterLogCode(0x184B);
+                    bool success = DeregisterLogCode(Constants.RTM_STATE_LOG_CODE);
 
                     if (success)
                     {
                         // The handler is detached only when deregistration succeeds. Otherwise
                         // packets keep arriving and must still be handled.
                         this._realtimeTuningHostHandle.OnLogPacketReceived -= new OnLogPacketReceivedDelegate(this.UpdateRTMData);
-                        m_registeredLogCodes.Remove(0x184B);
+                        m_registeredLogCodes.Remove(Constants.RTM_STATE_LOG_CODE);
                     }
                 }
             }
@@ -1304,22 +1304,22 @@ namespace obviro.mm.avt.SMECNSFeaturePlugin.TuningTool
 
             // In RTM logging mode the PCM arrives inside 0x184B packets, so 0x158A is not
             // subscribed.
-            if (!_isRtmLogging && !m_registeredLogCodes.Contains(0x158A))
+            if (!_isRtmLogging && !m_registeredLogCodes.Contains(Constants.PCM_LOG_CODE))
             {
-                success = RegisterLogCode(0x158A);
+                success = RegisterLogCode(Constants.PCM_LOG_CODE);
                 if (success)
                 {
-                    m_registeredLogCodes.Add(0x158A);
+                    m_registeredLogCodes.Add(Constants.PCM_LOG_CODE);
                 }
             }
 
-            if (!m_registeredLogCodes.Contains(0x184B))
+            if (!m_registeredLogCodes.Contains(Constants.RTM_STATE_LOG_CODE))
             {
                 // 0x184b is the same value as 0x184B.
-                success = RegisterLogCode(0x184b);
+                success = RegisterLogCode(Constants.RTM_STATE_LOG_CODE);
                 if (success)
                 {
-                    m_registeredLogCodes.Add(0x184B);
+                    m_registeredLogCodes.Add(Constants.RTM_STATE_LOG_CODE);
                 }
             }
 
@@ -1400,17 +1400,17 @@ namespace obviro.mm.avt.SMECNSFeaturePlugin.TuningTool
 
             if (!_isRtmLogging)
             {
-                success = DeregisterLogCode(0x158A);
+                success = DeregisterLogCode(Constants.PCM_LOG_CODE);
                 if (success)
                 {
-                    m_registeredLogCodes.Remove(0x158A);
+                    m_registeredLogCodes.Remove(Constants.PCM_LOG_CODE);
                 }
             }
 
-            success = DeregisterLogCode(0x184B);
+            success = DeregisterLogCode(Constants.RTM_STATE_LOG_CODE);
             if (success)
             {
-                m_registeredLogCodes.Remove(0x184B);
+                m_registeredLogCodes.Remove(Constants.RTM_STATE_LOG_CODE);
             }
 
             // stop recording
@@ -1907,8 +1907,8 @@ namespace obviro.mm.avt.SMECNSFeaturePlugin.TuningTool
                 }
                 // Both codes are deregistered regardless of mode; a code that was never registered
                 // just reports an error to the log.
-                this.DeregisterLogCode(0x158A);
-                this.DeregisterLogCode(0x184B);
+                this.DeregisterLogCode(Constants.PCM_LOG_CODE);
+                this.DeregisterLogCode(Constants.RTM_STATE_LOG_CODE);
                 this.m_registeredLogCodes.Clear();
 
                 this.m_pcmFileWriter.Close();
