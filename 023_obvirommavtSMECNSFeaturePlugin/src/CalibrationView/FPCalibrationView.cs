@@ -27,7 +27,7 @@ namespace obviro.mm.avt.SMECNSFeaturePlugin.CalibrationView
         
         internal FPCalibrationView(ReadOnlyCollection<IModuleInfo> moduleInfoList) : base(moduleInfoList, Resources.InterfaceDefinitions)
         {
-            _checkBoxEnablePIds = new List<uint>() { 0x00010E00 };
+            _checkBoxEnablePIds = new List<uint>() { Constants.INTERFACE_ID_VOICE_MOD_ENABLE };
         }
 
         protected override FPResult GetCalibrationView(ICalViewDataContext context, IFeaturePluginHost featurePluginHost, Dictionary<CALTABLE_INDEX, uint> indices, IModuleData moduleData, out ICalViewsHolder calViewHolder)

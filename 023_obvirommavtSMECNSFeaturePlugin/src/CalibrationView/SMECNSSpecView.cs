@@ -470,7 +470,7 @@ namespace obviro.mm.avt.SMECNSFeaturePlugin.CalibrationView
         {
             // The enable box mirrors the INTERFACE element whose I_id matches 0x00010E00. Its
             // first child must carry both "value" and "boolean" attributes.
-            string xmlPath = ConverterUtils.GetXmlPath("INTERFACE", "I_id", ConverterUtils.ConvertIDUInt32ToStr(0x00010E00));
+            string xmlPath = ConverterUtils.GetXmlPath("INTERFACE", "I_id", ConverterUtils.ConvertIDUInt32ToStr(Constants.INTERFACE_ID_VOICE_MOD_ENABLE));
             XmlNode smecnsEnNode = dataViewXml.SelectSingleNode(xmlPath);
             if (smecnsEnNode != null)
             {
@@ -589,7 +589,7 @@ namespace obviro.mm.avt.SMECNSFeaturePlugin.CalibrationView
                 
                 // Same lookup as in UpdateEnableCheckBoxStatus, done on the current data view so
                 // the change reaches the tree view's data.
-                string xmlPath = ConverterUtils.GetXmlPath("INTERFACE", "I_id", ConverterUtils.ConvertIDUInt32ToStr(0x00010E00));
+                string xmlPath = ConverterUtils.GetXmlPath("INTERFACE", "I_id", ConverterUtils.ConvertIDUInt32ToStr(Constants.INTERFACE_ID_VOICE_MOD_ENABLE));
 
                 XmlNode smecnsEnNode = this._dataViewXmlNode.SelectSingleNode(xmlPath);
                 
