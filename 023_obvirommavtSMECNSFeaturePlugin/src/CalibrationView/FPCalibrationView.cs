@@ -90,7 +90,7 @@ namespace obviro.mm.avt.SMECNSFeaturePlugin.CalibrationView
                 else if (context.Mode == CALIBRATION_MODE.CM_OFFLINE)
                 {
                     // The PID constant is passed to the controller as-is.
-                    AFCoeffViewController _afViewCtrl = new AFCoeffViewController(interfaceIdToDefMap, GetModuleName(moduleId, null), 0x00010E19);
+                    AFCoeffViewController _afViewCtrl = new AFCoeffViewController(interfaceIdToDefMap, GetModuleName(moduleId, null), Constants.INTERFACE_ID_AF_COEFF);
                     result = _afViewCtrl.UpdatePayloadToView(PidPayloadMap);
                     calViewHolder.AddView(_afViewCtrl, AF_COEFF_TAB_HEADER);
                 }
