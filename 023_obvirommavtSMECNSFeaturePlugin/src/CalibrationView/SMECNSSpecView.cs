@@ -634,7 +634,7 @@ namespace obviro.mm.avt.SMECNSFeaturePlugin.CalibrationView
         /// </summary>
         private BaseTopologyUserCtl GetFluenceTopologyControl(uint moduleId)
         {
-            if (this._pids.Contains(0x00010EAB))
+            if (this._pids.Contains(Constants.INTERFACE_ID_FLUENCE_FLEC))
             {
                 switch (moduleId)
                 {
