@@ -638,7 +638,7 @@ namespace obviro.mm.avt.SMECNSFeaturePlugin.CalibrationView
             {
                 switch (moduleId)
                 {
-                    case 0x00010F1F:
+                    case Constants.MODULE_ID_SMECNS_V2:
                         return new SMECNSV2_FV7_UserCtl();
                 }
             }
@@ -646,7 +646,7 @@ namespace obviro.mm.avt.SMECNSFeaturePlugin.CalibrationView
             {
                 switch (moduleId)
                 {
-                    case 0x00010F1F:
+                    case Constants.MODULE_ID_SMECNS_V2:
                         return new SMECNSV2_UserCtl();
                 }
             }

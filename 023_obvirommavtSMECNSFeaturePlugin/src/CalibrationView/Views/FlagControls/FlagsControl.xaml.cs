@@ -99,7 +99,7 @@ namespace obviro.mm.avt.SMECNSFeaturePlugin.CalibrationView.Views.FlagControls
         {
             switch (moduleId)
             {
-                case 0x00010F1F: //SMECNS
+                case Constants.MODULE_ID_SMECNS_V2: //SMECNS
                     List<string> flagsList = new List<string>()
                     {
 
