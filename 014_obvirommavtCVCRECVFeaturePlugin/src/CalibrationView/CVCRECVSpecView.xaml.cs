@@ -726,28 +726,28 @@ namespace obviro.mm.avt.CVCRECVFeaturePlugin.CalibrationView
             {
                 // Each case pairs two module ids with one rate. Unknown ids fall back to 8000. For
                 // example, 85 or 16397 give 48000.
-                case 29:
-                case 16392:
+                case Constants.MODULE_ID_CVC_RCV_NB:
+                case Constants.MODULE_ID_CVC_RCV_NB_DOWNLOAD:
                     sampleRate = 8000;
                     break;
-                case 31:
-                case 16393:
+                case Constants.MODULE_ID_CVC_RCV_WB:
+                case Constants.MODULE_ID_CVC_RCV_WB_DOWNLOAD:
                     sampleRate = 16000;
                     break;
-                case 83:
-                case 16395:
+                case Constants.MODULE_ID_CVC_RCV_UWB:
+                case Constants.MODULE_ID_CVC_RCV_UWB_DOWNLOAD:
                     sampleRate = 24000;
                     break;
-                case 84:
-                case 16396:
+                case Constants.MODULE_ID_CVC_RCV_SWB:
+                case Constants.MODULE_ID_CVC_RCV_SWB_DOWNLOAD:
                     sampleRate = 32000;
                     break;
-                case 85:
-                case 16397:
+                case Constants.MODULE_ID_CVC_RCV_FB:
+                case Constants.MODULE_ID_CVC_RCV_FB_DOWNLOAD:
                     sampleRate = 48000;
                     break;
-                case 27:
-                case 16394:
+                case Constants.MODULE_ID_CVC_RCV_FE:
+                case Constants.MODULE_ID_CVC_RCV_FE_DOWNLOAD:
                     sampleRate = 16000;
                     break;
                 default:
