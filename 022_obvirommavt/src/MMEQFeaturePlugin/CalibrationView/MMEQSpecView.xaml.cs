@@ -342,8 +342,8 @@ namespace obviro.mm.avt.MMEQFeaturePlugin.CalibrationView
                         {
                             // If the capability is a post-processor, it may have a higher sampling rate 
                             // set the sampling rate 48k for the capability which is a post processor
-                            case 73:
-                            case 16476:
+                            case Constants.MODULE_ID_MM_EQ:
+                            case Constants.MODULE_ID_MM_EQ_DOWNLOAD:
                                 samplingRate = 48000;
                                 break;
                             default:
