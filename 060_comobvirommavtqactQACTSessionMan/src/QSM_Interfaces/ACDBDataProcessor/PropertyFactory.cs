@@ -586,14 +586,14 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataPro
                 // The map value is an index into the data pool, not the data itself.
                 byte[] payload = dataPoolChunk.GetData((uint)devPropertiesMap[pId]);
 
-                if (pId == 70583u)
+                if (pId == ResourcesLibrary.ACDBV3DevicePropertyPIDS.DEVICE_SPEC_INFO)
                 {
                     PropertyData propData = null;
                     // Device-specific info cannot be decoded alone, because its layout depends on
                     // DeviceType from the common-info property, which is looked up through the
                     // same map. If the common-info payload is shorter than 8 bytes,
                     // GetDeviceCommonInfo returns null and the DeviceType access throws.
-                    DeviceCommonInfo devCommoninfo = (DeviceCommonInfo)GetPropertyData(devPropertiesMap, dataPoolChunk, 70582u);
+                    DeviceCommonInfo devCommoninfo = (DeviceCommonInfo)GetPropertyData(devPropertiesMap, dataPoolChunk, ResourcesLibrary.ACDBV3DevicePropertyPIDS.DEVICE_CMN_INFO);
 
                     propData = GetDeviceSpecificInfo(devCommoninfo.DeviceType, payload);
                     
