@@ -65,7 +65,7 @@ namespace obviro.mm.avt.AVC_RVE_FeaturePlugin.CalibrationView
             // this map, and the spec view check is made against it.
             Dictionary<uint, XmlNode> interfaceIdToInterfaceDefinitionMap = GetInterfaceIdToXmlDefMap(context.Mode, mId, mIdVersion, PID_Data, out supportedIntfList);
 
-            FPResult result2;
+            FPResult calViewResult;
             // The spec view replaces the base views, so only the single "Spec View" tab is added
             // in this branch.
             if (SpecViewController.IsSpecViewSupported(interfaceIdToInterfaceDefinitionMap))
@@ -77,12 +77,12 @@ namespace obviro.mm.avt.AVC_RVE_FeaturePlugin.CalibrationView
                     moduleName, supportedIntfList, copyModuleFP);
                 // The view must be filled after it is built, and the result of that fill is what
                 // this method returns.
-                result2 = specViewController.UpdatePayloadToView(PID_Data);
+                calViewResult = specViewController.UpdatePayloadToView(PID_Data);
                 calViewsHolder.AddView(specViewController, SPEC_VIEW_TAB_HEADER);
             }
             else
             {
-                result2 = base.GetCalibrationView(
+                calViewResult = base.GetCalibrationView(
                                             context,
                                             featurePluginHost,
                                             indices,
@@ -90,7 +90,7 @@ namespace obviro.mm.avt.AVC_RVE_FeaturePlugin.CalibrationView
                                             out calViewsHolder);
             }
 
-            return result2;
+            return calViewResult;
         }
     }
 }
