@@ -2385,10 +2385,10 @@ namespace obviro.mm.avt.PoplessEqualizerFeaturePlugin.CalibrationView
             // write the value in the custom boolean values restored in 'boolean' attribute
             if (((CheckBox)sender).Tag != null)
             {
-                XmlElement temp1 = (XmlElement)((CheckBox)sender).Tag;
-                if (temp1.HasAttribute("boolean"))
+                XmlElement checkBoxNode = (XmlElement)((CheckBox)sender).Tag;
+                if (checkBoxNode.HasAttribute("boolean"))
                 {
-                    string[] values = temp1.Attributes["boolean"].Value.Split(new char[] { '|' }, StringSplitOptions.RemoveEmptyEntries);
+                    string[] values = checkBoxNode.Attributes["boolean"].Value.Split(new char[] { '|' }, StringSplitOptions.RemoveEmptyEntries);
                     string curBoolValue = values[0];
                     if (((CheckBox)sender).Checked)
                     {
@@ -2397,7 +2397,7 @@ namespace obviro.mm.avt.PoplessEqualizerFeaturePlugin.CalibrationView
 
                     ((CheckBox)sender).Text = curBoolValue;
 
-                    this.HandleSpecialCaseForEnableAndMode(temp1, curBoolValue);
+                    this.HandleSpecialCaseForEnableAndMode(checkBoxNode, curBoolValue);
                 }
             }
         }
