@@ -1397,10 +1397,10 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS
                                 vocoderType = VOCODER_MODULE_TYPE.RX_RATE_MATCH;
                             }
 
-                            VOCODER_MODULE_TYPE_DIRECTION temp2;
-                            temp2.Direction = direction;
-                            temp2.VocoderModuleType = vocoderType;
-                            vocoderModuleTypeMap.Add(cdftIds[0], temp2);
+                            VOCODER_MODULE_TYPE_DIRECTION typeDirection;
+                            typeDirection.Direction = direction;
+                            typeDirection.VocoderModuleType = vocoderType;
+                            vocoderModuleTypeMap.Add(cdftIds[0], typeDirection);
                         }
 
                         UsecaseCombination coppUseCase;
@@ -1444,11 +1444,11 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS
                         // only resolved entries reach the secondary index list.
                         if (success)
                         {
-                            UseCaseCdftCdotData temp2;
-                            temp2.UseCaseIds = coppUseCase.UseCaseIds;
-                            temp2.CdftIds = cdftIds;
-                            temp2.CdotOffset = cdotOffset;
-                            lutResults.Add(temp2);
+                            UseCaseCdftCdotData lutResult;
+                            lutResult.UseCaseIds = coppUseCase.UseCaseIds;
+                            lutResult.CdftIds = cdftIds;
+                            lutResult.CdotOffset = cdotOffset;
+                            lutResults.Add(lutResult);
                         }
                     }
                 }
