@@ -153,7 +153,7 @@ namespace obviro.mm.avt.MBDRCFeaturePlugin.CalibrationView
         /// </summary>
         public FPResult GetBatchCopyFunctionPointer(out CopyModuleDataDelegate fpCopyModuleData)
         {
-            if ((_moduleId == 0x1090B || _moduleId == 0x10F23))
+            if ((_moduleId == Constants.MID_AUDIO_MBDRC_V3 || _moduleId == Constants.MID_RX_VOICE_MBDRC_V2))
             {
                 fpCopyModuleData = new CopyModuleDataDelegate(CopyModuleData);
             }
@@ -284,9 +284,9 @@ namespace obviro.mm.avt.MBDRCFeaturePlugin.CalibrationView
 
             // Resizing applies only to these destination instances and tables; everything else
             // falls through to a plain same-length copy.
-            if (uiDestIID == 0x1090B || uiDestIID == 0x10F23)
+            if (uiDestIID == Constants.MID_AUDIO_MBDRC_V3 || uiDestIID == Constants.MID_RX_VOICE_MBDRC_V2)
             {
-                if (uiDestTID == 0x1090C || uiDestTID == 0x10E66)
+                if (uiDestTID == Constants.PID_AUDIO_MBDRC_CONFIG_PARAM_V3 || uiDestTID == Constants.PID_VOICE_MBDRC_V2_CONFIG_PARAM)
                 {
                     // The destination rate comes from the destination indices; when it can't be
                     // found, the source rate is used, so no resize happens.
@@ -297,7 +297,7 @@ namespace obviro.mm.avt.MBDRCFeaturePlugin.CalibrationView
                     }
 
                     UInt16 nBands = 1;
-                    if (uiDestTID == 0x10E66)
+                    if (uiDestTID == Constants.PID_VOICE_MBDRC_V2_CONFIG_PARAM)
                     {
                         // For this table the band count is the 16-bit value at byte offset 4;
                         // BitConverter reads it in the machine's byte order.
@@ -423,7 +423,7 @@ namespace obviro.mm.avt.MBDRCFeaturePlugin.CalibrationView
                             }
                         }
                     }
-                    else if (uiDestTID == 0x1090C)
+                    else if (uiDestTID == Constants.PID_AUDIO_MBDRC_CONFIG_PARAM_V3)
                     {
                         // For this table the band count is the second 4-byte header field, at byte offset 4.
                         nBands = BitConverter.ToUInt16(srcPayload, 4);
