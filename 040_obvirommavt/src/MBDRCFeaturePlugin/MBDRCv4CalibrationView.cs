@@ -241,13 +241,13 @@ namespace obviro.mm.avt.MBDRCFeaturePlugin
             bool boolSReql32kSrc = (srcSrate < 32000);
 
             //write the payload to destination
-            uint dstModuleId = 0;            
+            uint dstParamId = 0;            
             uint newDstModuleType = 0;
-            dstIDList.TryGetValue(CALTABLE_INDEX.PARAM, out dstModuleId);
+            dstIDList.TryGetValue(CALTABLE_INDEX.PARAM, out dstParamId);
             dstIDList.TryGetValue(CALTABLE_INDEX.MODULE, out newDstModuleType);
             // Only this destination parameter ID, the MBDRC config, gets layout conversion. Any
             // other destination is copied byte for byte into its existing buffer.
-            if (dstModuleId == 0x00010945)
+            if (dstParamId == 0x00010945)
             {
                 uint dstSrate = GetSamplerateMBDRC(dstIDList);
                 // With no destination rate, both sides share the source rate, so no conversion
