@@ -247,7 +247,7 @@ namespace obviro.mm.avt.MBDRCFeaturePlugin
             dstIDList.TryGetValue(CALTABLE_INDEX.MODULE, out newDstModuleType);
             // Only this destination parameter ID, the MBDRC config, gets layout conversion. Any
             // other destination is copied byte for byte into its existing buffer.
-            if (dstParamId == 0x00010945)
+            if (dstParamId == MBDRCv4Consts.PARAM_ID_MBDRC_CONFIG)
             {
                 uint dstSrate = GetSamplerateMBDRC(dstIDList);
                 // With no destination rate, both sides share the source rate, so no conversion

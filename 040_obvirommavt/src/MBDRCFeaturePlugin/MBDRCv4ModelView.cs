@@ -464,13 +464,13 @@ namespace obviro.mm.avt.MBDRCFeaturePlugin
             m_Model.UpdateViewModelWithModel(iModuleDef, ref sectionModelView, SelectedSampleRate);
             _ignoreDataModifiedEvents = false;
             // The sample rate was not fixed by the calibration indices, so pick one from the
-            // crossover data. This only runs when the definition contains parameter 67910. Once it
+            // crossover data. This only runs when the definition contains the crossover frequency parameter. Once it
             // runs, the flag is set and later loads skip this step.
             if (!_isSamplingRateInitialized) //If sampling rate in module definition...then check sampling with xover
             {
                 //******Assumption: All CHmodule has 44.1Khz xover frequencies--> Compare other module xover freq with that of cal. and find max
                 //(decrease but near) sampling rate from supported list
-                bool broadFMOverFreqPresent = iModuleDef.ParamDefinitions.FirstOrDefault(item => item.ParamId == 67910) != null;
+                bool broadFMOverFreqPresent = iModuleDef.ParamDefinitions.FirstOrDefault(item => item.ParamId == MBDRCv4Consts.PARAM_ID_MBDRC_XO_FREQUENCY) != null;
                 if (broadFMOverFreqPresent)
                 {
                     uint maxXoverFreq = 0;
