@@ -195,7 +195,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView
                     {
                         genericControlMap.Add(iParamDef.ParamId, interfaceIdToPayloadMap[iParamDef.ParamId]);
 
-                        if (iParamDef.ParamId == 0x10ED9)
+                        if (iParamDef.ParamId == Constants.PARAM_ID_COMN_VERSION_PARAM)
                         {
                             // These values are read after ParsePayload ran for this parameter, so
                             // the parse must stay before this block. Element 0 is taken as the
@@ -216,18 +216,18 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView
                             minorVerElement.GenerateXml(out xmlElement);
                             libVersionMap.Add(xmlElement.Attribute("name").Value, libMinorVer);
                         }
-                        else if (iParamDef.ParamId == 0x10E00)
+                        else if (iParamDef.ParamId == Constants.PARAM_ID_VOICE_MOD_ENABLE)
                         {
                             UpdateEnableCheckBoxStatus(iParamDef);
                         }
-                        else if (iParamDef.ParamId == 0x10ECA ||
-                            iParamDef.ParamId == 0x10ED0 ||
-                            iParamDef.ParamId == 0x10ED5 ||
-                            iParamDef.ParamId == 0x10EDA ||
-                            iParamDef.ParamId == 0x10EC5 ||
-                            iParamDef.ParamId == 0x10EBE ||
-                            iParamDef.ParamId == 0x10983 ||
-                            iParamDef.ParamId == 0x10993)
+                        else if (iParamDef.ParamId == Constants.PARAM_ID_FLUENCE_EF_GLOBAL ||
+                            iParamDef.ParamId == Constants.PARAM_ID_FLUENCE_BS_GLOBAL ||
+                            iParamDef.ParamId == Constants.PARAM_ID_FLUENCE_PRO_VC_GLOBAL ||
+                            iParamDef.ParamId == Constants.PARAM_ID_FLUENCE_PRO_VR_GLOBAL ||
+                            iParamDef.ParamId == Constants.PARAM_ID_FLUENCE_SM_GLOBAL ||
+                            iParamDef.ParamId == Constants.PARAM_ID_SMECNS_V2_GLOBAL ||
+                            iParamDef.ParamId == Constants.PARAM_ID_MM_FLUENCE_SB_GLOBAL ||
+                            iParamDef.ParamId == Constants.PARAM_ID_SM_FLUENCE_SB_GLOBAL)
                         {
                             UpdateModeFlagsViewModel(iParamDef);
                         }
@@ -334,7 +334,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView
 
             foreach (var iParamDef in _moduledefinition.ParamDefinitions)
             {
-                if (iParamDef.ParamId == 0x10E00)
+                if (iParamDef.ParamId == Constants.PARAM_ID_VOICE_MOD_ENABLE)
                 {
                     if (iParamDef.GeneratePayload(out Payload))
                     {
@@ -577,7 +577,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView
 
             // Find returns the first definition with any of the mode IDs, in list order. Only that
             // one parameter receives the mode value.
-            var paramDef = paramList.Find(pd => pd.ParamId == 0x10ECA || pd.ParamId == 0x10ED0 || pd.ParamId == 0x10ED5 || pd.ParamId == 0x10EDA || pd.ParamId == 0x10EC5 || pd.ParamId == 0x10EBE || pd.ParamId == 0x10993 || pd.ParamId == 0x10983);
+            var paramDef = paramList.Find(pd => pd.ParamId == Constants.PARAM_ID_FLUENCE_EF_GLOBAL || pd.ParamId == Constants.PARAM_ID_FLUENCE_BS_GLOBAL || pd.ParamId == Constants.PARAM_ID_FLUENCE_PRO_VC_GLOBAL || pd.ParamId == Constants.PARAM_ID_FLUENCE_PRO_VR_GLOBAL || pd.ParamId == Constants.PARAM_ID_FLUENCE_SM_GLOBAL || pd.ParamId == Constants.PARAM_ID_SMECNS_V2_GLOBAL || pd.ParamId == Constants.PARAM_ID_SM_FLUENCE_SB_GLOBAL || pd.ParamId == Constants.PARAM_ID_MM_FLUENCE_SB_GLOBAL);
             if (null != paramDef)
             {
                 if (paramDef.ElementsList.Count > 0)
@@ -645,7 +645,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView
             {
                 foreach (var iParamDef in _moduledefinition.ParamDefinitions)
                 {
-                    if (iParamDef.ParamId == 0x10E00)
+                    if (iParamDef.ParamId == Constants.PARAM_ID_VOICE_MOD_ENABLE)
                     {
                         if (iParamDef.ElementsList.Count > 0)
                         {
@@ -684,7 +684,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView
             {
                 #region SM NS EC Pro module
 
-                case 0x10F31:
+                case Constants.MODULE_ID_FLUENCE_SM_V2:
                     {
                         // This is the only topology control built without the tooltip provider.
                         return new obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.SMECNSV2_FV7_UserCtl();
@@ -695,7 +695,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView
 
                 #region TMEF module
 
-                case 0x10F33:
+                case Constants.MODULE_ID_FLUENCE_EF:
                     {
                         return new Views.Fluence_TMEF_UserCtl(toolTipProvider);
                     }
@@ -704,7 +704,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView
 
                 #region DMBS module
 
-                case 0x10F34:
+                case Constants.MODULE_ID_FLUENCE_BS:
                     {
                         return new Views.Fluence_DMBS_UserCtl(toolTipProvider);
                     }
@@ -714,8 +714,8 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView
                 #region QM and QM tablet modules
 
                 // Both module IDs share the same topology control.
-                case 0x10F35:
-                case 0x10F36:
+                case Constants.MODULE_ID_FLUENCE_PRO_VC:
+                case Constants.MODULE_ID_FLUENCE_PRO_VR:
                     {
                         return new Views.FluencePro_QM_UserCtl(toolTipProvider);
                     }
@@ -724,7 +724,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView
 
                 #region SM Pro EC module
 
-                case 0x10F32:
+                case Constants.MODULE_ID_FLUENCE_SM:
                     {
                         return new Views.FluenceSM_UserCtl(toolTipProvider); 
                     }
@@ -733,7 +733,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView
 
                 #region SM SB Pro module
 
-                case 0x10F38:
+                case Constants.MODULE_ID_SM_FLUENCE_SB:
                     {
                         return new Views.Fluence_SM_SB_BlockViewUserCtl(toolTipProvider);
                     }
@@ -742,7 +742,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView
 
                 #region MM SB Pro module
 
-                case 0x10F39:
+                case Constants.MODULE_ID_MM_FLUENCE_SB:
                     {
                         return new Views.Fluence_MM_SB_BlockViewUserCtl(toolTipProvider);
                     }
