@@ -159,7 +159,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView
           if (paramDef.ToolPolicy == TOOL_POLICY.CALIBRATION)
           {
             calibrationPayloadMap.Add(paramDef.ParamId, interfaceIdToPayloadMap[paramDef.ParamId]);
-            if (0x00010E00 == paramDef.ParamId)
+            if (Constants.PARAM_ID_VOICE_MOD_ENABLE == paramDef.ParamId)
             {
               UpdateEnableCheckBoxStatus(paramDef);
             }
@@ -207,9 +207,9 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView
       // The enable param is replaced with the checkbox state as a 4-byte value in machine byte
       // order, so on a little-endian machine checked gives {1,0,0,0}. It is only replaced if the
       // generic tree already supplied that PID.
-      if (PID_DataMap.ContainsKey(0x00010E00))
+      if (PID_DataMap.ContainsKey(Constants.PARAM_ID_VOICE_MOD_ENABLE))
       {
-        PID_DataMap[0x00010E00] = BitConverter.GetBytes(enableValue);
+        PID_DataMap[Constants.PARAM_ID_VOICE_MOD_ENABLE] = BitConverter.GetBytes(enableValue);
       }
       return result;
     }
@@ -368,7 +368,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView
 
     private void UpdateEnableCheckBoxStatus(XmlNode dataViewXml)
     {
-      string paramADID = ConverterUtils.GetXmlPath("INTERFACE", "I_id", ConverterUtils.ConvertIDUInt32ToStr(0x00010E00));
+      string paramADID = ConverterUtils.GetXmlPath("INTERFACE", "I_id", ConverterUtils.ConvertIDUInt32ToStr(Constants.PARAM_ID_VOICE_MOD_ENABLE));
       XmlNode moduleValueNode = dataViewXml.SelectSingleNode(paramADID);
 
       if (null != moduleValueNode)
@@ -495,7 +495,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView
       {
         foreach (var paramDef in _moduledefinition.ParamDefinitions)
         {
-          if (0x00010E00 == paramDef.ParamId)
+          if (Constants.PARAM_ID_VOICE_MOD_ENABLE == paramDef.ParamId)
           {
             // The modified event is raised even when the param has no elements to set.
             if (paramDef.ElementsList.Count > 0)
