@@ -127,7 +127,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views
         /// </summary>
         private static List<string> GetFlagsList(uint moduleId)
         {
-            if (moduleId == 0x10F34) 
+            if (moduleId == Constants.MODULE_ID_FLUENCE_BS) 
             {
                 List<string> flagList1 = new List<string>() {
                     "fp_nr_flags",
@@ -140,7 +140,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views
                 };
                 return flagList1;
             }
-            else if (moduleId == 0x10F33) 
+            else if (moduleId == Constants.MODULE_ID_FLUENCE_EF) 
             {
                 List<string> flagList2 = new List<string>() {
                     "fp_nr_flags",
@@ -152,7 +152,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views
                 };
                 return flagList2;
             }
-            else if (moduleId == 0x10F35)
+            else if (moduleId == Constants.MODULE_ID_FLUENCE_PRO_VC)
             {
                 List<string> flagList2 = new List<string>() {
                     "fp_nr_flags",
@@ -165,7 +165,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views
                 };
                 return flagList2;
             }
-            else if (moduleId == 0x10F36)
+            else if (moduleId == Constants.MODULE_ID_FLUENCE_PRO_VR)
             {
                 List<string> flagList2 = new List<string>() {
                     "fp_nr_flags",
@@ -179,7 +179,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views
                 };
                 return flagList2;
             }
-            else if (moduleId == 0x10F31)
+            else if (moduleId == Constants.MODULE_ID_FLUENCE_SM_V2)
             {
                 List<string> flagList2 = new List<string>() {
                     "tuning_flag"
