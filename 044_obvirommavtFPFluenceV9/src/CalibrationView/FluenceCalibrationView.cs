@@ -252,7 +252,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView
                 else
                 {
                     //Backward compatibility for FPv11 manifest changes
-                    if (VerifyRTMSupport(featurePluginHost.hDSPRealtimeTuning, 0x184B))
+                    if (VerifyRTMSupport(featurePluginHost.hDSPRealtimeTuning, Constants.RTM_STATE_LOG_CODE))
                     {
                         bIsLogCodeSupported = true;
                     }

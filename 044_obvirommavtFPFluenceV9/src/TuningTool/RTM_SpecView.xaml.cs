@@ -302,7 +302,7 @@ namespace obviro.mm.avt.FP_FluenceV9.TuningTool
         /// </summary>
         private void StopProcessingRtmData()
         {
-            if (m_registeredLogCodes == null || !m_registeredLogCodes.Contains(0x184B))
+            if (m_registeredLogCodes == null || !m_registeredLogCodes.Contains(Constants.RTM_STATE_LOG_CODE))
             {
                 return;
             }
@@ -352,7 +352,7 @@ namespace obviro.mm.avt.FP_FluenceV9.TuningTool
                 return;
             }
 
-            bool resultSuccess = DeregisterLogCode(0x184B);
+            bool resultSuccess = DeregisterLogCode(Constants.RTM_STATE_LOG_CODE);
 
             // 0x184B is removed from m_registeredLogCodes only when deregistration succeeds.
             // Otherwise the list keeps matching the host's subscription.
@@ -360,7 +360,7 @@ namespace obviro.mm.avt.FP_FluenceV9.TuningTool
             {
                 _realtimeTuningHostHandle.OnLogPacketReceived
                     -= UpdateRTMData;
-                m_registeredLogCodes.Remove(0x184B);
+                m_registeredLogCodes.Remove(Constants.RTM_STATE_LOG_CODE);
                 if (_polarActGui != null)
                 {
                     _polarActGui.StopPolarActDispatcher();
@@ -535,7 +535,7 @@ namespace obviro.mm.avt.FP_FluenceV9.TuningTool
 
             switch (logcode)
             {
-                case 0x158A:
+                case Constants.PCM_LOG_CODE:
                     //dispatch the packet to realtime tab
                     if (m_recordingInProgress)
                     {
@@ -546,7 +546,7 @@ namespace obviro.mm.avt.FP_FluenceV9.TuningTool
                         m_pcmFileWriter.Write(data);
                     }
                     break;
-                case 0x184B:
+                case Constants.RTM_STATE_LOG_CODE:
                     Dictionary<uint, byte[]> pid_payload_dic = null;
                     try
                     {
@@ -844,17 +844,17 @@ namespace obviro.mm.avt.FP_FluenceV9.TuningTool
                         {
                             switch (interfaceId)
                             {
-                                case 0x10F60: //Near end
+                                case Constants.NEAR_END_TAP_POINT: //Near end
                                     tempWriter = writeNearEnd;
                                     m_nearEndSamplingRate = sampRate;
                                     m_nearEndNumChannels = numCh;
                                     break;
-                                case 0x10F61: //Far end
+                                case Constants.FAR_END_TAP_POINT: //Far end
                                     tempWriter = writeFarEnd;
                                     m_farEndSamplingRate = sampRate;
                                     m_farEndNumChannels = numCh;
                                     break;
-                                case 0x10F62: //Out
+                                case Constants.OUT_TAP_POINT: //Out
                                     tempWriter = writeOut;
                                     m_outSamplingRate = sampRate;
                                     m_outNumChannels = numCh;
@@ -944,7 +944,7 @@ namespace obviro.mm.avt.FP_FluenceV9.TuningTool
                                 byte[] pcmData = null;
                                 BinaryWriter tempWriter = null;
 
-                                if (interfaceIdKey == 0x10EB2) //PCM record
+                                if (interfaceIdKey == Constants.PCM_DATA_PID) //PCM record
                                 {
                                     resultSuccess = LogCodeParsers.ParseLogCode_0x184B_PCMData(
                                         res[interfaceIdKey],
@@ -952,17 +952,17 @@ namespace obviro.mm.avt.FP_FluenceV9.TuningTool
 
                                     switch (interfaceId)
                                     {
-                                        case 0x10F60: //Near end
+                                        case Constants.NEAR_END_TAP_POINT: //Near end
                                             tempWriter = writeNearEnd;
                                             m_nearEndSamplingRate = sampRate;
                                             m_nearEndNumChannels = numCh;
                                             break;
-                                        case 0x10F61: //Far end
+                                        case Constants.FAR_END_TAP_POINT: //Far end
                                             tempWriter = writeFarEnd;
                                             m_farEndSamplingRate = sampRate;
                                             m_farEndNumChannels = numCh;
                                             break;
-                                        case 0x10F62: //Out
+                                        case Constants.OUT_TAP_POINT: //Out
                                             tempWriter = writeOut;
                                             m_outSamplingRate = sampRate;
                                             m_outNumChannels = numCh;
@@ -1215,7 +1215,7 @@ namespace obviro.mm.avt.FP_FluenceV9.TuningTool
             if (((CustomTabItem)m_afCoeffsTab).IsSelected)
             {
                 m_activeTab = TAB_NAME.AF_COEFFS;
-                if (!m_registeredLogCodes.Contains(0x184B))
+                if (!m_registeredLogCodes.Contains(Constants.RTM_STATE_LOG_CODE))
                 {
                     if (_indices.ContainsKey(DSPRTC_INDEX.PARAM))
                     {
@@ -1237,11 +1237,11 @@ namespace obviro.mm.avt.FP_FluenceV9.TuningTool
                     // The handler is attached before registering so the first packets are not
                     // missed. It is detached again if registration fails.
                     AddPacketReceivedEventHandler();
-                    bool resultSuccess = RegisterLogCode(0x184B);
+                    bool resultSuccess = RegisterLogCode(Constants.RTM_STATE_LOG_CODE);
 
                     if (resultSuccess)
                     {
-                        m_registeredLogCodes.Add(0x184B);
+                        m_registeredLogCodes.Add(Constants.RTM_STATE_LOG_CODE);
                     }
                     else
                     {
@@ -1252,7 +1252,7 @@ namespace obviro.mm.avt.FP_FluenceV9.TuningTool
             else if (((CustomTabItem)m_analyzeTab).IsSelected)
             {
                 m_activeTab = TAB_NAME.ANALYZE;
-                if (!m_recordingInProgress && m_registeredLogCodes.Contains(0x184B))
+                if (!m_recordingInProgress && m_registeredLogCodes.Contains(Constants.RTM_STATE_LOG_CODE))
                 {
                     if (_indices.ContainsKey(DSPRTC_INDEX.PARAM))
                     {
@@ -1271,13 +1271,13 @@ namespace obviro.mm.avt.FP_FluenceV9.TuningTool
                         MessageBox.Show("Unable to set logging param to DSP!", "Error!");
                         return;
                     }
-                    bool resultSuccess = DeregisterLogCode(0x184B);
+                    bool resultSuccess = DeregisterLogCode(Constants.RTM_STATE_LOG_CODE);
 
                     if (resultSuccess)
                     {
                         _realtimeTuningHostHandle.OnLogPacketReceived
                             -= UpdateRTMData;
-                        m_registeredLogCodes.Remove(0x184B);
+                        m_registeredLogCodes.Remove(Constants.RTM_STATE_LOG_CODE);
                         if (_polarActGui != null)
                             _polarActGui.StopPolarActDispatcher();
                     }
@@ -1288,7 +1288,7 @@ namespace obviro.mm.avt.FP_FluenceV9.TuningTool
                 m_activeTab = TAB_NAME.POLARPLOT;
                 if (_polarActGui != null)
                     _polarActGui.StartPolarActDispatcher();
-                if (!m_registeredLogCodes.Contains(0x184B))
+                if (!m_registeredLogCodes.Contains(Constants.RTM_STATE_LOG_CODE))
                 {
                     if (_indices.ContainsKey(DSPRTC_INDEX.PARAM))
                     {
@@ -1308,11 +1308,11 @@ namespace obviro.mm.avt.FP_FluenceV9.TuningTool
                         return;
                     }
                     AddPacketReceivedEventHandler();
-                    bool resultSuccess = RegisterLogCode(0x184B);
+                    bool resultSuccess = RegisterLogCode(Constants.RTM_STATE_LOG_CODE);
 
                     if (resultSuccess)
                     {
-                        m_registeredLogCodes.Add(0x184B);
+                        m_registeredLogCodes.Add(Constants.RTM_STATE_LOG_CODE);
                     }
                     else
                     {
@@ -1363,21 +1363,21 @@ namespace obviro.mm.avt.FP_FluenceV9.TuningTool
             bool resultSuccess = true;
             // Registration failures do not stop the recording; resultSuccess is only used to
             // decide what goes into m_registeredLogCodes.
-            if (!m_registeredLogCodes.Contains(0x158A))
+            if (!m_registeredLogCodes.Contains(Constants.PCM_LOG_CODE))
             {
-                resultSuccess = RegisterLogCode(0x158A);
+                resultSuccess = RegisterLogCode(Constants.PCM_LOG_CODE);
                 if (resultSuccess)
                 {
-                    m_registeredLogCodes.Add(0x158A);
+                    m_registeredLogCodes.Add(Constants.PCM_LOG_CODE);
                 }
             }
 
-            if (!m_registeredLogCodes.Contains(0x184B))
+            if (!m_registeredLogCodes.Contains(Constants.RTM_STATE_LOG_CODE))
             {
-                resultSuccess = RegisterLogCode(0x184B);
+                resultSuccess = RegisterLogCode(Constants.RTM_STATE_LOG_CODE);
                 if (resultSuccess)
                 {
-                    m_registeredLogCodes.Add(0x184B);
+                    m_registeredLogCodes.Add(Constants.RTM_STATE_LOG_CODE);
                 }
             }
             m_analyzeStartBtn.IsEnabled = false;
@@ -1443,16 +1443,16 @@ namespace obviro.mm.avt.FP_FluenceV9.TuningTool
             Cursor = Cursors.Wait;
             m_analyzeStopBtn.IsEnabled = false;
             bool resultSuccess = true;
-            resultSuccess = DeregisterLogCode(0x158A);
+            resultSuccess = DeregisterLogCode(Constants.PCM_LOG_CODE);
             if (resultSuccess)
             {
-                m_registeredLogCodes.Remove(0x158A);
+                m_registeredLogCodes.Remove(Constants.PCM_LOG_CODE);
             }
 
-            resultSuccess = DeregisterLogCode(0x184B);
+            resultSuccess = DeregisterLogCode(Constants.RTM_STATE_LOG_CODE);
             if (resultSuccess)
             {
-                m_registeredLogCodes.Remove(0x184B);
+                m_registeredLogCodes.Remove(Constants.RTM_STATE_LOG_CODE);
             }
 
             m_recordingInProgress = false;
@@ -1886,8 +1886,8 @@ namespace obviro.mm.avt.FP_FluenceV9.TuningTool
                         -= UpdateRTMData;
                 }
 
-                DeregisterLogCode(0x158A);
-                DeregisterLogCode(0x184B);
+                DeregisterLogCode(Constants.PCM_LOG_CODE);
+                DeregisterLogCode(Constants.RTM_STATE_LOG_CODE);
                 m_registeredLogCodes.Clear();
 
                 m_pcmFileWriter.Close();
