@@ -57,7 +57,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.ViewControls
         private Dictionary<uint, string> _channelMappings;
         private List<Byte> _ec_cal_payload; 
 
-        uint _ffecnsAECPid = 0x00010954; //default to 3x supported aec param id
+        uint _ffecnsAECPid = Constants.PARAM_ID_FFECNS_AEC; //default to 3x supported aec param id
 
         /// <summary>
         /// flags 
@@ -244,7 +244,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.ViewControls
         {
             // Whichever of the two known AEC param ids the module defines first is used. If
             // neither is present, the 3x default set in the field stays.
-            IParamDefinition paramDef = _moduleDefinition.ParamDefinitions.FirstOrDefault(param => param.ParamId == 0x00010954 || param.ParamId == 0x0001097A);
+            IParamDefinition paramDef = _moduleDefinition.ParamDefinitions.FirstOrDefault(param => param.ParamId == Constants.PARAM_ID_FFECNS_AEC || param.ParamId == Constants.PARAM_ID_FFV_SB_AEC);
             if (paramDef != null)
             {
                 _ffecnsAECPid = paramDef.ParamId;
@@ -635,10 +635,10 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.ViewControls
                     // leaves res false, and the run does not start.
                     switch (_ffecnsAECPid)
                     {
-                        case 0x0001097A:
+                        case Constants.PARAM_ID_FFV_SB_AEC:
                             res = ValidateAec9x(tx_dev_properties.Channels);
                             break;
-                        case 0x00010954:
+                        case Constants.PARAM_ID_FFECNS_AEC:
                             res = ValidateAec3x(tx_dev_properties.Channels);
                             break;
                     }
@@ -949,7 +949,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.ViewControls
             UInt16 ECCalibMode_EC_Input = 1; //Calibration of Rx to Tx using internal playback. Graphically, it is Rx input to the speaker and ERLE is calibrated at the Tx mic channel. 
             List<byte> payload = new List<byte>();
 
-            IParamDefinition paramDefinition = _moduleDefinition.ParamDefinitions.FirstOrDefault(X => X.ParamId == 0x00010956);
+            IParamDefinition paramDefinition = _moduleDefinition.ParamDefinitions.FirstOrDefault(X => X.ParamId == FFECNS_DELAY_PARAM_ID);
             byte[] defaultPayload = null;
 
             if (paramDefinition != null)
@@ -983,7 +983,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.ViewControls
                 payload.AddRange(BitConverter.GetBytes(ECCalibMode_EC_Input));
                 payload.AddRange(BitConverter.GetBytes((short)currentChannel));
                 UpdateLog("Setting EC Calibration Mode: " + BitConverter.ToString(payload.ToArray()));
-                SetDataToDSP(0x00010961, payload.ToArray(), out errorMesg);
+                SetDataToDSP(Constants.PARAM_ID_FFECNS_EC_CALIBRATION_MODE, payload.ToArray(), out errorMesg);
                 if (!string.IsNullOrEmpty(errorMesg))
                 {
                     ShowMessageBox(_ownerWindow, "Unable to set data due to error = " + errorMesg, LOG_TAG, MessageBoxButton.OK, MessageBoxImage.Error);
@@ -1198,7 +1198,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.ViewControls
             payload.AddRange(BitConverter.GetBytes(ECCalibMode_EC_Input));
             string errorMesg;
 
-            IParamDefinition paramDefinition = _moduleDefinition.ParamDefinitions.FirstOrDefault(X => X.ParamId == 0x00010956);
+            IParamDefinition paramDefinition = _moduleDefinition.ParamDefinitions.FirstOrDefault(X => X.ParamId == FFECNS_DELAY_PARAM_ID);
             byte[] payload1 = null;
 
             if (paramDefinition != null)
@@ -1271,7 +1271,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.ViewControls
                     payload.Clear();
                     payload.AddRange(BitConverter.GetBytes(ECCalibMode_EC_Input));
                     payload.AddRange(BitConverter.GetBytes((UInt16)currentChannel));
-                    SetDataToDSP(0x00010961, payload.ToArray(), out errorMesg);
+                    SetDataToDSP(Constants.PARAM_ID_FFECNS_EC_CALIBRATION_MODE, payload.ToArray(), out errorMesg);
                     if (!string.IsNullOrEmpty(errorMesg))
                     {
                         ShowMessageBox(_ownerWindow, "Unable to set data due to error = " + errorMesg, LOG_TAG, MessageBoxButton.OK, MessageBoxImage.Error);
@@ -1409,10 +1409,10 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.ViewControls
 
                 switch (_ffecnsAECPid)
                 {
-                    case 0x00010954:
+                    case Constants.PARAM_ID_FFECNS_AEC:
                         ec_cal_payload = FFECNS_AEC_3_X(tx_num_channels, rx_num_channels, aecPayload);
                         break;
-                    case 0x0001097A:
+                    case Constants.PARAM_ID_FFV_SB_AEC:
                         ec_cal_payload = FFECNS_AEC_9_X(tx_num_channels, rx_num_channels, aecPayload); 
                         break;
                     default:
