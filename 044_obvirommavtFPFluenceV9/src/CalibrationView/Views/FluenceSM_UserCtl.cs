@@ -34,7 +34,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views
         {
             List<string> selectedBlks = new List<string>();
 
-            if (interfaceIdToVersionMap.ContainsKey(69281u))
+            if (interfaceIdToVersionMap.ContainsKey(Constants.INTERFACE_ID_MUTE_DET_STATE))
                 selectedBlks.Add("MUTE_DETECTION");
 
             return selectedBlks;

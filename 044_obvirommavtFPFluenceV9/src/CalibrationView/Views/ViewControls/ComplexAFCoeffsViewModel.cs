@@ -345,7 +345,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.ViewControls
             string errorMsg = "";
             // Sent under this parameter id. An empty list still sends the four-byte header with a
             // count of zero.
-            SetDataToDSP(68062u,
+            SetDataToDSP(Constants.PARAM_ID_SEC_FREQS_TO_MONITOR_AF_COEFF,
              payload.ToArray(),
              out errorMsg);
             if (!string.IsNullOrEmpty(errorMsg))

@@ -548,7 +548,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.ViewControls
 
                 finalBuffer.AddRange(singleBuffer);
 
-                IParamDefinition paramDef = _moduledefinition.ParamDefinitions.FirstOrDefault(X => X.ParamId == 67929) as IParamDefinition;
+                IParamDefinition paramDef = _moduledefinition.ParamDefinitions.FirstOrDefault(X => X.ParamId == Constants.PARAM_ID_FFV_BF_COEF) as IParamDefinition;
                 string errMsg = "";
 
                 if (paramDef != null)

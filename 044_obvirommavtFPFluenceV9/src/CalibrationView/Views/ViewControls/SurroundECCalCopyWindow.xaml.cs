@@ -83,7 +83,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.ViewControls
             /// Store data into parameter
             /// payload
             Dictionary<uint, byte[]> payload = new Dictionary<uint, byte[]>();
-            payload.Add(0x1095Cu, _ec_cal_payload); // surround EC params ID
+            payload.Add(Constants.PARAM_ID_SURROUND_EC_CAL, _ec_cal_payload); // surround EC params ID
 
             /// cal index
             Dictionary<CALTABLE_INDEX, uint> curIndices = new Dictionary<CALTABLE_INDEX, uint>();

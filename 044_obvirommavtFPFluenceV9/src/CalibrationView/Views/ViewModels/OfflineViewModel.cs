@@ -182,7 +182,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.ViewModels
                 // Only parameters with these two ids drive the layout list. If both are present,
                 // the one enumerated last becomes _globalViewModel. If neither is present,
                 // LayOutContentCollection stays empty and CurrentPreset stays null.
-                if (paramDef.ParamId == 0x00010963 || paramDef.ParamId == 0x00010953)
+                if (paramDef.ParamId == Constants.PARAM_ID_FFNS_GLOBAL || paramDef.ParamId == Constants.PARAM_ID_FFECNS_GLOBAL)
                 {
                     InitializeGlobalViewModel(paramDef);
                 }
