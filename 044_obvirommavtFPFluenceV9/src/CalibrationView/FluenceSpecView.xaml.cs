@@ -237,7 +237,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView
 
             UpdateInterfaceVersionsFromPayload(libVersionMap);
 
-            var result2 = _genericCalViewController.UpdatePayloadToView(genericControlMap);
+            var updateResult = _genericCalViewController.UpdatePayloadToView(genericControlMap);
 
             // Always-selected blocks are added only while the status is still CVS_UNINITIALIZED, which
             // only the constructor sets. So this runs on the first fill after construction and is
@@ -260,7 +260,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView
             // This is set on every successful pass, even after an edit had marked the view
             // DATA_MODIFIED. A parse failure returns earlier and leaves the status unchanged.
             _calViewStatus = CALVIEW_STATUS.CVS_INITIALIZED;
-            return result2;
+            return updateResult;
         }
 
         private void UpdateInterfaceVersionsFromPayload(Dictionary<string, uint> interfaceIdToVerMap)
@@ -311,25 +311,25 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView
 
         public FPResult GetPayloadFromView(out Dictionary<uint, byte[]> PID_DataMap)
         {
-            var result2 = new FPResult();
+            var result = new FPResult();
             PID_DataMap = new Dictionary<uint, byte[]>();
-            result2 = _genericCalViewController.GetPayloadFromView(out PID_DataMap);
+            result = _genericCalViewController.GetPayloadFromView(out PID_DataMap);
             // The enable parameter is added only when the generic controller succeeded, so a
             // failure there returns without it.
-            if (result2.Code == FPResult.ERROR_CODE.SUCCESS)
+            if (result.Code == FPResult.ERROR_CODE.SUCCESS)
             {
                 if (false == GetPayloadFromSpecView(ref PID_DataMap))
                 {
-                    result2.SetResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.INVALID_INPUT_DATA, "Unable to get mode/flag parameters.");
+                    result.SetResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.INVALID_INPUT_DATA, "Unable to get mode/flag parameters.");
                 }
             }
 
-            return result2;
+            return result;
         }
 
         internal bool GetPayloadFromSpecView(ref Dictionary<uint, byte[]> PID_DataMap)
         {
-            bool result2 = true;
+            bool result = true;
             byte[] Payload = null;
 
             foreach (var iParamDef in _moduledefinition.ParamDefinitions)
@@ -344,12 +344,12 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView
                     }
                     else
                     {
-                        result2 = false;
+                        result = false;
                     }
                 }
             }
 
-            return result2;
+            return result;
         }
 
 
@@ -358,7 +358,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView
         {
             CALVIEW_STATUS localStatus;
 
-            var result2 = _genericCalViewController.GetCalibrationViewStatus(out localStatus);
+            var result = _genericCalViewController.GetCalibrationViewStatus(out localStatus);
             // Whichever status has the higher numeric enum value is reported, so the more advanced
             // of the two states wins.
             if ((int)localStatus > (int)_calViewStatus)
@@ -370,7 +370,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView
                 viewStatus = _calViewStatus;
             }
 
-            return result2;
+            return result;
         }
 
         public void SetDataComplete()
