@@ -47,7 +47,7 @@ namespace obviro.mm.avt.HPF_IIR_FeaturePlugin.CalibrationView
         /// </summary>
         private VoiceHPFCoeffsModel _voiceHPFCoeffsModel;
 
-        private List<uint> _specViewSupportedMIDS = new List<uint>() { 0x00010F12, 0x00010F11 };
+        private List<uint> _specViewSupportedMIDS = new List<uint>() { Constants.MID_RX_VOICE_HPF, Constants.MID_TX_VOICE_HPF };
 
         /// <summary>
         /// Returns the Calibration view object given the set of Index values for the CAL Mode Instance.
@@ -159,7 +159,7 @@ namespace obviro.mm.avt.HPF_IIR_FeaturePlugin.CalibrationView
             // These IDs must stay in step with _specViewSupportedMIDS and with the check in
             // CopyModuleData. Any other module returns null, so no custom batch copy is offered
             // for it.
-            if(moduleId == 0x00010F12 || moduleId == 0x00010F11)
+            if(moduleId == Constants.MID_RX_VOICE_HPF || moduleId == Constants.MID_TX_VOICE_HPF)
             {
                 return CopyModuleData;
             }
@@ -184,11 +184,11 @@ namespace obviro.mm.avt.HPF_IIR_FeaturePlugin.CalibrationView
             uint moduleID = metaInfo.DestinationIndices[CALTABLE_INDEX.MODULE];
             uint configId = metaInfo.DestinationIndices[CALTABLE_INDEX.PARAM];
 
-            if (moduleID == 0x00010F12 || moduleID == 0x00010F11)
+            if (moduleID == Constants.MID_RX_VOICE_HPF || moduleID == Constants.MID_TX_VOICE_HPF)
             {
                 // Coefficients are recomputed only for this configuration. Other configurations of
                 // these modules fall through to the plain byte copy below.
-                if (configId == 0x00010E09)
+                if (configId == Constants.PID_VOICE_IIR_PARAM)
                 {
                     // Both rates default to 8000 when no rate index is present. The lookup order
                     // is: the CAPI2 client rate matching the destination direction, then the voice
