@@ -66,7 +66,7 @@ namespace obviro.mm.avt.IIRFeaturePlugin.CalibrationView
                 uint nModuleDeviceID = indices[CALTABLE_INDEX.MODULE];
                 // Module 0x1031F gets the multi-channel spec view. Every other module gets the
                 // plain spec view.
-                if (nModuleDeviceID == 0x1031F)
+                if (nModuleDeviceID == Model.Constants.MID_AUDIO_MULTICHAN_IIR)
                 {
                     // Any exception while building the multi-channel view is logged as a warning
                     // and the view is left out. The result from the base call or
@@ -113,7 +113,7 @@ namespace obviro.mm.avt.IIRFeaturePlugin.CalibrationView
         /// </summary>
         protected override CopyModuleDataDelegate GetBatchCopyFunctionPointer(CALIBRATION_MODE mode, uint moduleID)
         {
-            if (moduleID == 0x1031F)
+            if (moduleID == Model.Constants.MID_AUDIO_MULTICHAN_IIR)
             {
                 return new CopyModuleDataDelegate(CopyModuleData);
             }
@@ -134,7 +134,7 @@ namespace obviro.mm.avt.IIRFeaturePlugin.CalibrationView
             uint nDstModuleId = metaInfo.DestinationIndices[CALTABLE_INDEX.MODULE];
             // Destination modules other than 0x1031F get a raw byte copy, but only when both
             // payloads have the same length. Otherwise nothing is written.
-            if (nDstModuleId != 0x1031F)
+            if (nDstModuleId != Model.Constants.MID_AUDIO_MULTICHAN_IIR)
             {
                 if (dstPayload.Length == srcPayload.Length)
                 {
@@ -150,8 +150,8 @@ namespace obviro.mm.avt.IIRFeaturePlugin.CalibrationView
             uint nDstInterfaceId = metaInfo.DestinationIndices[CALTABLE_INDEX.PARAM];
             switch (nDstInterfaceId)
             {
-                case 0x1031C:
-                case 0x1031D:
+                case Model.Constants.PID_AUDIO_MULTICHAN_IIR_ENABLE:
+                case Model.Constants.PID_AUDIO_MULTICHAN_IIR_PREGAIN:
                     {
                         int nSrcNumberOfChannels = System.BitConverter.ToInt32(srcPayload, 0);
                         List<byte> srcChTypeListAvailable = new List<byte>();
@@ -225,7 +225,7 @@ namespace obviro.mm.avt.IIRFeaturePlugin.CalibrationView
                         bRet = true;
                     }
                     break;
-                case 0x1031E:
+                case Model.Constants.PID_AUDIO_MULTICHAN_IIR_CONFIG_PARAM:
                     {
                         int nSrcNumberOfChannels = System.BitConverter.ToInt32(srcPayload, 0);
                         List<byte> srcChTypeListAvailable = new List<byte>();
@@ -352,7 +352,7 @@ namespace obviro.mm.avt.IIRFeaturePlugin.CalibrationView
             IModuleDefinition modDef;
             if (featurePluginHost.hDefinitionsManager.GetModuleDefinition(moduleId, out modDef).Code == FPResult.ERROR_CODE.SUCCESS && modDef != null)
             {
-                var paramDef = modDef.ParamDefinitions.FirstOrDefault(item => item.ParamId == 0x1031C);
+                var paramDef = modDef.ParamDefinitions.FirstOrDefault(item => item.ParamId == Model.Constants.PID_AUDIO_MULTICHAN_IIR_ENABLE);
                 if (paramDef != null)
                 {
                     var configElem = paramDef.ElementsList.FirstOrDefault() as IConfigElement;
@@ -364,7 +364,7 @@ namespace obviro.mm.avt.IIRFeaturePlugin.CalibrationView
                         Dictionary<uint, XmlNode> newPIdToNodeMap = new Dictionary<uint, XmlNode>();
                         foreach (uint PId in PIdToNodeMap.Keys)
                         {
-                            if (PId == 0x1031C || PId == 0x1031D || PId == 0x1031E)
+                            if (PId == Model.Constants.PID_AUDIO_MULTICHAN_IIR_ENABLE || PId == Model.Constants.PID_AUDIO_MULTICHAN_IIR_PREGAIN || PId == Model.Constants.PID_AUDIO_MULTICHAN_IIR_CONFIG_PARAM)
                             {
                                 // The node is cloned so that the base map's XML node is not
                                 // changed by the attribute edits.
@@ -374,7 +374,7 @@ namespace obviro.mm.avt.IIRFeaturePlugin.CalibrationView
                                 xmlNode.ChildNodes.Item(0).Attributes["max"].Value = "32";
                                 // Only 0x1031C and 0x1031D also get the second child's "length"
                                 // attribute set to 32.
-                                if (PId == 0x1031C || PId == 0x1031D)
+                                if (PId == Model.Constants.PID_AUDIO_MULTICHAN_IIR_ENABLE || PId == Model.Constants.PID_AUDIO_MULTICHAN_IIR_PREGAIN)
                                 {
                                     xmlNode.ChildNodes.Item(1).Attributes["length"].Value = "32";
                                 }
