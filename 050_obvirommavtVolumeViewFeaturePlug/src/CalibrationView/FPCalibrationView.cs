@@ -98,7 +98,7 @@ namespace obviro.mm.avt.VolumeViewFeaturePlugin.CalibrationView
 
                 // These two module ids open the multi-channel spec editor, and the merged
                 // interface definitions are not passed to it.
-                if (moduleId == 78416 || moduleId == 78643)
+                if (moduleId == Constants.AUDIO_VOLUME_MULTICHAN_MID || moduleId == Constants.AUDIO_VOLUME_MULTICHAN_MID_V2)
                 {
                     Dictionary<uint, string> supportedChannels;
                     if (featurePluginHost.hDefinitionsManager.GetSupportedChannelTypes(out supportedChannels).Code == FPResult.ERROR_CODE.SUCCESS)
