@@ -136,9 +136,9 @@ namespace obviro.mm.avt.MC_FIR_FeaturePlugin.CalibrationView
                     return base.GetCalibrationView(context, featurePluginHost, indices, moduleData, out calViewHolder);
                 }
             }
-            var res1 = base.GetCalibrationView(context, featurePluginHost, indices, moduleData, out calViewHolder);
+            var result = base.GetCalibrationView(context, featurePluginHost, indices, moduleData, out calViewHolder);
 
-            if (res1.Code == FPResult.ERROR_CODE.SUCCESS)
+            if (result.Code == FPResult.ERROR_CODE.SUCCESS)
             {
                 UInt32 moduleId = indices[CALTABLE_INDEX.MODULE];
                 string moduleName = base.GetModuleName(moduleId);
@@ -162,9 +162,9 @@ namespace obviro.mm.avt.MC_FIR_FeaturePlugin.CalibrationView
                 MCFIR_UIPersistData data = new MCFIR_UIPersistData(channelList, persistData);
                 channelFilterController.InitializeUIData(ref data);
 
-                // res1 is overwritten by each view update, so the result returned is that of the
+                // result is overwritten by each view update, so the result returned is that of the
                 // inverse filter view.
-                res1 = channelFilterController.UpdatePayloadToView(payloadData);
+                result = channelFilterController.UpdatePayloadToView(payloadData);
                 calViewHolder.AddView(channelFilterController, SPEC_VIEW_TAB_HEADER);
 
 
@@ -173,13 +173,13 @@ namespace obviro.mm.avt.MC_FIR_FeaturePlugin.CalibrationView
 
                 specViewController_InverseFIR.InitializeUIData(ref data);
 
-                res1 = specViewController_InverseFIR.UpdatePayloadToView(payloadData);
+                result = specViewController_InverseFIR.UpdatePayloadToView(payloadData);
 
                 calViewHolder.AddView(specViewController_InverseFIR, INVERSE_FIR_VIEW_TAB_HEADER);
 
 
             }
-            return res1;
+            return result;
         }
 
         protected override void OnCalViewTabSelectionChanged(ICalViewsHolder calviewholder,
