@@ -221,7 +221,7 @@ namespace obviro.mm.avt.MC_FIR_FeaturePlugin.CalibrationView
         protected override CopyModuleDataDelegate GetBatchCopyFunctionPointer(
             CALIBRATION_MODE mode, UInt32 moduleID)
         {
-            uint channelsModId = 0x00010921;
+            uint channelsModId = Utility.MID_AUDIO_MULTICHAN_FIR;
             if (moduleID == channelsModId)
             {
                 return new CopyModuleDataDelegate(CopyModuleData);
@@ -295,7 +295,7 @@ namespace obviro.mm.avt.MC_FIR_FeaturePlugin.CalibrationView
 
             // Other modules need equal payload sizes for a raw copy; a size mismatch reports
             // failure.
-            if (moduleID == 0x00010921)  // MCFIR
+            if (moduleID == Utility.MID_AUDIO_MULTICHAN_FIR)  // MCFIR
             {
                 var supportedChannelTypes = metaInfo.DestinationDeviceProperties.ChannelTypes;
                 var pid = metaInfo.DestinationIndices[CALTABLE_INDEX.PARAM];
@@ -304,12 +304,12 @@ namespace obviro.mm.avt.MC_FIR_FeaturePlugin.CalibrationView
                 {
                     // Enable and unknown PIDs copy as many bytes as the destination holds, so the
                     // source must be at least that long.
-                    case 0x00010922:   // Enable check box
+                    case AUDIO_FIR_ENABLE_PID:   // Enable check box
                     default:
                         Buffer.BlockCopy(srcPayload, 0, dstPayload, 0, dstPayload.Length);
                         break;
 
-                    case 0x00010923:                        /* For PID_AUDPROC_FIR_MAX_TAP_LENGTH  - Array of audproc_fir_max_tap_length_cfg_t*/
+                    case Utility.AUDIO_FIR_FILTER_MAX_TAP_LENGTH_PID:                        /* For PID_AUDPROC_FIR_MAX_TAP_LENGTH  - Array of audproc_fir_max_tap_length_cfg_t*/
                         {
                             Dictionary<UInt32, audproc_fir_max_tap_length_cfg_t> srcFir_Int_MaxTapLengthMap;
                             Utility.ExpandMaxTapLengthParam(srcPayload, out srcFir_Int_MaxTapLengthMap);
@@ -337,7 +337,7 @@ namespace obviro.mm.avt.MC_FIR_FeaturePlugin.CalibrationView
                             break;
                         }
 
-                    case 0x00010924:            /* For PID_AUDPROC_FIR_FILTER_CFG - array of audproc_fir_filter_cfg_t*/
+                    case Utility.AUDIO_FIR_FILTER_CONFIG_PID:            /* For PID_AUDPROC_FIR_FILTER_CFG - array of audproc_fir_filter_cfg_t*/
                         {
                             Dictionary<UInt32, audproc_fir_filter_cfg_t> srcFirIntConfigMap;
                             Utility.ExpandFirFilterConfigParam(srcPayload, out srcFirIntConfigMap);
