@@ -127,9 +127,9 @@ namespace obviro.mm.avt.utils.cmdline.QACTUtility
             {
                 m_RTCController = new RTCController();
             }
-            QACTRESULT result1 = m_RTCController.ConnectToPhone(m_ConnectedDevice);
+            QACTRESULT connectResult = m_RTCController.ConnectToPhone(m_ConnectedDevice);
 
-            if (result1.Result == RESULT.SUCCESS)
+            if (connectResult.Result == RESULT.SUCCESS)
             {
                 result = true;
             }
@@ -137,7 +137,7 @@ namespace obviro.mm.avt.utils.cmdline.QACTUtility
             {
                 result = false;
                 errorMessage =
-                    result1.Message;
+                    connectResult.Message;
             }
 
             return result;
