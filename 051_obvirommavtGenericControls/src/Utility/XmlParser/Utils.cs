@@ -2366,20 +2366,20 @@ namespace obviro.mm.avt.GenericControls.Utility.XmlParser
         }
 
         //Retrieving the text without array index appended at the end.
-        public static string GetTextWithoutArrayIndex(string p)
+        public static string GetTextWithoutArrayIndex(string text)
         {
             int indOfStartBrace = -1, indOfEndBrace = -1;
-            indOfStartBrace = p.IndexOf('[', 0);
-            indOfEndBrace = p.IndexOf(']', indOfStartBrace + 1);
+            indOfStartBrace = text.IndexOf('[', 0);
+            indOfEndBrace = text.IndexOf(']', indOfStartBrace + 1);
             if (indOfStartBrace >= 0 && indOfEndBrace >= 0)
             {
                 // Removes only the text between the first '[' and the next ']', keeping both
                 // braces, so "a[3].b[2]" becomes "a[].b[2]". Without a '[', IndexOf returns -1 and
                 // the search for ']' starts at 0, but the first test on indOfStartBrace still
                 // blocks any removal.
-                p = p.Remove(indOfStartBrace + 1, indOfEndBrace - indOfStartBrace - 1);
+                text = text.Remove(indOfStartBrace + 1, indOfEndBrace - indOfStartBrace - 1);
             }
-            return p;
+            return text;
         }
     }
 }
