@@ -141,37 +141,37 @@ namespace QACT_v3.OpenDspDesigner.ModuleManager.Views
             // Only modules with type 0 get a usage count. Others get an empty usage text. For
             // example, an ID mapped to three names gives "In 3 use cases" with the link enabled,
             // and an empty list gives "In 0 use cases" with the link disabled.
-            foreach (AMDBModuleInfo fifp_Cotent1 in m_ModConfigData)
+            foreach (AMDBModuleInfo moduleInfo in m_ModConfigData)
             {
                 try
                 {
-                    if (fifp_Cotent1.m_Moduletype == 0)
+                    if (moduleInfo.m_Moduletype == 0)
                     {
-                        if (modUsageDict.ContainsKey(fifp_Cotent1.m_ID1))
+                        if (modUsageDict.ContainsKey(moduleInfo.m_ID1))
                         {
-                            fifp_Cotent1.m_ModuleUsage = "In " + modUsageDict[fifp_Cotent1.m_ID1].Count.ToString() + " use cases";
-                            fifp_Cotent1.m_ModuleUsageContent = modUsageDict[fifp_Cotent1.m_ID1];
-                            if (modUsageDict[fifp_Cotent1.m_ID1].Count != 0)
-                                fifp_Cotent1.HyperLinkEnable = true;
+                            moduleInfo.m_ModuleUsage = "In " + modUsageDict[moduleInfo.m_ID1].Count.ToString() + " use cases";
+                            moduleInfo.m_ModuleUsageContent = modUsageDict[moduleInfo.m_ID1];
+                            if (modUsageDict[moduleInfo.m_ID1].Count != 0)
+                                moduleInfo.HyperLinkEnable = true;
                             else
-                                fifp_Cotent1.HyperLinkEnable = false;
+                                moduleInfo.HyperLinkEnable = false;
                         }
                         else
                         {
-                            fifp_Cotent1.m_ModuleUsage = "In 0 use cases";
-                            fifp_Cotent1.HyperLinkEnable = false;
+                            moduleInfo.m_ModuleUsage = "In 0 use cases";
+                            moduleInfo.HyperLinkEnable = false;
                         }
                     }
                     else
                     {
-                        fifp_Cotent1.m_ModuleUsage = "";
+                        moduleInfo.m_ModuleUsage = "";
                     }
                     
                 }
                 catch (Exception)
                 {
                     // On failure only the text is reset; HyperLinkEnable keeps its earlier value.
-                    fifp_Cotent1.m_ModuleUsage = "In 0 use cases";
+                    moduleInfo.m_ModuleUsage = "In 0 use cases";
                 }
             }
             ViewType = ModuleManager.ViewType;
@@ -240,35 +240,35 @@ namespace QACT_v3.OpenDspDesigner.ModuleManager.Views
             // so every type-0 module falls back to "In 0 use cases".
             Dictionary<uint, List<string>> modUsageDict = mm.GetModuleUsageInfo(m_ModConfigData);
 
-            foreach (AMDBModuleInfo fifp_Cotent1 in m_ModConfigData)
+            foreach (AMDBModuleInfo moduleInfo in m_ModConfigData)
             {
                 try
                 {
-                    if (fifp_Cotent1.m_Moduletype == 0)
+                    if (moduleInfo.m_Moduletype == 0)
                     {
-                        if (modUsageDict.ContainsKey(fifp_Cotent1.m_ID1))
+                        if (modUsageDict.ContainsKey(moduleInfo.m_ID1))
                         {
-                            fifp_Cotent1.m_ModuleUsage = "In " + modUsageDict[fifp_Cotent1.m_ID1].Count.ToString() + " use cases";
-                            fifp_Cotent1.m_ModuleUsageContent = modUsageDict[fifp_Cotent1.m_ID1];
-                            if (modUsageDict[fifp_Cotent1.m_ID1].Count != 0)
-                                fifp_Cotent1.HyperLinkEnable = true;
+                            moduleInfo.m_ModuleUsage = "In " + modUsageDict[moduleInfo.m_ID1].Count.ToString() + " use cases";
+                            moduleInfo.m_ModuleUsageContent = modUsageDict[moduleInfo.m_ID1];
+                            if (modUsageDict[moduleInfo.m_ID1].Count != 0)
+                                moduleInfo.HyperLinkEnable = true;
                             else
-                                fifp_Cotent1.HyperLinkEnable = false;
+                                moduleInfo.HyperLinkEnable = false;
                         }
                         else
                         {
-                            fifp_Cotent1.m_ModuleUsage = "In 0 use cases";
-                            fifp_Cotent1.HyperLinkEnable = false;
+                            moduleInfo.m_ModuleUsage = "In 0 use cases";
+                            moduleInfo.HyperLinkEnable = false;
                         }
                     }
                     else
                     {
-                        fifp_Cotent1.m_ModuleUsage = "";
+                        moduleInfo.m_ModuleUsage = "";
                     }
                 }
                 catch (Exception)
                 {
-                    fifp_Cotent1.m_ModuleUsage = "In 0 use cases";
+                    moduleInfo.m_ModuleUsage = "In 0 use cases";
                 }
             }
         }
