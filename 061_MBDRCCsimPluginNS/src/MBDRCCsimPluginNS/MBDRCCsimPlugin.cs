@@ -89,7 +89,7 @@ namespace MBDRCCsimPluginNS
                     // cannot be swapped.
                     delaytTime = commandBinary.ReadDouble();
                     delay =  commandBinary.ReadDouble();
-                    status = Module1.drcUI_set_delay(delaytTime, delay);
+                    status = MBDRCSubBandModule.drcUI_set_delay(delaytTime, delay);
                     responseLength = 2;
                     break;
                 case 1 :
@@ -98,43 +98,43 @@ namespace MBDRCCsimPluginNS
                     // The RMS averaging time comes first and the max averaging time second.
                     rmsTav = commandBinary.ReadDouble();
                     maxTav = commandBinary.ReadDouble();
-                    status = Module1.drcUI_set_rmsTAV(rmsTav, maxTav);
+                    status = MBDRCSubBandModule.drcUI_set_rmsTAV(rmsTav, maxTav);
                     responseLength = 2;
                     break;
                 case 2 :
                     double hyst;
                     hyst = commandBinary.ReadDouble();
-                    status = Module1.drcUI_set_hysterisis(hyst);
+                    status = MBDRCSubBandModule.drcUI_set_hysterisis(hyst);
                     responseLength = 2;
                     break;
                 case 3 :
                     double gain;
                     gain = commandBinary.ReadDouble();
-                    status = Module1.drcUI_set_makeup_gain(gain);
+                    status = MBDRCSubBandModule.drcUI_set_makeup_gain(gain);
                     responseLength = 2;
                     break;
                 case 4:
                     double minGain;
                     minGain = commandBinary.ReadDouble();
-                    status = Module1.drcUI_set_expa_min_gain(minGain);
+                    status = MBDRCSubBandModule.drcUI_set_expa_min_gain(minGain);
                     responseLength = 4;
                     break;
                 case 5 :
                     double threshold;
                     threshold = commandBinary.ReadDouble();
-                    status = Module1.drcUI_set_threshold(threshold);
+                    status = MBDRCSubBandModule.drcUI_set_threshold(threshold);
                     responseLength = 2;
                     break;
                 case 6 :
                     double ratio1;
                     ratio1 = commandBinary.ReadDouble();
-                    status = Module1.drcUI_set_expa_ratio(ratio1);
+                    status = MBDRCSubBandModule.drcUI_set_expa_ratio(ratio1);
                     responseLength = 2;
                     break;
                 case 7 :
                      double ratio2;
                     ratio2 = commandBinary.ReadDouble();
-                    status = Module1.drcUI_set_comp_ratio(ratio2);
+                    status = MBDRCSubBandModule.drcUI_set_comp_ratio(ratio2);
                     responseLength = 2;
                     break;
                 case 8 :
@@ -145,7 +145,7 @@ namespace MBDRCCsimPluginNS
                     attack = commandBinary.ReadDouble();
                     release = commandBinary.ReadDouble();
                     param3 = commandBinary.ReadDouble();
-                    status = (Int32)Module1.drcUI_set_at_rt(attack, release, param3);
+                    status = (Int32)MBDRCSubBandModule.drcUI_set_at_rt(attack, release, param3);
                     responseLength = 4;
                     break;   
                 default:

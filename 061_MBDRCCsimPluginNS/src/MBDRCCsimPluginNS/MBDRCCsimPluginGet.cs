@@ -21,31 +21,31 @@ namespace MBDRCCsimPluginNS
                 switch (subid)
                 {
                     case 1:
-                        value = Module1.drcUI_get_delay(commandBinary.ReadDouble(), commandBinary.ReadDouble());
+                        value = MBDRCSubBandModule.drcUI_get_delay(commandBinary.ReadDouble(), commandBinary.ReadDouble());
                         break;
                     case 2:
-                        value = Module1.drcUI_get_rmsTAV(commandBinary.ReadDouble(), commandBinary.ReadDouble());
+                        value = MBDRCSubBandModule.drcUI_get_rmsTAV(commandBinary.ReadDouble(), commandBinary.ReadDouble());
                         break;
                     case 3:
-                        value = Module1.drcUI_get_hysterisis(commandBinary.ReadDouble());
+                        value = MBDRCSubBandModule.drcUI_get_hysterisis(commandBinary.ReadDouble());
                         break;
                     case 4:
-                        value = Module1.drcUI_get_makeup_gain(commandBinary.ReadDouble());
+                        value = MBDRCSubBandModule.drcUI_get_makeup_gain(commandBinary.ReadDouble());
                         break;
                     case 5:
-                        value = Module1.drcUI_get_expa_min_gain(commandBinary.ReadDouble());
+                        value = MBDRCSubBandModule.drcUI_get_expa_min_gain(commandBinary.ReadDouble());
                         break;
                     case 6:
-                        value = Module1.drcUI_get_threshold(commandBinary.ReadDouble());
+                        value = MBDRCSubBandModule.drcUI_get_threshold(commandBinary.ReadDouble());
                         break;
                     case 7:
-                        value = Module1.drcUI_get_expa_ratio(commandBinary.ReadDouble());
+                        value = MBDRCSubBandModule.drcUI_get_expa_ratio(commandBinary.ReadDouble());
                         break;
                     case 8:
-                        value = Module1.drcUI_get_comp_ratio(commandBinary.ReadDouble());
+                        value = MBDRCSubBandModule.drcUI_get_comp_ratio(commandBinary.ReadDouble());
                         break;
                     case 9:
-                        value = Module1.drcUI_get_at_rt(commandBinary.ReadDouble(), commandBinary.ReadDouble(), commandBinary.ReadDouble());
+                        value = MBDRCSubBandModule.drcUI_get_at_rt(commandBinary.ReadDouble(), commandBinary.ReadDouble(), commandBinary.ReadDouble());
                         break;
                     default:
                         if (!mbdrc_get_limiter(subid, commandBinary, ref pResponseStruct, ref nResponseStructLength))

@@ -23,12 +23,12 @@ namespace MBDRCCsimPluginNS
 
         public static int limUI_set_db_linear(double db)
         {
-            return (int)Module1.Clamp(Math.Round(Math.Pow(10, db / 20.0) * Q27), int.MinValue, int.MaxValue);
+            return (int)MBDRCSubBandModule.Clamp(Math.Round(Math.Pow(10, db / 20.0) * Q27), int.MinValue, int.MaxValue);
         }
 
         public static int limUI_set_q15(double value)
         {
-            return (int)Module1.Clamp(Math.Round(value * Q15), int.MinValue, int.MaxValue);
+            return (int)MBDRCSubBandModule.Clamp(Math.Round(value * Q15), int.MinValue, int.MaxValue);
         }
 
         public static int limUI_set_time_q15(double timeMs)
@@ -38,12 +38,12 @@ namespace MBDRCCsimPluginNS
 
         public static uint limUI_set_coeff(double coefficient)
         {
-            return (uint)Module1.Clamp(Math.Round(coefficient * Q31), 0, uint.MaxValue);
+            return (uint)MBDRCSubBandModule.Clamp(Math.Round(coefficient * Q31), 0, uint.MaxValue);
         }
 
         public static uint limUI_set_at_rt(double timeMs, double sampleRate)
         {
-            return Module1.drcUI_set_at_rt(timeMs, sampleRate, 1);
+            return MBDRCSubBandModule.drcUI_set_at_rt(timeMs, sampleRate, 1);
         }
 
         #endregion
@@ -52,7 +52,7 @@ namespace MBDRCCsimPluginNS
 
         public static double limUI_get_db_linear(double linearL32Q27)
         {
-            return Module1.LinearToDb(linearL32Q27 / Q27);
+            return MBDRCSubBandModule.LinearToDb(linearL32Q27 / Q27);
         }
 
         public static double limUI_get_q15(double valueQ15)
@@ -72,7 +72,7 @@ namespace MBDRCCsimPluginNS
 
         public static double limUI_get_at_rt(double coefficientUL32Q31, double sampleRate)
         {
-            return Module1.drcUI_get_at_rt(coefficientUL32Q31, sampleRate, 1);
+            return MBDRCSubBandModule.drcUI_get_at_rt(coefficientUL32Q31, sampleRate, 1);
         }
 
         #endregion
@@ -133,7 +133,7 @@ namespace MBDRCCsimPluginNS
 
         private static int ToQ30(double value)
         {
-            return (int)Module1.Clamp(Math.Round(value * Q30), int.MinValue, int.MaxValue);
+            return (int)MBDRCSubBandModule.Clamp(Math.Round(value * Q30), int.MinValue, int.MaxValue);
         }
 
         #endregion

@@ -12,7 +12,7 @@ namespace MBDRCCsimPluginNS
     /// 1 - 1/ratio; an averaging, attack or release coefficient is 1 - exp(-1/(t * rate)), with
     /// t the time and rate the sampling rate divided by the down sample level.
     /// </summary>
-    internal static class Module1
+    internal static class MBDRCSubBandModule
     {
         #region UI to DSP
 
