@@ -890,17 +890,17 @@ namespace obviro.mm.avt.OBPM.Model
                     }
                 }
 
-                string strKvmBVer = "";
+                string strKymeraBuildVer = "";
                 string strKymeraVer = "";
 
-                res = m_TargetCommunicator.GetKymeraVersion(out strKvmBVer, out strKymeraVer);
+                res = m_TargetCommunicator.GetKymeraVersion(out strKymeraBuildVer, out strKymeraVer);
                 if (res.Code != CPResult.CP_RESULT.TC_SUCCESS)
                 {
                     Logger.Instance.Log(LogMsgTypes.Warning, Model_Log_Tag, res.Description);
                 }
                 else
                 {
-                    m_KymeraDevinfo.KymeraBuildVer = strKvmBVer;
+                    m_KymeraDevinfo.KymeraBuildVer = strKymeraBuildVer;
                     m_KymeraDevinfo.KymeraVer = strKymeraVer;
                 }
 
