@@ -251,8 +251,8 @@ namespace QACT_v3.QACTView
                     // Paths are compared as sets, so order and repeated values are ignored. For
                     // example, keep path [1,2] and child path [2,1,1] give an empty symmetric
                     // difference, so that child is kept.
-                    var difference11 = ((t_Ids_shouldKeep.Except(t_Ids_current)).Union(t_Ids_current.Except(t_Ids_shouldKeep)));
-                    if (difference11.ToList().Count == 0)
+                    var symmetricDifference = ((t_Ids_shouldKeep.Except(t_Ids_current)).Union(t_Ids_current.Except(t_Ids_shouldKeep)));
+                    if (symmetricDifference.ToList().Count == 0)
                     {
                         filterFind = true;
                         break;
