@@ -303,7 +303,6 @@ namespace obviro.mm.avt.IIRCustomControls.ParametricEQ
             // appended in band order.
             for (int i = 0; i < m_intNoOfBands; i++)
             {
-                dataContainer drplest = new dataContainer();
                 TextUserCtl userctrl = new TextUserCtl(i, m_lstFilterTypes, false);
                 userctrl.FrequncyChanged += new DataChanged(FreqTextDataChanged);
                 userctrl.GainChanged += new DataChanged(GainValueModified);
