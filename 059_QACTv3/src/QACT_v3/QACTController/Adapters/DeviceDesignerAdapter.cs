@@ -1991,32 +1991,32 @@ namespace QACT_v3.QACTController.Adapters
                 {
                     appTypeName = "GENERAL_PLAYBACK";
                     Byte[] nameInByte = Encoding.Unicode.GetBytes(appTypeName);
-                    appTypeElement.SetAttribute("ID", ConverterUtility.ConverterUtils.ConvertIDUInt32ToStr(69936));
-                    AppTypeInfo appTypeInfo = new AppTypeInfo(69936, 0, nameInByte);
+                    appTypeElement.SetAttribute("ID", ConverterUtility.ConverterUtils.ConvertIDUInt32ToStr(DefaultAppTypeIds.GENERAL_PLAYBACK));
+                    AppTypeInfo appTypeInfo = new AppTypeInfo(DefaultAppTypeIds.GENERAL_PLAYBACK, 0, nameInByte);
                     appTypeInfoList.AppTypeList.Add(appTypeInfo);
                 }
                 else if (index == 1)
                 {
                     appTypeName = "SYSTEM_SOUNDS";
-                    appTypeElement.SetAttribute("ID", ConverterUtility.ConverterUtils.ConvertIDUInt32ToStr(69937));
+                    appTypeElement.SetAttribute("ID", ConverterUtility.ConverterUtils.ConvertIDUInt32ToStr(DefaultAppTypeIds.SYSTEM_SOUNDS));
                     Byte[] nameInByte = Encoding.Unicode.GetBytes(appTypeName);
-                    AppTypeInfo appTypeInfo = new AppTypeInfo(69937, 0, nameInByte);
+                    AppTypeInfo appTypeInfo = new AppTypeInfo(DefaultAppTypeIds.SYSTEM_SOUNDS, 0, nameInByte);
                     appTypeInfoList.AppTypeList.Add(appTypeInfo);
                 }
                 else if (index == 2)
                 {
                     appTypeName = "GENERAL_RECORDING";
-                    appTypeElement.SetAttribute("ID", ConverterUtility.ConverterUtils.ConvertIDUInt32ToStr(69938));
+                    appTypeElement.SetAttribute("ID", ConverterUtility.ConverterUtils.ConvertIDUInt32ToStr(DefaultAppTypeIds.GENERAL_RECORDING));
                     Byte[] nameInByte = Encoding.Unicode.GetBytes(appTypeName);
-                    AppTypeInfo appTypeInfo = new AppTypeInfo(69938, 0, nameInByte);
+                    AppTypeInfo appTypeInfo = new AppTypeInfo(DefaultAppTypeIds.GENERAL_RECORDING, 0, nameInByte);
                     appTypeInfoList.AppTypeList.Add(appTypeInfo);
                 }
                 else
                 {
                     appTypeName = "VOICE_RECOGNITION";
-                    appTypeElement.SetAttribute("ID", ConverterUtility.ConverterUtils.ConvertIDUInt32ToStr(69939));
+                    appTypeElement.SetAttribute("ID", ConverterUtility.ConverterUtils.ConvertIDUInt32ToStr(DefaultAppTypeIds.VOICE_RECOGNITION));
                     Byte[] nameInByte = Encoding.Unicode.GetBytes(appTypeName);
-                    AppTypeInfo appTypeInfo = new AppTypeInfo(69939, 0, nameInByte);
+                    AppTypeInfo appTypeInfo = new AppTypeInfo(DefaultAppTypeIds.VOICE_RECOGNITION, 0, nameInByte);
                     appTypeInfoList.AppTypeList.Add(appTypeInfo);
                 }
                 appTypeElement.SetAttribute("direction", direction);
