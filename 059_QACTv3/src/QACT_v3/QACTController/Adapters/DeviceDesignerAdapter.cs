@@ -911,9 +911,8 @@ namespace QACT_v3.QACTController.Adapters
                         FeatureSupport anccFeature = null;
                         if (generateFeatureDataFromXmlNode(property, out anccFeature) != QSM_RESULT.SUCCESS)
                             continue;
-                        // This property is keyed by a literal number instead of a named constant,
-                        // and the same key is used for its edited mark.
-                        devPrpty.AddPropertyData(77394, anccFeature);
+                        // The same key is used for its edited mark.
+                        devPrpty.AddPropertyData((UInt32)DevProperties.DEVICE_AANCTX_FEATURE, anccFeature);
                         List<string> Aanctemp = new List<string>();
                         Aanctemp.Add("AANCAdded");
                         Aanctemp.Add("AANCRemoved");
@@ -925,7 +924,7 @@ namespace QACT_v3.QACTController.Adapters
                             // property node. Any one of the listed markers is enough.
                             if (isDeviceModified && devNode.Attributes[Aancsen] != null)
                             {
-                                devPrpty.AddEditedProperty(77394);
+                                devPrpty.AddEditedProperty((UInt32)DevProperties.DEVICE_AANCTX_FEATURE);
                                 break;
                             }
                         }
@@ -934,7 +933,7 @@ namespace QACT_v3.QACTController.Adapters
                         FeatureSupport ancRxFeature = null;
                         if (generateFeatureDataFromXmlNode(property, out ancRxFeature) != QSM_RESULT.SUCCESS)
                             continue;
-                        devPrpty.AddPropertyData(77395, ancRxFeature);
+                        devPrpty.AddPropertyData((UInt32)DevProperties.DEVICE_AANCRX_FEATURE, ancRxFeature);
 
                         List<string> Aancrxtemp = new List<string>();
                         Aancrxtemp.Add("AANCAdded");
@@ -947,7 +946,7 @@ namespace QACT_v3.QACTController.Adapters
                             // with TX.
                             if (isDeviceModified && (devNode.Attributes[Aancrxsen] != null))
                             {
-                                devPrpty.AddEditedProperty(77395);
+                                devPrpty.AddEditedProperty((UInt32)DevProperties.DEVICE_AANCRX_FEATURE);
                                 break;
                             }
                         }
