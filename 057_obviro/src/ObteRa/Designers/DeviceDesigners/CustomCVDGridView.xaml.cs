@@ -6,6 +6,7 @@ using System.Windows;
 using System.Windows.Controls;
 
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataProcessor;
+using obviro.mm.avt.UtilityLib;
 using System.ComponentModel;
 
 namespace ObteRa.Designers.DeviceDesigners
@@ -213,13 +214,13 @@ namespace ObteRa.Designers.DeviceDesigners
         {
             switch (vocoderID)
             {
-                case 69569:
-                case 69570:
-                case 69571:
-                case 69574:
-                case 69576:
-                case 69577:
-                case 69578:
+                case ACDBV3VocMedia.ACDB_MEDIA_ID_13K:
+                case ACDBV3VocMedia.ACDB_MEDIA_ID_EVRC:
+                case ACDBV3VocMedia.ACDB_MEDIA_ID_4GV_NB:
+                case ACDBV3VocMedia.ACDB_MEDIA_ID_AMR_NB:
+                case ACDBV3VocMedia.ACDB_MEDIA_ID_EFR:
+                case ACDBV3VocMedia.ACDB_MEDIA_ID_FR:
+                case ACDBV3VocMedia.ACDB_MEDIA_ID_HR:
                     return true;
                 default:
                     return false;
@@ -231,18 +232,18 @@ namespace ObteRa.Designers.DeviceDesigners
         {
             switch (vocoderID)
             {
-                case 69572:
-                case 69573:
-                case 69575:
-                case 69588:
-                case 69591:
-                case 69592:
+                case ACDBV3VocMedia.ACDB_MEDIA_ID_4GV_WB:
+                case ACDBV3VocMedia.ACDB_MEDIA_ID_4GV_NW:
+                case ACDBV3VocMedia.ACDB_MEDIA_ID_AMR_WB:
+                case ACDBV3VocMedia.ACDB_MEDIA_ID_EAMR:
+                case ACDBV3VocMedia.ACDB_MEDIA_ID_4GV_NW2K:
+                case ACDBV3VocMedia.ACDB_MEDIA_ID_EVS:
                     return true;
-                // These IDs return false like any unlisted value; 69574 returns true in
+                // These IDs return false like any unlisted value; AMR_NB returns true in
                 // isNarrowbandVocoder.
-                case 69574:
-                case 69589:
-                case 69590:
+                case ACDBV3VocMedia.ACDB_MEDIA_ID_AMR_NB:
+                case ACDBV3VocMedia.ACDB_MEDIA_ID_PCM_44_1_KHZ:
+                case ACDBV3VocMedia.ACDB_MEDIA_ID_PCM_48_KHZ:
                 default:
                     return false;
             }
@@ -252,11 +253,11 @@ namespace ObteRa.Designers.DeviceDesigners
         {
             switch (vocoderID)
             {
-                case 69572:
-                case 69573:
-                case 69588:
-                case 69591:
-                case 69592:
+                case ACDBV3VocMedia.ACDB_MEDIA_ID_4GV_WB:
+                case ACDBV3VocMedia.ACDB_MEDIA_ID_4GV_NW:
+                case ACDBV3VocMedia.ACDB_MEDIA_ID_EAMR:
+                case ACDBV3VocMedia.ACDB_MEDIA_ID_4GV_NW2K:
+                case ACDBV3VocMedia.ACDB_MEDIA_ID_EVS:
                     return true;
                 default:
                     return false;
