@@ -141,7 +141,7 @@ namespace obviro.mm.avt.QACT.Model
             // The old value is captured before the overwrite, because the enable transition and
             // the diff both depend on it.
             ACDBDataProcessor.CustomCVDCombinationsList oldCustomCVDData = globalInfo.GetCustomCVDConfigData();
-            globalInfo.SetPropertyData(78431, newCustomCVDData);
+            globalInfo.SetPropertyData(ResourcesLibrary.ACDBV3GlobalPropertyPIDS.CUSTOM_CVD_COMBINATIONS_GLOBAL_PROPERTY, newCustomCVDData);
             bool newlyAddedModule = false;
             try
             {
@@ -221,7 +221,7 @@ namespace obviro.mm.avt.QACT.Model
             {
                 // Rolls the property back to the captured old value. Calibration data already
                 // added or removed before the failure is not reverted.
-                bool newResult = globalInfo.SetPropertyData(78431, oldCustomCVDData);
+                bool newResult = globalInfo.SetPropertyData(ResourcesLibrary.ACDBV3GlobalPropertyPIDS.CUSTOM_CVD_COMBINATIONS_GLOBAL_PROPERTY, oldCustomCVDData);
                 if(newResult)
                 {
                     return result;
