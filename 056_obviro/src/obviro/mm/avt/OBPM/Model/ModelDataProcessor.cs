@@ -1295,22 +1295,22 @@ namespace obviro.mm.avt.OBPM.Model
 
             UInt16 operatorAddress = 0;
             UInt16 terminalNum = 0;
-            bool bIsOP = Convert.ToBoolean(termID & 0x4000);
+            bool bIsOP = Convert.ToBoolean(termID & StreamEPConstants.STREAM_EP_OP_BIT);
 
             if (bIsOP)
             {
-                operatorAddress = (UInt16)(termID & 0x1FC0);
-                terminalNum = (UInt16)(termID & 0x3F);          // terminal number
+                operatorAddress = (UInt16)(termID & StreamEPConstants.STREAM_EP_OPID_MASK);
+                terminalNum = (UInt16)(termID & StreamEPConstants.STREAM_EP_CHAN_MASK);          // terminal number
                 // The displayed operator address always has bit 14 set back, for example
                 // 0x4000 | 0x0040 = 0x4040.
-                strData = string.Format("{0}) OP:0x{1:X4},{2}\n{3}", stTerm.usTermNum, (operatorAddress | 0x4000), terminalNum, stTerm.szTermName);
+                strData = string.Format("{0}) OP:0x{1:X4},{2}\n{3}", stTerm.usTermNum, (operatorAddress | StreamEPConstants.STREAM_EP_OP_BIT), terminalNum, stTerm.szTermName);
                 return;
             }
 
 
-            if (Convert.ToBoolean(termID & 0x2000))
+            if (Convert.ToBoolean(termID & StreamEPConstants.STREAM_EP_EP_BIT))
             {
-                operatorAddress = (UInt16)(termID & 0x1FFF);
+                operatorAddress = (UInt16)(termID & StreamEPConstants.STREAM_EP_EXT_ID_MASK);
                 strData = string.Format("{0}) EP:0x{1:X4}\n{2}", stTerm.usTermNum, operatorAddress, stTerm.szTermName);
                 return;
             }
