@@ -1109,7 +1109,7 @@ namespace QACT.QACTView
                                     else
                                     {
                                         // feedback in message box that the target does not support this feature
-                                        if ((pidValue == 0x10E00) && (byteBuffer[0] == 1))
+                                        if ((pidValue == ResourcesLibrary.Utils.IID_VOICE_MOD_ENABLE) && (byteBuffer[0] == 1))
                                         {
                                             byte[] queryBuffer = null;
                                             QACTRESULT getResult = this.m_onlineController.OnlineControllerHandle.GetDataRTC(RTC_MODULE_TYPE.AV, Ids, ref queryBuffer);
