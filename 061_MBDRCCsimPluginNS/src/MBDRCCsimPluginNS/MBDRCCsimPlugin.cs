@@ -83,22 +83,22 @@ namespace MBDRCCsimPluginNS
             switch(subid - 1)
             {
                 case 0 :
-                    double delay;
-                    double delaytTime;
-                    // The time value comes before the delay value in the buffer, so the two reads
+                    double delaySampleRate;
+                    double delayMs;
+                    // The delay time comes before the sampling rate in the buffer, so the two reads
                     // cannot be swapped.
-                    delaytTime = commandBinary.ReadDouble();
-                    delay =  commandBinary.ReadDouble();
-                    status = MBDRCSubBandModule.drcUI_set_delay(delaytTime, delay);
+                    delayMs = commandBinary.ReadDouble();
+                    delaySampleRate =  commandBinary.ReadDouble();
+                    status = MBDRCSubBandModule.drcUI_set_delay(delayMs, delaySampleRate);
                     responseLength = 2;
                     break;
                 case 1 :
-                    double maxTav;
+                    double rmsTavSampleRate;
                     double rmsTav;
-                    // The RMS averaging time comes first and the max averaging time second.
+                    // The RMS averaging time comes first and the sampling rate second.
                     rmsTav = commandBinary.ReadDouble();
-                    maxTav = commandBinary.ReadDouble();
-                    status = MBDRCSubBandModule.drcUI_set_rmsTAV(rmsTav, maxTav);
+                    rmsTavSampleRate = commandBinary.ReadDouble();
+                    status = MBDRCSubBandModule.drcUI_set_rmsTAV(rmsTav, rmsTavSampleRate);
                     responseLength = 2;
                     break;
                 case 2 :
@@ -138,14 +138,15 @@ namespace MBDRCCsimPluginNS
                     responseLength = 2;
                     break;
                 case 8 :
-                    double attack;
-                    double release;
-                    double param3;
-                    // Takes 24 bytes, three doubles in the order attack, release, param3.
-                    attack = commandBinary.ReadDouble();
-                    release = commandBinary.ReadDouble();
-                    param3 = commandBinary.ReadDouble();
-                    status = (Int32)MBDRCSubBandModule.drcUI_set_at_rt(attack, release, param3);
+                    double timeMs;
+                    double atRtSampleRate;
+                    double downSampleLevel;
+                    // Takes 24 bytes, three doubles in the order attack or release time, sampling
+                    // rate, down sample level.
+                    timeMs = commandBinary.ReadDouble();
+                    atRtSampleRate = commandBinary.ReadDouble();
+                    downSampleLevel = commandBinary.ReadDouble();
+                    status = (Int32)MBDRCSubBandModule.drcUI_set_at_rt(timeMs, atRtSampleRate, downSampleLevel);
                     responseLength = 4;
                     break;   
                 default:
