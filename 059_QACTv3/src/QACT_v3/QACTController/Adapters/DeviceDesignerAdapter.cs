@@ -507,17 +507,17 @@ namespace QACT_v3.QACTController.Adapters
                             group_idListElement.SetAttribute("paramID", ConverterUtility.ConverterUtils.ConvertIDUInt32ToStr(propertyId));
                             foreach (XmlElement childNode in group_idListElement)
                             {
-                                int temp1 = 0;
+                                int fieldSize = 0;
                                 // Only 2- and 4-byte fields are read. Any other size leaves the
                                 // offset unchanged, so the payload must not contain such fields.
-                                if (ConverterUtility.ConverterUtils.ConvertToInt32(childNode.GetAttribute("size"), ref temp1))
+                                if (ConverterUtility.ConverterUtils.ConvertToInt32(childNode.GetAttribute("size"), ref fieldSize))
                                 {
                                     String name = childNode.GetAttribute("name");
-                                    if (temp1 == sizeof(UInt16))
+                                    if (fieldSize == sizeof(UInt16))
                                     {
                                         ushort[] tempUI16 = new UInt16[1];
-                                        Buffer.BlockCopy(group_idPayload, Index, tempUI16, 0, temp1);
-                                        Index += temp1;
+                                        Buffer.BlockCopy(group_idPayload, Index, tempUI16, 0, fieldSize);
+                                        Index += fieldSize;
                                         childNode.SetAttribute("value", ConverterUtility.ConverterUtils.ConvertIDUInt16ToStr(tempUI16[0]));
                                         // A field named group_ID is also copied onto the record
                                         // element as an attribute.
@@ -526,11 +526,11 @@ namespace QACT_v3.QACTController.Adapters
                                             group_idListElement.SetAttribute("group_ID", ConverterUtility.ConverterUtils.ConvertIDUInt16ToStr(tempUI16[0]));
                                         }
                                     }
-                                    else if (temp1 == sizeof(UInt32))
+                                    else if (fieldSize == sizeof(UInt32))
                                     {
                                         UInt32[] tempUI32 = new UInt32[1];
-                                        Buffer.BlockCopy(group_idPayload, Index, tempUI32, 0, temp1);
-                                        Index += temp1;
+                                        Buffer.BlockCopy(group_idPayload, Index, tempUI32, 0, fieldSize);
+                                        Index += fieldSize;
                                         childNode.SetAttribute("value", ConverterUtility.ConverterUtils.ConvertIDUInt32ToStr(tempUI32[0]));
                                     }
                                 }
@@ -562,26 +562,26 @@ namespace QACT_v3.QACTController.Adapters
                             tdmGroupListElement.SetAttribute("paramID", ConverterUtility.ConverterUtils.ConvertIDUInt32ToStr(propertyId));
                             foreach (XmlElement childNode in tdmGroupListElement)
                             {
-                                int temp1 = 0;
-                                if (ConverterUtility.ConverterUtils.ConvertToInt32(childNode.GetAttribute("size"), ref temp1))
+                                int fieldSize = 0;
+                                if (ConverterUtility.ConverterUtils.ConvertToInt32(childNode.GetAttribute("size"), ref fieldSize))
                                 {
                                     String name = childNode.GetAttribute("name");
-                                    if (temp1 == sizeof(UInt16))
+                                    if (fieldSize == sizeof(UInt16))
                                     {
                                         ushort[] tempUI16 = new UInt16[1];
-                                        Buffer.BlockCopy(tdmGroupPayload, tdmIndex, tempUI16, 0, temp1);
-                                        tdmIndex += temp1;
+                                        Buffer.BlockCopy(tdmGroupPayload, tdmIndex, tempUI16, 0, fieldSize);
+                                        tdmIndex += fieldSize;
                                         childNode.SetAttribute("value", ConverterUtility.ConverterUtils.ConvertIDUInt16ToStr(tempUI16[0]));
                                         if (name == "group_ID")
                                         {
                                             tdmGroupListElement.SetAttribute("group_ID", ConverterUtility.ConverterUtils.ConvertIDUInt16ToStr(tempUI16[0]));
                                         }
                                     }
-                                    else if (temp1 == sizeof(UInt32))
+                                    else if (fieldSize == sizeof(UInt32))
                                     {
                                         UInt32[] tempUI32 = new UInt32[1];
-                                        Buffer.BlockCopy(tdmGroupPayload, tdmIndex, tempUI32, 0, temp1);
-                                        tdmIndex += temp1;
+                                        Buffer.BlockCopy(tdmGroupPayload, tdmIndex, tempUI32, 0, fieldSize);
+                                        tdmIndex += fieldSize;
                                         childNode.SetAttribute("value", ConverterUtility.ConverterUtils.ConvertIDUInt32ToStr(tempUI32[0]));
                                     }
                                 }
@@ -606,30 +606,30 @@ namespace QACT_v3.QACTController.Adapters
                         int syncCfgIndex = 0;
                         foreach (XmlElement childNode in syncCfgElement.ChildNodes)
                         {
-                            int temp1 = 0;
-                            if (ConverterUtility.ConverterUtils.ConvertToInt32(childNode.GetAttribute("size"), ref temp1))
+                            int fieldSize = 0;
+                            if (ConverterUtility.ConverterUtils.ConvertToInt32(childNode.GetAttribute("size"), ref fieldSize))
                             {
                                 // This case also reads 1-byte fields, which the group lists do
                                 // not.
-                                if (temp1 == sizeof(UInt16))
+                                if (fieldSize == sizeof(UInt16))
                                 {
                                     ushort[] tempUI16 = new UInt16[1];
-                                    Buffer.BlockCopy(syncCfgPayload, syncCfgIndex, tempUI16, 0, temp1);
-                                    syncCfgIndex += temp1;
+                                    Buffer.BlockCopy(syncCfgPayload, syncCfgIndex, tempUI16, 0, fieldSize);
+                                    syncCfgIndex += fieldSize;
                                     childNode.SetAttribute("value", ConverterUtility.ConverterUtils.ConvertIDUInt16ToStr(tempUI16[0]));
                                 }
-                                else if (temp1 == sizeof(UInt32))
+                                else if (fieldSize == sizeof(UInt32))
                                 {
                                     UInt32[] tempUI32 = new UInt32[1];
-                                    Buffer.BlockCopy(syncCfgPayload, syncCfgIndex, tempUI32, 0, temp1);
-                                    syncCfgIndex += temp1;
+                                    Buffer.BlockCopy(syncCfgPayload, syncCfgIndex, tempUI32, 0, fieldSize);
+                                    syncCfgIndex += fieldSize;
                                     childNode.SetAttribute("value", ConverterUtility.ConverterUtils.ConvertIDUInt32ToStr(tempUI32[0]));
                                 }
-                                else if (temp1 == sizeof(Byte))
+                                else if (fieldSize == sizeof(Byte))
                                 {
                                     Byte[] tempUI8 = new Byte[1];
-                                    Buffer.BlockCopy(syncCfgPayload, syncCfgIndex, tempUI8, 0, temp1);
-                                    syncCfgIndex += temp1;
+                                    Buffer.BlockCopy(syncCfgPayload, syncCfgIndex, tempUI8, 0, fieldSize);
+                                    syncCfgIndex += fieldSize;
                                     childNode.SetAttribute("value", tempUI8[0].ToString());
                                 }
                             }
