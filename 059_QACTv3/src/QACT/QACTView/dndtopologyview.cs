@@ -1071,14 +1071,14 @@ namespace QACT.QACTView
                     }
                     else
                     {
-                        uint steinerMode = 0;
+                        uint selectedVocVolStep = 0;
                         if (this.m_allSelectedIndicesWithoutPID.ContainsKey(TABLE_INDEX.VOC_VOL_STEP))
                         {
-                            steinerMode = this.m_allSelectedIndicesWithoutPID[TABLE_INDEX.VOC_VOL_STEP];
+                            selectedVocVolStep = this.m_allSelectedIndicesWithoutPID[TABLE_INDEX.VOC_VOL_STEP];
                         }
-                        // A steiner mode of uint.MaxValue reads a single step with that value
+                        // A voice volume step of uint.MaxValue reads a single step with that value
                         // instead of the per-level steps.
-                        if (steinerMode == uint.MaxValue)
+                        if (selectedVocVolStep == uint.MaxValue)
                         {
                             curUCTypeSteps = new uint[1];
                             curUCTypeSteps[0] = uint.MaxValue;
