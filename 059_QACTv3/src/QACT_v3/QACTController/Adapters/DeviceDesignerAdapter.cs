@@ -918,11 +918,11 @@ namespace QACT_v3.QACTController.Adapters
                         Aanctemp.Add("AANCRemoved");
                         Aanctemp.Add("ANCAdded_TX");
                         Aanctemp.Add("ANCRemoved_TX");
-                        foreach (string Aancsen in Aanctemp)
+                        foreach (string aancMarker in Aanctemp)
                         {
                             // The AANC edit is detected from device-level attributes, not from the
                             // property node. Any one of the listed markers is enough.
-                            if (isDeviceModified && devNode.Attributes[Aancsen] != null)
+                            if (isDeviceModified && devNode.Attributes[aancMarker] != null)
                             {
                                 devPrpty.AddEditedProperty((UInt32)DevProperties.DEVICE_AANCTX_FEATURE);
                                 break;
@@ -940,11 +940,11 @@ namespace QACT_v3.QACTController.Adapters
                         Aancrxtemp.Add("AANCRemoved");
                         Aancrxtemp.Add("AANCAdded_RX");
                         Aancrxtemp.Add("AANCRemoved_RX");
-                        foreach (string Aancrxsen in Aancrxtemp)
+                        foreach (string aancRxMarker in Aancrxtemp)
                         {
                             // RX uses its own marker set. AANCAdded and AANCRemoved are shared
                             // with TX.
-                            if (isDeviceModified && (devNode.Attributes[Aancrxsen] != null))
+                            if (isDeviceModified && (devNode.Attributes[aancRxMarker] != null))
                             {
                                 devPrpty.AddEditedProperty((UInt32)DevProperties.DEVICE_AANCRX_FEATURE);
                                 break;
