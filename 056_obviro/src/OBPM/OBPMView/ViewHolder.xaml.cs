@@ -96,8 +96,7 @@ namespace OBPM.OBPMView
                 dbViewCtx.CodecName = "Kymera";
 
                 // Add Database View Tab
-                IBaseController baseController = controller;
-                if (baseController != null)
+                if (controller != null)
                 {
                     CALMODE eCALMODE = this.m_controller.CalibrationMode;
 
@@ -109,7 +108,7 @@ namespace OBPM.OBPMView
 
                     // The database tab is always at index 0 of the left tab control. The selection
                     // handler depends on that order.
-                    this.m_databaseViewTabItem = new ViewTabItem(eCALMODE, "Database View", new DatabaseView(this._ownerWindow, dbViewCtx, baseController));
+                    this.m_databaseViewTabItem = new ViewTabItem(eCALMODE, "Database View", new DatabaseView(this._ownerWindow, dbViewCtx, controller));
                     this.m_leftTabControl.Items.Add(this.m_databaseViewTabItem);
                     // The use-default-parameters menu starts disabled in XAML. It is enabled only
                     // when the database view raises this event.
