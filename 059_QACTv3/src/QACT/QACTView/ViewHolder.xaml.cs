@@ -150,12 +150,11 @@ namespace QACT.QACTView
 
             m_logWindowContentPresenter.Content = m_logViewControl;
 
-            IBaseController mController = controller;
             // Ties SelectedItem to the collection's CurrentItem so mLeftTabControl_CurrentChanging
             // is raised and can cancel a tab switch.
             this.m_leftTabControl.IsSynchronizedWithCurrentItem = true;
 
-            if (mController != null)
+            if (controller != null)
             {
                 //Initialize all the Views
                 string codecName;
@@ -169,8 +168,8 @@ namespace QACT.QACTView
                 // files; later code checks these tab items for null.
                 if (m_controller.ContainsAVDBOrGlobalFiles())
                 {
-                    m_topologyViewTabItem = new ViewTabItem(CALMODE.CM_OFFLINE, "Topology View", new DnDTopologyView(_ownerWindow, context, mController));
-                    m_databaseViewTabItem = new ViewTabItem(CALMODE.CM_OFFLINE, "Database View", new DatabaseView(_ownerWindow, context, mController));
+                    m_topologyViewTabItem = new ViewTabItem(CALMODE.CM_OFFLINE, "Topology View", new DnDTopologyView(_ownerWindow, context, controller));
+                    m_databaseViewTabItem = new ViewTabItem(CALMODE.CM_OFFLINE, "Database View", new DatabaseView(_ownerWindow, context, controller));
 
                     m_leftTabControl.Items.Add(m_topologyViewTabItem);
                     m_leftTabControl.Items.Add(m_databaseViewTabItem);
