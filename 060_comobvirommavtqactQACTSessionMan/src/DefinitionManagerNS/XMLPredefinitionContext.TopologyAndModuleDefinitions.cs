@@ -271,7 +271,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
             // copy.
             m_DefinitionsNode = (XmlNode)definitionsNode.Clone();
 
-            this.DeterrenreVoiceCustomTopologySupport(ref m_IsVoiceCustomTopologySupported);
+            this.DetermineVoiceCustomTopologySupport(ref m_IsVoiceCustomTopologySupported);
 
             return QSM_RESULT.SUCCESS;
         }

@@ -726,10 +726,10 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
             // check reads the global properties.
             InitializeBlockDefinitions();
             InitializePIDVersionMap();
-            this.DeterrenreVoiceCustomTopologySupport(ref m_IsVoiceCustomTopologySupported);
+            this.DetermineVoiceCustomTopologySupport(ref m_IsVoiceCustomTopologySupported);
         }
 
-        private void DeterrenreVoiceCustomTopologySupport(ref bool IsVoiceCustomTopologySupported)
+        private void DetermineVoiceCustomTopologySupport(ref bool IsVoiceCustomTopologySupported)
         {
             XmlNode gblPropNode = this.GetAnyXMLDefinition("GLOBAL_PROPERTIES");
             if (gblPropNode == null)
