@@ -404,7 +404,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
         private bool SaveFiles(IQACTSessionManager sessionManager, string outputFile)
         {
             List<IACDBFileInfo> fileInfo;
-            QSMResult result = (sessionManager as IACDBDataProcessor).GetACDBFilesInfo(out fileInfo);
+            QSMResult result = sessionManager.GetACDBFilesInfo(out fileInfo);
             if (result.Code != QSM_RESULT.SUCCESS || fileInfo.Count <= 0)
             {
                 return false;
@@ -421,7 +421,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                 info.setFilePath(newFilePath);
             }
             sessionManager.setWorkspaceFilePath(outputFile);
-            result = (sessionManager as IACDBDataProcessor).SaveAllFiles();
+            result = sessionManager.SaveAllFiles();
             if (result.Code != QSM_RESULT.SUCCESS)
             {
                 return false;
@@ -430,12 +430,12 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
         }
         private bool ResetQSM(ref IQACTSessionManager sessionManager, string outputFile)
         {
-            (sessionManager as IACDBDataProcessor).CloseFile(false);
+            sessionManager.CloseFile(false);
             // A fresh session replaces the closed one; the event must be hooked before OpenFile so
             // it is in place when the file is loaded.
             sessionManager = QACTSessionManagerUtility.CreateInstance();
-            (sessionManager as IACDBDataProcessor).OnCDSPTableDefRequired += new QSMDelegateOpenFileCDSPDefRequired(sessionManager_OnCDSPTableDefRequired);
-            QSMResult result = (sessionManager as IACDBDataProcessor).OpenFile(outputFile, true);
+            sessionManager.OnCDSPTableDefRequired += new QSMDelegateOpenFileCDSPDefRequired(sessionManager_OnCDSPTableDefRequired);
+            QSMResult result = sessionManager.OpenFile(outputFile, true);
             if (result.Code != QSM_RESULT.SUCCESS)
             {
                 return false;

@@ -132,7 +132,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                                 else
                                 {
                                     object object_payload = new object();
-                                    object_payload = (object)systemDefaultData.get_legacy_system_default_data_payload(out payloadSize, ModuleID.ANC_CONFIG_MODULE, 0);
+                                    object_payload = systemDefaultData.get_legacy_system_default_data_payload(out payloadSize, ModuleID.ANC_CONFIG_MODULE, 0);
 
                                     // With no default payload the old data stays removed and
                                     // nothing replaces it; the loop moves on.
@@ -147,7 +147,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                                     // ANC_CONFIG_MODULE}.
                                     uint[] modIDArray = new uint[secondaryIndex.IdxValueList.Count];
                                     secondaryIndex.IdxValueList.CopyTo(modIDArray, 0);
-                                    modIDArray[secondaryIndex.IdxValueList.Count - 1] = (uint)ModuleID.ANC_CONFIG_MODULE;
+                                    modIDArray[secondaryIndex.IdxValueList.Count - 1] = ModuleID.ANC_CONFIG_MODULE;
                                     SecondaryIndices id2 = new SecondaryIndices(modIDArray);
                                     result.Code = acdbFilePro.SetCalData((uint)ModuleIndex.LSM_v2_7_Module_Index, primaryIndex, id2, byteArray, true);
 

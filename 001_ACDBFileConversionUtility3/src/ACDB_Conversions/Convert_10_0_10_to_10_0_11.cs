@@ -84,7 +84,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
 
             foreach (XmlNode node in xmlDoc.FirstChild.ChildNodes)
             {
-                result = (sessionManager as IConversionWizardDataProcessor).AddModule(DSP_TYPE.ADSP, node);
+                result = sessionManager.AddModule(DSP_TYPE.ADSP, node);
                 if (result.Code != QSM_RESULT.SUCCESS)
                 {
                     break;

@@ -67,7 +67,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
 
             // The cast yields null, and this call throws, if the session does not implement
             // IConversionWizardDataProcessor.
-            QSMResult result = (sessionManager as IConversionWizardDataProcessor).RemoveUnsupportedModules(DSP_TYPE.ADSP, moduleList);
+            QSMResult result = sessionManager.RemoveUnsupportedModules(DSP_TYPE.ADSP, moduleList);
             if (result.Code != QSM_RESULT.SUCCESS)
             {
                 ret = false;

@@ -65,7 +65,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
 
                 foreach (XmlNode blockNode in doc.FirstChild)
                 {
-                    result = ((IConversionWizardDataProcessor)sessionManager).UpdateModuleVersion(DSP_TYPE.ADSP, ConverterUtils.ConvertIDStrToUInt32(blockNode.Attributes["ID"].Value), blockNode, false);
+                    result = sessionManager.UpdateModuleVersion(DSP_TYPE.ADSP, ConverterUtils.ConvertIDStrToUInt32(blockNode.Attributes["ID"].Value), blockNode, false);
                 }
 
                 // Building Conversion Summary

@@ -96,7 +96,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
             {
                 // The cast gives null if the session manager does not implement
                 // IConversionWizardDataProcessor, and the call would then throw.
-                loadReplaceParamDefResult = (sessionManager as IConversionWizardDataProcessor).ReplaceParamDefinition(Enums.DSP_TYPE.WDSP, node);
+                loadReplaceParamDefResult = sessionManager.ReplaceParamDefinition(Enums.DSP_TYPE.WDSP, node);
                 if (loadReplaceParamDefResult.Code != QSM_RESULT.SUCCESS)
                 {
                     msg += "Failed to fix WDSP parameter definitions in Workspace file. \\par";

@@ -53,7 +53,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
             QSMResult result = new QSMResult();
             XmlDocument xmlData = new XmlDocument();
             uint? ds1apModuleVersion;
-            result = (sessionManager as IDefinitionsProvider).GetModuleVersion(DS1AP_MODULE, out ds1apModuleVersion);
+            result = sessionManager.GetModuleVersion(DS1AP_MODULE, out ds1apModuleVersion);
             // A failed version query stops the step before any file is stamped.
             if (result.Code != QSM_RESULT.SUCCESS)
             {
@@ -94,7 +94,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                 // summary and returns false.
                 foreach (XmlNode node in xmlData.FirstChild)
                 {
-                    result = (sessionManager as IConversionWizardDataProcessor).UpdateModuleVersion(Enums.DSP_TYPE.ADSP, ConverterUtils.ConvertIDStrToUInt32(node.Attributes["ID"].Value), node, false);
+                    result = sessionManager.UpdateModuleVersion(Enums.DSP_TYPE.ADSP, ConverterUtils.ConvertIDStrToUInt32(node.Attributes["ID"].Value), node, false);
                 }
                 if (result.Code == QSM_RESULT.SUCCESS)
                 {

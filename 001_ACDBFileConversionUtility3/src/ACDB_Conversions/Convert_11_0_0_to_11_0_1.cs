@@ -147,7 +147,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
             // loaded even when the workspace could not be read.
             string xmlString = @"<AREA_LIST><AREA type=""BOTH"" name=""GLOBAL""><TOPOLOGY name=""GLOBAL"" ID=""0x0000ACDB"" type=""BOTH"" version=""0""><Block name=""AUDIO_PAUSE_RESUME_VOLUME_CONTROL"" ID=""0x0001127B"" /><Block name=""LINEAR_VOLUME_CONTROL"" ID=""0x000111F9"" /><Block name=""MBHC"" ID=""0x000112E5"" /><Block name=""VBAT_MONITOR"" ID=""0x000131D1"" /></TOPOLOGY></AREA></AREA_LIST>";
             modNameList.LoadXml(xmlString);
-            (sessionManager as IConversionWizardDataProcessor).AddAreaDefinition(modNameList.DocumentElement);
+            sessionManager.AddAreaDefinition(modNameList.DocumentElement);
             summary += "--> Added support for Module discovery for ADSP modules.";
 
             return summary;

@@ -1295,7 +1295,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                 modDefinn = newModuleTopInfo.Find(x => (x.ModuleId == appendModuleId));
                 if (modDefinn != null)
                 {
-                    tag = (ushort)0;
+                    tag = 0;
                     respObj = sessionManager.AppendModuleToTopologyDefinition(kvp.Key, modDefinn, tag);
                     if (respObj.Code != QSM_RESULT.SUCCESS)
                     {

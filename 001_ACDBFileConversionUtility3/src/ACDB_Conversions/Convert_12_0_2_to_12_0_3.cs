@@ -94,7 +94,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                         {    
                             // Devices without property 0x0001319F are skipped, so a file with none
                             // of them is only re-versioned.
-                            PropertyData oldPropData = ((BaseProperties) devProperty).GetPropertyData(ACDBV3DevicePropertyPIDS.TDM_SLOT_CONFIG_PID);
+                            PropertyData oldPropData = devProperty.GetPropertyData(ACDBV3DevicePropertyPIDS.TDM_SLOT_CONFIG_PID);
                             if (oldPropData == null)
                                 continue;
                             
@@ -117,10 +117,10 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                             }
 
                             // Add the new one.
-                            currFile.SetDevicePropertyData((uint)devProperty.DeviceId, ACDBV3DevicePropertyPIDS.TDM_SLOT_CONFIG_V2_PID, newMBPayload);
+                            currFile.SetDevicePropertyData(devProperty.DeviceId, ACDBV3DevicePropertyPIDS.TDM_SLOT_CONFIG_V2_PID, newMBPayload);
 
                             // remove the old one.
-                            currFile.RemoveDeviceProperty((uint)devProperty.DeviceId, ACDBV3DevicePropertyPIDS.TDM_SLOT_CONFIG_PID);
+                            currFile.RemoveDeviceProperty(devProperty.DeviceId, ACDBV3DevicePropertyPIDS.TDM_SLOT_CONFIG_PID);
                         }
                     }
 

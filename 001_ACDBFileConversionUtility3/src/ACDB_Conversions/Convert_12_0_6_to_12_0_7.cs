@@ -122,7 +122,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                         // Q-TDM configiuration for Rx port under Group 37184
                         Automotive_GroupTDMConfiguration ConFig1 = new Automotive_GroupTDMConfiguration(
                             1,
-                            (UInt16)0x9140, // port 37184
+                            0x9140, // port 37184
                             unchecked((UInt16)0xFFFF),
                             unchecked((UInt16)0xFFFF),
                             unchecked((UInt16)0xFFFF),
@@ -140,7 +140,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                         // Q-TDM Configuration for Tx port under Group 37184
                         Automotive_GroupTDMConfiguration ConFig2 = new Automotive_GroupTDMConfiguration(
                             1,
-                            (UInt16)0x9141, // port 37185
+                            0x9141, // port 37185
                             unchecked((UInt16)0xFFFF),
                             unchecked((UInt16)0xFFFF),
                             unchecked((UInt16)0xFFFF),

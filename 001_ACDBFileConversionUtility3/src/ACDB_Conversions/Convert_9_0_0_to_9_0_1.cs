@@ -469,7 +469,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                                     {
                                         payload = sysDefDataUtility.get_voc_system_default_data_payload(out voiceCfgSize,
                                             AP_FPECNS_V6_List[AP_FPECNS_V6_List.Count - 1],
-                                            (uint)GetVerionNumberByInterfaceId(AP_FPECNS_V6_List[AP_FPECNS_V6_List.Count - 1]),
+                                            GetVerionNumberByInterfaceId(AP_FPECNS_V6_List[AP_FPECNS_V6_List.Count - 1]),
                                         sampleRate,
                                         playBackDir,
                                         1,
@@ -490,7 +490,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                                     {
                                         payload = sysDefDataUtility.get_voc_system_default_data_payload(out voiceCfgSize,
                                             AP_FPECNS_V6_List[AP_FPECNS_V6_List.Count - 1],
-                                            (uint)GetVerionNumberByInterfaceId(AP_FPECNS_V6_List[AP_FPECNS_V6_List.Count - 1]),
+                                            GetVerionNumberByInterfaceId(AP_FPECNS_V6_List[AP_FPECNS_V6_List.Count - 1]),
                                         sampleRate,
                                         playBackDir,
                                         1,
@@ -515,7 +515,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                                     {
                                         payload = sysDefDataUtility.get_voc_system_default_data_payload(out voiceCfgSize,
                                             AP_FPECNS_V6_List[AP_FPECNS_V6_List.Count - 1],
-                                            (uint)GetVerionNumberByInterfaceId(AP_FPECNS_V6_List[AP_FPECNS_V6_List.Count - 1]),
+                                            GetVerionNumberByInterfaceId(AP_FPECNS_V6_List[AP_FPECNS_V6_List.Count - 1]),
                                         sampleRate,
                                         playBackDir,
                                         2,
@@ -536,7 +536,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                                     {
                                         payload = sysDefDataUtility.get_voc_system_default_data_payload(out voiceCfgSize,
                                             AP_FPECNS_V6_List[AP_FPECNS_V6_List.Count - 1],
-                                            (uint)GetVerionNumberByInterfaceId(AP_FPECNS_V6_List[AP_FPECNS_V6_List.Count - 1]),
+                                            GetVerionNumberByInterfaceId(AP_FPECNS_V6_List[AP_FPECNS_V6_List.Count - 1]),
                                         sampleRate,
                                         playBackDir,
                                         2,
@@ -560,7 +560,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                                     {
                                         payload = sysDefDataUtility.get_voc_system_default_data_payload(out voiceCfgSize,
                                             AP_FPECNS_V6_List[AP_FPECNS_V6_List.Count - 1],
-                                            (uint)GetVerionNumberByInterfaceId(AP_FPECNS_V6_List[AP_FPECNS_V6_List.Count - 1]),
+                                            GetVerionNumberByInterfaceId(AP_FPECNS_V6_List[AP_FPECNS_V6_List.Count - 1]),
                                         sampleRate,
                                         playBackDir,
                                         4,
@@ -581,7 +581,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                                     {
                                         payload = sysDefDataUtility.get_voc_system_default_data_payload(out voiceCfgSize,
                                             AP_FPECNS_V6_List[AP_FPECNS_V6_List.Count - 1],
-                                            (uint)GetVerionNumberByInterfaceId(AP_FPECNS_V6_List[AP_FPECNS_V6_List.Count - 1]),
+                                            GetVerionNumberByInterfaceId(AP_FPECNS_V6_List[AP_FPECNS_V6_List.Count - 1]),
                                         sampleRate,
                                         playBackDir,
                                         4,
@@ -605,7 +605,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                                     {
                                         payload = sysDefDataUtility.get_voc_system_default_data_payload(out voiceCfgSize,
                                             AP_FPECNS_V6_List[AP_FPECNS_V6_List.Count - 1],
-                                                (uint)GetVerionNumberByInterfaceId(AP_FPECNS_V6_List[AP_FPECNS_V6_List.Count - 1]),
+                                                GetVerionNumberByInterfaceId(AP_FPECNS_V6_List[AP_FPECNS_V6_List.Count - 1]),
                                         sampleRate,
                                         playBackDir,
                                         2,
@@ -626,7 +626,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                                     {
                                         payload = sysDefDataUtility.get_voc_system_default_data_payload(out voiceCfgSize,
                                             AP_FPECNS_V6_List[AP_FPECNS_V6_List.Count - 1],
-                                                (uint)GetVerionNumberByInterfaceId(AP_FPECNS_V6_List[AP_FPECNS_V6_List.Count - 1]),
+                                                GetVerionNumberByInterfaceId(AP_FPECNS_V6_List[AP_FPECNS_V6_List.Count - 1]),
                                         sampleRate,
                                         playBackDir,
                                         2,
@@ -770,7 +770,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                                             // where the AP chain passes 0, 1, 4 and 7.
                                             payload = sysDefDataUtility.get_voc_system_default_data_payload(out voiceCfgSize,
                                                 Rx_FPECNS_QM_CFG_V6_V4_List[Rx_FPECNS_QM_CFG_V6_V4_List.Count - 1],
-                                                (uint)GetVerionNumberByInterfaceId(Rx_FPECNS_QM_CFG_V6_V4_List[Rx_FPECNS_QM_CFG_V6_V4_List.Count - 1]),
+                                                GetVerionNumberByInterfaceId(Rx_FPECNS_QM_CFG_V6_V4_List[Rx_FPECNS_QM_CFG_V6_V4_List.Count - 1]),
                                             sampleRate,
                                             playBackDir,
                                             1,
@@ -791,7 +791,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                                         {
                                             payload = sysDefDataUtility.get_voc_system_default_data_payload(out voiceCfgSize,
                                                 Rx_FPECNS_QM_CFG_V6_V4_List[Rx_FPECNS_QM_CFG_V6_V4_List.Count - 1],
-                                                (uint)GetVerionNumberByInterfaceId(Rx_FPECNS_QM_CFG_V6_V4_List[Rx_FPECNS_QM_CFG_V6_V4_List.Count - 1]),
+                                                GetVerionNumberByInterfaceId(Rx_FPECNS_QM_CFG_V6_V4_List[Rx_FPECNS_QM_CFG_V6_V4_List.Count - 1]),
                                             sampleRate,
                                             playBackDir,
                                             1,
@@ -816,7 +816,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                                         {
                                             payload = sysDefDataUtility.get_voc_system_default_data_payload(out voiceCfgSize,
                                                 Rx_FPECNS_QM_CFG_V6_V4_List[Rx_FPECNS_QM_CFG_V6_V4_List.Count - 1],
-                                                (uint)GetVerionNumberByInterfaceId(Rx_FPECNS_QM_CFG_V6_V4_List[Rx_FPECNS_QM_CFG_V6_V4_List.Count - 1]),
+                                                GetVerionNumberByInterfaceId(Rx_FPECNS_QM_CFG_V6_V4_List[Rx_FPECNS_QM_CFG_V6_V4_List.Count - 1]),
                                             sampleRate,
                                             playBackDir,
                                             2,
@@ -837,7 +837,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                                         {
                                             payload = sysDefDataUtility.get_voc_system_default_data_payload(out voiceCfgSize,
                                                 Rx_FPECNS_QM_CFG_V6_V4_List[Rx_FPECNS_QM_CFG_V6_V4_List.Count - 1],
-                                                (uint)GetVerionNumberByInterfaceId(Rx_FPECNS_QM_CFG_V6_V4_List[Rx_FPECNS_QM_CFG_V6_V4_List.Count - 1]),
+                                                GetVerionNumberByInterfaceId(Rx_FPECNS_QM_CFG_V6_V4_List[Rx_FPECNS_QM_CFG_V6_V4_List.Count - 1]),
                                             sampleRate,
                                             playBackDir,
                                             2,
@@ -861,7 +861,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                                         {
                                             payload = sysDefDataUtility.get_voc_system_default_data_payload(out voiceCfgSize,
                                                 Rx_FPECNS_QM_CFG_V6_V4_List[Rx_FPECNS_QM_CFG_V6_V4_List.Count - 1],
-                                                (uint)GetVerionNumberByInterfaceId(Rx_FPECNS_QM_CFG_V6_V4_List[Rx_FPECNS_QM_CFG_V6_V4_List.Count - 1]),
+                                                GetVerionNumberByInterfaceId(Rx_FPECNS_QM_CFG_V6_V4_List[Rx_FPECNS_QM_CFG_V6_V4_List.Count - 1]),
                                             sampleRate,
                                             playBackDir,
                                             4,
@@ -882,7 +882,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                                         {
                                             payload = sysDefDataUtility.get_voc_system_default_data_payload(out voiceCfgSize,
                                                 Rx_FPECNS_QM_CFG_V6_V4_List[Rx_FPECNS_QM_CFG_V6_V4_List.Count - 1],
-                                                (uint)GetVerionNumberByInterfaceId(Rx_FPECNS_QM_CFG_V6_V4_List[Rx_FPECNS_QM_CFG_V6_V4_List.Count - 1]),
+                                                GetVerionNumberByInterfaceId(Rx_FPECNS_QM_CFG_V6_V4_List[Rx_FPECNS_QM_CFG_V6_V4_List.Count - 1]),
                                             sampleRate,
                                             playBackDir,
                                             4,
@@ -906,7 +906,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                                         {
                                             payload = sysDefDataUtility.get_voc_system_default_data_payload(out voiceCfgSize,
                                                 Rx_FPECNS_QM_CFG_V6_V4_List[Rx_FPECNS_QM_CFG_V6_V4_List.Count - 1],
-                                                (uint)GetVerionNumberByInterfaceId(Rx_FPECNS_QM_CFG_V6_V4_List[Rx_FPECNS_QM_CFG_V6_V4_List.Count - 1]),
+                                                GetVerionNumberByInterfaceId(Rx_FPECNS_QM_CFG_V6_V4_List[Rx_FPECNS_QM_CFG_V6_V4_List.Count - 1]),
                                             sampleRate,
                                             playBackDir,
                                             2,
@@ -927,7 +927,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                                         {
                                             payload = sysDefDataUtility.get_voc_system_default_data_payload(out voiceCfgSize,
                                                 Rx_FPECNS_QM_CFG_V6_V4_List[Rx_FPECNS_QM_CFG_V6_V4_List.Count - 1],
-                                                (uint)GetVerionNumberByInterfaceId(Rx_FPECNS_QM_CFG_V6_V4_List[Rx_FPECNS_QM_CFG_V6_V4_List.Count - 1]),
+                                                GetVerionNumberByInterfaceId(Rx_FPECNS_QM_CFG_V6_V4_List[Rx_FPECNS_QM_CFG_V6_V4_List.Count - 1]),
                                             sampleRate,
                                             playBackDir,
                                             2,
@@ -1043,7 +1043,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                                     {
                                         payload = sysDefDataUtility.get_aud_system_default_data_payload(out voiceCfgSize,
                                             ADIE_AVP_PP_FPECNS_QM_CFG_V6_V4_List[ADIE_AVP_PP_FPECNS_QM_CFG_V6_V4_List.Count - 1],
-                                                (uint)GetVerionNumberByInterfaceId(ADIE_AVP_PP_FPECNS_QM_CFG_V6_V4_List[ADIE_AVP_PP_FPECNS_QM_CFG_V6_V4_List.Count - 1]),
+                                                GetVerionNumberByInterfaceId(ADIE_AVP_PP_FPECNS_QM_CFG_V6_V4_List[ADIE_AVP_PP_FPECNS_QM_CFG_V6_V4_List.Count - 1]),
                                         SystemDefaultDataUtilityInterOp.SYSDEF_DIRECTION.SYSDEF_DIRECTION_PLAYBACK,
                                         1,
                                         deviceCategory,
@@ -1060,7 +1060,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                                     {
                                         payload = sysDefDataUtility.get_aud_system_default_data_payload(out voiceCfgSize,
                                             ADIE_AVP_PP_FPECNS_QM_CFG_V6_V4_List[ADIE_AVP_PP_FPECNS_QM_CFG_V6_V4_List.Count - 1],
-                                                (uint)GetVerionNumberByInterfaceId(ADIE_AVP_PP_FPECNS_QM_CFG_V6_V4_List[ADIE_AVP_PP_FPECNS_QM_CFG_V6_V4_List.Count - 1]),
+                                                GetVerionNumberByInterfaceId(ADIE_AVP_PP_FPECNS_QM_CFG_V6_V4_List[ADIE_AVP_PP_FPECNS_QM_CFG_V6_V4_List.Count - 1]),
                                         SystemDefaultDataUtilityInterOp.SYSDEF_DIRECTION.SYSDEF_DIRECTION_PLAYBACK,
                                         1,
                                         deviceCategory,
@@ -1081,7 +1081,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                                     {
                                         payload = sysDefDataUtility.get_aud_system_default_data_payload(out voiceCfgSize,
                                             ADIE_AVP_PP_FPECNS_QM_CFG_V6_V4_List[ADIE_AVP_PP_FPECNS_QM_CFG_V6_V4_List.Count - 1],
-                                                (uint)GetVerionNumberByInterfaceId(ADIE_AVP_PP_FPECNS_QM_CFG_V6_V4_List[ADIE_AVP_PP_FPECNS_QM_CFG_V6_V4_List.Count - 1]),
+                                                GetVerionNumberByInterfaceId(ADIE_AVP_PP_FPECNS_QM_CFG_V6_V4_List[ADIE_AVP_PP_FPECNS_QM_CFG_V6_V4_List.Count - 1]),
                                         SystemDefaultDataUtilityInterOp.SYSDEF_DIRECTION.SYSDEF_DIRECTION_PLAYBACK,
                                         2,
                                         deviceCategory,
@@ -1098,7 +1098,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                                     {
                                         payload = sysDefDataUtility.get_aud_system_default_data_payload(out voiceCfgSize,
                                             ADIE_AVP_PP_FPECNS_QM_CFG_V6_V4_List[ADIE_AVP_PP_FPECNS_QM_CFG_V6_V4_List.Count - 1],
-                                                (uint)GetVerionNumberByInterfaceId(ADIE_AVP_PP_FPECNS_QM_CFG_V6_V4_List[ADIE_AVP_PP_FPECNS_QM_CFG_V6_V4_List.Count - 1]),
+                                                GetVerionNumberByInterfaceId(ADIE_AVP_PP_FPECNS_QM_CFG_V6_V4_List[ADIE_AVP_PP_FPECNS_QM_CFG_V6_V4_List.Count - 1]),
                                         SystemDefaultDataUtilityInterOp.SYSDEF_DIRECTION.SYSDEF_DIRECTION_PLAYBACK,
                                         2,
                                         deviceCategory,
@@ -1118,7 +1118,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                                     {
                                         payload = sysDefDataUtility.get_aud_system_default_data_payload(out voiceCfgSize,
                                             ADIE_AVP_PP_FPECNS_QM_CFG_V6_V4_List[ADIE_AVP_PP_FPECNS_QM_CFG_V6_V4_List.Count - 1],
-                                                (uint)GetVerionNumberByInterfaceId(ADIE_AVP_PP_FPECNS_QM_CFG_V6_V4_List[ADIE_AVP_PP_FPECNS_QM_CFG_V6_V4_List.Count - 1]),
+                                                GetVerionNumberByInterfaceId(ADIE_AVP_PP_FPECNS_QM_CFG_V6_V4_List[ADIE_AVP_PP_FPECNS_QM_CFG_V6_V4_List.Count - 1]),
                                         SystemDefaultDataUtilityInterOp.SYSDEF_DIRECTION.SYSDEF_DIRECTION_PLAYBACK,
                                         4,
                                         deviceCategory,
@@ -1135,7 +1135,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                                     {
                                         payload = sysDefDataUtility.get_aud_system_default_data_payload(out voiceCfgSize,
                                             ADIE_AVP_PP_FPECNS_QM_CFG_V6_V4_List[ADIE_AVP_PP_FPECNS_QM_CFG_V6_V4_List.Count - 1],
-                                                (uint)GetVerionNumberByInterfaceId(ADIE_AVP_PP_FPECNS_QM_CFG_V6_V4_List[ADIE_AVP_PP_FPECNS_QM_CFG_V6_V4_List.Count - 1]),
+                                                GetVerionNumberByInterfaceId(ADIE_AVP_PP_FPECNS_QM_CFG_V6_V4_List[ADIE_AVP_PP_FPECNS_QM_CFG_V6_V4_List.Count - 1]),
                                         SystemDefaultDataUtilityInterOp.SYSDEF_DIRECTION.SYSDEF_DIRECTION_PLAYBACK,
                                         4,
                                         deviceCategory,
@@ -1155,7 +1155,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                                     {
                                         payload = sysDefDataUtility.get_aud_system_default_data_payload(out voiceCfgSize,
                                             ADIE_AVP_PP_FPECNS_QM_CFG_V6_V4_List[ADIE_AVP_PP_FPECNS_QM_CFG_V6_V4_List.Count - 1],
-                                                (uint)GetVerionNumberByInterfaceId(ADIE_AVP_PP_FPECNS_QM_CFG_V6_V4_List[ADIE_AVP_PP_FPECNS_QM_CFG_V6_V4_List.Count - 1]),
+                                                GetVerionNumberByInterfaceId(ADIE_AVP_PP_FPECNS_QM_CFG_V6_V4_List[ADIE_AVP_PP_FPECNS_QM_CFG_V6_V4_List.Count - 1]),
                                         SystemDefaultDataUtilityInterOp.SYSDEF_DIRECTION.SYSDEF_DIRECTION_PLAYBACK,
                                         2,
                                         deviceCategory,
@@ -1172,7 +1172,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                                     {
                                         payload = sysDefDataUtility.get_aud_system_default_data_payload(out voiceCfgSize,
                                             ADIE_AVP_PP_FPECNS_QM_CFG_V6_V4_List[ADIE_AVP_PP_FPECNS_QM_CFG_V6_V4_List.Count - 1],
-                                                (uint)GetVerionNumberByInterfaceId(ADIE_AVP_PP_FPECNS_QM_CFG_V6_V4_List[ADIE_AVP_PP_FPECNS_QM_CFG_V6_V4_List.Count - 1]),
+                                                GetVerionNumberByInterfaceId(ADIE_AVP_PP_FPECNS_QM_CFG_V6_V4_List[ADIE_AVP_PP_FPECNS_QM_CFG_V6_V4_List.Count - 1]),
                                         SystemDefaultDataUtilityInterOp.SYSDEF_DIRECTION.SYSDEF_DIRECTION_PLAYBACK,
                                         2,
                                         deviceCategory,

@@ -270,7 +270,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
             bool isProcTbl = true;
 
             List<PrimaryIndices> PrimaryIndicesList;
-            acdbFilePro.GetPrimeIndicesList((uint)ACDBCalTableIds.AUDPROC_TBL_ID, out PrimaryIndicesList);
+            acdbFilePro.GetPrimeIndicesList(ACDBCalTableIds.AUDPROC_TBL_ID, out PrimaryIndicesList);
             // A null or empty list is treated as a table without data and is not enumerated in
             // the loop below.
             if (PrimaryIndicesList == null || PrimaryIndicesList.Count == 0)
@@ -287,7 +287,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                 foreach (PrimaryIndices primIdx in PrimaryIndicesList)
                 {
                     secIdxList = new List<SecondaryIndices>();
-                    acdbFilePro.GetSecondaryIndicesList((uint)ACDBCalTableIds.AUDPROC_TBL_ID, primIdx, out secIdxList);
+                    acdbFilePro.GetSecondaryIndicesList(ACDBCalTableIds.AUDPROC_TBL_ID, primIdx, out secIdxList);
 
                     if (secIdxList != null)
                     {
@@ -314,7 +314,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                                 {
                                     byteData = (Byte[])payload;
 
-                                    opStatus = acdbFilePro.SetCalData((uint)ACDBCalTableIds.AUDPROC_TBL_ID, primIdx,
+                                    opStatus = acdbFilePro.SetCalData(ACDBCalTableIds.AUDPROC_TBL_ID, primIdx,
                                     secIdx, byteData, false);
 
                                     if (opStatus != 0)

@@ -70,7 +70,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                     CustomCVDCombinationsList cvdCombinationList = new CustomCVDCombinationsList(0);
                     cvdCombinationList.IsEnabled = false;
 
-                    acdbMgr.AddGlobalProperty((uint)ACDBV3GlobalPropertyPIDS.CUSTOM_CVD_COMBINATIONS_GLOBAL_PROPERTY, cvdCombinationList);
+                    acdbMgr.AddGlobalProperty(ACDBV3GlobalPropertyPIDS.CUSTOM_CVD_COMBINATIONS_GLOBAL_PROPERTY, cvdCombinationList);
                 }
 
                 acdbMgr.SetSoftwareVersionInfo(versionInfo);

@@ -61,8 +61,8 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                 if ((inputSWPName.Equals(SWP_SDM660_LA)) && (acdbMgr.FileInfo.FileType == FILE_CATEGORY.AUDIOVOICE))
                 {
                     List<uint> listOFTables = new List<uint>();
-                    listOFTables.Add((uint)ACDBCalTableIds.AUDPROC_TBL_ID);
-                    listOFTables.Add((uint)ACDBCalTableIds.VOCPROC_TBL_ID);
+                    listOFTables.Add(ACDBCalTableIds.AUDPROC_TBL_ID);
+                    listOFTables.Add(ACDBCalTableIds.VOCPROC_TBL_ID);
 
                     foreach (uint tblID in listOFTables)
                     {

@@ -97,7 +97,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                 {
                     // An AMDB file gets an AMDB-specific version record instead of SWP. It applies
                     // to this file only.
-                    fileVer = new AcdbVersionInfo("AMDB", 0, 1, (uint)ToVersion.Revision, info.CodecName, info.CplInfo);
+                    fileVer = new AcdbVersionInfo("AMDB", 0, 1, ToVersion.Revision, info.CodecName, info.CplInfo);
 
                     // The AMDB modules are read and written through the session manager, not
                     // through this file manager. So this runs once for each AMDB-type file in the

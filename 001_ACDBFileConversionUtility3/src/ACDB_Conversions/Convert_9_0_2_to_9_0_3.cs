@@ -68,7 +68,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                 foreach (XmlNode moduleObj in moduleDoc.FirstChild)
                 {
                     
-                    retResult = ((IConversionWizardDataProcessor)sessionManager).UpdateModuleVersion(DSP_TYPE.ADSP, ConverterUtils.ConvertIDStrToUInt32(moduleObj.Attributes["ID"].Value), moduleObj,false);
+                    retResult = sessionManager.UpdateModuleVersion(DSP_TYPE.ADSP, ConverterUtils.ConvertIDStrToUInt32(moduleObj.Attributes["ID"].Value), moduleObj,false);
                     
                 } 
                 // The summary line depends only on the result of the last block in the list.
@@ -150,7 +150,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
 
             Dictionary<uint, uint> multipleModulesAudioMap = new Dictionary<uint, uint>();
             multipleModulesAudioMap.Add(3, 4);
-            result = ((IConversionWizardDataProcessor)sessionManager).UpdateTopologyVersion(multipleModulesAudioMap);
+            result = sessionManager.UpdateTopologyVersion(multipleModulesAudioMap);
             if( result.Code == QSM_RESULT.SUCCESS)
             {
                 WaveInputSummaryString += "--> removed TimeWarp module definitions from voice stream voc\\par ";
@@ -224,7 +224,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                                     // The default lookup takes two of its keys from the primary
                                     // index (values 0 and 1) and one from the secondary index
                                     // (value 2). Both lists must hold at least that many entries.
-                                    object systemDefObjData = defaultDataRepo.get_voc_system_default_data_payload(out dataLength, 0x00010E41, 1, SYSDEF_VOCPROC_SAMPLERATE.SYSDEF_VOC_SR_VALUE_48_KHZ, SYSDEF_DIRECTION.SYSDEF_DIRECTION_TX, 0, 1, SYSDEF_DEVICE_CATEGORY._SYSDEF_DEVICE_CATEGORY_NONE, SYSDEF_DEVICE_CATEGORY._SYSDEF_DEVICE_CATEGORY_NONE, SYSDEF_DUAL_MIC_DEVICE_MODE._SYSDEF_DUAL_MIC_DEVICE_MODE_NA, SYSDEF_SAMPLERATE._SYSDEF_SAMPLERATE_NA, SYSDEF_SAMPLERATE._SYSDEF_SAMPLERATE_NA, 0, (uint)Primeidx.IdxValueList[0], (uint)Primeidx.IdxValueList[1], (uint)currentBlock.IdxValueList[2], 0x00010EE4, 0);
+                                    object systemDefObjData = defaultDataRepo.get_voc_system_default_data_payload(out dataLength, 0x00010E41, 1, SYSDEF_VOCPROC_SAMPLERATE.SYSDEF_VOC_SR_VALUE_48_KHZ, SYSDEF_DIRECTION.SYSDEF_DIRECTION_TX, 0, 1, SYSDEF_DEVICE_CATEGORY._SYSDEF_DEVICE_CATEGORY_NONE, SYSDEF_DEVICE_CATEGORY._SYSDEF_DEVICE_CATEGORY_NONE, SYSDEF_DUAL_MIC_DEVICE_MODE._SYSDEF_DUAL_MIC_DEVICE_MODE_NA, SYSDEF_SAMPLERATE._SYSDEF_SAMPLERATE_NA, SYSDEF_SAMPLERATE._SYSDEF_SAMPLERATE_NA, 0, Primeidx.IdxValueList[0], Primeidx.IdxValueList[1], currentBlock.IdxValueList[2], 0x00010EE4, 0);
 
                                     byte[] avcRVECalData = (byte[])systemDefObjData;
 
@@ -395,7 +395,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                 foreach (XmlNode moduleObj in moduleDoc.FirstChild)
                 {
                     moduleDoc.RemoveAll();
-                    retResult = ((IConversionWizardDataProcessor)sessionManager).UpdateModuleVersion(DSP_TYPE.ADSP, 0x000108A1, moduleObj, true);
+                    retResult = sessionManager.UpdateModuleVersion(DSP_TYPE.ADSP, 0x000108A1, moduleObj, true);
                     
                 }
                 if (retResult.Code == QSM_RESULT.SUCCESS)
@@ -430,7 +430,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
             {
                 moduleDoc.RemoveAll();
                 // Only the result of the last node is checked below; the list holds one block.
-                retResult = ((IConversionWizardDataProcessor)sessionManager).AddModule(DSP_TYPE.ADSP, moduleObj);
+                retResult = sessionManager.AddModule(DSP_TYPE.ADSP, moduleObj);
             }
             if (retResult.Code == QSM_RESULT.SUCCESS)
             {

@@ -77,7 +77,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                 // list decides whether the summary lines are added.
                 foreach (XmlNode dataBlock in blockUpdateList.FirstChild)
                 {
-                    res = ((IConversionWizardDataProcessor)sessionManager).UpdateModuleVersion(DSP_TYPE.ADSP, ConverterUtils.ConvertIDStrToUInt32(dataBlock.Attributes["ID"].Value), dataBlock, false);
+                    res = sessionManager.UpdateModuleVersion(DSP_TYPE.ADSP, ConverterUtils.ConvertIDStrToUInt32(dataBlock.Attributes["ID"].Value), dataBlock, false);
                 }
 
                 if (res.Code == QSM_RESULT.SUCCESS)
@@ -128,7 +128,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
             foreach (XmlNode dataBlock in blockUpdateList.FirstChild)
             {
                 blockUpdateList.RemoveAll();
-                res = ((IConversionWizardDataProcessor)sessionManager).AddModule(DSP_TYPE.ADSP, dataBlock);
+                res = sessionManager.AddModule(DSP_TYPE.ADSP, dataBlock);
             }
             // The outcome is judged only from the last AddModule result.
             if (res.Code == QSM_RESULT.SUCCESS)
@@ -474,11 +474,11 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                                     if (si.IdxValueList[5] != 0)
                                     {
                                         dir = SYSDEF_DIRECTION.VOICE_STREAM_TX;
-                                        if ((uint)(8000) == si.IdxValueList[5])
+                                        if (8000 == si.IdxValueList[5])
                                         {
                                             rateEnum = SYSDEF_VOCPROC_SAMPLERATE.VOCPROC_SR_8000;
                                         }
-                                        else if ((uint)(16000) == si.IdxValueList[5])
+                                        else if (16000 == si.IdxValueList[5])
                                         {
                                             rateEnum = SYSDEF_VOCPROC_SAMPLERATE.VOCPROC_SR_16000;
                                         }
@@ -486,11 +486,11 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                                     else if (si.IdxValueList[6] != 0)
                                     {
                                         dir = SYSDEF_DIRECTION.VOICE_STREAM_RX;
-                                        if ((uint)(8000) == si.IdxValueList[6])
+                                        if (8000 == si.IdxValueList[6])
                                         {
                                             rateEnum = SYSDEF_VOCPROC_SAMPLERATE.VOCPROC_SR_8000;
                                         }
-                                        else if ((uint)(16000) == si.IdxValueList[6])
+                                        else if (16000 == si.IdxValueList[6])
                                         {
                                             rateEnum = SYSDEF_VOCPROC_SAMPLERATE.VOCPROC_SR_16000;
                                         }
@@ -686,15 +686,15 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                                     // In this table index 1 holds the rate in Hz. Any value other
                                     // than 8000, 16000 or 48000 leaves out_rxRate as it was, which
                                     // is zero or the rate of an earlier entry.
-                                    if ((uint)(8000) == si.IdxValueList[1])
+                                    if (8000 == si.IdxValueList[1])
                                     {
                                         out_rxRate = SYSDEF_SAMPLERATE.SAMPLERATE_8000;
                                     }
-                                    else if ((uint)(16000) == si.IdxValueList[1])
+                                    else if (16000 == si.IdxValueList[1])
                                     {
                                         out_rxRate = SYSDEF_SAMPLERATE.SAMPLERATE_16000;
                                     }
-                                    else if ((uint)(48000) == si.IdxValueList[1])
+                                    else if (48000 == si.IdxValueList[1])
                                     {
                                         out_rxRate = SYSDEF_SAMPLERATE.SAMPLERATE_48000;
                                     }

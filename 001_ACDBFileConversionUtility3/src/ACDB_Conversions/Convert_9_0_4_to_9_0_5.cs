@@ -78,7 +78,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                 // The list holds a single block, so result reflects only that block's update.
                 foreach (XmlNode blockNode in doc.FirstChild)
                 {
-                    result = ((IConversionWizardDataProcessor)sessionManager).UpdateModuleVersion(DSP_TYPE.ADSP, ConverterUtils.ConvertIDStrToUInt32(blockNode.Attributes["ID"].Value), blockNode, false);
+                    result = sessionManager.UpdateModuleVersion(DSP_TYPE.ADSP, ConverterUtils.ConvertIDStrToUInt32(blockNode.Attributes["ID"].Value), blockNode, false);
                 }
 
                 // Building Conversion Summary
@@ -123,7 +123,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                     {
                         // Get all Area definitions from the system database
                         XmlNode areaList;
-                        ((IDefinitionsProvider)sessionManager).GetAllAreaDefinitions(out areaList);
+                        sessionManager.GetAllAreaDefinitions(out areaList);
 
                         // Now create an wspprocessor doc to pass this areaList to 'UpdateAVCSTopologies'
                         XmlDocument wspFileProcessorDoc = new XmlDocument();
@@ -184,7 +184,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                 return (conversionSummary);
 
             List<PrimaryIndices> PriIdxList;
-            acdbFilePro.GetPrimeIndicesList((uint)FILE_TYPE.FILE_TYPE_DEVICE_ABSENT, out PriIdxList);
+            acdbFilePro.GetPrimeIndicesList(FILE_TYPE.FILE_TYPE_DEVICE_ABSENT, out PriIdxList);
             // An empty primary index list is treated the same as a missing table. A null list is
             // not caught here.
             if (PriIdxList != null && PriIdxList.Count == 0)
@@ -201,7 +201,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                 {
                     secIdxList = new List<SecondaryIndices>();
 
-                    acdbFilePro.GetSecondaryIndicesList((uint)FILE_TYPE.FILE_TYPE_DEVICE_ABSENT, pri, out secIdxList);
+                    acdbFilePro.GetSecondaryIndicesList(FILE_TYPE.FILE_TYPE_DEVICE_ABSENT, pri, out secIdxList);
                     if (secIdxList != null)
                     {
                         foreach (SecondaryIndices sec in secIdxList)
@@ -211,7 +211,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                             {
                                 if (sec.IdxValueList[sec.IdxValueList.Count - 1] == AUDIOSPHERE_PARAM_ID_MEADIAINFO)
                                 {
-                                    result = acdbFilePro.RemoveCalData((uint)FILE_TYPE.FILE_TYPE_DEVICE_ABSENT, pri, sec);
+                                    result = acdbFilePro.RemoveCalData(FILE_TYPE.FILE_TYPE_DEVICE_ABSENT, pri, sec);
                                     if (result == QSM_RESULT.SUCCESS)
                                     {
                                         updated = true;
@@ -257,7 +257,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                                             SecondaryIndices TmpSec = new SecondaryIndices(indexValueList.ToArray());
 
                                             //Add default data to GDB/UPT and MCS
-                                            result = acdbFilePro.SetCalData((uint)FILE_TYPE.FILE_TYPE_DEVICE_ABSENT, pri, TmpSec, defDataBytes, false);
+                                            result = acdbFilePro.SetCalData(FILE_TYPE.FILE_TYPE_DEVICE_ABSENT, pri, TmpSec, defDataBytes, false);
                                             if (result != QSM_RESULT.SUCCESS)
                                             {
                                                 conversionSummary += @"Error: " + errStr + @"\par ";
@@ -726,7 +726,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
 
             foreach (XmlNode blockNode in doc.FirstChild)
             {
-                result = ((IConversionWizardDataProcessor)sessionManager).UpdateModuleVersion(DSP_TYPE.ADSP, ConverterUtils.ConvertIDStrToUInt32(blockNode.Attributes["ID"].Value), blockNode, false);
+                result = sessionManager.UpdateModuleVersion(DSP_TYPE.ADSP, ConverterUtils.ConvertIDStrToUInt32(blockNode.Attributes["ID"].Value), blockNode, false);
             }
 
             // Building Conversion Summary

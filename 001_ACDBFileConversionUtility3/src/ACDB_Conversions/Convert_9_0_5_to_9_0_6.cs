@@ -1696,14 +1696,14 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                                         // FSTV defaults are requested with every context argument
                                         // at BEGIN or 0, so the payload does not depend on device,
                                         // rate or channel.
-                                        def = sddRepo.get_aud_system_default_data_payload(out payloadSize, PID_FSTV, paramVersion, SystemDefaultDataUtilityInterOp.SYSDEF_DIRECTION.SYSDEF_DIRECTION_BEGIN, (UInt32)0, SystemDefaultDataUtilityInterOp.SYSDEF_DEVICE_CATEGORY.SYSDEF_DEVICE_CATEGORY_BEGIN, SystemDefaultDataUtilityInterOp.SYSDEF_DUAL_MIC_DEVICE_MODE.SYSDEF_DUAL_MIC_BEGIN, SystemDefaultDataUtilityInterOp.SYSDEF_APPTYPE.SYSDEF_APPTYPE_BEGIN, SystemDefaultDataUtilityInterOp.SYSDEF_SAMPLERATE.SYSDEF_SAMPLERATE_BEGIN, 0, 0, 0, 0, ref depValue);
+                                        def = sddRepo.get_aud_system_default_data_payload(out payloadSize, PID_FSTV, paramVersion, SystemDefaultDataUtilityInterOp.SYSDEF_DIRECTION.SYSDEF_DIRECTION_BEGIN, 0, SystemDefaultDataUtilityInterOp.SYSDEF_DEVICE_CATEGORY.SYSDEF_DEVICE_CATEGORY_BEGIN, SystemDefaultDataUtilityInterOp.SYSDEF_DUAL_MIC_DEVICE_MODE.SYSDEF_DUAL_MIC_BEGIN, SystemDefaultDataUtilityInterOp.SYSDEF_APPTYPE.SYSDEF_APPTYPE_BEGIN, SystemDefaultDataUtilityInterOp.SYSDEF_SAMPLERATE.SYSDEF_SAMPLERATE_BEGIN, 0, 0, 0, 0, ref depValue);
                                         break;
                                     }
                                 case Voice:
                                 case LSM:
                                 case ULP:
                                     {
-                                        def = sddRepo.get_voc_system_default_data_payload(out payloadSize, (UInt32)PID_FSTV, paramVersion, default(SystemDefaultDataUtilityInterOp.SYSDEF_VOCPROC_SAMPLERATE), SystemDefaultDataUtilityInterOp.SYSDEF_DIRECTION.SYSDEF_DIRECTION_BEGIN, (UInt32)0, (UInt32)0, SystemDefaultDataUtilityInterOp.SYSDEF_DEVICE_CATEGORY.SYSDEF_DEVICE_CATEGORY_BEGIN, SystemDefaultDataUtilityInterOp.SYSDEF_DEVICE_CATEGORY.SYSDEF_DEVICE_CATEGORY_BEGIN, SystemDefaultDataUtilityInterOp.SYSDEF_DUAL_MIC_DEVICE_MODE.SYSDEF_DUAL_MIC_BEGIN, SystemDefaultDataUtilityInterOp.SYSDEF_SAMPLERATE.SYSDEF_SAMPLERATE_BEGIN, SystemDefaultDataUtilityInterOp.SYSDEF_SAMPLERATE.SYSDEF_SAMPLERATE_BEGIN, 0, 0, 0, 0, 0, 0);
+                                        def = sddRepo.get_voc_system_default_data_payload(out payloadSize, PID_FSTV, paramVersion, default(SystemDefaultDataUtilityInterOp.SYSDEF_VOCPROC_SAMPLERATE), SystemDefaultDataUtilityInterOp.SYSDEF_DIRECTION.SYSDEF_DIRECTION_BEGIN, 0, 0, SystemDefaultDataUtilityInterOp.SYSDEF_DEVICE_CATEGORY.SYSDEF_DEVICE_CATEGORY_BEGIN, SystemDefaultDataUtilityInterOp.SYSDEF_DEVICE_CATEGORY.SYSDEF_DEVICE_CATEGORY_BEGIN, SystemDefaultDataUtilityInterOp.SYSDEF_DUAL_MIC_DEVICE_MODE.SYSDEF_DUAL_MIC_BEGIN, SystemDefaultDataUtilityInterOp.SYSDEF_SAMPLERATE.SYSDEF_SAMPLERATE_BEGIN, SystemDefaultDataUtilityInterOp.SYSDEF_SAMPLERATE.SYSDEF_SAMPLERATE_BEGIN, 0, 0, 0, 0, 0, 0);
 
                                         break;
                                     }

@@ -145,7 +145,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
 						    if (Acdb.FileInfo.FileType == FILE_CATEGORY.AUDIOVOICE)
 						    {
 							    List<PrimaryIndices> primaryIndices;
-							    Acdb.GetPrimeIndicesList((uint)AUDPROCVOLTBL_TABLE_ID, out primaryIndices);
+							    Acdb.GetPrimeIndicesList(AUDPROCVOLTBL_TABLE_ID, out primaryIndices);
 							    foreach (PrimaryIndices primInd in primaryIndices)
 							    {
 								    // The first primary index value is used as the device ID.
@@ -159,7 +159,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
 								    {
 									    uint[] channelTypes = devProps.GetChannelTypes();
 									    List<SecondaryIndices> secondaryIndices;
-									    Acdb.GetSecondaryIndicesList((uint)AUDPROCVOLTBL_TABLE_ID, primInd, out secondaryIndices);
+									    Acdb.GetSecondaryIndicesList(AUDPROCVOLTBL_TABLE_ID, primInd, out secondaryIndices);
 									    foreach (SecondaryIndices secondaryIndex in secondaryIndices)
 									    {
 										    byte[] tableBytes;
@@ -209,12 +209,12 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                                                                 }
                                                                 else
                                                                 {
-																    bytes.Add((byte)0);
+																    bytes.Add(0);
                                                                 }
 																	// push 3 bytes of padding
-																	bytes.Add((byte)0);
-																	bytes.Add((byte)0);
-																	bytes.Add((byte)0);
+																	bytes.Add(0);
+																	bytes.Add(0);
+																	bytes.Add(0);
 
 																	// insert volume second
 																	if (i == 1)
@@ -285,9 +285,9 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
 															        // Insert Channels
 																            bytes.Add((byte)channelTypes[i]);
 																	        // push 3 bytes of padding
-																			bytes.Add((byte)0);
-																			bytes.Add((byte)0);
-																			bytes.Add((byte)0);
+																			bytes.Add(0);
+																			bytes.Add(0);
+																			bytes.Add(0);
 																		    bytes.AddRange(BitConverter.GetBytes(cor));
 
 															        Byte_Datapair.AddRange(bytes);
@@ -297,11 +297,11 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
 														        {
 															        List<byte> bytes = new List<byte>();
 															        // Insert Channels as 0 for padding
-																            bytes.Add((byte)0);
+																            bytes.Add(0);
 																	        // push 3 bytes of padding
-																			bytes.Add((byte)0);
-																			bytes.Add((byte)0);
-																			bytes.Add((byte)0);
+																			bytes.Add(0);
+																			bytes.Add(0);
+																			bytes.Add(0);
 																			// insert gain
 																			bytes.AddRange(BitConverter.GetBytes((uint)0));
 															        Byte_Datapair.AddRange(bytes);

@@ -88,7 +88,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
             // This cast throws InvalidCastException if the session manager does not implement
             // IConversionWizardDataProcessor.
             QACTSessionManagerNS.IConversionWizardDataProcessor dataProcessor =
-                (QACTSessionManagerNS.IConversionWizardDataProcessor)sessionManager;
+                sessionManager;
             {
                 QACTSessionManagerNS.QSMResult QSMResult = new QACTSessionManagerNS.QSMResult();
                 XmlDocument xmlDoc = new XmlDocument();

@@ -161,7 +161,7 @@ namespace ACDBFileConversionUtility3.Codec_Conversions
         public static bool CreateACodecAcdbFile(IQACTSessionManager sessionManager, IACDBVersionInfo toVersion, ref string msg)
         {
             //Create new workspace file
-            QSMResult result = ((IConversionWizardDataProcessor)sessionManager).CreateCodecAcdbFileInstance();
+            QSMResult result = sessionManager.CreateCodecAcdbFileInstance();
             if (result.Code != QSM_RESULT.SUCCESS)
             {
                 msg = result.LogMessage;
@@ -178,7 +178,7 @@ namespace ACDBFileConversionUtility3.Codec_Conversions
         public static bool AddNewWCD9340Tables(IQACTSessionManager sessionManager, IACDBVersionInfo toVersion, ref string msg)
         {
             //for WDSP_Module_Calibration
-            QSMResult result = ((IConversionWizardDataProcessor)sessionManager).AddTable(FILE_CATEGORY.CODEC, 33u);
+            QSMResult result = sessionManager.AddTable(FILE_CATEGORY.CODEC, 33u);
             if (result.Code == QSM_RESULT.SUCCESS)
             {
                 msg += "Added a new table: " + "WDSP_Module_Calibration" + " in Codec.acdb file. \\par ";
@@ -191,7 +191,7 @@ namespace ACDBFileConversionUtility3.Codec_Conversions
             }
 
             //for WDSP_Module_Connection
-            result = ((IConversionWizardDataProcessor)sessionManager).AddTable(FILE_CATEGORY.CODEC, 34u);
+            result = sessionManager.AddTable(FILE_CATEGORY.CODEC, 34u);
             if (result.Code == QSM_RESULT.SUCCESS)
             {
                 msg += "Added a new table: " + "WDSP_Module_Connectionn" + " in Codec.acdb file. \\par ";
@@ -204,7 +204,7 @@ namespace ACDBFileConversionUtility3.Codec_Conversions
             }
 
             //for WDSP_SubGraph_Connection
-            result = ((IConversionWizardDataProcessor)sessionManager).AddTable(FILE_CATEGORY.CODEC, 35u);
+            result = sessionManager.AddTable(FILE_CATEGORY.CODEC, 35u);
             if (result.Code == QSM_RESULT.SUCCESS)
             {
                 msg += "Added a new table: " + "WDSP_SubGraph_Connection" + " in Codec.acdb file. \\par ";
@@ -217,7 +217,7 @@ namespace ACDBFileConversionUtility3.Codec_Conversions
             }
 
             //for WDSP_Dynamic_Module_Info
-            result = ((IConversionWizardDataProcessor)sessionManager).AddTable(FILE_CATEGORY.CODEC, 36u);
+            result = sessionManager.AddTable(FILE_CATEGORY.CODEC, 36u);
             if (result.Code == QSM_RESULT.SUCCESS)
             {
                 msg += "Added a new table: " + "WDSP_Dynamic_Module_Info" + " in Codec.acdb file. \\par ";
@@ -230,7 +230,7 @@ namespace ACDBFileConversionUtility3.Codec_Conversions
             }
 
             //for WDSP_Module_Info_Data
-            result = ((IConversionWizardDataProcessor)sessionManager).AddTable(FILE_CATEGORY.CODEC, 37u);
+            result = sessionManager.AddTable(FILE_CATEGORY.CODEC, 37u);
             if (result.Code == QSM_RESULT.SUCCESS)
             {
                 msg += "Added a new table: " + "WDSP_Module_Info_Data" + " in Codec.acdb file. \\par ";
@@ -276,7 +276,7 @@ namespace ACDBFileConversionUtility3.Codec_Conversions
             // The string has no XML declaration, so FirstChild is the root WDSP_DEVICE_PROPERTIES
             // element that gets passed on.
             tempDevDoc.LoadXml(strDevicePropertiesDef);
-            ((IConversionWizardDataProcessor)sessionManager).SetDevPropertiesDefWDSP(tempDevDoc.FirstChild);
+            sessionManager.SetDevPropertiesDefWDSP(tempDevDoc.FirstChild);
 
             string strID_FWK = ConverterUtils.ConvertIDUInt32ToStr(78401u);
             string strID_Module_Instance = ConverterUtils.ConvertIDUInt32ToStr(78403u);
@@ -287,7 +287,7 @@ namespace ACDBFileConversionUtility3.Codec_Conversions
 
             XmlDocument tempGlobalDoc = new XmlDocument();
             tempGlobalDoc.LoadXml(strGlobalPropertiesDef);
-            ((IConversionWizardDataProcessor)sessionManager).SetGlobalPropertiesDefWDSP(tempGlobalDoc.FirstChild);
+            sessionManager.SetGlobalPropertiesDefWDSP(tempGlobalDoc.FirstChild);
 
             return true;
         }
@@ -307,7 +307,7 @@ namespace ACDBFileConversionUtility3.Codec_Conversions
             // AddModuleDefinition.
             foreach (XmlNode curNode in tempDoc.FirstChild)
             {
-                currentRes = ((IConversionWizardDataProcessor)sessionManager).AddModuleDefinition(DSP_TYPE.CDSP, curNode);
+                currentRes = sessionManager.AddModuleDefinition(DSP_TYPE.CDSP, curNode);
                 if (currentRes.Code != QSM_RESULT.SUCCESS)
                 {
                     msg += "Failed to add module definitions in Workspace file. \\par";
@@ -336,7 +336,7 @@ namespace ACDBFileConversionUtility3.Codec_Conversions
             // in the workspace.
             foreach (XmlNode curNode in tempDoc.FirstChild)
             {
-                currentRes = ((IConversionWizardDataProcessor)sessionManager).AddParamDefinition(DSP_TYPE.CDSP, curNode);
+                currentRes = sessionManager.AddParamDefinition(DSP_TYPE.CDSP, curNode);
                 if (currentRes.Code != QSM_RESULT.SUCCESS)
                 {
                     msg += "Failed to add parameter definitions in Workspace file. \\par";
@@ -356,7 +356,7 @@ namespace ACDBFileConversionUtility3.Codec_Conversions
             // exactly 8 characters, or ToUInt64 reads too few bytes and throws. On a little-endian
             // machine, the first character ends up in the lowest byte.
             UInt64 chunkID = BitConverter.ToUInt64(Encoding.ASCII.GetBytes("WDPRPLUT"), 0);
-            currentRes = ((IConversionWizardDataProcessor)sessionManager).AddChunk(FILE_CATEGORY.CODEC, chunkID);
+            currentRes = sessionManager.AddChunk(FILE_CATEGORY.CODEC, chunkID);
             if (currentRes.Code != QSM_RESULT.SUCCESS)
             {
                 msg += "Failed to add device properties chunk in codec.acdb. \\par";
@@ -374,7 +374,7 @@ namespace ACDBFileConversionUtility3.Codec_Conversions
             // The global properties chunk is built the same way from its own 8-character tag. It
             // must be added before the global property values below, which are written into it.
             UInt64 chunkID = BitConverter.ToUInt64(Encoding.ASCII.GetBytes("WGPRPLUT"), 0);
-            currentRes = ((IConversionWizardDataProcessor)sessionManager).AddChunk(FILE_CATEGORY.CODEC, chunkID);
+            currentRes = sessionManager.AddChunk(FILE_CATEGORY.CODEC, chunkID);
             if (currentRes.Code != QSM_RESULT.SUCCESS)
             {
                 msg += "Failed to add global properties chunk in codec.acdb. \\par";
@@ -404,10 +404,10 @@ namespace ACDBFileConversionUtility3.Codec_Conversions
 
             // The results of these two calls are not checked, so the method returns true whatever
             // they report.
-            currentRes = ((IConversionWizardDataProcessor)sessionManager).AddANewGlobalPropertyWDSP(78401u, fwkModuleIdPayload);
+            currentRes = sessionManager.AddANewGlobalPropertyWDSP(78401u, fwkModuleIdPayload);
             // The 78403u value starts as four zero bytes.
             byte[] dataInt = new byte[4];
-            currentRes = ((IConversionWizardDataProcessor)sessionManager).AddANewGlobalPropertyWDSP(78403u, dataInt);
+            currentRes = sessionManager.AddANewGlobalPropertyWDSP(78403u, dataInt);
             return true;
         }
     }

@@ -288,7 +288,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             }
 
             TableDefinitions tblDef;
-            ((IConversionWizardDataProcessor)sessionMgr).GetAnyTableDefinition(acdbVerInfo, out tblDef);
+            sessionMgr.GetAnyTableDefinition(acdbVerInfo, out tblDef);
 
             acdbFilePro.ParseCalTables(ref qsmRes, tblDef, PARSE_MODE.JIT);
             if (qsmRes.Code != QSM_RESULT.SUCCESS)
@@ -528,11 +528,11 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                         }
                     }
                     uint? moduleVer;
-                    ((IDefinitionsProvider)sessionManager).GetModuleVersion(DS1AP_MODULE, out moduleVer);
+                    sessionManager.GetModuleVersion(DS1AP_MODULE, out moduleVer);
                     List<uint> topologyIDList = ACDB_Conversions.Convert_9_0_6_to_9_0_7.GetTopologyListContainingModule(sessionManager, DS1AP_MODULE);
                     // DS1AP data updates run only when the session reports module version 0.
                     // Nothing is updated if no version was returned.
-                    if (moduleVer.HasValue && moduleVer.Value == (uint)0)
+                    if (moduleVer.HasValue && moduleVer.Value == 0)
                     {
                         this.ConversionSummary += ACDB_Conversions.Convert_9_0_6_to_9_0_7.DS1AP_Updates(acdbFilePro, topologyIDList);
                     }
@@ -554,7 +554,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                     }
                     this.ConversionSummary += ACDB_Conversions.Convert_9_0_2_to_9_0_3.UpdateWorkspaceforTimeWarpModule(sessionManager, acdbFilePro);
                     XmlNode areaNode;
-                    ((IDefinitionsProvider)sessionManager).GetAllAreaDefinitions(out areaNode);
+                    sessionManager.GetAllAreaDefinitions(out areaNode);
                     XmlDocument xmlDocument = new XmlDocument();
                     XmlNode importedNode = xmlDocument.ImportNode(areaNode, true);
                     xmlDocument.AppendChild(importedNode);
@@ -570,7 +570,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             {
                 #region Remove unsupported modules from Workspace file.
                 string modulesSummary = "";
-                qsmRes = ((IConversionWizardDataProcessor)sessionManager).RemoveUnsupportedModules(DSP_TYPE.ADSP, removedModules);
+                qsmRes = sessionManager.RemoveUnsupportedModules(DSP_TYPE.ADSP, removedModules);
 
                 if (qsmRes.Code == QSM_RESULT.SUCCESS)
                 {
@@ -585,7 +585,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                 }
 
                 modulesSummary = "";
-                qsmRes = ((IConversionWizardDataProcessor)sessionManager).RemoveUnsupportedModules(DSP_TYPE.ADSP, deprecatedModules);
+                qsmRes = sessionManager.RemoveUnsupportedModules(DSP_TYPE.ADSP, deprecatedModules);
 
                 if (qsmRes.Code == QSM_RESULT.SUCCESS)
                 {
@@ -608,8 +608,8 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                 doc.LoadXml("<Block name=\"TX_VOICE_FLUENCE_PROV2\" ID=\"0x00010F17\" type=\"TX\" version=\"4\"/>");
 
                 // update 2 existing modules 
-                qsmRes = ((IConversionWizardDataProcessor)sessionManager).ReplaceModule(DSP_TYPE.ADSP, TX_VOICE_FPECNS_QM, doc.FirstChild);
-                qsmRes = ((IConversionWizardDataProcessor)sessionManager).ReplaceModule(DSP_TYPE.ADSP, TX_VOICE_FLUENCE_PROV2, doc.FirstChild);
+                qsmRes = sessionManager.ReplaceModule(DSP_TYPE.ADSP, TX_VOICE_FPECNS_QM, doc.FirstChild);
+                qsmRes = sessionManager.ReplaceModule(DSP_TYPE.ADSP, TX_VOICE_FLUENCE_PROV2, doc.FirstChild);
 
                 if (qsmRes.Code == QSM_RESULT.SUCCESS)
                 {
@@ -628,7 +628,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                 foreach (XmlNode moduleNode in doc.FirstChild)
                 {
                     doc.RemoveAll();
-                    qsmRes = ((IConversionWizardDataProcessor)sessionManager).AddModuleDefinition(DSP_TYPE.ADSP, moduleNode);
+                    qsmRes = sessionManager.AddModuleDefinition(DSP_TYPE.ADSP, moduleNode);
                     if (qsmRes.Code != QSM_RESULT.SUCCESS)
                     {
                         break;
@@ -655,7 +655,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                 doc.RemoveAll();
                 doc.LoadXml("<TOPOLOGY name=\"VOICE_RX_Default_V3\" ID=\"0x00010F8B\" type=\"RX\"><Block name =\"RX_GAIN\" ID=\"0x00010F20\"/><Block name =\"RX_VOICE_FNS_V2\" ID=\"0x00010F24\" dynamicModule=\"true\"/><Block name =\"RX_VOICE_WV_V2\" ID=\"0x00010F1A\"/><Block name =\"RX_VOICE_WV\" ID=\"0x00010EE2\"/><Block name =\"RX_VOICE_AIG\" ID=\"0x00010EFF\" gain_dependant=\"Yes\" inBasicView=\"true\"/><Block name =\"RX_VOICE_DRC\" ID=\"0x00010EF2\" gain_dependant=\"Yes\" inBasicView=\"true\"/><Block name =\"RX_VOICE_FIR\" ID=\"0x00010EEA\" gain_dependant=\"Yes\"/><Block name =\"RX_VOICE_IIR\" ID=\"0x00010EE8\" gain_dependant=\"Yes\" inBasicView=\"true\"/><Block name =\"RX_VOICE_VOL\" ID=\"0x00010EF5\" gain_dependant=\"Yes\" inBasicView=\"true\"/><Block name =\"RX_VOICE_AVC_RVE\" ID=\"0x00010EE4\"/><Block name =\"RX_VOICE_DEC_GAIN\" ID=\"0x00010EFA\" inBasicView=\"true\"/><Block name =\"RX_VOICE_PBE\" ID=\"0x00010EE5\"/><Block name =\"RX_VOICE_HPF\" ID=\"0x00010F12\" /><Block name =\"RX_VOICE_MBDRC_V2\" ID=\"0x00010F23\" dynamicModule = \"true\"/><Block name =\"RX_VOICE_SPKR_GAIN\" ID=\"0x00010EF9\" inBasicView=\"true\"/></TOPOLOGY>");
 
-                qsmRes = ((IConversionWizardDataProcessor)sessionManager).AddNewTopology(doc.FirstChild, AREA.VOICE_COPP_RX);
+                qsmRes = sessionManager.AddNewTopology(doc.FirstChild, AREA.VOICE_COPP_RX);
                 if (qsmRes.Code == QSM_RESULT.SUCCESS)
                 {
                     modulesSummary = "Added support for VOICE_RX_Default_V3.";
@@ -688,7 +688,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                 newTopologyIdList.Add(0x00010F87, 2);
                 newTopologyIdList.Add(0x00010F88, 2);
                 newTopologyIdList.Add(0x00010F86, 2);
-                ((IConversionWizardDataProcessor)sessionManager).UpdateTopologyVersion(newTopologyIdList);
+                sessionManager.UpdateTopologyVersion(newTopologyIdList);
 
                 #endregion
 
@@ -704,7 +704,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
 
                 foreach (XmlNode module in xmlDoc.FirstChild)
                 {
-                    qsmRes1 = ((IConversionWizardDataProcessor)sessionManager).UpdateModuleVersion(DSP_TYPE.ADSP, ConverterUtils.ConvertIDStrToUInt32(module.Attributes["ID"].Value), module, false);
+                    qsmRes1 = sessionManager.UpdateModuleVersion(DSP_TYPE.ADSP, ConverterUtils.ConvertIDStrToUInt32(module.Attributes["ID"].Value), module, false);
                 }
 
                 if (qsmRes1.Code == QSM_RESULT.SUCCESS)
@@ -720,7 +720,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                 xmlDoc.LoadXml("<BLOCK_LIST><Block name=\"TX_VOICE_FV5ECNS_SM\" ID=\"0x00010F09\" version=\"8\" type=\"TX\" /><Block name=\"TX_VOICE_FV5ECNS_DM\" ID=\"0x00010F0A\" version=\"9\" type=\"TX\" /><Block name=\"TX_VOICE_FLUENCE_PROV2\" ID=\"0x00010F17\" version=\"6\" type=\"TX\" /><Block name=\"TX_VOICE_DM_FV5_BROADSIDE\" ID=\"0x00010F18\" version=\"5\" type=\"TX\" /><Block name=\"TX_VOICE_SMECNS_V2\" ID=\"0x00010F1F\" version=\"3\" type=\"TX\" /></BLOCK_LIST>");
                 foreach (XmlNode module in xmlDoc.FirstChild.ChildNodes)
                 {
-                    qsmRes2 = ((IConversionWizardDataProcessor)sessionManager).UpdateModuleVersion(DSP_TYPE.ADSP, ConverterUtils.ConvertIDStrToUInt32(module.Attributes["ID"].Value), module, false);
+                    qsmRes2 = sessionManager.UpdateModuleVersion(DSP_TYPE.ADSP, ConverterUtils.ConvertIDStrToUInt32(module.Attributes["ID"].Value), module, false);
                     if (qsmRes2.Code == QSM_RESULT.SUCCESS)
                     {
                         modulesSummary = "-->" + "\\b Updated Fluence/Fluence Pro and SMECNS Modules \\b0" + " \\par ";
@@ -733,7 +733,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                     }
                 }
                 uint? version;
-                QSMResult qsmRes3 = ((IDefinitionsProvider)sessionManager).GetModuleVersion(DS1AP_MODULE, out version);
+                QSMResult qsmRes3 = sessionManager.GetModuleVersion(DS1AP_MODULE, out version);
                 if (qsmRes3.Code != QSM_RESULT.SUCCESS)
                 {
                     this.ConversionSummary += "--> Unable to get version for DS1AP module!";
@@ -744,7 +744,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                     xmlDoc.LoadXml("<BLOCK_LIST><Block name=\"AUDIO_DS1AP\" ID=\"0x00010775\" version=\"2\" type=\"RX\" /></BLOCK_LIST>");
                     foreach (XmlNode module in xmlDoc.FirstChild)
                     {
-                        qsmRes3 = ((IConversionWizardDataProcessor)sessionManager).UpdateModuleVersion(DSP_TYPE.ADSP, ConverterUtils.ConvertIDStrToUInt32(module.Attributes["ID"].Value), module, false);
+                        qsmRes3 = sessionManager.UpdateModuleVersion(DSP_TYPE.ADSP, ConverterUtils.ConvertIDStrToUInt32(module.Attributes["ID"].Value), module, false);
                     }
                     if (qsmRes3.Code == QSM_RESULT.SUCCESS)
                     {
@@ -771,7 +771,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                 this.ConversionSummary += modulesSummary;
                 this.ConversionSummary += "\\par ";
                 uint? LEC_version;
-                QSMResult qsmRes11 = ((IDefinitionsProvider)sessionManager).GetModuleVersion(audio_air_moduel_id, out LEC_version);
+                QSMResult qsmRes11 = sessionManager.GetModuleVersion(audio_air_moduel_id, out LEC_version);
                 if (qsmRes11.Code == QSM_RESULT.SUCCESS && LEC_version.HasValue)
                 {
                     xmlDoc = new XmlDocument();
@@ -779,7 +779,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                     xmlDoc.LoadXml("<BLOCK_LIST><Block name=\"AUDIO_TX_AIG\" ID=\"0x00010716\" version=\"0\" type=\"BOTH\" /></BLOCK_LIST>");
                     foreach (XmlNode module in xmlDoc.FirstChild)
                     {
-                        ((IConversionWizardDataProcessor)sessionManager).UpdateModuleVersion(DSP_TYPE.ADSP, ConverterUtils.ConvertIDStrToUInt32(module.Attributes["ID"].Value), module, false);
+                        sessionManager.UpdateModuleVersion(DSP_TYPE.ADSP, ConverterUtils.ConvertIDStrToUInt32(module.Attributes["ID"].Value), module, false);
                     }
                 }
                 #endregion
@@ -807,7 +807,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
 
             #region Add instance ID to Area defs
             // Add instance IDs to all area definitions and module lists
-            qsmRes = ((IConversionWizardDataProcessor)sessionManager).AddInstanceIDtoAreaDefinitions();
+            qsmRes = sessionManager.AddInstanceIDtoAreaDefinitions();
 
             if (qsmRes.Code == QSM_RESULT.SUCCESS)
             {
@@ -903,7 +903,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                 }
 
                 //remove Adaptive ANC tables
-                qsmRes.Code = acdbFilePro.RemoveTable((uint)0x00000011);  // Adaptive ANC Table
+                qsmRes.Code = acdbFilePro.RemoveTable(0x00000011);  // Adaptive ANC Table
 
                 if (qsmRes.Code == QSM_RESULT.SUCCESS)
                 {
@@ -922,7 +922,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             sessionManager.UpdateWSPVersionID("6");
 
             #region Remove AB View Id for all topologies
-            ((IConversionWizardDataProcessor)sessionManager).RemoveABViewIDInTopologies();
+            sessionManager.RemoveABViewIDInTopologies();
             #endregion
 
             // update AVCS structure and software version of the ACDB files
@@ -1053,7 +1053,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                     {
                         ValidateWithSessionModule(modDef);
 
-                        QSMResult qsmRes = ((IConversionWizardDataProcessor)sessionManager).AddModule(dspType, modDef);
+                        QSMResult qsmRes = sessionManager.AddModule(dspType, modDef);
 
                         // If the module already exists, it is reported as a duplicate and its name
                         // is not updated.
@@ -1067,7 +1067,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                         }
                         else if (qsmRes.Code == QSM_RESULT.SUCCESS)
                         {
-                            qsmRes = ((IConversionWizardDataProcessor)sessionManager).UpdateModuleName(DSP_TYPE.ADSP, modDef.ModuleId, modDef.ModuleDisplayName);
+                            qsmRes = sessionManager.UpdateModuleName(DSP_TYPE.ADSP, modDef.ModuleId, modDef.ModuleDisplayName);
 
                             if (qsmRes.Code != QSM_RESULT.SUCCESS)
                             {
@@ -1091,7 +1091,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
         private void InitializeSessionData(IQACTSessionManager sessionManager)
         {
             XmlNode moduleListNode;
-            ((IDefinitionsProvider)sessionManager).GetAllBlockDefinitionsComplete(out moduleListNode);
+            sessionManager.GetAllBlockDefinitionsComplete(out moduleListNode);
             XmlNodeList moduleList = moduleListNode.SelectNodes("Block");
             foreach (XmlNode module in moduleList)
             {
@@ -1266,7 +1266,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                             if (!paramDefinitions.ContainsKey(pid))
                             {
                                 IParamDefinition pidDef = null;
-                                ((IConversionWizardDataProcessor)sessionManager).GetParamDefinitionObject(DSP_TYPE.ADSP, pid, out pidDef);
+                                sessionManager.GetParamDefinitionObject(DSP_TYPE.ADSP, pid, out pidDef);
                                 if (pidDef != null)
                                 {
                                     paramDefinitions.Add(pid, pidDef);
@@ -1276,7 +1276,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                     }
 
                     DSPModuleDefinition moduleXmlDef = new DSPModuleDefinition(moduleXEle, paramDefinitions, false);
-                    ((IConversionWizardDataProcessor)sessionManager).AddModule(DSP_TYPE.ADSP, (IModuleDefinition)moduleXmlDef);
+                    sessionManager.AddModule(DSP_TYPE.ADSP, moduleXmlDef);
                     ValidateWithSessionModule(moduleXmlDef);
                 }
             }

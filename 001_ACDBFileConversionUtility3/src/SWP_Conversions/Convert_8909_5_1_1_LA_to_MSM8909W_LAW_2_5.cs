@@ -281,7 +281,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                 {
                     // Version info is written last, after every data change, and the same object
                     // is used for all files.
-                    file.SetSoftwareVersionInfo((IACDBVersionInfo)newSWPVersionInfo);
+                    file.SetSoftwareVersionInfo(newSWPVersionInfo);
                 }
             }
             catch (Exception e)

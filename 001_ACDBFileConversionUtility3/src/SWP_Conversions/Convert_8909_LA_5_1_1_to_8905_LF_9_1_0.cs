@@ -135,7 +135,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                     // The DS1AP version is read from the workspace definitions for each global
                     // file, before the workspace DS1AP version is changed further down.
                     uint? DS1AP_MODULE_VERSION = null;
-                    ((IDefinitionsProvider)sessionManager).GetModuleVersion(DS1AP_MODULE, out DS1AP_MODULE_VERSION);
+                    sessionManager.GetModuleVersion(DS1AP_MODULE, out DS1AP_MODULE_VERSION);
                     List<uint> topologyList = ACDB_Conversions.Convert_9_0_6_to_9_0_7.GetTopologyListContainingModule(sessionManager, DS1AP_MODULE);
 
                     // A null version is not equal to 0 under lifted comparison, so the DS1AP data
@@ -159,7 +159,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
 
 
                     XmlNode Areadef = null;
-                    ((IDefinitionsProvider)sessionManager).GetAllAreaDefinitions(out Areadef);
+                    sessionManager.GetAllAreaDefinitions(out Areadef);
                     // ImportNode makes a deep copy, so the AVCS custom info update works on a
                     // document that owns its own copy of the area definitions.
                     XmlDocument doc1 = new XmlDocument();
@@ -195,7 +195,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             topologyclientinforemovalmap.Add(0x10F86, 2);
 
 
-            ((IConversionWizardDataProcessor)sessionManager).UpdateTopologyVersion(topologyclientinforemovalmap);
+            sessionManager.UpdateTopologyVersion(topologyclientinforemovalmap);
 
             string retmsg = "";
 
@@ -218,7 +218,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             // BLOCK_LIST. Only the result of the last Block is kept and checked below.
             foreach (XmlNode currNode in xmlTempContents.FirstChild)
             {
-                qsmRes = ((IConversionWizardDataProcessor)sessionManager).UpdateModuleVersion(
+                qsmRes = sessionManager.UpdateModuleVersion(
                         obviro.mm.avt.UtilityLib.Enums.DSP_TYPE.ADSP,
                     ConverterUtils.ConvertIDStrToUInt32(currNode.Attributes["ID"].Value), currNode, false);
             }
@@ -263,7 +263,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             uint? DS1AP_MODULE_VERSIONN = null;
             // If the DS1AP version cannot be read, its workspace version update is skipped and
             // only a note is added to the summary.
-            QSMResult qsmres = ((IDefinitionsProvider)sessionManager).GetModuleVersion(DS1AP_MODULE, out DS1AP_MODULE_VERSIONN);
+            QSMResult qsmres = sessionManager.GetModuleVersion(DS1AP_MODULE, out DS1AP_MODULE_VERSIONN);
             if (qsmres.Code != QACTSessionManagerNS.QSM_RESULT.SUCCESS)
             {
                 this.ConversionSummary += "--> Unable to get version for DS1AP module!";
@@ -277,7 +277,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
 
             foreach (XmlNode currNode in xmlTempContents2.FirstChild)
             {
-                qsmres = ((IConversionWizardDataProcessor)sessionManager).UpdateModuleVersion(
+                qsmres = sessionManager.UpdateModuleVersion(
                         obviro.mm.avt.UtilityLib.Enums.DSP_TYPE.ADSP,
                     ConverterUtils.ConvertIDStrToUInt32(currNode.Attributes["ID"].Value), currNode, false);
             }
@@ -315,7 +315,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             QSMResult qsmResBwe = new QSMResult();
             foreach (XmlNode currNode in xmlTempContentsBwe.FirstChild)
             {
-                qsmResBwe = ((IConversionWizardDataProcessor)sessionManager).UpdateModuleVersion(
+                qsmResBwe = sessionManager.UpdateModuleVersion(
                         obviro.mm.avt.UtilityLib.Enums.DSP_TYPE.ADSP,
                     ConverterUtils.ConvertIDStrToUInt32(currNode.Attributes["ID"].Value), currNode, false);
             }
@@ -338,7 +338,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                 // This step adds a new module definition rather than updating a version, and its
                 // failure sets the result to false.
                 xmlTempContents3.RemoveAll();
-                qsmRes3 = ((IConversionWizardDataProcessor)sessionManager).AddModuleDefinition(
+                qsmRes3 = sessionManager.AddModuleDefinition(
                         obviro.mm.avt.UtilityLib.Enums.DSP_TYPE.ADSP, currNode);
             }
             if (qsmRes3.Code == QACTSessionManagerNS.QSM_RESULT.SUCCESS)
@@ -360,7 +360,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             uint? audio_air_version;
             audio_air_version = null;
 
-            QSMResult qsmRes4_get = ((IDefinitionsProvider)sessionManager).GetModuleVersion(audio_air_moduel_id, out audio_air_version);
+            QSMResult qsmRes4_get = sessionManager.GetModuleVersion(audio_air_moduel_id, out audio_air_version);
             // The AUDIO_TX_AIG version is updated only when the workspace already holds a
             // definition for that module. Otherwise nothing is added and the summary says nothing
             // about it.
@@ -374,7 +374,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                 "</BLOCK_LIST>");
             foreach (XmlNode currNode in xmlTempContents4.FirstChild)
             {
-                ((IConversionWizardDataProcessor)sessionManager).UpdateModuleVersion(
+                (sessionManager).UpdateModuleVersion(
                         obviro.mm.avt.UtilityLib.Enums.DSP_TYPE.ADSP,
                     ConverterUtils.ConvertIDStrToUInt32(currNode.Attributes["ID"].Value), currNode, false);
             }
@@ -383,7 +383,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
 
             // This workspace cleanup uses the same allowed list as the file-level removal, so
             // definitions and data keep the same module set.
-            QSMResult qsmres2 = ((IConversionWizardDataProcessor)sessionManager).RemoveUnsupportedModules(obviro.mm.avt.UtilityLib.Enums.DSP_TYPE.ADSP, allowedmods);
+            QSMResult qsmres2 = sessionManager.RemoveUnsupportedModules(obviro.mm.avt.UtilityLib.Enums.DSP_TYPE.ADSP, allowedmods);
             if (qsmres2.Code == QACTSessionManagerNS.QSM_RESULT.SUCCESS)
             {
                 ConversionSummary += "Input: Workspace file \\par ";

@@ -98,7 +98,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
 
                     //Remove unused modules     
                     processorResult = new QSMResult();
-                    processorResult = ((IConversionWizardDataProcessor)sessionManager).RemoveUnsupportedModules(DSP_TYPE.ADSP, moduleToRemoveLsit);
+                    processorResult = sessionManager.RemoveUnsupportedModules(DSP_TYPE.ADSP, moduleToRemoveLsit);
                     if (processorResult.Code == QSM_RESULT.SUCCESS)
                     {
                         this.ConversionSummary += "Input: Workspace file \\par ";
@@ -125,7 +125,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                     // reported.
                     foreach (XmlNode module in curDoc.FirstChild)
                     {
-                        processorResult = ((IConversionWizardDataProcessor)sessionManager).UpdateModuleVersion(DSP_TYPE.ADSP, ConverterUtils.ConvertIDStrToUInt32(module.Attributes["ID"].Value), module, false);
+                        processorResult = sessionManager.UpdateModuleVersion(DSP_TYPE.ADSP, ConverterUtils.ConvertIDStrToUInt32(module.Attributes["ID"].Value), module, false);
                     }
 
                     // No failure branch here: a failed version update adds nothing to the summary
@@ -144,7 +144,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                     // The quad-mic module TX_VOICE_FPECNS_QM (0x00010F88) is swapped for
                     // TX_VOICE_FLUENCE_PROV2 in the workspace, so topologies that used it keep a
                     // TX block before the old module is removed in the second phase.
-                    processorResult = ((IConversionWizardDataProcessor)sessionManager).ReplaceModule(DSP_TYPE.ADSP, TX_VOICE_FPECNS_QM, curDoc.FirstChild);
+                    processorResult = sessionManager.ReplaceModule(DSP_TYPE.ADSP, TX_VOICE_FPECNS_QM, curDoc.FirstChild);
 
                     if (processorResult.Code == QSM_RESULT.SUCCESS)
                     {
@@ -174,9 +174,9 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                     topologyMap.Add(69512, 2);
                     topologyMap.Add(69510, 2);
 
-                    ((IConversionWizardDataProcessor)sessionManager).UpdateTopologyVersion(topologyMap);
+                    sessionManager.UpdateTopologyVersion(topologyMap);
                     sessionManager.UpdateWSPVersionID("4");
-                    ((IConversionWizardDataProcessor)sessionManager).RemoveABViewIDInTopologies();
+                    sessionManager.RemoveABViewIDInTopologies();
                 }
                 catch (Exception ex)
                 {
@@ -206,7 +206,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                     // TX_VOICE_FPECNS_QM is only removed now, after the earlier ReplaceModule has
                     // moved its uses to FLUENCE_PROV2.
                     moduleToRemoveLsit.Add(TX_VOICE_FPECNS_QM);
-                    processorResult = ((IConversionWizardDataProcessor)sessionManager).RemoveUnsupportedModules(DSP_TYPE.ADSP, moduleToRemoveLsit);
+                    processorResult = sessionManager.RemoveUnsupportedModules(DSP_TYPE.ADSP, moduleToRemoveLsit);
                     if (processorResult.Code == QSM_RESULT.SUCCESS)
                     {
                         noteToAppend = "Removed support for TX_VOICE_FPECNS_QM.";
@@ -232,7 +232,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                         // inside the loop can stop the iteration early. Any block that is not
                         // passed to AddModuleDefinition is never added.
                         curDoc.RemoveAll();
-                        processorResult = ((IConversionWizardDataProcessor)sessionManager).AddModuleDefinition(DSP_TYPE.ADSP, module);
+                        processorResult = sessionManager.AddModuleDefinition(DSP_TYPE.ADSP, module);
                         if (processorResult.Code != QSM_RESULT.SUCCESS)
                         {
                             break;
@@ -258,7 +258,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                     // The topology is added to the voice-processing area. Its RX_VOICE_FNS_V2
                     // block is one of the module definitions added just above, so the module step
                     // has to run first.
-                    processorResult = ((IConversionWizardDataProcessor)sessionManager).AddNewTopology(curDoc.FirstChild, AREA.VOICE_COPP_RX);
+                    processorResult = sessionManager.AddNewTopology(curDoc.FirstChild, AREA.VOICE_COPP_RX);
                     if (processorResult.Code == QSM_RESULT.SUCCESS)
                     {
                         noteToAppend = "Added support for VOICE_RX_Default_V3.";
@@ -275,7 +275,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                     Dictionary<uint, uint> topologyMap = new Dictionary<uint, uint>();
                     topologyMap.Add(69515, 2);
 
-                    ((IConversionWizardDataProcessor)sessionManager).UpdateTopologyVersion(topologyMap);
+                    sessionManager.UpdateTopologyVersion(topologyMap);
 
                     //Removed unsupported topologies in Q9.0.1 version
                     topologyMap.Clear();
@@ -283,7 +283,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                     // VOICE_TX_QuadMicFluence ID (69493).
                     topologyMap.Add(69493, 2);
 
-                    processorResult = ((IConversionWizardDataProcessor)sessionManager).RemoveTopology(topologyMap);
+                    processorResult = sessionManager.RemoveTopology(topologyMap);
                     if (processorResult.Code == QSM_RESULT.SUCCESS)
                     {
                         noteToAppend = "Removed support for VOICE_TX_QuadMicFluence.";
@@ -352,10 +352,10 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                 }
 
                 ///*******Removing old voice tables from AVS 900*******////
-                ((IConversionWizardDataProcessor)sessionManager).RemoveTable(FILE_CATEGORY.AUDIOVOICE, 5);
-                ((IConversionWizardDataProcessor)sessionManager).RemoveTable(FILE_CATEGORY.AUDIOVOICE, 6);
-                ((IConversionWizardDataProcessor)sessionManager).RemoveTable(FILE_CATEGORY.AUDIOVOICE, 18);
-                ((IConversionWizardDataProcessor)sessionManager).RemoveTable(FILE_CATEGORY.GLOBAL, 7);
+                sessionManager.RemoveTable(FILE_CATEGORY.AUDIOVOICE, 5);
+                sessionManager.RemoveTable(FILE_CATEGORY.AUDIOVOICE, 6);
+                sessionManager.RemoveTable(FILE_CATEGORY.AUDIOVOICE, 18);
+                sessionManager.RemoveTable(FILE_CATEGORY.GLOBAL, 7);
 
                 /*  PART 3 : CONVERTING 901 WS/ACDB WITH CURRENT TOPOLOTGY TO 902 WITH UIDP2 TOPOLOGY  */  
 
@@ -380,7 +380,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
 
                 foreach (XmlNode module in curDoc1.FirstChild)
                 {
-                    processorResult = ((IConversionWizardDataProcessor)sessionManager).UpdateModuleVersion(DSP_TYPE.ADSP, ConverterUtils.ConvertIDStrToUInt32(module.Attributes["ID"].Value), module, false);
+                    processorResult = sessionManager.UpdateModuleVersion(DSP_TYPE.ADSP, ConverterUtils.ConvertIDStrToUInt32(module.Attributes["ID"].Value), module, false);
                 }
 
                 // Only the result of the AudioSphere version update is checked here; a failure
@@ -400,7 +400,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                     if (tempFile.FileInfo.FileType == FILE_CATEGORY.GLOBAL)
                     {
                         XmlNode areaNode;
-                        ((IDefinitionsProvider)sessionManager).GetAllAreaDefinitions(out areaNode);
+                        sessionManager.GetAllAreaDefinitions(out areaNode);
                         XmlDocument areaDoc = new XmlDocument();
                         XmlNode areaNode2 = areaDoc.ImportNode(areaNode, true);
                         areaDoc.AppendChild(areaNode2);

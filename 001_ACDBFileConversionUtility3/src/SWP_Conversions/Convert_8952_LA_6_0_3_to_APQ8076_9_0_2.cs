@@ -119,7 +119,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                             "AMDB",
                             0,
                             1,
-                            (uint)ToVersion.Revision,
+                            ToVersion.Revision,
                             versionInfo.CodecName,
                             versionInfo.CplInfo);
                     ConversionSummary += Convert_9_0_1_to_9_0_2.RemoveAMDBmodules(sessionManager);
@@ -386,7 +386,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             {
                 uint rx_devId = dProp.DeviceId;
               
-                PropertyData propData = (dProp as BaseProperties).GetPropertyData((uint)ACDBFileManagerPropIDEnum.PROP_ID_FLUENCE_DYNAMIC_MODULE_IDS_LIST);
+                PropertyData propData = dProp.GetPropertyData((uint)ACDBFileManagerPropIDEnum.PROP_ID_FLUENCE_DYNAMIC_MODULE_IDS_LIST);
                 if (propData != null)
                 {
                     payload = propData.GeneratePayload();
@@ -400,7 +400,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                         System.Buffer.BlockCopy(payload, offset, numTxDevIds, 0, KEYLEN);
                         offset += KEYLEN;
 
-                        for (int iter1 = 0; iter1 < (int)numTxDevIds[0]; iter1++)
+                        for (int iter1 = 0; iter1 < numTxDevIds[0]; iter1++)
                         {
 
                             int[] tx_devId = new int[1];
@@ -1264,7 +1264,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                 List<uint> supportedSampleRates = dProp.GetSupportedSampleRates();
                 byte[] avSyncPayload = null;
                 byte[] correctedPayload = null;
-                PropertyData propData = (dProp as BaseProperties).GetPropertyData(77549);
+                PropertyData propData = dProp.GetPropertyData(77549);
                 avSyncPayload = propData.GeneratePayload();
                 // The call is given a copy, so supportedSampleRates still holds all of the
                 // device's supported rates afterwards.
@@ -1280,7 +1280,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                         AVSyncDelay delay = new AVSyncDelay(BitConverter.ToUInt32(correctedPayload, offset), BitConverter.ToUInt32(correctedPayload, offset + 4));
                         delayList.Add(delay);
                     }
-                    (dProp as BaseProperties).SetPropertyData(77549, delayList);
+                    dProp.SetPropertyData(77549, delayList);
                     if (correctedSummary == "")
                     {
                         correctedSummary += "\\cf1 ";

@@ -190,7 +190,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                
                 // Applies the same module list at workspace level, in addition to each file's
                 // calibration tables.
-                result = ((IConversionWizardDataProcessor)sessionManager).RemoveUnsupportedModules(DSP_TYPE.ADSP, unsupportedModuleList);
+                result = sessionManager.RemoveUnsupportedModules(DSP_TYPE.ADSP, unsupportedModuleList);
 
                 if (result.Code == QSM_RESULT.SUCCESS)
                 {
@@ -210,7 +210,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                 // The replacement module is described by a single Block element. Its ID attribute
                 // holds the same value as TX_VOICE_FLUENCE_PROV2.
                 xmlStruct.LoadXml("<Block name=\"TX_VOICE_FLUENCE_PROV2\" ID=\"0x00010F17\" type=\"TX\"/>");
-                result = ((IConversionWizardDataProcessor)sessionManager).ReplaceModule(DSP_TYPE.ADSP, Convert_8996_7_0_7_to_8998_9_0_0.TX_VOICE_FPECNS_QM, xmlStruct.FirstChild);
+                result = sessionManager.ReplaceModule(DSP_TYPE.ADSP, Convert_8996_7_0_7_to_8998_9_0_0.TX_VOICE_FPECNS_QM, xmlStruct.FirstChild);
 
 
                 if (result.Code == QSM_RESULT.SUCCESS)
@@ -241,7 +241,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                 topList.Add(0x10F88, 2);
                 topList.Add(0x10F86, 2);
 
-                ((IConversionWizardDataProcessor)sessionManager).UpdateTopologyVersion(topList);
+                sessionManager.UpdateTopologyVersion(topList);
 
 
                 // Runs after the module and topology updates inside the same try, so any earlier
@@ -249,7 +249,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                 sessionManager.UpdateWSPVersionID("4");
 
                 // Remove ABViewID in Topologies
-                ((IConversionWizardDataProcessor)sessionManager).RemoveABViewIDInTopologies();
+                sessionManager.RemoveABViewIDInTopologies();
             }
             catch (Exception ex)
             {
@@ -746,7 +746,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                     foreach (PrimaryIndices prim in primIndList)
                     {
                         secondaryIndList = new List<SecondaryIndices>();
-                        acdbFilePro.GetSecondaryIndicesList((uint)tblID, prim, out secondaryIndList);
+                        acdbFilePro.GetSecondaryIndicesList(tblID, prim, out secondaryIndList);
 
                         if (secondaryIndList != null)
                         {
@@ -757,7 +757,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                                     // Entries are removed while the secondary list is being
                                     // iterated. That list is a separate copy returned by
                                     // GetSecondaryIndicesList.
-                                    QSM_RESULT result = acdbFilePro.RemoveCalData((uint)tblID, prim, sec);
+                                    QSM_RESULT result = acdbFilePro.RemoveCalData(tblID, prim, sec);
                                     {
                                         if (result != QSM_RESULT.SUCCESS)
                                         {

@@ -98,7 +98,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                 // These session-level steps run once after the per-file loop and act on the whole
                 // workspace. Any exception here marks the conversion as failed. Result codes other
                 // than success also set IsSuccess to false, but the later steps still run.
-                qsmResult = ((IConversionWizardDataProcessor)sessionManager).RemoveUnsupportedModules(DSP_TYPE.ADSP, _unsupportedModuleIDList);
+                qsmResult = sessionManager.RemoveUnsupportedModules(DSP_TYPE.ADSP, _unsupportedModuleIDList);
                 if (qsmResult.Code == QSM_RESULT.SUCCESS)
                 {
                     ConversionSummary += "Input: Workspace file \\par ";
@@ -115,7 +115,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                 // The XML block is the replacement module's descriptor. Its ID 0x00010F17 must
                 // match TX_VOICE_FLUENCE_PROV2.
                 xmlDoc.LoadXml("<Block name=\"TX_VOICE_FLUENCE_PROV2\" ID=\"0x00010F17\" type=\"TX\"/>");
-                qsmResult = ((IConversionWizardDataProcessor)sessionManager).ReplaceModule(DSP_TYPE.ADSP, TX_VOICE_FPECNS_QM, xmlDoc.FirstChild);
+                qsmResult = sessionManager.ReplaceModule(DSP_TYPE.ADSP, TX_VOICE_FPECNS_QM, xmlDoc.FirstChild);
                 if (qsmResult.Code == QSM_RESULT.SUCCESS)
                 {
                     ConversionSummary += "Input: Workspace file \\par ";
@@ -146,10 +146,10 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                 _topologyVersionsMap.Add(0x10F86, 2);
 
                 //Update Topologies
-                ((IConversionWizardDataProcessor)sessionManager).UpdateTopologyVersion(_topologyVersionsMap);
+                sessionManager.UpdateTopologyVersion(_topologyVersionsMap);
                 // Stamps the workspace format version as "4".
                 sessionManager.UpdateWSPVersionID("4");
-                ((IConversionWizardDataProcessor)sessionManager).RemoveABViewIDInTopologies();
+                sessionManager.RemoveABViewIDInTopologies();
 
             }
             catch (Exception ex)
@@ -304,7 +304,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
 
                     if (isupdated)
                     {
-                        acdbFilePro.SetDevicePropertyData(curDeviceProp.DeviceId, ACDBV3DevicePropertyPIDS.AUDPROC_CMN_TOPID, ((PropertyData)tmpList).GeneratePayload());
+                        acdbFilePro.SetDevicePropertyData(curDeviceProp.DeviceId, ACDBV3DevicePropertyPIDS.AUDPROC_CMN_TOPID, tmpList.GeneratePayload());
                         strRetbox += "--> Replaced Audio COPP Topology : VOICE_TX_QuadMicFluence topology with VOICE_TX_QM_FLUENCE_PROV2 \\par ";
 
                     }

@@ -72,7 +72,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             // The new property is added with value 0, written as 4 bytes in the machine byte order
             // given by BitConverter.
             UInt32 enable = 0;
-            QSMResult result = ((IConversionWizardDataProcessor)sessionManager).AddANewDevicePropertyADSP(0x1323E, BitConverter.GetBytes(enable));
+            QSMResult result = sessionManager.AddANewDevicePropertyADSP(0x1323E, BitConverter.GetBytes(enable));
             if (result.Code != QSM_RESULT.SUCCESS)
             {
                 msg = result.LogMessage;

@@ -141,7 +141,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                         // session manager must also implement it or this cast throws. Any
                         // exception lands in the catch below, which marks the whole conversion
                         // failed.
-                        QSMResult result = ((IConversionWizardDataProcessor)sessionManager).RemoveUnsupportedModules(DSP_TYPE.ADSP, moduleList);
+                        QSMResult result = sessionManager.RemoveUnsupportedModules(DSP_TYPE.ADSP, moduleList);
                         if (result.Code == QACTSessionManagerNS.QSM_RESULT.SUCCESS)
                         {
                             ConversionSummary += @"Input: Workspace file \par ";
@@ -161,7 +161,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                         // TOPOLOGY node itself. HorSeq and VerSeq place each block: column 1, rows
                         // 1 to 16, in this order.
                         varNode.LoadXml("<TOPOLOGY name=\"VOICE_RX_Default_V2\" ID=\"0x00010F8A\" type=\"RX\"><Block name=\"RX_GAIN\" ID=\"0x00010F20\" HorSeq=\"1\" VerSeq=\"1\" /><Block name=\"RX_VOICE_FNS\" ID=\"0x00010EEB\" dynamicModule=\"true\" HorSeq=\"1\" VerSeq=\"2\" /><Block name=\"RX_VOICE_WV_V2\" ID=\"0x00010F1A\" HorSeq=\"1\" VerSeq=\"3\" /><Block name=\"RX_VOICE_WV\" ID=\"0x00010EE2\" HorSeq=\"1\" VerSeq=\"4\" /><Block name=\"RX_VOICE_AIG\" ID=\"0x00010EFF\" gain_dependant=\"Yes\" inBasicView=\"true\" HorSeq=\"1\" VerSeq=\"5\" /><Block name=\"RX_VOICE_DRC\" ID=\"0x00010EF2\" gain_dependant=\"Yes\" inBasicView=\"true\" HorSeq=\"1\" VerSeq=\"6\" /><Block name=\"RX_VOICE_FIR\" ID=\"0x00010EEA\" gain_dependant=\"Yes\" HorSeq=\"1\" VerSeq=\"7\" /><Block name=\"RX_VOICE_IIR\" ID=\"0x00010EE8\" gain_dependant=\"Yes\" inBasicView=\"true\" HorSeq=\"1\" VerSeq=\"8\" /><Block name=\"RX_VOICE_VOL\" ID=\"0x00010EF5\" gain_dependant=\"Yes\" inBasicView=\"true\" HorSeq=\"1\" VerSeq=\"9\" /><Block name=\"RX_VOICE_AVC_RVE\" ID=\"0x00010EE4\" HorSeq=\"1\" VerSeq=\"10\" /><Block name=\"RX_VOICE_ECRX\" ID=\"0x00010EED\" HorSeq=\"1\" VerSeq=\"11\" /><Block name=\"RX_VOICE_DEC_GAIN\" ID=\"0x00010EFA\" inBasicView=\"true\" HorSeq=\"1\" VerSeq=\"12\" /><Block name=\"RX_VOICE_PBE\" ID=\"0x00010EE5\" HorSeq=\"1\" VerSeq=\"13\" /><Block name=\"RX_VOICE_HPF\" ID=\"0x00010F12\" HorSeq=\"1\" VerSeq=\"14\" /><Block name=\"RX_VOICE_MBDRC_V2\" ID=\"0x00010F23\" dynamicModule=\"true\" HorSeq=\"1\" VerSeq=\"15\" /><Block name=\"RX_VOICE_SPKR_GAIN\" ID=\"0x00010EF9\" inBasicView=\"true\" HorSeq=\"1\" VerSeq=\"16\" /></TOPOLOGY>");
-                        result = ((IConversionWizardDataProcessor)sessionManager).AddNewTopology(varNode.FirstChild, AREA.VOICE_COPP_RX);
+                        result = sessionManager.AddNewTopology(varNode.FirstChild, AREA.VOICE_COPP_RX);
                         if (result.Code == QACTSessionManagerNS.QSM_RESULT.SUCCESS)
                         {
                             varvalue = "Added support for VOICE_RX_Default_V2.";
@@ -180,7 +180,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                         // The V3 topology swaps the FNS block for FNS_V2 and drops the ECRX block;
                         // it has no position attributes.
                         varNode.LoadXml("<TOPOLOGY name=\"VOICE_RX_Default_V3\" ID=\"0x00010F8B\" type=\"RX\"><Block name =\"RX_GAIN\" ID=\"0x00010F20\"/><Block name =\"RX_VOICE_FNS_V2\" ID=\"0x00010F24\" dynamicModule=\"true\"/><Block name =\"RX_VOICE_WV_V2\" ID=\"0x00010F1A\"/><Block name =\"RX_VOICE_WV\" ID=\"0x00010EE2\"/><Block name =\"RX_VOICE_AIG\" ID=\"0x00010EFF\" gain_dependant=\"Yes\" inBasicView=\"true\"/><Block name =\"RX_VOICE_DRC\" ID=\"0x00010EF2\" gain_dependant=\"Yes\" inBasicView=\"true\"/><Block name =\"RX_VOICE_FIR\" ID=\"0x00010EEA\" gain_dependant=\"Yes\"/><Block name =\"RX_VOICE_IIR\" ID=\"0x00010EE8\" gain_dependant=\"Yes\" inBasicView=\"true\"/><Block name =\"RX_VOICE_VOL\" ID=\"0x00010EF5\" gain_dependant=\"Yes\" inBasicView=\"true\"/><Block name =\"RX_VOICE_AVC_RVE\" ID=\"0x00010EE4\"/><Block name =\"RX_VOICE_DEC_GAIN\" ID=\"0x00010EFA\" inBasicView=\"true\"/><Block name =\"RX_VOICE_PBE\" ID=\"0x00010EE5\"/><Block name =\"RX_VOICE_HPF\" ID=\"0x00010F12\" /><Block name =\"RX_VOICE_MBDRC_V2\" ID=\"0x00010F23\" dynamicModule = \"true\"/><Block name =\"RX_VOICE_SPKR_GAIN\" ID=\"0x00010EF9\" inBasicView=\"true\"/></TOPOLOGY>");
-                        result = ((IConversionWizardDataProcessor)sessionManager).AddNewTopology(varNode.FirstChild, AREA.VOICE_COPP_RX);
+                        result = sessionManager.AddNewTopology(varNode.FirstChild, AREA.VOICE_COPP_RX);
                         if (result.Code == QACTSessionManagerNS.QSM_RESULT.SUCCESS)
                         {
                             varvalue = "Added support for VOICE_RX_Default_V3.";
@@ -203,7 +203,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                         foreach (System.Xml.XmlNode varblockNode in varNode.FirstChild)
                         {
                             varNode.RemoveAll();
-                            result = ((IConversionWizardDataProcessor)sessionManager).AddModuleDefinition(DSP_TYPE.ADSP, varblockNode);
+                            result = sessionManager.AddModuleDefinition(DSP_TYPE.ADSP, varblockNode);
                         }
                         // Only the result of the last call in the loop above reaches this check.
                         if (result.Code == QACTSessionManagerNS.QSM_RESULT.SUCCESS)
@@ -224,7 +224,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                         {
                             // IDs are read from each block's ID attribute as hex text. The last
                             // argument is passed as false for every block.
-                            result = ((IConversionWizardDataProcessor)sessionManager).UpdateModuleVersion(DSP_TYPE.ADSP, ConverterUtils.ConvertIDStrToUInt32(varNodeval.Attributes["ID"].Value), varNodeval, false);
+                            result = sessionManager.UpdateModuleVersion(DSP_TYPE.ADSP, ConverterUtils.ConvertIDStrToUInt32(varNodeval.Attributes["ID"].Value), varNodeval, false);
                         }
 
                         // When the version update fails, no summary line is written and retVal is
@@ -240,7 +240,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                         // The workspace version ID is updated here, after all module and topology
                         // edits.
                         sessionManager.UpdateWSPVersionID("4");
-                        ((IConversionWizardDataProcessor)sessionManager).RemoveABViewIDInTopologies();
+                        sessionManager.RemoveABViewIDInTopologies();
                         string ConversionSummary1 = "";
                         // The MEC step's result is combined with retVal, so failures recorded
                         // above are kept. Its summary goes

@@ -71,7 +71,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             foreach (System.Xml.XmlNode varblockNode in varNode.FirstChild)
             {
                 varNode.RemoveAll();
-                result = ((IConversionWizardDataProcessor)sessionManager).AddModule(DSP_TYPE.ADSP, varblockNode);
+                result = sessionManager.AddModule(DSP_TYPE.ADSP, varblockNode);
             }
             if (result.Code == QACTSessionManagerNS.QSM_RESULT.SUCCESS)
             {
@@ -88,7 +88,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             varNode.RemoveAll();
             // The topology is registered in the CUSTOM area, not voice processing.
             varNode.LoadXml("<TOPOLOGY name=\"LSM_TX_TOPOLOGY_ID_ACD\" ID=\"0x00012C1F\" type=\"RX\"><Block name=\"LSM_MODULE_ACD\" ID=\"0x00012C1E\" inBasicView=\"true\" /></TOPOLOGY>");
-            result = ((IConversionWizardDataProcessor)sessionManager).AddNewTopology(varNode.FirstChild, AREA.LSM);
+            result = sessionManager.AddNewTopology(varNode.FirstChild, AREA.LSM);
             if (result.Code == QACTSessionManagerNS.QSM_RESULT.SUCCESS)
             {
                 varvalue = "Added support for ACD.";

@@ -50,14 +50,14 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
         public Convert_MDM9x07_LE_5_0_1_to_MDM9607_LE_2_2()
         {
             FromVersion.SWPName = "MDM9x07.LE.1.0";
-            FromVersion.Major = (uint)5;
-            FromVersion.Minor = (uint)1;
-            FromVersion.Revision = (uint)0;
+            FromVersion.Major = 5;
+            FromVersion.Minor = 1;
+            FromVersion.Revision = 0;
 
             ToVersion.SWPName = "MDM9607.LE.2.2";
-            ToVersion.Major = (uint)11;
-            ToVersion.Minor = (uint)0;
-            ToVersion.Revision = (uint)1;
+            ToVersion.Major = 11;
+            ToVersion.Minor = 0;
+            ToVersion.Revision = 1;
             ToVersion.CplInfo = 0;
 
             // This instance gets the same SWP names as this conversion but keeps its own numeric
@@ -300,18 +300,18 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             // Maps topology IDs to their new version numbers. Dictionary.Add throws on a duplicate
             // key, so each ID must appear only once.
             Dictionary<uint, uint> TIDMap = new Dictionary<uint, uint>();
-            TIDMap.Add((uint)0x10F77, (uint)0x7);
-            TIDMap.Add((uint)0x10F8A, 0x2);
-            TIDMap.Add((uint)0x10F8B, 0x2);
-            TIDMap.Add((uint)0x10F71, 0x2);
-            TIDMap.Add((uint)0x10F72, 0x2);
-            TIDMap.Add((uint)0x10F73, 0x5);
-            TIDMap.Add((uint)0x10F74, 0x3);
-            TIDMap.Add((uint)0x10F75, 0x3);
-            TIDMap.Add((uint)0x10F89, 0x2);
-            TIDMap.Add((uint)0x10F87, 0x2);
-            TIDMap.Add((uint)0x10F88, 0x2);
-            TIDMap.Add((uint)0x10F86, 0x2);
+            TIDMap.Add(0x10F77, 0x7);
+            TIDMap.Add(0x10F8A, 0x2);
+            TIDMap.Add(0x10F8B, 0x2);
+            TIDMap.Add(0x10F71, 0x2);
+            TIDMap.Add(0x10F72, 0x2);
+            TIDMap.Add(0x10F73, 0x5);
+            TIDMap.Add(0x10F74, 0x3);
+            TIDMap.Add(0x10F75, 0x3);
+            TIDMap.Add(0x10F89, 0x2);
+            TIDMap.Add(0x10F87, 0x2);
+            TIDMap.Add(0x10F88, 0x2);
+            TIDMap.Add(0x10F86, 0x2);
 
             sessionManager.UpdateTopologyVersion(TIDMap);
 
@@ -558,7 +558,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             {
                 foreach (XElement interfaceNode in interfaceElementList)
                 {
-                    string interfaceIdStr = interfaceNode.Attribute("I_id").Value as string;
+                    string interfaceIdStr = interfaceNode.Attribute("I_id").Value;
                     uint interfaceId = ConverterUtils.ConvertIDStrToUInt32(interfaceIdStr);
 
                     if (!paramDefinitions.ContainsKey(interfaceId))
@@ -713,7 +713,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                         // Process any missing parameters in the session
                         foreach (XElement interfaceNode in dataViewNode.Elements())
                         {
-                            string interfaceIdStr = interfaceNode.Attribute("I_id").Value as string;
+                            string interfaceIdStr = interfaceNode.Attribute("I_id").Value;
                             uint interfaceId = ConverterUtils.ConvertIDStrToUInt32(interfaceIdStr);
 
                             // A PID that no workspace interface defines is taken from the
@@ -759,7 +759,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             {
                 foreach (XElement interfaceNode in viewNode.Elements())
                 {
-                    string interfaceIdStr = interfaceNode.Attribute("I_id").Value as string;
+                    string interfaceIdStr = interfaceNode.Attribute("I_id").Value;
                     uint interfaceId = ConverterUtils.ConvertIDStrToUInt32(interfaceIdStr);
 
                     if (!paramDefinitions.ContainsKey(interfaceId))

@@ -162,7 +162,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             }
 
             //Modules whose default data is taken from the DSP instead.
-            List<uint> skipList = new List<uint>() {(uint)0x00010F18, (uint)0x00010F09, (uint)0x00010F0A};
+            List<uint> skipList = new List<uint>() {0x00010F18, 0x00010F09, 0x00010F0A};
             //Start Enablement of Module Discovery Feature
             List<IModuleDefinition> deprecatedModDefList = new List<IModuleDefinition>();
 

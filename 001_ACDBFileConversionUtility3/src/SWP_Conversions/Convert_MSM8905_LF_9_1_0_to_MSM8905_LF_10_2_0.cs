@@ -332,7 +332,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             // are not checked.
             foreach (XmlNode module in xml.FirstChild.ChildNodes)
             {
-                sessionManager.AddModule(DSP_TYPE.ADSP, (XmlNode)module);
+                sessionManager.AddModule(DSP_TYPE.ADSP, module);
             }
 
             // This is built only after every other step, so a file is stamped with the new version

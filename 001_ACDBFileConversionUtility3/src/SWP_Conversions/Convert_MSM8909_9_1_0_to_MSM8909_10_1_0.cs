@@ -82,7 +82,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
 
             // BitConverter.GetBytes on a uint yields 4 bytes in machine byte order, so a zero
             // value is four zero bytes.
-            QSMResult res = ((IConversionWizardDataProcessor)sessionManager).AddANewDevicePropertyADSP(78398u, BitConverter.GetBytes(WDSPMode));
+            QSMResult res = sessionManager.AddANewDevicePropertyADSP(78398u, BitConverter.GetBytes(WDSPMode));
 
             if (res.Code != QSM_RESULT.SUCCESS)
             {

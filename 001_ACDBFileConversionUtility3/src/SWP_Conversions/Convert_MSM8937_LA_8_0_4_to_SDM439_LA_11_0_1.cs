@@ -808,11 +808,11 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                 index += 4;
                 if (samplerateList.Contains(oldsamplerate))
                 {
-                    convertedList.AddRange(BitConverter.GetBytes((uint)oldsamplerate));
+                    convertedList.AddRange(BitConverter.GetBytes(oldsamplerate));
                     // This removes the rate from the list passed in. After the loop,
                     // samplerateList holds only the rates that had no old entry.
                     samplerateList.Remove(oldsamplerate);
-                    convertedList.AddRange(BitConverter.GetBytes((uint)AVSyncdelay));
+                    convertedList.AddRange(BitConverter.GetBytes(AVSyncdelay));
                 }
                 else
                 {
@@ -844,7 +844,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
 
                     foreach (UInt32 new_sampleRate in samplerateList)
                     {                        
-                        convertedList.AddRange(BitConverter.GetBytes((uint)new_sampleRate));
+                        convertedList.AddRange(BitConverter.GetBytes(new_sampleRate));
                         object getsysdef = new object();
                         uint isvalid = 0;
                         uint[] data = new uint[8];
@@ -852,7 +852,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                         // device category, sample rate and the first codec's name. Channel is
                         // always UNKNOWN and the mic mode always endfire mono.
                         getsysdef = systemDefaultdataRepo.get_codec_system_default_data(out isvalid, 77549,
-                            (uint)CHANNEL.UNKNOWN, (SYSDEF_DIRECTION)GetDirectionMaskEnumForSysdefLibrary(devDir), 
+                            (uint)CHANNEL.UNKNOWN, GetDirectionMaskEnumForSysdefLibrary(devDir), 
                             0, GetDevType(acdbFilePro), SYSDEF_DUAL_MIC_DEVICE_MODE.SYSDEF_ENDFIRE_MONO_CAP, SYSDEF_APPTYPE.NONE, GetSampleRateEnumForSysdefLibrary(new_sampleRate), 0, GetCodecTypeEnumForSysdefLibrary(codecType), 0, 0, ref data);
                         if (isvalid > 0)
                         {

@@ -107,7 +107,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             }
 
             // Remove unsupported modules in workspace file
-            QSMResult res = (((IConversionWizardDataProcessor)sessionManager).RemoveUnsupportedModules(DSP_TYPE.ADSP, UnsupportedModules));
+            QSMResult res = (sessionManager.RemoveUnsupportedModules(DSP_TYPE.ADSP, UnsupportedModules));
 
             // A failed removal only clears ret_status; the remaining steps still run and files are
             // still restamped.
@@ -131,7 +131,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             Topologies.Add(77334u, 1);
             Topologies.Add(70394u, 1); 
 
-            res = ((IConversionWizardDataProcessor)sessionManager).RemoveTopology(Topologies);
+            res = sessionManager.RemoveTopology(Topologies);
             if (res.Code != QSM_RESULT.SUCCESS)
             {
                 ConversionSummary += "Failed to remove deprecated topologies in Workspace file. \\par";

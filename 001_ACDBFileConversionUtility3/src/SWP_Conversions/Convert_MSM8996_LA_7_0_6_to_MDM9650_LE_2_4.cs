@@ -62,7 +62,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             // Maps topology 69495 to version 6; the workspace is updated in place before any file
             // gets its new version.
             remappedTopologies.Add(69495u, 6u);
-            ((IConversionWizardDataProcessor)sessionManager).UpdateTopologyVersion(remappedTopologies);
+            sessionManager.UpdateTopologyVersion(remappedTopologies);
 
             ConversionSummary += msg;
 

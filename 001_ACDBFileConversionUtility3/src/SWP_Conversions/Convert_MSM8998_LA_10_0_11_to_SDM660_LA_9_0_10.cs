@@ -75,7 +75,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             // run leaves the version ID as it was.
             sessionManager.UpdateWSPVersionID("4");
 
-            fileInfo = new AcdbVersionInfo(ToVersion.SWPName, ToVersion.Major, ToVersion.Minor, ToVersion.Revision, (String)ToVersion.CodecName, ToVersion.CplInfo);
+            fileInfo = new AcdbVersionInfo(ToVersion.SWPName, ToVersion.Major, ToVersion.Minor, ToVersion.Revision, ToVersion.CodecName, ToVersion.CplInfo);
 
             string buf = "";
             // A false result from the low-power listening removal does not abort the conversion;

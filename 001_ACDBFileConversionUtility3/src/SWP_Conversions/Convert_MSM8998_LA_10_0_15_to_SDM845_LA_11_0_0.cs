@@ -80,7 +80,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                     PerformAVSReplacement(sessionManager, currentFile, ref report);
                     PerformAVSRemoval(sessionManager, currentFile, ref report);
                     /*Set ACDB version to SDM845.LA.1.0*/
-                    currentFile.SetSoftwareVersionInfo((IACDBVersionInfo)firstVersion);
+                    currentFile.SetSoftwareVersionInfo(firstVersion);
                 }
                 // Per-file messages collected in report are discarded here. Only the deprecation
                 // report and the workspace report reach the summary.
@@ -765,7 +765,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                                         // payload for FNS V3 at 48 kHz Rx. The old FNS values are
                                         // not carried over.
                                         object out_data_arr_out = SystemDefDat.get_voc_system_default_data_payload(out payLoadSize, RX_VOICE_FNS_V3_MID,
-                                        (uint)0, (SYSDEF_VOCPROC_SAMPLERATE)48000, SYSDEF_DIRECTION.RX, 0, 1, SYSDEF_DEVICE_CATEGORY.UNKNOWN, SYSDEF_DEVICE_CATEGORY.UNKNOWN,
+                                        0, (SYSDEF_VOCPROC_SAMPLERATE)48000, SYSDEF_DIRECTION.RX, 0, 1, SYSDEF_DEVICE_CATEGORY.UNKNOWN, SYSDEF_DEVICE_CATEGORY.UNKNOWN,
                                                                                 SYSDEF_DUAL_MIC_DEVICE_MODE._NA, SYSDEF_SAMPLERATE._UNKNOWN, SYSDEF_SAMPLERATE._UNKNOWN, 0, 0, 0, 0, RX_VOICE_FNS_V2_MID, 0);
                                         // A zero payload size means no default exists for the
                                         // requested key, and it is reported as a failure.
@@ -1258,7 +1258,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
 
                                     /*Read new Payload for AVC_RVE_V2 for 8998 target */
                                     object out_data_arr_out = SystemDefDat.get_voc_system_default_data_payload(out payLoadSize, voice_avc_rve_pid_v2,
-                                    (uint)1, SYSDEF_VOCPROC_SAMPLERATE._44_1KHz, SYSDEF_DIRECTION.TX, 0, 1, SYSDEF_DEVICE_CATEGORY.UNKNOWN, SYSDEF_DEVICE_CATEGORY.UNKNOWN,
+                                    1, SYSDEF_VOCPROC_SAMPLERATE._44_1KHz, SYSDEF_DIRECTION.TX, 0, 1, SYSDEF_DEVICE_CATEGORY.UNKNOWN, SYSDEF_DEVICE_CATEGORY.UNKNOWN,
                                                                             SYSDEF_DUAL_MIC_DEVICE_MODE._NA, SYSDEF_SAMPLERATE._UNKNOWN, SYSDEF_SAMPLERATE._UNKNOWN, 0, 0, 0, 0, RX_VOICE_AVC_RVE_MID, 0);
 
                                     /*Merge the 2 payloads*/

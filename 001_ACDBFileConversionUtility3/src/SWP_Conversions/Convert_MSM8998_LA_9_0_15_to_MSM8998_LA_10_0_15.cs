@@ -81,7 +81,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
         {
             uint WDSPMode = 0;
 
-            QSMResult res = ((IConversionWizardDataProcessor)sessionManager).AddANewDevicePropertyADSP(78398u, BitConverter.GetBytes(WDSPMode));
+            QSMResult res = sessionManager.AddANewDevicePropertyADSP(78398u, BitConverter.GetBytes(WDSPMode));
 
             if (res.Code != QSM_RESULT.SUCCESS)
             {

@@ -309,28 +309,28 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                         case 0x00010F17:
                             if (!addedModuleDefinitions.Contains(0x00010F17))
                             {
-                                m_MIDDictReplace.Add(new Tuple<uint, string>((uint)0x00010F08, "TX_VOICE_FPECNS_QM"), definition);
+                                m_MIDDictReplace.Add(new Tuple<uint, string>(0x00010F08, "TX_VOICE_FPECNS_QM"), definition);
                                 addedModuleDefinitions.Add(0x00010F17);
                             }
                             break;
                         case 0x00010F24:
                             if (!addedModuleDefinitions.Contains(0x00010F24))
                             {
-                                m_MIDDictReplace.Add(new Tuple<uint, string>((uint)0x00010EEB, "RX_VOICE_FNS"), definition);
+                                m_MIDDictReplace.Add(new Tuple<uint, string>(0x00010EEB, "RX_VOICE_FNS"), definition);
                                 addedModuleDefinitions.Add(0x00010F24);
                             }
                             break;
                         case 0x00010F23:
                             if (!addedModuleDefinitions.Contains(0x00010F23))
                             {
-                                m_MIDDictReplace.Add(new Tuple<uint, string>((uint)0x00010EE6, "RX_VOICE_MBDRC"), definition);
+                                m_MIDDictReplace.Add(new Tuple<uint, string>(0x00010EE6, "RX_VOICE_MBDRC"), definition);
                                 addedModuleDefinitions.Add(0x00010F23);
                             }
                             break;
                         case 0x00010F1F:
                             if (!addedModuleDefinitions.Contains(0x00010F1F))
                             {
-                                m_MIDDictReplace.Add(new Tuple<uint, string>((uint)0x00010EE0, "TX_VOICE_SMECNS"), definition);
+                                m_MIDDictReplace.Add(new Tuple<uint, string>(0x00010EE0, "TX_VOICE_SMECNS"), definition);
                                 addedModuleDefinitions.Add(0x00010F1F);
                             }
                             break;
@@ -587,8 +587,8 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             // The edit is made on a clone and then committed in two steps. If the first step
             // fails, the second is skipped.
             DeviceProperties newDeviceProperty = currentDevProperty.Clone();
-            newDeviceProperty.SetPropertyData((uint)propertyId, propertyData);
-            newDeviceProperty.AddEditedProperty((uint)propertyId);
+            newDeviceProperty.SetPropertyData(propertyId, propertyData);
+            newDeviceProperty.AddEditedProperty(propertyId);
             QSMResult res = sessionManager.EditDeviceTopology(deviceID, newDeviceProperty);
             if (res.Code != QSM_RESULT.SUCCESS)
             {
@@ -1283,11 +1283,11 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                             // Only PID 0x000130A6 of module 0x000130A5 is reset. Any other PID of
                             // that module counts as a failure and ends processing for this primary
                             // index.
-                            List<SecondaryIndices> filteredIndices = sndIndxs.FindAll(sndIndx => (sndIndx.IdxValueList.ToList().Contains((uint)(0x000130A5))));
+                            List<SecondaryIndices> filteredIndices = sndIndxs.FindAll(sndIndx => (sndIndx.IdxValueList.ToList().Contains(0x000130A5)));
                             foreach (SecondaryIndices modSndIndx in filteredIndices)
                             {
                                 uint PID = modSndIndx.IdxValueList[modSndIndx.IdxValueList.Count - 1];
-                                if (PID == (uint)0x000130A6)
+                                if (PID == 0x000130A6)
                                 {
                                     byte[] bbweData = ConverterUtils.ConvertHexStringToBytes(data);
                                     // The final false argument differs from the other SetCalData
@@ -1334,7 +1334,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             SystemDefaultDataUtilityInterOp.ISystemDefaultDataRepository repos = new SystemDefaultDataUtilityInterOp.SystemDefaultDataRepositoryClass();
 
             uint RX_AVC_RVE_V2_PID = 0x00010E41;
-            uint RX_AVC_RVE_PID = (uint)0x00010E06;
+            uint RX_AVC_RVE_PID = 0x00010E06;
 
 
             foreach (uint tableID in tablesToCheck)
@@ -1355,7 +1355,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                             {
                                 // Only the V1 AVC/RVE parameter is moved. Other PIDs of the module
                                 // are left alone.
-                                if (avcrveIndx.IdxValueList[avcrveIndx.IdxValueList.Count - 1] != (uint)RX_AVC_RVE_PID) continue;
+                                if (avcrveIndx.IdxValueList[avcrveIndx.IdxValueList.Count - 1] != RX_AVC_RVE_PID) continue;
                                 byte[] avcrveData = null;
                                 acdbFilePro.GetCalData(tableID, primeIndxs, avcrveIndx, out avcrveData);
                                 object obj = repos.get_voc_system_default_data_payload(out errcode, RX_AVC_RVE_V2_PID, 1, SYSDEF_VOCPROC_SAMPLERATE.SYSDEF_VOCPROC_SAMPLERATE_32KHZ, SYSDEF_DIRECTION.SYSDEF_DIRECTION_RX, 0, 1, 0, 0, 0, 0, 0, 0, 0, 0, RX_VOICE_AVC_RVE_MID, 0);

@@ -17,8 +17,8 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
     /// </summary>
     class Convert_MSM8998_WP_9_0_6_to_SD845_WP_10_0_8 : SWPConverter
     {
-        private const uint DS1AP_MODULE = (uint)0x00010775; // 67445
-        private const uint VERSION_0 = (uint)0x00000000;
+        private const uint DS1AP_MODULE = 0x00010775; // 67445
+        private const uint VERSION_0 = 0x00000000;
 
         public Convert_MSM8998_WP_9_0_6_to_SD845_WP_10_0_8() : base()
         {

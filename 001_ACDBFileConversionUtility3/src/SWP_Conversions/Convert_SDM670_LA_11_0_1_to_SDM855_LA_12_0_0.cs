@@ -86,7 +86,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             #region Update Workspace file
             // The workspace block definitions get instance IDs before any ACDB table is moved; a
             // failure here is logged but the ACDB steps still run.
-            QSMResult qsmRes = ((IConversionWizardDataProcessor)sessionManager).AddInstanceIDtoAreaDefinitions();
+            QSMResult qsmRes = sessionManager.AddInstanceIDtoAreaDefinitions();
             if (qsmRes.Code == com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_RESULT.SUCCESS)
             {
                 ConversionSummary += "Input: Workspace file. \\par ";
@@ -233,15 +233,15 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                 {
                     TopoInfo toplist = new TopoInfo(oldTopoDef);
                     AVCSTopoSeqWithProcIDInfo topoStruct = new AVCSTopoSeqWithProcIDInfo();
-                    topoStruct.noOfTopologies = (uint)toplist.TopologyCount;
+                    topoStruct.noOfTopologies = toplist.TopologyCount;
 
                     foreach (TopoDef topo in toplist.TopList)
                     {
-                        AVCSTopoDefStructureWithProcID topoDeftmp = new AVCSTopoDefStructureWithProcID((uint)topo.topId, (uint)topo.topo_config);
+                        AVCSTopoDefStructureWithProcID topoDeftmp = new AVCSTopoDefStructureWithProcID(topo.topId, topo.topo_config);
                         
                         foreach (TopoModuleInfo mod in topo.ModInfoList)
                         {
-                            AVCSModuleProcIDInfo modID = new AVCSModuleProcIDInfo((uint)mod.ModID);
+                            AVCSModuleProcIDInfo modID = new AVCSModuleProcIDInfo(mod.ModID);
                             topoDeftmp.ADD(modID);
                         }
 
@@ -292,7 +292,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
 
             //Parse cal tables with new Audio/Voice table-tags
             TableDefinitions tmpTableDefs;
-            ((IConversionWizardDataProcessor)sessionMgr).GetAnyTableDefinition(acdbVerInfo, out tmpTableDefs);
+            sessionMgr.GetAnyTableDefinition(acdbVerInfo, out tmpTableDefs);
             // The tables are parsed again with the target version's definitions so that the new
             // table IDs are known; only entries with duplicate indices are overwritten.
             acdbFilePro.ParseCalTables(ref qsmRes, tmpTableDefs, PARSE_MODE.JIT);
@@ -388,7 +388,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                                             idxValueList_prim.Add(0);
                                             PrimaryIndices newPriIdx = new PrimaryIndices(idxValueList_prim.ToArray());
 
-                                            qsmRes.Code = acdbFilePro.SetCalData((uint)tblListMap[tblId], newPriIdx, (SecondaryIndices)secIdx, calData, true);
+                                            qsmRes.Code = acdbFilePro.SetCalData((uint)tblListMap[tblId], newPriIdx, secIdx, calData, true);
                                             
                                             if (qsmRes.Code != QSM_RESULT.SUCCESS)
                                             {
@@ -407,7 +407,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                                                 //Append 0 to the secondary indices list in case of any other module
                                                 idxValueList_sec.Insert((idxValueList_sec.Count - 1), 0);
                                                 SecondaryIndices newSecIdx = new SecondaryIndices(idxValueList_sec.ToArray());
-                                                qsmRes.Code = acdbFilePro.SetCalData((uint)tblListMap[tblId], newPriIdxsEnum.Current, (SecondaryIndices)newSecIdx, calData, true);
+                                                qsmRes.Code = acdbFilePro.SetCalData((uint)tblListMap[tblId], newPriIdxsEnum.Current, newSecIdx, calData, true);
                                                 
                                                 if (qsmRes.Code != QSM_RESULT.SUCCESS)
                                                 {
