@@ -26,7 +26,7 @@ namespace CodecPlugin
 
         public DataUpdateWizardHost(ICodecPluginHost iCPH, GraphEditorPluginHost graphPluginHost)
         {
-            m_iCPH = (ICodecPluginHost)iCPH;
+            m_iCPH = iCPH;
             _logger = Logger.Instance;
             m_graphPluginHost = graphPluginHost;
         }
