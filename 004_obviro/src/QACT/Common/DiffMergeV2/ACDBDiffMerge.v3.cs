@@ -99,14 +99,14 @@ namespace QACT.Common.DiffMergeV2
                     leftTVM.ForeColor = ColorVal.Black;
                     // Inverts a ticked box to unticked once its pair has been queued. A null
                     // (indeterminate) state is kept as it is, since it cannot be inverted.
-                    leftTVM.IsChecked = leftTVM.IsChecked == null ? null : (Nullable<bool>)!(bool)leftTVM.IsChecked;
+                    leftTVM.IsChecked = leftTVM.IsChecked == null ? null : !(bool)leftTVM.IsChecked;
                     this.UpdateFontStyle(leftTVM);
                     // Parent states are refreshed after each leaf, so a parent whose last checked
                     // child was just cleared gets unchecked too.
                     this.UpdateParentNodeCheckState(leftTVM, leftTVM.IsChecked);
 
                     rightTVM.ForeColor = ColorVal.Black;
-                    rightTVM.IsChecked = rightTVM.IsChecked == null ? null : (Nullable<bool>)!(bool)rightTVM.IsChecked;
+                    rightTVM.IsChecked = rightTVM.IsChecked == null ? null : !(bool)rightTVM.IsChecked;
                     this.UpdateFontStyle(rightTVM);
                     this.UpdateParentNodeCheckState(rightTVM, rightTVM.IsChecked);
 

@@ -220,7 +220,7 @@ namespace QACT.Common.DiffMergeV2
         {
             // Dispatcher.Invoke is synchronous, so the combo is already reset when this returns,
             // and items added later land after the placeholder.
-            base.Dispatcher.Invoke((System.Delegate)new Action(() =>
+            base.Dispatcher.Invoke(new Action(() =>
             {
                 cBox.Items.Clear();
                 cBox.Items.Add(defaultText);
@@ -265,7 +265,7 @@ namespace QACT.Common.DiffMergeV2
 
         private void EnableWaitCursor()
         {
-            base.Dispatcher.Invoke((System.Delegate)new Action(() =>
+            base.Dispatcher.Invoke(new Action(() =>
             {
                 Mouse.OverrideCursor = Cursors.Wait;
             }), DispatcherPriority.Background, new object[0]);
@@ -273,7 +273,7 @@ namespace QACT.Common.DiffMergeV2
 
         private void DisableWaitCursor()
         {
-            base.Dispatcher.Invoke((System.Delegate)new Action(() =>
+            base.Dispatcher.Invoke(new Action(() =>
             {
                 Mouse.OverrideCursor = null;
             }), DispatcherPriority.Background, new object[0]);
@@ -281,7 +281,7 @@ namespace QACT.Common.DiffMergeV2
 
         private void SetStatusLabel(string status)
         {
-            base.Dispatcher.Invoke((System.Delegate)new Action(() =>
+            base.Dispatcher.Invoke(new Action(() =>
             {
                 m_statusTxtBlock.Text = status;
             }), DispatcherPriority.Background, new object[0]);
@@ -296,7 +296,7 @@ namespace QACT.Common.DiffMergeV2
         {
             EnableWaitCursor();
 
-            base.Dispatcher.Invoke((System.Delegate)new Action(() =>
+            base.Dispatcher.Invoke(new Action(() =>
             {
                 m_leftOpenBtn.IsEnabled = false;
                 m_rightOpenBtn.IsEnabled = false;
@@ -313,7 +313,7 @@ namespace QACT.Common.DiffMergeV2
                 InitializeComboBox(m_devPairComboBoxLeft, DEVPAIR_COMBO_DEFAULT_TEXT);
             }
             m_leftACDBFile = new obviro.mm.avt.QACT.Controller.OfflineController();
-            base.Dispatcher.Invoke((System.Delegate)new Action(() =>
+            base.Dispatcher.Invoke(new Action(() =>
             {
                 m_labelLeftPanel.Text = "Loading ...";
                 // Update the TextBox text.
@@ -335,7 +335,7 @@ namespace QACT.Common.DiffMergeV2
                 {
                     // The dialog is shown through the dispatcher because it must run on the UI
                     // thread. The workspace import also happens inside that same invoke.
-                    base.Dispatcher.Invoke((System.Delegate)new Action(() =>
+                    base.Dispatcher.Invoke(new Action(() =>
                     {
                         OpenFileDialog openFileDialog = new OpenFileDialog();
                         string wspFile = "";
@@ -359,7 +359,7 @@ namespace QACT.Common.DiffMergeV2
             if (result != RESULT.SUCCESS)
             {
                 m_leftACDBFile = null;
-                base.Dispatcher.Invoke((System.Delegate)new Action(() =>
+                base.Dispatcher.Invoke(new Action(() =>
                 {
                     m_labelLeftPanel.Text = "Unable to load files. Please check logs for more information.";
                     m_leftOpenBtn.IsEnabled = true;
@@ -381,7 +381,7 @@ namespace QACT.Common.DiffMergeV2
                 // workspace. In that case the labels and save button are not updated.
                 if (m_leftQwspFiles != null)
                 {
-                    base.Dispatcher.Invoke((System.Delegate)new Action(() =>
+                    base.Dispatcher.Invoke(new Action(() =>
                     {
                         m_labelLeftPanel.Text = "Loading .qwsp complete. Load other .qwsp file to start comparison.";
                         m_leftSaveBtn.IsEnabled = true;
@@ -399,7 +399,7 @@ namespace QACT.Common.DiffMergeV2
                 LoadLeftACDBFile(m_leftQwspFiles[0]);
             }
 
-            base.Dispatcher.Invoke((System.Delegate)new Action(() =>
+            base.Dispatcher.Invoke(new Action(() =>
             {
                 // If both qwsp are loaded, disable left and right open buttons
                 bool enable = !(m_isLeftQwsp && m_isRightQwsp);
@@ -434,7 +434,7 @@ namespace QACT.Common.DiffMergeV2
                 this.m_devDataToMerge.Clear();
                 this.m_devPairDataToMerge.Clear();
             }
-            base.Dispatcher.Invoke((System.Delegate)new Action(() =>
+            base.Dispatcher.Invoke(new Action(() =>
             {
                 m_labelLeftPanel.Text = "Loading ...";
                 this.m_leftTextBox.Text = fileInfo.FilePath;
@@ -446,7 +446,7 @@ namespace QACT.Common.DiffMergeV2
             m_leftACDBFile.GetAllDeviceInfo(fileInfo, out devInfoList);
             InitializeDevices(m_devComboBoxLeft, m_leftACDBFile, devInfoList);
             InitializeDevPairs(m_devPairComboBoxLeft, m_leftACDBFile, devInfoList);
-            base.Dispatcher.Invoke((System.Delegate)new Action(() =>
+            base.Dispatcher.Invoke(new Action(() =>
             {
                 m_labelLeftPanel.Text = "Loading .acdb file complete. Load other .acdb file to start comparison.";
                 m_leftSaveBtn.IsEnabled = true;
@@ -488,7 +488,7 @@ namespace QACT.Common.DiffMergeV2
             root.ForeColor = ColorVal.Black;
 
             // Initialize tree view
-            base.Dispatcher.Invoke((System.Delegate)new Action(() =>
+            base.Dispatcher.Invoke(new Action(() =>
             {
                 treeView.Foreground = System.Windows.Media.Brushes.Black;
             }), DispatcherPriority.Background, new object[0]);
@@ -523,7 +523,7 @@ namespace QACT.Common.DiffMergeV2
             // Compare two qwsp files only when both qwsp files are loaded
             if (m_isLeftQwsp && m_isRightQwsp)
             {
-                base.Dispatcher.Invoke((System.Delegate)new Action(() =>
+                base.Dispatcher.Invoke(new Action(() =>
                 {
                     // Update UI Controls
                     m_labelLeftPanel.Text = "Select .acdb file to start comparison.";
@@ -551,7 +551,7 @@ namespace QACT.Common.DiffMergeV2
                 InitializeQwspTreeView(m_treeViewQwspLeft, ref m_leftQwspRoot, m_leftQwspFileName, m_leftQwspFiles);
                 InitializeQwspTreeView(m_treeViewQwspRight, ref m_rightQwspRoot, m_rightQwspFileName, m_rightQwspFiles);
 
-                base.Dispatcher.Invoke((System.Delegate)new Action(() =>
+                base.Dispatcher.Invoke(new Action(() =>
                 {
                     this.m_treeViewQwspLeft.Items.Add(m_leftQwspRoot);
                     this.m_treeViewQwspRight.Items.Add(m_rightQwspRoot);
@@ -577,7 +577,7 @@ namespace QACT.Common.DiffMergeV2
                 newItem.ID = dp.DeviceId;
                 // Each item is added in its own synchronous dispatcher call, so the combo order
                 // matches lstDevInfo.
-                base.Dispatcher.Invoke((System.Delegate)new Action(() =>
+                base.Dispatcher.Invoke(new Action(() =>
                 {
                     devComboBox.Items.Add(newItem);
                 }), DispatcherPriority.Background, new object[0]);

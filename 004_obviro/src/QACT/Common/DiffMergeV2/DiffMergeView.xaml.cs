@@ -39,7 +39,7 @@ namespace QACT.Common.DiffMergeV2
             bool bSaveSucceed = true;
             // Lock the window while saving. The open buttons on a QWSP side are left alone here
             // and again when re-enabling, so they never change state during a save.
-            Dispatcher.Invoke((Action)(() =>
+            Dispatcher.Invoke((() =>
                                         {
                                             m_okBtn.IsEnabled = false;
                                             m_cancelBtn.IsEnabled = false;
@@ -62,7 +62,7 @@ namespace QACT.Common.DiffMergeV2
                     MergeUpdatedData(DiffClick.ON_RIGHT);
                     EnableWaitCursor();
                     SetStatusLabel("Saving: " + m_curLeftLoadedFile.FileName);
-                    Dispatcher.Invoke((Action)(() =>
+                    Dispatcher.Invoke((() =>
                                                 {
                                                     m_leftPanelStatusBorder.Visibility = System.Windows.Visibility.Visible;
                                                     m_labelLeftPanel.Visibility = System.Windows.Visibility.Visible;
@@ -78,7 +78,7 @@ namespace QACT.Common.DiffMergeV2
                     double timeTaken = stopWatch.Elapsed.TotalSeconds;
                     Logger.Instance.Log(LogMsgTypes.Information, LOGTAG, "Saving " + m_curLeftLoadedFile.FileName + " complete in " + timeTaken.ToString() + " sec");
                     SetStatusLabel("Save complete.");
-                    Dispatcher.Invoke((Action)(() =>
+                    Dispatcher.Invoke((() =>
                                                 {
                                                     m_leftPanelStatusBorder.Visibility = System.Windows.Visibility.Collapsed;
                                                     m_labelLeftPanel.Visibility = System.Windows.Visibility.Collapsed;
@@ -98,7 +98,7 @@ namespace QACT.Common.DiffMergeV2
                     MergeUpdatedData(DiffClick.ON_LEFT);
                     EnableWaitCursor();
                     SetStatusLabel("Saving: " + m_curRightLoadedFile.FileName);
-                    Dispatcher.Invoke((Action)(() =>
+                    Dispatcher.Invoke((() =>
                                                 {
                                                     m_rightPanelStatusBorder.Visibility = System.Windows.Visibility.Visible;
                                                     m_labelRightPanel.Visibility = System.Windows.Visibility.Visible;
@@ -112,7 +112,7 @@ namespace QACT.Common.DiffMergeV2
                     double timeTaken = stopWatch.Elapsed.TotalSeconds;
                     Logger.Instance.Log(LogMsgTypes.Information, LOGTAG, "Saving " + m_curRightLoadedFile.FileName + " complete in " + timeTaken.ToString() + " sec");
                     SetStatusLabel("Save complete.");
-                    Dispatcher.Invoke((Action)(() =>
+                    Dispatcher.Invoke((() =>
                                                 {
                                                     m_rightPanelStatusBorder.Visibility = System.Windows.Visibility.Collapsed;
                                                     m_labelRightPanel.Visibility = System.Windows.Visibility.Collapsed;
@@ -133,7 +133,7 @@ namespace QACT.Common.DiffMergeV2
 
             // Runs after both success and failure, so the buttons are always re-enabled when the
             // worker finishes.
-            Dispatcher.Invoke((Action)(() =>
+            Dispatcher.Invoke((() =>
                                         {
                                             m_okBtn.IsEnabled = true;
                                             m_cancelBtn.IsEnabled = true;
