@@ -583,7 +583,7 @@ namespace obviro.mm.avt.CodecPlugin.CodecPlugins.WHS9410.WHSTuning
                             // from the new default. For example, with start 2 and length 2, bytes
                             // 2-3 are the default's even where the stored data was kept. Start
                             // plus length must fit inside the new default data.
-                            Array.Copy(newParamDefaultData, (long)versionByteStart, tmpParamData, (long)versionByteStart, (long)versionBytesLength);
+                            Array.Copy(newParamDefaultData, versionByteStart, tmpParamData, versionByteStart, versionBytesLength);
                             bool isTuningHostOperationSuccessful = this._whsTuningHost.SetCalData(tableID, indices, tmpParamData);
                             if (!isTuningHostOperationSuccessful)
                             {
