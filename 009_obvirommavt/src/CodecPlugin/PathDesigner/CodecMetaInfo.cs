@@ -441,11 +441,11 @@ namespace obviro.mm.avt.CodecPlugin.PathDesigner
 
             if (actionEntryInfo.Command != null)
             {
-                actionValue = (uint)((actionValue & 0x0FFFFFFF) | actionEntryInfo.Command.Value);
+                actionValue = (actionValue & 0x0FFFFFFF) | actionEntryInfo.Command.Value;
             }
             else
             {
-                actionValue = (uint)(actionValue & 0x0FFFFFFF);
+                actionValue = actionValue & 0x0FFFFFFF;
             }
 
             if (actionEntryInfo.Element != null)

@@ -536,7 +536,7 @@ namespace obviro.mm.avt.CodecPlugin.WDSPTuning
                     {
                         // The first value of a secondary index is the param ID, as in the
                         // single-value SecondaryIndices built elsewhere in this class.
-                        if (paramID == (uint) index.IdxValueList[0])
+                        if (paramID == index.IdxValueList[0])
                         {
                             // Delete the parm id from the list
                             var indices = new Dictionary<TABLE_INDEX, uint>();

@@ -1028,7 +1028,7 @@ namespace obviro.mm.avt.CodecPlugin.WDSPTuning
                 subgraphConnectionInfo.RemoteSubGraphId, out subgraphConnections);
             // The cast makes == use ModuleConnectionInfo's operator, where one is defined, instead
             // of comparing references.
-            ModuleConnectionInfo match = subgraphConnections.Find(x => (ModuleConnectionInfo)x == tempSubgraphCon);
+            ModuleConnectionInfo match = subgraphConnections.Find(x => x == tempSubgraphCon);
             if (match == null)
             {
                 errorMesg = "Error: Subgraph connection does not exist!";
@@ -1072,7 +1072,7 @@ namespace obviro.mm.avt.CodecPlugin.WDSPTuning
             List<ModuleConnectionInfo> subgraphConnections;
             GetSubgraphConnections(deviceId, usecaseId, subgraphConnectionInfo.SubGraphId,
                 subgraphConnectionInfo.RemoteSubGraphId, out subgraphConnections);
-            ModuleConnectionInfo match = subgraphConnections.Find(x => (ModuleConnectionInfo)x == tempSubgraphCon);
+            ModuleConnectionInfo match = subgraphConnections.Find(x => x == tempSubgraphCon);
             if (match != null)
             {
                 errorMesg = "Error: Subgraph connection exists already!";

@@ -323,7 +323,7 @@ namespace obviro.mm.avt.CodecPlugin.RealtimeTuning.ViewModels
                 }
                 // The next expected start is one below this element's lowest bit. Example: start 7
                 // with 3 bits gives preBitPosition 5, so 4 is expected next.
-                preBitPosition = (int)elementInfo.StartBitPosition - (int)elementInfo.NumberOfBits + 1;
+                preBitPosition = elementInfo.StartBitPosition - elementInfo.NumberOfBits + 1;
             }
             // If the last bit position defined for any of the elements is not zero, then define reserved bits
             if (preBitPosition != 1)
