@@ -69,7 +69,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
 		public virtual string PrintCommandBuffer()
 		{
 			StringBuilder logBuilder = new StringBuilder();
-			string cmdDesc = GetCMDIDString((short)CommandID);
+			string cmdDesc = GetCMDIDString(CommandID);
 
 			logBuilder.AppendFormat("{0}[0x{1:X}]: ", cmdDesc, CommandID);
 			if (m_cmdPayload != null)
@@ -91,7 +91,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
 		{
 			StringBuilder logBuilder = new StringBuilder();
 			string successString = (CommandResult) ? ("Success") : ("Failure");
-			string cmdDesc = GetCMDIDString((short)CommandID);
+			string cmdDesc = GetCMDIDString(CommandID);
 			
 			logBuilder.AppendFormat("{0}[0x{1:X}]: CommandResult: {2} ", cmdDesc, CommandID, 
 				successString);
@@ -264,11 +264,11 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
 		/// </summary>
 		internal virtual string GetResultDescription()
 		{
-			string result = string.Format("[{0}] Executed command successfully", GetCMDIDString((short)this.CommandID));
+			string result = string.Format("[{0}] Executed command successfully", GetCMDIDString(this.CommandID));
 			if (!this.CommandResult)
 			{
 				result = string.Format("[{0}] Command failed. ErrorCode: 0x{1:X}",
-					GetCMDIDString((short)this.CommandID), this.ResultCode);
+					GetCMDIDString(this.CommandID), this.ResultCode);
 			}
 			return result;
 		}

@@ -66,7 +66,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
             //PID
             PID = br.ReadUInt32();
             //Parameter Size
-            int payloadLen = (int)br.ReadInt16();
+            int payloadLen = br.ReadInt16();
             //reserved(2 bytes)
             br.ReadUInt16();
 

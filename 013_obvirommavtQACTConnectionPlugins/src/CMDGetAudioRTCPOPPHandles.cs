@@ -50,7 +50,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
 
             // The request is eight bytes: the COPP handle as an unsigned 32-bit value, then the
             // POPP count, both little-endian as BinaryWriter writes them.
-            writer.Write((UInt32)m_audCOPPInfo.COPPHandle);
+            writer.Write(m_audCOPPInfo.COPPHandle);
             writer.Write(m_audCOPPInfo.POPPCount);
 
             writer.Flush();

@@ -48,7 +48,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
 
             // The request has the same eight-byte layout as V1: a 32-bit COPP handle and then the
             // POPP count.
-            writer.Write((UInt32)m_audCOPPInfo.COPPHandle);
+            writer.Write(m_audCOPPInfo.COPPHandle);
             writer.Write(m_audCOPPInfo.POPPCount);
 
             writer.Flush();

@@ -49,7 +49,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
             BinaryWriter writer = new BinaryWriter(memStream);
 
             // The request layout is unchanged from V1 and V2, only the reply grows.
-            writer.Write((UInt32)m_audCOPPInfo.COPPHandle);
+            writer.Write(m_audCOPPInfo.COPPHandle);
             writer.Write(m_audCOPPInfo.POPPCount);
 
             writer.Flush();

@@ -63,7 +63,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
             //PID
             PID = br.ReadUInt32();
             //Parameter Size
-            int payloadLen = (int)br.ReadUInt16();
+            int payloadLen = br.ReadUInt16();
             //reserved(2 bytes)
             br.ReadUInt16();
 

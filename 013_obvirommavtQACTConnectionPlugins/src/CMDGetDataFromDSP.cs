@@ -108,7 +108,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
             MID = br.ReadUInt32();
             PID = br.ReadUInt32();
             // The size is an unsigned 16-bit value, so a parameter is at most 65535 bytes.
-            int payloadLen = (int)br.ReadUInt16();
+            int payloadLen = br.ReadUInt16();
             br.ReadUInt16(); //discard reserved(2 bytes)
             // ReadBytes returns fewer bytes than asked if the buffer is short, so Payload.Length
             // can be smaller than the stated size.

@@ -42,7 +42,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
 
             // The payload is just the four-byte COPP handle. Unlike the POPP queries, no count is
             // sent.
-            writer.Write((UInt32)m_audCOPPInfo.COPPHandle);
+            writer.Write(m_audCOPPInfo.COPPHandle);
 
             writer.Flush();
             memStream.Flush();
@@ -145,7 +145,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
             BinaryWriter writer = new BinaryWriter(memStream);
 
             // The request is the same four-byte COPP handle as in V2.
-            writer.Write((UInt32)m_audCOPPInfo.COPPHandle);
+            writer.Write(m_audCOPPInfo.COPPHandle);
 
             writer.Flush();
             memStream.Flush();

@@ -105,8 +105,8 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
 
         private void QueueMonitorThreadFunc()
         {
-            UInt16 verMajor = (UInt16)1;
-            UInt16 verMinor = (UInt16)0;
+            UInt16 verMajor = 1;
+            UInt16 verMinor = 0;
 
             BinaryWriter binWriter;
             DateTime logStartTime;
@@ -162,22 +162,22 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
                         if (cmdBuf.ReqBuf == null)
                         {
                             ///No Data
-                            binWriter.Write((Int32)0);
+                            binWriter.Write(0);
                         }
                         else
                         {
-                            binWriter.Write((Int32)cmdBuf.ReqBuf.Length);
+                            binWriter.Write(cmdBuf.ReqBuf.Length);
                             binWriter.Write(cmdBuf.ReqBuf);
                         }
 
                         if (cmdBuf.ResBuf == null)
                         {
                             ///No Data
-                            binWriter.Write((Int32)0);
+                            binWriter.Write(0);
                         }
                         else
                         {
-                            binWriter.Write((Int32)cmdBuf.ResBuf.Length);
+                            binWriter.Write(cmdBuf.ResBuf.Length);
                             binWriter.Write(cmdBuf.ResBuf);
                         }
                         binWriter.Flush();
@@ -196,11 +196,11 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
                         if (rtmBuf.LogPacket == null)
                         {
                             ///No Data
-                            binWriter.Write((Int32)0);
+                            binWriter.Write(0);
                         }
                         else
                         {
-                            binWriter.Write((Int32)rtmBuf.LogPacket.Length);
+                            binWriter.Write(rtmBuf.LogPacket.Length);
                             binWriter.Write(rtmBuf.LogPacket);
                         }
                         binWriter.Flush();
