@@ -252,7 +252,7 @@ namespace obviro.mm.avt.CVCRECVFeaturePlugin.CalibrationView
 
                         // To get modeConfig Index value in element list to update mode control while
                         // Manual override button clicked.
-                        _modeConfigIndexItem = parmDefinition.ElementsList.IndexOf((IBaseElement)modeConfigParamElement);
+                        _modeConfigIndexItem = parmDefinition.ElementsList.IndexOf(modeConfigParamElement);
                     }
                 }
             }
@@ -301,7 +301,7 @@ namespace obviro.mm.avt.CVCRECVFeaturePlugin.CalibrationView
             // The advanced check box and the tree are found by position. Child 0 of the content
             // Grid is a Grid holding the CheckBox at index 0, and child 1 is the TreeView. If the
             // content is not a Grid, both fields stay null.
-            Grid gridmainGrid = ((ContentControl)treeview).Content as Grid;
+            Grid gridmainGrid = treeview.Content as Grid;
 
             if (gridmainGrid != null)
             {
@@ -697,7 +697,7 @@ namespace obviro.mm.avt.CVCRECVFeaturePlugin.CalibrationView
                     // ICalViewControl.
                     if (_calviewHolder != null)
                     {
-                        ICalViewControl obj = _calviewHolder as ICalViewControl;
+                        ICalViewControl obj = _calviewHolder;
 
                         if (obj != null)
                         {
@@ -793,7 +793,7 @@ namespace obviro.mm.avt.CVCRECVFeaturePlugin.CalibrationView
                     Dictionary<string, string[]> presetDetails = LoadHardcodePresets();
 
                     EQSpecView eqSpecView = new EQSpecView(pid_Data, samplerate, true,
-                   (short)5, eqParamDefinition);
+                   5, eqParamDefinition);
                     // Set all available preset data saved in the file
                     eqSpecView.SetPresetInfo(uiPersistData, presetDetails);
 
