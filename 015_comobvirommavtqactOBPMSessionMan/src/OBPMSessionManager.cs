@@ -269,7 +269,7 @@ namespace com.obviro.mm.avt.qact.OBPMSessionManager
                                             dictOVR_CTRLEelements = new Dictionary<string, ushort>();
                                             foreach (var element in childElem.Children)
                                             {
-                                                XElement ele = element as XElement;
+                                                XElement ele = element;
                                                 if (ele != null)
                                                 {
                                                     if (ele.Attribute("bitName") != null)

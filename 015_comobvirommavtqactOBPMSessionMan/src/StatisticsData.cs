@@ -185,7 +185,7 @@ namespace com.obviro.mm.avt.qact.OBPMSessionManager
             if (m_dictOverrideCtlrInfo.ContainsKey(symbolName))
             {
                 OverriderCtrlData overideCtrldata = m_dictOverrideCtlrInfo[symbolName];
-                controlID=(int)overideCtrldata.CtrlIDValue;
+                controlID=overideCtrldata.CtrlIDValue;
             }
         }
         private Dictionary<string, ushort> GetCtrlStringDictionary(string symbolName)
