@@ -146,13 +146,13 @@ namespace obviro.mm.avt.CVC_VOLUME_FeaturePlugin.CalibrationView
                 // Terminal lists are only filled in the two existing-module modes. The Override
                 // Volume handler reads m_listOutputTerminals.Count.
                 featurePluginHost.hQCCDataEnumerator.ReadTerminalInfo(_moduleId, out m_listInputTerminals, out m_listOutputTerminals);
-                CVCVOLUME_UserCtl  tmpCvcVol = (CVCVOLUME_UserCtl)_cvcVolumeCtrl;
+                CVCVOLUME_UserCtl  tmpCvcVol = _cvcVolumeCtrl;
                 tmpCvcVol.UpdateTerminalInfos(m_listInputTerminals, m_listOutputTerminals);
             }
 
             if (_calMode == CALIBRATION_MODE.CM_ONLINE || _calMode == CALIBRATION_MODE.CM_RTCRTM)
             {
-                CVCVOLUME_UserCtl  tmpCvcVol = (CVCVOLUME_UserCtl)_cvcVolumeCtrl;
+                CVCVOLUME_UserCtl  tmpCvcVol = _cvcVolumeCtrl;
 
                 // Override Volume is shown only for EXISTING_MODULE and hidden for
                 // EXISTING_CTL_AND_PROV. In other modes ShowOverrideVolumeBlock is not called
@@ -172,7 +172,7 @@ namespace obviro.mm.avt.CVC_VOLUME_FeaturePlugin.CalibrationView
             // TreeView. If Content is not a Grid, both fields stay null.
             Control genericcontrolView = _genericCalViewExController.GetCalibrationView();
             GenericTreeView tmpgentreecontrol = (GenericTreeView)genericcontrolView;
-            Grid maingrid = ((ContentControl)tmpgentreecontrol).Content as Grid;
+            Grid maingrid = tmpgentreecontrol.Content as Grid;
             if (maingrid != null)
             {
                 UIElementCollection maingridItems = maingrid.Children;
@@ -438,7 +438,7 @@ namespace obviro.mm.avt.CVC_VOLUME_FeaturePlugin.CalibrationView
                     Dictionary<uint, byte[]> pid_Map;
                     _genericCalViewExController.GetPayloadFromView(out pid_Map);
                     // Listeners receive the full current payload before the dialog opens.
-                    OnCalibrationDataModified(((ICalViewController)this), pid_Map);
+                    OnCalibrationDataModified(this, pid_Map);
                     itemParmDef.ParsePayload(pid_Map[itemParmDef.ParamId], out itemValue);
 
                     AuxRouteUC AuxMixerUCinstance = new AuxRouteUC(itemParmDef);

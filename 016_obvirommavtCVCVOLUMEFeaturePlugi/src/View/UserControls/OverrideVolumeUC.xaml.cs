@@ -231,7 +231,7 @@ namespace obviro.mm.avt.CVC_VOLUME_FeaturePlugin.View.UserControls
                     m_cmdData.Add((uint)(1 + 2 * m_numChannels));
 
                     // the flag is set only when the volume override is enabled
-                    m_cmdData.Add((uint)(cmdIdSetParamAsync | prependFlag)); // AMP command to set params
+                    m_cmdData.Add(cmdIdSetParamAsync | prependFlag); // AMP command to set params
                                                                               //Master Gain
                     dValue = Convert.ToDouble(m_textBoxMasterVolume.Text);
 
@@ -240,11 +240,11 @@ namespace obviro.mm.avt.CVC_VOLUME_FeaturePlugin.View.UserControls
                     if (dValue < 0)
                         m_cmdData.Add(unchecked((uint)dCachDelay));
                     else
-                        m_cmdData.Add((uint)dWriteDelay);
+                        m_cmdData.Add(dWriteDelay);
 
                     //GC Direct arithmitic processing rather than external util method
                     //Value 60/db as per Android AUI
-                    m_cmdData.Add((uint)(ushort)(dValue * 60));
+                    m_cmdData.Add((ushort)(dValue * 60));
 
 
 
@@ -252,15 +252,15 @@ namespace obviro.mm.avt.CVC_VOLUME_FeaturePlugin.View.UserControls
                     for (uint i = 0; i < m_numChannels; i++)
                     {
                         // Parameter ids run consecutively from 48, so channel 3 uses 50.
-                        m_cmdData.Add((uint)(ch1MixerCoeffParamId + i | prependFlag)); // AMP command to set params
+                        m_cmdData.Add(ch1MixerCoeffParamId + i | prependFlag); // AMP command to set params
                         dValue = Convert.ToDouble(m_arrTextBoxAuxGain[i].Text);
                         
                         if (dValue < 0)
                             m_cmdData.Add(unchecked((uint)dCachDelay));
                         else
-                            m_cmdData.Add((uint)dWriteDelay);
+                            m_cmdData.Add(dWriteDelay);
                         //Value 60/db as per Android AUI
-                        m_cmdData.Add((uint)(ushort)(dValue * 60));
+                        m_cmdData.Add((ushort)(dValue * 60));
 
                     }
 
@@ -269,12 +269,12 @@ namespace obviro.mm.avt.CVC_VOLUME_FeaturePlugin.View.UserControls
                     for (uint i = 0; i < m_numChannels; i++)
                     {
                         // Trim ids start at 16, so channel 3 uses 18.
-                        m_cmdData.Add((uint)(chanTrimParam1Id + i | prependFlag)); // AMP command to set params
+                        m_cmdData.Add(chanTrimParam1Id + i | prependFlag); // AMP command to set params
                         dValue = Convert.ToDouble(m_arrTextBoxChannelTrim[i].Text);
                         if (dValue < 0)
                             m_cmdData.Add(unchecked((uint)dCachDelay));
                         else
-                            m_cmdData.Add((uint)dWriteDelay);
+                            m_cmdData.Add(dWriteDelay);
                         //Value 60/db as per Android AUI
                         m_cmdData.Add((uint)(dValue * 60));
 
