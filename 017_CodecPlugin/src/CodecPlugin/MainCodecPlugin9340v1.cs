@@ -221,7 +221,7 @@ namespace CodecPlugin
                         {
                             Indices indices_bongo = new Indices(new Dictionary<TABLE_INDEX, UInt32> { { TABLE_INDEX.MODULE, mdTemp.ModuleId }, { TABLE_INDEX.INSTANCE, mdTemp.InstanceId }, { TABLE_INDEX.PARAM, param } });
                             byte[] payload_bongo = null;
-                            getResult = m_iCPH.cphWdspTuningHandle.GetCalData(ACDBCalTableIds.WDSP_MODULE_CAL_TBL_ID, (Indices)indices_bongo, out payload_bongo);
+                            getResult = m_iCPH.cphWdspTuningHandle.GetCalData(ACDBCalTableIds.WDSP_MODULE_CAL_TBL_ID, indices_bongo, out payload_bongo);
                             // Parameters whose calibration read fails are silently left out.
                             if (getResult)
                                 payloadMapping[mdTemp.ModuleId][mdTemp.InstanceId].Add(param, payload_bongo);
