@@ -416,7 +416,7 @@ namespace CyneNex
                     // set.
                     if (m_intCurFreqPtIndex != -1)
                     {
-                        PointF p = Transform(m_graphRect, m_DataRect, new PointF((float)e.X, (float)e.Y));
+                        PointF p = Transform(m_graphRect, m_DataRect, new PointF(e.X, e.Y));
                         // p.X is log10 of the frequency because m_logBase is 10, so this Pow must
                         // stay in step with LogPoint. Example: p.X = 3.301 gives 2000 Hz.
                         long val = (long)(Math.Round(Math.Pow(10, p.X)));
@@ -424,7 +424,7 @@ namespace CyneNex
                     }
                     else if (m_intCurGainPtIndex != -1)
                     {
-                        PointF p1 = Transform(m_graphRect, m_DataRect, new PointF((float)e.X, (float)e.Y));
+                        PointF p1 = Transform(m_graphRect, m_DataRect, new PointF(e.X, e.Y));
                         float y = p1.Y;
                         SetGainValue(m_intCurGainPtIndex, y);
                         // Dragging a band's gain also selects that band.
@@ -451,7 +451,7 @@ namespace CyneNex
                 // pointer is selected.
                 if (m_intCurGainPtIndex == -1 && m_intCurFreqPtIndex == -1)
                 {
-                    PointF p = Transform(m_graphRect, m_DataRect, new PointF((float)e.X, (float)e.Y));
+                    PointF p = Transform(m_graphRect, m_DataRect, new PointF(e.X, e.Y));
                     long val = (long)(Math.Round(Math.Pow(10, p.X)));
                     for (int i = 0; i < Bands; i++)
                     {
@@ -660,13 +660,13 @@ namespace CyneNex
             for (int i = 0; i < m_lstFreqBands.Count; i++)
             {
                 m_freqTableLayout.ColumnCount += 1;
-                m_freqTableLayout.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, (float)50));
+                m_freqTableLayout.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 50));
                 DataTextControl freqTextCtrl = new DataTextControl();
                 freqTextCtrl.Tag = i;
                 freqTextCtrl.Type = DataTextControl.DataType.NUMERIC;
                 freqTextCtrl.DataMin = m_intXMin;
                 freqTextCtrl.DataMax = m_intXMax;
-                freqTextCtrl.Data = (double)m_lstFreqBands[i].FrequencyValue;
+                freqTextCtrl.Data = m_lstFreqBands[i].FrequencyValue;
                 freqTextCtrl.DataLable = "X-Over "+(i+1).ToString();
                 freqTextCtrl.DataUnit = "Hz";
                 freqTextCtrl.TextDataChanged += new DataChanged(FreqTextDataChanged);
@@ -703,7 +703,7 @@ namespace CyneNex
             Single[] data = new Single[m_lstGainPts.Count];
             for (int i = 0; i < m_lstGainPts.Count; i++)
             {
-                data[i] = (Single)m_lstGainPts[i].GainValue;
+                data[i] = m_lstGainPts[i].GainValue;
             }
 
             return data;

@@ -603,7 +603,7 @@ namespace CyneNex
 				// DnCompThreshhold + MakeupGain.
 				fY = (float)(m_MBDRCCfgHandle.MakeupGain + m_MBDRCCfgHandle.DnCompThreshhold + (fX - m_MBDRCCfgHandle.DnCompThreshhold)/ m_MBDRCCfgHandle.DnCompRatio);
 				PointF Begin_Point3 = Transform(m_DataRect, m_graphRect, new PointF(fX, fY));
-				fX = (float)m_fltXMax;
+				fX = m_fltXMax;
 				// Above DnCompThreshhold the slope is 1/DnCompRatio. Example: threshold -10, ratio
 				// 4, makeup 0 ends at input 0 with -10 + 10 / 4 = -7.5.
 				fY = (float)(m_MBDRCCfgHandle.MakeupGain + m_MBDRCCfgHandle.DnCompThreshhold + (fX - m_MBDRCCfgHandle.DnCompThreshhold)/ m_MBDRCCfgHandle.DnCompRatio);
@@ -681,7 +681,7 @@ namespace CyneNex
 				}
 				catch (System.Exception e) { }
                 
-	            fX = (float)m_fltXMax;
+	            fX = m_fltXMax;
 				fY = (float)(m_lstGraphPoints[CurrentBand].MakeupGain + m_lstGraphPoints[CurrentBand].DnCompThreshhold + (fX - m_lstGraphPoints[CurrentBand].DnCompThreshhold)/ m_lstGraphPoints[CurrentBand].DnCompRatio);
 				PointF fDownEndPoint = Transform(m_DataRect, m_graphRect, new PointF(fX, fY));
                 try

@@ -1051,7 +1051,7 @@ namespace CyneNex
             this.m_txtLimMaxWait.DataUnit = "";
             this.m_txtLimMaxWait.Location = new System.Drawing.Point(761, 19);
             this.m_txtLimMaxWait.Name = "m_txtLimMaxWait";
-            this.m_txtLimMaxWait.Precision = ((uint)(1u));
+            this.m_txtLimMaxWait.Precision = 1u;
             this.m_txtLimMaxWait.RightToLeft = System.Windows.Forms.RightToLeft.No;
             this.m_txtLimMaxWait.Size = new System.Drawing.Size(47, 20);
             this.m_txtLimMaxWait.TabIndex = 33;
@@ -1070,7 +1070,7 @@ namespace CyneNex
             this.m_txtLimDelay.DataUnit = "";
             this.m_txtLimDelay.Location = new System.Drawing.Point(614, 19);
             this.m_txtLimDelay.Name = "m_txtLimDelay";
-            this.m_txtLimDelay.Precision = ((uint)(1u));
+            this.m_txtLimDelay.Precision = 1u;
             this.m_txtLimDelay.RightToLeft = System.Windows.Forms.RightToLeft.No;
             this.m_txtLimDelay.Size = new System.Drawing.Size(47, 20);
             this.m_txtLimDelay.TabIndex = 32;
@@ -1089,7 +1089,7 @@ namespace CyneNex
             this.m_txtGc.DataUnit = "";
             this.m_txtGc.Location = new System.Drawing.Point(481, 19);
             this.m_txtGc.Name = "m_txtGc";
-            this.m_txtGc.Precision = ((uint)(5u));
+            this.m_txtGc.Precision = 5u;
             this.m_txtGc.RightToLeft = System.Windows.Forms.RightToLeft.No;
             this.m_txtGc.Size = new System.Drawing.Size(47, 20);
             this.m_txtGc.TabIndex = 31;
@@ -1108,7 +1108,7 @@ namespace CyneNex
             this.m_txtLimMakeUpGain.DataUnit = "";
             this.m_txtLimMakeUpGain.Location = new System.Drawing.Point(324, 19);
             this.m_txtLimMakeUpGain.Name = "m_txtLimMakeUpGain";
-            this.m_txtLimMakeUpGain.Precision = ((uint)(1u));
+            this.m_txtLimMakeUpGain.Precision = 1u;
             this.m_txtLimMakeUpGain.RightToLeft = System.Windows.Forms.RightToLeft.No;
             this.m_txtLimMakeUpGain.Size = new System.Drawing.Size(47, 20);
             this.m_txtLimMakeUpGain.TabIndex = 30;
@@ -1127,7 +1127,7 @@ namespace CyneNex
             this.m_txtLimThreshold.DataUnit = "";
             this.m_txtLimThreshold.Location = new System.Drawing.Point(131, 19);
             this.m_txtLimThreshold.Name = "m_txtLimThreshold";
-            this.m_txtLimThreshold.Precision = ((uint)(1u));
+            this.m_txtLimThreshold.Precision = 1u;
             this.m_txtLimThreshold.RightToLeft = System.Windows.Forms.RightToLeft.No;
             this.m_txtLimThreshold.Size = new System.Drawing.Size(47, 20);
             this.m_txtLimThreshold.TabIndex = 29;
@@ -1138,7 +1138,7 @@ namespace CyneNex
             // label10
             // 
             this.label10.AutoSize = true;
-            this.label10.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.label10.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
             this.label10.Location = new System.Drawing.Point(385, 22);
             this.label10.Name = "label10";
             this.label10.Size = new System.Drawing.Size(90, 13);
@@ -1148,7 +1148,7 @@ namespace CyneNex
             // label13
             // 
             this.label13.AutoSize = true;
-            this.label13.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.label13.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
             this.label13.Location = new System.Drawing.Point(673, 22);
             this.label13.Name = "label13";
             this.label13.Size = new System.Drawing.Size(85, 13);
@@ -1158,7 +1158,7 @@ namespace CyneNex
             // label7
             // 
             this.label7.AutoSize = true;
-            this.label7.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.label7.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
             this.label7.Location = new System.Drawing.Point(38, 22);
             this.label7.Name = "label7";
             this.label7.Size = new System.Drawing.Size(87, 13);
@@ -1168,7 +1168,7 @@ namespace CyneNex
             // label8
             // 
             this.label8.AutoSize = true;
-            this.label8.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.label8.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
             this.label8.Location = new System.Drawing.Point(196, 22);
             this.label8.Name = "label8";
             this.label8.Size = new System.Drawing.Size(126, 13);
@@ -1178,7 +1178,7 @@ namespace CyneNex
             // label9
             // 
             this.label9.AutoSize = true;
-            this.label9.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.label9.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
             this.label9.Location = new System.Drawing.Point(544, 22);
             this.label9.Name = "label9";
             this.label9.Size = new System.Drawing.Size(67, 13);
