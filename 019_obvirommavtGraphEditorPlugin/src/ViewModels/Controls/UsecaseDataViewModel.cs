@@ -704,7 +704,7 @@ namespace obviro.mm.avt.GraphEditorPlugin.ViewModels.Controls
                         {
                             mightNeedMove = false;
 
-                            int inpCount = (int)module.InputPorts.Count();
+                            int inpCount = module.InputPorts.Count();
                             // For input port...
                             for (int inpIndex = inpCount - 1;
                                 inpIndex > 0;
