@@ -606,7 +606,7 @@ namespace obviro.mm.avt.OBPM_Controls.EQView
         {
             m_PEdata = new PEData((Int16)m_numStages);
             // Five coefficient slots per stage, all zero until read: 25 for 5 stages.
-            for (int index = 0; index < ((int)m_numCoefs * m_numStages); index++)
+            for (int index = 0; index < (m_numCoefs * m_numStages); index++)
             {
                 m_intDesignIIRCoeff.Add(0);
             }
@@ -705,7 +705,7 @@ namespace obviro.mm.avt.OBPM_Controls.EQView
                 preGain = Convert.ToInt32(basePEQElement.GetValue(), 16);
                 // dB = 20 · log10(preGain / 2^31 · 2^shift), rounded to a whole dB. Example:
                 // preGain 0x40000000 with shift 1 gives 0.5 · 2 = 1.0, which is 0 dB.
-                m_masterGain = (Int16)(Math.Round(20 * Math.Log10(((double)preGain / (double)qDSPFactor) * Math.Pow(2, shift))));
+                m_masterGain = (Int16)(Math.Round(20 * Math.Log10((preGain / (double)qDSPFactor) * Math.Pow(2, shift))));
 
                 // Get back the q format for coeff if qformat is not loaded. so far loading only once.
                 if (m_strCoeffQFormat == string.Empty)
@@ -715,7 +715,7 @@ namespace obviro.mm.avt.OBPM_Controls.EQView
                     // starts at that element.
                     paramPidDefIndex++;
                     basePEQElement = m_paramPidDef.ElementsList[paramPidDefIndex] as IConfigElement;
-                    m_strCoeffQFormat = ((IConfigurableElement)basePEQElement).QFormatValue;
+                    m_strCoeffQFormat = basePEQElement.QFormatValue;
                     //Reset the index
                     paramPidDefIndex--;
                 }
@@ -729,7 +729,7 @@ namespace obviro.mm.avt.OBPM_Controls.EQView
                 for (int n = 0; n < m_numStages; n++)
                 {
                     //each stage consist of 5 coeff 
-                    for (int m = 0; m < (int)m_numCoefs; m++)
+                    for (int m = 0; m < m_numCoefs; m++)
                     {
                         //read all 60 (5 * 12) coefficients
                         int coef = 0;
@@ -789,7 +789,7 @@ namespace obviro.mm.avt.OBPM_Controls.EQView
                     {
                         pe.m_PreGain = m_masterGain;
                     }
-                    m_shiftFactor.Add((UInt16)shiftFactor[(int)n][0]);
+                    m_shiftFactor.Add((UInt16)shiftFactor[n][0]);
 
                     //Check whether filter type is RAW. if yes use value as it is
                     if (pe.m_FilterType == m_iRawFilterIndex)
@@ -951,7 +951,7 @@ namespace obviro.mm.avt.OBPM_Controls.EQView
                     int[] denomnator = new int[3];
                     Int16[] shiftFactor1 = new Int16[10];
 
-                    m_iirFilter.TranslateStageMMEQ(pe.m_FilterType, pe.m_MBGainPoints, m_SamplingRate, pe.m_MBFrePoints, pe.m_MBQFactor, (float)pe.m_PreGain, ref numeric, ref denomnator, ref shiftFactor1[0]);
+                    m_iirFilter.TranslateStageMMEQ(pe.m_FilterType, pe.m_MBGainPoints, m_SamplingRate, pe.m_MBFrePoints, pe.m_MBQFactor, pe.m_PreGain, ref numeric, ref denomnator, ref shiftFactor1[0]);
                     pe.m_NumCoef.Clear();
                     pe.m_NumCoef.AddRange(numeric);
 
@@ -979,7 +979,7 @@ namespace obviro.mm.avt.OBPM_Controls.EQView
                 if (null == m_intDesignIIRCoeff)
                 {
                     m_intDesignIIRCoeff = new List<int>();
-                    for (int index = 0; index < ((int)m_numCoefs * m_numStages); index++)
+                    for (int index = 0; index < (m_numCoefs * m_numStages); index++)
                     {
                         m_intDesignIIRCoeff.Add(0);
                     }
@@ -1005,7 +1005,7 @@ namespace obviro.mm.avt.OBPM_Controls.EQView
                 }
 
                 int paramPidDefIndex = m_paramPidDef.ElementsList.IndexOf(baseElement);
-                baseElement.SetValue(((double)iRawFormat));
+                baseElement.SetValue(iRawFormat);
 
                 //Qfactor for the feature uses 33 bit precision and signed
                 //we dont see the need to change this format, since we take only 31 bits and the sign, and discard the 32nd bit
@@ -1035,10 +1035,10 @@ namespace obviro.mm.avt.OBPM_Controls.EQView
                 // The writes follow the element order ReadCoeffsFromParamdef reads: shift,
                 // pre-gain, coefficients, shift factors.
                 baseElement = m_paramPidDef.ElementsList[++paramPidDefIndex] as IConfigElement;
-                baseElement.SetValue((double)power);
+                baseElement.SetValue(power);
 
                 baseElement = m_paramPidDef.ElementsList[++paramPidDefIndex] as IConfigElement;
-                baseElement.SetValue((double)fix_gain_coef);
+                baseElement.SetValue(fix_gain_coef);
 
                 for (int n = 0; n < m_numStages; n++)
                 {
@@ -1113,7 +1113,7 @@ namespace obviro.mm.avt.OBPM_Controls.EQView
                 if (null == m_intDesignIIRCoeff)
                 {
                     m_intDesignIIRCoeff = new List<int>();
-                    for (int index = 0; index < ((int)m_numCoefs * m_numStages); index++)
+                    for (int index = 0; index < (m_numCoefs * m_numStages); index++)
                     {
                         m_intDesignIIRCoeff.Add(0);
                     }
@@ -1384,7 +1384,7 @@ namespace obviro.mm.avt.OBPM_Controls.EQView
         private void UpdateIIRDesigner(uint[] freqArray, float[] ampArray, bool isParametric, List<int>[] numericArray, List<int>[] denArray, List<Int16>[] shiffactor)
         {
             int samplingRate = m_SamplingRate;
-            double fs = (double)samplingRate;
+            double fs = samplingRate;
             int posDftLen = samplingRate / 2;
             List<uint> fArray = new List<uint>();
             List<float> aArray = new List<float>();
@@ -1660,7 +1660,7 @@ namespace obviro.mm.avt.OBPM_Controls.EQView
             UInt32[] freqArray = new UInt32[m_numStages + 1];
             Single[] ampArray = new Single[m_numStages + 1];
 
-            for (int i = 0; i < (int)m_numStages; i++)
+            for (int i = 0; i < m_numStages; i++)
             {
                 freqArray[i] = 0;
                 ampArray[i] = 0;
@@ -2483,7 +2483,7 @@ namespace obviro.mm.avt.OBPM_Controls.EQView
                                                         uint preSetFrquency = Convert.ToUInt32(txtBoxCtrl.Text);
                                                         uint nyquistFrequency = GetNyquistFreq();
                                                         //if frequency exceeds the frequency range, clamp it to the range
-                                                        if ((Int64)preSetFrquency > frquencyMax)
+                                                        if (preSetFrquency > frquencyMax)
                                                         {
                                                             txtBoxCtrl.Text = frquencyMax.ToString();
                                                         }
@@ -2695,7 +2695,7 @@ namespace obviro.mm.avt.OBPM_Controls.EQView
                             for (int stage = 0; stage < m_numStages; stage++)
                             {
                                 //each stage consist of 5 coeff 
-                                for (int m = 0; m < (int)m_numCoefs; m++)
+                                for (int m = 0; m < m_numCoefs; m++)
                                 {
                                     //read all 60 (5 * 12) coefficients
                                     if (stage < iRawFormat)
@@ -3122,7 +3122,7 @@ namespace obviro.mm.avt.OBPM_Controls.EQView
                     for (int n = 0; n < m_numStages; n++)
                     {
                         //each stage consist of 5 coeff 
-                        for (int m = 0; m < (int)m_numCoefs; m++)
+                        for (int m = 0; m < m_numCoefs; m++)
                         {
                             //read all 60 (5 * 12) coefficients
                             if (n < iRawFormat)
@@ -3452,7 +3452,7 @@ namespace obviro.mm.avt.OBPM_Controls.EQView
                         int[] tmp_c = new int[5];
                         stage = (Int16)((iRawFormat >> (8 + (3 * n))) & 7);
                         //each stage consist of 5 coeff 
-                        for (int m = 0; m < (int)m_numCoefs; m++)
+                        for (int m = 0; m < m_numCoefs; m++)
                         {
                             baseElement = m_paramPidDef.ElementsList[paramPidDefIndex++] as IConfigElement;
                             //get the default value for the RAW type or if user has selected only those values
@@ -3534,10 +3534,10 @@ namespace obviro.mm.avt.OBPM_Controls.EQView
 
                 // The stage's current coefficients are saved before they are replaced, so a switch
                 // back from RAW restores them.
-                for (int m = 0; m < (int)m_numCoefs; m++)
+                for (int m = 0; m < m_numCoefs; m++)
                 {
                     //stored in order read
-                    dbCoefInOneSet[m] = m_intDesignIIRCoeff[((m_iUseRawStageNum) * (int)m_numCoefs) + m];
+                    dbCoefInOneSet[m] = m_intDesignIIRCoeff[((m_iUseRawStageNum) * m_numCoefs) + m];
                 }
 
                 //use this as the source data of RAW
@@ -3724,7 +3724,7 @@ namespace obviro.mm.avt.OBPM_Controls.EQView
                         {
                             for (int i = 0; i < m_numCoefs; i++)
                             {
-                                m_intDesignIIRCoeff[((stagesIndex) * (int)m_numCoefs) + i] = preCoeffinfo[i];
+                                m_intDesignIIRCoeff[((stagesIndex) * m_numCoefs) + i] = preCoeffinfo[i];
                             }
                         }
                     }
@@ -3737,7 +3737,7 @@ namespace obviro.mm.avt.OBPM_Controls.EQView
                     int[] tmp_c = new int[5];
                     for (int i = 0; i < m_numCoefs; i++)
                     {
-                        tmp_c[i] = m_intDesignIIRCoeff[((stagesIndex) * (int)m_numCoefs) + i];
+                        tmp_c[i] = m_intDesignIIRCoeff[((stagesIndex) * m_numCoefs) + i];
                     }
                     // The Q format defaults to 30, or comes from the first coefficient element's
                     // text, which must then be numeric.

@@ -281,7 +281,7 @@ namespace obviro.mm.avt.OBPM_Controls.KymeraUserControl
             var configElem = element as IConfigElement;
             // configElem comes from an `as` cast, so an element that is not an IConfigElement
             // throws here rather than falling through to the default case.
-            switch (((IConfigurableElement)configElem).DisplayType)
+            switch (configElem.DisplayType)
             {
                 case DISPLAY_TYPE.DB_TEXTBOX:
 
@@ -514,7 +514,7 @@ namespace obviro.mm.avt.OBPM_Controls.KymeraUserControl
             // IsChecked is a nullable bool, so this cast throws for a three-state button in the
             // indeterminate state.
             bool isChecked = (bool)curButton.IsChecked;
-            if ((bool)isChecked)
+            if (isChecked)
             {
                 UpdateBtnBlocksForSelection(new System.Windows.Controls.Primitives.ToggleButton[] { curButton });
             }
