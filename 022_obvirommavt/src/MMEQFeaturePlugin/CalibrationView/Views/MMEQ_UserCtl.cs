@@ -56,7 +56,7 @@ namespace obviro.mm.avt.MMEQFeaturePlugin.CalibrationView.Views
         private int TERMINALS_HEIGHT = 36;
 
         internal MMEQ_UserCtl(CALIBRATION_MODE calMode, IParamDefinition statisticPidDef)
-            : base((obviro.mm.avt.HelpWindowUtilsNS.WPFUtility.IToolTipProvider)null)
+            : base(null)
         {
             // This must run before the arrays below are built, because it assigns the named
             // controls. Otherwise every array element would be null.
