@@ -8,8 +8,8 @@ namespace obviro.mm.avt.SMECNSFeaturePlugin
         public const uint MODULE_ID_SMECNS = 0x00010EE0;
         public const uint MODULE_ID_DMECNS = 0x00010EE1;
         public const uint MODULE_ID_SMECNS_V2 = 0x00010F1F;
-        public const short RTM_STATE_LOG_CODE = (short)0x184B;
-        public const short PCM_LOG_CODE = (short)0x158A;
+        public const short RTM_STATE_LOG_CODE = 0x184B;
+        public const short PCM_LOG_CODE = 0x158A;
 
         /// <summary>
         /// Only SMECNS V2 maps to a Fluence module ID, although the plugin registers for the other
