@@ -1779,7 +1779,7 @@ namespace obviro.mm.avt.PoplessEqualizerFeaturePlugin.CalibrationView
             tipLabel.ForeColor = SystemColors.InfoText;
             tipLabel.AutoSize = true;
             tipLabel.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Italic,
-                System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+                System.Drawing.GraphicsUnit.Point, 0);
             // The label is never shown by itself. It exists so DoCopy and DoPaste can reach the
             // XML element through TreeNode.Tag, then Control.Tag.
             tipLabel.Tag = node; // The current selected node instance to be copied.

@@ -95,7 +95,7 @@ namespace obviro.mm.avt.PoplessEqualizerFeaturePlugin.CalibrationView
             // SIF_ALL (23) is RANGE|PAGE|POS|TRACKPOS, which fills every field of the struct.
             si.fMask = NativeMethods.SIF_ALL;
             // cbSize must be set before the call or GetScrollInfo rejects the struct.
-            si.cbSize = (int)Marshal.SizeOf(si);
+            si.cbSize = Marshal.SizeOf(si);
             ScrollTreeView.NativeMethods.GetScrollInfo(handle, NativeMethods.SB_VERT, ref si);
             ScrollEventArgs e = new ScrollEventArgs();
             e.SINFO = si;
