@@ -126,7 +126,7 @@ namespace obviro.mm.avt.BaseFeaturePluginNS
 
             // The clone keeps the node independent of the local document, which goes out of scope
             // after this call.
-            dataViewXml = (XmlNode)tempModuleDefinitionDoc.DocumentElement.Clone();
+            dataViewXml = tempModuleDefinitionDoc.DocumentElement.Clone();
             return new FPResult();
         }
 

@@ -213,7 +213,7 @@ namespace obviro.mm.avt.BaseFeaturePluginNS.CalibrationView
                 _interfaceOrgXml.ChildNodes[_dbComboBoxInfo.DbConfigElementIndex].Attributes["value"].Value = "0x" + _selectedDbIndice.Value.ToString("X");
 
                 //Update the payload with new db values
-                var updatedPayload = XmlParser.CollectBinPayloadForOnePID(_utilsInstance, _interfaceOrgXml, true) as byte[];
+                var updatedPayload = XmlParser.CollectBinPayloadForOnePID(_utilsInstance, _interfaceOrgXml, true);
 
                 // "as" gives null for a result that is not a byte array. In that case the old
                 // payload and _moduleData are kept, while the clone already holds the new value.

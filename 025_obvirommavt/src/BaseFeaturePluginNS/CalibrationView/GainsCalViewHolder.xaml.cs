@@ -72,7 +72,7 @@ namespace obviro.mm.avt.BaseFeaturePluginNS.CalibrationView {
 
                 if (RaiseIndiceSelectionChangedEvent(prevIndiceViewModel, _selectedIndiceViewModel)) {
                     Application.Current.Dispatcher.BeginInvoke(
-                       (Action)(() => {
+                       (() => {
                            _selectedIndiceViewModel = prevIndiceViewModel;
                            RaisePropertyChanged("SelectedIndiceViewModel");
                        }), DispatcherPriority.ContextIdle, null);

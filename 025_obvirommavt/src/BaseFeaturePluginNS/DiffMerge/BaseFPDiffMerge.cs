@@ -220,7 +220,7 @@ namespace obviro.mm.avt.BaseFeaturePluginNS.DiffMerge
         }
 
         protected BaseFPDiffMerge()
-            : this((string)null)
+            : this(null)
         {
         }
         #endregion
