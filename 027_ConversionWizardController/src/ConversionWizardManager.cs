@@ -978,7 +978,7 @@ namespace ConversionWizardController
 
                 // CplInfo is set only when the flag is non-zero, so ParseConversionListToBytes
                 // writes the same flag and cpl field back.
-                converList.Add(new AcdbVersionInfo(swpname, major[0], minor[0], revision[0], codecName, boolByte[0] != 0 ? (uint?)cplInfo[0] : null));
+                converList.Add(new AcdbVersionInfo(swpname, major[0], minor[0], revision[0], codecName, boolByte[0] != 0 ? cplInfo[0] : null));
             }
 
             return converList;
