@@ -886,7 +886,7 @@ namespace obviro.mm.avt.FIR
             short fracBits = 14;
             fracBits %= 16;
             // Inverse of the Q14 conversion: 16384 maps back to 1.0 and -8192 to -0.5.
-            dblVal = (double)QFormat / ((double)(1 << fracBits));
+            dblVal = QFormat / ((double)(1 << fracBits));
 
             return dblVal;
 
@@ -1190,7 +1190,7 @@ namespace obviro.mm.avt.FIR
 
             freqArr[freqArray.GetLength(0)] = m_SamplingRate / 2.0;
 
-            m_firFilter.FirDesign(intNumFilterTaps, (short)freqArr.Length, (double)m_SamplingRate, ref freqArr, ref ampArr,
+            m_firFilter.FirDesign(intNumFilterTaps, (short)freqArr.Length, m_SamplingRate, ref freqArr, ref ampArr,
                 ref dblFIRFilt, ref dblPerBandKneeFrequency, ref intPerBandKneeFrequency);
 
             for (int i = 0; i < intNumFilterTaps; i++)
@@ -1225,7 +1225,7 @@ namespace obviro.mm.avt.FIR
             //As soon as we design the coefficient we will display the frequecny response also.
             double[] frequencyResp = new double[intSamplingRate];
             double[] frequencyArr = new double[intSamplingRate];
-            m_firFilter.FirFreqencyResponse2(ref dblFIRFilt, intNumFilterTaps, intSamplingRate, (double)m_SamplingRate, ref frequencyResp, ref frequencyArr);
+            m_firFilter.FirFreqencyResponse2(ref dblFIRFilt, intNumFilterTaps, intSamplingRate, m_SamplingRate, ref frequencyResp, ref frequencyArr);
 
             //Clear the values present in the display list.
             foreach (ListViewItem item in (m_lstFirCoeffs.Items))
@@ -1681,7 +1681,7 @@ namespace obviro.mm.avt.FIR
 
             double[] frequencyResp = new double[intSamplingRate];
             double[] frequencyArr = new double[intSamplingRate];
-            m_firFilter.FirFreqencyResponse2(ref dblFirCoeffArr, intNumFilterTaps, intSamplingRate, (double)m_SamplingRate, ref frequencyResp, ref frequencyArr);
+            m_firFilter.FirFreqencyResponse2(ref dblFirCoeffArr, intNumFilterTaps, intSamplingRate, m_SamplingRate, ref frequencyResp, ref frequencyArr);
 
             if (intFlag == 0) //If all the values are zero then there is no frequency response so all magnitudes should also be zero
                 for (int i = 0; i < frequencyResp.Length; i++)
@@ -2735,7 +2735,7 @@ namespace obviro.mm.avt.FIR
                 for (int i = 0; i < gainArr.Length; i++)
                 {
                     // Gains are rounded to 6 decimal places before the 16-point search.
-                    double value = Math.Round((double)gainArr[i], SignificantDigits);
+                    double value = Math.Round(gainArr[i], SignificantDigits);
                     gainArr[i] = (float)value;
                 }
 
