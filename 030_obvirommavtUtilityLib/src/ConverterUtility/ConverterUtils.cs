@@ -236,7 +236,7 @@ namespace obviro.mm.avt.UtilityLib.ConverterUtility
                 {
                     // Hex input is read as a whole UInt64 and widened to double, so values above
                     // 2^53 can lose precision.
-                    return (Double)UInt64.Parse(ID.Substring(2), NumberStyles.HexNumber);
+                    return UInt64.Parse(ID.Substring(2), NumberStyles.HexNumber);
                 }
                 // Double.Parse uses the current culture, so the decimal separator depends on the
                 // machine's settings.

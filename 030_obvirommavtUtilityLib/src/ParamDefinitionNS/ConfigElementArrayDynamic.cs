@@ -42,8 +42,8 @@ namespace obviro.mm.avt.UtilityLib.ParamDefinitionNS
         /// </summary>
         public uint? GroupSet { get { return _groupSet; } set { _groupSet = value.Value; } }
 
-        public bool IsValidValue(string valueStr) { return ((IConfigurableElement)_keyConfigElement).IsValidValue(valueStr); }
-        public bool IsValidValue(string minValueStr, string maxValueStr, string valueStr) { return ((IConfigurableElement)_keyConfigElement).IsValidValue(minValueStr, maxValueStr, valueStr); }
+        public bool IsValidValue(string valueStr) { return _keyConfigElement.IsValidValue(valueStr); }
+        public bool IsValidValue(string minValueStr, string maxValueStr, string valueStr) { return _keyConfigElement.IsValidValue(minValueStr, maxValueStr, valueStr); }
 
         public string GetMinValue() { return _keyConfigElement.GetMinValue(); }
 
@@ -94,7 +94,7 @@ namespace obviro.mm.avt.UtilityLib.ParamDefinitionNS
             return "0x" + tmpStr.ToString();
         }
 
-        public bool IsValidValue() { return _configElementsList.Find(item => ((IBaseElement)item).IsValidValue() == false) == null; }
+        public bool IsValidValue() { return _configElementsList.Find(item => item.IsValidValue() == false) == null; }
         /// <summary>
         /// Element payloads are joined in index order. The first failure discards everything and
         /// returns false.

@@ -36,7 +36,7 @@ namespace obviro.mm.avt.UtilityLib.ParamDefinitionNS
 
         public override string ToString()
         {
-            return (string)(GetType().Name + " " + _name);
+            return GetType().Name + " " + _name;
         }
 
         public ELEMENT_TYPE ElementType
@@ -104,14 +104,14 @@ namespace obviro.mm.avt.UtilityLib.ParamDefinitionNS
             {
                 // clone the XElement and edit
                 XElement tempElement = new XElement(element);
-                tempElement.SetAttributeValue("name", (string)(strName + "[" + i.ToString() + "]"));
+                tempElement.SetAttributeValue("name", strName + "[" + i.ToString() + "]");
 
 
                 // The display name is suffixed only when one was given, so the per-index elements
                 // otherwise keep no display name.
                 if (!string.IsNullOrEmpty(arrayStatic._displayName))
                 {
-                    tempElement.SetAttributeValue("displayName", (string)(arrayStatic._displayName + "[" + i.ToString() + "]")); ;
+                    tempElement.SetAttributeValue("displayName", arrayStatic._displayName + "[" + i.ToString() + "]"); ;
                 }
                 // A null from the factory is added as is, so list entries can be null here even
                 // though the key element was not.
@@ -187,10 +187,10 @@ namespace obviro.mm.avt.UtilityLib.ParamDefinitionNS
             {
                 // clone the XElement and edit
                 XElement tempElement = new XElement(element);
-                tempElement.SetAttributeValue("name", (string)(strName + "[" + i.ToString() + "]"));
+                tempElement.SetAttributeValue("name", strName + "[" + i.ToString() + "]");
                 if (!string.IsNullOrEmpty(arrayStatic._displayName))
                 {
-                    tempElement.SetAttributeValue("displayName", (string)(arrayStatic._displayName + "[" + i.ToString() + "]")); ;
+                    tempElement.SetAttributeValue("displayName", arrayStatic._displayName + "[" + i.ToString() + "]"); ;
                 }
                 // The factory result is added without a null check, so a rejected per-index copy
                 // leaves a null entry.

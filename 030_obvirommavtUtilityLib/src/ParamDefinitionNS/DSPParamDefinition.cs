@@ -280,8 +280,8 @@ namespace obviro.mm.avt.UtilityLib.ParamDefinitionNS
             // difference.
             for (int i = 0; i < this.ElementsList.Count; i++)
             {
-                IBaseElement thisElement = (IBaseElement)this.ElementsList[i];
-                IBaseElement otherElement = (IBaseElement)other.ElementsList[i];
+                IBaseElement thisElement = this.ElementsList[i];
+                IBaseElement otherElement = other.ElementsList[i];
                 diffCode = thisElement.CompareTo(otherElement);
                 if (DIFF_CODE.SAME != diffCode)
                 {
@@ -338,8 +338,8 @@ namespace obviro.mm.avt.UtilityLib.ParamDefinitionNS
             }
             for (int i = 0; i < this.ElementsList.Count; i++)
             {
-                IBaseElement thisElement = (IBaseElement)this.ElementsList[i];
-                IBaseElement otherElement = (IBaseElement)other.ElementsList[i];
+                IBaseElement thisElement = this.ElementsList[i];
+                IBaseElement otherElement = other.ElementsList[i];
                 diffCode = thisElement.CompareElementType(otherElement);
                 if (DIFF_CODE.SAME != diffCode)
                 {
@@ -388,8 +388,8 @@ namespace obviro.mm.avt.UtilityLib.ParamDefinitionNS
             // differ and the counts may not match.
             for (int i = 0, maxCount = ((this.ElementsList.Count < other.ElementsList.Count) ? this.ElementsList.Count : other.ElementsList.Count); i < maxCount; i++)
             {
-                IBaseElement otherElement = (IBaseElement)other.ElementsList[i];
-                IBaseElement thisElement = (IBaseElement)this.ElementsList[i];
+                IBaseElement otherElement = other.ElementsList[i];
+                IBaseElement thisElement = this.ElementsList[i];
                 DIFF_CODE diffCode = thisElement.CopyFrom(otherElement);
                 if (DIFF_CODE.SAME != diffCode)
                 {

@@ -47,9 +47,9 @@ namespace obviro.mm.avt.UtilityLib.ParamDefinitionNS
                     string thirdLevelFieldStr = Convert.ToString(thirdLevelField, 2).PadLeft(32, '0');
                     int thirdLevelPos = thirdLevelFieldStr.Length - thirdLevelFieldStr.LastIndexOf('1') - 1;
                     UInt32 thirdLevelValue = ConverterUtils.ConvertIDStrToUInt32(bitFieldValueStr);
-                    thirdLevelValue = (UInt32)(thirdLevelValue << thirdLevelPos & thirdLevelField);
+                    thirdLevelValue = thirdLevelValue << thirdLevelPos & thirdLevelField;
                     UInt32 thirdLevelCurValue = ConverterUtils.ConvertIDStrToUInt32(currentValueStr);
-                    UInt32 thirdLevelResult = (UInt32)((thirdLevelCurValue & ~thirdLevelField) | thirdLevelValue);
+                    UInt32 thirdLevelResult = (thirdLevelCurValue & ~thirdLevelField) | thirdLevelValue;
                     return "0x" + thirdLevelResult.ToString("X8");
 
                 case ELEMENT_TYPE.UINT64:
@@ -62,7 +62,7 @@ namespace obviro.mm.avt.UtilityLib.ParamDefinitionNS
                     string forthLevelFieldStr = Convert.ToString(tempHighValue, 2).PadLeft(32, '0') + Convert.ToString(tempLowValue, 2).PadLeft(32, '0');
                     int forthLevelPos = forthLevelFieldStr.Length - forthLevelFieldStr.LastIndexOf('1') - 1;
                     UInt64 forthLevelValue = ConverterUtils.ConvertIDStrToUInt64(bitFieldValueStr);
-                    forthLevelValue = (UInt64)(forthLevelValue << forthLevelPos & forthLevelField);
+                    forthLevelValue = forthLevelValue << forthLevelPos & forthLevelField;
                     UInt64 forthLevelCurValue = ConverterUtils.ConvertIDStrToUInt64(currentValueStr);
                     UInt64 forthLevelResult = (forthLevelCurValue & ~forthLevelField) | forthLevelValue;
                     return "0x" + forthLevelResult.ToString("X16");

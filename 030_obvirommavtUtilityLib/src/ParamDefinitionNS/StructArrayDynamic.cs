@@ -476,7 +476,7 @@ namespace obviro.mm.avt.UtilityLib.ParamDefinitionNS
                 cloned._arrayDefaultData = _arrayDefaultData.Clone();
             }
 
-            return (IBaseElement)cloned;
+            return cloned;
         }
 
         /// <summary>
@@ -508,7 +508,7 @@ namespace obviro.mm.avt.UtilityLib.ParamDefinitionNS
                 cloned._arrayDefaultData = _arrayDefaultData.Clone();
             }
 
-            return (IBaseElement)cloned;
+            return cloned;
         }
 
         public string ArrayLenFormulaStr

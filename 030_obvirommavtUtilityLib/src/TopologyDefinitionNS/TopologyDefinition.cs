@@ -571,7 +571,7 @@ namespace obviro.mm.avt.UtilityLib.TopologyDefinitionNS
                 {
                     if (mod.ModuleId == toDelMid)
                     {
-                        mod.ReplaceBlockInfo((IModuleDescription)toAddMid, newInstanceId);
+                        mod.ReplaceBlockInfo(toAddMid, newInstanceId);
                         break;
                     }
                 }
@@ -589,7 +589,7 @@ namespace obviro.mm.avt.UtilityLib.TopologyDefinitionNS
             {
                 if (mod.ModuleId == toDelMid)
                 {
-                    mod.ReplaceBlockInfo((IModuleDescription)toAddMid);
+                    mod.ReplaceBlockInfo(toAddMid);
                     break;
                 }
 
@@ -627,7 +627,7 @@ namespace obviro.mm.avt.UtilityLib.TopologyDefinitionNS
             {
                 if (mod.ModuleId == existingModId)
                 {
-                    mod.ReplaceBlockInfo((IModuleDescription)newModuleDef);
+                    mod.ReplaceBlockInfo(newModuleDef);
                     break;
                 }
             }
@@ -734,11 +734,11 @@ namespace obviro.mm.avt.UtilityLib.TopologyDefinitionNS
             {
                 // Every block gets instance 0, so a topology with the same module twice will then
                 // hold duplicate module ID and instance ID pairs.
-                mod.InstanceId = (UInt16)0;
+                mod.InstanceId = 0;
             }
             for (Int32 i = 0; i < m_moduleSequenceList.Count; i++)
             {
-                m_moduleSequenceList[i] = new ModuleSequenceInfo(m_moduleSequenceList[i].ModuleId, (UInt16)0, m_moduleSequenceList[i].ProcId);
+                m_moduleSequenceList[i] = new ModuleSequenceInfo(m_moduleSequenceList[i].ModuleId, 0, m_moduleSequenceList[i].ProcId);
             }
             
         }

@@ -164,11 +164,11 @@ namespace WaveFileLibrary
             List<byte> retVal = new List<byte>();
             retVal.AddRange(Encoding.ASCII.GetBytes(WAVFileHeaderConstants.FMT_HEADER_CHUNK_ID_STR));
             retVal.AddRange(BitConverter.GetBytes(WAVFileHeaderConstants.FMT_HEADER_LENGTH));
-            retVal.AddRange(BitConverter.GetBytes((ushort)WAVFileHeaderConstants.AUDIO_FORMAT_BYTES));
+            retVal.AddRange(BitConverter.GetBytes(WAVFileHeaderConstants.AUDIO_FORMAT_BYTES));
             retVal.AddRange(BitConverter.GetBytes(NumOfChannels));
             retVal.AddRange(BitConverter.GetBytes(SampleRate));
             uint byteRate = SampleRate * NumOfChannels * (ushort)(BitsPerSample / 8);
-            retVal.AddRange(BitConverter.GetBytes((uint)byteRate));
+            retVal.AddRange(BitConverter.GetBytes(byteRate));
             ushort blockAlign = (ushort)(NumOfChannels * (ushort)(BitsPerSample / 8));
             retVal.AddRange(BitConverter.GetBytes(blockAlign));
             retVal.AddRange(BitConverter.GetBytes(BitsPerSample));

@@ -856,7 +856,7 @@ namespace obviro.mm.avt.UtilityLib.ParamDefinitionNS.ConfigElements
                 case "channel":
                     // A channel of 0 or less is stored as null, meaning no channel, and is then
                     // not written back by GenerateXml.
-                    configElement._channel = configElement._channel = (ConverterUtils.ConvertIDStrToUInt32(attribute.Value) > 0) ? (uint?)ConverterUtils.ConvertIDStrToUInt32(attribute.Value) : null;
+                    configElement._channel = configElement._channel = (ConverterUtils.ConvertIDStrToUInt32(attribute.Value) > 0) ? ConverterUtils.ConvertIDStrToUInt32(attribute.Value) : null;
                     break;
 
                 case "groupSet":
@@ -1029,7 +1029,7 @@ namespace obviro.mm.avt.UtilityLib.ParamDefinitionNS.ConfigElements
                     break;
 
                 case "channel":
-                    configElement.Channel = (ConverterUtils.ConvertIDStrToUInt32(attribute.Value) > 0) ? (uint?)ConverterUtils.ConvertIDStrToUInt32(attribute.Value) : null;
+                    configElement.Channel = (ConverterUtils.ConvertIDStrToUInt32(attribute.Value) > 0) ? ConverterUtils.ConvertIDStrToUInt32(attribute.Value) : null;
                     break;
 
                 case "groupSet":

@@ -294,7 +294,7 @@ namespace obviro.mm.avt.UtilityLib.ParamDefinitionNS.ConfigElements
                 if (_qFormatValue.Contains('.') == false)
                 {
                     //Valid case
-                    double val = (double)this._value;
+                    double val = this._value;
                     int qFormat = Convert.ToInt32(Math.Round(Convert.ToDouble(this._qFormatValue)));
                     return Math.Round(20 * Math.Log10(val / Math.Pow(2, qFormat)), 2);
                 }

@@ -204,7 +204,7 @@ namespace obviro.mm.avt.UtilityLib.ParamDefinitionNS.ConfigElements
                     // Parsing the digits after the prefix as Int16 hex lets the full 16-bit
                     // pattern map to negatives, so "0xFFFF" gives -1 and "0x8000" gives -32768.
                     // Digits that do not fit in 16 bits throw and end up as a false return.
-                    doubleValue = (Double)Int16.Parse(valueStr.Substring(2), System.Globalization.NumberStyles.HexNumber);
+                    doubleValue = Int16.Parse(valueStr.Substring(2), System.Globalization.NumberStyles.HexNumber);
                 }
                 else
                 {

@@ -174,7 +174,7 @@ namespace obviro.mm.avt.UtilityLib.ParamDefinitionNS.ConfigElements
                     // The hex digits are parsed as a signed Int32, so "0xFFFFFFFF" gives -1.0,
                     // matching the X8 output of the getters. Nine or more digits overflow, and the
                     // method then returns false.
-                    doubleValue = (double)int.Parse(valueStr.Substring(2),
+                    doubleValue = int.Parse(valueStr.Substring(2),
                                 System.Globalization.NumberStyles.HexNumber);
                 }
                 else

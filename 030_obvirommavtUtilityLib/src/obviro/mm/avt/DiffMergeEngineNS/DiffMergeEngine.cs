@@ -95,7 +95,7 @@ namespace obviro.mm.avt.DiffMergeEngineNS
                         Dictionary<IParamDescription, DIFF_TYPE> paramDiffMap;
                         // The session module is the receiver and the reference module is the
                         // argument. paramDiffMap is the per-parameter result of that comparison.
-                        DIFF_CODE diffCode = (DIFF_CODE)matchingModule.CompareTo(dspType, referenceModule, out paramDiffMap);
+                        DIFF_CODE diffCode = matchingModule.CompareTo(dspType, referenceModule, out paramDiffMap);
                         if (DIFF_CODE.SAME == diffCode)
                         {
                             // INCLUDE IT IN THE DIFF MERGE OUTPUT
@@ -184,7 +184,7 @@ namespace obviro.mm.avt.DiffMergeEngineNS
                     // The target topology is the receiver here. In the module check below, the
                     // reference definition is the receiver, which is the opposite order from
                     // DiffModuleDefinitions.
-                    DIFF_CODE result1 = (DIFF_CODE)matchingTopo.CompareTo(referenceTopo, out referenceTopoDiffModuleMap);
+                    DIFF_CODE result1 = matchingTopo.CompareTo(referenceTopo, out referenceTopoDiffModuleMap);
                     if (DIFF_CODE.SAME != result1)
                     {
                         topoIsEqual = false;
