@@ -913,7 +913,7 @@ namespace obviro.mm.avt.CodecPlugin.Dirana3.Definitions
                 return ConverterUtils.ConvertHexStringToBytes(pidDef.DefaultValueString);
             }
             
-            byte[] defaultValue = DefaultDataManager.GetDefaultCalData(tableid, indices.IdxIDValMap, (uint)0, deviceDefinition);
+            byte[] defaultValue = DefaultDataManager.GetDefaultCalData(tableid, indices.IdxIDValMap, 0, deviceDefinition);
             if (defaultValue == null)
             {
                 Logger.Instance.Log(LogMsgTypes.Error, LOGTAG, "Unable to fetch Default Data for the Indice: " + indices.ToString());

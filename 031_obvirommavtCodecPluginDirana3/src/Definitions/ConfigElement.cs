@@ -438,7 +438,7 @@ namespace obviro.mm.avt.CodecPlugin.Dirana3.Definitions
       else if (objectType.Equals(typeof(byte)))
       {
         byte defaultValue = (byte)DefaultValue;
-        byte[] temp = BitConverter.GetBytes((Int16)defaultValue);
+        byte[] temp = BitConverter.GetBytes(defaultValue);
         if (!BitConverter.IsLittleEndian)
           Array.Reverse(temp);
         return temp;
@@ -446,7 +446,7 @@ namespace obviro.mm.avt.CodecPlugin.Dirana3.Definitions
       else if (objectType.Equals(typeof(sbyte)))
       {
         sbyte defaultValue = (sbyte)DefaultValue;
-        byte[] temp = BitConverter.GetBytes((Int16)defaultValue);
+        byte[] temp = BitConverter.GetBytes(defaultValue);
         if (!BitConverter.IsLittleEndian)
           Array.Reverse(temp);
         return temp;

@@ -204,7 +204,7 @@ namespace obviro.mm.avt.CodecPlugin.Dirana3.Definitions
             XmlDocument doc = new XmlDocument();
 
             //Create Block
-            XmlElement blockElement = (XmlElement)doc.CreateElement("Block");
+            XmlElement blockElement = doc.CreateElement("Block");
             blockElement.SetAttribute("name", m_ModName);
             blockElement.SetAttribute("ID", "0x" + m_ModID.ToString("X8"));
             blockElement.SetAttribute("dataView_ID", "0x" + aBViewId.ToString("X8"));
@@ -212,20 +212,20 @@ namespace obviro.mm.avt.CodecPlugin.Dirana3.Definitions
             blockElement.SetAttribute("NewAdded", "true");
 
             //Create AB View
-            XmlElement aBViewElement = (XmlElement)doc.CreateElement("AB_VIEW");
+            XmlElement aBViewElement = doc.CreateElement("AB_VIEW");
             aBViewElement.SetAttribute("dataView_ID", "0x" + aBViewId.ToString("X8"));
             aBViewElement.SetAttribute("name", m_ModName);
             aBViewElement.SetAttribute("NewAdded", "true");
 
             //Create Data View
-            XmlElement dataViewElement = (XmlElement)doc.CreateElement("DATA_VIEW");
+            XmlElement dataViewElement = doc.CreateElement("DATA_VIEW");
             dataViewElement.SetAttribute("name", "Data");
             dataViewElement.SetAttribute("display", "true");
 
             XmlElement interfaceElement;
             foreach (uint pIDID in PIDList)
             {
-                interfaceElement = (XmlElement)doc.CreateElement("INTERFACE");
+                interfaceElement = doc.CreateElement("INTERFACE");
                 interfaceElement.SetAttribute("I_id", "0x" + pIDID.ToString("X8"));
 
                 dataViewElement.AppendChild(interfaceElement);

@@ -150,7 +150,7 @@ namespace obviro.mm.avt.CodecPlugin.Dirana3.Definitions
         public XmlNode Generate()
         {
             XmlDocument document = new XmlDocument();
-            XmlElement PIDDefinitionElement = (XmlElement)document.CreateElement("INTERFACE");
+            XmlElement PIDDefinitionElement = document.CreateElement("INTERFACE");
             PIDDefinitionElement.SetAttribute("I_id", "0x" + m_PIDID.ToString("X8"));
             PIDDefinitionElement.SetAttribute("name", m_PIDName);
             PIDDefinitionElement.SetAttribute("maxSize", m_maxSize.ToString());
@@ -176,7 +176,7 @@ namespace obviro.mm.avt.CodecPlugin.Dirana3.Definitions
                         if(m_sequenceElementsLength[key].Equals(configElement.ElementName))
                         {
                             //Add LINK_TO Node to Sequence
-                            linkToElement = (XmlElement)document.CreateElement("LINK_TO");
+                            linkToElement = document.CreateElement("LINK_TO");
                             linkToElement.SetAttribute("name", key);
                             linkToElement.SetAttribute("type", "CONFIG_ELEMENT_SEQUENCE");
                             linkToElement.SetAttribute("times", "1");
@@ -189,7 +189,7 @@ namespace obviro.mm.avt.CodecPlugin.Dirana3.Definitions
                 else if(node.Name.Equals("CONFIG_ELEMENT_SEQUENCE") && m_sequenceElementsLength.ContainsKey(configElement.ElementName))
                 {
                     //Add SEQUENCE_LENGTH Node to Sequence
-                    sequenceLengthElement = (XmlElement)document.CreateElement("SEQUENCE_LENGTH");
+                    sequenceLengthElement = document.CreateElement("SEQUENCE_LENGTH");
                     // Only a sequence with a linked length element gets one. A length element
                     // named "Count" gives "CountLen".
                     sequenceLengthElement.SetAttribute("name", m_sequenceElementsLength[configElement.ElementName] + "Len");

@@ -146,7 +146,7 @@ namespace obviro.mm.avt.CodecPlugin.Dirana3.Definitions
             // The returned element belongs to a private document. Its ID 0 is written as
             // "0x00000000".
             XmlDocument document = new XmlDocument();
-            XmlElement topologyElement = (XmlElement)document.CreateElement("TOPOLOGY");
+            XmlElement topologyElement = document.CreateElement("TOPOLOGY");
             topologyElement.SetAttribute("ID", "0x" + (0).ToString("X8"));
             topologyElement.SetAttribute("name", "CODEC_NONE_TOPOLOGY");
             topologyElement.SetAttribute("type", topologyDirection.ToString());
@@ -248,7 +248,7 @@ namespace obviro.mm.avt.CodecPlugin.Dirana3.Definitions
         public XmlNode Generate(ModuleDataBase moduleDatabase, PIDDataBase pIdDatabase)
         {
             XmlDocument document = new XmlDocument();
-            XmlElement topologyElement = (XmlElement)document.CreateElement("TOPOLOGY");
+            XmlElement topologyElement = document.CreateElement("TOPOLOGY");
 
             topologyElement.SetAttribute("ID", "0x" + TopologyID.ToString("X8"));
             topologyElement.SetAttribute("name", TopologyName);

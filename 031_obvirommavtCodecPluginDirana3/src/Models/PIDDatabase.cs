@@ -93,11 +93,11 @@ namespace obviro.mm.avt.CodecPlugin.Dirana3.Models
                 string id = xmlUIConfig.Attributes["ID"].Value;
                 foreach (XmlNode commandId in xmlUIConfig.ChildNodes)
                 {
-                    cids.Add((uint)ConverterUtils.ConvertStringToUI32(commandId.Attributes["I_id"].Value));
+                    cids.Add(ConverterUtils.ConvertStringToUI32(commandId.Attributes["I_id"].Value));
                 }
 
                 // Dictionary.Add throws ArgumentException if the same config ID appears twice.
-                pidDataBase.AddUserConfigItem((uint)ConverterUtils.ConvertStringToUI32(id), cids);
+                pidDataBase.AddUserConfigItem(ConverterUtils.ConvertStringToUI32(id), cids);
             
             }
 

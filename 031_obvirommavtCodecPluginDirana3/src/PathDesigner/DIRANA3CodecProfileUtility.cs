@@ -29,7 +29,7 @@ namespace obviro.mm.avt.CodecPlugin.Dirana3.PathDesigner
             inputConnectionType = br.ReadUInt32();
             outputConnectionType = br.ReadUInt32();
             uint configInputConnectionType = br.ReadUInt32();
-            uint inputCfgDataSize = (uint)br.ReadUInt32();
+            uint inputCfgDataSize = br.ReadUInt32();
             
             int i = 0;
 
@@ -83,7 +83,7 @@ namespace obviro.mm.avt.CodecPlugin.Dirana3.PathDesigner
             // block size.
             list.AddRange(BitConverter.GetBytes(inputConnectionType));
             // The size is in bytes, four per word, and a null array gives 0.
-            list.AddRange(BitConverter.GetBytes((Int32)(inputCfgData != null ? inputCfgData.Length * 4 : 0))); // CodecCfg_DataSizeInBytes 
+            list.AddRange(BitConverter.GetBytes(inputCfgData != null ? inputCfgData.Length * 4 : 0)); // CodecCfg_DataSizeInBytes 
 
             if (inputCfgData != null)
             {
@@ -94,7 +94,7 @@ namespace obviro.mm.avt.CodecPlugin.Dirana3.PathDesigner
             }
 
             list.AddRange(BitConverter.GetBytes(outputConnectionType));
-            list.AddRange(BitConverter.GetBytes((Int32)(outputCfgData != null ? outputCfgData.Length * 4 : 0)));  // CodecCfg_DataSizeInBytes 
+            list.AddRange(BitConverter.GetBytes(outputCfgData != null ? outputCfgData.Length * 4 : 0));  // CodecCfg_DataSizeInBytes 
 
             if (outputCfgData != null)
             {

@@ -267,11 +267,11 @@ namespace obviro.mm.avt.CodecPlugin.Dirana3.DataCalibration.ViewModels
 
                 if (!m_calibrationDataModel.IsUserParam(paramValue))
                 {
-                    (m_codecPPDataMap)[codecPPDataNode] = (byte[])(dataRefinementMap[paramValue]);
+                    (m_codecPPDataMap)[codecPPDataNode] = dataRefinementMap[paramValue];
                 }
                 else
                 {
-                    (m_codecUserPPDataMap)[codecPPDataNode] = (byte[])(UserRefParamMap[paramValue]);
+                    (m_codecUserPPDataMap)[codecPPDataNode] = UserRefParamMap[paramValue];
                 }
             }
             m_genericViewInstance.SetDataComplete();
@@ -284,11 +284,11 @@ namespace obviro.mm.avt.CodecPlugin.Dirana3.DataCalibration.ViewModels
 
                 if (!m_calibrationDataModel.IsUserParam(paramValue))
                 {
-                    (m_codecPPDataMap)[codecPPDataNode] = (byte[])(dataRefinementMap[paramValue]);
+                    (m_codecPPDataMap)[codecPPDataNode] = dataRefinementMap[paramValue];
                 }
                 else
                 {
-                    (m_codecUserPPDataMap)[codecPPDataNode] = (byte[])(UserRefParamMap[paramValue]);
+                    (m_codecUserPPDataMap)[codecPPDataNode] = UserRefParamMap[paramValue];
                 }
             }
             m_UserParamViewInstance.SetDataComplete();

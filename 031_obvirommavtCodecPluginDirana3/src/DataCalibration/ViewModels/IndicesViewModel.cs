@@ -132,7 +132,7 @@ namespace obviro.mm.avt.CodecPlugin.Dirana3.DataCalibration.ViewModels
                 if (m_indiceViewModelsList[i] == indiceViewModel)
                 {
                     int lastMatchingIndiceIndex = i;
-                    IndiceViewModel currentIndiceViewModel = (IndiceViewModel)(this.CurrentIndiceViewModel);
+                    IndiceViewModel currentIndiceViewModel = this.CurrentIndiceViewModel;
 
                     RemoveIndicesAfter(lastMatchingIndiceIndex);
 

@@ -302,11 +302,11 @@ namespace obviro.mm.avt.CodecPlugin.Dirana3.PathDesigner.ViewModels
                 // run for each entry.
                 foreach (DIRANA3Connection connections in this.ConnectionTypes)
                 {
-                    if ((uint)connections.Value == inputConnectionType)
+                    if (connections.Value == inputConnectionType)
                     {
                         this.SelectedInputConnectionType = connections;
                     }
-                    if ((uint)connections.Value == outputConnectionType)
+                    if (connections.Value == outputConnectionType)
                     {
                         this.SelectedOutputConnectionType = connections;
                     }
@@ -363,7 +363,7 @@ namespace obviro.mm.avt.CodecPlugin.Dirana3.PathDesigner.ViewModels
                 }
 
                 byte[] payload = DIRANA3CodecProfileUtility.GeneratePayload(this.Id, this.SelectedGatewayType.Value,
-                    (uint)this.SelectedInputConnectionType.Value, (uint)this.SelectedOutputConnectionType.Value,
+                    this.SelectedInputConnectionType.Value, this.SelectedOutputConnectionType.Value,
                     inputConfigurations, outputConfigurations);
                 m_currentCodecProfile.ProfilePayload = payload;
                 m_currentCodecProfile.Name = this.CodecProfileName;

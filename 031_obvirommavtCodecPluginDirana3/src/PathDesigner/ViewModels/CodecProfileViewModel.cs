@@ -277,11 +277,11 @@ namespace obviro.mm.avt.CodecPlugin.Dirana3.PathDesigner.ViewModels
             // entry.
             foreach (DIRANA3Connection connections in this.ConnectionTypes)
             {
-                if ((uint)connections.Value == inputConnectionType)
+                if (connections.Value == inputConnectionType)
                 {
                     this.SelectedInputConnectionType = connections;
                 }
-                if ((uint)connections.Value == outputConnectionType)
+                if (connections.Value == outputConnectionType)
                 {
                     this.SelectedOutputConnectionType = connections;
                 }
@@ -326,7 +326,7 @@ namespace obviro.mm.avt.CodecPlugin.Dirana3.PathDesigner.ViewModels
             }
 
             byte []payload = DIRANA3CodecProfileUtility.GeneratePayload(this.Id, this.SelectedGatewayType.Value,
-                (uint)this.SelectedInputConnectionType.Value, (uint)this.SelectedOutputConnectionType.Value, 
+                this.SelectedInputConnectionType.Value, this.SelectedOutputConnectionType.Value, 
                 inputConfigurations, outputConfigurations);
             m_currentCodecProfile.ProfilePayload = payload;
             OnCodecProfileUpdated.Invoke(m_currentCodecProfile);
