@@ -502,7 +502,7 @@ namespace obviro.mm.avt.CVCAECRefFeaturePlugin.CalibrationView
                      _calViewStatus = CALVIEW_STATUS.CVS_INITIALIZED;
                     if (_calviewHolder != null)
                     {
-                        ICalViewControl cvc = (ICalViewControl)_calviewHolder;
+                        ICalViewControl cvc = _calviewHolder;
                         if (cvc != null)
                         {
                             cvc.SetDataComplete(true, "");
