@@ -60,7 +60,7 @@ namespace obviro.mm.avt.MBDRCFeaturePlugin.CalibrationView
                     // otherwise it is looked up by module ID alone.
                     if (indices.ContainsKey(CALTABLE_INDEX.INSTANCE))
                     {
-                        featurePluginHost.hDefinitionsManager.GetModuleDefinition((context as ICalViewDataContext).TopologyId,
+                        featurePluginHost.hDefinitionsManager.GetModuleDefinition(context.TopologyId,
                             moduleId, indices[CALTABLE_INDEX.INSTANCE], out moduledefn);
                     }
                     else

@@ -567,12 +567,12 @@ namespace obviro.mm.avt.MBDRCFeaturePlugin.CalibrationView
         /// </summary>
         public void ClearHelpRequestedFlag()
         {
-            ((IWinformSpecViewHolder)_calViewsHolder).ClearHelpRequestedFlag();
+            _calViewsHolder.ClearHelpRequestedFlag();
         }
 
         public void RaiseHelpRequestedEvent(string keyword)
         {
-            ((IWinformSpecViewHolder)_calViewsHolder).RaiseHelpRequestedEvent(keyword);
+            _calViewsHolder.RaiseHelpRequestedEvent(keyword);
         }
     }
 }

@@ -1190,7 +1190,7 @@ namespace obviro.mm.avt.MBDRCFeaturePlugin.CalibrationView
                     sRatio = Int16.Parse(value.Substring(2), System.Globalization.NumberStyles.HexNumber);
                 else
                     sRatio = Int16.Parse(value);
-                m_mbDRCStruct.ExpRatio[i] = (float)ExpandRatio_target_to_ui((Int16)sRatio);
+                m_mbDRCStruct.ExpRatio[i] = (float)ExpandRatio_target_to_ui(sRatio);
 
                 //Attack
                 value = BandNode.ChildNodes[8].Attributes[XML_VALUE_ATTRIBUTE].Value;
@@ -1226,7 +1226,7 @@ namespace obviro.mm.avt.MBDRCFeaturePlugin.CalibrationView
                     sMinGain = int.Parse(value.Substring(2), System.Globalization.NumberStyles.HexNumber);
                 else
                     sMinGain = int.Parse(value);
-                m_mbDRCStruct.ExpMinGain[i] = (float)ExpMinGain_target_to_ui((Int32)sMinGain);
+                m_mbDRCStruct.ExpMinGain[i] = (float)ExpMinGain_target_to_ui(sMinGain);
 
                 // Up compression
 
@@ -1477,7 +1477,7 @@ namespace obviro.mm.avt.MBDRCFeaturePlugin.CalibrationView
                 sRatio = Int16.Parse(value.Substring(2), System.Globalization.NumberStyles.HexNumber);
             else
                 sRatio = Int16.Parse(value);
-            m_mbDRCStruct.ExpRatio[0] = (float)ExpandRatio_target_to_ui((Int16)sRatio);
+            m_mbDRCStruct.ExpRatio[0] = (float)ExpandRatio_target_to_ui(sRatio);
 
             //Hystersis
             value = NewMBDRCXml.ChildNodes[7].Attributes[XML_VALUE_ATTRIBUTE].Value;
@@ -1513,7 +1513,7 @@ namespace obviro.mm.avt.MBDRCFeaturePlugin.CalibrationView
                 sMinGain = int.Parse(value.Substring(2), System.Globalization.NumberStyles.HexNumber);
             else
                 sMinGain = int.Parse(value);
-            m_mbDRCStruct.ExpMinGain[0] = (float)ExpMinGain_target_to_ui((Int32)sMinGain);
+            m_mbDRCStruct.ExpMinGain[0] = (float)ExpMinGain_target_to_ui(sMinGain);
 
             // Up compression
 

@@ -26,7 +26,7 @@ namespace obviro.mm.avt.MBDRCFeaturePlugin.CalibrationView
         {
             _interfaceIdToDefMap = interfaceIdToDefMap;
             // The holder answers the view's help requests.
-            _mbdrcView = new MBDRCView(utilsInstance, calViewsHolder as IWinformSpecViewHolder, moduleName, calMode, indices);
+            _mbdrcView = new MBDRCView(utilsInstance, calViewsHolder, moduleName, calMode, indices);
             _holder = new HolderWPF(_mbdrcView);
         }
 
