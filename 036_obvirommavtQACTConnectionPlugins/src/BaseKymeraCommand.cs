@@ -268,7 +268,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.Kymera_ConnectionPlugin
                     // After Parsing the Response Payload. Check for the Payload Errors. However, Every command is expected to 
                     // check for the payload error. a Parse Response Payload should never be Lazy
 
-                    if ((int)cmdObj.objECmdMsgType == (int)ECmdType.CMD_MSG_OPERATOR)
+                    if (cmdObj.objECmdMsgType == (int)ECmdType.CMD_MSG_OPERATOR)
                     {
                         strCmdID = GetOPMSGCmdIDString(cmdObj.CommandID);
                     }

@@ -194,7 +194,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.Kymera_ConnectionPlugin
             // The first word is the mangle bit combined with the count. After it come count*2+3
             // zero words that reserve room for the reply. For example, a count of 2 adds 7 zeros.
             m_listCmdPayload.Add(MANGLE_32 | m_uiStatisticsCount);
-            m_PayloadCount = (uint)m_uiStatisticsCount * 2 + 3;
+            m_PayloadCount = m_uiStatisticsCount * 2 + 3;
 
             for (int i = 0; i < m_PayloadCount; i++)
             {

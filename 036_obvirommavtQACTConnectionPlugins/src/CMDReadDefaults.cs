@@ -28,13 +28,13 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.Kymera_ConnectionPlugin
         {
             uint val = 1u; 
             // The first word carries the MANGLE_32 bits combined with the value 1.
-            m_listCmdPayload.Add((uint)(MANGLE_32 | val));
+            m_listCmdPayload.Add(MANGLE_32 | val);
 
-            m_listCmdPayload.Add((uint)m_usOffset);
-            m_listCmdPayload.Add((uint)m_usParameterCount);
+            m_listCmdPayload.Add(m_usOffset);
+            m_listCmdPayload.Add(m_usParameterCount);
 
             //Number of items in the payload. Also the number of items in the response package...
-            m_iPayloadCount = (int)((m_usParameterCount * 2) + 3);
+            m_iPayloadCount = ((m_usParameterCount * 2) + 3);
 
             //Set payload entities to 0 since these values are never used in the response on read commands
             for (ushort i = 0; i < m_iPayloadCount; i++)

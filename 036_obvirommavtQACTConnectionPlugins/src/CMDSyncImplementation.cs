@@ -127,8 +127,8 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.Kymera_ConnectionPlugin
 
         protected override bool ConstructCommandPayload()
         {
-            m_listCmdPayload.Add((uint)OpID);
-            m_listCmdPayload.Add((uint)OpID);
+            m_listCmdPayload.Add(OpID);
+            m_listCmdPayload.Add(OpID);
             return true;
         }
 
@@ -143,7 +143,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.Kymera_ConnectionPlugin
                 objConnection.ID = (ushort)m_listRespPayload[(i)];
                 objConnection.Source = (ushort)m_listRespPayload[(i + 1)];
                 objConnection.Snk = (ushort)m_listRespPayload[(i + 2)];
-                m_mapConnections.Add((uint)objConnection.ID, objConnection);
+                m_mapConnections.Add(objConnection.ID, objConnection);
             }
             return true;
         }

@@ -148,7 +148,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.Kymera_ConnectionPlugin
                         KymeraConnectedDeviceInfo CSR_Device = new KymeraConnectedDeviceInfo(device.Key, device.Value, CONNECTION_TYPE.CT_SPI_KYMERA);
                         CSR_Device.ConnectionPluginRef = this;
                         CSR_Device.PluginConfiguration = tmpPluginConfiguration;
-                        deviceInfoList.Add((IConnectedDeviceInfo)CSR_Device);
+                        deviceInfoList.Add(CSR_Device);
                     }
                 }
                 
@@ -1248,7 +1248,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.Kymera_ConnectionPlugin
             {
                 for (int i = 0; i < listLicense.Count(); ++i)
                 {
-                    listLicenseInfo.Add((uint)listLicense[i]);
+                    listLicenseInfo.Add(listLicense[i]);
                 }
                     
             }
