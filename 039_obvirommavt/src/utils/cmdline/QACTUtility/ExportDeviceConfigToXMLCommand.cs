@@ -96,7 +96,7 @@ namespace obviro.mm.avt.utils.cmdline.QACTUtility
             Console.WriteLine("Please wait while exporting to XML file ...");
             // This uses the controller set up by CreateOfflineSession. Its result type and success
             // check differ from the session-manager commands.
-            QACTRESULT qactRes = ((IFileAccess)m_controller).ExportCalibrationData(EXPORTCALIBRATIONDATA.DEVICE_DATA, OutputFilePath);
+            QACTRESULT qactRes = m_controller.ExportCalibrationData(EXPORTCALIBRATIONDATA.DEVICE_DATA, OutputFilePath);
             
             if ( qactRes.Result == RESULT.SUCCESS )
             {

@@ -97,7 +97,7 @@ namespace obviro.mm.avt.utils.cmdline.QACTUtility
             Console.WriteLine("Please wait while exporting to XML file ...");
             // The export runs inside an offline session opened on the input file, so that session
             // must be created first.
-            QSMResult resetStatus = ((IACDBDataProcessor)m_QSMObject).ExportTuningDataToXML(OutputFilePath);
+            QSMResult resetStatus = m_QSMObject.ExportTuningDataToXML(OutputFilePath);
             if ( resetStatus.Code == QSM_RESULT.SUCCESS )
             {
                 errorMessage = "Exported to xml file : " + OutputFilePath;

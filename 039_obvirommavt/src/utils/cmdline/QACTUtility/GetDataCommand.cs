@@ -245,7 +245,7 @@ namespace obviro.mm.avt.utils.cmdline.QACTUtility
                 tableIndDic.Add(TABLE_INDEX.PARAM, PID);
                 Indices indices = new Indices(tableIndDic);
                 byte[] resultPayload;
-                QSMResult subResult = ((IACDBDataProcessor)m_QSMObject).GetData(tableID, indices, out resultPayload);
+                QSMResult subResult = m_QSMObject.GetData(tableID, indices, out resultPayload);
 
                 if (subResult.Code != QSM_RESULT.SUCCESS)
                 {
@@ -323,7 +323,7 @@ namespace obviro.mm.avt.utils.cmdline.QACTUtility
                 Indices indices = new Indices(tableIndDic);
 
                 byte[] resultPayload;
-                QSMResult qResult = ((IACDBDataProcessor)m_QSMObject).GetData(tableID, indices, out resultPayload);
+                QSMResult qResult = m_QSMObject.GetData(tableID, indices, out resultPayload);
 
                 if (qResult.Code != QSM_RESULT.SUCCESS)
                 {

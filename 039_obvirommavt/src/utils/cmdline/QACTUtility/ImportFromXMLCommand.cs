@@ -104,7 +104,7 @@ namespace obviro.mm.avt.utils.cmdline.QACTUtility
                 return retVal;
             }
             Console.WriteLine("Please wait while importing XML file ...");
-            QSMResult resetStatus = ((IACDBDataProcessor)m_QSMObject).ImportTuningDataFromXML(InputFilePath);
+            QSMResult resetStatus = m_QSMObject.ImportTuningDataFromXML(InputFilePath);
             if ( resetStatus.Code == QSM_RESULT.SUCCESS )
             {
                 errorMessage = "Imported to xml file : " + OutputFilePath;

@@ -245,7 +245,7 @@ namespace obviro.mm.avt.utils.cmdline.QACTUtility
 
                 byte[] bytesModPara = null;
 
-                QSMResult results = ((IACDBDataProcessor)m_QSMObject).GetData(this.tableID, indices, out bytesModPara);
+                QSMResult results = m_QSMObject.GetData(this.tableID, indices, out bytesModPara);
                 if (results.Code != QSM_RESULT.SUCCESS)
                 {
                     errorMessage = results.LogMessage;
@@ -295,7 +295,7 @@ namespace obviro.mm.avt.utils.cmdline.QACTUtility
                     Byte[] tempBytes = BitConverter.GetBytes(tempvalue);
                     Buffer.BlockCopy(tempBytes, 0, bytesModPara, PID_Variable_Offset, 4);
 
-                    results = ((IACDBDataProcessor)m_QSMObject).SetData(this.tableID, indices, bytesModPara, false);
+                    results = m_QSMObject.SetData(this.tableID, indices, bytesModPara, false);
                     if (results.Code != QSM_RESULT.SUCCESS)
                     {
                         errorMessage = results.LogMessage;
@@ -346,7 +346,7 @@ namespace obviro.mm.avt.utils.cmdline.QACTUtility
                     // fit within the entry.
                     Buffer.BlockCopy(pid_variable_data, 0, bytesModPara, this.PID_Variable_Offset, 4);
 
-                    results = ((IACDBDataProcessor)m_QSMObject).SetData(this.tableID, indices, bytesModPara, false);
+                    results = m_QSMObject.SetData(this.tableID, indices, bytesModPara, false);
 
                     if (results.Code != QSM_RESULT.SUCCESS)
                     {
@@ -380,7 +380,7 @@ namespace obviro.mm.avt.utils.cmdline.QACTUtility
 
                 byte[] bytesModPara = null;
 
-                QSMResult results = ((IACDBDataProcessor)m_QSMObject).GetData(this.tableID, indices, out bytesModPara);
+                QSMResult results = m_QSMObject.GetData(this.tableID, indices, out bytesModPara);
                 if (results.Code != QSM_RESULT.SUCCESS)
                 {
                     errorMessage = results.LogMessage;
@@ -442,7 +442,7 @@ namespace obviro.mm.avt.utils.cmdline.QACTUtility
                     Buffer.BlockCopy(pid_variable_data, 0, bytesModPara, this.PID_Variable_Offset, 2);
                 }
 
-                results = ((IACDBDataProcessor)m_QSMObject).SetData(this.tableID, indices, bytesModPara, false);
+                results = m_QSMObject.SetData(this.tableID, indices, bytesModPara, false);
 
                 if (results.Code != QSM_RESULT.SUCCESS)
                 {

@@ -148,10 +148,10 @@ namespace obviro.mm.avt.utils.cmdline.QACTUtility
 
             // The table list is fetched but never read again in this method.
             List<CalDataTable> tableList;
-            ((IACDBDataProcessor)m_QSMObject).GetTableList(out tableList);
+            m_QSMObject.GetTableList(out tableList);
 
             List<IACDBFileInfo> acdbFilesInfo = null;
-            ((IACDBDataProcessor)m_QSMObject).GetACDBFilesInfo(out acdbFilesInfo);
+            m_QSMObject.GetACDBFilesInfo(out acdbFilesInfo);
 
             Dictionary<TABLE_INDEX, UInt32> indexDictionary = new Dictionary<TABLE_INDEX, UInt32>();
             // The codec is identified by the first seven characters of the first file's codec
@@ -182,7 +182,7 @@ namespace obviro.mm.avt.utils.cmdline.QACTUtility
 
             byte[] ANCPIDdata = null;
 
-            QSMResult results = ((IACDBDataProcessor)m_QSMObject).GetData(B_Family_ADIE_ANC_Info.ANCTblID, indices, out ANCPIDdata);
+            QSMResult results = m_QSMObject.GetData(B_Family_ADIE_ANC_Info.ANCTblID, indices, out ANCPIDdata);
             if (results.Code != QSM_RESULT.SUCCESS)
             {
                 errorMessage = results.LogMessage;
@@ -215,7 +215,7 @@ namespace obviro.mm.avt.utils.cmdline.QACTUtility
                 }
 
                 //Set the updated data
-                results = ((IACDBDataProcessor)m_QSMObject).SetData(B_Family_ADIE_ANC_Info.ANCTblID, indices, ANCPIDdata, false);
+                results = m_QSMObject.SetData(B_Family_ADIE_ANC_Info.ANCTblID, indices, ANCPIDdata, false);
                 if (results.Code != QSM_RESULT.SUCCESS)
                 {
                     errorMessage = results.LogMessage;
@@ -325,10 +325,10 @@ namespace obviro.mm.avt.utils.cmdline.QACTUtility
             }
 
             List<CalDataTable> tableList;
-            ((IACDBDataProcessor)m_QSMObject).GetTableList(out tableList);
+            m_QSMObject.GetTableList(out tableList);
 
             List<IACDBFileInfo> acdbFilesInfo = null;
-            ((IACDBDataProcessor)m_QSMObject).GetACDBFilesInfo(out acdbFilesInfo);
+            m_QSMObject.GetACDBFilesInfo(out acdbFilesInfo);
 
             Dictionary<TABLE_INDEX, UInt32> indexDictionary = new Dictionary<TABLE_INDEX, UInt32>();
             // The codec prefix check and parameter-ID choice must match the set command, so that
@@ -357,7 +357,7 @@ namespace obviro.mm.avt.utils.cmdline.QACTUtility
 
             byte[] ANCPIDdata = null;
 
-            QSMResult results = ((IACDBDataProcessor)m_QSMObject).GetData(B_Family_ADIE_ANC_Info.ANCTblID, indices, out ANCPIDdata);
+            QSMResult results = m_QSMObject.GetData(B_Family_ADIE_ANC_Info.ANCTblID, indices, out ANCPIDdata);
             if (results.Code != QSM_RESULT.SUCCESS)
             {
                 errorMessage = results.LogMessage;
