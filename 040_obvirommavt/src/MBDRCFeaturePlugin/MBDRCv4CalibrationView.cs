@@ -210,7 +210,7 @@ namespace obviro.mm.avt.MBDRCFeaturePlugin
                     {
                         // The SAMPLE_RATE_353 value is not used directly. It is turned into a
                         // string ID, mapped by getVoiceSampleRate, and parsed back to a number.
-                        val = (uint)ConverterUtils.ConvertStringToUI32(UtilityFunctions.getVoiceSampleRate(ConverterUtils.ConvertIDUInt32ToStr(voicesampleratevalue)));
+                        val = ConverterUtils.ConvertStringToUI32(UtilityFunctions.getVoiceSampleRate(ConverterUtils.ConvertIDUInt32ToStr(voicesampleratevalue)));
                     }
                 }
             }

@@ -544,7 +544,7 @@ namespace obviro.mm.avt.MBDRCFeaturePlugin
                     {
                         // Dictionary.Add throws on a duplicate key, so the map passed in must not
                         // already hold these parameter IDs.
-                        PID_DataMap.Add((uint)pd.ParamId, payload);
+                        PID_DataMap.Add(pd.ParamId, payload);
                     }
                     else
                     {
@@ -583,12 +583,12 @@ namespace obviro.mm.avt.MBDRCFeaturePlugin
                     {
                         if (IIRCoeffs.ChanneNumIIRCoeffsMap.ContainsKey(channelItem.Id))
                         {
-                            IIRCoeffs.ChanneNumIIRCoeffsMap[channelItem.Id].IIRCoeffs[j].Num_even_stages = (uint)even_stages;
-                            IIRCoeffs.ChanneNumIIRCoeffsMap[channelItem.Id].IIRCoeffs[j].Num_odd_stages = (uint)odd_stages;
+                            IIRCoeffs.ChanneNumIIRCoeffsMap[channelItem.Id].IIRCoeffs[j].Num_even_stages = even_stages;
+                            IIRCoeffs.ChanneNumIIRCoeffsMap[channelItem.Id].IIRCoeffs[j].Num_odd_stages = odd_stages;
                             // Only the first 10 computed coefficients are copied into each slot.
                             for (int i = 0; i < 10; i++)
                             {
-                                IIRCoeffs.ChanneNumIIRCoeffsMap[channelItem.Id].IIRCoeffs[j].IIRCoeffs[i] = (int)coeffs[i];
+                                IIRCoeffs.ChanneNumIIRCoeffsMap[channelItem.Id].IIRCoeffs[j].IIRCoeffs[i] = coeffs[i];
                             }
 
                         }

@@ -83,7 +83,7 @@ namespace obviro.mm.avt.MBDRCFeaturePlugin
             try
             {
                 // Any nonzero status from the library counts as failure.
-                if (m_QCPluginHost.ExecuteCommand(m_PluginSessionKey, (uint)cmdID, IDs, CommandStruct, nCommandStructLength, ref pResponseStruct, ref nResponseStructLength) != 0)
+                if (m_QCPluginHost.ExecuteCommand(m_PluginSessionKey, cmdID, IDs, CommandStruct, nCommandStructLength, ref pResponseStruct, ref nResponseStructLength) != 0)
                 {
                     // The enum cast only names known commands; an undefined ID prints as its
                     // number.

@@ -122,7 +122,7 @@ namespace obviro.mm.avt.MBDRCFeaturePlugin
         {
             get
             {
-                return (ChannelConfigItem)m_selectedChannelType;
+                return m_selectedChannelType;
             }
             set
             {

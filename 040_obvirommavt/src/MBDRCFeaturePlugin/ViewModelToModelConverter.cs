@@ -100,7 +100,7 @@ namespace obviro.mm.avt.MBDRCFeaturePlugin
             // Only the id of the selected channel is kept, because the selected item may belong to
             // a list that is replaced below. The selection is restored by id, or the first channel
             // is chosen if the id is gone.
-            uint? previouslySelectedChannelId = viewModel.SelectedChannelType == null ? (uint?)null : viewModel.SelectedChannelType.Id;
+            uint? previouslySelectedChannelId = viewModel.SelectedChannelType == null ? null : viewModel.SelectedChannelType.Id;
 
             var enableParam = moduleDefintion.ParamDefinitions.FirstOrDefault(item => item.ParamId == MBDRCv4Consts.PARAM_ID_MBDRC_ENABLE);
             if (enableParam != null)
@@ -539,7 +539,7 @@ namespace obviro.mm.avt.MBDRCFeaturePlugin
 
             // The first channel struct is cloned as a template. Each channel then gets its own
             // copy, so fields that no writer touches keep the template's values in every copy.
-            IStruct limiterStruct = (IStruct)((IBaseElement)((IStructArray)paramDefinition.ElementsList[(int)MBDRCv4Consts.ConfigParamIndex.CHANNEL_STRUCT_ARRAY_INDEX])
+            IStruct limiterStruct = (IStruct)(((IStructArray)paramDefinition.ElementsList[(int)MBDRCv4Consts.ConfigParamIndex.CHANNEL_STRUCT_ARRAY_INDEX])
                 .StructsList.FirstOrDefault()).Clone();
 
             if (limiterStruct == null)
@@ -553,7 +553,7 @@ namespace obviro.mm.avt.MBDRCFeaturePlugin
             {
                 // Every channel in ChannelTypeList gets a separate clone. This way, editing one
                 // channel cannot change another channel before hashing.
-                channelStructMap.Add(channel.Id, (IStruct)((IBaseElement)limiterStruct).Clone());
+                channelStructMap.Add(channel.Id, (IStruct)limiterStruct.Clone());
             }
 
             foreach (uint channelTypeId in viewModel.LimiterConfig.ChannelData.Keys)
@@ -577,7 +577,7 @@ namespace obviro.mm.avt.MBDRCFeaturePlugin
                 IStructArray subBandDrcStructArray = (IStructArray)(channelStructMap[channelTypeId].ChildrenList[(int)subDRCModuleParamArrayIndex]);
                 SubBandDRCConfigUIParam.PerChannelSubBandDRCConfig subBandDRCConfigPerChannelViewModel = viewModel.SubBandDRCConfigParam.ChanneNumDRCConfigDataMap[channelTypeId];
 
-                if (!UpdateSubBandDRCStructWithPerBandDRCConfigParam(subBandDrcStructArray, subBandDRCConfigPerChannelViewModel, (double)samplingRate))
+                if (!UpdateSubBandDRCStructWithPerBandDRCConfigParam(subBandDrcStructArray, subBandDRCConfigPerChannelViewModel, samplingRate))
                 {
                     return false;
                 }
@@ -646,7 +646,7 @@ namespace obviro.mm.avt.MBDRCFeaturePlugin
             // group.
             foreach (uint channelType in channelStructMap.Keys)
             {
-                if (!((IBaseElement)channelStructMap[channelType]).GeneratePayload(out hash))
+                if (!channelStructMap[channelType].GeneratePayload(out hash))
                 {
                     return false;
                 }
@@ -1422,7 +1422,7 @@ namespace obviro.mm.avt.MBDRCFeaturePlugin
         /// </summary>
         private static void LogRangeError(IConfigElement configElement, string value, string paramName) {
             string msg = string.Format("Failed to Set Value [{0}] to {1} ", value, paramName);
-            string errorDetails = string.Format("Expected range[{0},{1}] ", ((IConfigurableElement)configElement).GetMinValue(), ((IConfigurableElement)configElement).GetMaxValue());
+            string errorDetails = string.Format("Expected range[{0},{1}] ", configElement.GetMinValue(), configElement.GetMaxValue());
             Logger.Instance.LogEx(LogMsgTypes.Error, LOG_TAG, msg, errorDetails, new string[] {});
         }
 

@@ -238,7 +238,7 @@ namespace obviro.mm.avt.FP_MBDRC.CalibrationView.Controls
             }
 
             // Integer division first: 44100 gives 22050 and 44101 also gives 22050.
-            m_intXMax = (float)(samplingRate / 2);
+            m_intXMax = samplingRate / 2;
 
             //trim array based on sampling rates supported
             var newArray = new List<float>();
