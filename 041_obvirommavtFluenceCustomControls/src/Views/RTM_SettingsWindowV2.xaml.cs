@@ -235,7 +235,7 @@ namespace obviro.mm.avt.FluenceCustomControls.Views
 
                     //Create the view model.
                     CheckBoxTreeViewModelV2 configurableElementTreeViewModel = new CheckBoxTreeViewModelV2(configEle.Group, configEle.Description,
-                        (uint)currentDataOffset, name, paramId, (uint)qFormatValue, configEle.Channel, plotType, isWidget, false, Colors.Red, type);
+                        (uint)currentDataOffset, name, paramId, qFormatValue, configEle.Channel, plotType, isWidget, false, Colors.Red, type);
 
                     groupToSubGroupToCheckBoxTreeViewModelsMap[groupName][subGroupName].Add(configurableElementTreeViewModel);    
                 }
