@@ -255,8 +255,8 @@ namespace obviro.mm.avt.CVCSendFeaturePlugin.CalibrationView
                 if (configParam != null)
                 {
                     // Elements are matched by substring of their name, and the first match wins.
-                    IConfigElement pHFKConfig = configParam.ElementsList.FirstOrDefault(item => ((IConfigurableElement)(IConfigElement)item).Name.Contains(HFKconfig)) as IConfigElement;
-                    IConfigElement pDMMSSConfig = configParam.ElementsList.FirstOrDefault(item => ((IConfigurableElement)(IConfigElement)item).Name.Contains(DMSSConfig)) as IConfigElement;
+                    IConfigElement pHFKConfig = configParam.ElementsList.FirstOrDefault(item => ((IConfigElement)item).Name.Contains(HFKconfig)) as IConfigElement;
+                    IConfigElement pDMMSSConfig = configParam.ElementsList.FirstOrDefault(item => ((IConfigElement)item).Name.Contains(DMSSConfig)) as IConfigElement;
                     if (pHFKConfig != null)
                     {
                         pHFKConfig.GenerateXml(out this._hkgConfigElement);
