@@ -299,7 +299,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView
       // attached here.
       this.Loaded += (s, e) =>
       {
-        Window parentWindow = (Window)Window.GetWindow(this);
+        Window parentWindow = Window.GetWindow(this);
         if (null != parentWindow)
         {
           parentWindow.Closed += new EventHandler(OnParentWindowClosed);

@@ -350,7 +350,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView
 
             foreach (IDeviceProperties dp in deviceProperties)
             {
-                if (dp.ID == (uint)caltableValue)
+                if (dp.ID == caltableValue)
                 {
                     NumChannels = dp.Channels;
                     break;

@@ -47,7 +47,7 @@ namespace obviro.mm.avt.FP_FluenceV9.TuningTool
 
             for (uint i = offset; i < offset + 360; i++)
             {
-                var pointY = (byte)data[i];
+                var pointY = data[i];
                 var pointX = (ushort)(i - offset);
                 polarPoints.Add(new PolarPoint(pointX, pointY));
             }

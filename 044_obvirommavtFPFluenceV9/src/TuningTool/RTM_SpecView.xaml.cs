@@ -1212,7 +1212,7 @@ namespace obviro.mm.avt.FP_FluenceV9.TuningTool
 
             TabItem tabSelected = (TabItem)tabControl.SelectedItem;
 
-            if (((CustomTabItem)m_afCoeffsTab).IsSelected)
+            if ((m_afCoeffsTab).IsSelected)
             {
                 m_activeTab = TAB_NAME.AF_COEFFS;
                 if (!m_registeredLogCodes.Contains(Constants.RTM_STATE_LOG_CODE))
@@ -1249,7 +1249,7 @@ namespace obviro.mm.avt.FP_FluenceV9.TuningTool
                     }
                 }
             }
-            else if (((CustomTabItem)m_analyzeTab).IsSelected)
+            else if ((m_analyzeTab).IsSelected)
             {
                 m_activeTab = TAB_NAME.ANALYZE;
                 if (!m_recordingInProgress && m_registeredLogCodes.Contains(Constants.RTM_STATE_LOG_CODE))

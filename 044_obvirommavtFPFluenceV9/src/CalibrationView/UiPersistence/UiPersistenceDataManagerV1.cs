@@ -155,23 +155,23 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.UiPersistence
             // give 8 + 11 + 6 + 20 = 45 bytes.
             List<byte> paload = new List<byte>();
             paload.AddRange(BitConverter.GetBytes(1));// version Number is always 1
-            paload.AddRange(BitConverter.GetBytes((int)this.ParamIdToPayloadMap.Keys.Count));
+            paload.AddRange(BitConverter.GetBytes(this.ParamIdToPayloadMap.Keys.Count));
             foreach (uint uParamId in this.ParamIdToPayloadMap.Keys)
             {
-                paload.AddRange(BitConverter.GetBytes((uint)uParamId));
-                paload.AddRange(BitConverter.GetBytes((int)(this.ParamIdToPayloadMap[uParamId].Length)));
+                paload.AddRange(BitConverter.GetBytes(uParamId));
+                paload.AddRange(BitConverter.GetBytes((this.ParamIdToPayloadMap[uParamId].Length)));
                 paload.AddRange(this.ParamIdToPayloadMap[uParamId]);
             }
             // CurrentPresetSelection must be non-null here, because Encoding.ASCII.GetBytes throws
             // on null. Non-ASCII characters are written as '?'.
             byte[] transfomredStringBytes = Encoding.ASCII.GetBytes(this.CurrentPresetSelection);
-            paload.AddRange(BitConverter.GetBytes((int)transfomredStringBytes.Length));
+            paload.AddRange(BitConverter.GetBytes(transfomredStringBytes.Length));
             paload.AddRange(transfomredStringBytes);
             // When Distances is null, even its count is omitted. The reader then finds the end of
             // the stream and leaves Distances null, so null round-trips.
             if (this.Distances != null)
             {
-                paload.AddRange(BitConverter.GetBytes((int)Distances.Length));
+                paload.AddRange(BitConverter.GetBytes(Distances.Length));
                 foreach (double value in Distances)
                 {
                     double d = (double)value;

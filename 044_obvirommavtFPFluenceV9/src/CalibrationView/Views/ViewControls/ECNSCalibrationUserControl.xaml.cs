@@ -137,7 +137,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.ViewControls
 
             //microphone locations
             _uiPersistenceDataManager.GetUIPersistenceData(0x01, out payload);
-            var param1 = _advancedConfigModuleDef.ParamDefinitions.FirstOrDefault(X => X.ParamId == 0x01) as IParamDefinition;
+            var param1 = _advancedConfigModuleDef.ParamDefinitions.FirstOrDefault(X => X.ParamId == 0x01);
 
             if (param1 != null && payload != null)
             {
@@ -147,7 +147,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.ViewControls
             //number of microphones
             _uiPersistenceDataManager.GetUIPersistenceData(0x02, out payload1);
 
-            var param2 = _advancedConfigModuleDef.ParamDefinitions.FirstOrDefault(X => X.ParamId == 0x02) as IParamDefinition;
+            var param2 = _advancedConfigModuleDef.ParamDefinitions.FirstOrDefault(X => X.ParamId == 0x02);
 
             if (param2 != null && payload1 != null)
             {
@@ -157,7 +157,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.ViewControls
 
             //beamformer range.
             _uiPersistenceDataManager.GetUIPersistenceData(0x03, out payload2);
-            var param3 = _advancedConfigModuleDef.ParamDefinitions.FirstOrDefault(X => X.ParamId == 0x03) as IParamDefinition;
+            var param3 = _advancedConfigModuleDef.ParamDefinitions.FirstOrDefault(X => X.ParamId == 0x03);
 
             // rangePreset stays null when the range parameter or its stored payload is missing,
             // and it is passed on as null below.
@@ -357,7 +357,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.ViewControls
             double y = 0.0;
             double z = 0.0;
 
-            IParamDefinition param = _advancedConfigModuleDef.ParamDefinitions.FirstOrDefault(X => X.ParamId == 0x02) as IParamDefinition;
+            IParamDefinition param = _advancedConfigModuleDef.ParamDefinitions.FirstOrDefault(X => X.ParamId == 0x02);
 
             if (param != null)
             {
@@ -488,7 +488,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.ViewControls
             byte[] rangebuffer = null;
 
             //microphone locations
-            var param1 = _advancedConfigModuleDef.ParamDefinitions.FirstOrDefault(X => X.ParamId == 0x01) as IParamDefinition;
+            var param1 = _advancedConfigModuleDef.ParamDefinitions.FirstOrDefault(X => X.ParamId == 0x01);
 
             if (param1 != null)
             {
@@ -496,7 +496,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.ViewControls
             }
 
             //number of microphones
-            var param2 = _advancedConfigModuleDef.ParamDefinitions.FirstOrDefault(X => X.ParamId == 0x02) as IParamDefinition;
+            var param2 = _advancedConfigModuleDef.ParamDefinitions.FirstOrDefault(X => X.ParamId == 0x02);
 
             if (param2 != null)
             {
@@ -504,7 +504,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.ViewControls
             }
 
             //beamformer range.
-            var param3 = _advancedConfigModuleDef.ParamDefinitions.FirstOrDefault(X => X.ParamId == 0x03) as IParamDefinition;
+            var param3 = _advancedConfigModuleDef.ParamDefinitions.FirstOrDefault(X => X.ParamId == 0x03);
 
             if (param3 != null)
             {
@@ -531,7 +531,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.ViewControls
                 // filterSize is 4 * 257 * 2 = 2056 coefficients. Each coefficient takes two
                 // Singles, so singleBuffer is 2056 * 4 * 2 = 16448 bytes. The multiplication is
                 // done in int, so the Int16 operands cannot wrap.
-                int filterSize = (int)(FilterBand * FFTHalfSize * NumberOfMics);
+                int filterSize = FilterBand * FFTHalfSize * NumberOfMics;
                 byte[] singleBuffer = new byte[filterSize * sizeof(Single) * 2];
                 // Only the first singleBuffer.Length bytes are taken. Array.Copy throws if
                 // BufferCoefficients is shorter than that.
@@ -543,12 +543,12 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.ViewControls
                 // twice as Int16, then the coefficients. That is an 8-byte header, so the example
                 // above gives 16456 bytes.
                 finalBuffer.AddRange(BitConverter.GetBytes(filterSize));
-                finalBuffer.AddRange(BitConverter.GetBytes((Int16)(ImageStartFrequencyIndex)));
-                finalBuffer.AddRange(BitConverter.GetBytes((Int16)(ImageStartFrequencyIndex)));
+                finalBuffer.AddRange(BitConverter.GetBytes(ImageStartFrequencyIndex));
+                finalBuffer.AddRange(BitConverter.GetBytes(ImageStartFrequencyIndex));
 
                 finalBuffer.AddRange(singleBuffer);
 
-                IParamDefinition paramDef = _moduledefinition.ParamDefinitions.FirstOrDefault(X => X.ParamId == Constants.PARAM_ID_FFV_BF_COEF) as IParamDefinition;
+                IParamDefinition paramDef = _moduledefinition.ParamDefinitions.FirstOrDefault(X => X.ParamId == Constants.PARAM_ID_FFV_BF_COEF);
                 string errMsg = "";
 
                 if (paramDef != null)
@@ -804,7 +804,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.ViewControls
             uint max;
             GetBeamformerRange(out min, out max);
 
-            var param1 = _advancedConfigModuleDef.ParamDefinitions.FirstOrDefault(X => X.ParamId == 0x02) as IParamDefinition;
+            var param1 = _advancedConfigModuleDef.ParamDefinitions.FirstOrDefault(X => X.ParamId == 0x02);
 
             if (param1 != null)
             {
@@ -844,7 +844,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.ViewControls
                 }
             }
 
-            var param3 = _advancedConfigModuleDef.ParamDefinitions.FirstOrDefault(X => X.ParamId == 0x03) as IParamDefinition;
+            var param3 = _advancedConfigModuleDef.ParamDefinitions.FirstOrDefault(X => X.ParamId == 0x03);
 
             if (param3 != null)
             {

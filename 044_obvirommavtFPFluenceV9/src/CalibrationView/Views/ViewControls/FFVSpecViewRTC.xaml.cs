@@ -1814,8 +1814,8 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.ViewControls
 
             // Example status text: "Delay Calibration: current channel: X current delay: 80".
             UpdateLabel(GetStatusLabel(str, ec_ref_channel, d_cur));
-            result = _mediaControlServiceHandle.StartPlayback(rxDevId, (uint)reader.BitsPerSample, playback_duration,
-                                                            (uint)reader.NumOfChannels, (UInt32)reader.SampleRate,
+            result = _mediaControlServiceHandle.StartPlayback(rxDevId, reader.BitsPerSample, playback_duration,
+                                                            reader.NumOfChannels, reader.SampleRate,
                                                             mediaFilePath, appID);
             var duration = reader.TimeInSec;
             reader.Close();

@@ -395,17 +395,17 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.ViewControls.GraphCon
             // -0.173), labelled (0, 0.3), (-0.3, -0.2), (0.3, -0.2).
             double micAy = ((double)(m_distance * Math.Sqrt(3)) / 3);
 
-            double micBx = -1 * ((double)m_distance / 2);
+            double micBx = -1 * (m_distance / 2);
             double micBy = -1 * (((double)(m_distance * Math.Sqrt(3)) / 6));
 
-            double micCx = ((double)1 * m_distance / 2);
+            double micCx = (1 * m_distance / 2);
             double micCy = -1 * (((double)(m_distance * Math.Sqrt(3)) / 6));
 
             //------ Draw Preset Triangle ------
             double biggerR = 0.99;
             double ax = 0, ay = ((double)(biggerR * Math.Sqrt(3)) / 3);
             double bx = -1 * ((double)biggerR / 2), by = -1 * (((double)(biggerR * Math.Sqrt(3)) / 6));
-            double cx = ((double)1 * biggerR / 2), cy = -1 * (((double)(biggerR * Math.Sqrt(3)) / 6));
+            double cx = (1 * biggerR / 2), cy = -1 * (((double)(biggerR * Math.Sqrt(3)) / 6));
 
             //For Range visual, keep points unaltered
             System.Windows.Point pointA = new System.Windows.Point(GetXPoint(ax), GetYPoint(ay));
@@ -570,10 +570,10 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.ViewControls.GraphCon
             double Tri_micAx = 0;
             double Tri_micAy = ((double)(m_distance * Math.Sqrt(3)) / 3);
 
-            double Tri_micBx = -1 * ((double)m_distance / 2);
+            double Tri_micBx = -1 * (m_distance / 2);
             double Tri_micBy = -1 * (((double)(m_distance * Math.Sqrt(3)) / 6));
 
-            double Tri_micCx = ((double)1 * m_distance / 2);
+            double Tri_micCx = (1 * m_distance / 2);
             double Tri_micCy = -1 * (((double)(m_distance * Math.Sqrt(3)) / 6));
 
             double Tri_micDx = 0;
@@ -588,7 +588,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.ViewControls.GraphCon
             double Preset_micBx = -1 * ((double)biggerRadius / 2);
             double Preset_micBy = -1 * (((double)(biggerRadius * Math.Sqrt(3)) / 6));
 
-            double Preset_micCx = ((double)1 * biggerRadius / 2);
+            double Preset_micCx = (1 * biggerRadius / 2);
             double Preset_micCy = -1 * (((double)(biggerRadius * Math.Sqrt(3)) / 6));
 
             double Preset_micDx = 0;
@@ -1006,20 +1006,20 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.ViewControls.GraphCon
             double userAx = m_distance;
             double userAy = 0;
 
-            double userBx = ((double)m_distance / 2);
-            double userBy = (double)m_distance * Math.Sqrt(3) / 2;
+            double userBx = (m_distance / 2);
+            double userBy = m_distance * Math.Sqrt(3) / 2;
 
-            double userCx = -1 * ((double)m_distance / 2);
-            double userCy = (double)m_distance * Math.Sqrt(3) / 2;
+            double userCx = -1 * (m_distance / 2);
+            double userCy = m_distance * Math.Sqrt(3) / 2;
 
             double userDx = -1 * m_distance;
             double userDy = 0;
 
-            double userEx = -1 * ((double)m_distance / 2);
-            double userEy = -1 * (double)m_distance * Math.Sqrt(3) / 2;
+            double userEx = -1 * (m_distance / 2);
+            double userEy = -1 * m_distance * Math.Sqrt(3) / 2;
 
-            double userFx = ((double)m_distance / 2);
-            double userFy = -1 * (double)m_distance * Math.Sqrt(3) / 2;
+            double userFx = (m_distance / 2);
+            double userFy = -1 * m_distance * Math.Sqrt(3) / 2;
 
             //Range coords
             double biggerCircleR = 0.7;
