@@ -139,7 +139,7 @@ namespace obviro.mm.avt.HPF_IIR_FeaturePlugin.CalibrationView
 
                 // The returned result is the result of loading moduleData into the new view, so a
                 // failure there is passed back to the caller while calViewHolder stays assigned.
-                FPResult jsonViewResult = ((ICalViewControl)calViewHolder).UpdatePayloadToView(moduleData);
+                FPResult jsonViewResult = calViewHolder.UpdatePayloadToView(moduleData);
 
                 return jsonViewResult;
             }

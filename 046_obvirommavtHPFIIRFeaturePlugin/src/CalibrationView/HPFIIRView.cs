@@ -798,8 +798,8 @@ namespace obviro.mm.avt.HPF_IIR_FeaturePlugin.CalibrationView
                 orig_IIRCoeffs[inner_index * 6 + 5] = m_intDesignIIRCoeff[indx++] / (Math.Pow(2, 30));
             }
 
-            double[] fil_resp = new double[(int)origNumPoints];
-            double[] Freqhz = new double[(int)origNumPoints];
+            double[] fil_resp = new double[origNumPoints];
+            double[] Freqhz = new double[origNumPoints];
             m_iirFilter.GetFreqRespForCoeffs(ref orig_IIRCoeffs, gain, ref m_iirStage, origNumPoints,
                 sampleRate, ref fil_resp, ref Freqhz);
 
@@ -855,7 +855,7 @@ namespace obviro.mm.avt.HPF_IIR_FeaturePlugin.CalibrationView
                 {
                     // The shift follows the same hex-or-decimal rule. Values above 0xFFFF throw
                     // OverflowException.
-                    m_shiftFactor.Add((ushort)ushort.Parse(shift.Substring(2), System.Globalization.NumberStyles.HexNumber));
+                    m_shiftFactor.Add(ushort.Parse(shift.Substring(2), System.Globalization.NumberStyles.HexNumber));
                 }
                 else
                 {
