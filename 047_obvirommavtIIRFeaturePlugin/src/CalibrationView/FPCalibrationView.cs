@@ -198,7 +198,7 @@ namespace obviro.mm.avt.IIRFeaturePlugin.CalibrationView
                         {
                             // A channel type of 0 in the source is skipped and never counts as a
                             // valid selection.
-                            if (srcChTypeListAvailable[src] != (byte)0)
+                            if (srcChTypeListAvailable[src] != 0)
                             {
                                 if (dstChTypeListAvailable.Contains(srcChTypeListAvailable[src]))
                                 {
@@ -292,7 +292,7 @@ namespace obviro.mm.avt.IIRFeaturePlugin.CalibrationView
                         // source channel with type 0 is never copied.
                         for (int src = 0; src < nSrcNumberOfChannels; src++)
                         {
-                            if (srcChTypeListAvailable[src] != (byte)0)
+                            if (srcChTypeListAvailable[src] != 0)
                             {
                                 // The match is by channel type, not by position. IndexOf picks the
                                 // first destination channel of that type, so a duplicated type in

@@ -989,7 +989,7 @@ internal class IIRSpecView : System.Windows.Forms.UserControl
             {
                 // The mask is created only once, sized to half the sampling rate at that moment;
                 // later selections parse into the same object.
-                m_iirMask = new Mask((int)(this.m_SamplingRate / 2));
+                m_iirMask = new Mask(this.m_SamplingRate / 2);
             }
             this.m_blnIsMaskLoadedFromEditor = true;
             m_iirMask.Parse(maskString);
@@ -1659,7 +1659,7 @@ internal class IIRSpecView : System.Windows.Forms.UserControl
                                 break;
                         }
                         XmlDocument xmlOwnerDocument = node.OwnerDocument;
-                        tmpNode = (XmlElement)xmlOwnerDocument.CreateElement("SEQUENCE_ELEMENT");
+                        tmpNode = xmlOwnerDocument.CreateElement("SEQUENCE_ELEMENT");
                         if (seqTypeVal != "")
                             tmpNode.SetAttribute("type", seqTypeVal);
                         if (seqSizeVal != "")                        
@@ -2113,13 +2113,13 @@ internal class IIRSpecView : System.Windows.Forms.UserControl
             {
                 if (m_blnDesignTxPath)
                 {
-                    lowbandVoc = (int)m_iirMask.send_lower_limit.Frequency[0];
-                    highbandVoc = (int)m_iirMask.send_lower_limit.Frequency[m_iirMask.send_lower_limit.Frequency.Count - 1];
+                    lowbandVoc = m_iirMask.send_lower_limit.Frequency[0];
+                    highbandVoc = m_iirMask.send_lower_limit.Frequency[m_iirMask.send_lower_limit.Frequency.Count - 1];
                 }
                 else
                 {
-                    lowbandVoc = (int)m_iirMask.recieve_lower_limit.Frequency[0];
-                    highbandVoc = (int)m_iirMask.recieve_lower_limit.Frequency[m_iirMask.recieve_lower_limit.Frequency.Count - 1];
+                    lowbandVoc = m_iirMask.recieve_lower_limit.Frequency[0];
+                    highbandVoc = m_iirMask.recieve_lower_limit.Frequency[m_iirMask.recieve_lower_limit.Frequency.Count - 1];
                 }
             }
             // Only points strictly inside the band, whose whole-Hz frequency also appears in the
@@ -2417,13 +2417,13 @@ internal class IIRSpecView : System.Windows.Forms.UserControl
             {
                 if (m_blnDesignTxPath)
                 {
-                    lowbandVoc = (int)m_iirMask.send_lower_limit.Frequency[0];
-                    highbandVoc = (int)m_iirMask.send_lower_limit.Frequency[m_iirMask.send_lower_limit.Frequency.Count - 1];
+                    lowbandVoc = m_iirMask.send_lower_limit.Frequency[0];
+                    highbandVoc = m_iirMask.send_lower_limit.Frequency[m_iirMask.send_lower_limit.Frequency.Count - 1];
                 }
                 else
                 {
-                    lowbandVoc = (int)m_iirMask.recieve_lower_limit.Frequency[0];
-                    highbandVoc = (int)m_iirMask.recieve_lower_limit.Frequency[m_iirMask.recieve_lower_limit.Frequency.Count - 1];
+                    lowbandVoc = m_iirMask.recieve_lower_limit.Frequency[0];
+                    highbandVoc = m_iirMask.recieve_lower_limit.Frequency[m_iirMask.recieve_lower_limit.Frequency.Count - 1];
                 }
             }
             for (int index = 0; index < (freqArr.GetLength(0)); index++)
@@ -2627,7 +2627,7 @@ internal class IIRSpecView : System.Windows.Forms.UserControl
         {
             if (m_iirMask == null)
             {
-                m_iirMask = new Mask((int)(this.m_SamplingRate / 2));
+                m_iirMask = new Mask(this.m_SamplingRate / 2);
             }
             try
             {
@@ -2912,19 +2912,19 @@ internal class IIRSpecView : System.Windows.Forms.UserControl
                     }
                     if (IIRisFrontChain)//Front Chain
                     {
-                        iirCoeffFroImprt.Add((int)Int32.Parse(coeffs[0].Substring(2), NumberStyles.HexNumber));
-                        iirCoeffFroImprt.Add((int)Int32.Parse(coeffs[1].Substring(2), NumberStyles.HexNumber));
-                        iirCoeffFroImprt.Add((int)Int32.Parse(coeffs[2].Substring(2), NumberStyles.HexNumber));
-                        iirCoeffFroImprt.Add((int)Int32.Parse(coeffs[3].Substring(2), NumberStyles.HexNumber));
-                        iirCoeffFroImprt.Add((int)Int32.Parse(coeffs[4].Substring(2), NumberStyles.HexNumber));
+                        iirCoeffFroImprt.Add(Int32.Parse(coeffs[0].Substring(2), NumberStyles.HexNumber));
+                        iirCoeffFroImprt.Add(Int32.Parse(coeffs[1].Substring(2), NumberStyles.HexNumber));
+                        iirCoeffFroImprt.Add(Int32.Parse(coeffs[2].Substring(2), NumberStyles.HexNumber));
+                        iirCoeffFroImprt.Add(Int32.Parse(coeffs[3].Substring(2), NumberStyles.HexNumber));
+                        iirCoeffFroImprt.Add(Int32.Parse(coeffs[4].Substring(2), NumberStyles.HexNumber));
                     }
                     else
                     {
-                        iirCoeffFroImprt.Add((int)Int32.Parse(coeffs[2].Substring(2), NumberStyles.HexNumber));
-                        iirCoeffFroImprt.Add((int)Int32.Parse(coeffs[3].Substring(2), NumberStyles.HexNumber));
-                        iirCoeffFroImprt.Add((int)Int32.Parse(coeffs[4].Substring(2), NumberStyles.HexNumber));
-                        iirCoeffFroImprt.Add((int)Int32.Parse(coeffs[0].Substring(2), NumberStyles.HexNumber));
-                        iirCoeffFroImprt.Add((int)Int32.Parse(coeffs[1].Substring(2), NumberStyles.HexNumber));
+                        iirCoeffFroImprt.Add(Int32.Parse(coeffs[2].Substring(2), NumberStyles.HexNumber));
+                        iirCoeffFroImprt.Add(Int32.Parse(coeffs[3].Substring(2), NumberStyles.HexNumber));
+                        iirCoeffFroImprt.Add(Int32.Parse(coeffs[4].Substring(2), NumberStyles.HexNumber));
+                        iirCoeffFroImprt.Add(Int32.Parse(coeffs[0].Substring(2), NumberStyles.HexNumber));
+                        iirCoeffFroImprt.Add(Int32.Parse(coeffs[1].Substring(2), NumberStyles.HexNumber));
                     }
                 }
             }
@@ -3201,7 +3201,7 @@ internal class IIRSpecView : System.Windows.Forms.UserControl
             EQPtsFileContent += "Frequency (in Hz),PreGain (in DB),Gain (in dB),Enable,Type,Q-Factor,\r\n";
             for (int i = 0; i < m_iirStage; i++)
             {
-                double calcQ = (double)peD.m_MBQFactor[i];                
+                double calcQ = peD.m_MBQFactor[i];                
                 float Qfactor = (float)calcQ;
                 EQPtsFileContent += peD.m_MBFrePoints[i].ToString() + "," +
                                    peD.m_PreGain[i].ToString() + "," +
@@ -3293,7 +3293,7 @@ internal class IIRSpecView : System.Windows.Forms.UserControl
             for (int i = 0; i < iirGainArray.Length; i++)
             {
                 // Gains are rounded to six decimal places before the interop call.
-                Double d = Math.Round((double)iirGainArray[i], 6);
+                Double d = Math.Round(iirGainArray[i], 6);
                 iirGainArray[i] = (float)d;
             }
             int nOutputSize = 0;
@@ -3303,7 +3303,7 @@ internal class IIRSpecView : System.Windows.Forms.UserControl
             {
                 return;
             }
-            m_iirFilter.GetEQPoints((int)iirFreqResArray.Length, freqQFactor, nOutPoints, ref iirFreqResArray,
+            m_iirFilter.GetEQPoints(iirFreqResArray.Length, freqQFactor, nOutPoints, ref iirFreqResArray,
                 ref iirGainArray, ref nOutputSize, ref outFreqPt, ref outMagnitudePt);
             // The reported count is clamped to the buffer size.
             if (nOutputSize > outFreqPt.Length)
@@ -4187,7 +4187,7 @@ internal class IIRSpecView : System.Windows.Forms.UserControl
         // 
         // ChangeChannel_Information
         // 
-        this.ChangeChannel_Information.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
+        this.ChangeChannel_Information.Anchor = (System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right);
         this.ChangeChannel_Information.Enabled = false;
         this.ChangeChannel_Information.Location = new System.Drawing.Point(722, 5);
         this.ChangeChannel_Information.Name = "ChangeChannel_Information";
@@ -4199,9 +4199,9 @@ internal class IIRSpecView : System.Windows.Forms.UserControl
         // 
         // enableCheckBox
         // 
-        this.enableCheckBox.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
+        this.enableCheckBox.Anchor = (System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right);
         this.enableCheckBox.AutoSize = true;
-        this.enableCheckBox.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+        this.enableCheckBox.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
         this.enableCheckBox.Location = new System.Drawing.Point(25, 9);
         this.enableCheckBox.Name = "enableCheckBox";
         this.enableCheckBox.Size = new System.Drawing.Size(65, 17);

@@ -456,7 +456,7 @@ namespace obviro.mm.avt.IIRFeaturePlugin.CalibrationView
                     iirVariablesList.Add(new IIRVariables());
                     for (int stage = 0; stage < m_iirStage; stage++)
                     {
-                        iirVariablesList[seq - 1].m_shiftFactor.Add((ushort)2);
+                        iirVariablesList[seq - 1].m_shiftFactor.Add(2);
                     }
                     nthOrderList.Add(NTHORDER.LINEAR);
                     m_isMaskLoadedFromEditorList.Add(false);
@@ -503,7 +503,7 @@ namespace obviro.mm.avt.IIRFeaturePlugin.CalibrationView
             {
                 Text = "Copy To All Channel",
                 Enabled = true,
-                Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25f, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, (byte)0),
+                Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25f, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0),
                 Anchor = (AnchorStyles.Top | AnchorStyles.Left),
                 AutoSize = true,
                 Margin = new Padding(2, 3, 0, 6),

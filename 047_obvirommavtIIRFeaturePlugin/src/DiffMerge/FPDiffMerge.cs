@@ -134,7 +134,7 @@ namespace obviro.mm.avt.IIRFeaturePlugin.DiffMerge
                     while (pOffset < srcPayload.Length)
                     {
                         int _N_Off = pOffset + 2;
-                        int _NEntries = (Int16)BitConverter.ToInt16(srcPayload, (int)_N_Off);
+                        int _NEntries = BitConverter.ToInt16(srcPayload, _N_Off);
                         int _padding = 0;
                         if (_NEntries % 2 != 0)
                         {
@@ -163,7 +163,7 @@ namespace obviro.mm.avt.IIRFeaturePlugin.DiffMerge
                     while (pOffset < dstPayload.Length)
                     {
                         int _N_Off = pOffset + 2;
-                        int _NEntries = (Int16)BitConverter.ToInt16(dstPayload, (int)_N_Off);
+                        int _NEntries = BitConverter.ToInt16(dstPayload, _N_Off);
                         int _padding = 0;
                         if (_NEntries % 2 != 0)
                         {
