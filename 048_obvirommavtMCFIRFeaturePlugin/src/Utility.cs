@@ -40,8 +40,8 @@ namespace obviro.mm.avt.MC_FIR_FeaturePlugin
             foreach (audproc_fir_max_tap_length_cfg_t configData in payload_config_dic)
             {
                 //Extracting chan mask values
-                String stringValueLSB = Convert.ToString((long)configData.Channel_mask_lsb, 2);
-                String stringValueMSB = Convert.ToString((long)configData.Channel_mask_msb, 2);
+                String stringValueLSB = Convert.ToString(configData.Channel_mask_lsb, 2);
+                String stringValueMSB = Convert.ToString(configData.Channel_mask_msb, 2);
 
                 for (int i = stringValueLSB.Length - 1, j = 0; i >= 0; i--, j++)
                 {
@@ -106,8 +106,8 @@ namespace obviro.mm.avt.MC_FIR_FeaturePlugin
             foreach (audproc_fir_filter_cfg_t configData in payload_config_dic)
             {
                 //Extracting chan mask values
-                String stringValueLSB = Convert.ToString((long)configData.Channel_mask_lsb, 2);
-                String stringValueMSB = Convert.ToString((long)configData.Channel_mask_msb, 2);
+                String stringValueLSB = Convert.ToString(configData.Channel_mask_lsb, 2);
+                String stringValueMSB = Convert.ToString(configData.Channel_mask_msb, 2);
 
                 for (int i = stringValueLSB.Length - 1, j = 0; i >= 0; i--, j++)
                 {

@@ -62,7 +62,7 @@ namespace obviro.mm.avt.MC_FIR_FeaturePlugin.DefaultData
                 }
                 else
                 {
-                    cmask |= (uint)(1 << (int)(deviceProps.ChannelTypes[i]) + (int)0);
+                    cmask |= (uint)(1 << (int)(deviceProps.ChannelTypes[i]) + 0);
                 }
             }
             if (indicesList.ContainsKey(CALTABLE_INDEX.MODULE) && indicesList[CALTABLE_INDEX.MODULE] == ParamDefns._MCFIR_PARAM_CHANNEL_SELECTION_ID)

@@ -52,7 +52,7 @@ namespace obviro.mm.avt.MC_FIR_FeaturePlugin.DiffMerge
                         if (srcParam_Version == destParam_Version)
                         {
                             //version in both files should be same to merge
-                            Buffer.BlockCopy(srcPayload, srcDataStrPtr, dstPayload, srcDataStrPtr, srcPayload.Length - (int)srcDataStrPtr);
+                            Buffer.BlockCopy(srcPayload, srcDataStrPtr, dstPayload, srcDataStrPtr, srcPayload.Length - srcDataStrPtr);
                             retVal = true;
                         }
                         break;

@@ -289,7 +289,7 @@ namespace obviro.mm.avt.MC_FIR_FeaturePlugin.Views
 
             // The duration argument is the sample count divided by the sample rate. For example,
             // 480000 samples at 48000 Hz gives 10.
-            result = _mediaControlServiceHandle.StartPlayback(rxDevId, (uint)prefixFile.BitsPerSample, (int)(prefixFile.NumSamples / prefixFile.SampleRate), (uint)prefixFile.NumOfChannels,
+            result = _mediaControlServiceHandle.StartPlayback(rxDevId, prefixFile.BitsPerSample, (int)(prefixFile.NumSamples / prefixFile.SampleRate), prefixFile.NumOfChannels,
                                                                 prefixFile.SampleRate, prefixFileRemotePath, captureDeviceId);
 
             // Read the duration before Close, because the reader is not used after it.
@@ -376,7 +376,7 @@ namespace obviro.mm.avt.MC_FIR_FeaturePlugin.Views
                         }
                         else 
                         {
-                            wavFileWriter.Add16bitSample((short)(0));
+                            wavFileWriter.Add16bitSample(0);
                         }
                     }
                 }

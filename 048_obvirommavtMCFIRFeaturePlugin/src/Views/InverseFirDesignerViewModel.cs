@@ -195,7 +195,7 @@ namespace obviro.mm.avt.MC_FIR_FeaturePlugin.Views
                 UInt16 coef_Q_Factor = firFilterConfigData.coef_Q_Factor;
                 // The tap count comes from the current channel's selection, not from the device's
                 // max tap length.
-                UInt16 noOfCoeffs =(ushort)this.SelectedFilterTap;
+                UInt16 noOfCoeffs =this.SelectedFilterTap;
                 // Only 32-bit and 16-bit widths are handled. Any other width is logged and
                 // reported as a failure.
                 if (coef_width == 32)
@@ -214,7 +214,7 @@ namespace obviro.mm.avt.MC_FIR_FeaturePlugin.Views
                         int count = 0;
                         foreach (short coeff in firCoeffs16)
                         {
-                            firCoeffs[count] = (int)coeff;
+                            firCoeffs[count] = coeff;
                             count++;
                         }
                     }

@@ -1285,9 +1285,9 @@ namespace obviro.mm.avt
                 // a status in fGain. This method treats any nonzero fGain as a failed design.
                 m_firFilter.FirDesign(NoOfTaps, (short)initFreq.Length, m_SamplingRate, ref initFreq, ref initGains, ref FIRBuffer, ref designGain, ref fGain);
 
-                for (int i = 0; i < ((short)NoOfTaps); i++)
+                for (int i = 0; i < NoOfTaps; i++)
                 {
-                    Logger.Instance.Log(LogLevels.Default, LogMsgTypes.Error, "No Of Taps = " + ((short)NoOfTaps).ToString(), "");
+                    Logger.Instance.Log(LogLevels.Default, LogMsgTypes.Error, "No Of Taps = " + NoOfTaps.ToString(), "");
                     Logger.Instance.Log(LogLevels.Default, LogMsgTypes.Error, "FIR Coefficeint = " + FIRBuffer[i].ToString(), "");
                     // NaN never compares equal to itself, so the test compares text forms instead.
                     // The first NaN aborts before the list or the channel data is touched.
@@ -1307,17 +1307,17 @@ namespace obviro.mm.avt
                 }
 
 
-                int[] shiftFactors = new int[(short)NoOfTaps];
+                int[] shiftFactors = new int[NoOfTaps];
                 short numberOfShift = 0;
                 short NoOfShifts = 0;
-                m_firFilter.GetFIRShiftFactor(ref FIRBuffer, (short)NoOfTaps, ref shiftFactors, ref numberOfShift, ref NoOfShifts);
+                m_firFilter.GetFIRShiftFactor(ref FIRBuffer, NoOfTaps, ref shiftFactors, ref numberOfShift, ref NoOfShifts);
 
                 // There is one response slot per hertz of sampling rate, so a 48000 Hz rate gives
                 // 48000 slots.
                 double[] opSimFreq = new double[samplingFrequency];
                 double[] opSimResp = new double[samplingFrequency];
 
-                m_firFilter.FirFreqencyResponse2(ref FIRBuffer, (short)NoOfTaps, samplingFrequency, m_SamplingRate, ref opSimResp, ref opSimFreq);
+                m_firFilter.FirFreqencyResponse2(ref FIRBuffer, NoOfTaps, samplingFrequency, m_SamplingRate, ref opSimResp, ref opSimFreq);
 
                 foreach (ListViewItem firCoeff in m_lstFirCoeffs.Items)
                 {
@@ -1336,7 +1336,7 @@ namespace obviro.mm.avt
                 // complement: 16384 becomes 0x4000 and -1 becomes 0xffffffff.
                 String strFIRValue = "x";
 
-                for (int i = 0; i < (short)NoOfTaps; ++i)
+                for (int i = 0; i < NoOfTaps; ++i)
                 {
 
                     string Value = "0x";
@@ -1468,7 +1468,7 @@ namespace obviro.mm.avt
 
                 String strFIRValue = "x";
 
-                for (int i = 0; i < (short)NoOfTaps; ++i)
+                for (int i = 0; i < NoOfTaps; ++i)
                 {
 
                     string Value = "0x";
@@ -2955,7 +2955,7 @@ namespace obviro.mm.avt
                         {
                             double roundedGain;
                             // Gains are rounded to 6 decimal places before the native call.
-                            roundedGain = Math.Round((double)inAmpBuffer[i], 6);
+                            roundedGain = Math.Round(inAmpBuffer[i], 6);
                             inAmpBuffer[i] = (float)roundedGain;
                         }
 
