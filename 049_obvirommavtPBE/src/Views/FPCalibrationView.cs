@@ -97,7 +97,7 @@ namespace obviro.mm.avt.PBE.Views
         {
             UInt32 samplingRate = 8000;
 
-            switch ((UInt32)vocBandWidth)
+            switch (vocBandWidth)
             {
                 case 0x01: //NB
                 case 0x06: //NB
@@ -177,7 +177,7 @@ namespace obviro.mm.avt.PBE.Views
             uint? midVersion = null;
             var fpResult = new FPResult();
 
-            midVersion = (uint?)null;
+            midVersion = null;
             // MIND is checked up front because the sample rate lookup and the version lookup both
             // index it directly and would throw without it.
             if (!indices.ContainsKey(CALTABLE_INDEX.MODULE))
