@@ -22,9 +22,9 @@ namespace obviro.mm.avt.VolumeViewFeaturePlugin.CalibrationView
         /// These are compared with the interface id keys in GetPayloadFromView to pick the byte
         /// layout for each gain step.
         /// </summary>
-        uint voiceVolPID = ((uint)0x00010E12);
-        uint audioMonoPID = ((uint)0x000111D5);
-        uint audioStereoPID = ((uint)0x000111D4);
+        uint voiceVolPID = 0x00010E12;
+        uint audioMonoPID = 0x000111D5;
+        uint audioStereoPID = 0x000111D4;
 
         /// <summary>
         /// The step number appended to this is the running row-group index from
