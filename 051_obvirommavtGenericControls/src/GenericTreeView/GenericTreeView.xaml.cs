@@ -342,7 +342,7 @@ namespace obviro.mm.avt.GenericControls.GenericTreeView
             // x and y are screen coordinates. An empty string is returned when no tree item is
             // under the point.
             Point p = this.PointFromScreen(new Point(x, y));
-            var element = this.InputHitTest(p) as System.Windows.IInputElement;
+            var element = this.InputHitTest(p);
             if (element != null)
             {
                 TreeViewItem item = FindParent<TreeViewItem>(element as DependencyObject);

@@ -305,7 +305,7 @@ namespace obviro.mm.avt.GenericControls.GenericTreeView
                                     {
                                         try
                                         {
-                                            ((DataNodeTreeViewModel)node).Value = item.Value;
+                                            node.Value = item.Value;
                                             toRemove.Add(item);
                                             // Only the first matching item is used for each node;
                                             // items that match are removed after the loop, so

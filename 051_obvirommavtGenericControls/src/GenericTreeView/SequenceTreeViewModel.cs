@@ -249,7 +249,7 @@ namespace obviro.mm.avt.GenericControls.GenericTreeView
 
                             if (((XmlElement)Tag).Attributes["SubSeqInfo"] != null)
                             {
-                                ((XmlElement)newChild).SetAttribute("seqLen", ((XmlElement)Tag).Attributes["SubSeqInfo"].Value);
+                                newChild.SetAttribute("seqLen", ((XmlElement)Tag).Attributes["SubSeqInfo"].Value);
                             }
                             CreateAStructXmlNode(newChild, strucDefNode, defaultValue);
                         }
@@ -260,21 +260,21 @@ namespace obviro.mm.avt.GenericControls.GenericTreeView
 
                         if (seqType != "")
                         {
-                            ((XmlElement)newChild).SetAttribute("type", seqType);
+                            newChild.SetAttribute("type", seqType);
                         }
 
                         if (typeSize != "")
                         {
-                            ((XmlElement)newChild).SetAttribute("size", typeSize);
+                            newChild.SetAttribute("size", typeSize);
                         }
 
                         if (seqMin != "")
                         {
-                            ((XmlElement)newChild).SetAttribute("min", seqMin);
+                            newChild.SetAttribute("min", seqMin);
                         }
                         if (seqMax != "")
                         {
-                            ((XmlElement)newChild).SetAttribute("max", seqMax);
+                            newChild.SetAttribute("max", seqMax);
                         }
 
 

@@ -402,7 +402,7 @@ namespace obviro.mm.avt.GenericControls.GraphView
                         short sampleValue = brSampleList.ReadInt16();
                         // Dividing by 32767 maps a full-scale sample to about +/-1.0, which sits
                         // inside the default YMIN/YMAX range of -1.1..1.1.
-                        double y = ((double)sampleValue) / 32767.0;                                       // normalized
+                        double y = sampleValue / 32767.0;                                       // normalized
                         // Pixel Y grows downwards, so the value is subtracted from the top of the
                         // range; with range -1.1..1.1 and height 220, y = 0 lands at pixel 110.
                         double yPixelPoint = (m_curYMaxAmp - y) * this.ActualHeight / (m_curYMaxAmp - m_curYMinAmp); // Xonversion to pixels! 
@@ -1019,7 +1019,7 @@ namespace obviro.mm.avt.GenericControls.GraphView
             m_curLineGraphXMinSample = 0;
             // The line graph X axis counts 20 ms frames; e.g. 48000 samples at 16000 Hz is 3000
             // ms, 150 frames, indices 0..149.
-            m_curLineGraphXMaxSample = (int)((double)channelDataFileInfo.SampleCount / (double)m_samplingRate * 1000 / FRAME_LENGTH_IN_MSEC) - 1;
+            m_curLineGraphXMaxSample = (int)(channelDataFileInfo.SampleCount / (double)m_samplingRate * 1000 / FRAME_LENGTH_IN_MSEC) - 1;
             m_orgLineGraphXMinSample = m_curLineGraphXMinSample;
             m_orgLineGraphXMaxSample = m_curLineGraphXMaxSample;
 
@@ -1094,7 +1094,7 @@ namespace obviro.mm.avt.GenericControls.GraphView
             m_sampleListFileName = "";
             m_samplingRate = samplingRate;
             m_curLineGraphXMinSample = 0;
-            m_curLineGraphXMaxSample = (int)(((double)samplesPerChannel) / (double)m_samplingRate * 1000 / FRAME_LENGTH_IN_MSEC) - 1;
+            m_curLineGraphXMaxSample = (int)(samplesPerChannel / (double)m_samplingRate * 1000 / FRAME_LENGTH_IN_MSEC) - 1;
             m_orgLineGraphXMinSample = m_curLineGraphXMinSample;
             m_orgLineGraphXMaxSample = m_curLineGraphXMaxSample;
 

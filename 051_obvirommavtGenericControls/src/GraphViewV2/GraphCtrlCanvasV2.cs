@@ -929,7 +929,7 @@ namespace obviro.mm.avt.GenericControls.GraphViewV2
             double retVal = 0;
             if (m_qFactor != null && m_YLineGraphPlotScaleType != PLOT_SCALE_TYPE.Y_DB_Q)
             {
-                y = y * Math.Pow(2, (Int64)(-1L * m_qFactor.Value));
+                y = y * Math.Pow(2, -1L * m_qFactor.Value);
             }
 
             switch (m_YLineGraphPlotScaleType)
@@ -1191,7 +1191,7 @@ namespace obviro.mm.avt.GenericControls.GraphViewV2
             m_curLineGraphXMinSample = 0;
             // The line-graph axis counts 20 ms frames. For example, 48000 samples at 16000 Hz is
             // 3000 ms, which is 150 frames, so the last index is 149.
-            m_curLineGraphXMaxSample = (int)((double)channelDataFileInfo.SampleCount / (double)m_samplingRate * 1000 / FRAME_LENGTH_IN_MSEC) - 1;
+            m_curLineGraphXMaxSample = (int)(channelDataFileInfo.SampleCount / (double)m_samplingRate * 1000 / FRAME_LENGTH_IN_MSEC) - 1;
             m_orgLineGraphXMinSample = m_curLineGraphXMinSample;
             m_orgLineGraphXMaxSample = m_curLineGraphXMaxSample;
             Action act1 = () =>
@@ -2209,8 +2209,8 @@ namespace obviro.mm.avt.GenericControls.GraphViewV2
             switch (m_lineGraphType)
             {
                 case LINE_GRAPH_TYPE.PCM:
-                    xMinSample = (double)m_curPcmXMinSample / (double)m_samplingRate;
-                    xMaxSample = (double)m_curPcmXMaxSample / (double)m_samplingRate;
+                    xMinSample = m_curPcmXMinSample / (double)m_samplingRate;
+                    xMaxSample = m_curPcmXMaxSample / (double)m_samplingRate;
                     xMouseAxisVal = linmap(mousePosition.X, 0, ActualWidth, xMinSample, xMaxSample);
                     break;
                 case LINE_GRAPH_TYPE.X_LINE_TIME:
@@ -2280,8 +2280,8 @@ namespace obviro.mm.avt.GenericControls.GraphViewV2
                     switch (m_lineGraphType)
                     {
                         case LINE_GRAPH_TYPE.PCM:
-                            xMinSample = (double)m_curPcmXMinSample / (double)m_samplingRate;
-                            xMaxSample = (double)m_curPcmXMaxSample / (double)m_samplingRate;
+                            xMinSample = m_curPcmXMinSample / (double)m_samplingRate;
+                            xMaxSample = m_curPcmXMaxSample / (double)m_samplingRate;
                             break;
                         case LINE_GRAPH_TYPE.X_LINE_TIME:
                             xMinSample = m_curLineGraphXMinSample * FRAME_LENGTH_IN_MSEC / 1000.0;
@@ -2497,8 +2497,8 @@ namespace obviro.mm.avt.GenericControls.GraphViewV2
                                         return;
                                     }
 
-                                    xMinSample = (double)m_curPcmXMinSample / (double)m_samplingRate;
-                                    xMaxSample = (double)m_curPcmXMaxSample / (double)m_samplingRate;
+                                    xMinSample = m_curPcmXMinSample / (double)m_samplingRate;
+                                    xMaxSample = m_curPcmXMaxSample / (double)m_samplingRate;
                                     break;
                                 case LINE_GRAPH_TYPE.X_LINE_TIME:
                                     if (m_curLineGraphXMinSample == 0 && m_curLineGraphXMaxSample == 0)

@@ -107,7 +107,7 @@ namespace obviro.mm.avt.GenericControls.GraphViewV2
         }
         public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
-            return value as Object;
+            return value;
 
         }
     }

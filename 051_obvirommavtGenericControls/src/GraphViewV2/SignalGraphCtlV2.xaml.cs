@@ -587,7 +587,7 @@ namespace obviro.mm.avt.GenericControls.GraphViewV2
                                 if (col_value.ToString().Contains("."))
                                 {
                                     parts = col_value.ToString().Split('.');
-                                    zeroString = new string('#', (int)parts[1].Length);
+                                    zeroString = new string('#', parts[1].Length);
                                     formatString = "0." + zeroString + (Convert.ToDouble(axisData[col]) >= 1000 ? "K" : "");
                                 }
                             }

@@ -280,8 +280,8 @@ namespace obviro.mm.avt.GenericControls.GraphViewV3
                 case LINE_GRAPH_TYPE.PCM:
                     // For PCM, the cursor X is shown in seconds. For example, sample 16000 at
                     // 16000 Hz is 1.0.
-                    startPixelValue = (double)m_curPcmXMinSample / (double)_rtmSamplingRate;
-                    endPixelValue = (double)m_curPcmXMaxSample / (double)_rtmSamplingRate;
+                    startPixelValue = m_curPcmXMinSample / (double)_rtmSamplingRate;
+                    endPixelValue = m_curPcmXMaxSample / (double)_rtmSamplingRate;
 
                     cursorVal_X = linmap(mousePosition.X, 0, this.ActualWidth, startPixelValue, endPixelValue);
                     break;
@@ -296,8 +296,8 @@ namespace obviro.mm.avt.GenericControls.GraphViewV3
                 case LINE_GRAPH_TYPE.X_LINEAR_SCALED:
                     if (m_lineGraphXYaxisSamples.Count > 0)
                     {
-                        startPixelValue = m_lineGraphXYaxisSamples[0][(int)m_curLineGraphXMinSample].Key;
-                        endPixelValue = m_lineGraphXYaxisSamples[0][(int)m_curLineGraphXMaxSample].Key;
+                        startPixelValue = m_lineGraphXYaxisSamples[0][m_curLineGraphXMinSample].Key;
+                        endPixelValue = m_lineGraphXYaxisSamples[0][m_curLineGraphXMaxSample].Key;
 
                         cursorVal_X = linmap(mousePosition.X, 0, this.ActualWidth, startPixelValue, endPixelValue);
                     }
@@ -306,8 +306,8 @@ namespace obviro.mm.avt.GenericControls.GraphViewV3
                 case LINE_GRAPH_TYPE.X_LOGARITHMIC_SCALED:
                     if (m_lineGraphXYaxisSamples.Count > 0)
                     {
-                        startPixelValue = m_lineGraphXYaxisSamples[0][(int)m_curLineGraphXMinSample].Key;
-                        endPixelValue = m_lineGraphXYaxisSamples[0][(int)m_curLineGraphXMaxSample].Key;
+                        startPixelValue = m_lineGraphXYaxisSamples[0][m_curLineGraphXMinSample].Key;
+                        endPixelValue = m_lineGraphXYaxisSamples[0][m_curLineGraphXMaxSample].Key;
 
                         // On the logarithmic axis, the interpolated exponent is raised back to a
                         // linear value. For example, 3 becomes 1000.
@@ -357,8 +357,8 @@ namespace obviro.mm.avt.GenericControls.GraphViewV3
                     {
                         case LINE_GRAPH_TYPE.PCM:
 
-                            xMinSample = (double)m_curPcmXMinSample / (double)_rtmSamplingRate;
-                            xMaxSample = (double)m_curPcmXMaxSample / (double)_rtmSamplingRate;
+                            xMinSample = m_curPcmXMinSample / (double)_rtmSamplingRate;
+                            xMaxSample = m_curPcmXMaxSample / (double)_rtmSamplingRate;
 
                             // These fields are static, so they are shared by every canvas
                             // instance. A time-axis graph used by the RTM spec view
@@ -388,9 +388,9 @@ namespace obviro.mm.avt.GenericControls.GraphViewV3
                         case LINE_GRAPH_TYPE.X_LINEAR_SCALED:
                         case LINE_GRAPH_TYPE.X_LOGARITHMIC_SCALED:
                             KeyValuePair<double, double> pCurVal, val;
-                            pCurVal = m_lineGraphXYaxisSamples[0][(int)m_curLineGraphXMinSample];
+                            pCurVal = m_lineGraphXYaxisSamples[0][m_curLineGraphXMinSample];
                             xMinSample = pCurVal.Key; //m_xAxisMin will be '10^-6' to enable LOGARITHMIC SCALE
-                            val = m_lineGraphXYaxisSamples[0][(int)m_curLineGraphXMaxSample];
+                            val = m_lineGraphXYaxisSamples[0][m_curLineGraphXMaxSample];
                             xMaxSample = val.Key;     //m_xAxisMax will be value of highest non-zero frequency
                             break;
 
@@ -605,8 +605,8 @@ namespace obviro.mm.avt.GenericControls.GraphViewV3
                                 if (m_curPcmXMinSample == 0 && m_curPcmXMaxSample == 0)
                                     return;
 
-                                xMinSample = (double)m_curPcmXMinSample / (double)_rtmSamplingRate;
-                                xMaxSample = (double)m_curPcmXMaxSample / (double)_rtmSamplingRate;
+                                xMinSample = m_curPcmXMinSample / (double)_rtmSamplingRate;
+                                xMaxSample = m_curPcmXMaxSample / (double)_rtmSamplingRate;
 
                                 _xAxisMaxForPcm = xMaxSample;
                                 _xAxisMinForPcm = xMinSample;
@@ -634,8 +634,8 @@ namespace obviro.mm.avt.GenericControls.GraphViewV3
                                 if (m_curLineGraphXMinSample == 0 && m_curLineGraphXMaxSample == 0)
                                     return;
 
-                                xMinSample = m_lineGraphXYaxisSamples[0][(int)m_curLineGraphXMinSample].Key; //m_xAxisMin will be '10^-6' to enable LOGARITHMIC SCALE
-                                xMaxSample = m_lineGraphXYaxisSamples[0][(int)m_curLineGraphXMaxSample].Key;     //m_xAxisMax will be value of highest non-zero frequency
+                                xMinSample = m_lineGraphXYaxisSamples[0][m_curLineGraphXMinSample].Key; //m_xAxisMin will be '10^-6' to enable LOGARITHMIC SCALE
+                                xMaxSample = m_lineGraphXYaxisSamples[0][m_curLineGraphXMaxSample].Key;     //m_xAxisMax will be value of highest non-zero frequency
 
                                 break;
 
@@ -816,7 +816,7 @@ namespace obviro.mm.avt.GenericControls.GraphViewV3
                 {
                     // Any series whose first key is infinite after a logarithmic conversion moves
                     // the start forward by one sample, so that no infinite coordinate is plotted.
-                    if (Double.IsInfinity(m_lineGraphXYaxisSamples[i][(int)m_curLineGraphXMinSample].Key))
+                    if (Double.IsInfinity(m_lineGraphXYaxisSamples[i][m_curLineGraphXMinSample].Key))
                     {
                         m_curLineGraphXMinSample++;
                     }
@@ -1023,7 +1023,7 @@ namespace obviro.mm.avt.GenericControls.GraphViewV3
                 // Converts the file length into the index of the last 20 ms frame. For example,
                 // 48000 samples at 16000 Hz is 3000 ms, which is 150 frames, so the last index is
                 // 149. The line graph axis then lines up with the PCM time axis.
-                m_curLineGraphXMaxSample = (int)(((double)m_curPcmXMaxSample / (double)samplingRate) * 1000) / FRAME_LENGTH_IN_MSEC - 1;
+                m_curLineGraphXMaxSample = (int)((m_curPcmXMaxSample / (double)samplingRate) * 1000) / FRAME_LENGTH_IN_MSEC - 1;
 
                 m_orgLineGraphXMinSample = m_curLineGraphXMinSample;       //sample_min = 0
                 m_orgLineGraphXMaxSample = m_curLineGraphXMaxSample;
@@ -1085,7 +1085,7 @@ namespace obviro.mm.avt.GenericControls.GraphViewV3
             m_curLineGraphXMinSample = 0;
             // Uses the same frame arithmetic as AddPcmData. For example, 32000 samples at 16000 Hz
             // is 2000 ms, which is 100 frames, so the last frame index is 99.
-            m_curLineGraphXMaxSample = (int)(((double)samplesPerChannel / (double)_rtmSamplingRate) * 1000) / FRAME_LENGTH_IN_MSEC - 1;
+            m_curLineGraphXMaxSample = (int)((samplesPerChannel / (double)_rtmSamplingRate) * 1000) / FRAME_LENGTH_IN_MSEC - 1;
 
             m_orgLineGraphXMinSample = m_curLineGraphXMinSample;       //sample_min = 0
             m_orgLineGraphXMaxSample = m_curLineGraphXMaxSample;
@@ -1745,7 +1745,7 @@ namespace obviro.mm.avt.GenericControls.GraphViewV3
                 {
                     // Uses the same infinity skip as ResetCurSamplesForZoom, so the reset view on
                     // a logarithmic axis starts after the 0 frequency.
-                    if (Double.IsInfinity(m_lineGraphXYaxisSamples[i][(int)m_curLineGraphXMinSample].Key))
+                    if (Double.IsInfinity(m_lineGraphXYaxisSamples[i][m_curLineGraphXMinSample].Key))
                     {
                         m_curLineGraphXMinSample++;
                     }
@@ -2128,7 +2128,7 @@ namespace obviro.mm.avt.GenericControls.GraphViewV3
                         // The sample is scaled by Int16.MaxValue, giving roughly -1 to 1. The
                         // default limits of YMIN/YMAX (±1.1) leave a small margin above and below
                         // a full-scale signal.
-                        double pcmValDouble = ((double)pcmVal / (double)Int16.MaxValue);
+                        double pcmValDouble = (pcmVal / (double)Int16.MaxValue);
                         //Like in case of volume control. Mouse coordinates on screen have to be brought
                         //to the graph level. This is the equation.
                         double cur_y = ((m_curYMaxAmp - pcmValDouble) * this.ActualHeight) / (m_curYMaxAmp - m_curYMinAmp);
@@ -2408,9 +2408,9 @@ namespace obviro.mm.avt.GenericControls.GraphViewV3
 
             // Calculate x and y axis co-ordinates
             KeyValuePair<double, double> pCurVal, val;
-            pCurVal = m_lineGraphXYaxisSamples[index][(int)m_curLineGraphXMinSample];           //0
-            val = m_lineGraphXYaxisSamples[index][(int)m_curLineGraphXMinSample];
-            KeyValuePair<double, double> pairMaxVal = m_lineGraphXYaxisSamples[index][(int)m_curLineGraphXMaxSample];
+            pCurVal = m_lineGraphXYaxisSamples[index][m_curLineGraphXMinSample];           //0
+            val = m_lineGraphXYaxisSamples[index][m_curLineGraphXMinSample];
+            KeyValuePair<double, double> pairMaxVal = m_lineGraphXYaxisSamples[index][m_curLineGraphXMaxSample];
             int maxSample = m_curLineGraphXMaxSample;
 
             yVal = ConvertToLineGraphPlotType(pCurVal.Value, index);
@@ -2427,7 +2427,7 @@ namespace obviro.mm.avt.GenericControls.GraphViewV3
                 maxSample = m_lineGraphXYaxisSamples[index].Count;
             }
 
-            for (int i = (int)(m_curLineGraphXMinSample + 1); i <= maxSample; i++)
+            for (int i = m_curLineGraphXMinSample + 1; i <= maxSample; i++)
             {
                 pCurVal = m_lineGraphXYaxisSamples[index][i];
 
@@ -2729,7 +2729,7 @@ namespace obviro.mm.avt.GenericControls.GraphViewV3
                         this.m_lineGraphXYaxisSamples[index] = list_logscale;
 
                         //0 maps to -Infinity, which is not correct. We do not wish to show -Infinity. Hence, skipping the first sample
-                        if (Double.IsInfinity(this.m_lineGraphXYaxisSamples[index][(int)m_curLineGraphXMinSample].Key))
+                        if (Double.IsInfinity(this.m_lineGraphXYaxisSamples[index][m_curLineGraphXMinSample].Key))
                         {
                             this.m_curLineGraphXMinSample += 1;
                         }

@@ -309,16 +309,16 @@ namespace obviro.mm.avt.GenericControls.GenericTreeViewEx.ViewModels
                 case ELEMENT_TYPE.INT64:
                     {
                         ulong bitMask = ConverterUtils.ConvertIDStrToUInt64(bitMaskStr);
-                        string bitMaskLeading = Convert.ToString(((uint)((bitMask & (ulong)0xffffffff00000000) >> 32)), 2).PadLeft(32, '0')
-                                                  + Convert.ToString(((uint)(bitMask & (ulong)(0x00000000ffffffff))), 2).PadLeft(32, '0');
+                        string bitMaskLeading = Convert.ToString(((uint)((bitMask & 0xffffffff00000000) >> 32)), 2).PadLeft(32, '0')
+                                                  + Convert.ToString(((uint)(bitMask & 0x00000000ffffffff)), 2).PadLeft(32, '0');
                         int bitStartIndex = bitMaskLeading.IndexOf('1');
                         int bitLastIndex = bitMaskLeading.LastIndexOf('1');
 
                         ulong currentVal = ConverterUtils.ConvertIDStrToUInt64(currentValueStr);
                         // The current value is split into two halves the same way as the mask, so
                         // both strings are 64 characters and the indexes line up.
-                        string currentValStrBin = Convert.ToString(((uint)((currentVal & (ulong)0xffffffff00000000) >> 32)), 2).PadLeft(32, '0')
-                                                + Convert.ToString(((uint)(currentVal & (ulong)(0x00000000ffffffff))), 2).PadLeft(32, '0');
+                        string currentValStrBin = Convert.ToString(((uint)((currentVal & 0xffffffff00000000) >> 32)), 2).PadLeft(32, '0')
+                                                + Convert.ToString(((uint)(currentVal & 0x00000000ffffffff)), 2).PadLeft(32, '0');
                         return "0x" + Convert.ToUInt64(currentValStrBin.Substring(bitStartIndex, bitLastIndex - bitStartIndex + 1), 2).ToString("X16");
                     }
                 default:

@@ -299,8 +299,8 @@ namespace obviro.mm.avt.GenericControls.GenericTreeViewEx.ViewModels
                             // The 64-bit mask is built from two 32-bit halves because
                             // Convert.ToString has no ulong overload. Each half is padded to 32
                             // digits so the bit positions stay correct.
-                            string leadingBitMaskIfInt64 = Convert.ToString((uint)((bitMask & (ulong)0xffffffff00000000) >> 32), 2).PadLeft(32, '0')
-                                                           + Convert.ToString((uint)(bitMask & (ulong)0x00000000ffffffff), 2).PadLeft(32, '0');
+                            string leadingBitMaskIfInt64 = Convert.ToString((uint)((bitMask & 0xffffffff00000000) >> 32), 2).PadLeft(32, '0')
+                                                           + Convert.ToString((uint)(bitMask & 0x00000000ffffffff), 2).PadLeft(32, '0');
                             // this is to fix the case when we attempt to pass in something like '0000 0000 1001 0000'
                             int newBitShiftVal = leadingBitMaskIfInt64.Length - leadingBitMaskIfInt64.LastIndexOf('1') - 1;
 

@@ -134,7 +134,7 @@ namespace obviro.mm.avt.GenericControls.GenericTreeViewEx.ViewModels
 
             // Validity reflects the parent element; an indeterminate state alone does not set
             // HasInvalidData here.
-            if (!((IBaseElement)_configElement).IsValidValue())
+            if (!_configElement.IsValidValue())
             {
                 HasInvalidData = true;
                 RaiseInvalidDataAddedRemovedEvent(true);

@@ -144,7 +144,7 @@ namespace obviro.mm.avt.GenericControls.GenericTreeViewEx.ViewModels
             }
 
             // Validity is taken from the whole parent element, not only this field's bits.
-            if (!((IBaseElement)_configElement).IsValidValue())
+            if (!_configElement.IsValidValue())
             {
                 HasInvalidData = true;
                 RaiseInvalidDataAddedRemovedEvent(true);

@@ -75,7 +75,7 @@ namespace obviro.mm.avt.GenericControls.GenericTreeViewEx.ViewModels
 
             // Set through the field, so no invalid-data event is raised while the node is being
             // built.
-            _hasInvalidData = !((IBaseElement)_configElement).IsValidValue();
+            _hasInvalidData = !_configElement.IsValidValue();
             _valuesToDisplayTextMap = new Dictionary<string, string>();
             _displayTextsList = new List<string>();
 
@@ -185,7 +185,7 @@ namespace obviro.mm.avt.GenericControls.GenericTreeViewEx.ViewModels
             }
 
             // A name with no mapped value leaves success false and is treated like a failed write.
-            if ((!success) || (!((IBaseElement)_configElement).IsValidValue()))
+            if ((!success) || (!_configElement.IsValidValue()))
             {
                 ModifiedStatus = MODIFIED_STATUS.UNMODIFIED;
                 HasInvalidData = true;

@@ -73,7 +73,7 @@ namespace obviro.mm.avt.GenericControls.GenericTreeViewEx.ViewModels
             // present cannot become valid by being added.
             if (!HasInvalidData)
             {
-                BaseTreeViewModel notOKChildNode = _childNodes.FirstOrDefault(item => ((BaseTreeViewModel)item).HasInvalidData);
+                BaseTreeViewModel notOKChildNode = _childNodes.FirstOrDefault(item => item.HasInvalidData);
                 if (notOKChildNode != null)
                 {
                     HasInvalidData = true;
@@ -111,7 +111,7 @@ namespace obviro.mm.avt.GenericControls.GenericTreeViewEx.ViewModels
             }
             if (!HasInvalidData)
             {
-                BaseTreeViewModel notOKChildNode = _childNodes.FirstOrDefault(item => ((BaseTreeViewModel)item).HasInvalidData);
+                BaseTreeViewModel notOKChildNode = _childNodes.FirstOrDefault(item => item.HasInvalidData);
                 if (notOKChildNode != null)
                 {
                     HasInvalidData = true;
@@ -181,7 +181,7 @@ namespace obviro.mm.avt.GenericControls.GenericTreeViewEx.ViewModels
                 }
                 else
                 {
-                    BaseTreeViewModel notOKChildNode = _childNodes.FirstOrDefault(item => ((BaseTreeViewModel)item).HasInvalidData);
+                    BaseTreeViewModel notOKChildNode = _childNodes.FirstOrDefault(item => item.HasInvalidData);
                     if (notOKChildNode == null)
                     {
                         HasInvalidData = false;

@@ -107,7 +107,7 @@ namespace obviro.mm.avt.GenericControls.GenericTreeViewEx.ViewModels
 
             // On failure the other text is left as it was, so the two boxes can disagree until the
             // next valid entry or refresh.
-            if ((!success) || (!((IBaseElement)_configElement).IsValidValue()))
+            if ((!success) || (!_configElement.IsValidValue()))
             {
                 ModifiedStatus = MODIFIED_STATUS.UNMODIFIED;
                 HasInvalidData = true;
@@ -131,7 +131,7 @@ namespace obviro.mm.avt.GenericControls.GenericTreeViewEx.ViewModels
         private void SetDbConfigElementValue(string dbValuestr)
         {
             bool success = _configElement.SetDbValue(dbValuestr);
-            if ((!success) || (!((IBaseElement)_configElement).IsValidValue()))
+            if ((!success) || (!_configElement.IsValidValue()))
             {
                 ModifiedStatus = MODIFIED_STATUS.UNMODIFIED;
                 HasInvalidData = true;

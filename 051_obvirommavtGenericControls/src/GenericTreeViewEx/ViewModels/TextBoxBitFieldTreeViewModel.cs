@@ -62,7 +62,7 @@ namespace obviro.mm.avt.GenericControls.GenericTreeViewEx.ViewModels
         {
             // Range checks run against a clone, so out-of-range text never reaches the shared
             // parent element.
-            _keyConfigElement = (IConfigElement)((IBaseElement)_configElement).Clone();
+            _keyConfigElement = (IConfigElement)_configElement.Clone();
 
             XAttribute minAttrib = bitFieldXElement.Attribute("min");
             XAttribute maxAttrib = bitFieldXElement.Attribute("max");
@@ -83,7 +83,7 @@ namespace obviro.mm.avt.GenericControls.GenericTreeViewEx.ViewModels
             _valueStr = GetBitFieldValueString(_configElement.ElementType, _configElement.GetValue(), _bitMask);
             RaisePropertyChanged("ValueStr");
 
-            if (!((IBaseElement)_configElement).IsValidValue())
+            if (!_configElement.IsValidValue())
             {
                 HasInvalidData = true;
                 RaiseInvalidDataAddedRemovedEvent(true);
@@ -123,7 +123,7 @@ namespace obviro.mm.avt.GenericControls.GenericTreeViewEx.ViewModels
             // below.
             bool success = _keyConfigElement.SetValue(valueStr);
 
-            if ((!success) || (!((IBaseElement)_keyConfigElement).IsValidValue()))
+            if ((!success) || (!_keyConfigElement.IsValidValue()))
             {
                 // Invalid text is reported as unmodified so it is never counted as a pending
                 // change.

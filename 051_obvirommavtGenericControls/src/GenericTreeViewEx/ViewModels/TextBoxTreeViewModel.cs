@@ -103,7 +103,7 @@ namespace obviro.mm.avt.GenericControls.GenericTreeViewEx.ViewModels
             // A failed conversion and an out-of-range value are handled the same way: the node is
             // flagged invalid and left marked unmodified.
             if (!isValueConversionSuccessful ||
-                !((IBaseElement)_configElement).IsValidValue())
+                !_configElement.IsValidValue())
             {
                 this.ModifiedStatus = MODIFIED_STATUS.UNMODIFIED;               
 

@@ -107,7 +107,7 @@ namespace obviro.mm.avt.GenericControls.GenericTreeViewEx.ConfigurableViews.View
         /// </summary>
         public bool SetDisplayType( DISPLAY_TYPE displayType, out string errorMsg )
         {
-            return ( _configurableElement.SetDisplayType( displayType, out errorMsg ) && _configurableElement.SetChildrenList( (IEnumerable<System.Xml.Linq.XElement>)null ) );
+            return ( _configurableElement.SetDisplayType( displayType, out errorMsg ) && _configurableElement.SetChildrenList(null) );
         }
     }
 }
