@@ -348,7 +348,7 @@ namespace obviro.mm.avt.IIRCustomControls.MaskControls
             for (int i = 0; i < frequency.Count - 1; i++) {
                 // For points (100, 0) and (200, -10), m = -10 / 100 = -0.1 and c = 0 - (-0.1 *
                 // 100) = 10, which gives -10 at 200.
-                double m = ((double)(limit[i + 1] - limit[i])/(double)(frequency[i+1] - frequency[i])); // slope of the current piecewise linear extract
+                double m = ((limit[i + 1] - limit[i])/(frequency[i+1] - frequency[i])); // slope of the current piecewise linear extract
                 double c = limit[i] - m * frequency[i]; // the y-intercept
                 StraightLine line = new StraightLine(m, c);
                 // Emits every whole frequency from frequency[i] up to but not including
@@ -356,7 +356,7 @@ namespace obviro.mm.avt.IIRCustomControls.MaskControls
                 // and 103 this gives 100, 101 and 102.
                 while (frq < (uint)frequency[i + 1]) {
                     freqList.Add(frq);
-                    gainList.Add((float)line.YValueAt((double)frq));
+                    gainList.Add((float)line.YValueAt(frq));
                     frq++;
                 }
             }

@@ -22,7 +22,7 @@ namespace obviro.mm.avt.IIRCustomControls.ParametricEQ
                 do
                 {
                     originalEvent = peqDataChanged;
-                    PEQDataChangedEvent newEvent = (PEQDataChangedEvent)Delegate.Combine(originalEvent, (Delegate)value);
+                    PEQDataChangedEvent newEvent = (PEQDataChangedEvent)Delegate.Combine(originalEvent, value);
                     eventToAssign = System.Threading.Interlocked.CompareExchange<PEQDataChangedEvent>(ref peqDataChanged, newEvent, originalEvent);
                 }
                 while (eventToAssign != originalEvent);
@@ -35,7 +35,7 @@ namespace obviro.mm.avt.IIRCustomControls.ParametricEQ
                 do
                 {
                     originalEvent = peqDataChanged;
-                    PEQDataChangedEvent newEvent = (PEQDataChangedEvent)Delegate.Remove(originalEvent, (Delegate)value);
+                    PEQDataChangedEvent newEvent = (PEQDataChangedEvent)Delegate.Remove(originalEvent, value);
                     eventToAssign = System.Threading.Interlocked.CompareExchange<PEQDataChangedEvent>(ref peqDataChanged, newEvent, originalEvent);
                 }
                 while (eventToAssign != originalEvent);

@@ -137,7 +137,7 @@ namespace obviro.mm.avt.IIRCustomControls.ParametricEQ
             m_blnSetOperationInProgress = true;
             if (peqdata.m_MBNumBands > this.Bands)
             {
-                for (int i = (int)(this.Bands); i < peqdata.m_MBNumBands; i++)
+                for (int i = this.Bands; i < peqdata.m_MBNumBands; i++)
                 {
                     TextUserCtl userCtrl = new TextUserCtl(i, m_lstFilterTypes, this.bQCCConfigure);
                     if (bQCCConfigure)
@@ -254,7 +254,7 @@ namespace obviro.mm.avt.IIRCustomControls.ParametricEQ
                 // Inverse of the GetControlsData encoding: 1, 3, 5 become 0, 1, 2. A disabled
                 // band's 0 gives (0-1)/2, which is 0 under integer division.
                 if (bQCCConfigure)
-                    m_Controldatacontainer[loopCount].Type = (short)(pe.m_FilterType[loopCount]);
+                    m_Controldatacontainer[loopCount].Type = pe.m_FilterType[loopCount];
                 else
                     m_Controldatacontainer[loopCount].Type = (short)((pe.m_FilterType[loopCount] - 1) / 2);
             }
