@@ -1187,7 +1187,7 @@ namespace OBPM.OBPMView
                     // Controller callbacks may arrive off the UI thread. The update is posted to
                     // the application dispatcher at Background priority so the controls are only
                     // touched on the UI thread.
-                    uiDisp.BeginInvoke((Action)(() =>
+                    uiDisp.BeginInvoke((() =>
                     {
                         m_lblMCPSMemory.Content = strMIPSMemory;
                     }),
@@ -1212,7 +1212,7 @@ namespace OBPM.OBPMView
                 Dispatcher uiDisp = Application.Current.Dispatcher;
                 if (uiDisp != null)
                 {
-                    uiDisp.BeginInvoke((Action)(() =>
+                    uiDisp.BeginInvoke((() =>
                     {
                         // Skips updates while a set is in progress and in offline mode, where the
                         // flag is never set to true.
@@ -1272,7 +1272,7 @@ namespace OBPM.OBPMView
                 Dispatcher uiDisp = Application.Current.Dispatcher;
                 if (uiDisp != null)
                 {
-                    uiDisp.BeginInvoke((Action)(() =>
+                    uiDisp.BeginInvoke((() =>
                     {
                         // The delete map is keyed by operator ID, so items are matched by their
                         // OpID text parsed as hex.
@@ -1353,7 +1353,7 @@ namespace OBPM.OBPMView
                 Dispatcher uiDisp = Application.Current.Dispatcher;
                 if (uiDisp != null)
                 {
-                    uiDisp.BeginInvoke((Action)(() =>
+                    uiDisp.BeginInvoke((() =>
                     {
                         obviro.mm.avt.Diagnostics.Logging.Logger.Instance.Log(LogMsgTypes.Error, LOG_TAG, "Device Not Ready", Logger.Instance.MainLogControlId);
                         // The same flag both disables and re-enables the module list and the

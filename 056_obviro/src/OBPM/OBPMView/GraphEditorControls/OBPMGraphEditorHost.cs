@@ -266,7 +266,7 @@ namespace OBPM.OBPMView.GraphEditorControls
 
                                     // The operator id and the MID are narrowed to ushort, so
                                     // values above 65535 keep only their low 16 bits.
-                                    Capability capInfo = new Capability(modInfo, (ushort)opID, (ushort)0, (ushort)MID, StatList);
+                                    Capability capInfo = new Capability(modInfo, (ushort)opID, 0, (ushort)MID, StatList);
                                     capInfo.License = capData.HasLicense;
                                     PathSub.AddModuleData(capInfo);
                                 }
@@ -374,11 +374,11 @@ namespace OBPM.OBPMView.GraphEditorControls
 
                     if (bSrc)
                     {
-                        res = new Capability(t.usEndType, (ushort)0, t.usEndType, t.szTermName, (ushort)0, outPortList, inPortList, epList);
+                        res = new Capability(t.usEndType, 0, t.usEndType, t.szTermName, 0, outPortList, inPortList, epList);
                     }
                     else
                     {
-                        res = new Capability(t.usEndType, (ushort)1, t.usEndType, t.szTermName, (ushort)0, inPortList, outPortList, epList);
+                        res = new Capability(t.usEndType, 1, t.usEndType, t.szTermName, 0, inPortList, outPortList, epList);
                     }
                     ((SubGraphData)sg).AddModuleData((ModuleData)res);
                 }
@@ -523,7 +523,7 @@ namespace OBPM.OBPMView.GraphEditorControls
                     }
                     else
                     {
-                        err = m_controller.OfflineControllerHandle.ReadCapabilityInfo((uint)moduleId, strEmptyPath, out data);
+                        err = m_controller.OfflineControllerHandle.ReadCapabilityInfo(moduleId, strEmptyPath, out data);
                     }
 
                     Dictionary<CALTABLE_INDEX, uint> hashIndexToValue = new Dictionary<CALTABLE_INDEX, uint>
@@ -539,7 +539,7 @@ namespace OBPM.OBPMView.GraphEditorControls
                     ICalViewDataContext calViewDataContext = new obviro.mm.avt.OBPM.Controller.CalibrationViewDataContext
                         (data.CapabilityName, mode);
                     err = m_controller.CalibrationViewManager.GetCalibrationView
-                        (DSP_TYPE.ADSP, calViewDataContext, hashIndexToValue,(uint)data.OPID, modData,
+                        (DSP_TYPE.ADSP, calViewDataContext, hashIndexToValue,data.OPID, modData,
                         out calViewControl, ECALIBRATIOVIEWACTION.UPDATE);
 
                     // The open view is recorded under its operator id so that statistics updates
@@ -548,11 +548,11 @@ namespace OBPM.OBPMView.GraphEditorControls
                     // success. The entry is removed on CalWindowClosedEventArgs.
                     if (m_controller.CalibrationMode == CALMODE.CM_ONLINE || m_controller.CalibrationMode == CALMODE.CM_RTCRTM)
                     {
-                        m_mapOPIDCalConfControl.Add((uint)data.OPID, calViewControl as IConfigurableCalViewControl);
+                        m_mapOPIDCalConfControl.Add(data.OPID, calViewControl as IConfigurableCalViewControl);
 
                         // OPIDList is kept in step with m_mapOPIDCalConfControl and is pruned in
                         // OnGraphModified when a window closes.
-                        m_controller.OnlineControllerHandle.OPIDList.Add((uint)data.OPID); 
+                        m_controller.OnlineControllerHandle.OPIDList.Add(data.OPID); 
                     }
                 }
                 else if (modData == null)

@@ -631,7 +631,7 @@ namespace obviro.mm.avt.OBPM.Model
                     if (nextIndex < lstInParamVals.Count)
                     {
                         secondMangleVal = ((UInt16)(lstInParamVals[nextIndex] & 0x0000FFFF));
-                        firstMangleVal = ((UInt32)((firstMangleVal << 16) | secondMangleVal));
+                        firstMangleVal = (firstMangleVal << 16) | secondMangleVal;
                     }
                     else
                     {
@@ -731,7 +731,7 @@ namespace obviro.mm.avt.OBPM.Model
                                             // without a check.
                                             ConverterUtils.ConvertIDStrToUInt32tryParse(tokens[i + 1], out dByteDefaultStrVal);
                                             // Example: tokens "34" and "12" give 0x1234.
-                                            inputStreamBytes.Add((uint)((dByteStrVal | ((dByteDefaultStrVal) << 8))));
+                                            inputStreamBytes.Add(((dByteStrVal | ((dByteDefaultStrVal) << 8))));
                                         }
                                     }
 
@@ -1214,7 +1214,7 @@ namespace obviro.mm.avt.OBPM.Model
         {
             List<uint> epInfo;
             // The endpoint type is taken from the third word of the reply.
-            m_TargetDevice.GetEndpointInfo((uint)endpointID, out epInfo);            
+            m_TargetDevice.GetEndpointInfo(endpointID, out epInfo);            
             
             if (epInfo.LongCount<uint>() > 0)
             {

@@ -58,7 +58,7 @@ namespace obviro.mm.avt.OBPM.Model
             {
                 // The session result is not checked before capabilityInfo is filled in, so the
                 // name and white-list flag are set even when the read did not succeed.
-                OBPMSMResult sessionResult = ((IKymeraDataProcessor)m_obpmSessionManager).ReadCapabilityInfo(moduleID,out capabilityInfo);
+                OBPMSMResult sessionResult = m_obpmSessionManager.ReadCapabilityInfo(moduleID,out capabilityInfo);
 
                 // Here, the capability name is populated from the given module name.
                 capabilityInfo.CapabilityName = moduleName;
@@ -87,7 +87,7 @@ namespace obviro.mm.avt.OBPM.Model
             OBPMRESULT result = new OBPMRESULT();
             List<ModulelInfoStruct> ModId = new List<ModulelInfoStruct>();
             OBPMSMResult sessionResult;
-            sessionResult = ((IKymeraDataProcessor)m_obpmSessionManager).GetModuleList(out ModId);
+            sessionResult = m_obpmSessionManager.GetModuleList(out ModId);
             if (sessionResult.Code != OBPM_QSM_RESULT.SUCCESS)
             {
                 result.SetResult(RESULT.FAILURE, sessionResult.LogMessage);
@@ -151,7 +151,7 @@ namespace obviro.mm.avt.OBPM.Model
             OBPMSMResult sessionResult;
             // The list built above is replaced by the one from the session, and it is returned as
             // is, without terminal lookups or caching.
-            sessionResult = ((IKymeraDataProcessor)m_obpmSessionManager).GetModuleList(out ModuleIdnames);
+            sessionResult = m_obpmSessionManager.GetModuleList(out ModuleIdnames);
             if (sessionResult.Code != OBPM_QSM_RESULT.SUCCESS)
             {
                 result.SetResult(RESULT.FAILURE, sessionResult.LogMessage);
@@ -163,7 +163,7 @@ namespace obviro.mm.avt.OBPM.Model
             if(!m_ModuleIDParameterObjMap.ContainsKey(moduleID))
             {
                 Parameter objParameter;
-                ((IKymeraDataProcessor)m_obpmSessionManager).ReadDefaultData(moduleID, out objParameter);
+                m_obpmSessionManager.ReadDefaultData(moduleID, out objParameter);
                 // The entry is added even when the session leaves objParameter null, so a module
                 // without data is never read from the session again.
                 m_ModuleIDParameterObjMap.Add(moduleID,objParameter);
@@ -256,7 +256,7 @@ namespace obviro.mm.avt.OBPM.Model
             listOutputTerminals = new List<string>();
             if (!m_ModuleIDTerminalInfoMap.ContainsKey(moduleID))
             {
-                OBPMSMResult sessionResult = ((IKymeraDataProcessor)m_obpmSessionManager).ReadPinInfo(moduleID, out listInputTerminals, out listOutputTerminals);
+                OBPMSMResult sessionResult = m_obpmSessionManager.ReadPinInfo(moduleID, out listInputTerminals, out listOutputTerminals);
                 // On failure nothing is cached and the lists come back as the session gave them,
                 // while the returned result still reports no failure.
                 if (sessionResult.Code == OBPM_QSM_RESULT.SUCCESS)

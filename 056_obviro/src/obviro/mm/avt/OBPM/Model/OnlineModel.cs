@@ -1486,7 +1486,7 @@ namespace obviro.mm.avt.OBPM.Model
                 {
                     if (terminfo.usEndType != (ushort)ESTREAM_DEVICE.STREAM_DEVICE_UNKNOWN)
                     {
-                        m_OpIDTerminalMap.Add((ushort)terminfo.usTermID, terminfo);
+                        m_OpIDTerminalMap.Add(terminfo.usTermID, terminfo);
                     }
                 }
                 if (bValue)
