@@ -553,7 +553,7 @@ namespace QACT_v3.DeviceDesigners
 
                     // chanTypeLabel
                     chanTypeLabel.AutoSize = true;
-                    chanTypeLabel.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+                    chanTypeLabel.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
                     chanTypeLabel.Location = new System.Drawing.Point(14, tmpYLabel);
                     chanTypeLabel.Name = "chanTypeLabel" + i;
                     chanTypeLabel.Size = new System.Drawing.Size(68, 13);

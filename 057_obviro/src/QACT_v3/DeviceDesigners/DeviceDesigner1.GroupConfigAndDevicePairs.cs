@@ -222,7 +222,7 @@ namespace QACT_v3.DeviceDesigners
             XmlNode devNode;
             for (int i = 0; i < lst.Count; i++)
             {
-                node = (XmlNode)lst.Item(i);
+                node = lst.Item(i);
                 path = UtilityLib.ConverterUtility.ConverterUtils.GetXmlPath("GROUP_TDM_DEVICE_CONFIG", "group_ID", gdcID);
                 devNode = node.SelectSingleNode(path);
                 if (devNode != null)

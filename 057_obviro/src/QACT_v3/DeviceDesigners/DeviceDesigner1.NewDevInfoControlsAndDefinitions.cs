@@ -118,7 +118,7 @@ namespace QACT_v3.DeviceDesigners
                     newLabel.Location = new System.Drawing.Point(curPanelLoc, labelLoc);
                     newLabel.AutoSize = true;
                     newLabel.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F,
-                        System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte) (0)));
+                        System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
                     tsDevInfo_groupBox.Controls.Add(newLabel);
 
                     var newMaskValueLabel = new Label
@@ -126,7 +126,7 @@ namespace QACT_v3.DeviceDesigners
                         Location = new System.Drawing.Point(525, labelLoc),
                         Text = "0x00000000",
                         Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular,
-                            System.Drawing.GraphicsUnit.Point, ((byte) (0)))
+                            System.Drawing.GraphicsUnit.Point, 0)
                     };
                     tsDevInfo_groupBox.Controls.Add(newMaskValueLabel);
 
@@ -182,7 +182,7 @@ namespace QACT_v3.DeviceDesigners
                     newLabel.Location = new System.Drawing.Point(curPanelLoc, nextCtrlLoc);
                     newLabel.AutoSize = true;
                     newLabel.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F,
-                        System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte) (0)));
+                        System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
                     tsDevInfo_groupBox.Controls.Add(newLabel);
 
                     var newMaskValueLabel = new Label
@@ -190,7 +190,7 @@ namespace QACT_v3.DeviceDesigners
                         Location = new System.Drawing.Point(525, nextCtrlLoc),
                         Text = "0x00000000",
                         Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular,
-                            System.Drawing.GraphicsUnit.Point, ((byte) (0)))
+                            System.Drawing.GraphicsUnit.Point, 0)
                     };
                     tsDevInfo_groupBox.Controls.Add(newMaskValueLabel);
                     nextCtrlLoc = nextCtrlLoc + 25;
@@ -203,7 +203,7 @@ namespace QACT_v3.DeviceDesigners
                     newLabel.Location = new System.Drawing.Point(curPanelLoc, nextCtrlLoc);
                     newLabel.AutoSize = true;
                     newLabel.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F,
-                        System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte) (0)));
+                        System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
                     tsDevInfo_groupBox.Controls.Add(newLabel);
 
 
@@ -229,7 +229,7 @@ namespace QACT_v3.DeviceDesigners
                         Text = "",
                         Visible = false,
                         Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular,
-                            System.Drawing.GraphicsUnit.Point, ((byte) (0)))
+                            System.Drawing.GraphicsUnit.Point, 0)
                     };
                     tsDevInfo_groupBox.Controls.Add(valueLable);
                     nextCtrlLoc = nextCtrlLoc + 25;
@@ -242,7 +242,7 @@ namespace QACT_v3.DeviceDesigners
                     newLabel.Location = new System.Drawing.Point(curPanelLoc, nextCtrlLoc);
                     newLabel.AutoSize = true;
                     newLabel.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F,
-                        System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte) (0)));
+                        System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
                     tsDevInfo_groupBox.Controls.Add(newLabel);
 
 
@@ -264,7 +264,7 @@ namespace QACT_v3.DeviceDesigners
                         Text = "",
                         Visible = false,
                         Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular,
-                            System.Drawing.GraphicsUnit.Point, ((byte) (0)))
+                            System.Drawing.GraphicsUnit.Point, 0)
                     };
                     tsDevInfo_groupBox.Controls.Add(valueLable);
                     nextCtrlLoc = nextCtrlLoc + 25;
@@ -277,7 +277,7 @@ namespace QACT_v3.DeviceDesigners
                     newLabel.Location = new System.Drawing.Point(curPanelLoc, nextCtrlLoc);
                     newLabel.AutoSize = true;
                     newLabel.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F,
-                        System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte) (0)));
+                        System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
                     tsDevInfo_groupBox.Controls.Add(newLabel);
 
 
@@ -301,7 +301,7 @@ namespace QACT_v3.DeviceDesigners
                         Text = "",
                         Visible = false,
                         Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular,
-                            System.Drawing.GraphicsUnit.Point, ((byte) (0)))
+                            System.Drawing.GraphicsUnit.Point, 0)
                     };
                     tsDevInfo_groupBox.Controls.Add(valueLable);
                     nextCtrlLoc = nextCtrlLoc + 25;
@@ -365,7 +365,7 @@ namespace QACT_v3.DeviceDesigners
                     leftLable.Location = new System.Drawing.Point(curPanelLoc, nextCtrlLoc);
                     leftLable.AutoSize = true;
                     leftLable.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F,
-                        System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte) (0)));
+                        System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
                     tsDevInfo_groupBox.Controls.Add(leftLable);
 
                     var valueLable = new Label
@@ -373,7 +373,7 @@ namespace QACT_v3.DeviceDesigners
                         Location = new System.Drawing.Point(525, nextCtrlLoc),
                         Text = "",
                         Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular,
-                            System.Drawing.GraphicsUnit.Point, ((byte) (0)))
+                            System.Drawing.GraphicsUnit.Point, 0)
                     };
                     tsDevInfo_groupBox.Controls.Add(valueLable);
 

@@ -146,7 +146,7 @@ namespace QACT_v3.DeviceDesigners
                     lblDevInfoItemName.Text = devInfoItemXml.Attributes["name"].Value + ": ";
                     lblDevInfoItemName.Location = new Point(leftMargin, lableYpos);
                     lblDevInfoItemName.AutoSize = true;
-                    lblDevInfoItemName.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+                    lblDevInfoItemName.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
                     this.tsDevInfo_groupBox.Controls.Add(lblDevInfoItemName);
 
                     // The mask can be applied only now, after every checkbox exists in
@@ -155,7 +155,7 @@ namespace QACT_v3.DeviceDesigners
                     Label lblDevInfoItemID = new Label();
                     lblDevInfoItemID.Text = devInfoItemXml.Attributes["value"].Value;
                     lblDevInfoItemID.Location = new Point(525, lableYpos);
-                    lblDevInfoItemID.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+                    lblDevInfoItemID.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
                     this.tsDevInfo_groupBox.Controls.Add(lblDevInfoItemID);
                     yPos = yPos + 25;
                     m_dic_trgtSpecDevInfoItem_idLabels.Add(devInfoItemXmlName, lblDevInfoItemID);
@@ -192,14 +192,14 @@ namespace QACT_v3.DeviceDesigners
                     lblDevInfoItemName.Text = devInfoItemXml.Attributes["name"].Value + ": ";
                     lblDevInfoItemName.Location = new Point(leftMargin, yPos);
                     lblDevInfoItemName.AutoSize = true;
-                    lblDevInfoItemName.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+                    lblDevInfoItemName.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
                     this.tsDevInfo_groupBox.Controls.Add(lblDevInfoItemName);
 
                     UpdateCheckBoxsBasedOnMaskValue(m_afeBytePerSrCheckBoxList, devInfoItemXml.Attributes["value"].Value);
                     Label lblDevInfoItemID = new Label();
                     lblDevInfoItemID.Text = devInfoItemXml.Attributes["value"].Value;
                     lblDevInfoItemID.Location = new Point(525, yPos);
-                    lblDevInfoItemID.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+                    lblDevInfoItemID.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
                     this.tsDevInfo_groupBox.Controls.Add(lblDevInfoItemID);
                     yPos = yPos + 25;
                     m_dic_trgtSpecDevInfoItem_idLabels.Add(devInfoItemXmlName, lblDevInfoItemID);
@@ -211,7 +211,7 @@ namespace QACT_v3.DeviceDesigners
                     lblDevInfoItemName.Text = devInfoItemXml.Attributes["name"].Value + ": ";
                     lblDevInfoItemName.Location = new Point(leftMargin, yPos);
                     lblDevInfoItemName.AutoSize = true;
-                    lblDevInfoItemName.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+                    lblDevInfoItemName.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
                     this.tsDevInfo_groupBox.Controls.Add(lblDevInfoItemName);
 
                     //creating textBox.
@@ -254,7 +254,7 @@ namespace QACT_v3.DeviceDesigners
                     lablevid.Location = new Point(525, yPos);
                     lablevid.Text = value;
                     lablevid.Visible = false;
-                    lablevid.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+                    lablevid.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
                     this.tsDevInfo_groupBox.Controls.Add(lablevid);
                     yPos = yPos + 25;
                     m_dic_trgtSpecDevInfoItem_idLabels.Add(devInfoItemXmlName, lablevid);
@@ -270,7 +270,7 @@ namespace QACT_v3.DeviceDesigners
                     lblDevInfoItemName.Text = devInfoItemXml.Attributes["name"].Value + ": ";
                     lblDevInfoItemName.Location = new Point(leftMargin, yPos);
                     lblDevInfoItemName.AutoSize = true;
-                    lblDevInfoItemName.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+                    lblDevInfoItemName.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
                     this.tsDevInfo_groupBox.Controls.Add(lblDevInfoItemName);
 
                     //creating textBox.
@@ -306,7 +306,7 @@ namespace QACT_v3.DeviceDesigners
                     lablevid.Location = new Point(525, yPos);
                     lablevid.Text = value;
                     lablevid.Visible = false;
-                    lablevid.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+                    lablevid.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
                     this.tsDevInfo_groupBox.Controls.Add(lablevid);
                     yPos = yPos + 25;
                     m_dic_trgtSpecDevInfoItem_idLabels.Add(devInfoItemXmlName, lablevid);
@@ -324,7 +324,7 @@ namespace QACT_v3.DeviceDesigners
                     lblDevInfoItemName.Text = devInfoItemXml.Attributes["name"].Value + ": ";
                     lblDevInfoItemName.Location = new Point(leftMargin, yPos);
                     lblDevInfoItemName.AutoSize = true;
-                    lblDevInfoItemName.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+                    lblDevInfoItemName.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
                     this.tsDevInfo_groupBox.Controls.Add(lblDevInfoItemName);
 
                     //creating textBox.
@@ -360,7 +360,7 @@ namespace QACT_v3.DeviceDesigners
                     lablevid.Location = new Point(525, yPos);
                     lablevid.Text = value;
                     lablevid.Visible = false;
-                    lablevid.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+                    lablevid.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
                     this.tsDevInfo_groupBox.Controls.Add(lablevid);
                     yPos = yPos + 25;
                     m_dic_trgtSpecDevInfoItem_idLabels.Add(devInfoItemXmlName, lablevid);
@@ -437,14 +437,14 @@ namespace QACT_v3.DeviceDesigners
                     lblDevInfoItemName.Text = devInfoItemXml.Attributes["name"].Value + ": ";
                     lblDevInfoItemName.Location = new Point(leftMargin, yPos);
                     lblDevInfoItemName.AutoSize = true;
-                    lblDevInfoItemName.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+                    lblDevInfoItemName.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
                     this.tsDevInfo_groupBox.Controls.Add(lblDevInfoItemName);
 
                     //Set Label
                     Label lblDevInfoItemID = new Label();
                     lblDevInfoItemID.Location = new Point(525, yPos);
                     lblDevInfoItemID.Text = devInfoItemXml.Attributes["value"].Value;
-                    lblDevInfoItemID.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+                    lblDevInfoItemID.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
                     this.tsDevInfo_groupBox.Controls.Add(lblDevInfoItemID);
 
                     this.tsDevInfo_groupBox.Controls.Add(cmb);

@@ -41,7 +41,7 @@ namespace QACT_v3.DeviceDesigners
                     lbl.Text = appTypeName + " (" + appTypeID + ")";
                     lbl.Location = new Point(0, topY);
                     lbl.Width = 210;
-                    lbl.Font = new Font("Microsoft Sans Serif", (float)8.25, FontStyle.Regular, GraphicsUnit.Point, ((byte)(0)));
+                    lbl.Font = new Font("Microsoft Sans Serif", (float)8.25, FontStyle.Regular, GraphicsUnit.Point, 0);
 
                     audCoppAppTypeListPanel.Controls.Add(lbl);
                     //Add app type name controls --
@@ -51,7 +51,7 @@ namespace QACT_v3.DeviceDesigners
                     topIdLbl.Text = item.CoppElement.Attributes["ID"].Value;
                     topIdLbl.Location = new Point(0, topY);
                     topIdLbl.Width = 70;
-                    topIdLbl.Font = new Font("Microsoft Sans Serif", (float)8.25, FontStyle.Regular, GraphicsUnit.Point, ((byte)(0)));
+                    topIdLbl.Font = new Font("Microsoft Sans Serif", (float)8.25, FontStyle.Regular, GraphicsUnit.Point, 0);
                     audCoppTopologyIDListPanel.Controls.Add(topIdLbl);
 
                     //topology name combo-box
@@ -63,7 +63,7 @@ namespace QACT_v3.DeviceDesigners
                     topComboBox.Size = new Size(250, Height);
                     topComboBox.Visible = true;
 
-                    topComboBox.Font = new Font("Microsoft Sans Serif", (float)8.25, FontStyle.Regular, GraphicsUnit.Point, ((byte)(0)));
+                    topComboBox.Font = new Font("Microsoft Sans Serif", (float)8.25, FontStyle.Regular, GraphicsUnit.Point, 0);
                     topComboBox.Name = appTypeName;
                     SetupCoppTopologyCombobox(item, topComboBox, ref errorMsg);
 
@@ -203,7 +203,7 @@ namespace QACT_v3.DeviceDesigners
                     lbl.Text = appTypeNameWithId;
                     lbl.Location = new Point(0, topY);
                     lbl.Width = 210;
-                    lbl.Font = new Font("Microsoft Sans Serif", (float)8.25, FontStyle.Regular, GraphicsUnit.Point, ((byte)(0)));
+                    lbl.Font = new Font("Microsoft Sans Serif", (float)8.25, FontStyle.Regular, GraphicsUnit.Point, 0);
 
                     lsmAppTypeListPanel.Controls.Add(lbl);
                     //Add app type name controls --
@@ -217,7 +217,7 @@ namespace QACT_v3.DeviceDesigners
                     topIdLbl.Text = topoloyID;
                     topIdLbl.Location = new Point(0, topY);
                     topIdLbl.Width = 70;
-                    topIdLbl.Font = new Font("Microsoft Sans Serif", (float)8.25, FontStyle.Regular, GraphicsUnit.Point, ((byte)(0)));
+                    topIdLbl.Font = new Font("Microsoft Sans Serif", (float)8.25, FontStyle.Regular, GraphicsUnit.Point, 0);
                     lsmTopologyIDListPanel.Controls.Add(topIdLbl);
 
                     //topology name combo-box
@@ -226,7 +226,7 @@ namespace QACT_v3.DeviceDesigners
                     topComboBox.Size = new Size(250, Height);
                     topComboBox.Visible = true;
 
-                    topComboBox.Font = new Font("Microsoft Sans Serif", (float)8.25, FontStyle.Regular, GraphicsUnit.Point, ((byte)(0)));
+                    topComboBox.Font = new Font("Microsoft Sans Serif", (float)8.25, FontStyle.Regular, GraphicsUnit.Point, 0);
                     // The combo box is named after the label text, which includes the ID when
                     // there is one, e.g. "Name (3)".
                     topComboBox.Name = lbl.Text;

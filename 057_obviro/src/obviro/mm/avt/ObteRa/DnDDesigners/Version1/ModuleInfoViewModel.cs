@@ -193,9 +193,9 @@ namespace obviro.mm.avt.ObteRa.DnDDesigners.Version1
             else
             {
                 // The definition must also implement IModuleDescription, or this cast throws.
-                _moduleName = ((IModuleDescription)moduleDefinition).ModuleName;
+                _moduleName = moduleDefinition.ModuleName;
             }
-            _moduleId = ((IModuleDescription)moduleDefinition).ModuleId;
+            _moduleId = moduleDefinition.ModuleId;
             _moduleIdStr = ConverterUtils.ConvertIDUInt32ToStr(_moduleId);
 
             // Only the common type is offered, so the module type is always written back as common

@@ -286,7 +286,7 @@ namespace obviro.mm.avt.ObteRa.DnDDesigners.Version1
 
             _graphControl.OnDeletekeyPressed -= new DeleteKeyPressedDelegate(_graphControl_OnDeletekeyPressed);
 
-            ((IDisposable)_graphControl).Dispose();
+            _graphControl.Dispose();
         }
 
         #endregion
@@ -449,7 +449,7 @@ namespace obviro.mm.avt.ObteRa.DnDDesigners.Version1
 
         void graphControl_OnGraphNodeRightClicked(RightClickNodeEventArgs deleteNodeEventArgs)
         {
-            Control graphContentControl = (Control)(deleteNodeEventArgs.RightClickedNode.GetControl());
+            Control graphContentControl = deleteNodeEventArgs.RightClickedNode.GetControl();
 
             //Access Default MenuItem from Generic.xaml present in GenericControls.dll
             Style menuItemStyle = (Style)graphContentControl.FindResource("QMenuItem");

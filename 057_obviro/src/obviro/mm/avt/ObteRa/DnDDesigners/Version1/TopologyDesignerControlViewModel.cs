@@ -359,7 +359,7 @@ namespace obviro.mm.avt.ObteRa.DnDDesigners.Version1
             // Unsubscribing before disposal stops node-selection callbacks from reaching this view
             // model afterwards.
             _graphControl.OnNodeSelected -= graphControl_OnNodeSelected;
-            ((IDisposable)_graphControl).Dispose();
+            _graphControl.Dispose();
         }
 
         /// <summary>
@@ -780,7 +780,7 @@ namespace obviro.mm.avt.ObteRa.DnDDesigners.Version1
                         {
                             // Invoke blocks this worker until the message box is closed, so
                             // several failures are reported one after another in loop order.
-                            _ownerWindow.Dispatcher.Invoke((Action)(() =>
+                            _ownerWindow.Dispatcher.Invoke((() =>
                             {
                                 MessageBox.Show(_ownerWindow, "Unable to Add " + topologyDefinition.TopologyName + " Topology to " + areaDefinition.AreaName
                                     + " Area", WINDOW_TITLE, MessageBoxButton.OK, MessageBoxImage.Error);
@@ -805,7 +805,7 @@ namespace obviro.mm.avt.ObteRa.DnDDesigners.Version1
 
                         if (!HostFunctionsUtility.RemoveTopologyFromArea(_topologyDesignerController, areaDefinition.AreaType, linkedTopologyDefinition))
                         {
-                            _ownerWindow.Dispatcher.Invoke((Action)(() =>
+                            _ownerWindow.Dispatcher.Invoke((() =>
                             {
                                 MessageBox.Show(_ownerWindow, "Unable to Remove " + linkedTopologyDefinition.TopologyName + " Topology from " + areaDefinition.AreaName
                                     + " Area", WINDOW_TITLE, MessageBoxButton.OK, MessageBoxImage.Error);
@@ -823,7 +823,7 @@ namespace obviro.mm.avt.ObteRa.DnDDesigners.Version1
             // Rebuilding the area list runs on the UI thread because it clears and refills a bound
             // ObservableCollection and redraws the graph. It also reselects the first area the
             // topology now belongs to.
-            _ownerWindow.Dispatcher.Invoke((Action)(() => OnSelectedTopologyViewModelChanged()));
+            _ownerWindow.Dispatcher.Invoke((() => OnSelectedTopologyViewModelChanged()));
         }
 
         /// <summary>
@@ -908,7 +908,7 @@ namespace obviro.mm.avt.ObteRa.DnDDesigners.Version1
             // area selected the plain confirmation is shown.
             if(_selectedAreaInfoViewModel != null && _topologyDesignerController.IsTopologyInUse(_selectedAreaInfoViewModel.AreaType, SelectedTopologyInfoViewModel.TopologyId))
             {
-                _ownerWindow.Dispatcher.Invoke((Action)(() =>
+                _ownerWindow.Dispatcher.Invoke((() =>
                 {
                     result = MessageBox.Show(_ownerWindow, "Are you sure you want to delete the " + _selectedTopologyInfoViewModel.TopologyName + " Topology. " +
                                                             "This will reset the assigned devices Topology to None Topology which shall clear all the calibration data.", WINDOW_TITLE, MessageBoxButton.YesNo, 
@@ -917,7 +917,7 @@ namespace obviro.mm.avt.ObteRa.DnDDesigners.Version1
             }
             else
             {
-                _ownerWindow.Dispatcher.Invoke((Action)(() =>
+                _ownerWindow.Dispatcher.Invoke((() =>
                 {
                     result = MessageBox.Show(_ownerWindow, "Are you sure you want to delete the " + _selectedTopologyInfoViewModel.TopologyName + " Topology.",
                     WINDOW_TITLE, MessageBoxButton.YesNo, MessageBoxImage.Question);
@@ -948,7 +948,7 @@ namespace obviro.mm.avt.ObteRa.DnDDesigners.Version1
             IsBackgroundProcessInProgess = false;
             if (!success)
             {
-                _ownerWindow.Dispatcher.Invoke((Action)(() =>
+                _ownerWindow.Dispatcher.Invoke((() =>
                 {
                     MessageBox.Show(_ownerWindow, "Unable to Delete Topology from QACT Definitions", WINDOW_TITLE, MessageBoxButton.OK, MessageBoxImage.Error);
                 }), DispatcherPriority.Input);
@@ -966,7 +966,7 @@ namespace obviro.mm.avt.ObteRa.DnDDesigners.Version1
             }
 
             // The bound view collection is changed on the UI thread.
-            _ownerWindow.Dispatcher.Invoke((Action)(() =>
+            _ownerWindow.Dispatcher.Invoke((() =>
             {
                 // To update the view. 
                 _topologyInfoViewModelsList.Remove(_selectedTopologyInfoViewModel);

@@ -105,7 +105,7 @@ namespace obviro.mm.avt.ObteRa.DnDDesigners.Version2
             string displayName = moduleDescription.ModuleName;
             node.Content = new ModuleInfoNodeCtrl(moduleDisplayName, moduleDescription.VocoderModuleType, isModRequired);
             node.Tag = new ModuleNodeTag(moduleSequenceInfo, moduleDescription);
-            System.Windows.Controls.Control ctrl = node.GetControl() as System.Windows.Controls.Control;
+            System.Windows.Controls.Control ctrl = node.GetControl();
             // Every module node has a fixed size of 120 by 80.
             ctrl.Width = 120;
             ctrl.Height = 80;

@@ -423,7 +423,7 @@ namespace obviro.mm.avt.ObteRa.DnDDesigners.Version2
             _graphControl.OnAddNodeRequested -= this.graphControl_OnAddNodeRequested;
             _graphControl.OnDeletekeyPressed -= _graphControl_OnDeletekeyPressed;
 
-            ((IDisposable)_graphControl).Dispose();
+            _graphControl.Dispose();
         }
 
         /// <summary>

@@ -544,7 +544,7 @@ namespace obviro.mm.avt.ObteRa.DnDDesigners.Version2
             {
                 // The controller is updated first. The graph tags change only if it accepts, so a
                 // refusal leaves the graph as it was.
-                if (_topologyDesignerController.ModifyInstanceIdForModuleInTopology((uint)this._topologyBeingEdited.TopologyID, SelectedModuleInfoViewModel.ModuleId, oldInstanceId, newInstanceId) == true)
+                if (_topologyDesignerController.ModifyInstanceIdForModuleInTopology(this._topologyBeingEdited.TopologyID, SelectedModuleInfoViewModel.ModuleId, oldInstanceId, newInstanceId) == true)
                 {
                     // The outcome goes back to the sender of the event through the event args.
                     instanceIdModifiedEventArgs.IsValidInstanceId = true;

@@ -90,7 +90,7 @@ namespace obviro.mm.avt.ObteRa.Designers.DeviceDesigners.WHSDeviceDesignerNS.Vie
             if (_currentGridViewColumnHeader != null && _currentListViewAdorner != null)
             {
                 // Remove the adorner from the old column so it doesn't display anymore
-                AdornerLayer.GetAdornerLayer(_currentGridViewColumnHeader as Visual).Remove(_currentListViewAdorner);
+                AdornerLayer.GetAdornerLayer(_currentGridViewColumnHeader).Remove(_currentListViewAdorner);
                 DevicesListView.Items.SortDescriptions.Clear();
             }
 
@@ -124,7 +124,7 @@ namespace obviro.mm.avt.ObteRa.Designers.DeviceDesigners.WHSDeviceDesignerNS.Vie
             _currentListViewAdorner = new SortVisualAdorner(_currentGridViewColumnHeader, direction);
             // GetAdornerLayer returns null when the header has no adorner layer above it, and Add
             // would then throw.
-            AdornerLayer.GetAdornerLayer(_currentGridViewColumnHeader as Visual).Add(_currentListViewAdorner);
+            AdornerLayer.GetAdornerLayer(_currentGridViewColumnHeader).Add(_currentListViewAdorner);
 
             // Set up sorting
             DevicesListView.Items.SortDescriptions.Add(
