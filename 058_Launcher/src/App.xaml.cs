@@ -110,7 +110,7 @@ namespace Launcher
                                 Console.Error.WriteLine("[Error Code :" + errorCode.Value.Key + "]-" + errorCode.Value.Value);
                                 // The command's own error key becomes the process exit code, e.g.
                                 // -6 for a missing workspace file.
-                                shutDownCode = (int)errorCode.Value.Key;
+                                shutDownCode = errorCode.Value.Key;
                             }
                             else
                             {
@@ -151,7 +151,7 @@ namespace Launcher
                             if (errorCode.HasValue)
                             {
                                 Console.Error.WriteLine("[Error Code :" + errorCode.Value.Key + "]-" + errorCode.Value.Value);
-                                shutDownCode = (int)errorCode.Value.Key;
+                                shutDownCode = errorCode.Value.Key;
                             }
                             else
                             {
@@ -173,7 +173,7 @@ namespace Launcher
                         if (errorCode.HasValue)
                         {
                             Console.Error.WriteLine("[Error Code :" + errorCode.Value.Key + "]-" + errorCode.Value.Value);
-                            shutDownCode = (int)errorCode.Value.Key;
+                            shutDownCode = errorCode.Value.Key;
                         }
                         else
                         {
