@@ -153,7 +153,7 @@ namespace QACT_v3
                 // frequency as its second value, and an OEM module node carries an instance ID.
                 // Dictionary.Add throws on a repeated key, so each index type may appear only once
                 // on a path.
-                for (pModel = curTreeNodeModel as TreeViewModel; pModel != null; pModel = pModel.Parent)
+                for (pModel = curTreeNodeModel; pModel != null; pModel = pModel.Parent)
                 {
                     if (((TreeViewModel)pModel).NodeType == TABLE_INDEX.UNKNOWN)
                     {
@@ -630,7 +630,7 @@ namespace QACT_v3
                 // Same upward walk as in RefreshOneTreeNode. Here only MODE adds a second value on
                 // the primary side; the instance ID of a module node is recorded only for
                 // secondary nodes.
-                for (INavigationNodeViewModel pModel = tvModel as TreeViewModel; pModel != null; pModel = pModel.Parent)
+                for (INavigationNodeViewModel pModel = tvModel; pModel != null; pModel = pModel.Parent)
                 {
                     if (((TreeViewModel)pModel).NodeType == TABLE_INDEX.UNKNOWN)
                     {

@@ -1353,7 +1353,7 @@ namespace QACT.QACTView
 
                         QACTRESULT result1 = null;
                         //Call the Method in LIB to Save File as
-                        result1 = ((IFileAccess)m_controller).SaveFileAs(filestoOverwrite, fourbytealigned, filestoDelete);
+                        result1 = m_controller.SaveFileAs(filestoOverwrite, fourbytealigned, filestoDelete);
                         if (result1.Result == RESULT.SUCCESS)
                         {
                             //Update chrome window
@@ -2583,7 +2583,7 @@ namespace QACT.QACTView
         /// </summary>
         private void m_amdbDesignerMenuItem_Click(object sender, RoutedEventArgs e)
         {
-            IAMDBManager amdbMgr = m_controller as IAMDBManager;
+            IAMDBManager amdbMgr = m_controller;
             if (amdbMgr != null)
             {
                 List<IACDBFileInfo> acdbFiles = null;
@@ -2859,7 +2859,7 @@ namespace QACT.QACTView
         {
             string versionedData = e.DSPRTCSessionInfo.GetXMLFormat();
             XmlNode rtcSessionData;
-            ((IRealTimeController)m_controller.OnlineControllerHandle).GetRtcSessionData(e.DSPRTCVersion, versionedData, out rtcSessionData);
+            m_controller.OnlineControllerHandle.GetRtcSessionData(e.DSPRTCVersion, versionedData, out rtcSessionData);
 
             // From here we can update the UIs
             RefreshViewRtc(rtcSessionData);

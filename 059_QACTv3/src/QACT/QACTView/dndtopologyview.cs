@@ -594,7 +594,7 @@ namespace QACT.QACTView
             {
                 TCVersionInfo tcVer;
                 RTCSessionHandlesBase temp;
-                ((IRealTimeController)this.m_controller.OnlineControllerHandle).GetRtcSessionData(out tcVer, out temp);
+                (this.m_controller.OnlineControllerHandle).GetRtcSessionData(out tcVer, out temp);
                 if (tcVer == null || temp == null)
                 {
                     Logger.Instance.Log(LogMsgTypes.Error, _TAG, "Unable to get RTC info from target!");
@@ -609,7 +609,7 @@ namespace QACT.QACTView
                 }
                 // Session data that is not an IRtcSessionHandle has an unknown layout and is
                 // rejected rather than cast.
-                IRtcSessionHandle rtcSessionHandle = temp as IRtcSessionHandle;
+                IRtcSessionHandle rtcSessionHandle = temp;
                 if (rtcSessionHandle == null)
                 {
                     Logger.Instance.Log(LogMsgTypes.Error, _TAG, "Unknown RTC data format");
@@ -691,7 +691,7 @@ namespace QACT.QACTView
             uint? topologyId = coppHandle.GetTopologyId();          
             ITopologyDefinition topologyDef;
 
-            ((IDataViewAccess)this.m_controller).GetTopologyDefinition(AREA.AUDIO_COPP_RX, topologyId.Value, out topologyDef);
+            (this.m_controller).GetTopologyDefinition(AREA.AUDIO_COPP_RX, topologyId.Value, out topologyDef);
             if (topologyDef != null)
             {
                 audioUsecase = AUDIO_USECASE.PLAYBACK;
@@ -700,7 +700,7 @@ namespace QACT.QACTView
             }
             else
             {
-                ((IDataViewAccess)this.m_controller).GetTopologyDefinition(AREA.AUDIO_COPP_TX, topologyId.Value, out topologyDef);
+                (this.m_controller).GetTopologyDefinition(AREA.AUDIO_COPP_TX, topologyId.Value, out topologyDef);
                 if (topologyDef == null)
                 {
                     string errMessage = "Invalid Topology Id: " + topologyId.Value;
@@ -756,7 +756,7 @@ namespace QACT.QACTView
 
                     foreach (VoiceRTCCOPPHandleInfoV2 coppInfoV2 in poppInfo.VoiceCOPPInfoList)
                     {
-                        foreach (VoiceRTCDevicePairInfo devicePairInfo in ((VoiceRTCCOPPHandleInfo)coppInfoV2).ActiveDevicePairInfoList)
+                        foreach (VoiceRTCDevicePairInfo devicePairInfo in coppInfoV2.ActiveDevicePairInfoList)
                         {
                             string name = string.Empty;
                             // When the pair carries device ids, their index names are shown.
@@ -855,7 +855,7 @@ namespace QACT.QACTView
                 
                 if (topologyId != null)
                 {
-                    ((IDataViewAccess)this.m_controller).GetTopologyDefinition(AREA.AUDIO_POPP_RX, topologyId.Value, out topologyDef);
+                    (this.m_controller).GetTopologyDefinition(AREA.AUDIO_POPP_RX, topologyId.Value, out topologyDef);
 
                     if (topologyDef == null)
                     {

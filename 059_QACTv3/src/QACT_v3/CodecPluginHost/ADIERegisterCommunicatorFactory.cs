@@ -17,7 +17,7 @@ namespace QACT_v3.CodecPluginHost
             TCVersionInfo adieDriverVersionInfo;
             // The cast throws InvalidCastException if the plugin does not also implement
             // IMSM_ConnectionPluginOnlineRTC.
-            tcResult = ((IMSM_ConnectionPluginOnlineRTC)baseTargetCommunicator).GetADIERTCVersionInfo(out adieDriverVersionInfo);
+            tcResult = baseTargetCommunicator.GetADIERTCVersionInfo(out adieDriverVersionInfo);
             if (tcResult.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 uint adieRTCMajorRevision = adieDriverVersionInfo.Major;

@@ -51,7 +51,7 @@ namespace QACT_v3.CodecPluginHost
         {
             string err = string.Empty;
             string codecType = "";
-            CPResult tcResult = ((IMSM_ConnectionPluginOnlineRTC)m_targetCommunicator).GetCodecType(ref codecType);
+            CPResult tcResult = m_targetCommunicator.GetCodecType(ref codecType);
             if (tcResult.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 m_codecId = codecType;
@@ -63,7 +63,7 @@ namespace QACT_v3.CodecPluginHost
                 Logger.Instance.Log(LogMsgTypes.Error, LogTag, err + "\r\n" + tcResult.Description);
             }
             string codecVersion = "";
-            tcResult = ((IMSM_ConnectionPluginOnlineRTC)m_targetCommunicator).GetCodecVersion(ref codecVersion);
+            tcResult = m_targetCommunicator.GetCodecVersion(ref codecVersion);
             if (tcResult.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 m_codecVersion = codecVersion;
@@ -88,7 +88,7 @@ namespace QACT_v3.CodecPluginHost
             foreach (string assemblyPath in assemblyPathsList)
             {
                 Assembly codecPluginAssembly = Assembly.LoadFrom(assemblyPath);
-                if (HasSuitableCodecPlugin(codecPluginAssembly, this as ICPH_RealtimeTuning, m_adieCodecsBCPSupportedMap, out baseCodecPlugin))
+                if (HasSuitableCodecPlugin(codecPluginAssembly, this, m_adieCodecsBCPSupportedMap, out baseCodecPlugin))
                     return baseCodecPlugin;
             }
             return null;
@@ -133,7 +133,7 @@ namespace QACT_v3.CodecPluginHost
                                         // duplicates are ignored.
                                         if (!adieCodecsBCPSupportedMap.ContainsKey(s))
                                         {
-                                            adieCodecsBCPSupportedMap.Add(s, bcp as ICodecPlugin);
+                                            adieCodecsBCPSupportedMap.Add(s, bcp);
                                         }
                                     }
                                 }
@@ -155,7 +155,7 @@ namespace QACT_v3.CodecPluginHost
         {
             // The mask goes with the address so the target can return only the masked bits.
             RegisterInfo registerInfo = new RegisterInfo(registerData.RegisterAddress, registerData.RegisterMask);
-            CPResult result = ((IMSM_ConnectionPluginOnlineRTC)m_targetCommunicator).GetADIERegisterV1(ref registerInfo);
+            CPResult result = m_targetCommunicator.GetADIERegisterV1(ref registerInfo);
             if (result.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 registerData.RegisterValue = registerInfo.Value;
@@ -170,7 +170,7 @@ namespace QACT_v3.CodecPluginHost
         public bool SetRegister(RegisterData registerData)
         {
             RegisterInfo registerInfo = new RegisterInfo(registerData.RegisterAddress, registerData.RegisterMask, registerData.RegisterValue);
-            CPResult result = ((IMSM_ConnectionPluginOnlineRTC)m_targetCommunicator).SetADIERegisterV1(registerInfo);
+            CPResult result = m_targetCommunicator.SetADIERegisterV1(registerInfo);
             if (result.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 return true;
@@ -188,7 +188,7 @@ namespace QACT_v3.CodecPluginHost
             {
                 registerInfoList.Add(new RegisterInfo(registerData.RegisterAddress, registerData.RegisterMask));
             }
-            CPResult result = ((IMSM_ConnectionPluginOnlineRTC)m_targetCommunicator).GetADIERegisterMultipleV1(ref registerInfoList);
+            CPResult result = m_targetCommunicator.GetADIERegisterMultipleV1(ref registerInfoList);
             // The count check guards the index-by-index copy below. Values are matched to requests
             // by position, so the target must reply in request order.
             if (result.Code == CPResult.CP_RESULT.TC_SUCCESS && registerInfoList.Count == registerDataList.Count)
@@ -214,7 +214,7 @@ namespace QACT_v3.CodecPluginHost
             {
                 registerInfoList.Add(new RegisterInfo(registerData.RegisterAddress, registerData.RegisterMask, registerData.RegisterValue));
             }
-            CPResult result = ((IMSM_ConnectionPluginOnlineRTC)m_targetCommunicator).SetADIERegisterMultipleV1(registerInfoList);
+            CPResult result = m_targetCommunicator.SetADIERegisterMultipleV1(registerInfoList);
             if (result.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 return true;

@@ -86,7 +86,7 @@ namespace QACT_v3.CodecPluginHost
         private bool InitializeTargetInfo()
         {
             List<UInt32> adieCodecInfoList;
-            CPResult result = ((IMSM_ConnectionPluginOnlineRTC)m_targetCommunicator).GetCodecInfo(out adieCodecInfoList);
+            CPResult result = m_targetCommunicator.GetCodecInfo(out adieCodecInfoList);
             if (result.Code != CPResult.CP_RESULT.TC_SUCCESS)
             {
                 Logger.Instance.Log(LogMsgTypes.Information, LogTag, "Unable to Initialize Codec Information for 1.2 Interface. Error: " + result.Description);
@@ -104,10 +104,10 @@ namespace QACT_v3.CodecPluginHost
             uint numCodecs = (uint)adieCodecInfoList.Count / 4;
             for (int lCodecInfoIter = 0; lCodecInfoIter < numCodecs; ++lCodecInfoIter)
             {
-                uint lCodecHandle = adieCodecInfoList[(int)lCodecInfoIter * 4];
-                uint lCodecId = adieCodecInfoList[(int)lCodecInfoIter * 4 + 1];
-                uint lCodecMajorRev = adieCodecInfoList[(int)lCodecInfoIter * 4 + 2];
-                uint lCodecMinorRev = adieCodecInfoList[(int)lCodecInfoIter * 4 + 3];
+                uint lCodecHandle = adieCodecInfoList[lCodecInfoIter * 4];
+                uint lCodecId = adieCodecInfoList[lCodecInfoIter * 4 + 1];
+                uint lCodecMajorRev = adieCodecInfoList[lCodecInfoIter * 4 + 2];
+                uint lCodecMinorRev = adieCodecInfoList[lCodecInfoIter * 4 + 3];
                 m_adieCodecInfosList.Add(new ADIECodecInfo(lCodecHandle, lCodecId, lCodecMajorRev, lCodecMinorRev));
             }
 
@@ -164,7 +164,7 @@ namespace QACT_v3.CodecPluginHost
                                 {
                                     continue;
                                 }
-                                if (bcp.IsSupportedPlugin((String)null, realtimeTuningHost))
+                                if (bcp.IsSupportedPlugin(null, realtimeTuningHost))
                                 {
                                     baseCodecPlugin = bcp;
                                     return true;
@@ -178,7 +178,7 @@ namespace QACT_v3.CodecPluginHost
                                         // Dictionary.Add throws on a duplicate key. Each instance
                                         // is new, so duplicates arise only if the same map is
                                         // filled again with the same instance.
-                                        bcpToSupportedCodecsMaps.Add((ICodecPlugin)bcp, lBCPSupportedCodecs);
+                                        bcpToSupportedCodecsMaps.Add(bcp, lBCPSupportedCodecs);
                                     }
                                 }
                             }
@@ -209,7 +209,7 @@ namespace QACT_v3.CodecPluginHost
         public bool GetRegister(ref RegisterData registerData)
         {
             RegisterInfo lregInfo = new RegisterInfo(registerData.RegisterAddress, registerData.RegisterMask);
-            CPResult lresult = ((IMSM_ConnectionPluginOnlineRTC)m_targetCommunicator).GetADIERegisterV2(registerData.CodecHandle, ref lregInfo);
+            CPResult lresult = m_targetCommunicator.GetADIERegisterV2(registerData.CodecHandle, ref lregInfo);
             if (lresult.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 registerData.RegisterValue = lregInfo.Value;
@@ -230,7 +230,7 @@ namespace QACT_v3.CodecPluginHost
         public bool SetRegister(RegisterData registerData)
         {
             RegisterInfo lregInfo = new RegisterInfo(registerData.RegisterAddress, registerData.RegisterMask, registerData.RegisterValue);
-            CPResult lresult = ((IMSM_ConnectionPluginOnlineRTC)m_targetCommunicator).SetADIERegisterV2(registerData.CodecHandle, lregInfo);
+            CPResult lresult = m_targetCommunicator.SetADIERegisterV2(registerData.CodecHandle, lregInfo);
             if (lresult.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 return true;
@@ -276,7 +276,7 @@ namespace QACT_v3.CodecPluginHost
                     {
                         lregInfoList.Add(new RegisterInfo(lregisterData.RegisterAddress, lregisterData.RegisterMask));
                     }
-                    CPResult lCPResult = ((IMSM_ConnectionPluginOnlineRTC)m_targetCommunicator).GetADIERegisterMultipleV2(lI2CAddress, ref lregInfoList);
+                    CPResult lCPResult = m_targetCommunicator.GetADIERegisterMultipleV2(lI2CAddress, ref lregInfoList);
                     if (lCPResult.Code == CPResult.CP_RESULT.TC_SUCCESS)
                     {
                         // Values are copied back only when the reply has one entry per request. A
@@ -335,7 +335,7 @@ namespace QACT_v3.CodecPluginHost
                     {
                         lregInfoList.Add(new RegisterInfo(lregisterData.RegisterAddress, lregisterData.RegisterMask, lregisterData.RegisterValue));
                     }
-                    CPResult lCPResult = ((IMSM_ConnectionPluginOnlineRTC)m_targetCommunicator).SetADIERegisterMultipleV2(lI2CAddress, lregInfoList);
+                    CPResult lCPResult = m_targetCommunicator.SetADIERegisterMultipleV2(lI2CAddress, lregInfoList);
                     if (lCPResult.Code != CPResult.CP_RESULT.TC_SUCCESS)
                     {
                         // A failed set is logged with the "get" message text.
@@ -440,7 +440,7 @@ namespace QACT_v3.CodecPluginHost
                 {
                     uint lcodecScore;
                     ADIECodecInfo lclosestCodec;
-                    GetClosestCodec(codecOnTarget, bcpToSupportedCodecMaps[(ICodecPlugin)lBCP], out lcodecScore, out lclosestCodec);
+                    GetClosestCodec(codecOnTarget, bcpToSupportedCodecMaps[lBCP], out lcodecScore, out lclosestCodec);
                     lpluginScore += lcodecScore;
                     // A codec that no supported codec matches by id adds nothing, so commonCodecs
                     // ends up shorter than the target list.

@@ -54,7 +54,7 @@ namespace QACT_v3.CodecPluginHost
              if ((codecInfoList.Count % 3) == 0)
              {
                  m_adieCodecInfosList = new List<ADIECodecInfo>();
-                 int count = (int)(codecInfoList.Count / 3);
+                 int count = codecInfoList.Count / 3;
                  for (int i = 0; i < count; i++)
                  {
                      uint codecHandle = codecInfoList[i * 3];

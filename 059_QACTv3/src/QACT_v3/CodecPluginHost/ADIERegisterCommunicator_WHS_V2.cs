@@ -155,7 +155,7 @@ namespace QACT_v3.CodecPluginHost
                                         // Dictionary.Add throws on a duplicate key. Because each
                                         // instance is new, this only matters if the same plugin is
                                         // added twice.
-                                        bcpToSupportedCodecsMaps.Add((ICodecPlugin)bcp, supportedCodecs);
+                                        bcpToSupportedCodecsMaps.Add(bcp, supportedCodecs);
                                     }
                                 }
                             }

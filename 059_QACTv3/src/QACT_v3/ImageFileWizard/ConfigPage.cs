@@ -74,7 +74,7 @@ namespace QACT_v3.ImageFileWizard
             // cnfgLabel
             // 
             this.cnfgLabel.AutoSize = true;
-            this.cnfgLabel.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte) (0)));
+            this.cnfgLabel.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
             this.cnfgLabel.Location = new System.Drawing.Point(3, 17);
             this.cnfgLabel.Name = "cnfgLabel";
             this.cnfgLabel.Size = new System.Drawing.Size(261, 13);

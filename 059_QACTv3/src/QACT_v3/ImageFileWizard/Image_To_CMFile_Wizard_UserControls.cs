@@ -135,7 +135,7 @@ namespace QACT_v3.ImageFileWizard
             // label1
             // 
             this.label1.AutoSize = true;
-            this.label1.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.label1.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
             this.label1.Location = new System.Drawing.Point(23, 15);
             this.label1.Name = "label1";
             this.label1.Size = new System.Drawing.Size(211, 13);
@@ -823,7 +823,7 @@ namespace QACT_v3.ImageFileWizard
             // label1
             // 
             this.label1.AutoSize = true;
-            this.label1.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.label1.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
             this.label1.Location = new System.Drawing.Point(46, 38);
             this.label1.Name = "label1";
             this.label1.Size = new System.Drawing.Size(162, 13);

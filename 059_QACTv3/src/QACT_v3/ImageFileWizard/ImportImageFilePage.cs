@@ -47,7 +47,7 @@ namespace QACT_v3.ImageFileWizard
             // label1
             // 
             this.label1.AutoSize = true;
-            this.label1.Font = new System.Drawing.Font("Microsoft Sans Serif", 9F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.label1.Font = new System.Drawing.Font("Microsoft Sans Serif", 9F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
             this.label1.Location = new System.Drawing.Point(37, 43);
             this.label1.Name = "label1";
             this.label1.Size = new System.Drawing.Size(184, 15);

@@ -112,7 +112,7 @@ namespace QACT_v3.QACTView
                     // No break here, so if values repeat, the last match is the one kept.
                     foreach (IndiceEntryViewModel indiceEntryViewMode in curIndiceViewModel.IndiceEntries)
                     {
-                        if (indiceEntryViewMode.IndiceValue == (long)idValue)
+                        if (indiceEntryViewMode.IndiceValue == idValue)
                         {
                             foundIndiceEntryViewModel = indiceEntryViewMode;
                         }

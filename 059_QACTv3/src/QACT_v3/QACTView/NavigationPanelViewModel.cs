@@ -139,7 +139,7 @@ namespace QACT_v3.QACTView
                 {
                     if (((TreeViewModel)curNode).NodeType == TABLE_INDEX.Persist_ID)
                     {
-                        selectedPersistId = (uint)curNode.IDs.IdxValueList[0];
+                        selectedPersistId = curNode.IDs.IdxValueList[0];
                         break;
                     }
 
@@ -148,28 +148,28 @@ namespace QACT_v3.QACTView
                         // Ancestors are visited deepest first, so the top-most primary node on the
                         // path overwrites the earlier ones and becomes prevPrimeIdx.
                         prevPrimeIdx = new PrimaryIndices(curNode.IDs.IdxValueList);
-                        prevSecIndices_dic.Add(((TreeViewModel)curNode).NodeType, (uint)curNode.IDs.IdxValueList[0]);
+                        prevSecIndices_dic.Add(((TreeViewModel)curNode).NodeType, curNode.IDs.IdxValueList[0]);
 
                         // These node types hold two values; the second one is stored under a
                         // separate index type.
                         if (((TreeViewModel)curNode).NodeType == TABLE_INDEX.Handset_RF_Mode && curNode.IDs.IdxValueList.Length > 1)
                         {
-                            prevSecIndices_dic.Add(TABLE_INDEX.Handset_RF_Path, (uint)curNode.IDs.IdxValueList[1]);
+                            prevSecIndices_dic.Add(TABLE_INDEX.Handset_RF_Path, curNode.IDs.IdxValueList[1]);
                         }
 
                         if (((TreeViewModel)curNode).NodeType == TABLE_INDEX.Upsell_Feature_Option && curNode.IDs.IdxValueList.Length > 1)
                         {
-                            prevSecIndices_dic.Add(TABLE_INDEX.Custom_Indice1, (uint)curNode.IDs.IdxValueList[1]);
+                            prevSecIndices_dic.Add(TABLE_INDEX.Custom_Indice1, curNode.IDs.IdxValueList[1]);
                         }
                     }
                     else
                     {
                         // Add throws if the same index type appears twice on one path.
-                        curSecIndices_dic.Add(((TreeViewModel)curNode).NodeType, (uint)curNode.IDs.IdxValueList[0]);
+                        curSecIndices_dic.Add(((TreeViewModel)curNode).NodeType, curNode.IDs.IdxValueList[0]);
 
                         if (((TreeViewModel)curNode).NodeType == TABLE_INDEX.Upsell_Feature_Option && curNode.IDs.IdxValueList.Length > 1)
                         {
-                            curSecIndices_dic.Add(TABLE_INDEX.Custom_Indice1, (uint)curNode.IDs.IdxValueList[1]);
+                            curSecIndices_dic.Add(TABLE_INDEX.Custom_Indice1, curNode.IDs.IdxValueList[1]);
                         }
                     }
 

@@ -124,30 +124,30 @@ namespace QACT_v3.QACTView
             switch (evdata.status) {
 
                     case BatchCopyProgressEventArgs.PROGRESS_STATUS.PROGRESS_STAT_STARTED:
-                    BeginProgress(((QSMProgressEventArgs)evdata).ProgressMin, ((QSMProgressEventArgs)evdata).ProgressMax);
+                    BeginProgress(evdata.ProgressMin, evdata.ProgressMax);
                     // The worker learns of a Cancel click only through this flag on the START and
                     // UPDATE events. TEXT events do not carry it back.
                     evdata.CancelProgress = IsAborting;
-                    SetLabelText(((QSMProgressEventArgs)evdata).ProgressText);
+                    SetLabelText(evdata.ProgressText);
                     break;
                     case BatchCopyProgressEventArgs.PROGRESS_STATUS.PROGRESS_STAT_IN_PROGRESS:
                         // Setting ProgressBar.Value outside Minimum..Maximum throws, so such
                         // values are dropped. This early return also skips handing back the cancel
                         // flag and the Refresh below.
-                        if (((QSMProgressEventArgs)evdata).ProgressCurrent < pbProgress.Minimum
-                                || ((QSMProgressEventArgs)evdata).ProgressCurrent > pbProgress.Maximum)
+                        if (evdata.ProgressCurrent < pbProgress.Minimum
+                                || evdata.ProgressCurrent > pbProgress.Maximum)
                             return;
-                        SetProgress(((QSMProgressEventArgs)evdata).ProgressCurrent);
+                        SetProgress(evdata.ProgressCurrent);
                         evdata.CancelProgress = IsAborting;
                     break;
                     case BatchCopyProgressEventArgs.PROGRESS_STATUS.PROGRESS_STAT_COMPLETE:
-                    SetLabelText(((QSMProgressEventArgs)evdata).ProgressText);
+                    SetLabelText(evdata.ProgressText);
                     break;
                 case BatchCopyProgressEventArgs.PROGRESS_STATUS.PROGRESS_STAT_CANCELLED:
                     // CancelAsync throws if the worker does not support cancellation.
                     bgworker.CancelAsync();
                     m_IsAborted = true;
-                    SetLabelText(((QSMProgressEventArgs)evdata).ProgressText);
+                    SetLabelText(evdata.ProgressText);
                         break;             
             }
 
@@ -172,7 +172,7 @@ namespace QACT_v3.QACTView
                 return;
 
             // Integer truncation, e.g. Minimum 0, Maximum 300, Value 100 gives 33, not 33.3.
-            int percentValue = (int)((double)(pbProgress.Value - pbProgress.Minimum) / (double)(pbProgress.Maximum - pbProgress.Minimum) * 100);
+            int percentValue = (int)((pbProgress.Value - pbProgress.Minimum) / (double)(pbProgress.Maximum - pbProgress.Minimum) * 100);
             string labelText = string.Format("{0} / {1}", pbProgress.Value, pbProgress.Maximum);
             // This draws straight onto the bar's surface, so the next repaint of the bar erases
             // it.

@@ -78,8 +78,8 @@ namespace QACT.Common.DeltaFileParser
             // file layout exactly. A file that ends early throws EndOfStreamException.
             using (BinaryReader fileStream = new BinaryReader(File.OpenRead(strfilename)))
             {
-                uint majorDeltaVersion = (uint)fileStream.ReadUInt32();
-                uint minorDeltaVersion = (uint)fileStream.ReadUInt32();
+                uint majorDeltaVersion = fileStream.ReadUInt32();
+                uint minorDeltaVersion = fileStream.ReadUInt32();
 
                 tempStr.Append("Delta File version:\r\n");
                 tempStr.Append("Delta Major:" + majorDeltaVersion + "\tDelta minor:" + minorDeltaVersion);
@@ -89,10 +89,10 @@ namespace QACT.Common.DeltaFileParser
                 // when the minor version is 1, and add two extra words to each entry.
                 if (majorDeltaVersion == 1)
                 {
-                    uint acdbMajorVersion = (uint)fileStream.ReadUInt32();
-                    uint acdbMinorVersion = (uint)fileStream.ReadUInt32();
-                    uint acdbRevision = (uint)fileStream.ReadUInt32();
-                    uint acdbCplInfo = (uint)fileStream.ReadUInt32();
+                    uint acdbMajorVersion = fileStream.ReadUInt32();
+                    uint acdbMinorVersion = fileStream.ReadUInt32();
+                    uint acdbRevision = fileStream.ReadUInt32();
+                    uint acdbCplInfo = fileStream.ReadUInt32();
 
                     tempStr.Append("\r\n ACDB File version:\r\n");
                     tempStr.Append("Major:" + acdbMajorVersion +
@@ -100,10 +100,10 @@ namespace QACT.Common.DeltaFileParser
                         "\tRevsion:" + acdbRevision +
                         "\tCPLinfo:" + acdbCplInfo);
 
-                    uint unLength = (uint)fileStream.ReadUInt32();
+                    uint unLength = fileStream.ReadUInt32();
 
                     tempStr.Append("\r\n Length: " + unLength+"\r\n");
-                    uint numberofIndexes = (uint)fileStream.ReadUInt32();
+                    uint numberofIndexes = fileStream.ReadUInt32();
 
                     tempStr.Append("\r\n Number of entries: " + numberofIndexes+"\r\n");
                     string tempIdx = "";
@@ -112,18 +112,18 @@ namespace QACT.Common.DeltaFileParser
                     // 4+4+2*4+4 = 20 header bytes before its data.
                     for (int indexCount = 0; indexCount < numberofIndexes; indexCount++)
                     {
-                        uint subDataBlockSize = (uint)fileStream.ReadUInt32();
-                        uint subTableId = (uint)fileStream.ReadUInt32();
+                        uint subDataBlockSize = fileStream.ReadUInt32();
+                        uint subTableId = fileStream.ReadUInt32();
                         tempIdx = "";
                         Idx index = new Idx(subTableId);
                         // The second word sets how many index words follow. With a count of zero,
                         // no indices are read and the entry lists an empty index set.
                         for (int i = 0; i < subTableId; i++)
                         {
-                            index.Indices.Add((uint)fileStream.ReadUInt32());
+                            index.Indices.Add(fileStream.ReadUInt32());
                             tempIdx += "0X" + index.Indices[i].ToString("X") + "\t\t";
                         }
-                        uint subDataBlockLen = (uint)fileStream.ReadUInt32();
+                        uint subDataBlockLen = fileStream.ReadUInt32();
 
                         tempStr.Append("Table ID:" + subDataBlockSize + "\tIndices Count:" + subTableId
                                                     + "\tDataLength:" + subDataBlockLen + "\r\n");
@@ -152,14 +152,14 @@ namespace QACT.Common.DeltaFileParser
                 }
                 else
                 {
-                    uint acdbMajorVersion = (uint)fileStream.ReadUInt32();
-                    uint acdbMinorVersion = (uint)fileStream.ReadUInt32();
-                    uint acdbRevision = (uint)fileStream.ReadUInt32();
+                    uint acdbMajorVersion = fileStream.ReadUInt32();
+                    uint acdbMinorVersion = fileStream.ReadUInt32();
+                    uint acdbRevision = fileStream.ReadUInt32();
 
                     tempStr.Append("\r\n ACDB File version:\r\n");
                     if (minorDeltaVersion == 1)
                     {
-                        uint acdbCplInfo = (uint)fileStream.ReadUInt32();
+                        uint acdbCplInfo = fileStream.ReadUInt32();
                         tempStr.Append("Major:" + acdbMajorVersion + 
                         "\tMinor:" + acdbMinorVersion + 
                         "\tRevsion:" + acdbRevision +
@@ -173,10 +173,10 @@ namespace QACT.Common.DeltaFileParser
                         "\tRevsion:" + acdbRevision);
 
                     }
-                    uint unLength = (uint)fileStream.ReadUInt32();
+                    uint unLength = fileStream.ReadUInt32();
 
                     tempStr.Append("\r\n Length: " + unLength + "\r\n");
-                    uint numberofIndexes = (uint)fileStream.ReadUInt32();
+                    uint numberofIndexes = fileStream.ReadUInt32();
 
                     tempStr.Append("\r\n Number of entries: " + numberofIndexes + "\r\n");
                     string tempIdx = "";
@@ -194,7 +194,7 @@ namespace QACT.Common.DeltaFileParser
 
                         for (int i = 0; i < subTableId; i++)
                         {
-                            index.Indices.Add((uint)fileStream.ReadUInt32());
+                            index.Indices.Add(fileStream.ReadUInt32());
                             tempIdx += "0X" + index.Indices[i].ToString("X") + "\t\t";
                         }
                         // These two words sit between the indices and the data length, so they

@@ -1137,7 +1137,7 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
                     selectedIndices[TABLE_INDEX.MODULE] = moduleInfo.ModuleId;
                     if (moduleInfo.InstanceId != null)
                     {
-                        selectedIndices[TABLE_INDEX.INSTANCE] = (uint)moduleInfo.InstanceId.Value;
+                        selectedIndices[TABLE_INDEX.INSTANCE] = moduleInfo.InstanceId.Value;
                     }
 
                     Dictionary<uint, byte[]> valBytes = null;
@@ -1599,13 +1599,13 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
                     m_selectedAudProcIndices[TABLE_INDEX.MODULE] = moduleInfo.ModuleId;
                     if (moduleInfo.InstanceId != null)
                     {
-                        m_selectedAudProcIndices[TABLE_INDEX.INSTANCE] = (uint)moduleInfo.InstanceId.Value;
+                        m_selectedAudProcIndices[TABLE_INDEX.INSTANCE] = moduleInfo.InstanceId.Value;
                     }
 
                     m_selectedAudProcGainDepIndices[TABLE_INDEX.MODULE] = moduleInfo.ModuleId;
                     if (moduleInfo.InstanceId != null)
                     {
-                        m_selectedAudProcGainDepIndices[TABLE_INDEX.INSTANCE] = (uint)moduleInfo.InstanceId.Value;
+                        m_selectedAudProcGainDepIndices[TABLE_INDEX.INSTANCE] = moduleInfo.InstanceId.Value;
                     }
 
                     uint audProcTblId = 0;
@@ -1626,25 +1626,25 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
                             // are not supported, the selected indices have no MODULE_INSTANCE_ID
                             // entry, so the key uses null and only matches entries stored with a
                             // null instance.
-                            if (m_midPidMap.ContainsKey(new KeyValuePair<uint, uint?>(moduleInfo.ModuleId, m_selectedAudProcGainDepIndices.ContainsKey(TABLE_INDEX.INSTANCE) ? m_selectedAudProcGainDepIndices[TABLE_INDEX.INSTANCE] : (uint?)null)))
+                            if (m_midPidMap.ContainsKey(new KeyValuePair<uint, uint?>(moduleInfo.ModuleId, m_selectedAudProcGainDepIndices.ContainsKey(TABLE_INDEX.INSTANCE) ? m_selectedAudProcGainDepIndices[TABLE_INDEX.INSTANCE] : null)))
                             {
                                 GetDataForSelectedModule(tableID, m_selectedAudProcGainDepIndices,
-                                                         m_midPidMap[new KeyValuePair<uint, uint?>(moduleInfo.ModuleId, m_selectedAudProcGainDepIndices.ContainsKey(TABLE_INDEX.INSTANCE) ? m_selectedAudProcGainDepIndices[TABLE_INDEX.INSTANCE] : (uint?) null)],
+                                                         m_midPidMap[new KeyValuePair<uint, uint?>(moduleInfo.ModuleId, m_selectedAudProcGainDepIndices.ContainsKey(TABLE_INDEX.INSTANCE) ? m_selectedAudProcGainDepIndices[TABLE_INDEX.INSTANCE] : null)],
                                                          out valBytes);
-                                fixedModuleList = m_midPidMap[new KeyValuePair<uint, uint?>(moduleInfo.ModuleId, m_selectedAudProcGainDepIndices.ContainsKey(TABLE_INDEX.INSTANCE) ? m_selectedAudProcGainDepIndices[TABLE_INDEX.INSTANCE] : (uint?) null)];
+                                fixedModuleList = m_midPidMap[new KeyValuePair<uint, uint?>(moduleInfo.ModuleId, m_selectedAudProcGainDepIndices.ContainsKey(TABLE_INDEX.INSTANCE) ? m_selectedAudProcGainDepIndices[TABLE_INDEX.INSTANCE] : null)];
                             }
                         }
                         else
                         {
                             tableID = audProcTblId;
                             selectedIndices = m_selectedAudProcIndices;
-                            if (m_midPidMap.ContainsKey(new KeyValuePair<uint, uint?>(moduleInfo.ModuleId, m_selectedAudProcIndices.ContainsKey(TABLE_INDEX.INSTANCE) ? m_selectedAudProcIndices[TABLE_INDEX.INSTANCE] : (uint?)null)))
+                            if (m_midPidMap.ContainsKey(new KeyValuePair<uint, uint?>(moduleInfo.ModuleId, m_selectedAudProcIndices.ContainsKey(TABLE_INDEX.INSTANCE) ? m_selectedAudProcIndices[TABLE_INDEX.INSTANCE] : null)))
                             {
                                 GetDataForSelectedModule(tableID, m_selectedAudProcIndices,
                                                          m_midPidMap[
-                                                             new KeyValuePair<uint, uint?>(moduleInfo.ModuleId, m_selectedAudProcIndices.ContainsKey(TABLE_INDEX.INSTANCE) ? m_selectedAudProcIndices[TABLE_INDEX.INSTANCE] : (uint?) null)
+                                                             new KeyValuePair<uint, uint?>(moduleInfo.ModuleId, m_selectedAudProcIndices.ContainsKey(TABLE_INDEX.INSTANCE) ? m_selectedAudProcIndices[TABLE_INDEX.INSTANCE] : null)
                                                              ], out valBytes);
-                                fixedModuleList = m_midPidMap[new KeyValuePair<uint, uint?>(moduleInfo.ModuleId, m_selectedAudProcIndices.ContainsKey(TABLE_INDEX.INSTANCE) ? m_selectedAudProcIndices[TABLE_INDEX.INSTANCE] : (uint?) null)];
+                                fixedModuleList = m_midPidMap[new KeyValuePair<uint, uint?>(moduleInfo.ModuleId, m_selectedAudProcIndices.ContainsKey(TABLE_INDEX.INSTANCE) ? m_selectedAudProcIndices[TABLE_INDEX.INSTANCE] : null)];
                             }
                         }
 
@@ -1667,7 +1667,7 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
                     m_selectedafeCmnIndices[TABLE_INDEX.MODULE] = moduleInfo.ModuleId;
                     if (moduleInfo.InstanceId != null)
                     {
-                        m_selectedafeCmnIndices[TABLE_INDEX.INSTANCE] = (uint)moduleInfo.InstanceId.Value;
+                        m_selectedafeCmnIndices[TABLE_INDEX.INSTANCE] = moduleInfo.InstanceId.Value;
                     }
 
                     uint audProcTblId = 0;
@@ -1681,10 +1681,10 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
                         List<uint> fixedModuleList = null;
                         tableID = afeTblId;
 
-                        if (m_midPidMap.ContainsKey(new KeyValuePair<uint, uint?>(moduleInfo.ModuleId, m_selectedafeCmnIndices.ContainsKey(TABLE_INDEX.INSTANCE) ? m_selectedafeCmnIndices[TABLE_INDEX.INSTANCE] : (uint?) null)))
+                        if (m_midPidMap.ContainsKey(new KeyValuePair<uint, uint?>(moduleInfo.ModuleId, m_selectedafeCmnIndices.ContainsKey(TABLE_INDEX.INSTANCE) ? m_selectedafeCmnIndices[TABLE_INDEX.INSTANCE] : null)))
                         {
-                            GetDataForSelectedModule(tableID, m_selectedafeCmnIndices, m_midPidMap[new KeyValuePair<uint, uint?>(moduleInfo.ModuleId, m_selectedafeCmnIndices.ContainsKey(TABLE_INDEX.INSTANCE) ? m_selectedafeCmnIndices[TABLE_INDEX.INSTANCE] : (uint?)null)], out valBytes);
-                                       fixedModuleList = m_midPidMap[new KeyValuePair<uint, uint?>(moduleInfo.ModuleId, m_selectedafeCmnIndices.ContainsKey(TABLE_INDEX.INSTANCE) ? m_selectedafeCmnIndices[TABLE_INDEX.INSTANCE] : (uint?) null)];
+                            GetDataForSelectedModule(tableID, m_selectedafeCmnIndices, m_midPidMap[new KeyValuePair<uint, uint?>(moduleInfo.ModuleId, m_selectedafeCmnIndices.ContainsKey(TABLE_INDEX.INSTANCE) ? m_selectedafeCmnIndices[TABLE_INDEX.INSTANCE] : null)], out valBytes);
+                                       fixedModuleList = m_midPidMap[new KeyValuePair<uint, uint?>(moduleInfo.ModuleId, m_selectedafeCmnIndices.ContainsKey(TABLE_INDEX.INSTANCE) ? m_selectedafeCmnIndices[TABLE_INDEX.INSTANCE] : null)];
                         }
 
                         SetModuleTopologyBlock(tableID, m_selectedafeCmnIndices, fixedModuleList, moduleInfo, valBytes, node);
@@ -1707,7 +1707,7 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
                     m_selectedAudStrmIndices[TABLE_INDEX.MODULE] = moduleInfo.ModuleId;
                     if (moduleInfo.InstanceId != null)
                     {
-                        m_selectedAudStrmIndices[TABLE_INDEX.INSTANCE] = (uint)moduleInfo.InstanceId.Value;
+                        m_selectedAudStrmIndices[TABLE_INDEX.INSTANCE] = moduleInfo.InstanceId.Value;
                     }
 
                     uint audProcTblId = 0;
@@ -1720,13 +1720,13 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
                         Dictionary<uint, byte[]> valBytes = null;
                         List<uint> fixedModuleList = null;
                         tableID = audStrmTblId;
-                        if (m_midPidMap.ContainsKey(new KeyValuePair<uint, uint?>(moduleInfo.ModuleId, m_selectedAudStrmIndices.ContainsKey(TABLE_INDEX.INSTANCE) ? m_selectedAudStrmIndices[TABLE_INDEX.INSTANCE] : (uint?)null)))
+                        if (m_midPidMap.ContainsKey(new KeyValuePair<uint, uint?>(moduleInfo.ModuleId, m_selectedAudStrmIndices.ContainsKey(TABLE_INDEX.INSTANCE) ? m_selectedAudStrmIndices[TABLE_INDEX.INSTANCE] : null)))
                         {
                             GetDataForSelectedModule(tableID, m_selectedAudStrmIndices,
                                                      m_midPidMap[
-                                                         new KeyValuePair<uint, uint?>(moduleInfo.ModuleId, m_selectedAudStrmIndices.ContainsKey(TABLE_INDEX.INSTANCE) ? m_selectedAudStrmIndices[TABLE_INDEX.INSTANCE] : (uint?) null)
+                                                         new KeyValuePair<uint, uint?>(moduleInfo.ModuleId, m_selectedAudStrmIndices.ContainsKey(TABLE_INDEX.INSTANCE) ? m_selectedAudStrmIndices[TABLE_INDEX.INSTANCE] : null)
                                                          ], out valBytes);
-                            fixedModuleList = m_midPidMap[new KeyValuePair<uint, uint?>(moduleInfo.ModuleId, m_selectedAudStrmIndices.ContainsKey(TABLE_INDEX.INSTANCE) ? m_selectedAudStrmIndices[TABLE_INDEX.INSTANCE] : (uint?) null)];
+                            fixedModuleList = m_midPidMap[new KeyValuePair<uint, uint?>(moduleInfo.ModuleId, m_selectedAudStrmIndices.ContainsKey(TABLE_INDEX.INSTANCE) ? m_selectedAudStrmIndices[TABLE_INDEX.INSTANCE] : null)];
                         }
                         
                         SetModuleTopologyBlock(tableID, m_selectedAudStrmIndices, fixedModuleList, moduleInfo, valBytes, node);

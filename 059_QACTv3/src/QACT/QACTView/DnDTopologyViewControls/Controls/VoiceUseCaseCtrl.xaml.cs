@@ -143,7 +143,7 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
             if (viewContext.CalibrationMode == CALMODE.CM_RTCRTM)
             {
                 // Change the back ground color
-                this.Background = (Brush)Brushes.LightGoldenrodYellow;
+                this.Background = Brushes.LightGoldenrodYellow;
 
                 HideWdspTxControls();
                 HideWdspRxControls();
@@ -414,7 +414,7 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
                 {
                     // The COPP handle is cast to VoiceRTCCOPPHandleInfo, so a handle of any other
                     // type throws here.
-                    m_selectedCoppRtcIndices.Add(TABLE_INDEX.AV_HANDLE_ID, ((VoiceRTCCOPPHandleInfo)rtcInfo.COPPHandle).COPPID);
+                    m_selectedCoppRtcIndices.Add(TABLE_INDEX.AV_HANDLE_ID, rtcInfo.COPPHandle.COPPID);
                     // The COPP set uses AV_SERVICE_ID 6 and the POPP set uses 5; both values are
                     // kept as they stand.
                     m_selectedCoppRtcIndices.Add(TABLE_INDEX.AV_SERVICE_ID, 6);
@@ -2700,7 +2700,7 @@ namespace QACT.QACTView.DnDTopologyViewControls.Controls
                     node.Tag = moduleDef;
                 }
 
-                FrameworkElement nodeControl = (FrameworkElement)node.GetControl();
+                FrameworkElement nodeControl = node.GetControl();
                 nodeControl.Width = 120;
                 nodeControl.Height = 80;
 

@@ -1241,7 +1241,7 @@ namespace obviro.mm.avt.CodecPluginHost
 
             // Only the properties listed in EditedPropertiesList are passed as changed, so the
             // plugin can limit its update to them.
-            return m_PluginRef.CDSPTopologyDataHandle.UpdateDeviceProperties(CodecPluginHostUtility.GetDeviceDefinition(qactDeviceProperties), (IList<DEVICE_PROPERTY>)QACTPluginHostUtility.GetChangedProperties(qactDeviceProperties.EditedPropertiesList));
+            return m_PluginRef.CDSPTopologyDataHandle.UpdateDeviceProperties(CodecPluginHostUtility.GetDeviceDefinition(qactDeviceProperties), QACTPluginHostUtility.GetChangedProperties(qactDeviceProperties.EditedPropertiesList));
         }
 
         public bool EditDeviceId(uint oldDeviceId, uint newDeviceId)

@@ -37,7 +37,7 @@ namespace obviro.mm.avt.QACT.Controller
         {
             // Requests go through the IDataViewAccess cast, so the base controller must also
             // implement that interface or this throws.
-            QACTRESULT result = ((IDataViewAccess)_baseController).GetModuleDefinition(DSP_TYPE.ADSP, (moduleId), out moduleDefinition);
+            QACTRESULT result = _baseController.GetModuleDefinition(DSP_TYPE.ADSP, (moduleId), out moduleDefinition);
 
             if (result.Result == RESULT.SUCCESS && moduleDefinition != null)
             {
@@ -136,7 +136,7 @@ namespace obviro.mm.avt.QACT.Controller
         {
             // This lookup uses topology and instance to pick the definition, unlike the id-only
             // overloads.
-            QACTRESULT result = ((IDataViewAccess)_baseController).GetModuleDefinition(topologyId, moduleId, instanceId, out moduleDefinition);
+            QACTRESULT result = _baseController.GetModuleDefinition(topologyId, moduleId, instanceId, out moduleDefinition);
             if (result.Result == RESULT.SUCCESS)
             {
                 return new FPResult();

@@ -33,7 +33,7 @@ namespace obviro.mm.avt.QACT.Controller
             this._definitionsManager = definitionsManager;
             // The subscription happens only if the online handle is already a real-time controller
             // when the host is built. A handle that appears later is never subscribed here.
-            IRealTimeController realtimeController = m_baseController.OnlineControllerHandle as IRealTimeController;
+            IRealTimeController realtimeController = m_baseController.OnlineControllerHandle;
             if (realtimeController != null)
                 realtimeController.OnLogpacketReceived +=  new EventHandler<ConnectionPlugins.MSMConnectionPlugin.CPLogPacketReceivedEventArg>(realtimeController_OnLogpacketReceived);
         }
@@ -50,32 +50,32 @@ namespace obviro.mm.avt.QACT.Controller
         {
             // Each service handle is this same object viewed through one interface, so every
             // handle shares one controller and one lifetime.
-            get { return this as IFPH_DSPRealtimeTuning; }
+            get { return this; }
         }
 
         public IFPH_ACDBDataEnumerator hACDBDataEnumerator
         {
-            get { return this as IFPH_ACDBDataEnumerator; }
+            get { return this; }
         }
 
         public IFPH_CodecRealtimeTuning hCodecRealtimTuning
         {
-            get { return this as IFPH_CodecRealtimeTuning; }
+            get { return this; }
         }
 
         public IFPH_FileTransferService hFileTransferService
         {
-            get { return this as IFPH_FileTransferService; }
+            get { return this; }
         }
 
         public IFPH_MediaControlService hMediaControlService
         {
-            get { return this as IFPH_MediaControlService; }
+            get { return this; }
         }
 
         public IFPH_QCCDataEnumerator hQCCDataEnumerator
         {
-            get { return this as IFPH_QCCDataEnumerator; }
+            get { return this; }
         }
 
         public FPResult IsPhoneConnected(out bool isConnected, out string connectionName)
@@ -294,7 +294,7 @@ namespace obviro.mm.avt.QACT.Controller
 
         public FPResult GetRegister(ref IRegisterData regData)
         {
-            IOnlineController onlineController = m_baseController.OnlineControllerHandle as IOnlineController;
+            IOnlineController onlineController = m_baseController.OnlineControllerHandle;
             if(onlineController == null)
                 return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.NO_PHONE_CONNECTED, "Not an online session");
 
@@ -323,7 +323,7 @@ namespace obviro.mm.avt.QACT.Controller
 
         public FPResult SetRegister(IRegisterData regData)
         {
-            IOnlineController onlineController = m_baseController.OnlineControllerHandle as IOnlineController;
+            IOnlineController onlineController = m_baseController.OnlineControllerHandle;
             if (onlineController == null)
                 return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.NO_PHONE_CONNECTED, "Not an online session");
 
@@ -418,7 +418,7 @@ namespace obviro.mm.avt.QACT.Controller
         {
             majorVersion = 0;
             minorVersion = 0;
-            IOnlineController onlineController = m_baseController.OnlineControllerHandle as IOnlineController;
+            IOnlineController onlineController = m_baseController.OnlineControllerHandle;
             if (onlineController == null)
                 return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.NO_PHONE_CONNECTED, "Not an online session");
 
@@ -463,7 +463,7 @@ namespace obviro.mm.avt.QACT.Controller
         public FPResult GetCodecInfo_V2(out List<IADIECodecInfoV2> adieCodecInfoList)
         {
             adieCodecInfoList = new List<IADIECodecInfoV2>();
-            IOnlineController onlineController = m_baseController.OnlineControllerHandle as IOnlineController;
+            IOnlineController onlineController = m_baseController.OnlineControllerHandle;
             if (onlineController == null)
                 return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.NO_PHONE_CONNECTED, "Not an online session");
 
@@ -512,7 +512,7 @@ namespace obviro.mm.avt.QACT.Controller
         }
         public FPResult EnableANC(bool flag, uint devID)
         {
-            IOnlineController onlineController = m_baseController.OnlineControllerHandle as IOnlineController;
+            IOnlineController onlineController = m_baseController.OnlineControllerHandle;
             if (onlineController == null)
                 return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.NO_PHONE_CONNECTED, "Not an online session");
 
@@ -527,7 +527,7 @@ namespace obviro.mm.avt.QACT.Controller
         public FPResult UpdateEndpointIDs(uint refEndpoint, uint srcID, uint sinkID, out uint prevAudioTerminalID)
         {
             prevAudioTerminalID = 0;
-            IOnlineController onlineController = m_baseController.OnlineControllerHandle as IOnlineController;
+            IOnlineController onlineController = m_baseController.OnlineControllerHandle;
             if (onlineController == null)
                 return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.NO_PHONE_CONNECTED, "Not an online session");
 
@@ -542,7 +542,7 @@ namespace obviro.mm.avt.QACT.Controller
         #region IFPH_FileTransferService implementation
         public FPResult PushFileToPhone(byte[] fileData, string phonePath)
         {
-            IOnlineController onlineController = m_baseController.OnlineControllerHandle as IOnlineController;
+            IOnlineController onlineController = m_baseController.OnlineControllerHandle;
             if (onlineController == null)
                 return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.NO_PHONE_CONNECTED, "Not an online session");
 
@@ -558,7 +558,7 @@ namespace obviro.mm.avt.QACT.Controller
         public FPResult StartRecording(uint txdeviceID, uint write, uint bitwidth,
             int duration, uint channel, uint samplerate, string filepath)
         {
-            IOnlineController onlineController = m_baseController.OnlineControllerHandle as IOnlineController;
+            IOnlineController onlineController = m_baseController.OnlineControllerHandle;
             if (onlineController == null)
                 return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.NO_PHONE_CONNECTED, "Not an online session");
 
@@ -574,7 +574,7 @@ namespace obviro.mm.avt.QACT.Controller
         public FPResult StartPlayback(uint rxdeviceID, uint bitwidth,
             int duration, uint channel, uint samplerate, string Playfilepath, uint PlaybackMode)
         {
-            IOnlineController onlineController = m_baseController.OnlineControllerHandle as IOnlineController;
+            IOnlineController onlineController = m_baseController.OnlineControllerHandle;
             if (onlineController == null)
                 return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.NO_PHONE_CONNECTED, "Not an online session");
 
@@ -589,7 +589,7 @@ namespace obviro.mm.avt.QACT.Controller
         public FPResult StartPlayRecording(uint rxdeviceID, uint txdeviceID, uint write, uint bitwidth,
             int duration, uint channel, uint samplerate, string Playfilepath, string Recfilepath, uint PlaybackMode)
         {
-            IOnlineController onlineController = m_baseController.OnlineControllerHandle as IOnlineController;
+            IOnlineController onlineController = m_baseController.OnlineControllerHandle;
             if (onlineController == null)
                 return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.NO_PHONE_CONNECTED, "Not an online session");
 
@@ -604,7 +604,7 @@ namespace obviro.mm.avt.QACT.Controller
 
         public FPResult StopCurrentRecording()
         {
-            IOnlineController onlineController = m_baseController.OnlineControllerHandle as IOnlineController;
+            IOnlineController onlineController = m_baseController.OnlineControllerHandle;
             if (onlineController == null)
                 return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.NO_PHONE_CONNECTED, "Not an online session");
 
@@ -642,13 +642,13 @@ namespace obviro.mm.avt.QACT.Controller
         {
             if (m_baseController != null)
             {
-                IOnlineController onlineController = m_baseController.OnlineControllerHandle as IOnlineController;
+                IOnlineController onlineController = m_baseController.OnlineControllerHandle;
                 if (onlineController == null)
                     return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.NO_PHONE_CONNECTED, "Not an online session");
 
                 // The online controller is assumed to also be a real-time controller. Otherwise
                 // this is null and the next line throws.
-                IRealTimeController controller = onlineController as IRealTimeController;
+                IRealTimeController controller = onlineController;
                 QACTRESULT qactResult = controller.SubscribeRTMData(LogCode);
                 if (qactResult.Result == RESULT.SUCCESS)
                     return new FPResult("Successfully subscribed to logcode: " + LogCode);
@@ -673,11 +673,11 @@ namespace obviro.mm.avt.QACT.Controller
         {
             if (m_baseController != null)
             {
-                IOnlineController onlineController = m_baseController.OnlineControllerHandle as IOnlineController;
+                IOnlineController onlineController = m_baseController.OnlineControllerHandle;
                 if (onlineController == null)
                     return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.NO_PHONE_CONNECTED, "Not an online session");
 
-                IRealTimeController controller = onlineController as IRealTimeController;
+                IRealTimeController controller = onlineController;
                 QACTRESULT qactResult = controller.UnsubscribeRTMData(Logcode);
                 if (qactResult.Result == RESULT.SUCCESS)
                     return new FPResult("Successfully Unsubsribed Logcode:" + Logcode);
@@ -691,7 +691,7 @@ namespace obviro.mm.avt.QACT.Controller
 
         public FPResult UpdateGetRtcButton(bool isEnable, IFP_RTCInfo rtcInfo)
         {
-            IOnlineController onlineController = m_baseController.OnlineControllerHandle as IOnlineController;
+            IOnlineController onlineController = m_baseController.OnlineControllerHandle;
             if (onlineController == null)
                 return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.NO_PHONE_CONNECTED, "Not an online session");
 
@@ -708,7 +708,7 @@ namespace obviro.mm.avt.QACT.Controller
 
         public FPResult UpdateSetRtcButton(bool isEnable, IFP_RTCInfo rtcInfo)
         {
-            IOnlineController onlineController = m_baseController.OnlineControllerHandle as IOnlineController;
+            IOnlineController onlineController = m_baseController.OnlineControllerHandle;
             if (onlineController == null)
                 return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.NO_PHONE_CONNECTED, "Not an online session");
 
@@ -723,7 +723,7 @@ namespace obviro.mm.avt.QACT.Controller
 
         public FPResult IsAutoRefreshRtc(bool isEnable, IFP_RTCInfo rtcInfo)
         {
-            IOnlineController onlineController = m_baseController.OnlineControllerHandle as IOnlineController;
+            IOnlineController onlineController = m_baseController.OnlineControllerHandle;
             if (onlineController == null)
                 return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.NO_PHONE_CONNECTED, "Not an online session");
 
@@ -739,11 +739,11 @@ namespace obviro.mm.avt.QACT.Controller
         public FPResult GetRTCSessionInfo(out String strXMLSessionInfo)
         {
             strXMLSessionInfo = "";
-            IOnlineController onlineController = m_baseController.OnlineControllerHandle as IOnlineController;
+            IOnlineController onlineController = m_baseController.OnlineControllerHandle;
             if (onlineController == null)
                 return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.NO_PHONE_CONNECTED, "Not an online session");
 
-            IRealTimeController controller = onlineController as IRealTimeController;
+            IRealTimeController controller = onlineController;
             System.Xml.XmlNode xmlSessionNode;
             QACTRESULT qactResult = controller.GetRtcSessionData(out xmlSessionNode);
             if (qactResult.Result == RESULT.SUCCESS)
@@ -768,11 +768,11 @@ namespace obviro.mm.avt.QACT.Controller
             // Enum.Parse throw before the online check runs.
             Dictionary<TABLE_INDEX, uint> dicIndex = rtcIDMap.ToDictionary(x => (TABLE_INDEX)Enum.Parse(typeof(TABLE_INDEX), x.Key.ToString()),
                                                                            x => x.Value); 
-            IOnlineController onlineController = m_baseController.OnlineControllerHandle as IOnlineController;
+            IOnlineController onlineController = m_baseController.OnlineControllerHandle;
             if (onlineController == null)
                 return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.NO_PHONE_CONNECTED, "Not an online session");
 
-            IRealTimeController controller = onlineController as IRealTimeController;
+            IRealTimeController controller = onlineController;
             QACTRESULT qactResult = controller.GetDataRTC((RTC_MODULE_TYPE)moduleType, dicIndex, ref payload);
             if (qactResult.Result == RESULT.SUCCESS)
             {
@@ -792,11 +792,11 @@ namespace obviro.mm.avt.QACT.Controller
             // Unlike the ACDB overloads, the DSP RTC overloads map each index by its enum name
             // through Enum.Parse, not by its numeric value, so every DSPRTC_INDEX name must also
             // exist in TABLE_INDEX or Enum.Parse throws.
-            IOnlineController onlineController = m_baseController.OnlineControllerHandle as IOnlineController;
+            IOnlineController onlineController = m_baseController.OnlineControllerHandle;
             if (onlineController == null)
                 return new FPResult(FPResult.RESULT_TYPE.ERROR, FPResult.ERROR_CODE.NO_PHONE_CONNECTED, "Not an online session");
 
-            IRealTimeController controller = onlineController as IRealTimeController;
+            IRealTimeController controller = onlineController;
             QACTRESULT qactResult = controller.SetDataRTC((RTC_MODULE_TYPE)moduleType, dicIndex, payload);
             if (qactResult.Result == RESULT.SUCCESS)
             {
@@ -976,7 +976,7 @@ namespace obviro.mm.avt.QACT.Controller
                 // The handler is removed only if the current online handle is a real-time
                 // controller. A new delegate removes the one added in the constructor because
                 // delegates with the same target and method compare equal.
-                IRealTimeController realtimeController = m_baseController.OnlineControllerHandle as IRealTimeController;
+                IRealTimeController realtimeController = m_baseController.OnlineControllerHandle;
                 if (realtimeController != null)
                     realtimeController.OnLogpacketReceived -= new EventHandler<ConnectionPlugins.MSMConnectionPlugin.CPLogPacketReceivedEventArg>(realtimeController_OnLogpacketReceived);
                 // Clearing the controller makes a second Dispose do nothing. Any other member

@@ -206,7 +206,7 @@ namespace obviro.mm.avt.QACT.Controller
                     // always builds the view.
                     FPResult res = lstCalViewPlugins[0].hCalibrationView.GetCalibrationView(calViewDataContext, m_WHSFPHost, indices, moduleData, out calViewControl);
 
-                    if ((FPResult.ERROR_CODE)res.Code == FPResult.ERROR_CODE.SUCCESS)
+                    if (res.Code == FPResult.ERROR_CODE.SUCCESS)
                     {
                         // A failure to cache is only logged and the view is still returned. Later
                         // lookups for these indices then miss the cache and build a new view.
@@ -299,7 +299,7 @@ namespace obviro.mm.avt.QACT.Controller
                 // the WDSP definitions manager.
                 FPResult res = lstCalViewPlugins[0].hCalibrationView.GetCalibrationView(calViewDataContext, m_WDSPFPHost, indices, moduleData, out calViewControl);
 
-                if ((FPResult.ERROR_CODE)res.Code == FPResult.ERROR_CODE.SUCCESS)
+                if (res.Code == FPResult.ERROR_CODE.SUCCESS)
                 {
                     if (!m_PVCMgr.AddView(DSP_TYPE.WDSP, calViewDataContext.Mode, indices, calViewControl, lstCalViewPlugins[0]))
                     {
@@ -431,7 +431,7 @@ namespace obviro.mm.avt.QACT.Controller
                     }
                     FPResult res = lstCalViewPlugins[0].hCalibrationView.GetCalibrationView(calViewDataContext, m_ADSPFPHost, indices, moduleData, out calViewControl);
 
-                    if ((FPResult.ERROR_CODE)res.Code == FPResult.ERROR_CODE.SUCCESS)
+                    if (res.Code == FPResult.ERROR_CODE.SUCCESS)
                     {
                         if (!m_PVCMgr.AddView(DSP_TYPE.ADSP, calViewDataContext.Mode, indices, calViewControl, lstCalViewPlugins[0]))
                         {
@@ -1047,7 +1047,7 @@ namespace obviro.mm.avt.QACT.Controller
         QACTRESULT TranslateFPResultToQACTResult(FPResult fpResult)
         {
             QACTRESULT result = new QACTRESULT();
-            if ((FPResult.ERROR_CODE)fpResult.Code != FPResult.ERROR_CODE.SUCCESS)
+            if (fpResult.Code != FPResult.ERROR_CODE.SUCCESS)
             {
                 result.SetResult(RESULT.FAILURE, ERROR_CODE.UNKOWN, fpResult.Description);
             }

@@ -23,7 +23,7 @@ namespace obviro.mm.avt.QACT.Controller
 
         public FPResult GetModuleDefinition(uint moduleId, out IModuleDefinition wDspModuleDefinition)
         {
-            QACTRESULT result = ((IDataViewAccess)_baseController).GetModuleDefinition(DSP_TYPE.WDSP,
+            QACTRESULT result = _baseController.GetModuleDefinition(DSP_TYPE.WDSP,
                  (moduleId), out wDspModuleDefinition);
             if (result.Result == RESULT.SUCCESS && wDspModuleDefinition != null)
             {

@@ -113,7 +113,7 @@ namespace obviro.mm.avt.QACT.Model
                         result.SetResult(RESULT.FAILURE, "Unexpected failure!!");
                         if (mode == CALMODE.CM_RTCRTM)
                         {
-                            ((MSMConnectionPlugin.IMSM_ConnectionPluginOnlineRTC)m_TargetCommunicator).ResumeDSPCalibration();
+                            m_TargetCommunicator.ResumeDSPCalibration();
                         }
                         return result;
                     }
@@ -206,7 +206,7 @@ namespace obviro.mm.avt.QACT.Model
                 #endregion
                 if (mode == CALMODE.CM_RTCRTM)
                 {
-                    ((MSMConnectionPlugin.IMSM_ConnectionPluginOnlineRTC)m_TargetCommunicator).PauseDSPCalibration();
+                    m_TargetCommunicator.PauseDSPCalibration();
                 }
 
                 string BlockIDErrString = "";
@@ -231,7 +231,7 @@ namespace obviro.mm.avt.QACT.Model
                             // exit, we did not copy properly
                             if (mode == CALMODE.CM_RTCRTM)
                             {
-                                ((MSMConnectionPlugin.IMSM_ConnectionPluginOnlineRTC)m_TargetCommunicator).ResumeDSPCalibration();
+                                m_TargetCommunicator.ResumeDSPCalibration();
                             }
                             return result;
                         }
@@ -369,7 +369,7 @@ namespace obviro.mm.avt.QACT.Model
 
             if (mode == CALMODE.CM_RTCRTM)
             {
-                ((MSMConnectionPlugin.IMSM_ConnectionPluginOnlineRTC)m_TargetCommunicator).ResumeDSPCalibration();
+                m_TargetCommunicator.ResumeDSPCalibration();
             }
 
             return result;
@@ -510,7 +510,7 @@ namespace obviro.mm.avt.QACT.Model
                         if (rawIndicesList.Count > 0)
                         {
                             // Batch together this 'packet' and get ready for the next packet.
-                            CPResult CPResult = ((MSMConnectionPlugin.IMSM_ConnectionPluginOnlineRTC)m_TargetCommunicator).BatchSetOnline(curTableObj.TableID, data, rawIndicesList.ToArray());
+                            CPResult CPResult = m_TargetCommunicator.BatchSetOnline(curTableObj.TableID, data, rawIndicesList.ToArray());
                             // A lost connection aborts the whole batch at once. A communication
                             // error only marks the result as failed, and sending continues.
                             if (CPResult.Code == ConnectionManager.CPResult.CP_RESULT.TC_NO_CONNECTION)
@@ -570,7 +570,7 @@ namespace obviro.mm.avt.QACT.Model
                             if (curUsage < (sizePerIndex * numAdditionals))
                             {
                                 // Batch together this 'packet' and get ready for the next packet.
-                                CPResult CPResult = ((MSMConnectionPlugin.IMSM_ConnectionPluginOnlineRTC)m_TargetCommunicator).BatchSetOnline(curTableObj.TableID, data, rawIndicesList.ToArray());
+                                CPResult CPResult = m_TargetCommunicator.BatchSetOnline(curTableObj.TableID, data, rawIndicesList.ToArray());
                                 // This flushes the packet before it overflows. If rawIndicesList
                                 // is empty at this point, an empty packet is still sent.
                                 if (CPResult.Code == ConnectionManager.CPResult.CP_RESULT.TC_NO_CONNECTION)
@@ -621,7 +621,7 @@ namespace obviro.mm.avt.QACT.Model
                 if (rawIndicesList.Count > 0)
                 {
                     // Batch together this 'packet' and get ready for the next packet.
-                    CPResult CPResult = ((MSMConnectionPlugin.IMSM_ConnectionPluginOnlineRTC)m_TargetCommunicator).BatchSetOnline(curTableObj.TableID, data, rawIndicesList.ToArray());
+                    CPResult CPResult = m_TargetCommunicator.BatchSetOnline(curTableObj.TableID, data, rawIndicesList.ToArray());
                     if (CPResult.Code == ConnectionManager.CPResult.CP_RESULT.TC_NO_CONNECTION)
                     { //Connection lost.
                         result.SetResult(RESULT.FAILURE, "No phone connected");

@@ -298,8 +298,8 @@ namespace obviro.mm.avt.QACT.Model
                     // The instance-ID variant is chosen only by whether the map holds an AFE
                     // common instance ID key, for both AV and AFE.
                     CPResult dspResult = isInstanceIdSupported ?
-                        ((IMSM_ConnectionPluginOnlineRTC)m_TargetCommunicator).GetInstanceDataFromDSP(idsList.ToArray(), out dspPayload)
-                        : ((IMSM_ConnectionPluginOnlineRTC)m_TargetCommunicator).GetDataFromDSP(idsList.ToArray(), out dspPayload);
+                        m_TargetCommunicator.GetInstanceDataFromDSP(idsList.ToArray(), out dspPayload)
+                        : m_TargetCommunicator.GetDataFromDSP(idsList.ToArray(), out dspPayload);
 
                     if (dspResult.Code == CPResult.CP_RESULT.TC_SUCCESS)
                     {
@@ -320,8 +320,8 @@ namespace obviro.mm.avt.QACT.Model
                 case RTC_MODULE_TYPE.AFE:
                     byte[] afePayload;
                     CPResult afeResult = isInstanceIdSupported ?
-                        ((IMSM_ConnectionPluginOnlineRTC)m_TargetCommunicator).GetInstanceDataFromAFE(idsList.ToArray(), out afePayload)
-                        : ((IMSM_ConnectionPluginOnlineRTC)m_TargetCommunicator).GetDataFromAFE(idsList.ToArray(), out afePayload);
+                        m_TargetCommunicator.GetInstanceDataFromAFE(idsList.ToArray(), out afePayload)
+                        : m_TargetCommunicator.GetDataFromAFE(idsList.ToArray(), out afePayload);
                     if (afeResult.Code == CPResult.CP_RESULT.TC_SUCCESS)
                     {
                         payload = new byte[afePayload.Length];
@@ -337,7 +337,7 @@ namespace obviro.mm.avt.QACT.Model
                     break;
                 case RTC_MODULE_TYPE.ADIESIDETONE:
                     byte[] sidetonePayload;
-                    CPResult adieSidetoneResult = ((IMSM_ConnectionPluginOnlineRTC)m_TargetCommunicator).GetADIESidetone(
+                    CPResult adieSidetoneResult = m_TargetCommunicator.GetADIESidetone(
                         idsList.ToArray(), out sidetonePayload);
                     if (adieSidetoneResult.Code == CPResult.CP_RESULT.TC_SUCCESS)
                     {
@@ -395,8 +395,8 @@ namespace obviro.mm.avt.QACT.Model
             {
                 case RTC_MODULE_TYPE.AV:
                     CPResult dspResult = isInstanceIdSupported ?
-                        ((IMSM_ConnectionPluginOnlineRTC)m_TargetCommunicator).SetInstanceDataToDSP(idsList.ToArray(), payload)
-                        : ((IMSM_ConnectionPluginOnlineRTC)m_TargetCommunicator).SetDataToDSP(idsList.ToArray(), payload);
+                        m_TargetCommunicator.SetInstanceDataToDSP(idsList.ToArray(), payload)
+                        : m_TargetCommunicator.SetDataToDSP(idsList.ToArray(), payload);
                     if (dspResult.Code == CPResult.CP_RESULT.TC_SUCCESS)
                     {
                         qactResult.SetResult(RESULT.SUCCESS, "");
@@ -410,8 +410,8 @@ namespace obviro.mm.avt.QACT.Model
                     break;
                 case RTC_MODULE_TYPE.AFE:
                     CPResult afeResult = isInstanceIdSupported ?
-                        ((IMSM_ConnectionPluginOnlineRTC)m_TargetCommunicator).SetInstanceDataToAFE(idsList.ToArray(), payload)
-                        : ((IMSM_ConnectionPluginOnlineRTC)m_TargetCommunicator).SetDataToAFE(idsList.ToArray(), payload);
+                        m_TargetCommunicator.SetInstanceDataToAFE(idsList.ToArray(), payload)
+                        : m_TargetCommunicator.SetDataToAFE(idsList.ToArray(), payload);
                     if (afeResult.Code == CPResult.CP_RESULT.TC_SUCCESS)
                     {
                         qactResult.SetResult(RESULT.SUCCESS, "");
@@ -424,7 +424,7 @@ namespace obviro.mm.avt.QACT.Model
                     }
                     break;
                 case RTC_MODULE_TYPE.ADIESIDETONE:
-                    CPResult adieSidetoneResult = ((IMSM_ConnectionPluginOnlineRTC)m_TargetCommunicator).SetADIESidetone(idsList.ToArray(), payload);
+                    CPResult adieSidetoneResult = m_TargetCommunicator.SetADIESidetone(idsList.ToArray(), payload);
                     if (adieSidetoneResult.Code == CPResult.CP_RESULT.TC_SUCCESS)
                     {
                         qactResult.SetResult(RESULT.SUCCESS, "");
@@ -659,7 +659,7 @@ namespace obviro.mm.avt.QACT.Model
         {
             // The cast needs the plugin to implement the real-time monitor interface, otherwise it
             // throws.
-            CPResult cpResult = ((IMSM_RealtimeMonitor)m_TargetCommunicator).RegisterLogCodeEx(LogCode);
+            CPResult cpResult = m_TargetCommunicator.RegisterLogCodeEx(LogCode);
             QACTRESULT qactResult = new QACTRESULT();
 
             if (cpResult.Code != CPResult.CP_RESULT.TC_SUCCESS)
@@ -690,7 +690,7 @@ namespace obviro.mm.avt.QACT.Model
         /// <returns></returns>
         public QACTRESULT UnsubscribeRTMData(Int16 Logcode)
         {
-            CPResult cpResult = ((IMSM_RealtimeMonitor)m_TargetCommunicator).DeregisterLogCode(Logcode);
+            CPResult cpResult = m_TargetCommunicator.DeregisterLogCode(Logcode);
             QACTRESULT qactResult = new QACTRESULT();
 
             if (cpResult.Code != CPResult.CP_RESULT.TC_SUCCESS)
@@ -749,7 +749,7 @@ namespace obviro.mm.avt.QACT.Model
         {
             // The register calls are passed straight through. Their CPResult reaches the caller
             // untranslated, unlike the RTC data calls above.
-            return ((IMSM_ConnectionPluginOnlineRTC)m_TargetCommunicator).GetADIERegisterV2(hanle, ref regInfo);
+            return m_TargetCommunicator.GetADIERegisterV2(hanle, ref regInfo);
         }
 
         /// <summary>
@@ -759,7 +759,7 @@ namespace obviro.mm.avt.QACT.Model
         /// <returns></returns>
         public CPResult GetADIERegisterV1(ref RegisterInfo regInfo)
         {
-            return ((IMSM_ConnectionPluginOnlineRTC)m_TargetCommunicator).GetADIERegisterV1(ref regInfo);
+            return m_TargetCommunicator.GetADIERegisterV1(ref regInfo);
         }
 
         /// <summary>
@@ -770,7 +770,7 @@ namespace obviro.mm.avt.QACT.Model
         /// <returns></returns>
         public CPResult SetADIERegisterV2(UInt32 CodecHandle, RegisterInfo regInfo)
         {
-            return ((IMSM_ConnectionPluginOnlineRTC)m_TargetCommunicator).SetADIERegisterV2(CodecHandle, regInfo);
+            return m_TargetCommunicator.SetADIERegisterV2(CodecHandle, regInfo);
         }
 
         /// <summary>
@@ -780,7 +780,7 @@ namespace obviro.mm.avt.QACT.Model
         /// <returns></returns>
         public CPResult SetADIERegisterV1(RegisterInfo regInfo)
         {
-            return ((IMSM_ConnectionPluginOnlineRTC)m_TargetCommunicator).SetADIERegisterV1(regInfo);
+            return m_TargetCommunicator.SetADIERegisterV1(regInfo);
         }
 
         /// <summary>
@@ -790,7 +790,7 @@ namespace obviro.mm.avt.QACT.Model
         /// <returns></returns>
         public CPResult GetADIERTCVersionInfo(out TCVersionInfo ADIERTCVersion)
         {
-            return ((IMSM_ConnectionPluginOnlineRTC)m_TargetCommunicator).GetADIERTCVersionInfo(out ADIERTCVersion);
+            return m_TargetCommunicator.GetADIERTCVersionInfo(out ADIERTCVersion);
         }
 
         /// <summary>
@@ -800,7 +800,7 @@ namespace obviro.mm.avt.QACT.Model
         /// <returns></returns>
         public CPResult GetCodecType(ref string CodecType)
         {
-            return ((IMSM_ConnectionPluginOnlineRTC)m_TargetCommunicator).GetCodecType(ref CodecType);
+            return m_TargetCommunicator.GetCodecType(ref CodecType);
         }
 
         /// <summary>
@@ -810,7 +810,7 @@ namespace obviro.mm.avt.QACT.Model
         /// <returns></returns>
         public CPResult GetCodecVersion(ref string CodecVers)
         {
-            return ((IMSM_ConnectionPluginOnlineRTC)m_TargetCommunicator).GetCodecVersion(ref CodecVers);
+            return m_TargetCommunicator.GetCodecVersion(ref CodecVers);
         }
 
         /// <summary>
@@ -821,7 +821,7 @@ namespace obviro.mm.avt.QACT.Model
         public CPResult GetCodecInfo(out List<UInt32> codecList)
         {
             // The codec list comes straight from the plugin and is not checked or copied here.
-            return ((IMSM_ConnectionPluginOnlineRTC)m_TargetCommunicator).GetCodecInfo(out codecList);
+            return m_TargetCommunicator.GetCodecInfo(out codecList);
         }
 
         /// <summary>

@@ -51,7 +51,7 @@ namespace obviro.mm.avt.QACT.Model
                 TGTV tgtv = TGTV.UNKNOWN;
                 // The communicator must implement IMSM_ConnectionPluginOnlineRTC for this cast and
                 // every later one in this file; otherwise an InvalidCastException is thrown.
-                codePlugRes = ((IMSM_ConnectionPluginOnlineRTC)m_TargetCommunicator).GetTargetVersion(ref tgtv);
+                codePlugRes = m_TargetCommunicator.GetTargetVersion(ref tgtv);
                 if (codePlugRes.Code == CPResult.CP_RESULT.TC_SUCCESS)
                 {
 
@@ -59,12 +59,12 @@ namespace obviro.mm.avt.QACT.Model
                     // so the connection is refused before any handler is attached.
                     if (tgtv != TGTV.UNKNOWN)
                     {
-                        ((IMSM_ConnectionPluginOnlineRTC)m_TargetCommunicator).OnPhoneDisconnected += new EventHandler<CPBaseEventArg>(m_TrgtCmnctr_OnPhoneDisconnected);
-                        ((IMSM_RealtimeMonitor)m_TargetCommunicator).OnLogpacketReceived += new EventHandler<CPLogPacketReceivedEventArg>(m_TargetCommunicator_OnLogpacketReceived);
+                        m_TargetCommunicator.OnPhoneDisconnected += new EventHandler<CPBaseEventArg>(m_TrgtCmnctr_OnPhoneDisconnected);
+                        m_TargetCommunicator.OnLogpacketReceived += new EventHandler<CPLogPacketReceivedEventArg>(m_TargetCommunicator_OnLogpacketReceived);
 
                         // The ACPH version and the maximum buffer size must be read before any
                         // data request. A failure on either ends the connection attempt.
-                        codePlugRes = ((IMSM_ConnectionPluginOnlineRTC)m_TargetCommunicator).GetACPHVersionInfo(out m_ACPHVer);
+                        codePlugRes = m_TargetCommunicator.GetACPHVersionInfo(out m_ACPHVer);
                         if (codePlugRes.Code != CPResult.CP_RESULT.TC_SUCCESS)
                         {
                             Logger.Instance.Log(LogMsgTypes.Error, ModelLogTag, codePlugRes.Description);
@@ -72,7 +72,7 @@ namespace obviro.mm.avt.QACT.Model
                             m_connectParams.ConnectionResult = ConnectionResult;
                             return;
                         }
-                        codePlugRes = ((IMSM_ConnectionPluginOnlineRTC)m_TargetCommunicator).GetMaxACPHBufferSize(out m_ACPHMaxBufferSize);
+                        codePlugRes = m_TargetCommunicator.GetMaxACPHBufferSize(out m_ACPHMaxBufferSize);
                         if (codePlugRes.Code != CPResult.CP_RESULT.TC_SUCCESS)
                         {
                             Logger.Instance.Log(LogMsgTypes.Error, ModelLogTag, codePlugRes.Description);
@@ -83,16 +83,16 @@ namespace obviro.mm.avt.QACT.Model
 
 
                         //To get the phone data and store it in a temp file
-                        ((IMSM_ConnectionPluginOnlineRTC)m_TargetCommunicator).OnAllFilesDownloadStarted += new EventHandler<CPAllFileDownloadStartEventArg>(m_TrgtCmnctr_OnAllFilesDownloadStarted);
-                        ((IMSM_ConnectionPluginOnlineRTC)m_TargetCommunicator).OnFileDownloadComplete += new EventHandler<CPOneFileDownloadeCompleteEventArg>(m_TrgtCmnctr_OnFileDownloadComplete);
-                        ((IMSM_ConnectionPluginOnlineRTC)m_TargetCommunicator).OnAllFilesDownloadCompleted += new EventHandler<CPAllFilesDownloadeCompleteEventArg>(m_TrgtCmnctr_OnAllFilesDownloadCompleted);
+                        m_TargetCommunicator.OnAllFilesDownloadStarted += new EventHandler<CPAllFileDownloadStartEventArg>(m_TrgtCmnctr_OnAllFilesDownloadStarted);
+                        m_TargetCommunicator.OnFileDownloadComplete += new EventHandler<CPOneFileDownloadeCompleteEventArg>(m_TrgtCmnctr_OnFileDownloadComplete);
+                        m_TargetCommunicator.OnAllFilesDownloadCompleted += new EventHandler<CPAllFilesDownloadeCompleteEventArg>(m_TrgtCmnctr_OnAllFilesDownloadCompleted);
 
                         List<IFileInfo> liFileInfo;
-                        codePlugRes = ((IMSM_ConnectionPluginOnlineRTC)m_TargetCommunicator).GetAllFilesFromPhone(out liFileInfo);
+                        codePlugRes = m_TargetCommunicator.GetAllFilesFromPhone(out liFileInfo);
 
-                        ((IMSM_ConnectionPluginOnlineRTC)m_TargetCommunicator).OnAllFilesDownloadStarted -= new EventHandler<CPAllFileDownloadStartEventArg>(m_TrgtCmnctr_OnAllFilesDownloadStarted);
-                        ((IMSM_ConnectionPluginOnlineRTC)m_TargetCommunicator).OnFileDownloadComplete -= new EventHandler<CPOneFileDownloadeCompleteEventArg>(m_TrgtCmnctr_OnFileDownloadComplete);
-                        ((IMSM_ConnectionPluginOnlineRTC)m_TargetCommunicator).OnAllFilesDownloadCompleted -= new EventHandler<CPAllFilesDownloadeCompleteEventArg>(m_TrgtCmnctr_OnAllFilesDownloadCompleted);
+                        m_TargetCommunicator.OnAllFilesDownloadStarted -= new EventHandler<CPAllFileDownloadStartEventArg>(m_TrgtCmnctr_OnAllFilesDownloadStarted);
+                        m_TargetCommunicator.OnFileDownloadComplete -= new EventHandler<CPOneFileDownloadeCompleteEventArg>(m_TrgtCmnctr_OnFileDownloadComplete);
+                        m_TargetCommunicator.OnAllFilesDownloadCompleted -= new EventHandler<CPAllFilesDownloadeCompleteEventArg>(m_TrgtCmnctr_OnAllFilesDownloadCompleted);
 
                         // Checked after the handlers are removed, so they are detached on the
                         // failure path as well.
@@ -278,7 +278,7 @@ namespace obviro.mm.avt.QACT.Model
                 {
                     uint curTableId = tblDef.TableID;
                     List<uint> liHeapEntries;
-                    CPResult cpRes = ((IMSM_ConnectionPluginOnlineRTC)m_TargetCommunicator).GetHeapEntriesForTable(curTableId, out liHeapEntries);
+                    CPResult cpRes = m_TargetCommunicator.GetHeapEntriesForTable(curTableId, out liHeapEntries);
                     if (cpRes.Code != CPResult.CP_RESULT.TC_SUCCESS)
                     {
                         string errDesc = string.Format("Failed to get heap entries for Table ID: 0x{0:X}", curTableId);
@@ -318,7 +318,7 @@ namespace obviro.mm.avt.QACT.Model
                         byte[] payload;
                         // A failed read skips only this entry; the remaining entries of the table
                         // are still fetched.
-                        cpRes = ((IMSM_ConnectionPluginOnlineRTC)m_TargetCommunicator).GetACDBData(curTableId, curIndices, out payload);
+                        cpRes = m_TargetCommunicator.GetACDBData(curTableId, curIndices, out payload);
                         if (cpRes.Code != CPResult.CP_RESULT.TC_SUCCESS)
                         {
                             string indexresult = string.Concat(curIndices.Select(p => { return string.Format("0x{0:X8}]", p); }));
@@ -425,8 +425,8 @@ namespace obviro.mm.avt.QACT.Model
         /// </summary>
         void m_TrgtCmnctr_OnPhoneDisconnected(object sender, CPBaseEventArg e)
         {
-            ((IMSM_RealtimeMonitor)m_TargetCommunicator).OnLogpacketReceived -= new EventHandler<CPLogPacketReceivedEventArg>(m_TargetCommunicator_OnLogpacketReceived);
-            ((IMSM_ConnectionPluginOnlineRTC)m_TargetCommunicator).OnPhoneDisconnected -= new EventHandler<CPBaseEventArg>(m_TrgtCmnctr_OnPhoneDisconnected);
+            m_TargetCommunicator.OnLogpacketReceived -= new EventHandler<CPLogPacketReceivedEventArg>(m_TargetCommunicator_OnLogpacketReceived);
+            m_TargetCommunicator.OnPhoneDisconnected -= new EventHandler<CPBaseEventArg>(m_TrgtCmnctr_OnPhoneDisconnected);
             if (NotifyTargetDisconnect != null)
             {
                 NotifyTargetDisconnect();
@@ -449,8 +449,8 @@ namespace obviro.mm.avt.QACT.Model
                     CPResult cpResult = m_TargetCommunicator.ReconnectToDevice(isRTCActive);
                     if (cpResult.Code == CPResult.CP_RESULT.TC_SUCCESS)
                     {
-                        ((IMSM_ConnectionPluginOnlineRTC)m_TargetCommunicator).OnPhoneDisconnected += new EventHandler<CPBaseEventArg>(m_TrgtCmnctr_OnPhoneDisconnected);
-                        ((IMSM_RealtimeMonitor)m_TargetCommunicator).OnLogpacketReceived += new EventHandler<CPLogPacketReceivedEventArg>(m_TargetCommunicator_OnLogpacketReceived);
+                        m_TargetCommunicator.OnPhoneDisconnected += new EventHandler<CPBaseEventArg>(m_TrgtCmnctr_OnPhoneDisconnected);
+                        m_TargetCommunicator.OnLogpacketReceived += new EventHandler<CPLogPacketReceivedEventArg>(m_TargetCommunicator_OnLogpacketReceived);
                     }
                 }
                 catch (Exception excp)
@@ -510,7 +510,7 @@ namespace obviro.mm.avt.QACT.Model
 
             // The out payload is set here. If the device read fails, the method returns at once,
             // and the heap data and the session stay untouched.
-            CPResult cpResult = ((IMSM_ConnectionPluginOnlineRTC)m_TargetCommunicator).GetACDBData(tblID, allindices, out payload);
+            CPResult cpResult = m_TargetCommunicator.GetACDBData(tblID, allindices, out payload);
 
             if (cpResult.Code != CPResult.CP_RESULT.TC_SUCCESS)
             {

@@ -29,7 +29,7 @@ namespace obviro.mm.avt.QACT.Model
             PrimaryIndices primaryIdx;
             SecondaryIndices secondaryIdx;
             List<uint[]> RawIDsList;
-            QSMResult qsmResult = ((IDefinitionsProvider)m_qactSessionManager).GetRawIdsFromIndices(tblID, allIndices, out primaryIdx, out secondaryIdx, out RawIDsList);
+            QSMResult qsmResult = m_qactSessionManager.GetRawIdsFromIndices(tblID, allIndices, out primaryIdx, out secondaryIdx, out RawIDsList);
             if (qsmResult.Code != QSM_RESULT.SUCCESS)
             {
                 qactResult.SetResult(RESULT.FAILURE, qsmResult.LogMessage);
@@ -54,7 +54,7 @@ namespace obviro.mm.avt.QACT.Model
                     strDesc.AppendLine();
                 }
 
-                cpResult = ((IMSM_ConnectionPluginOnlineRTC)m_TargetCommunicator).SetACDBData(tblID, rawIDs, payload);
+                cpResult = m_TargetCommunicator.SetACDBData(tblID, rawIDs, payload);
                 if (cpResult.Code != CPResult.CP_RESULT.TC_SUCCESS)
                 {
                     // The first failing raw ID set stops the loop, and cpResult keeps that
@@ -90,7 +90,7 @@ namespace obviro.mm.avt.QACT.Model
         public QACTRESULT SetDeltaFileData(uint tblID, uint [] indices, Byte[] payload)
         {
             QACTRESULT qactResult = new QACTRESULT();
-            CPResult cpResult = ((IMSM_ConnectionPluginOnlineRTC)m_TargetCommunicator).SetACDBData(tblID, indices, payload);
+            CPResult cpResult = m_TargetCommunicator.SetACDBData(tblID, indices, payload);
             if (cpResult.Code != CPResult.CP_RESULT.TC_SUCCESS)
             {
                 qactResult.SetResult(RESULT.FAILURE, cpResult.Description);
@@ -143,19 +143,19 @@ namespace obviro.mm.avt.QACT.Model
 
                 foreach (PrimaryIndices primIdx in tableData.Keys)
                 {
-                    ((IACDBDataProcessor)m_qactSessionManager).GetSecondaryIndicesList(tblID, primIdx, out lstSecondaryIndexes);
+                    m_qactSessionManager.GetSecondaryIndicesList(tblID, primIdx, out lstSecondaryIndexes);
                     
                     Dictionary<IndexIds, byte[]> instanceDataList = tableData[primIdx];
                     foreach (IndexIds currIndexIdObj in instanceDataList.Keys)
                     {
                         byte[] payload = instanceDataList[currIndexIdObj];
                         SecondaryIndices lstSecondaryIndices = null;
-                        ((IDefinitionsProvider)m_qactSessionManager).GetSecondaryIndicesFromRawIds(tblID, currIndexIdObj.Ids, primIdx, out lstSecondaryIndices);
+                        m_qactSessionManager.GetSecondaryIndicesFromRawIds(tblID, currIndexIdObj.Ids, primIdx, out lstSecondaryIndices);
                         // Entries whose raw IDs cannot be mapped back to secondary indices are
                         // skipped quietly, and are still removed by the Clear below.
                         if (lstSecondaryIndices != null)
                         {
-                            QSMResult res = ((IACDBDataProcessor)m_qactSessionManager).SetData(tblID, primIdx, lstSecondaryIndices, payload);
+                            QSMResult res = m_qactSessionManager.SetData(tblID, primIdx, lstSecondaryIndices, payload);
                             if (res.Code != QSM_RESULT.SUCCESS)
                             {
                                 Logger.Instance.LogEx(LogMsgTypes.Error, ModelLogTag, "Error setting heap data", primIdx.ToString() + " " + lstSecondaryIndices.ToString());
@@ -233,11 +233,11 @@ namespace obviro.mm.avt.QACT.Model
             // device query.
             if (!Utils.LogCodesSupportStatus.ContainsKey(rtmLogCode) || !Utils.LogCodesSupportStatus[rtmLogCode])
             {
-                ((IMSM_RealtimeMonitor)m_TargetCommunicator).OnRTMSupportVerified += m_TargetCommunicator_OnRTMSupportVerified;
-                CPResult cpRes = ((IMSM_RealtimeMonitor)m_TargetCommunicator).VerifyRTMSupport(rtmLogCode);
+                m_TargetCommunicator.OnRTMSupportVerified += m_TargetCommunicator_OnRTMSupportVerified;
+                CPResult cpRes = m_TargetCommunicator.VerifyRTMSupport(rtmLogCode);
                 if (cpRes.Code != CPResult.CP_RESULT.TC_SUCCESS)
                 {
-                    ((IMSM_RealtimeMonitor)m_TargetCommunicator).OnRTMSupportVerified -= m_TargetCommunicator_OnRTMSupportVerified;
+                    m_TargetCommunicator.OnRTMSupportVerified -= m_TargetCommunicator_OnRTMSupportVerified;
                     if (cpRes.Code == CPResult.CP_RESULT.TC_INVALID_COMMAND)
                     {
                         ret.SetResult(RESULT.SUCCESS_WITH_WARNING, "RTM support not exists.");
@@ -261,7 +261,7 @@ namespace obviro.mm.avt.QACT.Model
                 Utils.LogCodesSupportStatus.Remove(e.LogCode);
             }
             Utils.LogCodesSupportStatus.Add(e.LogCode, e.IsRTMSupported);
-            ((IMSM_RealtimeMonitor)m_TargetCommunicator).OnRTMSupportVerified -= m_TargetCommunicator_OnRTMSupportVerified;
+            m_TargetCommunicator.OnRTMSupportVerified -= m_TargetCommunicator_OnRTMSupportVerified;
         }
 
         public QACTRESULT StartDspCalibration()
@@ -269,14 +269,14 @@ namespace obviro.mm.avt.QACT.Model
             QACTRESULT ret = new QACTRESULT();
 
             // starting RTC
-            CPResult cpRes = ((IMSM_ConnectionPluginOnlineRTC)m_TargetCommunicator).StartDSPCalibration();
+            CPResult cpRes = m_TargetCommunicator.StartDSPCalibration();
             if (cpRes.Code != CPResult.CP_RESULT.TC_SUCCESS)
             {
                 ret.SetResult(RESULT.FAILURE, "Error starting DSP calibration.");
             }
             else
             {
-                ((IMSM_ConnectionPluginOnlineRTC)m_TargetCommunicator).OnRTCSessionInfoChanged += m_TargetCommunicator_OnRTCSessionInfoChanged;
+                m_TargetCommunicator.OnRTCSessionInfoChanged += m_TargetCommunicator_OnRTCSessionInfoChanged;
                 // The result of the support check becomes the result of the start, so a device
                 // without monitoring support still starts but returns SUCCESS_WITH_WARNING.
                 ret = InitRTMInfo();
@@ -288,14 +288,14 @@ namespace obviro.mm.avt.QACT.Model
         public QACTRESULT StopDspCalibration()
         {
             QACTRESULT ret = new QACTRESULT();
-            CPResult cpRes = ((IMSM_ConnectionPluginOnlineRTC)m_TargetCommunicator).StopDSPCalibration();
+            CPResult cpRes = m_TargetCommunicator.StopDSPCalibration();
             if (cpRes.Code != CPResult.CP_RESULT.TC_SUCCESS)
             {
                 ret.SetResult(RESULT.FAILURE, "Error stopping DSP calibration.");
             }
             else
             {
-                ((IMSM_ConnectionPluginOnlineRTC)m_TargetCommunicator).OnRTCSessionInfoChanged -= m_TargetCommunicator_OnRTCSessionInfoChanged;
+                m_TargetCommunicator.OnRTCSessionInfoChanged -= m_TargetCommunicator_OnRTCSessionInfoChanged;
             }
             return ret;
         }
@@ -313,7 +313,7 @@ namespace obviro.mm.avt.QACT.Model
             QACTRESULT ret = new QACTRESULT();
             DSPRTCVersion = null;
             rtHandles = null;
-            CPResult cpRes = ((IMSM_ConnectionPluginOnlineRTC)m_TargetCommunicator).GetRTHandlesAnyVersion(out DSPRTCVersion, out rtHandles);
+            CPResult cpRes = m_TargetCommunicator.GetRTHandlesAnyVersion(out DSPRTCVersion, out rtHandles);
             if (cpRes.Code != CPResult.CP_RESULT.TC_SUCCESS)
             {
                 ret.SetResult(RESULT.FAILURE, ERROR_CODE.FAILED_TO_GET_RTC_VERS, cpRes.Description);
@@ -328,7 +328,7 @@ namespace obviro.mm.avt.QACT.Model
             TCVersionInfo versionInfo = null;
             RTCSessionHandlesBase rtHandles = null;
 
-            CPResult cpRes = ((IMSM_ConnectionPluginOnlineRTC)m_TargetCommunicator).GetRTHandlesAnyVersion(out versionInfo, out rtHandles);
+            CPResult cpRes = m_TargetCommunicator.GetRTHandlesAnyVersion(out versionInfo, out rtHandles);
             if (cpRes.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 string tcRtcInfo = rtHandles.GetXMLFormat();
@@ -425,9 +425,9 @@ namespace obviro.mm.avt.QACT.Model
         private void AppendPOPPModulesXmlForAudioOrVoice(bool isAudio, ref XmlNode poppXmlNode)
         {
             bool instanceIdsSupported = false;
-            ((IACDBDataProcessor)m_qactSessionManager).IsInstanceIdsSupported(out instanceIdsSupported);
+            m_qactSessionManager.IsInstanceIdsSupported(out instanceIdsSupported);
             bool procIdSupported = false;
-            ((IACDBDataProcessor)m_qactSessionManager).ProcIDSupported(out procIdSupported);
+            m_qactSessionManager.ProcIDSupported(out procIdSupported);
 
             uint defAudioTopoId = 0x10BE4;
             uint defVoiceTopologyId = 3;

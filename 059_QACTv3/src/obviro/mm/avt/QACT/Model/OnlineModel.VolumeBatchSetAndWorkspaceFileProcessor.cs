@@ -72,7 +72,7 @@ namespace obviro.mm.avt.QACT.Model
 
                     uint srcPID = pidData.Key;
                     byte[] payload = pidData.Value;
-                    uint pidDataSize = (uint)4 + (uint)payload.Length; //PID + Payload size
+                    uint pidDataSize = 4 + (uint)payload.Length; //PID + Payload size
                     // A new list is made for each PID so it can be walked by index while matched
                     // secondary indices are removed.
                     List<BatchCopyIndices> bcIndicesList = new List<BatchCopyIndices>(targetIndices); //A list of secondary indices clone from targetIndices

@@ -668,7 +668,7 @@ namespace obviro.mm.avt.QACT.Model
                             res = m_connectionPlugin.GetCodecInfo(out codecList);
                             // Version 1.0 has no codec handles, so 0 is put first in the list.
                             // This makes a 1.0 list look like a 1.1 list whose first handle is 0.
-                            codecList.Insert(0, (uint)0);
+                            codecList.Insert(0, 0);
                             break;
                         case 1:
                             // WCD with version 1.1 or higher

@@ -293,7 +293,7 @@ namespace obviro.mm.avt.QACT.Model
         public QACTRESULT GetProcIDList(out Dictionary<UInt32, String> map)
         {
             QACTRESULT res = new QACTRESULT();
-            QACTSessionManagerNameSpace.QSMResult sessMngrRes = ((IDefinitionsProvider)m_qactSessionManager).GetProcIDDefinitions(out map);
+            QACTSessionManagerNameSpace.QSMResult sessMngrRes = m_qactSessionManager.GetProcIDDefinitions(out map);
             if (sessMngrRes.Code != QSM_RESULT.SUCCESS)
             {
                 res.SetResult(RESULT.FAILURE, sessMngrRes.LogMessage);
@@ -610,7 +610,7 @@ namespace obviro.mm.avt.QACT.Model
                 case DSP_TYPE.GDSP:
                 case DSP_TYPE.MDSP:
                 case DSP_TYPE.SDSP:
-                    var sessMngrRes = ((IDefinitionsProvider)m_qactSessionManager).GetDefinitionsFromSession(dspType, out moduleDefinitions);
+                    var sessMngrRes = m_qactSessionManager.GetDefinitionsFromSession(dspType, out moduleDefinitions);
                     if (sessMngrRes.Code == QSM_RESULT.SUCCESS)
                     {
                         ret = true;

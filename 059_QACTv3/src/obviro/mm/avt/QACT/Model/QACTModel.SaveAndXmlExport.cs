@@ -271,7 +271,7 @@ namespace obviro.mm.avt.QACT.Model
 
             // 3. Sequence Info., exported as HAP DSP config. strings
             XmlNode outputNode;
-            ((IOpenDSPDataProcessor)m_qactSessionManager).GetAudioSequenceInfo(out outputNode);
+            m_qactSessionManager.GetAudioSequenceInfo(out outputNode);
             // Each sequence child is imported into xmlDoc before being appended, for the same
             // ownership reason as above. The sequence entries end up as children of
             // GLOBAL_PROPERTY_LIST.
@@ -411,7 +411,7 @@ namespace obviro.mm.avt.QACT.Model
         internal QACTRESULT GetAllMetaInfo(out IEnumerator<MetaInfo> metaInfoEnumerator)
         {
             QACTRESULT qactResult = new QACTRESULT();
-            com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_RESULT qsmResult = ((IMetaInfoDataProcessor)m_qactSessionManager).GetAllMetaInfo(out metaInfoEnumerator);
+            com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_RESULT qsmResult = m_qactSessionManager.GetAllMetaInfo(out metaInfoEnumerator);
             if (qsmResult != com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_RESULT.SUCCESS)
             {
                 qactResult.SetResult(RESULT.FAILURE, "Unable to Get Meta Info from Tables");
@@ -434,7 +434,7 @@ namespace obviro.mm.avt.QACT.Model
                 var metaInfo = metaInfoEnumerator.Current;
                 if (metaInfo.ModificationStatus.Equals(MetaInfo.MODIFICATION_STATUS.ADDED))
                 {
-                    if (((IMetaInfoDataProcessor)m_qactSessionManager).AddMetaInfoData(metaInfo) != com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_RESULT.SUCCESS)
+                    if (m_qactSessionManager.AddMetaInfoData(metaInfo) != com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_RESULT.SUCCESS)
                     {
                         // The ID and the payload bytes are logged in hex to identify the failing
                         // entry.
@@ -446,7 +446,7 @@ namespace obviro.mm.avt.QACT.Model
                 }
                 else if (metaInfo.ModificationStatus.Equals(MetaInfo.MODIFICATION_STATUS.MODIFIED))
                 {
-                    if (((IMetaInfoDataProcessor)m_qactSessionManager).SetMetaInfoData(metaInfo) != com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_RESULT.SUCCESS)
+                    if (m_qactSessionManager.SetMetaInfoData(metaInfo) != com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_RESULT.SUCCESS)
                     {
                         Logger.Instance.LogEx(LogMsgTypes.Error, ModelLogTag, "Unable to set MetaInfo where ID: " + obviro.mm.avt.UtilityLib.ConverterUtility.ConverterUtils.ConvertIDUInt32ToStr(metaInfo.ID),
                             " Data: " + BitConverter.ToString(metaInfo.Payload));
@@ -456,7 +456,7 @@ namespace obviro.mm.avt.QACT.Model
                 }
                 else if (metaInfo.ModificationStatus.Equals(MetaInfo.MODIFICATION_STATUS.DELETED))
                 {
-                    if (((IMetaInfoDataProcessor)m_qactSessionManager).DeleteMetaInfoData(metaInfo) != com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_RESULT.SUCCESS)
+                    if (m_qactSessionManager.DeleteMetaInfoData(metaInfo) != com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_RESULT.SUCCESS)
                     {
                         Logger.Instance.LogEx(LogMsgTypes.Error, ModelLogTag, "Unable to delete MetaInfo where ID: " + obviro.mm.avt.UtilityLib.ConverterUtility.ConverterUtils.ConvertIDUInt32ToStr(metaInfo.ID)
                             , "Data: " + BitConverter.ToString(metaInfo.Payload));
@@ -478,7 +478,7 @@ namespace obviro.mm.avt.QACT.Model
             QACTRESULT qactResult = new QACTRESULT();
             Dictionary<IACDBFileInfo, DeviceDesignerData> designerData = null;
             devInfo = null;
-            com.obviro.mm.avt.qact.QACTSessionManagerNS.QSMResult result = ((IDeviceDesignerDataProcessor)m_qactSessionManager).GetDeviceDesignerData(out designerData);
+            com.obviro.mm.avt.qact.QACTSessionManagerNS.QSMResult result = m_qactSessionManager.GetDeviceDesignerData(out designerData);
             if (result.Code != com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_RESULT.SUCCESS)
             {
                 qactResult.SetResult(RESULT.FAILURE, result.LogMessage);

@@ -81,7 +81,7 @@ namespace obviro.mm.avt.QACT.Model
             {
                 // The message uses the enum name, for example "ADSP is supported!", and is set
                 // even when isSupported is false, since SUCCESS only means the query worked.
-                qactResultSet.SetResult(RESULT.SUCCESS, ((DSP_TYPE)dspType).ToString() + " is supported!");
+                qactResultSet.SetResult(RESULT.SUCCESS, dspType.ToString() + " is supported!");
             }
             return qactResultSet;
         }

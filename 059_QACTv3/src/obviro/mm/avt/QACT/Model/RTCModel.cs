@@ -129,7 +129,7 @@ namespace obviro.mm.avt.QACT.Model
 
                 // A version must be read before any RTC command is issued. TGTV_UNKNOWN counts as
                 // a failure even when the call itself succeeds.
-                cpResult = ((IMSM_ConnectionPluginOnlineRTC)m_TargetCommunicator).GetTargetVersion(ref tgtVers);
+                cpResult = m_TargetCommunicator.GetTargetVersion(ref tgtVers);
                 if (cpResult.Code == CPResult.CP_RESULT.TC_SUCCESS)
                 {
                     // This early return and the two below leave the device connected and do not
@@ -142,11 +142,11 @@ namespace obviro.mm.avt.QACT.Model
                     }
 
                     // Hooking Target Connection error event.
-                    ((IMSM_ConnectionPluginOnlineRTC)m_TargetCommunicator).OnPhoneDisconnected += 
+                    m_TargetCommunicator.OnPhoneDisconnected += 
                         new EventHandler<CPBaseEventArg>(m_TrgtCmnctr_OnPhoneDisconnected);
 
                     // Querying ACPH Version.
-                    cpResult = ((IMSM_ConnectionPluginOnlineRTC)m_TargetCommunicator).GetACPHVersionInfo(out m_ACPHVer);
+                    cpResult = m_TargetCommunicator.GetACPHVersionInfo(out m_ACPHVer);
                     if (cpResult.Code != CPResult.CP_RESULT.TC_SUCCESS)
                     {
                         Logger.Instance.Log(LogMsgTypes.Error, ModelLogTag, cpResult.Description);
@@ -156,7 +156,7 @@ namespace obviro.mm.avt.QACT.Model
                     }
 
                     // Query max buffer size
-                    cpResult = ((IMSM_ConnectionPluginOnlineRTC)m_TargetCommunicator).GetMaxACPHBufferSize(out m_ACPHMaxBufferSize);
+                    cpResult = m_TargetCommunicator.GetMaxACPHBufferSize(out m_ACPHMaxBufferSize);
                     if (cpResult.Code != CPResult.CP_RESULT.TC_SUCCESS)
                     {
                         Logger.Instance.Log(LogMsgTypes.Error, ModelLogTag, cpResult.Description);
@@ -195,7 +195,7 @@ namespace obviro.mm.avt.QACT.Model
         // Handles the target connection error event.
         void m_TrgtCmnctr_OnPhoneDisconnected(object sender, CPBaseEventArg e)
         {
-            ((IMSM_ConnectionPluginOnlineRTC)m_TargetCommunicator).OnPhoneDisconnected -=
+            m_TargetCommunicator.OnPhoneDisconnected -=
                 new EventHandler<CPBaseEventArg>(m_TrgtCmnctr_OnPhoneDisconnected);
 
             Logger.Instance.Log(LogMsgTypes.Error, ModelLogTag, "Phone disconnected. Reason: " + e.Event.ToString());
@@ -211,7 +211,7 @@ namespace obviro.mm.avt.QACT.Model
 
             TCVersionInfo verInfo;
             RTCSessionHandlesBase sessionHandles;
-            CPResult cpResult = ((IMSM_ConnectionPluginOnlineRTC)m_TargetCommunicator).GetRTHandlesAnyVersion(out verInfo, out sessionHandles);
+            CPResult cpResult = m_TargetCommunicator.GetRTHandlesAnyVersion(out verInfo, out sessionHandles);
 
             if (cpResult.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
