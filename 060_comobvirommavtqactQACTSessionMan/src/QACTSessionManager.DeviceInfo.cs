@@ -499,13 +499,13 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
             // only these leaves the calibration tables unchanged, so only the stored device
             // properties are rewritten.
             var propertiesToSkipList = new List<uint>();
-            propertiesToSkipList.Add((uint)ACDBV3DevicePropertyPIDS.DEVICE_NAME);
-            propertiesToSkipList.Add((uint)ACDBV3DevicePropertyPIDS.VOCPROC_CMN_TOPID);
-            propertiesToSkipList.Add((uint)ACDBV3DevicePropertyPIDS.AUDPROC_CMN_TOPID);
+            propertiesToSkipList.Add(ACDBV3DevicePropertyPIDS.DEVICE_NAME);
+            propertiesToSkipList.Add(ACDBV3DevicePropertyPIDS.VOCPROC_CMN_TOPID);
+            propertiesToSkipList.Add(ACDBV3DevicePropertyPIDS.AUDPROC_CMN_TOPID);
             propertiesToSkipList.Add((uint)DeviceProperty.PROP_STREAM_TOPOLOGY_ID);
-            propertiesToSkipList.Add((uint)ACDBV3DevicePropertyPIDS.AFE_CMN_TOPID);
-            propertiesToSkipList.Add((uint)ACDBV3DevicePropertyPIDS.LSM_TOPID_V2);
-            propertiesToSkipList.Add((uint)ACDBV3DevicePropertyPIDS.GATEWAY_TOPID);
+            propertiesToSkipList.Add(ACDBV3DevicePropertyPIDS.AFE_CMN_TOPID);
+            propertiesToSkipList.Add(ACDBV3DevicePropertyPIDS.LSM_TOPID_V2);
+            propertiesToSkipList.Add(ACDBV3DevicePropertyPIDS.GATEWAY_TOPID);
             propertiesToSkipList.Add((uint)DeviceProperty.PROP_VOCODER_ID);
 
             // A name change is flagged as an edited property before the edit list is checked. A
@@ -513,7 +513,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
             // name DB is updated immediately, even if later steps fail.
             if (!oldDeviceInfo.GetDeviceName().Equals(newDeviceInfo.GetDeviceName()))
             {
-                newDeviceInfo.AddEditedProperty((uint)ACDBV3DevicePropertyPIDS.DEVICE_NAME);
+                newDeviceInfo.AddEditedProperty(ACDBV3DevicePropertyPIDS.DEVICE_NAME);
                 m_qwspFileManager.UpdateDeviceNameInNameDb(new KeyValuePair<uint, string>(devID, newDeviceInfo.GetDeviceName()));
             }
             // A null edit list means the device kind has no tracked edits. Execution falls through

@@ -38,7 +38,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
 			{
 				switch (propertyID)
 				{
-					case (uint)ACDBV3DevicePropertyPIDS.VOCPROC_CMN_TOPID:
+					case ACDBV3DevicePropertyPIDS.VOCPROC_CMN_TOPID:
 						result = ChangeVoiceTopology(devID, propertyID, newDeviceInfo);
 						if (result.Code != QSM_RESULT.SUCCESS)
 							return result;
@@ -53,9 +53,9 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
 						currDeviceInfo.SetPropertyData(propertyID, newDeviceInfo.GetVoiceTopology());
 						break;
 
-					case (uint)ACDBV3DevicePropertyPIDS.AFE_CMN_TOPID:
-					case (uint)ACDBV3DevicePropertyPIDS.LSM_TOPID:
-					case (uint)ACDBV3DevicePropertyPIDS.AFE_CMN_TOPID_V2:
+					case ACDBV3DevicePropertyPIDS.AFE_CMN_TOPID:
+					case ACDBV3DevicePropertyPIDS.LSM_TOPID:
+					case ACDBV3DevicePropertyPIDS.AFE_CMN_TOPID_V2:
 						result = ChangeLSMAfeTopology(devID, propertyID, newDeviceInfo);
 						if (result.Code != QSM_RESULT.SUCCESS)
 							return result;
@@ -64,23 +64,23 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
 						if (result.Code != QSM_RESULT.SUCCESS)
 							return result;
 
-						if (propertyID == (uint)ACDBV3DevicePropertyPIDS.LSM_TOPID)
+						if (propertyID == ACDBV3DevicePropertyPIDS.LSM_TOPID)
 						{
 							currDeviceInfo.SetPropertyData(propertyID, newDeviceInfo.GetLSMTopology());
 						}
-						else if (propertyID == (uint)ACDBV3DevicePropertyPIDS.AFE_CMN_TOPID)
+						else if (propertyID == ACDBV3DevicePropertyPIDS.AFE_CMN_TOPID)
 						{
 							currDeviceInfo.SetPropertyData(propertyID, newDeviceInfo.GetAfeTopology());
 						}
-						else if (propertyID == (uint)ACDBV3DevicePropertyPIDS.AFE_CMN_TOPID_V2)
+						else if (propertyID == ACDBV3DevicePropertyPIDS.AFE_CMN_TOPID_V2)
 						{
 							currDeviceInfo.SetPropertyData(propertyID, newDeviceInfo.GetAfeTopologyV2());
 						}
 
 						break;
 
-					case (uint)ACDBV3DevicePropertyPIDS.AUDPROC_CMN_TOPID:
-					case (uint)ACDBV3DevicePropertyPIDS.LSM_TOPID_V2:
+					case ACDBV3DevicePropertyPIDS.AUDPROC_CMN_TOPID:
+					case ACDBV3DevicePropertyPIDS.LSM_TOPID_V2:
 						{
 							AudioTopologyList oldTopoList = null;
 							result = this.GetDeviceInfo(devID, out currDeviceInfo);
@@ -90,7 +90,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
 							oldTopoList = null;
 
 							AudioTopologyList newTopoList = null;
-							if (propertyID == (uint)ACDBV3DevicePropertyPIDS.LSM_TOPID_V2)
+							if (propertyID == ACDBV3DevicePropertyPIDS.LSM_TOPID_V2)
 							{
 								oldTopoList = currDeviceInfo.GetLSMTopology_V2();
 								newTopoList = newDeviceInfo.GetLSMTopology_V2();
@@ -121,7 +121,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
 									}
 								}
 							}
-							else if (propertyID == (uint)ACDBV3DevicePropertyPIDS.LSM_TOPID_V2 && newTopoList != null)
+							else if (propertyID == ACDBV3DevicePropertyPIDS.LSM_TOPID_V2 && newTopoList != null)
 							{
 								foreach (var item in newTopoList)
 								{
@@ -182,7 +182,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
 					// these tables.
 					if (listOfPrimeIndices.Contains(currentPrimeIdx))
 					{
-						result.Code = (QSM_RESULT)acdbFileMngr.RemoveCalData(tblId, currentPrimeIdx);
+						result.Code = acdbFileMngr.RemoveCalData(tblId, currentPrimeIdx);
 						if (result.Code != QSM_RESULT.SUCCESS)
 							return result;
 					}
@@ -230,11 +230,11 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
 
 			switch (propertyID)
 			{
-				case (uint)ACDBV3DevicePropertyPIDS.AUDPROC_CMN_TOPID:
+				case ACDBV3DevicePropertyPIDS.AUDPROC_CMN_TOPID:
 					tableIndex = TABLE_INDEX.APPTYPE;
 					break;
 
-				case (uint)ACDBV3DevicePropertyPIDS.LSM_TOPID_V2:
+				case ACDBV3DevicePropertyPIDS.LSM_TOPID_V2:
 					tableIndex = TABLE_INDEX.LSM_APPTYPE;
 					break;
 			}
@@ -292,7 +292,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
 								// other app types on the same device keep their calibration.
 								if (secIdx.IdxValueList[appTypeIndexSequence] == newTopo.AppTypeId)
 								{
-									result.Code = (QSM_RESULT)acdbFileMngr.RemoveCalData(tblId, currentPrimeIdx, secIdx);
+									result.Code = acdbFileMngr.RemoveCalData(tblId, currentPrimeIdx, secIdx);
 									if (result.Code != QSM_RESULT.SUCCESS)
 										return result;
 								}
@@ -410,7 +410,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
 									uint existingModuleID = existingSecIdx.IdxValueList[moduleIndexSequence];
 									if (moduleIDsToRemove.Contains(existingModuleID))
 									{
-										result.Code = (QSM_RESULT)acdbFileMngr.RemoveCalData(tblId, primeIdx, existingSecIdx);
+										result.Code = acdbFileMngr.RemoveCalData(tblId, primeIdx, existingSecIdx);
 										if (result.Code != QSM_RESULT.SUCCESS)
 											return result;
 									}
@@ -525,7 +525,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
 									uint existingModuleID = existingSecIdx.IdxValueList[moduleIndexSequence];
 									if (moduleIDsToRemove.Contains(existingModuleID))
 									{
-										result.Code = (QSM_RESULT)acdbFileMngr.RemoveCalData(tblId, primeIdx, existingSecIdx);
+										result.Code = acdbFileMngr.RemoveCalData(tblId, primeIdx, existingSecIdx);
 										if (result.Code != QSM_RESULT.SUCCESS)
 											return result;
 									}

@@ -530,7 +530,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                                 // skipped, then a 16-bit count two bytes further on gives the
                                 // number of 4-byte items after another 4 bytes. For 0x10923, the
                                 // tail is a fixed 4 bytes.
-                                if ((uint)0x10924 == paramId)
+                                if (0x10924 == paramId)
                                 {
                                     offset += 4;
                                     offset += 2;
@@ -539,7 +539,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                                     offset += 4;
                                     offset += extraCount * 4;
                                 }
-                                else if ((uint)0x10923 == paramId)
+                                else if (0x10923 == paramId)
                                 {
                                     offset += 4;
                                 }
@@ -597,22 +597,22 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                                 uint channel;
                                 for (channel = 0; channel < oldChannelConfig; channel++)
                                 {
-                                    Array.Copy(BitConverter.GetBytes(newChannelTypeInfo[channel]), 0L, dstArray, (long)writeOffset, 4L);
+                                    Array.Copy(BitConverter.GetBytes(newChannelTypeInfo[channel]), 0L, dstArray, writeOffset, 4L);
                                     writeOffset += 4;
                                     // The second 32-bit value of the old slot for this channel is
                                     // carried over. Example: channel 2 reads from 4 + 16 + 4 = 24.
                                     uint sourceIndex = 4 + ((channel * 4) * 2) + 4;
-                                    Array.Copy(buffer5, (long)sourceIndex, dstArray, (long)writeOffset, 4L);
+                                    Array.Copy(buffer5, sourceIndex, dstArray, writeOffset, 4L);
                                     writeOffset += 4;
                                 }
                                 // Channels beyond the old count have no old value, so their second
                                 // field is set to zero.
                                 for (channel = oldChannelConfig; channel < newChannelConfig; channel++)
                                 {
-                                    Array.Copy(BitConverter.GetBytes(newChannelTypeInfo[channel]), 0L, dstArray, (long)writeOffset, 4L);
+                                    Array.Copy(BitConverter.GetBytes(newChannelTypeInfo[channel]), 0L, dstArray, writeOffset, 4L);
                                     writeOffset += 4;
                                     uint zeroValue = 0;
-                                    Array.Copy(BitConverter.GetBytes(zeroValue), 0L, dstArray, (long)writeOffset, 4L);
+                                    Array.Copy(BitConverter.GetBytes(zeroValue), 0L, dstArray, writeOffset, 4L);
                                     writeOffset += 4;
                                 }
                             }
@@ -622,10 +622,10 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                                 // channels are kept, and the rest of the old blob is dropped.
                                 for (uint channel = 0; channel < newChannelConfig; channel++)
                                 {
-                                    Array.Copy(BitConverter.GetBytes(newChannelTypeInfo[channel]), 0L, dstArray, (long)writeOffset, 4L);
+                                    Array.Copy(BitConverter.GetBytes(newChannelTypeInfo[channel]), 0L, dstArray, writeOffset, 4L);
                                     writeOffset += 4;
                                     uint sourceIndex = 4 + ((channel * 4) * 2) + 4;
-                                    Array.Copy(buffer5, (long)sourceIndex, dstArray, (long)writeOffset, 4L);
+                                    Array.Copy(buffer5, sourceIndex, dstArray, writeOffset, 4L);
                                     writeOffset += 4;
                                 }
                             }

@@ -109,7 +109,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                             // The application types of the device that belong to the current
                             // topology are gathered so that only secondary combinations whose app
                             // type uses this topology receive default data.
-                            AudioTopologyList appTypes = (AudioTopologyList)device.GetAudioTopology();
+                            AudioTopologyList appTypes = device.GetAudioTopology();
                             foreach (AudioTopology appType in appTypes.AudioTopologies)
                             {
                                 if (appType.TopologyId == curTopologyDef.TopologyID)
@@ -260,7 +260,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                             // The voice processing area takes app types from the LSM topology list
                             // of the device rather than the audio topology list, and filters on
                             // the LSM app type index to match.
-                            AudioTopologyList lsmAppTypes = (AudioTopologyList)lsmDevice.GetLSMTopology_V2();
+                            AudioTopologyList lsmAppTypes = lsmDevice.GetLSMTopology_V2();
                             foreach (AudioTopology lsmAppType in lsmAppTypes.AudioTopologies)
                             {
                                 if (lsmAppType.TopologyId == curTopologyDef.TopologyID)
@@ -293,7 +293,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
 
                             // Postprocessing app types come from global property info rather than
                             // from a device, so no device is read from the primary indices.
-                            AudioTopologyList pp_AppTypes = (AudioTopologyList)globalPropInfo.GetAudioPoppTopologyList();
+                            AudioTopologyList pp_AppTypes = globalPropInfo.GetAudioPoppTopologyList();
                             foreach (AudioTopology pp_AppType in pp_AppTypes.AudioTopologies)
                             {
                                 if (pp_AppType.TopologyId == curTopologyDef.TopologyID)

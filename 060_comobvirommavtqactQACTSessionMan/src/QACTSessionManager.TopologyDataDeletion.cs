@@ -113,8 +113,8 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                     // The clone is edited and marked as changed, while devInfo keeps the original.
                     // EditDeviceTopology receives both the device ID and the edited copy.
                     DeviceProperties devProps = devInfo.Clone();
-                    devProps.SetPropertyData((uint)ACDBV3DevicePropertyPIDS.VOCPROC_CMN_TOPID, new_topology);
-                    devProps.AddEditedProperty((uint)ACDBV3DevicePropertyPIDS.VOCPROC_CMN_TOPID);
+                    devProps.SetPropertyData(ACDBV3DevicePropertyPIDS.VOCPROC_CMN_TOPID, new_topology);
+                    devProps.AddEditedProperty(ACDBV3DevicePropertyPIDS.VOCPROC_CMN_TOPID);
 
 
                     qSMResult = EditDeviceTopology(devInfo.DeviceId, devProps);
@@ -140,7 +140,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
             QSMResult qSMResult = new QSMResult();
 
             List<DeviceProperties> deviceInfo;
-            uint Lsm_Default_Topo_Id = (uint)0x00012E1B;
+            uint Lsm_Default_Topo_Id = 0x00012E1B;
 
             /* Get all Devices */
             m_qwspFileManager.GetAllDeviceInfo(out deviceInfo);
@@ -158,7 +158,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                     bool isModified = false;
                     foreach (AudioTopology audioTopology in audioTopologyList.AudioTopologies)
                     {
-                        uint topologyId = (uint)audioTopology.TopologyId;
+                        uint topologyId = audioTopology.TopologyId;
                         if (audioTopology.TopologyId == topology.TopologyID)
                         {
                             topologyId = Lsm_Default_Topo_Id;
@@ -172,8 +172,8 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                     if (isModified)
                     {
                         DeviceProperties devProps = devInfo.Clone();
-                        devProps.SetPropertyData((uint)ACDBV3DevicePropertyPIDS.LSM_TOPID, new_audtopologyList);
-                        devProps.AddEditedProperty((uint)ACDBV3DevicePropertyPIDS.LSM_TOPID);
+                        devProps.SetPropertyData(ACDBV3DevicePropertyPIDS.LSM_TOPID, new_audtopologyList);
+                        devProps.AddEditedProperty(ACDBV3DevicePropertyPIDS.LSM_TOPID);
                         qSMResult = EditDeviceTopology(devInfo.DeviceId, devProps);
                         if (QSM_RESULT.SUCCESS != qSMResult.Code)
                         {
@@ -218,8 +218,8 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
 
                     VoiceTopology new_topology = new VoiceTopology(topologyId);
                     DeviceProperties devProps = devInfo.Clone();
-                    devProps.SetPropertyData((uint)ACDBV3DevicePropertyPIDS.AFE_CMN_TOPID, new_topology);
-                    devProps.AddEditedProperty((uint)ACDBV3DevicePropertyPIDS.AFE_CMN_TOPID);
+                    devProps.SetPropertyData(ACDBV3DevicePropertyPIDS.AFE_CMN_TOPID, new_topology);
+                    devProps.AddEditedProperty(ACDBV3DevicePropertyPIDS.AFE_CMN_TOPID);
 
                     qSMResult = EditDeviceTopology(devInfo.DeviceId, devProps);
                     if (QSM_RESULT.SUCCESS != qSMResult.Code)
@@ -257,7 +257,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                 bool isModified = false;
                 foreach (AudioTopology audioTopology in audioTopologyList.AudioTopologies)
                 {
-                    uint topologyId = (uint)audioTopology.TopologyId;
+                    uint topologyId = audioTopology.TopologyId;
                     if (audioTopology.TopologyId == topology.TopologyID)
                     {
                         topologyId = Audio_Poppress_Default_Topo_Id;
@@ -281,7 +281,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
 
                     // A false return after the table update has already succeeded still reports
                     // failure. The tables have been changed by then, so the two can disagree.
-                    bool succ = globalPropInfo.SetPropertyData((uint)ACDBV3GlobalPropertyPIDS.AUDPROC_STRM_TOPID, audTopologyList);
+                    bool succ = globalPropInfo.SetPropertyData(ACDBV3GlobalPropertyPIDS.AUDPROC_STRM_TOPID, audTopologyList);
                     if (!succ)
                     {
                         qSMResult.Code = QSM_RESULT.FAILED_SET_DEVDESIGNER_INFO;
@@ -318,7 +318,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                     bool isModified = false;
                     foreach (AudioTopology audioTopology in audioTopologyList.AudioTopologies)
                     {
-                        uint topologyId = (uint)audioTopology.TopologyId;
+                        uint topologyId = audioTopology.TopologyId;
                         if (audioTopology.TopologyId == topology.TopologyID)
                         {
                             topologyId = Default_Audio_Topo_Id;
@@ -334,8 +334,8 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                     if (isModified)
                     {
                         DeviceProperties devProps = devInfo.Clone();
-                        devProps.SetPropertyData((uint)ACDBV3DevicePropertyPIDS.AUDPROC_CMN_TOPID, new_audtopologyList);
-                        devProps.AddEditedProperty((uint)ACDBV3DevicePropertyPIDS.AUDPROC_CMN_TOPID);
+                        devProps.SetPropertyData(ACDBV3DevicePropertyPIDS.AUDPROC_CMN_TOPID, new_audtopologyList);
+                        devProps.AddEditedProperty(ACDBV3DevicePropertyPIDS.AUDPROC_CMN_TOPID);
                         qSMResult = EditDeviceTopology(devInfo.DeviceId, devProps);
                         if (QSM_RESULT.SUCCESS != qSMResult.Code)
                         {

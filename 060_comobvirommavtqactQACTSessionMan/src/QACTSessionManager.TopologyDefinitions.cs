@@ -52,7 +52,7 @@ using Microsoft.Win32;
                 {
                     topologyId = ConverterUtils.ConvertIDUInt32ToStr(avcsTopoDef.TopID);
                     version = ConverterUtils.ConvertIDUInt32ToStr(avcsTopoDef.Version);
-                    topologyConfig = ConverterUtils.ConvertIDUInt32ToStr((uint)avcsTopoDef.Topo_config);
+                    topologyConfig = ConverterUtils.ConvertIDUInt32ToStr(avcsTopoDef.Topo_config);
 
                     topologyName = "";
                     node = null;

@@ -40,7 +40,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
             m_definitionsManager.GetAreaDefinitions(out areaDefs);
 
             AreaDefinitions otherAreaDefs;
-            ((IDefinitionsProvider)otherSessionManager).GetAllAreaDefinitions(out otherAreaDefs);
+            otherSessionManager.GetAllAreaDefinitions(out otherAreaDefs);
 
             // Every area of the current session that contains the topology is processed. A
             // topology shared by several areas is reconciled and copied once for each of them, and
@@ -255,7 +255,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
             QSMResult result = new QSMResult();
 
             AreaDefinitions otherAreaDefs;
-            ((IDefinitionsProvider)otherSessionManager).GetAllAreaDefinitions(out otherAreaDefs);
+            otherSessionManager.GetAllAreaDefinitions(out otherAreaDefs);
 
             global::obviro.mm.avt.UtilityLib.AreaDefinitionNS.IAreaDefinition otherAreaDefinitionToUse = otherAreaDefs.FirstOrDefault(x => x.AreaType == area);
 

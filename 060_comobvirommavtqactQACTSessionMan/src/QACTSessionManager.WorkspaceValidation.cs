@@ -303,7 +303,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
 
             if (!File.Exists(filePath))
             {
-                ret = new OpenFileResult(OPEN_FILE_RESULT.INVALID_ACDB_FILE_PATH, (object)new List<string>() { filePath });
+                ret = new OpenFileResult(OPEN_FILE_RESULT.INVALID_ACDB_FILE_PATH, new List<string>() { filePath });
                 result.LogError(QSM_RESULT.ERROR_INVALID_FILE_PATH, "Invalid File path: " + filePath);
             }
             else
@@ -319,7 +319,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                         // with its actual length as the payload.
                         if (qfsObj.Length < 4)
                         {
-                            ret = new OpenFileResult(OPEN_FILE_RESULT.INVALID_ACDB_FILE_HEADER_FORMAT, (object)qfsObj.Length);
+                            ret = new OpenFileResult(OPEN_FILE_RESULT.INVALID_ACDB_FILE_HEADER_FORMAT, qfsObj.Length);
                             result.LogError(QSM_RESULT.ERROR_INVALID_FILE_FORMAT, "ACDB File contains less than minimum number of Bytes");
                         }
                         else
@@ -339,7 +339,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                             }
                             else
                             {
-                                ret = new OpenFileResult(OPEN_FILE_RESULT.INVALID_ACDB_FILE_HEADER_FORMAT, (object)strHeaderName);
+                                ret = new OpenFileResult(OPEN_FILE_RESULT.INVALID_ACDB_FILE_HEADER_FORMAT, strHeaderName);
                                 result.LogError(QSM_RESULT.ERROR_INVALID_FILE_FORMAT, "Unknown Header Format Found");
                             }
                         }
@@ -421,7 +421,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                                     // Only a failure in the encrypted path sets ret, and that
                                     // skips step 4. Failures in the plain and compressed paths
                                     // just fall through to the next attempt.
-                                    ret = new OpenFileResult(OPEN_FILE_RESULT.INVALID_XML_FORMAT_WSP, (object)(filePath));
+                                    ret = new OpenFileResult(OPEN_FILE_RESULT.INVALID_XML_FORMAT_WSP, filePath);
                                 }
                             }
 
@@ -437,7 +437,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                                 string strVerAttrName = "WSVersID";
                                 if (rootNode.Attributes[strVerAttrName] == null)
                                 {
-                                    ret = new OpenFileResult(OPEN_FILE_RESULT.INVALID_XML_FORMAT_WSP, (object)("The loaded workspace file: '" + filePath + "' does not contain correct version info. Cannot open this file."));
+                                    ret = new OpenFileResult(OPEN_FILE_RESULT.INVALID_XML_FORMAT_WSP, "The loaded workspace file: '" + filePath + "' does not contain correct version info. Cannot open this file.");
                                 }
                                 else
                                 {
@@ -459,7 +459,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                             }
                             else
                             {
-                                ret = new OpenFileResult(OPEN_FILE_RESULT.INVALID_XML_FORMAT_WSP, (object)("The loaded workspace file: " + filePath + " has a wrong format."));
+                                ret = new OpenFileResult(OPEN_FILE_RESULT.INVALID_XML_FORMAT_WSP, "The loaded workspace file: " + filePath + " has a wrong format.");
                                 QSMResult.LogError("The loaded workspace file: " + filePath + " has a wrong format.", QSM_RESULT.ERROR_UNKNOWN);
                             }
                         }
@@ -467,14 +467,14 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                     }
                     else
                     {
-                        ret = new OpenFileResult(OPEN_FILE_RESULT.UNKNOWN_FILE_EXTENSION, (object)("The loaded file: " + filePath + " has unknown extnsion. Currently we only support .qwsp/.acdb"));
+                        ret = new OpenFileResult(OPEN_FILE_RESULT.UNKNOWN_FILE_EXTENSION, "The loaded file: " + filePath + " has unknown extnsion. Currently we only support .qwsp/.acdb");
                         result.LogError(QSM_RESULT.ERROR_INVALID_FILE_TYPE, "The loaded file: " + filePath + " has unknown extnsion. Currently we only support .qwsp/.acdb");
                     }
                 }
                 catch (Exception exception)
                 {
                     Logger.Instance.LogEx(LogMsgTypes.Error, this.GetType().Name, "Encountered Exception while Opening the file :" + filePath, exception.Message + "\r\n" + exception.StackTrace);
-                    ret = new OpenFileResult(OPEN_FILE_RESULT.UNKNOWN, (object)"Unknown Exception encountered while opening the files. Please refer to QACT Log file for more information");
+                    ret = new OpenFileResult(OPEN_FILE_RESULT.UNKNOWN, "Unknown Exception encountered while opening the files. Please refer to QACT Log file for more information");
                 }
                 qbr.Close();
                 qfsObj.Close();
@@ -519,7 +519,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                         {
                             errors[item.FilePath] = item.VersionInfo;
                         }
-                        OpenFileResult res = new OpenFileResult(OPEN_FILE_RESULT.UNSUPPORTED_ACDB_VERSION, (object)errors);
+                        OpenFileResult res = new OpenFileResult(OPEN_FILE_RESULT.UNSUPPORTED_ACDB_VERSION, errors);
                         ret = res;
                         break;
                     }
@@ -542,7 +542,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                     {
                         errors[item.FilePath] = item.VersionInfo;
                     }
-                    OpenFileResult res = new OpenFileResult(OPEN_FILE_RESULT.INCOMPATIBLE_ACDB_VERSION_WSP, (object)errors);
+                    OpenFileResult res = new OpenFileResult(OPEN_FILE_RESULT.INCOMPATIBLE_ACDB_VERSION_WSP, errors);
                     ret = res;
                     break;
                 }
@@ -614,7 +614,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                     {
                         errors[item.FilePath] = item.VersionInfo;
                     }
-                    OpenFileResult res = new OpenFileResult(OPEN_FILE_RESULT.INCOMPATIBLE_ACDB_VERSION_WSP, (object)errors);
+                    OpenFileResult res = new OpenFileResult(OPEN_FILE_RESULT.INCOMPATIBLE_ACDB_VERSION_WSP, errors);
                     ret = res;
                     break;
                 }

@@ -484,7 +484,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
 
             byte[] defaultdata = null;
 
-            result = GetSystemDefaultData((AcdbTableDefaultDataInfo)AcdbTblInfo, out defaultdata);
+            result = GetSystemDefaultData(AcdbTblInfo, out defaultdata);
 
             // Cal data is written only when a default payload was produced. Otherwise the lookup's
             // own result is returned unchanged.
@@ -549,7 +549,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
 
             byte[] defaultdata = null;
 
-            result = GetSystemDefaultData((AcdbTableDefaultDataInfo)AcdbTblInfo, out defaultdata);
+            result = GetSystemDefaultData(AcdbTblInfo, out defaultdata);
 
             if (result.Code == QSM_RESULT.SUCCESS)
             {

@@ -113,7 +113,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                             // present, the PARAM key must be present too, or the indexer throws.
                             if (!paramId.HasValue)
                             {
-                                paramId = (uint)indices.IndicesList[TABLE_INDEX.PARAM];
+                                paramId = indices.IndicesList[TABLE_INDEX.PARAM];
                             }
                             // Only entries carrying the first parameter trigger the writes.
                             // Entries for the old module's other parameters are only removed.
@@ -263,7 +263,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
             uint voiceBandWidth = 0;
             if (indices.IndicesList.ContainsKey(TABLE_INDEX.VOICE_BANDWIDTH))
             {
-                voiceBandWidth = (uint)indices.IndicesList[TABLE_INDEX.VOICE_BANDWIDTH];
+                voiceBandWidth = indices.IndicesList[TABLE_INDEX.VOICE_BANDWIDTH];
             }
 
             //Get Voice related SampleRate from voiceBandWidth Table
@@ -318,23 +318,23 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
 
             if (indices.IndicesList.ContainsKey(TABLE_INDEX.SAMPLERATE))
             {
-                samplingRate = (uint)indices.IndicesList[TABLE_INDEX.SAMPLERATE];
+                samplingRate = indices.IndicesList[TABLE_INDEX.SAMPLERATE];
             }
             else if (indices.IndicesList.ContainsKey(TABLE_INDEX.SAMPLERATE_RX))
             {
-                samplingRate = (uint)indices.IndicesList[TABLE_INDEX.SAMPLERATE_RX];
+                samplingRate = indices.IndicesList[TABLE_INDEX.SAMPLERATE_RX];
             }
             else if (indices.IndicesList.ContainsKey(TABLE_INDEX.SAMPLERATE_TX))
             {
-                samplingRate = (uint)indices.IndicesList[TABLE_INDEX.SAMPLERATE_TX];
+                samplingRate = indices.IndicesList[TABLE_INDEX.SAMPLERATE_TX];
             }
             else if (indices.IndicesList.ContainsKey(TABLE_INDEX.AFE_SAMPLERATE_RX))
             {
-                samplingRate = (uint)indices.IndicesList[TABLE_INDEX.AFE_SAMPLERATE_RX];
+                samplingRate = indices.IndicesList[TABLE_INDEX.AFE_SAMPLERATE_RX];
             }
             else if (indices.IndicesList.ContainsKey(TABLE_INDEX.AFE_SAMPLERATE_TX))
             {
-                samplingRate = (uint)indices.IndicesList[TABLE_INDEX.AFE_SAMPLERATE_TX];
+                samplingRate = indices.IndicesList[TABLE_INDEX.AFE_SAMPLERATE_TX];
             }
 
             return samplingRate;

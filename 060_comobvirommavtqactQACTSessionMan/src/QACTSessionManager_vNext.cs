@@ -458,7 +458,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
             {
                 // The returned interface is the manager's own object, not a clone. This differs
                 // from GetAllTopologyDefinitions, which clones each entry.
-                topologyDefIntf = topologyDef as ITopologyDefinition;
+                topologyDefIntf = topologyDef;
 
                 string msg = string.Format("Returning Topology Definition for Topology ID: {0} Area: {1}",
                                         ConverterUtils.ConvertIDUInt32ToStr(topologyID), area.ToString());

@@ -269,8 +269,8 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS
                 }
 
                 if (numOfEntriesInCdft < 0 ||
-                    (long)numOfEntriesInCdft * 4L * NumOfIDsInContentChunk > cdftAccessor.Capacity - (long)pos_cdft ||
-                    (long)numOfOfEntriesInCdot * 4L > cdotAccessor.Capacity - (long)pos_cdot)
+                    numOfEntriesInCdft * 4L * NumOfIDsInContentChunk > cdftAccessor.Capacity - pos_cdft ||
+                    numOfOfEntriesInCdot * 4L > cdotAccessor.Capacity - pos_cdot)
                 {
                     QSMResult.LogError("Number of entries in a chunk: '" + ACDBChunkIds.ConvertChunkIDtoString(this.ContentChunkID) + "' does not match its data length", QSM_RESULT.ERROR_UNKNOWN);
                     yield break;
@@ -321,8 +321,8 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS
                     break;
                 }
 
-                ulong requiredSize = (ulong)numLutElem * 4UL * (ulong)NumOfIDsInContentChunk; // 4 bytes for each Id
-                if (pos_cdft > cdftLen || requiredSize > (ulong)(cdftLen - pos_cdft))
+                ulong requiredSize = numLutElem * 4UL * (ulong)NumOfIDsInContentChunk; // 4 bytes for each Id
+                if (pos_cdft > cdftLen || requiredSize > cdftLen - pos_cdft)
                 {
                     QSMResult.LogError("Number of entries in a chunk: '" + ACDBChunkIds.ConvertChunkIDtoString(this.ContentChunkID) + "' does not match its data length", QSM_RESULT.ERROR_UNKNOWN);
                     break;
@@ -399,8 +399,8 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS
                 {
                     CommonLutChunkData lutChunkData = GetLutChunk(lookupAccessor, ref pos_lookup);
 
-                    cdftObj.UpdateReferenceCount((uint)lutChunkData.CdftOffset);
-                    cdotObj.UpdateReferenceCount((uint)lutChunkData.CdotOffset);
+                    cdftObj.UpdateReferenceCount(lutChunkData.CdftOffset);
+                    cdotObj.UpdateReferenceCount(lutChunkData.CdotOffset);
 
                     foreach(CdftCdotData cdftcdotdata in GetCdftCdotListForLutChunk(tDef, lutChunkData, contentAccessor, dataoffsetAccessor))
                     {
@@ -678,8 +678,8 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS
                     foreach (LutChunkData lutChunkData in origLutChunkData)
                     {
                         CommonLutChunkData commonLutChunkData = (CommonLutChunkData)lutChunkData;
-                        cdftObj.ReduceReferenceCount((uint)commonLutChunkData.CdftOffset);
-                        cdotObj.ReduceReferenceCount((uint)commonLutChunkData.CdotOffset);
+                        cdftObj.ReduceReferenceCount(commonLutChunkData.CdftOffset);
+                        cdotObj.ReduceReferenceCount(commonLutChunkData.CdotOffset);
                     }
                 }
 
@@ -694,8 +694,8 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS
                     byte[] cdftIdsList = CdftOffsetMap.GetRawData(l2);
                     byte[] cdotDataOffsetList = CdotOffsetMap.GetRawData(l3);
 
-                    UInt32 cdftOffset = ((CdftOffsetMap)cdftObj).Add(cdftIdsList);
-                    UInt32 cdotOffset = ((CdotOffsetMap)cdotObj).Add(cdotDataOffsetList);
+                    UInt32 cdftOffset = cdftObj.Add(cdftIdsList);
+                    UInt32 cdotOffset = cdotObj.Add(cdotDataOffsetList);
 
                     CommonLutChunkData lutchunkdata = new CommonLutChunkData(chkIds, cdftOffset, cdotOffset);
                     commonLutChunkDataPerIndex.Add(lutchunkdata);
@@ -984,8 +984,8 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS
 
                     primaryIndexList[primaryIdx].Add(commonLutChunkData);
 
-                    cdftObj.UpdateReferenceCount((uint)commonLutChunkData.CdftOffset);
-                    cdotObj.UpdateReferenceCount((uint)commonLutChunkData.CdotOffset);
+                    cdftObj.UpdateReferenceCount(commonLutChunkData.CdftOffset);
+                    cdotObj.UpdateReferenceCount(commonLutChunkData.CdotOffset);
 
                     uint pos_cdot = commonLutChunkData.CdotOffset;
 
@@ -998,7 +998,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS
                     }
 
                     uint cdotLen = dataoffsetAccessorInfo.Length;
-                    if (pos_cdot > cdotLen || (ulong)dpCount * 4UL > (ulong)(cdotLen - pos_cdot))
+                    if (pos_cdot > cdotLen || dpCount * 4UL > cdotLen - pos_cdot)
                     {
                         QSMResult.LogError("Number of entries in a chunk: '" + ACDBChunkIds.ConvertChunkIDtoString(this.DataOffsetChunkID) + "' does not match its data length", QSM_RESULT.ERROR_UNKNOWN);
                         return;
@@ -1061,10 +1061,10 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS
         public override void InitializeOffsetsMap(Dictionary<UInt64, AccessorInfo> accessorMap, ref List<OffsetMap> offsetsMapList)
         {
             AccessorInfo cdftAccessorInfo = accessorMap[ContentChunkID];
-            CdftOffsetMap cdftObj = (CdftOffsetMap)InitializeCdftMap(cdftAccessorInfo);
+            CdftOffsetMap cdftObj = InitializeCdftMap(cdftAccessorInfo);
 
             AccessorInfo cdotAccessorInfo = accessorMap[DataOffsetChunkID];
-            CdotOffsetMap cdotObj = (CdotOffsetMap)InitializeCdotMap(cdotAccessorInfo);
+            CdotOffsetMap cdotObj = InitializeCdotMap(cdotAccessorInfo);
 
             offsetsMapList.Add(cdftObj);
             offsetsMapList.Add(cdotObj);

@@ -203,7 +203,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS
                 default:
                     // Any category without a tag, including UNKNOWN, yields 0 in the low half of
                     // FileTypeID.
-                    fileType = (uint)0;
+                    fileType = 0;
                     break;
             }
 

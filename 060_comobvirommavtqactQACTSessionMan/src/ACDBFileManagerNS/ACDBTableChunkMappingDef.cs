@@ -204,7 +204,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS
                 // Stops before reading a block whose declared length would run past the chunk end,
                 // so a truncated or corrupt tail is dropped rather than throwing; the check is
                 // done in ulong so a huge size cannot wrap around uint and slip past.
-                if ((ulong)offset + (ulong)payloadSizeInBytes * 4 > cdotSize)
+                if (offset + (ulong)payloadSizeInBytes * 4 > cdotSize)
                 {
                     break;
                 }

@@ -1294,8 +1294,8 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS
                 // entry is two uints (cdft offset, cdot offset), 8 bytes. For example, 3 entries
                 // with 5 CVD ids need 60 bytes after the count.
                 if (cvdNumElements < 0
-                    || (ulong)cvdOffset + (ulong)cvdNumElements * 4 * (ulong)NumOfIDsInCvdChunk > cvdAccessorInfo.Length
-                    || (ulong)ofstOffset + (ulong)ofstNumElements * 8 > ofstAccessorInfo.Length)
+                    || cvdOffset + (ulong)cvdNumElements * 4 * (ulong)NumOfIDsInCvdChunk > cvdAccessorInfo.Length
+                    || ofstOffset + (ulong)ofstNumElements * 8 > ofstAccessorInfo.Length)
                 {
                     QSMResult.LogError("Number of entries in OFST and CVD chunks exceeds their data length", QSM_RESULT.ERROR_UNKNOWN);
                     return lutResults;
@@ -1342,8 +1342,8 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS
 
                     // The bounds are computed in ulong before reading. Each content entry is
                     // NumOfIDsInContentChunk uints and each data offset entry is one uint.
-                    if ((ulong)ofstCdftOffset + (ulong)numOfCDFT * 4 * (ulong)NumOfIDsInContentChunk > contentAccessorInfo.Length
-                        || (ulong)ofstCdotOffset + (ulong)numOfCDOT * 4 > dataAccessorInfo.Length)
+                    if (ofstCdftOffset + (ulong)numOfCDFT * 4 * (ulong)NumOfIDsInContentChunk > contentAccessorInfo.Length
+                        || ofstCdotOffset + (ulong)numOfCDOT * 4 > dataAccessorInfo.Length)
                     {
                         QSMResult.LogError("Number of entries in content and data offset chunks exceeds their data length", QSM_RESULT.ERROR_UNKNOWN);
                         return lutResults;

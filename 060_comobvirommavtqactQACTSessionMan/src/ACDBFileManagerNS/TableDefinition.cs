@@ -508,7 +508,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS
             ACDBTableChunkMappingDef profile = ACDBChunkTableMappingDefUtility.GetTableChunkMappingProfile(TableID);
             if (profile != null)
             {
-                numIndices = (int)profile.NumOfRawIDsInTbl;
+                numIndices = profile.NumOfRawIDsInTbl;
                 retVal = QSM_RESULT.SUCCESS;
             }
             return retVal;

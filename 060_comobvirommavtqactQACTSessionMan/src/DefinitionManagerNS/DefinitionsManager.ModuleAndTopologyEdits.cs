@@ -202,7 +202,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
         {
             // Overload for a single device. It passes a null second DeviceProperties to the full
             // overload.
-            return GenerateCombinationsToAdd(acdbFileManger, deviceInfo, (DeviceProperties)null, glblProperties, tableDefinition, out newIndices);
+            return GenerateCombinationsToAdd(acdbFileManger, deviceInfo, null, glblProperties, tableDefinition, out newIndices);
         }
 
         internal QSMResult GetVolumeModuleType(uint MID, uint TableID, ref global::obviro.mm.avt.FeaturePluginHost.VOLUME_MODULE_TYPE volumeModuleType)

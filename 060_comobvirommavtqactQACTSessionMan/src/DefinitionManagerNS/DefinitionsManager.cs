@@ -87,7 +87,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
             // so the success text and INFO type remain on the returned result. The cast requires
             // moduleInfo to implement IModuleDescription.
             QSMResult result = new QSMResult(QSMResult.QSM_RESULT_TYPE.INFO, QSM_RESULT.SUCCESS,
-                                  "Successfully updated module info for module ID: " + ((IModuleDescription)moduleInfo).ModuleId);
+                                  "Successfully updated module info for module ID: " + moduleInfo.ModuleId);
             QSM_RESULT qsmResult = m_XMLPredefContextMap.UpdateADSPModuleDefinition(actionType, moduleInfo);
             if (qsmResult != QSM_RESULT.SUCCESS)
             {
@@ -378,7 +378,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
             // As in the ADSP update, the result keeps its success message and INFO type when the
             // update fails, and the cast requires IModuleDescription.
             QSMResult result = new QSMResult(QSMResult.QSM_RESULT_TYPE.INFO, QSM_RESULT.SUCCESS,
-                                  "Successfully updated module info for module ID: " + ((IModuleDescription)moduleDefinition).ModuleId);
+                                  "Successfully updated module info for module ID: " + moduleDefinition.ModuleId);
             QSM_RESULT qsmResult = m_XMLPredefContextMap.UpdatexDSPModuleDefinition(type, actionType, moduleDefinition);
             if (qsmResult != QSM_RESULT.SUCCESS)
             {
@@ -613,7 +613,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                     }
                     // The AcdbVersionInfo is cast to IACDBVersionInfo, which throws
                     // InvalidCastException if the runtime type does not implement it.
-                    XMLPredefinitionContext xmlPredefContextMap = new XMLPredefinitionContext(this.PluginManager, (IACDBVersionInfo)verInfo, definitionNode);
+                    XMLPredefinitionContext xmlPredefContextMap = new XMLPredefinitionContext(this.PluginManager, verInfo, definitionNode);
                     m_XMLPredefContextMap = xmlPredefContextMap;
                     retval = QSM_RESULT.SUCCESS;
                 }
@@ -647,7 +647,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
             {
                 if (workspaceVersion >= 7)
                 {
-                    XMLPredefinitionContext xmlPredefContextMap = new XMLPredefinitionContext(this.PluginManager, (IACDBVersionInfo)verInfo);
+                    XMLPredefinitionContext xmlPredefContextMap = new XMLPredefinitionContext(this.PluginManager, verInfo);
                     m_XMLPredefContextMap = xmlPredefContextMap;
                     retval = QSM_RESULT.SUCCESS;
                 }

@@ -719,10 +719,10 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
             }
             if (cvdToUsecaseMapping.ContainsKey(cvdID))
             {
-                ListTOGUIDMapping indices = (ListTOGUIDMapping)cvdToUsecaseMapping[cvdID];
+                ListTOGUIDMapping indices = cvdToUsecaseMapping[cvdID];
                 // The use case index list is found through the Guid stored on the CVD entry. That
                 // Guid must exist in usecaseToCvdMapping, or the indexer throws.
-                List<string> indexList = new List<string>((String[])usecaseToCvdMapping[indices.guidValue].list);
+                List<string> indexList = new List<string>(usecaseToCvdMapping[indices.guidValue].list);
                 // UsecaseCombination fills its fields only when the list has exactly six entries.
                 // Otherwise it returns empty IDs.
                 usecaseCombi = new UsecaseCombination(indexList, cvdComb.VOLUME_IDX_ID);

@@ -108,7 +108,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                 // Blocks the plugin manager rejects, or that return no map, add nothing. They do
                 // not stop the loop.
                 QSMResult qsmResult = m_pluginManager.GetPIDVersionsForAModule(CALIBRATION_MODE.CM_OFFLINE, mid, version, out pidVersionMap);
-                if (QSM_RESULT.SUCCESS == (QSM_RESULT)qsmResult.Code && null != pidVersionMap)
+                if (QSM_RESULT.SUCCESS == qsmResult.Code && null != pidVersionMap)
                 {
                     foreach (uint PID in pidVersionMap.Keys)
                     {

@@ -648,7 +648,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                         // to prevent copying of unintended topology clone
                         foreach (TopologyDefinition topology in area.TopologyDefList)
                         {
-                            if (existingTopId == (uint)topology.TopologyID)
+                            if (existingTopId == topology.TopologyID)
                             {
                                 bool bFound = false;
                                 foreach (IModuleDescription moduleDesc in topology.ModuleList)
@@ -673,7 +673,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
 
                 foreach (TopologyDefinition topology in m_topologyDefinitionList)
                 {
-                    if (existingTopId == (uint)topology.TopologyID)
+                    if (existingTopId == topology.TopologyID)
                     {
                         bool bFound = false;
                         foreach (IModuleDescription module in topology.ModuleList)

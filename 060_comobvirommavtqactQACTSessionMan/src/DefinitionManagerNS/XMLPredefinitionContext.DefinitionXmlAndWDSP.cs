@@ -554,7 +554,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
             }
             if (m_WDSPMIDBlockDefMap.ContainsKey(MID))
             {
-                moduleName = ((IModuleDescription)m_WDSPMIDBlockDefMap[MID]).ModuleName;
+                moduleName = m_WDSPMIDBlockDefMap[MID].ModuleName;
                 return QSM_RESULT.SUCCESS;
             }
 

@@ -269,7 +269,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
         {
             // The incoming node is cloned, so later changes by the caller do not reach the stored
             // copy.
-            m_DefinitionsNode = (XmlNode)definitionsNode.Clone();
+            m_DefinitionsNode = definitionsNode.Clone();
 
             this.DetermineVoiceCustomTopologySupport(ref m_IsVoiceCustomTopologySupported);
 

@@ -54,7 +54,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                                 // Leaving the loop right after changing the list it enumerates
                                 // keeps the enumerator from throwing; only the first match per
                                 // area is removed.
-                                areaDef.RemoveTopologies(typedTopDef as ITopologyDefinition);
+                                areaDef.RemoveTopologies(typedTopDef);
 
                                 break;
                             }

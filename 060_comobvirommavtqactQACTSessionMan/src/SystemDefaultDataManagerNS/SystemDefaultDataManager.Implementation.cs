@@ -737,7 +737,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.SystemDefaultDataManagerNS
                                     payloadList.Add(0);
                                     payloadList.Add(0);
                                     payloadList.Add(0);
-                                    payloadList.AddRange(BitConverter.GetBytes((int)0));
+                                    payloadList.AddRange(BitConverter.GetBytes(0));
                                 }
                                 payload = payloadList.ToArray();
                                 size = (uint)payload.Length;
@@ -1488,7 +1488,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.SystemDefaultDataManagerNS
 
             long end = Stopwatch.GetTimestamp();
             long elapsed = end - start;
-            total_used_seconds_in_Processor += (double)elapsed / (double)Stopwatch.Frequency;
+            total_used_seconds_in_Processor += elapsed / (double)Stopwatch.Frequency;
             return res;
         }
 
@@ -1601,7 +1601,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.SystemDefaultDataManagerNS
 
             long end = Stopwatch.GetTimestamp();
             long elapsed = end - start;
-            total_used_seconds_in_Processor += (double)elapsed / (double)Stopwatch.Frequency;
+            total_used_seconds_in_Processor += elapsed / (double)Stopwatch.Frequency;
 
             return objResult;
         }

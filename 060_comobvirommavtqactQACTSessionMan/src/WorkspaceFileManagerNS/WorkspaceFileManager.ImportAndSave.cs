@@ -647,7 +647,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.WorkspaceFileManagerNS
                     if (m_workspaceVersion >= 7u)
                     {
                         bool bEncryptionStatus = false;
-                        bEncryptionStatus = Utilities.EncryptFile((String)PathOutput, (String)strFilePath, m_wspPassword);
+                        bEncryptionStatus = Utilities.EncryptFile(PathOutput, strFilePath, m_wspPassword);
 
                         // If encryption reports failure, no message is logged here, the temporary
                         // file is left in place and the LogSuccess below still runs.

@@ -164,7 +164,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS.ACDBV3Fi
                     QSMResult.LogError("Unsupported ACDB file version " + m_header.FileVerMaj + "." + m_header.FileVerMin + ": " + m_filePath, QSM_RESULT.ERROR_INVALID_FILE_FORMAT);
                     return QSM_RESULT.ERROR_INVALID_FILE_FORMAT;
                 }
-                if ((long)m_header.DataLen != stream.Length - HEADER_SIZE)
+                if (m_header.DataLen != stream.Length - HEADER_SIZE)
                 {
                     QSMResult.LogError("ACDB data length does not match the file size: " + m_filePath, QSM_RESULT.ERROR_LENGTH_MISMATCH);
                     return QSM_RESULT.ERROR_LENGTH_MISMATCH;
@@ -371,7 +371,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS.ACDBV3Fi
                 return new uint[0];
             }
             uint count = BitConverter.ToUInt32(data, 0);
-            if ((long)data.Length != 4 + ((long)count * entryWords * 4))
+            if (data.Length != 4 + (count * entryWords * 4))
             {
                 QSMResult.LogError("Number of entries in a chunk: '" + ACDBChunkIds.ConvertChunkIDtoString(chunkId) + "' does not match its data length", QSM_RESULT.ERROR_LENGTH_MISMATCH);
                 result = QSM_RESULT.ERROR_LENGTH_MISMATCH;
@@ -854,7 +854,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS.ACDBV3Fi
                     continue;
                 }
                 uint count = BitConverter.ToUInt32(data, 0);
-                if ((long)data.Length != 4 + ((long)count * entryWords * 4))
+                if (data.Length != 4 + (count * entryWords * 4))
                 {
                     QSMResult.LogError("Number of entries in a chunk: '" + ACDBChunkIds.ConvertChunkIDtoString(chunkId) + "' does not match its data length", QSM_RESULT.ERROR_LENGTH_MISMATCH);
                     return QSM_RESULT.ERROR_LENGTH_MISMATCH;

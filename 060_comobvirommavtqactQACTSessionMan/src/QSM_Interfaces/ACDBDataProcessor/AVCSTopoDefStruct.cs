@@ -112,7 +112,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataPro
                     else
                     {
                         // create dummy ModuleInfo with modID = 0;
-                        AVCSModuleInfo modInfo = new AVCSModuleInfo((uint)0x00);
+                        AVCSModuleInfo modInfo = new AVCSModuleInfo(0x00);
                         m_pModDefs.Add(modInfo);
                     }
                 }

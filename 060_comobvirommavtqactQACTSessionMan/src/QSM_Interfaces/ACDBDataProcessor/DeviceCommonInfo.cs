@@ -64,9 +64,9 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataPro
                 // and DeviceType at offset 4. For a 14-byte input the body then holds bytes 8 to
                 // 13, 6 bytes in all.
                 HeaderVersion = BitConverter.ToUInt32(payload, bytesParsed);
-                bytesParsed += (int) sizeof (uint);
+                bytesParsed += sizeof(uint);
                 DeviceType = BitConverter.ToUInt32(payload, bytesParsed);
-                bytesParsed += (int) sizeof (uint);
+                bytesParsed += sizeof(uint);
                 if (payload.Length > bytesParsed)
                 {
                     m_payload = new byte[payload.Length - bytesParsed];

@@ -59,7 +59,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataPro
             {
                 foreach (uint key in m_PropertiesMap.Keys)
                 {
-                    uint pId = (uint)key;
+                    uint pId = key;
                     // Only the topology-bearing property IDs are checked. Every other ID resets
                     // the result to false, so an earlier false never leaks past the switch.
                     switch (pId)

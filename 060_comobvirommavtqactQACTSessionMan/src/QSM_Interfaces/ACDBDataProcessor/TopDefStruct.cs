@@ -68,7 +68,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataPro
                     else
                     {
                         // create dummy ModuleInfo with modID = 0;
-                        ModuleInfo modInfo = new ModuleInfo ((uint)0x00);
+                        ModuleInfo modInfo = new ModuleInfo (0x00);
                         m_modInfoList.Add(modInfo);
                     }
                 }
@@ -87,7 +87,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataPro
 
             for (int i = 0; i < NUMOFMODULES; ++i)
             {
-                ModuleInfo modInfo = new ModuleInfo((uint)0x00);
+                ModuleInfo modInfo = new ModuleInfo(0x00);
                 m_modInfoList.Add(modInfo);
             }
         }
@@ -125,7 +125,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataPro
             m_numOfMoudles = 0x00;
             for (int i = 0; i < NUMOFMODULES; ++i)
             {
-                ModuleInfo modInfo = new ModuleInfo((uint)0x00);
+                ModuleInfo modInfo = new ModuleInfo(0x00);
                 m_modInfoList.Add(modInfo);
             }
         }

@@ -223,9 +223,9 @@ public class AMDBModule : IComparable<AMDBModule>
         tlv_length = 24; /* Length of Payload data*/
         byte_array.AddRange(BitConverter.GetBytes(tlv_length)); // Chunk az_length[3]
 
-        byte_array.AddRange(BitConverter.GetBytes((uint)m_Moduletype)); // Module az_module_type[4/5]
-        byte_array.AddRange(BitConverter.GetBytes((uint)m_ID1)); // Module az_module_id[6/7]
-        byte_array.AddRange(BitConverter.GetBytes((uint)m_ID2)); // Module az_key[8/9]
+        byte_array.AddRange(BitConverter.GetBytes(m_Moduletype)); // Module az_module_type[4/5]
+        byte_array.AddRange(BitConverter.GetBytes(m_ID1)); // Module az_module_id[6/7]
+        byte_array.AddRange(BitConverter.GetBytes(m_ID2)); // Module az_key[8/9]
 
         /*FLAGS*/
         byte_array.AddRange(BitConverter.GetBytes(AMDBDataHelper.AMDB_CFG_CHUNK_ID_FLAGS));
@@ -234,8 +234,8 @@ public class AMDBModule : IComparable<AMDBModule>
         byte_array.AddRange(BitConverter.GetBytes(tlv_length));  // Chunk az_length[1]
       
         // Two 16-bit flags, 4 bytes in total, while the length field states 16.
-        byte_array.AddRange(BitConverter.GetBytes((UInt16)m_Needed)); // Flags az_module_flag 
-        byte_array.AddRange(BitConverter.GetBytes((UInt16)m_Preload)); // Flags az_preload_flag  
+        byte_array.AddRange(BitConverter.GetBytes(m_Needed)); // Flags az_module_flag 
+        byte_array.AddRange(BitConverter.GetBytes(m_Preload)); // Flags az_preload_flag  
 
         if (!isBuiltinType)
         {
@@ -248,7 +248,7 @@ public class AMDBModule : IComparable<AMDBModule>
             tlv_length = 28 + file_name_array.Length + tag1_array.Length + tag2_array.Length;/* Size of Payload data*/
             byte_array.AddRange(BitConverter.GetBytes(tlv_length));  // Chunk az_length[3]
 
-            byte_array.AddRange(BitConverter.GetBytes((uint)this.m_Interfacetype)); // az_module_interface
+            byte_array.AddRange(BitConverter.GetBytes(this.m_Interfacetype)); // az_module_interface
             byte_array.AddRange(BitConverter.GetBytes((uint)file_name_array.Length)); // az_file_name_len
             byte_array.AddRange(file_name_array); // az_file_path
             byte_array.AddRange(BitConverter.GetBytes((uint)tag1_array.Length)); // tag1_array
