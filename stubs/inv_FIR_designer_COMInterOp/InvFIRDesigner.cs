@@ -181,7 +181,7 @@ namespace inv_FIR_designer_COMInterOp
                 error = ERR_NOT_READY;
                 return;
             }
-            len = (uint)Math.Min(Math.Min(len, (uint)coeffs.Length), (uint)_invCoeffs.Length);
+            len = Math.Min(Math.Min(len, (uint)coeffs.Length), (uint)_invCoeffs.Length);
             Array.Copy(_invCoeffs, coeffs, (int)len);
             error = ERR_NONE;
         }
@@ -323,7 +323,7 @@ namespace inv_FIR_designer_COMInterOp
             var re = (double[])specRe.Clone();
             var im = (double[])specIm.Clone();
             Fft(re, im, true);
-            len = (uint)Math.Min(Math.Min(len, (uint)coeffs.Length), (uint)re.Length);
+            len = Math.Min(Math.Min(len, (uint)coeffs.Length), (uint)re.Length);
             Array.Copy(re, coeffs, (int)len);
         }
 
