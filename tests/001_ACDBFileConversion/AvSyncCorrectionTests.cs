@@ -41,7 +41,7 @@ namespace QACT.Tests.ACDBFileConversion
             string dir = WorkspaceOpenTests.NewFolder();
             string wsp = WorkspaceOpenTests.WriteWorkspace(dir, "7", "<DEFINITIONS><TABLE_LIST /><INDEX_LIST /><DEVICE_PROPERTIES /><GLOBAL_PROPERTIES /><PROCID_LIST /><VOCODER_LIST /></DEFINITIONS><ADSP />",
                 WriteAcdb(ACDBFileTypes.AUDIOVOICE), WriteAcdb(ACDBFileTypes.GLOBAL));
-            IACDBDataProcessor session = (IACDBDataProcessor)QACTSessionManagerUtility.CreateInstance();
+            IACDBDataProcessor session = QACTSessionManagerUtility.CreateInstance();
             Assert.Equal(QSM_RESULT.SUCCESS, session.OpenFile(wsp, true).Code);
             List<IACDBFileManager> files;
             ((IQACTSessionManager)session).GetACDBFileManagers(out files);

@@ -57,7 +57,7 @@ namespace QACT.Tests.QACTUtility
 
         private static byte[] Read(string wsp, uint table = 0xC, uint primary = 0x100, uint secondary = 0x200)
         {
-            IACDBDataProcessor session = (IACDBDataProcessor)QACTSessionManagerUtility.CreateInstance();
+            IACDBDataProcessor session = QACTSessionManagerUtility.CreateInstance();
             Assert.Equal(QSM_RESULT.SUCCESS, session.OpenFile(wsp, true).Code);
             byte[] data;
             Assert.Equal(QSM_RESULT.SUCCESS, session.GetData(table, new PrimaryIndices(primary), new SecondaryIndices(secondary), out data).Code);

@@ -18,7 +18,7 @@ namespace QACT.Tests.SessionManager
             // A built-in module: no load-info chunk, a UI chunk.
             byte[] second = new AMDBModule(1, 1, 16, 0, 0, 0, 0x10002, 0, 1, 1, "", "", "", "MODB").GetBytes(true);
 
-            IAMDBDataProcessor session = (IAMDBDataProcessor)QACTSessionManagerUtility.CreateInstance();
+            IAMDBDataProcessor session = QACTSessionManagerUtility.CreateInstance();
             List<AMDBModule> modules = session.ParseModuleInfoContent(first.Concat(second).ToArray());
 
             Assert.Equal(2, modules.Count);

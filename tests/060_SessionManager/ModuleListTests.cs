@@ -21,7 +21,7 @@ namespace QACT.Tests.SessionManager
         {
             string wsp = WorkspaceOpenTests.WriteWorkspace(WorkspaceOpenTests.NewFolder(), "7", WorkspaceOpenTests.Definitions, ACDBV3FileTests.WriteGlobalFile(2, false));
             IQACTSessionManager session = QACTSessionManagerUtility.CreateInstance();
-            Assert.Equal(QSM_RESULT.SUCCESS, ((IACDBDataProcessor)session).OpenFile(wsp, true).Code);
+            Assert.Equal(QSM_RESULT.SUCCESS, session.OpenFile(wsp, true).Code);
             IModuleDiscoveryDataProcessor modules = session.ModuleDiscoveryDataProcessorHandle;
             Assert.Equal(QSM_RESULT.SUCCESS, modules.UpdateModuleDefinition(DSP_TYPE.ADSP, ACTION_TYPE.ADD, Module("OLD")).Code);
 

@@ -12,7 +12,7 @@ namespace QACT.Tests.SessionManager
         {
             // The global file holds no voice volume levels, so preparing the default data fails.
             string wsp = WorkspaceOpenTests.WriteWorkspace(WorkspaceOpenTests.NewFolder(), "7", WorkspaceOpenTests.Definitions, ACDBV3FileTests.WriteGlobalFile(2, false));
-            IACDBDataProcessor session = (IACDBDataProcessor)QACTSessionManagerUtility.CreateInstance();
+            IACDBDataProcessor session = QACTSessionManagerUtility.CreateInstance();
             Assert.Equal(QSM_RESULT.SUCCESS, session.OpenFile(wsp, true).Code);
 
             byte[] payload;

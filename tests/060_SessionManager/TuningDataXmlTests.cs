@@ -12,7 +12,7 @@ namespace QACT.Tests.SessionManager
         {
             string dir = WorkspaceOpenTests.NewFolder();
             string wsp = WorkspaceOpenTests.WriteWorkspace(dir, "7", WorkspaceOpenTests.Definitions, ACDBV3FileTests.WriteGlobalFile(2, false));
-            IACDBDataProcessor session = (IACDBDataProcessor)QACTSessionManagerUtility.CreateInstance();
+            IACDBDataProcessor session = QACTSessionManagerUtility.CreateInstance();
             Assert.Equal(QSM_RESULT.SUCCESS, session.OpenFile(wsp, true).Code);
             string xml = Path.Combine(dir, "tuning.xml");
             Assert.Equal(QSM_RESULT.SUCCESS, session.ExportTuningDataToXML(xml).Code);
