@@ -160,7 +160,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
           WDSPDeviceProperties l_wdspDevProp = new WDSPDeviceProperties(l_devID);
 
           DeviceName l_devName = new DeviceName(l_deviceName);
-          if (!l_wdspDevProp.AddPropertyData(78399u, l_devName))
+          if (!l_wdspDevProp.AddPropertyData(ResourcesLibrary.WDSPDevicePropertyPIDs.DEVICE_NAME, l_devName))
           {
             return QSM_RESULT.ERROR_UNKNOWN;
           }
