@@ -641,7 +641,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
             IACDBFileManager afm;
             m_qwspFileManager.GetGlobalACDBFileManager(out afm);
             //replacing for Avcstopologyseqinfo
-            afm.GetGlobalPropertyData(78247u, out data);
+            afm.GetGlobalPropertyData(_AVCS_TOPO_SEQ_PROPERTY, out data);
             AVCSTopologySeqInfo avcsTopologyInfo;
             if (data != null)
             {
@@ -659,11 +659,11 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                     }
 
                 }
-                afm.SetGlobalPropertyData(78247u, avcsTopologyInfo);
+                afm.SetGlobalPropertyData(_AVCS_TOPO_SEQ_PROPERTY, avcsTopologyInfo);
             }
 
             //replacing for AVCSTopoSeqWithProcIDInfo
-            afm.GetGlobalPropertyData(78508u, out data);
+            afm.GetGlobalPropertyData(_AVCS_TOPO_SEQ_WITH_PROC_ID_PROPERTY, out data);
            
             if (data != null)
             {
@@ -693,7 +693,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                     }
 
                 }
-                afm.SetGlobalPropertyData(78508u, avcsTopologyProcIdInfo);                    
+                afm.SetGlobalPropertyData(_AVCS_TOPO_SEQ_WITH_PROC_ID_PROPERTY, avcsTopologyProcIdInfo);                    
                 
             }
 
