@@ -56,11 +56,11 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
             VoiceTopology VTopology = null;
 
             // The property ID selects which topology the device supplies and which area it is
-            // looked up in. For example, an RX device with 0x113B0 or 0x13150 uses AFE_RX,
-            // while a TX device uses AFE_TX.
+            // looked up in. For example, an RX device with AFE_CMN_TOPID or AFE_CMN_TOPID_V2 uses
+            // AFE_RX, while a TX device uses AFE_TX.
             switch (propertyID)
             {
-                case 0x113AF:
+                case ResourcesLibrary.ACDBV3DevicePropertyPIDS.VOCPROC_CMN_TOPID:
                     {
                         VTopology = deviceInfo.GetVoiceTopology();
                         area = AREA.VOICE_COPP_TX;
@@ -72,13 +72,13 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                         }
                         break;
                     }
-                case 0x12E12:
+                case ResourcesLibrary.ACDBV3DevicePropertyPIDS.LSM_TOPID:
                     {
                         VTopology = deviceInfo.GetLSMTopology();
                         area = AREA.LSM;
                         break;
                     }
-                case 0x113B0:
+                case ResourcesLibrary.ACDBV3DevicePropertyPIDS.AFE_CMN_TOPID:
                     {
                         VTopology = deviceInfo.GetAfeTopology();
                         area = AREA.AFE_TX;
@@ -89,7 +89,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                         break;
                     }
 
-                case 0x13150:
+                case ResourcesLibrary.ACDBV3DevicePropertyPIDS.AFE_CMN_TOPID_V2:
                     {
                         VTopology = deviceInfo.GetAfeTopologyV2();
                         area = AREA.AFE_TX;
