@@ -21,8 +21,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
     class Convert_9_0_4_to_9_0_5 : ACDBConverter
     {
         /// <summary>
-        /// Module and parameter IDs for the AudioSphere module. Line 192 repeats the module ID as a
-        /// literal, so a change here must be made there too.
+        /// Module and parameter IDs for the AudioSphere module.
         /// </summary>
         private const int AUDIOSPHERE_MODULE_ID = 0x00010916;
         private const int AUDIOSPHERE_PARAM_ID_STRENGTH = 0x00010917;
