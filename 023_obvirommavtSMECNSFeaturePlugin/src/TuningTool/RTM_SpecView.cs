@@ -1315,7 +1315,6 @@ namespace obviro.mm.avt.SMECNSFeaturePlugin.TuningTool
 
             if (!m_registeredLogCodes.Contains(Constants.RTM_STATE_LOG_CODE))
             {
-                // 0x184b is the same value as 0x184B.
                 success = RegisterLogCode(Constants.RTM_STATE_LOG_CODE);
                 if (success)
                 {
