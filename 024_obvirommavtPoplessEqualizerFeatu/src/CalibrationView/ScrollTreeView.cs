@@ -42,10 +42,9 @@ namespace obviro.mm.avt.PoplessEqualizerFeaturePlugin.CalibrationView
             try
             {
 
-                // 0x0115 is WM_VSCROLL, 0xE9 is SBM_SETSCROLLINFO (233) and 522 is WM_MOUSEWHEEL.
                 // The event is raised before base processing, so the snapshot can hold the
                 // position from before this message moves it.
-                if (m.Msg == NativeMethods.WM_VSCROLL  || m.Msg == NativeMethods.SBM_SETSCROLLINFO || m.Msg == NativeMethods.WM_MOUSEWHEEL) //0x020A
+                if (m.Msg == NativeMethods.WM_VSCROLL  || m.Msg == NativeMethods.SBM_SETSCROLLINFO || m.Msg == NativeMethods.WM_MOUSEWHEEL)
                 {
                     RaiseScrollEvent(m.HWnd);
                 }
