@@ -46,8 +46,7 @@ namespace obviro.mm.avt.QACT.Model
             if (codecId.Contains("&"))
             {
                 // An ID such as "5&7" becomes "CODEC_TX_5&CODEC_RX_7": the first part gets the TX
-                // prefix and the second gets the RX prefix. Empty
-                // parts are dropped before counting.
+                // prefix and the second gets the RX prefix. Empty parts are dropped before counting.
                 string[] codecIdStrs = codecId.Split(new char[] { '&' }, StringSplitOptions.RemoveEmptyEntries);
                 // Only an exact two-part split fills the list. Any other count leaves it empty, so
                 // the name attribute below is set to an empty string.
@@ -711,8 +710,8 @@ namespace obviro.mm.avt.QACT.Model
             add
             {
                 // The subscription list is swapped with compare-and-exchange. If another thread
-                // changed m_logPacketReceived between the read and the swap, the loop rebuilds the list from the
-                // newer value and tries again, so no concurrent add is lost.
+                // changed m_logPacketReceived between the read and the swap, the loop rebuilds the
+                // list from the newer value and tries again, so no concurrent add is lost.
                 EventHandler<CPLogPacketReceivedEventArg> current = m_logPacketReceived;
                 EventHandler<CPLogPacketReceivedEventArg> previous;
                 do
