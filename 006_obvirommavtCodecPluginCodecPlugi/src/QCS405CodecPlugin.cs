@@ -62,7 +62,6 @@ namespace obviro.mm.avt.CodecPlugin.CodecPlugins.QCS405
         /// </summary>
         protected override bool IsADIECodecSupported_1_0(ICPH_RealtimeTuning h_registerRTCTuning)
         {
-            // Bug10322.JIRA60 CP UI - New plugin to check compatibility 
             // Codec and version of the target
             string codecId, version;
             h_registerRTCTuning.GetCodecInfo(out codecId, out version);
@@ -88,7 +87,6 @@ namespace obviro.mm.avt.CodecPlugin.CodecPlugins.QCS405
         /// </summary>
         protected override bool IsADIECodecSupported_1_2(ICPH_RealtimeTuning h_registerRTCTuning)
         {
-            // Bug10322.JIRA60 CP UI - New plugin to check compatibility 
             // Codec and version of the target
             List<ADIECodecInfo> codecs;
             h_registerRTCTuning.GetCodecInfo_V2(out codecs);
@@ -125,7 +123,6 @@ namespace obviro.mm.avt.CodecPlugin.CodecPlugins.QCS405
         /// </summary>
         public override List<String> GetSupportedADIECodecs()
         {
-            // Bug7294.JIRA21 [CP UI] The WCD codecs are sorted incorrectly
             // Replaced sortedSet with a List
             XmlDocument doc = null;
             XmlReadResource.ReadResource(QCS405_ADIE_DEF, ref doc);
@@ -147,7 +144,6 @@ namespace obviro.mm.avt.CodecPlugin.CodecPlugins.QCS405
 
         public override List<ADIECodecInfo> GetSupportedADIECodecs_V2()
         {
-            // Bug7294.JIRA21 [CP UI] The WCD codecs are sorted incorrectly
             // Replaced sortedSet with a List
             XmlDocument doc = null;
             XmlReadResource.ReadResource(QCS405_ADIE_DEF, ref doc);
