@@ -510,7 +510,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                     mid == 0x00010EE2
                    )
                 {
-                    //ignore these, even if they are not found in session, user won't even be able to tell a diff due to any missing params, so skip flagging them as error modules. ==> bug tracker #611 and # 615
+                    //ignore these, even if they are not found in session, user won't even be able to tell a diff due to any missing params, so skip flagging them as error modules.
                     continue;
                 }
                 // Set only for modules that reach the report, so the error header appears only
