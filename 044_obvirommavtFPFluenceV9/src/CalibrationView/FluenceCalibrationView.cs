@@ -34,7 +34,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView
             // instance holds from then on.
             _checkBoxEnablePIds = new List<uint>()
             {
-                0x10E00,
+                Constants.PARAM_ID_VOICE_MOD_ENABLE,
             };
         }
 
