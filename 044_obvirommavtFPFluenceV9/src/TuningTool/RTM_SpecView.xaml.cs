@@ -154,7 +154,7 @@ namespace obviro.mm.avt.FP_FluenceV9.TuningTool
             _defManager = iDefManager;
             // Only these three module ids get the complex AF coefficient view; every other id gets
             // AFCoeffsView.
-            if (_moduleId == 69433 || _moduleId == 69432 || _moduleId == 67922)
+            if (_moduleId == Constants.MODULE_ID_MM_FLUENCE_SB || _moduleId == Constants.MODULE_ID_SM_FLUENCE_SB || _moduleId == 67922)
             {
                 _isSubbandModule = true;
             }
@@ -203,24 +203,24 @@ namespace obviro.mm.avt.FP_FluenceV9.TuningTool
 
             if (_isSubbandModule)
             {
-                // Module 69432 subscribes one PID and 69433 subscribes two. Any other subband id
-                // (here only 67922) subscribes all eight.
-                List<uint> featureRtmList = new List<uint>{0x1098E};
-                List<uint> erleRtmList = new List<uint> {0x1098E, 0x1098F};
+                // MODULE_ID_SM_FLUENCE_SB subscribes one PID and MODULE_ID_MM_FLUENCE_SB two. Any
+                // other subband id (here only 67922) subscribes all eight.
+                List<uint> featureRtmList = new List<uint>{Constants.PARAM_ID_SEC_AF_COEFFS_MONITOR_MIC0};
+                List<uint> erleRtmList = new List<uint> {Constants.PARAM_ID_SEC_AF_COEFFS_MONITOR_MIC0, Constants.PARAM_ID_SEC_AF_COEFFS_MONITOR_MIC1};
                 //if the module id corresponds to FFE all PIDs should be added
                 //otherwise only the PIDs corresponding to the module should be added
                 List<uint> allPidsList = new List<uint>
                                              {
-                                                 0x1098E, 
-                                                 0x1098F, 
-                                                 0x109D8,
-                                                 0x109D9,
-                                                 0x109DA,
-                                                 0x109DB,
-                                                 0x109DC,
-                                                 0x109DD
+                                                 Constants.PARAM_ID_SEC_AF_COEFFS_MONITOR_MIC0, 
+                                                 Constants.PARAM_ID_SEC_AF_COEFFS_MONITOR_MIC1, 
+                                                 Constants.PARAM_ID_SEC_AF_COEFFS_MONITOR_MIC2,
+                                                 Constants.PARAM_ID_SEC_AF_COEFFS_MONITOR_MIC3,
+                                                 Constants.PARAM_ID_SEC_AF_COEFFS_MONITOR_MIC4,
+                                                 Constants.PARAM_ID_SEC_AF_COEFFS_MONITOR_MIC5,
+                                                 Constants.PARAM_ID_SEC_AF_COEFFS_MONITOR_MIC6,
+                                                 Constants.PARAM_ID_SEC_AF_COEFFS_MONITOR_MIC7
                                              };
-                List<uint> rtmPidsList = _moduleId == 69432 ? featureRtmList : (_moduleId == 69433 ? erleRtmList : allPidsList);
+                List<uint> rtmPidsList = _moduleId == Constants.MODULE_ID_SM_FLUENCE_SB ? featureRtmList : (_moduleId == Constants.MODULE_ID_MM_FLUENCE_SB ? erleRtmList : allPidsList);
 
                 // m_iModuleDef is passed here, after InitializeRTMPIDList has tried to load it. It
                 // is still null if the definitions manager had none.
@@ -230,7 +230,7 @@ namespace obviro.mm.avt.FP_FluenceV9.TuningTool
             }
             else
             {
-                m_afCoeffsView = new AFCoeffsView(69309);
+                m_afCoeffsView = new AFCoeffsView(Constants.PARAM_ID_FLUENCE_CMN_LEC_AF_COEFF_MONITOR);
                 m_afCoeffsTab.Content = m_afCoeffsView;
             }
             // _polarActGui is created only for these two ids. Every other use of it is guarded by
