@@ -221,8 +221,7 @@ namespace obviro.mm.avt.MC_FIR_FeaturePlugin.CalibrationView
         protected override CopyModuleDataDelegate GetBatchCopyFunctionPointer(
             CALIBRATION_MODE mode, UInt32 moduleID)
         {
-            uint channelsModId = Utility.MID_AUDIO_MULTICHAN_FIR;
-            if (moduleID == channelsModId)
+            if (moduleID == Utility.MID_AUDIO_MULTICHAN_FIR)
             {
                 return new CopyModuleDataDelegate(CopyModuleData);
             }
