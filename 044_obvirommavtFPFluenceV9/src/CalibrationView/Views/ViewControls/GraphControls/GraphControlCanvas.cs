@@ -29,38 +29,39 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.ViewControls.GraphCon
         private DrawingVisual m_presetVisualCircle;
         private DrawingVisual m_presetVisualLShape;
         private DrawingVisual m_micLegendsVisual;
-        private OnSizeChangedDelegate et;
+        private OnSizeChangedDelegate m_sizeChangedHandlers;
         public event OnSizeChangedDelegate OnSizeChanged
         {
-            // Lock-free add: take a snapshot of et, build the combined delegate, and publish it
-            // with CompareExchange only if no other thread replaced et in the meantime. Otherwise
-            // retry with the value that won, so concurrent subscribers are never lost.
+            // Lock-free add: take a snapshot of m_sizeChangedHandlers, build the combined delegate,
+            // and publish it with CompareExchange only if no other thread replaced
+            // m_sizeChangedHandlers in the meantime. Otherwise retry with the value that won, so
+            // concurrent subscribers are never lost.
             add {
-                OnSizeChangedDelegate d = et;
+                OnSizeChangedDelegate d = m_sizeChangedHandlers;
                 OnSizeChangedDelegate e;
                 do
                 {
                     e = d;
                     OnSizeChangedDelegate n = (OnSizeChangedDelegate)(
                         Delegate.Combine(e, value));
-                    // CompareExchange returns the value it found in et. The loop ends only when
-                    // that equals the snapshot, which means the swap took effect.
-                    d = System.Threading.Interlocked.CompareExchange(ref et, n, e);
+                    // CompareExchange returns the value it found in m_sizeChangedHandlers. The loop
+                    // ends only when that equals the snapshot, which means the swap took effect.
+                    d = System.Threading.Interlocked.CompareExchange(ref m_sizeChangedHandlers, n, e);
                 }while (d != e);
             }
 
             remove
             {
                 // Same retry loop as add. Removing a handler that was never added leaves the list
-                // as it was, and removing the last one leaves et null.
-                OnSizeChangedDelegate d = et;
+                // as it was, and removing the last one leaves m_sizeChangedHandlers null.
+                OnSizeChangedDelegate d = m_sizeChangedHandlers;
                 OnSizeChangedDelegate e;
                 do
                 {
                     e = d;
                     OnSizeChangedDelegate n = (OnSizeChangedDelegate)(
                         Delegate.Remove(e, value));
-                    d = System.Threading.Interlocked.CompareExchange(ref et, n, e);
+                    d = System.Threading.Interlocked.CompareExchange(ref m_sizeChangedHandlers, n, e);
                 }while(d != e);
             }
         }
@@ -1359,9 +1360,9 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.ViewControls.GraphCon
             // and visuals.
             UpdateWholeLayout();
 
-            if (et != null)
+            if (m_sizeChangedHandlers != null)
             {
-                et();
+                m_sizeChangedHandlers();
             }
         }
 
