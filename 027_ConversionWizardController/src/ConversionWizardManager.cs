@@ -446,7 +446,7 @@ namespace ConversionWizardController
                 }
 
                 //find VERSIONS with major minor and rev of the file
-                bool flag = false;
+                bool versionFound = false;
                 XmlNode supportedVersion = null;
                 // This iterates the child nodes of the product line, which are the groups. The
                 // VERSIONS of each group are searched.
@@ -467,10 +467,10 @@ namespace ConversionWizardController
                                 // accepted, including one that has a cplnum attribute.
                                 if (!plInfo.HasValue || version.Attributes["cplnum"].Value == plInfo.ToString()) //do null check if cplinfo is not in version list
                                 {
-                                    flag = true;
+                                    versionFound = true;
                                     supportedVersion = version;
                                     // This break leaves only the inner loop, so the outer loop
-                                    // keeps scanning groups. The flag is not reset, but a later
+                                    // keeps scanning groups. versionFound is not reset, but a later
                                     // match in another group would replace supportedVersion.
                                     break;
                                 }
@@ -479,7 +479,7 @@ namespace ConversionWizardController
                     }
                 }
 
-                if (!flag)
+                if (!versionFound)
                 {
                     throw new Exception("ACDB version: '" + acdbSuite + "_" + major + "_" + minor + "_" + revision + "' is not supported.");
                 }
@@ -978,7 +978,7 @@ namespace ConversionWizardController
 
                 // CplInfo is set only when the flag is non-zero, so ParseConversionListToBytes
                 // writes the same flag and cpl field back.
-                converList.Add(new AcdbVersionInfo(swpname, major[0], minor[0], revision[0], codecName, boolByte[0] != 0 ? (uint?)cplInfo[0] : null));
+                converList.Add(new AcdbVersionInfo(swpname, major[0], minor[0], revision[0], codecName, boolByte[0] != 0 ? cplInfo[0] : null));
             }
 
             return converList;

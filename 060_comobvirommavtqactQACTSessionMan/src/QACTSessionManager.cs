@@ -89,7 +89,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
         public QSMResult OpenFile(string strFilePath, bool ignoreAcdbVersion, out OpenFileResult openFileResult)
         {
             QSMResult qSMResult = new QSMResult();
-            uint num = 0u;
+            uint workspaceVersion = 0u;
             AcdbVersionInfo acdbVersionInfo = null;
             if (this.m_qwspFileManager == null)
             {
@@ -102,14 +102,14 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                     this.m_qwspFileManager = null;
                     return qSMResult;
                 }
-                // num receives the workspace file version; it picks the definition set further
+                // workspaceVersion receives the workspace file version; it picks the definition set further
                 // down and can be raised by update_wkspVer_for_online_connection.
-                this.m_qwspFileManager = WorkspaceFileManager.CreateInstance(strFilePath, ref qSMResult, out num, out openFileResult);
+                this.m_qwspFileManager = WorkspaceFileManager.CreateInstance(strFilePath, ref qSMResult, out workspaceVersion, out openFileResult);
                 // If creation fails or returns null, the result from CreateInstance is returned as
                 // is, and m_qwspFileManager may hold that null.
                 if (qSMResult.Code == QSM_RESULT.SUCCESS && this.m_qwspFileManager != null)
                 {
-                    this.m_definitionsManager.SetWorkspaceFileVersion((int)num);
+                    this.m_definitionsManager.SetWorkspaceFileVersion((int)workspaceVersion);
                     // Takes the version of the first file whose SWP name is not "AMDB". If every
                     // file is AMDB, acdbVersionInfo stays null, and the Major reads further down
                     // assume a non-AMDB file exists on those paths.
@@ -133,8 +133,8 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                             return qSMResult;
                         }
                         // Must run after stage 1 and before InitPredefinitions, because it can
-                        // raise num, and num selects the definition overload.
-                        this.update_wkspVer_for_online_connection(ref num, acdbVersionInfo);
+                        // raise workspaceVersion, and workspaceVersion selects the definition overload.
+                        this.update_wkspVer_for_online_connection(ref workspaceVersion, acdbVersionInfo);
                     }
                     else
                     {
@@ -153,29 +153,29 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                     // AMDB-only sessions skip predefinition loading.
                     if (!this.m_qwspFileManager.IsAMDBFile)
                     {
-                        QSM_RESULT qSM_RESULT = QSM_RESULT.SUCCESS;
+                        QSM_RESULT resultCode = QSM_RESULT.SUCCESS;
                         // Version 7 and up load definitions by ACDB version and workspace version,
                         // versions 4 to 6 by ACDB version alone, and versions 0 to 3 from the file
-                        // info list. For example, num = 5 goes to the single-argument ACDB version
+                        // info list. For example, workspaceVersion = 5 goes to the single-argument ACDB version
                         // overload.
-                        if (num >= 7u)
+                        if (workspaceVersion >= 7u)
                         {
-                            qSM_RESULT = this.m_definitionsManager.InitPredefinitions(acdbVersionInfo, num);
+                            resultCode = this.m_definitionsManager.InitPredefinitions(acdbVersionInfo, workspaceVersion);
                         }
                         else
                         {
-                            if (num > 3u)
+                            if (workspaceVersion > 3u)
                             {
-                                qSM_RESULT = this.m_definitionsManager.InitPredefinitions(acdbVersionInfo);
+                                resultCode = this.m_definitionsManager.InitPredefinitions(acdbVersionInfo);
                             }
                             else
                             {
-                                qSM_RESULT = this.m_definitionsManager.InitPredefinitions(aCDBFileInfoList);
+                                resultCode = this.m_definitionsManager.InitPredefinitions(aCDBFileInfoList);
                             }
                         }
-                        if (qSM_RESULT != QSM_RESULT.SUCCESS)
+                        if (resultCode != QSM_RESULT.SUCCESS)
                         {
-                            qSMResult.LogError(qSM_RESULT, "Unable to initialize definitions. Cannot Open file: " + strFilePath);
+                            qSMResult.LogError(resultCode, "Unable to initialize definitions. Cannot Open file: " + strFilePath);
                             this.m_qwspFileManager = null;
                             openFileResult = new OpenFileResult(OPEN_FILE_RESULT.UNKNOWN, "Unable to initialize definitions. Cannot Open file: " + strFilePath);
                             return qSMResult;
@@ -320,8 +320,8 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
             QSMResult qSMResult = new QSMResult();
             lstCalDataTables = new List<CalDataTable>();
             List<TableDefinition> list;
-            QSM_RESULT qSM_RESULT = this.m_definitionsManager.GetAllTableDefinitions(out list);
-            if (qSM_RESULT == QSM_RESULT.SUCCESS)
+            QSM_RESULT resultCode = this.m_definitionsManager.GetAllTableDefinitions(out list);
+            if (resultCode == QSM_RESULT.SUCCESS)
             {
                 foreach (TableDefinition current in list)
                 {
@@ -381,20 +381,20 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
             baCalData = null;
             QSMResult qSMResult = new QSMResult();
             TableDefinition tableDefinition = null;
-            QSM_RESULT qSM_RESULT = this.m_definitionsManager.GetTableDefinition(tablID, out tableDefinition);
-            if (qSM_RESULT == QSM_RESULT.SUCCESS && tableDefinition != null)
+            QSM_RESULT resultCode = this.m_definitionsManager.GetTableDefinition(tablID, out tableDefinition);
+            if (resultCode == QSM_RESULT.SUCCESS && tableDefinition != null)
             {
                 Indices indices;
-                qSM_RESULT = tableDefinition.MergePrimaryAndSecondaryToIndices(primaryIndices, secondaryIndices, out indices);
-                if (qSM_RESULT == QSM_RESULT.SUCCESS)
+                resultCode = tableDefinition.MergePrimaryAndSecondaryToIndices(primaryIndices, secondaryIndices, out indices);
+                if (resultCode == QSM_RESULT.SUCCESS)
                 {
                     return this.GetData(tablID, indices, out baCalData);
                 }
-                qSMResult.LogError(qSM_RESULT, "Unable to understand the indices as per table definition. Table ID: " + tablID);
+                qSMResult.LogError(resultCode, "Unable to understand the indices as per table definition. Table ID: " + tablID);
             }
             else
             {
-                qSMResult.LogError(qSM_RESULT, "Could not get Table Definition for Table ID: " + tablID);
+                qSMResult.LogError(resultCode, "Could not get Table Definition for Table ID: " + tablID);
             }
             return qSMResult;
         }
@@ -412,20 +412,20 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
         {
             QSMResult qSMResult = new QSMResult();
             TableDefinition tableDefinition = null;
-            QSM_RESULT qSM_RESULT = this.m_definitionsManager.GetTableDefinition(tablID, out tableDefinition);
-            if (qSM_RESULT == QSM_RESULT.SUCCESS && tableDefinition != null)
+            QSM_RESULT resultCode = this.m_definitionsManager.GetTableDefinition(tablID, out tableDefinition);
+            if (resultCode == QSM_RESULT.SUCCESS && tableDefinition != null)
             {
                 Indices indices;
-                qSM_RESULT = tableDefinition.MergePrimaryAndSecondaryToIndices(primaryIndices, secondaryIndices, out indices);
-                if (qSM_RESULT == QSM_RESULT.SUCCESS)
+                resultCode = tableDefinition.MergePrimaryAndSecondaryToIndices(primaryIndices, secondaryIndices, out indices);
+                if (resultCode == QSM_RESULT.SUCCESS)
                 {
                     return this.SetData(tablID, indices, baCalData, false);
                 }
-                qSMResult.LogError(qSM_RESULT, "Unable to understand the indices as per table definition. Table ID: " + tablID);
+                qSMResult.LogError(resultCode, "Unable to understand the indices as per table definition. Table ID: " + tablID);
             }
             else
             {
-                qSMResult.LogError(qSM_RESULT, "Could not get Table Definition for Table ID: " + tablID);
+                qSMResult.LogError(resultCode, "Could not get Table Definition for Table ID: " + tablID);
             }
             return qSMResult;
         }
@@ -586,15 +586,15 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
             xWriter.WriteStartElement("ACDB_FILES_INFO");
             foreach (ExportFileData current in calDataFileList)
             {
-                string text = current.fileInfo.DeviceCategory.ToString();
+                string category = current.fileInfo.DeviceCategory.ToString();
                 // An INVALID device category is written as an empty category attribute rather than
                 // as the enum name.
                 if (current.fileInfo.DeviceCategory == ResourcesLibrary.DeviceCategoryInfo.INVALID)
                 {
-                    text = "";
+                    category = "";
                 }
                 xWriter.WriteStartElement("ACDB_FILE_INFO");
-                xWriter.WriteAttributeString("category", text);
+                xWriter.WriteAttributeString("category", category);
                 xWriter.WriteAttributeString("SWP", current.fileInfo.VersionInfo.SWPName);
                 xWriter.WriteAttributeString("major", current.fileInfo.VersionInfo.Major.ToString());
                 xWriter.WriteAttributeString("minor", current.fileInfo.VersionInfo.Minor.ToString());

@@ -147,7 +147,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
             // loaded even when the workspace could not be read.
             string xmlString = @"<AREA_LIST><AREA type=""BOTH"" name=""GLOBAL""><TOPOLOGY name=""GLOBAL"" ID=""0x0000ACDB"" type=""BOTH"" version=""0""><Block name=""AUDIO_PAUSE_RESUME_VOLUME_CONTROL"" ID=""0x0001127B"" /><Block name=""LINEAR_VOLUME_CONTROL"" ID=""0x000111F9"" /><Block name=""MBHC"" ID=""0x000112E5"" /><Block name=""VBAT_MONITOR"" ID=""0x000131D1"" /></TOPOLOGY></AREA></AREA_LIST>";
             modNameList.LoadXml(xmlString);
-            (sessionManager as IConversionWizardDataProcessor).AddAreaDefinition(modNameList.DocumentElement);
+            sessionManager.AddAreaDefinition(modNameList.DocumentElement);
             summary += "--> Added support for Module discovery for ADSP modules.";
 
             return summary;
@@ -510,7 +510,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                     mid == 0x00010EE2
                    )
                 {
-                    //ignore these, even if they are not found in session, user won't even be able to tell a diff due to any missing params, so skip flagging them as error modules. ==> bug tracker #611 and # 615
+                    //ignore these, even if they are not found in session, user won't even be able to tell a diff due to any missing params, so skip flagging them as error modules.
                     continue;
                 }
                 // Set only for modules that reach the report, so the error header appears only

@@ -21,8 +21,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
     class Convert_9_0_4_to_9_0_5 : ACDBConverter
     {
         /// <summary>
-        /// Module and parameter IDs for the AudioSphere module. Line 192 repeats the module ID as a
-        /// literal, so a change here must be made there too.
+        /// Module and parameter IDs for the AudioSphere module.
         /// </summary>
         private const int AUDIOSPHERE_MODULE_ID = 0x00010916;
         private const int AUDIOSPHERE_PARAM_ID_STRENGTH = 0x00010917;
@@ -78,7 +77,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                 // The list holds a single block, so result reflects only that block's update.
                 foreach (XmlNode blockNode in doc.FirstChild)
                 {
-                    result = ((IConversionWizardDataProcessor)sessionManager).UpdateModuleVersion(DSP_TYPE.ADSP, ConverterUtils.ConvertIDStrToUInt32(blockNode.Attributes["ID"].Value), blockNode, false);
+                    result = sessionManager.UpdateModuleVersion(DSP_TYPE.ADSP, ConverterUtils.ConvertIDStrToUInt32(blockNode.Attributes["ID"].Value), blockNode, false);
                 }
 
                 // Building Conversion Summary
@@ -123,7 +122,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                     {
                         // Get all Area definitions from the system database
                         XmlNode areaList;
-                        ((IDefinitionsProvider)sessionManager).GetAllAreaDefinitions(out areaList);
+                        sessionManager.GetAllAreaDefinitions(out areaList);
 
                         // Now create an wspprocessor doc to pass this areaList to 'UpdateAVCSTopologies'
                         XmlDocument wspFileProcessorDoc = new XmlDocument();
@@ -184,7 +183,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                 return (conversionSummary);
 
             List<PrimaryIndices> PriIdxList;
-            acdbFilePro.GetPrimeIndicesList((uint)FILE_TYPE.FILE_TYPE_DEVICE_ABSENT, out PriIdxList);
+            acdbFilePro.GetPrimeIndicesList(FILE_TYPE.FILE_TYPE_DEVICE_ABSENT, out PriIdxList);
             // An empty primary index list is treated the same as a missing table. A null list is
             // not caught here.
             if (PriIdxList != null && PriIdxList.Count == 0)
@@ -201,7 +200,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                 {
                     secIdxList = new List<SecondaryIndices>();
 
-                    acdbFilePro.GetSecondaryIndicesList((uint)FILE_TYPE.FILE_TYPE_DEVICE_ABSENT, pri, out secIdxList);
+                    acdbFilePro.GetSecondaryIndicesList(FILE_TYPE.FILE_TYPE_DEVICE_ABSENT, pri, out secIdxList);
                     if (secIdxList != null)
                     {
                         foreach (SecondaryIndices sec in secIdxList)
@@ -211,7 +210,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                             {
                                 if (sec.IdxValueList[sec.IdxValueList.Count - 1] == AUDIOSPHERE_PARAM_ID_MEADIAINFO)
                                 {
-                                    result = acdbFilePro.RemoveCalData((uint)FILE_TYPE.FILE_TYPE_DEVICE_ABSENT, pri, sec);
+                                    result = acdbFilePro.RemoveCalData(FILE_TYPE.FILE_TYPE_DEVICE_ABSENT, pri, sec);
                                     if (result == QSM_RESULT.SUCCESS)
                                     {
                                         updated = true;
@@ -228,7 +227,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                                     //Create a instance of SystemDefaultDataRepository
                                     defDataProvider = new SystemDefaultDataUtilityInterOp.SystemDefaultDataRepositoryClass();
 
-                                    uint[] moduleIDs = new uint[] { 0x00010916, 0x00000000 };
+                                    uint[] moduleIDs = new uint[] { AUDIOSPHERE_MODULE_ID, 0x00000000 };
                                     string errStr = "";
                                     foreach (uint id in paramIDs)
                                     {
@@ -257,7 +256,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                                             SecondaryIndices TmpSec = new SecondaryIndices(indexValueList.ToArray());
 
                                             //Add default data to GDB/UPT and MCS
-                                            result = acdbFilePro.SetCalData((uint)FILE_TYPE.FILE_TYPE_DEVICE_ABSENT, pri, TmpSec, defDataBytes, false);
+                                            result = acdbFilePro.SetCalData(FILE_TYPE.FILE_TYPE_DEVICE_ABSENT, pri, TmpSec, defDataBytes, false);
                                             if (result != QSM_RESULT.SUCCESS)
                                             {
                                                 conversionSummary += @"Error: " + errStr + @"\par ";
@@ -726,7 +725,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
 
             foreach (XmlNode blockNode in doc.FirstChild)
             {
-                result = ((IConversionWizardDataProcessor)sessionManager).UpdateModuleVersion(DSP_TYPE.ADSP, ConverterUtils.ConvertIDStrToUInt32(blockNode.Attributes["ID"].Value), blockNode, false);
+                result = sessionManager.UpdateModuleVersion(DSP_TYPE.ADSP, ConverterUtils.ConvertIDStrToUInt32(blockNode.Attributes["ID"].Value), blockNode, false);
             }
 
             // Building Conversion Summary

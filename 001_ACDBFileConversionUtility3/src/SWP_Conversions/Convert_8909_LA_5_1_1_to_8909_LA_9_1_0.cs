@@ -11,6 +11,7 @@ using System.Xml;
 using ACDBFileConversionUtility3;
 using ACDBFileConversionUtility3.ACDB_Conversions;
 using obviro.mm.avt.UtilityLib.ConverterUtility;
+using ResourcesLibrary;
 using QACTSessionManagerNS = com.obviro.mm.avt.qact.QACTSessionManagerNS;
 #endregion
 
@@ -204,7 +205,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                             propertydata.IsEnabled = false;
                             // Adds property 0x0001325F with custom CVD combinations disabled. It
                             // is written to each workspace file.
-                            filemanager.AddGlobalProperty(0x0001325F, propertydata);
+                            filemanager.AddGlobalProperty(ACDBV3GlobalPropertyPIDS.CUSTOM_CVD_COMBINATIONS_GLOBAL_PROPERTY, propertydata);
                             #endregion
                             break;
                         }
@@ -271,7 +272,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             #endregion
             #region REL7.1.8
 
-            QACTSessionManagerNS.QSMResult qrcrp = new QACTSessionManagerNS.QSMResult();
+            QACTSessionManagerNS.QSMResult moduleUpdateResult = new QACTSessionManagerNS.QSMResult();
             XmlDocument moduleInfo = new XmlDocument();
             moduleInfo.LoadXml("<BLOCK_LIST><Block name=\"TX_VOICE_FV5ECNS_SM\" ID=\"0x00010F09\" version=\"8\" type=\"TX\" /><Block name=\"TX_VOICE_FV5ECNS_DM\" ID=\"0x00010F0A\" version=\"9\" type=\"TX\" /><Block name=\"TX_VOICE_FLUENCE_PROV2\" ID=\"0x00010F17\" version=\"6\" type=\"TX\" /><Block name=\"TX_VOICE_DM_FV5_BROADSIDE\" ID=\"0x00010F18\" version=\"5\" type=\"TX\" /><Block name=\"TX_VOICE_SMECNS_V2\" ID=\"0x00010F1F\" version=\"3\" type=\"TX\" /></BLOCK_LIST>");
             // Every Block is updated with the final flag set to true, unlike the single-block
@@ -279,11 +280,11 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             // written.
             foreach (XmlNode node in moduleInfo.FirstChild.ChildNodes)
             {
-                qrcrp = sessionManager.UpdateModuleVersion(obviro.mm.avt.UtilityLib.Enums.DSP_TYPE.ADSP,
+                moduleUpdateResult = sessionManager.UpdateModuleVersion(obviro.mm.avt.UtilityLib.Enums.DSP_TYPE.ADSP,
                     ConverterUtils.ConvertIDStrToUInt32(node.Attributes["ID"].Value), node, true);
             }
 
-            if (qrcrp.Code == QACTSessionManagerNS.QSM_RESULT.SUCCESS)
+            if (moduleUpdateResult.Code == QACTSessionManagerNS.QSM_RESULT.SUCCESS)
             {
                 logmsg = "-->\\b Updated Fluence/Fluence Pro and SMECNS Modules \\b0 \\par ";
                 ConversionSummary += logmsg;
@@ -544,7 +545,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                     if (topo != null && topo.TopologyId == VOICE_TX_QuadMicFluence)
                     {
                         byte[] payload = BitConverter.GetBytes(VOICE_TX_QM_FLUENCE_PROV2);
-                        acdbFilePro.SetDevicePropertyData(device.DeviceId, 0x000113AF, payload);
+                        acdbFilePro.SetDevicePropertyData(device.DeviceId, ACDBV3DevicePropertyPIDS.VOCPROC_CMN_TOPID, payload);
                         returnval += "--> Replaced Voice COPP Topology : VOICE_TX_QuadMicFluence topology with VOICE_TX_QM_FLUENCE_PROV2 \\par ";
                     }
                     
@@ -572,7 +573,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                         }
                         if(isAudioTopologyUpdated)
                         {
-                            acdbFilePro.SetDevicePropertyData(device.DeviceId, 0x000113AD,newlist.GeneratePayload());
+                            acdbFilePro.SetDevicePropertyData(device.DeviceId, ACDBV3DevicePropertyPIDS.AUDPROC_CMN_TOPID,newlist.GeneratePayload());
                             returnval += "--> Replaced Audio COPP Topology : VOICE_TX_QuadMicFluence topology with VOICE_TX_QM_FLUENCE_PROV2 \\par ";
                         }
                     }

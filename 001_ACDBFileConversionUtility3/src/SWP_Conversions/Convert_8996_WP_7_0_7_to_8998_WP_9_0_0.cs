@@ -98,7 +98,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                 // These session-level steps run once after the per-file loop and act on the whole
                 // workspace. Any exception here marks the conversion as failed. Result codes other
                 // than success also set IsSuccess to false, but the later steps still run.
-                qsmResult = ((IConversionWizardDataProcessor)sessionManager).RemoveUnsupportedModules(DSP_TYPE.ADSP, _unsupportedModuleIDList);
+                qsmResult = sessionManager.RemoveUnsupportedModules(DSP_TYPE.ADSP, _unsupportedModuleIDList);
                 if (qsmResult.Code == QSM_RESULT.SUCCESS)
                 {
                     ConversionSummary += "Input: Workspace file \\par ";
@@ -115,7 +115,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                 // The XML block is the replacement module's descriptor. Its ID 0x00010F17 must
                 // match TX_VOICE_FLUENCE_PROV2.
                 xmlDoc.LoadXml("<Block name=\"TX_VOICE_FLUENCE_PROV2\" ID=\"0x00010F17\" type=\"TX\"/>");
-                qsmResult = ((IConversionWizardDataProcessor)sessionManager).ReplaceModule(DSP_TYPE.ADSP, TX_VOICE_FPECNS_QM, xmlDoc.FirstChild);
+                qsmResult = sessionManager.ReplaceModule(DSP_TYPE.ADSP, TX_VOICE_FPECNS_QM, xmlDoc.FirstChild);
                 if (qsmResult.Code == QSM_RESULT.SUCCESS)
                 {
                     ConversionSummary += "Input: Workspace file \\par ";
@@ -146,10 +146,10 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                 _topologyVersionsMap.Add(0x10F86, 2);
 
                 //Update Topologies
-                ((IConversionWizardDataProcessor)sessionManager).UpdateTopologyVersion(_topologyVersionsMap);
+                sessionManager.UpdateTopologyVersion(_topologyVersionsMap);
                 // Stamps the workspace format version as "4".
                 sessionManager.UpdateWSPVersionID("4");
-                ((IConversionWizardDataProcessor)sessionManager).RemoveABViewIDInTopologies();
+                sessionManager.RemoveABViewIDInTopologies();
 
             }
             catch (Exception ex)
@@ -183,7 +183,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                 byte[] retData = null;
                 // Global property 0x131A7 holds the custom topology definitions. If it cannot be
                 // read, nothing is changed and the method returns an empty string.
-                QSMResult QSMret = acdbFilePro.GetGlobalPropertyData(0x131A7, out retData);
+                QSMResult QSMret = acdbFilePro.GetGlobalPropertyData(ACDBV3GlobalPropertyPIDS.AVCS_TOPOLOGY_INFO_GLOBAL_PROPERTY, out retData);
 
                 if (QSMret.Code == QSM_RESULT.SUCCESS)
                 {
@@ -232,7 +232,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                     if (IsChanged)
                     {
                         AVCSTopologySeqInfo topoInfoData = new AVCSTopologySeqInfo(topInfo.GetAllBytes()); 
-                        QSMret = acdbFilePro.SetGlobalPropertyData(0x131A7, topoInfoData); 
+                        QSMret = acdbFilePro.SetGlobalPropertyData(ACDBV3GlobalPropertyPIDS.AVCS_TOPOLOGY_INFO_GLOBAL_PROPERTY, topoInfoData); 
                         if (QSMret.Code == QSM_RESULT.SUCCESS)
                         {
                             // The text is fixed. It names all five modules even if only some of
@@ -275,7 +275,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                     byte[] voiceCoppPayload = BitConverter.GetBytes(VOICE_TX_QM_FLUENCE_PROV2);
                     // Device property 0x113AF holds the voice COPP topology ID as a 4-byte value,
                     // in the machine byte order given by BitConverter.
-                    acdbFilePro.SetDevicePropertyData(curDeviceProp.DeviceId, 0x113AF, voiceCoppPayload);
+                    acdbFilePro.SetDevicePropertyData(curDeviceProp.DeviceId, ACDBV3DevicePropertyPIDS.VOCPROC_CMN_TOPID, voiceCoppPayload);
                     strRetbox += "--> Replaced Voice COPP Topology : VOICE_TX_QuadMicFluence topology with VOICE_TX_QM_FLUENCE_PROV2 \\par ";
 
                 }
@@ -304,7 +304,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
 
                     if (isupdated)
                     {
-                        acdbFilePro.SetDevicePropertyData(curDeviceProp.DeviceId, 0x113AD, ((PropertyData)tmpList).GeneratePayload());
+                        acdbFilePro.SetDevicePropertyData(curDeviceProp.DeviceId, ACDBV3DevicePropertyPIDS.AUDPROC_CMN_TOPID, tmpList.GeneratePayload());
                         strRetbox += "--> Replaced Audio COPP Topology : VOICE_TX_QuadMicFluence topology with VOICE_TX_QM_FLUENCE_PROV2 \\par ";
 
                     }

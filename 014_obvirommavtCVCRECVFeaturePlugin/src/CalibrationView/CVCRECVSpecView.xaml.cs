@@ -252,7 +252,7 @@ namespace obviro.mm.avt.CVCRECVFeaturePlugin.CalibrationView
 
                         // To get modeConfig Index value in element list to update mode control while
                         // Manual override button clicked.
-                        _modeConfigIndexItem = parmDefinition.ElementsList.IndexOf((IBaseElement)modeConfigParamElement);
+                        _modeConfigIndexItem = parmDefinition.ElementsList.IndexOf(modeConfigParamElement);
                     }
                 }
             }
@@ -301,7 +301,7 @@ namespace obviro.mm.avt.CVCRECVFeaturePlugin.CalibrationView
             // The advanced check box and the tree are found by position. Child 0 of the content
             // Grid is a Grid holding the CheckBox at index 0, and child 1 is the TreeView. If the
             // content is not a Grid, both fields stay null.
-            Grid gridmainGrid = ((ContentControl)treeview).Content as Grid;
+            Grid gridmainGrid = treeview.Content as Grid;
 
             if (gridmainGrid != null)
             {
@@ -697,7 +697,7 @@ namespace obviro.mm.avt.CVCRECVFeaturePlugin.CalibrationView
                     // ICalViewControl.
                     if (_calviewHolder != null)
                     {
-                        ICalViewControl obj = _calviewHolder as ICalViewControl;
+                        ICalViewControl obj = _calviewHolder;
 
                         if (obj != null)
                         {
@@ -726,28 +726,28 @@ namespace obviro.mm.avt.CVCRECVFeaturePlugin.CalibrationView
             {
                 // Each case pairs two module ids with one rate. Unknown ids fall back to 8000. For
                 // example, 85 or 16397 give 48000.
-                case 29:
-                case 16392:
+                case Constants.MODULE_ID_CVC_RCV_NB:
+                case Constants.MODULE_ID_CVC_RCV_NB_DOWNLOAD:
                     sampleRate = 8000;
                     break;
-                case 31:
-                case 16393:
+                case Constants.MODULE_ID_CVC_RCV_WB:
+                case Constants.MODULE_ID_CVC_RCV_WB_DOWNLOAD:
                     sampleRate = 16000;
                     break;
-                case 83:
-                case 16395:
+                case Constants.MODULE_ID_CVC_RCV_UWB:
+                case Constants.MODULE_ID_CVC_RCV_UWB_DOWNLOAD:
                     sampleRate = 24000;
                     break;
-                case 84:
-                case 16396:
+                case Constants.MODULE_ID_CVC_RCV_SWB:
+                case Constants.MODULE_ID_CVC_RCV_SWB_DOWNLOAD:
                     sampleRate = 32000;
                     break;
-                case 85:
-                case 16397:
+                case Constants.MODULE_ID_CVC_RCV_FB:
+                case Constants.MODULE_ID_CVC_RCV_FB_DOWNLOAD:
                     sampleRate = 48000;
                     break;
-                case 27:
-                case 16394:
+                case Constants.MODULE_ID_CVC_RCV_FE:
+                case Constants.MODULE_ID_CVC_RCV_FE_DOWNLOAD:
                     sampleRate = 16000;
                     break;
                 default:
@@ -793,7 +793,7 @@ namespace obviro.mm.avt.CVCRECVFeaturePlugin.CalibrationView
                     Dictionary<string, string[]> presetDetails = LoadHardcodePresets();
 
                     EQSpecView eqSpecView = new EQSpecView(pid_Data, samplerate, true,
-                   (short)5, eqParamDefinition);
+                   5, eqParamDefinition);
                     // Set all available preset data saved in the file
                     eqSpecView.SetPresetInfo(uiPersistData, presetDetails);
 

@@ -136,12 +136,12 @@ namespace obviro.mm.avt.OBPM_Controls.KymeraUserControl
             var val = _statisticPidDef.ElementsList.FirstOrDefault(item => (item as IConfigElement).Name == "CUR_MODE_CTRL");
             if (val != null)
             {
-               var val1 = val as IConfigElement;
-               if (val1 != null)
+               var curModeElement = val as IConfigElement;
+               if (curModeElement != null)
                {
                    // CUR_MODE_CTRL is parsed as a 16-bit value. The colour map and
                    // UpdateBtnBlockBackGround then use it as the key.
-                   int newCurModeValue = ConverterUtils.ConvertStrValToInt16(val1.GetValue());
+                   int newCurModeValue = ConverterUtils.ConvertStrValToInt16(curModeElement.GetValue());
                    if (m_iCurMode != newCurModeValue)
                    {
                        m_iCurMode = newCurModeValue;
@@ -169,12 +169,12 @@ namespace obviro.mm.avt.OBPM_Controls.KymeraUserControl
             // enables it.
             if (m_bDisplayOverrideCtrl)
             {
-                int val10 = 0;
+                int controlIndex = 0;
                 if (_overrideArray != null)
                 {
                     foreach (var u in _overrideArray)
                     {
-                        val10 = 0;
+                        controlIndex = 0;
                         var element = _statisticPidDef.ElementsList.FirstOrDefault(item => (item as IConfigElement).Name == u.Uid);
                         if (element != null)
                         {
@@ -184,12 +184,12 @@ namespace obviro.mm.avt.OBPM_Controls.KymeraUserControl
                                 // The element value is read as hexadecimal text, so a value such
                                 // as "1A" gives 26. Text that is not hex throws a FormatException,
                                 // which this method does not catch.
-                                val10 = Convert.ToInt32(elemRes.GetValue(), 16);
+                                controlIndex = Convert.ToInt32(elemRes.GetValue(), 16);
                             }
 
                             // The index passed is the raw decoded value, or 0 when the element
                             // cannot be read as an IConfigElement.
-                            u.UpdateControlIndex(moduleID, u.Uid.ToString(CultureInfo.InvariantCulture), val10);
+                            u.UpdateControlIndex(moduleID, u.Uid.ToString(CultureInfo.InvariantCulture), controlIndex);
                         }
                     }
 
@@ -230,8 +230,8 @@ namespace obviro.mm.avt.OBPM_Controls.KymeraUserControl
                 {
                     // The override control's Uid is the key into both maps. Controls with no entry
                     // are neither initialised nor subscribed.
-                    var val1 = ctrlStringsValueMap.FirstOrDefault(item => item.Key == viewcontrol.Uid.ToString(CultureInfo.InvariantCulture)).Value;
-                    if (val1 != null)
+                    var ctrlStringValues = ctrlStringsValueMap.FirstOrDefault(item => item.Key == viewcontrol.Uid.ToString(CultureInfo.InvariantCulture)).Value;
+                    if (ctrlStringValues != null)
                     {
                         var uid = viewcontrol.Uid.ToString(CultureInfo.InvariantCulture);
                         int symbolIndex = -1;
@@ -240,7 +240,7 @@ namespace obviro.mm.avt.OBPM_Controls.KymeraUserControl
                         {
                             symbolIndex = statsymBolIndexMap[uid];
                         }
-                        viewcontrol.InitializeOverrideViewControl(moduleID, uid, val1.Keys.ToList(), symbolIndex);
+                        viewcontrol.InitializeOverrideViewControl(moduleID, uid, ctrlStringValues.Keys.ToList(), symbolIndex);
                         // Calling this method again subscribes the handler again, so each control
                         // event would be forwarded once per subscription.
                         viewcontrol.SendControlEvent += OnOverrideControlMessage;
@@ -281,7 +281,7 @@ namespace obviro.mm.avt.OBPM_Controls.KymeraUserControl
             var configElem = element as IConfigElement;
             // configElem comes from an `as` cast, so an element that is not an IConfigElement
             // throws here rather than falling through to the default case.
-            switch (((IConfigurableElement)configElem).DisplayType)
+            switch (configElem.DisplayType)
             {
                 case DISPLAY_TYPE.DB_TEXTBOX:
 
@@ -514,7 +514,7 @@ namespace obviro.mm.avt.OBPM_Controls.KymeraUserControl
             // IsChecked is a nullable bool, so this cast throws for a three-state button in the
             // indeterminate state.
             bool isChecked = (bool)curButton.IsChecked;
-            if ((bool)isChecked)
+            if (isChecked)
             {
                 UpdateBtnBlocksForSelection(new System.Windows.Controls.Primitives.ToggleButton[] { curButton });
             }

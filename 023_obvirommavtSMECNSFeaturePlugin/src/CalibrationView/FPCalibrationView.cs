@@ -27,7 +27,7 @@ namespace obviro.mm.avt.SMECNSFeaturePlugin.CalibrationView
         
         internal FPCalibrationView(ReadOnlyCollection<IModuleInfo> moduleInfoList) : base(moduleInfoList, Resources.InterfaceDefinitions)
         {
-            _checkBoxEnablePIds = new List<uint>() { 0x00010E00 };
+            _checkBoxEnablePIds = new List<uint>() { Constants.INTERFACE_ID_VOICE_MOD_ENABLE };
         }
 
         protected override FPResult GetCalibrationView(ICalViewDataContext context, IFeaturePluginHost featurePluginHost, Dictionary<CALTABLE_INDEX, uint> indices, IModuleData moduleData, out ICalViewsHolder calViewHolder)
@@ -78,7 +78,7 @@ namespace obviro.mm.avt.SMECNSFeaturePlugin.CalibrationView
                 //check whether we are processing SMECNS module.
                 //if yes, then add SPEC_VIEWController along with Base implemented tabs.
                 Dictionary<uint, XmlNode> interfaceIdToDefMap = GetInterfaceIdToXmlDefMap(context.Mode, moduleId, mid, PidPayloadMap);
-                if (moduleId == 0x00010F1F)//0x00010F1F => SMECNS
+                if (moduleId == Constants.MODULE_ID_SMECNS_V2)//0x00010F1F => SMECNS
                 {
                     SpecViewController SM_Controller = new SpecViewController(_utilsInstance, context.Mode, indices, featurePluginHost, interfaceIdToDefMap,
                                                                                 GetModuleName(moduleId, null), moduleId, allPIDs, _interfaceDefDb);
@@ -90,7 +90,7 @@ namespace obviro.mm.avt.SMECNSFeaturePlugin.CalibrationView
                 else if (context.Mode == CALIBRATION_MODE.CM_OFFLINE)
                 {
                     // The PID constant is passed to the controller as-is.
-                    AFCoeffViewController _afViewCtrl = new AFCoeffViewController(interfaceIdToDefMap, GetModuleName(moduleId, null), 0x00010E19);
+                    AFCoeffViewController _afViewCtrl = new AFCoeffViewController(interfaceIdToDefMap, GetModuleName(moduleId, null), Constants.INTERFACE_ID_AF_COEFF);
                     result = _afViewCtrl.UpdatePayloadToView(PidPayloadMap);
                     calViewHolder.AddView(_afViewCtrl, AF_COEFF_TAB_HEADER);
                 }

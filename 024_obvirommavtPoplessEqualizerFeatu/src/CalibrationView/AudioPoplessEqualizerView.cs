@@ -1779,7 +1779,7 @@ namespace obviro.mm.avt.PoplessEqualizerFeaturePlugin.CalibrationView
             tipLabel.ForeColor = SystemColors.InfoText;
             tipLabel.AutoSize = true;
             tipLabel.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Italic,
-                System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+                System.Drawing.GraphicsUnit.Point, 0);
             // The label is never shown by itself. It exists so DoCopy and DoPaste can reach the
             // XML element through TreeNode.Tag, then Control.Tag.
             tipLabel.Tag = node; // The current selected node instance to be copied.
@@ -2385,10 +2385,10 @@ namespace obviro.mm.avt.PoplessEqualizerFeaturePlugin.CalibrationView
             // write the value in the custom boolean values restored in 'boolean' attribute
             if (((CheckBox)sender).Tag != null)
             {
-                XmlElement temp1 = (XmlElement)((CheckBox)sender).Tag;
-                if (temp1.HasAttribute("boolean"))
+                XmlElement checkBoxNode = (XmlElement)((CheckBox)sender).Tag;
+                if (checkBoxNode.HasAttribute("boolean"))
                 {
-                    string[] values = temp1.Attributes["boolean"].Value.Split(new char[] { '|' }, StringSplitOptions.RemoveEmptyEntries);
+                    string[] values = checkBoxNode.Attributes["boolean"].Value.Split(new char[] { '|' }, StringSplitOptions.RemoveEmptyEntries);
                     string curBoolValue = values[0];
                     if (((CheckBox)sender).Checked)
                     {
@@ -2397,7 +2397,7 @@ namespace obviro.mm.avt.PoplessEqualizerFeaturePlugin.CalibrationView
 
                     ((CheckBox)sender).Text = curBoolValue;
 
-                    this.HandleSpecialCaseForEnableAndMode(temp1, curBoolValue);
+                    this.HandleSpecialCaseForEnableAndMode(checkBoxNode, curBoolValue);
                 }
             }
         }

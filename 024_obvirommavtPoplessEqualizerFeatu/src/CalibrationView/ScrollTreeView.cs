@@ -42,10 +42,9 @@ namespace obviro.mm.avt.PoplessEqualizerFeaturePlugin.CalibrationView
             try
             {
 
-                // 0x0115 is WM_VSCROLL, 0xE9 is SBM_SETSCROLLINFO (233) and 522 is WM_MOUSEWHEEL.
                 // The event is raised before base processing, so the snapshot can hold the
                 // position from before this message moves it.
-                if (m.Msg == 0x0115  || m.Msg == 0xE9 || m.Msg == 522) //0x020A
+                if (m.Msg == NativeMethods.WM_VSCROLL  || m.Msg == NativeMethods.SBM_SETSCROLLINFO || m.Msg == NativeMethods.WM_MOUSEWHEEL)
                 {
                     RaiseScrollEvent(m.HWnd);
                 }
@@ -95,7 +94,7 @@ namespace obviro.mm.avt.PoplessEqualizerFeaturePlugin.CalibrationView
             // SIF_ALL (23) is RANGE|PAGE|POS|TRACKPOS, which fills every field of the struct.
             si.fMask = NativeMethods.SIF_ALL;
             // cbSize must be set before the call or GetScrollInfo rejects the struct.
-            si.cbSize = (int)Marshal.SizeOf(si);
+            si.cbSize = Marshal.SizeOf(si);
             ScrollTreeView.NativeMethods.GetScrollInfo(handle, NativeMethods.SB_VERT, ref si);
             ScrollEventArgs e = new ScrollEventArgs();
             e.SINFO = si;

@@ -210,7 +210,7 @@ namespace obviro.mm.avt.MBDRCFeaturePlugin
                     {
                         // The SAMPLE_RATE_353 value is not used directly. It is turned into a
                         // string ID, mapped by getVoiceSampleRate, and parsed back to a number.
-                        val = (uint)ConverterUtils.ConvertStringToUI32(UtilityFunctions.getVoiceSampleRate(ConverterUtils.ConvertIDUInt32ToStr(voicesampleratevalue)));
+                        val = ConverterUtils.ConvertStringToUI32(UtilityFunctions.getVoiceSampleRate(ConverterUtils.ConvertIDUInt32ToStr(voicesampleratevalue)));
                     }
                 }
             }
@@ -241,13 +241,13 @@ namespace obviro.mm.avt.MBDRCFeaturePlugin
             bool boolSReql32kSrc = (srcSrate < 32000);
 
             //write the payload to destination
-            uint dstModuleId = 0;            
+            uint dstParamId = 0;            
             uint newDstModuleType = 0;
-            dstIDList.TryGetValue(CALTABLE_INDEX.PARAM, out dstModuleId);
+            dstIDList.TryGetValue(CALTABLE_INDEX.PARAM, out dstParamId);
             dstIDList.TryGetValue(CALTABLE_INDEX.MODULE, out newDstModuleType);
             // Only this destination parameter ID, the MBDRC config, gets layout conversion. Any
             // other destination is copied byte for byte into its existing buffer.
-            if (dstModuleId == 0x00010945)
+            if (dstParamId == MBDRCv4Consts.PARAM_ID_MBDRC_CONFIG)
             {
                 uint dstSrate = GetSamplerateMBDRC(dstIDList);
                 // With no destination rate, both sides share the source rate, so no conversion

@@ -464,13 +464,13 @@ namespace obviro.mm.avt.MBDRCFeaturePlugin
             m_Model.UpdateViewModelWithModel(iModuleDef, ref sectionModelView, SelectedSampleRate);
             _ignoreDataModifiedEvents = false;
             // The sample rate was not fixed by the calibration indices, so pick one from the
-            // crossover data. This only runs when the definition contains parameter 67910. Once it
+            // crossover data. This only runs when the definition contains the crossover frequency parameter. Once it
             // runs, the flag is set and later loads skip this step.
             if (!_isSamplingRateInitialized) //If sampling rate in module definition...then check sampling with xover
             {
                 //******Assumption: All CHmodule has 44.1Khz xover frequencies--> Compare other module xover freq with that of cal. and find max
                 //(decrease but near) sampling rate from supported list
-                bool broadFMOverFreqPresent = iModuleDef.ParamDefinitions.FirstOrDefault(item => item.ParamId == 67910) != null;
+                bool broadFMOverFreqPresent = iModuleDef.ParamDefinitions.FirstOrDefault(item => item.ParamId == MBDRCv4Consts.PARAM_ID_MBDRC_XO_FREQUENCY) != null;
                 if (broadFMOverFreqPresent)
                 {
                     uint maxXoverFreq = 0;
@@ -544,7 +544,7 @@ namespace obviro.mm.avt.MBDRCFeaturePlugin
                     {
                         // Dictionary.Add throws on a duplicate key, so the map passed in must not
                         // already hold these parameter IDs.
-                        PID_DataMap.Add((uint)pd.ParamId, payload);
+                        PID_DataMap.Add(pd.ParamId, payload);
                     }
                     else
                     {
@@ -583,12 +583,12 @@ namespace obviro.mm.avt.MBDRCFeaturePlugin
                     {
                         if (IIRCoeffs.ChanneNumIIRCoeffsMap.ContainsKey(channelItem.Id))
                         {
-                            IIRCoeffs.ChanneNumIIRCoeffsMap[channelItem.Id].IIRCoeffs[j].Num_even_stages = (uint)even_stages;
-                            IIRCoeffs.ChanneNumIIRCoeffsMap[channelItem.Id].IIRCoeffs[j].Num_odd_stages = (uint)odd_stages;
+                            IIRCoeffs.ChanneNumIIRCoeffsMap[channelItem.Id].IIRCoeffs[j].Num_even_stages = even_stages;
+                            IIRCoeffs.ChanneNumIIRCoeffsMap[channelItem.Id].IIRCoeffs[j].Num_odd_stages = odd_stages;
                             // Only the first 10 computed coefficients are copied into each slot.
                             for (int i = 0; i < 10; i++)
                             {
-                                IIRCoeffs.ChanneNumIIRCoeffsMap[channelItem.Id].IIRCoeffs[j].IIRCoeffs[i] = (int)coeffs[i];
+                                IIRCoeffs.ChanneNumIIRCoeffsMap[channelItem.Id].IIRCoeffs[j].IIRCoeffs[i] = coeffs[i];
                             }
 
                         }

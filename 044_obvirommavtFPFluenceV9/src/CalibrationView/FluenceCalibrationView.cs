@@ -34,7 +34,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView
             // instance holds from then on.
             _checkBoxEnablePIds = new List<uint>()
             {
-                0x10E00,
+                Constants.PARAM_ID_VOICE_MOD_ENABLE,
             };
         }
 
@@ -252,7 +252,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView
                 else
                 {
                     //Backward compatibility for FPv11 manifest changes
-                    if (VerifyRTMSupport(featurePluginHost.hDSPRealtimeTuning, 0x184B))
+                    if (VerifyRTMSupport(featurePluginHost.hDSPRealtimeTuning, Constants.RTM_STATE_LOG_CODE))
                     {
                         bIsLogCodeSupported = true;
                     }
@@ -350,7 +350,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView
 
             foreach (IDeviceProperties dp in deviceProperties)
             {
-                if (dp.ID == (uint)caltableValue)
+                if (dp.ID == caltableValue)
                 {
                     NumChannels = dp.Channels;
                     break;

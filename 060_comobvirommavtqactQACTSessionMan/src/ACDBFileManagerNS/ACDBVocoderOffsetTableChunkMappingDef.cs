@@ -747,18 +747,18 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS
                 //Add new data to maps...
                 foreach (IndexIds lookupIds in statusMap.Keys)
                 {
-                    SortedDictionary<IndexIds, SortedDictionary<IndexIds, uint>> val1 = statusMap[lookupIds];
+                    SortedDictionary<IndexIds, SortedDictionary<IndexIds, uint>> cvdContentMap = statusMap[lookupIds];
 
                     // For each lookup entry the CVD list and the OFST list are built in the same
                     // key order, which keeps position j of both lists paired.
-                    List<IndexIds> newCvdIds = new List<IndexIds>(val1.Keys);
+                    List<IndexIds> newCvdIds = new List<IndexIds>(cvdContentMap.Keys);
                     List<IndexIds> ofstIds = new List<IndexIds>();
 
-                    foreach (IndexIds cvdIds in val1.Keys)
+                    foreach (IndexIds cvdIds in cvdContentMap.Keys)
                     {
-                        SortedDictionary<IndexIds, uint> val2 = val1[cvdIds];
-                        List<IndexIds> cdftIds = new List<IndexIds>(val2.Keys);
-                        List<uint> cdotIds = new List<uint>(val2.Values);
+                        SortedDictionary<IndexIds, uint> contentOffsetMap = cvdContentMap[cvdIds];
+                        List<IndexIds> cdftIds = new List<IndexIds>(contentOffsetMap.Keys);
+                        List<uint> cdotIds = new List<uint>(contentOffsetMap.Values);
 
                         byte[] cdftOffsetBytes = CdftOffsetMap.GetRawData(cdftIds);
                         byte[] cdotOffsetBytes = CdotOffsetMap.GetRawData(cdotIds);
@@ -1294,8 +1294,8 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS
                 // entry is two uints (cdft offset, cdot offset), 8 bytes. For example, 3 entries
                 // with 5 CVD ids need 60 bytes after the count.
                 if (cvdNumElements < 0
-                    || (ulong)cvdOffset + (ulong)cvdNumElements * 4 * (ulong)NumOfIDsInCvdChunk > cvdAccessorInfo.Length
-                    || (ulong)ofstOffset + (ulong)ofstNumElements * 8 > ofstAccessorInfo.Length)
+                    || cvdOffset + (ulong)cvdNumElements * 4 * (ulong)NumOfIDsInCvdChunk > cvdAccessorInfo.Length
+                    || ofstOffset + (ulong)ofstNumElements * 8 > ofstAccessorInfo.Length)
                 {
                     QSMResult.LogError("Number of entries in OFST and CVD chunks exceeds their data length", QSM_RESULT.ERROR_UNKNOWN);
                     return lutResults;
@@ -1342,8 +1342,8 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS
 
                     // The bounds are computed in ulong before reading. Each content entry is
                     // NumOfIDsInContentChunk uints and each data offset entry is one uint.
-                    if ((ulong)ofstCdftOffset + (ulong)numOfCDFT * 4 * (ulong)NumOfIDsInContentChunk > contentAccessorInfo.Length
-                        || (ulong)ofstCdotOffset + (ulong)numOfCDOT * 4 > dataAccessorInfo.Length)
+                    if (ofstCdftOffset + (ulong)numOfCDFT * 4 * (ulong)NumOfIDsInContentChunk > contentAccessorInfo.Length
+                        || ofstCdotOffset + (ulong)numOfCDOT * 4 > dataAccessorInfo.Length)
                     {
                         QSMResult.LogError("Number of entries in content and data offset chunks exceeds their data length", QSM_RESULT.ERROR_UNKNOWN);
                         return lutResults;
@@ -1397,10 +1397,10 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS
                                 vocoderType = VOCODER_MODULE_TYPE.RX_RATE_MATCH;
                             }
 
-                            VOCODER_MODULE_TYPE_DIRECTION temp2;
-                            temp2.Direction = direction;
-                            temp2.VocoderModuleType = vocoderType;
-                            vocoderModuleTypeMap.Add(cdftIds[0], temp2);
+                            VOCODER_MODULE_TYPE_DIRECTION typeDirection;
+                            typeDirection.Direction = direction;
+                            typeDirection.VocoderModuleType = vocoderType;
+                            vocoderModuleTypeMap.Add(cdftIds[0], typeDirection);
                         }
 
                         UsecaseCombination coppUseCase;
@@ -1444,11 +1444,11 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS
                         // only resolved entries reach the secondary index list.
                         if (success)
                         {
-                            UseCaseCdftCdotData temp2;
-                            temp2.UseCaseIds = coppUseCase.UseCaseIds;
-                            temp2.CdftIds = cdftIds;
-                            temp2.CdotOffset = cdotOffset;
-                            lutResults.Add(temp2);
+                            UseCaseCdftCdotData lutResult;
+                            lutResult.UseCaseIds = coppUseCase.UseCaseIds;
+                            lutResult.CdftIds = cdftIds;
+                            lutResult.CdotOffset = cdotOffset;
+                            lutResults.Add(lutResult);
                         }
                     }
                 }

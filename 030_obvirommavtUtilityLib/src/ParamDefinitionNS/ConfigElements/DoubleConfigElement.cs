@@ -294,7 +294,7 @@ namespace obviro.mm.avt.UtilityLib.ParamDefinitionNS.ConfigElements
                 if (_qFormatValue.Contains('.') == false)
                 {
                     //Valid case
-                    double val = (double)this._value;
+                    double val = this._value;
                     int qFormat = Convert.ToInt32(Math.Round(Convert.ToDouble(this._qFormatValue)));
                     return Math.Round(20 * Math.Log10(val / Math.Pow(2, qFormat)), 2);
                 }
@@ -878,8 +878,8 @@ namespace obviro.mm.avt.UtilityLib.ParamDefinitionNS.ConfigElements
 
                     if (bCorrectDefaultFound)
                     {
-                        double daa = ConverterUtils.ConvertStrValToDouble(consolidatedValue);
-                        configElement._defaultValue = new DefaultData(false, BitConverter.GetBytes(daa));
+                        double bitFieldDefault = ConverterUtils.ConvertStrValToDouble(consolidatedValue);
+                        configElement._defaultValue = new DefaultData(false, BitConverter.GetBytes(bitFieldDefault));
                     }
                 }
                 catch (Exception ex)

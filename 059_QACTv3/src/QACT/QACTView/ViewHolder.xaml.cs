@@ -150,12 +150,11 @@ namespace QACT.QACTView
 
             m_logWindowContentPresenter.Content = m_logViewControl;
 
-            IBaseController mController = controller;
             // Ties SelectedItem to the collection's CurrentItem so mLeftTabControl_CurrentChanging
             // is raised and can cancel a tab switch.
             this.m_leftTabControl.IsSynchronizedWithCurrentItem = true;
 
-            if (mController != null)
+            if (controller != null)
             {
                 //Initialize all the Views
                 string codecName;
@@ -169,8 +168,8 @@ namespace QACT.QACTView
                 // files; later code checks these tab items for null.
                 if (m_controller.ContainsAVDBOrGlobalFiles())
                 {
-                    m_topologyViewTabItem = new ViewTabItem(CALMODE.CM_OFFLINE, "Topology View", new DnDTopologyView(_ownerWindow, context, mController));
-                    m_databaseViewTabItem = new ViewTabItem(CALMODE.CM_OFFLINE, "Database View", new DatabaseView(_ownerWindow, context, mController));
+                    m_topologyViewTabItem = new ViewTabItem(CALMODE.CM_OFFLINE, "Topology View", new DnDTopologyView(_ownerWindow, context, controller));
+                    m_databaseViewTabItem = new ViewTabItem(CALMODE.CM_OFFLINE, "Database View", new DatabaseView(_ownerWindow, context, controller));
 
                     m_leftTabControl.Items.Add(m_topologyViewTabItem);
                     m_leftTabControl.Items.Add(m_databaseViewTabItem);
@@ -1354,7 +1353,7 @@ namespace QACT.QACTView
 
                         QACTRESULT result1 = null;
                         //Call the Method in LIB to Save File as
-                        result1 = ((IFileAccess)m_controller).SaveFileAs(filestoOverwrite, fourbytealigned, filestoDelete);
+                        result1 = m_controller.SaveFileAs(filestoOverwrite, fourbytealigned, filestoDelete);
                         if (result1.Result == RESULT.SUCCESS)
                         {
                             //Update chrome window
@@ -2584,7 +2583,7 @@ namespace QACT.QACTView
         /// </summary>
         private void m_amdbDesignerMenuItem_Click(object sender, RoutedEventArgs e)
         {
-            IAMDBManager amdbMgr = m_controller as IAMDBManager;
+            IAMDBManager amdbMgr = m_controller;
             if (amdbMgr != null)
             {
                 List<IACDBFileInfo> acdbFiles = null;
@@ -2860,7 +2859,7 @@ namespace QACT.QACTView
         {
             string versionedData = e.DSPRTCSessionInfo.GetXMLFormat();
             XmlNode rtcSessionData;
-            ((IRealTimeController)m_controller.OnlineControllerHandle).GetRtcSessionData(e.DSPRTCVersion, versionedData, out rtcSessionData);
+            m_controller.OnlineControllerHandle.GetRtcSessionData(e.DSPRTCVersion, versionedData, out rtcSessionData);
 
             // From here we can update the UIs
             RefreshViewRtc(rtcSessionData);

@@ -507,17 +507,17 @@ namespace QACT_v3.QACTController.Adapters
                             group_idListElement.SetAttribute("paramID", ConverterUtility.ConverterUtils.ConvertIDUInt32ToStr(propertyId));
                             foreach (XmlElement childNode in group_idListElement)
                             {
-                                int temp1 = 0;
+                                int fieldSize = 0;
                                 // Only 2- and 4-byte fields are read. Any other size leaves the
                                 // offset unchanged, so the payload must not contain such fields.
-                                if (ConverterUtility.ConverterUtils.ConvertToInt32(childNode.GetAttribute("size"), ref temp1))
+                                if (ConverterUtility.ConverterUtils.ConvertToInt32(childNode.GetAttribute("size"), ref fieldSize))
                                 {
                                     String name = childNode.GetAttribute("name");
-                                    if (temp1 == sizeof(UInt16))
+                                    if (fieldSize == sizeof(UInt16))
                                     {
                                         ushort[] tempUI16 = new UInt16[1];
-                                        Buffer.BlockCopy(group_idPayload, Index, tempUI16, 0, temp1);
-                                        Index += temp1;
+                                        Buffer.BlockCopy(group_idPayload, Index, tempUI16, 0, fieldSize);
+                                        Index += fieldSize;
                                         childNode.SetAttribute("value", ConverterUtility.ConverterUtils.ConvertIDUInt16ToStr(tempUI16[0]));
                                         // A field named group_ID is also copied onto the record
                                         // element as an attribute.
@@ -526,11 +526,11 @@ namespace QACT_v3.QACTController.Adapters
                                             group_idListElement.SetAttribute("group_ID", ConverterUtility.ConverterUtils.ConvertIDUInt16ToStr(tempUI16[0]));
                                         }
                                     }
-                                    else if (temp1 == sizeof(UInt32))
+                                    else if (fieldSize == sizeof(UInt32))
                                     {
                                         UInt32[] tempUI32 = new UInt32[1];
-                                        Buffer.BlockCopy(group_idPayload, Index, tempUI32, 0, temp1);
-                                        Index += temp1;
+                                        Buffer.BlockCopy(group_idPayload, Index, tempUI32, 0, fieldSize);
+                                        Index += fieldSize;
                                         childNode.SetAttribute("value", ConverterUtility.ConverterUtils.ConvertIDUInt32ToStr(tempUI32[0]));
                                     }
                                 }
@@ -562,26 +562,26 @@ namespace QACT_v3.QACTController.Adapters
                             tdmGroupListElement.SetAttribute("paramID", ConverterUtility.ConverterUtils.ConvertIDUInt32ToStr(propertyId));
                             foreach (XmlElement childNode in tdmGroupListElement)
                             {
-                                int temp1 = 0;
-                                if (ConverterUtility.ConverterUtils.ConvertToInt32(childNode.GetAttribute("size"), ref temp1))
+                                int fieldSize = 0;
+                                if (ConverterUtility.ConverterUtils.ConvertToInt32(childNode.GetAttribute("size"), ref fieldSize))
                                 {
                                     String name = childNode.GetAttribute("name");
-                                    if (temp1 == sizeof(UInt16))
+                                    if (fieldSize == sizeof(UInt16))
                                     {
                                         ushort[] tempUI16 = new UInt16[1];
-                                        Buffer.BlockCopy(tdmGroupPayload, tdmIndex, tempUI16, 0, temp1);
-                                        tdmIndex += temp1;
+                                        Buffer.BlockCopy(tdmGroupPayload, tdmIndex, tempUI16, 0, fieldSize);
+                                        tdmIndex += fieldSize;
                                         childNode.SetAttribute("value", ConverterUtility.ConverterUtils.ConvertIDUInt16ToStr(tempUI16[0]));
                                         if (name == "group_ID")
                                         {
                                             tdmGroupListElement.SetAttribute("group_ID", ConverterUtility.ConverterUtils.ConvertIDUInt16ToStr(tempUI16[0]));
                                         }
                                     }
-                                    else if (temp1 == sizeof(UInt32))
+                                    else if (fieldSize == sizeof(UInt32))
                                     {
                                         UInt32[] tempUI32 = new UInt32[1];
-                                        Buffer.BlockCopy(tdmGroupPayload, tdmIndex, tempUI32, 0, temp1);
-                                        tdmIndex += temp1;
+                                        Buffer.BlockCopy(tdmGroupPayload, tdmIndex, tempUI32, 0, fieldSize);
+                                        tdmIndex += fieldSize;
                                         childNode.SetAttribute("value", ConverterUtility.ConverterUtils.ConvertIDUInt32ToStr(tempUI32[0]));
                                     }
                                 }
@@ -606,30 +606,30 @@ namespace QACT_v3.QACTController.Adapters
                         int syncCfgIndex = 0;
                         foreach (XmlElement childNode in syncCfgElement.ChildNodes)
                         {
-                            int temp1 = 0;
-                            if (ConverterUtility.ConverterUtils.ConvertToInt32(childNode.GetAttribute("size"), ref temp1))
+                            int fieldSize = 0;
+                            if (ConverterUtility.ConverterUtils.ConvertToInt32(childNode.GetAttribute("size"), ref fieldSize))
                             {
                                 // This case also reads 1-byte fields, which the group lists do
                                 // not.
-                                if (temp1 == sizeof(UInt16))
+                                if (fieldSize == sizeof(UInt16))
                                 {
                                     ushort[] tempUI16 = new UInt16[1];
-                                    Buffer.BlockCopy(syncCfgPayload, syncCfgIndex, tempUI16, 0, temp1);
-                                    syncCfgIndex += temp1;
+                                    Buffer.BlockCopy(syncCfgPayload, syncCfgIndex, tempUI16, 0, fieldSize);
+                                    syncCfgIndex += fieldSize;
                                     childNode.SetAttribute("value", ConverterUtility.ConverterUtils.ConvertIDUInt16ToStr(tempUI16[0]));
                                 }
-                                else if (temp1 == sizeof(UInt32))
+                                else if (fieldSize == sizeof(UInt32))
                                 {
                                     UInt32[] tempUI32 = new UInt32[1];
-                                    Buffer.BlockCopy(syncCfgPayload, syncCfgIndex, tempUI32, 0, temp1);
-                                    syncCfgIndex += temp1;
+                                    Buffer.BlockCopy(syncCfgPayload, syncCfgIndex, tempUI32, 0, fieldSize);
+                                    syncCfgIndex += fieldSize;
                                     childNode.SetAttribute("value", ConverterUtility.ConverterUtils.ConvertIDUInt32ToStr(tempUI32[0]));
                                 }
-                                else if (temp1 == sizeof(Byte))
+                                else if (fieldSize == sizeof(Byte))
                                 {
                                     Byte[] tempUI8 = new Byte[1];
-                                    Buffer.BlockCopy(syncCfgPayload, syncCfgIndex, tempUI8, 0, temp1);
-                                    syncCfgIndex += temp1;
+                                    Buffer.BlockCopy(syncCfgPayload, syncCfgIndex, tempUI8, 0, fieldSize);
+                                    syncCfgIndex += fieldSize;
                                     childNode.SetAttribute("value", tempUI8[0].ToString());
                                 }
                             }
@@ -911,21 +911,20 @@ namespace QACT_v3.QACTController.Adapters
                         FeatureSupport anccFeature = null;
                         if (generateFeatureDataFromXmlNode(property, out anccFeature) != QSM_RESULT.SUCCESS)
                             continue;
-                        // This property is keyed by a literal number instead of a named constant,
-                        // and the same key is used for its edited mark.
-                        devPrpty.AddPropertyData(77394, anccFeature);
+                        // The same key is used for its edited mark.
+                        devPrpty.AddPropertyData((UInt32)DevProperties.DEVICE_AANCTX_FEATURE, anccFeature);
                         List<string> Aanctemp = new List<string>();
                         Aanctemp.Add("AANCAdded");
                         Aanctemp.Add("AANCRemoved");
                         Aanctemp.Add("ANCAdded_TX");
                         Aanctemp.Add("ANCRemoved_TX");
-                        foreach (string Aancsen in Aanctemp)
+                        foreach (string aancMarker in Aanctemp)
                         {
                             // The AANC edit is detected from device-level attributes, not from the
                             // property node. Any one of the listed markers is enough.
-                            if (isDeviceModified && devNode.Attributes[Aancsen] != null)
+                            if (isDeviceModified && devNode.Attributes[aancMarker] != null)
                             {
-                                devPrpty.AddEditedProperty(77394);
+                                devPrpty.AddEditedProperty((UInt32)DevProperties.DEVICE_AANCTX_FEATURE);
                                 break;
                             }
                         }
@@ -934,20 +933,20 @@ namespace QACT_v3.QACTController.Adapters
                         FeatureSupport ancRxFeature = null;
                         if (generateFeatureDataFromXmlNode(property, out ancRxFeature) != QSM_RESULT.SUCCESS)
                             continue;
-                        devPrpty.AddPropertyData(77395, ancRxFeature);
+                        devPrpty.AddPropertyData((UInt32)DevProperties.DEVICE_AANCRX_FEATURE, ancRxFeature);
 
                         List<string> Aancrxtemp = new List<string>();
                         Aancrxtemp.Add("AANCAdded");
                         Aancrxtemp.Add("AANCRemoved");
                         Aancrxtemp.Add("AANCAdded_RX");
                         Aancrxtemp.Add("AANCRemoved_RX");
-                        foreach (string Aancrxsen in Aancrxtemp)
+                        foreach (string aancRxMarker in Aancrxtemp)
                         {
                             // RX uses its own marker set. AANCAdded and AANCRemoved are shared
                             // with TX.
-                            if (isDeviceModified && (devNode.Attributes[Aancrxsen] != null))
+                            if (isDeviceModified && (devNode.Attributes[aancRxMarker] != null))
                             {
-                                devPrpty.AddEditedProperty(77395);
+                                devPrpty.AddEditedProperty((UInt32)DevProperties.DEVICE_AANCRX_FEATURE);
                                 break;
                             }
                         }
@@ -1991,32 +1990,32 @@ namespace QACT_v3.QACTController.Adapters
                 {
                     appTypeName = "GENERAL_PLAYBACK";
                     Byte[] nameInByte = Encoding.Unicode.GetBytes(appTypeName);
-                    appTypeElement.SetAttribute("ID", ConverterUtility.ConverterUtils.ConvertIDUInt32ToStr(69936));
-                    AppTypeInfo appTypeInfo = new AppTypeInfo(69936, 0, nameInByte);
+                    appTypeElement.SetAttribute("ID", ConverterUtility.ConverterUtils.ConvertIDUInt32ToStr(DefaultAppTypeIds.GENERAL_PLAYBACK));
+                    AppTypeInfo appTypeInfo = new AppTypeInfo(DefaultAppTypeIds.GENERAL_PLAYBACK, 0, nameInByte);
                     appTypeInfoList.AppTypeList.Add(appTypeInfo);
                 }
                 else if (index == 1)
                 {
                     appTypeName = "SYSTEM_SOUNDS";
-                    appTypeElement.SetAttribute("ID", ConverterUtility.ConverterUtils.ConvertIDUInt32ToStr(69937));
+                    appTypeElement.SetAttribute("ID", ConverterUtility.ConverterUtils.ConvertIDUInt32ToStr(DefaultAppTypeIds.SYSTEM_SOUNDS));
                     Byte[] nameInByte = Encoding.Unicode.GetBytes(appTypeName);
-                    AppTypeInfo appTypeInfo = new AppTypeInfo(69937, 0, nameInByte);
+                    AppTypeInfo appTypeInfo = new AppTypeInfo(DefaultAppTypeIds.SYSTEM_SOUNDS, 0, nameInByte);
                     appTypeInfoList.AppTypeList.Add(appTypeInfo);
                 }
                 else if (index == 2)
                 {
                     appTypeName = "GENERAL_RECORDING";
-                    appTypeElement.SetAttribute("ID", ConverterUtility.ConverterUtils.ConvertIDUInt32ToStr(69938));
+                    appTypeElement.SetAttribute("ID", ConverterUtility.ConverterUtils.ConvertIDUInt32ToStr(DefaultAppTypeIds.GENERAL_RECORDING));
                     Byte[] nameInByte = Encoding.Unicode.GetBytes(appTypeName);
-                    AppTypeInfo appTypeInfo = new AppTypeInfo(69938, 0, nameInByte);
+                    AppTypeInfo appTypeInfo = new AppTypeInfo(DefaultAppTypeIds.GENERAL_RECORDING, 0, nameInByte);
                     appTypeInfoList.AppTypeList.Add(appTypeInfo);
                 }
                 else
                 {
                     appTypeName = "VOICE_RECOGNITION";
-                    appTypeElement.SetAttribute("ID", ConverterUtility.ConverterUtils.ConvertIDUInt32ToStr(69939));
+                    appTypeElement.SetAttribute("ID", ConverterUtility.ConverterUtils.ConvertIDUInt32ToStr(DefaultAppTypeIds.VOICE_RECOGNITION));
                     Byte[] nameInByte = Encoding.Unicode.GetBytes(appTypeName);
-                    AppTypeInfo appTypeInfo = new AppTypeInfo(69939, 0, nameInByte);
+                    AppTypeInfo appTypeInfo = new AppTypeInfo(DefaultAppTypeIds.VOICE_RECOGNITION, 0, nameInByte);
                     appTypeInfoList.AppTypeList.Add(appTypeInfo);
                 }
                 appTypeElement.SetAttribute("direction", direction);

@@ -29,38 +29,39 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.ViewControls.GraphCon
         private DrawingVisual m_presetVisualCircle;
         private DrawingVisual m_presetVisualLShape;
         private DrawingVisual m_micLegendsVisual;
-        private OnSizeChangedDelegate et;
+        private OnSizeChangedDelegate m_sizeChangedHandlers;
         public event OnSizeChangedDelegate OnSizeChanged
         {
-            // Lock-free add: take a snapshot of et, build the combined delegate, and publish it
-            // with CompareExchange only if no other thread replaced et in the meantime. Otherwise
-            // retry with the value that won, so concurrent subscribers are never lost.
+            // Lock-free add: take a snapshot of m_sizeChangedHandlers, build the combined delegate,
+            // and publish it with CompareExchange only if no other thread replaced
+            // m_sizeChangedHandlers in the meantime. Otherwise retry with the value that won, so
+            // concurrent subscribers are never lost.
             add {
-                OnSizeChangedDelegate d = et;
+                OnSizeChangedDelegate d = m_sizeChangedHandlers;
                 OnSizeChangedDelegate e;
                 do
                 {
                     e = d;
                     OnSizeChangedDelegate n = (OnSizeChangedDelegate)(
                         Delegate.Combine(e, value));
-                    // CompareExchange returns the value it found in et. The loop ends only when
-                    // that equals the snapshot, which means the swap took effect.
-                    d = System.Threading.Interlocked.CompareExchange(ref et, n, e);
+                    // CompareExchange returns the value it found in m_sizeChangedHandlers. The loop
+                    // ends only when that equals the snapshot, which means the swap took effect.
+                    d = System.Threading.Interlocked.CompareExchange(ref m_sizeChangedHandlers, n, e);
                 }while (d != e);
             }
 
             remove
             {
                 // Same retry loop as add. Removing a handler that was never added leaves the list
-                // as it was, and removing the last one leaves et null.
-                OnSizeChangedDelegate d = et;
+                // as it was, and removing the last one leaves m_sizeChangedHandlers null.
+                OnSizeChangedDelegate d = m_sizeChangedHandlers;
                 OnSizeChangedDelegate e;
                 do
                 {
                     e = d;
                     OnSizeChangedDelegate n = (OnSizeChangedDelegate)(
                         Delegate.Remove(e, value));
-                    d = System.Threading.Interlocked.CompareExchange(ref et, n, e);
+                    d = System.Threading.Interlocked.CompareExchange(ref m_sizeChangedHandlers, n, e);
                 }while(d != e);
             }
         }
@@ -395,17 +396,17 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.ViewControls.GraphCon
             // -0.173), labelled (0, 0.3), (-0.3, -0.2), (0.3, -0.2).
             double micAy = ((double)(m_distance * Math.Sqrt(3)) / 3);
 
-            double micBx = -1 * ((double)m_distance / 2);
+            double micBx = -1 * (m_distance / 2);
             double micBy = -1 * (((double)(m_distance * Math.Sqrt(3)) / 6));
 
-            double micCx = ((double)1 * m_distance / 2);
+            double micCx = (1 * m_distance / 2);
             double micCy = -1 * (((double)(m_distance * Math.Sqrt(3)) / 6));
 
             //------ Draw Preset Triangle ------
             double biggerR = 0.99;
             double ax = 0, ay = ((double)(biggerR * Math.Sqrt(3)) / 3);
             double bx = -1 * ((double)biggerR / 2), by = -1 * (((double)(biggerR * Math.Sqrt(3)) / 6));
-            double cx = ((double)1 * biggerR / 2), cy = -1 * (((double)(biggerR * Math.Sqrt(3)) / 6));
+            double cx = (1 * biggerR / 2), cy = -1 * (((double)(biggerR * Math.Sqrt(3)) / 6));
 
             //For Range visual, keep points unaltered
             System.Windows.Point pointA = new System.Windows.Point(GetXPoint(ax), GetYPoint(ay));
@@ -570,10 +571,10 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.ViewControls.GraphCon
             double Tri_micAx = 0;
             double Tri_micAy = ((double)(m_distance * Math.Sqrt(3)) / 3);
 
-            double Tri_micBx = -1 * ((double)m_distance / 2);
+            double Tri_micBx = -1 * (m_distance / 2);
             double Tri_micBy = -1 * (((double)(m_distance * Math.Sqrt(3)) / 6));
 
-            double Tri_micCx = ((double)1 * m_distance / 2);
+            double Tri_micCx = (1 * m_distance / 2);
             double Tri_micCy = -1 * (((double)(m_distance * Math.Sqrt(3)) / 6));
 
             double Tri_micDx = 0;
@@ -588,7 +589,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.ViewControls.GraphCon
             double Preset_micBx = -1 * ((double)biggerRadius / 2);
             double Preset_micBy = -1 * (((double)(biggerRadius * Math.Sqrt(3)) / 6));
 
-            double Preset_micCx = ((double)1 * biggerRadius / 2);
+            double Preset_micCx = (1 * biggerRadius / 2);
             double Preset_micCy = -1 * (((double)(biggerRadius * Math.Sqrt(3)) / 6));
 
             double Preset_micDx = 0;
@@ -1006,20 +1007,20 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.ViewControls.GraphCon
             double userAx = m_distance;
             double userAy = 0;
 
-            double userBx = ((double)m_distance / 2);
-            double userBy = (double)m_distance * Math.Sqrt(3) / 2;
+            double userBx = (m_distance / 2);
+            double userBy = m_distance * Math.Sqrt(3) / 2;
 
-            double userCx = -1 * ((double)m_distance / 2);
-            double userCy = (double)m_distance * Math.Sqrt(3) / 2;
+            double userCx = -1 * (m_distance / 2);
+            double userCy = m_distance * Math.Sqrt(3) / 2;
 
             double userDx = -1 * m_distance;
             double userDy = 0;
 
-            double userEx = -1 * ((double)m_distance / 2);
-            double userEy = -1 * (double)m_distance * Math.Sqrt(3) / 2;
+            double userEx = -1 * (m_distance / 2);
+            double userEy = -1 * m_distance * Math.Sqrt(3) / 2;
 
-            double userFx = ((double)m_distance / 2);
-            double userFy = -1 * (double)m_distance * Math.Sqrt(3) / 2;
+            double userFx = (m_distance / 2);
+            double userFy = -1 * m_distance * Math.Sqrt(3) / 2;
 
             //Range coords
             double biggerCircleR = 0.7;
@@ -1359,9 +1360,9 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.Views.ViewControls.GraphCon
             // and visuals.
             UpdateWholeLayout();
 
-            if (et != null)
+            if (m_sizeChangedHandlers != null)
             {
-                et();
+                m_sizeChangedHandlers();
             }
         }
 
