@@ -326,9 +326,9 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
 
                             // Every ACDB file manager is visited, so devices in all loaded files
                             // get their topology lists adjusted, not just the global file.
-                            foreach (var mangersaPair in m_qwspFileManager.ACDBFileManagerMap)
+                            foreach (var managerPair in m_qwspFileManager.ACDBFileManagerMap)
                             {
-                                mangersaPair.Value.GetAllDeviceInfo(out deviceProperties);
+                                managerPair.Value.GetAllDeviceInfo(out deviceProperties);
                                 if (null != deviceProperties)
                                 {
                                     foreach (DeviceProperties dev in deviceProperties)
