@@ -39,7 +39,7 @@ namespace QACT.Common.DiffMergeV2
             bool bSaveSucceed = true;
             // Lock the window while saving. The open buttons on a QWSP side are left alone here
             // and again when re-enabling, so they never change state during a save.
-            Dispatcher.Invoke((() =>
+            Dispatcher.Invoke(() =>
                                         {
                                             m_okBtn.IsEnabled = false;
                                             m_cancelBtn.IsEnabled = false;
@@ -49,7 +49,7 @@ namespace QACT.Common.DiffMergeV2
                                             if (!m_isRightQwsp)
                                                 m_rightOpenBtn.IsEnabled = false;
                                             m_rightSaveBtn.IsEnabled = false;
-                                        }), DispatcherPriority.Background);
+                                        }, DispatcherPriority.Background);
 
             try
             {
@@ -62,13 +62,13 @@ namespace QACT.Common.DiffMergeV2
                     MergeUpdatedData(DiffClick.ON_RIGHT);
                     EnableWaitCursor();
                     SetStatusLabel("Saving: " + m_curLeftLoadedFile.FileName);
-                    Dispatcher.Invoke((() =>
+                    Dispatcher.Invoke(() =>
                                                 {
                                                     m_leftPanelStatusBorder.Visibility = System.Windows.Visibility.Visible;
                                                     m_labelLeftPanel.Visibility = System.Windows.Visibility.Visible;
                                                     m_labelLeftPanel.Text = "Saving file. Please wait...";
                                                     m_leftTreeView.Visibility = System.Windows.Visibility.Collapsed;
-                                                }), DispatcherPriority.Background);
+                                                }, DispatcherPriority.Background);
                     Stopwatch stopWatch = new Stopwatch();
                     stopWatch.Start();
                     // SaveFileAs runs synchronously on this worker thread. The stopwatch around it
@@ -78,12 +78,12 @@ namespace QACT.Common.DiffMergeV2
                     double timeTaken = stopWatch.Elapsed.TotalSeconds;
                     Logger.Instance.Log(LogMsgTypes.Information, LOGTAG, "Saving " + m_curLeftLoadedFile.FileName + " complete in " + timeTaken.ToString() + " sec");
                     SetStatusLabel("Save complete.");
-                    Dispatcher.Invoke((() =>
+                    Dispatcher.Invoke(() =>
                                                 {
                                                     m_leftPanelStatusBorder.Visibility = System.Windows.Visibility.Collapsed;
                                                     m_labelLeftPanel.Visibility = System.Windows.Visibility.Collapsed;
                                                     m_leftTreeView.Visibility = System.Windows.Visibility.Visible;
-                                                }), DispatcherPriority.Background);
+                                                }, DispatcherPriority.Background);
 
                     DisableWaitCursor();
                     // Cleared only after SaveFileAs returns. A failed save keeps the file marked
@@ -98,13 +98,13 @@ namespace QACT.Common.DiffMergeV2
                     MergeUpdatedData(DiffClick.ON_LEFT);
                     EnableWaitCursor();
                     SetStatusLabel("Saving: " + m_curRightLoadedFile.FileName);
-                    Dispatcher.Invoke((() =>
+                    Dispatcher.Invoke(() =>
                                                 {
                                                     m_rightPanelStatusBorder.Visibility = System.Windows.Visibility.Visible;
                                                     m_labelRightPanel.Visibility = System.Windows.Visibility.Visible;
                                                     m_labelRightPanel.Text = "Saving file. Please wait...";
                                                     m_rightTreeView.Visibility = System.Windows.Visibility.Collapsed;
-                                                }), DispatcherPriority.Background);
+                                                }, DispatcherPriority.Background);
                     Stopwatch stopWatch = new Stopwatch();
                     stopWatch.Start();
                     m_rightACDBFile.SaveFileAs(new List<QSMFileTypeInfo>() { m_curRightLoadedFile });
@@ -112,12 +112,12 @@ namespace QACT.Common.DiffMergeV2
                     double timeTaken = stopWatch.Elapsed.TotalSeconds;
                     Logger.Instance.Log(LogMsgTypes.Information, LOGTAG, "Saving " + m_curRightLoadedFile.FileName + " complete in " + timeTaken.ToString() + " sec");
                     SetStatusLabel("Save complete.");
-                    Dispatcher.Invoke((() =>
+                    Dispatcher.Invoke(() =>
                                                 {
                                                     m_rightPanelStatusBorder.Visibility = System.Windows.Visibility.Collapsed;
                                                     m_labelRightPanel.Visibility = System.Windows.Visibility.Collapsed;
                                                     m_rightTreeView.Visibility = System.Windows.Visibility.Visible;
-                                                }), DispatcherPriority.Background);
+                                                }, DispatcherPriority.Background);
 
                     DisableWaitCursor();
                     m_rightFileModified = false;
@@ -133,7 +133,7 @@ namespace QACT.Common.DiffMergeV2
 
             // Runs after both success and failure, so the buttons are always re-enabled when the
             // worker finishes.
-            Dispatcher.Invoke((() =>
+            Dispatcher.Invoke(() =>
                                         {
                                             m_okBtn.IsEnabled = true;
                                             m_cancelBtn.IsEnabled = true;
@@ -143,7 +143,7 @@ namespace QACT.Common.DiffMergeV2
                                             if (!m_isRightQwsp)
                                                 m_rightOpenBtn.IsEnabled = true;
                                             m_rightSaveBtn.IsEnabled = true;
-                                        }), DispatcherPriority.Background);
+                                        }, DispatcherPriority.Background);
 
             // The worker's completion handler receives this as a bool.
             e.Result = bSaveSucceed;
