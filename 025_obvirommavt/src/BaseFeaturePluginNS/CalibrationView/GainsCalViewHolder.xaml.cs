@@ -72,10 +72,10 @@ namespace obviro.mm.avt.BaseFeaturePluginNS.CalibrationView {
 
                 if (RaiseIndiceSelectionChangedEvent(prevIndiceViewModel, _selectedIndiceViewModel)) {
                     Application.Current.Dispatcher.BeginInvoke(
-                       (() => {
+                       () => {
                            _selectedIndiceViewModel = prevIndiceViewModel;
                            RaisePropertyChanged("SelectedIndiceViewModel");
-                       }), DispatcherPriority.ContextIdle, null);
+                       }, DispatcherPriority.ContextIdle, null);
                 } else {
                     RaisePropertyChanged("SelectedIndiceViewModel");
                 }
