@@ -159,7 +159,7 @@ namespace obviro.mm.avt.FP_FluenceV9.CalibrationView.UiPersistence
             foreach (uint uParamId in this.ParamIdToPayloadMap.Keys)
             {
                 paload.AddRange(BitConverter.GetBytes(uParamId));
-                paload.AddRange(BitConverter.GetBytes((this.ParamIdToPayloadMap[uParamId].Length)));
+                paload.AddRange(BitConverter.GetBytes(this.ParamIdToPayloadMap[uParamId].Length));
                 paload.AddRange(this.ParamIdToPayloadMap[uParamId]);
             }
             // CurrentPresetSelection must be non-null here, because Encoding.ASCII.GetBytes throws
