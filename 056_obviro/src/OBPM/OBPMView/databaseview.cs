@@ -1187,10 +1187,10 @@ namespace OBPM.OBPMView
                     // Controller callbacks may arrive off the UI thread. The update is posted to
                     // the application dispatcher at Background priority so the controls are only
                     // touched on the UI thread.
-                    uiDisp.BeginInvoke((() =>
+                    uiDisp.BeginInvoke(() =>
                     {
                         m_lblMCPSMemory.Content = strMIPSMemory;
-                    }),
+                    },
                     DispatcherPriority.Background, null);
                 }
             }
@@ -1212,7 +1212,7 @@ namespace OBPM.OBPMView
                 Dispatcher uiDisp = Application.Current.Dispatcher;
                 if (uiDisp != null)
                 {
-                    uiDisp.BeginInvoke((() =>
+                    uiDisp.BeginInvoke(() =>
                     {
                         // Skips updates while a set is in progress and in offline mode, where the
                         // flag is never set to true.
@@ -1249,7 +1249,7 @@ namespace OBPM.OBPMView
                                 objOLCView.UpdateStatisticsOverideInformation(statInterfaceID, statData);
                             }
                         }
-                    }),
+                    },
                     DispatcherPriority.Background, null);
                 }
             }
@@ -1272,7 +1272,7 @@ namespace OBPM.OBPMView
                 Dispatcher uiDisp = Application.Current.Dispatcher;
                 if (uiDisp != null)
                 {
-                    uiDisp.BeginInvoke((() =>
+                    uiDisp.BeginInvoke(() =>
                     {
                         // The delete map is keyed by operator ID, so items are matched by their
                         // OpID text parsed as hex.
@@ -1312,7 +1312,7 @@ namespace OBPM.OBPMView
                         // Reselecting the first item raises SelectionChanged, which switches to
                         // that operator and refreshes the view after the list has changed.
                         this.m_ListViewModules.SelectedIndex = 0;
-                    }),
+                    },
                     DispatcherPriority.Background, null);
                 }
             }
@@ -1353,14 +1353,14 @@ namespace OBPM.OBPMView
                 Dispatcher uiDisp = Application.Current.Dispatcher;
                 if (uiDisp != null)
                 {
-                    uiDisp.BeginInvoke((() =>
+                    uiDisp.BeginInvoke(() =>
                     {
                         obviro.mm.avt.Diagnostics.Logging.Logger.Instance.Log(LogMsgTypes.Error, LOG_TAG, "Device Not Ready", Logger.Instance.MainLogControlId);
                         // The same flag both disables and re-enables the module list and the
                         // calibration view, so a later call with true restores them.
                         m_ListViewModules.IsEnabled = bReady;
                         m_calViewContentPresenter.IsEnabled = bReady;
-                    }),
+                    },
                     DispatcherPriority.Background, null);
                 }
             }

@@ -731,7 +731,7 @@ namespace obviro.mm.avt.OBPM.Model
                                             // without a check.
                                             ConverterUtils.ConvertIDStrToUInt32tryParse(tokens[i + 1], out dByteDefaultStrVal);
                                             // Example: tokens "34" and "12" give 0x1234.
-                                            inputStreamBytes.Add(((dByteStrVal | ((dByteDefaultStrVal) << 8))));
+                                            inputStreamBytes.Add(dByteStrVal | ((dByteDefaultStrVal) << 8));
                                         }
                                     }
 
