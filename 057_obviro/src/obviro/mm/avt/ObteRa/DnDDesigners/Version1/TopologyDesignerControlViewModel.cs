@@ -780,11 +780,11 @@ namespace obviro.mm.avt.ObteRa.DnDDesigners.Version1
                         {
                             // Invoke blocks this worker until the message box is closed, so
                             // several failures are reported one after another in loop order.
-                            _ownerWindow.Dispatcher.Invoke((() =>
+                            _ownerWindow.Dispatcher.Invoke(() =>
                             {
                                 MessageBox.Show(_ownerWindow, "Unable to Add " + topologyDefinition.TopologyName + " Topology to " + areaDefinition.AreaName
                                     + " Area", WINDOW_TITLE, MessageBoxButton.OK, MessageBoxImage.Error);
-                            }), DispatcherPriority.Input);
+                            }, DispatcherPriority.Input);
                             continue;
                         }
 
@@ -805,11 +805,11 @@ namespace obviro.mm.avt.ObteRa.DnDDesigners.Version1
 
                         if (!HostFunctionsUtility.RemoveTopologyFromArea(_topologyDesignerController, areaDefinition.AreaType, linkedTopologyDefinition))
                         {
-                            _ownerWindow.Dispatcher.Invoke((() =>
+                            _ownerWindow.Dispatcher.Invoke(() =>
                             {
                                 MessageBox.Show(_ownerWindow, "Unable to Remove " + linkedTopologyDefinition.TopologyName + " Topology from " + areaDefinition.AreaName
                                     + " Area", WINDOW_TITLE, MessageBoxButton.OK, MessageBoxImage.Error);
-                            }), DispatcherPriority.Input);
+                            }, DispatcherPriority.Input);
                         }
                         else
                         {
@@ -823,7 +823,7 @@ namespace obviro.mm.avt.ObteRa.DnDDesigners.Version1
             // Rebuilding the area list runs on the UI thread because it clears and refills a bound
             // ObservableCollection and redraws the graph. It also reselects the first area the
             // topology now belongs to.
-            _ownerWindow.Dispatcher.Invoke((() => OnSelectedTopologyViewModelChanged()));
+            _ownerWindow.Dispatcher.Invoke(() => OnSelectedTopologyViewModelChanged());
         }
 
         /// <summary>
@@ -908,20 +908,20 @@ namespace obviro.mm.avt.ObteRa.DnDDesigners.Version1
             // area selected the plain confirmation is shown.
             if(_selectedAreaInfoViewModel != null && _topologyDesignerController.IsTopologyInUse(_selectedAreaInfoViewModel.AreaType, SelectedTopologyInfoViewModel.TopologyId))
             {
-                _ownerWindow.Dispatcher.Invoke((() =>
+                _ownerWindow.Dispatcher.Invoke(() =>
                 {
                     result = MessageBox.Show(_ownerWindow, "Are you sure you want to delete the " + _selectedTopologyInfoViewModel.TopologyName + " Topology. " +
                                                             "This will reset the assigned devices Topology to None Topology which shall clear all the calibration data.", WINDOW_TITLE, MessageBoxButton.YesNo, 
                                                             MessageBoxImage.Question);
-                }),DispatcherPriority.Input);
+                },DispatcherPriority.Input);
             }
             else
             {
-                _ownerWindow.Dispatcher.Invoke((() =>
+                _ownerWindow.Dispatcher.Invoke(() =>
                 {
                     result = MessageBox.Show(_ownerWindow, "Are you sure you want to delete the " + _selectedTopologyInfoViewModel.TopologyName + " Topology.",
                     WINDOW_TITLE, MessageBoxButton.YesNo, MessageBoxImage.Question);
-                }),DispatcherPriority.Input);
+                },DispatcherPriority.Input);
             }
             
             if (result == MessageBoxResult.No)
@@ -948,10 +948,10 @@ namespace obviro.mm.avt.ObteRa.DnDDesigners.Version1
             IsBackgroundProcessInProgess = false;
             if (!success)
             {
-                _ownerWindow.Dispatcher.Invoke((() =>
+                _ownerWindow.Dispatcher.Invoke(() =>
                 {
                     MessageBox.Show(_ownerWindow, "Unable to Delete Topology from QACT Definitions", WINDOW_TITLE, MessageBoxButton.OK, MessageBoxImage.Error);
-                }), DispatcherPriority.Input);
+                }, DispatcherPriority.Input);
 
                 return;
             }
@@ -966,11 +966,11 @@ namespace obviro.mm.avt.ObteRa.DnDDesigners.Version1
             }
 
             // The bound view collection is changed on the UI thread.
-            _ownerWindow.Dispatcher.Invoke((() =>
+            _ownerWindow.Dispatcher.Invoke(() =>
             {
                 // To update the view. 
                 _topologyInfoViewModelsList.Remove(_selectedTopologyInfoViewModel);
-            }), DispatcherPriority.Background);
+            }, DispatcherPriority.Background);
         }
 
         #endregion Methods
