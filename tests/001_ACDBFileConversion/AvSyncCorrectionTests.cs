@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Xml;
+using ACDBFileConversionUtility3.ACDB_Conversions;
 using ACDBFileConversionUtility3.SWP_Conversions;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
@@ -85,6 +86,65 @@ namespace QACT.Tests.ACDBFileConversion
 
             Convert_MSM8937_LA_8_0_4_to_SDM439_LA_11_0_1.CorrectAVSyncDelayData(OpenFileWithDevice(out device, true));
             Assert.Equal(new[] { new uint[] { 48000, 5 } }, Delays(device));
+        }
+    }
+
+    public class TdmConversionTests
+    {
+        // A global file at SDM855.LA.1.0 12.0.revision; with tdm, it holds the TDM group
+        // property (0x131EA) with one group configuration (44 bytes, group id 0x9100).
+        private static string WriteGlobal(uint revision, bool tdm)
+        {
+            byte[] config = ACDBV3FileTests.U(1, 0x9100, 0, 0, 0, 0, 1, 8000, 16, 0x100001, 1);
+            byte[] payload = ACDBV3FileTests.U(1).Concat(config).ToArray();
+            return ACDBV3FileTests.WriteFile(2, ACDBFileTypes.GLOBAL, false, chunk =>
+            {
+                chunk(ACDBChunkIds.SWNAMECHUNKID, Encoding.ASCII.GetBytes("SDM855.LA.1.0"));
+                chunk(ACDBChunkIds.SWVERSCHUNKID, ACDBV3FileTests.U(12, 0, revision));
+                chunk(ACDBChunkIds.DATAPOOLCHUNKID, ACDBV3FileTests.U((uint)payload.Length).Concat(payload).ToArray());
+                chunk(ACDBChunkIds.GLOBALPROPLUTCHUNKID, tdm ? ACDBV3FileTests.U(1, 0x131EA, 0) : ACDBV3FileTests.U(0));
+            });
+        }
+
+        // Converts a workspace of two global files, the first holding the TDM group property and
+        // the last not, and returns the session.
+        private static IQACTSessionManager Convert(uint revision, ACDBConverter converter)
+        {
+            string dir = WorkspaceOpenTests.NewFolder();
+            string wsp = WorkspaceOpenTests.WriteWorkspace(dir, "7", "<DEFINITIONS><TABLE_LIST /><INDEX_LIST /><DEVICE_PROPERTIES /><GLOBAL_PROPERTIES />"
+                + "<GROUP_DEV_CONFIG_ID_LIST><GROUP_DEV_ID_LIST /></GROUP_DEV_CONFIG_ID_LIST><GROUP_DEV_CONFIG_PORT_ID_LIST><PORT_ID_LIST /></GROUP_DEV_CONFIG_PORT_ID_LIST>"
+                + "<AFEPORT_LIST /><PROCID_LIST /><VOCODER_LIST /></DEFINITIONS><ADSP />",
+                WriteGlobal(revision, true), WriteGlobal(revision, false));
+            IACDBDataProcessor session = QACTSessionManagerUtility.CreateInstance();
+            Assert.Equal(QSM_RESULT.SUCCESS, session.OpenFile(wsp, true).Code);
+            Assert.True(converter.ConvertVers((IQACTSessionManager)session));
+            return (IQACTSessionManager)session;
+        }
+
+        private static XmlNode Definitions(IQACTSessionManager session, string name)
+        {
+            XmlNode node;
+            session.GetDefinitionsNodeListXml(name, out node);
+            return node;
+        }
+
+        // The TDM group property is a global property, so it is found in the global file; the
+        // definitions gain the quinary TDM ids (12.0.7) and the lane list (12.0.8) when any file
+        // holds it, not only the last one.
+        [Fact]
+        public void TheTdmStepsFindTheGroupPropertyInAnyGlobalFile()
+        {
+            IQACTSessionManager session = Convert(6, new Convert_12_0_6_to_12_0_7());
+            Assert.Equal(2, Definitions(session, "GROUP_DEV_CONFIG_ID_LIST").SelectNodes("*/GROUP_DEV_ID").Count);
+            Assert.Equal(16, Definitions(session, "AFEPORT_LIST").ChildNodes.Count);
+            List<IACDBFileManager> files;
+            session.GetACDBFileManagers(out files);
+            byte[] tdm;
+            files[0].GetGlobalPropertyData(0x131EA, out tdm);
+            Assert.Equal(3u, BitConverter.ToUInt32(tdm, 0));
+
+            session = Convert(7, new Convert_12_0_7_to_12_0_8());
+            Assert.NotNull(Definitions(session, "GLOBAL_PROPERTIES").SelectSingleNode("GROUP_TDM_LANE_CONFIG_LIST[@paramID='0x00013364']"));
         }
     }
 }

@@ -37,8 +37,8 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
         }
 
          /// <summary>
-         /// This is overwritten for every audio file in the loop, so only the last audio file
-         /// decides whether the definition lists below are updated.
+         /// This is set once any global file in the loop holds the TDM group property, so the
+         /// definition lists below are updated whenever a payload was rewritten.
          /// </summary>
          bool _foundTdmGroupProprty = false;
          /// <summary>
@@ -48,7 +48,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
          public static uint TDM_GROUP_ID = 0x131EA;
 
         /// <summary>
-        /// Appends two TDM group entries to each audio file's group property and stamps every
+        /// Appends two TDM group entries to each global file's group property and stamps every
         /// loaded file with the new version. If that property was found, it then extends three
         /// shared definition lists. It returns false when no file is loaded, a definition list is
         /// missing, or a write fails.
@@ -59,7 +59,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
 
             // Obtain the list of ACDB file managers that were loaded in the QACT session
             List<IACDBFileManager> acdbFileManagers;
-            // Every loaded file manager is converted, not only audio files. Non-audio files get
+            // Every loaded file manager is converted, not only global files. Other files get
             // only the version stamp.
             sessionManager.GetACDBFileManagers(out acdbFileManagers);
 
@@ -97,9 +97,9 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
 
             foreach (IACDBFileManager ifm in acdbFileManagers)
             {
-                if (ifm.FileInfo.FileType == FILE_CATEGORY.AUDIOVOICE)
+                if (ifm.FileInfo.FileType == FILE_CATEGORY.GLOBAL)
                 {
-                    // A null payload means this audio file has no TDM group property. In that case
+                    // A null payload means this global file has no TDM group property. In that case
                     // the file is only re-versioned.
                     ifm.GetGlobalPropertyData(TDM_GROUP_ID, out payload);
                     if (payload != null)
@@ -163,10 +163,6 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                         // The returned result is not checked here. A failed write still lets the
                         // version stamp below go ahead.
                         ifm.SetGlobalPropertyData(TDM_GROUP_ID, TDMPropData);
-                    }
-                    else
-                    {
-                        _foundTdmGroupProprty = false;
                     }
                 }
                 // A failure on any file is kept in status.

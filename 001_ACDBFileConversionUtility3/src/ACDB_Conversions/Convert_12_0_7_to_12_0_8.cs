@@ -35,8 +35,8 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
         }
 
         /// <summary>
-        /// This is overwritten for each audio file, so the last audio file alone decides whether
-        /// the definition below is added.
+        /// This is set once any global file holds the TDM group property, so the definition below
+        /// is added whenever lane data was written.
         /// </summary>
         bool _foundTdmGroupProprty = false;
         
@@ -87,7 +87,7 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                 // The buffer is rebuilt for each file so that one file's lane data never carries
                 // into the next.
                 totalPayload = new List<byte>();
-                if (ifm.FileInfo.FileType == FILE_CATEGORY.AUDIOVOICE)
+                if (ifm.FileInfo.FileType == FILE_CATEGORY.GLOBAL)
                 {
                     ifm.GetGlobalPropertyData(globalIDInConfigFile, out payload);
                     if (payload != null)
@@ -129,10 +129,6 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                         // Returning here skips the version stamp for this file and all later ones.
                         if (QSMResult.Code != QSM_RESULT.SUCCESS)
                             return false;
-                    }
-                    else
-                    {
-                        _foundTdmGroupProprty = false;
                     }
                 }
 
