@@ -694,10 +694,13 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                                     byte[] header;
                                     res = acdbFilePro.GetCalData(tableID, primaryKey, secondaryKey, out header);
                                     byte[] pData = (byte[])def;
-                                    // This copies header.Length - 4 bytes with no length check.
-                                    // Array.Copy throws if the stored data is null or longer than
-                                    // the default payload.
-                                    Array.Copy(header, 4, pData, 4, header.Length - 4);
+                                    // As in the FV5ECNS update, the stored data from offset 4 is
+                                    // laid over the default only as far as the shorter of the two
+                                    // reaches; with no stored data the default is written as is.
+                                    if (header != null)
+                                    {
+                                        Array.Copy(header, 4, pData, 4, Math.Min(header.Length, pData.Length) - 4);
+                                    }
                                     res = acdbFilePro.SetCalData(tableID, primaryKey, secondaryKey, pData, true);
                                     if (res != QACTSessionManagerNS.QSM_RESULT.SUCCESS)
                                     {
@@ -865,7 +868,10 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                                     byte[] header;
                                     res = acdbFilePro.GetCalData(tableID, primaryKey, secondaryKey, out header);
                                     byte[] pData = (byte[])def;
-                                    Array.Copy(header, 4, pData, 4, header.Length - 4);
+                                    if (header != null)
+                                    {
+                                        Array.Copy(header, 4, pData, 4, Math.Min(header.Length, pData.Length) - 4);
+                                    }
                                     res = acdbFilePro.SetCalData(tableID, primaryKey, secondaryKey, pData, false);
                                     if (res != QACTSessionManagerNS.QSM_RESULT.SUCCESS)
                                     {
@@ -1052,7 +1058,10 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                                     byte[] header;
                                     res = acdbFilePro.GetCalData(tableID, primaryKey, secondaryKey, out header);
                                     byte[] pData = (byte[])def;
-                                    Array.Copy(header, 4, pData, 4, header.Length - 4);
+                                    if (header != null)
+                                    {
+                                        Array.Copy(header, 4, pData, 4, Math.Min(header.Length, pData.Length) - 4);
+                                    }
                                     res = acdbFilePro.SetCalData(tableID, primaryKey, secondaryKey, pData, false);
                                     if (res != QACTSessionManagerNS.QSM_RESULT.SUCCESS)
                                     {
@@ -1219,7 +1228,10 @@ namespace ACDBFileConversionUtility3.ACDB_Conversions
                                     byte[] header;
                                     res = acdbFilePro.GetCalData(tableID, primaryKey, secondaryKey, out header);
                                     byte[] pData = (byte[])def;
-                                    Array.Copy(header, 4, pData, 4, header.Length - 4);
+                                    if (header != null)
+                                    {
+                                        Array.Copy(header, 4, pData, 4, Math.Min(header.Length, pData.Length) - 4);
+                                    }
                                     res = acdbFilePro.SetCalData(tableID, primaryKey, secondaryKey, pData, false);
                                     if (res != QACTSessionManagerNS.QSM_RESULT.SUCCESS)
                                     {
