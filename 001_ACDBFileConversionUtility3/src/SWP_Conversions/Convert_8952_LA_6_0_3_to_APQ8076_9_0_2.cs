@@ -196,18 +196,18 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
 
                 }
 
-                // These tables are removed once for each file in the loop, after that file's data
-                // has been migrated. The removals are repeated for every file.
-                sessionManager.RemoveTable(FILE_CATEGORY.AUDIOVOICE, 5);
-                sessionManager.RemoveTable(FILE_CATEGORY.AUDIOVOICE, 6);
-                sessionManager.RemoveTable(FILE_CATEGORY.AUDIOVOICE, 18);
-                sessionManager.RemoveTable(FILE_CATEGORY.GLOBAL, 7);
-
                 ConversionSummary += "\r\n--> Updated SWP info successfully.";
 
                 // The version stamp is written last, after all the data changes for this file.
                 acdbFilePro.SetSoftwareVersionInfo(acdbVersionInfo);
             }
+
+            // These tables are removed from every file of their kind, so they are removed once,
+            // after the steps of all files have run on them.
+            sessionManager.RemoveTable(FILE_CATEGORY.AUDIOVOICE, 5);
+            sessionManager.RemoveTable(FILE_CATEGORY.AUDIOVOICE, 6);
+            sessionManager.RemoveTable(FILE_CATEGORY.AUDIOVOICE, 18);
+            sessionManager.RemoveTable(FILE_CATEGORY.GLOBAL, 7);
 
             return ret;
 
