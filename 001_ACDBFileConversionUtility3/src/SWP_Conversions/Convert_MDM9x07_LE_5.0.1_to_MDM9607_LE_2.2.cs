@@ -417,13 +417,20 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                 // Get all param definitions in module definition
                 List<XmlNode> interfaceListNode = new List<XmlNode>();
 
+                // The block's session view entries are kept for ValidateWithSessionModule: every
+                // DATA_VIEW entry as calibration, and the RT_VIEW entries not in it as RTC.
+                Dictionary<PID_TYPE, List<XmlNode>> sessionPids = new Dictionary<PID_TYPE, List<XmlNode>>();
+                m_sessionMidPidMap[ConverterUtils.ConvertIDStrToUInt32(blockNode.Attributes["ID"].Value)] = sessionPids;
+
                 XmlNode rtcViewNode = blockNode.SelectSingleNode("DATA_VIEW");
                 if (rtcViewNode != null)
                 {
+                    sessionPids[PID_TYPE.CALIBRATION] = new List<XmlNode>();
                     // Calibration PIDs start as CAL. The RT_VIEW pass below may upgrade them to
                     // CAL_RTC.
                     foreach (XmlNode rtcPid in rtcViewNode)
                     {
+                        sessionPids[PID_TYPE.CALIBRATION].Add(rtcPid);
                         XmlNode interfaceNode =
                             fullParamListNode.SelectSingleNode(
                             "INTERFACE[@I_id='" + rtcPid.Attributes["I_id"].Value + "']");
@@ -442,6 +449,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                 XmlNode rtcPidNode = blockNode.SelectSingleNode("RT_VIEW");
                 if (rtcPidNode != null)
                 {
+                    sessionPids[PID_TYPE.RTC] = new List<XmlNode>();
                     foreach (XmlNode rtcPid in rtcPidNode)
                     {
                         bool isReadOnly = false;
@@ -462,6 +470,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                         // If the PID is in RT_VIEW but not in DATA_VIEW, it is an RTC-only PID.
                         if (foundNode == null)
                         {
+                            sessionPids[PID_TYPE.RTC].Add(rtcPid);
                             // Add RTC PID
                             XmlNode interfaceNode = fullParamListNode.SelectSingleNode(
                                         "INTERFACE[@I_id='" + rtcPid.Attributes["I_id"].Value + "']");

@@ -437,11 +437,17 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
             foreach (XmlNode module in moduleList)
             {
                 List<XmlNode> interfaceListNode = new List<XmlNode>();
+                // The block's session view entries are kept for ValidateWithSessionModule: every
+                // DATA_VIEW entry as calibration, and the RT_VIEW entries not in it as RTC.
+                Dictionary<PID_TYPE, List<XmlNode>> sessionPids = new Dictionary<PID_TYPE, List<XmlNode>>();
+                m_sessionMidPidMap[ConverterUtils.ConvertIDStrToUInt32(module.Attributes["ID"].Value)] = sessionPids;
                 XmlNode calibView = module.SelectSingleNode("DATA_VIEW");
                 if (calibView != null)
                 {
+                    sessionPids[PID_TYPE.CALIBRATION] = new List<XmlNode>();
                     foreach (XmlNode param in calibView)
                     {
+                        sessionPids[PID_TYPE.CALIBRATION].Add(param);
                         // Only interfaces present in the session interface list are kept. A
                         // DATA_VIEW entry with no matching INTERFACE is silently dropped, and one
                         // with no I_id attribute throws.
@@ -457,6 +463,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                 XmlNode rtcView = module.SelectSingleNode("RT_VIEW");
                 if (rtcView != null)
                 {
+                    sessionPids[PID_TYPE.RTC] = new List<XmlNode>();
                     foreach (XmlNode rtcPid in rtcView)
                     {
                         bool readonlyFlag = false;
@@ -478,6 +485,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                         XmlNode interfaceNode = interfaceListNode.Find(x => x.Attributes["I_id"].Value == rtcPid.Attributes["I_id"].Value);
                         if (interfaceNode == null)
                         {
+                            sessionPids[PID_TYPE.RTC].Add(rtcPid);
                             XmlNode iface = interfaceList.SelectSingleNode("INTERFACE[@I_id='" + rtcPid.Attributes["I_id"].Value + "']");
                             if (iface != null)
                             {
