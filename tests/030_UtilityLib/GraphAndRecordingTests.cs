@@ -50,6 +50,16 @@ namespace QACT.Tests.UtilityLib
         }
 
         [Fact]
+        public void ASubGraphConnectionDifferingInOnePortReportsThatPort()
+        {
+            var connection = new SubGraphConnectionInfo(1, 0x10, 1, 1, 2, 0x20, 2, 2);
+
+            Assert.Equal(DIFF_CODE.SAME, connection.CompareTo(new SubGraphConnectionInfo(1, 0x10, 1, 1, 2, 0x20, 2, 2)));
+            Assert.Equal(DIFF_CODE.SUBGRAPH_CONNECTION_SOUREC_PIN, connection.CompareTo(new SubGraphConnectionInfo(1, 0x10, 1, 3, 2, 0x20, 2, 2)));
+            Assert.Equal(DIFF_CODE.SUBGRAPH_CONNECTION_TARGET_PORT, connection.CompareTo(new SubGraphConnectionInfo(1, 0x10, 1, 1, 2, 0x20, 2, 3)));
+        }
+
+        [Fact]
         public void RtmRecordsGiveOneValueEachAndADividedPairGivesZeroForAZeroDivisor()
         {
             string file = TempFile(".bin");

@@ -113,7 +113,7 @@ namespace obviro.mm.avt.UtilityLib.GraphDefinitionNS
       }
       if (this.PortId != other.PortId)
       {
-        return ModuleDefinitionNS.DIFF_CODE.SUBGRAPH_CONNECTION_TARGET_PORT;
+        return ModuleDefinitionNS.DIFF_CODE.SUBGRAPH_CONNECTION_SOUREC_PIN;
       }
       if (this.RemoteInstanceId != other.RemoteInstanceId)
       {
