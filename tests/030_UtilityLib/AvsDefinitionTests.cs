@@ -195,6 +195,36 @@ namespace QACT.Tests.UtilityLib
         }
 
         [Fact]
+        public void PayloadEndingBeforeTheLastElementIsRefusedUnlessWhatIsLeftTakesNoBytes()
+        {
+            ParseResult result;
+            IParamDefinition param = Parse(WriteAvs("ProcID='1'", string.Format(GainModule, "0x2000")), out result)[0].ParamDefinitions[0];
+            string error;
+
+            // gain and mode only: trim is left out.
+            Assert.False(param.ParsePayload(new byte[] { 0x34, 0x12, 0x00, 0x00, 0x02, 0x00 }, out error));
+            Assert.Contains("not long enough", error);
+            // gain only, on a four-byte boundary.
+            Assert.False(param.ParsePayload(new byte[] { 0x34, 0x12, 0x00, 0x00 }, out error));
+
+            string module =
+                "<MODULE name='EQ' id='0x10002'>" +
+                "  <MODULE_INFO><TOOL_POLICIES><POLICY name='calibration'/></TOOL_POLICIES></MODULE_INFO>" +
+                "  <PARAMETER_LIST><PARAMETER name='EQ_VAR' pid='0x20032' maxSize='12'>" +
+                "    <TOOL_POLICIES><POLICY name='calibration'/></TOOL_POLICIES>" +
+                "    <CONFIG_ELEMENT name='num' type='uint32_t' default='2'/>" +
+                "    <CONFIG_ELEMENT name='gains' type='uint16_t' variableArraySize='num'/>" +
+                "  </PARAMETER></PARAMETER_LIST>" +
+                "</MODULE>";
+            IParamDefinition eqVar = Parse(WriteAvs("ProcID='1'", module), out result)[0].ParamDefinitions[0];
+            // An empty dynamic array at the end takes no bytes.
+            Assert.True(eqVar.ParsePayload(new byte[] { 0, 0, 0, 0 }, out error), error);
+            byte[] read;
+            Assert.True(eqVar.GeneratePayload(out read));
+            Assert.Equal(new byte[] { 0, 0, 0, 0 }, read);
+        }
+
+        [Fact]
         public void ModuleSavedToWorkspaceXmlReadsBackTheSame()
         {
             ParseResult result;

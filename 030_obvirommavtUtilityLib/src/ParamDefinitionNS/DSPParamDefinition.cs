@@ -503,14 +503,16 @@ namespace obviro.mm.avt.UtilityLib.ParamDefinitionNS
             if (!versionMismatch)
             {
                 // The payload is accepted only if the offset lands exactly at its end, or within
-                // the padding allowed below.
-                if (currentOffset == payload.Length)
+                // the padding allowed below. Elements left when the payload ran out must take no
+                // bytes, as an empty dynamic array does.
+                if (currentOffset == payload.Length
+                    && ElementsList.Skip(ElementsList.IndexOf(lastParsedBaseElement) + 1).All(element => { byte[] elementPayload; return element.GeneratePayload(out elementPayload) && elementPayload.Length == 0; }))
                 {
                     // Everything is fine.
                     errorMsg = string.Empty;
                     return true;
                 }
-                else if (currentOffset > payload.Length)
+                else if (currentOffset >= payload.Length)
                 {
                     errorMsg = "Payload is not long enough to be parsed by all the Elements in the Interface with Id = " + ConverterUtils.ConvertIDUInt32ToStr(this.ParamId);
                 }
