@@ -799,12 +799,8 @@ namespace obviro.mm.avt.UtilityLib
         public const string H2XML_ATTRIBUTE_GROUP = "group";
         public const string H2XML_ATTRIBUTE_SUBGROUP = "subgroup";
         public const string H2XML_ATTRIBUTE_INDEX = "index";
-        /// <summary>
-        /// INDEX_MAX holds indexMin and INDEX_MIN holds indexMax; code that uses these names gets
-        /// the attribute named in the value, not the one the constant name suggests.
-        /// </summary>
-        public const string H2XML_ATTRIBUTE_INDEX_MAX = "indexMin";
-        public const string H2XML_ATTRIBUTE_INDEX_MIN = "indexMax";
+        public const string H2XML_ATTRIBUTE_INDEX_MAX = "indexMax";
+        public const string H2XML_ATTRIBUTE_INDEX_MIN = "indexMin";
         public const string H2XML_ATTRIBUTE_GROUPSET = "groupSet";
         public const string H2XML_ATTRIBUTE_CHANNEL = "channel";
         public const string H2XML_ATTRIBUTE_GROUPINDEXBASEDON = "groupIndexBasedOn";
