@@ -1,6 +1,9 @@
+using System.Collections.Generic;
 using System.Linq;
 using System.Xml;
 using obviro.mm.avt.CodecPlugin;
+using obviro.mm.avt.CodecPlugin.PluginBaseClasses.Definitions;
+using obviro.mm.avt.CP_Framework.Utilities;
 using obviro.mm.avt.CodecPlugin.Dirana3;
 using obviro.mm.avt.CodecPlugin.Dirana3.Definitions;
 using Xunit;
@@ -88,6 +91,37 @@ namespace QACT.Tests.Dirana3
             Assert.Equal((sbyte)-128, trim.MinimumValue);
             Assert.Equal((sbyte)127, trim.MaximumValue);
             Assert.Equal("-128", definition.Generate().SelectSingleNode("CONFIG_ELEMENT").Attributes["min"].Value);
+        }
+    }
+
+    /// <summary>
+    /// The index combinations that a calibration device builds for a new table.
+    /// </summary>
+    public class CalibrationDeviceTests
+    {
+        [Fact]
+        public void ADataIndexKeepsTheCombinationsBuiltBeforeIt()
+        {
+            TableDefinition.IndiceNamesToTableIndicesMap.Add("DataIndex", TABLE_INDEX.DATAINDEX);
+            try
+            {
+                XmlDocument document = new XmlDocument();
+                document.LoadXml("<DEFINITIONS><TABLE_LIST><TABLE ID='0x7' name='Data'>" +
+                    "<INDEX def='Device'/><INDEX def='Samplerate'/><INDEX def='DataIndex'/></TABLE></TABLE_LIST></DEFINITIONS>");
+                DeviceDefinition device = new DeviceDefinition(DEVICE_CATEGORY_INFO.Speaker, "Speaker", 0x20, 0x1,
+                    new List<uint> { 48000, 44100 }, 0, 0, new Dictionary<uint, uint>(), 0, new uint[0]);
+                CalibrationDevice calibrationDevice = new CalibrationDevice(null, document, device,
+                    new Dictionary<uint, Range>(), new Dictionary<GAIN_TYPE, uint>());
+
+                List<CodecPPData> entries = calibrationDevice.GetIndicesForaNewTable(0x7);
+
+                Assert.Equal(new uint[] { 48000, 44100 }, entries.Select(entry => entry.Indices.IdxIDValMap[TABLE_INDEX.SAMPLERATE]).ToArray());
+                Assert.All(entries, entry => Assert.Equal(0x20u, entry.Indices.IdxIDValMap[TABLE_INDEX.DEVICE]));
+            }
+            finally
+            {
+                TableDefinition.IndiceNamesToTableIndicesMap.Remove("DataIndex");
+            }
         }
     }
 }

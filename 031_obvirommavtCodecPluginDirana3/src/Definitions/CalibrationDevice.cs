@@ -437,10 +437,10 @@ namespace obviro.mm.avt.CodecPlugin.Dirana3.Definitions
                             }
                         }
                         break;
-                    // Data-index entries add nothing. Leaving tempIndicesList empty here, however,
-                    // turns indicesList into an empty list at the end of the iteration.
+                    // Data-index entries add nothing, so the combinations built so far are kept
+                    // as they are.
                     case TABLE_INDEX.DATAINDEX:
-
+                        tempIndicesList.AddRange(indicesList);
                         break;
                 }
                 // Each index kind widens the running list into a cross product. The order of
