@@ -93,6 +93,18 @@ namespace obviro.mm.avt.CodecPlugin.Dirana3.TopologyDesigner.ViewModels
 
                 m_addNewConfigElement(newParameter);
             }
+            else if (this.IsSequence == true)
+            {
+                // The form names no length element, so the sequence is added without one, as a
+                // parsed sequence without a LINK_TO is.
+                ConfigElement newParameter = new SequenceElement(this.ConfigElementName, this.ConfigElementType,
+                                                              Definitions.ConfigElement.ParseValue(this.ConfigElementType, this.DefaultValue),
+                                                              Definitions.ConfigElement.ParseValue(this.ConfigElementType, this.MinimumValue),
+                                                              Definitions.ConfigElement.ParseValue(this.ConfigElementType, this.MaximumValue),
+                                                              string.Empty, true);
+
+                m_addNewConfigElement(newParameter);
+            }
         }
     }
 }
