@@ -1,6 +1,9 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
+using System.Xml;
 using obviro.mm.avt.BaseFeaturePluginNS;
+using obviro.mm.avt.BaseFeaturePluginNS.CalibrationView;
 using obviro.mm.avt.BaseFeaturePluginNS.Utility;
 using obviro.mm.avt.FeaturePlugin;
 using obviro.mm.avt.FeaturePluginHost;
@@ -123,6 +126,29 @@ namespace QACT.Tests.FeaturePluginFramework
             Assert.Equal(new uint[] { 1, 4 }, kept.Keys.OrderBy(k => k));
             realTime.GetAllPIDData(out kept);
             Assert.Equal(5, kept.Count);
+        }
+
+        private class CalView : BaseFPCalibrationView
+        {
+            public CalView(string definitions) : base(null, definitions) { }
+
+            public XmlNode Definition(uint interfaceId, byte[] payload) { return GetInterfaceDefinition(interfaceId, payload); }
+        }
+
+        [Fact]
+        public void APayloadVersionBelowEveryStoredOneGetsTheRawDefinition()
+        {
+            var view = new CalView("<DEFINITIONS><INTERFACE_LIST>" +
+                "<INTERFACE I_id=\"0x00020001\" version=\"1\" versionBytesStart=\"0\" versionBytesLength=\"4\" name=\"Gain\" />" +
+                "<INTERFACE I_id=\"0x00020001\" version=\"3\" name=\"Gain\" />" +
+                "</INTERFACE_LIST></DEFINITIONS>");
+
+            Assert.Equal("1", view.Definition(0x00020001, new byte[] { 2, 0, 0, 0 }).Attributes["version"].Value);
+
+            // Version 0 has nothing below it; the walk down must not wrap round to uint.MaxValue.
+            var lookup = Task.Run(() => view.Definition(0x00020001, new byte[] { 0, 0, 0, 0 }));
+            Assert.True(lookup.Wait(10000));
+            Assert.Equal("true", lookup.Result.Attributes["rawData"].Value);
         }
 
         private static IParamDefinition Param(uint pid, TOOL_POLICY policy)

@@ -593,9 +593,8 @@ namespace obviro.mm.avt.BaseFeaturePluginNS.CalibrationView
                 if (xmlNode == null)
                 {
                     // The loop decrements before each lookup, so version 0 is the last one tried.
-                    // A read version of 0 would wrap to uint.MaxValue first and then step down
-                    // through the whole range.
-                    do
+                    // A read version of 0 has no lower version and skips the loop.
+                    while (readVersion != 0)
                     {
                         readVersion--;
                         xmlNode = _interfaceDefDb.GetInterfaceDefinition(interfaceId, readVersion);
@@ -603,7 +602,7 @@ namespace obviro.mm.avt.BaseFeaturePluginNS.CalibrationView
                         {
                             return xmlNode;
                         }
-                    } while (readVersion != 0);
+                    }
 
 
                     // No lower version exists either, so a raw byte-array definition is built,
