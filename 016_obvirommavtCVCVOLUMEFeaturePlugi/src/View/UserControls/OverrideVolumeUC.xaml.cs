@@ -276,7 +276,7 @@ namespace obviro.mm.avt.CVC_VOLUME_FeaturePlugin.View.UserControls
                         else
                             m_cmdData.Add(dWriteDelay);
                         //Value 60/db as per Android AUI
-                        m_cmdData.Add((uint)(dValue * 60));
+                        m_cmdData.Add((ushort)(dValue * 60));
 
                     }
 
