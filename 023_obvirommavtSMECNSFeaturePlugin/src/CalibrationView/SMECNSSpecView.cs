@@ -317,8 +317,6 @@ namespace obviro.mm.avt.SMECNSFeaturePlugin.CalibrationView
             this._interfaceIdToDefMap = interfaceIdToDefMap;
             this._moduleName = moduleName;
 
-            // XAML bindings resolve against this view's own properties.
-            this.DataContext = this;
             this._utilsInstance = utilsInstance;
             this._calMode = calMode;
             this._indices = indices;
@@ -331,6 +329,10 @@ namespace obviro.mm.avt.SMECNSFeaturePlugin.CalibrationView
             // only their contents change.
             this._interfaceAliasVersionsList = new ObservableCollection<InterfaceNameVersion>();
             this._interfaceAliasLibVersionsList = new ObservableCollection<InterfaceNameVersion>();
+
+            // XAML bindings resolve against this view's own properties, so this comes after the
+            // lists and the library list's visibility are set.
+            this.DataContext = this;
         }
 
         #endregion
