@@ -1997,7 +1997,7 @@ namespace obviro.mm.avt.MBDRCFeaturePlugin.CalibrationView
             }
             else
             {
-                viewStatus = CALVIEW_STATUS.CVS_UNKNOWN_ERROR;
+                viewStatus = CALVIEW_STATUS.CVS_INITIALIZED;
             }
             return true;
         }
