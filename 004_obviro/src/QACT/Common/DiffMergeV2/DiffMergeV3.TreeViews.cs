@@ -278,12 +278,12 @@ namespace QACT.Common.DiffMergeV2
 
             if (rightTblNode != null)
             {
-                rightTblNode.ForeColor = UpdateColor(rightTblNode.ForeColor, leftColor);
+                rightTblNode.ForeColor = UpdateColor(rightTblNode.ForeColor, rightColor);
 
                 CheckBoxTreeViewModel rootNode = rightTblNode.Parent;
                 if (rootNode != null)
                 {
-                    rootNode.ForeColor = UpdateColor(rootNode.ForeColor, leftColor);
+                    rootNode.ForeColor = UpdateColor(rootNode.ForeColor, rightColor);
                 }
             }
         }
