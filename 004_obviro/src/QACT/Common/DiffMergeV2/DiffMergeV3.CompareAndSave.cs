@@ -255,7 +255,7 @@ namespace QACT.Common.DiffMergeV2
                 curTreeViewModel.IsParsed = false;
                 CheckNodes(curNodeClickSide, curTreeViewModel, otherRootTreeViewModel);
                 Dictionary<UInt32, List<KeyValuePair<ParamDataCheckBoxTreeViewModel, ParamDataCheckBoxTreeViewModel>>> indexVsMergingData = null;
-                GetIndexHashToMergeBasedOnName(curItem.Name, ref indexVsMergingData);
+                GetIndexHashToMergeBasedOnName(curRootTreeViewModel.Name, ref indexVsMergingData);
                 SetStatusLabel("Selecting data to merge. Please wait...");
                 TreeView_AfterCheck(curNodeClickSide, curTreeViewModel, otherRootTreeViewModel, indexVsMergingData);
               }
