@@ -338,10 +338,10 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.Kymera_ConnectionPlugin
             //         C)01                                       - Operator Error status bit mask (payload packet 1)
             //         D)FF                                       - Additional info specific to error case (payload packet 2 onwards)
             
-            EOPMSGResultStates error = (EOPMSGResultStates)Enum.ToObject(typeof(EOPMSGResultStates), data[0]);
-
             if (data.Count() > 0)
             {
+                EOPMSGResultStates error = (EOPMSGResultStates)Enum.ToObject(typeof(EOPMSGResultStates), data[0]);
+
                 if (error != EOPMSGResultStates.OPMSG_RESULT_STATES_NORMAL_STATE)
                 {
                     isError = true;
