@@ -52,6 +52,11 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
         /// </summary>
         private static MSMConnectionPlugin m_singletonInstance;
         private AutoResetEvent m_ConnectionCheckThreadStopEvent;
+        /// <summary>
+        /// True from the start of a connection check thread until its loop ends, so a reconnect
+        /// while that thread still polls starts no second one.
+        /// </summary>
+        private volatile bool m_ConnectionCheckThreadRunning;
         private AutoResetEvent m_DSPCalibrationThreadStopEvent;
         /// <summary>
         /// Written by the caller's thread and read by the RTC thread without a lock; the RTC thread
@@ -167,12 +172,15 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
                     aDeviceInfo.DeviceName = name;
                     //update the known device list
                     m_ConnectedDeviceInfo = aDeviceInfo;
-                    // Each successful connect starts a new check thread and adds the handlers
-                    // again. The disconnect handler removes one copy of each, so connect and
-                    // disconnect calls must stay paired or handlers pile up.
-                    StartCheckConnectionThread();
-                    OnPhoneDisconnected += new EventHandler<CPBaseEventArg>(MSMConnectionPlugin_OnPhoneDisconnected);
-                    this.m_Transporter.OnLogpacketReceived += new EventHandler<CPLogPacketReceivedEventArg>(m_Transporter_OnLogpacketReceived);
+                    // A connect starts a check thread and adds the handlers only when no check
+                    // thread is polling; while one is, its handlers are still attached. The
+                    // disconnect handler removes them when that thread ends.
+                    if (!m_ConnectionCheckThreadRunning)
+                    {
+                        StartCheckConnectionThread();
+                        OnPhoneDisconnected += new EventHandler<CPBaseEventArg>(MSMConnectionPlugin_OnPhoneDisconnected);
+                        this.m_Transporter.OnLogpacketReceived += new EventHandler<CPLogPacketReceivedEventArg>(m_Transporter_OnLogpacketReceived);
+                    }
                 }
 
                 return result;
@@ -607,6 +615,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
             // A background thread, so it never keeps the process alive.
             Thread aThread = new Thread(CheckConnectionThread);
             aThread.IsBackground = true;
+            m_ConnectionCheckThreadRunning = true;
             aThread.Start();
         }
 
@@ -655,6 +664,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
                 }
                 continue;
             }
+            m_ConnectionCheckThreadRunning = false;
 
             if (OnPhoneDisconnected != null)
             {

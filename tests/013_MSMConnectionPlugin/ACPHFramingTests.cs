@@ -1,9 +1,15 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Text;
+using System.Threading;
+using System.Xml.Linq;
+using obviro.mm.avt.QACT.ConnectionManager;
 using obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin;
 using Xunit;
+using MSMPlugin = obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin.MSMConnectionPlugin;
 
 namespace QACT.Tests.MSMConnectionPlugin
 {
@@ -98,6 +104,99 @@ namespace QACT.Tests.MSMConnectionPlugin
             Assert.True(BaseACPHCommand.ParseResponseBuffer(stream.ToArray(), ref baseCommand));
             Assert.Equal(0x10002u, command.PID);
             Assert.Equal(data, command.Payload);
+        }
+    }
+
+    /// <summary>
+    /// The plugin over a stand-in phone transport whose commands are answered by the test.
+    /// </summary>
+    public class MSMConnectionPluginTests
+    {
+        /// <summary>
+        /// Every connect succeeds; a command gets what Answer gives (no reply by default). Once
+        /// Broken, every command gets a corrupt packet, which ends the plugin's threads.
+        /// </summary>
+        internal class FakeTransporter : DiagOverATLASTransporter
+        {
+            public Func<BaseACPHCommand, CPResult> Answer = command => Result(CPResult.CP_RESULT.TC_UNKNOWN);
+            public readonly ConcurrentQueue<short> Sent = new ConcurrentQueue<short>();
+            public volatile bool Broken;
+
+            internal override CPResult ConnectToPhone(int index, ref string strPhoneName)
+            {
+                return Result(CPResult.CP_RESULT.TC_SUCCESS);
+            }
+
+            internal override CPResult SendCommand(ref BaseACPHCommand cmdObject)
+            {
+                Sent.Enqueue(cmdObject.CommandID);
+                return Broken ? Result(CPResult.CP_RESULT.TC_INVALID_RESPONSE) : Answer(cmdObject);
+            }
+
+            public void LogPacket()
+            {
+                RaiseOnLogpacketReceived(new CPLogPacketReceivedEventArg(1, 0, new byte[0]));
+            }
+
+            public int Count(TargetCommands command)
+            {
+                return Sent.Count(id => id == (short)command);
+            }
+        }
+
+        internal class TestPlugin : MSMPlugin
+        {
+            internal TestPlugin(DiagOverATLASTransporter transporter)
+            {
+                m_Transporter = transporter;
+            }
+        }
+
+        private static CPResult Result(CPResult.CP_RESULT code)
+        {
+            return new CPResult(code == CPResult.CP_RESULT.TC_SUCCESS ? CPResult.CP_RESULT_TYPE.INFO : CPResult.CP_RESULT_TYPE.ERROR, code, "");
+        }
+
+        /// <summary>A success reply with the given payload words, parsed into the command.</summary>
+        private static CPResult Reply(BaseACPHCommand command, params uint[] words)
+        {
+            MemoryStream stream = new MemoryStream();
+            BinaryWriter writer = new BinaryWriter(stream);
+            writer.Write(command.CommandID);
+            writer.Write((uint)(1 + 4 * words.Length));
+            writer.Write((byte)1);
+            foreach (uint word in words)
+                writer.Write(word);
+            Assert.True(BaseACPHCommand.ParseResponseBuffer(stream.ToArray(), ref command));
+            return Result(CPResult.CP_RESULT.TC_SUCCESS);
+        }
+
+        private static TestPlugin Connected(FakeTransporter transporter)
+        {
+            TestPlugin plugin = new TestPlugin(transporter);
+            IConnectedDeviceInfo device = new MSMConnectedDeviceInfo(0, "Phone");
+            Assert.Equal(CPResult.CP_RESULT.TC_SUCCESS, plugin.ConnectToDevice(ref device).Code);
+            return plugin;
+        }
+
+        [Fact]
+        public void ReconnectWhileConnectedForwardsEachLogPacketOnce()
+        {
+            FakeTransporter transporter = new FakeTransporter();
+            TestPlugin plugin = Connected(transporter);
+            try
+            {
+                Assert.Equal(CPResult.CP_RESULT.TC_SUCCESS, plugin.ReconnectToDevice(false).Code);
+                int packets = 0;
+                plugin.OnLogpacketReceived += (sender, e) => packets++;
+                transporter.LogPacket();
+                Assert.Equal(1, packets);
+            }
+            finally
+            {
+                transporter.Broken = true;
+                plugin.DisconnectFromDevice();
+            }
         }
     }
 }
