@@ -133,11 +133,11 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
 
             if (this.HasDeviceIDs)
             {
-                namedValues.Add("TopologyID_TXRX", id);
+                namedValues.Add("DeviceID_TXRX", id);
             }
             else
             {
-                namedValues.Add("DeviceID_TXRX", id);
+                namedValues.Add("TopologyID_TXRX", id);
             }
 
             resultBuilder.AppendLine(QACTUtilityConverter.WriteNameValueToString(namedValues));

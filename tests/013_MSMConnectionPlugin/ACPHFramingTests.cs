@@ -198,5 +198,21 @@ namespace QACT.Tests.MSMConnectionPlugin
                 plugin.DisconnectFromDevice();
             }
         }
+
+        [Fact]
+        public void VoiceDevicePairIsLabelledAsDeviceIDsInTextAsInXml()
+        {
+            VoiceRTCCOPPHandleInfo copp = new VoiceRTCCOPPHandleInfo();
+            BaseACPHCommand command = new CMDGetVoiceRTCCOPPDevicePairInfo(ref copp);
+            // One pair: RX ID 2, TX ID 0x10.
+            Reply(command, 1, 2, 0x10);
+
+            string text = copp.GetQACTUtilityFormat();
+            Assert.Contains("DeviceID_TXRX", text);
+            Assert.DoesNotContain("TopologyID", text);
+            XElement node;
+            copp.GetXMLFormat(out node);
+            Assert.Equal("false", node.Element("ACTIVE_DEVICE").Attribute("Is_Topology").Value);
+        }
     }
 }
