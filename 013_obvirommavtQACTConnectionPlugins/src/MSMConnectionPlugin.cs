@@ -59,6 +59,10 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
         private volatile bool m_ConnectionCheckThreadRunning;
         private AutoResetEvent m_DSPCalibrationThreadStopEvent;
         /// <summary>
+        /// True from the start of an RTC session thread until its loop ends.
+        /// </summary>
+        private volatile bool m_DSPRTCThreadRunning;
+        /// <summary>
         /// Written by the caller's thread and read by the RTC thread without a lock; the RTC thread
         /// notices a change only on its next pass.
         /// </summary>
@@ -214,7 +218,8 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
             CPResult result = ConnectToDevice(ref m_ConnectedDeviceInfo);
             if (result.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
-                if (startDSPRTC)
+                // An RTC thread that still polls is kept, so no second one is started.
+                if (startDSPRTC && !m_DSPRTCThreadRunning)
                 {
                     StartDSPRTCThread();
                 }

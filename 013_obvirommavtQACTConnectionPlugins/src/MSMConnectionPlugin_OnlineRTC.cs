@@ -55,6 +55,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
             Thread aThread = new Thread(CheckDSPRTCSessionInfoThread);
             // This thread is not a background thread, so a running RTC poll keeps the process
             // alive until the stop event is set or the link breaks.
+            m_DSPRTCThreadRunning = true;
             aThread.Start();
         }
 
@@ -68,6 +69,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
         {
             Logger.Instance.Log(LogMsgTypes.Information, CPLogTag, "[RTC Connection Thread] Started thread.");
             string previousValue = "";
+            bool isFirstPoll = true;
             while (true)
             {
                 if (m_pauseDspThread)
@@ -80,9 +82,9 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
                     continue;
                 }
 
-                // An empty previousValue means no value has been sent yet, so the first query runs
-                // at once.
-                if (previousValue != "")
+                // Only the first query runs at once. Every later one waits, also after a failed
+                // query or a value no handler took, so the loop never spins past the stop event.
+                if (!isFirstPoll)
                 {
                     if (m_DSPCalibrationThreadStopEvent.WaitOne(DSP_RTC_REFRESH_INTERVAL))
                     {
@@ -90,6 +92,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
                         break;
                     }
                 }
+                isFirstPoll = false;
 
                 TCVersionInfo DSPRTCVersion;
                 RTCSessionHandlesBase Info;
@@ -117,6 +120,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
                     break;
                 }
             }
+            m_DSPRTCThreadRunning = false;
 
             Logger.Instance.Log(LogMsgTypes.Information, CPLogTag, "[RTC Connection Thread] Closing thread");
         }

@@ -200,6 +200,27 @@ namespace QACT.Tests.MSMConnectionPlugin
         }
 
         [Fact]
+        public void RtcPollWaitsAfterAFailedQueryAndAReconnectStartsNoSecondPoll()
+        {
+            // The phone does not answer, so every RTC query fails.
+            FakeTransporter transporter = new FakeTransporter();
+            TestPlugin plugin = Connected(transporter);
+            try
+            {
+                plugin.StartDSPCalibration();
+                Assert.Equal(CPResult.CP_RESULT.TC_SUCCESS, plugin.ReconnectToDevice(true).Code);
+                Thread.Sleep(500);
+                // One poll thread, which queried once and now waits for the next round.
+                Assert.Equal(1, transporter.Count(TargetCommands.CMD_GET_DSP_RTC_VERSION));
+            }
+            finally
+            {
+                transporter.Broken = true;
+                plugin.DisconnectFromDevice();
+            }
+        }
+
+        [Fact]
         public void VoiceDevicePairIsLabelledAsDeviceIDsInTextAsInXml()
         {
             VoiceRTCCOPPHandleInfo copp = new VoiceRTCCOPPHandleInfo();
