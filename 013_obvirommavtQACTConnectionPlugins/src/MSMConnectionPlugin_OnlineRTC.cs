@@ -558,8 +558,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
 
         /// <summary>
         /// Falls back to topology handles when the V2 device command is unsupported, out of range,
-        /// or returned an empty list. The loop below still walks cmdDeviceHandles' list, not the
-        /// topology command's list.
+        /// or returned an empty list. The loop below walks the list of whichever command answered.
         /// </summary>
         private CPResult GetAudioRTCSessionHandlesV3(out List<AudioRTCCOPPTopologyHandlesInfoV2> audioCOPPInfoV2List)
         {
@@ -568,6 +567,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
             CMDGetAudioRTCCOPPDeviceHandlesV2 cmdDeviceHandles = new CMDGetAudioRTCCOPPDeviceHandlesV2();
             BaseACPHCommand commandObj = cmdDeviceHandles;
             CPResult result = m_Transporter.SendCommand(ref commandObj);
+            List<AudioRTCCOPPTopologyHandlesInfoV2> coppInfoList = cmdDeviceHandles.AudioRTCCOPPInfoV2List;
             if (result.Code != CPResult.CP_RESULT.TC_SUCCESS)
             {
                 if (result.Code == CPResult.CP_RESULT.TC_INVALID_RESPONSE)
@@ -575,12 +575,14 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
                     return result;
                 }
 
+                // The device list is null when no reply was parsed, as when the phone did not answer.
                 if (result.Code == CPResult.CP_RESULT.TC_INVALID_COMMAND || result.Code == CPResult.CP_RESULT.TC_INVALID_INPUT
-                    || cmdDeviceHandles.AudioRTCCOPPInfoV2List.Count == 0)
+                    || (coppInfoList != null && coppInfoList.Count == 0))
                 {
                     CMDGetAudioRTCCOPPTopologyHandlesV2 cmdTopologyHandles = new CMDGetAudioRTCCOPPTopologyHandlesV2();
                     commandObj = cmdTopologyHandles;
                     result = m_Transporter.SendCommand(ref commandObj);
+                    coppInfoList = cmdTopologyHandles.AudioRTCCOPPInfoV2List;
                 }
             }
 
@@ -594,9 +596,9 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
                 return result;
             }
 
-            for (int index = 0; index < cmdDeviceHandles.AudioRTCCOPPInfoV2List.Count; index++)
+            for (int index = 0; index < coppInfoList.Count; index++)
             {
-                AudioRTCCOPPTopologyHandlesInfoV2 coppInfo = cmdDeviceHandles.AudioRTCCOPPInfoV2List[index];
+                AudioRTCCOPPTopologyHandlesInfoV2 coppInfo = coppInfoList[index];
                 CMDGetAudioRTCPOPPHandlesV3 cmdPOPPHandles = new CMDGetAudioRTCPOPPHandlesV3(ref coppInfo);
                 commandObj = cmdPOPPHandles;
                 result = m_Transporter.SendCommand(ref commandObj);
@@ -640,7 +642,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
 
             // The returned result may hold a non-corrupt AFE failure even though the list is
             // complete.
-            audioCOPPInfoV2List = cmdDeviceHandles.AudioRTCCOPPInfoV2List;
+            audioCOPPInfoV2List = coppInfoList;
             return result;
         }
 

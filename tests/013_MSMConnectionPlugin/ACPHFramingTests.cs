@@ -221,6 +221,32 @@ namespace QACT.Tests.MSMConnectionPlugin
         }
 
         [Fact]
+        public void AudioCoppHandlesComeFromTheTopologyReplyWhenTheDeviceQueryIsUnsupported()
+        {
+            FakeTransporter transporter = new FakeTransporter();
+            TestPlugin plugin = new TestPlugin(transporter);
+            RTCSessionHandlesV4 handles;
+            // No reply to the device query: a failure, not a crash.
+            Assert.NotEqual(CPResult.CP_RESULT.TC_SUCCESS, plugin.GetRTHandles_v4(out handles).Code);
+            Assert.Null(handles.AudioRTCCOPPInfoV2List);
+
+            transporter.Answer = command =>
+            {
+                if (command.CommandID == (short)TargetCommands.CMD_GET_AUD_DEVICE_COPP_HANDLES_V2)
+                    return Result(CPResult.CP_RESULT.TC_INVALID_COMMAND);
+                if (command.CommandID == (short)TargetCommands.CMD_GET_AUD_TOPOLOGY_COPP_HANDLES_V2)
+                    return Reply(command, 1, 0x10, 0x11, 0x12, 0x13, 0);
+                if (command is CMDGetAudioRTCPOPPHandlesV3 || command is CMDGetAudioRTCAFEPortsInfoV2)
+                    return Result(CPResult.CP_RESULT.TC_SUCCESS);
+                return Result(CPResult.CP_RESULT.TC_UNKNOWN);
+            };
+            plugin.GetRTHandles_v4(out handles);
+            AudioRTCCOPPTopologyHandlesInfoV2 copp = Assert.Single(handles.AudioRTCCOPPInfoV2List);
+            Assert.Equal(0x10u, copp.TopologyID);
+            Assert.Equal(0x13u, copp.COPPID);
+        }
+
+        [Fact]
         public void VoiceDevicePairIsLabelledAsDeviceIDsInTextAsInXml()
         {
             VoiceRTCCOPPHandleInfo copp = new VoiceRTCCOPPHandleInfo();
