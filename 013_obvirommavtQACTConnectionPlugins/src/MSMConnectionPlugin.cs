@@ -578,7 +578,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
             CMDBatchSet cmdObject = new CMDBatchSet(tblID, srcPayload, targetIndicesList);
             BaseACPHCommand commandObj = cmdObject;
             CPResult result = m_Transporter.SendCommand(ref commandObj);
-            if (result.Code != CPResult.CP_RESULT.TC_SUCCESS && cmdObject.FailedIndicesList.Length > 0)
+            if (result.Code != CPResult.CP_RESULT.TC_SUCCESS && cmdObject.FailedIndicesList != null && cmdObject.FailedIndicesList.Length > 0)
             {
                 uint[][] failedIndices = cmdObject.FailedIndicesList.Select(a => a.ToArray()).ToArray();
             }

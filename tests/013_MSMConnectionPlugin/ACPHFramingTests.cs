@@ -247,6 +247,14 @@ namespace QACT.Tests.MSMConnectionPlugin
         }
 
         [Fact]
+        public void BatchSetWithoutReplyReportsTheFailure()
+        {
+            TestPlugin plugin = new TestPlugin(new FakeTransporter());
+            CPResult result = plugin.BatchSetOnline(1, new byte[4], new[] { new uint[] { 1 } });
+            Assert.Equal(CPResult.CP_RESULT.TC_UNKNOWN, result.Code);
+        }
+
+        [Fact]
         public void VoiceDevicePairIsLabelledAsDeviceIDsInTextAsInXml()
         {
             VoiceRTCCOPPHandleInfo copp = new VoiceRTCCOPPHandleInfo();
