@@ -52,7 +52,16 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
         /// </summary>
         private static MSMConnectionPlugin m_singletonInstance;
         private AutoResetEvent m_ConnectionCheckThreadStopEvent;
+        /// <summary>
+        /// True from the start of a connection check thread until its loop ends, so a reconnect
+        /// while that thread still polls starts no second one.
+        /// </summary>
+        private volatile bool m_ConnectionCheckThreadRunning;
         private AutoResetEvent m_DSPCalibrationThreadStopEvent;
+        /// <summary>
+        /// True from the start of an RTC session thread until its loop ends.
+        /// </summary>
+        private volatile bool m_DSPRTCThreadRunning;
         /// <summary>
         /// Written by the caller's thread and read by the RTC thread without a lock; the RTC thread
         /// notices a change only on its next pass.
@@ -167,12 +176,15 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
                     aDeviceInfo.DeviceName = name;
                     //update the known device list
                     m_ConnectedDeviceInfo = aDeviceInfo;
-                    // Each successful connect starts a new check thread and adds the handlers
-                    // again. The disconnect handler removes one copy of each, so connect and
-                    // disconnect calls must stay paired or handlers pile up.
-                    StartCheckConnectionThread();
-                    OnPhoneDisconnected += new EventHandler<CPBaseEventArg>(MSMConnectionPlugin_OnPhoneDisconnected);
-                    this.m_Transporter.OnLogpacketReceived += new EventHandler<CPLogPacketReceivedEventArg>(m_Transporter_OnLogpacketReceived);
+                    // A connect starts a check thread and adds the handlers only when no check
+                    // thread is polling; while one is, its handlers are still attached. The
+                    // disconnect handler removes them when that thread ends.
+                    if (!m_ConnectionCheckThreadRunning)
+                    {
+                        StartCheckConnectionThread();
+                        OnPhoneDisconnected += new EventHandler<CPBaseEventArg>(MSMConnectionPlugin_OnPhoneDisconnected);
+                        this.m_Transporter.OnLogpacketReceived += new EventHandler<CPLogPacketReceivedEventArg>(m_Transporter_OnLogpacketReceived);
+                    }
                 }
 
                 return result;
@@ -206,7 +218,8 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
             CPResult result = ConnectToDevice(ref m_ConnectedDeviceInfo);
             if (result.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
-                if (startDSPRTC)
+                // An RTC thread that still polls is kept, so no second one is started.
+                if (startDSPRTC && !m_DSPRTCThreadRunning)
                 {
                     StartDSPRTCThread();
                 }
@@ -565,7 +578,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
             CMDBatchSet cmdObject = new CMDBatchSet(tblID, srcPayload, targetIndicesList);
             BaseACPHCommand commandObj = cmdObject;
             CPResult result = m_Transporter.SendCommand(ref commandObj);
-            if (result.Code != CPResult.CP_RESULT.TC_SUCCESS && cmdObject.FailedIndicesList.Length > 0)
+            if (result.Code != CPResult.CP_RESULT.TC_SUCCESS && cmdObject.FailedIndicesList != null && cmdObject.FailedIndicesList.Length > 0)
             {
                 uint[][] failedIndices = cmdObject.FailedIndicesList.Select(a => a.ToArray()).ToArray();
             }
@@ -607,6 +620,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
             // A background thread, so it never keeps the process alive.
             Thread aThread = new Thread(CheckConnectionThread);
             aThread.IsBackground = true;
+            m_ConnectionCheckThreadRunning = true;
             aThread.Start();
         }
 
@@ -655,6 +669,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
                 }
                 continue;
             }
+            m_ConnectionCheckThreadRunning = false;
 
             if (OnPhoneDisconnected != null)
             {

@@ -55,6 +55,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
             Thread aThread = new Thread(CheckDSPRTCSessionInfoThread);
             // This thread is not a background thread, so a running RTC poll keeps the process
             // alive until the stop event is set or the link breaks.
+            m_DSPRTCThreadRunning = true;
             aThread.Start();
         }
 
@@ -68,6 +69,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
         {
             Logger.Instance.Log(LogMsgTypes.Information, CPLogTag, "[RTC Connection Thread] Started thread.");
             string previousValue = "";
+            bool isFirstPoll = true;
             while (true)
             {
                 if (m_pauseDspThread)
@@ -80,9 +82,9 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
                     continue;
                 }
 
-                // An empty previousValue means no value has been sent yet, so the first query runs
-                // at once.
-                if (previousValue != "")
+                // Only the first query runs at once. Every later one waits, also after a failed
+                // query or a value no handler took, so the loop never spins past the stop event.
+                if (!isFirstPoll)
                 {
                     if (m_DSPCalibrationThreadStopEvent.WaitOne(DSP_RTC_REFRESH_INTERVAL))
                     {
@@ -90,6 +92,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
                         break;
                     }
                 }
+                isFirstPoll = false;
 
                 TCVersionInfo DSPRTCVersion;
                 RTCSessionHandlesBase Info;
@@ -117,6 +120,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
                     break;
                 }
             }
+            m_DSPRTCThreadRunning = false;
 
             Logger.Instance.Log(LogMsgTypes.Information, CPLogTag, "[RTC Connection Thread] Closing thread");
         }
@@ -554,8 +558,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
 
         /// <summary>
         /// Falls back to topology handles when the V2 device command is unsupported, out of range,
-        /// or returned an empty list. The loop below still walks cmdDeviceHandles' list, not the
-        /// topology command's list.
+        /// or returned an empty list. The loop below walks the list of whichever command answered.
         /// </summary>
         private CPResult GetAudioRTCSessionHandlesV3(out List<AudioRTCCOPPTopologyHandlesInfoV2> audioCOPPInfoV2List)
         {
@@ -564,6 +567,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
             CMDGetAudioRTCCOPPDeviceHandlesV2 cmdDeviceHandles = new CMDGetAudioRTCCOPPDeviceHandlesV2();
             BaseACPHCommand commandObj = cmdDeviceHandles;
             CPResult result = m_Transporter.SendCommand(ref commandObj);
+            List<AudioRTCCOPPTopologyHandlesInfoV2> coppInfoList = cmdDeviceHandles.AudioRTCCOPPInfoV2List;
             if (result.Code != CPResult.CP_RESULT.TC_SUCCESS)
             {
                 if (result.Code == CPResult.CP_RESULT.TC_INVALID_RESPONSE)
@@ -571,12 +575,14 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
                     return result;
                 }
 
+                // The device list is null when no reply was parsed, as when the phone did not answer.
                 if (result.Code == CPResult.CP_RESULT.TC_INVALID_COMMAND || result.Code == CPResult.CP_RESULT.TC_INVALID_INPUT
-                    || cmdDeviceHandles.AudioRTCCOPPInfoV2List.Count == 0)
+                    || (coppInfoList != null && coppInfoList.Count == 0))
                 {
                     CMDGetAudioRTCCOPPTopologyHandlesV2 cmdTopologyHandles = new CMDGetAudioRTCCOPPTopologyHandlesV2();
                     commandObj = cmdTopologyHandles;
                     result = m_Transporter.SendCommand(ref commandObj);
+                    coppInfoList = cmdTopologyHandles.AudioRTCCOPPInfoV2List;
                 }
             }
 
@@ -590,9 +596,9 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
                 return result;
             }
 
-            for (int index = 0; index < cmdDeviceHandles.AudioRTCCOPPInfoV2List.Count; index++)
+            for (int index = 0; index < coppInfoList.Count; index++)
             {
-                AudioRTCCOPPTopologyHandlesInfoV2 coppInfo = cmdDeviceHandles.AudioRTCCOPPInfoV2List[index];
+                AudioRTCCOPPTopologyHandlesInfoV2 coppInfo = coppInfoList[index];
                 CMDGetAudioRTCPOPPHandlesV3 cmdPOPPHandles = new CMDGetAudioRTCPOPPHandlesV3(ref coppInfo);
                 commandObj = cmdPOPPHandles;
                 result = m_Transporter.SendCommand(ref commandObj);
@@ -636,7 +642,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
 
             // The returned result may hold a non-corrupt AFE failure even though the list is
             // complete.
-            audioCOPPInfoV2List = cmdDeviceHandles.AudioRTCCOPPInfoV2List;
+            audioCOPPInfoV2List = coppInfoList;
             return result;
         }
 
