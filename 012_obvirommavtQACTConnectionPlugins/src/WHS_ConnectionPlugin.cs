@@ -185,11 +185,15 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
                         thesyconTransp.RecordPhoneCommunication = thesyconConfig.IsPhoneComRecordingEnabled;
                     }
 
-                    //start check connection thread
-                    StartCheckConnectionThread();
-                    // The handler removes itself on the first disconnect it sees, so it is added
-                    // again on each successful connect.
-                    OnDeviceDisconnected += WHSConnectionPlugin_OnDeviceDisconnected;
+                    // A connect starts a check thread and adds the handler only when no check
+                    // thread is polling; the handler removes itself on the first disconnect it
+                    // sees, when that thread ends.
+                    if (!m_ConnectionCheckThreadRunning)
+                    {
+                        //start check connection thread
+                        StartCheckConnectionThread();
+                        OnDeviceDisconnected += WHSConnectionPlugin_OnDeviceDisconnected;
+                    }
                 }
 
                 return res;
@@ -1096,6 +1100,11 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
 
         //stop event for m_ConnectionCheckThread
         private AutoResetEvent m_ConnectionCheckThreadStopEvent;
+        /// <summary>
+        /// True from the start of a connection check thread until its loop ends, so a reconnect
+        /// while that thread still polls starts no second one.
+        /// </summary>
+        private volatile bool m_ConnectionCheckThreadRunning;
 
         protected IConnectedDeviceInfo m_ConnectedDeviceInfo;
 
@@ -1190,6 +1199,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
             }
 
             Thread thread = new Thread(CheckConnectionThread);
+            m_ConnectionCheckThreadRunning = true;
             thread.Start();
         }
 
@@ -1255,6 +1265,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
                 }
 
             }
+            m_ConnectionCheckThreadRunning = false;
 
             // Subscribers are called on this worker thread, not on the thread that connected.
             if (OnDeviceDisconnected != null)

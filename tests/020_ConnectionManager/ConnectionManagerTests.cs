@@ -116,6 +116,22 @@ namespace QACT.Tests.ConnectionManagerParts
         }
 
         [Fact]
+        public void WhsReconnectWhileConnectedLeavesOneLinkCheckToStop()
+        {
+            using (ConnectionManager manager = new ConnectionManager())
+            {
+                IWHS_ConnectionPlugin plugin = (IWHS_ConnectionPlugin)Connect(manager, CONNECTION_TYPE.CT_HID_WHS, "USB_Device_0");
+                Assert.Equal(CPResult.CP_RESULT.TC_SUCCESS, plugin.ReconnectToDevice(false).Code);
+                int disconnects = 0;
+                plugin.OnDeviceDisconnected += (sender, e) => disconnects++;
+                manager.DisconnectFromDevice();
+                // A second link check would report the lost link at its next check, 5 s apart.
+                System.Threading.Thread.Sleep(5500);
+                Assert.Equal(1, disconnects);
+            }
+        }
+
+        [Fact]
         public void KymeraParametersWrittenAreReadBackAndAnUnknownOperatorFails()
         {
             using (ConnectionManager manager = new ConnectionManager())
