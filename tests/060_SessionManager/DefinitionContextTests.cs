@@ -58,6 +58,32 @@ namespace QACT.Tests.SessionManager
         }
 
         [Fact]
+        public void AWdspModuleVersionUpdateReplacesTheStoredDefinition()
+        {
+            XMLPredefinitionContext context = new XMLPredefinitionContext(null, null);
+            context.ImportWDSPBlockDefinitions(Xml("<BLOCK_LIST><BLOCK ID=\"0x10\" name=\"Old\"/></BLOCK_LIST>"));
+
+            Assert.Equal(QSM_RESULT.SUCCESS, context.UpdateModuleVersion(DSP_TYPE.WDSP, 0x10u, Xml("<BLOCK ID=\"0x10\" name=\"New\"/>"), false));
+            string name;
+            context.GetWdspAlgorithmBlockName(0x10u, out name);
+            Assert.Equal("New", name);
+        }
+
+        [Fact]
+        public void AModuleIsReportedInTheDirectionOfTheTopologyThatHoldsIt()
+        {
+            XMLPredefinitionContext context = new XMLPredefinitionContext(null, null);
+            context.ImportOpenDSPTopolgyDefinitions(Xml("<TOPOLOGY_LIST><TOPOLOGY ID=\"0x1\" name=\"T\" type=\"TX\"><Block ID=\"0x10\" name=\"A\"/></TOPOLOGY>"
+                + "<TOPOLOGY ID=\"0x2\" name=\"R\" type=\"RX\"><Block ID=\"0x20\" name=\"B\"/></TOPOLOGY></TOPOLOGY_LIST>"));
+
+            ResourcesLibrary.DIRECTION direction;
+            context.GetModuleDirectionFromTopology(1u, 2u, 0x10u, null, out direction);
+            Assert.Equal(ResourcesLibrary.DIRECTION.TX, direction);
+            context.GetModuleDirectionFromTopology(1u, 2u, 0x20u, null, out direction);
+            Assert.Equal(ResourcesLibrary.DIRECTION.RX, direction);
+        }
+
+        [Fact]
         public void ADspTypeNotImportedIsReportedNotFound()
         {
             XMLPredefinitionContext context = new XMLPredefinitionContext(null, null);

@@ -144,9 +144,10 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                     }
                     else if (dspType == DSP_TYPE.WDSP)
                     {
-                        // For WDSP and WHS an existing entry with this ID is kept as is, so no new
-                        // definition is built here. Topologies are never touched for these DSP
-                        // types.
+                        // As for ADSP, the WDSP and WHS entry with this ID is removed first, so the
+                        // definition is always rebuilt from the new XML. Topologies are never
+                        // touched for these DSP types.
+                        m_WDSPMIDBlockDefMap.Remove(oldMID);
                         if (!m_WDSPMIDBlockDefMap.ContainsKey(newMID))
                         {
                             DSPModuleDefinition newABBlock = new DSPModuleDefinition(XElement.Parse(newModXmlDef.OuterXml), m_WDSPInterfaceDefinitions, false);
@@ -155,6 +156,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                     }
                     else if (dspType == DSP_TYPE.WHS)
                     {
+                        _WHSModuleIdToModuleDefMap.Remove(oldMID);
                         if (!_WHSModuleIdToModuleDefMap.ContainsKey(newMID))
                         {
                             DSPModuleDefinition newABBlock = new DSPModuleDefinition(XElement.Parse(newModXmlDef.OuterXml), _WHSInterfaceDefinitions, false);
