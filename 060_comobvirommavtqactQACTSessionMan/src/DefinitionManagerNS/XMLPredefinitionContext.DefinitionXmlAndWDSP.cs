@@ -49,7 +49,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
 
                 if (seqInfo != null)//found in TX topology 
                 {
-                    moduleDirection = DIRECTION.RX;
+                    moduleDirection = DIRECTION.TX;
                     qsmResult.LogSuccess();
                     return qsmResult;
                 }
@@ -68,7 +68,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS
                     }
                     if (seqInfo != null)
                     {
-                        moduleDirection = DIRECTION.TX;
+                        moduleDirection = DIRECTION.RX;
                         qsmResult.LogSuccess();
                         return qsmResult;
                     }
