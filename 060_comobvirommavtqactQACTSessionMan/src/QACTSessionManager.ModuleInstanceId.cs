@@ -107,8 +107,8 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                 // definitions before returning.
                 if (result.Code != QSM_RESULT.SUCCESS)
                 {            
-                    result = UpdateAreaDefinition(area, UtilityLib.Enums.ACTION_TYPE.DELETE, oldDefinition);
-                    result = UpdateTopologyDefinition(UtilityLib.Enums.ACTION_TYPE.DELETE, oldDefinition);
+                    UpdateAreaDefinition(area, UtilityLib.Enums.ACTION_TYPE.DELETE, oldDefinition);
+                    UpdateTopologyDefinition(UtilityLib.Enums.ACTION_TYPE.DELETE, oldDefinition);
 
                     Diagnostics.Logging.Logger.Instance.Log(Diagnostics.Logging.LogMsgTypes.Error, _OPENDSP_LOG, "Error updating topology " + oldDefinition.TopologyName + " in area: " + area.ToString() + " Error: " + result.Code);
                     return result;
