@@ -109,6 +109,11 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                 // is, and m_qwspFileManager may hold that null.
                 if (qSMResult.Code == QSM_RESULT.SUCCESS && this.m_qwspFileManager != null)
                 {
+                    // CloseFile drops the definitions manager, so an open after it needs a new one.
+                    if (this.m_definitionsManager == null)
+                    {
+                        this.m_definitionsManager = new DefinitionsManager();
+                    }
                     this.m_definitionsManager.SetWorkspaceFileVersion((int)workspaceVersion);
                     // Takes the version of the first file whose SWP name is not "AMDB". If every
                     // file is AMDB, acdbVersionInfo stays null, and the Major reads further down
@@ -227,7 +232,8 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                         qSMResult.LogError(qSMResult.Code, "Failed to open file: " + strFilePath);
                         // On other parse errors the whole session is torn down, and that includes
                         // disposing m_definitionsManager and setting it to null. After this, the
-                        // definition calls in this class have no manager to use.
+                        // definition calls in this class have no manager to use until the next
+                        // OpenFile makes a new one.
                         this.CloseFile(true);
                         return qSMResult;
                     }
