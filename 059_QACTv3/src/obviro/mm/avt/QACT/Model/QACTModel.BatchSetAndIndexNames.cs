@@ -201,11 +201,11 @@ namespace obviro.mm.avt.QACT.Model
                         //Get target PID data
                         byte[] targetPayload = null;
                         // The target is read first for two reasons: the special-case hook edits it
-                        // in place, and a target that cannot be read is not written at all. retVal
-                        // is overwritten on every iteration, so the value returned reflects the
-                        // last module handled and earlier failures are lost.
-                        retVal = GetData(curTableID, usecaseIdx, out targetPayload, false);
-                        if (retVal.Result == RESULT.SUCCESS && targetPayload != null)
+                        // in place, and a target that cannot be read is not written at all. A
+                        // failed read or write is kept in retVal, so a later module's success does
+                        // not hide it.
+                        QACTRESULT modRetVal = GetData(curTableID, usecaseIdx, out targetPayload, false);
+                        if (modRetVal.Result == RESULT.SUCCESS && targetPayload != null)
                         {
                             if (bcHeader.volModuleType == VOLUME_MODULE_TYPE.VMT_AUDIO || bcHeader.volModuleType == VOLUME_MODULE_TYPE.VMT_VOICE)
                             {
@@ -229,16 +229,20 @@ namespace obviro.mm.avt.QACT.Model
                             // written unchanged and overwrites the target.
                             if (targetPayloadUpdated ? true : false)
                             {
-                                retVal = SetData(curTableID, usecaseIdx, targetPayload, false);
+                                modRetVal = SetData(curTableID, usecaseIdx, targetPayload, false);
                             }
                             else
                             {
-                                retVal = SetData(curTableID, usecaseIdx, sourcePayload, false);
+                                modRetVal = SetData(curTableID, usecaseIdx, sourcePayload, false);
                             }
                             if (hookResultReprt == "" && reportMsg != "")
                             {
                                 hookResultReprt = reportMsg;
                             }
+                        }
+                        if (modRetVal.Result != RESULT.SUCCESS)
+                        {
+                            retVal = modRetVal;
                         }
                     }
                     if (null != BatchCopyProgressEvent)
