@@ -117,8 +117,6 @@ namespace obviro.mm.avt.QACT.Model
                 return result;
             }
 
-            // Nothing in this method creates or stores m_targetConnectMutex. DisconnectFromPhone
-            // only releases it when it is non-null.
             CPResult cpResult = m_TargetCommunicator.ConnectToDevice(ref m_ConnectedDevInfo);
 
             if (cpResult.Code == CPResult.CP_RESULT.TC_SUCCESS)
@@ -165,6 +163,10 @@ namespace obviro.mm.avt.QACT.Model
                         return result;
                     }
 
+                    // Create Mutex on target to prevent other QACT instances from connecting;
+                    // DisconnectFromPhone releases it.
+                    m_targetConnectMutex = new Mutex(true, TARGET_CONNECT_SEMAPHORE_NAME);
+                    Logger.Instance.Log(LogMsgTypes.Information, ModelLogTag, "Created Mutex for target connection: " + TARGET_CONNECT_SEMAPHORE_NAME);
                 }
                 else
                 {
