@@ -925,7 +925,7 @@ namespace Launcher
         }
         ConnectionManager m_ConnectionManager = null;
         /// <summary>
-        /// CM_SUCCESS only stores the plugin config. CM_CONNECTION_LIST_EMPTY is the result that
+        /// CM_SUCCESS only stores the plugin config. CM_CONNECT_TO_DEVICE is the result that
         /// goes on to connect with the returned device. The config reaches qact.cfg only when the
         /// window closes.
         /// </summary>
@@ -945,6 +945,7 @@ namespace Launcher
             {
                 m_qactConfig.ConnectionPluginConfig = connectionPluginConfig;
                 StatusText = "";
+                m_launcher.EnableAllControls();
             }
             else if (cmResult.Code == CMResult.CM_RESULT.CM_CONNECT_TO_DEVICE)
             {
