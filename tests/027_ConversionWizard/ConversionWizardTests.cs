@@ -101,6 +101,21 @@ namespace QACT.Tests.ConversionWizard
             Assert.Equal(new uint[] { 12, 0, 4 }, ReadVersion(TempPath("av.acdb")));
         }
 
+        // One version offered for two codecs reads alike in the ACDB version list.
+        [Fact]
+        public void TheVersionPickedInTheListIsTheOneConvertedTo()
+        {
+            List<AcdbVersion_CW> targets = new List<AcdbVersion_CW> { new AcdbVersion_CW("SDM855.LA.1.0", 12, 0, 5, "WCD9340"),
+                new AcdbVersion_CW("SDM855.LA.1.0", 12, 0, 5, "WCD9335"), new AcdbVersion_CW("SDM855.LA.1.0", 12, 0, 6, "WCD9340") };
+            using (QACT.ConversionWizard.ConfigureVersionsPage page = new QACT.ConversionWizard.ConfigureVersionsPage(FileType_CW.ACDB,
+                new List<FileInfo_CW> { new FileInfo_CW("in.acdb", "SDM855.LA.1.0", 12, 0, 4, "WCD9340") }, targets, ConversionType_CW.ACDB))
+            {
+                ComboBox versions = (ComboBox)page.Controls.Find("m_wspComboBox", true)[0];
+                versions.SelectedIndex = versions.Items.IndexOf("v12.0.6");
+                Assert.Same(targets[2], page.ToVersion);
+            }
+        }
+
         [Fact]
         public void AcdbConversionListWalksTheConverterChainFromTheFileVersion()
         {

@@ -473,10 +473,9 @@ namespace QACT.ConversionWizard
 
               }
 
-            // Distinct() drops repeated display strings, for example a target that equals the
-            // input version. Callers that map a combo index back into the source list depend on no
-            // entry being removed ahead of the one they want.
-            return tempconversionItems.Distinct().ToList();
+            // Distinct() drops repeated codec names only: the version combo's index is mapped back
+            // into the source list, so no version entry may be removed.
+            return conversionType == ConversionType_CW.CODEC ? tempconversionItems.Distinct().ToList() : tempconversionItems;
         }
         #endregion
 
@@ -545,10 +544,7 @@ namespace QACT.ConversionWizard
             else
             {
                 // Item 0 of the version combo is always the input file's own version, so entry n
-                // of m_conversionList sits at combo index n + 1. This holds only while
-                // GetConversionItemsBasedOnConversionType's Distinct() removes nothing; if a
-                // listed version formats to the same text as the input or as another entry, the
-                // index shifts and a different version is picked.
+                // of m_conversionList sits at combo index n + 1.
                 m_toVersion = m_conversionList[m_wspComboBox.SelectedIndex - 1];
             }
 
