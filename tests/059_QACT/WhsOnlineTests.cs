@@ -1,6 +1,8 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using obviro.mm.avt.QACT.ConnectionManager;
 using obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin;
@@ -56,6 +58,16 @@ namespace QACT.Tests.QACTLib
                 Assert.Equal(new uint[] { 1, 1 }, new[] { major, minor });
                 controller.DisconnectFromPhone();
             }
+        }
+
+        // The codec info request fails on a WHS connection that was never opened.
+        [Fact]
+        public void TheV2AdieHelperTellsOfAFailedCodecInfoRequest()
+        {
+            object plugin = Activator.CreateInstance(typeof(WHS_ConnectionPlugin), true);
+            Type helper = typeof(global::QACTLib.QACTToolPlugin).Assembly.GetType("QACT_v3.CodecPluginHost.ADIERegisterCommunicator_WHS_V2");
+            object communicator = Activator.CreateInstance(helper, plugin, 1u, 2u);
+            Assert.False((bool)helper.GetMethod("InitializeTargetInfo", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(communicator, null));
         }
     }
 }

@@ -53,7 +53,6 @@ namespace QACT_v3.CodecPluginHost
             List<uint> responseData;
             CPResult cpResult;
             cpResult = m_targetCommunicator.GetCodecInfoV2(out responseData);
-            cpResult = new CPResult(CPResult.CP_RESULT_TYPE.INFO, CPResult.CP_RESULT.TC_SUCCESS, "");
             if (cpResult.Code == CPResult.CP_RESULT.TC_SUCCESS)
             {
                 // A reply whose length is not a multiple of four is rejected as a whole, and the
