@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Xml.Linq;
 using obviro.mm.avt.FeaturePlugin;
 using obviro.mm.avt.FeaturePluginHost;
@@ -104,6 +106,28 @@ namespace QACT.Tests.MBDRC
 
             Assert.Equal(new uint[] { 1 }, viewModel.XOverFrequencies.ChannelTypeList.Select(c => c.Id).ToArray());
             Assert.Equal(2000u, viewModel.XOverFrequencies.ChannelData[1].XOverFrequencies[0].XOverFreq);
+        }
+
+        // A 2-band payload below 32 kHz (header, 2-byte count 97, sub-band block, 97 crossover
+        // entries, 4 trailing bytes) batch-copied to 48 kHz and back comes back as it was.
+        [Fact]
+        public void BatchCopyToAHighRateAndBackKeepsThePayload()
+        {
+            byte[] low = new byte[12 + 2 + 130 + 194 + 4];
+            for (int i = 0; i < low.Length; i++)
+                low[i] = (byte)(i * 7 + 1);
+            low[0] = 2; low[1] = 0; low[12] = 97; low[13] = 0;
+            MBDRCv4CalibrationView view = new MBDRCv4CalibrationView(new ReadOnlyCollection<IModuleDefinition>(new List<IModuleDefinition>()));
+            MethodInfo copy = typeof(MBDRCv4CalibrationView).GetMethod("HandleSpecialCaseForMBDRC", BindingFlags.Instance | BindingFlags.NonPublic);
+            Func<uint, Dictionary<CALTABLE_INDEX, uint>> rate = r => new Dictionary<CALTABLE_INDEX, uint>
+                { { CALTABLE_INDEX.MODULE, 0x10943 }, { CALTABLE_INDEX.PARAM, MBDRCv4Consts.PARAM_ID_MBDRC_CONFIG }, { CALTABLE_INDEX.SAMPLERATE, r } };
+
+            object[] up = { rate(16000), rate(48000), low, null };
+            Assert.True((bool)copy.Invoke(view, up));
+            object[] down = { rate(48000), rate(16000), up[3], null };
+            Assert.True((bool)copy.Invoke(view, down));
+
+            Assert.Equal(low, (byte[])down[3]);
         }
 
         [Fact]

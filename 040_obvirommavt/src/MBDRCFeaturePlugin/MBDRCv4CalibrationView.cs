@@ -225,10 +225,10 @@ namespace obviro.mm.avt.MBDRCFeaturePlugin
 
         /// <summary>
         /// Converts an MBDRC payload between the layout used below 32 kHz and the one used at 32
-        /// kHz and above. The output is a 12-byte header, a 4-byte crossover entry count, a
-        /// sub-band block of 2 + 64 * numBands bytes, a crossover area of two bytes per entry, and
-        /// then the trailing bytes unchanged. The two source bytes after the header are replaced by
-        /// that count.
+        /// kHz and above. Each layout is a 12-byte header, a crossover entry count (2 bytes below
+        /// 32 kHz, 4 bytes at 32 kHz and above), a sub-band block of 2 + 64 * numBands bytes, a
+        /// crossover area of two bytes per entry, and then the trailing bytes unchanged. The
+        /// source count is replaced by the destination's.
         /// </summary>
         private bool HandleSpecialCaseForMBDRC(Dictionary<CALTABLE_INDEX, uint> srcIDList, 
                                                Dictionary<CALTABLE_INDEX, uint> dstIDList, 
@@ -352,15 +352,15 @@ namespace obviro.mm.avt.MBDRCFeaturePlugin
                         byte[] byteHeader = new byte[nHeaderSize];
                         Buffer.BlockCopy(srcPayload, 0, byteHeader, 0, byteHeader.Length);
                         newSrcPayload.AddRange(byteHeader);
-                        newSrcPayload.AddRange(BitConverter.GetBytes(nDstXOversLength)); //Add one fourbyte number
+                        newSrcPayload.AddRange(BitConverter.GetBytes((ushort)nDstXOversLength)); //Add one twobyte number
                         byte[] byteSubBandStruct = new byte[2 + 64 * numBands];
-                        Buffer.BlockCopy(srcPayload, nHeaderSize + 2, byteSubBandStruct, 0, byteSubBandStruct.Length);
+                        Buffer.BlockCopy(srcPayload, nHeaderSize + 4, byteSubBandStruct, 0, byteSubBandStruct.Length);
                         newSrcPayload.AddRange(byteSubBandStruct);
-                        int nSrcTrimmedNBytes = (int)(srcPayload.Length - byteHeader.Length - 2 - byteSubBandStruct.Length - nSrcXOversLength * 2);
+                        int nSrcTrimmedNBytes = (int)(srcPayload.Length - byteHeader.Length - 4 - byteSubBandStruct.Length - nSrcXOversLength * 2);
                         byte[] byteSrcXovArr = new byte[nDstXOversLength * 2 + nSrcTrimmedNBytes];
                         // Only the first nDstXOversLength entries are kept. For 2 bands that is
                         // the first 194 of 282 crossover bytes; the rest is dropped.
-                        Buffer.BlockCopy(srcPayload, byteHeader.Length + 2 + byteSubBandStruct.Length, byteSrcXovArr, 0, (int)nDstXOversLength * 2);
+                        Buffer.BlockCopy(srcPayload, byteHeader.Length + 4 + byteSubBandStruct.Length, byteSrcXovArr, 0, (int)nDstXOversLength * 2);
                         Buffer.BlockCopy(srcPayload, srcPayload.Length - nSrcTrimmedNBytes, byteSrcXovArr, byteSrcXovArr.Length - nSrcTrimmedNBytes, nSrcTrimmedNBytes);
                         newSrcPayload.AddRange(byteSrcXovArr); // consists of source's xover then trimmed contents
                         dstPayload = newSrcPayload.ToArray();
