@@ -115,12 +115,13 @@ namespace obviro.mm.avt.IIRFeaturePlugin.CalibrationView
                 // then changes nothing in the XML.
                 if (m_ChannelSelection.Items.Count > 0)
                 {
-                    // The handler is detached so that forcing the selection to 0 does not run the
-                    // save and restore logic of a channel switch against a list that was just
-                    // rebuilt.
+                    // The handler is detached while the selection is forced to 0 and then run
+                    // once, so the channel shown so far is saved and the XML nodes and display
+                    // move to channel 0.
                     m_ChannelSelection.SelectedIndexChanged -= m_ChannelSelection_SelectedIndexChanged;
                     m_ChannelSelection.SelectedIndex = 0;
                     m_ChannelSelection.SelectedIndexChanged += m_ChannelSelection_SelectedIndexChanged;
+                    m_ChannelSelection_SelectedIndexChanged(m_ChannelSelection, EventArgs.Empty);
 
                     numberofChannels = selectedTypes.Count;
                     curr_channel = m_ChannelSelection.SelectedIndex;
