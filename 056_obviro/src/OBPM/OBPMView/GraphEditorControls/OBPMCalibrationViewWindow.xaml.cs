@@ -185,6 +185,7 @@ namespace OBPM.OBPMView.GraphEditorControls
                     if (fpResult.Code != FPResult.ERROR_CODE.SUCCESS)
                     {
                         MessageBox.Show("Unable to Get the Data from the View", Title + " : Calibration View", MessageBoxButton.OK, MessageBoxImage.Warning);
+                        e.Cancel = true;
                         return;
                     }
 
@@ -195,6 +196,7 @@ namespace OBPM.OBPMView.GraphEditorControls
                     if (geResult.Code != GEResult.ERROR_CODE.SUCCESS)
                     {
                         MessageBox.Show("Unable to Set the Host with Data from the View", Title + " : Calibration View", MessageBoxButton.OK, MessageBoxImage.Warning);
+                        e.Cancel = true;
                         return;
                     }
 
@@ -207,8 +209,8 @@ namespace OBPM.OBPMView.GraphEditorControls
                 }
                 else if (result == MessageBoxResult.Cancel)
                 {
-                    // Cancel is the only answer that keeps the window open; No closes it and drops
-                    // the edits in the view without writing them.
+                    // Cancel keeps the window open, as does a Yes whose write fails; No closes it
+                    // and drops the edits in the view without writing them.
                     e.Cancel = true;
                 }
             }
