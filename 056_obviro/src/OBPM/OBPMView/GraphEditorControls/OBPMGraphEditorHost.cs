@@ -311,7 +311,7 @@ namespace OBPM.OBPMView.GraphEditorControls
                             ModuleConnectionInfo modConnInfo = new ModuleConnectionInfo(srcModID, src_opid, src_term, snkModID, snk_opid, snk_term);
                             PathSub.AddModuleConnection(modConnInfo);
                         }
-                        else if (!bsrcExists)
+                        else if (!bsrcExists && bsnkExists)
                         {
                             //add Unity module in src subgraph
                             obviro.mm.avt.UtilityLib.GraphDefinitionNS.IModuleData modInfo = CreateModuleFromEndpointID(con.Source, true, srcSub, out endPort);
@@ -321,7 +321,7 @@ namespace OBPM.OBPMView.GraphEditorControls
                             SubGraphConnectionInfo sgConnInfo = new SubGraphConnectionInfo(0, modInfo.ModuleId, 0, endPort, 1, snkModID, snk_opid, snk_term);
                             ucgd.AddSubGraphConnectionData(sgConnInfo);
                         }
-                        else if (!bsnkExists)
+                        else if (bsrcExists && !bsnkExists)
                         {
                             //add Unity module in snk subgraph
                             obviro.mm.avt.UtilityLib.GraphDefinitionNS.IModuleData modInfo = CreateModuleFromEndpointID(con.Snk, false, SnkSub, out unityPort);
