@@ -173,13 +173,14 @@ namespace OBPM.OBPMView.GraphEditorControls
             }
             protected set
             {
-                // Equal values return early, so no change is raised for them. Otherwise a change
-                // is raised for the field and for ModulePropertyList, so views bound to the list
-                // refresh too.
+                // Equal values return early, so no change is raised for them. Otherwise the UCID
+                // row takes the new value and a change is raised for the field and for
+                // ModulePropertyList, so views bound to the list refresh too.
                 if (this._moduleUCID == value)
                     return;
 
                 this._moduleUCID = value;
+                this.ModulePropertyList.First(item => item.Name == "UCID").Value = (ushort)value;
 
                 RaisePropertyChanged("ModuleUCID");
 
