@@ -7,11 +7,7 @@ namespace obviro.mm.avt.OBPM.Controller
         FILE_NOT_EXIST,
         FILE_FORMAT_NOT_SUPPORT,
         FILE_FORMAT_NOT_CORRECT,
-        /// <summary>
-        /// Numbering restarts at 4 here, so later members count from 4; FAILED_GET_CAL_DATA is 5
-        /// and the marked members are 19, 27 and 34.
-        /// </summary>
-        NO_FILE_OPENED_OR_TARGET_CONNECTED = 4,
+        NO_FILE_OPENED_OR_TARGET_CONNECTED,
         FAILED_GET_CAL_DATA,
         FAILED_SET_CAL_DATA,
         FAILED_APPEND_CAL_DATA,
@@ -26,7 +22,7 @@ namespace obviro.mm.avt.OBPM.Controller
         CONNECTION_BROKEN,
         FAILED_CONVERSION,
         FAILED_IMPORT_WSP,
-        NO_OPENDSPINFO_FOUND_IN_LOADED_WSP,//19
+        NO_OPENDSPINFO_FOUND_IN_LOADED_WSP,//20
         FAILED_GET_GLOBAL_DATA,
         FAILED_MERGE_OPENDSPINFO_FROM_WSP,
         FAILED_TO_FIND_DEVICE,
@@ -34,14 +30,14 @@ namespace obviro.mm.avt.OBPM.Controller
         FAILED_GET_MODULES_FOR_TOPOLOGY,
         FAILED_GET_BASIC_MODULES_FOR_DEVICE,
         FAILED_CONNECT_SIMULATOR,
-        FAILED_TO_UPDATE_RTC_DATA, // 27
+        FAILED_TO_UPDATE_RTC_DATA, // 28
         ERROR_IN_UPDATEOPENDSP_ITEMS,
         FAILED_TO_DISCONNECT,
         INVALID_INPUT_DATA, 
         INVALID_RESPONSE_RECEIVED,
         INVALID_SESSION_STATE,
         INVALID_FILE_PATH,
-        UNSUPPORTED_SERVICES, // 34
+        UNSUPPORTED_SERVICES, // 35
         PUSH_FILE_TO_TARGET_FAILED,
         ACTIVE_SESSION_FOUND,
         NO_ACTIVE_SESSION_FOUND,
