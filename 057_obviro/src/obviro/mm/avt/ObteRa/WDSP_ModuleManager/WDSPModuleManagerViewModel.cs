@@ -112,9 +112,8 @@ namespace obviro.mm.avt.ObteRa.WDSP_ModuleManager
         }
 
         /// <summary>
-        /// Replacing the collection raises no change notification, so this must run before the view
-        /// reads ModuleLoadingMetaInfoViewModelsList. On controller failure the list is left as it
-        /// was.
+        /// Replacing the collection raises a change notification, so a view bound before this runs
+        /// picks up the new list. On controller failure the list is left as it was.
         /// </summary>
         public void InitializeViewModel()
         {
@@ -129,6 +128,7 @@ namespace obviro.mm.avt.ObteRa.WDSP_ModuleManager
             }
 
             _moduleLoadingMetaInfoViewModelsList = new ObservableCollection<ModuleLoadingMetaInfoViewModel>();
+            RaisePropertyChanged("ModuleLoadingMetaInfoViewModelsList");
 
             foreach (IWDSPDynamicModuleInfo wdspDynamicModuleInfo in wdspDynamicModuleInfosList)
             {
