@@ -222,7 +222,8 @@ namespace obviro.mm.avt.QACT.Model
                         {
                             Logger.Instance.Log(LogMsgTypes.Error, ModelLogTag, "Failed to get Heap data. " + excp.Message);
                             ConnectionResult.SetResult(RESULT.FAILURE, ERROR_CODE.FAILED_TO_GET_HEAP_DATA, "Failed to get heap data");
-                            OnOnlineConnectionProgressChanged("");
+                            if (OnOnlineConnectionProgressChanged != null)
+                                OnOnlineConnectionProgressChanged("");
                             m_connectParams.ConnectionResult = ConnectionResult;
                             return;
                         }
@@ -264,8 +265,8 @@ namespace obviro.mm.avt.QACT.Model
 
         /// <summary>
         /// Fills m_heapData as table ID, then primary indices, then the full raw index tuple,
-        /// mapped to the payload read from the phone. The handler is invoked for every entry
-        /// without a null check, so callers must pass a non-null delegate.
+        /// mapped to the payload read from the phone. The handler, when one is given, is invoked
+        /// for every entry.
         /// </summary>
         private QACTRESULT UpdateSessionWithPhoneHeapData(DelegateOnlineConnectionProgressMessage OnOnlineConnectionProgressChanged)
         {
@@ -306,7 +307,8 @@ namespace obviro.mm.avt.QACT.Model
                     int numOfEntries = (liHeapEntries.Count / numOfIndices);
                     for (uint i = 0; i < numOfEntries; i++)
                     {
-                        OnOnlineConnectionProgressChanged(string.Format("Downloading caldata from phone heap ...Table ID: 0x{0:X} Entry:{1}/{2}", curTableId, i, numOfEntries));
+                        if (OnOnlineConnectionProgressChanged != null)
+                            OnOnlineConnectionProgressChanged(string.Format("Downloading caldata from phone heap ...Table ID: 0x{0:X} Entry:{1}/{2}", curTableId, i, numOfEntries));
 
                         uint[] curIndices = new uint[numOfIndices];
                         for (uint j = 0; j < numOfIndices; j++)
