@@ -88,5 +88,31 @@ namespace QACT.Tests.QACTLib
             model.IsSessionModified(out modified, out heapData);
             Assert.True(heapData);
         }
+
+        [Fact]
+        public void AVolumeBatchSetSendsTheRowsOfEachTableUnderItsOwnTable()
+        {
+            // Two audio volume tables: device, app type and volume step, then module and parameter.
+            const string volumeTable = "<TABLE ID=\"{0}\" name=\"VOL{0}\"><INDEX name=\"dev_id\" seq=\"0\" primaryIndex=\"true\"/>"
+                + "<INDEX name=\"appType_id\" seq=\"1\" primaryIndex=\"true\"/><INDEX name=\"audvol_step\" seq=\"2\" primaryIndex=\"true\"/>"
+                + "<INDEX name=\"module_id\" seq=\"3\"/><INDEX name=\"param_id\" seq=\"4\"/></TABLE>";
+            Phone phone = new Phone();
+            OnlineModel model = Online(string.Format(volumeTable, "0x2") + string.Format(volumeTable, "0x3"), phone);
+            typeof(OnlineModel).GetField("m_ACPHMaxBufferSize", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(model, 4096u);
+            // Volume step 0 of module 0x100 goes to both tables.
+            BatchCopySourcePayload source = new BatchCopySourcePayload();
+            source.SourcePID_VolumeStep_PayLoadMap = new Dictionary<uint, Dictionary<uint, byte[]>> { { 0x100u, new Dictionary<uint, byte[]> { { 0u, new byte[] { 1, 2 } } } } };
+            List<BatchCopyIndices> targets = new List<BatchCopyIndices>
+            {
+                new BatchCopyIndices(0x2, new PrimaryIndices(7u, 8u, 0u), new List<SecondaryIndices> { new SecondaryIndices(0x100u, 0x200u) }),
+                new BatchCopyIndices(0x3, new PrimaryIndices(7u, 8u, 0u), new List<SecondaryIndices> { new SecondaryIndices(0x100u, 0x201u) }),
+            };
+
+            Call(model, "BatchSetVolumeModule", null, source, targets);
+
+            Assert.Equal(new uint[] { 0x3, 0x2 }, phone.BatchSets.Select(s => s.Item1));
+            Assert.Equal(new uint[] { 7, 8, 0, 0x100, 0x201 }, phone.BatchSets[0].Item2.Single());
+            Assert.Equal(new uint[] { 7, 8, 0, 0x100, 0x200 }, phone.BatchSets[1].Item2.Single());
+        }
     }
 }

@@ -87,6 +87,7 @@ namespace obviro.mm.avt.QACT.Model
                     uint restBufSizeAvail = MAXBUFSIZE - pidDataSize - 4; //Reserve 4 bytes for tableID change
 
                     List<uint[]> cachedIndices = new List<uint[]>();
+                    uint cachedTableID = 0; //Table the cached rows belong to
 
                     bool bVolStepIdFound = false;
                     int volTableIdx = -1;
@@ -128,10 +129,10 @@ namespace obviro.mm.avt.QACT.Model
 
                             //If this is the first time the tableID is changed or the tableID is different than the last time, send out the cached ACDB data first
                             //otherwise chage the table ID and keep cached ACDB data
-                            if ((tableDef.TableID != bcIndices.TableID) && (cachedIndices.Count > 0)) //First time no cache
+                            if ((cachedTableID != bcIndices.TableID) && (cachedIndices.Count > 0)) //First time no cache
                             {
                                 //DCI commands and responses indices are all unsigned 32-bit Little Endian
-                                CPResult cpResult = m_TargetCommunicator.BatchSetOnline(tableDef.TableID, payload, cachedIndices.ToArray());
+                                CPResult cpResult = m_TargetCommunicator.BatchSetOnline(cachedTableID, payload, cachedIndices.ToArray());
                                 if (cpResult.Code == CPResult.CP_RESULT.TC_NO_CONNECTION)
                                 {
                                     result.SetResult(RESULT.FAILURE, "No phone connected");
@@ -194,6 +195,7 @@ namespace obviro.mm.avt.QACT.Model
                                     cachedIndices.Clear();
                                 }
 
+                                cachedTableID = tableDef.TableID;
                                 foreach (uint[] ids in rawIds)
                                 {
                                     cachedIndices.Add(ids);
