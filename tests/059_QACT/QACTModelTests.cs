@@ -114,5 +114,19 @@ namespace QACT.Tests.QACTLib
             Assert.Equal(new uint[] { 7, 8, 0, 0x100, 0x201 }, phone.BatchSets[0].Item2.Single());
             Assert.Equal(new uint[] { 7, 8, 0, 0x100, 0x200 }, phone.BatchSets[1].Item2.Single());
         }
+
+        [Fact]
+        public void AVoiceTopologyTheSessionDoesNotKnowStillNamesTheNode()
+        {
+            OnlineModel model = Online("", new Phone());
+            XmlNode node = new XmlDocument().CreateElement("DEVICE");
+            ((XmlElement)node).SetAttribute("ID", "0x00012345");
+            ((XmlElement)node).SetAttribute("Is_Topology", "true");
+
+            model.AppendCOPPModulesXmlForVoiceUsecase(ref node);
+
+            Assert.Equal("0x00012345", ((XmlElement)node).GetAttribute("TopID"));
+            Assert.True(((XmlElement)node).HasAttribute("name"));
+        }
     }
 }

@@ -355,10 +355,10 @@ namespace obviro.mm.avt.QACT.Model
                             //use this code to fetch data using rt
                             XmlNode topologyXmlNode = null;
                             GetTopologyDefinitionRTC(null, AREA_GROUP.VOICE_COPP, ConverterUtils.ConvertIDStrToUInt32(topologyid), out topologyXmlNode);
-                            // No null check here, unlike the non-topology branch: a topology
-                            // unknown to the device makes the Attributes lookup throw, which the
-                            // catch logs, dropping all later IDs and leaving the name, TopID and
-                            // type attributes unset.
+                            // A topology without a definition is skipped, as in the non-topology
+                            // branch; the later IDs and the node's attributes are still handled.
+                            if (topologyXmlNode == null)
+                                continue;
                             if (topologyname == "")
                             {
                                 topologyname = topologyXmlNode.Attributes["name"].Value;
