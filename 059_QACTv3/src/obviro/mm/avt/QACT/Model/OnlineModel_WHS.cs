@@ -552,12 +552,10 @@ namespace obviro.mm.avt.QACT.Model
                 if (cpRes.Code == CPResult.CP_RESULT.TC_SUCCESS)
                 {
                     res = true;
+
+                    // store the latest data as cache
+                    m_curWhsImageBinData = curWHSdata;
                 }
-
-                res = true;
-
-                // store the latest data as cache
-                m_curWhsImageBinData = curWHSdata;
             }
             return res;
         }
