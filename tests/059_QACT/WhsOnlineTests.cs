@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Text;
 using System.Threading;
-using com.obviro.mm.avt.qact.QACTSessionManagerNS.ImageFileManagerNS;
 using obviro.mm.avt.QACT.ConnectionManager;
 using obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin;
 using obviro.mm.avt.QACT.Controller;
@@ -25,27 +23,6 @@ namespace QACT.Tests.QACTLib
             return devices.Single(d => d.DeviceName == "USB_Device_0");
         }
 
-        // An ACDB image of 28672 bytes holding one file: header (magic, revision 1.0, count), the
-        // 140-byte entry (name, offset, size), the file's bytes, zeros.
-        private static void WriteImage(string image, string acdb)
-        {
-            byte[] name = Encoding.Unicode.GetBytes(Path.GetFileName(acdb)), data = File.ReadAllBytes(acdb);
-            using (BinaryWriter w = new BinaryWriter(File.Create(image)))
-            {
-                w.Write(ACDBImageFileManagerFactory.ACDBIMAGE_HEADER);
-                w.Write((ushort)1);
-                w.Write((ushort)0);
-                w.Write(1);
-                w.Write(name.Length);
-                w.Write(name);
-                w.Write(new byte[128 - name.Length]);
-                w.Write(16 + 140);
-                w.Write(data.Length);
-                w.Write(data);
-                w.Write(new byte[28672 - 16 - 140 - data.Length]);
-            }
-        }
-
         [Fact]
         public void OnlineOnTheWhsDeviceTheCodecsAndTheAdieRtcVersionAreReadAndTheImageIsPushed()
         {
@@ -54,7 +31,8 @@ namespace QACT.Tests.QACTLib
                 // The device holds an ACDB image (put there after erasing what other tests wrote);
                 // the workspace names it as the controller saves it on download.
                 string dir = WorkspaceOpenTests.NewFolder(), image = Path.Combine(dir, "WHS_ACDB.img");
-                WriteImage(image, ACDBV3FileTests.WriteGlobalFile(2, false, 9));
+                string acdb = ACDBV3FileTests.WriteGlobalFile(2, false, 9);
+                ACDBImageFileTests.WriteImage(image, Path.GetFileName(acdb), File.ReadAllBytes(acdb));
                 string wsp = WorkspaceOpenTests.WriteWorkspace(dir, "7", WorkspaceOpenTests.Definitions, image);
                 IConnectedDeviceInfo device = WhsDevice(manager);
                 // The tool plugin takes the WHS device online.

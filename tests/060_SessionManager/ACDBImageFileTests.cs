@@ -10,12 +10,11 @@ namespace QACT.Tests.SessionManager
     // An ACDB image: one 28672-byte file holding the ACDB files of a workspace.
     public class ACDBImageFileTests
     {
-        [Fact]
-        public void SavingAnImageThatGrewPastItsSizeLeavesTheReadOnlyImageAsItWas()
+        // An image holding one file: header (magic, revision 1.0, count), the 140-byte entry
+        // (name, offset, size), the file's bytes, zeros.
+        internal static void WriteImage(string image, string fileName, byte[] data)
         {
-            // Header (magic, revision 1.0, count), one 140-byte entry for a.acdb, its data, zeros.
-            string image = Path.Combine(WorkspaceOpenTests.NewFolder(), "cal.img");
-            byte[] name = Encoding.Unicode.GetBytes("a.acdb");
+            byte[] name = Encoding.Unicode.GetBytes(fileName);
             using (BinaryWriter w = new BinaryWriter(File.Create(image)))
             {
                 w.Write(ACDBImageFileManagerFactory.ACDBIMAGE_HEADER);
@@ -26,10 +25,17 @@ namespace QACT.Tests.SessionManager
                 w.Write(name);
                 w.Write(new byte[128 - name.Length]);
                 w.Write(16 + 140);
-                w.Write(3);
-                w.Write(new byte[] { 1, 2, 3 });
-                w.Write(new byte[28672 - 16 - 140 - 3]);
+                w.Write(data.Length);
+                w.Write(data);
+                w.Write(new byte[28672 - 16 - 140 - data.Length]);
             }
+        }
+
+        [Fact]
+        public void SavingAnImageThatGrewPastItsSizeLeavesTheReadOnlyImageAsItWas()
+        {
+            string image = Path.Combine(WorkspaceOpenTests.NewFolder(), "cal.img");
+            WriteImage(image, "a.acdb", new byte[] { 1, 2, 3 });
             byte[] before = File.ReadAllBytes(image);
             new FileInfo(image).IsReadOnly = true;
 
