@@ -1,6 +1,8 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using obviro.mm.avt.QACT.ConnectionManager;
 using obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin;
@@ -22,14 +24,15 @@ namespace QACT.Tests.QACTLib
         }
 
         [Fact]
-        public void OnlineOnTheWhsDeviceTheCodecsAndTheAdieRtcVersionAreRead()
+        public void OnlineOnTheWhsDeviceTheCodecsAndTheAdieRtcVersionAreReadAndTheImageIsPushed()
         {
             using (ConnectionManager manager = new ConnectionManager())
             {
                 // The device holds an ACDB image (put there after erasing what other tests wrote);
                 // the workspace names it as the controller saves it on download.
                 string dir = WorkspaceOpenTests.NewFolder(), image = Path.Combine(dir, "WHS_ACDB.img");
-                File.Copy(ACDBV3FileTests.WriteGlobalFile(2, false, 9), image);
+                string acdb = ACDBV3FileTests.WriteGlobalFile(2, false, 9);
+                ACDBImageFileTests.WriteImage(image, Path.GetFileName(acdb), File.ReadAllBytes(acdb));
                 string wsp = WorkspaceOpenTests.WriteWorkspace(dir, "7", WorkspaceOpenTests.Definitions, image);
                 IConnectedDeviceInfo device = WhsDevice(manager);
                 // The tool plugin takes the WHS device online.
@@ -54,8 +57,25 @@ namespace QACT.Tests.QACTLib
                 uint major, minor;
                 Assert.Equal(RESULT.SUCCESS, controller.GetADIERTCVersions(out major, out minor).Result);
                 Assert.Equal(new uint[] { 1, 1 }, new[] { major, minor });
+
+                // The session's image is pushed to the device; a push the device refuses (it is
+                // gone) is reported as such.
+                Assert.True(controller.UpdateWHSDataOnline());
+                plugin.DisconnectFromDevice();
+                Assert.False(controller.UpdateWHSDataOnline());
+                plugin.ReconnectToDevice(false);
                 controller.DisconnectFromPhone();
             }
+        }
+
+        // The codec info request fails on a WHS connection that was never opened.
+        [Fact]
+        public void TheV2AdieHelperTellsOfAFailedCodecInfoRequest()
+        {
+            object plugin = Activator.CreateInstance(typeof(WHS_ConnectionPlugin), true);
+            Type helper = typeof(global::QACTLib.QACTToolPlugin).Assembly.GetType("QACT_v3.CodecPluginHost.ADIERegisterCommunicator_WHS_V2");
+            object communicator = Activator.CreateInstance(helper, plugin, 1u, 2u);
+            Assert.False((bool)helper.GetMethod("InitializeTargetInfo", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(communicator, null));
         }
     }
 }
