@@ -1,3 +1,4 @@
+using System.Reflection;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.SystemDefaultDataManagerNS;
 using Xunit;
@@ -19,6 +20,20 @@ namespace QACT.Tests.SessionManager
             QSMResult result = ((ISystemDefaultDataProcessor)session).GetSystemDefaultData(new AcdbTableDefaultDataInfo { TableID = 0xC }, out payload);
             Assert.NotEqual(QSM_RESULT.SUCCESS, result.Code);
             Assert.Null(payload);
+        }
+
+        [Fact]
+        public void TheOldFirPidBuildsNoPayloadForANonzeroVersionSoTheFallbackRuns()
+        {
+            MethodInfo build = typeof(SystemDefaultDataManager).GetMethod("GetDefaultData_MCHAN_FIR_data", BindingFlags.NonPublic | BindingFlags.Static);
+            // Arguments: size (out), pid, pid version, channels, channel types.
+            object[] args = { 0u, 0x10923u, 1u, 2u, new uint[] { 1, 2 } };
+            build.Invoke(null, args);
+            Assert.Equal(0u, (uint)args[0]);
+
+            args = new object[] { 0u, 0x10923u, 0u, 2u, new uint[] { 1, 2 } };
+            Assert.Equal(20, ((byte[])build.Invoke(null, args)).Length);
+            Assert.Equal(20u, (uint)args[0]);
         }
     }
 }

@@ -1955,12 +1955,11 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.SystemDefaultDataManagerNS
             {
                 case 0x10923: //old pid
                     {
-                        size = 20;
-
                         // Only version 0 writes this header; for any other version nothing is
-                        // appended.
+                        // appended and size stays 0, which sends the caller to the fallback.
                         if (version == 0)
                         {
+                            size = 20;
                             uint num_channel_configs = 1;
                             config.Append(TempUtils.EndianConvert(version.ToString("X8"), 4));
                             config.Append(TempUtils.EndianConvert(num_channel_configs.ToString("X8"), 4));
