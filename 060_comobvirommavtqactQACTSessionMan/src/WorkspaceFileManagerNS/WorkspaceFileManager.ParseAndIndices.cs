@@ -247,9 +247,10 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.WorkspaceFileManagerNS
                 }
             }
 
-            // Only an exact OK code counts as success. Any other warning left at this point is
-            // reported through the error path, using that warning's code.
-            if (result.Code == QSM_RESULT.SUCCESS)
+            // An exact OK code, or the workspace warning of the last validated file, counts as
+            // success. Any other warning left at this point is reported through the error path,
+            // using that warning's code.
+            if (result.Code == QSM_RESULT.SUCCESS || (m_IsWorkspaceRequired && result.Code == QSM_RESULT.WARNING_REQUIRE_QWSP_FILE))
             {
                 if (m_IsWorkspaceRequired)
                 {
