@@ -2,6 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Threading.Tasks;
 using obviro.mm.avt.QACT.ConnectionManager;
 using obviro.mm.avt.QACT.ConnectionPlugins.Kymera_ConnectionPlugin;
 using obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin;
@@ -127,6 +130,28 @@ namespace QACT.Tests.ConnectionManagerParts
                 manager.DisconnectFromDevice();
                 // A second link check would report the lost link at its next check, 5 s apart.
                 System.Threading.Thread.Sleep(5500);
+                Assert.Equal(1, disconnects);
+            }
+        }
+
+        [Fact]
+        public void WhsDisposeDuringALinkCheckWaitsForThatCheckToEnd()
+        {
+            using (ConnectionManager manager = new ConnectionManager())
+            {
+                WHS_ConnectionPlugin plugin = (WHS_ConnectionPlugin)Connect(manager, CONNECTION_TYPE.CT_HID_WHS, "USB_Device_0");
+                // Another command holds the transporter, so the link check that comes due after
+                // 5 s waits for it.
+                object transporter = typeof(WHS_ConnectionPlugin).GetField("m_transporter", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(plugin);
+                AutoResetEvent occupied = (AutoResetEvent)transporter.GetType().GetField("m_TransporterOccupiedEvent", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(transporter);
+                Assert.True(occupied.WaitOne(1000));
+                Thread.Sleep(5500);
+                int disconnects = 0;
+                plugin.OnDeviceDisconnected += (sender, e) => disconnects++;
+                Task dispose = Task.Run(() => plugin.Dispose());
+                Thread.Sleep(200);
+                occupied.Set();
+                dispose.Wait();
                 Assert.Equal(1, disconnects);
             }
         }
