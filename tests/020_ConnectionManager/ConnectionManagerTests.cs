@@ -135,6 +135,22 @@ namespace QACT.Tests.ConnectionManagerParts
         }
 
         [Fact]
+        public void WhsReconnectRightAfterADisconnectGetsALinkCheckOfItsOwn()
+        {
+            using (ConnectionManager manager = new ConnectionManager())
+            {
+                IWHS_ConnectionPlugin plugin = (IWHS_ConnectionPlugin)Connect(manager, CONNECTION_TYPE.CT_HID_WHS, "USB_Device_0");
+                int disconnects = 0;
+                plugin.OnDeviceDisconnected += (sender, e) => disconnects++;
+                manager.DisconnectFromDevice();
+                Assert.Equal(CPResult.CP_RESULT.TC_SUCCESS, plugin.ReconnectToDevice(false).Code);
+                manager.DisconnectFromDevice();
+                // Each disconnect has ended the link check of its own connection.
+                Assert.Equal(2, disconnects);
+            }
+        }
+
+        [Fact]
         public void WhsDisposeDuringALinkCheckWaitsForThatCheckToEnd()
         {
             using (ConnectionManager manager = new ConnectionManager())
