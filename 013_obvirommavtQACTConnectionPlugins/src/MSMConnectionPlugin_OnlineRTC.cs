@@ -638,10 +638,10 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin
                 // an error as well.
                 string message = string.Format("[GetAudioRTCSessionHandlesV3]Error while querying Active AFE Port info. ErrorCode: 0x{0:X}", commandObj.ResultCode);
                 Logger.Instance.Log(LogMsgTypes.Information, CPLogTag, message);
+                result = new CPResult(CPResult.CP_RESULT_TYPE.INFO, CPResult.CP_RESULT.TC_SUCCESS, message);
             }
 
-            // The returned result may hold a non-corrupt AFE failure even though the list is
-            // complete.
+            // A non-corrupt AFE failure leaves the result a success, as the list is complete.
             audioCOPPInfoV2List = coppInfoList;
             return result;
         }

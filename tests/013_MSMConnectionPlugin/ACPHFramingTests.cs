@@ -247,6 +247,27 @@ namespace QACT.Tests.MSMConnectionPlugin
         }
 
         [Fact]
+        public void AudioCoppHandlesAreKeptWhenTheOptionalAfePortInfoIsRefused()
+        {
+            FakeTransporter transporter = new FakeTransporter();
+            TestPlugin plugin = new TestPlugin(transporter);
+            transporter.Answer = command =>
+            {
+                if (command.CommandID == (short)TargetCommands.CMD_GET_AUD_DEVICE_COPP_HANDLES_V2)
+                    return Result(CPResult.CP_RESULT.TC_INVALID_COMMAND);
+                if (command.CommandID == (short)TargetCommands.CMD_GET_AUD_TOPOLOGY_COPP_HANDLES_V2)
+                    return Reply(command, 1, 0x10, 0x11, 0x12, 0x13, 0);
+                if (command is CMDGetAudioRTCPOPPHandlesV3)
+                    return Result(CPResult.CP_RESULT.TC_SUCCESS);
+                // The phone refuses the AFE port info of the one (so the last) COPP entry.
+                return Result(CPResult.CP_RESULT.TC_UNKNOWN);
+            };
+            RTCSessionHandlesV4 handles;
+            plugin.GetRTHandles_v4(out handles);
+            Assert.Equal(0x13u, Assert.Single(handles.AudioRTCCOPPInfoV2List).COPPID);
+        }
+
+        [Fact]
         public void BatchSetWithoutReplyReportsTheFailure()
         {
             TestPlugin plugin = new TestPlugin(new FakeTransporter());
