@@ -224,8 +224,8 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
         }
 
         /// <summary>
-        /// Stops the check thread before the transport disconnects, and waits for it to end, so no
-        /// check is in progress while the disconnect runs.
+        /// Stops the check thread before the transport disconnects, and waits for its check loop to
+        /// end, so no check is in progress while the disconnect runs.
         /// </summary>
         public CPResult DisconnectFromDevice()
         {
@@ -1100,7 +1100,6 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
 
         //stop event for m_ConnectionCheckThread
         private AutoResetEvent m_ConnectionCheckThreadStopEvent;
-        private Thread m_ConnectionCheckThread;
         /// <summary>
         /// True from the start of a connection check thread until its loop ends, so a reconnect
         /// while that thread still polls starts no second one.
@@ -1165,7 +1164,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
 
         /// <summary>
         /// Order: stop the check thread, remove the temp files, then close the transport. The check
-        /// thread has ended before m_transporter is closed and set to null.
+        /// loop has ended before m_transporter is closed and set to null.
         /// </summary>
         public virtual void Dispose()
         {
@@ -1199,7 +1198,6 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
             }
 
             Thread thread = new Thread(CheckConnectionThread);
-            m_ConnectionCheckThread = thread;
             m_ConnectionCheckThreadRunning = true;
             thread.Start();
         }
@@ -1209,7 +1207,9 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
             if (m_ConnectionCheckThreadStopEvent != null)
             {
                 m_ConnectionCheckThreadStopEvent.Set();
-                m_ConnectionCheckThread.Join();
+                // Waits for the check loop to end, so m_transporter is no longer in use; the
+                // disconnect event raised after the loop is not waited for.
+                SpinWait.SpinUntil(() => !m_ConnectionCheckThreadRunning);
             }
         }
 

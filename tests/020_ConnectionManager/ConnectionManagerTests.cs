@@ -146,6 +146,7 @@ namespace QACT.Tests.ConnectionManagerParts
                 Assert.Equal(CPResult.CP_RESULT.TC_SUCCESS, plugin.ReconnectToDevice(false).Code);
                 manager.DisconnectFromDevice();
                 // Each disconnect has ended the link check of its own connection.
+                SpinWait.SpinUntil(() => disconnects == 2, 2000);
                 Assert.Equal(2, disconnects);
             }
         }
@@ -168,6 +169,7 @@ namespace QACT.Tests.ConnectionManagerParts
                 Thread.Sleep(200);
                 occupied.Set();
                 dispose.Wait();
+                SpinWait.SpinUntil(() => disconnects == 1, 2000);
                 Assert.Equal(1, disconnects);
             }
         }
