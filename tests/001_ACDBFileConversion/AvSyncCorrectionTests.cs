@@ -147,4 +147,51 @@ namespace QACT.Tests.ACDBFileConversion
             Assert.NotNull(Definitions(session, "GLOBAL_PROPERTIES").SelectSingleNode("GROUP_TDM_LANE_CONFIG_LIST[@paramID='0x00013364']"));
         }
     }
+
+    public class SwpVersionStampTests
+    {
+        // An MSM8916.WP.1.0 8.0.3 file of the given type holding its version and the chunks that
+        // its type needs to open, all empty.
+        private static string WriteFile(uint fileType)
+        {
+            return ACDBV3FileTests.WriteFile(2, fileType, false, chunk =>
+            {
+                chunk(ACDBChunkIds.SWNAMECHUNKID, Encoding.ASCII.GetBytes("MSM8916.WP.1.0"));
+                chunk(ACDBChunkIds.SWVERSCHUNKID, ACDBV3FileTests.U(8, 0, 3));
+                chunk(ACDBChunkIds.CODECNAMECHUNKID, Encoding.ASCII.GetBytes("WCD9306"));
+                if (fileType == ACDBFileTypes.AMDB)
+                {
+                    chunk(ACDBChunkIds.AMDBBUILTINCHUNKID, new byte[0]);
+                    chunk(ACDBChunkIds.AMDBCUSTOMCHUNKID, new byte[0]);
+                }
+                else if (fileType == ACDBFileTypes.AUDIOVOICE)
+                {
+                    chunk(ACDBChunkIds.DEVCATCHUNKID, ACDBV3FileTests.U(1).Concat(Encoding.ASCII.GetBytes("Handset")).ToArray());
+                }
+                else
+                {
+                    chunk(ACDBChunkIds.DATAPOOLCHUNKID, ACDBV3FileTests.U(0));
+                    chunk(ACDBChunkIds.GLOBALPROPLUTCHUNKID, ACDBV3FileTests.U(0));
+                }
+            });
+        }
+
+        // The 8916 WP conversion stamps the AMDB version on the AMDB file alone: files listed
+        // after it get the 9.0.5 target version.
+        [Fact]
+        public void Only8916WpAmdbFileGetsTheAmdbVersion()
+        {
+            string dir = WorkspaceOpenTests.NewFolder();
+            string wsp = WorkspaceOpenTests.WriteWorkspace(dir, "7", WorkspaceOpenTests.Definitions,
+                WriteFile(ACDBFileTypes.AMDB), WriteFile(ACDBFileTypes.AUDIOVOICE), WriteFile(ACDBFileTypes.GLOBAL));
+            IACDBDataProcessor session = QACTSessionManagerUtility.CreateInstance();
+            Assert.Equal(QSM_RESULT.SUCCESS, session.OpenFile(wsp, true).Code);
+            Convert_8916_8_0_3_WP_to_8916_9_0_5_WP converter = new Convert_8916_8_0_3_WP_to_8916_9_0_5_WP();
+            converter.ConvertVers((IQACTSessionManager)session);
+            List<IACDBFileManager> files;
+            ((IQACTSessionManager)session).GetACDBFileManagers(out files);
+            Assert.Equal(new[] { "AMDB: AMDB 0.1.5", "AUDIOVOICE: MSM8916.WP.1.0 9.0.5", "GLOBAL: MSM8916.WP.1.0 9.0.5" }, files.Select(f => f.FileInfo.FileType + ": "
+                + f.FileInfo.VersionInfo.SWPName + " " + f.FileInfo.VersionInfo.Major + "." + f.FileInfo.VersionInfo.Minor + "." + f.FileInfo.VersionInfo.Revision).ToArray());
+        }
+    }
 }

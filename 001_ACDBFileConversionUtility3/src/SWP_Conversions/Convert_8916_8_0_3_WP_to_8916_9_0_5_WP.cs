@@ -319,10 +319,11 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
 
                 foreach (IACDBFileManager tempFile in avcFile)
                 {
-                    if (tempFile.FileInfo.FileType == FILE_CATEGORY.GLOBAL)
+                    AcdbVersionInfo fileVer = newVer;
+                    if (tempFile.FileInfo.FileType == FILE_CATEGORY.AMDB)
                     {
                         //*****Update AMDB Version*********
-                        newVer = new AcdbVersionInfo("AMDB", 0, 1, this.ToVersion.Revision, oldVer.CodecName, oldVer.CplInfo);
+                        fileVer = new AcdbVersionInfo("AMDB", 0, 1, this.ToVersion.Revision, oldVer.CodecName, oldVer.CplInfo);
                         this.ConversionSummary += ACDBFileConversionUtility3.ACDB_Conversions.Convert_9_0_1_to_9_0_2.RemoveAMDBmodules(sessionManager);
                     }
                     if (tempFile.FileInfo.FileType == FILE_CATEGORY.AUDIOVOICE)
@@ -348,7 +349,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                             this.ConversionSummary +="-->Failed to delete data for old voice tables \\par";
                     }
 
-                    tempFile.SetSoftwareVersionInfo(newVer);
+                    tempFile.SetSoftwareVersionInfo(fileVer);
                 }
 
                 ///*******Removing old voice tables from AVS 900*******////
