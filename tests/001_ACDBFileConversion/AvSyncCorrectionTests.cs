@@ -150,14 +150,14 @@ namespace QACT.Tests.ACDBFileConversion
 
     public class SwpVersionStampTests
     {
-        // An MSM8916.WP.1.0 8.0.3 file of the given type holding its version and the chunks that
-        // its type needs to open, all empty.
-        private static string WriteFile(uint fileType)
+        // A file of the given type at the given software version holding the chunks that its
+        // type needs to open, all empty.
+        private static string WriteFile(uint fileType, string swpName, params uint[] version)
         {
             return ACDBV3FileTests.WriteFile(2, fileType, false, chunk =>
             {
-                chunk(ACDBChunkIds.SWNAMECHUNKID, Encoding.ASCII.GetBytes("MSM8916.WP.1.0"));
-                chunk(ACDBChunkIds.SWVERSCHUNKID, ACDBV3FileTests.U(8, 0, 3));
+                chunk(ACDBChunkIds.SWNAMECHUNKID, Encoding.ASCII.GetBytes(swpName));
+                chunk(ACDBChunkIds.SWVERSCHUNKID, ACDBV3FileTests.U(version));
                 chunk(ACDBChunkIds.CODECNAMECHUNKID, Encoding.ASCII.GetBytes("WCD9306"));
                 if (fileType == ACDBFileTypes.AMDB)
                 {
@@ -176,22 +176,31 @@ namespace QACT.Tests.ACDBFileConversion
             });
         }
 
-        // The 8916 WP conversion stamps the AMDB version on the AMDB file alone: files listed
-        // after it get the 9.0.5 target version.
-        [Fact]
-        public void Only8916WpAmdbFileGetsTheAmdbVersion()
+        // Converts a workspace of an AMDB, an audio/voice and a global file at the given version
+        // and returns each file's type and new version.
+        private static string[] Convert(SWPConverter converter, string swpName, params uint[] version)
         {
             string dir = WorkspaceOpenTests.NewFolder();
-            string wsp = WorkspaceOpenTests.WriteWorkspace(dir, "7", WorkspaceOpenTests.Definitions,
-                WriteFile(ACDBFileTypes.AMDB), WriteFile(ACDBFileTypes.AUDIOVOICE), WriteFile(ACDBFileTypes.GLOBAL));
+            string wsp = WorkspaceOpenTests.WriteWorkspace(dir, "7", WorkspaceOpenTests.Definitions, WriteFile(ACDBFileTypes.AMDB, swpName, version),
+                WriteFile(ACDBFileTypes.AUDIOVOICE, swpName, version), WriteFile(ACDBFileTypes.GLOBAL, swpName, version));
             IACDBDataProcessor session = QACTSessionManagerUtility.CreateInstance();
             Assert.Equal(QSM_RESULT.SUCCESS, session.OpenFile(wsp, true).Code);
-            Convert_8916_8_0_3_WP_to_8916_9_0_5_WP converter = new Convert_8916_8_0_3_WP_to_8916_9_0_5_WP();
             converter.ConvertVers((IQACTSessionManager)session);
             List<IACDBFileManager> files;
             ((IQACTSessionManager)session).GetACDBFileManagers(out files);
-            Assert.Equal(new[] { "AMDB: AMDB 0.1.5", "AUDIOVOICE: MSM8916.WP.1.0 9.0.5", "GLOBAL: MSM8916.WP.1.0 9.0.5" }, files.Select(f => f.FileInfo.FileType + ": "
-                + f.FileInfo.VersionInfo.SWPName + " " + f.FileInfo.VersionInfo.Major + "." + f.FileInfo.VersionInfo.Minor + "." + f.FileInfo.VersionInfo.Revision).ToArray());
+            return files.Select(f => f.FileInfo.FileType + ": " + f.FileInfo.VersionInfo.SWPName + " "
+                + f.FileInfo.VersionInfo.Major + "." + f.FileInfo.VersionInfo.Minor + "." + f.FileInfo.VersionInfo.Revision).ToArray();
+        }
+
+        // The 8916 WP and 8952 LA conversions stamp the AMDB version on the AMDB file alone: the
+        // files listed after it get the target version.
+        [Fact]
+        public void OnlyTheAmdbFileGetsTheAmdbVersion()
+        {
+            Assert.Equal(new[] { "AMDB: AMDB 0.1.5", "AUDIOVOICE: MSM8916.WP.1.0 9.0.5", "GLOBAL: MSM8916.WP.1.0 9.0.5" },
+                Convert(new Convert_8916_8_0_3_WP_to_8916_9_0_5_WP(), "MSM8916.WP.1.0", 8, 0, 3));
+            Assert.Equal(new[] { "AMDB: AMDB 0.1.2", "AUDIOVOICE: APQ8076.LA.1.0 9.0.2", "GLOBAL: APQ8076.LA.1.0 9.0.2" },
+                Convert(new Convert_8952_LA_6_0_3_to_APQ8076_9_0_2(), "MSM8952.LA.1.0", 6, 0, 3));
         }
     }
 }

@@ -109,12 +109,12 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
 
             foreach (IACDBFileManager acdbFilePro in fileManagerList)
             {
+                AcdbVersionInfo fileVersionInfo = acdbVersionInfo;
                 if (acdbFilePro.FileInfo.FileType == FILE_CATEGORY.AMDB)
                 {
                     // AMDB files get their own version info that uses codec and CPL values from
-                    // the first file's version info. After this, every later file in the loop is
-                    // stamped with this AMDB version info too.
-                    acdbVersionInfo =
+                    // the first file's version info. It applies to this file only.
+                    fileVersionInfo =
                         new AcdbVersionInfo(
                             "AMDB",
                             0,
@@ -199,7 +199,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                 ConversionSummary += "\r\n--> Updated SWP info successfully.";
 
                 // The version stamp is written last, after all the data changes for this file.
-                acdbFilePro.SetSoftwareVersionInfo(acdbVersionInfo);
+                acdbFilePro.SetSoftwareVersionInfo(fileVersionInfo);
             }
 
             // These tables are removed from every file of their kind, so they are removed once,
