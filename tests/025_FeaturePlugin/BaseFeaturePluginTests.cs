@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Xml;
@@ -10,6 +11,7 @@ using obviro.mm.avt.FeaturePluginHost;
 using obviro.mm.avt.UtilityLib.ModuleDefinitionNS;
 using obviro.mm.avt.UtilityLib.ParamDefinitionNS;
 using Xunit;
+using IModuleInfo = obviro.mm.avt.FeaturePluginHost.IModuleInfo;
 
 namespace QACT.Tests.FeaturePluginFramework
 {
@@ -130,9 +132,30 @@ namespace QACT.Tests.FeaturePluginFramework
 
         private class CalView : BaseFPCalibrationView
         {
-            public CalView(string definitions) : base(null, definitions) { }
+            public CalView(string definitions, ReadOnlyCollection<IModuleInfo> modules = null) : base(modules, definitions) { }
 
             public XmlNode Definition(uint interfaceId, byte[] payload) { return GetInterfaceDefinition(interfaceId, payload); }
+
+            public bool Version(uint moduleId, Dictionary<uint, byte[]> payloads, out uint version) { return GetMIDVersion(CALIBRATION_MODE.CM_OFFLINE, moduleId, payloads, out version); }
+        }
+
+        [Fact]
+        public void AModuleVersionIsMatchedAfterAnEarlierCandidateHidesOneOfItsInterfaces()
+        {
+            var modules = new List<IModuleInfo>
+            {
+                new ModuleInfo("EQ", new MIDInfo(0x00010001, 1, obviro.mm.avt.FeaturePluginHost.MODULE_TYPE.RX),
+                    "<VERSION version=\"1\"><DATA_VIEW><INTERFACE I_id=\"0x00020001\" hide=\"true\" /><INTERFACE I_id=\"0x00020002\" /><INTERFACE I_id=\"0x00020003\" /></DATA_VIEW></VERSION>"),
+                new ModuleInfo("EQ", new MIDInfo(0x00010001, 2, obviro.mm.avt.FeaturePluginHost.MODULE_TYPE.RX),
+                    "<VERSION version=\"2\"><DATA_VIEW><INTERFACE I_id=\"0x00020001\" /><INTERFACE I_id=\"0x00020002\" /></DATA_VIEW></VERSION>"),
+            };
+            var view = new CalView("<DEFINITIONS><INTERFACE_LIST /></DEFINITIONS>", modules.AsReadOnly());
+            var payloads = new Dictionary<uint, byte[]> { { 0x00020001, new byte[] { 1 } }, { 0x00020002, new byte[] { 2 } } };
+            uint version;
+
+            Assert.True(view.Version(0x00010001, payloads, out version));
+            Assert.Equal(2u, version);
+            Assert.Equal(2, payloads.Count);
         }
 
         [Fact]

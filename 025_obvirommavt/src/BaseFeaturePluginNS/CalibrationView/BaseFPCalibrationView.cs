@@ -444,12 +444,13 @@ namespace obviro.mm.avt.BaseFeaturePluginNS.CalibrationView
                 moduleVersion = 0;
                 return false;
             }
-            // The map is copied before hidden PIDs are removed, so the caller's dictionary stays
-            // untouched. Removals also carry over from one candidate module version to the next
-            // within this loop.
-            PID_DataMap = PID_DataMap.ToDictionary(item => item.Key, item => item.Value);
+            // The map is copied for each candidate module version before its hidden PIDs are
+            // removed, so the caller's dictionary stays untouched and one candidate's removals do
+            // not carry over to the next.
+            Dictionary<uint, byte[]> payloadMap = PID_DataMap;
             foreach (IModuleInfo moduleInfo in moduleInfoSet)
             {
+                PID_DataMap = payloadMap.ToDictionary(item => item.Key, item => item.Value);
                 XmlDocument moduleDefDoc = new XmlDocument();
                 // XmlResolver is null so that external entities in definition XML are never
                 // resolved.
