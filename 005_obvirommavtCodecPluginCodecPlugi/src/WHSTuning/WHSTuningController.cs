@@ -144,8 +144,8 @@ namespace obviro.mm.avt.CodecPlugin.CodecPlugins.WHS9410.WHSTuning
                              // All calibration entries of the module are removed before the host
                              // drops the definition. If removing them fails, the host is not
                              // called and the module is reported as failed.
-                             result = this.DeleteModuleCalData(moduleDef);
-                             isTuningHostOperationSuccessful = result.Code == CPResult.ERROR_CODE.SUCCESS ? this._whsTuningHost.SetUpdatedModuleInfo(ACTION_TYPE.DELETE, moduleDef) : false;
+                             CPResult deleteResult = this.DeleteModuleCalData(moduleDef);
+                             isTuningHostOperationSuccessful = deleteResult.Code == CPResult.ERROR_CODE.SUCCESS ? this._whsTuningHost.SetUpdatedModuleInfo(ACTION_TYPE.DELETE, moduleDef) : false;
                              if (isTuningHostOperationSuccessful)
                              {
                                  resultSummary[ACTION_TYPE.DELETE].Add(moduleDef, true);
@@ -159,11 +159,11 @@ namespace obviro.mm.avt.CodecPlugin.CodecPlugins.WHS9410.WHSTuning
                              break;
                         case ACTION_TYPE.UPDATE:
                              IModuleDefinition updatedModuleDef = null;
-                             result = this.UpdateModule(moduleDef, out updatedModuleDef);
+                             CPResult updateResult = this.UpdateModule(moduleDef, out updatedModuleDef);
                              // The host receives the merged definition it already holds, not the
                              // incoming one. The summary is still keyed by the incoming
                              // definition.
-                             isTuningHostOperationSuccessful = result.Code == CPResult.ERROR_CODE.SUCCESS && updatedModuleDef != null ? this._whsTuningHost.SetUpdatedModuleInfo(ACTION_TYPE.UPDATE, updatedModuleDef) : false;
+                             isTuningHostOperationSuccessful = updateResult.Code == CPResult.ERROR_CODE.SUCCESS && updatedModuleDef != null ? this._whsTuningHost.SetUpdatedModuleInfo(ACTION_TYPE.UPDATE, updatedModuleDef) : false;
                              if (isTuningHostOperationSuccessful)
                              {
                                  resultSummary[ACTION_TYPE.UPDATE].Add(moduleDef, true);
