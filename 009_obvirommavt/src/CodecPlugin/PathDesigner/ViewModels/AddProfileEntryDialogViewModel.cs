@@ -216,7 +216,7 @@ namespace obviro.mm.avt.CodecPlugin.PathDesigner.ViewModels
             {
                 uint value = ConverterUtils.ConvertStringToUI32(this.ParamValueStr);
                 // The DELAY name is the value as 8-digit hex, e.g. 500 gives "0x000001F4".
-                // UpdateView shows Value as X8 without the prefix.
+                // UpdateView shows Value in the same form, so it reads back as hex.
                 m_CurrentActionEntryInfo.Parameter = new CodecParameter("0x" + value.ToString("X8"), value);
                 m_CurrentActionEntryInfo.Action = new ActionCdc(ActionType, value);
             }
@@ -340,7 +340,7 @@ namespace obviro.mm.avt.CodecPlugin.PathDesigner.ViewModels
                 this.SelectedCodecCommandType = actionEntryInfo.Command;
                 if (this.SelectedCodecCommandType.CmdType == CommandID.DELAY)
                 {
-                    this.ParamValueStr = actionEntryInfo.Parameter.Value.ToString("X8");
+                    this.ParamValueStr = "0x" + actionEntryInfo.Parameter.Value.ToString("X8");
                 }
                 else if (
                             (this.SelectedCodecCommandType.CmdType == CommandID.UPDATE_VAL)
