@@ -40,18 +40,13 @@ namespace QACT.Common.DiffMergeV2
             string leftStrIndex = "";
             string rightStrIndex = "";
 
-            // Primary-index nodes are not built for a primary comparison in either the
-            // secondary-only or the primary-only mode. Both checks return before any node is
-            // added.
+            // Primary-index nodes are not built for a primary comparison in the secondary-only
+            // mode. The check returns before any node is added.
             if ((m_showWhatData == DiffShowType.DiffShowTypeSecondaryOnly) && (compareType == DiffCompareType.ALL))
             {
                 return;
             }
 
-            if ((m_showWhatData == DiffShowType.DiffShowTypePrimaryOnly) && (compareType == DiffCompareType.ALL))
-            {
-                return;
-            }
             switch (nodeDiff)
             {
                 case DiffCodes.SAME:
