@@ -144,14 +144,15 @@ namespace obviro.mm.avt.CodecPlugin.Dirana3
 
         public bool SetTopologyListInXml(XmlNode topologyDefinitionsInXml)
         {
-            // Looks for INTERFACE_DB at the document root and throws unless the root element
-            // itself has that name.
-            XmlNode dataNode = this.definitionsXml.SelectSingleNode("INTERFACE_DB");
+            // The list sits under the CodecOpenDSP root; a document without one gets the new list
+            // added.
+            XmlNode dataNode = this.definitionsXml.SelectSingleNode("CodecOpenDSP");
             XmlNode oldNode = dataNode.SelectSingleNode("TOPOLOGY_LIST");
 
             // The old list is removed before the new copy is appended, so there is never more than
             // one TOPOLOGY_LIST.
-            dataNode.RemoveChild(oldNode);
+            if (oldNode != null)
+                dataNode.RemoveChild(oldNode);
             // The new list goes last among the children, not at the old position.
             dataNode.AppendChild(this.definitionsXml.ImportNode(topologyDefinitionsInXml, true));
 
@@ -160,10 +161,11 @@ namespace obviro.mm.avt.CodecPlugin.Dirana3
 
         public bool SetAreaListInXml(XmlNode areaDefinitionsInXml)
         {
-            XmlNode dataNode = this.definitionsXml.SelectSingleNode("INTERFACE_DB");
+            XmlNode dataNode = this.definitionsXml.SelectSingleNode("CodecOpenDSP");
             XmlNode oldNode = dataNode.SelectSingleNode("AREA_LIST");
 
-            dataNode.RemoveChild(oldNode);
+            if (oldNode != null)
+                dataNode.RemoveChild(oldNode);
             dataNode.AppendChild(this.definitionsXml.ImportNode(areaDefinitionsInXml, true));
 
             return true;

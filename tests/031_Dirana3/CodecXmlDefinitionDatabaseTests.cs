@@ -48,6 +48,18 @@ namespace QACT.Tests.Dirana3
             Assert.Equal(database.GetStaticCodecBlocksListNodeInXml().OuterXml, blocks.OuterXml);
             Assert.Empty(database.GetInterfacesListInXml());
         }
+
+        [Fact]
+        public void NewAreaAndTopologyListsAreSetOnTheGivenDefinition()
+        {
+            CodecXmlDefinitionDatabase database = new CodecXmlDefinitionDatabase(TopologyXml);
+            XmlDocument lists = new XmlDocument();
+            lists.LoadXml("<LISTS><AREA_LIST><AREA ID='0x20'/></AREA_LIST><TOPOLOGY_LIST><TOPOLOGY ID='0x4'/></TOPOLOGY_LIST></LISTS>");
+
+            Assert.True(database.SetAreaListInXml(lists.DocumentElement.SelectSingleNode("AREA_LIST")));
+            Assert.True(database.SetTopologyListInXml(lists.DocumentElement.SelectSingleNode("TOPOLOGY_LIST")));
+            Assert.Single(database.GetInterfacesListInXml());
+        }
     }
 
     /// <summary>
