@@ -6,6 +6,7 @@ using obviro.mm.avt.CodecPlugin.PluginBaseClasses.Definitions;
 using obviro.mm.avt.CP_Framework.Utilities;
 using obviro.mm.avt.CodecPlugin.Dirana3;
 using obviro.mm.avt.CodecPlugin.Dirana3.Definitions;
+using obviro.mm.avt.CodecPlugin.Dirana3.Models;
 using Xunit;
 
 namespace QACT.Tests.Dirana3
@@ -134,6 +135,51 @@ namespace QACT.Tests.Dirana3
             {
                 TableDefinition.IndiceNamesToTableIndicesMap.Remove("DataIndex");
             }
+        }
+
+        // A topology (0x5) whose one module (0x7) has only a module-level VOLUME gain type.
+        private class GainTopology : ICDSPDefinitionsDataBase
+        {
+            private static XmlNodeList Nodes(string xml)
+            {
+                XmlDocument document = new XmlDocument();
+                document.LoadXml(xml);
+                return document.DocumentElement.ChildNodes;
+            }
+            private static readonly XmlNodeList None = Nodes("<LIST/>");
+            public void InitializeDefinitions(string xmlTopoDefinition) { }
+            public CodecBlockDatabase GetCodecBlockDataBase() { return null; }
+            public AreaDataBase GetAreaDataBase(CodecBlocks codecBlock) { return null; }
+            public TopologyDataBase GetTopologyDataBase(CodecBlocks codecBlock)
+            {
+                return TopologyDataBase.Parse(None, Nodes("<LIST><TOPOLOGY ID='0x5' name='Main' type='RX'>" +
+                    "<BLOCK ID='0x7' seqIdx='0' gain_type='VOLUME'/></TOPOLOGY></LIST>"), this);
+            }
+            public ModuleDataBase GetModuleDataBase()
+            {
+                return ModuleDataBase.Parse(None, None, Nodes("<LIST><Block ID='0x7' name='Volume' type='RX' dataView_ID='0x1'/></LIST>"),
+                    Nodes("<LIST><AB_VIEW dataView_ID='0x1'><DATA_VIEW><INTERFACE I_id='0x100'/></DATA_VIEW></AB_VIEW></LIST>"), this);
+            }
+            public PIDDataBase GetPIDDataBase() { return null; }
+            public bool CanDeletePIDDefinition(uint pIdId) { return true; }
+            public bool CanDeleteModuleDefinition(uint moduleId) { return true; }
+            public bool CanDeleteTopologyDefinition(uint topologyId) { return true; }
+        }
+
+        [Fact]
+        public void AModuleLevelGainTypeBuildsTheGainDependentTables()
+        {
+            XmlDocument document = new XmlDocument();
+            document.LoadXml("<DEFINITIONS><TABLE_LIST><TABLE ID='0x1' name='Data'><INDEX def='Block'/></TABLE>" +
+                "<TABLE ID='0x2' name='Gain' gainDepTable='yes'><INDEX def='GainType'/><INDEX def='Block'/></TABLE></TABLE_LIST></DEFINITIONS>");
+            DeviceDefinition device = new DeviceDefinition(DEVICE_CATEGORY_INFO.Speaker, "Speaker", 0x20, 0x5,
+                new List<uint> { 48000 }, 0, 0, new Dictionary<uint, uint>(), 0, new uint[0]);
+            CalibrationDevice calibrationDevice = new CalibrationDevice(null, document, device,
+                new Dictionary<uint, Range>(), new Dictionary<GAIN_TYPE, uint>());
+
+            Assert.True(calibrationDevice.InitializeDeviceProperties(new GainTopology()));
+
+            Assert.Equal(new uint[] { 0x1, 0x2 }, calibrationDevice.TableList.Select(table => table.TableDef.TableID).ToArray());
         }
     }
 }

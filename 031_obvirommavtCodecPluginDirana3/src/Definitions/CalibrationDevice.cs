@@ -96,7 +96,7 @@ namespace obviro.mm.avt.CodecPlugin.Dirana3.Definitions
         }
         /// <summary>
         /// This builds the calibration tables from the topology of DeviceDef.TopID. Gain-dependent
-        /// tables are created only if some module in the topology has per-PID gain types. It
+        /// tables are created only if some module in the topology has a gain type. It
         /// returns false, and builds nothing, when the topology is unknown.
         /// </summary>
         public bool InitializeDeviceProperties(ICDSPDefinitionsDataBase defDatabase)
@@ -120,9 +120,9 @@ namespace obviro.mm.avt.CodecPlugin.Dirana3.Definitions
                 
                 foreach (uint module in topDefModList)
                 {
-                    // Only the per-PID gain map is checked here. A topology whose modules have
-                    // only module-level gain types gets no gain-dependent tables.
-                    if (m_moduleIdToPIDGainTypesMap.ContainsKey(module))
+                    // A module with a module-level or a per-PID gain type needs the
+                    // gain-dependent tables.
+                    if (m_moduleIdToPIDGainTypesMap.ContainsKey(module) || m_moduleIdToGainTypeMap.ContainsKey(module))
                     {
                         GainDependantTableRequired = true;
                     }
