@@ -129,9 +129,8 @@ namespace obviro.mm.avt.CodecPlugin.Dirana3.TopologyDesigner.ViewModels
         internal PIDDefinitionEditorViewModel(Action<PIDDefinition> OnPIDDefinitionAdded)
         {
             m_configElementListViewModel = new ConfigElementListViewModel();
-            // The adder reports each new element through OnConfigElementAdded. That method
-            // requires SelectedPIDChanged to have run first, or m_selectedPIDDefinition is still
-            // null.
+            // The adder reports each new element through OnConfigElementAdded. That method adds
+            // nothing until SelectedPIDChanged has set m_selectedPIDDefinition.
             m_configElementAdderViewModel = new ConfigElementAdderViewModel(OnConfigElementAdded);
 
             m_addPIDCommand = new RelayCommand(AddPID);
@@ -183,8 +182,11 @@ namespace obviro.mm.avt.CodecPlugin.Dirana3.TopologyDesigner.ViewModels
         /// <param name="configElement">Received Config Element</param>
         private void OnConfigElementAdded(ConfigElement configElement)
         {
-            // Add the Config Element to the Selected PID Definition
-            m_selectedPIDDefinition.AddConfigElement(configElement);
+            // Add the Config Element to the Selected PID Definition, when there is one
+            if (m_selectedPIDDefinition != null)
+            {
+                m_selectedPIDDefinition.AddConfigElement(configElement);
+            }
         }
 
 

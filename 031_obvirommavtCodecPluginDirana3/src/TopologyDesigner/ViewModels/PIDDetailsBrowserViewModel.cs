@@ -19,8 +19,8 @@ namespace obviro.mm.avt.CodecPlugin.Dirana3.TopologyDesigner.ViewModels
         // Private Members
         StructElementDatabase m_StructElementDatabase;
         /// <summary>
-        /// Set on every selection change. OnConfigElementAdded writes into it, so adding elements
-        /// requires a non-null selection.
+        /// Set on every selection change. OnConfigElementAdded writes into it, and adds nothing
+        /// while it is null.
         /// </summary>
         PIDDefinition m_selectedPIDDefinition;
 
@@ -192,8 +192,11 @@ namespace obviro.mm.avt.CodecPlugin.Dirana3.TopologyDesigner.ViewModels
         /// <param name="configElement">Received Config Element</param>
         private void OnConfigElementAdded(ConfigElement configElement)
         {
-            // Add the Config Element to the Selected PID Definition
-            m_selectedPIDDefinition.AddConfigElement(configElement);
+            // Add the Config Element to the Selected PID Definition, when there is one
+            if (m_selectedPIDDefinition != null)
+            {
+                m_selectedPIDDefinition.AddConfigElement(configElement);
+            }
         }
     }
 }
