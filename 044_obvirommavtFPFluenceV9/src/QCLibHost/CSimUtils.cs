@@ -83,7 +83,7 @@ namespace obviro.mm.avt.FP_FluenceV9.QCLibHost
             //Get BFC data from lib
             uint byteLength = 8;
             uint csimID = 100;
-            uint cmdId = 4;
+            uint cmdId = 3;
 
             List<uint> argList = new List<uint>();
             argList.Add(csimID);
