@@ -320,7 +320,8 @@ namespace obviro.mm.avt.MC_FIR_FeaturePlugin.Views
             List<uint> selectedChannels = new List<uint>();
 
             ChannelConfigDlg channelConfigDlg = new ChannelConfigDlg(_deviceChannelMappings, possibleDeviceChannels, Deviceprop.Channels);
-            if (channelConfigDlg.ShowDialog() == true)
+            // Confirming the dialog with no channel selected changes nothing.
+            if (channelConfigDlg.ShowDialog() == true && channelConfigDlg.ChannelTypesList.Count > 0)
             {
                 // The flag stays true while the list and maps are rebuilt, so observers can tell
                 // that the selection changes come from a rebuild.
@@ -331,9 +332,7 @@ namespace obviro.mm.avt.MC_FIR_FeaturePlugin.Views
                     selectedChannels.Add(item.Id);
                     Channel col = new Channel(item.Id, _deviceChannelMappings[item.Id]);
                     _channelList.Add(col);
-                    // After the loop the current channel is the last one in dialog order. If the
-                    // dialog returns no items, the previous channel stays selected even though the
-                    // list is empty.
+                    // After the loop the current channel is the last one in dialog order.
                     _curChannel = col;
                 }
                 SelectedChannel = _curChannel;
