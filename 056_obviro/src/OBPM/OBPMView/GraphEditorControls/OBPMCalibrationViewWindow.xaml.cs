@@ -36,7 +36,7 @@ namespace OBPM.OBPMView.GraphEditorControls
             
             Title = moduleName;
             _moduleId = moduleId;
-            _instanceId = instanceId;
+            InstanceID = _instanceId = instanceId;
             _graphEditorHost = graphEditorHost;
 
             _calViewControl = calViewControl;
