@@ -219,10 +219,9 @@ namespace OBPM.OBPMView.GraphEditorControls
                                 }
                             }
 
-                            // First throws when no listed module has this id, and the catch in
-                            // this method then ends the whole load. Only operators whose module
-                            // appears in the RTC module list are placed on the graph.
-                            IModuleInfo modInfo = m_lstAllModulesInfo.First(m => m.ModuleId == kvp.Value);
+                            // Only operators whose module appears in the RTC module list are
+                            // placed on the graph; the others are skipped and the load goes on.
+                            IModuleInfo modInfo = m_lstAllModulesInfo.FirstOrDefault(m => m.ModuleId == kvp.Value);
                             if (modInfo != null)
                             {
                                 CapabilityData capData = new CapabilityData();
