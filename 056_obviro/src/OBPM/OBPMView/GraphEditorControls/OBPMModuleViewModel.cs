@@ -675,6 +675,11 @@ namespace OBPM.OBPMView.GraphEditorControls
             {
 
                 this._statistics = value;
+                // The replacement is tracked like the first collection, and its items get this
+                // module as their parent.
+                this._statistics.CollectionChanged += new System.Collections.Specialized.NotifyCollectionChangedEventHandler(statistics_CollectionChanged);
+                foreach (StatisticModel item in this._statistics)
+                    item.ParentModule = this;
 
                 this.RaisePropertyChanged("Statistics");
             }
