@@ -30,5 +30,18 @@ namespace QACT.Tests.ObteRaTests
             Assert.Null(type.GetProperty("InstanceIdStr").GetValue(viewModel));
             Assert.Null(sequenceInfo.InstanceId);
         }
+
+        [Fact]
+        public void AModuleWithoutProcessorShowsNoProcessorText()
+        {
+            DSPModuleDefinition definition = new DSPModuleDefinition(0x00010001, null, "EQ", "EQ", "", null, new List<uint>(), null, null,
+                MODULE_TYPE.RX, null, TOOL_POLICY.CALIBRATION, new List<IParamDefinition>());
+
+            Type type = typeof(DataStruct).Assembly.GetType("obviro.mm.avt.ObteRa.DnDDesigners.Version2.ModuleInfoViewModel", true);
+            object viewModel = Activator.CreateInstance(type, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null,
+                new object[] { definition, definition, new ModuleSequenceInfo(0x00010001, 1, null), null }, null);
+
+            Assert.Null(type.GetProperty("ProcIDStr").GetValue(viewModel));
+        }
     }
 }

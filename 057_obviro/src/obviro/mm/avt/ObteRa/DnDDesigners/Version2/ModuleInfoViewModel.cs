@@ -152,9 +152,8 @@ namespace obviro.mm.avt.ObteRa.DnDDesigners.Version2
         {
             get
             {
-                // Valid only while a processor is selected, because the selected pair is
-                // dereferenced directly.
-                return _seletedProcId.DisplayName;
+                // Null while no processor is selected.
+                return _seletedProcId != null ? _seletedProcId.DisplayName : null;
             }
         }
         public bool IsProcIdEditable
