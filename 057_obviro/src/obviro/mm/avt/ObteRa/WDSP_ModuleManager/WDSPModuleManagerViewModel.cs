@@ -105,6 +105,8 @@ namespace obviro.mm.avt.ObteRa.WDSP_ModuleManager
         {
             _ownerWindow = ownerWindow;
             _moduleManagerController = moduleManagerController;
+            // Empty until InitializeViewModel loads the entries, and stays empty if that fails.
+            _moduleLoadingMetaInfoViewModelsList = new ObservableCollection<ModuleLoadingMetaInfoViewModel>();
 
             _addCommand = new RelayCommand(AddModuleInfo);
             // Delete is enabled only while an entry is selected.
