@@ -988,6 +988,14 @@ namespace Launcher
                     m_launcher.EnableAllControls();
                 }
             }
+            else
+            {
+                MessageBox.Show(
+                            "Cannot connect to " + curDevInfo.DeviceName + ". No tool supports its connection type.",
+                            "Connect To Device", MessageBoxButton.OK, MessageBoxImage.Warning);
+                StatusText = "";
+                m_launcher.EnableAllControls();
+            }
            
             PerformanceProfiler.Instance.Stop(ACTION.Connection);
         }
