@@ -224,8 +224,8 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
         }
 
         /// <summary>
-        /// Stops the check thread before the transport disconnects. The stop is only signalled, not
-        /// waited for, so a check can still be in progress while the disconnect runs.
+        /// Stops the check thread before the transport disconnects, and waits for its check loop to
+        /// end, so no check is in progress while the disconnect runs.
         /// </summary>
         public CPResult DisconnectFromDevice()
         {
@@ -1164,8 +1164,7 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
 
         /// <summary>
         /// Order: stop the check thread, remove the temp files, then close the transport. The check
-        /// thread is only signalled to stop, so it may still be using m_transporter after it is set
-        /// to null.
+        /// loop has ended before m_transporter is closed and set to null.
         /// </summary>
         public virtual void Dispose()
         {
@@ -1208,6 +1207,9 @@ namespace obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin
             if (m_ConnectionCheckThreadStopEvent != null)
             {
                 m_ConnectionCheckThreadStopEvent.Set();
+                // Waits for the check loop to end, so m_transporter is no longer in use; the
+                // disconnect event raised after the loop is not waited for.
+                SpinWait.SpinUntil(() => !m_ConnectionCheckThreadRunning);
             }
         }
 
