@@ -116,6 +116,24 @@ namespace QACT.Tests.ConversionWizard
             }
         }
 
+        // A newer software product with no codec choices, then back to the file's own version.
+        [Fact]
+        public void GoingBackToTheInputVersionDropsTheVersionLeft()
+        {
+            List<AcdbVersion_CW> targets = new List<AcdbVersion_CW> { new AcdbVersion_CW("SDM855.LA.2.0", 12, 0, 5, "WCD9340") };
+            using (QACT.ConversionWizard.ConfigureVersionsPage page = new QACT.ConversionWizard.ConfigureVersionsPage(FileType_CW.ACDB,
+                new List<FileInfo_CW> { new FileInfo_CW("in.acdb", "SDM855.LA.1.0", 12, 0, 4, "WCD9340") }, targets, ConversionType_CW.SWP))
+            {
+                page.GetCodecConversionsListforSWP += (AcdbVersion_CW swp, FileType_CW fileType, ConversionType_CW convType,
+                    ref List<FileInfo_CW> files, ref List<AcdbVersion_CW> convList, ref string msg) => { };
+                ComboBox versions = (ComboBox)page.Controls.Find("m_wspComboBox", true)[0];
+                versions.SelectedIndex = 1;
+                versions.SelectedIndex = 0;
+                Assert.False(page.IsConvertSWP);
+                Assert.Equal("SDM855.LA.1.0.12.0.4", page.ToVersion.ToString());
+            }
+        }
+
         [Fact]
         public void AcdbConversionListWalksTheConverterChainFromTheFileVersion()
         {

@@ -509,16 +509,6 @@ namespace QACT.ConversionWizard
             //Set the selected version
             if (m_wspComboBox.SelectedIndex == 0)
             {
-                // With no codec choices, the page shows nothing for codecs and leaves m_toVersion
-                // unchanged.
-                if (m_codecComboBox.Items.Count <= 0)
-                {
-                    m_codecComboBox.Visible = false;
-                    m_codecVersionLabel.Visible = false;
-                    isConvertCodec = false;
-                    return;
-                }
-
                 //Get the selected file.
                 if (m_fileType == FileType_CW.QWSP)
                 {
@@ -540,6 +530,16 @@ namespace QACT.ConversionWizard
                                                     wspFileInfo.CplInfo,
                                                     wspFileInfo.Codec
                                                 );
+
+                // With no codec choices, the page shows nothing for codecs and converts nothing.
+                if (m_codecComboBox.Items.Count <= 0)
+                {
+                    m_codecComboBox.Visible = false;
+                    m_codecVersionLabel.Visible = false;
+                    isConvertCodec = false;
+                    isConvertSWP = false;
+                    return;
+                }
             }
             else
             {
