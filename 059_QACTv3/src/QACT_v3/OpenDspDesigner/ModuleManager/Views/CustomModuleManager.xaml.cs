@@ -377,34 +377,34 @@ namespace QACT_v3.OpenDspDesigner.ModuleManager.Views
                 // then receives null.
                 modMgr.m_controller.GetAmdbCustomModuleContent(OpenDlg.FileName, out AMDBContent);
                 moduleInfoList = modMgr.ParseModuleInfoContent(AMDBContent);
-                // When proc ID is not supported, the parsed modules are discarded and nothing is
-                // imported.
+                // Proc IDs are set from the file name only where the target supports them; the
+                // parsed modules are imported either way.
                 if (modMgr.IsProcIDSupported())
                 {
                     modMgr.UpdateProcID(OpenDlg.FileName, moduleInfoList);
-                    Boolean modIsExist = false;
-                    foreach (AMDBModuleInfo moduleInfo in moduleInfoList)
+                }
+                Boolean modIsExist = false;
+                foreach (AMDBModuleInfo moduleInfo in moduleInfoList)
+                {
+                    // Modules already present are skipped, not merged; existing entries keep
+                    // their current settings.
+                    if (!m_CustomViewModel.ModuleAlreadyExists(moduleInfo))
                     {
-                        // Modules already present are skipped, not merged; existing entries keep
-                        // their current settings.
-                        if (!m_CustomViewModel.ModuleAlreadyExists(moduleInfo))
-                        {
-                            m_CustomViewModel.AddModule(moduleInfo);
-                        }
-                        else
-                        {
-                            modIsExist = true;
-                        }
+                        m_CustomViewModel.AddModule(moduleInfo);
                     }
-                    if (modIsExist)
+                    else
                     {
-                         System.Windows.MessageBox.Show("Some modules already exists, So not importing them.", "Import Custom Module");
-                  }
-                    CollectionView view = (CollectionView)CollectionViewSource.GetDefaultView(m_DataListView.ItemsSource);
-                    if (null != view)
-                    {
-                        view.Filter = UserFilter;
+                        modIsExist = true;
                     }
+                }
+                if (modIsExist)
+                {
+                     System.Windows.MessageBox.Show("Some modules already exists, So not importing them.", "Import Custom Module");
+              }
+                CollectionView view = (CollectionView)CollectionViewSource.GetDefaultView(m_DataListView.ItemsSource);
+                if (null != view)
+                {
+                    view.Filter = UserFilter;
                 }
                 
             }
