@@ -405,7 +405,9 @@ namespace QACT_v3
                                     {
                                         continue;
                                     }
-                                    if (moduleID == 70518)
+                                    // As on expansion, this module is hidden only when table 24
+                                    // or 47 is among the loaded tables.
+                                    if (moduleID == 70518 && m_curCalDataTblList.Find(x => x.TableDefinition.TableID == 24 || x.TableDefinition.TableID == 47) != null)
                                     {
                                         continue;
                                     }
