@@ -116,6 +116,31 @@ namespace QACT.Tests.QACTLib
         }
 
         [Fact]
+        public void AVolumeBatchSetSkipsEveryEntryOfATableWithoutAVolumeStep()
+        {
+            // Table 0x1 has no volume step index; table 0x2 has the audio one.
+            Phone phone = new Phone();
+            OnlineModel model = Online("<TABLE ID=\"0x1\" name=\"NOVOL\"><INDEX name=\"dev_id\" seq=\"0\" primaryIndex=\"true\"/>"
+                + "<INDEX name=\"appType_id\" seq=\"1\" primaryIndex=\"true\"/><INDEX name=\"module_id\" seq=\"2\"/><INDEX name=\"param_id\" seq=\"3\"/></TABLE>"
+                + "<TABLE ID=\"0x2\" name=\"VOL\"><INDEX name=\"dev_id\" seq=\"0\" primaryIndex=\"true\"/><INDEX name=\"appType_id\" seq=\"1\" primaryIndex=\"true\"/>"
+                + "<INDEX name=\"audvol_step\" seq=\"2\" primaryIndex=\"true\"/><INDEX name=\"module_id\" seq=\"3\"/><INDEX name=\"param_id\" seq=\"4\"/></TABLE>", phone);
+            typeof(OnlineModel).GetField("m_ACPHMaxBufferSize", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(model, 4096u);
+            BatchCopySourcePayload source = new BatchCopySourcePayload();
+            source.SourcePID_VolumeStep_PayLoadMap = new Dictionary<uint, Dictionary<uint, byte[]>> { { 0x100u, new Dictionary<uint, byte[]> { { 0u, new byte[] { 1, 2 } } } } };
+            List<BatchCopyIndices> targets = new List<BatchCopyIndices>
+            {
+                new BatchCopyIndices(0x1, new PrimaryIndices(7u, 8u), new List<SecondaryIndices> { new SecondaryIndices(0x100u, 0x200u) }),
+                new BatchCopyIndices(0x1, new PrimaryIndices(7u, 9u), new List<SecondaryIndices> { new SecondaryIndices(0x100u, 0x200u) }),
+                new BatchCopyIndices(0x2, new PrimaryIndices(7u, 8u, 0u), new List<SecondaryIndices> { new SecondaryIndices(0x100u, 0x200u) }),
+            };
+
+            Call(model, "BatchSetVolumeModule", null, source, targets);
+
+            Assert.Equal(0x2u, phone.BatchSets.Single().Item1);
+            Assert.Equal(new uint[] { 7, 8, 0, 0x100, 0x200 }, phone.BatchSets.Single().Item2.Single());
+        }
+
+        [Fact]
         public void AVoiceTopologyTheSessionDoesNotKnowStillNamesTheNode()
         {
             OnlineModel model = Online("", new Phone());

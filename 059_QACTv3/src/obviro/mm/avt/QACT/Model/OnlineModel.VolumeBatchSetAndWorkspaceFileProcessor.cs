@@ -115,9 +115,10 @@ namespace obviro.mm.avt.QACT.Model
 								{
 									Logger.Instance.Log(LogMsgTypes.Error, ModelLogTag, "Failed to get AUD_VOL_STEP/VOC_VOL_STEP index position in table: " + tableDef.TableName);
 									// Skips this table's entries when neither volume step index
-									// can be found in it. tableDef keeps this table, so the next
-									// entry with the same TableID is also skipped without another
-									// lookup.
+									// can be found in it. tableDef keeps this table and
+									// volTableIdxValue is UNKNOWN, so the next entry with the same
+									// TableID is also skipped without another lookup.
+									volTableIdxValue = TABLE_INDEX.UNKNOWN;
 									continue;
 								}
 								volTableIdxValue = TABLE_INDEX.VOC_VOL_STEP;
@@ -147,6 +148,10 @@ namespace obviro.mm.avt.QACT.Model
                                 restBufSizeAvail = MAXBUFSIZE - pidDataSize - 4;
                                 cachedIndices.Clear();
                             }
+                        }
+                        if (volTableIdxValue == TABLE_INDEX.UNKNOWN)
+                        {
+                            continue;
                         }
 
                         //Now the table ID is correct, go through its' secondary indices
@@ -222,7 +227,7 @@ namespace obviro.mm.avt.QACT.Model
                     //The rest
                     if (cachedIndices.Count > 0)
                     {
-                        CPResult cpResult = m_TargetCommunicator.BatchSetOnline(tableDef.TableID, payload, cachedIndices.ToArray());
+                        CPResult cpResult = m_TargetCommunicator.BatchSetOnline(cachedTableID, payload, cachedIndices.ToArray());
                         if (cpResult.Code == CPResult.CP_RESULT.TC_NO_CONNECTION)
                         {
                             result.SetResult(RESULT.FAILURE, "No phone connected");
