@@ -9,6 +9,7 @@ using com.obviro.mm.avt.qact.QACTSessionManagerNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
 using obviro.mm.avt.QACT.ConnectionManager;
 using obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin;
+using obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin;
 using obviro.mm.avt.QACT.Controller;
 using obviro.mm.avt.QACT.Model;
 using QACT.Tests.SessionManager;
@@ -138,6 +139,31 @@ namespace QACT.Tests.QACTLib
 
             Assert.Equal(0x2u, phone.BatchSets.Single().Item1);
             Assert.Equal(new uint[] { 7, 8, 0, 0x100, 0x200 }, phone.BatchSets.Single().Item2.Single());
+        }
+
+        // A connection plugin that refuses every request.
+        private class Refusing : RealProxy
+        {
+            public Refusing(Type plugin) : base(plugin) { }
+
+            public override IMessage Invoke(IMessage msg)
+            {
+                IMethodCallMessage call = (IMethodCallMessage)msg;
+                return new ReturnMessage(new CPResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_GENERAL_FAILURE, "refused"), call.Args, call.ArgCount, call.LogicalCallContext, call);
+            }
+        }
+
+        [Fact]
+        public void AReconnectThePluginRefusesIsReportedAsAFailure()
+        {
+            string name = "";
+            OnlineModel_WHS whs = new OnlineModel_WHS(null);
+            typeof(OnlineModel_WHS).GetField("m_connectionPlugin", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(whs, new Refusing(typeof(IWHS_ConnectionPlugin)).GetTransparentProxy());
+            Assert.Equal(RESULT.FAILURE, whs.ReconnectToPhone(0, false, ref name).Result);
+
+            OnlineModel model = new OnlineModel(null);
+            typeof(OnlineModel).GetField("m_TargetCommunicator", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(model, new Refusing(typeof(IMSM_ConnectionPlugin)).GetTransparentProxy());
+            Assert.Equal(RESULT.FAILURE, model.ReconnectToPhone(0, false, ref name).Result);
         }
 
         [Fact]

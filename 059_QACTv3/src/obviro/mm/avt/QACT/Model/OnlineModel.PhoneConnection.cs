@@ -454,6 +454,10 @@ namespace obviro.mm.avt.QACT.Model
                         m_TargetCommunicator.OnPhoneDisconnected += new EventHandler<CPBaseEventArg>(m_TrgtCmnctr_OnPhoneDisconnected);
                         m_TargetCommunicator.OnLogpacketReceived += new EventHandler<CPLogPacketReceivedEventArg>(m_TargetCommunicator_OnLogpacketReceived);
                     }
+                    else
+                    {
+                        QActResult.SetResult(RESULT.FAILURE, ERROR_CODE.FAILED_CONNECT_TARGET, "Cannot connect a target. " + cpResult.Description);
+                    }
                 }
                 catch (Exception excp)
                 {

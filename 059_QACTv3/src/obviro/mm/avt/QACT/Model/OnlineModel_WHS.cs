@@ -428,6 +428,10 @@ namespace obviro.mm.avt.QACT.Model
                             // in the disconnect handler, so it is never attached twice.
                             m_connectionPlugin.OnDeviceDisconnected += m_ConnectionPlugin_OnDeviceDisconnected;
                         }
+                        else
+                        {
+                            res.SetResult(RESULT.FAILURE, ERROR_CODE.FAILED_CONNECT_TARGET, "Cannot connect a target. " + res1.Description);
+                        }
                     }
                     catch (Exception ex)
                     {
