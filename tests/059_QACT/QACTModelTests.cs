@@ -167,6 +167,21 @@ namespace QACT.Tests.QACTLib
         }
 
         [Fact]
+        public void AnAfeGetWithAZeroTxPortSendsTheRxPort()
+        {
+            Dictionary<TABLE_INDEX, uint> ids = new Dictionary<TABLE_INDEX, uint>
+            {
+                { TABLE_INDEX.AFE_VOICE_PORT_ID_TX, 0u }, { TABLE_INDEX.AFE_VOICE_PORT_ID_RX, 7u }, { TABLE_INDEX.MODULE, 0x10u }, { TABLE_INDEX.PARAM, 0x20u },
+            };
+            foreach (object model in new object[] { new RTCModel(), new OnlineModel(null) })
+            {
+                object[] args = { RTC_MODULE_TYPE.AFE, ids, false, null };
+                List<uint> sent = (List<uint>)model.GetType().GetMethod("ConvertIndicesMapToList", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(model, args);
+                Assert.Equal(new uint[] { 7, 0x10, 0x20 }, sent);
+            }
+        }
+
+        [Fact]
         public void AVoiceTopologyTheSessionDoesNotKnowStillNamesTheNode()
         {
             OnlineModel model = Online("", new Phone());

@@ -524,9 +524,9 @@ namespace obviro.mm.avt.QACT.Model
                     }
                     else
                     {
-                        // A get without the combined port accepts either key. The TX port ID is
-                        // tried first; when it is found, the RX port ID is not looked up.
-                        if (!idsMap.TryGetValue(TABLE_INDEX.AFE_VOICE_PORT_ID_TX, out portIdRTxValue) &&
+                        // A get without the combined port accepts either key. Both are looked
+                        // up, so the RX port ID is at hand when the TX port ID is 0.
+                        if (!idsMap.TryGetValue(TABLE_INDEX.AFE_VOICE_PORT_ID_TX, out portIdRTxValue) &
                             !idsMap.TryGetValue(TABLE_INDEX.AFE_VOICE_PORT_ID_RX, out portIdRValue))
                         {
                             throw new Exception("No PortIDRX received to query AFE data from DSP");

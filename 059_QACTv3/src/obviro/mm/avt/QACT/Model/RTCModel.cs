@@ -530,7 +530,7 @@ namespace obviro.mm.avt.QACT.Model
                             throw new Exception("No PortIDRX received to query AFE data from DSP");
                         }
                     }
-                    else if (idsMap.TryGetValue(TABLE_INDEX.AFE_VOICE_PORT_ID_TX, out portRX) == false && idsMap.TryGetValue(TABLE_INDEX.AFE_VOICE_PORT_ID_RX, out portTX) == false)
+                    else if (idsMap.TryGetValue(TABLE_INDEX.AFE_VOICE_PORT_ID_TX, out portRX) == false & idsMap.TryGetValue(TABLE_INDEX.AFE_VOICE_PORT_ID_RX, out portTX) == false)
                     {
                         throw new Exception("No PortIDRX received to query AFE data from DSP");
                     }
