@@ -182,6 +182,22 @@ namespace QACT.Tests.QACTLib
         }
 
         [Fact]
+        public void ASaveThatCannotStoreAPhoneValueSaysSoAndKeepsTheValue()
+        {
+            // The phone holds a value for a global entry that the workspace lacks.
+            Phone phone = new Phone();
+            phone.Heap[0xC] = new List<uint> { 0x100, 0x201 };
+            OnlineModel model = Online("", phone);
+            Call(model, "UpdateSessionWithPhoneHeapData", new object[] { null });
+
+            Assert.Equal(RESULT.FAILURE, model.SaveFile().Result);
+
+            bool modified, heapData;
+            model.IsSessionModified(out modified, out heapData);
+            Assert.True(heapData);
+        }
+
+        [Fact]
         public void AVoiceTopologyTheSessionDoesNotKnowStillNamesTheNode()
         {
             OnlineModel model = Online("", new Phone());

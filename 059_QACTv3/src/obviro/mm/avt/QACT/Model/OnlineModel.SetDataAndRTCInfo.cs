@@ -125,14 +125,15 @@ namespace obviro.mm.avt.QACT.Model
 
         /// <summary>
         /// Writes every cached payload into the calibration database through the session manager,
-        /// then empties the cache.
+        /// then empties the cache. Returns false, and keeps the cache, when an entry was not stored.
         /// </summary>
-        private void SetHeapCacheToACDB()
+        private bool SetHeapCacheToACDB()
         {
             if (m_heapData == null)
             {
-                return;
+                return true;
             }
+            bool allStored = true;
 
             Dictionary<PrimaryIndices, Dictionary<IndexIds, byte[]>> tableData;
             List<SecondaryIndices> lstSecondaryIndexes;
@@ -159,15 +160,20 @@ namespace obviro.mm.avt.QACT.Model
                             if (res.Code != QSM_RESULT.SUCCESS)
                             {
                                 Logger.Instance.LogEx(LogMsgTypes.Error, ModelLogTag, "Error setting heap data", primIdx.ToString() + " " + lstSecondaryIndices.ToString());
+                                allStored = false;
                             }
                         }
                     }
                 }
             }
 
-            // The cache is cleared even when some entries failed to store. Those failures are only
-            // logged, so their values are gone from the cache after a save.
-            m_heapData.Clear();
+            // The cache is cleared only when every entry was stored. Otherwise it is kept, so the
+            // values that failed to store are not lost, and the save reports the failure.
+            if (allStored)
+            {
+                m_heapData.Clear();
+            }
+            return allStored;
         }
 
         public override QACTRESULT IsSessionModified(out bool fileIsModified, out bool doesHeapDataExists)
@@ -205,15 +211,25 @@ namespace obviro.mm.avt.QACT.Model
         {
             // The cache must be written into the database before the base save runs, or the saved
             // file would miss values that are only held in memory.
-            SetHeapCacheToACDB();
-            return base.SaveFile();
+            bool heapStored = SetHeapCacheToACDB();
+            QACTRESULT result = base.SaveFile();
+            if (!heapStored && result.Result == RESULT.SUCCESS)
+            {
+                result.SetResult(RESULT.FAILURE, ERROR_CODE.FAILED_SAVE, "Failed to store the phone heap data in the session.");
+            }
+            return result;
         }
 
         public override QACTRESULT SaveFileAs(List<QSMFileTypeInfo> lstModifiedFiles, bool saveAsAligned, List<QSMFileTypeInfo> deletedFileList)
         {
             // The same ordering rule as SaveFile applies here: flush the cache first, then save.
-            SetHeapCacheToACDB();
-            return base.SaveFileAs(lstModifiedFiles, saveAsAligned, deletedFileList);
+            bool heapStored = SetHeapCacheToACDB();
+            QACTRESULT result = base.SaveFileAs(lstModifiedFiles, saveAsAligned, deletedFileList);
+            if (!heapStored && result.Result == RESULT.SUCCESS)
+            {
+                result.SetResult(RESULT.FAILURE, ERROR_CODE.FAILED_SAVE_AS, "Failed to store the phone heap data in the session.");
+            }
+            return result;
         }
 
         private QSMDelegateBatchCopyProgress m_batchCopyOnlineProgress;
