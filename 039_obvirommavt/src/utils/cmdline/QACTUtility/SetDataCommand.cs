@@ -329,8 +329,8 @@ namespace obviro.mm.avt.utils.cmdline.QACTUtility
                     this.PID_Variable_Type = pid_variable_type;
                     this.PID_Variable_Offset = pid_variable_offset;
 
-                    // Only ANALOG_INT and FLAGS are handled in table 38. Any other type leaves
-                    // pid_variable_data null, and the BlockCopy below throws.
+                    // The 32-bit and 16-bit types are handled as in table 12. Any other type is
+                    // refused before anything is written.
                     if (pid_variable_type == ELEMENT_TYPE.INT32)
                     {
                         int tempvalueint = ConverterUtils.ConvertIDStrToInt32(this.PID_Variable_Value);
@@ -341,10 +341,25 @@ namespace obviro.mm.avt.utils.cmdline.QACTUtility
                         uint tempvalueUint = ConverterUtils.ConvertIDStrToUInt32(this.PID_Variable_Value);
                         pid_variable_data = BitConverter.GetBytes(tempvalueUint);
                     }
+                    else if (pid_variable_type == ELEMENT_TYPE.INT16)
+                    {
+                        Int16 tempValueByte = ConverterUtils.ConvertStringToI16(this.PID_Variable_Value);
+                        pid_variable_data = BitConverter.GetBytes(tempValueByte);
+                    }
+                    else if (pid_variable_type == ELEMENT_TYPE.UINT16)
+                    {
+                        ushort tempValueByte = ConverterUtils.ConvertIDStrToUInt16(this.PID_Variable_Value);
+                        pid_variable_data = BitConverter.GetBytes(tempValueByte);
+                    }
+                    else
+                    {
+                        errorMessage = "Setting a variable of type " + pid_variable_type + " is not supported: " + this.PID_Variable;
+                        return false;
+                    }
 
-                    // Always copies four bytes, so the field and the bytes after the offset must
-                    // fit within the entry.
-                    Buffer.BlockCopy(pid_variable_data, 0, bytesModPara, this.PID_Variable_Offset, 4);
+                    // Copies as many bytes as the field takes, four or two, so the field must fit
+                    // within the entry.
+                    Buffer.BlockCopy(pid_variable_data, 0, bytesModPara, this.PID_Variable_Offset, pid_variable_data.Length);
 
                     results = m_QSMObject.SetData(this.tableID, indices, bytesModPara, false);
 
@@ -408,8 +423,8 @@ namespace obviro.mm.avt.utils.cmdline.QACTUtility
 
                 if (pid_variable_type == ELEMENT_TYPE.INT32)
                 {
-                    // Signed values go through ConvertStringToI32/I16 here, unlike the 38 path,
-                    // which uses ConvertIDStrToInt32. So the same text may parse differently
+                    // Signed 32-bit values go through ConvertStringToI32 here, unlike the 38
+                    // path, which uses ConvertIDStrToInt32. So the same text may parse differently
                     // depending on the table.
                     int tempvalueint = ConverterUtils.ConvertStringToI32(this.PID_Variable_Value);
                     pid_variable_data = BitConverter.GetBytes(tempvalueint);
@@ -429,10 +444,14 @@ namespace obviro.mm.avt.utils.cmdline.QACTUtility
                     ushort tempValueByte = ConverterUtils.ConvertIDStrToUInt16(this.PID_Variable_Value);
                     pid_variable_data = BitConverter.GetBytes(tempValueByte);
                 }
+                else
+                {
+                    errorMessage = "Setting a variable of type " + pid_variable_type + " is not supported: " + this.PID_Variable;
+                    return false;
+                }
 
                 // The number of bytes copied follows the field type: four for 32-bit types, two
-                // for 16-bit. A type outside these four leaves the buffer unchanged, and the entry
-                // is still written back and saved.
+                // for 16-bit.
                 if (PID_Variable_Type == ELEMENT_TYPE.UINT32 || PID_Variable_Type == ELEMENT_TYPE.INT32)
                 {
                     Buffer.BlockCopy(pid_variable_data, 0, bytesModPara, this.PID_Variable_Offset, 4);
