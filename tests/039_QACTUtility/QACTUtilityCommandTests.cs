@@ -7,6 +7,10 @@ using System.Text;
 using System.Xml.Linq;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
+using obviro.mm.avt.UtilityLib.Enums;
+using obviro.mm.avt.UtilityLib.ModuleDefinitionNS;
+using obviro.mm.avt.UtilityLib.ParamDefinitionNS;
+using obviro.mm.avt.UtilityLib.Parsers;
 using QACT.Tests.SessionManager;
 using Xunit;
 
@@ -126,6 +130,33 @@ namespace QACT.Tests.QACTUtility
             File.WriteAllText(wsp, workspaceXml);
             Assert.Equal(entry, Read(wsp, 0xA, 0x1E, 0x12A5C));
             Assert.Equal(new byte[] { 11, 12, 13, 14 }, Read(wsp));
+        }
+
+        // get_data and set_data find a variable by its offset in the param: 'p.band.freq' lies
+        // after the uint32 'mode' and the struct's uint16 'gain' (byte 6), and 'p.trim' after
+        // 'mode' and the whole struct (byte 8).
+        [Fact]
+        public void AVariableOffsetCountsEveryElementBeforeIt()
+        {
+            XDocument avs = XDocument.Parse(("<DSP ProcID='1'><MODULE_LIST><MODULE name='EQ' id='0x10002'>"
+                + "<MODULE_INFO><TOOL_POLICIES><POLICY name='calibration'/></TOOL_POLICIES></MODULE_INFO><PARAMETER_LIST>"
+                + "<PARAMETER name='BAND' pid='0x20030' maxSize='4' isSubStruct='true'>"
+                + "<CONFIG_ELEMENT name='gain' type='uint16_t' default='0'/><CONFIG_ELEMENT name='freq' type='uint16_t' default='0'/></PARAMETER>"
+                + "<PARAMETER name='EQ_CFG' pid='0x20031' maxSize='12'><TOOL_POLICIES><POLICY name='calibration'/></TOOL_POLICIES>"
+                + "<CONFIG_ELEMENT name='mode' type='uint32_t' default='0'/><CONFIG_ELEMENT name='band' type='BAND'/>"
+                + "<CONFIG_ELEMENT name='trim' type='int32_t' default='0'/></PARAMETER>"
+                + "</PARAMETER_LIST></MODULE></MODULE_LIST></DSP>").Replace('\'', '"'));
+            DSP_TYPE dspType;
+            List<IModuleDefinition> modules;
+            AvsFileParser.ParseFile(avs, out dspType, out modules);
+            MethodInfo offsetOf = Assembly.Load("QACTUtility").GetType("obviro.mm.avt.utils.cmdline.QACTUtility.WHS_ANC_Info").GetMethod("compute_pid_variable_offset");
+
+            object[] args = { modules[0], 0x20031u, "p.band.freq", 0, ELEMENT_TYPE.VOID };
+            Assert.True((bool)offsetOf.Invoke(null, args));
+            Assert.Equal(new object[] { 6, ELEMENT_TYPE.UINT16 }, new[] { args[3], args[4] });
+            args = new object[] { modules[0], 0x20031u, "p.trim", 0, ELEMENT_TYPE.VOID };
+            Assert.True((bool)offsetOf.Invoke(null, args));
+            Assert.Equal(new object[] { 8, ELEMENT_TYPE.INT32 }, new[] { args[3], args[4] });
         }
 
         [Fact]

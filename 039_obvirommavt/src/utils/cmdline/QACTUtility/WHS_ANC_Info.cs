@@ -75,8 +75,7 @@ namespace obviro.mm.avt.utils.cmdline.QACTUtility
                 obviro.mm.avt.UtilityLib.ParamDefinitionNS.IStruct strct = ele as obviro.mm.avt.UtilityLib.ParamDefinitionNS.IStruct;
 
                 // Once the matching struct is scanned without a hit, the later elements still add
-                // nothing unless they are structs, because non-struct top-level elements are
-                // skipped in this branch.
+                // their sizes, as every element before the struct does.
                 if (strct.Name.ToLower() == structname)
                 {
                   // Iterate through child elements of struct
@@ -114,6 +113,12 @@ namespace obviro.mm.avt.utils.cmdline.QACTUtility
                         }
                       }
                     }
+                    // A struct nested before the variable still takes its room in the payload
+                    else
+                    {
+                      child.GeneratePayload(out payloadBytes);
+                      offset += payloadBytes.Length;
+                    }
                   }
                 
                 }
@@ -125,6 +130,12 @@ namespace obviro.mm.avt.utils.cmdline.QACTUtility
                   ele.GeneratePayload(out payloadBytes);
                   offset += payloadBytes.Length;
                 }
+              }
+              // Plain elements and arrays outside the struct still take their room in the payload
+              else
+              {
+                ele.GeneratePayload(out payloadBytes);
+                offset += payloadBytes.Length;
               }
               
             }
@@ -162,6 +173,12 @@ namespace obviro.mm.avt.utils.cmdline.QACTUtility
                     offset += payloadBytes.Length;
                   }
                 }
+              }
+              // A struct before the variable still takes its room in the payload
+              else
+              {
+                ele.GeneratePayload(out payloadBytes);
+                offset += payloadBytes.Length;
               }
             }
           }
