@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Xml;
+using ACDBFileConversionUtility3;
 using ACDBFileConversionUtility3.ACDB_Conversions;
 using ACDBFileConversionUtility3.SWP_Conversions;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS;
@@ -37,7 +38,7 @@ namespace QACT.Tests.ACDBFileConversion
         // file a device that supports 16 and 48 kHz (sample rate mask 0x108) and whose AV sync
         // delays still list 44.1 kHz between them (and, unless without16k, list 16 kHz). Returns
         // that file and the device.
-        private static IACDBFileManager OpenFileWithDevice(out DeviceProperties device, bool without16k = false)
+        internal static IACDBFileManager OpenFileWithDevice(out DeviceProperties device, bool without16k = false)
         {
             string dir = WorkspaceOpenTests.NewFolder();
             string wsp = WorkspaceOpenTests.WriteWorkspace(dir, "7", "<DEFINITIONS><TABLE_LIST /><INDEX_LIST /><DEVICE_PROPERTIES /><GLOBAL_PROPERTIES /><PROCID_LIST /><VOCODER_LIST /></DEFINITIONS><ADSP />",
@@ -86,6 +87,26 @@ namespace QACT.Tests.ACDBFileConversion
 
             Convert_MSM8937_LA_8_0_4_to_SDM439_LA_11_0_1.CorrectAVSyncDelayData(OpenFileWithDevice(out device, true));
             Assert.Equal(new[] { new uint[] { 48000, 5 } }, Delays(device));
+        }
+    }
+
+    public class EvsMigrationTests
+    {
+        // The 8952 EVS migration looks the list up by the table 24 primary indices (tx device, rx
+        // device); the rx device's property lists its tx devices, so it must be keyed that way.
+        [Fact]
+        public void TheDynamicModuleListIsKeyedTxDeviceThenRxDevice()
+        {
+            DeviceProperties rxDevice;
+            IACDBFileManager file = AvSyncCorrectionTests.OpenFileWithDevice(out rxDevice);
+            VfsidDeviceConfigData txDevice = new VfsidDeviceConfigData(0x10);
+            txDevice.add(new List<uint> { 3, 5 });
+            VfsidDeviceConfigList modules = new VfsidDeviceConfigList();
+            modules.Add(txDevice);
+            rxDevice.AddPropertyData((uint)ACDBFileManagerPropIDEnum.PROP_ID_FLUENCE_DYNAMIC_MODULE_IDS_LIST, modules);
+
+            Dictionary<DevPair, List<uint>> map = Convert_8952_LA_6_0_3_to_APQ8076_9_0_2.getFsidList(file);
+            Assert.Equal(new List<uint> { 3, 5 }, map[new DevPair(0x10, rxDevice.DeviceId)]);
         }
     }
 

@@ -259,8 +259,8 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                             List<uint> fssIdList = null;
                             byte[] payload = null;
                             // DevPair keys here are built as (primary index 0, primary index 1).
-                            // getFsidList builds its keys as (rx device, tx device), so both must
-                            // follow the same order for the lookup below to match.
+                            // getFsidList builds its keys in the same (tx device, rx device)
+                            // order, so the lookup below matches.
                             DevPair p = new DevPair(primaryIndex.IdxValueList[0], primaryIndex.IdxValueList[1]);
                             if (devPairFsIdMapping.ContainsKey(p))
                             {
@@ -417,7 +417,7 @@ namespace ACDBFileConversionUtility3.SWP_Conversions
                             System.Buffer.BlockCopy(payload, offset, dynamicModuleIds, 0, KEYLEN * numDynamicModuleIds[0]);
                             offset += KEYLEN * numDynamicModuleIds[0];
 
-                            DevPair p = new DevPair( rx_devId,(uint)tx_devId[0]);
+                            DevPair p = new DevPair((uint)tx_devId[0], rx_devId);
                             // Add throws if the same device lists the same tx device twice.
                             retDict.Add(p, new List<uint>(dynamicModuleIds));
 
