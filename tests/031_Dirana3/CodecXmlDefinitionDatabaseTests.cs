@@ -137,7 +137,8 @@ namespace QACT.Tests.Dirana3
             }
         }
 
-        // A topology (0x5) whose one module (0x7) has only a module-level VOLUME gain type.
+        // A topology (0x5) whose one module (0x7) has only a module-level VOLUME gain type, and a
+        // topology (0x6) whose one module (0x8) has no gain type.
         private class GainTopology : ICDSPDefinitionsDataBase
         {
             private static XmlNodeList Nodes(string xml)
@@ -153,11 +154,13 @@ namespace QACT.Tests.Dirana3
             public TopologyDataBase GetTopologyDataBase(CodecBlocks codecBlock)
             {
                 return TopologyDataBase.Parse(None, Nodes("<LIST><TOPOLOGY ID='0x5' name='Main' type='RX'>" +
-                    "<BLOCK ID='0x7' seqIdx='0' gain_type='VOLUME'/></TOPOLOGY></LIST>"), this);
+                    "<BLOCK ID='0x7' seqIdx='0' gain_type='VOLUME'/></TOPOLOGY>" +
+                    "<TOPOLOGY ID='0x6' name='Other' type='RX'><BLOCK ID='0x8' seqIdx='0'/></TOPOLOGY></LIST>"), this);
             }
             public ModuleDataBase GetModuleDataBase()
             {
-                return ModuleDataBase.Parse(None, None, Nodes("<LIST><Block ID='0x7' name='Volume' type='RX' dataView_ID='0x1'/></LIST>"),
+                return ModuleDataBase.Parse(None, None, Nodes("<LIST><Block ID='0x7' name='Volume' type='RX' dataView_ID='0x1'/>" +
+                    "<Block ID='0x8' name='Mixer' type='RX' dataView_ID='0x1'/></LIST>"),
                     Nodes("<LIST><AB_VIEW dataView_ID='0x1'><DATA_VIEW><INTERFACE I_id='0x100'/></DATA_VIEW></AB_VIEW></LIST>"), this);
             }
             public PIDDataBase GetPIDDataBase() { return null; }
@@ -180,6 +183,23 @@ namespace QACT.Tests.Dirana3
             Assert.True(calibrationDevice.InitializeDeviceProperties(new GainTopology()));
 
             Assert.Equal(new uint[] { 0x1, 0x2 }, calibrationDevice.TableList.Select(table => table.TableDef.TableID).ToArray());
+        }
+
+        [Fact]
+        public void AModuleOfAnEarlierTopologyGetsNoEntriesAfterATopologyChange()
+        {
+            XmlDocument document = new XmlDocument();
+            document.LoadXml("<DEFINITIONS><TABLE_LIST><TABLE ID='0x1' name='Data'><INDEX def='Block'/></TABLE></TABLE_LIST></DEFINITIONS>");
+            DeviceDefinition device = new DeviceDefinition(DEVICE_CATEGORY_INFO.Speaker, "Speaker", 0x20, 0x5,
+                new List<uint> { 48000 }, 0, 0, new Dictionary<uint, uint>(), 0, new uint[0]);
+            CalibrationDevice calibrationDevice = new CalibrationDevice(null, document, device,
+                new Dictionary<uint, Range>(), new Dictionary<GAIN_TYPE, uint>());
+            Assert.True(calibrationDevice.InitializeDeviceProperties(new GainTopology()));
+
+            device.UpdateGatewayTopologyId(0x6);
+            Assert.True(calibrationDevice.InitializeDeviceProperties(new GainTopology()));
+
+            Assert.Equal(new uint[] { 0x8 }, calibrationDevice.GetIndicesForaNewTable(0x1).Select(entry => entry.Indices.IdxIDValMap[TABLE_INDEX.MODULE]).ToArray());
         }
     }
 }

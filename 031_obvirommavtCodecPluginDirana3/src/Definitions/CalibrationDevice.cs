@@ -140,13 +140,12 @@ namespace obviro.mm.avt.CodecPlugin.Dirana3.Definitions
                         m_TableList.Add(new CalibrationTable(m_tableIDsToDefinitionsMap[tableId]));
                     }
                 }
+                m_moduleIdToPIDsListMap.Clear();
                 foreach (uint module in topDefModList)
                 {
                     ModuleDefinition moduleDef = modDB.GetModuleByID(module);
-                    // The PID list of each module is cached once and is never removed. After a
-                    // topology change, modules from the earlier topology stay in this map. The
-                    // gain-independent module query still returns them when they have no gain
-                    // mappings.
+                    // The PID list of each module is cached once. The map is emptied above, so
+                    // after a topology change it holds only the modules of the new topology.
                     if (!m_moduleIdToPIDsListMap.ContainsKey(module))
                     {
                         m_moduleIdToPIDsListMap.Add(module, moduleDef.PIDList);
