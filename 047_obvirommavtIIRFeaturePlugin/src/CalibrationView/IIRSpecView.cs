@@ -2930,7 +2930,7 @@ internal class IIRSpecView : System.Windows.Forms.UserControl
             }
         }
 
-        if (iirCoeffFroImprt.Count > 0)
+        if (iirCoeffFroImprt.Count > 0 && numBiqStages == m_iirStage)
         {
             m_intDesignIIRCoeff.Clear();
             m_intDesignIIRCoeff = iirCoeffFroImprt;
@@ -2945,7 +2945,7 @@ internal class IIRSpecView : System.Windows.Forms.UserControl
                 m_lstIIRCoeff.Items[j].SubItems.Add("0x" + m_intDesignIIRCoeff[j * 5 + 4].ToString("x"));
             }
         }
-        if (shiftFactorIsPrepared)
+        if (shiftFactorIsPrepared && numBiqStages == m_iirStage)
         {
             string[] shiftfactor_line = null;
             if (content_ShiftFactor.Contains("\r\n"))
@@ -2976,7 +2976,8 @@ internal class IIRSpecView : System.Windows.Forms.UserControl
                 j++;
             }
         }
-        // Returning false here skips the redraw, the modified flag and the change event.
+        // Returning false here skips the redraw, the modified flag and the change event, and the
+        // coefficients and shift factors above were left as they were.
         if (numBiqStages != m_iirStage)
         {
             MessageBox.Show("The imported coeffes have different stage number with current ones. Cannot import these coeffs!", "Error!");
