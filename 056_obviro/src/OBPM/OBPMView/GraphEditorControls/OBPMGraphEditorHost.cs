@@ -1034,10 +1034,13 @@ namespace OBPM.OBPMView.GraphEditorControls
                         uint opID = m_controller.OnlineControllerHandle.OPIDStatisticsDataMap.FirstOrDefault(x => x.Value.ID == statInterfaceID).Key;
                         IUseCaseGraphData ucd1 = this.m_dictUsecaseGraphData[0];
                         ISubGraphData sg1 = ucd1.SubGraphsList.FirstOrDefault(X => X.SubGraphId == 1);
-                        // com is null when no path module has that instance id, and
-                        // UpdateStatistics then throws inside the dispatched action.
+                        // com is null when no path module has that instance id; the module rows
+                        // are then skipped and only an open calibration view is refreshed.
                         Capability com = sg1.ModuleList.FirstOrDefault(c => c.InstanceId == opID) as Capability;
-                        com.UpdateStatistics(statData);
+                        if (com != null)
+                        {
+                            com.UpdateStatistics(statData);
+                        }
 
                         /*-------- Refresh the open calibration view of this operator with the new statistics --------*/
                         obviro.mm.avt.FeaturePlugin.IModuleData modData = new obviro.mm.avt.OBPM.Controller.ModuleData(new Dictionary<uint, byte[]> { { statInterfaceID, statData } });
