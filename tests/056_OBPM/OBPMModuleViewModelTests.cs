@@ -30,5 +30,22 @@ namespace QACT.Tests.OBPM
             Assert.Equal("7", module.Statistics[0].Value);
             Assert.All(module.Statistics, s => Assert.Same(module, s.ParentModule));
         }
+
+        [Fact]
+        public void AStatisticsNoticeForAModuleWithoutStatisticsLeavesItEmpty()
+        {
+            Capability capability = new Capability(new ModuleInfo(0x01, "GAIN", new List<Port>(), new List<Port>()), 0x4040, 0, 0,
+                new ObservableCollection<IStatistic>());
+            SubGraphData path = new SubGraphData(1, "Audio Path");
+            path.AddModuleData(capability);
+            UseCaseGraphData graph = new UseCaseGraphData(new UsecaseInfo(0, "ONLINE"));
+            graph.AddSubGraphData(path);
+            OBPMUsecaseDataViewModel usecase = new OBPMUsecaseDataViewModel(0, graph, STREAM_DIRECTION.LEFT_TO_RIGHT, new List<IModuleInfo>());
+            OBPMModuleViewModel module = (OBPMModuleViewModel)usecase.SubGraphDataViewModelsList.Single().ModuleViewModelsList.Single();
+
+            capability.UpdateStatistics(BitConverter.GetBytes(7u));
+
+            Assert.Empty(module.Statistics);
+        }
     }
 }

@@ -644,7 +644,7 @@ namespace OBPM.OBPMView.GraphEditorControls
                 // The loop runs over the number of statistic rows already held here, not the
                 // device list's count. The device's Statistics must hold at least that many
                 // entries, matched by index.
-                for (ushort i = 0; i < _statistics.Count; i++)
+                for (ushort i = 0; i < this.Statistics.Count; i++)
                 {
                     StatisticModel m = new StatisticModel(moduleData.Statistics[i].Name);
                     m.Value = moduleData.Statistics[i].Value;
