@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using obviro.mm.avt.MC_FIR_FeaturePlugin;
+using obviro.mm.avt.MC_FIR_FeaturePlugin.Views;
 using Xunit;
 
 namespace QACT.Tests.MCFIR
@@ -104,6 +105,30 @@ namespace QACT.Tests.MCFIR
             Utility.ParsePayload(pidData, out data);
             Assert.Equal(new List<uint> { 0, 1 }, data.GetChannelIds());
             Assert.Equal(256u, data.GetFirMaxTapLength(1));
+        }
+
+        [Fact]
+        public void APayloadWithoutChannelEntriesKeepsTheDesignersChannel()
+        {
+            Dictionary<uint, byte[]> pidData = new Dictionary<uint, byte[]>
+            {
+                { Utility.AUDIO_FIR_ENABLE_PID, Words(0u, 1u) },
+                { Utility.AUDIO_FIR_FILTER_MAX_TAP_LENGTH_PID, Words(0u, 1u, 0x2u, 0u, 256u) },
+                { Utility.AUDIO_FIR_FILTER_CONFIG_PID, Words(0u, 1u, 0x2u, 0u, 32u, (ushort)27, (ushort)1, 0u, 11) },
+            };
+            MC_FIR_Data data;
+            Utility.ParsePayload(pidData, out data);
+            InverseFIRDesignerViewModel designer = new InverseFIRDesignerViewModel(new uint[] { 1 }, new Dictionary<uint, string> { { 1, "Left" } }, ref data, null);
+
+            designer.UpdateData(new Dictionary<uint, byte[]>
+            {
+                { Utility.AUDIO_FIR_ENABLE_PID, Words(0u, 1u) },
+                { Utility.AUDIO_FIR_FILTER_MAX_TAP_LENGTH_PID, Words(0u, 0u) },
+                { Utility.AUDIO_FIR_FILTER_CONFIG_PID, Words(0u, 0u) },
+            });
+
+            Assert.Equal(new ushort[] { 96, 128, 256, 512 }, designer.FilterTapsList);
+            Assert.Equal(1u, designer.SelectedChannel.Key);
         }
     }
 }

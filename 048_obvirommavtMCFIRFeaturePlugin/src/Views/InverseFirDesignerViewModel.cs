@@ -239,9 +239,9 @@ namespace obviro.mm.avt.MC_FIR_FeaturePlugin.Views
 
             // If the current channel is missing from the payload, the channel list and every
             // per-channel instance are rebuilt from the payload's keys, and earlier UI settings
-            // are dropped. An empty payload leaves SelectedChannel null. Every key must exist in
-            // _deviceChannelMappings.
-            if (!payloadData.Filter_config_param_data.ContainsKey(_curChannel.Key))
+            // are dropped. A payload without channel entries changes no channel, as the channel
+            // dialog does with none selected. Every key must exist in _deviceChannelMappings.
+            if (payloadData.Filter_config_param_data.Count > 0 && !payloadData.Filter_config_param_data.ContainsKey(_curChannel.Key))
             {
                 _channelList.Clear();
                 m_instanceMap.Clear();
