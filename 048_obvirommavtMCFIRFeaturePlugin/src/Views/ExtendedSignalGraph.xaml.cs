@@ -485,9 +485,10 @@ namespace obviro.mm.avt.MC_FIR_FeaturePlugin.Views
                 double xScale = m_magnitudeRespCtrl.GetXScale();
 
                 double val;
-                // Text that doesn't parse leaves the design settings and marker unchanged. The
-                // invalid text stays in the box.
-                if (double.TryParse(txt.Text, out val) == false)
+                // Text that doesn't parse, or a start or stop frequency that isn't above zero (the
+                // x axis is log10 of frequency), leaves the design settings and marker unchanged.
+                // The invalid text stays in the box.
+                if (double.TryParse(txt.Text, out val) == false || (val <= 0 && (txt.Name.Equals("startTB") || txt.Name.Equals("stopTB"))))
                 {
                     MessageBox.Show("Please Enter a Valid Value", "Error", MessageBoxButton.OK, MessageBoxImage.Exclamation);
                     return;
