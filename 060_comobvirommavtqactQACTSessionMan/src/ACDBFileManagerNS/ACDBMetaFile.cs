@@ -306,9 +306,9 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS
         {
             // Each table definition is registered only once, so calling this again with an
             // overlapping list skips tables that are already loaded. The offset map must be built
-            // before InitCalTableData, which reads m_OffsetMap for that table. An empty list
-            // returns ERROR_UNKNOWN, because result is never assigned.
-            QSM_RESULT result = QSM_RESULT.ERROR_UNKNOWN;
+            // before InitCalTableData, which reads m_OffsetMap for that table. An empty list, or
+            // one whose tables are all loaded already, returns SUCCESS.
+            QSM_RESULT result = QSM_RESULT.SUCCESS;
             FILE_CATEGORY fileCategory = m_acdbFileV3.GetFileCategory();
             foreach (TableDefinition tblDef in tDefList)
             {

@@ -173,17 +173,16 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.WorkspaceFileManagerNS
                                     if (result.Code != QSM_RESULT.SUCCESS)
                                     {
                                         // The first table-parse failure stops the loop, and that
-                                        // result is carried into InitializeNameDB.
+                                        // result is what the file open reports.
                                         break;//stop parsing
                                     }
                                 }
                             }
                         }
-                        // Name database failures are only logged. The assignment discards the
-                        // table-parse result, so a parse error on the last file does not block the
-                        // file open.
-                        result = InitializeNameDB();
-                        if (result.Type == QSMResult.QSM_RESULT_TYPE.ERROR)
+                        // Name database failures are only logged. The table-parse result is kept,
+                        // so a parse error fails the file open.
+                        QSMResult nameDBResult = InitializeNameDB();
+                        if (nameDBResult.Type == QSMResult.QSM_RESULT_TYPE.ERROR)
                         {
                             QSMResult.LogInfo("Failed to initialize NameDB");
                         }
