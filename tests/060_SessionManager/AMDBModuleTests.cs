@@ -1,6 +1,10 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS;
+using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
+using com.obviro.mm.avt.qact.QACTSessionManagerNS.DefinitionManagerNS;
 using obviro.mm.avt.UtilityLib.ConverterUtility;
 using Xunit;
 
@@ -25,6 +29,14 @@ namespace QACT.Tests.SessionManager
             Assert.Equal(new uint[] { 0x10001, 0x10002 }, modules.Select(m => m.m_ID1));
             Assert.Equal(new[] { "a.so", "" }, modules.Select(m => m.m_FileName));
             Assert.Equal(new[] { "", "MODB" }, modules.Select(m => m.m_Name));
+        }
+
+        [Fact]
+        public void AnAmdbFileThatCannotBeOpenedIsReportedAsAnError()
+        {
+            QSMResult result = null;
+            ACDBFileManager.CreateAMDBInstance(Path.Combine(Path.GetTempPath(), "qact-missing-" + Guid.NewGuid().ToString("N") + ".acdb"), new DefinitionsManager(), ref result);
+            Assert.Equal(QSMResult.QSM_RESULT_TYPE.ERROR, result.Type);
         }
     }
 }

@@ -174,6 +174,12 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS
         {
             QSM_RESULT result = QSM_RESULT.ERROR_UNKNOWN;
             com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS.ACDBV3FileNS.ACDBV3File acdbV3File = com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS.ACDBV3FileNS.ACDBV3File.CreateInstance(acdbFileInfo.FilePath, ref result, FILE_CATEGORY.AMDB);
+            if (acdbV3File == null)
+            {
+                QSMResult.LogError("Error creating v3 file from: " + acdbFileInfo.FilePath, result);
+                result = QSM_RESULT.ERROR_INVALID_FILE_FORMAT;
+                return result;
+            }
 
             uint fileType = acdbV3File.Header.FileType;
 
