@@ -27,6 +27,20 @@ namespace QACT.Tests.SessionManager
         }
 
         [Fact]
+        public void ADeviceCommonInfoValueEditedAfterParsingIsWritten()
+        {
+            // Header version 1, device type 2, a 2-byte and a 1-byte field.
+            DeviceCommonInfo info = new DeviceCommonInfo(new byte[] { 1, 0, 0, 0, 2, 0, 0, 0, 7, 0, 9 });
+            XmlDocument doc = new XmlDocument();
+            doc.LoadXml("<COMMON_DEVINFO><DEV_INFO name=\"HeaderVersion\" size=\"4\"/><DEV_INFO name=\"DeviceType\" size=\"4\"/>"
+                + "<DEV_INFO name=\"A\" size=\"2\"/><DEV_INFO name=\"B\" size=\"1\"/></COMMON_DEVINFO>");
+            info.ParsePayload(doc.DocumentElement);
+            ((XmlElement)info.PayloadXml.ChildNodes[2]).SetAttribute("value", "0x0005");
+
+            Assert.Equal(new byte[] { 1, 0, 0, 0, 2, 0, 0, 0, 5, 0, 9 }, info.GeneratePayload());
+        }
+
+        [Fact]
         public void ACustomTopologyIsKeptWhenMergedAndWithoutADirection()
         {
             // One topology (ID 5) with no type attribute; merged as the session manager does it:

@@ -75,8 +75,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataPro
                 else
                     m_payload = null;
             }
-            // This is never set to true anywhere in the class. GeneratePayload therefore always
-            // takes the raw-body branch.
+            // Set by ParsePayload; until then GeneratePayload takes the raw-body branch.
             m_isParsed = false;
             m_xmlDoc = new XmlDocument();
         }
@@ -136,6 +135,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataPro
                     index++;
                 }
             }
+            m_isParsed = true;
             return QSM_RESULT.SUCCESS;
         }
 
@@ -148,6 +148,9 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS.QSM_Interfaces.ACDBDataPro
             // children. When a node lacks a parsable size it is skipped.
             if (m_isParsed && m_payloadXml is object)
             {
+                // The two header children carry HeaderVersion and DeviceType, so they replace the
+                // header words written above.
+                payload.Clear();
                 foreach (XmlElement key in m_payloadXml)
                 {
                     var len = 0;
