@@ -588,7 +588,8 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
         /// <summary>
         /// Scans every device-based, device-pair-based and global-based table and builds three maps
         /// from the index values found there: device to modules, device pair to modules, and
-        /// modules present in the global table. A table whose primary or secondary index list
+        /// modules present in the global table. The rows are those of the given file, found by its
+        /// type and device category as for its device list. A table whose primary or secondary index list
         /// cannot be read, or whose indices cannot be merged, is skipped without error. The method
         /// then still reports success, so the maps may be incomplete.
         /// </summary>
@@ -612,7 +613,7 @@ namespace com.obviro.mm.avt.qact.QACTSessionManagerNS
                 if (tableDefinition.Type == TABLE_TYPE.DEVICE_BASED || tableDefinition.Type == TABLE_TYPE.DEVICE_PAIR_BASED || tableDefinition.Type == TABLE_TYPE.GLOBAL_BASED)
                 {
                     QSMResult qsmResult = new QSMResult();
-                    List<PrimaryIndices> primaryIndicesList = m_qwspFileManager.GetPrimaryIndicesList(tableDefinition.TableID, ref qsmResult);
+                    List<PrimaryIndices> primaryIndicesList = m_qwspFileManager.GetPrimaryIndicesList(new QSMFileTypeInfo(acdbFileInfo), tableDefinition.TableID, ref qsmResult);
 
                     if (qsmResult.Code == QSM_RESULT.SUCCESS)
                     {
