@@ -209,6 +209,8 @@ namespace Launcher
             {
                 result = CLP_RESULT_CODE.UNKNONW_EXCEPTION;
                 Console.WriteLine("Failed to excute the command for following reason:" + "\r\n" + ex.Message + "\r\n" + ex.StackTrace);
+                shutDownCode = (int)result;
+                ReleaseResoure();
             }
 
         }
