@@ -11,18 +11,24 @@ namespace QACT.Tests.OBPM
 {
     public class OBPMModuleViewModelTests
     {
+        // The view model of the given operator, the only one on the online graph's audio path.
+        private static OBPMModuleViewModel ModuleOnTheOnlineGraph(Capability capability)
+        {
+            SubGraphData path = new SubGraphData(1, "Audio Path");
+            path.AddModuleData(capability);
+            UseCaseGraphData graph = new UseCaseGraphData(new UsecaseInfo(0, "ONLINE"));
+            graph.AddSubGraphData(path);
+            OBPMUsecaseDataViewModel usecase = new OBPMUsecaseDataViewModel(0, graph, STREAM_DIRECTION.LEFT_TO_RIGHT, new List<IModuleInfo>());
+            return (OBPMModuleViewModel)usecase.SubGraphDataViewModelsList.Single().ModuleViewModelsList.Single();
+        }
+
         [Fact]
         public void StatisticsFromTheDeviceBelongToTheModuleAndLaterOnesToo()
         {
             // An operator with one statistic on the online graph.
             Capability capability = new Capability(new ModuleInfo(0x01, "GAIN", new List<Port>(), new List<Port>()), 0x4040, 0, 0,
                 new ObservableCollection<IStatistic> { new StatisticModel("Count") });
-            SubGraphData path = new SubGraphData(1, "Audio Path");
-            path.AddModuleData(capability);
-            UseCaseGraphData graph = new UseCaseGraphData(new UsecaseInfo(0, "ONLINE"));
-            graph.AddSubGraphData(path);
-            OBPMUsecaseDataViewModel usecase = new OBPMUsecaseDataViewModel(0, graph, STREAM_DIRECTION.LEFT_TO_RIGHT, new List<IModuleInfo>());
-            OBPMModuleViewModel module = (OBPMModuleViewModel)usecase.SubGraphDataViewModelsList.Single().ModuleViewModelsList.Single();
+            OBPMModuleViewModel module = ModuleOnTheOnlineGraph(capability);
 
             capability.UpdateStatistics(BitConverter.GetBytes(7u));
             module.Statistics.Add(new StatisticModel("Peak"));
@@ -36,12 +42,7 @@ namespace QACT.Tests.OBPM
         {
             Capability capability = new Capability(new ModuleInfo(0x01, "GAIN", new List<Port>(), new List<Port>()), 0x4040, 0, 0,
                 new ObservableCollection<IStatistic>());
-            SubGraphData path = new SubGraphData(1, "Audio Path");
-            path.AddModuleData(capability);
-            UseCaseGraphData graph = new UseCaseGraphData(new UsecaseInfo(0, "ONLINE"));
-            graph.AddSubGraphData(path);
-            OBPMUsecaseDataViewModel usecase = new OBPMUsecaseDataViewModel(0, graph, STREAM_DIRECTION.LEFT_TO_RIGHT, new List<IModuleInfo>());
-            OBPMModuleViewModel module = (OBPMModuleViewModel)usecase.SubGraphDataViewModelsList.Single().ModuleViewModelsList.Single();
+            OBPMModuleViewModel module = ModuleOnTheOnlineGraph(capability);
 
             capability.UpdateStatistics(BitConverter.GetBytes(7u));
 
