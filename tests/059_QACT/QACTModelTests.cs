@@ -9,6 +9,7 @@ using com.obviro.mm.avt.qact.QACTSessionManagerNS;
 using com.obviro.mm.avt.qact.QACTSessionManagerNS.ACDBFileManagerNS;
 using obviro.mm.avt.QACT.ConnectionManager;
 using obviro.mm.avt.QACT.ConnectionPlugins.MSMConnectionPlugin;
+using obviro.mm.avt.QACT.ConnectionPlugins.WHS_ConnectionPlugin;
 using obviro.mm.avt.QACT.Controller;
 using obviro.mm.avt.QACT.Model;
 using QACT.Tests.SessionManager;
@@ -113,6 +114,87 @@ namespace QACT.Tests.QACTLib
             Assert.Equal(new uint[] { 0x3, 0x2 }, phone.BatchSets.Select(s => s.Item1));
             Assert.Equal(new uint[] { 7, 8, 0, 0x100, 0x201 }, phone.BatchSets[0].Item2.Single());
             Assert.Equal(new uint[] { 7, 8, 0, 0x100, 0x200 }, phone.BatchSets[1].Item2.Single());
+        }
+
+        [Fact]
+        public void AVolumeBatchSetSkipsEveryEntryOfATableWithoutAVolumeStep()
+        {
+            // Table 0x1 has no volume step index; table 0x2 has the audio one.
+            Phone phone = new Phone();
+            OnlineModel model = Online("<TABLE ID=\"0x1\" name=\"NOVOL\"><INDEX name=\"dev_id\" seq=\"0\" primaryIndex=\"true\"/>"
+                + "<INDEX name=\"appType_id\" seq=\"1\" primaryIndex=\"true\"/><INDEX name=\"module_id\" seq=\"2\"/><INDEX name=\"param_id\" seq=\"3\"/></TABLE>"
+                + "<TABLE ID=\"0x2\" name=\"VOL\"><INDEX name=\"dev_id\" seq=\"0\" primaryIndex=\"true\"/><INDEX name=\"appType_id\" seq=\"1\" primaryIndex=\"true\"/>"
+                + "<INDEX name=\"audvol_step\" seq=\"2\" primaryIndex=\"true\"/><INDEX name=\"module_id\" seq=\"3\"/><INDEX name=\"param_id\" seq=\"4\"/></TABLE>", phone);
+            typeof(OnlineModel).GetField("m_ACPHMaxBufferSize", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(model, 4096u);
+            BatchCopySourcePayload source = new BatchCopySourcePayload();
+            source.SourcePID_VolumeStep_PayLoadMap = new Dictionary<uint, Dictionary<uint, byte[]>> { { 0x100u, new Dictionary<uint, byte[]> { { 0u, new byte[] { 1, 2 } } } } };
+            List<BatchCopyIndices> targets = new List<BatchCopyIndices>
+            {
+                new BatchCopyIndices(0x1, new PrimaryIndices(7u, 8u), new List<SecondaryIndices> { new SecondaryIndices(0x100u, 0x200u) }),
+                new BatchCopyIndices(0x1, new PrimaryIndices(7u, 9u), new List<SecondaryIndices> { new SecondaryIndices(0x100u, 0x200u) }),
+                new BatchCopyIndices(0x2, new PrimaryIndices(7u, 8u, 0u), new List<SecondaryIndices> { new SecondaryIndices(0x100u, 0x200u) }),
+            };
+
+            Call(model, "BatchSetVolumeModule", null, source, targets);
+
+            Assert.Equal(0x2u, phone.BatchSets.Single().Item1);
+            Assert.Equal(new uint[] { 7, 8, 0, 0x100, 0x200 }, phone.BatchSets.Single().Item2.Single());
+        }
+
+        // A connection plugin that refuses every request.
+        private class Refusing : RealProxy
+        {
+            public Refusing(Type plugin) : base(plugin) { }
+
+            public override IMessage Invoke(IMessage msg)
+            {
+                IMethodCallMessage call = (IMethodCallMessage)msg;
+                return new ReturnMessage(new CPResult(CPResult.CP_RESULT_TYPE.ERROR, CPResult.CP_RESULT.TC_GENERAL_FAILURE, "refused"), call.Args, call.ArgCount, call.LogicalCallContext, call);
+            }
+        }
+
+        [Fact]
+        public void AReconnectThePluginRefusesIsReportedAsAFailure()
+        {
+            string name = "";
+            OnlineModel_WHS whs = new OnlineModel_WHS(null);
+            typeof(OnlineModel_WHS).GetField("m_connectionPlugin", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(whs, new Refusing(typeof(IWHS_ConnectionPlugin)).GetTransparentProxy());
+            Assert.Equal(RESULT.FAILURE, whs.ReconnectToPhone(0, false, ref name).Result);
+
+            OnlineModel model = new OnlineModel(null);
+            typeof(OnlineModel).GetField("m_TargetCommunicator", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(model, new Refusing(typeof(IMSM_ConnectionPlugin)).GetTransparentProxy());
+            Assert.Equal(RESULT.FAILURE, model.ReconnectToPhone(0, false, ref name).Result);
+        }
+
+        [Fact]
+        public void AnAfeGetWithAZeroTxPortSendsTheRxPort()
+        {
+            Dictionary<TABLE_INDEX, uint> ids = new Dictionary<TABLE_INDEX, uint>
+            {
+                { TABLE_INDEX.AFE_VOICE_PORT_ID_TX, 0u }, { TABLE_INDEX.AFE_VOICE_PORT_ID_RX, 7u }, { TABLE_INDEX.MODULE, 0x10u }, { TABLE_INDEX.PARAM, 0x20u },
+            };
+            foreach (object model in new object[] { new RTCModel(), new OnlineModel(null) })
+            {
+                object[] args = { RTC_MODULE_TYPE.AFE, ids, false, null };
+                List<uint> sent = (List<uint>)model.GetType().GetMethod("ConvertIndicesMapToList", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(model, args);
+                Assert.Equal(new uint[] { 7, 0x10, 0x20 }, sent);
+            }
+        }
+
+        [Fact]
+        public void ASaveThatCannotStoreAPhoneValueSaysSoAndKeepsTheValue()
+        {
+            // The phone holds a value for a global entry that the workspace lacks.
+            Phone phone = new Phone();
+            phone.Heap[0xC] = new List<uint> { 0x100, 0x201 };
+            OnlineModel model = Online("", phone);
+            Call(model, "UpdateSessionWithPhoneHeapData", new object[] { null });
+
+            Assert.Equal(RESULT.FAILURE, model.SaveFile().Result);
+
+            bool modified, heapData;
+            model.IsSessionModified(out modified, out heapData);
+            Assert.True(heapData);
         }
 
         [Fact]
